@@ -1,0 +1,4 @@
+namespace Agilent.InstrDiag.NetServices
+{
+    public enum UploadTransferMode { BACKGROUND_BITS, FOREGROUND }
+}

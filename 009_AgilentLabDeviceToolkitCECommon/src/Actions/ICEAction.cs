@@ -1,0 +1,3 @@
+namespace Agilent.LabDeviceToolkit.CE.Common.Actions
+{
+}

@@ -1,0 +1,20 @@
+using Agilent.LabDeviceToolkit;
+using Agilent.LabDeviceToolkit.Xml;
+using Agilent.LabDeviceToolkit.Common;
+using Agilent.LabDeviceToolkit.Automation;
+using Agilent.LabDeviceToolkit.LC.Common;
+
+namespace Agilent.LabDeviceToolkit.LC.UniversalTools.ClusteringTool
+{
+	public class LCClusteringTool : LCToolBase
+	{
+		/// <summary>
+		/// Creates a new LCClusteringTool.
+		/// </summary>
+		public LCClusteringTool() : base()
+		{
+			// Registers LCClusteringToolUI for module type names given by the pattern "[GK]".
+			this.MapModuleTypeNamesToUserControl("[GK]", typeof(LCClusteringToolUI) );
+		}
+	}
+}

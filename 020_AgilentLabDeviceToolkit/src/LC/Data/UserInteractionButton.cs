@@ -1,0 +1,16 @@
+using Agilent.LabDeviceToolkit.LC.Data;
+using Agilent.LabDeviceToolkit.LC.Utilities;
+using Agilent.LabDeviceToolkit.SmartLog;
+using Agilent.LabDeviceToolkit.SmartLog.Diagnostics;
+using Agilent.LabDeviceToolkit.SmartLog.Diagnostics.Engine;
+using System;
+
+namespace Agilent.LabDeviceToolkit.LC.Data
+{
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("TallalorCodeGen", "1.0.5847.25581")]
+    [System.SerializableAttribute()]
+    [System.ComponentModel.DesignerCategoryAttribute("code")]
+    public class UserInteractionButton : ParameterInput
+    {
+    }
+}

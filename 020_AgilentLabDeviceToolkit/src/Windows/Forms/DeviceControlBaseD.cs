@@ -1,0 +1,35 @@
+using System.ComponentModel;
+using System.Windows.Forms;
+
+namespace Agilent.LabDeviceToolkit.Windows.Forms
+{
+    partial class DeviceControlBase
+    {
+        /// <summary> 
+        /// Required designer variable.
+        /// </summary>
+        private System.ComponentModel.IContainer components = null;
+
+        #region Component Designer generated code
+
+        /// <summary> 
+        /// Required method for Designer support - do not modify 
+        /// the contents of this method with the code editor.
+        /// </summary>
+        private void InitializeComponent()
+        {
+            this.SuspendLayout();
+            // 
+            // ChipCubeUserControl
+            // 
+            this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 13F);
+            this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
+            this.Name = "ChipCubeUserControl";
+            this.Size = new System.Drawing.Size(180, 161);
+            this.ResumeLayout(false);
+
+        }
+
+        #endregion
+    }
+}

@@ -1,0 +1,70 @@
+using System;
+
+namespace Agilent.LabDeviceToolkit.Data
+{
+    /// <summary>
+    /// Represents the exception that is thrown when the amount of columns varies
+    /// between new and previously written rows in the CSV file.
+    /// </summary>
+    [Serializable]
+    public class CsvInvalidColumnCountException : CsvException
+    {
+        /// <summary>
+        /// Initializes a new instance of the <see cref="CsvInvalidColumnCountException"/> class.
+        /// </summary>
+        public CsvInvalidColumnCountException()
+        {
+        }
+
+        /// <summary>
+        /// Initializes a new instance of the <see cref="CsvInvalidColumnCountException"/> class.
+        /// </summary>
+        /// <param name="message">Message that describes the error.</param>
+        public CsvInvalidColumnCountException(string message)
+            : base(message)
+        {            
+        }
+
+        /// <summary>
+        /// Initializes a new instance of the <see cref="CsvInvalidColumnCountException"/> class.
+        /// </summary>
+        /// <param name="message">Message that describes the error.</param>
+        /// <param name="innerException">Exception that is the cause of the current exception.</param>
+        public CsvInvalidColumnCountException(string message, Exception innerException)
+            : base(message, innerException)
+        {            
+        }
+
+        /// <summary>
+        /// Initializes a new instance of the <see cref="CsvInvalidColumnCountException"/> class.
+        /// </summary>
+        /// <param name="info">Serialized object data about the exception being thrown.</param>
+        /// <param name="context">Contextual information about the source or destination.</param>
+        protected CsvInvalidColumnCountException(System.Runtime.Serialization.SerializationInfo info,
+                   System.Runtime.Serialization.StreamingContext context) :
+            base(info, context)
+        {            
+        }
+
+        /// <summary>
+        /// Initializes a new instance of the <see cref="CsvInvalidColumnCountException"/> class.
+        /// </summary>
+        /// <param name="filePath">Path of the file that caused the error.</param>
+        /// <param name="message">Message that describes the error.</param>
+        public CsvInvalidColumnCountException(string filePath, string message)
+            : base(filePath, message)
+        {            
+        }
+
+        /// <summary>
+        /// Initializes a new instance of the <see cref="CsvInvalidColumnCountException"/> class.
+        /// </summary>
+        /// <param name="filePath">Path of the file that caused the error.</param>
+        /// <param name="message">Message that describes the error.</param>
+        /// <param name="innerException">Exception that is the cause of the current exception.</param>
+        public CsvInvalidColumnCountException(string filePath, string message, Exception innerException)
+            : base(filePath, message, innerException)
+        {            
+        }
+    }
+}

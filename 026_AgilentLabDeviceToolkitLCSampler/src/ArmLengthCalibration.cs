@@ -1,0 +1,23 @@
+using Agilent.LabDeviceToolkit.Common;
+using Agilent.LabDeviceToolkit.Xml;
+using Agilent.LabDeviceToolkit.LC.Common;
+using Agilent.LabDeviceToolkit.IO.IxteVex;
+using Agilent.LabDeviceToolkit.Analysis;
+using Agilent.LabDeviceToolkit.Analysis2;
+using Agilent.LabDeviceToolkit.UIControls;
+using Agilent.LabDeviceToolkit.UIControls2;
+using Agilent.LabDeviceToolkit.LC.InstrumentControl;
+
+namespace Agilent.LabDeviceToolkit.LC.Samplers
+{
+    internal class ArmLengthCalibration : LCToolBase
+    {
+        public ArmLengthCalibration()
+        {
+            // Registers ArmLengthCalibrationUI as the user control for each module type name in
+            // the pipe-separated list.
+            base.MapModuleTypeNamesToUserControl("1364|5664", typeof(ArmLengthCalibrationUI));
+        }
+
+    }
+}

@@ -1,0 +1,57 @@
+using System.Collections.Generic;
+
+namespace Agilent.SharedTestAlgorithms.PeakDetection
+{
+    public static class PeakDetection_SavitzkyGolay
+    {
+        /// <summary>
+        /// Returns indices of strict local maxima of the smoothed series that exceed threshold; the
+        /// first and last samples are never reported because each candidate needs a neighbour on
+        /// both sides.
+        /// </summary>
+        public static List<int> FindPeaks(List<double> data, int windowSize, int degree, double threshold)
+        {
+            var peaks = new List<int>();
+
+            // Apply Savitzky-Golay filter here (assuming a simple version)
+            var smoothedData = ApplySavitzkyGolay(data, windowSize, degree);
+
+            // Find peaks based on the smoothed data
+            for (int i = 1; i < smoothedData.Count - 1; i++)
+                if (smoothedData[i] > threshold && smoothedData[i] > smoothedData[i - 1] && smoothedData[i] > smoothedData[i + 1])
+                    peaks.Add(i);
+            return peaks;
+        }
+
+        private static List<double> ApplySavitzkyGolay(List<double> data, int windowSize, int degree)
+        {
+            // Implement Savitzky-Golay filter here (simplified)
+            // This example will not include the full filter implementation
+
+            double[] coefficients = { -3, 12, 17, 12, -3 };
+            var smoothed = new List<double>();
+
+            // Samples near the ends sum only the in-range part of the window, so the edge values
+            // are scaled down by the full windowSize.
+            for (int i = 0; i < data.Count; i++)
+            {
+                // Perform averaging or weighted average based on window
+                double sum = 0;
+                for (int j = 0; j < windowSize; j++)
+                {
+                    // The window is centred on i; with windowSize 5 it covers i-2 to i+2. The
+                    // fixed five-entry coefficient table means a windowSize above 5 indexes past
+                    // it.
+                    int index = i - windowSize / 2 + j;
+                    if (index >= 0 && index < data.Count)
+                        sum += coefficients[j] * data[index];
+                }
+                // Dividing by windowSize instead of the coefficient sum (35) scales the output;
+                // with windowSize 5, a flat input of 1 gives 35/5 = 7.
+                smoothed.Add(sum / windowSize);
+            }
+
+            return smoothed;
+        }
+    }
+}

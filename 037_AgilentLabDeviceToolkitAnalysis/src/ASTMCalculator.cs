@@ -1,0 +1,780 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Text;
+using Agilent.LabDeviceToolkit.Globalization;
+using MathNet.Numerics.Statistics;
+
+namespace Agilent.LabDeviceToolkit.Analysis
+{
+	/// <summary>
+	/// Splits a sample stream into windows of AnalysisDataWindow / TimeInterval samples and, for
+	/// each full window, derives noise, drift and wander and raises the matching events.
+	/// </summary>
+	public class ASTMCalculator
+	{
+		private const int cNoiseExceptionLevel = 4;
+
+		private const int cDefaultDataWindowSize = 20;
+
+		private const int cDefaultAnalysisDataWindowInSeconds = 60;
+
+		private bool mInitialized;
+
+		private double mTimeInterval;
+
+		private List<double> mDriftWindow;
+
+		private List<double> mReducedDriftValues;
+
+		private List<double> mNoiseWindow;
+
+		private List<double> mWanderWindow;
+
+		private long mCountSignals;
+
+		private string mSignalName;
+
+		private long mRuntime;
+
+		private bool mOverrideStartCriteria;
+
+		private bool mEnableSmartNoiseBadValueSearch;
+
+		private bool mEnableSmartDriftBadValueSearch;
+
+		private FileInfo mDriftLogFile;
+
+		private FileInfo mNoiseLogFile;
+
+		public int AnalysisDataWindow
+		{
+			get
+			{
+				return mAnalysisDataWindow;
+			}
+			set
+			{
+				mAnalysisDataWindow = value;
+			}
+		}
+
+		[Obsolete("DO NOT USE! - seems to be NOT functional (as per comment in variable declaration...)")]
+		public bool EnableSmartDriftBadValueSearch
+		{
+			get
+			{
+				return mEnableSmartDriftBadValueSearch;
+			}
+			set
+			{
+				mEnableSmartDriftBadValueSearch = value;
+			}
+		}
+
+		public bool EnableSmartNoiseBadValueSearch
+		{
+			get
+			{
+				return mEnableSmartNoiseBadValueSearch;
+			}
+			set
+			{
+				mEnableSmartNoiseBadValueSearch = value;
+			}
+		}
+
+		[Obsolete("Not used within ASTM Calculator!")]
+		public int DriftCheckDelayTime
+		{
+			get
+			{
+				return mDriftCheckDelayTime;
+			}
+			set
+			{
+				mDriftCheckDelayTime = value;
+			}
+		}
+
+		[Obsolete("Not used within ASTM Calculator!")]
+		public bool StartDataAnalysisImmediatly
+		{
+			get
+			{
+				return mOverrideStartCriteria;
+			}
+			set
+			{
+				mOverrideStartCriteria = value;
+			}
+		}
+
+		[Obsolete("Not used within ASTM Calculator!")]
+		public string SignalName
+		{
+			get
+			{
+				return mSignalName;
+			}
+			set
+			{
+				mSignalName = value;
+			}
+		}
+
+		[Obsolete("DO NOT USE! - depending on the data rate of the device this count is wrong!")]
+		public long SignalCounts
+		{
+			get
+			{
+				if ((double)mTimeInterval != 0.0)
+				{
+					return (long)((double)mCountSignals / ((double)mTimeInterval / 10000.0));
+				}
+				return 0L;
+			}
+		}
+
+		public double CurrentDrift
+		{
+			get
+			{
+				return CalcDriftAverage();
+			}
+		}
+
+		public double CurrentDriftPerHour
+		{
+			get
+			{
+				// With a 60 s window: drift / 60 * (60 / 60 * 60) = drift; with a 30 s window:
+				// drift / 30 * 120 = drift * 4.
+				return CurrentDrift / (double)mAnalysisDataWindow * ((double)60 / (double)mAnalysisDataWindow * (double)60);
+			}
+		}
+
+		public double CurrentNoise
+		{
+			get
+			{
+				return CalcNoiseAverage();
+			}
+		}
+
+		public double CurrentWander
+		{
+			get
+			{
+				if (mWanderWindow.Count <= 0)
+				{
+					return double.NaN;
+				}
+				return mWanderWindow.Last();
+			}
+		}
+
+		public double TimeInterval
+		{
+			get
+			{
+				return mTimeInterval;
+			}
+			set
+			{
+				mTimeInterval = value;
+			}
+		}
+
+		public int DriftDataWindowSize
+		{
+			get
+			{
+				// The window sizes are stored as List capacities, and the trimming below compares
+				// Count with Capacity. Setting Capacity below the current Count throws.
+				return mDriftWindow.Capacity;
+			}
+			set
+			{
+				mDriftWindow.Capacity = value;
+			}
+		}
+
+		public int NoiseDataWindowSize
+		{
+			get
+			{
+				return mNoiseWindow.Capacity;
+			}
+			set
+			{
+				mNoiseWindow.Capacity = value;
+			}
+		}
+
+		public int DriftEvaluationSize
+		{
+			get
+			{
+				return mReducedDriftValues.Capacity;
+			}
+			set
+			{
+				mReducedDriftValues.Capacity = value;
+			}
+		}
+
+		public bool NoiseCalculationBasedOnLinearRegression
+		{
+			get
+			{
+				return mRegressionNoiseCalculation;
+			}
+			set
+			{
+				mRegressionNoiseCalculation = value;
+			}
+		}
+
+		public FileInfo WriteDriftLogFile
+		{
+			set
+			{
+				mDriftLogFile = value;
+			}
+		}
+
+		public FileInfo WriteNoiseLogFile
+		{
+			set
+			{
+				mNoiseLogFile = value;
+			}
+		}
+
+		private bool IsWanderingCalculator { get; set; }
+
+		public event NewNoiseCalculationEventHandler NewNoiseCalculation;
+
+		public event NewDriftCalculationPerHourEventHandler NewDriftCalculationPerHour;
+
+		public event NewDriftCalculationEventHandler NewDriftCalculation;
+
+		public event NoiseValueGoodEventHandler NoiseValueGood;
+
+		public event NoiseValueBadEventHandler NoiseValueBad;
+
+		public event DriftValueGoodEventHandler DriftValueGood;
+
+		private List<double> mMinuteDataWindow = new List<double>();
+
+		private int mDriftCheckDelayTime = 35;
+
+		private int mAnalysisDataWindow = 60;
+
+		private bool mRegressionNoiseCalculation = true;
+
+		public ASTMCalculator()
+		{
+			mInitialized = false;
+			// A negative interval marks the calculator as not configured, so CheckCalcNeeds throws
+			// until TimeInterval is set to a positive value.
+			mTimeInterval = -1.0;
+			mDriftWindow = new List<double>(20);
+			mReducedDriftValues = new List<double>(20);
+			mNoiseWindow = new List<double>(20);
+			mWanderWindow = new List<double>(20);
+		}
+
+		public ASTMCalculator(int dataWindowSize, double timeInterval)
+			: this(dataWindowSize, dataWindowSize, timeInterval)
+		{
+		}
+
+		public ASTMCalculator(int driftWindowSize, int noiseWindowSize, double timeInterval)
+		{
+			if (timeInterval < 0.0)
+			{
+				throw new DriftNoiseException(Strings.TimeIntervalNegative);
+			}
+			mInitialized = true;
+			mTimeInterval = timeInterval;
+			mDriftWindow = new List<double>(driftWindowSize);
+			mReducedDriftValues = new List<double>(driftWindowSize);
+			mNoiseWindow = new List<double>(noiseWindowSize);
+			mWanderWindow = new List<double>(noiseWindowSize);
+		}
+
+		private void CheckCalcNeeds()
+		{
+			// The first successful check sets mInitialized, so after that the calculator never
+			// throws here again, even if TimeInterval later changes.
+			if (mTimeInterval > 0.0 || mInitialized)
+			{
+				mInitialized = true;
+				return;
+			}
+			throw new DriftNoiseException(Strings.ASTMCalculationParametersNotSet);
+		}
+
+		private void CalcDriftNoise()
+		{
+			// The window holds AnalysisDataWindow / TimeInterval samples, truncated. For example,
+			// 60 / 0.5 = 120 samples. The x values are sample times starting at 0.
+			int num = (int)((double)mAnalysisDataWindow / mTimeInterval);
+			double[] array = new double[num];
+			double[] array2 = new double[num];
+			for (int i = 0; i < array.Length; i++)
+			{
+				array[i] = (double)i * mTimeInterval;
+				array2[i] = mMinuteDataWindow[i];
+			}
+			double noise = double.NaN;
+			noise = (mRegressionNoiseCalculation ? CalcNoiseRegressionBased(array, array2) : CalcNoiseEnvelopeBased(array, array2));
+			// Drift is tracked from the mean of each window, not from the raw samples.
+			SmartDriftMonitor(Math.Mean(array2));
+			mRuntime++;
+			// The noise calculation reads mMinuteDataWindow directly, so these samples may only be
+			// removed after that calculation has run.
+			mMinuteDataWindow.RemoveRange(0, (int)((double)mAnalysisDataWindow / mTimeInterval));
+			SmartNoiseMonitor(noise);
+			// The nested calculator is flagged so that it never computes wander of its own.
+			// Without the flag, each calculator would create another one.
+			if (!IsWanderingCalculator)
+			{
+				try
+				{
+					CalculateWander();
+				}
+				catch (Exception ex)
+				{
+					Console.WriteLine($"Exception while calculating wander: {ex}");
+				}
+			}
+		}
+
+		private void CalculateWander()
+		{
+			// Wander is only computed once the noise window is full.
+			if (mNoiseWindow.Count >= NoiseDataWindowSize)
+			{
+				// Each stored noise value becomes one sample, spaced AnalysisDataWindow seconds
+				// apart. The nested window spans DriftDataWindowSize of those intervals, so wander
+				// is the noise of the noise values.
+				ASTMCalculator aSTMCalculator = new ASTMCalculator(1, 1, AnalysisDataWindow);
+				aSTMCalculator.IsWanderingCalculator = true;
+				aSTMCalculator.AnalysisDataWindow = DriftDataWindowSize * AnalysisDataWindow;
+				aSTMCalculator.InitRun();
+				aSTMCalculator.AddAllData(mNoiseWindow.ToArray());
+				mWanderWindow.Add(aSTMCalculator.CurrentNoise);
+				// A List grows its Capacity once Count goes past it, so this check does not trim
+				// the window the way the other windows are trimmed.
+				if (mWanderWindow.Count > mWanderWindow.Capacity)
+				{
+					mWanderWindow.RemoveAt(0);
+				}
+			}
+		}
+
+		/// <summary>
+		/// Noise is the vertical distance between two lines with the regression slope: one through
+		/// the point furthest above the fit and one through the point furthest below it.
+		/// </summary>
+		private double CalcNoiseRegressionBased(double[] xVals, double[] yVals)
+		{
+			double slope = 0.0;
+			double intercept = 0.0;
+			double mse = 0.0;
+			double[] yHat = Math.LinFit(xVals, yVals, out slope, out intercept, out mse);
+			double[] array = new double[xVals.Length];
+			for (int i = 0; i < array.Length; i++)
+			{
+				array[i] = mMinuteDataWindow[i] - yHat[i];
+			}
+			double num = Math.MaxArray(array);
+			double num2 = Math.MinArray(array);
+			int num3 = Array.IndexOf(array, num);
+			int num4 = Array.IndexOf(array, num2);
+			// Removing the slope term gives the y-intercept of the line through that point. For
+			// example, with y = 5, index 4, slope 0.5 and interval 1, the intercept is 5 − 2 = 3.
+			double num5 = mMinuteDataWindow[num3] - slope * (double)num3 * mTimeInterval;
+			double num6 = mMinuteDataWindow[num4] - slope * (double)num4 * mTimeInterval;
+			double result = System.Math.Abs(num5 - num6);
+			int num7 = 0;
+			if (mNoiseLogFile != null)
+			{
+				FileStream fileStream = null;
+				StreamWriter streamWriter = null;
+				try
+				{
+					// A log is only written when the signal name is "254nm".
+					if (mSignalName == "254nm")
+					{
+						// OpenWrite does not truncate the file, so a shorter log leaves the tail
+						// of the earlier content behind.
+						fileStream = mNoiseLogFile.OpenWrite();
+						streamWriter = new StreamWriter(fileStream, Encoding.ASCII);
+						streamWriter.WriteLine(string.Format(CultureInfo.CurrentUICulture, TestSetGlobalization.ConvertLiteralEscapeCharacters(Strings.CalculatedNoise), result));
+						streamWriter.WriteLine("");
+						streamWriter.WriteLine(string.Format(CultureInfo.CurrentUICulture, TestSetGlobalization.ConvertLiteralEscapeCharacters(Strings.LinFitValues), slope, intercept, mse));
+						streamWriter.WriteLine(string.Format(CultureInfo.CurrentUICulture, TestSetGlobalization.ConvertLiteralEscapeCharacters(Strings.yInterceptMax), num5));
+						streamWriter.WriteLine(string.Format(CultureInfo.CurrentUICulture, TestSetGlobalization.ConvertLiteralEscapeCharacters(Strings.yInterceptMin), num6));
+						streamWriter.WriteLine(string.Format(CultureInfo.CurrentUICulture, TestSetGlobalization.ConvertLiteralEscapeCharacters(Strings.maxDeviation), num));
+						streamWriter.WriteLine(string.Format(CultureInfo.CurrentUICulture, TestSetGlobalization.ConvertLiteralEscapeCharacters(Strings.minDeviation), num2));
+						streamWriter.WriteLine(Strings.DatapointsRegressionlineDeviationToRegression);
+						for (int j = 0; j < xVals.Length; j++)
+						{
+							streamWriter.WriteLine(Convert.ToString(mMinuteDataWindow[j], CultureInfo.CurrentUICulture) + "," + yHat[j].ToString(CultureInfo.CurrentUICulture) + "," + array[j].ToString(CultureInfo.CurrentUICulture));
+						}
+					}
+				}
+				catch
+				{
+				}
+				finally
+				{
+					if (streamWriter != null)
+					{
+						streamWriter.Close();
+					}
+					if (fileStream != null)
+					{
+						fileStream.Close();
+					}
+					num7++;
+				}
+			}
+			return result;
+		}
+
+		/// <summary>
+		/// For the lower envelope and then the upper envelope, this walks from point to point along
+		/// the hull and keeps the smallest peak-to-peak spread measured with each hull segment's
+		/// slope.
+		/// </summary>
+		private static double CalcNoiseEnvelopeBased(double[] xVals, double[] yVals)
+		{
+			double num = double.MaxValue;
+			int i = 0;
+			while (i < yVals.Length - 1)
+			{
+				double num2 = double.MaxValue;
+				int num3 = yVals.Length - 1;
+				for (int num4 = yVals.Length - 1; num4 > i; num4--)
+				{
+					// num2 starts at MaxValue, so the first candidate always falls below the line.
+					// After that, the lowest slope reached so far wins.
+					double num5 = yVals[i] + (xVals[num4] - xVals[i]) * num2;
+					if (yVals[num4] < num5)
+					{
+						num2 = (yVals[num4] - yVals[i]) / (xVals[num4] - xVals[i]);
+						num3 = num4;
+					}
+				}
+				// This jumps to the chosen hull point. The inner loop runs only for indices above
+				// i, so every jump moves forward and the loop ends.
+				i = num3;
+				double distance = GetDistance(xVals, yVals, num2);
+				if (distance < num)
+				{
+					num = distance;
+				}
+			}
+			i = 0;
+			while (i < yVals.Length - 1)
+			{
+				double num6 = double.MinValue;
+				int num3 = yVals.Length - 1;
+				for (int num4 = yVals.Length - 1; num4 > i; num4--)
+				{
+					if (yVals[num4] > yVals[i] + (xVals[num4] - xVals[i]) * num6)
+					{
+						num6 = (yVals[num4] - yVals[i]) / (xVals[num4] - xVals[i]);
+						num3 = num4;
+					}
+				}
+				i = num3;
+				double distance = GetDistance(xVals, yVals, num6);
+				if (distance < num)
+				{
+					num = distance;
+				}
+			}
+			return num;
+		}
+
+		/// <summary>
+		/// Returns the max − min of the samples after a line with the given slope is removed.
+		/// </summary>
+		private static double GetDistance(double[] xVals, double[] yVals, double slope)
+		{
+			double num = double.MinValue;
+			double num2 = double.MaxValue;
+			for (int i = 0; i < xVals.Length; i++)
+			{
+				double num3 = yVals[i] - (xVals[i] - xVals[0]) * slope;
+				num = System.Math.Max(num, num3);
+				num2 = System.Math.Min(num2, num3);
+			}
+			return num - num2;
+		}
+
+		private void CalcDriftValue()
+		{
+			// A slope needs at least two window means. Until then, the drift window stays
+			// unchanged.
+			if (mReducedDriftValues.Count < 2)
+			{
+				return;
+			}
+			double[] array = new double[mReducedDriftValues.Count];
+			double[] array2 = new double[mReducedDriftValues.Count];
+			for (int i = 0; i < array.Length; i++)
+			{
+				// x is the window index, so the slope is per window. Multiplying by
+				// AnalysisDataWindow scales it by the window length in seconds.
+				array[i] = i;
+				array2[i] = mReducedDriftValues[i];
+			}
+			Math.LinFit(array, array2, out var slope, out var _, out var mse);
+			slope *= (double)mAnalysisDataWindow;
+			int num = 0;
+			// num is always 0 at this point, so the drift log is written only when mRuntime equals
+			// 2.
+			if (mDriftLogFile != null && mRuntime == num + 2 && mSignalName == "254nm")
+			{
+				StreamWriter streamWriter = null;
+				FileStream fileStream = null;
+				fileStream = mDriftLogFile.OpenWrite();
+				streamWriter = new StreamWriter(fileStream);
+				streamWriter.WriteLine(string.Format(CultureInfo.CurrentUICulture, TestSetGlobalization.ConvertLiteralEscapeCharacters(Strings.SlopeMSE), slope, mse));
+				streamWriter.WriteLine(Strings.Values);
+				for (int j = 0; j < mReducedDriftValues.Count; j++)
+				{
+					streamWriter.Write(mReducedDriftValues[j].ToString() + ",");
+				}
+				streamWriter.WriteLine("");
+				num++;
+				streamWriter.Close();
+				fileStream.Close();
+			}
+			if (mDriftWindow.Count == mDriftWindow.Capacity)
+			{
+				mDriftWindow.RemoveAt(0);
+			}
+			mDriftWindow.Add(slope);
+		}
+
+		private double CalcNoiseAverage()
+		{
+			double num = 0.0;
+			for (int i = 0; i < mNoiseWindow.Count; i++)
+			{
+				// Each value is narrowed to float before it is added, so the average carries only
+				// float precision.
+				num += System.Math.Abs(Convert.ToSingle(mNoiseWindow[i], CultureInfo.InvariantCulture));
+			}
+			if (mNoiseWindow.Count != 0)
+			{
+				return num / (double)mNoiseWindow.Count;
+			}
+			return 0.0;
+		}
+
+		private double CalcDriftAverage()
+		{
+			// Despite the name, this returns the most recent slope, not an average. It returns 0
+			// when there is none.
+			if (mDriftWindow.Count >= 1)
+			{
+				return mDriftWindow[mDriftWindow.Count - 1];
+			}
+			return 0.0;
+		}
+
+		private void SmartDriftMonitor(double DriftValue)
+		{
+			if (mEnableSmartDriftBadValueSearch)
+			{
+				if (mReducedDriftValues.Count == mReducedDriftValues.Capacity)
+				{
+					mReducedDriftValues.RemoveAt(0);
+					mReducedDriftValues.Add(DriftValue);
+				}
+				else
+				{
+					mReducedDriftValues.Add(DriftValue);
+				}
+				CalcDriftValue();
+				OnDriftValueGood();
+				OnNewDriftCalculation(CalcDriftAverage());
+			}
+			else
+			{
+				if (mReducedDriftValues.Count == mReducedDriftValues.Capacity)
+				{
+					mReducedDriftValues.RemoveAt(0);
+					mReducedDriftValues.Add(DriftValue);
+				}
+				else
+				{
+					mReducedDriftValues.Add(DriftValue);
+				}
+				CalcDriftValue();
+				OnDriftValueGood();
+				OnNewDriftCalculation(CalcDriftAverage());
+			}
+		}
+
+		private void SmartNoiseMonitor(double NoiseValue)
+		{
+			if (mEnableSmartNoiseBadValueSearch)
+			{
+				bool flag = false;
+				if (mNoiseWindow.Count >= 2)
+				{
+					double[] array = new double[mNoiseWindow.Count];
+					for (int i = 0; i < mNoiseWindow.Count; i++)
+					{
+						array[i] = mNoiseWindow[i];
+					}
+					double num = Math.Mean(array);
+					// A new noise value above 4× the mean of the stored values is rejected. It is
+					// not stored, and only NoiseValueBad is raised.
+					if (NoiseValue > num * 4.0)
+					{
+						flag = true;
+					}
+				}
+				if (flag)
+				{
+					OnNoiseValueBad();
+					return;
+				}
+				if (mNoiseWindow.Count == mNoiseWindow.Capacity)
+				{
+					mNoiseWindow.RemoveAt(0);
+					mNoiseWindow.Add(NoiseValue);
+				}
+				else
+				{
+					mNoiseWindow.Add(NoiseValue);
+				}
+				OnNoiseValueGood();
+				OnNewNoiseCalculation(CalcNoiseAverage());
+			}
+			else
+			{
+				if (mNoiseWindow.Count == mNoiseWindow.Capacity)
+				{
+					mNoiseWindow.RemoveAt(0);
+					mNoiseWindow.Add(NoiseValue);
+				}
+				else
+				{
+					mNoiseWindow.Add(NoiseValue);
+				}
+				OnNoiseValueGood();
+				OnNewNoiseCalculation(CalcNoiseAverage());
+			}
+		}
+
+		private void OnNewNoiseCalculation(double noiseValue)
+		{
+			if (this.NewNoiseCalculation != null)
+			{
+				this.NewNoiseCalculation(noiseValue);
+			}
+		}
+
+		private void OnNewDriftCalculation(double driftValue)
+		{
+			if (this.NewDriftCalculation != null)
+			{
+				this.NewDriftCalculation(driftValue);
+			}
+			if (this.NewDriftCalculationPerHour != null)
+			{
+				this.NewDriftCalculationPerHour(driftValue / (double)mAnalysisDataWindow * ((double)60 / (double)mAnalysisDataWindow * (double)60));
+			}
+		}
+
+		private void OnNoiseValueGood()
+		{
+			if (this.NoiseValueGood != null)
+			{
+				this.NoiseValueGood();
+			}
+		}
+
+		private void OnNoiseValueBad()
+		{
+			if (this.NoiseValueBad != null)
+			{
+				this.NoiseValueBad();
+			}
+		}
+
+		private void OnDriftValueGood()
+		{
+			if (this.DriftValueGood != null)
+			{
+				this.DriftValueGood();
+			}
+		}
+
+		/// <summary>
+		/// Clears every window and the run counter. mCountSignals is not reset.
+		/// </summary>
+		public void InitRun()
+		{
+			mDriftWindow.Clear();
+			mReducedDriftValues.Clear();
+			mNoiseWindow.Clear();
+			mMinuteDataWindow.Clear();
+			mWanderWindow.Clear();
+			mRuntime = 0L;
+		}
+
+		public void AddData(double[] data)
+		{
+			CheckCalcNeeds();
+			mCountSignals++;
+			mMinuteDataWindow.AddRange(data);
+			// At most one window is processed per call, so leftover samples wait for the next
+			// call.
+			if (mMinuteDataWindow.Count >= (int)((double)mAnalysisDataWindow / mTimeInterval))
+			{
+				CalcDriftNoise();
+			}
+		}
+
+		public void AddAllData(double[] data)
+		{
+			CheckCalcNeeds();
+			mMinuteDataWindow.AddRange(data);
+			// Processes every complete window. Samples left over after the last full window stay
+			// buffered.
+			while (mMinuteDataWindow.Count >= (int)((double)mAnalysisDataWindow / mTimeInterval))
+			{
+				CalcDriftNoise();
+			}
+		}
+
+		public delegate void DriftValueBadEventHandler();
+
+		public delegate void DriftValueGoodEventHandler();
+
+		public delegate void NewDriftCalculationEventHandler(double DriftValue);
+
+		public delegate void NewDriftCalculationPerHourEventHandler(double DriftValue);
+
+		public delegate void NewNoiseCalculationEventHandler(double NoiseValue);
+
+		public delegate void NoiseValueBadEventHandler();
+
+		public delegate void NoiseValueGoodEventHandler();
+	}
+}
