@@ -1,0 +1,30 @@
+using System;
+using System.Linq;
+using Agilent.LabDeviceToolkit.Analysis;
+using Xunit;
+
+namespace InstrDiag.Tests.Analysis
+{
+    public class PeakDetectorTests
+    {
+        private static double[] TwoPeaks()
+        {
+            var signal = new double[200];
+            for (int i = 0; i < signal.Length; i++)
+            {
+                signal[i] = 10.0 * System.Math.Exp(-System.Math.Pow(i - 50, 2) / 18.0) + 6.0 * System.Math.Exp(-System.Math.Pow(i - 140, 2) / 18.0);
+            }
+            return signal;
+        }
+
+        [Fact]
+        public void Detect_FindsEachPeakAtItsApex()
+        {
+            var detector = new PeakDetector(TwoPeaks(), 1, Agilent.LabDeviceToolkit.Analysis.Math.PeakPolarity.Peaks);
+
+            detector.Detect(0.2, false);
+
+            Assert.Equal(new[] { 50.0, 140.0 }, detector.Peaks.Select(p => System.Math.Round(p.X)).OrderBy(x => x).ToArray());
+        }
+    }
+}
