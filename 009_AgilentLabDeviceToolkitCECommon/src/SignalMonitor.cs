@@ -497,7 +497,7 @@ public class SignalMonitor : UserControl
         myGraph.XAxis.Scale.Max = 0;
 
         myGraph.Legend.IsVisible = true;
-        agilentGraphControl1.SetYAutoScaleMode(AgilentGraphControl.YAxisScaleMode.Common);
+        agilentGraphControl1.SetYAutoScaleMode(AgilentGraphControl.YAxisScaleMode.AutoScaleUnified);
 
         m_GraphUpdatePending = true;
     }

@@ -342,7 +342,7 @@ namespace Agilent.LabDeviceToolkit.Tests.LC.Detector
 
             string strXAxesLabel = Strings.SCDescriptionAbsorbance;
 
-            simpleGraph1.YAutoScaleMode = AgilentGraphControl.YAxisScaleMode.AS_EACH_BOUNDARY_DATA;
+            simpleGraph1.YAutoScaleMode = AgilentGraphControl.YAxisScaleMode.AutoScaleFull;
             simpleGraph1.SetGracePercentage(5);
 
             GraphPane gp = simpleGraph1.GraphPane;

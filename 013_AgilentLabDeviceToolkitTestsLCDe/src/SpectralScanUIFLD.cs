@@ -177,7 +177,7 @@ namespace Agilent.LabDeviceToolkit.Tests.LC.Detector
 			iclDetector.ScanComplete += iclDetector_ScanComplete;
 			iclDetector.ScanFailed += IclDetectorOnScanFailed;
 
-			scanGraph.YAutoScaleMode = AgilentGraphControl.YAxisScaleMode.OneAxis;
+			scanGraph.YAutoScaleMode = AgilentGraphControl.YAxisScaleMode.AutoScaleUnified;
 			scanGraph.SetGracePercentage(5.0);
 
 			List<ScanMode> scans = new List<ScanMode>();

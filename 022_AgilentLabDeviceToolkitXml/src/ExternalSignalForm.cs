@@ -36,7 +36,7 @@ namespace Agilent.LabDeviceToolkit.Xml {
             ReviewGraph.SingleYAxisMode = singleYAxisModePreselected;
             ReviewGraph.MouseClickSelectsActiveCurve = singleYAxisModePreselected;
             if (singleYAxisModePreselected) {
-                ReviewGraph.YAutoScaleMode = AgilentGraphControl.YAxisScaleMode.AutoscaleAllYAxis;
+                ReviewGraph.YAutoScaleMode = AgilentGraphControl.YAxisScaleMode.AutoScaleFull;
             }
             List<SignalDataClass> dataList = new List<SignalDataClass>();
             // signalsToShow must be a SIGNAL or a SIGNALCOLLECTION. Any other type, including
@@ -82,7 +82,7 @@ namespace Agilent.LabDeviceToolkit.Xml {
             graph.LineWidth = 1;
             graph.LineWidthActiveCurve = 2;
             YAxis.Default.IsZeroLine = false;
-            graph.YAutoScaleMode = AgilentGraphControl.YAxisScaleMode.SingleYAxisMode;
+            graph.YAutoScaleMode = AgilentGraphControl.YAxisScaleMode.AutoScaleFull;
             graph.SetGracePercentage(5.0);
             graph.ContextMenuBuilder += new ZedGraphControl.ContextMenuBuilderEventHandler(graph_ContextMenuBuilder);
             GraphPane pane = graph.GraphPane;
@@ -258,7 +258,7 @@ namespace Agilent.LabDeviceToolkit.Xml {
             if (markerExist) {
                 // When Y markers are present, all Y axes are autoscaled so the marker levels stay
                 // in view together with the data.
-                graph.YAutoScaleMode = AgilentGraphControl.YAxisScaleMode.AutoscaleAllYAxis;
+                graph.YAutoScaleMode = AgilentGraphControl.YAxisScaleMode.AutoScaleFull;
             }
         }
 

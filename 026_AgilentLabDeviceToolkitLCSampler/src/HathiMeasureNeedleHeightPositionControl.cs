@@ -624,7 +624,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                 // range are updated on the calling thread.
                 Invoke(new MethodInvoker(() =>
                 {
-                    signalView.SetYAutoScaleMode(AgilentGraphControl.YAxisScaleMode.MinimalPossibleRange);
+                    signalView.SetYAutoScaleMode(AgilentGraphControl.YAxisScaleMode.AutoScaleFull);
 
                 }));
 
@@ -828,7 +828,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             this.signalView.ShowAutoScaleMenuItem = true;
             this.signalView.ShowAutoScrollMenuItem = true;
             this.signalView.ShowZoomFullMenuItem = true;
-            this.signalView.YAutoScaleMode = AgilentGraphControl.YAxisScaleMode.MinimalPossibleRange;
+            this.signalView.YAutoScaleMode = AgilentGraphControl.YAxisScaleMode.AutoScaleFull;
             // 
             // groupBox7
             // 

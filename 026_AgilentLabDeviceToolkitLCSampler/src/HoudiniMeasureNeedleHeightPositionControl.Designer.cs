@@ -236,7 +236,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             this.signalView.ShowAutoScaleMenuItem = true;
             this.signalView.ShowAutoScrollMenuItem = true;
             this.signalView.ShowZoomFullMenuItem = true;
-            this.signalView.YAutoScaleMode = Agilent.JALTERIX.GUI.ZedGraphWrapper.AgilentGraphControl.YAxisScaleMode.AutoScale;
+            this.signalView.YAutoScaleMode = Agilent.JALTERIX.GUI.ZedGraphWrapper.AgilentGraphControl.YAxisScaleMode.AutoScaleFull;
             // 
             // groupBox7
             // 

@@ -521,7 +521,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                 // run the delegate.
                 this.Invoke(new MethodInvoker(() =>
                 {
-                    signalView.SetYAutoScaleMode(AgilentGraphControl.YAxisScaleMode.AutoScale);
+                    signalView.SetYAutoScaleMode(AgilentGraphControl.YAxisScaleMode.AutoScaleFull);
                 }));
             }
         }

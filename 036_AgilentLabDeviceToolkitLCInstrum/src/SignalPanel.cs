@@ -1549,7 +1549,7 @@ namespace Agilent.LabDeviceToolkit.LC.InstrumentControlScreen
             this.agiGraph.ShowZoomFullMenuItem = true;
             this.agiGraph.Size = new System.Drawing.Size(734, 398);
             this.agiGraph.TabIndex = 4;
-            this.agiGraph.YAutoScaleMode = Agilent.JALTERIX.GUI.ZedGraphWrapper.AgilentGraphControl.YAxisScaleMode.Individual;
+            this.agiGraph.YAutoScaleMode = Agilent.JALTERIX.GUI.ZedGraphWrapper.AgilentGraphControl.YAxisScaleMode.AutoScaleFull;
             // 
             // SignalPanel
             // 

@@ -210,13 +210,13 @@ namespace Agilent.LabDeviceToolkit.Analysis
                   scalefact_Bwd = 1 / (double)this.FFTLength;
                   break;
                case ScaleModes.Symmetric:
-                  scaleFact_Fwd = 1 / Math.Sqrt((double)this.FFTLength);
+                  scaleFact_Fwd = 1 / System.Math.Sqrt((double)this.FFTLength);
                   scalefact_Bwd = scaleFact_Fwd;
                   break;
             }
             // Twiddle step angle 2*pi/N. It is negated for the Engineering mode and for any mode
             // not named.
-            phivN = 2 * Math.PI / FFTLength;
+            phivN = 2 * System.Math.PI / FFTLength;
             switch (this.SignMode)
             {
                case SignModes.Engineering:

@@ -289,7 +289,7 @@ namespace Agilent.LabDeviceToolkit.Analysis
                         sFactor = 2.0;
                         break;
                     case ScaleModes.Symmetric:
-                        sFactor = Math.Sqrt(2.0);
+                        sFactor = System.Math.Sqrt(2.0);
                         break;
                     default:
                         break;

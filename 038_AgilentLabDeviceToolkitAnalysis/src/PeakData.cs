@@ -333,7 +333,7 @@ namespace Agilent.LabDeviceToolkit.Analysis
          double cArea = s4 * (time4 + s4 / (1.5 * I2V));
 
       // Ratio of the leading area to the trailing area; NaN if the ratio is negative.
-      return (Math.Sqrt((tArea + mArea) / (nArea + cArea)));
+      return (System.Math.Sqrt((tArea + mArea) / (nArea + cArea)));
       }
 
       /// <summary>

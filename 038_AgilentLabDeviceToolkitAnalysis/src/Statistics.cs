@@ -125,7 +125,7 @@ namespace Agilent.LabDeviceToolkit.Analysis
         /// <returns></returns>
         public static double STDV(double[] Values)
         {
-            return Math.Sqrt(Variance(Values));
+            return System.Math.Sqrt(Variance(Values));
         }
 
         /// <summary>
@@ -434,7 +434,7 @@ namespace Agilent.LabDeviceToolkit.Analysis
                 integral = integral - (Data[StartIndex] - Data[StopIndex]) * duration / 2.0;
                 // Multiplies by Interval a second time, so this term scales with the interval
                 // squared, while the previous line scales linearly.
-                integral = integral - Math.Min(Data[StartIndex], Data[StopIndex]) * Interval * duration;
+                integral = integral - System.Math.Min(Data[StartIndex], Data[StopIndex]) * Interval * duration;
             }
 
             return integral;

@@ -1169,7 +1169,7 @@ namespace Agilent.JALTERIX.GUI.ZedGraphWrapper
             else if (nearestObject is GraphPane)
             {
                 var point = new PointF(e.X, e.Y);
-                primaryPane.ReverseTransform(point, out var xVal, out var x2Val, out var yVals, out var y2Vals);
+                primaryPane.ReverseTransform(point, out var xVal, out var x2Val, out double[] yVals, out double[] y2Vals);
 
                 if (IsEnableHZoom)
                 {
@@ -1591,8 +1591,8 @@ namespace Agilent.JALTERIX.GUI.ZedGraphWrapper
         {
             // Panning is incremental. Each move shifts the scales by the distance since the last
             // move, and the start point is then moved to the current point.
-            _dragPane.ReverseTransform(_dragStartPt, out var x1, out var x21, out var y1, out var y21);
-            _dragPane.ReverseTransform(mousePt, out var x2, out var x22, out var y2, out var y22);
+            _dragPane.ReverseTransform(_dragStartPt, out var x1, out var x21, out double[] y1, out double[] y21);
+            _dragPane.ReverseTransform(mousePt, out var x2, out var x22, out double[] y2, out double[] y22);
 
             // Dragging on an axis pans only that axis. Dragging elsewhere pans all x and y axes of
             // the pane together.
@@ -1692,8 +1692,8 @@ namespace Agilent.JALTERIX.GUI.ZedGraphWrapper
             if (((Math.Abs(boundedPt.X - _dragStartPt.X) <= 4) && IsEnableHZoom) || ((Math.Abs(boundedPt.Y - _dragStartPt.Y) <= 4) && IsEnableVZoom))
                 return;
 
-            _dragPane.ReverseTransform(_dragStartPt, out var x1, out var x21, out var y1, out var y21);
-            _dragPane.ReverseTransform(boundedPt, out var x2, out var x22, out var y2, out var y22);
+            _dragPane.ReverseTransform(_dragStartPt, out var x1, out var x21, out double[] y1, out double[] y21);
+            _dragPane.ReverseTransform(boundedPt, out var x2, out var x22, out double[] y2, out double[] y22);
 
             if (IsEnableHZoom)
             {

@@ -94,7 +94,7 @@ namespace Agilent.LabDeviceToolkit.Xml.Reporting
         {
             AgilentGraphControl newGraph = new AgilentGraphControl();
             newGraph.IsShowCopyMessage = false;
-            newGraph.YAutoScaleMode = AgilentGraphControl.YAxisScaleMode.Multiple;
+            newGraph.YAutoScaleMode = AgilentGraphControl.YAxisScaleMode.AutoScaleFull;
             newGraph.SetGracePercentage(5);
 
             ZedGraph.GraphPane pane = newGraph.GraphPane;

@@ -1285,7 +1285,7 @@ namespace Agilent.LabDeviceToolkit.UI.LC
             this.agiGraph.ShowZoomFullMenuItem = true;
             this.agiGraph.Size = new System.Drawing.Size(734, 398);
             this.agiGraph.TabIndex = 4;            
-            this.agiGraph.YAutoScaleMode = Agilent.JALTERIX.GUI.ZedGraphWrapper.AgilentGraphControl.YAxisScaleMode.AUTO_TOP;
+            this.agiGraph.YAutoScaleMode = Agilent.JALTERIX.GUI.ZedGraphWrapper.AgilentGraphControl.YAxisScaleMode.AutoScaleFull;
             // 
             // SignalPanel
             // 

@@ -100,7 +100,7 @@ namespace Agilent.InstrDiag.View.Reporting.ResultPrinting
             JALTERIX.GUI.ZedGraphWrapper.AgilentGraphControl newGraph = null;
             newGraph = new JALTERIX.GUI.ZedGraphWrapper.AgilentGraphControl();
             newGraph.IsShowCopyMessage = false;
-            newGraph.YAutoScaleMode = JALTERIX.GUI.ZedGraphWrapper.AgilentGraphControl.YAxisScaleMode.ON_AXES_CHANGE;
+            newGraph.YAutoScaleMode = JALTERIX.GUI.ZedGraphWrapper.AgilentGraphControl.YAxisScaleMode.AutoScaleFull;
             newGraph.SetGracePercentage(5);
             GraphPane pane = newGraph.GraphPane;
             pane.Border.IsVisible = false;
