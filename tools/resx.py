@@ -30,6 +30,32 @@ def ico(size=16):
     return struct.pack('<HHH', 0, 1, 1) + struct.pack('<BBBBHHII', size, size, 0, 0, 1, 32, len(body), 22) + body
 
 
+def imagelist(count, size=16):
+    """BinaryFormatter payload of an ImageListStreamer holding `count` blank size x size images."""
+    def lps(text):
+        b, n, out = text.encode(), len(text.encode()), bytearray()
+        while True:
+            out.append((n & 0x7f) | (0x80 if n >> 7 else 0))
+            n >>= 7
+            if not n:
+                return bytes(out) + b
+    w = max(count, 1) * size
+    bmp = b'BM' + struct.pack('<IHHI', 54 + w * size * 4, 0, 0, 54) + struct.pack('<IiiHHIIiiII', 40, w, size, 1, 32, 0, 0, 0, 0, 0, 0) + bytes(w * size * 4)
+    raw = struct.pack('<HHHHHHHIH4h', 0x4c49, 0x101, count, count, 4, size, size, 0xFFFFFFFF, 0x21, -1, -1, -1, -1) + bmp
+    data, i = bytearray(b'MSFt'), 0
+    while i < len(raw):  # run-length pairs (count, byte)
+        j = i
+        while j < len(raw) and j - i < 255 and raw[j] == raw[i]:
+            j += 1
+        data += bytes((j - i, raw[i]))
+        i = j
+    asm = 'System.Windows.Forms, Version=4.0.0.0, Culture=neutral, PublicKeyToken=b77a5c561934e089'
+    return base64.b64encode(b'\x00' + struct.pack('<iiii', 1, -1, 1, 0) + b'\x0c' + struct.pack('<i', 2) + lps(asm)
+                            + b'\x05' + struct.pack('<i', 1) + lps('System.Windows.Forms.ImageListStreamer') + struct.pack('<i', 1)
+                            + lps('Data') + b'\x07\x02' + struct.pack('<i', 2) + b'\x09' + struct.pack('<i', 3)
+                            + b'\x0f' + struct.pack('<ii', 3, len(data)) + b'\x02' + bytes(data) + b'\x0b').decode()
+
+
 BLANK = {'bitmap': base64.b64encode(png()).decode(), 'icon': base64.b64encode(ico()).decode()}
 HEAD = '''<?xml version="1.0" encoding="utf-8"?>
 <root>
@@ -48,6 +74,9 @@ def entry(name, kind, value=''):
     n = html.escape(name, quote=True)
     if kind == 'string':
         return f'  <data name="{n}" xml:space="preserve"><value>{html.escape(value, quote=False)}</value></data>\n'
+    if kind == 'imagelist':
+        return (f'  <data name="{n}" mimetype="application/x-microsoft.net.object.binary.base64">'
+                f'<value>{imagelist(value)}</value></data>\n')
     if kind == 'bool':
         return f'  <data name="{n}" type="System.Boolean, mscorlib, Version=4.0.0.0, Culture=neutral, PublicKeyToken=b77a5c561934e089"><value>False</value></data>\n'
     return (f'  <data name="{n}" type="{TYPES[kind]}" mimetype="application/x-microsoft.net.object.bytearray.base64">'
@@ -55,7 +84,7 @@ def entry(name, kind, value=''):
 
 
 PROP = re.compile(r'((?:[ \t]*///.*\n)+)[ \t]*(?:public|internal)\s+static\s+([\w\.\[\]]+)\s+(\w+)\s*\{\s*get\s*\{\s*'
-                  r'(?:object\s+obj\s*=\s*)?ResourceManager\.(GetString|GetObject)\("([^"]+)"')
+                  r'(?://[^\n]*\n\s*)*(?:return\s+)?(?:object\s+obj\s*=\s*)?ResourceManager\.(GetString|GetObject)\("([^"]+)"')
 
 
 def designer_entries(text):
@@ -82,6 +111,12 @@ def form_entries(text):
     out = []
     for cast, key in re.findall(r'\(\(?\s*([\w\.]+)\s*\)\s*\(?\s*resources\.GetObject\("([^"]+)"\)', text):
         kind = {'bool': 'bool', 'Boolean': 'bool'}.get(cast.split('.')[-1])
+        if cast.split('.')[-1] == 'ImageListStreamer':
+            # one blank image a key that the form names, so Images.SetKeyName(i, ...) finds it
+            owner = re.escape(key.rsplit('.', 1)[0])
+            kind, count = 'imagelist', max([int(i) + 1 for i in re.findall(owner + r'\.Images\.SetKeyName\((\d+)', text)] or [0])
+            out.append((key, kind, count))
+            continue
         if cast.split('.')[-1] in ('Image', 'Bitmap'):
             kind = 'bitmap'
         elif cast.split('.')[-1] == 'Icon':

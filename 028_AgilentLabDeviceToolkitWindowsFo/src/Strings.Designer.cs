@@ -447,5 +447,99 @@ namespace Agilent.LabDeviceToolkit.Windows.Forms {
                 return ResourceManager.GetString("ValidNumbers", resourceCulture);
             }
         }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Abort.
+        /// </summary>
+        internal static string btnText_Abort {
+            get {
+                // GetString returns null when the key is absent from the resources.
+                return ResourceManager.GetString("btnText_Abort", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Cancel.
+        /// </summary>
+        internal static string btnText_Cancel {
+            get {
+                // This key and the others below must exist in the resource file with exactly this
+                // spelling.
+                return ResourceManager.GetString("btnText_Cancel", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Less Details....
+        /// </summary>
+        internal static string btnText_LessDetails {
+            get {
+                return ResourceManager.GetString("btnText_LessDetails", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to More Details....
+        /// </summary>
+        internal static string btnText_MoreDetails {
+            get {
+                return ResourceManager.GetString("btnText_MoreDetails", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to No.
+        /// </summary>
+        internal static string btnText_No {
+            get {
+                return ResourceManager.GetString("btnText_No", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Ok.
+        /// </summary>
+        internal static string btnText_OK {
+            get {
+                return ResourceManager.GetString("btnText_OK", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Retry.
+        /// </summary>
+        internal static string btnText_Retry {
+            get {
+                return ResourceManager.GetString("btnText_Retry", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Skip.
+        /// </summary>
+        internal static string btnText_Skip {
+            get {
+                return ResourceManager.GetString("btnText_Skip", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Yes.
+        /// </summary>
+        internal static string btnText_Yes {
+            get {
+                return ResourceManager.GetString("btnText_Yes", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to .
+        /// </summary>
+        internal static string EmptyString {
+            get {
+                // The value is whatever the resource holds for this key.
+                return ResourceManager.GetString("EmptyString", resourceCulture);
+            }
+        }
     }
 }

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Drawing;
-using System.Windows;
 using System.Windows.Forms;
 
 namespace Agilent.LabDeviceToolkit.Windows.Forms

@@ -37,7 +37,7 @@ namespace Agilent.LabDeviceToolkit.Windows.Forms.VisualStyles
                                                    Color.FromArgb(240, 240, 240),
                                                    Color.FromArgb(235, 235, 235), 90);
             ldtStyle.Menu.ForeColor = cMenuText;
-            ldtStyle.Menu.LogoColor = Windows.Forms.AgilentLogoColor.White;
+            ldtStyle.Menu.LogoColor = AgilentLogoColor.White;
             // Hidden, with a height of 1, but the menu is still fully configured so it looks
             // consistent if another caller makes it visible.
             ldtStyle.Menu.Height = 1;
@@ -209,7 +209,7 @@ namespace Agilent.LabDeviceToolkit.Windows.Forms.VisualStyles
                                                        Color.FromArgb(240, 240, 240),
                                                        Color.FromArgb(235, 235, 235), 90),
                 ForeColor = Color.DarkSlateGray,
-                LogoColor = Windows.Forms.AgilentLogoColor.White,
+                LogoColor = AgilentLogoColor.White,
                 Height = 1,
                 Visible = false
                 },

@@ -4,7 +4,6 @@ using System.Drawing;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using System.Windows.Forms.VisualStyles;
-using AgilentInternal;
 
 
 namespace Agilent.LabDeviceToolkit.Windows.Forms.VisualStyles
