@@ -20,9 +20,8 @@ namespace Agilent.LabDeviceToolkit.Diagnostics
 
 		public override bool ShouldTrace(TraceEventCache cache, string source, TraceEventType eventType, int id, string formatOrMessage, object[] args, object data1, object[] data)
 		{
-			// Passes an event only when its id, set by Tracer.WriteLine to the TraceLevel, equals
-			// Error.
-			return ((TraceLevel)id == TraceLevel.Error);
+			// Passes an event when its id, set by Tracer.WriteLine to the TraceLevel, is within Level.
+			return ((TraceLevel)id <= this.Level);
 		}
 	}
 
