@@ -1,4 +1,3 @@
-using Agilent.JALTERIX.GUI.ControlBase.Interfaces;
 using Agilent.JALTERIX.GUI.ZedGraphWrapper;
 using System;
 using System.Collections.Generic;

@@ -3,7 +3,6 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
-using Agilent.LabDeviceToolkit.Progress;
 using Agilent.LabDeviceToolkit.Globalization;
 using Agilent.LabDeviceToolkit.Windows.Forms;
 using Agilent.LabDeviceToolkit.Windows.Forms.VisualStyles;
@@ -441,7 +440,7 @@ namespace Agilent.LabDeviceToolkit.Xml
                 // on here; OK and Cancel are handled in case the dialog returns them, and Abort or
                 // Retry leave the step unanswered.
                 case STEPINTERACTION.AllowSkip:
-                    dialogResult = ShowMessageBoxIcon(currentTestXML.NameForLocalizedUI, desc, UIMessageDialog.Icons.Information, UIMessageDialog.Buttons.AbortRetryIgnore);
+                    dialogResult = ShowMessageBoxIcon(currentTestXML.NameForLocalizedUI, desc, UIMessageDialog.Icons.NoticeIcon, UIMessageDialog.Buttons.OkCancelSkip);
                     // When the procedure aborts the step while the dialog is open, it also closes
                     // the dialog, so the returned result must not be passed back as an answer.
                     if (this.IsAborted(currentStep)) {
@@ -466,7 +465,7 @@ namespace Agilent.LabDeviceToolkit.Xml
                     break;
 
                 case STEPINTERACTION.UserConfirmation:
-                    dialogResult = ShowMessageBoxIcon(currentTestXML.NameForLocalizedUI, desc, UIMessageDialog.Icons.Information, UIMessageDialog.Buttons.OK);
+                    dialogResult = ShowMessageBoxIcon(currentTestXML.NameForLocalizedUI, desc, UIMessageDialog.Icons.NoticeIcon, UIMessageDialog.Buttons.Ok);
                     // A dialog closed by the abort path returns without an answer; checking the
                     // step status keeps that result from confirming or aborting the step a second
                     // time.
@@ -488,7 +487,7 @@ namespace Agilent.LabDeviceToolkit.Xml
 
                 case STEPINTERACTION.UserInput:
                     InputValueDescription value = new InputValueDescription(currentStep.STEPNAME);
-                    value = ShowMessageBoxSingleValueInput(currentTestXML.NameForLocalizedUI, desc, UIMessageDialog.Icons.Information, UIMessageDialog.Buttons.OKCancel, value);
+                    value = ShowMessageBoxSingleValueInput(currentTestXML.NameForLocalizedUI, desc, UIMessageDialog.Icons.NoticeIcon, UIMessageDialog.Buttons.OkCancel, value);
 
                     // A null value here can mean either Cancel or a dialog closed on abort; only
                     // the step status tells them apart, so this check has to come before the null

@@ -8,10 +8,7 @@ using System.Windows.Forms;
 using System.Xml;
 
 using Agilent.LabDeviceToolkit.Windows.Forms.VisualStyles;
-using VisualStyleHelper = Agilent.LabDeviceToolkit.Windows.Forms.VisualStyles.Helper;
 
-using Agilent.LabDeviceToolkit.Xml.Report;
-using Agilent.LabDeviceToolkit.Helper;
 
 namespace Agilent.LabDeviceToolkit.Xml
 {

@@ -745,12 +745,12 @@ namespace Agilent.LabDeviceToolkit.Xml
                             if (signal.X_AXISLENGTH != null)
                             {
                                 ldtGraph.SetXAxisRange(signal.X_AXISLENGTH.AXISMIN, signal.X_AXISLENGTH.AXISMAX);
-                                ldtGraph.XAxisScaleMode = GraphScaleMode.Manual;
+                                ldtGraph.XAxisScaleMode = GraphScaleMode.Fixed;
                             }
                             if (signal.Y_AXISLENGTH != null)
                             {
                                 ldtGraph.SetYAxisRange(signal.Y_AXISLENGTH.AXISMIN, signal.Y_AXISLENGTH.AXISMAX);
-                                ldtGraph.YAxisScaleMode = GraphScaleMode.Manual;
+                                ldtGraph.YAxisScaleMode = GraphScaleMode.Fixed;
                             }
                         }
                     }
@@ -979,7 +979,7 @@ namespace Agilent.LabDeviceToolkit.Xml
             }
             else
             {
-                graph.YAxisOrientation = LDTGraph.LDTGraphAxisOrientation.Normal;
+                graph.YAxisOrientation = LDTGraph.LDTGraphAxisOrientation.Horizontal;
             }
 
             if (signal.GetSignalDataXY() != null)      // has XY signal data
@@ -1003,12 +1003,12 @@ namespace Agilent.LabDeviceToolkit.Xml
             if (signal.X_AXISLENGTH != null)       // axis length specified?
             {
                 graph.SetXAxisRange(signal.X_AXISLENGTH.AXISMIN, signal.X_AXISLENGTH.AXISMAX);
-                graph.XAxisScaleMode = GraphScaleMode.Manual;     // the setXAxisRange method didn't update the axis
+                graph.XAxisScaleMode = GraphScaleMode.Fixed;     // the setXAxisRange method didn't update the axis
             }
             if (signal.Y_AXISLENGTH != null)       // axis length specified?
             {
                 graph.SetYAxisRange(signal.Y_AXISLENGTH.AXISMIN, signal.Y_AXISLENGTH.AXISMAX);
-                graph.YAxisScaleMode = GraphScaleMode.Manual;     // the setYAxisRange method didn't update the axis
+                graph.YAxisScaleMode = GraphScaleMode.Fixed;     // the setYAxisRange method didn't update the axis
             }
 
             // Adding a signal that is already present throws. SignalChanged only calls this method
@@ -1083,7 +1083,7 @@ namespace Agilent.LabDeviceToolkit.Xml
             }
             else
             {
-                graph.YAxisOrientation = LDTGraph.LDTGraphAxisOrientation.Normal;
+                graph.YAxisOrientation = LDTGraph.LDTGraphAxisOrientation.Horizontal;
             }
 
             HasDataToShow = true;
@@ -1155,7 +1155,7 @@ namespace Agilent.LabDeviceToolkit.Xml
             }
             else
             {
-                graph.YAxisOrientation = LDTGraph.LDTGraphAxisOrientation.Normal;
+                graph.YAxisOrientation = LDTGraph.LDTGraphAxisOrientation.Horizontal;
             }
 
             HasDataToShow = true;
@@ -1194,12 +1194,12 @@ namespace Agilent.LabDeviceToolkit.Xml
                 if ((sigColl.X_AXISLENGTH != null))       // axis length specified?
                 {
                     graph.SetXAxisRange(sigColl.X_AXISLENGTH.AXISMIN, sigColl.X_AXISLENGTH.AXISMAX);
-                    graph.XAxisScaleMode = GraphScaleMode.Manual;     // the setXAxisRange method didn't update the axis
+                    graph.XAxisScaleMode = GraphScaleMode.Fixed;     // the setXAxisRange method didn't update the axis
                 }
                 if ((sigColl.Y_AXISLENGTH != null))       // axis length specified?
                 {
                     graph.SetYAxisRange(sigColl.Y_AXISLENGTH.AXISMIN, sigColl.Y_AXISLENGTH.AXISMAX);
-                    graph.YAxisScaleMode = GraphScaleMode.Manual;     // the setYAxisRange method didn't update the axis
+                    graph.YAxisScaleMode = GraphScaleMode.Fixed;     // the setYAxisRange method didn't update the axis
                 }
             }
         }

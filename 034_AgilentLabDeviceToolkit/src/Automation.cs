@@ -22,7 +22,6 @@ using Agilent.LabDeviceToolkit.Data;
 using Agilent.LabDeviceToolkit.IO;
 using Agilent.LabDeviceToolkit.Common;
 using Agilent.LabDeviceToolkit.Windows.Forms;
-using Agilent.LabDeviceToolkit.ExternalUI;
 using Agilent.LabDeviceToolkit.Globalization;
 using Agilent.LabDeviceToolkit.ExternalDebugUI;
 
@@ -304,12 +303,12 @@ namespace Agilent.LabDeviceToolkit
             if (mMethodInvoker != null)
                 mMethodInvoker.Tree_MarkNode(test.ID, false, CheckState.Unchecked, treeNodeColorInvalid, UITreeIconTypes.Invalid);
 
-            Globals.gTracer.WriteLine(TracerMessageSource.LabDeviceToolkit_Automation, System.Diagnostics.TraceLevel.Error, description);
+            Globals.gTracer.WriteLine(TracerMessageSource.Framework, System.Diagnostics.TraceLevel.Error, description);
         }
 
         private bool ActivateTest(LdtBase test)
         {
-            Globals.gTracer.WriteLine(TracerMessageSource.LabDeviceToolkit_Automation, System.Diagnostics.TraceLevel.Info,
+            Globals.gTracer.WriteLine(TracerMessageSource.Framework, System.Diagnostics.TraceLevel.Info,
                                       "Automation::ActivateTest: " + test.ID.ToString() + ";" + test.Name);
             try
             {
@@ -342,7 +341,7 @@ namespace Agilent.LabDeviceToolkit
 
         private void InitializeNewTestResult(LdtBase test)
         {
-            Globals.gTracer.WriteLine(TracerMessageSource.LabDeviceToolkit_Automation, System.Diagnostics.TraceLevel.Info,
+            Globals.gTracer.WriteLine(TracerMessageSource.Framework, System.Diagnostics.TraceLevel.Info,
                                       "InitializeNewTestResult: " + test.ID.ToString() + ";" + test.Name);
 
             // Each start appends a result slot, so earlier results are kept (AppendResults decides
@@ -373,7 +372,7 @@ namespace Agilent.LabDeviceToolkit
 
         private bool StartTest(LdtBase test)
         {
-            Globals.gTracer.WriteLine(TracerMessageSource.LabDeviceToolkit_Automation, System.Diagnostics.TraceLevel.Info,
+            Globals.gTracer.WriteLine(TracerMessageSource.Framework, System.Diagnostics.TraceLevel.Info,
                                       "Automation::StartTest: " + test.ID.ToString() + ";" + test.Name);
             if (!test.IsTest)
                 return false;
@@ -394,10 +393,10 @@ namespace Agilent.LabDeviceToolkit
                 catch (BeforeStartFailedException ex)
                 {
                     OnLogOccured("Error in StartTest()", ex);
-                    Globals.gTracer.WriteLine(TracerMessageSource.LabDeviceToolkit_Automation, System.Diagnostics.TraceLevel.Error, ex.Message);
+                    Globals.gTracer.WriteLine(TracerMessageSource.Framework, System.Diagnostics.TraceLevel.Error, ex.Message);
                     if (test.TestResult != null)
                     {
-                        test.TestResult.SET_TESTSTATUS = TESTSTATUS.TESTSTATUS_SYSTEM_ABORT;
+                        test.TestResult.SET_TESTSTATUS = TESTSTATUS.AbortedbySystem;
                         test.TestResult.SET_COMMENT = ex.Message;
                     }
                     return false;
@@ -405,7 +404,7 @@ namespace Agilent.LabDeviceToolkit
 
                 test.TestAutomation.IsRunning = true;
                 if (test.TestResult != null)
-                    test.TestResult.SET_TESTSTATUS = TESTSTATUS.TESTSTATUS_RUNNING;
+                    test.TestResult.SET_TESTSTATUS = TESTSTATUS.Running;
 
                 // An invalid test reports a start failure after IsRunning was set; StopTestOnError
                 // later finishes it.
@@ -427,7 +426,7 @@ namespace Agilent.LabDeviceToolkit
             catch (ThreadAbortException)
             {
                 OnLogOccured("StartRunThread aborted. Test run aborted by user.", null);
-                Globals.gTracer.WriteLine(TracerMessageSource.LabDeviceToolkit_Automation, System.Diagnostics.TraceLevel.Warning,
+                Globals.gTracer.WriteLine(TracerMessageSource.Framework, System.Diagnostics.TraceLevel.Warning,
                                           "StartRunThread aborted. Test run aborted by user.");
                 return true;
             }
@@ -454,7 +453,7 @@ namespace Agilent.LabDeviceToolkit
 
         private bool FinishTest(LdtBase test)
         {
-            Globals.gTracer.WriteLine(TracerMessageSource.LabDeviceToolkit_Automation, System.Diagnostics.TraceLevel.Info,
+            Globals.gTracer.WriteLine(TracerMessageSource.Framework, System.Diagnostics.TraceLevel.Info,
                                       "Automation::StopTest: " + test.ID.ToString() + ";" + test.Name);
             mMethodInvoker?.Tree_MarkTestAsRunning(-1);
 
@@ -471,13 +470,13 @@ namespace Agilent.LabDeviceToolkit
             {
                 switch (test.TestResult.TESTSTATUS)
                 {
-                    case TESTSTATUS.TESTSTATUS_PASSED:
-                    case TESTSTATUS.TESTSTATUS_PASSED_ALL_SUBTESTS:
+                    case TESTSTATUS.Passed:
+                    case TESTSTATUS.Done:
                         mTestsPassed.Add(test);
                         break;
-                    case TESTSTATUS.TESTSTATUS_FAILED:
-                    case TESTSTATUS.TESTSTATUS_SYSTEM_ABORT:
-                    case TESTSTATUS.TESTSTATUS_USER_ABORT:
+                    case TESTSTATUS.Failed:
+                    case TESTSTATUS.AbortedbySystem:
+                    case TESTSTATUS.AbortedbyUser:
                         mTestsFailed.Add(test);
                         break;
                 }
@@ -512,7 +511,7 @@ namespace Agilent.LabDeviceToolkit
 
         private bool ReleaseTest(LdtBase test, bool appIsExiting)
         {
-            Globals.gTracer.WriteLine(TracerMessageSource.LabDeviceToolkit_Automation, System.Diagnostics.TraceLevel.Info,
+            Globals.gTracer.WriteLine(TracerMessageSource.Framework, System.Diagnostics.TraceLevel.Info,
                                       "Automation::ReleaseTest: " + test.ID.ToString() + ";" + test.Name);
             try
             {
@@ -572,7 +571,7 @@ namespace Agilent.LabDeviceToolkit
         {
             if (test != null)
             {
-                Globals.gTracer.WriteLine(TracerMessageSource.LabDeviceToolkit_Automation, System.Diagnostics.TraceLevel.Info,
+                Globals.gTracer.WriteLine(TracerMessageSource.Framework, System.Diagnostics.TraceLevel.Info,
                                           "Automation::SetTestUserInterface: " + test.ID.ToString() + ";" + test.Name);
             }
             try
@@ -611,7 +610,7 @@ namespace Agilent.LabDeviceToolkit
 
         internal void StopTestRunUserInitiated()
         {
-            Globals.gTracer.WriteLine(TracerMessageSource.LabDeviceToolkit_Automation, System.Diagnostics.TraceLevel.Info,
+            Globals.gTracer.WriteLine(TracerMessageSource.Framework, System.Diagnostics.TraceLevel.Info,
                                       "Automation::StopTestRunUserInitiated");
 
             // The start thread is aborted first so it cannot keep sequencing tests while the stop
@@ -634,7 +633,7 @@ namespace Agilent.LabDeviceToolkit
             {
                 if (!mActiveTest.IsTest
                   || mActiveTest.TestAutomation.IsRunning
-                  || (mActiveTest.TestResult != null && mActiveTest.TestResult.TESTSTATUS != TESTSTATUS.TESTSTATUS_NOT_EXECUTED))
+                  || (mActiveTest.TestResult != null && mActiveTest.TestResult.TESTSTATUS != TESTSTATUS.NotSet))
                 {
                     return ((ITestClosing)mActiveTest).CanClose();
                 }
@@ -794,7 +793,7 @@ namespace Agilent.LabDeviceToolkit
                     // missing from mTestsFailed if the ID occurs in failedTestIds through a
                     // different test object, in which case a generic message is used.
                     LdtBase requiredTest = mTestsFailed.Find(failedTest => failedTest.TestXML.ID == matchingIds[0]);
-                    nextTest.TestResult.SET_TESTSTATUS = TESTSTATUS.TESTSTATUS_SYSTEM_ABORT;
+                    nextTest.TestResult.SET_TESTSTATUS = TESTSTATUS.AbortedbySystem;
 
                     if (requiredTest != null)
                     {
@@ -921,12 +920,12 @@ namespace Agilent.LabDeviceToolkit
         /// </summary>
         private void StopTestOnError(LdtBase test, bool callStop, bool callRelease, bool checkOnError)
         {
-            Globals.gTracer.WriteLine(TracerMessageSource.LabDeviceToolkit_Automation, System.Diagnostics.TraceLevel.Info,
+            Globals.gTracer.WriteLine(TracerMessageSource.Framework, System.Diagnostics.TraceLevel.Info,
                                       "Automation::StopTestOnError: " + test.Name);
             if (callStop)
             {
                 if (test.TestResult != null)
-                    test.TestResult.SET_TESTSTATUS = TESTSTATUS.TESTSTATUS_SYSTEM_ABORT;
+                    test.TestResult.SET_TESTSTATUS = TESTSTATUS.AbortedbySystem;
 
                 // The flags are set on mActiveTest, not on the test parameter; callers always pass
                 // mActiveTest.
@@ -951,7 +950,7 @@ namespace Agilent.LabDeviceToolkit
             try
             {
                 if (mActiveTest.TestResult != null)
-                    mActiveTest.TestResult.SET_TESTSTATUS = TESTSTATUS.TESTSTATUS_USER_ABORT;
+                    mActiveTest.TestResult.SET_TESTSTATUS = TESTSTATUS.AbortedbyUser;
 
                 // IsAborting is raised so a FinishTest(TESTSTATUS) or AbortTest arriving from the
                 // test during OnFinishing is ignored.
@@ -1007,7 +1006,7 @@ namespace Agilent.LabDeviceToolkit
             else
             {
                 mMethodInvoker.LogLine("The defined ONERROR.RUNTEST ID " + mActiveTest.TestXML.AUTOMATION.ONERROR.RUNTEST + " is not available in this testset",
-                                       "Automation", LOG_CATEGORY.ERROR);
+                                       "Automation", LOG_CATEGORY.LogError);
                 OnTestRunDone(new EventArgs());
             }
         }
@@ -1154,7 +1153,7 @@ namespace Agilent.LabDeviceToolkit
         private void OnTestRunDone(EventArgs e)
         {
             ts.TraceMethodCall(mActiveTest);
-            Globals.gTracer.WriteLine(TracerMessageSource.LabDeviceToolkit_Automation, System.Diagnostics.TraceLevel.Info, "Automation::TestRunDone");
+            Globals.gTracer.WriteLine(TracerMessageSource.Framework, System.Diagnostics.TraceLevel.Info, "Automation::TestRunDone");
             if (mUsedTestSet != null)
             {
                 if (mUsedTestSet.RESULT_LOG_CONFIGURATION.RESULT_LOG_SAVEMODE == RESULT_LOG_SAVEMODE.RESULT_SAVEMODE_TESTRUN
@@ -1185,8 +1184,8 @@ namespace Agilent.LabDeviceToolkit
                         {
                             // Auto-quit after a successful run looks only at the last active
                             // test's status. A null result is swallowed by the catch.
-                            if (mActiveTest.TestResult.TESTSTATUS == TESTSTATUS.TESTSTATUS_PASSED
-                              || mActiveTest.TestResult.TESTSTATUS == TESTSTATUS.TESTSTATUS_PASSED_ALL_SUBTESTS)
+                            if (mActiveTest.TestResult.TESTSTATUS == TESTSTATUS.Passed
+                              || mActiveTest.TestResult.TESTSTATUS == TESTSTATUS.Done)
                             {
                                 Application.Exit();
                             }
@@ -1437,7 +1436,7 @@ namespace Agilent.LabDeviceToolkit
                 if (iterator.Count > 1)
                 {
                     mMethodInvoker.ShowMessageBoxIcon("Error creating log file name", "An XPath query defined as TESTSETXML_QUERY delivered an ambiguous result and can't be used as part of the log filename!",
-                        UIMessageDialog.Icons.Error, UIMessageDialog.Buttons.OK, -1, -1);
+                        UIMessageDialog.Icons.ErrorIcon, UIMessageDialog.Buttons.Ok, -1, -1);
                     return "";
                 }
                 iterator.MoveNext();
@@ -1477,12 +1476,12 @@ namespace Agilent.LabDeviceToolkit
             // exit. The inner lock on the test set guards it while its state is read and written.
             lock (storeRunDataLock)
             {
-                Globals.gTracer.WriteLine(TracerMessageSource.LabDeviceToolkit_Automation, System.Diagnostics.TraceLevel.Info,
+                Globals.gTracer.WriteLine(TracerMessageSource.Framework, System.Diagnostics.TraceLevel.Info,
                                           "Automation::StoreRunData");
 
                 if (mUsedTestSet == null)
                 {
-                    Globals.gTracer.WriteLine(TracerMessageSource.LabDeviceToolkit_Automation, System.Diagnostics.TraceLevel.Info,
+                    Globals.gTracer.WriteLine(TracerMessageSource.Framework, System.Diagnostics.TraceLevel.Info,
                                               "UsedTestset is null, nothing to do.");
                     return;
                 }
@@ -1515,7 +1514,7 @@ namespace Agilent.LabDeviceToolkit
                         // If only the status list is set, STORE_LOG_LINES_ON_SYS_ABORT is false
                         // here and the list is non-empty, so AddRange has items.
                         if(mUsedTestSet.TRACING.STORE_LOG_LINES_ON_SYS_ABORT)
-                            statusLogEntryPair.Add(TESTSTATUS.TESTSTATUS_SYSTEM_ABORT);
+                            statusLogEntryPair.Add(TESTSTATUS.AbortedbySystem);
                         else
                             statusLogEntryPair.AddRange(mUsedTestSet.TRACING.STORE_LOG_LINES_FOR_TESTSTATUS.ToList());
 
@@ -1637,7 +1636,7 @@ namespace Agilent.LabDeviceToolkit
             try
             {
                 string testName = mActiveTest != null ? mActiveTest.Name : "<undefined>";
-                Globals.gTracer.WriteLine(TracerMessageSource.LabDeviceToolkit_Automation, System.Diagnostics.TraceLevel.Info,
+                Globals.gTracer.WriteLine(TracerMessageSource.Framework, System.Diagnostics.TraceLevel.Info,
                                           "Automation::Test_LogLine " + testName);
                 if (mMethodInvoker != null)
                     mMethodInvoker.LogLine(message, testName, category);
@@ -1673,7 +1672,7 @@ namespace Agilent.LabDeviceToolkit
                 OnLogOccured("Plugin missing to connect LabDevice of type " + instr.INSTRUMENT_TYPE + " and protocol "
                     + instr.INSTRUMENT_PROTOCOL, ex);
 
-                Globals.gTracer.WriteLine(TracerMessageSource.LabDeviceToolkit_Automation,
+                Globals.gTracer.WriteLine(TracerMessageSource.Framework,
                               System.Diagnostics.TraceLevel.Info,
                               "Plugin missing to connect LabDevice of type " + instr.INSTRUMENT_TYPE + " and protocol "
                                   + instr.INSTRUMENT_PROTOCOL);
@@ -1683,7 +1682,7 @@ namespace Agilent.LabDeviceToolkit
             {
                     OnLogOccured("Automation::New: Error connecting LabDevice " + instr.INSTRUMENT_NAME, ex);
 
-                    Globals.gTracer.WriteLine(TracerMessageSource.LabDeviceToolkit_Automation,
+                    Globals.gTracer.WriteLine(TracerMessageSource.Framework,
                                               System.Diagnostics.TraceLevel.Info,
                                               "Automation::New: Error connecting LabDevice " + instr.INSTRUMENT_NAME + " " + ex.Message);
                     return -1;
@@ -1791,7 +1790,7 @@ namespace Agilent.LabDeviceToolkit
                 //Determine the specifiedhelp file
                 if (!test.HELPFILE.FindHelpFile(new System.IO.DirectoryInfo(Globals.gApplicationPath)))
                 {
-                    Globals.gTracer.WriteLine(TracerMessageSource.LabDeviceToolkit_Automation, System.Diagnostics.TraceLevel.Warning,
+                    Globals.gTracer.WriteLine(TracerMessageSource.Framework, System.Diagnostics.TraceLevel.Warning,
                                               "Could not find help file " + test.HELPFILE.HELPFILEPATH);
 
                     //file not found, test if a test group helpfile is available
@@ -2113,7 +2112,7 @@ namespace Agilent.LabDeviceToolkit
                                     else
                                         dialogResult = mMethodInvoker.ShowMessageBoxIcon(Globals.gApplicationName,
                                             string.Format(CultureInfo.CurrentUICulture, Strings.ErrorConnectingInstrument, instrument.INSTRUMENT_NAME, instrument.CONNECTION_STRING),
-                                            UIMessageDialog.Icons.Error, UIMessageDialog.Buttons.OK, -1, -1);
+                                            UIMessageDialog.Icons.ErrorIcon, UIMessageDialog.Buttons.Ok, -1, -1);
 
                                     // InitFailed is raised when a dialog answer came back or the
                                     // application may not exit itself.
@@ -2129,7 +2128,7 @@ namespace Agilent.LabDeviceToolkit
                                 else
                                     dialogResult = mMethodInvoker.ShowMessageBoxIcon(Globals.gApplicationName,
                                         string.Format(CultureInfo.CurrentUICulture, Strings.ErrorConnectingInstrument, instrument.INSTRUMENT_NAME, instrument.CONNECTION_STRING),
-                                        UIMessageDialog.Icons.Error, UIMessageDialog.Buttons.OK, -1, -1);
+                                        UIMessageDialog.Icons.ErrorIcon, UIMessageDialog.Buttons.Ok, -1, -1);
 
                                 if (dialogResult != DialogResult.None || !Globals.IsAllowedToCallApplicationExit)
                                     OnInitFailed(new EventArgs());
@@ -2143,7 +2142,7 @@ namespace Agilent.LabDeviceToolkit
                             else
                                 dialogResult = mMethodInvoker.ShowMessageBoxIcon(Globals.gApplicationName,
                                     string.Format(CultureInfo.CurrentUICulture, Strings.ErrorPluginMissing, instrument.INSTRUMENT_TYPE, instrument.INSTRUMENT_PROTOCOL),
-                                    UIMessageDialog.Icons.Error, UIMessageDialog.Buttons.OK, -1, -1);
+                                    UIMessageDialog.Icons.ErrorIcon, UIMessageDialog.Buttons.Ok, -1, -1);
 
                             if (dialogResult != DialogResult.None || !Globals.IsAllowedToCallApplicationExit)
                                 OnInitFailed(new EventArgs());
@@ -2178,7 +2177,7 @@ namespace Agilent.LabDeviceToolkit
                 else
                 {
                     TESTSTATUS lastStatus = selectedTest.TestXML.RESULTS[selectedTest.TestXML.RESULTS.Length - 1].TESTSTATUS;
-                    if (lastStatus == TESTSTATUS.TESTSTATUS_NOT_EXECUTED || lastStatus == TESTSTATUS.TESTSTATUS_RUNNING)
+                    if (lastStatus == TESTSTATUS.NotSet || lastStatus == TESTSTATUS.Running)
                     {
                         mMethodInvoker.Tree_MarkNode(selectedTest.ID, true,
                             selectedTest.TestXML.AUTOMATION.ISDEFAULTTEST ? CheckState.Checked : CheckState.Unchecked,
@@ -2221,7 +2220,7 @@ namespace Agilent.LabDeviceToolkit
 
         private void StartTestRun()
         {
-            Globals.gTracer.WriteLine(TracerMessageSource.LabDeviceToolkit_Automation, System.Diagnostics.TraceLevel.Info, "Automation::StartTestRun");
+            Globals.gTracer.WriteLine(TracerMessageSource.Framework, System.Diagnostics.TraceLevel.Info, "Automation::StartTestRun");
             mMethodInvoker.SetInitializeRunUI();
 
             mStartRunThread = new Thread(new ThreadStart(StartTestRunThread));
@@ -2233,7 +2232,7 @@ namespace Agilent.LabDeviceToolkit
 
         internal void StartTest(int testId, LdtBase.AutomationControl.ReturnModes returnMode, string panelText)
         {
-            Globals.gTracer.WriteLine(TracerMessageSource.LabDeviceToolkit_Automation, System.Diagnostics.TraceLevel.Info,
+            Globals.gTracer.WriteLine(TracerMessageSource.Framework, System.Diagnostics.TraceLevel.Info,
                                       "Automation::Test_Start " + mActiveTest.Name);
 
             mSelectedTestSet = new List<LdtBase>();
@@ -2262,9 +2261,9 @@ namespace Agilent.LabDeviceToolkit
         {
             // Failure and abort statuses go through AbortTest, so the error policy and abort
             // guards apply.
-            if (testStatus == TESTSTATUS.TESTSTATUS_SYSTEM_ABORT
-              || testStatus == TESTSTATUS.TESTSTATUS_USER_ABORT
-              || testStatus == TESTSTATUS.TESTSTATUS_FAILED)
+            if (testStatus == TESTSTATUS.AbortedbySystem
+              || testStatus == TESTSTATUS.AbortedbyUser
+              || testStatus == TESTSTATUS.Failed)
             {
                 AbortTest(testStatus);
                 return;
@@ -2272,12 +2271,12 @@ namespace Agilent.LabDeviceToolkit
 
             if (!mActiveTest.TestAutomation.IsRunning)
             {
-                Globals.gTracer.WriteLine(TracerMessageSource.LabDeviceToolkit_Automation, System.Diagnostics.TraceLevel.Warning,
+                Globals.gTracer.WriteLine(TracerMessageSource.Framework, System.Diagnostics.TraceLevel.Warning,
                                           "Automation::FinishTest Call while Test is not running");
                 return;
             }
 
-            Globals.gTracer.WriteLine(TracerMessageSource.LabDeviceToolkit_Automation, System.Diagnostics.TraceLevel.Info,
+            Globals.gTracer.WriteLine(TracerMessageSource.Framework, System.Diagnostics.TraceLevel.Info,
                                       "Automation::FinishTest " + mActiveTest.Name);
 
             if (mActiveTest.TestResult != null)
@@ -2315,25 +2314,25 @@ namespace Agilent.LabDeviceToolkit
         {
             if (mActiveTest == null)
             {
-                Globals.gTracer.WriteLine(TracerMessageSource.LabDeviceToolkit_Automation, System.Diagnostics.TraceLevel.Warning,
+                Globals.gTracer.WriteLine(TracerMessageSource.Framework, System.Diagnostics.TraceLevel.Warning,
                                           "Automation::AbortTest - Called while active test is null");
                 return;
             }
 
-            Globals.gTracer.WriteLine(TracerMessageSource.LabDeviceToolkit_Automation, System.Diagnostics.TraceLevel.Info,
+            Globals.gTracer.WriteLine(TracerMessageSource.Framework, System.Diagnostics.TraceLevel.Info,
                                       "Automation::Test_Error " + mActiveTest.Name);
             try
             {
                 // Re-entry from FinishTest callbacks while aborting is ignored.
                 if (mActiveTest.TestAutomation.IsAborting)
                 {
-                    Globals.gTracer.WriteLine(TracerMessageSource.LabDeviceToolkit_Automation, System.Diagnostics.TraceLevel.Warning,
+                    Globals.gTracer.WriteLine(TracerMessageSource.Framework, System.Diagnostics.TraceLevel.Warning,
                                               "Automation::AbortTest - Test aborted while Test is not running");
                     return;
                 }
                 if (!mActiveTest.TestAutomation.IsRunning)
                 {
-                    Globals.gTracer.WriteLine(TracerMessageSource.LabDeviceToolkit_Automation, System.Diagnostics.TraceLevel.Warning,
+                    Globals.gTracer.WriteLine(TracerMessageSource.Framework, System.Diagnostics.TraceLevel.Warning,
                                               "Automation::AbortTest - Test aborted while Test is not running");
                     return;
                 }
@@ -2363,7 +2362,7 @@ namespace Agilent.LabDeviceToolkit
             }
             catch (NullReferenceException ex)
             {
-                Globals.gTracer.WriteLine(TracerMessageSource.LabDeviceToolkit_Automation, System.Diagnostics.TraceLevel.Error,
+                Globals.gTracer.WriteLine(TracerMessageSource.Framework, System.Diagnostics.TraceLevel.Error,
                                           "Automation::AbortTest - Caught NullReferenceException:" + Environment.NewLine + ex.ToString());
             }
         }
@@ -2402,13 +2401,13 @@ namespace Agilent.LabDeviceToolkit
                 RESULT lastResult = test.TestXML.RESULTS[test.TestXML.RESULTS.Length - 1];
                 switch (lastResult.TESTSTATUS)
                 {
-                    case TESTSTATUS.TESTSTATUS_PASSED:
-                    case TESTSTATUS.TESTSTATUS_PASSED_ALL_SUBTESTS:
+                    case TESTSTATUS.Passed:
+                    case TESTSTATUS.Done:
                         mMethodInvoker.Tree_MarkNode(testId, true, CheckState.Unchecked, treeNodeColorFailed, UITreeIconTypes.Complete);
                         break;
-                    case TESTSTATUS.TESTSTATUS_FAILED:
-                    case TESTSTATUS.TESTSTATUS_SYSTEM_ABORT:
-                    case TESTSTATUS.TESTSTATUS_USER_ABORT:
+                    case TESTSTATUS.Failed:
+                    case TESTSTATUS.AbortedbySystem:
+                    case TESTSTATUS.AbortedbyUser:
                         mMethodInvoker.Tree_MarkNode(testId, true, CheckState.Checked, treeNodeColorFailed, UITreeIconTypes.Error);
                         break;
                 }

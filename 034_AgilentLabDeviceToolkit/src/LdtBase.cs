@@ -654,7 +654,7 @@ namespace Agilent.LabDeviceToolkit
 			}
 
 			// Only the RunTest action names a target to validate; other actions pass unchanged.
-			if (automationXml.ONERROR.ONERRORACTION == ONERRORACTION.RunTest)
+			if (automationXml.ONERROR.ONERRORACTION == ONERRORACTION.ONERRORACTION_RUNTEST)
 			{
 				if (automationXml.ONERROR.RUNTEST == string.Empty)
 				{
@@ -724,7 +724,7 @@ namespace Agilent.LabDeviceToolkit
             // CurrentStep cannot be read at -1, so a procedure that has finished or been aborted
             // is left alone.
             if (this.Procedure != null && this.Procedure.CurrentStepIndex >= 0
-                && this.Procedure.CurrentStep.STEPSTATUS == STEPSTATUS.Processing)
+                && this.Procedure.CurrentStep.STEPSTATUS == STEPSTATUS.Running)
             {
                 // The flags in the finish arguments take precedence over TestResult, and a user
                 // abort is checked before a general abort.
@@ -744,13 +744,13 @@ namespace Agilent.LabDeviceToolkit
                 // Aborted, while Aborted and AbortedByUser go through the abort paths.
                 switch (this.TestResult.TESTSTATUS)
                 {
-                    case TESTSTATUS.Error:
+                    case TESTSTATUS.Failed:
                         this.Procedure.StopProcedure(STEPSTATUS.Aborted);
                         return;
-                    case TESTSTATUS.Aborted:
+                    case TESTSTATUS.AbortedbySystem:
                         this.Procedure.AbortProcedureByError();
                         return;
-                    case TESTSTATUS.AbortedByUser:
+                    case TESTSTATUS.AbortedbyUser:
                         this.Procedure.AbortProcedureByUser();
                         return;
                     default:
@@ -759,7 +759,7 @@ namespace Agilent.LabDeviceToolkit
 
                 // Any other status, such as Passed or PassedWithWarnings, stops the procedure with
                 // the current step Passed.
-                this.Procedure.StopProcedure(STEPSTATUS.Passed);
+                this.Procedure.StopProcedure(STEPSTATUS.Done);
             }
         }
 
@@ -776,7 +776,7 @@ namespace Agilent.LabDeviceToolkit
             {
                 // The test is finished only while it is running; otherwise only the steps are
                 // recorded. Completion of all steps is reported as PassedWithWarnings, not Passed.
-                this.TestAutomation.Finish(TESTSTATUS.PassedWithWarnings);
+                this.TestAutomation.Finish(TESTSTATUS.Done);
             }
         }
 
@@ -813,7 +813,7 @@ namespace Agilent.LabDeviceToolkit
                     return;
                 }
 
-                this.TestAutomation.Abort(TESTSTATUS.Aborted);
+                this.TestAutomation.Abort(TESTSTATUS.AbortedbySystem);
             }
         }
 
@@ -931,7 +931,7 @@ namespace Agilent.LabDeviceToolkit
             {
                 get
                 {
-                    ts.TraceMethodCall(null);
+                    ts.TraceMethodCall((LdtBase)null);
 
                     var directory = new DirectoryInfo(Globals.gApplicationPath +
                                                       "\\" + Globals.gAppConf.TestsDirectory);
@@ -949,7 +949,7 @@ namespace Agilent.LabDeviceToolkit
 			{
 				get
 				{
-					ts.TraceMethodCall(null);
+					ts.TraceMethodCall((LdtBase)null);
 
 					DirectoryInfo directory = Globals.gDataDirectory;
 
@@ -966,7 +966,7 @@ namespace Agilent.LabDeviceToolkit
 			{
 				get
 				{
-					ts.TraceMethodCall(null);
+					ts.TraceMethodCall((LdtBase)null);
 
 					DirectoryInfo directory = Globals.gExportDirectory;
 
@@ -983,7 +983,7 @@ namespace Agilent.LabDeviceToolkit
 			{
 				get
 				{
-					ts.TraceMethodCall(null);
+					ts.TraceMethodCall((LdtBase)null);
 
 					DirectoryInfo directory = Globals.gLogDirectory;
 
@@ -1464,7 +1464,7 @@ namespace Agilent.LabDeviceToolkit
 				if (test.RESULTS != null)
 				{
 					if (((test.RESULTS[test.RESULTS.Length - 1].TESTSTATUS == TESTSTATUS.Passed))
-						|| ((test.RESULTS[test.RESULTS.Length - 1].TESTSTATUS == TESTSTATUS.PassedWithWarnings)))
+						|| ((test.RESULTS[test.RESULTS.Length - 1].TESTSTATUS == TESTSTATUS.Done)))
 					{
 						return true;
 					}
@@ -1756,7 +1756,7 @@ namespace Agilent.LabDeviceToolkit
             {
                 // Each line is prefixed with the test name: test "Pump" with message "ready" gives
                 // "Pump: ready".
-                Globals.gTracer.WriteLine(Diagnostics.TracerMessageSource.Plugin, level, $"{mTestName}: {message}");
+                Globals.gTracer.WriteLine(Diagnostics.TracerMessageSource.Plugins, level, $"{mTestName}: {message}");
             }
 
             /// <summary>
@@ -1766,8 +1766,8 @@ namespace Agilent.LabDeviceToolkit
             {
                 // The level belongs to the plugin message source as a whole, not to this
                 // instance's test name.
-                get { return Globals.gTracer.GetTraceLevel(Diagnostics.TracerMessageSource.Plugin); }
-                set { Globals.gTracer.SetTraceLevel(Diagnostics.TracerMessageSource.Plugin, value); }
+                get { return Globals.gTracer.GetTraceLevel(Diagnostics.TracerMessageSource.Plugins); }
+                set { Globals.gTracer.SetTraceLevel(Diagnostics.TracerMessageSource.Plugins, value); }
             }
 
             #region fields
@@ -1969,7 +1969,7 @@ namespace Agilent.LabDeviceToolkit
 				ts.TraceMethodCall(this.parentTest);
 
 				// A plain abort records Error, not Aborted.
-				this.Abort(TESTSTATUS.Error);
+				this.Abort(TESTSTATUS.Failed);
 
 				ts.TraceMethodEnd(this.parentTest);
 			}
@@ -1981,7 +1981,7 @@ namespace Agilent.LabDeviceToolkit
 			{
 				ts.TraceMethodCall(this.parentTest);
 
-				this.Abort(TESTSTATUS.AbortedByUser);
+				this.Abort(TESTSTATUS.AbortedbyUser);
 
 				ts.TraceMethodEnd(this.parentTest);
 			}
@@ -2118,7 +2118,7 @@ namespace Agilent.LabDeviceToolkit
 				// TestResult must be set. The aborted flag comes from IsAborting, while the
 				// user-abort flag is derived from the status alone.
 				this.OnFinishing(new TestFinishEventArgs(this.parentTest.TestResult.TESTSTATUS, this.IsAborting,
-					this.parentTest.TestResult.TESTSTATUS == TESTSTATUS.AbortedByUser));
+					this.parentTest.TestResult.TESTSTATUS == TESTSTATUS.AbortedbyUser));
 			}
 
 			/// <summary>
@@ -2155,7 +2155,7 @@ namespace Agilent.LabDeviceToolkit
 			internal void OnFinished()
 			{
 				this.OnFinished(new TestFinishEventArgs(this.parentTest.TestResult.TESTSTATUS, this.IsAborting,
-					this.parentTest.TestResult.TESTSTATUS == TESTSTATUS.AbortedByUser));
+					this.parentTest.TestResult.TESTSTATUS == TESTSTATUS.AbortedbyUser));
 			}
 
 			#endregion event invoke methods
@@ -2280,9 +2280,9 @@ namespace Agilent.LabDeviceToolkit
                     // Only a Processing step becomes Passed. A step that is already Skipped or
                     // Aborted keeps its status when the procedure moves on.
                     if (this.xmlTestProcedure.STEP[this.CurrentStepIndex].STEPSTATUS ==
-                        STEPSTATUS.Processing)
+                        STEPSTATUS.Running)
                     {
-                        this.xmlTestProcedure.STEP[this.CurrentStepIndex].STEPSTATUS = STEPSTATUS.Passed;
+                        this.xmlTestProcedure.STEP[this.CurrentStepIndex].STEPSTATUS = STEPSTATUS.Done;
                     }
 
                     // Steps advance through nested calls. If a handler raised for the next step
@@ -2301,9 +2301,9 @@ namespace Agilent.LabDeviceToolkit
                 if (this.CurrentStepIndex > -1)
                 {
                     if (this.xmlTestProcedure.STEP[this.CurrentStepIndex].STEPSTATUS ==
-                        STEPSTATUS.Processing)
+                        STEPSTATUS.Running)
                     {
-                        this.xmlTestProcedure.STEP[this.CurrentStepIndex].STEPSTATUS = STEPSTATUS.Passed;
+                        this.xmlTestProcedure.STEP[this.CurrentStepIndex].STEPSTATUS = STEPSTATUS.Done;
                     }
 
                     this.TryToStartNextStep(nextStepIndex);
@@ -2357,7 +2357,7 @@ namespace Agilent.LabDeviceToolkit
             {
                 if (this.CurrentStepIndex > -1)
                 {
-                    this.xmlTestProcedure.STEP[this.CurrentStepIndex].STEPSTATUS = STEPSTATUS.AbortedByUser;
+                    this.xmlTestProcedure.STEP[this.CurrentStepIndex].STEPSTATUS = STEPSTATUS.Aborted;
                     this.Finished?.Invoke(this, new ProcedureFinishEventArgs(true, true));
                     this.CurrentStepIndex = -1;
                 }
@@ -2383,12 +2383,12 @@ namespace Agilent.LabDeviceToolkit
                 // results of a previous start.
                 foreach (STEP step in this.xmlTestProcedure.STEP)
                 {
-                    step.STEPSTATUS = STEPSTATUS.None;
+                    step.STEPSTATUS = STEPSTATUS.Open;
                 }
 
                 this.LastUserInput = null;
                 this.CurrentStepIndex = 0;
-                this.xmlTestProcedure.STEP[this.CurrentStepIndex].STEPSTATUS = STEPSTATUS.Processing;
+                this.xmlTestProcedure.STEP[this.CurrentStepIndex].STEPSTATUS = STEPSTATUS.Running;
                 // STEPSTATUSSpecified follows the XmlSerializer convention for optional values.
                 // Without it, the Processing status would not be written when the steps are
                 // serialized.
@@ -2421,7 +2421,7 @@ namespace Agilent.LabDeviceToolkit
                 // handlers above. A handler that passed, skipped or aborted the step prevents
                 // StepInteractionStarted from being raised.
                 if (this.xmlTestProcedure.STEP[indexOfCurrentStepAtStart].STEPSTATUS ==
-                    STEPSTATUS.Processing)
+                    STEPSTATUS.Running)
                 {
                     if (this.StepInteractionStarted != null)
                     {
@@ -2438,7 +2438,7 @@ namespace Agilent.LabDeviceToolkit
             {
                 // LastUserInput is stored only for Confirmation steps. For any other interaction
                 // the event reports false, and the input is passed along but not kept.
-                if (this.CurrentStep.STEPINTERACTION == STEPINTERACTION.Confirmation)
+                if (this.CurrentStep.STEPINTERACTION == STEPINTERACTION.UserConfirmation)
                 {
                     this.LastUserInput = UserInput;
                     this.StepConfirmed?.Invoke(this, new ProcedureStepConfirmationEventArgs(true, UserInput));
@@ -2462,7 +2462,7 @@ namespace Agilent.LabDeviceToolkit
                     // move.
                     this.LastUserInput = null;
                     this.CurrentStepIndex++;
-                    this.xmlTestProcedure.STEP[this.CurrentStepIndex].STEPSTATUS = STEPSTATUS.Processing;
+                    this.xmlTestProcedure.STEP[this.CurrentStepIndex].STEPSTATUS = STEPSTATUS.Running;
                     this.xmlTestProcedure.STEP[this.CurrentStepIndex].STEPSTATUSSpecified = true;
                     this.RunProcedureStep();
                 }
@@ -2496,7 +2496,7 @@ namespace Agilent.LabDeviceToolkit
 
                     this.LastUserInput = null;
                     this.CurrentStepIndex = nextStepIndex;
-                    this.xmlTestProcedure.STEP[this.CurrentStepIndex].STEPSTATUS = STEPSTATUS.Processing;
+                    this.xmlTestProcedure.STEP[this.CurrentStepIndex].STEPSTATUS = STEPSTATUS.Running;
                     this.xmlTestProcedure.STEP[this.CurrentStepIndex].STEPSTATUSSpecified = true;
                     this.RunProcedureStep();
                 }

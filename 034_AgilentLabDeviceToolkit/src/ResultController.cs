@@ -5,6 +5,7 @@ using System.Drawing;
 using System.Windows.Forms;
 using Agilent.LabDeviceToolkit.Xml;
 using Agilent.LabDeviceToolkit.Xml.Reporting;
+using TEST = Agilent.LabDeviceToolkit.Xml.TEST;
 using Agilent.LabDeviceToolkit.Windows.Forms.VisualStyles;
 
 namespace Agilent.LabDeviceToolkit
@@ -415,7 +416,7 @@ namespace Agilent.LabDeviceToolkit
 			// 
 			// resultView
 			// 
-			this.resultView.DisplayMode = Agilent.LabDeviceToolkit.Xml.DISPLAYLEVEL.ALL;
+			this.resultView.DisplayMode = Agilent.LabDeviceToolkit.Xml.DISPLAYLEVEL.All;
 			this.resultView.Dock = System.Windows.Forms.DockStyle.Fill;
 			this.resultView.Location = new System.Drawing.Point(0, 40);
 			this.resultView.Name = "resultView";

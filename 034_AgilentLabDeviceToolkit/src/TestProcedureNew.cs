@@ -1,6 +1,5 @@
 using System;
 
-using Agilent.LabDeviceToolkit.Plugins;
 
 namespace Agilent.LabDeviceToolkit
 {

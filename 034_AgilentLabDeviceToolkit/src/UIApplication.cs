@@ -727,18 +727,18 @@ namespace Agilent.LabDeviceToolkit
         private void AboutToolStripMenuItem_ClickEventHandler(object sender, System.EventArgs e)
         {
             // Call a global method to generate the appropriate "About" dialog text string
-            Globals.ShowMessageBox(FindForm(), Globals.GenerateAboutDialogText(), UIMessageDialog.Icons.Information, UIMessageDialog.Buttons.Ok);
+            Globals.ShowMessageBox(FindForm(), Globals.GenerateAboutDialogText(), UIMessageDialog.Icons.NoticeIcon, UIMessageDialog.Buttons.Ok);
         }
 
         private void AdvancedModeToolStripMenuItem_CheckStateChangedEventHandler(object sender, System.EventArgs e)
         {
             if (AdvancedModeToolStripMenuItem.Checked == true)
             {
-                controlMethodInvoker.ChangeDisplayMode(DISPLAYLEVEL.ADVANCED);
+                controlMethodInvoker.ChangeDisplayMode(DISPLAYLEVEL.Advanced);
             }
             else
             {
-                controlMethodInvoker.ChangeDisplayMode(DISPLAYLEVEL.STANDARD);
+                controlMethodInvoker.ChangeDisplayMode(DISPLAYLEVEL.Standard);
                 // Unchecking hides the item again. It reappears only when Help is opened with
                 // Ctrl+Shift held.
                 AdvancedModeToolStripMenuItem.Visible = false;
@@ -780,7 +780,7 @@ namespace Agilent.LabDeviceToolkit
             }
             else
             {
-                Globals.ShowMessageBox(FindForm(), Strings.ErrorCannotStartTest, UIMessageDialog.Icons.Warning, UIMessageDialog.Buttons.Ok);
+                Globals.ShowMessageBox(FindForm(), Strings.ErrorCannotStartTest, UIMessageDialog.Icons.WarningIcon, UIMessageDialog.Buttons.Ok);
                 controlMethodInvoker.SetNoRunUI();
                 this.Cursor = Cursors.Arrow;
             }
@@ -872,15 +872,15 @@ namespace Agilent.LabDeviceToolkit
             {
                 if (mTestSet.TRACING.COMMUNICATION_TRACE != null)
                 {
-                    mTestSet.TRACING.COMMUNICATION_TRACE.TRACE_XML = InitializeTracing("Communication", new CommunicationTracerFilter(mTestSet.TRACING.COMMUNICATION_TRACE.TRACELEVEL), mTestSet.TRACING.COMMUNICATION_TRACE.TRACE_XML);
+                    mTestSet.TRACING.COMMUNICATION_TRACE.TRACE_XML = InitializeTracing("Communication", new CommunicationTracerFilter((System.Diagnostics.TraceLevel)mTestSet.TRACING.COMMUNICATION_TRACE.TRACELEVEL), mTestSet.TRACING.COMMUNICATION_TRACE.TRACE_XML);
                 }
                 if (mTestSet.TRACING.FRAMEWORK_TRACE != null)
                 {
-                    mTestSet.TRACING.FRAMEWORK_TRACE.TRACE_XML = InitializeTracing("Framework", new FrameworkTracerFilter(mTestSet.TRACING.FRAMEWORK_TRACE.TRACELEVEL), mTestSet.TRACING.FRAMEWORK_TRACE.TRACE_XML);
+                    mTestSet.TRACING.FRAMEWORK_TRACE.TRACE_XML = InitializeTracing("Framework", new FrameworkTracerFilter((System.Diagnostics.TraceLevel)mTestSet.TRACING.FRAMEWORK_TRACE.TRACELEVEL), mTestSet.TRACING.FRAMEWORK_TRACE.TRACE_XML);
                 }
                 if (mTestSet.TRACING.PLUGINS_TRACE != null)
                 {
-                    mTestSet.TRACING.PLUGINS_TRACE.TRACE_XML = InitializeTracing("Plugins", new PluginsTracerFilter(mTestSet.TRACING.PLUGINS_TRACE.TRACELEVEL), mTestSet.TRACING.PLUGINS_TRACE.TRACE_XML);
+                    mTestSet.TRACING.PLUGINS_TRACE.TRACE_XML = InitializeTracing("Plugins", new PluginsTracerFilter((System.Diagnostics.TraceLevel)mTestSet.TRACING.PLUGINS_TRACE.TRACELEVEL), mTestSet.TRACING.PLUGINS_TRACE.TRACE_XML);
                 }
 
                 // The per-category listeners are registered before this call, and the cleanup
@@ -980,15 +980,15 @@ namespace Agilent.LabDeviceToolkit
             {
                 if (mTestSet.TRACING.COMMUNICATION_TRACE != null)
                 {
-                    Globals.gTracer.SetTraceLevel(TracerMessageSource.Communication, mTestSet.TRACING.COMMUNICATION_TRACE.TRACELEVEL);
+                    Globals.gTracer.SetTraceLevel(TracerMessageSource.Communication, (System.Diagnostics.TraceLevel)mTestSet.TRACING.COMMUNICATION_TRACE.TRACELEVEL);
                 }
                 if (mTestSet.TRACING.FRAMEWORK_TRACE != null)
                 {
-                    Globals.gTracer.SetTraceLevel(TracerMessageSource.Framework, mTestSet.TRACING.FRAMEWORK_TRACE.TRACELEVEL);
+                    Globals.gTracer.SetTraceLevel(TracerMessageSource.Framework, (System.Diagnostics.TraceLevel)mTestSet.TRACING.FRAMEWORK_TRACE.TRACELEVEL);
                 }
                 if (mTestSet.TRACING.PLUGINS_TRACE != null)
                 {
-                    Globals.gTracer.SetTraceLevel(TracerMessageSource.Plugins, mTestSet.TRACING.PLUGINS_TRACE.TRACELEVEL);
+                    Globals.gTracer.SetTraceLevel(TracerMessageSource.Plugins, (System.Diagnostics.TraceLevel)mTestSet.TRACING.PLUGINS_TRACE.TRACELEVEL);
                 }//end if
             }//end if
 
@@ -1577,7 +1577,7 @@ namespace Agilent.LabDeviceToolkit
             // 
             resources.ApplyResources(this.uxHeader, "uxHeader");
             this.uxHeader.Image = ((System.Drawing.Image)(resources.GetObject("uxHeader.Image")));
-            this.uxHeader.Mode = Agilent.LabDeviceToolkit.Windows.Forms.LdtGlobalHeaderMode.Compact;
+            this.uxHeader.Mode = Agilent.LabDeviceToolkit.Windows.Forms.LdtGlobalHeaderMode.Test;
             ((System.Windows.Forms.Control)this.uxHeader).Name = "uxHeader";
             this.uxHeader.TintBeginColor = System.Drawing.Color.Transparent;
             this.uxHeader.TintEnabled = false;

@@ -133,8 +133,8 @@ namespace Agilent.LabDeviceToolkit
             {
                 Globals.ShowMessageBox(FindForm(),
                                        string.Format(CultureInfo.CurrentUICulture, TestSetGlobalization.ConvertLiteralEscapeCharacters(Strings.ErrorCouldNotFindPath), rootPath),
-                                       UIMessageDialog.Icons.Warning,
-                                       UIMessageDialog.Buttons.OK);
+                                       UIMessageDialog.Icons.WarningIcon,
+                                       UIMessageDialog.Buttons.Ok);
 
                 if (Globals.IsAllowedToCallApplicationExit)
                 {
@@ -146,8 +146,8 @@ namespace Agilent.LabDeviceToolkit
             {
                 Globals.ShowMessageBox(FindForm(),
                                        string.Format(CultureInfo.CurrentUICulture, TestSetGlobalization.ConvertLiteralEscapeCharacters(Strings.ErrorCouldNotFindPath), rootPath),
-                                       UIMessageDialog.Icons.Warning,
-                                       UIMessageDialog.Buttons.OK);
+                                       UIMessageDialog.Icons.WarningIcon,
+                                       UIMessageDialog.Buttons.Ok);
 
                 if (Globals.IsAllowedToCallApplicationExit)
                 {
@@ -200,8 +200,8 @@ namespace Agilent.LabDeviceToolkit
             {
                 Globals.ShowMessageBox(FindForm(),
                     string.Format(CultureInfo.CurrentUICulture, TestSetGlobalization.ConvertLiteralEscapeCharacters(Strings.ErrorProblemInXmlFile), saveFile.Name, ex.Message, ex.InnerException.Message),
-                                       UIMessageDialog.Icons.Warning,
-                                       UIMessageDialog.Buttons.OK);
+                                       UIMessageDialog.Icons.WarningIcon,
+                                       UIMessageDialog.Buttons.Ok);
                 if (Globals.IsAllowedToCallApplicationExit)
                 {
                     Application.Exit();
@@ -231,8 +231,8 @@ namespace Agilent.LabDeviceToolkit
             {
                 Globals.ShowMessageBox(FindForm(),
                     string.Format(CultureInfo.CurrentUICulture, TestSetGlobalization.ConvertLiteralEscapeCharacters(Strings.ErrorProblemInXmlFile), saveFile.Name, ex.Message, ex.InnerException?.Message),
-                                       UIMessageDialog.Icons.Warning,
-                                       UIMessageDialog.Buttons.OK);
+                                       UIMessageDialog.Icons.WarningIcon,
+                                       UIMessageDialog.Buttons.Ok);
 
                 // its assumed that a broken LDT_Config.xml file is unable to recover. if such a failure occurs, the application shall exit as configuration is enabled
                 Application.Exit();
@@ -307,15 +307,15 @@ namespace Agilent.LabDeviceToolkit
                             {
                                 Globals.ShowMessageBox(FindForm(),
                                    string.Format(CultureInfo.CurrentUICulture, TestSetGlobalization.ConvertLiteralEscapeCharacters(Strings.ErrorCouldNotFindInstrument), Globals.gAppConf.RequestedInstrumentName),
-                                   UIMessageDialog.Icons.Warning,
-                                   UIMessageDialog.Buttons.OK);
+                                   UIMessageDialog.Icons.WarningIcon,
+                                   UIMessageDialog.Buttons.Ok);
                             }
                             else
                             {
                                 Globals.ShowMessageBox(FindForm(),
                                     Strings.ErrorIncorrectCommandLineParamUsage,
-                                   UIMessageDialog.Icons.Warning,
-                                   UIMessageDialog.Buttons.OK);
+                                   UIMessageDialog.Icons.WarningIcon,
+                                   UIMessageDialog.Buttons.Ok);
                             }
 
                             // Exit is queued through the message loop, so execution continues and
@@ -390,8 +390,8 @@ namespace Agilent.LabDeviceToolkit
         {
             Globals.ShowMessageBox(FindForm(),
                    Globals.GenerateAboutDialogText(),
-                   UIMessageDialog.Icons.Info,
-                   UIMessageDialog.Buttons.OK);
+                   UIMessageDialog.Icons.NoticeIcon,
+                   UIMessageDialog.Buttons.Ok);
 
         }
 
@@ -426,9 +426,9 @@ namespace Agilent.LabDeviceToolkit
                         {
                             // there has to be a testset at this point.
                             ShowMessageDialog(Globals.gApplicationName,
-                                              UIMessageDialog.Icons.Warning,
+                                              UIMessageDialog.Icons.WarningIcon,
                                               string.Format(CultureInfo.CurrentUICulture, TestSetGlobalization.ConvertLiteralEscapeCharacters(Strings.ErrorLoadingTestsetFromFile), Globals.gAppConf.TestSetFile.FullName),
-                                              UIMessageDialog.Buttons.OK);
+                                              UIMessageDialog.Buttons.Ok);
                             // we shall shutdown the automation due to the mentioned error case.
                             Application.Exit();
                             return;
@@ -490,9 +490,9 @@ namespace Agilent.LabDeviceToolkit
                     {
                         // there has to be a testset at this point.
                         ShowMessageDialog(Globals.gApplicationName,
-                                          UIMessageDialog.Icons.Warning,
+                                          UIMessageDialog.Icons.WarningIcon,
                                           string.Format(CultureInfo.CurrentUICulture, TestSetGlobalization.ConvertLiteralEscapeCharacters(Strings.ErrorLoadingTestsetFromFile), Globals.gAppConf.TestSetFile.FullName),
-                                          UIMessageDialog.Buttons.OK);
+                                          UIMessageDialog.Buttons.Ok);
                         // we shall shutdown the automation due to the mentioned error case.
                         Application.Exit();
                         return;
@@ -585,8 +585,8 @@ namespace Agilent.LabDeviceToolkit
             {
                 Globals.ShowMessageBox(FindForm(),
                                         Strings.ErrorCouldNotFindHelpfile,
-                                       UIMessageDialog.Icons.Warning,
-                                       UIMessageDialog.Buttons.OK);
+                                       UIMessageDialog.Icons.WarningIcon,
+                                       UIMessageDialog.Buttons.Ok);
             }
             
         }
@@ -681,8 +681,8 @@ namespace Agilent.LabDeviceToolkit
             {
                 Globals.ShowMessageBox(FindForm(),
                                        string.Format(CultureInfo.CurrentUICulture, TestSetGlobalization.ConvertLiteralEscapeCharacters(Strings.ErrorNoTestsDirectory), testsetDir.FullName),
-                                       UIMessageDialog.Icons.Warning,
-                                       UIMessageDialog.Buttons.OK);
+                                       UIMessageDialog.Icons.WarningIcon,
+                                       UIMessageDialog.Buttons.Ok);
 
                 Application.Exit();
                 return;
@@ -701,8 +701,8 @@ namespace Agilent.LabDeviceToolkit
             {
                 Globals.ShowMessageBox(FindForm(),
                                        string.Format(CultureInfo.CurrentUICulture, TestSetGlobalization.ConvertLiteralEscapeCharacters(Strings.ErrorTestsetNotFound), testsetDir.FullName),
-                                       UIMessageDialog.Icons.Warning,
-                                       UIMessageDialog.Buttons.OK);
+                                       UIMessageDialog.Icons.WarningIcon,
+                                       UIMessageDialog.Buttons.Ok);
 
                 Application.Exit();
                 return;
@@ -988,11 +988,11 @@ namespace Agilent.LabDeviceToolkit
             if (!_selectedXmlValid)
             {
                 ShowMessageDialog(Globals.gApplicationName,
-                                    UIMessageDialog.Icons.Warning,
+                                    UIMessageDialog.Icons.WarningIcon,
                                      "The selected xml testset definition file (" + fullName + ") is invalid:" +
                                     Environment.NewLine + Environment.NewLine +
                                      _validationMessage,
-                                    UIMessageDialog.Buttons.OK);
+                                    UIMessageDialog.Buttons.Ok);
             }
             return _selectedXmlValid;
         }
@@ -1105,9 +1105,9 @@ namespace Agilent.LabDeviceToolkit
         private void toolStripMenuItem2_Click(object sender, EventArgs e)
         {
             var messageWindow = new UIMessageDialog { Text = "LDT commandline arguments" };
-            messageWindow.SetIcon(UIMessageDialog.Icons.Info);
+            messageWindow.SetIcon(UIMessageDialog.Icons.NoticeIcon);
             messageWindow.SetText(Globals.gAppConf.GetCommandLineArgsDescription());
-            messageWindow.SetButtons(UIMessageDialog.Buttons.OK);
+            messageWindow.SetButtons(UIMessageDialog.Buttons.Ok);
             messageWindow.ShowInTaskbar = false;
             messageWindow.Width = 600;
             messageWindow.Height = 250;

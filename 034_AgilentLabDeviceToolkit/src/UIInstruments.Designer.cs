@@ -320,14 +320,14 @@ namespace Agilent.LabDeviceToolkit
 
             if (connectPlugins is null || connectPlugins.Length == 0)
             {
-                Globals.ShowMessageBox(FindForm(), Strings.ErrorNoConnectionPluginAvailable, Windows.Forms.UIMessageDialog.Icons.Error, Windows.Forms.UIMessageDialog.Buttons.OK);
+                Globals.ShowMessageBox(FindForm(), Strings.ErrorNoConnectionPluginAvailable, Windows.Forms.UIMessageDialog.Icons.ErrorIcon, Windows.Forms.UIMessageDialog.Buttons.Ok);
                 buttonOne.Enabled = true;
                 Cursor = Cursors.Arrow;
                 return;
             }
             if (typePlugins is null)
             {
-                Globals.ShowMessageBox(FindForm(), Strings.ErrorNoInstrumentPluginAvailable, Windows.Forms.UIMessageDialog.Icons.Error, Windows.Forms.UIMessageDialog.Buttons.OK);
+                Globals.ShowMessageBox(FindForm(), Strings.ErrorNoInstrumentPluginAvailable, Windows.Forms.UIMessageDialog.Icons.ErrorIcon, Windows.Forms.UIMessageDialog.Buttons.Ok);
                 buttonOne.Enabled = true;
                 Cursor = Cursors.Arrow;
                 return;

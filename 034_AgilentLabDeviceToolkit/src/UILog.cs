@@ -140,10 +140,10 @@ namespace Agilent.LabDeviceToolkit
 
 			switch(category)
 			{
-				case LOG_CATEGORY.WARNING:
+				case LOG_CATEGORY.LogWarning:
 					color = logTextColorWarning;
 					break;
-				case LOG_CATEGORY.ERROR:
+				case LOG_CATEGORY.LogError:
 					color = logTextColorError;
 					break;
 			}

@@ -52,7 +52,7 @@ namespace Agilent.LabDeviceToolkit
 			this.mMethodInvoker.TreeControl = this.uiTestTree;
 
 			//display as text
-			this.uiResultView.resultView.DisplayMode = DISPLAYLEVEL.TEXT;
+			this.uiResultView.resultView.DisplayMode = DISPLAYLEVEL.Light;
 
 			// register event handler
 			this.uiResultView.ResultIndexChanged += new EventHandler<ResultIndexChangedEventArgs>(this.uiResultView_ResultIndexChanged);
@@ -157,8 +157,8 @@ namespace Agilent.LabDeviceToolkit
 							// Only the last result decides the mark. COMPLETE and
 							// COMPLETE_WITH_WARNING show Complete and every other status shows
 							// Error. A test with no results gets no mark.
-							if(test.RESULTS[test.RESULTS.Length-1].TESTSTATUS == TESTSTATUS.COMPLETE || 
-								test.RESULTS[test.RESULTS.Length-1].TESTSTATUS == TESTSTATUS.COMPLETE_WITH_WARNING)
+							if(test.RESULTS[test.RESULTS.Length-1].TESTSTATUS == TESTSTATUS.Passed || 
+								test.RESULTS[test.RESULTS.Length-1].TESTSTATUS == TESTSTATUS.Done)
 							{
 								this.mMethodInvoker.Tree_MarkNode(Convert.ToInt32(idStr, CultureInfo.InvariantCulture), true, System.Windows.Forms.CheckState.Unchecked, this.treeNodeColor, UITreeIconTypes.Complete);
 							}
@@ -201,8 +201,8 @@ namespace Agilent.LabDeviceToolkit
 							this.mMethodInvoker.Tree_AddTestNode(Convert.ToInt32(idStr, CultureInfo.InvariantCulture), test.NAME, false, group.NAME, false,test.NameForLocalizedUI);
 							if(test.RESULTS != null && test.RESULTS.Length > 0)
 							{
-								if(test.RESULTS[test.RESULTS.Length-1].TESTSTATUS == TESTSTATUS.COMPLETE || 
-									test.RESULTS[test.RESULTS.Length-1].TESTSTATUS == TESTSTATUS.COMPLETE_WITH_WARNING)
+								if(test.RESULTS[test.RESULTS.Length-1].TESTSTATUS == TESTSTATUS.Passed || 
+									test.RESULTS[test.RESULTS.Length-1].TESTSTATUS == TESTSTATUS.Done)
 								{
 									this.mMethodInvoker.Tree_MarkNode(Convert.ToInt32(idStr, CultureInfo.InvariantCulture), true, System.Windows.Forms.CheckState.Unchecked, this.treeNodeColor, UITreeIconTypes.Complete);
 								}
@@ -303,8 +303,8 @@ namespace Agilent.LabDeviceToolkit
 						string fileContents = TESTSET.DeSerializeTestsetXML(mFullFilePath,0);
 						if(!string.IsNullOrEmpty(fileContents))
 						{
-							Globals.ShowMessageBox(FindForm(), fileContents, UIMessageDialog.Icons.INFORMATION, 
-								UIMessageDialog.Buttons.OK);
+							Globals.ShowMessageBox(FindForm(), fileContents, UIMessageDialog.Icons.NoticeIcon, 
+								UIMessageDialog.Buttons.Ok);
 						}
 					}
 				}
@@ -331,7 +331,7 @@ namespace Agilent.LabDeviceToolkit
 			{
 				// Any failure here is shown as a warning box rather than thrown out of the UI
 				// event.
-				Globals.ShowMessageBox(FindForm(), excep.Message, UIMessageDialog.Icons.WARNING, UIMessageDialog.Buttons.OK);
+				Globals.ShowMessageBox(FindForm(), excep.Message, UIMessageDialog.Icons.WarningIcon, UIMessageDialog.Buttons.Ok);
 			}
 		}
 		#endregion

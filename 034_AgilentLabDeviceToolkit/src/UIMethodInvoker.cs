@@ -105,7 +105,7 @@ namespace Agilent.LabDeviceToolkit
                 return uiActions;
             }
         }
-        private DISPLAYLEVEL m_displayMode = DISPLAYLEVEL.Normal;
+        private DISPLAYLEVEL m_displayMode = DISPLAYLEVEL.Standard;
 
         /// <summary>
         /// This one table is handed by reference to every test that is instantiated, so every test
@@ -520,7 +520,7 @@ namespace Agilent.LabDeviceToolkit
 
             // The caption string is formatted with the application name as its argument.
             messageDialog.Text = string.Format(CultureInfo.CurrentUICulture, TestSetGlobalization.ConvertLiteralEscapeCharacters(Strings.CaptionUnhandledException), Globals.gApplicationName);
-            messageDialog.SetIcon(UIMessageDialog.Icons.Error);
+            messageDialog.SetIcon(UIMessageDialog.Icons.ErrorIcon);
  
             messageDialog.SetText(prompt);
 
@@ -668,17 +668,17 @@ namespace Agilent.LabDeviceToolkit
                 if (_resultControl != null)
                 {
                     // force displayMode back to the mode defined in testxml if not in debug mode
-                    if (mode == DISPLAYLEVEL.Debug )
+                    if (mode == DISPLAYLEVEL.Advanced )
                     {
                         _resultControl.resultView.DisplayMode = mode;
                     }
                     else if (m_currentTest.TestXML.AUTOMATION.UI_TO_USE == UI_TO_USE.StandardUI1)
                     {
-                        _resultControl.resultView.DisplayMode = DISPLAYLEVEL.Normal;
+                        _resultControl.resultView.DisplayMode = DISPLAYLEVEL.Standard;
                     }
                     else if (m_currentTest.TestXML.AUTOMATION.UI_TO_USE == UI_TO_USE.StandardUI2)
                     {
-                        _resultControl.resultView.DisplayMode = DISPLAYLEVEL.Minimal;
+                        _resultControl.resultView.DisplayMode = DISPLAYLEVEL.Light;
                     }
             
                     // The result control is initialized again so that the new display mode takes
@@ -742,7 +742,7 @@ namespace Agilent.LabDeviceToolkit
             catch (FileNotFoundException fnfEx)
             {
                 appUI.LogException(fnfEx);
-                Globals.ShowMessageBox(this.FindForm(), string.Format(CultureInfo.CurrentUICulture, TestSetGlobalization.ConvertLiteralEscapeCharacters(Strings.ErrorCouldNotFindFileDefinedForObject), localFilePath, test.LIB.OBJECTNAME), UIMessageDialog.Icons.Error, UIMessageDialog.Buttons.Close);
+                Globals.ShowMessageBox(this.FindForm(), string.Format(CultureInfo.CurrentUICulture, TestSetGlobalization.ConvertLiteralEscapeCharacters(Strings.ErrorCouldNotFindFileDefinedForObject), localFilePath, test.LIB.OBJECTNAME), UIMessageDialog.Icons.ErrorIcon, UIMessageDialog.Buttons.Ok);
 
                 // Tell the UI to exit
                 if (Globals.IsAllowedToCallApplicationExit)
@@ -752,7 +752,7 @@ namespace Agilent.LabDeviceToolkit
             catch (FileLoadException flEx)
             {
                 appUI.LogException(flEx);
-                Globals.ShowMessageBox(this.FindForm(), "FileLoadException occured.. Could not load file " + localFilePath + ". Did you set the Execute flag?: " + flEx.ToString(), UIMessageDialog.Icons.Error, UIMessageDialog.Buttons.Close);
+                Globals.ShowMessageBox(this.FindForm(), "FileLoadException occured.. Could not load file " + localFilePath + ". Did you set the Execute flag?: " + flEx.ToString(), UIMessageDialog.Icons.ErrorIcon, UIMessageDialog.Buttons.Ok);
                 if (Globals.IsAllowedToCallApplicationExit)
                     System.Windows.Forms.Application.Exit();
                 return null;
@@ -768,7 +768,7 @@ namespace Agilent.LabDeviceToolkit
                 appUI.LogException(rtlEx);
                 // Only the first loader exception is shown. Every loader exception is still in the
                 // logged exception.
-                Globals.ShowMessageBox(this.FindForm(), string.Format(CultureInfo.CurrentUICulture, TestSetGlobalization.ConvertLiteralEscapeCharacters(Strings.ErrorParsingDll), localFilePath, rtlEx.LoaderExceptions[0].Message), UIMessageDialog.Icons.Error, UIMessageDialog.Buttons.Close);
+                Globals.ShowMessageBox(this.FindForm(), string.Format(CultureInfo.CurrentUICulture, TestSetGlobalization.ConvertLiteralEscapeCharacters(Strings.ErrorParsingDll), localFilePath, rtlEx.LoaderExceptions[0].Message), UIMessageDialog.Icons.ErrorIcon, UIMessageDialog.Buttons.Ok);
                 if (Globals.IsAllowedToCallApplicationExit)
                     System.Windows.Forms.Application.Exit();
                 return null;
@@ -792,11 +792,11 @@ namespace Agilent.LabDeviceToolkit
                         // the real message and stack trace when there is one.
                         if (e.InnerException == null)
                         {
-                            Globals.ShowMessageBox(this.FindForm(), string.Format(CultureInfo.CurrentUICulture, TestSetGlobalization.ConvertLiteralEscapeCharacters(Strings.ErrorCallingConstructor), new object[] { test.LIB.OBJECTNAME, test.LIB.LIBNAME, e.Message, e.StackTrace }), UIMessageDialog.Icons.Error, UIMessageDialog.Buttons.Close);
+                            Globals.ShowMessageBox(this.FindForm(), string.Format(CultureInfo.CurrentUICulture, TestSetGlobalization.ConvertLiteralEscapeCharacters(Strings.ErrorCallingConstructor), new object[] { test.LIB.OBJECTNAME, test.LIB.LIBNAME, e.Message, e.StackTrace }), UIMessageDialog.Icons.ErrorIcon, UIMessageDialog.Buttons.Ok);
                         }
                         else
                         {
-                            Globals.ShowMessageBox(this.FindForm(), string.Format(CultureInfo.CurrentUICulture, TestSetGlobalization.ConvertLiteralEscapeCharacters(Strings.ErrorCallingConstructor), new object[] { test.LIB.OBJECTNAME, test.LIB.LIBNAME, e.InnerException.Message, e.InnerException.StackTrace }), UIMessageDialog.Icons.Error, UIMessageDialog.Buttons.Close);
+                            Globals.ShowMessageBox(this.FindForm(), string.Format(CultureInfo.CurrentUICulture, TestSetGlobalization.ConvertLiteralEscapeCharacters(Strings.ErrorCallingConstructor), new object[] { test.LIB.OBJECTNAME, test.LIB.LIBNAME, e.InnerException.Message, e.InnerException.StackTrace }), UIMessageDialog.Icons.ErrorIcon, UIMessageDialog.Buttons.Ok);
                         }
 
                         // Tell the UI to exit
@@ -810,7 +810,7 @@ namespace Agilent.LabDeviceToolkit
             // Null here means no type matched, or the creation call returned nothing.
             if (newInstance == null)
             {
-                Globals.ShowMessageBox(this.FindForm(), string.Format(CultureInfo.CurrentUICulture, TestSetGlobalization.ConvertLiteralEscapeCharacters(Strings.ErrorCouldNotFindTest), test.NAME, test.LIB.LIBNAME), UIMessageDialog.Icons.Error, UIMessageDialog.Buttons.Close);
+                Globals.ShowMessageBox(this.FindForm(), string.Format(CultureInfo.CurrentUICulture, TestSetGlobalization.ConvertLiteralEscapeCharacters(Strings.ErrorCouldNotFindTest), test.NAME, test.LIB.LIBNAME), UIMessageDialog.Icons.ErrorIcon, UIMessageDialog.Buttons.Ok);
                 if (Globals.IsAllowedToCallApplicationExit)
                     System.Windows.Forms.Application.Exit();
                 return null;
@@ -871,7 +871,7 @@ namespace Agilent.LabDeviceToolkit
             catch (ArgumentException e)
             {
                 appUI.LogException(e);
-                Globals.ShowMessageBox(this.FindForm(), string.Format(CultureInfo.CurrentUICulture, TestSetGlobalization.ConvertLiteralEscapeCharacters(Strings.ErrorTwoTestsSameName), newInstance.Name), UIMessageDialog.Icons.Error, UIMessageDialog.Buttons.Close);
+                Globals.ShowMessageBox(this.FindForm(), string.Format(CultureInfo.CurrentUICulture, TestSetGlobalization.ConvertLiteralEscapeCharacters(Strings.ErrorTwoTestsSameName), newInstance.Name), UIMessageDialog.Icons.ErrorIcon, UIMessageDialog.Buttons.Ok);
                 if (Globals.IsAllowedToCallApplicationExit)
                     System.Windows.Forms.Application.Exit();
                 return null;
@@ -997,10 +997,10 @@ namespace Agilent.LabDeviceToolkit
                     }
 
                     // StandardUI1 shows Normal unless Debug display is active.
-                    if (m_displayMode == DISPLAYLEVEL.Debug)
-                        _resultControl.resultView.DisplayMode = DISPLAYLEVEL.Debug;
+                    if (m_displayMode == DISPLAYLEVEL.Advanced)
+                        _resultControl.resultView.DisplayMode = DISPLAYLEVEL.Advanced;
                     else
-                        _resultControl.resultView.DisplayMode = DISPLAYLEVEL.Normal;
+                        _resultControl.resultView.DisplayMode = DISPLAYLEVEL.Standard;
 
                     _resultControl.TestRunning = true;
 
@@ -1032,10 +1032,10 @@ namespace Agilent.LabDeviceToolkit
                     }
 
                     // StandardUI2 shows Minimal unless Debug display is active.
-                    if (m_displayMode == DISPLAYLEVEL.Debug)
-                        _resultControl.resultView.DisplayMode = DISPLAYLEVEL.Debug;
+                    if (m_displayMode == DISPLAYLEVEL.Advanced)
+                        _resultControl.resultView.DisplayMode = DISPLAYLEVEL.Advanced;
                     else
-                        _resultControl.resultView.DisplayMode = DISPLAYLEVEL.Minimal;
+                        _resultControl.resultView.DisplayMode = DISPLAYLEVEL.Light;
 
                     _resultControl.TestRunning = true;
 
@@ -1061,10 +1061,10 @@ namespace Agilent.LabDeviceToolkit
                     {
                         _resultControl = new UIResultControl();
                     }
-                    _resultControl.resultView.DisplayMode = DISPLAYLEVEL.Debug;
+                    _resultControl.resultView.DisplayMode = DISPLAYLEVEL.Advanced;
                     // A DebugMode test switches the stored display mode to Debug too. Later
                     // StandardUI tests then also show Debug until ChangeDisplayMode changes it.
-                    m_displayMode = DISPLAYLEVEL.Debug;
+                    m_displayMode = DISPLAYLEVEL.Advanced;
 
                     _resultControl.TestRunning = true;
 
@@ -1214,7 +1214,7 @@ namespace Agilent.LabDeviceToolkit
             catch (Exception ex)
             {
                 appUI.LogException(ex);
-                Globals.gTracer.WriteLine(TracerMessageSource.AppUI, System.Diagnostics.TraceLevel.Error, ex.ToString());
+                Globals.gTracer.WriteLine(TracerMessageSource.General, System.Diagnostics.TraceLevel.Error, ex.ToString());
             }
         }
 
@@ -1797,7 +1797,7 @@ namespace Agilent.LabDeviceToolkit
                 // application exits when that is allowed. The result is set to None, so callers
                 // see no acceptance.
                 appUI.LogException(ex);
-                Globals.gTracer.WriteLine(TracerMessageSource.AppUI, System.Diagnostics.TraceLevel.Error, "Unable to show dialog: " + dialog.Text);
+                Globals.gTracer.WriteLine(TracerMessageSource.General, System.Diagnostics.TraceLevel.Error, "Unable to show dialog: " + dialog.Text);
                 if (Globals.IsAllowedToCallApplicationExit)
                 {
                     System.Windows.Forms.Application.Exit();

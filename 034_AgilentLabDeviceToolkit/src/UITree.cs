@@ -263,7 +263,7 @@ namespace Agilent.LabDeviceToolkit
             CheckOnFailDependencies(testId, checkState, icon);
 
             node.ForeColor = textColor;
-            if (icon != UITreeIconTypes.None)
+            if (icon != UITreeIconTypes.Blank)
             {
                 // Icons are taken from the image list by the enum value as an index, and only
                 // while it holds exactly the five images set up by the designer.

@@ -137,11 +137,11 @@ namespace Agilent.LabDeviceToolkit.Xml.Reporting
             // Infinite bounds print as the localized strings from Strings and bypass FORMAT.
             if (double.IsNegativeInfinity(value))
             {
-                return global::Agilent.LabDeviceToolkit.Xml.Reporting.Strings.NegativeInfinity;
+                return global::Agilent.LabDeviceToolkit.Xml.Strings.NegativeInfinity;
             }
             if (double.IsPositiveInfinity(value))
             {
-                return global::Agilent.LabDeviceToolkit.Xml.Reporting.Strings.PositiveInfinity;
+                return global::Agilent.LabDeviceToolkit.Xml.Strings.PositiveInfinity;
             }
 
 

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Drawing;
 using Agilent.JALTERIX.GUI.ZedGraphWrapper;
 
-namespace Agilent.LabDeviceToolkit.Xml.Reporting
+namespace Agilent.LabDeviceToolkit.Xml
 {
     /// <summary>
     /// Builds report graphs: one per standalone signal in SIGNALS, and one per collection in

@@ -1,9 +1,7 @@
 using System.Globalization;
 using System.Threading;
-using Agilent.LabDeviceToolkit.Common.Controls.MaskedEditControl;
 using Microsoft.Reporting.WinForms;
 using ZedGraph;
-using Agilent.LabDeviceToolkit.Common.Controls.ZedGraph.ReportControls;
 
 namespace Agilent.LabDeviceToolkit.Xml.Reporting
 {

@@ -6,7 +6,6 @@ using System.Drawing;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
-using Agilent.LabDeviceToolkit.Windows.Forms.UIControls;
 using AGT = Agilent.LabDeviceToolkit.Xml;
 using Agilent.LabDeviceToolkit.Xml;
 using Agilent.LabDeviceToolkit.Windows.Forms.VisualStyles;
