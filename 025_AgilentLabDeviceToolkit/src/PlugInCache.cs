@@ -106,7 +106,7 @@ namespace Agilent.LabDeviceToolkit
             Dictionary<string, PlugInCacheScanItem> currentScanItems =
                 GetScanFiles(cacheSearchPath);
 
-            // Full paths in lower case, as produced by GetScanFiles.
+            // Files to scan by their full paths; unchanged files by their keys (paths in lower case).
             List<String> filesForScan = new List<string>(4);
             List<String> filesUnchanged = new List<String>(4);
             List<String> filesDeleted = new List<string>(4);
@@ -128,11 +128,11 @@ namespace Agilent.LabDeviceToolkit
             {
                 // A changed timestamp in either direction counts as modified, so restoring an
                 // older DLL also triggers a rescan.
-                if (this._scanHistory.ContainsKey(pair.Value.AssemblyFullPath))
+                if (this._scanHistory.ContainsKey(pair.Key))
                 {
                     // Check modification date.
-                    if (this._scanHistory[pair.Value.AssemblyFullPath].LastModifiedTimeUtc == pair.Value.LastModifiedTimeUtc)
-                        filesUnchanged.Add(pair.Value.AssemblyFullPath);
+                    if (this._scanHistory[pair.Key].LastModifiedTimeUtc == pair.Value.LastModifiedTimeUtc)
+                        filesUnchanged.Add(pair.Key);
                     else
                         filesForScan.Add(pair.Value.AssemblyFullPath);
                 }
@@ -227,17 +227,18 @@ namespace Agilent.LabDeviceToolkit
             // Non-recursive. A missing directory throws DirectoryNotFoundException here, which is
             // not wrapped.
             FileInfo[] testFiles =
-                di.GetFiles("*.DLL", SearchOption.TopDirectoryOnly);
+                di.GetFiles("*.dll", SearchOption.TopDirectoryOnly);
             Dictionary<string, PlugInCacheScanItem> scanItems = new
                 Dictionary<string, PlugInCacheScanItem>(testFiles.Length);
 
             foreach (FileInfo fi in testFiles)
             {
-                // Lower-cased so that the same file compares equal no matter how its path was
-                // cased; this matches the lookup in GetFilteredPlugInList.
+                // The key is lower-cased so that the same file compares equal no matter how its
+                // path was cased; this matches the lookup in GetFilteredPlugInList. The item keeps
+                // the real path, which the scan opens.
                 string path = fi.FullName.ToLowerInvariant();
                 scanItems.Add(path,
-                    new PlugInCacheScanItem(path, fi.LastWriteTimeUtc));
+                    new PlugInCacheScanItem(fi.FullName, fi.LastWriteTimeUtc));
             }
 
             return scanItems;

@@ -605,7 +605,7 @@ namespace Agilent.LabDeviceToolkit
 			}
 
 			// all *.dll files, one directory
-			string[] plugInAssemblies = Array.ConvertAll<FileInfo, string>(_path.GetFiles("*.DLL", SearchOption.TopDirectoryOnly), ConvertFileInfoToString);
+			string[] plugInAssemblies = Array.ConvertAll<FileInfo, string>(_path.GetFiles("*.dll", SearchOption.TopDirectoryOnly), ConvertFileInfoToString);
 			return FindPlugInsInternal(plugInAssemblies);
 		}
 
@@ -961,10 +961,8 @@ namespace Agilent.LabDeviceToolkit
 			AssemblyName name = new AssemblyName(args.Name);
 
 			// simply assume the file is there, fail tragically if the assumption is false
-			string file = System.IO.Path.Combine(System.IO.Path.GetDirectoryName(_path.Name), name.Name + ".dll");
+			string file = System.IO.Path.Combine(_path.FullName, name.Name + ".dll");
 
-			// The directory part of _path.Name is used here, not the full plug-in path, so this
-			// looks relative to the process working directory.
 			if (File.Exists(file))
 			{
 				// this will fail if the assembly is already loaded into the domain

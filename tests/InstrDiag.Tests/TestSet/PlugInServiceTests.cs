@@ -1,0 +1,52 @@
+using System;
+using System.IO;
+using Agilent.LabDeviceToolkit;
+using Agilent.LabDeviceToolkit.Data;
+using Xunit;
+
+namespace InstrDiag.Tests.TestSet
+{
+    public class PlugInServiceTests
+    {
+        private const string Handlers = @"
+using Agilent.LabDeviceToolkit;
+namespace Plugins
+{
+    [PlugInName(""Echo"")] [PlugInVersion(1, 2)] public class EchoV12 : Agilent.LabDeviceToolkit.Data.CsvDataHandler { public override string ToString() { return ""1.2""; } }
+    [PlugInName(""Echo"")] [PlugInVersion(1, 5)] public class EchoV15 : Agilent.LabDeviceToolkit.Data.CsvDataHandler { public override string ToString() { return ""1.5""; } }
+    [PlugInName(""Echo"")] [PlugInVersion(2, 0)] public class EchoV20 : Agilent.LabDeviceToolkit.Data.CsvDataHandler { public override string ToString() { return ""2.0""; } }
+    [PlugInName(""Twice"")] public class TwiceA : Agilent.LabDeviceToolkit.Data.CsvDataHandler { }
+    [PlugInName(""Twice"")] public class TwiceB : Agilent.LabDeviceToolkit.Data.CsvDataHandler { }
+    public class NotAHandler { }
+}";
+
+        [Fact]
+        public void FindsNamedVersionedPlugInsAndCreatesNewestOrRequestedVersion()
+        {
+            string folder = PlugInBuilder.NewFolder();
+            PlugInBuilder.Build(folder, "Handlers.dll", Handlers);
+            var service = new PlugInService(new DirectoryInfo(folder), typeof(IDataHandler));
+
+            Assert.Equal("2.0", service.CreateInstance("Echo").ToString());
+            Assert.Equal("1.5", service.CreateInstance("Echo", 1, 3).ToString());
+            Assert.Equal("1.2", service.CreateInstanceExact("Echo", 1, 2, 0).ToString());
+            Assert.True(File.Exists(service.CacheFilePath));
+
+            // a second service reads the cache written by the first
+            Assert.Equal("2.0", new PlugInService(new DirectoryInfo(folder), typeof(IDataHandler)).CreateInstance("Echo").ToString());
+        }
+
+        [Fact]
+        public void ErrorPathsThrowThePlugInExceptions()
+        {
+            string folder = PlugInBuilder.NewFolder();
+            PlugInBuilder.Build(folder, "Handlers.dll", Handlers);
+            var service = new PlugInService(new DirectoryInfo(folder), typeof(IDataHandler));
+
+            Assert.Throws<PlugInNotFoundException>(() => service.CreateInstance("Missing"));
+            Assert.Throws<PlugInNotFoundException>(() => service.CreateInstance("Echo", 3, 0));
+            Assert.Throws<PlugInAmbiguousException>(() => service.CreateInstance("Twice"));
+            Assert.Throws<PlugInDirectoryException>(() => new PlugInService(new DirectoryInfo(Path.Combine(folder, "none")), typeof(IDataHandler)).FindPlugIns());
+        }
+    }
+}
