@@ -1,0 +1,86 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using Agilent.LabDeviceToolkit;
+using Agilent.LabDeviceToolkit.Data;
+using Agilent.LabDeviceToolkit.Diagnostics;
+using Xunit;
+
+namespace InstrDiag.Tests.TestSet
+{
+    public class DataAndTracingTests
+    {
+        [Fact]
+        public void CsvHandlerWritesRowsAndReadsThemBackAfterReopening()
+        {
+            string file = Path.Combine(PlugInBuilder.NewFolder(), "data.csv");
+            using (var csv = new CsvDataHandler())
+            {
+                csv.Open(file, false);
+                csv.Header = "Time,Text";
+                csv.WriteAsColumns("1", "a,b");
+                csv.WriteAsColumns("2", "say \"hi\"");
+            }
+
+            using (var csv = new CsvDataHandler())
+            {
+                csv.Open(file);
+                csv.ForceColumnMatching = true;
+                Assert.Equal(new[] { "Time", "Text" }, csv.ReadAsColumns(0));
+                Assert.Equal(new[] { "1", "a,b" }, csv.ReadAsColumns(1));
+                Assert.Equal(new[] { "2", "say \"hi\"" }, csv.ReadAsColumns(2));
+                Assert.Throws<CsvInvalidColumnCountException>(() => csv.WriteAsColumns("3"));
+                Assert.Throws<CsvRowNotFoundException>(() => csv.Read(3));
+            }
+        }
+
+        private class Capture : TraceListener
+        {
+            public readonly System.Collections.Generic.List<string> Lines = new System.Collections.Generic.List<string>();
+            public override void Write(string message) { }
+            public override void WriteLine(string message) { Lines.Add(message); }
+        }
+
+        [Fact]
+        public void TracerWritesToItsListenersWithinTheirLevel()
+        {
+            var capture = new Capture { Name = "LabDeviceToolkit_TestCapture", Filter = new FrameworkTracerFilter(TraceLevel.Warning) };
+            Trace.Listeners.Add(capture);
+            try
+            {
+                var tracer = new Tracer();
+                tracer.WriteLine(TracerMessageSource.Framework, TraceLevel.Warning, "low pressure");
+                tracer.WriteLine(TracerMessageSource.Framework, TraceLevel.Info, "pump on");
+                Assert.Equal(TraceLevel.Warning, tracer.GetTraceLevel(TracerMessageSource.Framework));
+
+                tracer.SetTraceLevel(TracerMessageSource.Framework, TraceLevel.Verbose);
+                tracer.WriteLine(TracerMessageSource.Framework, TraceLevel.Info, "pump off");
+
+                string written = string.Join("|", capture.Lines);
+                Assert.Contains("low pressure", written);
+                Assert.DoesNotContain("pump on", written);
+                Assert.Contains("pump off", written);
+            }
+            finally
+            {
+                Trace.Listeners.Remove(capture);
+                new Tracer();
+            }
+        }
+
+        [Fact]
+        public void UserSettingsAreSavedAndLoadedAgain()
+        {
+            string context = "Test" + Guid.NewGuid().ToString("N");
+            var settings = new UserSettingsManager();
+            settings.Set(context, "Port", 5);
+            settings.Set(context, "Host", "lab-pc");
+            settings.Save();
+
+            var again = new UserSettingsManager();
+            Assert.Equal(5, again.Get(context, "Port", 0));
+            Assert.Equal("lab-pc", again.Get(context, "Host", ""));
+            Assert.Equal(7, again.Get(context, "Missing", 7));
+        }
+    }
+}
