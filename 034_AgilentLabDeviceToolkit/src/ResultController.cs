@@ -26,6 +26,16 @@ namespace Agilent.LabDeviceToolkit
 			// otherwise.
 			PanelRuns.Visible = false;
 
+			// The result views get their handles on this (the interface) thread, so that results
+			// a test reports from its own thread are passed to it by the views' Invoke.
+			CreateHandles(this);
+		}
+
+		private static void CreateHandles(Control control)
+		{
+			IntPtr handle = control.Handle;
+			foreach (Control child in control.Controls)
+				CreateHandles(child);
 		}
 
 
