@@ -55,7 +55,7 @@ def entry(name, kind, value=''):
 
 
 PROP = re.compile(r'((?:[ \t]*///.*\n)+)[ \t]*(?:public|internal)\s+static\s+([\w\.\[\]]+)\s+(\w+)\s*\{\s*get\s*\{\s*'
-                  r'(?:object\s+obj\s*=\s*)?ResourceManager\.(GetString|GetObject)\("([^"]+)"')
+                  r'(?:object\s+obj\s*=\s*|return\s+)?ResourceManager\.(GetString|GetObject)\("([^"]+)"')
 
 
 def designer_entries(text):
@@ -65,7 +65,7 @@ def designer_entries(text):
             lines = [l.strip()[3:] for l in doc.splitlines()]
             lines = [l for l in lines if l.strip() not in ('<summary>', '</summary>')]
             value = '\n'.join(lines).strip()
-            value = re.sub(r'^Looks up a localized string similar to ', '', value)
+            value = re.sub(r'^Looks up a localized string similar to\s*', '', value)
             value = html.unescape(value)
             if value.endswith('.'):
                 value = value[:-1]

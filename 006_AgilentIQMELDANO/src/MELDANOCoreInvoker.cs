@@ -155,7 +155,7 @@ namespace Agilent.IQ.MELDANO
             // Search for Base add ons or Add ons files to run as prerequisite tests
             foreach (ReferenceFile refFile in this.product.ReferenceFiles)
             {
-                if (refFile.FileType == ReferenceFileType.ADD_ON)
+                if (refFile.FileType == ReferenceFileType.AddOn)
                 {
                     if (!File.Exists(refFile.FileName))
                     {
@@ -173,7 +173,7 @@ namespace Agilent.IQ.MELDANO
                     }
                 }
 
-                if (refFile.FileType == ReferenceFileType.SERVICE_PACK)
+                if (refFile.FileType == ReferenceFileType.MandatoryPatch)
                 {
                     if (!File.Exists(refFile.FileName))
                     {
@@ -203,7 +203,7 @@ namespace Agilent.IQ.MELDANO
             // Search for Main Reference File for the Product
             foreach (ReferenceFile refFile in this.product.ReferenceFiles)
             {
-                if (refFile.FileType == ReferenceFileType.MAIN)
+                if (refFile.FileType == ReferenceFileType.Base)
                 {
                     if (!File.Exists(refFile.FileName))
                     {
@@ -220,7 +220,7 @@ namespace Agilent.IQ.MELDANO
             {
                 if (sortedBaseAddOns.ContainsKey(i))
                 {
-                    if (sortedBaseAddOns[i].FileType == ReferenceFileType.ADD_ON)
+                    if (sortedBaseAddOns[i].FileType == ReferenceFileType.AddOn)
                     {
                         this.meldanoCore.AddPatchReferenceFile = sortedBaseAddOns[i].FileName;
                         this.meldanoCore.AddPatchDescription = sortedBaseAddOns[i].Description;
@@ -235,7 +235,7 @@ namespace Agilent.IQ.MELDANO
             {
                 if (sortedAddOns.ContainsKey(i))
                 {
-                    if (sortedAddOns[i].FileType == ReferenceFileType.SERVICE_PACK)
+                    if (sortedAddOns[i].FileType == ReferenceFileType.MandatoryPatch)
                     {
                         this.meldanoCore.AddPatchReferenceFile = sortedAddOns[i].FileName;
                         this.meldanoCore.AddPatchDescription = sortedAddOns[i].Description;

@@ -131,7 +131,7 @@ namespace Agilent.IQ.MELDANO
             // kept as the reference files.
             foreach (Agilent.IQ.MELDANOHelper.ReferenceFile reff in refFilesLocal)
             {
-                if (reff.FileType == Agilent.IQ.MELDANOHelper.ReferenceFileType.PDF)
+                if (reff.FileType == Agilent.IQ.MELDANOHelper.ReferenceFileType.Base)
                 {
                     //we have got our reference file
                     rProduct = new Product(productFolder, Path.GetFileName(productFolder));

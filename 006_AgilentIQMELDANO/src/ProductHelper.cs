@@ -193,26 +193,26 @@ namespace Agilent.IQ.MELDANO
                                 // A file counts as MAIN if it has any element named after the enum
                                 // in upper case. It is checked before the PATCH types, so a file
                                 // matching both is treated as MAIN.
-                                if (doc.SelectSingleNode("//" + ReferenceFileType.MAIN.ToString().ToUpper()) != null)
+                                if (doc.SelectSingleNode("//" + ReferenceFileType.Base.ToString().ToUpper()) != null)
                                 {
                                     refFiles.Add(new ReferenceFile(Path.GetFullPath(file)));
                                 }
-                                else if (doc.SelectSingleNode("//PATCH[@Type='" + ReferenceFileType.SERVICE_PACK.ToString().ToLower() + "']" + "[@Id][@Descriptor]") != null)
+                                else if (doc.SelectSingleNode("//PATCH[@Type='" + ReferenceFileType.MandatoryPatch.ToString().ToLower() + "']" + "[@Id][@Descriptor]") != null)
                                 {
                                     // The Type value is the enum name in lower case, and a node
                                     // must also carry Id and Descriptor. The same XPath is
                                     // evaluated a second time here to read the node.
-                                    XmlNode node = doc.SelectSingleNode("//PATCH[@Type='" + ReferenceFileType.SERVICE_PACK.ToString().ToLower() + "']" + "[@Id][@Descriptor]");
-                                    ReferenceFile refPatchFile = new ReferenceFile(Path.GetFullPath(file), ReferenceFileType.SERVICE_PACK, node.Attributes["Id"].Value, node.Attributes["Descriptor"].Value);
+                                    XmlNode node = doc.SelectSingleNode("//PATCH[@Type='" + ReferenceFileType.MandatoryPatch.ToString().ToLower() + "']" + "[@Id][@Descriptor]");
+                                    ReferenceFile refPatchFile = new ReferenceFile(Path.GetFullPath(file), ReferenceFileType.MandatoryPatch, node.Attributes["Id"].Value, node.Attributes["Descriptor"].Value);
                                     // Id must parse as an int, or a FormatException escapes
                                     // because only XPathException is caught. A duplicate Id across
                                     // files throws ArgumentException from Add.
                                     patchFiles.Add(int.Parse(node.Attributes["Id"].Value), refPatchFile);
                                 }
-                                else if (doc.SelectSingleNode("//PATCH[@Type='" + ReferenceFileType.ADD_ON.ToString().ToLower() + "']" + "[@Id][@Descriptor]") != null)
+                                else if (doc.SelectSingleNode("//PATCH[@Type='" + ReferenceFileType.AddOn.ToString().ToLower() + "']" + "[@Id][@Descriptor]") != null)
                                 {
-                                    XmlNode node = doc.SelectSingleNode("//PATCH[@Type='" + ReferenceFileType.ADD_ON.ToString().ToLower() + "']" + "[@Id][@Descriptor]");
-                                    ReferenceFile refPatchFile = new ReferenceFile(Path.GetFullPath(file), ReferenceFileType.ADD_ON, node.Attributes["Id"].Value, node.Attributes["Descriptor"].Value);
+                                    XmlNode node = doc.SelectSingleNode("//PATCH[@Type='" + ReferenceFileType.AddOn.ToString().ToLower() + "']" + "[@Id][@Descriptor]");
+                                    ReferenceFile refPatchFile = new ReferenceFile(Path.GetFullPath(file), ReferenceFileType.AddOn, node.Attributes["Id"].Value, node.Attributes["Descriptor"].Value);
                                     // Service packs and add-ons share one Id key space, so a
                                     // service pack and an add-on with the same Id collide in this
                                     // dictionary.
@@ -269,7 +269,7 @@ namespace Agilent.IQ.MELDANO
                                         int.TryParse(node.SelectSingleNode(@"addon_id").InnerText, out addonID);
                                         if (addonID != 0 && File.Exists(strProductDependancy))
                                         {
-                                            ReferenceFile refPatchFile = new ReferenceFile(strProductDependancy, ReferenceFileType.ADD_ON, addonID.ToString(), nAddOn.InnerText);
+                                            ReferenceFile refPatchFile = new ReferenceFile(strProductDependancy, ReferenceFileType.AddOn, addonID.ToString(), nAddOn.InnerText);
                                             // An Id already found in the product folder wins over
                                             // the same Id from AddOns.xml.
                                             if (!patchFiles.ContainsKey(addonID))

@@ -121,7 +121,7 @@ namespace Agilent.IQ.MELDANOHelper
                 }
 
                 // split it, hopefully this is never unsupported
-                string[] slashSplit = filePathInGac.Split("\\".ToCharArray());
+                string[] slashSplit = filePathInGac.Split("\\/".ToCharArray());
                 // construct the new path
                 filePathInGac = string.Join("\\", slashSplit, slashSplit.Length - 4, slashSplit.Length - 4);
 

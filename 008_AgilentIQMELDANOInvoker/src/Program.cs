@@ -21,7 +21,7 @@ namespace Agilent.IQ.MELDANOInvoker
         [STAThread]
         static void Main(string[] args)
         {
-            WindowsPrincipal securityPrinciple = new WindowsPrincipal(WindowsIdentity.GetCurrent(TokenAccessLevels.MaximumAllowed));
+            WindowsPrincipal securityPrinciple = new WindowsPrincipal(WindowsIdentity.GetCurrent());
             // Without administrator rights the program either relaunches itself elevated or, when
             // hosted in a non-default AppDomain, only shows a message and exits without running
             // checks.

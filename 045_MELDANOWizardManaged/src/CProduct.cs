@@ -91,7 +91,7 @@ namespace MELDANOWizardManaged
 				while (true)
 				{
 					referenceFile = this.l_refFile[i];
-					if (referenceFile.FileType == ReferenceFileType.BASE)
+					if (referenceFile.FileType == ReferenceFileType.Base)
 					{
 						break;
 					}
