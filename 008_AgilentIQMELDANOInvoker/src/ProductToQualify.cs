@@ -8,7 +8,7 @@ namespace Agilent.IQ.MELDANOInvoker
     /// <summary>
     /// Control to display an installed Product which can be selected and qualified.
     /// </summary>
-    public partial class ProductToQualify : UserControl
+    public class ProductToQualify : UserControl
     {
         /// <summary>
         /// Passed on through the QualifyProduct event so the form can qualify it.

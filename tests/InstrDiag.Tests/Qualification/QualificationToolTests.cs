@@ -53,7 +53,7 @@ namespace InstrDiag.Tests.Qualification
             Write(Path.Combine(files, "intact.txt"), "123456789");
             Write(Path.Combine(files, "changed.txt"), "changed");
             Write(Path.Combine(AppBase, "IQConfigFiles", "config_IqTestDemo.ini"), "[Product]\nName=IQ Test Demo\nReferenceFile=..\\IQProducts\\IqTestDemo\\Demo.xml\n");
-            Write(Path.Combine(AppBase, "IQConfigFiles", "config_IqTestGone.ini"), "[Product]\nName=IQ Test Gone\nRegistryKey=Software\\IqTest\\NotInstalled\n");
+            Write(Path.Combine(AppBase, "IQConfigFiles", "config_IqTestGone.ini"), "[Product]\nName=IQ Test Gone\nReferenceFile=..\\IQProducts\\IqTestDemo\\Demo.xml\nRegistryKey=Software\\IqTest\\NotInstalled\n");
             Write(Path.Combine(AppBase, "IQProducts", "IqTestDemo", "Demo.xml"),
                 "<Reference><BASE>" +
                 "<File Name=\"..\\..\\IqTestFiles\\intact.txt\" Checksum=\"BB3D\"/>" +
