@@ -30,7 +30,8 @@ namespace Agilent.InstrDiag.Lax.Services
                 Started,
                 Running,
                 Finished,
-                Failed
+                Failed,
+                Cancelled
             }
 
             private int progress = 0;

@@ -424,10 +424,10 @@ namespace Agilent.InstrDiag.Lax.Installer
             try
             {
                 // An update installs over the remains of the previous version without destroying
-                // them. A fresh install collects unexpected files instead.
+                // them. A fresh install refuses a target folder that holds unexpected files.
                 pi.DoInstall(subject, false, false, (isUpdateInstallation) ?
-                                                        PackageInstaller.FileUnexpectedHandling.NonDestructiveOverwrite :
-                                                        PackageInstaller.FileUnexpectedHandling.Collect);
+                                                        PackageInstaller.FileUnexpectedHandling.Ignore :
+                                                        PackageInstaller.FileUnexpectedHandling.Exception);
             }
             catch (Exception exp)
             {
@@ -921,10 +921,10 @@ namespace Agilent.InstrDiag.Lax.Installer
         {
             switch (e.State)
             {
-                case PackageInstaller.ProgressArgs.StateType.Start:
+                case PackageInstaller.ProgressArgs.StateType.Started:
                     progressBar.Visible = true;
                     break;
-                case PackageInstaller.ProgressArgs.StateType.Continue:
+                case PackageInstaller.ProgressArgs.StateType.Running:
                     progressBar.Value = e.Progress;
                     break;
                 case PackageInstaller.ProgressArgs.StateType.Cancelled:
@@ -933,7 +933,7 @@ namespace Agilent.InstrDiag.Lax.Installer
                     cancelButton.Enabled = true;
                     okButton.Enabled = true;
                     break;
-                case PackageInstaller.ProgressArgs.StateType.Error:
+                case PackageInstaller.ProgressArgs.StateType.Failed:
                     progressBar.Visible = false;
                     break;
                 case PackageInstaller.ProgressArgs.StateType.Finished:
