@@ -9,7 +9,7 @@ namespace Agilent.InstrDiag {
     [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Resources.Tools.StronglyTypedResourceBuilder", "4.0.0.0")]
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
     [global::System.Runtime.CompilerServices.CompilerGeneratedAttribute()]
-    internal class Strings {
+    internal partial class Strings {
         
         private static global::System.Resources.ResourceManager resourceMan;
         

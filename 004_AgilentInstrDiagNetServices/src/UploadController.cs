@@ -25,20 +25,6 @@ namespace Agilent.InstrDiag.NetServices
         [Obsolete("This interface is obsolete and will be removed in future versions, please use the HermesClient class!!")]
         public event UploadProgressEventHandler UploadTransferProgress;
 
-        public enum UploadState
-        {
-            CONNECTING,
-            TRANSFERING,
-            ERROR,
-            COMPLETED
-        }
-
-        public enum UploadTransferMode
-        {
-            BACKGROUND_BITS,
-            FOREGROUND
-        }
-
         private static UploadController instance;
 
         private string REMOTE_SERVER_UPLOAD_URL

@@ -1,4 +1,4 @@
 namespace Agilent.InstrDiag.NetServices
 {
-    public enum UploadTransferMode { BACKGROUND_BITS, FOREGROUND }
+    public enum UploadTransferMode { BACKGROUND_BITS, FOREGROUND, EntireFilePerRequest }
 }

@@ -4,7 +4,6 @@ using System.Drawing;
 using System.IO;
 using System.Windows.Forms;
 using Agilent.InstrDiag.Common;
-using Agilent.InstrDiag.Net;
 
 namespace Agilent.InstrDiag.Common
 {

@@ -2,7 +2,6 @@ using System;
 using System.Windows.Forms;
 
 using Agilent.InstrDiag.Common;
-using Agilent.InstrDiag.Net;
 using Agilent.InstrDiag.Common.Properties;
 
 namespace Agilent.InstrDiag.Common

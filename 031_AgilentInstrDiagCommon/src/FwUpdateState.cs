@@ -1,6 +1,5 @@
 using System.Windows.Forms;
 using Agilent.InstrDiag.Common;
-using Agilent.InstrDiag.Net;
 
 namespace Agilent.InstrDiag.Common
 {

@@ -9,9 +9,6 @@ using System.Xml.Schema;
 using System.Xml.Serialization;
 using Agilent.InstrDiag.Common;
 using Agilent.InstrDiag.UIShared;
-using Agilent.InstrDiag.UIShared.DataBindings;
-using Agilent.InstrDiag.UIShared.Design.Attributes;
-using Agilent.InstrDiag.UIShared.TextBxView;
 
 namespace Agilent.InstrDiag.Ctrl
 {

@@ -1,7 +1,6 @@
 using Agilent.InstrDiag.Common;
 using Agilent.InstrDiag.Controller;
 using Agilent.InstrDiag.Data;
-using Agilent.InstrDiag.NetServices.TSPluginInterface;
 using Ionic.Zip;
 using Newtonsoft.Json;
 using System;

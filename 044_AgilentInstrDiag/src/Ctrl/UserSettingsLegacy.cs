@@ -5,9 +5,6 @@ using System.Data;
 using System.IO;
 using Microsoft.Win32;
 using System.Runtime.Serialization.Formatters.Binary;
-using Agilent.InstrDiag.TalkerServices.Common;
-using Agilent.InstrDiag.NetEnv;
-using Agilent.Shared.UserSettings;
 using Newtonsoft.Json;
 
 namespace Agilent.InstrDiag.Ctrl

@@ -9,46 +9,7 @@ namespace Agilent.InstrDiag.Properties {
     // class via a tool like ResGen or Visual Studio.
     // To add or remove a member, edit your .ResX file then rerun ResGen
     // with the /str option, or rebuild your VS project.
-    [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Resources.Tools.StronglyTypedResourceBuilder", "17.0.0.0")]
-    [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-    [global::System.Runtime.CompilerServices.CompilerGeneratedAttribute()]
-    internal class Resources {
-        
-        private static global::System.Resources.ResourceManager resourceMan;
-        
-        private static global::System.Globalization.CultureInfo resourceCulture;
-        
-        [global::System.Diagnostics.CodeAnalysis.SuppressMessageAttribute("Microsoft.Performance", "CA1811:AvoidUncalledPrivateCode")]
-        internal Resources() {
-        }
-        
-        /// <summary>
-        ///   Returns the cached ResourceManager instance used by this class.
-        /// </summary>
-        [global::System.ComponentModel.EditorBrowsableAttribute(global::System.ComponentModel.EditorBrowsableState.Advanced)]
-        internal static global::System.Resources.ResourceManager ResourceManager {
-            get {
-                if (object.ReferenceEquals(resourceMan, null)) {
-                    global::System.Resources.ResourceManager temp = new global::System.Resources.ResourceManager("Agilent.InstrDiag.Properties.Resources", typeof(Resources).Assembly);
-                    resourceMan = temp;
-                }
-                return resourceMan;
-            }
-        }
-        
-        /// <summary>
-        ///   Overrides the current thread's CurrentUICulture property for all
-        ///   resource lookups using this strongly typed resource class.
-        /// </summary>
-        [global::System.ComponentModel.EditorBrowsableAttribute(global::System.ComponentModel.EditorBrowsableState.Advanced)]
-        internal static global::System.Globalization.CultureInfo Culture {
-            get {
-                return resourceCulture;
-            }
-            set {
-                resourceCulture = value;
-            }
-        }
+    internal partial class Resources {
         
         /// <summary>
         ///   Looks up a localized string similar to Lab Advisor is closing..
@@ -371,15 +332,6 @@ namespace Agilent.InstrDiag.Properties {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Export file saved..
-        /// </summary>
-        internal static string ExportProgressFileSaved {
-            get {
-                return ResourceManager.GetString("ExportProgressFileSaved", resourceCulture);
-            }
-        }
-        
-        /// <summary>
         ///   Looks up a localized string similar to Zip files.
         /// </summary>
         internal static string FileTypeDiagnosticData {
@@ -407,15 +359,6 @@ namespace Agilent.InstrDiag.Properties {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Starting device data import....
-        /// </summary>
-        internal static string importDevStart {
-            get {
-                return ResourceManager.GetString("importDevStart", resourceCulture);
-            }
-        }
-        
-        /// <summary>
         ///   Looks up a localized string similar to Error while copying results due to a copy error.
         /// </summary>
         internal static string ImportErrorWhileCopyingResults {
@@ -439,33 +382,6 @@ namespace Agilent.InstrDiag.Properties {
         internal static string ImportErrorWhileExtractingZIP {
             get {
                 return ResourceManager.GetString("ImportErrorWhileExtractingZIP", resourceCulture);
-            }
-        }
-        
-        /// <summary>
-        ///   Looks up a localized string similar to Device files import completed..
-        /// </summary>
-        internal static string importFilesDone {
-            get {
-                return ResourceManager.GetString("importFilesDone", resourceCulture);
-            }
-        }
-        
-        /// <summary>
-        ///   Looks up a localized string similar to Starting device files import....
-        /// </summary>
-        internal static string importFilesStart {
-            get {
-                return ResourceManager.GetString("importFilesStart", resourceCulture);
-            }
-        }
-        
-        /// <summary>
-        ///   Looks up a localized string similar to Importing instrument benchmark information files....
-        /// </summary>
-        internal static string importLrsStart {
-            get {
-                return ResourceManager.GetString("importLrsStart", resourceCulture);
             }
         }
         
@@ -891,15 +807,6 @@ namespace Agilent.InstrDiag.Properties {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to {0} ({1}).
-        /// </summary>
-        internal static string UserNameWithLevel {
-            get {
-                return ResourceManager.GetString("UserNameWithLevel", resourceCulture);
-            }
-        }
-        
-        /// <summary>
         ///   Looks up a localized string similar to B2BBV3IXWJ+poELq/C5dil6pkIYShfK0R/c5LbtOEng=.
         /// </summary>
         internal static string ValidHermesServerCertHash {
@@ -908,14 +815,5 @@ namespace Agilent.InstrDiag.Properties {
             }
         }
         
-        /// <summary>
-        ///   Looks up a localized resource of type System.Drawing.Bitmap.
-        /// </summary>
-        internal static System.Drawing.Bitmap warning256 {
-            get {
-                object obj = ResourceManager.GetObject("warning256", resourceCulture);
-                return ((System.Drawing.Bitmap)(obj));
-            }
-        }
     }
 }

@@ -10,22 +10,6 @@ using Agilent.InstrDiag.Ctrl;
 using Agilent.InstrDiag.Controller.DataSharing;
 using Agilent.InstrDiag.Controller.Licensing;
 
-namespace Agilent.InstrDiag.Controller.DataSharing
-{
-    /// <summary>
-    /// Every path in CheckState assigns a different value before releasing the waiter, so the
-    /// public DataShareMode getter never returns PENDING_CHECK.
-    /// </summary>
-    public enum DataShareMode
-    {
-        ONLINE,
-        ONLINE_NOT_WRITABLE,
-        OFFLINE,
-        DISABLED,
-        PENDING_CHECK
-    }
-}
-
 namespace Agilent.InstrDiag.Controller
 {
     public class DataSharingController
