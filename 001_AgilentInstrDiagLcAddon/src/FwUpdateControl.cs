@@ -458,7 +458,7 @@ namespace Agilent.InstrDiag.LcAddon
                     ConnectionState = InstrumentConnectionState.Disconnecting;
                     break;
                 case LicopFirmwareUpdateConnectionState.ConnectionError:
-                    ConnectionState = InstrumentConnectionState.ConnectionError;
+                    ConnectionState = InstrumentConnectionState.ConnectionFailed;
                     break;
             }
         }

@@ -173,7 +173,7 @@ namespace Agilent.InstrDiag.LcAddon
             }
             catch (System.Exception ex)
             {
-                FileLogger.Write(LogCategory.Error, LogLevel.Exception, "LcAddon", "Connect failed", ex);
+                FileLogger.Write(LogCategory.Error, LogLevel.Error, "LcAddon", "Connect failed", ex);
             }
 
             // Runs on success and after a logged failure, so WorkDone is raised either way;

@@ -41,7 +41,7 @@ namespace Agilent.InstrDiag.LcAddon
             }
             catch (System.Exception ex)
             {
-                FileLogger.Write(LogCategory.Error, LogLevel.Exception, "LcAddon", "LC disconnect failed", ex);
+                FileLogger.Write(LogCategory.Error, LogLevel.Error, "LcAddon", "LC disconnect failed", ex);
             }
 
             // Called after the try block, so WorkDone fires even when Disconnect threw.

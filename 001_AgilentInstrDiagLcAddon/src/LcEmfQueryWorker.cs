@@ -204,12 +204,12 @@ namespace Agilent.InstrDiag.LcAddon
             }
             catch (ThreadAbortException me)
             {
-                FileLogger.Write(LogCategory.Error, LogLevel.Exception, "LcAddon", "Querying EMFs was aborted", me);
+                FileLogger.Write(LogCategory.Error, LogLevel.Error, "LcAddon", "Querying EMFs was aborted", me);
                 return;
             }
             catch (Exception ex)
             {
-                FileLogger.Write(LogCategory.Error, LogLevel.Exception, "LcAddon", "Querying EMFs from LC failed", ex);
+                FileLogger.Write(LogCategory.Error, LogLevel.Error, "LcAddon", "Querying EMFs from LC failed", ex);
             }
 
             // Reached after a non-abort failure as well, so Result may hold only part of the

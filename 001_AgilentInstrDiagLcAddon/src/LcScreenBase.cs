@@ -66,7 +66,7 @@ namespace Agilent.InstrDiag.LcAddon
 			// With no subscribers the call does nothing; firing an event with none attached would
 			// throw.
 			if (PerformScreenAction != null)
-				PerformScreenAction(this, new ScreenActionEventArgs(ScreenActions.TitleChanged));
+				PerformScreenAction(this, new ScreenActionEventArgs(ScreenActions.TitelChanged));
 		}
 
 

@@ -94,7 +94,7 @@ namespace Agilent.InstrDiag.LcAddon
         {
             if (connectionThread != null)
             {
-                FileLogger.Write(LogCategory.Debug, LogLevel.Blather, "LcAddon", "Enter Method WorkerBase.Stop() for: " + this.threadName);
+                FileLogger.Write(LogCategory.Debug, LogLevel.Verbose, "LcAddon", "Enter Method WorkerBase.Stop() for: " + this.threadName);
                 // Handlers are detached before Abort, so a worker being stopped never raises
                 // WorkDone to them.
                 foreach (EventHandler del in delegates)

@@ -20,6 +20,11 @@ namespace Agilent.InstrDiag.Common
         CustomDataFolder, // data folder specified from command line
         Server,         // primary server mode, %APPDATA% (like normal)
         Share,          // secondary mode, folder locked, use data from the server, read-only; original mode name: Scholar
+        DeployUSBKey,       // started from a USB key (fixed drive that is not the system drive)
+        DeployThumbDrive,   // started from a removable drive
+        DeployCDROM,        // started from a CD/DVD
+        DeployNetworkShare, // started from a network drive
+        DeployLocalDrive,   // started from the system drive
         /// <summary>
         /// Pinned to 999 so members added before it do not shift its value.
         /// </summary>

@@ -54,6 +54,11 @@ namespace Agilent.InstrDiag.Common
     /// <summary>
     /// A connected module or instrument should be disconnected, but it is still blocked by another application.
     /// </summary>
-    Disconnnecting = 120
+    Disconnnecting = 120,
+
+    /// <summary>
+    /// The state of the module or instrument is not known
+    /// </summary>
+    UNKNOWN = 130
   }
 }

@@ -233,21 +233,21 @@ namespace Agilent.InstrDiag.CommonApps
             }
             catch (TimeoutException tex)
             {
-                FileLogger.Write(LogCategory.Service, LogLevel.Debug, "Timeout exception:\r\n" + tex.ToString());
+                FileLogger.Write(LogCategory.Service, LogLevel.Verbose, "Timeout exception:\r\n" + tex.ToString());
                 PrintLine($"Connect to >{input}< timed out!");
                 ShowEnterIPMessage();
                 return;
             }
             catch (System.Net.Sockets.SocketException scktex)
             {
-                FileLogger.Write(LogCategory.Service, LogLevel.Debug, "Socket exception:\r\n" + scktex.ToString());
+                FileLogger.Write(LogCategory.Service, LogLevel.Verbose, "Socket exception:\r\n" + scktex.ToString());
                 PrintLine($"Connect to >{input}< failed: Socket exception >{scktex.SocketErrorCode.ToString()}<");
                 ShowEnterIPMessage();
                 return;
             }
             catch (Exception ex)
             {
-                FileLogger.Write(LogCategory.Service, LogLevel.Debug, "Exception during connect:\r\n" + ex.ToString());
+                FileLogger.Write(LogCategory.Service, LogLevel.Verbose, "Exception during connect:\r\n" + ex.ToString());
                 PrintLine($"Connect to >{input}< failed with an exception.");
                 ShowEnterIPMessage();
                 return;
@@ -295,7 +295,7 @@ namespace Agilent.InstrDiag.CommonApps
             }
             catch (Exception ex)
             {
-                FileLogger.Write(LogCategory.Service, LogLevel.Debug, "Exception while  init:\r\n" + ex.ToString());
+                FileLogger.Write(LogCategory.Service, LogLevel.Verbose, "Exception while  init:\r\n" + ex.ToString());
                 try
                 {
                     Abort(Strings.TelnetConsoleErrorConnectingToServer);
@@ -341,7 +341,7 @@ namespace Agilent.InstrDiag.CommonApps
             }
             catch (Exception ex)
             {
-                FileLogger.Write(LogCategory.Service, LogLevel.Debug, $"Exception while sending {input}:\r\n" + ex.ToString());
+                FileLogger.Write(LogCategory.Service, LogLevel.Verbose, $"Exception while sending {input}:\r\n" + ex.ToString());
                 Abort(Strings.TelnetConsoleErrorSendingData);
                 return;
             }
@@ -353,7 +353,7 @@ namespace Agilent.InstrDiag.CommonApps
             }
             catch (TimeoutException tex)
             {
-                FileLogger.Write(LogCategory.Service, LogLevel.Debug, "Timeout while waiting for reply:\r\n" + tex.ToString());
+                FileLogger.Write(LogCategory.Service, LogLevel.Verbose, "Timeout while waiting for reply:\r\n" + tex.ToString());
                 // A timeout keeps the connection open; other receive errors abort it.
                 PrintLine("Timeout while waiting for reply...");
                 Print(">");
@@ -361,7 +361,7 @@ namespace Agilent.InstrDiag.CommonApps
             }
             catch (Exception ex)
             {
-                FileLogger.Write(LogCategory.Service, LogLevel.Debug, "Exception while waiting for reply:\r\n" + ex.ToString());
+                FileLogger.Write(LogCategory.Service, LogLevel.Verbose, "Exception while waiting for reply:\r\n" + ex.ToString());
                 Abort(Strings.TelnetConsoleErrorReceivingData);
                 return;
             }

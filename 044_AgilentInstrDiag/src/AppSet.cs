@@ -59,7 +59,7 @@ namespace Agilent.InstrDiag {
 		private static Settings AppSettings;
 		private static string appDataPath = string.Empty;
 		private static bool serverMode = false;
-		private static DeployMode deployMode = DeployMode.DeployUnknown;
+		private static DeployMode deployMode = DeployMode.Unknown;
 		private static string commandlineDataFolder = string.Empty;
 
 		public static Settings Settings {
@@ -107,7 +107,7 @@ namespace Agilent.InstrDiag {
 			}
 			set {
 				commandlineDataFolder = value;
-				deployMode = DeployMode.DeployUnknown;
+				deployMode = DeployMode.Unknown;
 			}
 		}
 		#endregion [CommandlineDataFolder]
@@ -136,7 +136,7 @@ namespace Agilent.InstrDiag {
 
 				if (!serverMode) {
 					serverMode = true;
-					deployMode = DeployMode.DeployUnknown; // inherit deploy mode from server mode
+					deployMode = DeployMode.Unknown; // inherit deploy mode from server mode
 				}
 			}
 			#endregion [OTL]
@@ -151,7 +151,7 @@ namespace Agilent.InstrDiag {
 					appDataPath = Path.Combine(di.RootDirectory.FullName, "AgilentLabAdvisorData");
 					noCreate = true;
 					break;
-				case DeployMode.DeployCustom:
+				case DeployMode.CustomDataFolder:
 					appDataPath = commandlineDataFolder;
 					break;
 				default:
@@ -185,7 +185,7 @@ namespace Agilent.InstrDiag {
 					Directory.SetAccessControl(directoryInfo.FullName, dirSecurity);
 				}
 				catch (UnauthorizedAccessException ex) {
-					FileLogger.Write(LogCategory.Alarm, LogLevel.Critical, Definitions.TRACE_NAME, "Error setting access rights", ex);
+					FileLogger.Write(LogCategory.Alarm, LogLevel.Error, Definitions.TRACE_NAME, "Error setting access rights", ex);
 				}
 			}
 
@@ -205,7 +205,7 @@ namespace Agilent.InstrDiag {
 		}
 
 		public static DeployMode GetDeployMode() {
-			if (deployMode != DeployMode.DeployUnknown) {
+			if (deployMode != DeployMode.Unknown) {
 				return deployMode;
 			}
 
@@ -215,11 +215,11 @@ namespace Agilent.InstrDiag {
 				if (!string.IsNullOrEmpty(CommandlineDataFolder)) {
 					if (Directory.Exists(Path.GetFullPath(commandlineDataFolder))) {
 						commandlineDataFolder = Path.GetFullPath(commandlineDataFolder);
-						deployMode = DeployMode.DeployCustom;
+						deployMode = DeployMode.CustomDataFolder;
 						return deployMode;
 					}
 					else {
-						FileLogger.Write(LogCategory.Monitoring, LogLevel.Critical, Definitions.TRACE_NAME, "Custom data folder does not exist: " + commandlineDataFolder);
+						FileLogger.Write(LogCategory.Monitoring, LogLevel.Error, Definitions.TRACE_NAME, "Custom data folder does not exist: " + commandlineDataFolder);
 					}
 				}
 
@@ -229,7 +229,7 @@ namespace Agilent.InstrDiag {
 						break;
 					case DriveType.Fixed:
 						if (serverMode) {
-							deployMode = DeployMode.DeployServer;
+							deployMode = DeployMode.Server;
 						}
 						else {
 							if (Directory.Exists(Path.Combine(di.RootDirectory.FullName, "AgilentLabAdvisorData"))) {
@@ -257,7 +257,7 @@ namespace Agilent.InstrDiag {
 
 						break;
 					default:
-						deployMode = DeployMode.DeployUndefined;
+						deployMode = DeployMode.Undefined;
 						break;
 				}
 			}
@@ -286,7 +286,7 @@ namespace Agilent.InstrDiag {
 					isOK = WTSQuerySessionInformation(IntPtr.Zero, id, WTS_INFO_CLASS.WTSClientName, out clientName, out bytesReturned);
 
 					if (clientName != null) {
-						FileLogger.Write(LogCategory.Monitoring, LogLevel.Debug, Definitions.TRACE_NAME, "Return function GetTerminalClientName() with '" + clientName.ToString() + "'");
+						FileLogger.Write(LogCategory.Monitoring, LogLevel.Verbose, Definitions.TRACE_NAME, "Return function GetTerminalClientName() with '" + clientName.ToString() + "'");
 						return clientName.ToString();
 					}
 				}

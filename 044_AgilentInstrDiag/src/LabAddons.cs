@@ -27,7 +27,7 @@ namespace Agilent.InstrDiag
         {
             if (instr == null)
             {
-                FileLogger.Write(LogCategory.General, LogLevel.Trace, Definitions.TRACE_NAME, "CreateControl for empty Instrument");
+                FileLogger.Write(LogCategory.General, LogLevel.Verbose, Definitions.TRACE_NAME, "CreateControl for empty Instrument");
                 return;
             }
 
@@ -35,7 +35,7 @@ namespace Agilent.InstrDiag
             // adapter.
             if (instr.Control != null)
             {
-                FileLogger.Write(LogCategory.General, LogLevel.Trace, Definitions.TRACE_NAME, "CreateControl duplicate " + instr.InstrName);
+                FileLogger.Write(LogCategory.General, LogLevel.Verbose, Definitions.TRACE_NAME, "CreateControl duplicate " + instr.InstrName);
                 return;
             }
 

@@ -6,7 +6,7 @@ using System.Security.AccessControl;
 using System.Threading;
 using System.Windows.Forms;
 
-using Agilent.InstrDiag.AppSet;
+using static Agilent.InstrDiag.AppSet;
 using Agilent.InstrDiag.Common;
 using Agilent.InstrDiag.Resources;
 using Agilent.InstrDiag.NetServices;
@@ -149,7 +149,7 @@ namespace Exec {
     {
       try
       {
-        FileLogger.Write(LogCategory.GuiConsole, LogLevel.Minimum, "Unknown Application Error!!!", ex);
+        FileLogger.Write(LogCategory.GuiConsole, LogLevel.Information, "Unknown Application Error!!!", ex);
         Dump();
 
         // This closes the splash if the crash happened before Main closed it, so that it does not
@@ -160,7 +160,7 @@ namespace Exec {
 
         MessageBox.Show(Strings.UnknownErrorMessage, Strings.ApplicationError, MessageBoxButtons.OK);
 
-        if (Settings.HermesLevel >= HERMES_UPLOAD_LEVEL.FULL) {
+        if (Settings.HermesLevel >= HermesLevel.Full) {
           ExceptionReporter exceptionReporter = new ExceptionReporter();
           Dictionary<string, string> properties = new Dictionary<string, string>();
           properties.Add("type", "FullCrashException");

@@ -148,7 +148,7 @@ namespace Agilent.InstrDiag.Common
                     logentry += exc.InnerException.Message;
                 else
                     logentry += exc.Message;
-                FileLogger.Write(LogCategory.Error, LogLevel.Low, "Reporting", logentry);
+                FileLogger.Write(LogCategory.Error, LogLevel.Verbose, "Reporting", logentry);
                 System.Diagnostics.Debug.WriteLine(logentry);
                 return reportXml;
             }

@@ -98,7 +98,7 @@ namespace Agilent.InstrDiag.UI
         /// </summary>
         private void Add_Click(object sender, EventArgs e)
         {
-            FileLogger.Write(LogCategory.UI, LogLevel.Debug, "UI", "AddReviewDlg - Add_Click");
+            FileLogger.Write(LogCategory.UI, LogLevel.Verbose, "UI", "AddReviewDlg - Add_Click");
             DialogResult = DialogResult.OK;
             this.importDublicates = CheckState.Indeterminate;
             if (fileExplorer1.SelectedNode.Tag.ToString() == "GroupNode")
@@ -111,13 +111,13 @@ namespace Agilent.InstrDiag.UI
                     // existing systems and 4 incoming gives 11.
                     if (fileExplorer1.SelectedNode.Nodes.Count + systemsToMerge > Globals.MaxSystemsPerSystemGroup)
                     {
-                        FileLogger.Write(LogCategory.UI, LogLevel.Debug, "UI", "AddReviewDlg - Ask for group rename");
+                        FileLogger.Write(LogCategory.UI, LogLevel.Verbose, "UI", "AddReviewDlg - Ask for group rename");
                         string sysGroup = AppController.Instance.CreateUniqueGroupName(fileExplorer1.SelectedNode.Name);
                         DialogResult result = MessageBox.Show(string.Format(Strings.importGroupMerge, sysGroup), 
                                                              Strings.popupSystemAlert, MessageBoxButtons.OKCancel);
                         if (result == DialogResult.OK)
                         {
-                            FileLogger.Write(LogCategory.UI, LogLevel.Debug, "UI", "AddReviewDlg - rename accepted");
+                            FileLogger.Write(LogCategory.UI, LogLevel.Verbose, "UI", "AddReviewDlg - rename accepted");
                             foreach (var node in fileExplorer1.SelectedNode.Nodes)
                             {
                                 var group = node as TreeNode;
@@ -134,13 +134,13 @@ namespace Agilent.InstrDiag.UI
                     {
                         // The merged total stays within the limit, so the only question is whether
                         // to merge into the existing group.
-                        FileLogger.Write(LogCategory.UI, LogLevel.Debug, "UI", "AddReviewDlg - Ask for group merge");
+                        FileLogger.Write(LogCategory.UI, LogLevel.Verbose, "UI", "AddReviewDlg - Ask for group merge");
                         string question = fileExplorer1.SelectedNode.Name;
                         DialogResult result = MessageBox.Show(string.Format(Strings.importGroupExists, question), 
                                                              Strings.popupSystemAlert, MessageBoxButtons.YesNo);
                         if (result == DialogResult.Yes)
                         {
-                            FileLogger.Write(LogCategory.UI, LogLevel.Debug, "UI", "AddReviewDlg - rename merge");
+                            FileLogger.Write(LogCategory.UI, LogLevel.Verbose, "UI", "AddReviewDlg - rename merge");
                             foreach (var node in fileExplorer1.SelectedNode.Nodes)
                             {
                                 var group = node as TreeNode;

@@ -475,7 +475,7 @@ namespace Agilent.InstrDiag.UI
                         Severity = MessageSeverity.ERROR,
                         Timeout = 0 // stays until closed
                     });
-					FileLogger.Write( LogCategory.SYSTEM, LogLevel.INFO, String.Format( "Attempt to install an invalid LAX file. Package invalid reason: \"{0}\"", info.PackageInvalidReason ) );
+					FileLogger.Write( LogCategory.System, LogLevel.Information, String.Format( "Attempt to install an invalid LAX file. Package invalid reason: \"{0}\"", info.PackageInvalidReason ) );
 				}
 			}
 		}

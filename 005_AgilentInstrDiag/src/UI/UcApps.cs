@@ -274,7 +274,7 @@ namespace Agilent.InstrDiag.UI
                 }
                 catch (Exception ex)
                 {
-                    FileLogger.Write(LogCategory.Info, LogLevel.Warn, "Automatic migration of AppStorage failed", ex);
+                    FileLogger.Write(LogCategory.Info, LogLevel.Warning, "Automatic migration of AppStorage failed", ex);
                 }
 
                 (uc as IAppScreen).DataStoragePath = newDataPath;

@@ -206,7 +206,7 @@ namespace Agilent.InstrDiag.UI
       catch (Exception e)
       {
         // On failure plugins stays null, so the grid stays empty and the no-plugins text is shown.
-        FileLogger.Write(LogCategory.Error, LogLevel.Low, "UI", "Failed to query LDT plugins", e);
+        FileLogger.Write(LogCategory.Error, LogLevel.Verbose, "UI", "Failed to query LDT plugins", e);
       }
 
       if (plugins != null)
@@ -521,7 +521,7 @@ namespace Agilent.InstrDiag.UI
       }
       catch (Exception ex)
       {
-        FileLogger.Write(LogCategory.Error, LogLevel.Low, "UI", "LDT Execution failed", ex);
+        FileLogger.Write(LogCategory.Error, LogLevel.Verbose, "UI", "LDT Execution failed", ex);
       }
       // Reached after success or after a logged exception. In both cases the counters below are
       // incremented.

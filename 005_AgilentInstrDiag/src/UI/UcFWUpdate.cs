@@ -812,7 +812,7 @@ namespace Agilent.InstrDiag.UI
                             }
                             break;
 
-                        case InstrumentConnectionState.ConnectFailed:
+                        case InstrumentConnectionState.ConnectionFailed:
                             // The status text is saved and restored so that the failure message
                             // survives the header changes below.
                             string status = instrHead.Status;

@@ -89,7 +89,7 @@ namespace Agilent.InstrDiag.UI
         {
             // device and plugin are dereferenced here and again later, so neither may be null.
             // system and instrument may be null.
-            FileLogger.Write(LogCategory.UserAction, LogLevel.Info, "UI", "LDT Execution Plugin started (dev/test): " + device.Type + ":" + device.Serial + " / " + plugin.Name);
+            FileLogger.Write(LogCategory.UserAction, LogLevel.Information, "UI", "LDT Execution Plugin started (dev/test): " + device.Type + ":" + device.Serial + " / " + plugin.Name);
 
             this.system = system;
             this.instrument = instrument;
@@ -502,7 +502,7 @@ namespace Agilent.InstrDiag.UI
             catch (Exception ex)
             {
                 // Statistics failures are logged and do not affect the stored result.
-                FileLogger.Write(LogCategory.Error, LogLevel.Alert, "Could not collect statistics after LDT run", ex);
+                FileLogger.Write(LogCategory.Error, LogLevel.Error, "Could not collect statistics after LDT run", ex);
             }
         }
 
@@ -530,7 +530,7 @@ namespace Agilent.InstrDiag.UI
                 // The button was disabled first to block repeat clicks. It is re-enabled at once
                 // only when the run cannot be stopped. After a stop it stays disabled until
                 // LDTDone enables it as Back.
-                FileLogger.Write(LogCategory.UserAction, LogLevel.Debug, "UI", "LDT Execution / Abort");
+                FileLogger.Write(LogCategory.UserAction, LogLevel.Verbose, "UI", "LDT Execution / Abort");
                 ldtExecCtrl.StopTestrun();
             }
             // Back pressed
@@ -538,7 +538,7 @@ namespace Agilent.InstrDiag.UI
             {
                 // The controller is released and unsubscribed but kept; Dispose finishes it when
                 // the screen goes away.
-                FileLogger.Write(LogCategory.UserAction, LogLevel.Debug, "UI", "LDT Execution / Back");
+                FileLogger.Write(LogCategory.UserAction, LogLevel.Verbose, "UI", "LDT Execution / Back");
                 // Exit LDT software
                 ldtExecCtrl.Release();
                 ldtExecCtrl.LDTDone -= new EventHandler(ldtExecCtrl_LDTDone);
@@ -560,7 +560,7 @@ namespace Agilent.InstrDiag.UI
         /// <param name="e">The Event arguments.</param>
         private void btnPrint_Click(object sender, EventArgs e)
         {
-            FileLogger.Write(LogCategory.UserAction, LogLevel.Debug, "UI", "LDT Execution / Print");
+            FileLogger.Write(LogCategory.UserAction, LogLevel.Verbose, "UI", "LDT Execution / Print");
             PrintTest();
         }
 
@@ -571,7 +571,7 @@ namespace Agilent.InstrDiag.UI
         /// <param name="e">The Event arguments.</param>
         private void btnMoreHelp_Click(object sender, EventArgs e)
         {
-            FileLogger.Write(LogCategory.UserAction, LogLevel.Debug, "UI", "LDT Execution / More Help");
+            FileLogger.Write(LogCategory.UserAction, LogLevel.Verbose, "UI", "LDT Execution / More Help");
             // Uses the base-class help fields set in InitializeLDTExecution.
             OnlineHelp.ShowHelp((Control)this, mHelpName, mHelpID);
         }
@@ -583,7 +583,7 @@ namespace Agilent.InstrDiag.UI
         /// <param name="e">The Event arguments.</param>
         private void btnRerun_Click(object sender, EventArgs e)
         {
-            FileLogger.Write(LogCategory.UserAction, LogLevel.Debug, "UI", "LDT Execution / Rerun");
+            FileLogger.Write(LogCategory.UserAction, LogLevel.Verbose, "UI", "LDT Execution / Rerun");
             btnRerun.Enabled = false;
 
             // Full teardown before InitializeLDTExecution builds a new controller and starts a new

@@ -73,7 +73,7 @@ namespace Agilent.InstrDiag.UI
         /// </summary>
         public bool InitializeLDTReview(string strTestSetPathName)
         {
-            FileLogger.Write(LogCategory.UserAction, LogLevel.Debug, "UI", "Logs & Results Review Result");
+            FileLogger.Write(LogCategory.UserAction, LogLevel.Verbose, "UI", "Logs & Results Review Result");
 
             // TestSetMode - the LDT sample is started with a Lrs
             if (File.Exists(strTestSetPathName))

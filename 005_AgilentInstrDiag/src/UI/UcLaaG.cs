@@ -813,7 +813,7 @@ namespace Agilent.InstrDiag.UI
 
 		private void AddSys_Click(object sender, EventArgs e)
 		{
-			FileLogger.Write(LogCategory.Pos, LogLevel.Info, "UI", "System Overview / Add System");
+			FileLogger.Write(LogCategory.Pos, LogLevel.Information, "UI", "System Overview / Add System");
 			if (Globals.ReviewMode)
 			{
 				mHelpContent = HelpContent.AddSystemReview;	
@@ -840,7 +840,7 @@ namespace Agilent.InstrDiag.UI
 		
 		private void RemoveSys_Clicked(object sender, EventArgs e)
 		{
-			FileLogger.Write(LogCategory.Pos, LogLevel.Info, "UI", "System Overview / Remove System");
+			FileLogger.Write(LogCategory.Pos, LogLevel.Information, "UI", "System Overview / Remove System");
 			btnRemove.Enabled = false;
 			AppController control = AppController.Instance;
 
@@ -849,7 +849,7 @@ namespace Agilent.InstrDiag.UI
 
 		private void btnEdit_Click(object sender, EventArgs e)
 		{
-			FileLogger.Write(LogCategory.Pos, LogLevel.Info, "UI", "System Overview / Edit System");
+			FileLogger.Write(LogCategory.Pos, LogLevel.Information, "UI", "System Overview / Edit System");
 			ShowEditDlg(mApp.Data.GetSelectedSystem());
 		}
 
@@ -870,7 +870,7 @@ namespace Agilent.InstrDiag.UI
 
 		private void btnRs232_Click(object sender, EventArgs e)
 		{
-			FileLogger.Write(LogCategory.Pos, LogLevel.Info, "UI", "System Overview / Fast Connect");
+			FileLogger.Write(LogCategory.Pos, LogLevel.Information, "UI", "System Overview / Fast Connect");
 			// Throws if no fast-connect type is selected, i.e. SelectedIndex is -1.
 			string connType = cbFastConnectType.Items[cbFastConnectType.SelectedIndex].ToString();
 			InstrController.Instance.DoFastConnect(connType);
@@ -879,7 +879,7 @@ namespace Agilent.InstrDiag.UI
 
 		private void btnImportSystem_Click(object sender, EventArgs e)
 		{
-			FileLogger.Write(LogCategory.Pos, LogLevel.Info, "UI", "System Overview / Import System");
+			FileLogger.Write(LogCategory.Pos, LogLevel.Information, "UI", "System Overview / Import System");
 			mHelpContent = HelpContent.ImportSys;
 			AddReviewDlg addReviewSys = new AddReviewDlg(mApp.Data, FileExplorer.SelectMode.System, tcGroups.SelectedTabID);
 			if (addReviewSys.ShowDialog(this) == DialogResult.OK)
@@ -896,7 +896,7 @@ namespace Agilent.InstrDiag.UI
 
 		private void btnImportGroup_Click(object sender, EventArgs e)
 		{
-			FileLogger.Write(LogCategory.Pos, LogLevel.Info, "UI", "System Overview / Import Group");
+			FileLogger.Write(LogCategory.Pos, LogLevel.Information, "UI", "System Overview / Import Group");
 			mHelpContent = HelpContent.ImportGroup;
 			AddReviewDlg addReviewSys = new AddReviewDlg(mApp.Data, FileExplorer.SelectMode.Group, tcGroups.SelectedTabID);
 			if (addReviewSys.ShowDialog(this) == DialogResult.OK)
@@ -913,7 +913,7 @@ namespace Agilent.InstrDiag.UI
 
 		void tcGroups_TabSelectionChanged(object sender, EventArgs e)
 		{
-			FileLogger.Write(LogCategory.Pos, LogLevel.Info, "UI", "System Overview / Select Group: " + tcGroups.SelectedTabID);
+			FileLogger.Write(LogCategory.Pos, LogLevel.Information, "UI", "System Overview / Select Group: " + tcGroups.SelectedTabID);
 			AppController.Instance.SelectGroup(tcGroups.SelectedTabID);
 			UpdateTree(string.Empty);
 		}
@@ -938,20 +938,20 @@ namespace Agilent.InstrDiag.UI
 			}
 			else
 			{
-				FileLogger.Write(LogCategory.Pos, LogLevel.Info, "UI", "System Overview / Delete Group: " + e.Name);
+				FileLogger.Write(LogCategory.Pos, LogLevel.Information, "UI", "System Overview / Delete Group: " + e.Name);
 				AppController.Instance.DeleteGroup(e.Name);
 			}
 		}
 
 		void tcGroups_TabAdded(object sender, CustomTabControl.TabEvnetArgs e)
 		{
-			FileLogger.Write(LogCategory.Pos, LogLevel.Info, "UI", "System Overview / Add Group: " + e.Name);
+			FileLogger.Write(LogCategory.Pos, LogLevel.Information, "UI", "System Overview / Add Group: " + e.Name);
 			AppController.Instance.AddGroup(e.Name);
 		}
 
 		void tcGroups_TabTextChanged(object sender, CustomTabControl.TabTextChangedEventArgs e)
 		{
-			FileLogger.Write(LogCategory.Pos, LogLevel.Info, "UI", "System Overview / Rename Group: " + e.OldName + " -> " + e.NewName);
+			FileLogger.Write(LogCategory.Pos, LogLevel.Information, "UI", "System Overview / Rename Group: " + e.OldName + " -> " + e.NewName);
 			AppController.Instance.RenameSystemGroup(e.OldName, e.NewName);
 		}
 	}

@@ -649,7 +649,7 @@ namespace Agilent.InstrDiag.UI
         /// <param name="e"></param>
         private void btnReview_Click(object sender, EventArgs e)
         {
-            FileLogger.Write(LogCategory.UserAction, LogLevel.Informational, "UI", "Logs & Results / Review Result");
+            FileLogger.Write(LogCategory.UserAction, LogLevel.Information, "UI", "Logs & Results / Review Result");
 
             if (string.IsNullOrEmpty(mSelectedLog.FilePath))
             {
@@ -714,7 +714,7 @@ namespace Agilent.InstrDiag.UI
 
         private void btnPrint_Click(object sender, EventArgs e)
         {
-            FileLogger.Write(LogCategory.UserAction, LogLevel.Informational, "UI", "Logs & Results / Print Result");
+            FileLogger.Write(LogCategory.UserAction, LogLevel.Information, "UI", "Logs & Results / Print Result");
 
             string resFile = AppSet.Settings.LrsPath + System.IO.Path.DirectorySeparatorChar + mSelectedLog.FilePath;
 
@@ -729,7 +729,7 @@ namespace Agilent.InstrDiag.UI
 
         private void btnLoad_Click(object sender, EventArgs e)
         {
-            FileLogger.Write(LogCategory.UserAction, LogLevel.Informational, "UI", "Logs & Results / Load External Data");
+            FileLogger.Write(LogCategory.UserAction, LogLevel.Information, "UI", "Logs & Results / Load External Data");
 
             string filePath = AppController.Instance.ImportDataFileName();
 
@@ -812,7 +812,7 @@ namespace Agilent.InstrDiag.UI
 
         private void btnExport_Click(object sender, EventArgs e)
         {
-            FileLogger.Write(LogCategory.UserAction, LogLevel.Informational, "UI", "Logs & Results / Export Filtered Data");
+            FileLogger.Write(LogCategory.UserAction, LogLevel.Information, "UI", "Logs & Results / Export Filtered Data");
             AppController.Instance.ExportResults(this.mLogView.Data);
         }
 
@@ -872,7 +872,7 @@ namespace Agilent.InstrDiag.UI
 
         private void btnView_Click(object sender, EventArgs e)
         {
-            FileLogger.Write(LogCategory.UserAction, LogLevel.Informational, "UI", "Logs & Results / View Mode Change");
+            FileLogger.Write(LogCategory.UserAction, LogLevel.Information, "UI", "Logs & Results / View Mode Change");
             mViewIndex++;
             mViewIndex = mViewIndex > 1 ? 0 : mViewIndex;
 
@@ -894,7 +894,7 @@ namespace Agilent.InstrDiag.UI
 
         private void btnAddLog_Click(object sender, EventArgs e)
         {
-            FileLogger.Write(LogCategory.UserAction, LogLevel.Informational, "UI", "Logs & Results / Add Log Entry");
+            FileLogger.Write(LogCategory.UserAction, LogLevel.Information, "UI", "Logs & Results / Add Log Entry");
 
             string sysName = lbInstr.Items[lbInstr.SelectedIndex].ToString();
 

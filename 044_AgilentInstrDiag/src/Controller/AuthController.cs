@@ -198,11 +198,11 @@ namespace Agilent.InstrDiag.Controller
                 // the user holds that match no registered group are ignored.
                 var userGroups = Groups.Where((g) => user.GroupIdentifiers.Contains(g.Identifier));
                 var userPermissions = userGroups.SelectMany((ug) => ug.Permissions);
-                FileLogger.Write(LogCategory.SETTINGS, LogLevel.INFO, String.Format("Login performed with provider {0} as user: {1} in groups: [{2}] with permissions: [{3}]", provider.AddonId, user, String.Join(",", userGroups.Select((ug) => ug.Identifier + "|" + ug.Title)), String.Join(",", userPermissions.Select((up) => up.Identifier))));
+                FileLogger.Write(LogCategory.SETTINGS, LogLevel.Information, String.Format("Login performed with provider {0} as user: {1} in groups: [{2}] with permissions: [{3}]", provider.AddonId, user, String.Join(",", userGroups.Select((ug) => ug.Identifier + "|" + ug.Title)), String.Join(",", userPermissions.Select((up) => up.Identifier))));
             }
             else
             {
-                FileLogger.Write(LogCategory.SETTINGS, LogLevel.INFO, "Logout performed!");
+                FileLogger.Write(LogCategory.SETTINGS, LogLevel.Information, "Logout performed!");
             }
         }
 
@@ -334,7 +334,7 @@ namespace Agilent.InstrDiag.Controller
         public void HandleLogout()
         {
             AuditLogController.Log(new AuditLog.LogData() { Facility = "auth", Id = "logout", MessageLocalized = Agilent.InstrDiag.Properties.Resources.AuthUserLoggedOut, Severity = AuditLog.Severity.INFO });
-            FileLogger.Write(LogCategory.SETTINGS, LogLevel.INFO, "Logout performed!");
+            FileLogger.Write(LogCategory.SETTINGS, LogLevel.Information, "Logout performed!");
             if (CurrentProvider != null && CurrentProvider is IAuthProviderLogoutHandler)
             {
                 (CurrentProvider as IAuthProviderLogoutHandler).HandleLogout(CurrentUser);

@@ -37,15 +37,15 @@ namespace Agilent.InstrDiag.Controller
         public void HandleDataCollectionConsentChange( bool hasConsent )
         {
             var userSettings = UserSettings.GetInstance(null);
-            FileLogger.Write(LogCategory.SETTINGS, LogLevel.DEBUG, $"Hermes: Consent relevant answer is: {hasConsent}");
+            FileLogger.Write(LogCategory.SETTINGS, LogLevel.Verbose, $"Hermes: Consent relevant answer is: {hasConsent}");
             var lastAnswer = userSettings.Get<bool?>( "Core.AnonymizedDataConsentLastAnswer", default(bool?) );
             // The stored answer is nullable, so the first answer ever given always counts as a
             // change.
             if( lastAnswer != hasConsent )
             {
-                FileLogger.Write(LogCategory.SETTINGS, LogLevel.DEBUG, $"Hermes: Consent answer changed new is: {hasConsent} was: {(!lastAnswer.HasValue?"not defined":lastAnswer.ToString())}");
+                FileLogger.Write(LogCategory.SETTINGS, LogLevel.Verbose, $"Hermes: Consent answer changed new is: {hasConsent} was: {(!lastAnswer.HasValue?"not defined":lastAnswer.ToString())}");
                 userSettings.Set<bool?>("Core.AnonymizedDataConsentLastAnswer", hasConsent);
-                AuditLogController.Log(new LogData() { Severity = Severity.WARNING, Facility = "consent", Id = (hasConsent?"dataCollectorConsentGiven":"dataCollectorConsentNotGiven"), MessageLocalized = (hasConsent?Agilent.InstrDiag.Properties.Strings.DataCollectorConsentGivenAuditLogEntry:(!lastAnswer.HasValue?Agilent.InstrDiag.Properties.Strings.DataCollectorConsentNotGivenAuditLogEntry:Agilent.InstrDiag.Properties.Strings.DataCollectorConsentRevokedAuditLogEntry)) });
+                AuditLogController.Log(new LogData() { Severity = Severity.WARNING, Facility = "consent", Id = (hasConsent?"dataCollectorConsentGiven":"dataCollectorConsentNotGiven"), MessageLocalized = (hasConsent?Agilent.InstrDiag.Strings.DataCollectorConsentGivenAuditLogEntry:(!lastAnswer.HasValue?Agilent.InstrDiag.Strings.DataCollectorConsentNotGivenAuditLogEntry:Agilent.InstrDiag.Strings.DataCollectorConsentRevokedAuditLogEntry)) });
             }
             userSettings.Set("IsHermesAllowed", hasConsent);
             AppSet.Settings.HermesActive = hasConsent;

@@ -93,11 +93,11 @@ namespace Agilent.InstrDiag.Controller
 
                 if (receiveBytes != null && receiveBytes.Length > 0)
                 {
-                    FileLogger.Write(LogCategory.LICENSECONTROLLER, LogLevel.DEBUG, "Received on UDP Multicast: " + Encoding.ASCII.GetString(receiveBytes));
+                    FileLogger.Write(LogCategory.LICENSECONTROLLER, LogLevel.Verbose, "Received on UDP Multicast: " + Encoding.ASCII.GetString(receiveBytes));
                 }
                 // This line runs after every Receive, including after a packet has just been
                 // logged.
-                FileLogger.Write(LogCategory.LICENSECONTROLLER, LogLevel.DEBUG, "Timeout on UDP Multicast receive!");
+                FileLogger.Write(LogCategory.LICENSECONTROLLER, LogLevel.Verbose, "Timeout on UDP Multicast receive!");
             }
         }
 

@@ -106,7 +106,7 @@ namespace Agilent.InstrDiag.Controller
             // call back into Instance.
             if (this.ImplicitLincenseMaxProductLevel != this.ProductLevel)
             {
-                FileLogger.Write(LogCategory.LICENSECONTROLLER, LogLevel.INFO, string.Format("Implicit license ({0}) is overwritten by user enforced ({1}", this.ImplicitLincenseMaxProductLevel, this.ProductLevel));
+                FileLogger.Write(LogCategory.LICENSECONTROLLER, LogLevel.Information, string.Format("Implicit license ({0}) is overwritten by user enforced ({1}", this.ImplicitLincenseMaxProductLevel, this.ProductLevel));
             }
         }
         #endregion constructor
@@ -267,7 +267,7 @@ namespace Agilent.InstrDiag.Controller
         {
             if (string.IsNullOrEmpty(DataSharingController.Instance.DataSharePath))
             {
-                FileLogger.Write(LogCategory.LICENSECONTROLLER, LogLevel.INFO, "Not synchronizing licenses, no DataShare Path set!");
+                FileLogger.Write(LogCategory.LICENSECONTROLLER, LogLevel.Information, "Not synchronizing licenses, no DataShare Path set!");
                 return;
             }
             // The lock on this stops two sync activities from merging at the same time.
@@ -286,7 +286,7 @@ namespace Agilent.InstrDiag.Controller
                 }
                 else
                 {
-                    FileLogger.Write(LogCategory.LICENSECONTROLLER, LogLevel.WARN, "Could not get DataShareLicenseStorage not synchronizing, DataShare probably offline!");
+                    FileLogger.Write(LogCategory.LICENSECONTROLLER, LogLevel.Warning, "Could not get DataShareLicenseStorage not synchronizing, DataShare probably offline!");
                 }
             }
         }
@@ -301,14 +301,14 @@ namespace Agilent.InstrDiag.Controller
             //State changes are handled in the UserSettings Event now.
             if(this.lastProductLevel != this.ProductLevel)
             {
-                FileLogger.Write(LogCategory.LICENSECONTROLLER, LogLevel.INFO, "Productlevel change from " + this.lastProductLevel.ToString() + " to " + this.ProductLevel.ToString());
+                FileLogger.Write(LogCategory.LICENSECONTROLLER, LogLevel.Information, "Productlevel change from " + this.lastProductLevel.ToString() + " to " + this.ProductLevel.ToString());
                 AppSet.Settings.RaiseNotifyProductLevelChanged();
 
                 this.lastProductLevel = this.ProductLevel;
             }
             if(this.lastAllowanceCount != this.Allowances)
             {
-                FileLogger.Write(LogCategory.LICENSECONTROLLER, LogLevel.INFO, "Allowances changed from " + this.lastAllowanceCount.ToString() + " to " + this.Allowances.ToString());
+                FileLogger.Write(LogCategory.LICENSECONTROLLER, LogLevel.Information, "Allowances changed from " + this.lastAllowanceCount.ToString() + " to " + this.Allowances.ToString());
                 AppSet.Settings.RaiseNotifyAllowancesChanged();
 
                 this.lastAllowanceCount = this.Allowances;

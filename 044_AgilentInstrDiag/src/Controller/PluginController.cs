@@ -245,7 +245,7 @@ namespace Agilent.InstrDiag.Controller
                 }
                 catch (Exception ex)
                 {
-                    FileLogger.Write(LogCategory.PLUGINCONTROLLER, LogLevel.INFO, "Exception while calling PackageInstaller.GetPackageInfo(" + this.Folder + ")", ex);
+                    FileLogger.Write(LogCategory.PLUGINCONTROLLER, LogLevel.Information, "Exception while calling PackageInstaller.GetPackageInfo(" + this.Folder + ")", ex);
                     return null;
                 }
             }
@@ -328,7 +328,7 @@ namespace Agilent.InstrDiag.Controller
             }
             catch (Exception ex)
             {
-                FileLogger.Write(LogCategory.PLUGINCONTROLLER, LogLevel.WARN, "Can´t load DLL " + dllPath, ex);
+                FileLogger.Write(LogCategory.PLUGINCONTROLLER, LogLevel.Warning, "Can´t load DLL " + dllPath, ex);
             }
             return retMask;
         }
@@ -372,7 +372,7 @@ namespace Agilent.InstrDiag.Controller
                 }
                 catch (Exception ex)
                 {
-                    FileLogger.Write(LogCategory.PLUGINCONTROLLER, LogLevel.ERROR, "Failed to load addon from " + pDir, ex);
+                    FileLogger.Write(LogCategory.PLUGINCONTROLLER, LogLevel.Error, "Failed to load addon from " + pDir, ex);
                 }
             }
 

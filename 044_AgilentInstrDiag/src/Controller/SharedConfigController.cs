@@ -48,7 +48,7 @@ namespace Agilent.InstrDiag.Controller
                         string path = Path.Combine(DataSharingController.Instance.DataSharePath, "SharedConfig.sqlite3");
                         // Serialized mode together with FullMutex lets one connection be shared
                         // across threads.
-                        SQLite.SQLite3.Config(SQLite.SQLite3.ConfigOption.Serialized);
+                        SQLitePCL.raw.sqlite3_config((int)SQLite.SQLite3.ConfigOption.Serialized);
                         this.SQLiteConnection = new SQLite.SQLiteConnection(path, SQLiteOpenFlags.ReadWrite | SQLiteOpenFlags.Create | SQLiteOpenFlags.FullMutex | SQLiteOpenFlags.SharedCache, true);
                         // Waiting up to 5 seconds on a lock helps when several machines write to
                         // the same shared file.
@@ -58,7 +58,7 @@ namespace Agilent.InstrDiag.Controller
                     }
                     catch (Exception e)
                     {
-                        FileLogger.Write(LogCategory.PLUGINCONTROLLER, LogLevel.ERROR, "Failed to open SharedConfig from sharepath " + DataSharingController.Instance.DataSharePath, e);
+                        FileLogger.Write(LogCategory.PLUGINCONTROLLER, LogLevel.Error, "Failed to open SharedConfig from sharepath " + DataSharingController.Instance.DataSharePath, e);
                     }
                 }
             }

@@ -130,7 +130,7 @@ namespace Agilent.InstrDiag.Controller
                 }
                 catch (Exception ex)
                 {
-                    FileLogger.Write(LogCategory.StateLog, LogLevel.Warn, "Can´t initialize Statscontroller", ex);
+                    FileLogger.Write(LogCategory.StateLog, LogLevel.Warning, "Can´t initialize Statscontroller", ex);
                     return false;
                 }
             }
@@ -404,7 +404,7 @@ namespace Agilent.InstrDiag.Controller
             }
             catch (Exception ex)
             {
-                FileLogger.Write(LogCategory.StateLog, LogLevel.Warn, "Failed to save static Info in StaticsController", ex);
+                FileLogger.Write(LogCategory.StateLog, LogLevel.Warning, "Failed to save static Info in StaticsController", ex);
             }
         }
 

@@ -83,7 +83,7 @@ namespace Agilent.InstrDiag.Ctrl
                     }
                     catch (Exception err)
                     {
-                        FileLogger.Write(LogCategory.Error, LogLevel.Standard, Definitions.TRACE_NAME, "Error exporting filtered Results", err);
+                        FileLogger.Write(LogCategory.Error, LogLevel.Information, Definitions.TRACE_NAME, "Error exporting filtered Results", err);
                     }
                 }
             }
@@ -236,7 +236,7 @@ namespace Agilent.InstrDiag.Ctrl
                         }
                         catch (ArgumentException argEx)
                         {
-                            FileLogger.Write(LogCategory.Error, LogLevel.Standard, Definitions.TRACE_NAME, "Export Exception", argEx);
+                            FileLogger.Write(LogCategory.Error, LogLevel.Information, Definitions.TRACE_NAME, "Export Exception", argEx);
                         }
                     }
                 }
@@ -283,7 +283,7 @@ namespace Agilent.InstrDiag.Ctrl
                 }
                 catch (Exception err)
                 {
-                    FileLogger.Write(LogCategory.Error, LogLevel.Standard, Definitions.TRACE_NAME, "Error dispatching export progress", err);
+                    FileLogger.Write(LogCategory.Error, LogLevel.Information, Definitions.TRACE_NAME, "Error dispatching export progress", err);
                     // The error is logged and then rethrown, so a progress failure aborts the
                     // save.
                     throw;
@@ -403,7 +403,7 @@ namespace Agilent.InstrDiag.Ctrl
                     }
                     catch (Exception exc)
                     {
-                        FileLogger.Write(LogCategory.Error, LogLevel.Standard, Definitions.TRACE_NAME, "Data Import: Error while extracting ZIP file", exc);
+                        FileLogger.Write(LogCategory.Error, LogLevel.Information, Definitions.TRACE_NAME, "Data Import: Error while extracting ZIP file", exc);
                         System.Windows.Forms.MessageBox.Show(
                             System.Windows.Forms.Application.OpenForms.Count == 0 ? null : System.Windows.Forms.Application.OpenForms[0],
                             Properties.Resources.ImportErrorWhileExtractingZIP,
@@ -537,7 +537,7 @@ namespace Agilent.InstrDiag.Ctrl
                         }
                         catch (Exception exc)
                         {
-                            FileLogger.Write(LogCategory.Error, LogLevel.Standard, Definitions.TRACE_NAME, "Data Import: Error while extracting copying LRS files", exc);
+                            FileLogger.Write(LogCategory.Error, LogLevel.Information, Definitions.TRACE_NAME, "Data Import: Error while extracting copying LRS files", exc);
                             System.Windows.Forms.MessageBox.Show(
                                 System.Windows.Forms.Application.OpenForms.Count == 0 ? null : System.Windows.Forms.Application.OpenForms[0],
                                 Properties.Resources.ImportErrorWhileCopyingResults,
@@ -561,7 +561,7 @@ namespace Agilent.InstrDiag.Ctrl
             }
             catch (Exception exc)
             {
-                FileLogger.Write(LogCategory.Error, LogLevel.Standard, Definitions.TRACE_NAME, "Could not delete import temp folder", exc);
+                FileLogger.Write(LogCategory.Error, LogLevel.Information, Definitions.TRACE_NAME, "Could not delete import temp folder", exc);
             }
 
             this.ThreadDone();
@@ -668,7 +668,7 @@ namespace Agilent.InstrDiag.Ctrl
                 }
                 catch (Exception exc)
                 {
-                    FileLogger.Write(LogCategory.Error, LogLevel.Standard, Definitions.TRACE_NAME, "Data Import: Error while creating temp directory", exc);
+                    FileLogger.Write(LogCategory.Error, LogLevel.Information, Definitions.TRACE_NAME, "Data Import: Error while creating temp directory", exc);
                     System.Windows.Forms.MessageBox.Show(
                         System.Windows.Forms.Application.OpenForms.Count == 0 ? null : System.Windows.Forms.Application.OpenForms[0],
                         Properties.Resources.ImportErrorWhileCreatingTempDir,

@@ -329,7 +329,7 @@ namespace Agilent.InstrDiag.Ctrl
             // Plugins that are disabled or failed earlier are skipped without retrying.
             if (pi != null && (pi.State == PluginInfo.PluginState.DISABLED || pi.State == PluginInfo.PluginState.LOADFAILED))
             {
-                FileLogger.Write(LogCategory.General, LogLevel.Trace, "Skipping load of addon " + pi.Name + " as it is marked as " + pi.State.ToString() );
+                FileLogger.Write(LogCategory.General, LogLevel.Verbose, "Skipping load of addon " + pi.Name + " as it is marked as " + pi.State.ToString() );
                 return lst;
             }
 
@@ -352,7 +352,7 @@ namespace Agilent.InstrDiag.Ctrl
             catch (Exception ex)
             {
                 // remember this incident for statistical purposes
-                FileLogger.Write(LogCategory.Application, LogLevel.Warn, Definitions.TRACE_NAME, "Error Load Plugin from file '" + dllFileInfo.Name + "' marking plugin as failed!", ex);
+                FileLogger.Write(LogCategory.Application, LogLevel.Warning, Definitions.TRACE_NAME, "Error Load Plugin from file '" + dllFileInfo.Name + "' marking plugin as failed!", ex);
                 PluginController.Instance.MarkPluginFailed(pi.GUID);
                 return lst;
             }
@@ -364,7 +364,7 @@ namespace Agilent.InstrDiag.Ctrl
             catch (ReflectionTypeLoadException ex)
             {
                 // remember this incident for statistical purposes
-                FileLogger.Write(LogCategory.Application, LogLevel.Warn, Definitions.TRACE_NAME, "Error Load Plugin from file '" + dllFileInfo.Name + "'", ex);
+                FileLogger.Write(LogCategory.Application, LogLevel.Warning, Definitions.TRACE_NAME, "Error Load Plugin from file '" + dllFileInfo.Name + "'", ex);
                 return lst;
             }
 
@@ -384,18 +384,18 @@ namespace Agilent.InstrDiag.Ctrl
                 catch (System.Reflection.TargetInvocationException ex)
                 {
                     // remember this incident for statistical purposes
-                    FileLogger.Write(LogCategory.Application, LogLevel.Warn, Definitions.TRACE_NAME, "Error Load Plugin from file '" + dllFileInfo.Name + "'", ex);
+                    FileLogger.Write(LogCategory.Application, LogLevel.Warning, Definitions.TRACE_NAME, "Error Load Plugin from file '" + dllFileInfo.Name + "'", ex);
                     continue;
                 }
                 catch (ReflectionTypeLoadException ex)
                 {
                     // remember this incident for statistical purposes
-                    FileLogger.Write(LogCategory.Application, LogLevel.Warn, Definitions.TRACE_NAME, "Error Load Plugin from file '" + dllFileInfo.Name + "'", ex);
+                    FileLogger.Write(LogCategory.Application, LogLevel.Warning, Definitions.TRACE_NAME, "Error Load Plugin from file '" + dllFileInfo.Name + "'", ex);
                     continue;
                 }
                 catch (Exception ex)
                 {
-                    FileLogger.Write(LogCategory.Application, LogLevel.Warn, "Error Load Plugin from file (Exception) marking as failed '" + dllFileInfo.Name + "'", ex);
+                    FileLogger.Write(LogCategory.Application, LogLevel.Warning, "Error Load Plugin from file (Exception) marking as failed '" + dllFileInfo.Name + "'", ex);
                     PluginController.Instance.MarkPluginFailed(pi.GUID);
                     continue;
                 }
@@ -456,7 +456,7 @@ namespace Agilent.InstrDiag.Ctrl
             string addonRoot = Path.Combine(Application.StartupPath, "Addons");
             if (!Directory.Exists(addonRoot))
             {
-                FileLogger.Write(LogCategory.General, LogLevel.Warn, "Missing Addons directory!");
+                FileLogger.Write(LogCategory.General, LogLevel.Warning, "Missing Addons directory!");
                 return;
             }
 
@@ -485,7 +485,7 @@ namespace Agilent.InstrDiag.Ctrl
                     sw.Stop();
                     if (sw.Elapsed.TotalMilliseconds > 1000)
                     {
-                        FileLogger.Write(LogCategory.General, LogLevel.Warn, "Loading Addons out of " + path + " took " + sw.Elapsed.TotalMilliseconds.ToString() + "ms");
+                        FileLogger.Write(LogCategory.General, LogLevel.Warning, "Loading Addons out of " + path + " took " + sw.Elapsed.TotalMilliseconds.ToString() + "ms");
                     }
                 }
                 
@@ -502,7 +502,7 @@ namespace Agilent.InstrDiag.Ctrl
             sw.Stop();
             if (sw.Elapsed.TotalMilliseconds > 1000)
             {
-                FileLogger.Write(LogCategory.General, LogLevel.Warn, "Loading Addons out of " + addonDirectory + " took " + sw.Elapsed.TotalMilliseconds.ToString() + "ms");
+                FileLogger.Write(LogCategory.General, LogLevel.Warning, "Loading Addons out of " + addonDirectory + " took " + sw.Elapsed.TotalMilliseconds.ToString() + "ms");
             }
         }
 
@@ -528,7 +528,7 @@ namespace Agilent.InstrDiag.Ctrl
 
             if (addon != null && (addon.State == PluginInfo.PluginState.DISABLED || addon.State == PluginInfo.PluginState.LOADFAILED))
             {
-                FileLogger.Write(LogCategory.General, LogLevel.Trace, "Skipping load of addon " + addon.Name + " as it is marked as " + addon.State.ToString());
+                FileLogger.Write(LogCategory.General, LogLevel.Verbose, "Skipping load of addon " + addon.Name + " as it is marked as " + addon.State.ToString());
                 return;
             }
 

@@ -96,7 +96,7 @@ namespace Agilent.InstrDiag.Ctrl
             }
             catch (ObjectDisposedException ode)
             {
-                FileLogger.Write(LogCategory.Error, LogLevel.Cri, Definitions.TRACE_NAME, "Error disposing instrument controller", ode);
+                FileLogger.Write(LogCategory.Error, LogLevel.Error, Definitions.TRACE_NAME, "Error disposing instrument controller", ode);
             }
         }
 
@@ -131,7 +131,7 @@ namespace Agilent.InstrDiag.Ctrl
 
         public void ConnectSystem(string sysName)
         {
-            FileLogger.Write(LogCategory.Data, LogLevel.Info, Definitions.TRACE_NAME, "Connect System: " + sysName);
+            FileLogger.Write(LogCategory.Data, LogLevel.Information, Definitions.TRACE_NAME, "Connect System: " + sysName);
 
             if (AppSet.Settings.ReviewMode)
             {
@@ -155,7 +155,7 @@ namespace Agilent.InstrDiag.Ctrl
 
         public void DisconnectSystem(string sysName, bool sync)
         {
-            FileLogger.Write(LogCategory.Data, LogLevel.Info, Definitions.TRACE_NAME, "Disconnect System: " + sysName);
+            FileLogger.Write(LogCategory.Data, LogLevel.Information, Definitions.TRACE_NAME, "Disconnect System: " + sysName);
 
             if (AppSet.Settings.ReviewMode)
             {
@@ -193,7 +193,7 @@ namespace Agilent.InstrDiag.Ctrl
                         }
                         catch (Exception ex)
                         {
-                            FileLogger.Write(LogCategory.Error, LogLevel.Cri, Definitions.TRACE_NAME, "Disconnect Error: " + instr.InstrType, ex);
+                            FileLogger.Write(LogCategory.Error, LogLevel.Error, Definitions.TRACE_NAME, "Disconnect Error: " + instr.InstrType, ex);
                             (instr as InstrumentType).InstrStatus = Status.Disabled;
                         }
                     }
@@ -203,7 +203,7 @@ namespace Agilent.InstrDiag.Ctrl
 
         public void ConnectInstrument(ILabInstrument instrument)
         {
-            FileLogger.Write(LogCategory.Data, LogLevel.Info, Definitions.TRACE_NAME, "Connect Instrument: " + instrument.InstrName + " (Type: " + instrument.InstrType + " / Address: " + instrument.InstrAddress + ")");
+            FileLogger.Write(LogCategory.Data, LogLevel.Information, Definitions.TRACE_NAME, "Connect Instrument: " + instrument.InstrName + " (Type: " + instrument.InstrType + " / Address: " + instrument.InstrAddress + ")");
             if ((instrument.Control != null) || (instrument.InstrStatus != Status.Connecting))
             {
                 try
@@ -213,7 +213,7 @@ namespace Agilent.InstrDiag.Ctrl
                 }
                 catch (Exception ex)
                 {
-                    FileLogger.Write(LogCategory.Error, LogLevel.Cri, Definitions.TRACE_NAME, "Connect Error: " + instrument.InstrType, ex);
+                    FileLogger.Write(LogCategory.Error, LogLevel.Error, Definitions.TRACE_NAME, "Connect Error: " + instrument.InstrType, ex);
                     (instrument as InstrumentType).InstrStatus = Status.Disabled;
                 }
             }

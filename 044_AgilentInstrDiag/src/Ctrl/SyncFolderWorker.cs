@@ -831,7 +831,7 @@ namespace Agilent.InstrDiag.Ctrl
             subItemHint));
         FileLogger.Write(
             LogCategory.Application,
-            LogLevel.Critical,
+            LogLevel.Error,
             Definitions.TRACE_NAME,
             "Error uploading LRS");
       }
@@ -1019,7 +1019,7 @@ namespace Agilent.InstrDiag.Ctrl
                     subItemHint));
                 FileLogger.Write(
                     LogCategory.Application,
-                    LogLevel.Critical,
+                    LogLevel.Error,
                     Definitions.TRACE_NAME,
                     "Error downloading LRS");
               }
@@ -1232,7 +1232,7 @@ namespace Agilent.InstrDiag.Ctrl
                     subItemHint));
                 FileLogger.Write(
                     LogCategory.Application,
-                    LogLevel.Critical,
+                    LogLevel.Error,
                     Definitions.TRACE_NAME,
                     "Error downloading LRS");
               }

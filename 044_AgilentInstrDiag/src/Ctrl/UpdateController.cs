@@ -194,7 +194,7 @@ namespace Agilent.InstrDiag.Ctrl {
                         }
                         catch (Exception e)
                         {
-                            FileLogger.Write(LogCategory.BackendRelevantUnexpectedProblems, LogLevel.ERROR, "Failed to fetch version info for " + info.ProductName, e);
+                            FileLogger.Write(LogCategory.BackendRelevantUnexpectedProblems, LogLevel.Error, "Failed to fetch version info for " + info.ProductName, e);
                         }
 
                     }
@@ -466,7 +466,7 @@ namespace Agilent.InstrDiag.Ctrl {
             }
             catch (Exception e)
             {
-                FileLogger.Write(LogCategory.UITrace, LogLevel.DEBUG, "Searching for updates failed", e);
+                FileLogger.Write(LogCategory.UITrace, LogLevel.Verbose, "Searching for updates failed", e);
                 repo = null;
             }
             lock (this)
@@ -498,7 +498,7 @@ namespace Agilent.InstrDiag.Ctrl {
             {
                 if (!Directory.Exists(DownloadFolderPath))
                 {
-                    FileLogger.Write(LogCategory.UITrace, LogLevel.VERBOSE, "CleanupJob: " + DownloadFolderPath + " does not exist skipping cleanup!");
+                    FileLogger.Write(LogCategory.UITrace, LogLevel.Verbose, "CleanupJob: " + DownloadFolderPath + " does not exist skipping cleanup!");
                     return;
                 }
                 String[] filesInDownloadFolder = Directory.GetFiles(DownloadFolderPath);
@@ -521,7 +521,7 @@ namespace Agilent.InstrDiag.Ctrl {
                     }
                     catch (Exception)
                     {
-                        FileLogger.Write(LogCategory.UITrace, LogLevel.VERBOSE, "Exception while deleting " + filesToBeDeleted[0].FullName);
+                        FileLogger.Write(LogCategory.UITrace, LogLevel.Verbose, "Exception while deleting " + filesToBeDeleted[0].FullName);
                     }
                     // remove from list anyway - old files that could not be deleted are ignored.
                     filesToBeDeleted.Remove(filesToBeDeleted[0]);
@@ -530,7 +530,7 @@ namespace Agilent.InstrDiag.Ctrl {
             }
             catch (Exception e)
             {
-                FileLogger.Write(LogCategory.BackendRelevantUnexpectedProblems, LogLevel.VERBOSE, "Exception while trying to cleanup old downloadfiles.", e);
+                FileLogger.Write(LogCategory.BackendRelevantUnexpectedProblems, LogLevel.Verbose, "Exception while trying to cleanup old downloadfiles.", e);
             }
         }
 
@@ -622,7 +622,7 @@ namespace Agilent.InstrDiag.Ctrl {
             }
             catch (Exception e)
             {
-                FileLogger.Write(LogCategory.BackendRelevantUnexpectedProblems, LogLevel.ERROR, "Signature Check failed", e);
+                FileLogger.Write(LogCategory.BackendRelevantUnexpectedProblems, LogLevel.Error, "Signature Check failed", e);
                 return SignatureCheckResult.EXCEPTION;
             }
         }
@@ -657,7 +657,7 @@ namespace Agilent.InstrDiag.Ctrl {
                 // check for production shares first. And only for nightly.
                 if (AppSet.DevBuild == (int)DevBuildLevel.NIGHTLY && string.Equals(ctx.Package.File, NIGHTLY_UPDATE_FILE_PATH, StringComparison.OrdinalIgnoreCase))
                 {
-                    FileLogger.Write(LogCategory.UITrace, LogLevel.VERBOSE, "Starting share download of package " + ctx.Package.ToString() + " from " + ctx.Package.File);
+                    FileLogger.Write(LogCategory.UITrace, LogLevel.Verbose, "Starting share download of package " + ctx.Package.ToString() + " from " + ctx.Package.File);
                     string filePath = getPackageFilePath(ctx.Package, false);
                     if (System.IO.File.Exists(filePath))
                     {
@@ -689,7 +689,7 @@ namespace Agilent.InstrDiag.Ctrl {
                             {
                                 progressExceptionCounter++;
                                 if (progressExceptionCounter < 5)
-                                    FileLogger.Write(LogCategory.BackendRelevantUnexpectedProblems, LogLevel.NORMAL, "Download progress callback has thown an Exception", e);
+                                    FileLogger.Write(LogCategory.BackendRelevantUnexpectedProblems, LogLevel.Information, "Download progress callback has thown an Exception", e);
                             }
                         }
                         // check signature and move file
@@ -741,7 +741,7 @@ namespace Agilent.InstrDiag.Ctrl {
                     targetFileStream = System.IO.File.Create(getPackageFilePath(ctx.Package, true));
                 }
 
-                FileLogger.Write(LogCategory.UITrace, LogLevel.VERBOSE, "Starting download of package " + ctx.Package.ToString() + " from " + urlToDownload);
+                FileLogger.Write(LogCategory.UITrace, LogLevel.Verbose, "Starting download of package " + ctx.Package.ToString() + " from " + urlToDownload);
                 HttpWebRequest req = (HttpWebRequest)WebRequest.Create(urlToDownload);
                 ConfigureWebRequest(req);
                 if (downloadStart != 0)
@@ -786,7 +786,7 @@ namespace Agilent.InstrDiag.Ctrl {
                             {
                                 progressExceptionCounter++;
                                 if (progressExceptionCounter < 5)
-                                    FileLogger.Write(LogCategory.BackendRelevantUnexpectedProblems, LogLevel.NORMAL, "Download progress callback has thown an Exception", e);
+                                    FileLogger.Write(LogCategory.BackendRelevantUnexpectedProblems, LogLevel.Information, "Download progress callback has thown an Exception", e);
                             }
                         }
                     }
@@ -806,7 +806,7 @@ namespace Agilent.InstrDiag.Ctrl {
                         {
                             progressExceptionCounter++;
                             if (progressExceptionCounter < 5)
-                                FileLogger.Write(LogCategory.BackendRelevantUnexpectedProblems, LogLevel.NORMAL, "Download progress callback has thown an Exception", e);
+                                FileLogger.Write(LogCategory.BackendRelevantUnexpectedProblems, LogLevel.Information, "Download progress callback has thown an Exception", e);
                         }
                     }
                     SignatureCheckResult result = CheckSignature(ctx);
@@ -855,7 +855,7 @@ namespace Agilent.InstrDiag.Ctrl {
             catch (Exception e)
             {
                 if (ctx.ResultCallback != null) ctx.ResultCallback(ctx, WebRequestStatus.FAILED, null, DownloadFailReason.UNKNOWN_FAILURE);
-                FileLogger.Write(LogCategory.BackendRelevantUnexpectedProblems, LogLevel.ERROR, "Download failed with regular Exception", e);
+                FileLogger.Write(LogCategory.BackendRelevantUnexpectedProblems, LogLevel.Error, "Download failed with regular Exception", e);
             }
             finally
             {
@@ -881,7 +881,7 @@ namespace Agilent.InstrDiag.Ctrl {
                 }
                 catch (Exception e)
                 {
-                    FileLogger.Write(LogCategory.BackendRelevantUnexpectedProblems, LogLevel.NORMAL, "Canceling async download failed", e);
+                    FileLogger.Write(LogCategory.BackendRelevantUnexpectedProblems, LogLevel.Information, "Canceling async download failed", e);
                 }
             }
         }
@@ -930,7 +930,7 @@ namespace Agilent.InstrDiag.Ctrl {
                 if (imageData == null)
                 {
                     String imageDownloadURL = RepoURL + package.ImageFile;
-                    FileLogger.Write(LogCategory.UITrace, LogLevel.VERBOSE, "Starting download of image for package " + package.ToString() + " from " + imageDownloadURL);
+                    FileLogger.Write(LogCategory.UITrace, LogLevel.Verbose, "Starting download of image for package " + package.ToString() + " from " + imageDownloadURL);
                     using (CustomWebClient client = new CustomWebClient())
                     {
                         imageData = client.DownloadData(imageDownloadURL);
@@ -1002,7 +1002,7 @@ namespace Agilent.InstrDiag.Ctrl {
             }
             catch(Exception)
             {
-                FileLogger.Write(LogCategory.BackendRelevantUnexpectedProblems, LogLevel.NORMAL, "Could not read latest version hash file from share for nightly builds!");
+                FileLogger.Write(LogCategory.BackendRelevantUnexpectedProblems, LogLevel.Information, "Could not read latest version hash file from share for nightly builds!");
                 return;
             }
 
@@ -1021,7 +1021,7 @@ namespace Agilent.InstrDiag.Ctrl {
             if (commitTagOfNightly != commitTagOfInstalledNightly)
             {
                 // add fake package if check succeeded
-                FileLogger.Write(LogCategory.UITrace, LogLevel.DEBUG, "Other nightly version on share (" + commitTagOfNightly + ") than current installed (" + commitTagOfInstalledNightly + ") adding fake update package!");
+                FileLogger.Write(LogCategory.UITrace, LogLevel.Verbose, "Other nightly version on share (" + commitTagOfNightly + ") than current installed (" + commitTagOfInstalledNightly + ") adding fake update package!");
                 XmlNode packages = repo.SelectSingleNode("//packages");
                 XmlNode package = repo.CreateNode(XmlNodeType.Element, "package", null);
                 package.InnerXml =
@@ -1038,7 +1038,7 @@ namespace Agilent.InstrDiag.Ctrl {
             }
             else
             {
-                FileLogger.Write(LogCategory.UITrace, LogLevel.DEBUG, "Same nightly version installed as seen on share (" + commitTagOfInstalledNightly + ") will not add update package!");
+                FileLogger.Write(LogCategory.UITrace, LogLevel.Verbose, "Same nightly version installed as seen on share (" + commitTagOfInstalledNightly + ") will not add update package!");
             }
 
         }
@@ -1066,7 +1066,7 @@ namespace Agilent.InstrDiag.Ctrl {
             }
             catch (Exception e)
             {
-                FileLogger.Write(LogCategory.UITrace, LogLevel.DEBUG, "Searching for updates failed", e);
+                FileLogger.Write(LogCategory.UITrace, LogLevel.Verbose, "Searching for updates failed", e);
                 return null;
             }
         }
@@ -1100,7 +1100,7 @@ namespace Agilent.InstrDiag.Ctrl {
             {
                 Id = "downloadFailed",
                 Message = String.Format(message, ctx.Package.Name),
-                Severity = MessageSeverity.ERROR,
+                Severity = MessageSeverity.Error,
                 Timeout = 0
             });
         }

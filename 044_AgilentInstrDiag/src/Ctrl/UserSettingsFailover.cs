@@ -47,7 +47,7 @@ namespace Agilent.InstrDiag.Ctrl
             }
             catch (Exception e)
             {
-                Common.FileLogger.Write(LogCategory.App, LogLevel.Error, "UserSettingsFailover, primary read failed, switching to failover instance!", e);
+                Common.FileLogger.Write(LogCategory.Application, LogLevel.Error, "UserSettingsFailover, primary read failed, switching to failover instance!", e);
                 return failoverInstance.Get(name, defaultValue);
             }
         }
@@ -70,7 +70,7 @@ namespace Agilent.InstrDiag.Ctrl
             }
             catch (Exception e)
             {
-                Common.FileLogger.Write(LogCategory.App, LogLevel.Error, "UserSettingsFailover, primary read failed, switching to failover instance!", e);
+                Common.FileLogger.Write(LogCategory.Application, LogLevel.Error, "UserSettingsFailover, primary read failed, switching to failover instance!", e);
                 return failoverInstance.ValueExists(name);
             }
         }

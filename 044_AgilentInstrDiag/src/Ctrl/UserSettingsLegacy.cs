@@ -166,7 +166,7 @@ namespace Agilent.InstrDiag.Ctrl
                         }
                         catch (Exception e)
                         {
-                            FileLogger.Write(LogCategory.Application, LogLevel.Debug, "Could not deserialize value from LegacyUserSettings: " + (string)r["Name"] + " Type: " + (string)r["Type"], e);
+                            FileLogger.Write(LogCategory.Application, LogLevel.Verbose, "Could not deserialize value from LegacyUserSettings: " + (string)r["Name"] + " Type: " + (string)r["Type"], e);
                         }
                     }
                     return scopeSettings;

@@ -68,7 +68,7 @@ namespace Agilent.InstrDiag.Ctrl
         {
             if (connectionThread != null)
             {
-                FileLogger.Write(LogCategory.General, LogLevel.Info, Definitions.TRACE_NAME, "Enter Method WorkerBase.Stop() - " + threadName);
+                FileLogger.Write(LogCategory.General, LogLevel.Information, Definitions.TRACE_NAME, "Enter Method WorkerBase.Stop() - " + threadName);
 
                 // Handlers are detached before the wait, so a worker that finishes during Join
                 // raises no WorkDone.

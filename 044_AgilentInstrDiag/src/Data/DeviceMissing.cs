@@ -110,7 +110,7 @@ namespace Agilent.InstrDiag.Data
 
         public Image DeviceImage
         {
-            get { return Resources.DeviceMissing; }
+            get { return Properties.Resources.DeviceMissing; }
         }
 
         /// <summary>

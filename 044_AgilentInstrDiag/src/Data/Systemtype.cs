@@ -193,7 +193,7 @@ namespace Agilent.InstrDiag.Data
                 }
                 catch (Exception)
                 {
-                    FileLogger.Write(LogCategory.Error, LogLevel.Detail, Definitions.TRACE_NAME, "Unknown Status " + this.sysStatusStrField);
+                    FileLogger.Write(LogCategory.Error, LogLevel.Verbose, Definitions.TRACE_NAME, "Unknown Status " + this.sysStatusStrField);
 
                     return Status.UNKNOWN;
                 }
@@ -202,7 +202,7 @@ namespace Agilent.InstrDiag.Data
 			{
                 if (this.sysStatusStrField != value.ToString())
                 {
-                    FileLogger.Write(LogCategory.Info, LogLevel.Verbose2, Definitions.TRACE_NAME, "Changed System Status: " + sysNameField + " -> " + value.ToString());
+                    FileLogger.Write(LogCategory.Info, LogLevel.Verbose, Definitions.TRACE_NAME, "Changed System Status: " + sysNameField + " -> " + value.ToString());
 
                     this.sysStatusStrField = value.ToString();
                     this.RaisePropertyChanged("SysStatus");

@@ -42,7 +42,7 @@ namespace Agilent.InstrDiag.Controller.BackgroundActivity
             {
                 // Errors are logged and not rethrown, so the activity always returns true and
                 // never signals failure.
-                FileLogger.Write(LogCategory.TRACE, LogLevel.ERROR, "Failed to synchronize auditlog", exc);
+                FileLogger.Write(LogCategory.TRACE, LogLevel.Error, "Failed to synchronize auditlog", exc);
             }
             return true;
         }

@@ -75,7 +75,7 @@ namespace Agilent.InstrDiag.Controller.BackgroundActivity
             // we need to exit immediately:
             if (AppSet.Settings.HermesActive == false)
             {
-                FileLogger.Write(LogCategory.Application, LogLevel.Info, "Hermes activity: Skipping as hermes is disabled");
+                FileLogger.Write(LogCategory.Application, LogLevel.Information, "Hermes activity: Skipping as hermes is disabled");
                 return true;
             }
 
@@ -101,13 +101,13 @@ namespace Agilent.InstrDiag.Controller.BackgroundActivity
                 HermesController.Instance.HandleDataCollectionConsentChange(answer);
                 if (answer == false)
                 {
-                    FileLogger.Write(LogCategory.Application, LogLevel.Info, "Hermes activity: Skipping as no consent given!");
+                    FileLogger.Write(LogCategory.Application, LogLevel.Information, "Hermes activity: Skipping as no consent given!");
                     return true;
                 }
             }
             else
             {
-                FileLogger.Write(LogCategory.Application, LogLevel.Info, "Hermes activity: CS Query returned null (not relevant for region)");
+                FileLogger.Write(LogCategory.Application, LogLevel.Information, "Hermes activity: CS Query returned null (not relevant for region)");
             }
 
 
@@ -158,7 +158,7 @@ namespace Agilent.InstrDiag.Controller.BackgroundActivity
             {
                 OnProgress(-1, Strings.Hermes_TryDownloadingRules);
             }
-            FileLogger.Write(LogCategory.Application, LogLevel.Info, "Hermes activity: Downloading rules..");
+            FileLogger.Write(LogCategory.Application, LogLevel.Information, "Hermes activity: Downloading rules..");
             try
             {
                 // we need to track that we communicate with the correct LabAdvisor web servers
@@ -211,11 +211,11 @@ namespace Agilent.InstrDiag.Controller.BackgroundActivity
                 var responseData = responseStreamReader.ReadToEnd();
                 responseStreamReader.Close();
                 AppSet.HermesRules = JsonConvert.DeserializeObject<HermesRuleset>(responseData);
-                FileLogger.Write(LogCategory.Application, LogLevel.Info, "Hermes activity: Anonymized statistic upload enabled");
+                FileLogger.Write(LogCategory.Application, LogLevel.Information, "Hermes activity: Anonymized statistic upload enabled");
             }
             catch (System.Exception exp)
             {
-                FileLogger.Write(LogCategory.Exception, LogLevel.Exception, "Failed to download rulesfile", exp);
+                FileLogger.Write(LogCategory.Exception, LogLevel.Error, "Failed to download rulesfile", exp);
             }
 
             // Returns the shared AppSet.HermesRules rather than a local value, so if this download
@@ -238,7 +238,7 @@ namespace Agilent.InstrDiag.Controller.BackgroundActivity
                 // because they are removed only after success.
                 Agilent.InstrDiag.Ctrl.UserSettings.GetInstance("hermes").Set<DateTime>("statsevents_lastsent", DateTime.UtcNow);
 
-                FileLogger.Write(LogCategory.Application, LogLevel.Info, "Hermes activity: Sending statsevents Eventcount: "+StatsController.Instance.EventCount+" TimeSince: "+since);
+                FileLogger.Write(LogCategory.Application, LogLevel.Information, "Hermes activity: Sending statsevents Eventcount: "+StatsController.Instance.EventCount+" TimeSince: "+since);
 
                 dynamic upload = new Dictionary<string, object>();
                 upload["IUID"] = StatsController.Instance.IUID;
@@ -273,7 +273,7 @@ namespace Agilent.InstrDiag.Controller.BackgroundActivity
 
             }else
             {
-                FileLogger.Write(LogCategory.Application, LogLevel.Info, "Not sending statisticsevents, conditions not met! events: " + StatsController.Instance.EventCount + " since: " + since);
+                FileLogger.Write(LogCategory.Application, LogLevel.Information, "Not sending statisticsevents, conditions not met! events: " + StatsController.Instance.EventCount + " since: " + since);
             }
 
         }
@@ -299,11 +299,11 @@ namespace Agilent.InstrDiag.Controller.BackgroundActivity
                         // ago is skipped.
                         if (DateTime.UtcNow.Subtract(lastUpload).TotalDays < STATS_FILE_SEND_FREQUENCY_DAYS)
                         {
-                            FileLogger.Write(LogCategory.Application, LogLevel.Info, "Not uploading Statsfile because upload was already done " + DateTime.UtcNow.Subtract(lastUpload).TotalDays + " days ago! (< " + STATS_FILE_SEND_FREQUENCY_DAYS + " days)");
+                            FileLogger.Write(LogCategory.Application, LogLevel.Information, "Not uploading Statsfile because upload was already done " + DateTime.UtcNow.Subtract(lastUpload).TotalDays + " days ago! (< " + STATS_FILE_SEND_FREQUENCY_DAYS + " days)");
                             return;
                         }
                     }
-                    FileLogger.Write(LogCategory.Application, LogLevel.Info, "Starting to upload Statsfile");
+                    FileLogger.Write(LogCategory.Application, LogLevel.Information, "Starting to upload Statsfile");
                     // ReadWrite sharing lets the file be read while StatsController may still have
                     // it open for writing.
                     using (FileStream stream = File.Open(StatsController.Instance.FilePath, System.IO.FileMode.Open, System.IO.FileAccess.Read, System.IO.FileShare.ReadWrite))
@@ -536,7 +536,7 @@ namespace Agilent.InstrDiag.Controller.BackgroundActivity
                 }
                 catch (System.Exception exp)
                 {
-                    FileLogger.Write(LogCategory.Exception, LogLevel.Exception, "Upload of File failed", exp);
+                    FileLogger.Write(LogCategory.Exception, LogLevel.Error, "Upload of File failed", exp);
                     row["Status"] = "ToBeUploaded";
                     SaveMetadata();
                     break;
@@ -684,7 +684,7 @@ namespace Agilent.InstrDiag.Controller.BackgroundActivity
                 }
                 catch (System.Exception exp)
                 {
-                    FileLogger.Write(LogCategory.Exception, LogLevel.Exception, "Upload of File failed", exp);
+                    FileLogger.Write(LogCategory.Exception, LogLevel.Error, "Upload of File failed", exp);
                     row["Status"] = "ToBeUploaded";
                     SaveMetadata();
                     break;
@@ -703,7 +703,7 @@ namespace Agilent.InstrDiag.Controller.BackgroundActivity
             {
                 OnProgress(-1, Strings.Hermes_CheckingLRSFiles);
             }
-            FileLogger.Write(LogCategory.Application, LogLevel.Info, "Hermes activity: Processing LRS Files");
+            FileLogger.Write(LogCategory.Application, LogLevel.Information, "Hermes activity: Processing LRS Files");
             var resultsPath = Path.Combine(AppSet.Settings.RootPath, "Results");
             
             var lrsTable = metadata.Tables["LRS"];
@@ -760,7 +760,7 @@ namespace Agilent.InstrDiag.Controller.BackgroundActivity
             SaveMetadata();
 
 
-            FileLogger.Write(LogCategory.Application, LogLevel.Info, "Hermes activity: Starting to parse LRSFiles");
+            FileLogger.Write(LogCategory.Application, LogLevel.Information, "Hermes activity: Starting to parse LRSFiles");
             // Step 2. Process new files:
             int counter = 0;
             int foundFiles = 0;
@@ -812,13 +812,13 @@ namespace Agilent.InstrDiag.Controller.BackgroundActivity
                 {
                 }
             }
-            FileLogger.Write(LogCategory.Application, LogLevel.Info, "Hermes activity: Parsed " + foundFiles.ToString(CultureInfo.InvariantCulture) + " LRS Files");
+            FileLogger.Write(LogCategory.Application, LogLevel.Information, "Hermes activity: Parsed " + foundFiles.ToString(CultureInfo.InvariantCulture) + " LRS Files");
             SaveMetadata();
 
 
             // Step 3. Check all saved,not uploaded LRSFiles for applicable rules
             lrsFilesToBeParsed = lrsTable.Select("Status = 'New' OR Status = 'NoRuleMatches'");
-            FileLogger.Write(LogCategory.Application, LogLevel.Info, "Hermes activity: Checking known LRS files against rules");
+            FileLogger.Write(LogCategory.Application, LogLevel.Information, "Hermes activity: Checking known LRS files against rules");
 
             if (AppSet.Settings.ProductLevel >= LogLevel.Verbose)
             {
@@ -866,7 +866,7 @@ namespace Agilent.InstrDiag.Controller.BackgroundActivity
             // Step 4. Upload files:
             lrsFilesToBeParsed = lrsTable.Select("Status = 'ToBeUploadedAnonymized' OR Status = 'ToBeUploaded'");
             counter = 0;
-            FileLogger.Write(LogCategory.Application, LogLevel.Info, "Hermes activity: " + lrsFilesToBeParsed.Count().ToString(CultureInfo.InvariantCulture) + " LRS files to be uploaded");
+            FileLogger.Write(LogCategory.Application, LogLevel.Information, "Hermes activity: " + lrsFilesToBeParsed.Count().ToString(CultureInfo.InvariantCulture) + " LRS files to be uploaded");
             foreach (DataRow row in lrsFilesToBeParsed)
             {
                 counter++;
@@ -920,7 +920,7 @@ namespace Agilent.InstrDiag.Controller.BackgroundActivity
                             CopyTo(decompressionStream, dataInMemory);
                             dataInMemory.Seek(0, SeekOrigin.Begin);
 
-                            FileLogger.Write(LogCategory.Application, LogLevel.Info, "Hermes activity: Uploading LRS file " + filepath + " a:" + shouldAnonymize.ToString());
+                            FileLogger.Write(LogCategory.Application, LogLevel.Information, "Hermes activity: Uploading LRS file " + filepath + " a:" + shouldAnonymize.ToString());
                             var client = new HermesClient
                             {
                                 AppId = (uint)(shouldAnonymize ? HERMES_APPID_ANON_LRSFILE : HERMES_APPID_LRSFILE),
@@ -977,7 +977,7 @@ namespace Agilent.InstrDiag.Controller.BackgroundActivity
                 }
                 catch (Exception exp)
                 {
-                    FileLogger.Write(LogCategory.Exception, LogLevel.Exception, "Hermes activity: Upload of LRS File " + filepath + " failed", exp);
+                    FileLogger.Write(LogCategory.Exception, LogLevel.Error, "Hermes activity: Upload of LRS File " + filepath + " failed", exp);
                     // FailedWithException is not selected by the rule or upload passes. The file
                     // stays there unless the reupload date rule resets it.
                     row["Status"] = "FailedWithException";
@@ -1041,7 +1041,7 @@ namespace Agilent.InstrDiag.Controller.BackgroundActivity
                 {
                     return;
                 }
-                FileLogger.Write(LogCategory.Application, LogLevel.Exception, "Hermes activity: Collecting installed Software with RegEx " + rules?.SendInstalledSoftwareRule?.DisplayNameRegex);
+                FileLogger.Write(LogCategory.Application, LogLevel.Error, "Hermes activity: Collecting installed Software with RegEx " + rules?.SendInstalledSoftwareRule?.DisplayNameRegex);
                 List<InstalledSoftwarePackage> dataTable = new List<InstalledSoftwarePackage>();
                 if (Environment.Is64BitOperatingSystem) //We need to collect both registry views on a 64bit system
                 {
@@ -1113,7 +1113,7 @@ namespace Agilent.InstrDiag.Controller.BackgroundActivity
         private void DownloadClient_DownloadState(object sender, DownloadResult result, string filename, DownloadFailReason failReason)
         {
             var client = sender as DownloadClient;
-            if (result == DownloadResult.SuccessHttpTransfer)
+            if (result == DownloadResult.OK)
             {
                 try
                 {
@@ -1123,24 +1123,24 @@ namespace Agilent.InstrDiag.Controller.BackgroundActivity
                     byte[] dllFullBytes = File.ReadAllBytes(filename);
                     var dllAssembly = Assembly.Load(dllFullBytes);
 
-                    FileLogger.Write(LogCategory.Application, LogLevel.Exception, $"Loaded custom processor {dllAssembly.FullName}");
+                    FileLogger.Write(LogCategory.Application, LogLevel.Error, $"Loaded custom processor {dllAssembly.FullName}");
 
                     foreach (var job in dllAssembly.GetTypes().Where(t => typeof(IActivityItem).IsAssignableFrom(t)))
                     {
-                        FileLogger.Write(LogCategory.Application, LogLevel.Exception, $"Found activity {job.FullName} in dynamically loaded processor going to enque it.");
+                        FileLogger.Write(LogCategory.Application, LogLevel.Error, $"Found activity {job.FullName} in dynamically loaded processor going to enque it.");
                         var item = (IActivityItem)Activator.CreateInstance(job);
                         BackgroundController.Instance.EnqueueActivity(item);
                     }
                 }
                 catch (Exception exp)
                 {
-                    FileLogger.Write(LogCategory.Exception, LogLevel.Warn, "Failed to load/run custom processor", exp);
+                    FileLogger.Write(LogCategory.Exception, LogLevel.Warning, "Failed to load/run custom processor", exp);
                 }
 
             }
             else
             {
-                FileLogger.Write(LogCategory.Application, LogLevel.Warn, $"Download of custom processor {result}: {failReason}");
+                FileLogger.Write(LogCategory.Application, LogLevel.Warning, $"Download of custom processor {result}: {failReason}");
             }
         }
 
@@ -1383,7 +1383,7 @@ namespace Agilent.InstrDiag.Controller.BackgroundActivity
                     }
                     catch (Exception exp)
                     {
-                        FileLogger.Write(LogCategory.Application, LogLevel.Info, $"Hermes activity: Failed to delete outbox file {filePath}:\r\n{exp.ToString()}");
+                        FileLogger.Write(LogCategory.Application, LogLevel.Information, $"Hermes activity: Failed to delete outbox file {filePath}:\r\n{exp.ToString()}");
                     }
                 }
             }

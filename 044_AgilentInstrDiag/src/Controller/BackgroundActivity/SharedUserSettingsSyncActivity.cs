@@ -35,7 +35,7 @@ namespace Agilent.InstrDiag.Controller.BackgroundActivity
                 // stay unchanged.
                 var remote = remoteSharedInstance.GetAll();
 
-                FileLogger.Write(LogCategory.None, LogLevel.Trace, $"Clearing local SharedSettings an replacing with ones from DataShare ({remote.Count} entries)");
+                FileLogger.Write(LogCategory.None, LogLevel.Verbose, $"Clearing local SharedSettings an replacing with ones from DataShare ({remote.Count} entries)");
                 // Local entries are deleted before any remote entry is copied, so removed keys do
                 // not survive.
                 localSharedInstance.ClearAll();

@@ -55,7 +55,7 @@ namespace Agilent.InstrDiag.Controller.BackgroundActivity
                 // If we are a devbuild, disable the whole doCheck thing and just check for updates.
                 if (AppSet.DevBuild == 4)
                 {
-                    Common.FileLogger.Write(LogCategory.UI, LogLevel.INFO, "Enforcing update check regardless of setting as this is a devbuild!");
+                    Common.FileLogger.Write(LogCategory.UI, LogLevel.Information, "Enforcing update check regardless of setting as this is a devbuild!");
                 }
                 else
                 {
@@ -66,7 +66,7 @@ namespace Agilent.InstrDiag.Controller.BackgroundActivity
                         // User has specified a preference, respect it
                         if (pref.Get<int>("checkFrequencyDays", DEFAULT_CHECK_FREQUENCY_DAYS) == -1)
                         {
-                            Common.FileLogger.Write(LogCategory.UI, LogLevel.INFO, "Not checking for updates, user don´t want us too");
+                            Common.FileLogger.Write(LogCategory.UI, LogLevel.Information, "Not checking for updates, user don´t want us too");
                             return true;
                         }
                     }
@@ -80,7 +80,7 @@ namespace Agilent.InstrDiag.Controller.BackgroundActivity
                             // The default frequency has already been written above. Lower-level
                             // products still get it stored, but they never check until the user
                             // sets a preference.
-                            Common.FileLogger.Write(LogCategory.UI, LogLevel.INFO, "Not checking for updates, user didn´t not specify a preference and we are running < FSE level");
+                            Common.FileLogger.Write(LogCategory.UI, LogLevel.Information, "Not checking for updates, user didn´t not specify a preference and we are running < FSE level");
                             return true;
                         }
                     }
@@ -90,11 +90,11 @@ namespace Agilent.InstrDiag.Controller.BackgroundActivity
                     {
                         // nextCheck defaults to now when unset, so a first run is never skipped.
                         // Skip only while the stored time lies in the future.
-                        Common.FileLogger.Write(LogCategory.UI, LogLevel.INFO, "Not checking for updates, due to update checking frequency limitation");
+                        Common.FileLogger.Write(LogCategory.UI, LogLevel.Information, "Not checking for updates, due to update checking frequency limitation");
                         return true;
                     }
 
-                    Common.FileLogger.Write(LogCategory.UI, LogLevel.INFO, "Checking for updates");
+                    Common.FileLogger.Write(LogCategory.UI, LogLevel.Information, "Checking for updates");
                 }
 
                 OnProgress?.Invoke(-1, Strings.UpdateChecker_CheckingOnlineForUpdates);
@@ -115,11 +115,11 @@ namespace Agilent.InstrDiag.Controller.BackgroundActivity
                             {
                                 // If building this line throws, for instance on a missing package
                                 // or version, only that log line is lost and the scan goes on.
-                                Common.FileLogger.Write(LogCategory.UI, LogLevel.INFO, "Update for component " + component.LatestPackage.Name + " UUID: " + component.Guid.ToString() + " detected current installed version: " + component.InstalledVersion.ToString() + " new version is " + component.LatestPackage.Version.ToString());
+                                Common.FileLogger.Write(LogCategory.UI, LogLevel.Information, "Update for component " + component.LatestPackage.Name + " UUID: " + component.Guid.ToString() + " detected current installed version: " + component.InstalledVersion.ToString() + " new version is " + component.LatestPackage.Version.ToString());
                             }
                             catch (Exception logException)
                             {
-                                Common.FileLogger.Write(LogCategory.Controller, LogLevel.NOTICE, "Failed to log which package is upgradable", logException);
+                                Common.FileLogger.Write(LogCategory.Controller, LogLevel.Warning, "Failed to log which package is upgradable", logException);
                             }
 
                             // don't break, log which packages are availible for updates
@@ -161,7 +161,7 @@ namespace Agilent.InstrDiag.Controller.BackgroundActivity
                         };
                         notification.Id = "updateInfo";
                         notification.Message = Strings.NewUpdateAvailableNotification;
-                        notification.Severity = MessageSeverity.WARNING;
+                        notification.Severity = MessageSeverity.Warning;
                         notification.Timeout = 0;
                         UIController.Instance.ShowNotification(notification);
                     }
@@ -171,7 +171,7 @@ namespace Agilent.InstrDiag.Controller.BackgroundActivity
             {
                 // Any failure, including a repository error, ends here and the method still
                 // returns true.
-                Common.FileLogger.Write(LogCategory.Controller, LogLevel.ERROR, "Automatic update check failed", ex);
+                Common.FileLogger.Write(LogCategory.Controller, LogLevel.Error, "Automatic update check failed", ex);
             }
             return true;
         }

@@ -122,7 +122,7 @@ namespace Agilent.InstrDiag.Controller.Licensing
                                 {
                                     implicitLicenses = settings.Get("lics", new List<ImplicitLicense>());
 
-                                    FileLogger.Write(LogCategory.System, LogLevel.Info, "Asigning cached implicit licenses cache age is: " + (DateTime.UtcNow - lastCacheDate).TotalDays.ToString() + " days!");
+                                    FileLogger.Write(LogCategory.System, LogLevel.Information, "Asigning cached implicit licenses cache age is: " + (DateTime.UtcNow - lastCacheDate).TotalDays.ToString() + " days!");
                                 }
                                 else
                                 {
@@ -131,7 +131,7 @@ namespace Agilent.InstrDiag.Controller.Licensing
                             }
                             else
                             {
-                                FileLogger.Write(LogCategory.System, LogLevel.Info, "Implicit license is: " + MaxProductLevel.ToString());
+                                FileLogger.Write(LogCategory.System, LogLevel.Information, "Implicit license is: " + MaxProductLevel.ToString());
                             }
                         }
                     }

@@ -66,7 +66,7 @@ namespace Agilent.InstrDiag.Controller.Licensing
                     }
                     catch (System.Exception exc)
                     {
-                        FileLogger.Write(LogCategory.TRACE, LogLevel.ERROR, "UI", "Error deleting installed key file", exc);
+                        FileLogger.Write(LogCategory.TRACE, LogLevel.Error, "UI", "Error deleting installed key file", exc);
                     
                         // The key is still removed from settings below even when the file delete
                         // fails.
@@ -155,7 +155,7 @@ namespace Agilent.InstrDiag.Controller.Licensing
                 catch (System.Exception exc)
                 {
                     // A load or parse error yields null, the same result as a missing file.
-                    FileLogger.Write(LogCategory.TRACE, LogLevel.ERROR, Ctrl.Definitions.TRACE_NAME, "Error reading Installed Key File", exc);
+                    FileLogger.Write(LogCategory.TRACE, LogLevel.Error, Ctrl.Definitions.TRACE_NAME, "Error reading Installed Key File", exc);
                 }
             }
             return null;

@@ -65,7 +65,7 @@ namespace Agilent.InstrDiag.Controller.AuthProvider.Legacy
         {
             if (!Settings.CanWrite)
             {
-                FileLogger.Write(LogCategory.AUTHENTICATION, LogLevel.WARNING, "Can´t migrate contact store as DataSharing is configured but datashare is offline! Will retry on next startup!");
+                FileLogger.Write(LogCategory.AUTHENTICATION, LogLevel.Warning, "Can´t migrate contact store as DataSharing is configured but datashare is offline! Will retry on next startup!");
             }
             else
             {
@@ -78,7 +78,7 @@ namespace Agilent.InstrDiag.Controller.AuthProvider.Legacy
                     }
                     catch (Exception e)
                     {
-                        FileLogger.Write(LogCategory.ERROR, LogLevel.ERROR, "Failed to migrate contactstore!", e);
+                        FileLogger.Write(LogCategory.Error, LogLevel.Error, "Failed to migrate contactstore!", e);
                     }
                     finally
                     {

@@ -139,7 +139,7 @@ namespace Agilent.InstrDiag.Controller.AuthProvider.Legacy
                             UIController.Instance.ShowNotification(new NotificationMessage()
                             {
                                 Id = "passwordSet",
-                                Severity = MessageSeverity.INFO,
+                                Severity = MessageSeverity.Info,
                                 Message = Properties.Resources.NotificationPasswordUpdated,
                                 Timeout = 5000
                             });

@@ -57,7 +57,7 @@ namespace Agilent.InstrDiag.Controller.AuthProvider.NT
                 }
                 catch(Exception ex)
                 {
-                    Common.FileLogger.Write(LogCategory.Controller, LogLevel.ERROR, "Failed to get current Windows Identity", ex);
+                    Common.FileLogger.Write(LogCategory.Controller, LogLevel.Error, "Failed to get current Windows Identity", ex);
                     this.Invoke(new Action(() =>
                     {
                         System.Windows.Forms.MessageBox.Show("Failed to fetch windows identity: " + ex.ToString());
@@ -82,7 +82,7 @@ namespace Agilent.InstrDiag.Controller.AuthProvider.NT
                 // Log in failure for audit logging
                 AuditLogController.Log(new Controller.AuditLog.LogData() { Severity = Controller.AuditLog.Severity.WARNING, Facility = "auth", Id = "failedLogin", MessageLocalized = string.Format(Agilent.InstrDiag.Properties.Resources.AuditLogUserInNoGroups, user.DisplayName) });
 
-                Agilent.InstrDiag.Common.FileLogger.Write(LogCategory.UI, LogLevel.WARNING, "Failed Login - NT User " + user.DisplayName + " not in any linked NT-group");
+                Agilent.InstrDiag.Common.FileLogger.Write(LogCategory.UI, LogLevel.Warning, "Failed Login - NT User " + user.DisplayName + " not in any linked NT-group");
                 System.Windows.Forms.MessageBox.Show(Strings.ntAuthUserInNoGroups, Strings.Error, MessageBoxButtons.OK, MessageBoxIcon.Warning);
                 return null;
             }
