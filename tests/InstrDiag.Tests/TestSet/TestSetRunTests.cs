@@ -100,6 +100,11 @@ namespace SampleTests
         [Fact]
         public void TestSetLoadsRunsItsTestsInOrderAndWritesTheResultFileThatReadsBack()
         {
+            UIThread.Run(RunSampleTestSet);
+        }
+
+        private static void RunSampleTestSet()
+        {
             string folder = PlugInBuilder.NewFolder();
             string lib = PlugInBuilder.Build(folder, "SampleTests.dll", SampleTests);
             string xmlFile = Path.Combine(folder, "Sample.xml");
