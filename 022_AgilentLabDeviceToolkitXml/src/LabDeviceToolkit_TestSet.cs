@@ -713,6 +713,7 @@ namespace Agilent.LabDeviceToolkit.Xml {
         public ONERRORACTION ONERRORACTION;
 
         [XmlElementAttribute(DataType="IDREF")]
+        [DefaultValueAttribute("")]
         public string RUNTEST = string.Empty;
     }
 
@@ -935,7 +936,7 @@ namespace Agilent.LabDeviceToolkit.Xml {
     [System.Xml.Serialization.XmlTypeAttribute(AnonymousType=true)]
     public class INSTRUMENTCONTEXT {
 
-        public INSTRUMENTSET INSTRUMENTSET;
+        public INSTRUMENTSET INSTRUMENTSET = INSTRUMENTSET.ANY;
 
         [XmlElementAttribute("INSTRUMENTFILTER")]
         public INSTRUMENTFILTER[] INSTRUMENTFILTER;

@@ -659,14 +659,14 @@ namespace Agilent.LabDeviceToolkit
                 viewInstruments.DataSource = confDataSet.Tables["INSTRUMENT"];
                 viewInstruments.Columns["INSTRUMENT_NAME"].HeaderText = Strings.InstrumentName;
                 viewInstruments.Columns["INSTRUMENT_NAME"].MinimumWidth = 155;
-                viewInstruments.Columns["INSTRUMENT_NAME"].Width = Convert.ToInt32(viewInstruments.Width / 5);
+                viewInstruments.Columns["INSTRUMENT_NAME"].Width = Math.Max(155, Convert.ToInt32(viewInstruments.Width / 5));
                 viewInstruments.Columns["SELECTED"].Visible = false;
                 viewInstruments.Columns["CONNECTION_STRING"].HeaderText = Strings.ConnectionAddress;
                 viewInstruments.Columns["CONNECTION_STRING"].MinimumWidth = 155;
-                viewInstruments.Columns["CONNECTION_STRING"].Width = Convert.ToInt32(viewInstruments.Width / 5);
+                viewInstruments.Columns["CONNECTION_STRING"].Width = Math.Max(155, Convert.ToInt32(viewInstruments.Width / 5));
                 viewInstruments.Columns["INSTRUMENT_TYPE"].HeaderText = Strings.InstrumentType;
                 viewInstruments.Columns["INSTRUMENT_TYPE"].MinimumWidth = 155;
-                viewInstruments.Columns["INSTRUMENT_TYPE"].Width = Convert.ToInt32(viewInstruments.Width / 5);
+                viewInstruments.Columns["INSTRUMENT_TYPE"].Width = Math.Max(155, Convert.ToInt32(viewInstruments.Width / 5));
                 if (viewInstruments.Columns["INSTRUMENT_PROTOCOL"] is null)
                 {
                     confDataSet.Tables["INSTRUMENT"].Columns.Add("INSTRUMENT_PROTOCOL");
@@ -674,7 +674,7 @@ namespace Agilent.LabDeviceToolkit
 
                 viewInstruments.Columns["INSTRUMENT_PROTOCOL"].HeaderText = Strings.ConnectionProtocol;
                 viewInstruments.Columns["INSTRUMENT_PROTOCOL"].MinimumWidth = 155;
-                viewInstruments.Columns["INSTRUMENT_PROTOCOL"].Width = Convert.ToInt32(viewInstruments.Width / 5);
+                viewInstruments.Columns["INSTRUMENT_PROTOCOL"].Width = Math.Max(155, Convert.ToInt32(viewInstruments.Width / 5));
                 if (viewInstruments.Columns["INSTRUMENT_GROUP"] is null)
                 {
                     confDataSet.Tables["INSTRUMENT"].Columns.Add("INSTRUMENT_GROUP");

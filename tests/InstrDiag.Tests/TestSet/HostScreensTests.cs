@@ -1,0 +1,112 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using Agilent.LabDeviceToolkit;
+using Agilent.LabDeviceToolkit.Xml;
+using Xunit;
+
+namespace InstrDiag.Tests.TestSet
+{
+    public class HostScreensTests
+    {
+        private static IEnumerable<Control> All(Control control)
+        {
+            foreach (Control child in control.Controls)
+            {
+                yield return child;
+                foreach (Control grandChild in All(child))
+                    yield return grandChild;
+            }
+        }
+
+        private static IEnumerable<TreeNode> Nodes(TreeNodeCollection nodes)
+        {
+            foreach (TreeNode node in nodes)
+            {
+                yield return node;
+                foreach (TreeNode child in Nodes(node.Nodes))
+                    yield return child;
+            }
+        }
+
+        [Fact]
+        public void ConfigurationScreenListsTheTestSetsAndHandsOnTheChosenOneAfterSchemaValidation()
+        {
+            UIThread.Run(() =>
+            {
+                string app = PlugInBuilder.NewFolder();
+                string tests = Path.Combine(app, "tests");
+                Directory.CreateDirectory(tests);
+                string lib = PlugInBuilder.Build(tests, "SampleTests.dll", TestSetRunTests.SampleTests);
+                File.WriteAllText(Path.Combine(tests, "Sample.xml"), TestSetRunTests.TestSetXml(lib, app));
+                File.WriteAllText(Path.Combine(app, "LDT_Config.xml"), @"<?xml version=""1.0""?>
+<LDT_CONFIG><INSTRUMENTS><INSTRUMENT>
+  <INSTRUMENT_NAME>LC1</INSTRUMENT_NAME><INSTRUMENT_TYPE>IxteVex</INSTRUMENT_TYPE>
+  <INSTRUMENT_PROTOCOL>NETLICOP</INSTRUMENT_PROTOCOL><CONNECTION_STRING>127.0.0.1</CONNECTION_STRING><INSTRUMENT_GROUP>Lab</INSTRUMENT_GROUP><SELECTED>true</SELECTED>
+</INSTRUMENT></INSTRUMENTS></LDT_CONFIG>");
+
+                var configuration = new AppConfiguration { ApplicationPath = app };
+                Globals.gApplicationPath = app;
+                configuration.TestsDirectory = "tests";
+
+                using (var form = new Form { Width = 1900, Height = 1000 })
+                using (var screen = new UIConfiguration { Dock = DockStyle.Fill })
+                {
+                    form.Controls.Add(screen);
+                    form.Show();
+                    screen.SetUIConfiguration(configuration);
+                    screen.InitConfFileList(app);
+                    Application.DoEvents();
+
+                    DataGridView[] grids = All(screen).OfType<DataGridView>().ToArray();
+                    DataGridView testSets = grids.First(g => g.Columns.Contains("TestSet"));
+                    Assert.Equal("Sample.xml", testSets.Rows[0].Cells["TestSet"].Value);
+                    Assert.Equal("Sample", testSets.Rows[0].Cells["Title"].Value);
+                    DataGridView instruments = grids.First(g => g != testSets && g.Rows.Count > 0);
+                    instruments.Rows[0].Selected = true;
+
+                    ConfigurationEventArgs chosen = null;
+                    screen.ConfigurationSet += (s, e) => chosen = e;
+                    testSets.Rows[0].Selected = true;
+                    Button go = All(screen).OfType<Button>().First(b => b.Name == "uxConfigurationStartButton");
+                    go.Enabled = true;
+                    go.PerformClick();
+
+                    Assert.NotNull(chosen);
+                    Assert.Equal(3, chosen.Testset.Tests.Length);
+                    Assert.Equal("LC1", chosen.Instruments[0].INSTRUMENT_NAME);
+                }
+            });
+        }
+
+        [Fact]
+        public void LogViewerShowsTheTestsAndResultsOfAResultFile()
+        {
+            UIThread.Run(() =>
+            {
+                string folder = PlugInBuilder.NewFolder();
+                string xmlFile = Path.Combine(folder, "Sample.xml");
+                File.WriteAllText(xmlFile, TestSetRunTests.TestSetXml(Path.Combine(folder, "SampleTests.dll"), folder));
+                TESTSET testSet = TESTSET.DeSerializeTestsetXML(xmlFile);
+                testSet.Tests[0].RESULTS = new[] { new RESULT { TESTSTATUS = TESTSTATUS.Passed, ENVIRONMENTID = "0" } };
+                testSet.SerializeToFile(folder, "Sample.lrs");
+
+                using (var form = new Form { Width = 900, Height = 700 })
+                using (var viewer = new UILogViewer { Dock = DockStyle.Fill })
+                {
+                    form.Controls.Add(viewer);
+                    form.Show();
+                    viewer.Initialize(Path.Combine(folder, "Sample.lrs"));
+                    Application.DoEvents();
+
+                    string[] shown = All(viewer).OfType<TreeView>().SelectMany(t => Nodes(t.Nodes)).Select(n => n.Text).ToArray();
+                    Assert.Contains("Leak test", shown);
+                    Assert.Contains("Pump", shown);
+                    Assert.Contains("Flow test", shown);
+                }
+            });
+        }
+    }
+}
