@@ -56,6 +56,11 @@ namespace SampleTests
 
         internal static string TestSetXml(string libName, string logFolder)
         {
+            return TestSetXml(libName, logFolder, "ONERRORACTION_CONTINUE");
+        }
+
+        internal static string TestSetXml(string libName, string logFolder, string pressureTestOnError)
+        {
             return @"<?xml version=""1.0"" encoding=""utf-8""?>
 <TESTSET NAME=""Sample"">
   <RESULT_LOG_CONFIGURATION>
@@ -71,7 +76,7 @@ namespace SampleTests
   <TESTGROUP NAME=""Pump"">
     <TEST ID=""_2"" NAME=""Pressure test"">
       <LIB><LIBNAME>" + libName + @"</LIBNAME><OBJECTNAME>PressureTest</OBJECTNAME></LIB>
-      <AUTOMATION><ONERROR><ONERRORACTION>ONERRORACTION_CONTINUE</ONERRORACTION></ONERROR></AUTOMATION>
+      <AUTOMATION><ONERROR><ONERRORACTION>" + pressureTestOnError + @"</ONERRORACTION></ONERROR></AUTOMATION>
     </TEST>
     <TEST ID=""_3"" NAME=""Flow test"">
       <LIB><LIBNAME>" + libName + @"</LIBNAME><OBJECTNAME>FlowTest</OBJECTNAME></LIB>
@@ -100,15 +105,36 @@ namespace SampleTests
         [Fact]
         public void TestSetLoadsRunsItsTestsInOrderAndWritesTheResultFileThatReadsBack()
         {
-            UIThread.Run(RunSampleTestSet);
+            UIThread.Run(() => RunSampleTestSet("ONERRORACTION_CONTINUE", (testSet, folder, lrsFile) =>
+            {
+                Assert.Equal(new[] { TESTSTATUS.Passed, TESTSTATUS.Failed, TESTSTATUS.AbortedbySystem },
+                    testSet.Tests.Select(t => t.RESULTS.Last().TESTSTATUS).ToArray());
+                Assert.Equal("0.2", testSet.Tests[0].RESULTS.Last().NAMEDVALUES[0].NAMEDVALUE_VALUE);
+                Assert.Contains(testSet.LOGLINE_HISTORY, l => l.LOG_MESSAGE == "pressure too low" && l.LOG_CATEGORY == LOG_CATEGORY.LogError);
+
+                TESTSET stored = TESTSET.DeSerializeTestsetXML(lrsFile);
+                Assert.Equal(Path.Combine(folder, "SampleRun.lrs"), lrsFile);
+                Assert.Equal(TESTSTATUS.Failed, stored.Tests[1].RESULTS.Last().TESTSTATUS);
+                Assert.Equal("Leak rate", stored.Tests[0].RESULTS.Last().NAMEDVALUES[0].NAME);
+            }));
         }
 
-        private static void RunSampleTestSet()
+        [Fact]
+        public void OnErrorStopEndsTheRunAtTheFailedTest()
+        {
+            UIThread.Run(() => RunSampleTestSet("ONERRORACTION_STOP", (testSet, folder, lrsFile) =>
+            {
+                Assert.Equal(TESTSTATUS.Failed, testSet.Tests[1].RESULTS.Last().TESTSTATUS);
+                Assert.Null(testSet.Tests[2].RESULTS);
+            }));
+        }
+
+        private static void RunSampleTestSet(string pressureTestOnError, Action<TESTSET, string, string> check)
         {
             string folder = PlugInBuilder.NewFolder();
             string lib = PlugInBuilder.Build(folder, "SampleTests.dll", SampleTests);
             string xmlFile = Path.Combine(folder, "Sample.xml");
-            File.WriteAllText(xmlFile, TestSetXml(lib, folder));
+            File.WriteAllText(xmlFile, TestSetXml(lib, folder, pressureTestOnError));
             Globals.gAppConf = new AppConfiguration();
 
             TESTSET testSet = TESTSET.DeSerializeTestsetXML(xmlFile);
@@ -130,15 +156,7 @@ namespace SampleTests
                 app.StartTestRun(new List<int> { 1, 2, 3 });
                 WaitFor(() => runDone && lrsFile != null, 30);
 
-                Assert.Equal(new[] { TESTSTATUS.Passed, TESTSTATUS.Failed, TESTSTATUS.AbortedbySystem },
-                    testSet.Tests.Select(t => t.RESULTS.Last().TESTSTATUS).ToArray());
-                Assert.Equal("0.2", testSet.Tests[0].RESULTS.Last().NAMEDVALUES[0].NAMEDVALUE_VALUE);
-                Assert.Contains(testSet.LOGLINE_HISTORY, l => l.LOG_MESSAGE == "pressure too low" && l.LOG_CATEGORY == LOG_CATEGORY.LogError);
-
-                TESTSET stored = TESTSET.DeSerializeTestsetXML(lrsFile);
-                Assert.Equal(Path.Combine(folder, "SampleRun.lrs"), lrsFile);
-                Assert.Equal(TESTSTATUS.Failed, stored.Tests[1].RESULTS.Last().TESTSTATUS);
-                Assert.Equal("Leak rate", stored.Tests[0].RESULTS.Last().NAMEDVALUES[0].NAME);
+                check(testSet, folder, lrsFile);
                 app.ExitApplication();
             }
         }
