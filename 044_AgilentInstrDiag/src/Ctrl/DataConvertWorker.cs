@@ -202,7 +202,7 @@ namespace Agilent.InstrDiag.Ctrl
                     {
                         filterInstType = new InstrumentType(instrType.InstrName);
                         filterInstType.InstrAddress = instrType.InstrAddress;
-                        filterInstType.InstrStatus = Status.Unknown;
+                        filterInstType.InstrStatus = Status.UNKNOWN;
                         filterInstType.InstrType = instrType.InstrType;
                         filterInstType.InstrContact = instrType.InstrContact;
                         filterInstType.InstrDescription = instrType.InstrDescription;

@@ -223,7 +223,7 @@ namespace Agilent.InstrDiag.Ctrl
             // systems must be idle
             foreach (SystemType sys in appData.Systems)
             {
-                if (sys.SysStatus != Status.IDLE)
+                if (sys.SysStatus != Status.Idle)
                 {
                     return false;
                 }

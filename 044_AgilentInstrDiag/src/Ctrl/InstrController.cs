@@ -68,7 +68,7 @@ namespace Agilent.InstrDiag.Ctrl
             {
                 var uiController = UIController.Instance;
                 uiController.CreateProgressForm();
-                uiController.ProgressForm.Text = Resources.AppClosing;
+                uiController.ProgressForm.Text = Properties.Resources.AppClosing;
                 uiController.ProgressForm.Show();
 
                 if (dataSource != null)
@@ -76,9 +76,9 @@ namespace Agilent.InstrDiag.Ctrl
                     List<ILabSystem> sysList = dataSource.GetSystemList();
                     foreach (ILabSystem sys in sysList)
                     {
-                        if (sys.SysStatus != Status.Disabled)
+                        if (sys.SysStatus != Status.Offline)
                         {
-                            uiController.ProgressForm.AddLogLine(Resources.AppDiscSys + sys.SysName + " ...");
+                            uiController.ProgressForm.AddLogLine(Properties.Resources.AppDiscSys + sys.SysName + " ...");
                             uiController.ProgressForm.Refresh();
                             DisconnectSystem(sys.SysName, true);
                             // Integer division of 100 by the total system count, disabled systems
@@ -118,7 +118,7 @@ namespace Agilent.InstrDiag.Ctrl
                 var comSys = dataSource.CreateSystem(port, port, dataSource.SystemGroups.SelectedSystemGroup, out uniqueName);
                 InstrumentType comInstr = new InstrumentType(comSys.SysName);
                 comInstr.InstrAddress = port;
-                comInstr.InstrStatus = Status.Disabled;
+                comInstr.InstrStatus = Status.Offline;
                 comInstr.InstrType = instrType;
                 comInstr.DataPath = dataSource.DataPath;
                 comSys.AddInstr(comInstr);
@@ -167,13 +167,13 @@ namespace Agilent.InstrDiag.Ctrl
                 return;
             }
             
-            if (sys.SysStatus != Status.Disabled)
+            if (sys.SysStatus != Status.Offline)
             {
                 foreach (ILabInstrument instr in sys.SysInstruments)
                 {
                     // Instruments already disconnecting or disabled are left alone, which keeps a
                     // second disconnect request from being issued.
-                    if ((instr.InstrStatus != Status.Disconnecting) && (instr.InstrStatus != Status.Disabled))
+                    if ((instr.InstrStatus != Status.Disconnnecting) && (instr.InstrStatus != Status.Offline))
                     {
                         try
                         {
@@ -183,18 +183,18 @@ namespace Agilent.InstrDiag.Ctrl
                             if (sync)
                             {
                                 instr.Control.DisconnectSync();
-                                (instr as InstrumentType).InstrStatus = Status.Disabled;
+                                (instr as InstrumentType).InstrStatus = Status.Offline;
                             }
                             else
                             {
-                                (instr as InstrumentType).InstrStatus = Status.Disconnecting;
+                                (instr as InstrumentType).InstrStatus = Status.Disconnnecting;
                                 instr.Control.Disconnect();
                             }
                         }
                         catch (Exception ex)
                         {
                             FileLogger.Write(LogCategory.Error, LogLevel.Error, Definitions.TRACE_NAME, "Disconnect Error: " + instr.InstrType, ex);
-                            (instr as InstrumentType).InstrStatus = Status.Disabled;
+                            (instr as InstrumentType).InstrStatus = Status.Offline;
                         }
                     }
                 }
@@ -214,7 +214,7 @@ namespace Agilent.InstrDiag.Ctrl
                 catch (Exception ex)
                 {
                     FileLogger.Write(LogCategory.Error, LogLevel.Error, Definitions.TRACE_NAME, "Connect Error: " + instrument.InstrType, ex);
-                    (instrument as InstrumentType).InstrStatus = Status.Disabled;
+                    (instrument as InstrumentType).InstrStatus = Status.Offline;
                 }
             }
         }
@@ -301,7 +301,7 @@ namespace Agilent.InstrDiag.Ctrl
                 SystemType sys = sender as SystemType;
                 // Any status below Disabled counts as a successful connection for the probed port.
                 // Disabled itself means the probe failed and is handled below.
-                if (sys.SysStatus < Status.Disabled)
+                if (sys.SysStatus < Status.Offline)
                 {
                     // Unsubscribing before the merge keeps later status changes of this temporary
                     // system from re-entering the handler. A new delegate instance still
@@ -312,7 +312,7 @@ namespace Agilent.InstrDiag.Ctrl
                     InstrumentType mInstr = MatchInstr(comInstr);
                     // Merging happens only into a known instrument that is currently Disabled, so
                     // an instrument that is already connected never has its control replaced.
-                    if ((mInstr != null) && (mInstr.InstrStatus == Status.Disabled))
+                    if ((mInstr != null) && (mInstr.InstrStatus == Status.Offline))
                     {
                         // The probe's live connection is handed over to the known instrument. The
                         // port system is then dropped without a disconnect so the hand-over keeps
@@ -327,7 +327,7 @@ namespace Agilent.InstrDiag.Ctrl
                     }
                 }
 
-                if (sys.SysStatus == Status.Disabled)
+                if (sys.SysStatus == Status.Offline)
                 {
                     sys.PropertyChanged -= new System.ComponentModel.PropertyChangedEventHandler(ComSys_PropertyChanged);
                     // A probe that failed leaves nothing behind, because its temporary system is
@@ -344,13 +344,13 @@ namespace Agilent.InstrDiag.Ctrl
                 SystemType sys = sender as SystemType;
                 // The handler unsubscribes once the system reaches Disabled or any lower status,
                 // so it fires at most one final time per ConnectSystem call.
-                if (sys.SysStatus <= Status.Disabled)
+                if (sys.SysStatus <= Status.Offline)
                 {
                     sys.PropertyChanged -= new System.ComponentModel.PropertyChangedEventHandler(ConnectSys_PropertyChanged);
                 }
 
                 // Data is saved only on a successful connect, not when the connect ends Disabled.
-                if (sys.SysStatus < Status.Disabled)
+                if (sys.SysStatus < Status.Offline)
                 {
                     AppController.Instance.SaveData();
                 }

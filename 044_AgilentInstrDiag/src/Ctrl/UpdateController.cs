@@ -683,7 +683,7 @@ namespace Agilent.InstrDiag.Ctrl {
                         {
                             try
                             {
-                                ctx.ProgressCallback(ctx, partFileInfo.Length, partFileInfo.Length, Resources.UpdateControllerVerifyingIntegrity);
+                                ctx.ProgressCallback(ctx, partFileInfo.Length, partFileInfo.Length, Properties.Resources.UpdateControllerVerifyingIntegrity);
                             }
                             catch (Exception e)
                             {
@@ -800,7 +800,7 @@ namespace Agilent.InstrDiag.Ctrl {
                     {
                         try
                         {
-                            ctx.ProgressCallback(ctx, totalDownloadSize, totalDownloadSize, Resources.UpdateControllerVerifyingIntegrity);
+                            ctx.ProgressCallback(ctx, totalDownloadSize, totalDownloadSize, Properties.Resources.UpdateControllerVerifyingIntegrity);
                         }
                         catch (Exception e)
                         {
@@ -960,7 +960,7 @@ namespace Agilent.InstrDiag.Ctrl {
             {
                 try
                 {
-                    callback(package, Resources.DeviceMissing);
+                    callback(package, Properties.Resources.DeviceMissing);
                 }
                 catch (Exception) { }
                 // no image available == no issue ... just don't disturb logging ...
@@ -1083,17 +1083,17 @@ namespace Agilent.InstrDiag.Ctrl {
             switch (reason)
             {
                 case (DownloadFailReason.ALREADY_DOWNLOADING):
-                    message = Resources.UpdateControllerDownloadFailedAlreadyDownloading;
+                    message = Properties.Resources.UpdateControllerDownloadFailedAlreadyDownloading;
                     break;
                 case (DownloadFailReason.NETWORK_ERROR):
-                    message = Resources.UpdateControllerDownloadFailedNetworkError;
+                    message = Properties.Resources.UpdateControllerDownloadFailedNetworkError;
                     break;
                 case (DownloadFailReason.SIGNATURE_WRONG):
-                    message = Resources.UpdateControllerDownloadFailedSignatureWrong;
+                    message = Properties.Resources.UpdateControllerDownloadFailedSignatureWrong;
                     break;
                 case (DownloadFailReason.UNKNOWN_FAILURE):
                 default:
-                    message = Resources.UpdateControllerDownloadFailedUnknownError;
+                    message = Properties.Resources.UpdateControllerDownloadFailedUnknownError;
                     break;
             }
             UIController.Instance.ShowNotification(new NotificationMessage()

@@ -154,7 +154,7 @@ namespace Agilent.InstrDiag.Controller.BackgroundActivity
 
         private HermesRuleset DownloadRuleSet()
         {
-            if (AppSet.Settings.ProductLevel >= LogLevel.Verbose)
+            if (AppSet.Settings.ProductLevel >= ProductLevel.DEV)
             {
                 OnProgress(-1, Strings.Hermes_TryDownloadingRules);
             }
@@ -441,7 +441,7 @@ namespace Agilent.InstrDiag.Controller.BackgroundActivity
         private void UploadOutbox(HermesRuleset rules)
         {
             DataTable gTable = metadata.Tables["GenericFile"];
-            if (AppSet.Settings.ProductLevel >= LogLevel.Verbose)
+            if (AppSet.Settings.ProductLevel >= ProductLevel.DEV)
             {
                 OnProgress(-1, Strings.Hermes_CheckingOutboxFiles);
             }
@@ -466,7 +466,7 @@ namespace Agilent.InstrDiag.Controller.BackgroundActivity
             foreach (DataRow row in filesToBeUploaded)
             {
                 outboxCounter++;
-                if (AppSet.Settings.ProductLevel >= LogLevel.Verbose)
+                if (AppSet.Settings.ProductLevel >= ProductLevel.DEV)
                 {
                     // Progress is a percentage of this batch. For example, file 3 of 4 gives
                     // (int)(0.75 * 100) = 75.
@@ -551,7 +551,7 @@ namespace Agilent.InstrDiag.Controller.BackgroundActivity
         private void UploadDeviceAndInstrumentInfo(HermesRuleset rules)
         {
             var gTable = metadata.Tables["GenericFile"];
-            if (AppSet.Settings.ProductLevel >= LogLevel.Verbose)
+            if (AppSet.Settings.ProductLevel >= ProductLevel.DEV)
             {
                 OnProgress(-1, Strings.Hermes_CheckingDeviceInfoFiles);
             }
@@ -567,7 +567,7 @@ namespace Agilent.InstrDiag.Controller.BackgroundActivity
             foreach (DataRow row in filesToBeUploaded)
             {
                 counter++;
-                if (AppSet.Settings.ProductLevel >= LogLevel.Verbose)
+                if (AppSet.Settings.ProductLevel >= ProductLevel.DEV)
                 {
                     OnProgress((int)((float)counter / (float)filesToBeUploaded.Count() * 100), String.Format(Strings.Hermes_UploadingFilesXofY, counter.ToString(), filesToBeUploaded.Count().ToString()));
                 }
@@ -699,7 +699,7 @@ namespace Agilent.InstrDiag.Controller.BackgroundActivity
         /// </summary>
         private bool UploadLRSFiles(HermesRuleset rules)
         {
-            if (AppSet.Settings.ProductLevel >= LogLevel.Verbose)
+            if (AppSet.Settings.ProductLevel >= ProductLevel.DEV)
             {
                 OnProgress(-1, Strings.Hermes_CheckingLRSFiles);
             }
@@ -768,7 +768,7 @@ namespace Agilent.InstrDiag.Controller.BackgroundActivity
             foreach (DataRow row in lrsFilesToBeParsed)
             {
                 counter++;
-                if (AppSet.Settings.ProductLevel >= LogLevel.Verbose)
+                if (AppSet.Settings.ProductLevel >= ProductLevel.DEV)
                 {
                     OnProgress((int)((float)counter / (float)lrsFilesToBeParsed.Count() * 100), string.Format(Strings.Hermes_IndexingLRSFilesXofY, counter.ToString(), lrsFilesToBeParsed.Count().ToString()));
                 }
@@ -820,7 +820,7 @@ namespace Agilent.InstrDiag.Controller.BackgroundActivity
             lrsFilesToBeParsed = lrsTable.Select("Status = 'New' OR Status = 'NoRuleMatches'");
             FileLogger.Write(LogCategory.Application, LogLevel.Information, "Hermes activity: Checking known LRS files against rules");
 
-            if (AppSet.Settings.ProductLevel >= LogLevel.Verbose)
+            if (AppSet.Settings.ProductLevel >= ProductLevel.DEV)
             {
                 OnProgress(-1, Strings.Hermes_CheckingLRSUploadRules);
             }
@@ -870,7 +870,7 @@ namespace Agilent.InstrDiag.Controller.BackgroundActivity
             foreach (DataRow row in lrsFilesToBeParsed)
             {
                 counter++;
-                if (AppSet.Settings.ProductLevel >= LogLevel.Verbose)
+                if (AppSet.Settings.ProductLevel >= ProductLevel.DEV)
                 {
                     OnProgress((int)((float)counter / (float)lrsFilesToBeParsed.Count() * 100), String.Format(Strings.Hermes_UploadingLRSFilesXofY, counter.ToString(), lrsFilesToBeParsed.Count().ToString()));
                 }

@@ -75,7 +75,7 @@ namespace Agilent.InstrDiag.Controller.BackgroundActivity
                         // User has not specified a preference.
                         pref.Set("checkFrequencyDays", DEFAULT_CHECK_FREQUENCY_DAYS);
                         // Check for product level (demo if prod evel < 30)
-                        if (Ctrl.AppSet.Settings.ProductLevel < AppSettings.Level.Third_Party_FSE_Dev)
+                        if (AppSet.Settings.ProductLevel < ProductLevel.CE)
                         {
                             // The default frequency has already been written above. Lower-level
                             // products still get it stored, but they never check until the user

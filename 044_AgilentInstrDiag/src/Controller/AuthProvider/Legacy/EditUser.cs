@@ -92,13 +92,13 @@ namespace Agilent.InstrDiag.Controller.AuthProvider.Legacy
         {
             if (string.IsNullOrWhiteSpace(username.Text))
             {
-                MessageBox.Show(Resources.AuthUsernameAtLeastOneCharacter, Strings.Error, MessageBoxButtons.OK, MessageBoxIcon.Error);
+                MessageBox.Show(Properties.Resources.AuthUsernameAtLeastOneCharacter, Strings.Error, MessageBoxButtons.OK, MessageBoxIcon.Error);
                 return;
             }
 
             if (string.IsNullOrWhiteSpace(displayName.Text))
             {
-                MessageBox.Show(Resources.AuthDisplaynameAtLeastOneCharacter, Strings.Error, MessageBoxButtons.OK, MessageBoxIcon.Error);
+                MessageBox.Show(Properties.Resources.AuthDisplaynameAtLeastOneCharacter, Strings.Error, MessageBoxButtons.OK, MessageBoxIcon.Error);
                 return;
             }
 
@@ -106,7 +106,7 @@ namespace Agilent.InstrDiag.Controller.AuthProvider.Legacy
             {
                 if (provider.Users.Count(u => u.UserUniqueIdentifier.ToLower() == username.Text.ToLower()) > 0)
                 {
-                    MessageBox.Show(Resources.AuthUserAlreadyExists, Strings.Error, MessageBoxButtons.OK, MessageBoxIcon.Error);
+                    MessageBox.Show(Properties.Resources.AuthUserAlreadyExists, Strings.Error, MessageBoxButtons.OK, MessageBoxIcon.Error);
                     return;
                 }
             }
