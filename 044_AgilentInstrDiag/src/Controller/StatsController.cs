@@ -373,6 +373,23 @@ namespace Agilent.InstrDiag.Controller
             }
         }
 
+        /// <summary>
+        /// Counts one more occurrence of the named thing (such as a started test); the counts
+        /// are kept with the statistics as "counter.&lt;name&gt;".
+        /// </summary>
+        public void IncrementCounter(string name)
+        {
+            if (!Initialize())
+                return;
+            lock (sqliteConnection)
+            {
+                string key = "counter." + name;
+                KeyValue counter = sqliteConnection.Find<KeyValue>(key);
+                long count = counter == null ? 0 : long.Parse(counter.Value, System.Globalization.CultureInfo.InvariantCulture);
+                sqliteConnection.InsertOrReplace(new KeyValue { Key = key, Value = (count + 1).ToString(System.Globalization.CultureInfo.InvariantCulture) });
+            }
+        }
+
         public void SaveStaticInfo(string name, string value)
         {
             if (!Initialize())

@@ -10,7 +10,9 @@ namespace Agilent.InstrDiag.Ctrl
     /// <summary>
     /// The program's lab data and what the screens do with it: systems and their groups, the
     /// selection, the expanded tree nodes, import and export. The data is read from
-    /// AgiInstrDiag.Data2.xml in the data folder when first used and written back by SaveData.
+    /// AgiInstrDiag.Data2.xml in the data folder when first used and written back by SaveData;
+    /// then the instrument add-ons are loaded, each instrument gets its control and devices, and
+    /// the systems marked for it reconnect.
     /// </summary>
     public class AppController
     {
@@ -31,6 +33,15 @@ namespace Agilent.InstrDiag.Ctrl
                 data.AddGroup(Strings.SysGroupDefaultName);
             }
             FileController.Instance.AppData = data;
+
+            FileController.Instance.LoadTypeAddons();
+            foreach (InstrumentType instr in data.Instruments)
+            {
+                LabAddons.CreateControl(instr);
+                instr.LoadDevices();
+            }
+            DeviceDummies.Instance.StartCreating();
+            InstrController.Instance.Init(data);
         }
 
         public static AppController Instance
@@ -321,7 +332,7 @@ namespace Agilent.InstrDiag.Ctrl
         {
             using (SaveFileDialog dialog = new SaveFileDialog())
             {
-                dialog.Filter = Properties.Resources.FileTypeDiagnosticData;
+                dialog.Filter = Properties.Resources.FileTypeDiagnosticData + " (*.zip)|*.zip";
                 dialog.FileName = Properties.Resources.ExportDefaultFileNameLogsResults;
                 if (dialog.ShowDialog(UIController.Instance.FormOwner) == DialogResult.OK)
                 {
@@ -337,7 +348,7 @@ namespace Agilent.InstrDiag.Ctrl
         {
             using (OpenFileDialog dialog = new OpenFileDialog())
             {
-                dialog.Filter = Properties.Resources.FileTypeDiagnosticData;
+                dialog.Filter = Properties.Resources.FileTypeDiagnosticData + " (*.zip)|*.zip";
                 return dialog.ShowDialog(UIController.Instance.FormOwner) == DialogResult.OK ? dialog.FileName : string.Empty;
             }
         }

@@ -210,6 +210,18 @@ namespace Agilent.InstrDiag.Ctrl {
             }
         }
 
+        /// <summary>
+        /// Folder where the apps (IAppScreen add-ons) keep their data.
+        /// </summary>
+        [System.Xml.Serialization.XmlIgnoreAttribute()]
+        public string AppStoragePath
+        {
+            get
+            {
+                return System.IO.Path.Combine(RootPath, "AppStorage");
+            }
+        }
+
         [System.Xml.Serialization.XmlIgnoreAttribute()]
         public string LrsPath
         {
@@ -611,6 +623,22 @@ namespace Agilent.InstrDiag.Ctrl {
 
                 return retval;
             }
+        }
+
+        /// <summary>
+        /// The screen settings (filters, shown procedures) of the signed-in user, or of the
+        /// unnamed contact without sign-in; made on first use.
+        /// </summary>
+        public SettingsContact GetCurrentContact()
+        {
+            string name = AuthController.Instance.CurrentUser?.UserUniqueIdentifier ?? string.Empty;
+            SettingsContact contact = this.Contact.Find(c => c.Name == name);
+            if (contact == null)
+            {
+                contact = new SettingsContact { Name = name };
+                this.Contact.Add(contact);
+            }
+            return contact;
         }
 
         public void RaiseNotifyProductLevelChanged()

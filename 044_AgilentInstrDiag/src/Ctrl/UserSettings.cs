@@ -139,6 +139,14 @@ namespace Agilent.InstrDiag.Ctrl
 
         }
 
+        /// <summary>
+        /// The settings of this installation, the same for every user.
+        /// </summary>
+        public static IUserSettings GetGlobalInstance()
+        {
+            return GetInstance();
+        }
+
         public static IUserSettings GetInstance(string root = null)
         {
             if (root == null) return SingletonInstance;
