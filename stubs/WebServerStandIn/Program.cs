@@ -30,6 +30,7 @@ namespace WebServerStandIn
 
             using (StandInWebServer server = new StandInWebServer(root, uploads, port))
             {
+                server.RequestServed += line => Console.WriteLine(line);
                 server.Start();
                 Console.WriteLine("Serving " + Path.GetFullPath(root) + ", uploads to " + Path.GetFullPath(uploads));
                 Console.WriteLine("RemoteServerHostname=" + server.Host);

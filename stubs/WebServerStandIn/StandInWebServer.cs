@@ -6,6 +6,7 @@
 // connection, and HTTPS on the same port: a connection that opens with a TLS handshake is served
 // with this stand-in's own certificate (standin-server.pfx, made for 127.0.0.1 only).
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
@@ -37,10 +38,20 @@ namespace WebServerStandIn
         {
             this.rootFolder = Path.GetFullPath(rootFolder);
             this.uploadFolder = Path.GetFullPath(uploadFolder);
-            string pfx = Path.Combine(Path.GetDirectoryName(typeof(StandInWebServer).Assembly.Location), "standin-server.pfx");
+            string pfx = Path.Combine(Path.GetDirectoryName(new Uri(typeof(StandInWebServer).Assembly.CodeBase).LocalPath), "standin-server.pfx");
             certificate = new X509Certificate2(pfx, string.Empty);
             listener = new TcpListener(IPAddress.Loopback, port);
         }
+
+        /// <summary>
+        /// The request lines served so far ("GET /repository/...").
+        /// </summary>
+        public ConcurrentQueue<string> Requests { get; } = new ConcurrentQueue<string>();
+
+        /// <summary>
+        /// Raised with each request line.
+        /// </summary>
+        public event Action<string> RequestServed;
 
         public int Port
         {
@@ -139,6 +150,8 @@ namespace WebServerStandIn
             {
                 return;
             }
+            Requests.Enqueue(requestLine);
+            RequestServed?.Invoke(requestLine);
             string[] parts = requestLine.Split(' ');
             string method = parts[0].ToUpperInvariant();
             string path = parts.Length > 1 ? parts[1] : "/";

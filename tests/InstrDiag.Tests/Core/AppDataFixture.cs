@@ -26,8 +26,9 @@ namespace InstrDiag.Tests.Core
         public AppDataFixture()
         {
             Folder = Path.Combine(Path.GetTempPath(), "instrdiag-data-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(Folder);
+            Directory.CreateDirectory(Path.Combine(Folder, "Internal")); // as an installed data folder has it
             AppSet.CommandlineDataFolder = Folder;
+            AppSet.Settings.AppVersion = "2.19.1"; // as the program's start gives it
 
             ContactStore contacts = new ContactStore(Path.Combine(Folder, "ContactStore.xml"));
             contacts.Contacts.Add(new Contact { Name = Operator, Password = OperatorPassword, Mail = "op@lab.example", Active = true });

@@ -1,0 +1,97 @@
+using System;
+using System.Linq;
+using System.Threading;
+using System.Windows.Forms;
+using Agilent.InstrDiag.Common;
+using Agilent.InstrDiag.Controller;
+using Agilent.InstrDiag.Controller.AuditLog;
+using Agilent.InstrDiag.Ctrl;
+using Xunit;
+
+namespace InstrDiag.Tests.Core
+{
+    [Collection(AppDataCollection.Name)]
+    public class SignInTests
+    {
+        private class LoginBox : ILoginBox
+        {
+            public volatile bool Enabled;
+            public bool LoginButtonEnabled { set { Enabled = value; } }
+            public bool LoginButtonVisible { set { } }
+            public void PerformLogin() { }
+        }
+
+        private static IAuthProviderCustomLoginControlProvider Provider(string id)
+        {
+            return AuthController.Instance.Providers.OfType<IAuthProviderCustomLoginControlProvider>().Single(p => p.AddonId == id);
+        }
+
+        private static IUser Login(AuthProviderCustomLoginControl control, string user, string password, MessageBoxAnswerer answerer)
+        {
+            control.Controls.Find("userName", true).Single().Text = user;
+            control.Controls.Find("password", true).Single().Text = password;
+            return control.Login();
+        }
+
+        [Fact]
+        public void MigratedContactSignsInWithItsPasswordAWrongOneIsRefusedAndAudited()
+        {
+            // full traceability: sign-in by user name and password
+            UserSettings.GetSharedInstance("authentication.legacy").Set("full_traceability", true);
+            var provider = Provider("legacyAuth");
+            int auditedBefore = AuditLogController.Instance.Entries.Count;
+
+            using (var control = provider.GetLoginControl(new LoginBox()))
+            using (var answerer = new MessageBoxAnswerer())
+            {
+                Assert.Null(Login(control, AppDataFixture.Operator, "wrong", answerer));
+                Assert.Null(Login(control, "nobody", AppDataFixture.OperatorPassword, answerer));
+                Assert.Equal(2, answerer.Texts.Count);
+
+                IUser user = Login(control, AppDataFixture.Operator, AppDataFixture.OperatorPassword, answerer);
+                Assert.Equal(AppDataFixture.Operator, user.UserUniqueIdentifier);
+                Assert.Contains(AuthController.GROUP_STANDARDUSER.Identifier, user.GroupIdentifiers);
+
+                AuthController.Instance.Enabled = true;
+                AuthController.Instance.SetCurrentUserAndProvider(provider, user);
+                Assert.True(AuthController.Instance.HasPermission(AuthController.PERM_RUNTESTS));
+                Assert.False(AuthController.Instance.HasPermission(AuthController.PERM_MANAGELICENSES));
+                AuditLogController.Log(new LogData { Facility = "auth", Id = "loginSuccess", Severity = Severity.INFO, MessageLocalized = "signed in" });
+            }
+
+            var entries = AuditLogController.Instance.Entries.Skip(auditedBefore).ToList();
+            Assert.Equal(new[] { "failedLogin", "failedLogin", "loginSuccess" }, entries.Select(e => e.MessageId));
+            Assert.All(entries.Take(2), e => Assert.Equal(Severity.WARNING, e.Severity));
+            Assert.Null(entries[0].UserIdentifier);
+            Assert.Equal(AppDataFixture.Operator, entries[2].UserIdentifier);
+
+            AuthController.Instance.SetCurrentUserAndProvider(null, null);
+            AuthController.Instance.Enabled = false;
+        }
+
+        [Fact]
+        public void WindowsSignInFailsWhereTheWindowsIdentityCannotBeRead()
+        {
+            // Under Mono the current Windows identity has no SID and no groups: the NT provider
+            // reports the failure, keeps its login button off and signs nobody in.
+            var box = new LoginBox { Enabled = true };
+            var provider = Provider("ntAuth");
+            int auditedBefore = AuditLogController.Instance.Entries.Count;
+            using (var answerer = new MessageBoxAnswerer())
+            using (var control = provider.GetLoginControl(box))
+            {
+                control.CreateControl();
+                Assert.False(box.Enabled);
+                for (int i = 0; i < 200 && answerer.Texts.Count == 0; i++)
+                {
+                    Application.DoEvents();
+                    Thread.Sleep(25);
+                }
+                Assert.Single(answerer.Texts);
+                Assert.False(box.Enabled);
+                Assert.Null(control.Login());
+            }
+            Assert.Equal(auditedBefore, AuditLogController.Instance.Entries.Count);
+        }
+    }
+}
