@@ -36,7 +36,7 @@ namespace InstrDiag.Tests.Core
         }
     }
 
-    [CollectionDefinition(Name)]
+    [CollectionDefinition(Name, DisableParallelization = true)]
     public class AppDataCollection : ICollectionFixture<AppDataFixture>
     {
         public const string Name = "program data";
@@ -106,7 +106,7 @@ namespace InstrDiag.Tests.Core
             {
                 foreach (Form form in new List<Form>(Application.OpenForms.Cast()))
                 {
-                    if (!known.Contains(form) && form.Modal)
+                    if (!known.Contains(form) && form.Modal && !form.InvokeRequired)
                     {
                         Texts.Add(AllText(form));
                         form.Close();
