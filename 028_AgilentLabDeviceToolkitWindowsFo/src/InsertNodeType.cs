@@ -16,7 +16,8 @@ namespace Agilent.LabDeviceToolkit.Windows.Forms
             /// Child inserts below the reference node; Sibling inserts next to it.
             /// </summary>
             Child,
-            Sibling
+            Sibling,
+            ChoiceChild
         }
 
         private XmlNode _XsdNode;

@@ -4,7 +4,6 @@ using System.ComponentModel;
 using System.Windows.Forms;
 using Agilent.LabDeviceToolkit.Windows.Forms;
 using System.Drawing;
-using Agilent.LabDeviceToolkit.UIControls;
 using System.Globalization;
 
 namespace Agilent.LabDeviceToolkit.Windows.Forms

@@ -1,4 +1,5 @@
 using AdvancedDataGridView;
+using Agilent.JALTERIX.Utilities.UI;
 using System.Xml;
 
 namespace Agilent.LabDeviceToolkit.Windows.Forms

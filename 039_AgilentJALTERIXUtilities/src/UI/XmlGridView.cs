@@ -1,4 +1,6 @@
+using AdvancedDataGridView;
 using Agilent.JALTERIX.Utilities.UI.Helpers;
+using Agilent.LabDeviceToolkit.Windows.Forms;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -2393,7 +2395,7 @@ namespace Agilent.JALTERIX.Utilities.UI
                 if (_xsdManager != null)
                 {
                     xsdNode = _xsdManager.FindCorrespondingXsdNode(node);
-                    _xsdManager.AnalyzeXsdNode(xsdNode, out optionalElements, out optionalAttributes, out restrictions, out type, out annotation);
+                    _xsdManager.AnalyzeXsdNode(xsdNode, ref optionalElements, ref optionalAttributes, ref restrictions, ref type, ref annotation);
                 }
 
                 parentNode.Cells[_indexValue].ReadOnly = true;
@@ -2626,7 +2628,7 @@ namespace Agilent.JALTERIX.Utilities.UI
 				xsdNode = _xsdManager.FindCorrespondingXsdNode(currentNode);
 			}
 
-			_xsdManager.AnalyzeXsdNode(xsdNode, out optionalElements, out optionalAttributes, out restrictions, out annotation);
+			_xsdManager.AnalyzeXsdNode(xsdNode, ref optionalElements, ref optionalAttributes, ref restrictions, ref annotation);
 
 			// Fill element children -----------------------------------------------------------------  
 			if (optionalElements != null && xmlNodeType == typeof(XmlElement))
@@ -2894,7 +2896,7 @@ namespace Agilent.JALTERIX.Utilities.UI
 						List<XmlNode> restrictions = new List<XmlNode>();
 						string tmp2 = null;
 						string annotation = string.Empty;
-						_xsdManager.AnalyzeXsdNode(xsdTypeNode, out xsdRequiredElements, out xsdRequiredAttributes, out restrictions, out tmp2, out annotation);
+						_xsdManager.AnalyzeXsdNode(xsdTypeNode, ref xsdRequiredElements, ref xsdRequiredAttributes, ref restrictions, ref tmp2, ref annotation);
 
 						childNode = parentNode.AppendChild(_xmlDocument.CreateNode(XmlNodeType.Element, name, null));
 
@@ -3245,7 +3247,7 @@ namespace Agilent.JALTERIX.Utilities.UI
 			if (_xsdManager != null)
 			{
 				XmlNode xsdNode = _xsdManager.FindCorrespondingXsdNode(node);
-				_xsdManager.AnalyzeXsdNode(xsdNode, out optionalElements, out optionalAttributes, out restrictions, out annotation);
+				_xsdManager.AnalyzeXsdNode(xsdNode, ref optionalElements, ref optionalAttributes, ref restrictions, ref annotation);
 			}
 
 			// Process mandatoryAttributes (based on the required)
@@ -3310,7 +3312,7 @@ namespace Agilent.JALTERIX.Utilities.UI
 			if (_xsdManager != null)
 			{
 				xsdNode = _xsdManager.FindCorrespondingXsdNode(node);
-				_xsdManager.AnalyzeXsdNode(xsdNode, out optionalElements, out optionalAttributes, out restrictions, out annotation);
+				_xsdManager.AnalyzeXsdNode(xsdNode, ref optionalElements, ref optionalAttributes, ref restrictions, ref annotation);
 			}
 
 			// Process mandatoryAttributes (based on the required)
@@ -3372,7 +3374,7 @@ namespace Agilent.JALTERIX.Utilities.UI
 			if (_xsdManager != null)
 			{
 				XmlNode xsdNode = _xsdManager.FindCorrespondingXsdNode(node);
-				_xsdManager.AnalyzeXsdNode(xsdNode, out optionalElements, out optionalAttributes, out restrictions, out tmp);
+				_xsdManager.AnalyzeXsdNode(xsdNode, ref optionalElements, ref optionalAttributes, ref restrictions, ref tmp);
 			}
 
 			return restrictions;
@@ -3392,7 +3394,7 @@ namespace Agilent.JALTERIX.Utilities.UI
 			if (_xsdManager != null)
 			{
 				XmlNode xsdNode = _xsdManager.FindCorrespondingXsdNode(node);
-				_xsdManager.AnalyzeXsdNode(xsdNode, out optionalElements, out optionalAttributes, out restrictions, out anyThing, out defaultValue);
+				_xsdManager.AnalyzeXsdNode(xsdNode, ref optionalElements, ref optionalAttributes, ref restrictions, ref anyThing, ref defaultValue);
 			}
 			return defaultValue;
 		}

@@ -1,4 +1,5 @@
 using System;
+using AdvancedDataGridView;
 
 namespace Agilent.JALTERIX.Utilities.UI.Helpers
 {
