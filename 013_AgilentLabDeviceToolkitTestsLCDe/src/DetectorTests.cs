@@ -875,7 +875,7 @@ namespace Agilent.LabDeviceToolkit.Tests.LC.Detector
 					low = data.ResultValues.HighLimit.Value; 
 					high = data.ResultValues.LowLimit.Value; 
 				}
-				NumericValue.Range range = new NumericValue.Range(low, high, NumericValue.Range.RangeType.Closed);
+				NumericValue.Range range = new NumericValue.Range(low, high, NumericValue.Range.RangeType.WhiteList);
 
 				getValue.AddTextBox("RID signal", "nRUI",
 					System.Convert.ToString(nRUI, System.Globalization.CultureInfo.CurrentCulture),

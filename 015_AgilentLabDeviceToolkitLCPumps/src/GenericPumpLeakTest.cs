@@ -20,7 +20,7 @@ using Agilent.LabDeviceToolkit.LC.Data;
 using Agilent.LabDeviceToolkit.LC.LocalizedStrings;
 using Agilent.LabDeviceToolkit.LC.Pumps;
 using Agilent.LabDeviceToolkit.Windows.Forms;
-using Agilent.LabDeviceToolkit.Windows.Forms.NumericValue;
+using static Agilent.LabDeviceToolkit.Windows.Forms.NumericValue;
 using Agilent.LabDeviceToolkit.Xml;
 using Agilent.LabDeviceToolkit.Analysis;
 
@@ -434,7 +434,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps
 					formMaxPressure.Text = TestXML.NAME_LOCALIZED;
 					formMaxPressure.Note = string.Empty;
 					// The input is limited to the range from 200 to the current MaxSystemPressure.
-					formMaxPressure.AddTextBox(Strings.StepDescEnterMaximumAllowedPressure,	Units.Bar, PluginData.ResultValues["DialogStartPressure"].ValueStrLocalized, new Range(200, PluginData.ResultValues["MaxSystemPressure"].Value,	Range.RangeType.StartToEnd));
+					formMaxPressure.AddTextBox(Strings.StepDescEnterMaximumAllowedPressure,	Units.Bar, PluginData.ResultValues["DialogStartPressure"].ValueStrLocalized, new Range(200, PluginData.ResultValues["MaxSystemPressure"].Value,	Range.RangeType.WhiteList));
 
 					if (DialogResult.OK == formMaxPressure.ShowDialog())
 					{

@@ -433,7 +433,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps
 					userInput.Note = String.Empty;
 					userInput.AddTextBox(Strings.StepDescEnterMaximumAllowedPressure,
 						LocalizedStrings.Units.Bar, PluginData.ResultValues["DialogStartPressure"].ValueStrLocalized,
-						new NumericValue.Range(200, PluginData.ResultValues["MaxSystemPressure"].Value, NumericValue.Range.RangeType.BothLimited));
+						new NumericValue.Range(200, PluginData.ResultValues["MaxSystemPressure"].Value, NumericValue.Range.RangeType.WhiteList));
 
 					if (DialogResult.OK == userInput.ShowDialog())
 					{

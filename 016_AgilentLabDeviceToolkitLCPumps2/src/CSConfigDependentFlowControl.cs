@@ -5,7 +5,7 @@ using Agilent.LabDeviceToolkit.LC.InstrumentControl.Pump.characterisitics;
 using Agilent.LabDeviceToolkit.LC.InstrumentControl.Pumps;
 using Agilent.LabDeviceToolkit.LC.InstrumentControlScreen;
 using Agilent.LabDeviceToolkit.UIControls2;
-using Agilent.LabDeviceToolkit.Windows.Forms.NumericValue;
+using static Agilent.LabDeviceToolkit.Windows.Forms.NumericValue;
 using System;
 using System.ComponentModel;
 using System.Linq;
@@ -140,7 +140,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2
             else
             {
                 RangeList range = new RangeList();
-                range.Add(new Range(0, CurrentMaxFlow, Range.RangeType.OpenLeft));
+                range.Add(new Range(0, CurrentMaxFlow, Range.RangeType.WhiteList));
 
                 base.SetBoxConfig(range, new TextReplacementList());
             }

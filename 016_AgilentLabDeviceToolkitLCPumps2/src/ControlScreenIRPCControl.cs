@@ -9,7 +9,7 @@ using Agilent.LabDeviceToolkit.LC.InstrumentControlScreen;
 using Agilent.LabDeviceToolkit.Parser;
 using Agilent.LabDeviceToolkit.Utils;
 using Agilent.LabDeviceToolkit.Windows.Forms;
-using Agilent.LabDeviceToolkit.Windows.Forms.NumericValue;
+using static Agilent.LabDeviceToolkit.Windows.Forms.NumericValue;
 using Agilent.LabDeviceToolkit.Windows.Forms.VisualStyles;
 
 namespace Agilent.LabDeviceToolkit.LC.Pumps2
@@ -54,7 +54,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2
         {
             InitializeComponent();
             RangeList boxRange = new RangeList();
-			boxRange.Add(new Range(0, 400, Range.RangeType.CaseClosedClosed));
+			boxRange.Add(new Range(0, 400, Range.RangeType.WhiteList));
 
             TextReplacementList replacementList = new TextReplacementList();
             replacementList.Add(_IPRCOffReplacement);

@@ -51,7 +51,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2
             this.ntbPressure.ErrorCaptureFocus = false;
             this.ntbPressure.ErrorColor = System.Drawing.Color.Transparent;
             this.ntbPressure.ErrorHint = null;
-            this.ntbPressure.ErrorIconPosition = Agilent.LabDeviceToolkit.Windows.Forms.NumericTextBox.ErrorIconPositionEnum.Right;
+            this.ntbPressure.ErrorIconPosition = Agilent.LabDeviceToolkit.Windows.Forms.NumericTextBox.ErrorIconPositionEnum.OutsideRight;
             resources.ApplyResources(this.ntbPressure, "ntbPressure");
             this.ntbPressure.MouseWheelDelta = 3D;
             this.ntbPressure.MouseWheelNumberAlternation = false;

@@ -352,7 +352,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2
             // in range.
             ntbPressure.Visible = true;
 
-            ntbPressure.NumberRanges.Add(new NumericValue.Range(min, max, NumericValue.Range.RangeType.Inclusive));
+            ntbPressure.NumberRanges.Add(new NumericValue.Range(min, max, NumericValue.Range.RangeType.WhiteList));
             // Starts at min but never below 200: min 100 shows "200", and min 400 shows "400".
             ntbPressure.Text = min > 200 ? min.ToString() : "200"; // Min in Text ...
         }

@@ -583,7 +583,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2
             PressureProfileModeOn = false;
             // Ranges are added, not replaced, so repeated calls leave every earlier range in
             // place.
-            ntbPressurePurgeConfig_Pressure.NumberRanges.Add(new NumericValue.Range(min, max, NumericValue.Range.RangeType.Include));
+            ntbPressurePurgeConfig_Pressure.NumberRanges.Add(new NumericValue.Range(min, max, NumericValue.Range.RangeType.WhiteList));
             // The start value is min when min is above 200, otherwise 200. For example, min 50
             // shows "200" and min 400 shows "400".
             ntbPressurePurgeConfig_Pressure.Text = (min > 200) ? min.ToString() : "200";
@@ -665,7 +665,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2
             this.ntbPressurePurgeConfig_Pressure.ErrorCaptureFocus = false;
             this.ntbPressurePurgeConfig_Pressure.ErrorColor = Color.Transparent;
             this.ntbPressurePurgeConfig_Pressure.ErrorHint = null;
-            this.ntbPressurePurgeConfig_Pressure.ErrorIconPosition = NumericTextBox.ErrorIconPositionEnum.Right;
+            this.ntbPressurePurgeConfig_Pressure.ErrorIconPosition = NumericTextBox.ErrorIconPositionEnum.OutsideRight;
             resources.ApplyResources(this.ntbPressurePurgeConfig_Pressure, "ntbPressure");
             this.ntbPressurePurgeConfig_Pressure.MouseWheelDelta = 3D;
             this.ntbPressurePurgeConfig_Pressure.MouseWheelNumberAlternation = false;

@@ -286,7 +286,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             this.DelayTimeTextBox.ErrorCaptureFocus = false;
             this.DelayTimeTextBox.ErrorColor = System.Drawing.Color.Transparent;
             this.DelayTimeTextBox.ErrorHint = null;
-            this.DelayTimeTextBox.ErrorIconPosition = Agilent.LabDeviceToolkit.Windows.Forms.NumericTextBox.ErrorIconPositionEnum.Right;
+            this.DelayTimeTextBox.ErrorIconPosition = Agilent.LabDeviceToolkit.Windows.Forms.NumericTextBox.ErrorIconPositionEnum.OutsideRight;
             this.DelayTimeTextBox.HidePromptOnLeave = true;
             resources.ApplyResources(this.DelayTimeTextBox, "DelayTimeTextBox");
             this.DelayTimeTextBox.MouseWheelDelta = 3D;
@@ -310,7 +310,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             this.DelayVolumeTextBox.ErrorCaptureFocus = false;
             this.DelayVolumeTextBox.ErrorColor = System.Drawing.Color.Transparent;
             this.DelayVolumeTextBox.ErrorHint = null;
-            this.DelayVolumeTextBox.ErrorIconPosition = Agilent.LabDeviceToolkit.Windows.Forms.NumericTextBox.ErrorIconPositionEnum.Right;
+            this.DelayVolumeTextBox.ErrorIconPosition = Agilent.LabDeviceToolkit.Windows.Forms.NumericTextBox.ErrorIconPositionEnum.OutsideRight;
             this.DelayVolumeTextBox.HidePromptOnLeave = true;
             resources.ApplyResources(this.DelayVolumeTextBox, "DelayVolumeTextBox");
             this.DelayVolumeTextBox.MouseWheelDelta = 3D;

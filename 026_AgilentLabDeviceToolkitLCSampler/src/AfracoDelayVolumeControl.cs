@@ -930,7 +930,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
 			{
                 this.DelayVolumeTextBox.Text = delayVolumeInformation.DelayVolume.Value.ToString();
                 // The allowed range comes from the detector's own Min and Max.
-                this.DelayVolumeTextBox.NumberRanges.Add(new Windows.Forms.NumericValue.Range(delayVolumeInformation.DelayVolume.Min, delayVolumeInformation.DelayVolume.Max, Windows.Forms.NumericValue.Range.RangeType.Standard));
+                this.DelayVolumeTextBox.NumberRanges.Add(new Windows.Forms.NumericValue.Range(delayVolumeInformation.DelayVolume.Min, delayVolumeInformation.DelayVolume.Max, Windows.Forms.NumericValue.Range.RangeType.WhiteList));
 
                 // Apply becomes available only for a value that was modified and not yet saved.
                 this.DelayVolumeTextBox.Modified = (delayVolumeInformation.DelayVolume.Modified && !delayVolumeInformation.Saved);

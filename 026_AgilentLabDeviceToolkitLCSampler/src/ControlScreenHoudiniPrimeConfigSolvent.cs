@@ -46,9 +46,9 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
 
             solventComboBox.SelectedIndexChanged += solventComboBox_SelectedIndexChanged;
 
-            timeBox.NumberRanges.Add(new NumericValue.Range(0, 999, NumericValue.Range.RangeType.Allowed));
+            timeBox.NumberRanges.Add(new NumericValue.Range(0, 999, NumericValue.Range.RangeType.WhiteList));
             // Overrides the LEFT position set in InitializeComponent.
-            timeBox.ErrorIconPosition = NumericTextBox.ErrorIconPositionEnum.RIGHT;
+            timeBox.ErrorIconPosition = NumericTextBox.ErrorIconPositionEnum.OutsideRight;
             timeBox.TextChanged += timeBox_TextChanged;
             timeBox.ValidationDone += timeBox_ValidationDone;
 
@@ -278,7 +278,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             this.timeBox.ErrorCaptureFocus = false;
             this.timeBox.ErrorColor = System.Drawing.Color.Transparent;
             this.timeBox.ErrorHint = null;
-            this.timeBox.ErrorIconPosition = Agilent.LabDeviceToolkit.Windows.Forms.NumericTextBox.ErrorIconPositionEnum.LEFT;
+            this.timeBox.ErrorIconPosition = Agilent.LabDeviceToolkit.Windows.Forms.NumericTextBox.ErrorIconPositionEnum.OutsideRight;
             resources.ApplyResources(this.timeBox, "timeBox");
             this.timeBox.MouseWheelDelta = 3D;
             this.timeBox.MouseWheelNumberAlternation = false;

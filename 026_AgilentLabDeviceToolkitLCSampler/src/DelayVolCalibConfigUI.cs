@@ -12,7 +12,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
     using Agilent.LabDeviceToolkit.LC.InstrumentControl.Pumps;
     using Agilent.LabDeviceToolkit.UIControls;
     using Agilent.LabDeviceToolkit.Windows.Forms;
-    using Agilent.LabDeviceToolkit.Windows.Forms.NumericValue;
+    using static Agilent.LabDeviceToolkit.Windows.Forms.NumericValue;
     using Agilent.LabDeviceToolkit.Windows.Forms.VisualStyles;
     using Agilent.LabDeviceToolkit.UIControls2;
 
@@ -1765,7 +1765,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                 // The old pump's limits are replaced by [0.1, max flow]; a null pump disables the
                 // box, which removes it from GetIsValid.
                 PumpFlowTextbox.Value.Ranges.Clear();
-                PumpFlowTextbox.Value.Ranges.Add(new Range(0.1, GetMaxPumpFlow(pump), Range.RangeType.HardMinMax));
+                PumpFlowTextbox.Value.Ranges.Add(new Range(0.1, GetMaxPumpFlow(pump), Range.RangeType.WhiteList));
                 PumpFlowTextbox.Enabled = true;
             }
             else
@@ -1840,7 +1840,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             if (pump != null)
             {
                 PumpStoptimeTextBox.Value.Ranges.Clear();
-                PumpStoptimeTextBox.Value.Ranges.Add(new Range(0.1, GetMaxPumpStoptime(pump), Range.RangeType.HardMinMax));
+                PumpStoptimeTextBox.Value.Ranges.Add(new Range(0.1, GetMaxPumpStoptime(pump), Range.RangeType.WhiteList));
                 PumpStoptimeTextBox.Enabled = true;
             }
             else
@@ -1859,7 +1859,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             {
                 InjectorVolumeTextBox.Value.Ranges.Clear();
                 // Volume range is [0.1, maximum injection volume of the installed trays].
-                InjectorVolumeTextBox.Value.Ranges.Add(new Range(0.1, GetMaxInjectorVolume(injector), Range.RangeType.HardMinMax));
+                InjectorVolumeTextBox.Value.Ranges.Add(new Range(0.1, GetMaxInjectorVolume(injector), Range.RangeType.WhiteList));
                 InjectorVolumeTextBox.Enabled = true;
             }
             else

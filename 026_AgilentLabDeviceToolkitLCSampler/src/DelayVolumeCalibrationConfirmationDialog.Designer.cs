@@ -176,7 +176,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             this.numericTextBox.ErrorCaptureFocus = false;
             this.numericTextBox.ErrorColor = System.Drawing.Color.Transparent;
             this.numericTextBox.ErrorHint = null;
-            this.numericTextBox.ErrorIconPosition = Agilent.LabDeviceToolkit.Windows.Forms.NumericTextBox.ErrorIconPositionEnum.Right;
+            this.numericTextBox.ErrorIconPosition = Agilent.LabDeviceToolkit.Windows.Forms.NumericTextBox.ErrorIconPositionEnum.OutsideRight;
             this.numericTextBox.MouseWheelDelta = 3D;
             this.numericTextBox.MouseWheelNumberAlternation = false;
             this.numericTextBox.Name = "numericTextBox";

@@ -4,7 +4,7 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
-using Agilent.LabDeviceToolkit.Windows.Forms.NumericValue;
+using static Agilent.LabDeviceToolkit.Windows.Forms.NumericValue;
 using Agilent.LabDeviceToolkit.Xml;
 using Agilent.LabDeviceToolkit.UIControls2;
 using System.Globalization;
@@ -176,7 +176,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers {
             // Matches the culture used by the Value setter's formatting so the text parses back.
             numericTextBox.Culture = System.Globalization.CultureInfo.CurrentCulture;
             // Entered delay volumes must lie in 0 to 9999, both ends included.
-            numericTextBox.NumberRanges.Add(new Range(0, 9999, Range.RangeType.Inclusion));
+            numericTextBox.NumberRanges.Add(new Range(0, 9999, Range.RangeType.WhiteList));
             if (!allowEnteringDelayVolume) {
                 numericTextBox.ReadOnly = true;
             }

@@ -836,8 +836,8 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
 
                     // The hidden row box accepts any integer, so it never blocks validation for a
                     // linear unit.
-                    this.rowComboBox.NumberRanges.Add(new NumericValue.Range(int.MinValue, int.MaxValue, NumericValue.Range.RangeType.Inclusive));
-                    this.columnComboBox.NumberRanges.Add(new NumericValue.Range(min, max, NumericValue.Range.RangeType.Inclusive));
+                    this.rowComboBox.NumberRanges.Add(new NumericValue.Range(int.MinValue, int.MaxValue, NumericValue.Range.RangeType.WhiteList));
+                    this.columnComboBox.NumberRanges.Add(new NumericValue.Range(min, max, NumericValue.Range.RangeType.WhiteList));
 
                     this.columnComboBox.Enabled = true;
                     this.columnComboBox.ValidateOnTextChange = true;
@@ -845,16 +845,16 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                 }
                 else
                 {
-                    this.rowComboBox.NumberRanges.Add(new NumericValue.Range(currentUnit.RowStart, currentUnit.RowEnd, NumericValue.Range.RangeType.Inclusive));
+                    this.rowComboBox.NumberRanges.Add(new NumericValue.Range(currentUnit.RowStart, currentUnit.RowEnd, NumericValue.Range.RangeType.WhiteList));
                     this.rowComboBox.TextReplacementKeptWhileFocused = true;
                     for (int iterator = currentUnit.RowStart; iterator <= currentUnit.RowEnd; iterator++)
                     {
                         // Each row number can be typed three ways. Row 2 accepts "2", "B" (64 + 2)
                         // and "b" (96 + 2). The drop-down list shows only the uppercase letter.
-                        this.rowComboBox.TextOrNumberReplacements.Add(new TextOrNumberReplacement(iterator, Convert.ToString(iterator), StringComparison.InvariantCulture, TextOrNumberReplacementItemToShow.Self));
-                        this.rowComboBox.TextOrNumberReplacements.Add(new TextOrNumberReplacement(iterator, char.ConvertFromUtf32(64 + iterator), StringComparison.InvariantCulture, TextOrNumberReplacementItemToShow.SecondaryItem));
+                        this.rowComboBox.TextOrNumberReplacements.Add(new TextOrNumberReplacement(iterator, Convert.ToString(iterator), StringComparison.InvariantCulture, TextOrNumberReplacementItemToShow.Number));
+                        this.rowComboBox.TextOrNumberReplacements.Add(new TextOrNumberReplacement(iterator, char.ConvertFromUtf32(64 + iterator), StringComparison.InvariantCulture, TextOrNumberReplacementItemToShow.Text));
                         this.rowComboBox.Items.Add(char.ConvertFromUtf32(64 + iterator));
-                        this.rowComboBox.TextOrNumberReplacements.Add(new TextOrNumberReplacement(iterator, char.ConvertFromUtf32(96 + iterator), StringComparison.InvariantCulture, TextOrNumberReplacementItemToShow.SecondaryItem));
+                        this.rowComboBox.TextOrNumberReplacements.Add(new TextOrNumberReplacement(iterator, char.ConvertFromUtf32(96 + iterator), StringComparison.InvariantCulture, TextOrNumberReplacementItemToShow.Text));
                     }
 
                     for (int iterator = currentUnit.ColumnStart; iterator <= currentUnit.ColumnEnd; iterator++)
@@ -864,7 +864,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
 
                     this.rowComboBox.Enabled = true;
 
-                    this.columnComboBox.NumberRanges.Add(new NumericValue.Range(currentUnit.ColumnStart, currentUnit.ColumnEnd, NumericValue.Range.RangeType.Inclusive));
+                    this.columnComboBox.NumberRanges.Add(new NumericValue.Range(currentUnit.ColumnStart, currentUnit.ColumnEnd, NumericValue.Range.RangeType.WhiteList));
                     this.columnComboBox.Enabled = true;
                     this.rowComboBox.ValidateOnTextChange = true;
                     this.columnComboBox.ValidateOnTextChange = true;
@@ -1275,12 +1275,12 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             this.columnComboBox.ErrorCaptureFocus = false;
             this.columnComboBox.ErrorColor = Color.Red;
             this.columnComboBox.ErrorHint = null;
-            this.columnComboBox.ErrorIconPosition = NumericComboBox.ErrorIconPositionEnum.OutsideLeft;
+            this.columnComboBox.ErrorIconPosition = NumericComboBox.ErrorIconPositionEnum.OutsideRight;
             this.columnComboBox.Name = "columnComboBox";
             this.columnComboBox.Number = 1D;
             range1.Max = 65535D;
             range1.Min = 1D;
-            range1.Type = Agilent.LabDeviceToolkit.Windows.Forms.NumericValue.Range.RangeType.Inclusive;
+            range1.Type = Agilent.LabDeviceToolkit.Windows.Forms.NumericValue.Range.RangeType.WhiteList;
             this.columnComboBox.NumberRanges.Add(range1);
             this.columnComboBox.NumberStyles = global::System.Globalization.NumberStyles.Integer;
             this.columnComboBox.TextReplacementKeptWhileFocused = false;
@@ -1300,12 +1300,12 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             this.rowComboBox.ErrorCaptureFocus = false;
             this.rowComboBox.ErrorColor = Color.Red;
             this.rowComboBox.ErrorHint = null;
-            this.rowComboBox.ErrorIconPosition = NumericComboBox.ErrorIconPositionEnum.OutsideLeft;
+            this.rowComboBox.ErrorIconPosition = NumericComboBox.ErrorIconPositionEnum.OutsideRight;
             this.rowComboBox.Name = "rowComboBox";
             this.rowComboBox.Number = 1D;
             range2.Max = 65535D;
             range2.Min = 0D;
-            range2.Type = Agilent.LabDeviceToolkit.Windows.Forms.NumericValue.Range.RangeType.Inclusive;
+            range2.Type = Agilent.LabDeviceToolkit.Windows.Forms.NumericValue.Range.RangeType.WhiteList;
             this.rowComboBox.NumberRanges.Add(range2);
             this.rowComboBox.NumberStyles = global::System.Globalization.NumberStyles.Integer;
             this.rowComboBox.TextReplacementKeptWhileFocused = true;

@@ -12,7 +12,7 @@ using Agilent.JALTERIX.GUI.ZedGraphWrapper;
 
 using Agilent.LabDeviceToolkit.Windows.Forms;
 using Agilent.LabDeviceToolkit.Windows.Forms.VisualStyles;
-using Agilent.LabDeviceToolkit.Windows.Forms.NumericValue;
+using static Agilent.LabDeviceToolkit.Windows.Forms.NumericValue;
 using Agilent.LabDeviceToolkit.LC.Control;
 using LCDeviceBase = Agilent.LabDeviceToolkit.LC.Control.LCDeviceBase;
 using LCStatusBoxBase = Agilent.LabDeviceToolkit.LC.LCStatusBoxBase;
@@ -104,7 +104,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             this.vOffsetTextBox.NumberStyles = System.Globalization.NumberStyles.Float;
             // This adds a -5.0 to 100.0 float range on top of the designer's 0 to 65535 integer
             // range. It also switches the text box to culture-aware float parsing.
-            this.vOffsetTextBox.NumberRanges.Add(new NumericValue.Range(-5.0, 100.0, NumericValue.Range.RangeType.Green));
+            this.vOffsetTextBox.NumberRanges.Add(new NumericValue.Range(-5.0, 100.0, NumericValue.Range.RangeType.WhiteList));
 
 
             #region initialize member
@@ -859,7 +859,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             this.vOffsetTextBox.Number = 1D;
             range1.Max = 65535D;
             range1.Min = 0D;
-            range1.Type = NumericValue.Range.RangeType.Green;
+            range1.Type = NumericValue.Range.RangeType.WhiteList;
             this.vOffsetTextBox.NumberRanges.Add(range1);
             this.vOffsetTextBox.NumberStyles = System.Globalization.NumberStyles.Integer;
             this.vOffsetTextBox.TextReplacementKeptWhileFocused = false;

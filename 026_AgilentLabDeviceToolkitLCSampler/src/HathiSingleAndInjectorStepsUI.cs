@@ -34,9 +34,9 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             UIControls2.Utilities.SetCorrectAutoScaleMode(this);
 
             volumeTextBox.Culture = System.Globalization.CultureInfo.CurrentCulture;
-            volumeTextBox.NumberRanges.Add(new Windows.Forms.NumericValue.Range(0, 32767, Windows.Forms.NumericValue.Range.RangeType.Inclusive));
+            volumeTextBox.NumberRanges.Add(new Windows.Forms.NumericValue.Range(0, 32767, Windows.Forms.NumericValue.Range.RangeType.WhiteList));
             speedComboBox.NumberRanges.Clear();
-            speedComboBox.NumberRanges.Add(new Windows.Forms.NumericValue.Range(0, 10000, Windows.Forms.NumericValue.Range.RangeType.Inclusive));
+            speedComboBox.NumberRanges.Add(new Windows.Forms.NumericValue.Range(0, 10000, Windows.Forms.NumericValue.Range.RangeType.WhiteList));
             // The text replacement shows -1 as the "Maximum" text. When a draw starts, -1 selects
             // the Draw speed mode instead of a percentage.
             speedComboBox.NumberReplacements.Add(new Windows.Forms.TextOrNumberReplacement(-1, Strings.Maximum, StringComparison.CurrentCultureIgnoreCase, Windows.Forms.TextOrNumberReplacementItemToShow.Text));

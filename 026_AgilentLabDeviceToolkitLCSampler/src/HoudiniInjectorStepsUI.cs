@@ -83,7 +83,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
 
 			this.isInvalidVolume = false;
 
-			volumeTextBox.NumberRanges.Add(new NumericValue.Range(0.0, 32767.0, NumericValue.Range.RangeType.Inclusive));
+			volumeTextBox.NumberRanges.Add(new NumericValue.Range(0.0, 32767.0, NumericValue.Range.RangeType.WhiteList));
 			volumeTextBox.ValidationDone += (sender2, e2) =>
 			{
 				this.isInvalidVolume = false;
@@ -107,10 +107,10 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
 			};
 
 			speedComboBox.NumberRanges.Clear();
-			speedComboBox.NumberRanges.Add(new NumericValue.Range(0.0, 10000.0, NumericValue.Range.RangeType.Inclusive));
+			speedComboBox.NumberRanges.Add(new NumericValue.Range(0.0, 10000.0, NumericValue.Range.RangeType.WhiteList));
 			// A speed of -1 is shown as the Maximum text. Number ranges only cover 0 to 10000, so
 			// -1 can only be reached through this replacement.
-			speedComboBox.NumberReplacements.Add(new TextOrNumberReplacement(-1.0, Strings.Maximum, System.StringComparison.CurrentCultureIgnoreCase, TextOrNumberReplacementItemToShow.First));
+			speedComboBox.NumberReplacements.Add(new TextOrNumberReplacement(-1.0, Strings.Maximum, System.StringComparison.CurrentCultureIgnoreCase, TextOrNumberReplacementItemToShow.Text));
 
 			this.houdiniDevice = null;
 
@@ -174,8 +174,8 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             
 			this.targetComboBox.NumberRanges.Clear();
 			this.targetComboBox.Items.Clear();
-			this.targetComboBox.NumberReplacements.Add(new TextOrNumberReplacement((double)NeedleLocation.TargetType.PaletteOnLobby, Strings.HoudiniPaletteOnLobby, System.StringComparison.CurrentCultureIgnoreCase, TextOrNumberReplacementItemToShow.First));
-			this.targetComboBox.NumberReplacements.Add(new TextOrNumberReplacement((double)NeedleLocation.TargetType.ReferenceVial, Strings.HoudiniReferenceVial, System.StringComparison.CurrentCultureIgnoreCase, TextOrNumberReplacementItemToShow.First));
+			this.targetComboBox.NumberReplacements.Add(new TextOrNumberReplacement((double)NeedleLocation.TargetType.PaletteOnLobby, Strings.HoudiniPaletteOnLobby, System.StringComparison.CurrentCultureIgnoreCase, TextOrNumberReplacementItemToShow.Text));
+			this.targetComboBox.NumberReplacements.Add(new TextOrNumberReplacement((double)NeedleLocation.TargetType.ReferenceVial, Strings.HoudiniReferenceVial, System.StringComparison.CurrentCultureIgnoreCase, TextOrNumberReplacementItemToShow.Text));
 
 			this.VisibleChanged += HoudiniInjectorStepsUI_VisibleChanged;
 		}
@@ -1187,7 +1187,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
 			this.columnTextBox.Number = 1D;
 			columnRange.Max = 65535D;
 			columnRange.Min = 1D;
-			columnRange.Type = NumericValue.Range.RangeType.Inclusive;
+			columnRange.Type = NumericValue.Range.RangeType.WhiteList;
 			this.columnTextBox.NumberRanges.Add(columnRange);
 			this.columnTextBox.NumberStyles = System.Globalization.NumberStyles.Integer;
 			this.columnTextBox.TextReplacementKeptWhileFocused = false;
@@ -1214,7 +1214,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
 			this.rowTextBox.Number = 1D;
 			rowRange.Max = 65535D;
 			rowRange.Min = 0D;
-			rowRange.Type = NumericValue.Range.RangeType.Inclusive;
+			rowRange.Type = NumericValue.Range.RangeType.WhiteList;
 			this.rowTextBox.NumberRanges.Add(rowRange);
 			this.rowTextBox.NumberStyles = System.Globalization.NumberStyles.Integer;
 			this.rowTextBox.TextReplacementKeptWhileFocused = false;

@@ -103,7 +103,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             this.columnTextBox.ErrorCaptureFocus = false;
             this.columnTextBox.ErrorColor = System.Drawing.Color.Red;
             this.columnTextBox.ErrorHint = null;
-            this.columnTextBox.ErrorIconPosition = Agilent.LabDeviceToolkit.Windows.Forms.NumericTextBox.ErrorIconPositionEnum.Right;
+            this.columnTextBox.ErrorIconPosition = Agilent.LabDeviceToolkit.Windows.Forms.NumericTextBox.ErrorIconPositionEnum.OutsideRight;
             resources.ApplyResources(this.columnTextBox, "columnTextBox");
             this.columnTextBox.MouseWheelDelta = 1D;
             this.columnTextBox.MouseWheelNumberAlternation = false;
@@ -111,7 +111,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             this.columnTextBox.Number = 1D;
             range1.Max = 65535D;
             range1.Min = 1D;
-            range1.Type = Agilent.LabDeviceToolkit.Windows.Forms.NumericValue.Range.RangeType.Exclusive;
+            range1.Type = Agilent.LabDeviceToolkit.Windows.Forms.NumericValue.Range.RangeType.WhiteList;
             this.columnTextBox.NumberRanges.Add(range1);
             this.columnTextBox.NumberStyles = System.Globalization.NumberStyles.Integer;
             this.columnTextBox.TextReplacementKeptWhileFocused = false;
@@ -130,7 +130,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             this.rowTextBox.ErrorCaptureFocus = false;
             this.rowTextBox.ErrorColor = System.Drawing.Color.Red;
             this.rowTextBox.ErrorHint = null;
-            this.rowTextBox.ErrorIconPosition = Agilent.LabDeviceToolkit.Windows.Forms.NumericTextBox.ErrorIconPositionEnum.Right;
+            this.rowTextBox.ErrorIconPosition = Agilent.LabDeviceToolkit.Windows.Forms.NumericTextBox.ErrorIconPositionEnum.OutsideRight;
             resources.ApplyResources(this.rowTextBox, "rowTextBox");
             this.rowTextBox.MouseWheelDelta = 1D;
             this.rowTextBox.MouseWheelNumberAlternation = false;
@@ -138,7 +138,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             this.rowTextBox.Number = 1D;
             range2.Max = 65535D;
             range2.Min = 0D;
-            range2.Type = Agilent.LabDeviceToolkit.Windows.Forms.NumericValue.Range.RangeType.Exclusive;
+            range2.Type = Agilent.LabDeviceToolkit.Windows.Forms.NumericValue.Range.RangeType.WhiteList;
             this.rowTextBox.NumberRanges.Add(range2);
             this.rowTextBox.NumberStyles = System.Globalization.NumberStyles.Integer;
             this.rowTextBox.TextReplacementKeptWhileFocused = false;
@@ -259,7 +259,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             this.vOffsetTextBox.ErrorCaptureFocus = false;
             this.vOffsetTextBox.ErrorColor = System.Drawing.Color.Red;
             this.vOffsetTextBox.ErrorHint = null;
-            this.vOffsetTextBox.ErrorIconPosition = Agilent.LabDeviceToolkit.Windows.Forms.NumericTextBox.ErrorIconPositionEnum.Right;
+            this.vOffsetTextBox.ErrorIconPosition = Agilent.LabDeviceToolkit.Windows.Forms.NumericTextBox.ErrorIconPositionEnum.OutsideRight;
             resources.ApplyResources(this.vOffsetTextBox, "vOffsetTextBox");
             this.vOffsetTextBox.MouseWheelDelta = 1D;
             this.vOffsetTextBox.MouseWheelNumberAlternation = false;
@@ -267,7 +267,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             this.vOffsetTextBox.Number = 1D;
             range3.Max = 65535D;
             range3.Min = 0D;
-            range3.Type = Agilent.LabDeviceToolkit.Windows.Forms.NumericValue.Range.RangeType.Exclusive;
+            range3.Type = Agilent.LabDeviceToolkit.Windows.Forms.NumericValue.Range.RangeType.WhiteList;
             this.vOffsetTextBox.NumberRanges.Add(range3);
             this.vOffsetTextBox.NumberStyles = System.Globalization.NumberStyles.Integer;
             this.vOffsetTextBox.TextReplacementKeptWhileFocused = false;

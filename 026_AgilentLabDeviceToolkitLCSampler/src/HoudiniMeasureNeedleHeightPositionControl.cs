@@ -43,7 +43,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             vOffsetTextBox.Culture = CultureInfo.CurrentCulture;
             vOffsetTextBox.NumberStyles = NumberStyles.Float;
             vOffsetTextBox.NumberRanges.Clear();
-            vOffsetTextBox.NumberRanges.Add(new NumericValue.Range(-5, 100, NumericValue.Range.RangeType.Exclusive));
+            vOffsetTextBox.NumberRanges.Add(new NumericValue.Range(-5, 100, NumericValue.Range.RangeType.WhiteList));
 
             houdiniDevice = null;
             isCommandRunning = false;
@@ -409,19 +409,19 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                 if(plateData != null && plateData.Grids.Count == 1 && plateData.Grids[0].WellBSF == 1)
                 {
                     CustomContainerDataGrid grid = plateData.Grids[0];
-                    rowTextBox.NumberRanges.Add(new NumericValue.Range(1, grid.NumberOfPointsY, NumericValue.Range.RangeType.Exclusive));
-                    columnTextBox.NumberRanges.Add(new NumericValue.Range(1, grid.NumberOfPointsX, NumericValue.Range.RangeType.Exclusive));
+                    rowTextBox.NumberRanges.Add(new NumericValue.Range(1, grid.NumberOfPointsY, NumericValue.Range.RangeType.WhiteList));
+                    columnTextBox.NumberRanges.Add(new NumericValue.Range(1, grid.NumberOfPointsX, NumericValue.Range.RangeType.WhiteList));
                 }
             }
 
             // Without usable plate data, row and column fall back to 1 to 65535.
             if (rowTextBox.NumberRanges.Count == 0)
             {
-                rowTextBox.NumberRanges.Add(new NumericValue.Range(1, 65535, NumericValue.Range.RangeType.Exclusive));
+                rowTextBox.NumberRanges.Add(new NumericValue.Range(1, 65535, NumericValue.Range.RangeType.WhiteList));
             }
             if (columnTextBox.NumberRanges.Count == 0)
             {
-                columnTextBox.NumberRanges.Add(new NumericValue.Range(1, 65535, NumericValue.Range.RangeType.Exclusive));
+                columnTextBox.NumberRanges.Add(new NumericValue.Range(1, 65535, NumericValue.Range.RangeType.WhiteList));
             }
         }
 

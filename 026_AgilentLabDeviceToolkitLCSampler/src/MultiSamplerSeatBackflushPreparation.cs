@@ -568,7 +568,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             this.numberBox1.Culture = new System.Globalization.CultureInfo("de-DE");
             this.numberBox1.ErrorCaptureFocus = false;
             this.numberBox1.ErrorColor = System.Drawing.Color.Transparent;
-            this.numberBox1.ErrorIconPosition = NumberBox.ErrorIconPositionEnum.Right;
+            this.numberBox1.ErrorIconPosition = NumberBox.ErrorIconPositionEnum.OutsideRight;
             this.numberBox1.InitalDeviceValues = "";
             this.numberBox1.InputControlType = typeof(NumericTextBox);
             resources.ApplyResources(this.numberBox1, "numberBox1");
@@ -587,7 +587,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             this.numberBox2.Culture = new System.Globalization.CultureInfo("de-DE");
             this.numberBox2.ErrorCaptureFocus = false;
             this.numberBox2.ErrorColor = System.Drawing.Color.Transparent;
-            this.numberBox2.ErrorIconPosition = NumberBox.ErrorIconPositionEnum.Right;
+            this.numberBox2.ErrorIconPosition = NumberBox.ErrorIconPositionEnum.OutsideRight;
             this.numberBox2.InitalDeviceValues = "";
             this.numberBox2.InputControlType = typeof(NumericTextBox);
             resources.ApplyResources(this.numberBox2, "numberBox2");
@@ -606,7 +606,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             this.numberBox3.Culture = new System.Globalization.CultureInfo("de-DE");
             this.numberBox3.ErrorCaptureFocus = false;
             this.numberBox3.ErrorColor = System.Drawing.Color.Transparent;
-            this.numberBox3.ErrorIconPosition = NumberBox.ErrorIconPositionEnum.Right;
+            this.numberBox3.ErrorIconPosition = NumberBox.ErrorIconPositionEnum.OutsideRight;
             this.numberBox3.InitalDeviceValues = "";
             this.numberBox3.InputControlType = typeof(NumericTextBox);
             resources.ApplyResources(this.numberBox3, "numberBox3");

@@ -47,7 +47,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
         private Label label4;
         private PumpSolventComposition solventComposition;
         private Label label3;
-        private JALTERIX.Utilities.UI.NumericTextBox timeTextBox;
+        private LabDeviceToolkit.Windows.Forms.NumericTextBox timeTextBox;
         private Label label1;
         private CheckBox reequilibrationCheckBox;
         private ICL_Instrument iclInstrument = null;
@@ -198,7 +198,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
 
             // Duration must be 0 to 15 inclusive; IsValidNumber in GetIsValid depends on this
             // range.
-            timeTextBox.NumberRanges.Add(new JALTERIX.Utilities.UI.NumericValue.Range(0, 15, JALTERIX.Utilities.UI.NumericValue.Range.RangeType.RT_Inclusive));
+            timeTextBox.NumberRanges.Add(new LabDeviceToolkit.Windows.Forms.NumericValue.Range(0, 15, LabDeviceToolkit.Windows.Forms.NumericValue.Range.RangeType.WhiteList));
             this.settings = settings;
             timeTextBox.Text = this.settings.ReequilibrationDurationMin.ToString();
             // Keeps the included flag matching the checkbox, which starts checked.
@@ -401,7 +401,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             this.label4 = new System.Windows.Forms.Label();
             this.solventComposition = new Agilent.LabDeviceToolkit.LC.Samplers.PumpSolventComposition();
             this.label3 = new System.Windows.Forms.Label();
-            this.timeTextBox = new JALTERIX.Utilities.UI.NumericTextBox();
+            this.timeTextBox = new LabDeviceToolkit.Windows.Forms.NumericTextBox();
             this.label1 = new System.Windows.Forms.Label();
             this.purgeTabPage = new System.Windows.Forms.TabPage();
             this.purgeChannelSelection = new Agilent.LabDeviceToolkit.LC.Samplers.Pump.PrepareChannelSelectionControl();
@@ -639,7 +639,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             this.timeTextBox.ErrorCaptureFocus = false;
             this.timeTextBox.ErrorColor = System.Drawing.Color.Red;
             this.timeTextBox.ErrorHint = null;
-            this.timeTextBox.ErrorIconPosition = JALTERIX.Utilities.UI.NumericTextBox.ErrorIconPositionEnum.LEFT_OUTSIDE;
+            this.timeTextBox.ErrorIconPosition = LabDeviceToolkit.Windows.Forms.NumericTextBox.ErrorIconPositionEnum.LEFT_OUTSIDE;
             resources.ApplyResources(this.timeTextBox, "timeTextBox");
             this.timeTextBox.MouseWheelDelta = 3D;
             this.timeTextBox.MouseWheelNumberAlternation = false;

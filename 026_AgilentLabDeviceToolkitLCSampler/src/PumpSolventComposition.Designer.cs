@@ -29,14 +29,14 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
         private void InitializeComponent()
         {
             System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(PumpSolventComposition));
-            this.channelATextBox = new Agilent.JALTERIX.Utilities.UI.NumericTextBox();
+            this.channelATextBox = new Agilent.LabDeviceToolkit.Windows.Forms.NumericTextBox();
             this.channelALabel = new System.Windows.Forms.Label();
             this.channelBLabel = new System.Windows.Forms.Label();
-            this.channelBTextBox = new Agilent.JALTERIX.Utilities.UI.NumericTextBox();
+            this.channelBTextBox = new Agilent.LabDeviceToolkit.Windows.Forms.NumericTextBox();
             this.channelCLabel = new System.Windows.Forms.Label();
-            this.channelCTextBox = new Agilent.JALTERIX.Utilities.UI.NumericTextBox();
+            this.channelCTextBox = new Agilent.LabDeviceToolkit.Windows.Forms.NumericTextBox();
             this.channelDLabel = new System.Windows.Forms.Label();
-            this.channelDTextBox = new Agilent.JALTERIX.Utilities.UI.NumericTextBox();
+            this.channelDTextBox = new Agilent.LabDeviceToolkit.Windows.Forms.NumericTextBox();
             this.A1RadioButton = new System.Windows.Forms.RadioButton();
             this.label1 = new System.Windows.Forms.Label();
             this.A1A2Panel = new System.Windows.Forms.Panel();
@@ -56,7 +56,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             this.channelATextBox.ErrorCaptureFocus = false;
             this.channelATextBox.ErrorColor = System.Drawing.Color.Red;
             this.channelATextBox.ErrorHint = null;
-            this.channelATextBox.ErrorIconPosition = Agilent.JALTERIX.Utilities.UI.NumericTextBox.ErrorIconPositionEnum.Right;
+            this.channelATextBox.ErrorIconPosition = Agilent.LabDeviceToolkit.Windows.Forms.NumericTextBox.ErrorIconPositionEnum.OutsideRight;
             resources.ApplyResources(this.channelATextBox, "channelATextBox");
             this.channelATextBox.MouseWheelDelta = 3D;
             this.channelATextBox.MouseWheelNumberAlternation = false;
@@ -85,7 +85,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             this.channelBTextBox.ErrorCaptureFocus = false;
             this.channelBTextBox.ErrorColor = System.Drawing.Color.Red;
             this.channelBTextBox.ErrorHint = null;
-            this.channelBTextBox.ErrorIconPosition = Agilent.JALTERIX.Utilities.UI.NumericTextBox.ErrorIconPositionEnum.Right;
+            this.channelBTextBox.ErrorIconPosition = Agilent.LabDeviceToolkit.Windows.Forms.NumericTextBox.ErrorIconPositionEnum.OutsideRight;
             resources.ApplyResources(this.channelBTextBox, "channelBTextBox");
             this.channelBTextBox.MouseWheelDelta = 3D;
             this.channelBTextBox.MouseWheelNumberAlternation = false;
@@ -108,7 +108,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             this.channelCTextBox.ErrorCaptureFocus = false;
             this.channelCTextBox.ErrorColor = System.Drawing.Color.Red;
             this.channelCTextBox.ErrorHint = null;
-            this.channelCTextBox.ErrorIconPosition = Agilent.JALTERIX.Utilities.UI.NumericTextBox.ErrorIconPositionEnum.Right;
+            this.channelCTextBox.ErrorIconPosition = Agilent.LabDeviceToolkit.Windows.Forms.NumericTextBox.ErrorIconPositionEnum.OutsideRight;
             resources.ApplyResources(this.channelCTextBox, "channelCTextBox");
             this.channelCTextBox.MouseWheelDelta = 3D;
             this.channelCTextBox.MouseWheelNumberAlternation = false;
@@ -131,7 +131,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             this.channelDTextBox.ErrorCaptureFocus = false;
             this.channelDTextBox.ErrorColor = System.Drawing.Color.Red;
             this.channelDTextBox.ErrorHint = null;
-            this.channelDTextBox.ErrorIconPosition = Agilent.JALTERIX.Utilities.UI.NumericTextBox.ErrorIconPositionEnum.Right;
+            this.channelDTextBox.ErrorIconPosition = Agilent.LabDeviceToolkit.Windows.Forms.NumericTextBox.ErrorIconPositionEnum.OutsideRight;
             resources.ApplyResources(this.channelDTextBox, "channelDTextBox");
             this.channelDTextBox.MouseWheelDelta = 3D;
             this.channelDTextBox.MouseWheelNumberAlternation = false;
@@ -222,14 +222,14 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
 
         #endregion
 
-        private Agilent.JALTERIX.Utilities.UI.NumericTextBox channelATextBox;
+        private Agilent.LabDeviceToolkit.Windows.Forms.NumericTextBox channelATextBox;
         private System.Windows.Forms.Label channelALabel;
         private System.Windows.Forms.Label channelBLabel;
-        private Agilent.JALTERIX.Utilities.UI.NumericTextBox channelBTextBox;
+        private Agilent.LabDeviceToolkit.Windows.Forms.NumericTextBox channelBTextBox;
         private System.Windows.Forms.Label channelCLabel;
-        private Agilent.JALTERIX.Utilities.UI.NumericTextBox channelCTextBox;
+        private Agilent.LabDeviceToolkit.Windows.Forms.NumericTextBox channelCTextBox;
         private System.Windows.Forms.Label channelDLabel;
-        private Agilent.JALTERIX.Utilities.UI.NumericTextBox channelDTextBox;
+        private Agilent.LabDeviceToolkit.Windows.Forms.NumericTextBox channelDTextBox;
         private System.Windows.Forms.RadioButton A1RadioButton;
         private System.Windows.Forms.Label label1;
         private System.Windows.Forms.Panel A1A2Panel;

@@ -3,7 +3,7 @@ using System.Globalization;
 using System.Collections.Generic;
 using System.Windows.Forms;
 using Agilent.LabDeviceToolkit.UI.LC;
-using Agilent.LabDeviceToolkit.Windows.Forms.NumericValue;
+using static Agilent.LabDeviceToolkit.Windows.Forms.NumericValue;
 using Agilent.LabDeviceToolkit.Windows.Forms;
 using System.Drawing;
 

@@ -1,5 +1,5 @@
 using Agilent.LabDeviceToolkit.Windows.Forms;
-using Agilent.LabDeviceToolkit.Windows.Forms.NumericValue;
+using static Agilent.LabDeviceToolkit.Windows.Forms.NumericValue;
 using System;
 using System.Globalization;
 using System.Windows.Forms;
@@ -88,7 +88,7 @@ namespace Agilent.LabDeviceToolkit.LC.InstrumentControlScreen
             param.Title = "A";
             param.Format = "0";
             param.Ranges = new RangeList();
-            param.Ranges.Add(new Range(0, 100, Range.RangeType.Inclusive));
+            param.Ranges.Add(new Range(0, 100, Range.RangeType.WhiteList));
             param.SetPoint = "100";
             param.ReadOnly = false;
 

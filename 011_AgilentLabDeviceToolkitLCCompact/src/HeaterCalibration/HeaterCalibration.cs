@@ -4,7 +4,7 @@ using System.Threading;
 using Agilent.LabDeviceToolkit.Xml;
 using System.Globalization;
 using Agilent.LabDeviceToolkit.Windows.Forms;
-using Agilent.LabDeviceToolkit.Windows.Forms.NumericValue;
+using static Agilent.LabDeviceToolkit.Windows.Forms.NumericValue;
 using Agilent.LabDeviceToolkit.LC.Data;
 
 namespace Agilent.LabDeviceToolkit.LC.CompactLC.HeaterCalibration
@@ -137,7 +137,7 @@ namespace Agilent.LabDeviceToolkit.LC.CompactLC.HeaterCalibration
             msg.Note = Strings.HeaterCalibStepDescLowerTemp;
             // The range is flagged OUTSIDE and spans the set point plus or minus 1.6; e.g. for 40
             // it covers 38.4 to 41.6.
-            Range rng = new Range(mTestData.TestValues.FirstCalTemperature.Value - 1.6, mTestData.TestValues.FirstCalTemperature.Value + 1.6, Range.RangeType.OUTSIDE);
+            Range rng = new Range(mTestData.TestValues.FirstCalTemperature.Value - 1.6, mTestData.TestValues.FirstCalTemperature.Value + 1.6, Range.RangeType.WhiteList);
             msg.AddTextBox( Strings.HeaterCalibrationResultValMeasuredTempAtLowerCalibPoint, Strings.UnitCelsius, StaticFunctions.ConvertToUserReadableString( mTestData.TestValues.FirstCalTemperature.TestXmlItem.VALUEVAL), rng);
             msg.FormClosing += new System.Windows.Forms.FormClosingEventHandler(inputBox_FormClosing);
             if (System.Windows.Forms.DialogResult.OK == msg.ShowDialog()) StaticFunctions.SetAndShowValue(mTestData.ResultValues.MeasTempLow, msg.Values[0] );
@@ -153,7 +153,7 @@ namespace Agilent.LabDeviceToolkit.LC.CompactLC.HeaterCalibration
             msg.TextBoxDefaultWidth = 50;
             msg.Text = TestXML.NAME_LOCALIZED;
             msg.Note = Strings.HeaterCalibStepDescUpperTemp;
-            Range rng = new Range(mTestData.TestValues.SecondCalTemperature.Value - 1.6, mTestData.TestValues.SecondCalTemperature.Value + 1.6, Range.RangeType.OUTSIDE);
+            Range rng = new Range(mTestData.TestValues.SecondCalTemperature.Value - 1.6, mTestData.TestValues.SecondCalTemperature.Value + 1.6, Range.RangeType.WhiteList);
             msg.AddTextBox(Strings.HeaterCalibrationResultValMeasuredTempAtUpperCalibPoint, Strings.UnitCelsius, StaticFunctions.ConvertToUserReadableString(mTestData.TestValues.SecondCalTemperature.TestXmlItem.VALUEVAL), rng);
             msg.FormClosing += new System.Windows.Forms.FormClosingEventHandler(inputBox_FormClosing);
             if (System.Windows.Forms.DialogResult.OK == msg.ShowDialog()) StaticFunctions.SetAndShowValue(mTestData.ResultValues.MeasTempHigh, msg.Values[0]);

@@ -58,7 +58,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers.CustomControls
             this.cycleCountTextBox.ErrorCaptureFocus = false;
             this.cycleCountTextBox.ErrorColor = System.Drawing.Color.Transparent;
             this.cycleCountTextBox.ErrorHint = null;
-            this.cycleCountTextBox.ErrorIconPosition = Agilent.LabDeviceToolkit.Windows.Forms.NumericTextBox.ErrorIconPositionEnum.LeftCenter;
+            this.cycleCountTextBox.ErrorIconPosition = Agilent.LabDeviceToolkit.Windows.Forms.NumericTextBox.ErrorIconPositionEnum.OutsideRight;
             resources.ApplyResources(this.cycleCountTextBox, "cycleCountTextBox");
             this.cycleCountTextBox.MouseWheelDelta = 1D;
             this.cycleCountTextBox.MouseWheelNumberAlternation = false;
@@ -66,7 +66,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers.CustomControls
             this.cycleCountTextBox.Number = 5D;
             range1.Max = 30D;
             range1.Min = 1D;
-            range1.Type = Agilent.LabDeviceToolkit.Windows.Forms.NumericValue.Range.RangeType.Inclusive;
+            range1.Type = Agilent.LabDeviceToolkit.Windows.Forms.NumericValue.Range.RangeType.WhiteList;
             this.cycleCountTextBox.NumberRanges.Add(range1);
             this.cycleCountTextBox.NumberStyles = System.Globalization.NumberStyles.Integer;
             this.cycleCountTextBox.TextReplacementKeptWhileFocused = false;

@@ -379,7 +379,7 @@ namespace Agilent.LabDeviceToolkit.UI.LC
          }
 
          NumericValue.RangeList ranges = new NumericValue.RangeList();
-         ranges.Add(new NumericValue.Range(cmd.XmlItem.MinVal, cmd.XmlItem.MaxVal, NumericValue.Range.RangeType.Decimal));
+         ranges.Add(new NumericValue.Range(cmd.XmlItem.MinVal, cmd.XmlItem.MaxVal, NumericValue.Range.RangeType.WhiteList));
 
          CmdSimpleCtrl addCmd = new CmdSimpleCtrl();
          addCmd.Title = cmd.Title;
@@ -492,7 +492,7 @@ namespace Agilent.LabDeviceToolkit.UI.LC
          {
             CSComplexCmdParam param = cmd.ParamList[i];
             NumericValue.RangeList ranges = new NumericValue.RangeList();
-            ranges.Add(new NumericValue.Range(param.MinVal, param.MaxVal, NumericValue.Range.RangeType.Decimal));
+            ranges.Add(new NumericValue.Range(param.MinVal, param.MaxVal, NumericValue.Range.RangeType.WhiteList));
             cparams[i] = new CmdComplexCtrl.ComplexParam();
             cparams[i].Title = param.Title;
             cparams[i].ShowParam = param.ShowParam;

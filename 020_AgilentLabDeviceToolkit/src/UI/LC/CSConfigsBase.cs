@@ -243,7 +243,7 @@ namespace Agilent.LabDeviceToolkit.UI.LC
                     // replacement text rather than the number. For example, a rule Number=0,
                     // ReplaceBy "Off", Equal shows "Off" wherever the value is 0.
                     list.Add(new TextOrNumberReplacement(nr.Number, nr.ReplaceBy, StringComparison.CurrentCultureIgnoreCase,
-                        comp, TextOrNumberReplacementItemToShow.ReplacementBy));
+                        comp, TextOrNumberReplacementItemToShow.Text));
                 }
             }
             return list;

@@ -13,7 +13,7 @@ using Agilent.LabDeviceToolkit.Mapper;
 using Agilent.LabDeviceToolkit.Xml;
 
 using Agilent.LabDeviceToolkit.Windows.Forms;
-using Agilent.LabDeviceToolkit.Windows.Forms.NumericValue;
+using static Agilent.LabDeviceToolkit.Windows.Forms.NumericValue;
 
 namespace Agilent.LabDeviceToolkit.LC.FlexCube.TestDefs
 {
@@ -311,7 +311,7 @@ namespace Agilent.LabDeviceToolkit.LC.FlexCube.TestDefs
             inputBox.Text = this.TestXML.NAME_LOCALIZED;
 
 		inputBox.Note = "";
-            Range range = new Range(20, 80, Range.RangeType.LargerThan);
+            Range range = new Range(20, 80, Range.RangeType.WhiteList);
 
             // The handler blocks OK on invalid input, so the values read below satisfy its rules.
             inputBox.FormClosing += new FormClosingEventHandler(inputBox_FormClosing);
@@ -380,7 +380,7 @@ namespace Agilent.LabDeviceToolkit.LC.FlexCube.TestDefs
             inputBox.Text = this.TestXML.NAME_LOCALIZED;
 
             double calTemp = Convert.ToDouble(mTestData.TestValues.FirstCalTemperature.ItemDef.Value.Val, CultureInfo.InvariantCulture);
-            Range range = new Range(calTemp - 1.6, calTemp + 1.6, Range.RangeType.LargerThan);
+            Range range = new Range(calTemp - 1.6, calTemp + 1.6, Range.RangeType.WhiteList);
             if (DialogResult.OK == inputBox.ShowDialog())
             {
                 // The instrument's current left and right readings are stored beside the
@@ -401,7 +401,7 @@ namespace Agilent.LabDeviceToolkit.LC.FlexCube.TestDefs
             inputBox.TextBoxDefaultWidth = 50;
             inputBox.Text = this.TestXML.NAME_LOCALIZED;
             double calTemp = Convert.ToDouble(mTestData.TestValues.SecondCalTemperature.ItemDef.Value.Val, CultureInfo.InvariantCulture);
-            Range range = new Range(calTemp - 1.6, calTemp + 1.6, Range.RangeType.LargerThan);
+            Range range = new Range(calTemp - 1.6, calTemp + 1.6, Range.RangeType.WhiteList);
             if (DialogResult.OK == inputBox.ShowDialog())
             {
                 SetActTempLeft(mTestData.ResultValues.ActTempHighLeft);
