@@ -1,8 +1,5 @@
 using System;
-using Agilent.LabDeviceToolkit.ExceptionHandle;
 using System.Windows.Forms;
-using Agilent.LabDeviceToolkit.Automation;
-using Agilent.LabDeviceToolkit.Interface;
 using Agilent.LabDeviceToolkit.UI.LC;
 
 namespace Agilent.LabDeviceToolkit.Windows.Forms

@@ -1,7 +1,5 @@
 using System;
 using System.Windows.Forms;
-using Agilent.LabDeviceToolkit.Interface;
-using Agilent.LabDeviceToolkit.Automation;
 
 namespace Agilent.LabDeviceToolkit.Windows.Forms
 {

@@ -1,6 +1,5 @@
 using System;
 using System.Windows.Forms;
-using Agilent.LabDeviceToolkit.Interface;
 
 namespace Agilent.LabDeviceToolkit.Windows.Forms
 {

@@ -2,10 +2,6 @@ using System;
 using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
-using Agilent.LabDeviceToolkit.Automation;
-using Agilent.LabDeviceToolkit.Automation.Impl;
-using Agilent.LabDeviceToolkit.ExceptionHandle;
-using Agilent.LabDeviceToolkit.Interface;
 
 namespace Agilent.LabDeviceToolkit.Windows.Forms
 {

@@ -1,7 +1,6 @@
 using System;
 using System.Windows.Forms;
 using System.Xml.Serialization;
-using Agilent.LabDeviceToolkit.Automation;
 using System.Reflection.Emit;
 
 namespace Agilent.LabDeviceToolkit.Windows.Forms

@@ -217,7 +217,15 @@ namespace Agilent.LabDeviceToolkit.Windows.Forms
 
             public string ToString(CultureInfo culture)
             {
-                return string.Format(culture, Strings.RangeInBrackets, Type, Min, Max);
+                return ToString(culture, null);
+            }
+
+            /// <summary>
+            /// The range as "[min; max]", the numbers in the given .NET number format.
+            /// </summary>
+            public string ToString(CultureInfo culture, string format)
+            {
+                return string.Format(culture, Strings.RangeInBrackets, Type, Min.ToString(format, culture), Max.ToString(format, culture));
             }
 
             public override string ToString()
@@ -259,11 +267,16 @@ namespace Agilent.LabDeviceToolkit.Windows.Forms
             /// </summary>
             public string ToString(CultureInfo culture)
             {
+                return ToString(culture, null);
+            }
+
+            public string ToString(CultureInfo culture, string format)
+            {
                 var valid = new List<string>();
                 var invalid = new List<string>();
                 foreach (var range in this)
                 {
-                    (range.Type == Range.RangeType.BlackList ? invalid : valid).Add(range.ToString(culture));
+                    (range.Type == Range.RangeType.BlackList ? invalid : valid).Add(range.ToString(culture, format));
                 }
                 var text = new StringBuilder();
                 if (valid.Count > 0 && invalid.Count > 0)

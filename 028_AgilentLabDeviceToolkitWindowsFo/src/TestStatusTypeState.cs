@@ -5,7 +5,6 @@ using System.Xml.Serialization;
 using System.Xml;
 
 using Agilent.LabDeviceToolkit.Xml;
-using Agilent.LabDeviceToolkit.UIControls;
 
 namespace Agilent.LabDeviceToolkit.Windows.Forms
 {

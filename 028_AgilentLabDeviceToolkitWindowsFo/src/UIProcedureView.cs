@@ -57,26 +57,26 @@ namespace Agilent.LabDeviceToolkit.Windows.Forms
 
             // Created before mItems, so AddStep always has a control list to add to.
             mItemControls = new NotifyingList<UIProcedureViewItemControl>();
-            mItemControls.ItemAdded += new EventHandler<NotifyingListAddEventArgs>(mItemControls_ItemAdded);
-            mItemControls.ItemRemoved += new EventHandler(mItemControls_ItemRemoved);
+            mItemControls.ItemAdded += new EventHandler<NotifyingListEventArgs>(mItemControls_ItemAdded);
+            mItemControls.ItemRemoved += new EventHandler<NotifyingListEventArgs>(mItemControls_ItemRemoved);
 
             mItems = new NotifyingList<UIProcedureViewItem>();
-            mItems.ItemAdded += new EventHandler<NotifyingListAddEventArgs>(mItems_ItemAdded);
-            mItems.ItemRemoved += new EventHandler(mItems_ItemRemoved);
+            mItems.ItemAdded += new EventHandler<NotifyingListEventArgs>(mItems_ItemAdded);
+            mItems.ItemRemoved += new EventHandler<NotifyingListEventArgs>(mItems_ItemRemoved);
     }
 
         void mItemControls_ItemRemoved(object sender, EventArgs e)
         {
         }
 
-        void mItemControls_ItemAdded(object sender, NotifyingListAddEventArgs e)
+        void mItemControls_ItemAdded(object sender, NotifyingListEventArgs e)
         {
         }
 
-        void mItems_ItemAdded(object sender, NotifyingListAddEventArgs e)
+        void mItems_ItemAdded(object sender, NotifyingListEventArgs e)
         {
             // Try to cast the added items to UIProcedureViewItem
-            UIProcedureViewItem item = e.AddedItem as UIProcedureViewItem;
+            UIProcedureViewItem item = e.Item as UIProcedureViewItem;
             // AddedItem may be a single step or a sequence of steps. Anything else is ignored.
             if (item != null)
             {
@@ -86,7 +86,7 @@ namespace Agilent.LabDeviceToolkit.Windows.Forms
 
             // Check if the added item is an IEnumerable<UIProcedureViewItem>
             // If so, add each one of them
-            IEnumerable<UIProcedureViewItem> items = e.AddedItem as IEnumerable<UIProcedureViewItem>;
+            IEnumerable<UIProcedureViewItem> items = e.Item as IEnumerable<UIProcedureViewItem>;
             if (items != null)
             {
                 foreach (var newItem in items)

@@ -357,7 +357,7 @@ namespace Agilent.InstrDiag.UI
 			sysNode.Tag = sys;
 			sysNode.DisplayControl = header;
 			sysNode.SeperatorColor = Definitions.COLOR_SYSTEM_BACKGROUND;
-			sysNode.SetBorderColor(Direction.East, Color.SteelBlue);
+			sysNode.SetBorderColor(Direction.Right, Color.SteelBlue);
 
 			ctSystems.AddNode(sysNode);
 

@@ -1,6 +1,5 @@
 using System;
 using System.Windows.Forms;
-using Agilent.LabDeviceToolkit.UIElements;
 using Agilent.LabDeviceToolkit.Xml;
 using System.ComponentModel;                                    // INotifyPropertyChanged
 

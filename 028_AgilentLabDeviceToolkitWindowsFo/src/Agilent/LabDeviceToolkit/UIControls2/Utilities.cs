@@ -1,7 +1,6 @@
 using System;
 using System.Reflection;
 using System.Windows.Forms;
-using Agilent.LabDeviceToolkit.UIControls;
 
 namespace Agilent.LabDeviceToolkit.UIControls2
 {
