@@ -362,19 +362,17 @@ namespace Agilent.LabDeviceToolkit.Analysis
                     // can then be shifted by Normalize.
                     if ((StopIndex - StartIndex) >= 4)
                     {
-                        for (int index = StartIndex; index < StopIndex; index++)
+                        for (int index = StartIndex + 1; index < StopIndex; index++)
                         {
-                            // Weights are chosen by the absolute index, not by the distance from
-                            // StartIndex. The 7/32/12/32/14 pattern only lines up when StartIndex
-                            // is a multiple of 4. The end samples are added again with weight 7 on
-                            // top of the loop sums.
-                            if (index % 4 == 0)
+                            // Weights 32/12/32/14 by the distance from StartIndex; the end samples
+                            // get weight 7.
+                            if ((index - StartIndex) % 4 == 0)
                             {
                                 temp[2] += Data[index];
                             }
                             else
                             {
-                                if (index % 2 == 0)
+                                if ((index - StartIndex) % 2 == 0)
                                     temp[1] += Data[index];
                                 else
                                     temp[0] += Data[index];
@@ -387,11 +385,10 @@ namespace Agilent.LabDeviceToolkit.Analysis
                     // With fewer than three steps the integral stays 0.
                     if ((StopIndex - StartIndex) >= 3)
                     {
-                        for (int index = StartIndex + 1; index < StopIndex - 1; index++)
+                        for (int index = StartIndex + 1; index < StopIndex; index++)
                         {
-                            // As with Bode, parity comes from the absolute index rather than the
-                            // offset from StartIndex.
-                            if ((index + 1) % 2 == 0)
+                            // Weights 4/2 by the distance from StartIndex.
+                            if ((index - StartIndex) % 2 == 0)
                             {
                                 temp[0] += Data[index];
                             }
@@ -417,9 +414,8 @@ namespace Agilent.LabDeviceToolkit.Analysis
                     {
                         temp[0] += Data[index];
                     }
-                    // Reads Data[0] regardless of StartIndex, and every sample including both ends
-                    // is doubled in temp[0].
-                    integral = Interval / 2.0 * (Data[0] + 2 * temp[0] + Data[StopIndex]);
+                    // Every sample is doubled in temp[0]; the end samples count half.
+                    integral = Interval / 2.0 * (2 * temp[0] - Data[StartIndex] - Data[StopIndex]);
                     break;
             }
 
@@ -431,10 +427,8 @@ namespace Agilent.LabDeviceToolkit.Analysis
                 // Subtracts the trapezoid of the straight line joining the end values, less its
                 // rectangular base. The next line removes that base. Together they cancel a linear
                 // baseline between the two end points.
-                integral = integral - (Data[StartIndex] - Data[StopIndex]) * duration / 2.0;
-                // Multiplies by Interval a second time, so this term scales with the interval
-                // squared, while the previous line scales linearly.
-                integral = integral - System.Math.Min(Data[StartIndex], Data[StopIndex]) * Interval * duration;
+                integral = integral - System.Math.Abs(Data[StartIndex] - Data[StopIndex]) * duration / 2.0;
+                integral = integral - System.Math.Min(Data[StartIndex], Data[StopIndex]) * duration;
             }
 
             return integral;
