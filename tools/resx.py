@@ -3,10 +3,11 @@
 
 - A strongly typed resource class (*.Designer.cs with `new ResourceManager("Name", ...)`) gets
   Name.resx beside it: each string with the text its doc comment gives ("Looks up a localized
-  string similar to ..."), each Bitmap or Icon as a blank placeholder.
+  string similar to ..."; without one, the words of its key), each Bitmap or Icon as a blank
+  placeholder.
 - A form or control that builds a ComponentResourceManager(typeof(X)) gets X.resx beside it with
   exactly the keys that its code reads with resources.GetObject/GetString.
-An existing .resx is never overwritten (hand-written entries stay); the project's
+An existing .resx only gains the keys it lacks (hand-written entries stay); the project's
 <ItemGroup Label="Resources"> is written anew from the files that compile.
 Run from the checkout's top folder: python3 tools/resx.py
 """
@@ -83,8 +84,14 @@ def entry(name, kind, value=''):
             f'<value>{BLANK[kind]}</value></data>\n')
 
 
-PROP = re.compile(r'((?:[ \t]*///.*\n)+)[ \t]*(?:public|internal)\s+static\s+([\w\.\[\]]+)\s+(\w+)\s*\{\s*get\s*\{\s*'
+PROP = re.compile(r'((?:[ \t]*///.*\n)*)[ \t]*(?:public|internal)\s+static\s+([\w\.\[\]]+)\s+(\w+)\s*\{\s*get\s*\{\s*'
                   r'(?://[^\n]*\n\s*)*(?:return\s+)?(?:object\s+obj\s*=\s*)?ResourceManager\.(GetString|GetObject)\("([^"]+)"')
+
+
+def words(key):
+    """The plainest text a key's name implies, for a key that no comment gives a text for."""
+    text = re.sub(r'(?<=[a-z0-9])(?=[A-Z])|_+', ' ', key).strip()
+    return text[:1].upper() + text[1:]
 
 
 def designer_entries(text):
@@ -94,11 +101,13 @@ def designer_entries(text):
             lines = [l.strip()[3:] for l in doc.splitlines()]
             lines = [l for l in lines if l.strip() not in ('<summary>', '</summary>')]
             value = '\n'.join(lines).strip()
-            value = re.sub(r'^Looks up a localized string similar to ', '', value)
+            value = re.sub(r'^Looks up a localized string similar to\s*', '', value)
             value = html.unescape(value)
             if value.endswith('.'):
                 value = value[:-1]
             value = re.sub(r' \[rest of string was truncated\]";$', '', value)
+            if not doc.strip():
+                value = words(key)
             out.append((key, 'string', value))
         elif typ.endswith('Bitmap') or typ.endswith('Image'):
             out.append((key, 'bitmap', ''))
@@ -168,15 +177,16 @@ def main():
                 old = resources.get(path, (name, []))[1]
                 resources[path] = (name, old + form_entries(src))
         for path, (name, entries) in resources.items():
-            if os.path.exists(path):
-                continue
-            seen, body = set(), []
+            old = open(path, encoding='utf-8').read() if os.path.exists(path) else HEAD + '</root>\n'
+            seen, body = set(html.unescape(n) for n in re.findall(r'<data name="([^"]*)"', old)), []
             for key, kind, value in entries:
                 if key not in seen:
                     seen.add(key)
                     body.append(entry(key, kind, value))
-            with open(path, 'w', encoding='utf-8', newline='\n') as fh:
-                fh.write(HEAD + ''.join(body) + '</root>\n')
+            if body or not os.path.exists(path):
+                at = old.rindex('</root>')
+                with open(path, 'w', encoding='utf-8', newline='\n') as fh:
+                    fh.write(old[:at] + ''.join(body) + old[at:])
         items = ''.join(f'    <EmbeddedResource Include="{os.path.relpath(p, pd).replace("/", BS)}" ManifestResourceName="{n}" />\n'
                         for p, (n, _) in sorted(resources.items()))
         block = f'  <ItemGroup Label="Resources">\n{items}  </ItemGroup>\n'

@@ -7,6 +7,7 @@ using Xunit;
 
 namespace InstrDiag.Tests.Controls
 {
+    [Collection(ControlsCollection.Name)]
     public class XmlGridViewTests
     {
         private const string Schema = @"<?xml version=""1.0"" encoding=""utf-8""?>

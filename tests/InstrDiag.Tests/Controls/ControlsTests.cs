@@ -1,0 +1,287 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Globalization;
+using System.Linq;
+using System.Text.RegularExpressions;
+using System.Windows.Forms;
+using AdvancedDataGridView;
+using Agilent.LabDeviceToolkit.Windows.Forms;
+using Xunit;
+
+namespace InstrDiag.Tests.Controls
+{
+    [Collection(ControlsCollection.Name)]
+    public class ControlsTests
+    {
+        private static Form Host(params Control[] controls)
+        {
+            var form = new Form { ClientSize = new Size(500, 400) };
+            form.Controls.AddRange(controls);
+            form.Show();
+            return form;
+        }
+
+        /// <summary>
+        /// Shows the dialog modally and runs the steps, one a timer tick, while it is open.
+        /// </summary>
+        private static DialogResult ShowModal(Form dialog, params Action[] steps)
+        {
+            int next = 0;
+            var timer = new Timer { Interval = 30 };
+            timer.Tick += (s, e) =>
+            {
+                if (!dialog.Visible)
+                    return;
+                if (next < steps.Length)
+                    steps[next++]();
+                else
+                    timer.Stop();
+            };
+            timer.Start();
+            var result = dialog.ShowDialog();
+            timer.Dispose();
+            return result;
+        }
+
+        private static IEnumerable<T> All<T>(Control parent) where T : Control
+        {
+            foreach (Control child in parent.Controls)
+            {
+                if (child is T match)
+                    yield return match;
+                foreach (var inner in All<T>(child))
+                    yield return inner;
+            }
+        }
+
+        [Fact]
+        public void NumericTextBox_ChecksRangesRefusesOutOfRangeAndTakesReplacements()
+        {
+            var box = new NumericTextBox { Culture = CultureInfo.InvariantCulture, ValidateOnTextChange = true, ErrorColor = Color.Red };
+            using (Host(box))
+            {
+                box.NumberRanges.Add(new NumericValue.Range(0, 100, NumericValue.Range.RangeType.WhiteList));
+                box.TextOrNumberReplacements.Add(new TextOrNumberReplacement(-1, "Max", StringComparison.CurrentCultureIgnoreCase, TextOrNumberReplacementItemToShow.Text));
+                var results = new List<bool>();
+                box.ValidationDone += (s, e) => results.Add(e.IsValidNumber);
+
+                box.Text = "42.5";
+                Assert.True(box.IsValidNumber);
+                Assert.Equal(42.5, box.Number);
+
+                box.Text = "150";
+                Assert.False(box.IsValidNumber);
+                Assert.True(double.IsNaN(box.Number));
+                Assert.Equal(Color.Red, box.BackColor);
+                Assert.Contains("[0; 100]", box.ErrorProvider.GetError(box));
+
+                box.Text = "max";
+                Assert.True(box.IsValidNumber);
+                Assert.Equal(-1.0, box.Number);
+                // the replacement is shown once the box loses the focus; while focused it keeps the typed text
+                Assert.True(box.Value.IsCurrentlyReplaced);
+                Assert.Equal("Max", box.Value.Text);
+                Assert.Equal(new[] { true, false, true }, results);
+
+                // a refused range inside the allowed one
+                box.NumberRanges.Add(new NumericValue.Range(10, 20, NumericValue.Range.RangeType.BlackList));
+                box.Text = "15";
+                Assert.False(box.IsValidNumber);
+                box.Number = 25;
+                Assert.True(box.IsValidNumber);
+                Assert.Equal("25", box.Text);
+            }
+        }
+
+        [Fact]
+        public void NumberBox_SwitchesToAComboBoxForReplacementsAndChecksItsRange()
+        {
+            var numberBox = new NumberBox();
+            using (Host(numberBox))
+            {
+                numberBox.Culture = CultureInfo.InvariantCulture;
+                numberBox.ValidateOnTextChange = true;
+                numberBox.Value.Ranges.Add(new NumericValue.Range(1, 5));
+                Assert.Single(All<NumericTextBox>(numberBox));
+
+                numberBox.TextOrNumberReplacements.Add(new TextOrNumberReplacement(0, "Off", StringComparison.CurrentCultureIgnoreCase, TextOrNumberReplacementItemToShow.Text));
+                var combo = Assert.Single(All<NumericComboBox>(numberBox));
+                Assert.Empty(All<NumericTextBox>(numberBox));
+                Assert.Contains("Off", combo.Items.Cast<object>().Select(i => i.ToString()));
+
+                numberBox.Text = "3";
+                Assert.True(numberBox.IsValidNumber);
+                Assert.Equal(3.0, numberBox.Number);
+                numberBox.Text = "9";
+                Assert.False(numberBox.IsValidNumber);
+                numberBox.Text = "Off";
+                Assert.True(numberBox.IsValidNumber);
+                Assert.Equal(0.0, numberBox.Number);
+            }
+        }
+
+        [Fact]
+        public void TreeGridView_ShowsTheRowsOfExpandedNodesOnly()
+        {
+            var grid = new TreeGridView { Dock = DockStyle.Fill };
+            grid.Columns.Add(new TreeGridColumn { Name = "Name" });
+            grid.Columns.Add(new DataGridViewTextBoxColumn { Name = "Value" });
+            using (Host(grid))
+            {
+                var pump = grid.Nodes.Add("Pump", "on");
+                var flow = pump.Nodes.Add("Flow", "1.0");
+                pump.Nodes.Add("Pressure", "400");
+                flow.Nodes.Add("Unit", "ml/min");
+                var detector = grid.Nodes.Add("Detector", "off");
+                Assert.Equal(new[] { "Pump", "Detector" }, Names(grid));
+
+                Assert.True(pump.Expand());
+                Assert.Equal(new[] { "Pump", "Flow", "Pressure", "Detector" }, Names(grid));
+                flow.Expand();
+                Assert.Equal(new[] { "Pump", "Flow", "Unit", "Pressure", "Detector" }, Names(grid));
+                Assert.Equal(3, flow.Nodes[0].Level);
+
+                // collapsing hides all rows below, expanding again shows the expanded child's too
+                pump.Collapse();
+                Assert.Equal(new[] { "Pump", "Detector" }, Names(grid));
+                grid.NodeExpanding += (s, e) => e.Cancel = e.Node == detector;
+                detector.Nodes.Add("Lamp", "on");
+                Assert.False(detector.Expand());
+                pump.Expand(TreeGridView.ExpandCollapseKind.AllLevels);
+                Assert.Equal(new[] { "Pump", "Flow", "Unit", "Pressure", "Detector" }, Names(grid));
+
+                pump.Nodes.Remove(flow);
+                Assert.Equal(new[] { "Pump", "Pressure", "Detector" }, Names(grid));
+                Assert.Equal(pump, grid.GetNodeForRow(0));
+                Assert.Equal("Pressure", pump.Nodes[0].Cells[0].Value);
+                Assert.Null(flow.Parent);
+            }
+        }
+
+        private static string[] Names(TreeGridView grid)
+        {
+            return grid.Rows.Cast<DataGridViewRow>().Select(r => (string)r.Cells[0].Value).ToArray();
+        }
+
+        [Fact]
+        public void CustomUCTree_RaisesCheckAndSelectionEvents()
+        {
+            var tree = new CustomUCTree { Dock = DockStyle.Fill, YOffset = 5 };
+            using (Host(tree))
+            {
+                var system = new CustomUCTreeNode { Name = "LC1", DisplayControl = new Label { Text = "LC system", Height = 30 } };
+                tree.AddNode(system);
+                var pump = new CustomUCTreeNode { Name = "pump", DisplayControl = new Label { Text = "Pump", Height = 40 } };
+                var sampler = new CustomUCTreeNode { Name = "sampler", IsSelectable = false, DisplayControl = new Label { Text = "Sampler", Height = 40 } };
+                system.AddNode(pump);
+                system.AddNode(sampler);
+                var checkedChanges = 0;
+                var selectionChanges = 0;
+                system.CheckedChanged += (s, e) => checkedChanges++;
+                tree.SelectionChanged += (s, e) => selectionChanges++;
+
+                Assert.Same(pump, tree.Find("pump"));
+                Assert.Same(sampler, tree.Find("sampler", 1));
+                Assert.Null(tree.Find("sampler", 0));
+                Assert.Equal(5 + system.Height, pump.Top);
+                Assert.Equal(pump.Bottom, sampler.Top);
+
+                // the expand box collapses the node: the child rows are hidden
+                var expander = system.Controls.OfType<CheckBox>().Single();
+                Assert.True(expander.Visible);
+                expander.Checked = false;
+                Assert.True(system.Collapsed);
+                Assert.False(pump.Visible);
+                Assert.Equal(1, checkedChanges);
+                system.ExpandNode(false);
+                Assert.True(pump.Visible);
+                Assert.Equal(1, checkedChanges);
+
+                // selection by click on the display control; a node that is not selectable keeps it
+                pump.SelectNode();
+                Assert.Same(pump, tree.SelectedNode);
+                Assert.True(pump.IsSelected);
+                sampler.SelectNode();
+                Assert.Same(pump, tree.SelectedNode);
+                Assert.Equal(1, selectionChanges);
+
+                system.RemoveNode("pump");
+                Assert.Null(tree.SelectedNode);
+                Assert.Equal(2, selectionChanges);
+                Assert.Single(system.Nodes);
+            }
+        }
+
+        [Fact]
+        public void UIMessageDialog_KeepsItselfOpenUntilTheValueInputIsValid()
+        {
+            var dialog = new UIMessageDialog();
+            dialog.SetText("Enter the serial number");
+            dialog.SetButtons(UIMessageDialog.Buttons.OkCancel);
+            dialog.AddInputBox(new InputValueDescription("Serial", 3, 10, new Regex("^[A-Z]{2}[0-9]+$")));
+            TextBox input = null;
+            Color refusedColor = Color.Empty;
+
+            var result = ShowModal(dialog,
+                () =>
+                {
+                    input = All<TextBox>(All<UIValueInput>(dialog).Single()).Single();
+                    input.Text = "12345";
+                    OkButton(dialog).PerformClick();
+                },
+                () =>
+                {
+                    Assert.True(dialog.Visible);
+                    refusedColor = input.BackColor;
+                    input.Text = "DE123";
+                    OkButton(dialog).PerformClick();
+                });
+
+            Assert.Equal(DialogResult.OK, result);
+            Assert.Equal(Color.Red, refusedColor);
+            Assert.Equal("DE123", dialog.GetInputValue().Value);
+        }
+
+        private static Button OkButton(Form dialog)
+        {
+            return All<Button>(dialog).Single(b => b.Visible && b.Text == "Ok");
+        }
+
+        [Fact]
+        public void UIChecklistMessageBox_EnablesOkWhenEveryBoxIsChecked()
+        {
+            var box = UIChecklistMessageBox.CreateInLDTStyle();
+            box.Text = "Before you start";
+            box.Note = "Check the following";
+            var first = box.AddCheckBox("Solvent bottles are filled");
+            var second = box.AddCheckBox("Waste is empty\r\n");
+            Assert.Null(box.AddCheckBox(""));
+            var states = new List<bool>();
+
+            var result = ShowModal(box,
+                () => { states.Add(box.OkButton.Enabled); first.Checked = true; },
+                () => { states.Add(box.OkButton.Enabled); second.Checked = true; },
+                () => { states.Add(box.OkButton.Enabled); box.OkButton.PerformClick(); });
+
+            Assert.Equal(DialogResult.OK, result);
+            Assert.Equal(new[] { false, false, true }, states);
+            Assert.Equal("Waste is empty", second.Text);
+        }
+
+        [Fact]
+        public void UICustomMessageBox_HoldsCallerControlsAndSkips()
+        {
+            var box = new UICustomMessageBox { Text = "Module", Note = "Select the module", SkipButtonVisible = true };
+            var info = new TextBox { Width = box.CustomizableAreaCurrentSize.Width };
+            Assert.True(box.AddControl(0, info));
+            Assert.True(box.AddControl(1, 0, new Label { Text = "Prompt" }));
+            Assert.False(box.AddControl(-1, new Label()));
+
+            var result = ShowModal(box, () => All<Button>(box).Single(b => b.Text == "Skip").PerformClick());
+
+            Assert.Equal(DialogResult.Ignore, result);
+            Assert.Same(box, info.FindForm());
+        }
+    }
+}
