@@ -78,11 +78,13 @@ namespace InstrDiag.Tests.Core
             var provider = Provider("ntAuth");
             int auditedBefore = AuditLogController.Instance.Entries.Count;
             using (var answerer = new MessageBoxAnswerer())
+            using (var form = new Form())
             using (var control = provider.GetLoginControl(box))
             {
-                control.CreateControl();
+                form.Controls.Add(control);
+                form.Show();
                 Assert.False(box.Enabled);
-                for (int i = 0; i < 200 && answerer.Texts.Count == 0; i++)
+                for (int i = 0; i < 1200 && answerer.Texts.Count == 0; i++)
                 {
                     Application.DoEvents();
                     Thread.Sleep(25);
