@@ -44,7 +44,7 @@ namespace Agilent.LabDeviceToolkit.LC.InstrumentControl
             return Task.FromResult(reply);
         }
 
-        public async Task<T> SendCommandAsync<T>(string command, int paramIdx, CancellationToken cancellationToken = default(CancellationToken))
+        public async Task<T> SendCommandAsync<T>(string command, int paramIdx = 0, CancellationToken cancellationToken = default(CancellationToken))
         {
             var reply = await SendCommandAsync(command, cancellationToken);
             return reply.GetParam<T>(paramIdx);
@@ -490,7 +490,7 @@ namespace Agilent.LabDeviceToolkit.LC.InstrumentControl
         /// <param name="command">Command to send</param>
         /// <param name="paramIdx">The idx to parse</param>
         /// <returns>The first parameter of the replied command</returns>
-        public T SendCommand<T>(string command, int paramIdx)
+        public T SendCommand<T>(string command, int paramIdx = 0)
         {
             // A failed or rejected command leaves NaN. For int, converting NaN throws, which
             // yields Int32.MaxValue. Other doubles are rounded to the nearest int, with halves
@@ -581,7 +581,7 @@ namespace Agilent.LabDeviceToolkit.LC.InstrumentControl
         /// <returns>true if cond is true</returns>
         public bool WaitForDefinedState(int stateEvent, TimeSpan timeout)
         {
-            if (this.DevDrv.LookupStateMachine(this.LcModule, stateEvent) != null)
+            if (this.DevDrv.LookupStateMachine(this.LcModule, new[] { stateEvent }) != null)
                 return true;
 
             // Polls in one-second event waits, so the loop runs ceil(TotalSeconds) times. A 2.5 s
@@ -592,7 +592,7 @@ namespace Agilent.LabDeviceToolkit.LC.InstrumentControl
                 if (lc != null)
                     return true;
 
-                if (this.DevDrv.LookupStateMachine(this.LcModule, stateEvent) != null)
+                if (this.DevDrv.LookupStateMachine(this.LcModule, new[] { stateEvent }) != null)
                     return true;
             }
             return false;
@@ -619,7 +619,7 @@ namespace Agilent.LabDeviceToolkit.LC.InstrumentControl
             // The replay connects before the state lookup below. An event that arrives between the
             // lookup and the subscription is then buffered, not lost.
             var connectableObservable = this.Events.Replay().AutoConnect(0);
-            if (this.DevDrv.LookupStateMachine(this.LcModule, stateEvent) != null) // this checks if there is already a finished event!
+            if (this.DevDrv.LookupStateMachine(this.LcModule, new[] { stateEvent }) != null) // this checks if there is already a finished event!
                 return Task.CompletedTask;
 
             // Every event passes through eventHandler before filtering. The task faults with a
@@ -1290,7 +1290,7 @@ namespace Agilent.LabDeviceToolkit.LC.InstrumentControl
             // Data from other modules is ignored too.
             EventHandler<ComponentDataEventArgs> dataReceiveHandler = (_, args) =>
             {
-                if (data.State > UploadCuData.States.Running)
+                if (data.State > UploadCuData.States.Receiving)
                     return;
 
                 LCLabDeviceData eventData = args.Data as LCLabDeviceData;
@@ -1402,7 +1402,7 @@ namespace Agilent.LabDeviceToolkit.LC.InstrumentControl
 
                 // States ordered after InProgress count as failures and add their error text to
                 // the reply.
-                if (data.State > UploadCuData.States.InProgress)
+                if (data.State > UploadCuData.States.Completed)
                 {
                     iclReply.AddError(UploadCuData.GetErrorText(data, CultureInfo.InvariantCulture), true);
                 }
@@ -1952,6 +1952,8 @@ namespace Agilent.LabDeviceToolkit.LC.InstrumentControl
         #region INotifyPropertyChanged Members
 
         public event PropertyChangedEventHandler PropertyChanged;
+
+        internal void RaisePropertyChangedEvent(string propertyName) => NotifyPropertyChanged(propertyName);
 
         protected void NotifyPropertyChanged(string propertyName)
         {

@@ -38,6 +38,8 @@ namespace Agilent.LabDeviceToolkit.LC.InstrumentControl
             }
         }
 
+        public static implicit operator bool(ICL_Reply reply) => reply.Succeeded;
+
         /// Returns true if the result of the operation associated with this ICL_Reply object has been succesful.
         public bool Succeeded
         {
@@ -90,7 +92,7 @@ namespace Agilent.LabDeviceToolkit.LC.InstrumentControl
             // Timeout is therefore kept.
             switch (repData.Type)
             {
-                case LCReplyData.ReplyType.Error:
+                case LCReplyData.ReplyType.ReplyError:
                     _Result = MethodResult.Error;
                     // The message is replaced, not appended. If the localized description is
                     // empty, the code number is used instead, e.g. "31006".
@@ -98,11 +100,11 @@ namespace Agilent.LabDeviceToolkit.LC.InstrumentControl
                     if (string.IsNullOrEmpty(_ErrorMessage))
                         _ErrorMessage = repData.CodeNumber.ToString();
                     break;
-                case LCReplyData.ReplyType.Timeout:
+                case LCReplyData.ReplyType.ReplyTimeout:
                     _Result = MethodResult.Timeout;
                     _ErrorMessage = Strings.ErrTimeout;
                     break;
-                case LCReplyData.ReplyType.Impossible:
+                case LCReplyData.ReplyType.ReplyImpossible:
                     _Result = MethodResult.Error;
                     _ErrorMessage = Strings.ErrSendImpossible;
                     break;

@@ -30,7 +30,7 @@ namespace Agilent.LabDeviceToolkit.LC.InstrumentControl.Detectors
             {
                 // On failure the device reply, if present, is attached as well so callers can see
                 // the raw cause.
-                retVal.AddError(returnValue.ErrorMessage, killProcess: true);
+                retVal.AddError(returnValue.ErrorMessage, true);
                 
                 if (returnValue.LCReply != null)
                 {
@@ -70,7 +70,7 @@ namespace Agilent.LabDeviceToolkit.LC.InstrumentControl.Detectors
             ICL_ReplyLoad<SpectrumData> retVal = new ICL_ReplyLoad<SpectrumData>();
             if (!returnValue)
             {
-                retVal.AddError(returnValue.ErrorMessage, killProcess: true);
+                retVal.AddError(returnValue.ErrorMessage, true);
 
                 if (returnValue.LCReply != null)
                 {
@@ -125,7 +125,7 @@ namespace Agilent.LabDeviceToolkit.LC.InstrumentControl.Detectors
                 }
 
                 string[] codes = { "07200", "01177", "07090" };
-                ICL_Lib36.ICL_Event ev = WaitForEvent(true, codes, 60000);
+                LCEventData ev = WaitForEvent(true, codes, TimeSpan.FromMilliseconds(60000));
 
                 if (ev == null)
                 {
@@ -179,13 +179,13 @@ namespace Agilent.LabDeviceToolkit.LC.InstrumentControl.Detectors
                     if (!reply.IsAcceptedCommand)
                     {
                         // The out values stay filled even when writing them fails.
-                        ret.AddError(reply.Reply, killProcess: true);
+                        ret.AddError(reply.Reply, true);
                     }
                 }
             }
             else
             {
-                ret.AddError("No diag data found", killProcess: true);
+                ret.AddError("No diag data found", true);
             }
 
             return ret;

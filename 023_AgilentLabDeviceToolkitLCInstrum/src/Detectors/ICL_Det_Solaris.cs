@@ -4,6 +4,11 @@ using Agilent.LabDeviceToolkit.LC.InstrumentControl.Exceptions;
 using Agilent.LabDeviceToolkit.LC.InstrumentControl.Events;
 using Agilent.LabDeviceToolkit.IO;
 using Agilent.SharedTestAlgorithms.Detector.FLDWavelengthCalibration;
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading;
+using System.Threading.Tasks;
 using System.Globalization;
 using System.Reactive.Disposables;
 using System.Reactive.Linq;
@@ -557,7 +562,7 @@ namespace Agilent.LabDeviceToolkit.LC.InstrumentControl.Detectors
         /// <param name="grating"></param>
         /// <param name="cancellationToken"></param>
         public Task<int> Grating_GetPositionStepsAsync(Grating grating, CancellationToken cancellationToken = default) =>
-            SendCommandAsync<int>($"~GRAT:POS? {(int)grating}", responseParameterIndex: 1, cancellationToken: cancellationToken);
+            SendCommandAsync<int>($"~GRAT:POS? {(int)grating}", paramIdx: 1, cancellationToken: cancellationToken);
 
         /// <summary>
         /// Sets the position of the grating in steps.

@@ -24,7 +24,7 @@ namespace Agilent.LabDeviceToolkit.LC.InstrumentControl.Detectors
             if (e.Data is LCSignalData)
             {
                 var lcEvData = e.Data as LCSignalData;
-                if (lcEvData.RecordType == LCSignalData.RecordTypes.SCAN_DATA)
+                if (lcEvData.RecordType == LCSignalData.RecordTypes.ScanData)
                 {
                     scanData = lcEvData.ScaledDataPoints;
                 }

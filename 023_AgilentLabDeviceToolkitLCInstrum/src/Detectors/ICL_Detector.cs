@@ -331,7 +331,7 @@ namespace Agilent.LabDeviceToolkit.LC.InstrumentControl.Detectors
 
                 string[] codes = { "07200", "01177", "07090" };
                 // A null event means none of the codes arrived within 60 s.
-                ICL_Lib36.ICL_Event ev = WaitForEvent(true, codes, 60000);
+                LCEventData ev = WaitForEvent(true, codes, TimeSpan.FromMilliseconds(60000));
 
                 if (ev == null)
                 {

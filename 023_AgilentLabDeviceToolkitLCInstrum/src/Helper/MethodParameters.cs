@@ -74,7 +74,7 @@ namespace Agilent.LabDeviceToolkit.LC.InstrumentControl.Helper
             List<MethodParameter> retVal = new List<MethodParameter>();
             LCReplyData reply = device.SendCommand("LIST \""+ listing + "\"");
             // check if the reply was ok
-            if (reply.Type != LCReplyData.ReplyType.Accepted)
+            if (reply.Type != LCReplyData.ReplyType.ReplyAccepted)
                 throw new System.InvalidOperationException("Query failed: " + reply.ToString());
             Agilent.LabDeviceToolkit.IO.LCListData listData = reply.AdditionalLabDeviceData as Agilent.LabDeviceToolkit.IO.LCListData;
             if (listData != null && listData.Data.Count > 0)

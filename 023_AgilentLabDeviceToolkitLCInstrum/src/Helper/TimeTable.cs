@@ -53,7 +53,7 @@ namespace Agilent.LabDeviceToolkit.LC.InstrumentControl.Helper
                 List<TimeTableEntry> retVal = new List<TimeTableEntry>();
                 Agilent.LabDeviceToolkit.IO.LCReplyData reply = device.SendCommand("LIST \"TT\"");
                 // check if the reply was ok
-                if (reply.Type != LCReplyData.ReplyType.Accepted)
+                if (reply.Type != LCReplyData.ReplyType.ReplyAccepted)
                     throw new System.InvalidOperationException("Query failed: " + reply.ToString());
                 // A reply without list data gives an empty list rather than an error.
                 if (reply.AdditionalLabDeviceData is Agilent.LabDeviceToolkit.IO.LCListData)

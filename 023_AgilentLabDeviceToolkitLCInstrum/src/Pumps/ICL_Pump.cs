@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Runtime.CompilerServices;
 using System.Threading;
-using Agilent.LabDeviceToolkit.Common.IO;
 using Agilent.LabDeviceToolkit.IO;
 
 namespace Agilent.LabDeviceToolkit.LC.InstrumentControl.Pumps

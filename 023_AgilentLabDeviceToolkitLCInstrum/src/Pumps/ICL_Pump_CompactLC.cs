@@ -32,6 +32,14 @@ namespace Agilent.LabDeviceToolkit.LC.InstrumentControl.Pumps
 				throw new Exception("Check .DegasserInstalled first to make sure Degasser is available!");
 			}
 		}
+
+		public ICL_Reply WaitForVacuumReady(TimeSpan timeout, CancellationToken token)
+		{
+			// Without a degasser there is no vacuum to wait for.
+			if (!DegasserInstalled)
+				return new ICL_Reply();
+			return WaitForNotReadyBitCleared(13, timeout, token);
+		}
 		#endregion
 
 		#region Ctor

@@ -1,4 +1,5 @@
 using Agilent.LabDeviceToolkit.IO;
+using Agilent.LabDeviceToolkit.LC.InstrumentControl.Pump;
 using Agilent.LabDeviceToolkit.LC.InstrumentControl.DeviceRemoteService;
 using Agilent.LabDeviceToolkit.LC.InstrumentControl.Helper;
 using Agilent.LabDeviceToolkit.LC.InstrumentControl.Pump.characterisitics;
@@ -590,7 +591,7 @@ namespace Agilent.LabDeviceToolkit.LC.InstrumentControl.Pumps
                 SendCommand("COSY:STOP 500");
 
                 // configure cosy list
-                if (!SendCommand(cosyCommands).IsAcceptedCommand)
+                if (!SendCommand(cosyCommands, false).IsAcceptedCommand)
                 {
                     result.AddError("Error configuring pressure release cosy list");
                     return false;

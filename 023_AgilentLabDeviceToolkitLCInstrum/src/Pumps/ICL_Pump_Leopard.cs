@@ -5,9 +5,6 @@ using System.Threading;
 using Agilent.LabDeviceToolkit.IO;
 using Agilent.LabDeviceToolkit.LC.InstrumentControl.Pump;
 using Agilent.LabDeviceToolkit.LC.InstrumentControl.Pump.characterisitics;
-using Agilent.LabDeviceToolkit.Mapping;
-using Agilent.LabDeviceToolkit.Messaging;
-using Agilent.LabDeviceToolkit.Strings;
 
 namespace Agilent.LabDeviceToolkit.LC.InstrumentControl.Pumps
 {

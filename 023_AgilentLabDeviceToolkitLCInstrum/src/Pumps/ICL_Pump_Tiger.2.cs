@@ -1,9 +1,6 @@
 using Agilent.LabDeviceToolkit.IO;
 using Agilent.LabDeviceToolkit.LC.InstrumentControl.Pump;
 using Agilent.LabDeviceToolkit.LC.InstrumentControl.Pump.characterisitics;
-using Agilent.LabDeviceToolkit.Mapping;
-using Agilent.LabDeviceToolkit.Messaging;
-using Agilent.LabDeviceToolkit.Strings;
 using System;
 using System.Threading;
 

@@ -64,7 +64,7 @@ namespace Agilent.LabDeviceToolkit.LC.InstrumentControl.Pumps
                     reply.AddReply(SendCommand("SSVB 1"));
                     break;
                 default:
-                    reply.AddError(string.Format(Strings.ChannelNotValid, channel), isFatal: true);
+                    reply.AddError(string.Format(Strings.ChannelNotValid, channel), true);
                     break;
 			}
 			return reply;
@@ -122,7 +122,7 @@ namespace Agilent.LabDeviceToolkit.LC.InstrumentControl.Pumps
                     reply.AddReply(SendCommand("SSVB 1"));
                     break;
                 default:
-                    reply.AddError(string.Format(Strings.ChannelNotValid, channel), isFatal: true);
+                    reply.AddError(string.Format(Strings.ChannelNotValid, channel), true);
                     break;
 			}
 			return reply;
@@ -164,7 +164,7 @@ namespace Agilent.LabDeviceToolkit.LC.InstrumentControl.Pumps
 					break;
 
 				default:
-                    reply.AddError(string.Format(Strings.ChannelNotValid, channel), isFatal: true);
+                    reply.AddError(string.Format(Strings.ChannelNotValid, channel), true);
 					break;
 			}
 			return reply;
@@ -277,7 +277,7 @@ namespace Agilent.LabDeviceToolkit.LC.InstrumentControl.Pumps
                     reply.AddReply(SendCommand("SSVB 1"));
                     break;
                 default:
-                    reply.AddError(string.Format(Strings.ChannelNotValid, channel), isFatal: true);
+                    reply.AddError(string.Format(Strings.ChannelNotValid, channel), true);
                     break;
             }
             return reply;
@@ -343,11 +343,11 @@ namespace Agilent.LabDeviceToolkit.LC.InstrumentControl.Pumps
                 ICL_Reply reply = new ICL_Reply();
                 if (MatchesTypeOriginal("[GK]1311A"))
                 {
-                    reply.AddError(string.Format(Strings.ErrSystemLeakTypeOtypeMismatch, LcModule.ModuleType, "G1311B/G1311C"), isFatal: true);
+                    reply.AddError(string.Format(Strings.ErrSystemLeakTypeOtypeMismatch, LcModule.ModuleType, "G1311B/G1311C"), true);
                 }
                 if (MatchesTypeOriginal("[GK]1310A"))
                 {
-                    reply.AddError(string.Format(Strings.ErrSystemLeakTypeOtypeMismatch, LcModule.ModuleType, "G1310B"), isFatal: true);
+                    reply.AddError(string.Format(Strings.ErrSystemLeakTypeOtypeMismatch, LcModule.ModuleType, "G1310B"), true);
                 }
                 return reply;
             }
@@ -364,7 +364,7 @@ namespace Agilent.LabDeviceToolkit.LC.InstrumentControl.Pumps
             var reply = IsSystemLeakSupported;
             if (!reply)
             {
-                result.AddError(reply.ErrorMessage, isFatal: true);
+                result.AddError(reply.ErrorMessage, true);
                 return result;
             }
             double useTargetPressure = maxPressure - 100;
@@ -397,22 +397,22 @@ namespace Agilent.LabDeviceToolkit.LC.InstrumentControl.Pumps
             var sendReply = SendCommand("STRS 7");
             if (!sendReply.IsAcceptedCommand)
             {
-                result.AddError(sendReply.CodeDescriptionLocalized, isFatal: true);
+                result.AddError(sendReply.CodeDescriptionLocalized, true);
                 return result;
             }
 
-            var replyEvent = WaitForEvent(false, new[] { "2245", "2246", "2247" }, timeout: 300000);
-            var replyEventStatus = WaitForEvent(false, new[] { "0111" }, timeout: 10000);
+            var replyEvent = WaitForEvent(false, new[] { "2245", "2246", "2247" }, 300000);
+            var replyEventStatus = WaitForEvent(false, new[] { "0111" }, 10000);
 
             if (replyEvent == null || replyEventStatus == null)
             {
-                result.AddError(Strings.ErrMeasureLeakTimedOut, isFatal: true);
+                result.AddError(Strings.ErrMeasureLeakTimedOut, true);
             }
             else
             {
                 if (replyEvent.CodeNumber == 2246 || replyEvent.CodeNumber == 2247)
                 {
-                    result.AddError(replyEvent.CodeDescriptionLocalized, isFatal: true);
+                    result.AddError(replyEvent.CodeDescriptionLocalized, true);
                 }
                 else if (replyEvent.CodeNumber == 2245)
                 {
@@ -436,13 +436,13 @@ namespace Agilent.LabDeviceToolkit.LC.InstrumentControl.Pumps
             var reply = IsSystemLeakSupported;
             if (!reply)
             {
-                result.AddError(reply.ErrorMessage, isFatal: true);
+                result.AddError(reply.ErrorMessage, true);
                 return result;
             }
 
             if(FWRevision < "06.32")
             {
-				result.AddError("Leak Primary Piston requires FW > 6.32!", isFatal: true);
+				result.AddError("Leak Primary Piston requires FW > 6.32!", true);
 				return result;
 			}
 
@@ -485,13 +485,13 @@ namespace Agilent.LabDeviceToolkit.LC.InstrumentControl.Pumps
 
             if (replyEventStatus.Result == ICL_Reply.MethodResult.Timeout)
             {
-                result.AddError(Strings.ErrPrimLeakTimeout, isFatal: true);
+                result.AddError(Strings.ErrPrimLeakTimeout, true);
                 return result;
             }
 
             if (!replyEventStatus.Succeeded)
             {
-                result.AddError(replyEventStatus.ErrorMessage, isFatal: true);
+                result.AddError(replyEventStatus.ErrorMessage, true);
                 return result;
             }
 
@@ -501,15 +501,15 @@ namespace Agilent.LabDeviceToolkit.LC.InstrumentControl.Pumps
 
             if (replyEventAbort != null)
             {
-                result.AddError(replyEventAbort.CodeDescriptionLocalized, isFatal: true);
+                result.AddError(replyEventAbort.CodeDescriptionLocalized, true);
             }
             else if (replyEventStopped != null)
             {
-                result.AddError(replyEventStopped.CodeDescriptionLocalized, isFatal: true);
+                result.AddError(replyEventStopped.CodeDescriptionLocalized, true);
             }
             else if (replyEventFinished == null)
             {
-                result.AddError(Strings.ErrMeasureLeakFailed, isFatal: true);
+                result.AddError(Strings.ErrMeasureLeakFailed, true);
             }
             else
             {
@@ -524,13 +524,13 @@ namespace Agilent.LabDeviceToolkit.LC.InstrumentControl.Pumps
             var reply = IsSystemLeakSupported;
             if (!reply)
             {
-                result.AddError(reply.ErrorMessage, isFatal: true);
+                result.AddError(reply.ErrorMessage, true);
                 return result;
             }
 
             if (FWRevision < "06.32")
             {
-                result.AddError("Leak Primary Piston requires FW > 6.32!", isFatal: true);
+                result.AddError("Leak Primary Piston requires FW > 6.32!", true);
                 return result;
             }
 
@@ -717,7 +717,7 @@ namespace Agilent.LabDeviceToolkit.LC.InstrumentControl.Pumps
                     reply.AddReply(SendCommand("SSVB 1"));
                     break;
                 default:
-                    reply.AddError(string.Format(Strings.ChannelNotValid, channel), isFatal: true);
+                    reply.AddError(string.Format(Strings.ChannelNotValid, channel), true);
                     break;
             }
             return reply;
@@ -759,7 +759,7 @@ namespace Agilent.LabDeviceToolkit.LC.InstrumentControl.Pumps
 
         public override bool SwitchOff()
         {
-            if (DevDrv.LookupStateMachine(LcModule, STATE_PUMP_OFF) != null)
+            if (DevDrv.LookupStateMachine(LcModule, new[] { STATE_PUMP_OFF }) != null)
             {
                 return true;
             }
@@ -808,7 +808,7 @@ namespace Agilent.LabDeviceToolkit.LC.InstrumentControl.Pumps
 
                 if (!SwitchOff())
                 {
-                    reply.AddError(Strings.ErrSwitchOffFailed, isFatal: true);
+                    reply.AddError(Strings.ErrSwitchOffFailed, true);
                 }
                 else
                 {
@@ -902,21 +902,21 @@ namespace Agilent.LabDeviceToolkit.LC.InstrumentControl.Pumps
             var reply = SwitchSSVActivation(true, true);
             if (!reply)
             {
-                result.AddError(reply.ErrorMessage, isFatal: true);
+                result.AddError(reply.ErrorMessage, true);
                 return result;
             }
             //for checking the time.
             this.SendCommand<int>("TIME?");
 
-            ICL_Reply replyTemp = SendAndWaitForEvent(string.Format("LKTF '{0}',{1},{2}", head.ToString(), maxPressure, maxFlow), autoAddTimeout: false, autoAddEvents: predefinedEvents, timeout: 120000);
+            ICL_Reply replyTemp = SendAndWaitForEvent(string.Format("LKTF '{0}',{1},{2}", head.ToString(), maxPressure, maxFlow), false, predefinedEvents, 120000);
             if (replyTemp.Result == ICL_Reply.MethodResult.Timeout)
             {
-                result.AddError(Strings.ErrMeasureLeakTimedOut, isFatal: true);
+                result.AddError(Strings.ErrMeasureLeakTimedOut, true);
                 result.SetReturnValue(-1);
             }
             else if (!replyTemp.Succeeded)
             {
-                result.AddError(replyTemp.ErrorMessage, isFatal: true);
+                result.AddError(replyTemp.ErrorMessage, true);
                 result.SetReturnValue(-1);
             }
             else
@@ -925,18 +925,18 @@ namespace Agilent.LabDeviceToolkit.LC.InstrumentControl.Pumps
 
                 if (replyEvent1.CodeNumber == (int)LeakTestEvents.ExceedMaxFlow)
                 {
-                    result.AddError(Strings.ErrLeakFailExceedMaxFlow, isFatal: true);
+                    result.AddError(Strings.ErrLeakFailExceedMaxFlow, true);
                 }
                 else if (replyEvent1.CodeNumber == (int)LeakTestEvents.ExceedDuration)
                 {
-                    result.AddError(Strings.ErrLeakFailExceedDuration, isFatal: true);
+                    result.AddError(Strings.ErrLeakFailExceedDuration, true);
                 }
                 else if (replyEvent1.CodeNumber == (int)LeakTestEvents.HighPressure
                     || replyEvent1.CodeNumber == (int)LeakTestEvents.HighPressureInLeakTest
                     || replyEvent1.CodeNumber == (int)LeakTestEvents.LeakTestExceededHighPressureLimit
                     || replyEvent1.CodeNumber == (int)LeakTestEvents.HighPressureOutsideRun)
                 {
-                    result.AddError(replyEvent1.CodeDescriptionLocalized, isFatal: true);
+                    result.AddError(replyEvent1.CodeDescriptionLocalized, true);
                     result.SetReturnValue(-1);
                 }
                 else if (replyEvent1.CodeNumber == (int)LeakTestEvents.NoLeakFound)
@@ -955,7 +955,7 @@ namespace Agilent.LabDeviceToolkit.LC.InstrumentControl.Pumps
                 else
                 {
                     result.SetReturnValue(-1);
-                    result.AddError(Strings.ErrUnexpectedEvent + ": " + replyEvent1.CodeNumber, isFatal: true);
+                    result.AddError(Strings.ErrUnexpectedEvent + ": " + replyEvent1.CodeNumber, true);
                     ICL_History.Instance.AddMessage(ModuleID, "Measure Head Leak: Unexpected Event " + replyEvent1.EventType + " " + replyEvent1.CodeNumber);
                 }
             }
@@ -973,7 +973,7 @@ namespace Agilent.LabDeviceToolkit.LC.InstrumentControl.Pumps
             {
                 if (!SendCommand("SSV " + (turnOn ? "1" : "0")).IsAcceptedCommand)
                 {
-                    result.AddError(Strings.ErrSSVActivationFailed, isFatal: true);
+                    result.AddError(Strings.ErrSSVActivationFailed, true);
                 }
             }
 
@@ -1000,20 +1000,20 @@ namespace Agilent.LabDeviceToolkit.LC.InstrumentControl.Pumps
                 return reply;
             }
 
-            reply = SendAndWaitForEvent(parkCmd, autoAddTimeout: false, autoAddEvents: new[] {
+            reply = SendAndWaitForEvent(parkCmd, false, new[] {
                 ((int)ParkEvents.ParkHeadComplete).ToString(),
                 ((int)ParkEvents.ParkHeadCompleteOld).ToString(),
                 ((int)ParkEvents.ParkHeadFailed).ToString(),
                 ((int)LeakTestEvents.HighPressure).ToString(),
-                ((int)LeakTestEvents.HighPressureInLeakTest).ToString()}, timeout: 100000);
+                ((int)LeakTestEvents.HighPressureInLeakTest).ToString()}, 100000);
             if (!reply || (reply.LCReply.AdditionalLabDeviceData as LCEventData).CodeNumber == (int)ParkEvents.ParkHeadFailed)
             {
-                reply.AddError(Strings.ErrCetusParkHeadFail, isFatal: false);
+                reply.AddError(Strings.ErrCetusParkHeadFail);
             }
             else if ((reply.LCReply.AdditionalLabDeviceData as LCEventData).CodeNumber == (int)LeakTestEvents.HighPressure
                   || (reply.LCReply.AdditionalLabDeviceData as LCEventData).CodeNumber == (int)LeakTestEvents.HighPressureInLeakTest)
             {
-                reply.AddError(Strings.ErrOverPressureWhileParking, isFatal: true);
+                reply.AddError(Strings.ErrOverPressureWhileParking, true);
             }
 
             SwitchSSVActivation(false, false);

@@ -419,7 +419,7 @@ namespace Agilent.LabDeviceToolkit.LC.InstrumentControl.Pumps
                 SendCommand("COSY:STOP 500");
                 if (!SendCommand(cosyList, true).IsAcceptedCommand)
                 {
-                    reply.AddError(ErrorString: "Error configuring pressure release cosy list");
+                    reply.AddError("Error configuring pressure release cosy list");
                     return reply;
                 }
                 // Success is the event "300,2000", which the list raises as its last step after
@@ -427,7 +427,7 @@ namespace Agilent.LabDeviceToolkit.LC.InstrumentControl.Pumps
                 reply = this.SendAndWaitForEvent("COSY:STRT 500", true, new string[] { "300,2000" }, TimeSpan.FromSeconds(100));
                 if (!reply)
                 {
-                    reply.AddError(ErrorString: "Timout while trying to release pressure");
+                    reply.AddError("Timout while trying to release pressure");
                 }
             }
             else

@@ -4,8 +4,6 @@ using System.Globalization;
 using System.Windows.Forms;
 using Agilent.LabDeviceToolkit.IO;
 using Agilent.LabDeviceToolkit.LC.InstrumentControl.Pumps;
-using Agilent.LabDeviceToolkit.LC.InstrumentControl.Sampler.Car;
-using Agilent.SharedTestAlgorithms.InternationalizationObjects;
 using Newtonsoft.Json;
 
 namespace Agilent.LabDeviceToolkit.LC.InstrumentControl.Sampler

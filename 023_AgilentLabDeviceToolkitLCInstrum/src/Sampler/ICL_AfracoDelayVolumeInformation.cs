@@ -1,5 +1,4 @@
 using System;
-using Agilent.SharedTestAlgorithms.InternationalizationObjects;
 
 namespace Agilent.LabDeviceToolkit.LC.InstrumentControl.Sampler
 {

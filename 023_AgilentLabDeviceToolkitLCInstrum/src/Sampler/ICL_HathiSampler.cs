@@ -185,8 +185,8 @@ namespace Agilent.LabDeviceToolkit.LC.InstrumentControl.Sampler
                 // Each target mode has its own completion event, and any mode other than
                 // Analytical waits on the Prep event. The wait is capped at two minutes.
                 reply = SendAndWaitForEvent(string.Format("SAMPLER:MODE {0}", (int)mode),
-                    wantsReply: true, events: new string[] { mode == SamplerMode.Analytical ? "33311" : "33310" }, 
-                    timeOut: new TimeSpan(0, 2, 0));
+                    true, new string[] { mode == SamplerMode.Analytical ? "33311" : "33310" }, 
+                    new TimeSpan(0, 2, 0));
             }
             return reply;
         }

@@ -333,7 +333,7 @@ namespace Agilent.LabDeviceToolkit.LC.InstrumentControl.Sampler
         {
             var reply = new ICL_Reply();
 
-            if (mode != SamplerMode.noMode)
+            if (mode != SamplerMode.Unknown)
             {
                 reply.AddReply(SendCommand($"SAMPLER:MODE {(int)mode}"));
             }

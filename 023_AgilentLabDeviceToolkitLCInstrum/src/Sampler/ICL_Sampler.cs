@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Windows.Forms;
 using Agilent.LabDeviceToolkit.IO;
-using Agilent.LabDeviceToolkit.LC.InstrumentControl.Properties;
 using Agilent.LabDeviceToolkit.Common;
 
 namespace Agilent.LabDeviceToolkit.LC.InstrumentControl.Sampler
@@ -90,6 +89,11 @@ namespace Agilent.LabDeviceToolkit.LC.InstrumentControl.Sampler
                 }
             }
         }
+
+        /// <summary>Raised by OnAnyEventReceived for each error, status or other event of the sampler.</summary>
+        public event EventHandler<ComponentDataEventArgs> AnyEventReceived;
+
+        protected void OnAnyEventReceived(LCEventData data) => AnyEventReceived?.Invoke(this, new ComponentDataEventArgs(null, data));
 
         public ICL_SamplerDoor Door => _Door;
         public ICL_SamplerIndoorLight IndoorLight => _IndoorLight;

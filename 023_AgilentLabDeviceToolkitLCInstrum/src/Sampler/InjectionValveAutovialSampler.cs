@@ -63,7 +63,7 @@ namespace Agilent.LabDeviceToolkit.LC.InstrumentControl.Sampler
             // The check uses reference equality. A position built by the static getters is
             // rejected here even if its Name matches.
             if(!ValveAvailablePositions.Contains(position))
-                reply.AddError(string.Format(Strings.InjValve_CannotSwitchToPositionNotSupportedForThisOption, position), breakWorkflow: true);
+                reply.AddError(string.Format(Strings.InjValve_CannotSwitchToPositionNotSupportedForThisOption, position), true);
             else if(position is ValvePosition vp)
             {
                 try
@@ -84,11 +84,11 @@ namespace Agilent.LabDeviceToolkit.LC.InstrumentControl.Sampler
                 {
                     // Exceptions from the sampler become a workflow-breaking error, so a failed
                     // switch never throws to the caller.
-                    reply.AddError(string.Format(Strings.InjValve_ErrorWhileSwitchingTo, position) + "\r\n" + e.ToString(), breakWorkflow: true);
+                    reply.AddError(string.Format(Strings.InjValve_ErrorWhileSwitchingTo, position) + "\r\n" + e.ToString(), true);
                 }
             }
             else
-                reply.AddError(string.Format(Strings.InjValve_CannotSwitchUnknownPosition, position), breakWorkflow: true);
+                reply.AddError(string.Format(Strings.InjValve_CannotSwitchUnknownPosition, position), true);
 
             return reply;
         }

@@ -1,7 +1,4 @@
 using Agilent.LabDeviceToolkit.IO;
-using Agilent.LabDeviceToolkit.IO.LCModulesParser;
-using Agilent.LabDeviceToolkit.IO.OnlineHelp;
-using Agilent.LabDeviceToolkit.IO.Utilities;
 using Agilent.LabDeviceToolkit.LC.InstrumentControl;
 using Agilent.LabDeviceToolkit.LC.InstrumentControl.Slaves;
 using System;

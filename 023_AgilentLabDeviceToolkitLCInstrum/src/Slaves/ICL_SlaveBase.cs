@@ -1,5 +1,4 @@
 using Agilent.LabDeviceToolkit.IO;
-using Agilent.LabDeviceToolkit.IO.Utilities;
 using Agilent.LabDeviceToolkit.LC.InstrumentControl.GenericAssemblies;
 
 namespace Agilent.LabDeviceToolkit.LC.InstrumentControl.Slaves

@@ -46,7 +46,7 @@ internal static class VeloScanExtensions
         var y = intensity.Skip(Math.Max(0, maxIdx - 5)).Take(11).ToArray();
 
         // Grating positions go into the fit unshifted, so large positions give large power sums.
-        var coef = ParabolaFit.FitParabola(x, y);
+        var coef = ParabolaFit.FitParabola(Array.ConvertAll(x, v => (double)v), y);
         // Math.Round defaults to rounding halves to even, so a vertex at 10.5 gives 10 and one at
         // 11.5 gives 12.
         return (int)Math.Round(ParabolaFit.GetVertexX(coef));
@@ -100,7 +100,7 @@ internal static class VeloScanExtensions
         // This uses the same windowing as the reference fit, applied to the Sample values.
         var y = intensity.Skip(Math.Max(0, maxIdx - 5)).Take(11).ToArray();
 
-        var coef = ParabolaFit.FitParabola(x, y);
+        var coef = ParabolaFit.FitParabola(Array.ConvertAll(x, v => (double)v), y);
         return (int)Math.Round(ParabolaFit.GetVertexX(coef));
     }
 

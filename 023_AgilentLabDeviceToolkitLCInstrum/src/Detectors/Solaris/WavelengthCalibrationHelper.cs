@@ -56,7 +56,7 @@ namespace Agilent.LabDeviceToolkit.LC.InstrumentControl.Detectors.Solaris
         }
 
         //在测试过程，Raman Scan的数据噪比较大，导致波长校正过于集中，降低模型适应能力，尤其是高值处扰动较大
-        public static ScanResult WLCalibrationFilterRamanScan(ScanResult scanResult)
+        public static ScanResult WLCalibrationFilterRamanScan(this ScanResult scanResult)
         {
             // The key Ex*10000+Em gives an Ex-major order only while Em stays below 10000. The
             // filter sees each Ex row in sequence, and its output is matched back by index i.

@@ -140,7 +140,7 @@ namespace Agilent.LabDeviceToolkit.LC.InstrumentControl.Sampler.HathiSampler
                 //    1 - MAINPASS
                 //    2 - BYPASS
                 ICL_HathiSampler.SamplerMode smplrMod = this.Sampler.Mode;
-                if (smplrMod == ICL_HathiSampler.SamplerMode.Unknown || framNum == 0)
+                if (smplrMod == ICL_HathiSampler.SamplerMode.NotInitialized || framNum == 0)
                 {
                     return Unknown;
                 }

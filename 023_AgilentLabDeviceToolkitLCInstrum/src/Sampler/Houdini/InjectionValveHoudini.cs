@@ -51,7 +51,7 @@ namespace Agilent.LabDeviceToolkit.LC.InstrumentControl.Sampler.Houdini
             // every switch request fails.
             if(Sampler.OptionType == HoudiniOption.DualNeedle)
                 ValveAvailablePositions = new List<IInjectionValvePosition>(new[] { LeftNeedle, RightNeedle });
-            else if(Sampler.OptionType == HoudiniOption.Single || Sampler.OptionType == HoudiniOption.Multiwash)
+            else if(Sampler.OptionType == HoudiniOption.Standard || Sampler.OptionType == HoudiniOption.Multiwash)
                 ValveAvailablePositions = new List<IInjectionValvePosition>(new[] { Mainpass, Bypass });
             else
                 ValveAvailablePositions = new List<IInjectionValvePosition>();
@@ -62,7 +62,7 @@ namespace Agilent.LabDeviceToolkit.LC.InstrumentControl.Sampler.Houdini
             ICL_Reply reply = new ICL_Reply();
             // Contains compares by reference, because ValvePosition does not override Equals.
             if (!ValveAvailablePositions.Contains(position))
-                reply.AddError(string.Format(Strings.InjValve_CannotSwitchToPositionNotSupportedForThisOption, position), breakWorkflow: true);
+                reply.AddError(string.Format(Strings.InjValve_CannotSwitchToPositionNotSupportedForThisOption, position), true);
             else if (position is ValvePosition vp)
             {
                 try
@@ -88,11 +88,11 @@ namespace Agilent.LabDeviceToolkit.LC.InstrumentControl.Sampler.Houdini
                 catch (Exception e)
                 {
                     // Exceptions are turned into a workflow-breaking error rather than rethrown.
-                    reply.AddError(string.Format(Strings.InjValve_ErrorWhileSwitchingTo, position) + "\r\n" + e.ToString(), breakWorkflow: true);
+                    reply.AddError(string.Format(Strings.InjValve_ErrorWhileSwitchingTo, position) + "\r\n" + e.ToString(), true);
                 }
             }
             else
-                reply.AddError(string.Format(Strings.InjValve_CannotSwitchUnknownPosition, position), breakWorkflow: true);
+                reply.AddError(string.Format(Strings.InjValve_CannotSwitchUnknownPosition, position), true);
 
             return reply;
         }
