@@ -15,12 +15,10 @@ using Agilent.LabDeviceToolkit.Xml;
 using Agilent.LabDeviceToolkit.LC;
 using Agilent.LabDeviceToolkit.LC.LocalizedStrings;
 using Agilent.LabDeviceToolkit.LC.Data;
-using Agilent.LabDeviceToolkit.LC.LCProtocolLib;
-using Agilent.LabDeviceToolkit.LC.LCCosyLib;
 using Agilent.LabDeviceToolkit.LC.LCHelperLib;
 using Agilent.LabDeviceToolkit.LC.InstrumentControl;
 
-using Strings = Agilent.LabDeviceToolkit.LC.LocalizedStrings.Strings;
+using Strings = Agilent.LabDeviceToolkit.LC.Strings;
 
 namespace Agilent.LabDeviceToolkit.LC
 {

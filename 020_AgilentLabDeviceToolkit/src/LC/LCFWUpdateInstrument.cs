@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Agilent.LabDeviceToolkit.IO;
 using System.Threading;
-using Agilent.LabDeviceToolkit.UIControls;
 using System.Text.RegularExpressions;
 using System.Windows.Forms;
 using System.Globalization;

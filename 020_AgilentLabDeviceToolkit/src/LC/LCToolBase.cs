@@ -318,10 +318,10 @@ namespace Agilent.LabDeviceToolkit.LC
 
 			switch (moduleMask)
 			{
-				case ModuleLockClass.ALL_MODULES:
+				case ModuleLockClass.ALL:
 					return true;
 
-				case ModuleLockClass.CURRENT_MODULE:
+				case ModuleLockClass.MODULE_UNDER_TEST:
 					// CURRENT_MODULE and OTHER_MODULES read ModuleUnderTest, so these cases need
 					// it to be non-null.
 					if (module.ModuleUniqueIdentifier == ModuleUnderTest.ModuleUniqueIdentifier)

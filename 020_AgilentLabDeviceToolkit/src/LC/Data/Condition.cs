@@ -3,7 +3,6 @@ using System.CodeDom.Compiler;
 using System.ComponentModel;
 using System.Xml.Serialization;
 using System.Text.RegularExpressions;
-using Agilent.LabDeviceToolkit.Control;
 
 
 namespace Agilent.LabDeviceToolkit.LC.Data

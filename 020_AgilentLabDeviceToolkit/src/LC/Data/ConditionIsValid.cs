@@ -1,11 +1,6 @@
 using Agilent.LabDeviceToolkit.LC.Data;
-using Agilent.LabDeviceToolkit.LC.Utilities;
-using Agilent.LabDeviceToolkit.SmartLog;
-using Agilent.LabDeviceToolkit.SmartLog.Diagnostics;
-using Agilent.LabDeviceToolkit.SmartLog.Diagnostics.Engine;
 using System;
 using System.Windows.Forms;
-using Agilent.LabDeviceToolkit.CommonCrossFramework;
 
 namespace Agilent.LabDeviceToolkit.LC.Data
 {

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
+using System.Linq;
 using Agilent.LabDeviceToolkit.IO;
 
 namespace Agilent.LabDeviceToolkit.LC.Data
@@ -89,7 +90,7 @@ namespace Agilent.LabDeviceToolkit.LC.Data
                                     // stop the other matching signals from receiving data.
                                     try
                                     {
-                                        sig.AddYData(sigData.DataPoints);
+                                        sig.AddYData(sigData.DataPoints.Select(p => (int)p).ToList());
                                     }
                                     catch (Exception ex)
                                     {
@@ -138,7 +139,7 @@ namespace Agilent.LabDeviceToolkit.LC.Data
                                         }
                                         else
                                         {
-                                            sig.AddYData(sigScan.DataPoints);
+                                            sig.AddYData(sigScan.DataPoints.Select(p => (int)p).ToList());
                                         }
                                             _Tracer.ScriptItemDetails("Spectrum added");
                                     }

@@ -5,7 +5,6 @@ using System.Xml.Serialization;
 
 namespace Agilent.LabDeviceToolkit.LC.Data
 {
-    using Agilent.LabDeviceToolkit.Control;
     using Agilent.LabDeviceToolkit.IO;
     using Agilent.LabDeviceToolkit.Xml;
 

@@ -6,10 +6,10 @@ namespace Agilent.LabDeviceToolkit.LC.Data
     using System.Globalization;
     using System.Xml.Serialization;
 
-    using Agilent.LabDeviceToolkit.Control;
+    using Agilent.LabDeviceToolkit.IO;
     using Agilent.LabDeviceToolkit.Xml;
+    using Strings = Agilent.LabDeviceToolkit.LC.Strings;
 
-    using Convert = Common.Convert;
 
     [Serializable]
     [XmlInclude(typeof(UserInteraction))]
@@ -123,7 +123,7 @@ namespace Agilent.LabDeviceToolkit.LC.Data
                 ProgressBar pb = this.EpcResources.EpcTestProc.ProgressBar;
                 if (pb != null)
                 {
-                    if (pb.AutoIncrement != ProgressBar.AutoIncrementStatus.Off)
+                    if (pb.AutoIncrement != ProgressBar.AutoIncrementType.Disabled)
                         pb.FinishAutoIncrement();
                     else
                         pb.Value += elapsedTime;

@@ -1,5 +1,6 @@
 namespace Agilent.LabDeviceToolkit.LC.Data {
     using Agilent.LabDeviceToolkit.IO;
+    using Strings = Agilent.LabDeviceToolkit.LC.Strings;
     using System.Globalization;
     using System.Xml.Serialization;
 
@@ -515,7 +516,7 @@ namespace Agilent.LabDeviceToolkit.LC.Data {
                 base.EpcResources.EpcTest.EPTrace.InstrumentCommand(string.Format(CultureInfo.InvariantCulture, "DIAG:LIST \"{0}\"", bufferName));
 
                 LCReplyData reply1 = base.EpcResources.EpcTest.Instrument.SendCommand(base.EpcResources.GetUsedModule(this.Module), string.Format(CultureInfo.InvariantCulture, "DIAG:LIST \"{0}\"", bufferName));
-                if (reply1.Type != LCReplyType.Success) {
+                if (reply1.Type != LCReplyData.ReplyType.ReplyAccepted) {
                     base.EpcResources.EpcTest.EPTrace.InstrumentReplyWarning("Command not accepted");
                     if (this.OnError == null || onErrorField == null || this.OnError.Action != OnErrorAction.Ignore)
                         throw new EnhancedLCPluginException(Strings.ResourceManager.GetString("ErrFWUnexpectedReplyCode", CultureInfo.InvariantCulture) + " " + reply1.UnParsed, Strings.ErrFWUnexpectedReplyCode);

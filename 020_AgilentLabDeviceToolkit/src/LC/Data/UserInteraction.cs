@@ -1,10 +1,4 @@
-using Agilent.LabDeviceToolkit.BaseForms;
 using Agilent.LabDeviceToolkit.LC.Data;
-using Agilent.LabDeviceToolkit.LC.Utilities;
-using Agilent.LabDeviceToolkit.SmartLog;
-using Agilent.LabDeviceToolkit.SmartLog.Diagnostics;
-using Agilent.LabDeviceToolkit.SmartLog.Diagnostics.Engine;
-using Agilent.LabDeviceToolkit.Algorithm;
 using Agilent.LabDeviceToolkit.Windows.Forms;
 using System;
 using System.Collections.Generic;
@@ -12,7 +6,6 @@ using System.ComponentModel;
 using System.Linq;
 using System.Text.RegularExpressions;
 using System.Windows.Forms;
-using Agilent.LabDeviceToolkit.CommonCrossFramework;
 using System.Globalization;
 using Agilent.LabDeviceToolkit.Globalization;
 

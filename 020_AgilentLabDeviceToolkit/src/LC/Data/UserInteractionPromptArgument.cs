@@ -1,8 +1,4 @@
 using Agilent.LabDeviceToolkit.LC.Data;
-using Agilent.LabDeviceToolkit.LC.Utilities;
-using Agilent.LabDeviceToolkit.SmartLog;
-using Agilent.LabDeviceToolkit.SmartLog.Diagnostics;
-using Agilent.LabDeviceToolkit.SmartLog.Diagnostics.Engine;
 using System;
 
 namespace Agilent.LabDeviceToolkit.LC.Data

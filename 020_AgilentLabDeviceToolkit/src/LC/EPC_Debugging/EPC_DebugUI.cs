@@ -17,7 +17,6 @@ using Agilent.LabDeviceToolkit;
 using Agilent.LabDeviceToolkit.Xml;
 using Agilent.LabDeviceToolkit.LC.Data;
 
-using Agilent.LabDeviceToolkit.XMLSerializationExtenders;
 using Agilent.JALTERIX.Utilities;
 
 //EPC_Debugging/UI

@@ -11,7 +11,6 @@ using Agilent.LabDeviceToolkit.Analysis;
 using Agilent.LabDeviceToolkit.IO;
 using Agilent.JALTERIX.GUI.ZedGraphWrapper;
 using Agilent.LabDeviceToolkit.Automation;
-using Agilent.LabDeviceToolkit.UIControls;
 using Agilent.LabDeviceToolkit.Common;
 using Agilent.LabDeviceToolkit.Xml;
 
