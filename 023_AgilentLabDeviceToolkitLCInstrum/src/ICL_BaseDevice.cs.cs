@@ -416,7 +416,7 @@ namespace Agilent.LabDeviceToolkit.LC.InstrumentControl
             }
 
             LCReplyData badReply = new LCReplyData();
-            badReply.Type = LCReplyData.ReplyType.ResultCode;
+            badReply.Type = LCReplyData.ReplyType.ReplyError;
             return badReply;
         }
 
@@ -478,7 +478,7 @@ namespace Agilent.LabDeviceToolkit.LC.InstrumentControl
 
             List<int> codes = new List<int>(allowedReplyCodes);
             if (!codes.Contains(lc.CodeNumber))
-                lc.Type = LCReplyData.ReplyType.CloudStateCode;
+                lc.Type = LCReplyData.ReplyType.ReplyError;
 
             return lc;
         }
@@ -737,7 +737,7 @@ namespace Agilent.LabDeviceToolkit.LC.InstrumentControl
         public LCReplyData SendCommand(string[] command)
         {
             LCReplyData ret = new LCReplyData(); // only report last error
-            ret.Type = LCReplyData.ReplyType.ResultCode;
+            ret.Type = LCReplyData.ReplyType.ReplyError;
 
             foreach (var cmd in command)
             {
@@ -1426,7 +1426,7 @@ namespace Agilent.LabDeviceToolkit.LC.InstrumentControl
         protected void EnsureStmState(string stm, int state)
         {
             LCEventData lc = LookupStateMachineOrThrow(stm);
-            string stateClearText = this.Instrument.DeviceDriver.LookupDescription(IO.IxteVexDevDrv.LookupTypes.stateevent, state.ToString(), "0", this.LcModule.ModuleOptions);
+            string stateClearText = this.Instrument.DeviceDriver.LookupDescription(IO.IxteVexDevDrv.LookupTypes.Events, state.ToString(), "0", this.LcModule.ModuleOptions);
 
             if (lc.CodeNumber != state)
                 throw new InvalidOperationException(string.Format("Modules {0} State is \"{1}\" ({2}) but must be in \"{3}\" ({4})", stm, lc.CodeDescription, lc.CodeNumber, stateClearText, state));

@@ -175,12 +175,12 @@ namespace Agilent.LabDeviceToolkit.LC
                 // Only ERROR and TIMEOUT replies fail; any other reply type counts as success.
                 switch (replyData.Type)
                 {
-                    case LCReplyData.ReplyType.ERROR:
+                    case LCReplyData.ReplyType.ReplyError:
                         {
                             throw new CosyListDownloadException(this.Number,
                                 string.Format(System.Globalization.CultureInfo.CurrentUICulture, Strings.ErrCosyDownloadReplyError, this.Number) + replyData.UnParsed);
                         }
-                    case LCReplyData.ReplyType.TIMEOUT:
+                    case LCReplyData.ReplyType.ReplyTimeout:
                         {
                             throw new CosyListDownloadException(this.Number,
                                 string.Format(System.Globalization.CultureInfo.CurrentUICulture, Strings.ErrCosyDownloadTimeoutError, this.Number) + replyData.Command);
@@ -196,12 +196,12 @@ namespace Agilent.LabDeviceToolkit.LC
 
                 switch (replyData.Type)
                 {
-                    case LCReplyData.ReplyType.ERROR:
+                    case LCReplyData.ReplyType.ReplyError:
                         {
                             throw new CosyListDownloadException(this.Number,
                                 string.Format(System.Globalization.CultureInfo.CurrentUICulture, Strings.ErrCosyDownloadReplyError, this.Number) + replyData.UnParsed);
                         }
-                    case LCReplyData.ReplyType.TIMEOUT:
+                    case LCReplyData.ReplyType.ReplyTimeout:
                         {
                             throw new CosyListDownloadException(this.Number,
                                 string.Format(System.Globalization.CultureInfo.CurrentUICulture, Strings.ErrCosyDownloadTimeoutError, this.Number) + replyData.Command);

@@ -556,7 +556,7 @@ namespace Agilent.LabDeviceToolkit.LC
                 text += " " + message;
             }
 
-            LOG_CATEGORY logCategory = LOG_CATEGORY.EP_TRACE;
+            LOG_CATEGORY logCategory = LOG_CATEGORY.LogMessage;
             string errTxt = "";
             TraceEventType tracerTraceLevel = TraceEventType.Information;
             // Only Warning and Error change the category and suffix. Info, Verbose and Off are all
@@ -565,14 +565,14 @@ namespace Agilent.LabDeviceToolkit.LC
             {
                 case (TraceLevel.Warning):
                 {
-                    logCategory = LOG_CATEGORY.WARNING;
+                    logCategory = LOG_CATEGORY.LogWarning;
                     errTxt = " [WARNING]";
                     tracerTraceLevel = TraceEventType.Warning;
                     break;
                 }
                 case (TraceLevel.Error):
                 {
-                    logCategory = LOG_CATEGORY.ERROR;
+                    logCategory = LOG_CATEGORY.LogError;
                     errTxt = " [ERROR]";
                     tracerTraceLevel = TraceEventType.Error;
                     break;

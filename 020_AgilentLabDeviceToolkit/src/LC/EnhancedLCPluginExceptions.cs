@@ -19,7 +19,7 @@ namespace Agilent.LabDeviceToolkit.LC
     public class EnhancedLCPluginException : Exception
     {
         private string m_traceMessage;
-        private TESTSTATUS m_testStatus = TESTSTATUS.TEST_UNDEFINED;
+        private TESTSTATUS m_testStatus = TESTSTATUS.NotSet;
 
         internal EnhancedLCPluginException()
             : base()
@@ -223,7 +223,7 @@ namespace Agilent.LabDeviceToolkit.LC
                 test.EPTrace.Error("  Inner exception (" + inner.GetType().Name + "): " + inner.Message + Environment.NewLine + inner.StackTrace);
             }
             // An exception without an explicit status still fails the test as TEST_ERROR.
-            test.TestStatus = (m_testStatus == TESTSTATUS.TEST_UNDEFINED) ? TESTSTATUS.TEST_ERROR : m_testStatus;
+            test.TestStatus = (m_testStatus == TESTSTATUS.NotSet) ? TESTSTATUS.Failed : m_testStatus;
         }
     }
     #endregion

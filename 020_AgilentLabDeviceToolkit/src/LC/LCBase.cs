@@ -664,22 +664,22 @@ namespace Agilent.LabDeviceToolkit.LC
                     reply = myInstrument.Send(lcModule, command);
                     // When the test is not active, false is returned without sending anything, the
                     // same as for a failed send.
-                    if (reply.Type != LCReplyData.ReplyType.Success)
+                    if (reply.Type != LCReplyData.ReplyType.ReplyAccepted)
                     {
                         string msg = "";
                         switch (reply.Type)
                         {
-                            case LCReplyData.ReplyType.Error:
+                            case LCReplyData.ReplyType.ReplyError:
                                 msg = "Error sending command '" + command + "': " + reply.UnParsed;
                                 if (reply.CodeDescription.Length > 0)
                                 {
                                     msg += " (" + reply.CodeDescription + ")";
                                 }
                                 break;
-                            case LCReplyData.ReplyType.Timeout:
+                            case LCReplyData.ReplyType.ReplyTimeout:
                                 msg = "Timeout sending command '" + command + "'";
                                 break;
-                            case LCReplyData.ReplyType.Invalid:
+                            case LCReplyData.ReplyType.ReplyImpossible:
                                 msg = "Sending command '" + command + "' is not possible";
                                 break;
                         }
@@ -689,7 +689,7 @@ namespace Agilent.LabDeviceToolkit.LC
                         if (myTest.IsTest && myTest.TestAutomation.IsRunning)
                         {
                             myTest.TestResult.SET_COMMENT = string.Format(System.Globalization.CultureInfo.CurrentUICulture, Strings.ErrGenericReplyError, reply.CodeDescriptionLocalized, reply.Code);
-                            myTest.TestAutomation.Abort(TESTSTATUS.Error);
+                            myTest.TestAutomation.Abort(TESTSTATUS.AbortedbySystem);
                         }
                         return false;
                     }
@@ -885,7 +885,7 @@ namespace Agilent.LabDeviceToolkit.LC
                                                     }
                                                     if (myTest.TestAutomation.IsRunning)
                                                     {
-                                                        myTest.TestAutomation.Abort(TESTSTATUS.Error);
+                                                        myTest.TestAutomation.Abort(TESTSTATUS.AbortedbySystem);
                                                     }
                                                 }
                                             }

@@ -491,7 +491,7 @@ namespace Agilent.LabDeviceToolkit.LC
                 newTestResult.SET_CONFIGURATION_UNDER_TEST(mTest.ModuleUnderTest.ModuleUniqueIdentifier);
                 newTestResult.SET_CONFIGURATION_UNDER_TEST_USERFRIENDLY(mTest.ModuleUnderTest.ModuleLabelName);
             }
-            newTestResult.SET_TESTSTATUS = Xml.TESTSTATUS.InitialState;
+            newTestResult.SET_TESTSTATUS = Xml.TESTSTATUS.NotSet;
             newTestResult.SET_STARTTIME = DateTime.Now;
             newTestResult.SET_STOPTIME = DateTime.Now;
 
@@ -603,7 +603,7 @@ namespace Agilent.LabDeviceToolkit.LC
         /// An existing table is matched by title alone; its headers and display level are not
         /// compared. Passing null headers makes this a lookup only.
         /// </summary>
-        protected Xml.TABLE AddOrGetResultTable(string name, List<string> columnHeaders, Xml.DISPLAYLEVEL displayLevel)
+        protected Xml.TABLE AddOrGetResultTable(string name, List<string> columnHeaders, Xml.DISPLAYLEVEL displayLevel = Xml.DISPLAYLEVEL.Standard)
         {
             if (EnsureThatTestResultBlockExists())
             {

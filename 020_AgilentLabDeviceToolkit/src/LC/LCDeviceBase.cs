@@ -273,7 +273,7 @@ namespace Agilent.LabDeviceToolkit.LC
             {
                 LCReplyData replyData = new LCReplyData();
 
-                replyData.Type = LCReplyData.ReplyType.lcRTError;
+                replyData.Type = LCReplyData.ReplyType.ReplyError;
                 replyData.CodeDescription = Strings.ResourceManager.GetString("ErrUnknown", System.Globalization.CultureInfo.InvariantCulture);
                 replyData.CodeDescriptionLocalized = Strings.ErrUnknown;
                 replyData.CodeNumber = 0;
@@ -478,12 +478,12 @@ namespace Agilent.LabDeviceToolkit.LC
                 {
                     if (useInvariantCulture)
                     {
-                        s = mDevDrv.LookupDescription(IxteVexDevDrv.LookupTypes.lcLookupDescription,
+                        s = mDevDrv.LookupDescription(IxteVexDevDrv.LookupTypes.Replies,
                                                      data.Code, data.Param);
                     }
                     else
                     {
-                        s = mDevDrv.LookupDescriptionLocalized(IxteVexDevDrv.LookupTypes.lcLookupDescription,
+                        s = mDevDrv.LookupDescriptionLocalized(IxteVexDevDrv.LookupTypes.Replies,
                                                      data.Code, data.Param);
                     }
                 }
@@ -500,14 +500,14 @@ namespace Agilent.LabDeviceToolkit.LC
             // Only lcRTTimeOut is rewritten, to an lcRTError with CodeNumber 62 and descriptions
             // looked up for code "62" with parameter "0". Other replies, and null, pass through
             // unchanged.
-            if ((reply != null) && (LCReplyData.ReplyType.lcRTTimeOut == reply.Type))
+            if ((reply != null) && (LCReplyData.ReplyType.ReplyTimeout == reply.Type))
             {
                 LCReplyData newReply = new LCReplyData();
 
                 newReply.CodeNumber = 62;
-                newReply.CodeDescription = mDevDrv.LookupDescription(IxteVexDevDrv.LookupTypes.lcLookupDescription, "62", "0");
-                newReply.CodeDescriptionLocalized = mDevDrv.LookupDescriptionLocalized(IxteVexDevDrv.LookupTypes.lcLookupDescription, "62", "0");
-                newReply.Type = LCReplyData.ReplyType.lcRTError;
+                newReply.CodeDescription = mDevDrv.LookupDescription(IxteVexDevDrv.LookupTypes.Replies, "62", "0");
+                newReply.CodeDescriptionLocalized = mDevDrv.LookupDescriptionLocalized(IxteVexDevDrv.LookupTypes.Replies, "62", "0");
+                newReply.Type = LCReplyData.ReplyType.ReplyError;
 
                 return newReply;
             }
@@ -592,7 +592,7 @@ namespace Agilent.LabDeviceToolkit.LC
                         if (mSendCommandArgs.ReplyData == null)
                         {
                             mSendCommandArgs.ReplyData = new LCReplyData();
-                            mSendCommandArgs.ReplyData.Type = LCReplyData.ReplyType.lcRTError;
+                            mSendCommandArgs.ReplyData.Type = LCReplyData.ReplyType.ReplyError;
                             mSendCommandArgs.ReplyData.CodeDescription = Strings.ErrUnknown;
                             mSendCommandArgs.ReplyData.CodeDescriptionLocalized = Strings.ErrUnknown;
                             mSendCommandArgs.ReplyData.CodeNumber = 0;
@@ -622,7 +622,7 @@ namespace Agilent.LabDeviceToolkit.LC
                         if (mSendCommandArgs.ReplyData == null)
                         {
                             mSendCommandArgs.ReplyData = new LCReplyData();
-                            mSendCommandArgs.ReplyData.Type = LCReplyData.ReplyType.lcRTError;
+                            mSendCommandArgs.ReplyData.Type = LCReplyData.ReplyType.ReplyError;
                             mSendCommandArgs.ReplyData.CodeDescription = Strings.ErrUnknown;
                             mSendCommandArgs.ReplyData.CodeDescriptionLocalized = Strings.ErrUnknown;
                             mSendCommandArgs.ReplyData.CodeNumber = 0;

@@ -140,7 +140,7 @@ namespace Agilent.LabDeviceToolkit.LC
                                 IO.LCReplyData cntRid = Instrument.SendCommand(ModuleUnderTest, "AOCP?");
                                 if (null != cntRid)
                                 {
-                                    if (cntRid.Type == IO.LCReplyData.ReplyType.Value && cntRid.Reply == "0")
+                                    if (cntRid.Type == IO.LCReplyData.ReplyType.ReplyAccepted && cntRid.Reply == "0")
                                     {
                                         bDoSendDefaultStopCommand = true;
                                     }
@@ -151,7 +151,7 @@ namespace Agilent.LabDeviceToolkit.LC
                                         // means no STOP is sent.
                                         string oldCntRid = cntRid.Reply;
                                         cntRid = Instrument.SendCommand(ModuleUnderTest, "OCPY?");
-                                        if (null != cntRid && cntRid.Type == IO.LCReplyData.ReplyType.Value)
+                                        if (null != cntRid && cntRid.Type == IO.LCReplyData.ReplyType.ReplyAccepted)
                                         {
                                             if (cntRid.Reply == oldCntRid)
                                             {

@@ -61,10 +61,10 @@ namespace Agilent.LabDeviceToolkit.LC
 
 				switch (Procedure.CurrentStep.STEPINTERACTION)
 				{
-					case STEPINTERACTION.EP1_LC_NEW_TEST_START: return true;
-					case STEPINTERACTION.EP1_LC_NEW_TEST:       return false;
-					case STEPINTERACTION.USER_INPUT:
-					case STEPINTERACTION.USER_INPUT_GO_ON:
+					case STEPINTERACTION.NoInteraction: return true;
+					case STEPINTERACTION.UserConfirmation:       return false;
+					case STEPINTERACTION.UserInput:
+					case STEPINTERACTION.AllowSkip:
 						StepScript script = this.CurrentScript;
 						if ((script != null) && (script.Timing == ScriptTiming.BeforeUserInteraction))
 							return true;
@@ -82,10 +82,10 @@ namespace Agilent.LabDeviceToolkit.LC
 			{
 				switch (Procedure.CurrentStep.STEPINTERACTION)
 				{
-					case STEPINTERACTION.EP1_LC_NEW_TEST_START: return false;
-					case STEPINTERACTION.EP1_LC_NEW_TEST:       return true;
-					case STEPINTERACTION.USER_INPUT:
-					case STEPINTERACTION.USER_INPUT_GO_ON:
+					case STEPINTERACTION.NoInteraction: return false;
+					case STEPINTERACTION.UserConfirmation:       return true;
+					case STEPINTERACTION.UserInput:
+					case STEPINTERACTION.AllowSkip:
 						StepScript script = this.CurrentScript;
 						if ((script != null) && (script.Timing == ScriptTiming.BeforeUserInteraction))
 							return false;
@@ -272,7 +272,7 @@ namespace Agilent.LabDeviceToolkit.LC
 			{
 				// A test-start step needs no operator answer, so the procedure moves on at once
 				// after its script.
-				if (Procedure.CurrentStep.STEPINTERACTION == STEPINTERACTION.EP1_LC_NEW_TEST_START)
+				if (Procedure.CurrentStep.STEPINTERACTION == STEPINTERACTION.NoInteraction)
 					ProceedWithNextProcStep();
 			}
 			EPTrace.EventHandler(EPEvent.Procedure, EPCallState.Leave);
@@ -320,9 +320,9 @@ namespace Agilent.LabDeviceToolkit.LC
 			// Status is changed only while the test is running; a status already set, for example
 			// by an exception, is kept, and only an undefined one is derived from the current
 			// step.
-			if (TestResult.TESTSTATUS == TESTSTATUS.TEST_RUNNING)
+			if (TestResult.TESTSTATUS == TESTSTATUS.Running)
 			{
-				TestStatus = (TestStatus != TESTSTATUS.TEST_UNDEFINED)
+				TestStatus = (TestStatus != TESTSTATUS.NotSet)
 								? TestStatus
 								: GetTestStatusForStepStatus(Procedure.CurrentStep.STEPSTATUS);
 			}
@@ -334,15 +334,14 @@ namespace Agilent.LabDeviceToolkit.LC
 
 			switch (stepStatus)
 			{
-				case STEPSTATUS.STEPS_SKIPPED:  return TESTSTATUS.TEST_PASS;
-				case STEPSTATUS.STEPS_PASS:     return TESTSTATUS.TEST_PASS;
+				case STEPSTATUS.Skipped:  return TESTSTATUS.Passed;
+				case STEPSTATUS.Done:     return TESTSTATUS.Passed;
 				// A stopped step maps to TEST_RUNNING, so stopping leaves the test status
 				// unchanged.
-				case STEPSTATUS.STEPS_STOPPED:  return TESTSTATUS.TEST_RUNNING;
-				case STEPSTATUS.STEPS_TIMEOUT:  return TESTSTATUS.TEST_TIMEOUT;
-				case STEPSTATUS.STEPS_FAIL:     return TESTSTATUS.TEST_ERROR;
+				case STEPSTATUS.Aborted:  return TESTSTATUS.Running;
+				case STEPSTATUS.Failed:     return TESTSTATUS.Failed;
 			}
-			return TESTSTATUS.TEST_UNDEFINED;
+			return TESTSTATUS.NotSet;
 		}
 
 		private void ExecuteScript()
@@ -418,7 +417,7 @@ namespace Agilent.LabDeviceToolkit.LC
 					TestResult.SET_COMMENT = string.Format(System.Globalization.CultureInfo.CurrentUICulture, Strings.ErrUnhandledException, Name)
                                             + Environment.NewLine + message;
 					EPTrace.Error(TestResult.COMMENT + Environment.NewLine + ex.ToString());
-					TestStatus = TESTSTATUS.TEST_ERROR;
+					TestStatus = TESTSTATUS.Failed;
 				}
 			}
 		}

@@ -2187,7 +2187,7 @@ namespace Agilent.LabDeviceToolkit.LC
                 if (!module.IsCANSlave)
                 {
                     LCReplyData data = DeviceDriverSend(module, "MOMO?"); //Query mode of module.
-                    if (null != data && LCReplyData.ReplyType.AcceptedCommand == data.Type && data.Reply.Length > 0)
+                    if (null != data && LCReplyData.ReplyType.ReplyAccepted == data.Type && data.Reply.Length > 0)
                     {
                         // A MOMO? reply of "3" marks a hosted module.
                         isHosted = data.Reply.Equals("3"); //"MAIN:HOSTED"
@@ -2397,7 +2397,7 @@ namespace Agilent.LabDeviceToolkit.LC
             {
                 data = new LCReplyData();
                 data.CodeDescriptionLocalized = Strings.FWUpdateError;
-                data.Type = LCReplyData.ReplyType.CommandError;
+                data.Type = LCReplyData.ReplyType.ReplyError;
                 return data;
             }
 
@@ -2416,7 +2416,7 @@ namespace Agilent.LabDeviceToolkit.LC
                 data = new LCReplyData();
                 data.CodeDescriptionLocalized = Strings.FWUpdateErrorConnectionLost;
                 mDeviceReplyError = Strings.FWUpdateErrorConnectionLost;
-                data.Type = LCReplyData.ReplyType.CommandError;
+                data.Type = LCReplyData.ReplyType.ReplyError;
 
             }
             catch
@@ -2424,7 +2424,7 @@ namespace Agilent.LabDeviceToolkit.LC
                 data = new LCReplyData();
                 data.CodeDescriptionLocalized = Strings.FWUpdateError;
                 mDeviceReplyError = Strings.FWUpdateError;
-                data.Type = LCReplyData.ReplyType.CommandError;
+                data.Type = LCReplyData.ReplyType.ReplyError;
             }
 
             return data;
@@ -2652,7 +2652,7 @@ namespace Agilent.LabDeviceToolkit.LC
 
                     // CommandError is only made by DeviceDriverSend on an exception or a missing
                     // driver, so it is handled as a possible lost connection.
-                    if (LCReplyData.ReplyType.CommandError == data.Type)
+                    if (LCReplyData.ReplyType.ReplyError == data.Type)
                     {
                         trace.WriteLn("Error: Reply impossible", TraceEventType.Error);
 

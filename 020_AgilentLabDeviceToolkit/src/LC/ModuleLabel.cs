@@ -932,7 +932,7 @@ namespace Agilent.LabDeviceToolkit.LC{
             if( null != mInstrument ){
                 try
                 {
-                    s = mInstrument.LookupDescription(IxteVexDevDrv.LookupTypes.STATE_NOT_READY, bitPos, module.ModuleType);
+                    s = mInstrument.LookupDescription(IxteVexDevDrv.LookupTypes.NotReadyNames, bitPos, module.ModuleType);
                 }
                 catch{
                     s = null;
@@ -940,7 +940,7 @@ namespace Agilent.LabDeviceToolkit.LC{
             } else {
               if( null != mDeviceDriver ){
                 try{
-                  s = mDeviceDriver.LookupDescriptionLocalized( IxteVexDevDrv.LookupTypes.STATE_NOT_READY, bitPos, module.ModuleType );
+                  s = mDeviceDriver.LookupDescriptionLocalized( IxteVexDevDrv.LookupTypes.NotReadyNames, bitPos, module.ModuleType );
                 } catch{
                   s = null;
                 }
@@ -1051,7 +1051,7 @@ namespace Agilent.LabDeviceToolkit.LC{
                 evd = mInstrument.LookupLastError( module );
               }
               if( null != evd ){
-                state = mInstrument.DeviceDriver.LookupDescription( IxteVexDevDrv.LookupTypes.ERRORS, evd.Code, evd.Param );
+                state = mInstrument.DeviceDriver.LookupDescription( IxteVexDevDrv.LookupTypes.Events, evd.Code, evd.Param );
                 if( string.IsNullOrEmpty ( state ) ){
                   state = Strings.Error;
                 }
@@ -1067,7 +1067,7 @@ namespace Agilent.LabDeviceToolkit.LC{
             mModuleLabelDeviceState = ModuleLabelDeviceState.Test;
             LCEventData evd = mInstrument.DeviceDriver.LookupStateMachine( module, "Test" );
             if( null != evd ){
-              state = mInstrument.DeviceDriver.LookupDescription( IxteVexDevDrv.LookupTypes.ERRORS, evd.Code, evd.Param );
+              state = mInstrument.DeviceDriver.LookupDescription( IxteVexDevDrv.LookupTypes.Events, evd.Code, evd.Param );
               if( string.IsNullOrEmpty( state ) ){
                 state = evd.CodeDescriptionLocalized;
               }
@@ -1218,7 +1218,7 @@ namespace Agilent.LabDeviceToolkit.LC{
                   evd = mDeviceDriver.GetLastError( module );
                 }
                 if( null != evd ){
-                  state = mDeviceDriver.LookupDescriptionLocalized( IxteVexDevDrv.LookupTypes.ERRORS, evd.Code, evd.Param );
+                  state = mDeviceDriver.LookupDescriptionLocalized( IxteVexDevDrv.LookupTypes.Events, evd.Code, evd.Param );
                   if( string.IsNullOrEmpty( state ) ){
                     state = Strings.Error;
                   }
@@ -1244,7 +1244,7 @@ namespace Agilent.LabDeviceToolkit.LC{
             mModuleLabelDeviceState = ModuleLabelDeviceState.Test;
             LCEventData evd = mDeviceDriver.LookupStateMachine( module, "Test" );
             if( null != evd ){
-              state = mDeviceDriver.LookupDescriptionLocalized( IxteVexDevDrv.LookupTypes.ERRORS, evd.Code, evd.Param );
+              state = mDeviceDriver.LookupDescriptionLocalized( IxteVexDevDrv.LookupTypes.Events, evd.Code, evd.Param );
               if( string.IsNullOrEmpty( state ) ){
                 state = evd.CodeDescriptionLocalized;
               }

@@ -572,7 +572,7 @@ namespace Agilent.LabDeviceToolkit.LC.InstrumentControl.Detectors
 
 				if (repData != null)
 				{
-					if (repData.Type == LCReplyData.ReplyType.ERROR)
+					if (repData.Type == LCReplyData.ReplyType.ReplyError)
 					{
 						throw new Exception("Can´t start scan: " + repData.Code + " (" + repData.CodeDescriptionLocalized + ")");
 					}
@@ -834,7 +834,7 @@ namespace Agilent.LabDeviceToolkit.LC.InstrumentControl.Detectors
 											LCReplyData repData = SendCommand(GetScanCommand(scanHandle.Parameters.ScanType));
 											if (repData != null)
 											{
-												if (repData.Type == LCReplyData.ReplyType.ERROR)
+												if (repData.Type == LCReplyData.ReplyType.ReplyError)
 												{
 													// 708 means the run was aborted; the exception
 													// routes through the catch block and marks the scan

@@ -408,7 +408,7 @@ namespace Agilent.LabDeviceToolkit.LC.InstrumentControl.DeviceRemoteService
                 {
                     // An accepted command that replies with a warning or error counts as a
                     // failure, which lets the fallback chain continue.
-                    if (reply.Type == LCReplyData.ReplyType.REP_Warning || reply.Type == LCReplyData.ReplyType.REP_Error)
+                    if (reply.Type == LCReplyData.ReplyType.ReplyImpossible || reply.Type == LCReplyData.ReplyType.ReplyError)
                     {
                         return false;
                     }
@@ -591,7 +591,7 @@ namespace Agilent.LabDeviceToolkit.LC.InstrumentControl.DeviceRemoteService
                 else if (_devDrv != null && !string.IsNullOrEmpty(_uniqueIdentifier) && _uniqueIdentifier.Contains(":"))
                 {
                     // Only the part before ':' is used as the lookup key.
-                    return _devDrv.LookupDescriptionLocalized(IxteVexDevDrv.LookupTypes.CAN_LND, _uniqueIdentifier.Split(':')[0], "");
+                    return _devDrv.LookupDescriptionLocalized(IxteVexDevDrv.LookupTypes.ModuleNames, _uniqueIdentifier.Split(':')[0], "");
                 }
                 return base.Name;
             }

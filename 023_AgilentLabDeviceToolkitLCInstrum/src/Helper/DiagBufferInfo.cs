@@ -273,7 +273,7 @@ namespace Agilent.LabDeviceToolkit.LC.InstrumentControl.Helper
                 {
                     // The second and third fields are the lookup keys. Fields that are absent are
                     // passed as empty strings.
-                    string strErrorText = this.Instrument.LookupDescriptionEnglish(IO.IxteVexDevDrv.LookupTypes.ERR,
+                    string strErrorText = this.Instrument.LookupDescriptionEnglish(IO.IxteVexDevDrv.LookupTypes.Events,
                         strParts.Length > 1 ? strParts[1] : "", strParts.Length > 2 ? strParts[2] : "");
 
                     // A description is appended only when the lookup returns text.
@@ -290,7 +290,7 @@ namespace Agilent.LabDeviceToolkit.LC.InstrumentControl.Helper
                 if (this.Instrument != null)
                 {
                     // Only the second field is used, and the second key is fixed to "0".
-                    string strErrorText = this.Instrument.LookupDescriptionEnglish(IO.IxteVexDevDrv.LookupTypes.ERR,
+                    string strErrorText = this.Instrument.LookupDescriptionEnglish(IO.IxteVexDevDrv.LookupTypes.Events,
                         strParts.Length > 1 ? strParts[1] : "", "0");
 
                     if (!string.IsNullOrEmpty(strErrorText))

@@ -698,7 +698,7 @@ namespace Agilent.LabDeviceToolkit.LC.InstrumentControl.Helper
             {
                 bufferInfo.MaxLines = Convert.ToInt32(split[2]);
             }
-            bufferInfo.NameLong = instrument.LookupDescriptionEnglish(bufferInfo.IsOptionalList ? IxteVexDevDrv.LookupTypes.LIST : IxteVexDevDrv.LookupTypes.DIAG, bufferInfo.NameShort, module.ModuleType);
+            bufferInfo.NameLong = instrument.LookupDescriptionEnglish(bufferInfo.IsOptionalList ? IxteVexDevDrv.LookupTypes.ListBuffers : IxteVexDevDrv.LookupTypes.DiagBuffers, bufferInfo.NameShort, module.ModuleType);
             return bufferInfo;
         }
 

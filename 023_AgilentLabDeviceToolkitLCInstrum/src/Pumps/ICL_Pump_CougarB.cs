@@ -748,7 +748,7 @@ namespace Agilent.LabDeviceToolkit.LC.InstrumentControl.Pumps
                 // we only can switch one at a time
                 // so in that case we want to return an appropriate response
                 // this seems to work on Cougar and CompactLC firmware
-                result.LCReply.Type = LCReplyData.ReplyType.Unsupported;
+                result.LCReply.Type = LCReplyData.ReplyType.ReplyImpossible;
                 result.LCReply.CodeDescription = Strings.ResourceManager.GetString("ErrValveSwitchingNotAllowed", CultureInfo.InvariantCulture);
                 result.LCReply.CodeDescriptionLocalized = Strings.ErrValveSwitchingNotAllowed;
             }

@@ -67,11 +67,11 @@ namespace Agilent.LabDeviceToolkit.LC.Data
                 }
                 if (ByUser == true)
                 {
-                    this.EpcResources.EpcTest.TestStatus = TESTSTATUS.USER_ABORT;
+                    this.EpcResources.EpcTest.TestStatus = TESTSTATUS.AbortedbyUser;
                 }
                 else
                 {
-                    this.EpcResources.EpcTest.TestStatus = TESTSTATUS.ERROR;
+                    this.EpcResources.EpcTest.TestStatus = TESTSTATUS.Failed;
                 }
             }
 

@@ -337,24 +337,24 @@ namespace Agilent.LabDeviceToolkit.LC.Data {
             if (this.Condition != null) {
                 if (this.IsConditionMet()) {
                     base.EpcResources.EpcTest.EPTrace.ScriptItemDetails("Test Passed.");
-                    base.EpcResources.EpcTest.TestStatus = Agilent.LabDeviceToolkit.Xml.TESTSTATUS.PASSED;
+                    base.EpcResources.EpcTest.TestStatus = Agilent.LabDeviceToolkit.Xml.TESTSTATUS.Passed;
                 }
                 else {
                     base.EpcResources.EpcTest.EPTrace.ScriptItemDetails("Test Failed.");
-                    base.EpcResources.EpcTest.TestStatus = Agilent.LabDeviceToolkit.Xml.TESTSTATUS.FAILED;
+                    base.EpcResources.EpcTest.TestStatus = Agilent.LabDeviceToolkit.Xml.TESTSTATUS.Failed;
                 }
             }
             else {
                 if (this.StatusSpecified) {
                     switch (this.Status) {
                         case TestResultStatus.Passed:
-                            base.EpcResources.EpcTest.TestStatus = Agilent.LabDeviceToolkit.Xml.TESTSTATUS.PASSED;
+                            base.EpcResources.EpcTest.TestStatus = Agilent.LabDeviceToolkit.Xml.TESTSTATUS.Passed;
                             break;
                         case TestResultStatus.Failed:
-                            base.EpcResources.EpcTest.TestStatus = Agilent.LabDeviceToolkit.Xml.TESTSTATUS.FAILED;
+                            base.EpcResources.EpcTest.TestStatus = Agilent.LabDeviceToolkit.Xml.TESTSTATUS.Failed;
                             break;
                         case TestResultStatus.Done:
-                            base.EpcResources.EpcTest.TestStatus = Agilent.LabDeviceToolkit.Xml.TESTSTATUS.DONE;
+                            base.EpcResources.EpcTest.TestStatus = Agilent.LabDeviceToolkit.Xml.TESTSTATUS.Done;
                             break;
                     }
                 }

@@ -348,8 +348,8 @@ namespace Agilent.LabDeviceToolkit.LC.DeviceRemoteService
                 catch { return false; }
                 if (reply != null && reply.IsAcceptedCommand)
                 {
-                    if (reply.Type == LCReplyData.ReplyType.NOK
-                        || reply.Type == LCReplyData.ReplyType.ERR) { return false; }
+                    if (reply.Type == LCReplyData.ReplyType.ReplyImpossible
+                        || reply.Type == LCReplyData.ReplyType.ReplyError) { return false; }
 
                     if (reply.AdditionalLabDeviceData != null && reply.AdditionalLabDeviceData is LCListData)
                     {
@@ -507,7 +507,7 @@ namespace Agilent.LabDeviceToolkit.LC.DeviceRemoteService
                         // base.Name.
                         if (!String.IsNullOrEmpty(_uniqueIdentifier) && _uniqueIdentifier.Contains(":"))
                         {
-                            return _devDrv.LookupDescriptionLocalized(IxteVexDevDrv.LookupTypes.LookupModuleDescriptionLongNameOriginal, _uniqueIdentifier.Split(':')[0], "");
+                            return _devDrv.LookupDescriptionLocalized(IxteVexDevDrv.LookupTypes.ModuleNames, _uniqueIdentifier.Split(':')[0], "");
                         }
                 }
                 return base.Name;

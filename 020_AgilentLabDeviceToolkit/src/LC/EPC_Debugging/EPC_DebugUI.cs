@@ -340,7 +340,7 @@ namespace Agilent.LabDeviceToolkit.LC.EPC_Debugging
         private void btnStopTest_Click(object sender, EventArgs e)
         {
             // Ends the run with status Aborted.
-            this._EPC.TestAutomation.Finish(TESTSTATUS.Aborted);
+            this._EPC.TestAutomation.Finish(TESTSTATUS.AbortedbyUser);
             SetRunState(false);
             SetNextStepButtonEnable(false);
         }

@@ -38,8 +38,8 @@ namespace Agilent.LabDeviceToolkit.LC.TaskList
             this.steps = new NotifyingList<TaskListProcedureStepData>();
             // This must be subscribed before any step is added, so that the first added step
             // becomes the current step.
-            this.steps.ItemAdded += new EventHandler<NotifyingListAddEventArgs>(steps_ItemAdded);
-            this.steps.ItemRemoved += new EventHandler(steps_ItemRemoved);
+            this.steps.ItemAdded += new EventHandler<NotifyingListEventArgs>(steps_ItemAdded);
+            this.steps.ItemRemoved += new EventHandler<NotifyingListEventArgs>(steps_ItemRemoved);
             this.procedureView = procedureView;
         }
 
@@ -410,13 +410,13 @@ namespace Agilent.LabDeviceToolkit.LC.TaskList
         // Event handler to handle when a step is added to the task list procedure list.
         // If the procedure list is empty, this will save the reference to the first
         // step.
-        private void steps_ItemAdded(object sender, NotifyingListAddEventArgs e)
+        private void steps_ItemAdded(object sender, NotifyingListEventArgs e)
         {
             if (this.currentStep == null)
             {
                 // This also runs after SelectNextStep has run past the end, so the next step added
                 // then becomes current.
-                this.currentStep = e.AddedItem as TaskListProcedureStepData;
+                this.currentStep = e.Item as TaskListProcedureStepData;
             }
         }
 

@@ -6,10 +6,8 @@ using System.Windows.Forms;
 using Agilent.LabDeviceToolkit.IO;
 using Agilent.LabDeviceToolkit.Common;
 using Agilent.LabDeviceToolkit.Xml;
-using Agilent.LabDeviceToolkit.Suite.PDL.Config;
 using Agilent.LabDeviceToolkit.UIControls2;
 using Agilent.LabDeviceToolkit.Windows.Forms.VisualStyles;
-using Agilent.LabDeviceToolkit.LC.InstrumentControl.InstrumentControl;
 using System.Drawing.Printing;
 using Agilent.LabDeviceToolkit.LC.EMFControls;
 using System.Threading;
@@ -20,7 +18,7 @@ namespace Agilent.LabDeviceToolkit.LC.TaskList
 	/// User interface for the TaskListUI device.
 	/// </summary>
 	public class TaskListUI 
-		: InstrumentControl.InstrumentControl.LCCustomUIBase, 
+		: LCCustomUIBase, 
         ILdtVisualStyleSupport,
         ITestClosing
 	{
@@ -282,7 +280,7 @@ namespace Agilent.LabDeviceToolkit.LC.TaskList
         protected System.Windows.Forms.PictureBox hintPictureBox;
         protected System.Windows.Forms.GroupBox groupBox3;
         protected System.Windows.Forms.Button startButton;
-        protected Agilent.LabDeviceToolkit.LC.TaskList.LCStatusBox statusBox;
+        protected Agilent.LabDeviceToolkit.LC.LCStatusBox statusBox;
         protected System.Windows.Forms.Label StatusLabel;
         protected System.Windows.Forms.Panel panel2;
         protected System.Windows.Forms.GroupBox procedureGroupBox;
@@ -384,7 +382,7 @@ namespace Agilent.LabDeviceToolkit.LC.TaskList
 
             // Default settings which can be overwitten by calling procedures
             this.canClose = true;
-            this.testStatus = TESTSTATUS.TPASSED;
+            this.testStatus = TESTSTATUS.Passed;
             this.hintBoxIcon = MessageBoxIcon.None;
             this.confirmationCheckBox.Text = string.Empty;
             this.confirmationBox.Visible = false;
@@ -1461,7 +1459,7 @@ namespace Agilent.LabDeviceToolkit.LC.TaskList
         /// </summary>
         protected virtual void CreateTestResultValues(bool createTable, bool showStepErrorMessages)
         {
-            TESTSTATUS status = TESTSTATUS.TPASSED;
+            TESTSTATUS status = TESTSTATUS.Passed;
             TABLE table = null;
             if (createTable)
             {
@@ -1486,7 +1484,7 @@ namespace Agilent.LabDeviceToolkit.LC.TaskList
                 {
                     case ProcedureView.ViewState.Error:
                         resultValue += string.Format("{0} [{1}]", stepData.Text, Strings.StatusError);
-                        status = TESTSTATUS.TFAILED;
+                        status = TESTSTATUS.Failed;
 
                         if (!string.IsNullOrEmpty(stepData.ErrorMessage))
                         {
@@ -1509,7 +1507,7 @@ namespace Agilent.LabDeviceToolkit.LC.TaskList
                     case ProcedureView.ViewState.AbortedByUser:
                         resultValue += stepData.Text;
                         // Failed always takes precedence over aborted.
-                        status = (status != TESTSTATUS.TFAILED) ? TESTSTATUS.TABORTED : status;
+                        status = (status != TESTSTATUS.Failed) ? TESTSTATUS.AbortedbyUser : status;
                         if (createTable)
                         {
                             if (showStepErrorMessages)
@@ -1526,9 +1524,9 @@ namespace Agilent.LabDeviceToolkit.LC.TaskList
                         resultValue += stepData.Text;
                         // A step not yet run counts as aborted only if the first step has started;
                         // if nothing has started, the run is NotRun (see below).
-                        if ((status != TESTSTATUS.TFAILED) && (status != TESTSTATUS.TABORTED) && i > 0 && procedureSteps[0].State != ProcedureView.ViewState.None)
+                        if ((status != TESTSTATUS.Failed) && (status != TESTSTATUS.AbortedbyUser) && i > 0 && procedureSteps[0].State != ProcedureView.ViewState.None)
                         {
-                            status = TESTSTATUS.TABORTED;
+                            status = TESTSTATUS.AbortedbyUser;
                         }
                         if (createTable)
                         {
@@ -1547,9 +1545,9 @@ namespace Agilent.LabDeviceToolkit.LC.TaskList
                         resultValue += stepData.Text;
                         // A step that was still running or waiting for the user is reported as
                         // aborted, unless an earlier step failed.
-                        if ((status != TESTSTATUS.TFAILED) && (i > 0) && (procedureSteps[0].State != ProcedureView.ViewState.None))
+                        if ((status != TESTSTATUS.Failed) && (i > 0) && (procedureSteps[0].State != ProcedureView.ViewState.None))
                         {
-                            status = TESTSTATUS.TABORTED;
+                            status = TESTSTATUS.AbortedbyUser;
                             comment = string.Format(Strings.TaskListUITestAborted, stepData.Text);
                         }
                         if (createTable)
@@ -1631,9 +1629,9 @@ namespace Agilent.LabDeviceToolkit.LC.TaskList
 
             // With no steps, or with the first step never started, the result is NotRun unless
             // something already failed or was aborted.
-            if ((status != TESTSTATUS.TFAILED) && (status != TESTSTATUS.TABORTED) && (procedureSteps.Count == 0 || procedureSteps[0].State == ProcedureView.ViewState.None))
+            if ((status != TESTSTATUS.Failed) && (status != TESTSTATUS.AbortedbyUser) && (procedureSteps.Count == 0 || procedureSteps[0].State == ProcedureView.ViewState.None))
             {
-                status =  TESTSTATUS.TNOTRUN;
+                status =  TESTSTATUS.NotSet;
             }
 
             if (!string.IsNullOrEmpty(resultValue))
@@ -1753,7 +1751,7 @@ namespace Agilent.LabDeviceToolkit.LC.TaskList
                 {
                     return new LCReplyData()
                                 {
-                                    Type = LCReplyData.ReplyType.ERROR,
+                                    Type = LCReplyData.ReplyType.ReplyError,
                                     Code = "99999",
                                     CodeDescription = Strings.ResourceManager.GetString("ErrorNoInstrumentConnection", System.Globalization.CultureInfo.InvariantCulture),
                                     CodeDescriptionLocalized = Strings.ErrorNoInstrumentConnection
@@ -1763,7 +1761,7 @@ namespace Agilent.LabDeviceToolkit.LC.TaskList
                 {
                     return new LCReplyData()
                                 {
-                                    Type = LCReplyData.ReplyType.ERROR,
+                                    Type = LCReplyData.ReplyType.ReplyError,
                                     Code = "99999",
                                     CodeDescription = Strings.ResourceManager.GetString("ErrorInstrumentOrModuleNotSet", System.Globalization.CultureInfo.InvariantCulture),
                                     CodeDescriptionLocalized = Strings.ErrorInstrumentOrModuleNotSet
@@ -1841,9 +1839,9 @@ namespace Agilent.LabDeviceToolkit.LC.TaskList
                     // A normal reply with no event after a positive timeout means no awaited event
                     // arrived, so it is reported to the callback as TIMEOUT. Error replies keep
                     // their type.
-                    if (reply != null && reply.AdditionalLabDeviceData == null && timeoutMS > 0 && reply.Type == LCReplyData.ReplyType.NORMAL)
+                    if (reply != null && reply.AdditionalLabDeviceData == null && timeoutMS > 0 && reply.Type == LCReplyData.ReplyType.ReplyAccepted)
                     {
-                        reply.Type = LCReplyData.ReplyType.TIMEOUT;
+                        reply.Type = LCReplyData.ReplyType.ReplyTimeout;
                     }
                     callback(new ReplyEventArgs(reply));
                 }
@@ -1900,7 +1898,7 @@ namespace Agilent.LabDeviceToolkit.LC.TaskList
 			this.hintPictureBox = new System.Windows.Forms.PictureBox();
 			this.groupBox3 = new System.Windows.Forms.GroupBox();
 			this.StatusLabel = new System.Windows.Forms.Label();
-			this.statusBox = new Agilent.LabDeviceToolkit.LC.TaskList.LCStatusBox();
+			this.statusBox = new Agilent.LabDeviceToolkit.LC.LCStatusBox();
 			this.startButton = new System.Windows.Forms.Button();
 			this.panel1 = new System.Windows.Forms.Panel();
 			this.errorProvider = new System.Windows.Forms.ErrorProvider(this.components);

@@ -959,7 +959,7 @@ namespace Agilent.LabDeviceToolkit.UI.LC
                // An invalid instrument is reported as an empty Instrument-type reply, so listeners
                // still receive a CommandSend event.
                replyData = new LCReplyData();
-               replyData.Type = LCReplyData.ReplyType.Instrument;
+               replyData.Type = LCReplyData.ReplyType.ReplyImpossible;
             }
 
             if (CommandSend != null)
