@@ -80,7 +80,7 @@ namespace Agilent.LabDeviceToolkit.LC
             return EnhancedLCPluginException.New(resourceManager, resourceName, (Exception)null);
         }
 
-        public static EnhancedLCPluginException New(ResourceManager resourceManager, string resourceName, object[] args)
+        public static EnhancedLCPluginException New(ResourceManager resourceManager, string resourceName, params object[] args)
         {
             return New(resourceManager, resourceName, args, args);
         }

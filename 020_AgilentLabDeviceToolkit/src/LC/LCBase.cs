@@ -255,7 +255,7 @@ namespace Agilent.LabDeviceToolkit.LC
         /// <summary>
         /// Looks for a connected LC instrument with a module supported by this test.
         /// </summary>
-        protected override void CheckResources()
+        protected internal override void CheckResources()
         {
             EPTrace.Method();
 
@@ -279,7 +279,7 @@ namespace Agilent.LabDeviceToolkit.LC
                     m_instrument = InstrumentMgr[i] as IxteVexDevDrv;
                     if (m_instrument != null)
                     {
-                        if (m_instrument.State == ComponentState.ConnectionFailed)
+                        if (m_instrument.State == ComponentState.Invalid)
                         {
                             Valid = false;
                             InvalidDescription = "Could not connect to instrument " + m_instrument.Identifier + " (" + m_instrument.Connection.Address + ")";
@@ -370,7 +370,7 @@ namespace Agilent.LabDeviceToolkit.LC
                 {
                     // A final check: an accepted instrument must be fully connected. Other
                     // intermediate states reject it too.
-                    if (m_instrument.State != ComponentState.Connected)
+                    if (m_instrument.State != ComponentState.Valid)
                     {
                         Valid = false;
                         InvalidDescription = "Instrument " + m_instrument.Identifier + " (" + m_instrument.Connection.Address + ") is in invalid state.";
@@ -1916,7 +1916,7 @@ namespace Agilent.LabDeviceToolkit.LC
                 modules.Add(module.ModuleType + ":" + module.ModuleSerial);
             }
 
-            string castModule = ShowMessageBoxComboInput(String.Format(System.Globalization.CultureInfo.CurrentUICulture, Strings.InfoSelectModule, TestXML.NameForLocalizedUI), UIMessageDialog.Icons.Question, UIMessageDialog.Buttons.OkCancel, modules);
+            string castModule = ShowMessageBoxComboInput(String.Format(System.Globalization.CultureInfo.CurrentUICulture, Strings.InfoSelectModule, TestXML.NameForLocalizedUI), UIMessageDialog.Icons.NoticeIcon, UIMessageDialog.Buttons.OkCancel, modules);
 
             // An empty selection is treated as a cancel.
             if (castModule == Strings.EmptyString)

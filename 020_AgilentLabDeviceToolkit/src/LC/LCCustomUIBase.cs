@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Agilent.LabDeviceToolkit;
 using Agilent.LabDeviceToolkit.Windows.Forms.VisualStyles;
-using Agilent.LabDeviceToolkit.Windows.Forms.ErrorProviders;
 
 namespace Agilent.LabDeviceToolkit.LC
 {	

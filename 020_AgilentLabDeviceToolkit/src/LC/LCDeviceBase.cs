@@ -478,12 +478,12 @@ namespace Agilent.LabDeviceToolkit.LC
                 {
                     if (useInvariantCulture)
                     {
-                        s = mDevDrv.LookupDescription(IxteVexDevDrv.LookupTypes.Replies,
+                        s = mDevDrv.LookupDescription(IxteVexDevDrv.LookupTypes.Events,
                                                      data.Code, data.Param);
                     }
                     else
                     {
-                        s = mDevDrv.LookupDescriptionLocalized(IxteVexDevDrv.LookupTypes.Replies,
+                        s = mDevDrv.LookupDescriptionLocalized(IxteVexDevDrv.LookupTypes.Events,
                                                      data.Code, data.Param);
                     }
                 }

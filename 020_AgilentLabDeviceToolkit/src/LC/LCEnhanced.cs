@@ -20,6 +20,9 @@ namespace Agilent.LabDeviceToolkit.LC
         private TestXmlData m_pluginData;
         private TESTSTATUS m_testStatus = TESTSTATUS.NotSet;
 
+        /// <summary>The step debugger, shown while the test set runs in DEBUG mode.</summary>
+        protected EPC_Debugging.EPC_DebugUI m_DebugUI;
+
         /// <summary>The resources that hold the procedure definitions; none by default.</summary>
         protected virtual ResourceManager EmbeddedResources => null;
 
@@ -120,6 +123,26 @@ namespace Agilent.LabDeviceToolkit.LC
             m_testStatus = TESTSTATUS.NotSet;
             m_pluginData = null;
             base.TestAutomation_StartingInternal(sender, e);
+        }
+
+        protected override void Automation_ActivatedInternal(object sender, EventArgs e)
+        {
+            base.Automation_ActivatedInternal(sender, e);
+            if (TestSetXML != null && TestSetXML.DEBUG && m_DebugUI == null)
+            {
+                m_DebugUI = new EPC_Debugging.EPC_DebugUI(this);
+                AddExternalDebugWindow(m_DebugUI);
+            }
+        }
+
+        protected override void Automation_ReleasingInternal(object sender, EventArgs e)
+        {
+            if (m_DebugUI != null)
+            {
+                RemoveExternalDebugWindow(m_DebugUI);
+                m_DebugUI = null;
+            }
+            base.Automation_ReleasingInternal(sender, e);
         }
 
         private LC_EnhancedProcedure LoadPluginDef()

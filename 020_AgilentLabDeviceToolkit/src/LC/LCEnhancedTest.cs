@@ -16,7 +16,7 @@ namespace Agilent.LabDeviceToolkit.LC
             TestAutomation.Finishing += TestAutomation_Finishing;
         }
 
-        protected override void TestAutomation_StartingInternal(object sender, Automation.TestStartEventArgs e)
+        protected override void TestAutomation_StartingInternal(object sender, TestStartEventArgs e)
         {
             this.EPTrace.EventHandler(EPEvent.Automation);
 
@@ -63,7 +63,7 @@ namespace Agilent.LabDeviceToolkit.LC
             RemoveAllOnSignalDataEventHandlers();
         }
 
-        protected virtual void TestAutomation_Finishing(object sender, Automation.TestFinishEventArgs e)
+        protected virtual void TestAutomation_Finishing(object sender, TestFinishEventArgs e)
         {
             this.EPTrace.EventHandler(EPEvent.Automation);
 

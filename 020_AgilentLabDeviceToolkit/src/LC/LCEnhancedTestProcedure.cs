@@ -115,7 +115,7 @@ namespace Agilent.LabDeviceToolkit.LC
 					}
         }
 
-		protected override void TestAutomation_StartingInternal(object sender, Automation.TestStartEventArgs e)
+		protected override void TestAutomation_StartingInternal(object sender, TestStartEventArgs e)
 		{
 			EPTrace.Info("%%%%%%%%%% S T A R T I N G   E P C   T E S T   " + Name + " %%%%%%%%%%");
 			EPTrace.EventHandler(EPEvent.Automation);
@@ -182,7 +182,7 @@ namespace Agilent.LabDeviceToolkit.LC
 			}
 		} // TestAutomation_StartingInternal()
 
-		protected override void TestAutomation_FinishedInternal(object sender, Automation.TestFinishEventArgs e)
+		protected override void TestAutomation_FinishedInternal(object sender, TestFinishEventArgs e)
 		{
  			base.TestAutomation_FinishedInternal (sender, e);
 
@@ -194,14 +194,10 @@ namespace Agilent.LabDeviceToolkit.LC
 
 		private bool IsReadyToShow(DataResultValue val)
 		{
-			// Lower- and upper-case enum members are both accepted, so either spelling in the
-			// definition shows the value at start.
 			switch (val.ItemDef.ShowToUserWhen)
 			{
-				case ShowToUserWhen.TestStart:
-				case ShowToUserWhen.WhenAny:
-				case ShowToUserWhen.testStart:
-				case ShowToUserWhen.whenAny:
+				case ShowToUserWhen.TestStarts:
+				case ShowToUserWhen.Always:
 					return true;
 			}
 			return false;

@@ -1,5 +1,3 @@
-using ECClassLibrary;
-using Agilent.LabDeviceToolkit.IO.IxteVex;
 
 namespace Agilent.LabDeviceToolkit.LC
 {

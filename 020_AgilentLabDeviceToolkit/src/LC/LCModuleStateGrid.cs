@@ -1,10 +1,7 @@
 using System;
 using System.Drawing;
 using System.Windows.Forms;
-using ECClassLibrary;
-using Agilent.LabDeviceToolkit.IO.IxteVex;
 
-using ModuleInfo = Agilent.LabDeviceToolkit.LC.LCInstrument.ModuleInfo;
 
 namespace Agilent.LabDeviceToolkit.LC
 {

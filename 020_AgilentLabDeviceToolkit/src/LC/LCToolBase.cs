@@ -6,14 +6,10 @@ using System.Xml.Serialization;
 using System.Text.RegularExpressions;
 
 using Agilent.LabDeviceToolkit.IO;
-using Agilent.LabDeviceToolkit.Framework;
-using Agilent.LabDeviceToolkit.Forms;
 using Agilent.LabDeviceToolkit;
 using Agilent.LabDeviceToolkit.Common;
 using Agilent.LabDeviceToolkit.UI;
 using Agilent.LabDeviceToolkit.Xml;
-using ModuleSeriesType = Agilent.LabDeviceToolkit.IO.ILC1100ModuleX.ModuleSeriesType;
-using ModuleConnectionType = Agilent.LabDeviceToolkit.IO.ILC1100ModuleX.ModuleConnectionType;
 using System.Runtime.Remoting;
 
 namespace Agilent.LabDeviceToolkit.LC

@@ -1,7 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.Reflection;
-using LdtBase; // for PluginTrace
+using PluginTrace = Agilent.LabDeviceToolkit.LdtBase.PluginTrace;
 
 namespace Agilent.LabDeviceToolkit.LC
 {

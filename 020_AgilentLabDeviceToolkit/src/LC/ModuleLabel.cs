@@ -612,7 +612,7 @@ namespace Agilent.LabDeviceToolkit.LC{
         Invoke( new RefreshDelegate( Refresh ) );
         return;
       }
-      if( SelectionStyle.None != mSelectionStyle ){
+      if( SelectionStyle.Default != mSelectionStyle ){
         Column1.BackColor = this.BackColor;
         Column2.BackColor = this.BackColor;
         Column3.BackColor = this.BackColor;

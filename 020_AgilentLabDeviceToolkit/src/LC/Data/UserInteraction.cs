@@ -513,11 +513,11 @@ namespace Agilent.LabDeviceToolkit.LC.Data
             switch (icon)
             {
                 case UserInteractionIcon.Notification:
-                    return UIMessageDialog.Icons.Question;
+                    return UIMessageDialog.Icons.NoticeIcon;
                 case UserInteractionIcon.Warning:
-                    return UIMessageDialog.Icons.Warning;
+                    return UIMessageDialog.Icons.WarningIcon;
                 case UserInteractionIcon.Error:
-                    return UIMessageDialog.Icons.Error;
+                    return UIMessageDialog.Icons.ErrorIcon;
                 default:
                     throw new ArgumentException("Unsupported UserInteractionIcon", "icon");
             }
@@ -537,26 +537,26 @@ namespace Agilent.LabDeviceToolkit.LC.Data
                         }
                         else if (buttons.Abort != null)
                         {
-                            return UIMessageDialog.Buttons.AbortOkCancel;
+                            return UIMessageDialog.Buttons.OkCancelAbrt;
                         }
                         return UIMessageDialog.Buttons.OkCancel;
                     }
-                    return UIMessageDialog.Buttons.OkOnly;
+                    return UIMessageDialog.Buttons.Ok;
                 }
                 else if (buttons.Cancel != null)
                 {
-                    return UIMessageDialog.Buttons.CancelOnly;
+                    return UIMessageDialog.Buttons.Cancel;
                 }
                 else if (buttons.Yes != null && buttons.No != null)
                 {
                     if (buttons.Abort != null)
                     {
-                        return UIMessageDialog.Buttons.AbortRetryIgnore;
+                        return UIMessageDialog.Buttons.YesNoAbrt;
                     }
                     return UIMessageDialog.Buttons.YesNo;
                 }
             }
-            return UIMessageDialog.Buttons.OkOnly;
+            return UIMessageDialog.Buttons.Ok;
         }
 
         private void GetButtonIndexAndText(DialogResult dialogResult, UserInteractionButtons buttons, out int buttonIndex, out string buttonText)

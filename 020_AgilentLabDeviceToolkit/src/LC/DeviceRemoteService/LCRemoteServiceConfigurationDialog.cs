@@ -3,7 +3,6 @@ using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
 using Agilent.LabDeviceToolkit.LC.InstrumentControl.DeviceRemoteService;
-using Agilent.LabDeviceToolkit.LC.InstrumentControl.LC;
 
 
 namespace Agilent.LabDeviceToolkit.LC.DeviceRemoteService

@@ -13,6 +13,8 @@ using System.Xml.Serialization;
 //LdtAssemblies
 using Agilent.JALTERIX.Utilities.UI;
 using Agilent.JALTERIX.Utilities.UI.Helpers;
+using Agilent.LabDeviceToolkit.Windows.Forms;
+using AdvancedDataGridView;
 using Agilent.LabDeviceToolkit;
 using Agilent.LabDeviceToolkit.Xml;
 using Agilent.LabDeviceToolkit.LC.Data;
@@ -20,9 +22,7 @@ using Agilent.LabDeviceToolkit.LC.Data;
 using Agilent.JALTERIX.Utilities;
 
 //EPC_Debugging/UI
-using Agilent.JALTERIX.Utilities.Xml;
 
-using Agilent.LabDeviceToolkit.LC.Common;
 namespace Agilent.LabDeviceToolkit.LC.EPC_Debugging
 {
     public partial class EPC_DebugUI : ExternalUIBase
@@ -398,7 +398,7 @@ namespace Agilent.LabDeviceToolkit.LC.EPC_Debugging
                         root.IsNullable = false; //must be ! NULLABLE !! (or Validation error)
                         XmlSerializer serializer = new XmlSerializer(typeof(Agilent.LabDeviceToolkit.Xml.TraceConfigsType), root);
 
-                        Agilent.JALTERIX.Utilities.Xml.XMLReadWriteAndValidation validate = new Agilent.JALTERIX.Utilities.Xml.XMLReadWriteAndValidation();
+                        Agilent.LabDeviceToolkit.Xml.XMLReadWriteAndValidation validate = new Agilent.LabDeviceToolkit.Xml.XMLReadWriteAndValidation();
                         if (validate.ValidateXML(gridDocStream, schemaStream, true) == true)
                         {
                             //ValidateXML() move the stream to the end because the XML is read by XmlTextReader
@@ -596,7 +596,7 @@ namespace Agilent.LabDeviceToolkit.LC.EPC_Debugging
                 }
 
                 MarkScriptItemNode(idx, sender.EpcResources.EpcTest.CurrentProcStepIndex,
-                                    xmlGridView1.GridView.Nodes[0], CheckedNodeEntry.CheckedNodeType.ScriptItem, 
+                                    xmlGridView1.GridView.Nodes[0], CheckedNodeEntry.CheckedNodeType.Cursor, 
                                     EPC_DebugUIResource.running, true);
             }
         }
@@ -719,7 +719,7 @@ namespace Agilent.LabDeviceToolkit.LC.EPC_Debugging
             bool found = false;
             _TreeNodesToRemove = xmlGridView1.CheckedNodes.FindAll(delegate(CheckedNodeEntry temp)
             {
-                return (temp.NodeType == CheckedNodeEntry.CheckedNodeType.ScriptItem);
+                return (temp.NodeType == CheckedNodeEntry.CheckedNodeType.Cursor);
             });
            
             return found;
@@ -825,7 +825,7 @@ namespace Agilent.LabDeviceToolkit.LC.EPC_Debugging
                 // indication.
                 List<CheckedNodeEntry> breakList = this.xmlGridView1.CheckedNodes.FindAll(delegate(CheckedNodeEntry temp)
                 {
-                    return (temp.NodeType == CheckedNodeEntry.CheckedNodeType.ScriptItem);
+                    return (temp.NodeType == CheckedNodeEntry.CheckedNodeType.Cursor);
                 });
 
                 foreach (CheckedNodeEntry breakEntry in breakList)

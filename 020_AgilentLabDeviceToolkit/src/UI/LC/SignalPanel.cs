@@ -19,6 +19,8 @@ using Strings = Agilent.LabDeviceToolkit.LC.Strings;
 
 namespace Agilent.LabDeviceToolkit.UI.LC
 {
+    using Strings = Agilent.LabDeviceToolkit.LC.Strings;
+
     /// <summary>
     /// This class represents a panel in our application, which
     /// is able to display signals acquired from a loaded region.
