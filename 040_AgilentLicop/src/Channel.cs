@@ -179,7 +179,7 @@ namespace Agilent.Licop
 				throw CreateReadException(ReadError.CannotRead);
 				
 			// Is the channel opened for reading?
-			if (mReadMode != ReadMode.Blocking)
+			if (mReadMode != ReadMode.Polling)
 				throw CreateReadException(ReadError.InvalidMode);
 				
 			// Is the channel opened?

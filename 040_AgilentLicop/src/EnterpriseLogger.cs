@@ -1,7 +1,7 @@
 using System;
 using System.Reflection;
 
-namespace Agilent.Licop {
+namespace Agilent.Licop.Legacy {
     internal class EnterpriseLogger : Logger {
         private MethodInfo mErrorMethod;
         private MethodInfo mWarningMethod;

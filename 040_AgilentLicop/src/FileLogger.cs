@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 
-namespace Agilent.Licop {
+namespace Agilent.Licop.Legacy {
     /// <summary>
     /// Writes only categories given a level through SetLogLevel. A category with no entry is never
     /// written.

@@ -4,7 +4,7 @@ using System.Globalization;
 using System.IO;
 using System.Reflection;
 
-namespace Agilent.Licop {
+namespace Agilent.Licop.Legacy {
     public enum LogCategory {
         Appdata,
         Protocol,

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Text;
 
-namespace Agilent.Licop {
+namespace Agilent.Licop.Legacy {
     internal abstract class Logger {
         public abstract void Open();
         public abstract void Close();

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 
-namespace Agilent.Licop {
+namespace Agilent.Licop.Legacy {
     internal class TraceSourceLogger : Logger {
         private Dictionary<LogCategory, TraceSource> mTraceSources;
 

@@ -224,7 +224,7 @@ namespace Agilent.InstrDiag.CommonApps
 
         private void OpenTelnetConnection(string input)
         {
-            Telnet = new TelnetClient(LinkType.LIO_LAN);
+            Telnet = new TelnetClient(LinkType.TCP);
             Telnet.ReceiveTimeout = 5000;
             Telnet.SendTimeout = 5000;
             try

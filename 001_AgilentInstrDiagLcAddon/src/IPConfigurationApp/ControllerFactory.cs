@@ -231,7 +231,7 @@ namespace Agilent.InstrDiag.LcAddon.IPConfigurationApp
         private static INetworkSettingsController CreateTelnetConnection(ILabDevice device, string address)
         {
             INetworkSettingsController controller = null;
-            var telnetClient = new TelnetClient(LinkType.TCP_IP);
+            var telnetClient = new TelnetClient(LinkType.TCP);
             // Timeouts here are in milliseconds, as is the 5000 passed to Connect.
             telnetClient.ReceiveTimeout = 5000;
             telnetClient.SendTimeout = 5000;

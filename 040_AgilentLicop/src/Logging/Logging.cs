@@ -54,6 +54,11 @@ namespace Agilent.Licop.Logging
 		/// <summary>
 		/// Log everything.
 		/// </summary>
-		Verbose
+		Verbose,
+
+		/// <summary>
+		/// Log everything, with the data sent and received on module channels.
+		/// </summary>
+		Debug
 	}
 }
