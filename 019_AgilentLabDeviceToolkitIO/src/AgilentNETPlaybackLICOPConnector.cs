@@ -8,7 +8,6 @@ using System.Reflection;
 using System.Threading;
 
 using Agilent.LabDeviceToolkit;
-using Agilent.LabDeviceToolkit.TracerUtil;
 using Agilent.LabDeviceToolkit.Data;
 using System.Collections.Generic;
 using System.Text;
@@ -158,7 +157,7 @@ namespace Agilent.LabDeviceToolkit.IO
 
             int nLineNo = 0;
 
-            InternSetState(ConnectionState.Connecting);
+            InternSetState(ConnectionState.ConnectPending);
 
             try
             {
@@ -242,7 +241,7 @@ namespace Agilent.LabDeviceToolkit.IO
         {
             try
             {
-                InternSetState(ConnectionState.Disconnecting);
+                InternSetState(ConnectionState.DisconnectPending);
                 // Resetting drops the item list and creates new sync events, so any replay thread
                 // still blocked on the old event stays blocked.
                 ResetPlayer();

@@ -118,7 +118,7 @@ namespace Agilent.LabDeviceToolkit.IO
                 bool bIsConnected = mConnector.Connect();
                 if (StateChanged != null)
                 {
-                    StateChanged(this, new ConnectStateEventArgs(ConnectionState.Unknown, (bIsConnected) ? ConnectionState.Opened : ConnectionState.Closed));
+                    StateChanged(this, new ConnectStateEventArgs(ConnectionState.Unknown, (bIsConnected) ? ConnectionState.Connected : ConnectionState.Disconnected));
                 }                
                 return bIsConnected;
             }
@@ -179,7 +179,7 @@ namespace Agilent.LabDeviceToolkit.IO
                 {
                     return mConnector.State;
                 }
-                else return ConnectionState.Broken;
+                else return ConnectionState.Disconnected;
             }
         }
         /// <summary>

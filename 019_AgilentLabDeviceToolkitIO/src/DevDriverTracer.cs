@@ -20,22 +20,22 @@ namespace Agilent.LabDeviceToolkit.IO
 		/// </summary>
 		public void WriteError(string strMsg)
 		{ 
-			mTracer.WriteLine(TracerMessageSource.Driver, TraceLevel.Error, strMsg); 
+			mTracer.WriteLine(TracerMessageSource.Communication, TraceLevel.Error, strMsg); 
 		}
 		
 		public void WriteWarning(string strMsg)
 		{ 
-			mTracer.WriteLine(TracerMessageSource.Driver, TraceLevel.Warning, strMsg); 
+			mTracer.WriteLine(TracerMessageSource.Communication, TraceLevel.Warning, strMsg); 
 		}
 
 		public void WriteInfo(string strMsg)
 		{ 
-			mTracer.WriteLine(TracerMessageSource.Driver, TraceLevel.Info, strMsg); 
+			mTracer.WriteLine(TracerMessageSource.Communication, TraceLevel.Info, strMsg); 
 		}
 
 		public void WriteVerbose(string strMsg)
 		{ 
-			mTracer.WriteLine(TracerMessageSource.Driver, TraceLevel.Verbose, strMsg); 
+			mTracer.WriteLine(TracerMessageSource.Communication, TraceLevel.Verbose, strMsg); 
 		}
 
 		/// <summary>
@@ -44,8 +44,8 @@ namespace Agilent.LabDeviceToolkit.IO
 		/// </summary>
 		public TraceLevel Level
 		{
-			get {return mTracer.GetTraceLevel(TracerMessageSource.Driver);}
-			set {mTracer.SetTraceLevel(TracerMessageSource.Driver, value); }
+			get {return mTracer.GetTraceLevel(TracerMessageSource.Communication);}
+			set {mTracer.SetTraceLevel(TracerMessageSource.Communication, value); }
 		}
 	}
 }

@@ -8,8 +8,6 @@ using System.Linq;
 using System.Security.Cryptography.X509Certificates;
 using System.Text;
 using System.Threading;
-using Agilent.LabDeviceToolkit.IO.LAN;
-using Agilent.LabDeviceToolkit.IO.SASInterface;
 using Agilent.LabDeviceToolkit.IO.LicopDataTypes;
 using System.Collections.Concurrent;
 
@@ -73,7 +71,7 @@ namespace Agilent.LabDeviceToolkit.IO
 
       public IxteVexConnectBase()
       {
-         mConnectionState = ConnectionState.Unavailable;
+         mConnectionState = ConnectionState.Unknown;
          mstrConnectString = "";
          mnTimeoutInterval = 30000;
 

@@ -10,6 +10,7 @@ using System.Threading.Tasks;
 using System.Xml;
 using System.Diagnostics;
 using Agilent.Licop.Lookup;
+using Connection = Agilent.LabDeviceToolkit.IO;
 
 namespace Agilent.LabDeviceToolkit.IO
 {
@@ -73,7 +74,7 @@ namespace Agilent.LabDeviceToolkit.IO
 
 		private void InitializeClass()
 		{
-			mState = ComponentState.Uninitialized;
+			mState = ComponentState.Unknown;
 			mstrIdentifier = "";
 			mConnection = null;
 			moLock = new object();
@@ -147,7 +148,7 @@ namespace Agilent.LabDeviceToolkit.IO
 		private void ProcessConnectionConnectState()
 		{
 			UpdateModulesList();
-			InternSetInstrumentState(ComponentState.Connected);
+			InternSetInstrumentState(ComponentState.Valid);
 
 			// The shutdown flag is cleared before the thread check, so a reconnect reuses a live
 			// thread or starts a new one that does not exit at once.
@@ -1114,7 +1115,7 @@ namespace Agilent.LabDeviceToolkit.IO
 		private void CheckStatusValid()
 		{
 			// Every device call requires the Connected state and throws otherwise.
-			if (State != ComponentState.Connected)
+			if (State != ComponentState.Valid)
 			{
 				throw new InstrumentInvalidException();
 			}
@@ -1147,7 +1148,7 @@ namespace Agilent.LabDeviceToolkit.IO
 					// drain what is queued and then exit.
 					receiveDataThreadShutdownRequested = true;
 					receiveDataCacheWaiter.Set();
-					InternSetInstrumentState(ComponentState.Initialized);
+					InternSetInstrumentState(ComponentState.Invalid);
 					break;
 
 				default:
@@ -1329,7 +1330,7 @@ namespace Agilent.LabDeviceToolkit.IO
 			}
 		}
 
-		internal static Debug.DevDriverTracer mTracer = new Debug.DevDriverTracer();
+		internal static DevDriverTracer mTracer = new DevDriverTracer();
         internal  static TraceSource mTempTrace = new TraceSource("LDT-IxteVexDevDrv");
 
 		private void TraceData(string p)

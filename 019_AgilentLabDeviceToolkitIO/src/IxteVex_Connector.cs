@@ -118,7 +118,7 @@ namespace Agilent.LabDeviceToolkit.IO
 
             if (mInstrument == null)
             {
-                InternSetState(ConnectionState.Connecting);
+                InternSetState(ConnectionState.ConnectPending);
                 // The instrument takes milliseconds, so the default 30 s becomes 30000.
                 mInstrument = new Agilent.Licop.Instrument(nDeviceTimeout * 1000, nControllerTimeout * 1000);
                 foreach(string addr in auxAddresses)
@@ -130,7 +130,7 @@ namespace Agilent.LabDeviceToolkit.IO
             {
                 if (mInstrument.IsConnected == false)
                 {
-                    InternSetState(ConnectionState.Connecting);
+                    InternSetState(ConnectionState.ConnectPending);
                     try
                     {
                         mInstrument.Connect(sDevice, TimeSpan.FromMilliseconds(nConnectTimeout * 1000), EnforceTelnet, TryTls);
@@ -245,7 +245,7 @@ namespace Agilent.LabDeviceToolkit.IO
             TraceData("AgilentNETLICOPConnector.Disconnect() called");
             try
             {
-                InternSetState(ConnectionState.Disconnecting);
+                InternSetState(ConnectionState.DisconnectPending);
                 
                 // Close alls module's channels
                 DisposeAllChannels();
@@ -429,13 +429,13 @@ namespace Agilent.LabDeviceToolkit.IO
             // An error value with no case here posts an event with the default EventType.
             switch (e.Error)
             {
-                case Agilent.Licop.CommunicationError.DataOutOfSync:
+                case Agilent.Licop.CommunicationError.Internal:
                     protocolEvent.EventType = LCProtocolData.ProtocolEventType.ProtocolErrorOutOfSync;
                     break;
-                case Agilent.Licop.CommunicationError.NoBuffersAvailable:
+                case Agilent.Licop.CommunicationError.OutOfBuffers:
                     protocolEvent.EventType = LCProtocolData.ProtocolEventType.ProtocolErrorNoBuffers;
                     break;
-                case Agilent.Licop.CommunicationError.EventOverflow:
+                case Agilent.Licop.CommunicationError.Overflow:
                     protocolEvent.EventType = LCProtocolData.ProtocolEventType.ProtocolErrorEventOverflow;
                     break;
                 case Agilent.Licop.CommunicationError.SocketFailed:
@@ -647,7 +647,7 @@ namespace Agilent.LabDeviceToolkit.IO
                         // Subscribed before Open so no event-mode data arrives without a handler.
                         mChannel.DataReceived += this.mChannel_DataReceived;
                     }
-                    mChannel.Open(mbUseEvents ? Agilent.Licop.ReadMode.Event : Agilent.Licop.ReadMode.Direct);
+                    mChannel.Open(mbUseEvents ? Agilent.Licop.ReadMode.Events : Agilent.Licop.ReadMode.Polling);
                     // Get inbuffer size 
                     if (mChannel.CanWrite)
                     {

@@ -214,7 +214,7 @@ namespace Agilent.LabDeviceToolkit.IO
         /// Reads up to 8 bytes big-endian into a long; a range past the array end or longer than 8
         /// throws DataMisalignedException.
         /// </summary>
-        static long GetNumberFromByteStream(byte[] Data, int nStartIndex, int nLength)
+        internal static long GetNumberFromByteStream(byte[] Data, int nStartIndex, int nLength)
         {
             if (nLength <= 8 && Data.Length >= (nStartIndex + nLength))
             {
@@ -585,6 +585,10 @@ namespace Agilent.LabDeviceToolkit.IO
             /// </summary>
 		    ProtocolErrorWrongSocket,
             /// <summary>
+            /// If the connection to the instrument is lost, this type of event is generated.
+            /// </summary>
+		    ErrorDisconnect,
+            /// <summary>
             /// If a module is connected to the LC system, this type of event is generated.
             /// </summary>
 		    ConfigChangeNewModule,
@@ -681,7 +685,7 @@ namespace Agilent.LabDeviceToolkit.IO
     /// <summary>
     /// Base class for all data structures related to the LabDevices.
     /// </summary>
-    public class LCLabDeviceData : LCBaseData
+    public class LCLabDeviceData : LCBaseData, IAdditionalLabDeviceData
     {
         int mnModuleID;
         string mstrModuleType;

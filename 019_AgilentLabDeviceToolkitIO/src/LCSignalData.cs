@@ -30,6 +30,14 @@ namespace Agilent.LabDeviceToolkit.IO
 			AllInPeak = 13,
 		}
 
+		/// <summary>
+		/// The raw data signals of a module of the 1100 generation, named by the letter of their record.
+		/// </summary>
+		public enum LEORawDataID
+		{
+			A, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
+		}
+
 		public enum ScanTypes
 		{
 			Unknown = 0,

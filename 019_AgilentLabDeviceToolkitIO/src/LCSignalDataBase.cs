@@ -59,7 +59,9 @@ namespace Agilent.LabDeviceToolkit.IO
             ScanData = 16,
             LEOSimulation = 17,
             LEOMonitor = 18,
-            ALPRawInfo = 19
+            ALPRawInfo = 19,
+            DataDNMMonitorInfo = 20,
+            DataIPGMonitorInfo = 21
         }
 
         public enum PacketFormatTypes

@@ -320,6 +320,11 @@ namespace Agilent.LabDeviceToolkit.IO
             }
         }
 
+        protected int GetNumberFromByteStream(byte[] Data, int nStartIndex, int nLength)
+        {
+            return (int)LCBaseData.GetNumberFromByteStream(Data, nStartIndex, nLength);
+        }
+
         protected short GetNumberFrom2ByteStream(byte[] Data, int nStartIndex)
         {
             return LCBaseData.GetNumberFrom2ByteStream(Data, nStartIndex);

@@ -310,6 +310,7 @@ namespace Agilent.LabDeviceToolkit.IO
         DataSmoothAndSpline = 0x800000,
         QueryLRDY = 0x1000000,
         TargetERISLave = 0x2000000,
+        TargetReadyClass = 0x4000000,
     }
 
     /// <summary>

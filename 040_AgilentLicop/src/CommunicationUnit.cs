@@ -102,9 +102,9 @@ namespace Agilent.Licop {
                 mReadTriggers = DEVICE_TRIGGERS;
 
                 // Log the internal trigger event packet.
-                Logging.LogLevel level = IsControl ? Logging.LogLevel.Information : Logging.LogLevel.Debug;
+                Logging.LogLevel level = IsControl ? Logging.LogLevel.Information : Logging.LogLevel.Verbose;
                 // Traffic to a LICOP control unit is logged at Information; other modules are
-                // logged at Debug.
+                // logged at Verbose.
                 Logging.Logbook.Write(Logging.LogCategory.Trigger, level, "--> {0}:{1} (0x{2:X4}): Sent {3} trigger(s).", Module.Identifier, Channel.Name, mSocket, DEVICE_TRIGGERS);
             }
 
@@ -168,12 +168,12 @@ namespace Agilent.Licop {
                             if(mChannel.Name == "MO")
                                 Logging.Logbook.Write(Logging.LogCategory.Appdata, Logging.LogLevel.Information, "<-- {0}:{1} (0x{2:X4}): {3}", Module.Identifier, mChannel.Name, mSocket, Encoding.UTF8.GetString(buffer));
                             else
-                                Logging.Logbook.Write(Logging.LogCategory.Appdata, Logging.LogLevel.Debug, "<-- {0}:{1} (0x{2:X4}): {3}", Module.Identifier, mChannel.Name, mSocket, Encoding.UTF8.GetString(buffer));
+                                Logging.Logbook.Write(Logging.LogCategory.Appdata, Logging.LogLevel.Verbose, "<-- {0}:{1} (0x{2:X4}): {3}", Module.Identifier, mChannel.Name, mSocket, Encoding.UTF8.GetString(buffer));
                         else
                             if(mChannel.Name == "LD")
                             Logging.Logbook.WriteBinary(Logging.LogCategory.Rawdata, Logging.LogLevel.Information, buffer, buffer.Length, "<-- {0}:{1} (0x{2:X4})", Module.Identifier, mChannel.Name, mSocket);
                         else
-                            Logging.Logbook.WriteBinary(Logging.LogCategory.Rawdata, Logging.LogLevel.Debug, buffer, buffer.Length, "<-- {0}:{1} (0x{2:X4})", Module.Identifier, mChannel.Name, mSocket);
+                            Logging.Logbook.WriteBinary(Logging.LogCategory.Rawdata, Logging.LogLevel.Verbose, buffer, buffer.Length, "<-- {0}:{1} (0x{2:X4})", Module.Identifier, mChannel.Name, mSocket);
                     }
                     break;
                 // Timeout expired.
@@ -288,12 +288,12 @@ namespace Agilent.Licop {
                         if(mChannel.Name == "MO")
                             Logging.Logbook.Write(Logging.LogCategory.Appdata, Logging.LogLevel.Information, "--> {0}:{1} (0x{2:X4}): {3}", Module.Identifier, mChannel.Name, mSocket, Encoding.UTF8.GetString(buffer));
                         else
-                            Logging.Logbook.Write(Logging.LogCategory.Appdata, Logging.LogLevel.Debug, "--> {0}:{1} (0x{2:X4}): {3}", Module.Identifier, mChannel.Name, mSocket, Encoding.UTF8.GetString(buffer));
+                            Logging.Logbook.Write(Logging.LogCategory.Appdata, Logging.LogLevel.Verbose, "--> {0}:{1} (0x{2:X4}): {3}", Module.Identifier, mChannel.Name, mSocket, Encoding.UTF8.GetString(buffer));
                     else
                         if(mChannel.Name == "LD")
                         Logging.Logbook.WriteBinary(Logging.LogCategory.Rawdata, Logging.LogLevel.Information, buffer, length, "--> {0}:{1} (0x{2:X4})", Module.Identifier, mChannel.Name, mSocket);
                     else
-                        Logging.Logbook.WriteBinary(Logging.LogCategory.Rawdata, Logging.LogLevel.Debug, buffer, length, "--> {0}:{1} (0x{2:X4})", Module.Identifier, mChannel.Name, mSocket);
+                        Logging.Logbook.WriteBinary(Logging.LogCategory.Rawdata, Logging.LogLevel.Verbose, buffer, length, "--> {0}:{1} (0x{2:X4})", Module.Identifier, mChannel.Name, mSocket);
                 }
             } else {
                 throw new ObjectDisposedException(GetType().FullName);
@@ -352,7 +352,7 @@ namespace Agilent.Licop {
             mTriggerQueue.AddItem(triggers);
 
             // Log the received trigger event packet.
-            Logging.LogLevel level = IsControl ? Logging.LogLevel.Information : Logging.LogLevel.Debug;
+            Logging.LogLevel level = IsControl ? Logging.LogLevel.Information : Logging.LogLevel.Verbose;
             // The log level follows the same control-unit rule as the sent triggers.
             Logging.Logbook.Write(Logging.LogCategory.Trigger, level, "<-- {0}:{1} (0x{2:X4}): Received {3} trigger(s).", Module.Identifier, Channel.Name, mSocket, triggers);
         }
@@ -387,7 +387,7 @@ namespace Agilent.Licop {
                 mReadTriggers += DEVICE_TRIGGERS;
 
                 // Log the internal trigger event packet.
-                Logging.LogLevel level = IsControl ? Logging.LogLevel.Information : Logging.LogLevel.Debug;
+                Logging.LogLevel level = IsControl ? Logging.LogLevel.Information : Logging.LogLevel.Verbose;
                 Logging.Logbook.Write(Logging.LogCategory.Trigger, level, "--> {0}:{1} (0x{2:X4}): Sent {3} trigger(s).", Module.Identifier, Channel.Name, mSocket, DEVICE_TRIGGERS);
             }
         }

@@ -39,6 +39,7 @@ namespace Agilent.LabDeviceToolkit.IO
         /// Denotes polling for data.
         /// </summary>
         Polling,
+        ErrorAccess,
 
         /// <summary>
         /// Denotes unknown state.

@@ -54,11 +54,6 @@ namespace Agilent.Licop.Logging
 		/// <summary>
 		/// Log everything.
 		/// </summary>
-		Verbose,
-
-		/// <summary>
-		/// Log everything, with the data sent and received on module channels.
-		/// </summary>
-		Debug
+		Verbose
 	}
 }
