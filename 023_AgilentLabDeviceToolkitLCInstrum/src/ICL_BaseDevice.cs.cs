@@ -225,7 +225,7 @@ namespace Agilent.LabDeviceToolkit.LC.InstrumentControl
                         return string.Join("\n", errors.ToArray());
                     case LC1100ModuleState.Idle:
                         return "Idle";
-                    case LC1100ModuleState.Analysis:
+                    case LC1100ModuleState.Measurement:
                         return "Analysis";
                     case LC1100ModuleState.NotReady:
                         // One line per active not-ready bit in the UI culture, or "Not Ready" if

@@ -106,8 +106,8 @@ namespace Agilent.LabDeviceToolkit.LC.InstrumentControl
                 var eventType = ((LCProtocolData)cdea.Data).EventType;
                 switch (eventType)
                 {
-                    case LCProtocolData.ProtocolEventType.ModuleInit:
-                    case LCProtocolData.ProtocolEventType.ModuleShutdown:
+                    case LCProtocolData.ProtocolEventType.ConfigChangeNewModule:
+                    case LCProtocolData.ProtocolEventType.ConfigChangeRemovedModule:
                         UpdateModuleList();
                         break;
                 }
@@ -186,7 +186,7 @@ namespace Agilent.LabDeviceToolkit.LC.InstrumentControl
             {
                 // Disconnect is only called when a connection is open or closing. Both
                 // Disconnected and Connecting are skipped.
-                if (devDriver.Connection.State != ConnectionState.Disconnected && devDriver.Connection.State != ConnectionState.Connecting)
+                if (devDriver.Connection.State != ConnectionState.Disconnected && devDriver.Connection.State != ConnectionState.ConnectPending)
                     devDriver.Connection.Disconnect();
                 // After this, BaseModules is null, so ListTrace, GetModules and
                 // DoMakeInstrumentReady throw if they are called after Dispose.

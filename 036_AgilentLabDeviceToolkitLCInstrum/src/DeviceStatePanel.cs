@@ -115,12 +115,12 @@ namespace Agilent.LabDeviceToolkit.LC.InstrumentControlScreen
                 return Color.Red;
             }
 
-            if (LC1100ReadySTM.Preparerun == mLCDriver.GetCommonStateMachines(mFilter).ReadySTM)
+            if (LC1100ReadySTM.NotReady == mLCDriver.GetCommonStateMachines(mFilter).ReadySTM)
             {
                 return Color.Yellow;
             }
 
-            if (LC1100AnalysisSTM.Maintenance == mLCDriver.GetCommonStateMachines(mFilter).AnalysisSTM)
+            if (LC1100AnalysisSTM.AnalysisPending == mLCDriver.GetCommonStateMachines(mFilter).AnalysisSTM)
             {
                 return Color.Yellow;
             }
@@ -129,18 +129,18 @@ namespace Agilent.LabDeviceToolkit.LC.InstrumentControlScreen
 
             switch (mLCDriver.GetCommonStateMachines(mFilter).RunSTM)
             {
-                case LC1100RunSTM.Prepare:
+                case LC1100RunSTM.PreRun:
                     lEDcolor = Color.Yellow;
                     break;
-                case LC1100RunSTM.Finishing:
+                case LC1100RunSTM.PostRun:
                     lEDcolor = Color.Gray;
                     break;
-                case LC1100RunSTM.Maintenance:
+                case LC1100RunSTM.Shutdown:
                     lEDcolor = Color.Yellow;
                     break;
-                case LC1100RunSTM.Idle:
+                case LC1100RunSTM.Unknown:
                     // Idle and not ready shows yellow; idle and ready shows grey.
-                    if (mLCDriver.GetCommonStateMachines(mFilter).ReadySTM == LC1100ReadySTM.Notready)
+                    if (mLCDriver.GetCommonStateMachines(mFilter).ReadySTM == LC1100ReadySTM.NotReady)
                     {
                         lEDcolor = Color.Yellow;
                     }

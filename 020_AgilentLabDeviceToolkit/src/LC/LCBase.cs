@@ -1356,7 +1356,7 @@ namespace Agilent.LabDeviceToolkit.LC
                 LCProtocolData protocolData = args.Data as LCProtocolData;
 
                 // the module configuration changed, update the instrument environment in the background
-                if (protocolData.EventType == LCProtocolData.ProtocolEventType.ModuleAdded || protocolData.EventType == LCProtocolData.ProtocolEventType.ModuleRemoved)
+                if (protocolData.EventType == LCProtocolData.ProtocolEventType.ConfigChangeNewModule || protocolData.EventType == LCProtocolData.ProtocolEventType.ConfigChangeRemovedModule)
                 {
                     // The environment is rebuilt on a background thread so that the driver's data
                     // callback is not blocked. Because it is a background thread, it does not keep
@@ -1667,7 +1667,7 @@ namespace Agilent.LabDeviceToolkit.LC
                                 {
                                     EPTrace.Warning("State of " + module.ModuleUniqueIdentifier + "'s state machine indeterminate. State machine skipped.");
                                 }
-                                else if (stateMachines.AnalysisSTM != LC1100AnalysisSTM.None)
+                                else if (stateMachines.AnalysisSTM != LC1100AnalysisSTM.NoAnalysis)
                                 {
                                     return String.Format(System.Globalization.CultureInfo.CurrentUICulture, Strings.ErrModuleInAnalysisState, TestXML.NameForLocalizedUI);
                                 }
@@ -1689,7 +1689,7 @@ namespace Agilent.LabDeviceToolkit.LC
                                 {
                                     EPTrace.Warning("State of " + module.ModuleUniqueIdentifier + "'s test state machine indeterminate. State machine skipped.");
                                 }
-                                else if (stateMachines.TestSTM != LC1100TestSTM.None)
+                                else if (stateMachines.TestSTM != LC1100TestSTM.NoTest)
                                 {
                                     return String.Format(System.Globalization.CultureInfo.CurrentUICulture, Strings.ErrModuleInTestState, TestXML.NameForLocalizedUI);
                                 }

@@ -102,8 +102,8 @@ namespace Agilent.LabDeviceToolkit.LC
                 if (Instrument != null && ModuleUnderTest != null)
                 {
                     // Both Analysing and AnalysisReady count as an analysis in progress.
-                    if (IO.LC1100AnalysisSTM.Analysing == Instrument.GetCommonStateMachines(ModuleUnderTest).AnalysisSTM ||
-                        IO.LC1100AnalysisSTM.AnalysisReady == Instrument.GetCommonStateMachines(ModuleUnderTest).AnalysisSTM)
+                    if (IO.LC1100AnalysisSTM.Analysis == Instrument.GetCommonStateMachines(ModuleUnderTest).AnalysisSTM ||
+                        IO.LC1100AnalysisSTM.AnalysisPending == Instrument.GetCommonStateMachines(ModuleUnderTest).AnalysisSTM)
                         return true;
                 }
                 

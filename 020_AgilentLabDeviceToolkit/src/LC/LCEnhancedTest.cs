@@ -48,11 +48,11 @@ namespace Agilent.LabDeviceToolkit.LC
             {
                 // Throwing BeforeStartFailedException aborts the start. The state machines are
                 // queried again for each check, so each check sees the current state.
-                if (checkErrorStm && Instrument.GetCommonStateMachines(ModuleUnderTest).ErrorSTM == IO.LC1100ErrorSTM.InError)
+                if (checkErrorStm && Instrument.GetCommonStateMachines(ModuleUnderTest).ErrorSTM == IO.LC1100ErrorSTM.Error)
                 {
                     throw new BeforeStartFailedException(string.Format(Strings.ErrModuleInErrorState, Name));
                 }
-                if (checkTestStm && Instrument.GetCommonStateMachines(ModuleUnderTest).TestSTM == IO.LC1100TestSTM.TestStopped)
+                if (checkTestStm && Instrument.GetCommonStateMachines(ModuleUnderTest).TestSTM == IO.LC1100TestSTM.Test)
                 {
                     throw new BeforeStartFailedException(string.Format(Strings.ErrModuleInTestState, Name));
                 }

@@ -240,17 +240,17 @@ namespace Agilent.LabDeviceToolkit.LC
             {
                 Agilent.LabDeviceToolkit.IO.LCProtocolData protocolData = (Agilent.LabDeviceToolkit.IO.LCProtocolData)e.Data;
 
-                if (protocolData.EventType == LCProtocolData.ProtocolEventType.connectionLost )
+                if (protocolData.EventType == LCProtocolData.ProtocolEventType.ErrorDisconnect )
                 {
                     InvokeConnectionLostIfApplicable();
 
                     
                 }
-                else if (protocolData.EventType == LCProtocolData.ProtocolEventType.moduleOnline || protocolData.EventType == LCProtocolData.ProtocolEventType.moduleOffline)
+                else if (protocolData.EventType == LCProtocolData.ProtocolEventType.ConfigChangeNewModule || protocolData.EventType == LCProtocolData.ProtocolEventType.ConfigChangeRemovedModule)
                 {
                     lock (mProtocolChangeLock)
                     {
-                        if (protocolData.EventType == LCProtocolData.ProtocolEventType.moduleOnline
+                        if (protocolData.EventType == LCProtocolData.ProtocolEventType.ConfigChangeNewModule
                             && mModulesToWaitFor.Contains(protocolData.Param.Replace("-R:", ":")))
                         {
                             mModulesToWaitFor.Remove(protocolData.Param.Replace("-R:", ":"));
@@ -2146,13 +2146,13 @@ namespace Agilent.LabDeviceToolkit.LC
         {
             if (null != mDeviceDriver && null != module)
             {
-                if (LC1100AnalysisSTM.analyzing == mDeviceDriver.GetCommonStateMachines(module).AnalysisSTM
-                    || LC1100AnalysisSTM.postAnalysis == mDeviceDriver.GetCommonStateMachines(module).AnalysisSTM)
+                if (LC1100AnalysisSTM.Analysis == mDeviceDriver.GetCommonStateMachines(module).AnalysisSTM
+                    || LC1100AnalysisSTM.AnalysisPending == mDeviceDriver.GetCommonStateMachines(module).AnalysisSTM)
                 {
                     return true;
                 }
 
-                if (LC1100TestSTM.testing == mDeviceDriver.GetCommonStateMachines(module).TestSTM)
+                if (LC1100TestSTM.Test == mDeviceDriver.GetCommonStateMachines(module).TestSTM)
                 {
                     return true;
                 }

@@ -60,7 +60,7 @@ namespace Agilent.LabDeviceToolkit.LC
         /// <summary>
         /// Download state of the firmware that is supplied from the last LCDownloadEventData object.
         /// </summary>
-        private LCDownloadEventData.LCDownloadState mDownloadState = LCDownloadEventData.LCDownloadState.NotPresent;
+        private LCDownloadEventData.LCDownloadState mDownloadState = LCDownloadEventData.LCDownloadState.Unknown;
         /// <summary>
         /// Current step of the firmware-update task.
         /// </summary>
@@ -470,7 +470,7 @@ namespace Agilent.LabDeviceToolkit.LC
         /// <param name="downloadState"></param>
         protected void SetDownloadState(LCDownloadEventData.LCDownloadState downloadState)
         {
-            if (LCDownloadEventData.LCDownloadState.FinishedWithSuccess == downloadState)
+            if (LCDownloadEventData.LCDownloadState.Done == downloadState)
             {
                 mDownloadState = downloadState;
             }
@@ -521,22 +521,19 @@ namespace Agilent.LabDeviceToolkit.LC
                 trace.WriteLn("Download state: " + downloadState.ToString());
                 switch (downloadState)
                 {
-                    case LCDownloadEventData.LCDownloadState.InProgressWithError:
+                    case LCDownloadEventData.LCDownloadState.Verifying:
                         trace.WriteLn("Return value: false");
                         return false;
-                    case LCDownloadEventData.LCDownloadState.InProgress:
+                    case LCDownloadEventData.LCDownloadState.Programming:
                         trace.WriteLn("Return value: false");
                         return false;
-                    case LCDownloadEventData.LCDownloadState.FinishedWithSuccess:
+                    case LCDownloadEventData.LCDownloadState.Done:
                         trace.WriteLn("Return value: false");
                         return false;
-                    case LCDownloadEventData.LCDownloadState.InProgress_ParityFailure:
+                    case LCDownloadEventData.LCDownloadState.ErasingFlash:
                         trace.WriteLn("Return value: false");
                         return false;
-                    case LCDownloadEventData.LCDownloadState.NotPresent:
-                        trace.WriteLn("Return value: false");
-                        return false;
-                    case LCDownloadEventData.LCDownloadState.InProgress_TimeoutBoot:
+                    case LCDownloadEventData.LCDownloadState.Unknown:
                         trace.WriteLn("Return value: false");
                         return false;
                 }
@@ -619,7 +616,7 @@ namespace Agilent.LabDeviceToolkit.LC
                 // The state is set back to InProgress before the second download. Otherwise the
                 // FinishedWithSuccess left by the first download would let the next wait end at
                 // once.
-                mDownloadState = LCDownloadEventData.LCDownloadState.InProgress;
+                mDownloadState = LCDownloadEventData.LCDownloadState.Programming;
                 SetCurrentStep(LCFWUpdateStep.BootingResidentSystem);
                 // The second half runs even if the first download failed. Once the state is
                 // FinishedWithError, though, Succeeded returns false for every later step.
@@ -685,7 +682,7 @@ namespace Agilent.LabDeviceToolkit.LC
                         SetCurrentStep(LCFWUpdateStep.FinishedMainWithError);
                     }
                 }
-                mDownloadState = LCDownloadEventData.LCDownloadState.InProgress;
+                mDownloadState = LCDownloadEventData.LCDownloadState.Programming;
                 SetCurrentStep(LCFWUpdateStep.BootingMainSystem);
                 if (Succeeded(mInstrument.BootMainSystem(mSubject)))
                 {
@@ -737,7 +734,7 @@ namespace Agilent.LabDeviceToolkit.LC
             if (ModuleProgressed != null)
                 ModuleProgressed(mSubject, 0, "");
 
-            mDownloadState = LCDownloadEventData.LCDownloadState.InProgress;
+            mDownloadState = LCDownloadEventData.LCDownloadState.Programming;
             mDownloadErrorMessage = String.Empty;
             switch (mAction)
             {
@@ -940,7 +937,7 @@ namespace Agilent.LabDeviceToolkit.LC
                 // after FinishedWithSuccess until the highest reported progress reaches 100. This
                 // covers a module that reports success before its last progress event arrives.
                 while (IsDownloadRunning(mDownloadState)
-                    || (LCDownloadEventData.LCDownloadState.FinishedWithSuccess == mDownloadState
+                    || (LCDownloadEventData.LCDownloadState.Done == mDownloadState
                         && mLastDataReceivedProgressPercentValue < 100))
                 {
                     trace.WriteLn("Module identifier: " + mSubject);
@@ -1014,10 +1011,9 @@ namespace Agilent.LabDeviceToolkit.LC
                 trace.WriteLn("Download state: " + downloadState.ToString());
                 switch (downloadState)
                 {
-                    case LCDownloadEventData.LCDownloadState.InProgressWithError:
-                    case LCDownloadEventData.LCDownloadState.InProgress:
-                    case LCDownloadEventData.LCDownloadState.InProgress_ParityFailure:
-                    case LCDownloadEventData.LCDownloadState.InProgress_TimeoutBoot:
+                    case LCDownloadEventData.LCDownloadState.Verifying:
+                    case LCDownloadEventData.LCDownloadState.Programming:
+                    case LCDownloadEventData.LCDownloadState.ErasingFlash:
                         trace.WriteLn("Return value: true");
                         return true;
                 }
@@ -1445,7 +1441,7 @@ namespace Agilent.LabDeviceToolkit.LC
                     SetCurrentStep(LCFWUpdateStep.UpdatingMainSystem);
                     // The state is set to InProgress before the download so the following wait
                     // does not end on a state left over from an earlier step.
-                    mDownloadState = LCDownloadEventData.LCDownloadState.InProgress;
+                    mDownloadState = LCDownloadEventData.LCDownloadState.Programming;
                     mModuleUsedForFWUpdateCall = moduleIdentifier.Replace("-R:", ":");
                     bool result = mInstrument.DeviceDriver.FirmwareFileDownload(capModule, firmwareFileName);
                     if (result)

@@ -359,7 +359,7 @@ namespace Agilent.LabDeviceToolkit.LC
             {
                 return LC1100ModuleState.Resident;
             }
-            if (state1 == LC1100ModuleState.Ready && state2 != LC1100ModuleState.Unknown)
+            if (state1 == LC1100ModuleState.Idle && state2 != LC1100ModuleState.Unknown)
             {
                 return state2;
             }
@@ -379,7 +379,7 @@ namespace Agilent.LabDeviceToolkit.LC
                     BackColor = _red;
                     Text = !String.IsNullOrEmpty(_textOverload) ? _textOverload : Strings.StatusError;
                     break;
-                case LC1100ModuleState.Ready:
+                case LC1100ModuleState.Idle:
                     BackColor = _grey;
                     Text = !String.IsNullOrEmpty(_textOverload) ? _textOverload : Strings.StatusReady;
                     break;

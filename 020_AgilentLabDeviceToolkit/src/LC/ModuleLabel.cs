@@ -1092,7 +1092,7 @@ namespace Agilent.LabDeviceToolkit.LC{
               }
             }
 
-          } else if( ( LC1100AnalysisSTM.Setup == mInstrument.DeviceDriver.GetCommonStateMachines( module ).AnalysisSTM )
+          } else if( ( LC1100AnalysisSTM.AnalysisPending == mInstrument.DeviceDriver.GetCommonStateMachines( module ).AnalysisSTM )
                      || ( LC1100AnalysisSTM.Analysis == mInstrument.DeviceDriver.GetCommonStateMachines( module ).AnalysisSTM ) ){
             color = Color.Fuchsia;
             mModuleLabelDeviceState = ModuleLabelDeviceState.Analysis;
@@ -1116,7 +1116,7 @@ namespace Agilent.LabDeviceToolkit.LC{
                 color = Color.Blue;
                 mModuleLabelDeviceState = ModuleLabelDeviceState.Run;
                 break;
-              case LC1100RunSTM.Undefined:
+              case LC1100RunSTM.Unknown:
                 if( LC1100ReadySTM.Ready == mInstrument.DeviceDriver.GetCommonStateMachines( module ).ReadySTM ){
                   color = Color.Lime;
                   mModuleLabelDeviceState = ModuleLabelDeviceState.Run;
@@ -1273,7 +1273,7 @@ namespace Agilent.LabDeviceToolkit.LC{
               }
             }
 
-          } else if( ( LC1100AnalysisSTM.Setup == mDeviceDriver.GetCommonStateMachines( module ).AnalysisSTM )
+          } else if( ( LC1100AnalysisSTM.AnalysisPending == mDeviceDriver.GetCommonStateMachines( module ).AnalysisSTM )
                      || ( LC1100AnalysisSTM.Analysis == mDeviceDriver.GetCommonStateMachines( module ).AnalysisSTM ) ){
             color = Color.Fuchsia;
             mModuleLabelDeviceState = ModuleLabelDeviceState.Analysis;
@@ -1301,7 +1301,7 @@ namespace Agilent.LabDeviceToolkit.LC{
                 color = Color.Blue;
                 mModuleLabelDeviceState = ModuleLabelDeviceState.Run;
                 break;
-              case LC1100RunSTM.Undefined:
+              case LC1100RunSTM.Unknown:
                 if( LC1100ReadySTM.Ready == mDeviceDriver.GetCommonStateMachines( module ).ReadySTM ){
                   color = Color.Lime;
                   mModuleLabelDeviceState = ModuleLabelDeviceState.Ready;

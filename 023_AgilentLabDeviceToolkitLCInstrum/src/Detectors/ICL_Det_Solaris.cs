@@ -1163,7 +1163,7 @@ namespace Agilent.LabDeviceToolkit.LC.InstrumentControl.Detectors
                         return;
                     }
                     throw new ICLException($"Unexpected ScanStart received in state {progressState}");
-                case LCSignalDataBase.RecordTypes.ScanDone:
+                case LCSignalDataBase.RecordTypes.ScanStop:
                     if (progressState == ScanProgressStates.WAIT_FOR_FIRST_SCAN_STOP)
                     {
                         progressState = ScanProgressStates.WAIT_FOR_SECOND_SCAN_STOP;

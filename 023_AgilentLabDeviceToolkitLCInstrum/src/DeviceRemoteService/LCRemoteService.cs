@@ -390,7 +390,7 @@ namespace Agilent.LabDeviceToolkit.LC.InstrumentControl.DeviceRemoteService
         {
             retVal = new List<RemoteServiceServer>();
             // If any precondition fails, nothing is sent and false is returned.
-            if (_devDrv != null && _devDrv.Connection != null && _devDrv.Connection.State == ConnectionState.Open && LcModule != null && !string.IsNullOrEmpty(command))
+            if (_devDrv != null && _devDrv.Connection != null && _devDrv.Connection.State == ConnectionState.Connected && LcModule != null && !string.IsNullOrEmpty(command))
             {
                 LCReplyData reply;
                 try
@@ -621,15 +621,15 @@ namespace Agilent.LabDeviceToolkit.LC.InstrumentControl.DeviceRemoteService
                 {
                     switch (_devDrv.GetModuleState(LcModule))
                     {
-                        case LC1100ModuleState.LC1100MODULESTATE_FATAL:
+                        case LC1100ModuleState.Error:
                             return Color.Red;
-                        case LC1100ModuleState.LC1100MODULESTATE_OFFLINE:
+                        case LC1100ModuleState.Resident:
                             return Color.Gray;
-                        case LC1100ModuleState.LC1100MODULESTATE_READY:
+                        case LC1100ModuleState.Idle:
                             return Color.Lime;
-                        case LC1100ModuleState.LC1100MODULESTATE_WARNING:
+                        case LC1100ModuleState.Measurement:
                             return Color.Yellow;
-                        case LC1100ModuleState.LC1100MODULESTATE_NOT_READY:
+                        case LC1100ModuleState.NotReady:
                             // NOT_READY is shown in yellow for the 1200 series and in red for all
                             // others.
                             if (LcModule.ModuleSeriesType == LC1100Module.SeriesTypes.Series1200)
@@ -640,9 +640,9 @@ namespace Agilent.LabDeviceToolkit.LC.InstrumentControl.DeviceRemoteService
                             {
                                 return Color.Red;
                             }
-                        case LC1100ModuleState.LC1100MODULESTATE_SELFRUN:
+                        case LC1100ModuleState.Test:
                             return Color.Yellow;
-                        case LC1100ModuleState.LC1100MODULESTATE_UNKNOWN:
+                        case LC1100ModuleState.Unknown:
                             return Color.Gray;
                         default:
                             return Color.Gray;

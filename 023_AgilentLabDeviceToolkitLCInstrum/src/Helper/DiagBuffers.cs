@@ -371,7 +371,7 @@ namespace Agilent.LabDeviceToolkit.LC.InstrumentControl.Helper
                 if (!module.HasCU("TR"))
                     continue;
                 // Do not call LastPanic on module in boot mode
-                if (module.ModuleMode == (int)LC1100Module.ReadyMode.Boot) continue;
+                if (module.IsResidentSystemActive) continue;
                 
                 string lastPanicMessage = CallTraceFunction(module, 10000, "call LastPanic()");
                 if (!String.IsNullOrEmpty(lastPanicMessage))

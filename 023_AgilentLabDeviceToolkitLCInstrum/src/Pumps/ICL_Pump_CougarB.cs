@@ -740,7 +740,7 @@ namespace Agilent.LabDeviceToolkit.LC.InstrumentControl.Pumps
             result.AddReply(SendCommand($"P2DLC:VALVE:SWITCH {valveIndex}, {position}"));
 
             // If the pump is busy afterward, the reply is reported as unsupported.
-            if (Status == LC1100ModuleState.Busy)
+            if (Status == LC1100ModuleState.Measurement)
             {
                 // the TCL command interface always returns 0 for the above commands
                 // so we will explicitly return what we want it to

@@ -483,7 +483,7 @@ namespace Agilent.LabDeviceToolkit.LC.InstrumentControl.Sampler
 
             // Outside Init, a short wait lets the module reach a defined state before the needle
             // moves.
-            if (Status != LC1100ModuleState.Init) WaitForDefinedState(0x81, 15);
+            if (Status != LC1100ModuleState.NotReady) WaitForDefinedState(0x81, 15);
 
             reply = Needles.MoveHome();
             if (reply == false) return reply;
@@ -506,7 +506,7 @@ namespace Agilent.LabDeviceToolkit.LC.InstrumentControl.Sampler
             ICL_Reply reply = CheckPurgeRoutineActive(true);
             if (reply == false) return reply;
 
-            if (Status != LC1100ModuleState.Init) WaitForDefinedState(0x81, 15);
+            if (Status != LC1100ModuleState.NotReady) WaitForDefinedState(0x81, 15);
 
             // 25020 is success; 25021 and 25022 also end the wait, but they count as failure and
             // are checked below.
@@ -560,7 +560,7 @@ namespace Agilent.LabDeviceToolkit.LC.InstrumentControl.Sampler
                 return reply;
             }
 
-            if (Status != LC1100ModuleState.Init)
+            if (Status != LC1100ModuleState.NotReady)
             {
                 WaitForDefinedState(0x81, 15);
             }

@@ -63,22 +63,22 @@ namespace Agilent.LabDeviceToolkit.LC.InstrumentControl.UI
                 case LC1100ModuleState.Error:
                     BackColor = AgilentUIColor.StatusRed;
                     break;
-                case LC1100ModuleState.Locked:
+                case LC1100ModuleState.Resident:
                     BackColor = AgilentUIColor.AgilentDarkGray;
                     break;
-                case LC1100ModuleState.Ready:
+                case LC1100ModuleState.Idle:
                     BackColor = AgilentUIColor.StatusGreen;
                     break;
                 case LC1100ModuleState.NotReady:
                     BackColor = AgilentUIColor.StatusYellow;
                     break;
-                case LC1100ModuleState.NotReachable:
+                case LC1100ModuleState.Unknown:
                     BackColor = AgilentUIColor.StatusRed;
                     break;
-                case LC1100ModuleState.NotSignalled:
+                case LC1100ModuleState.Measurement:
                     BackColor = AgilentUIColor.StatusBlue;
                     break;
-                case LC1100ModuleState.NotReadyRedundancy:
+                case LC1100ModuleState.Test:
                     BackColor = AgilentUIColor.StatusMagenta;
                     break;
             }

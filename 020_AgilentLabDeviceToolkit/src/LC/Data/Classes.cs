@@ -774,27 +774,27 @@ namespace Agilent.LabDeviceToolkit.LC.Data
             {
                 switch (data.RecordType)
                 {
-                    case LCSignalDataBase.RecordTypes.MonitorRecord:
+                    case LCSignalDataBase.RecordTypes.SampleMonitorData:
                         this.EpcResources.EpcTest.EPTrace.ScriptItemDetails("Monitor record received");
                         break;
-                    case LCSignalDataBase.RecordTypes.CompleteMonitorRecord:
+                    case LCSignalDataBase.RecordTypes.CompleteMonitorInfo:
                         this.EpcResources.EpcTest.EPTrace.ScriptItemDetails("Complete Monitor record received");
                         break;
-                    case LCSignalDataBase.RecordTypes.StartRunRecord:
+                    case LCSignalDataBase.RecordTypes.RunStart:
                         this.EpcResources.EpcTest.EPTrace.ScriptItemDetails("Run Start record received");
                         IsWithinRun = true;
                         break;
-                    case LCSignalDataBase.RecordTypes.StopRunRecord:
+                    case LCSignalDataBase.RecordTypes.RunStop:
                         this.EpcResources.EpcTest.EPTrace.ScriptItemDetails("Run Stop record received");
                         IsWithinRun = false;
                         break;
-                    case LCSignalDataBase.RecordTypes.SignalRecord:
+                    case LCSignalDataBase.RecordTypes.Data:
                         if (!this.RunDataOnly || (this.RunDataOnly && IsWithinRun))
                         {
                             this.EpcResources.DataAcquisitionContainer.AddRawSignal(data);
                         }
                         break;
-                    case LCSignalDataBase.RecordTypes.ScanRecord:
+                    case LCSignalDataBase.RecordTypes.ScanData:
                         if (!this.RunDataOnly || (this.RunDataOnly && IsWithinRun))
                         {
                             this.EpcResources.DataAcquisitionContainer.AddRawScan(data);

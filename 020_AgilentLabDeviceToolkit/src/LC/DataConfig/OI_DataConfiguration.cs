@@ -486,4 +486,17 @@ namespace Agilent.LabDeviceToolkit.LC.DataConfig {
             }
         }
     }
+    /// <summary>One replacement of a string set: the text that stands for ID.</summary>
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("AgtCodeGen", "1.0.2788.25655")]
+    [System.SerializableAttribute()]
+    [System.ComponentModel.DesignerCategoryAttribute("code")]
+    [System.Xml.Serialization.XmlTypeAttribute(AnonymousType=true)]
+    public class StringsLocaleString {
+        
+        [System.Xml.Serialization.XmlAttributeAttribute()]
+        public string ID { get; set; }
+        
+        [System.Xml.Serialization.XmlTextAttribute()]
+        public string Text { get; set; }
+    }
 }

@@ -544,13 +544,13 @@ namespace Agilent.LabDeviceToolkit.LC.DeviceRemoteService
                     {
                         case LC1100ModuleState.Error:
                             return Color.Red;
-                        case LC1100ModuleState.Not_Present:
+                        case LC1100ModuleState.Resident:
                             return Color.Gray;
-                        case LC1100ModuleState.Ready:
+                        case LC1100ModuleState.Idle:
                             return Color.Lime;
-                        case LC1100ModuleState.Not_Ready:
+                        case LC1100ModuleState.NotReady:
                             return Color.Yellow;
-                        case LC1100ModuleState.Cannot_Read:
+                        case LC1100ModuleState.Unknown:
                             // Cannot_Read shows yellow for 1100-series modules and red for all
                             // others.
                             if (_lcModule.ModuleSeriesType == LC1100Module.SeriesTypes.Series1100)
@@ -558,9 +558,9 @@ namespace Agilent.LabDeviceToolkit.LC.DeviceRemoteService
                                 return Color.Yellow;
                             }
                             return Color.Red;
-                        case LC1100ModuleState.Initializing:
+                        case LC1100ModuleState.Test:
                             return Color.Yellow;
-                        case LC1100ModuleState.Undefined:
+                        case LC1100ModuleState.Measurement:
                             return Color.Gray;
                         default:
                             return Color.Gray;

@@ -58,7 +58,7 @@ namespace Agilent.LabDeviceToolkit.LC.DeviceRemoteService
             this.clusteringControl1.ShowSaveButton = false;
             this.clusteringControl1.ShowTitles = false;
             this.clusteringControl1.ShowTopBorderLine = false;
-            this.clusteringControl1.SubTitle = global::Agilent.LabDeviceToolkit.LC.DeviceRemoteService.Strings.EmptyString;
+            this.clusteringControl1.SubTitle = global::Agilent.LabDeviceToolkit.LC.Strings.EmptyString;
             this.clusteringControl1.Title = "Cluster 1";
             this.clusteringControl1.SaveButtonPressed += new System.EventHandler(this.clusteringControl1_SaveButtonPressed);
             this.clusteringControl1.PropertyChanged += new System.ComponentModel.PropertyChangedEventHandler(this.clusteringControl1_PropertyChanged);

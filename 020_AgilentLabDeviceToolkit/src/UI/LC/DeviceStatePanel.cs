@@ -123,15 +123,15 @@ namespace Agilent.LabDeviceToolkit.UI.LC
             // Checks run in priority order. A recoverable error gives red, then PreRun or Busy
             // give yellow, and only then does the run state decide. Reordering changes the colour
             // when several state machines report at once.
-            if (LC1100ErrorSTM.IsRecoverable == mLCDriver.GetCommonStateMachines(this.mFilter).ErrorSTM)
+            if (LC1100ErrorSTM.Error == mLCDriver.GetCommonStateMachines(this.mFilter).ErrorSTM)
             {
                 return System.Drawing.Color.Red;
             }
-            if (LC1100ReadySTM.PreRun == mLCDriver.GetCommonStateMachines(this.mFilter).ReadySTM)
+            if (LC1100ReadySTM.NotReady == mLCDriver.GetCommonStateMachines(this.mFilter).ReadySTM)
             {
                 return System.Drawing.Color.Yellow;
             }
-            if (LC1100AnalysisSTM.Busy == mLCDriver.GetCommonStateMachines(this.mFilter).AnalysisSTM)
+            if (LC1100AnalysisSTM.Analysis == mLCDriver.GetCommonStateMachines(this.mFilter).AnalysisSTM)
             {
                 return System.Drawing.Color.Yellow;
             }
@@ -144,7 +144,7 @@ namespace Agilent.LabDeviceToolkit.UI.LC
                     retColor = System.Drawing.Color.Yellow;
                     break;
 
-                case LC1100RunSTM.NotReady:
+                case LC1100RunSTM.Shutdown:
                     retColor = System.Drawing.Color.Gray; 
                     break;
 
@@ -152,9 +152,9 @@ namespace Agilent.LabDeviceToolkit.UI.LC
                     retColor = System.Drawing.Color.Yellow; 
                     break;
 
-                case LC1100RunSTM.NotRunning:
+                case LC1100RunSTM.Unknown:
                     // NotRunning shows yellow only when the ready state is PreRunError.
-                    if (LC1100ReadySTM.PreRunError == mLCDriver.GetCommonStateMachines(this.mFilter).ReadySTM)
+                    if (LC1100ReadySTM.NotReady == mLCDriver.GetCommonStateMachines(this.mFilter).ReadySTM)
                     {
                         retColor = System.Drawing.Color.Yellow; 
                     }
