@@ -3,6 +3,7 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
+using System.Linq;
 
 namespace LicopModuleStandIn
 {
@@ -114,6 +115,7 @@ namespace LicopModuleStandIn
         private const int LampOff = 2;
         private DateTime mNextData;
         private int mPoint;
+        private double[] mIntensity;
 
         public DetectorModule(StandInServer server, string type, string serial) : base(server, type, serial)
         {
@@ -140,6 +142,15 @@ namespace LicopModuleStandIn
                     SetNotReady(LampOff, !on);
                     return "";
                 case "LAMP?": return LampOn ? "1" : "0";
+                case "TEST:INT":
+                    // Lamp intensity test: needs the lamp; measures the spectrum 190..600 nm and
+                    // reports the test's start, steps and end.
+                    if (!LampOn || Running)
+                        throw new InvalidOperationException();
+                    mIntensity = Enumerable.Range(190, 411).Select(Intensity).ToArray();
+                    foreach (int code in new[] { 112, 1160, 7200, 7090, 113 })
+                        Raise("ES", code, 0);
+                    return "";
                 case "WAVE": Wavelength = (int)Number(argument, 190, 950); return "";
                 case "WAVE?": return Wavelength.ToString(Invariant);
                 case "STRT":
@@ -181,6 +192,18 @@ namespace LicopModuleStandIn
                 string values = Absorbance(mPoint++) + "," + Absorbance(mPoint++);
                 Server.SendToAll(this, "RD", Ascii("RA DEC 0002 " + values));
             }
+        }
+
+        protected override IList<double> TestBuffer(string name)
+        {
+            return name == "INT" ? mIntensity : null;
+        }
+
+        /// <summary>Lamp intensity in counts at a wavelength: a broad emission around 230 nm; the lamp's on-time ages it.</summary>
+        private double Intensity(int nm)
+        {
+            double ageing = 1.0 / (1.0 + Counters["D_TI"] / 2000.0);
+            return 400000.0 * ageing * Math.Exp(-Math.Pow((nm - 230) / 120.0, 2));
         }
 
         /// <summary>A baseline that rises with the wavelength plus a slow wave, in µAU.</summary>

@@ -79,6 +79,8 @@ namespace LicopModuleStandIn
         public string Options { get; set; }
         public bool InError { get; private set; }
         public int NotReadyBits { get; protected set; }
+        /// <summary>The lock bits a controller set with OCPY (RLSE clears them).</summary>
+        public int Occupied { get; private set; }
         /// <summary>Files written over FI, by name.</summary>
         public Dictionary<string, byte[]> Files { get; private set; }
         /// <summary>Early maintenance counters by ID (DIAG:LIST "CNT").</summary>
@@ -202,6 +204,15 @@ namespace LicopModuleStandIn
                 case "LAN:NAME": return SetLan("Host Name", argument);
                 case "ACT:NRDY?": return NotReadyBits.ToString(Invariant);
                 case "ACT:LRDY?": return "0,0,0," + NotReadyBits.ToString(Invariant);
+                case "OCPY":
+                    Occupied = (int)Number(argument, 0, 0xFFFF);
+                    return "";
+                case "OCPY?":
+                case "AOCP?":
+                    return Occupied.ToString(Invariant);
+                case "RLSE":
+                    Occupied &= ~(int)Number(argument, 0, 0xFFFF);
+                    return "";
                 case "CLER":
                     InError = false;
                     Raise("ES", 107, 0);
@@ -231,6 +242,12 @@ namespace LicopModuleStandIn
 
         /// <summary>The module's setpoints as "KEY value" items of the HOME list.</summary>
         protected abstract IEnumerable<string> HomeValues();
+
+        /// <summary>The values of a module test's result buffer (DIAG:LIST name), null if there is none.</summary>
+        protected virtual IList<double> TestBuffer(string name)
+        {
+            return null;
+        }
 
         protected virtual string Actuals()
         {
@@ -330,6 +347,11 @@ namespace LicopModuleStandIn
             {
                 foreach (KeyValuePair<string, double> counter in Counters)
                     text.AppendFormat(Invariant, "{0},0,{1:0},{2}\n", counter.Key, counter.Value, 1000000);
+            }
+            else if (TestBuffer(name) != null)
+            {
+                foreach (double value in TestBuffer(name))
+                    text.AppendFormat(Invariant, "{0:0.000}\n", value);
             }
             else if (name == "ERR" && mErrors.Count > 0)
                 text.Append(mErrors[0]).Append('\n');
