@@ -101,7 +101,7 @@ def designer_entries(text):
             lines = [l.strip()[3:] for l in doc.splitlines()]
             lines = [l for l in lines if l.strip() not in ('<summary>', '</summary>')]
             value = '\n'.join(lines).strip()
-            value = re.sub(r'^Looks up a localized string similar to ', '', value)
+            value = re.sub(r'^Looks up a localized string similar to\s*', '', value)
             value = html.unescape(value)
             if value.endswith('.'):
                 value = value[:-1]
