@@ -305,7 +305,7 @@ namespace LicopModuleStandIn
             }).Change(300, System.Threading.Timeout.Infinite);
         }
 
-        /// <summary>LI messages: one a table, "LIC" while more follow, "LIX" for the last.</summary>
+        /// <summary>LI messages: one a table, "LIC" while more follow, "LIX" for the last; each item ends in ";".</summary>
         private IEnumerable<string> Lists(string names)
         {
             List<KeyValuePair<string, string[]>> tables = new List<KeyValuePair<string, string[]>>();
@@ -319,7 +319,7 @@ namespace LicopModuleStandIn
                     tables.Add(new KeyValuePair<string, string[]>(name, new string[0]));
             }
             for (int i = 0; i < tables.Count; i++)
-                yield return (i + 1 == tables.Count ? "LIX " : "LIC ") + tables[i].Key + "\n" + string.Join(";", tables[i].Value);
+                yield return (i + 1 == tables.Count ? "LIX " : "LIC ") + tables[i].Key + "\n" + string.Concat(tables[i].Value.Select(v => v + ";"));
         }
 
         /// <summary>The DI message of a diagnosis buffer: counters ("ID,0,value,limit"), ERR or ERR2.</summary>
