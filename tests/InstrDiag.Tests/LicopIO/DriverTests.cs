@@ -49,6 +49,20 @@ namespace InstrDiag.Tests.LicopIO
         }
 
         [Fact]
+        public void LostInstrumentIsReported()
+        {
+            Connect();
+            bool timedOut = false;
+            Driver.Connection.ConnectionTimeout += (s, e) => timedOut = true;
+            StandIn.Dispose();
+
+            LCProtocolData lost = Next<LCProtocolData>(p => p.EventType == LCProtocolData.ProtocolEventType.ProtocolErrorTimeout);
+            Assert.NotNull(lost);
+            Assert.True(timedOut);
+            Assert.False(Driver.Connection.Connected);
+        }
+
+        [Fact]
         public void CommandsAreAnsweredFromTheModuleState()
         {
             Connect();
