@@ -15,12 +15,10 @@ using Agilent.LabDeviceToolkit.Xml;
 using Agilent.LabDeviceToolkit.LC;
 using Agilent.LabDeviceToolkit.LC.LocalizedStrings;
 using Agilent.LabDeviceToolkit.LC.Data;
-using Agilent.LabDeviceToolkit.LC.LCProtocolLib;
-using Agilent.LabDeviceToolkit.LC.LCCosyLib;
 using Agilent.LabDeviceToolkit.LC.LCHelperLib;
 using Agilent.LabDeviceToolkit.LC.InstrumentControl;
 
-using Strings = Agilent.LabDeviceToolkit.LC.LocalizedStrings.Strings;
+using Strings = Agilent.LabDeviceToolkit.LC.Strings;
 
 namespace Agilent.LabDeviceToolkit.LC
 {
@@ -257,7 +255,7 @@ namespace Agilent.LabDeviceToolkit.LC
         /// <summary>
         /// Looks for a connected LC instrument with a module supported by this test.
         /// </summary>
-        protected override void CheckResources()
+        protected internal override void CheckResources()
         {
             EPTrace.Method();
 
@@ -281,7 +279,7 @@ namespace Agilent.LabDeviceToolkit.LC
                     m_instrument = InstrumentMgr[i] as IxteVexDevDrv;
                     if (m_instrument != null)
                     {
-                        if (m_instrument.State == ComponentState.ConnectionFailed)
+                        if (m_instrument.State == ComponentState.Invalid)
                         {
                             Valid = false;
                             InvalidDescription = "Could not connect to instrument " + m_instrument.Identifier + " (" + m_instrument.Connection.Address + ")";
@@ -372,7 +370,7 @@ namespace Agilent.LabDeviceToolkit.LC
                 {
                     // A final check: an accepted instrument must be fully connected. Other
                     // intermediate states reject it too.
-                    if (m_instrument.State != ComponentState.Connected)
+                    if (m_instrument.State != ComponentState.Valid)
                     {
                         Valid = false;
                         InvalidDescription = "Instrument " + m_instrument.Identifier + " (" + m_instrument.Connection.Address + ") is in invalid state.";
@@ -666,22 +664,22 @@ namespace Agilent.LabDeviceToolkit.LC
                     reply = myInstrument.Send(lcModule, command);
                     // When the test is not active, false is returned without sending anything, the
                     // same as for a failed send.
-                    if (reply.Type != LCReplyData.ReplyType.Success)
+                    if (reply.Type != LCReplyData.ReplyType.ReplyAccepted)
                     {
                         string msg = "";
                         switch (reply.Type)
                         {
-                            case LCReplyData.ReplyType.Error:
+                            case LCReplyData.ReplyType.ReplyError:
                                 msg = "Error sending command '" + command + "': " + reply.UnParsed;
                                 if (reply.CodeDescription.Length > 0)
                                 {
                                     msg += " (" + reply.CodeDescription + ")";
                                 }
                                 break;
-                            case LCReplyData.ReplyType.Timeout:
+                            case LCReplyData.ReplyType.ReplyTimeout:
                                 msg = "Timeout sending command '" + command + "'";
                                 break;
-                            case LCReplyData.ReplyType.Invalid:
+                            case LCReplyData.ReplyType.ReplyImpossible:
                                 msg = "Sending command '" + command + "' is not possible";
                                 break;
                         }
@@ -691,7 +689,7 @@ namespace Agilent.LabDeviceToolkit.LC
                         if (myTest.IsTest && myTest.TestAutomation.IsRunning)
                         {
                             myTest.TestResult.SET_COMMENT = string.Format(System.Globalization.CultureInfo.CurrentUICulture, Strings.ErrGenericReplyError, reply.CodeDescriptionLocalized, reply.Code);
-                            myTest.TestAutomation.Abort(TESTSTATUS.Error);
+                            myTest.TestAutomation.Abort(TESTSTATUS.AbortedbySystem);
                         }
                         return false;
                     }
@@ -887,7 +885,7 @@ namespace Agilent.LabDeviceToolkit.LC
                                                     }
                                                     if (myTest.TestAutomation.IsRunning)
                                                     {
-                                                        myTest.TestAutomation.Abort(TESTSTATUS.Error);
+                                                        myTest.TestAutomation.Abort(TESTSTATUS.AbortedbySystem);
                                                     }
                                                 }
                                             }
@@ -1358,7 +1356,7 @@ namespace Agilent.LabDeviceToolkit.LC
                 LCProtocolData protocolData = args.Data as LCProtocolData;
 
                 // the module configuration changed, update the instrument environment in the background
-                if (protocolData.EventType == LCProtocolData.ProtocolEventType.ModuleAdded || protocolData.EventType == LCProtocolData.ProtocolEventType.ModuleRemoved)
+                if (protocolData.EventType == LCProtocolData.ProtocolEventType.ConfigChangeNewModule || protocolData.EventType == LCProtocolData.ProtocolEventType.ConfigChangeRemovedModule)
                 {
                     // The environment is rebuilt on a background thread so that the driver's data
                     // callback is not blocked. Because it is a background thread, it does not keep
@@ -1669,7 +1667,7 @@ namespace Agilent.LabDeviceToolkit.LC
                                 {
                                     EPTrace.Warning("State of " + module.ModuleUniqueIdentifier + "'s state machine indeterminate. State machine skipped.");
                                 }
-                                else if (stateMachines.AnalysisSTM != LC1100AnalysisSTM.None)
+                                else if (stateMachines.AnalysisSTM != LC1100AnalysisSTM.NoAnalysis)
                                 {
                                     return String.Format(System.Globalization.CultureInfo.CurrentUICulture, Strings.ErrModuleInAnalysisState, TestXML.NameForLocalizedUI);
                                 }
@@ -1691,7 +1689,7 @@ namespace Agilent.LabDeviceToolkit.LC
                                 {
                                     EPTrace.Warning("State of " + module.ModuleUniqueIdentifier + "'s test state machine indeterminate. State machine skipped.");
                                 }
-                                else if (stateMachines.TestSTM != LC1100TestSTM.None)
+                                else if (stateMachines.TestSTM != LC1100TestSTM.NoTest)
                                 {
                                     return String.Format(System.Globalization.CultureInfo.CurrentUICulture, Strings.ErrModuleInTestState, TestXML.NameForLocalizedUI);
                                 }
@@ -1918,7 +1916,7 @@ namespace Agilent.LabDeviceToolkit.LC
                 modules.Add(module.ModuleType + ":" + module.ModuleSerial);
             }
 
-            string castModule = ShowMessageBoxComboInput(String.Format(System.Globalization.CultureInfo.CurrentUICulture, Strings.InfoSelectModule, TestXML.NameForLocalizedUI), UIMessageDialog.Icons.Question, UIMessageDialog.Buttons.OkCancel, modules);
+            string castModule = ShowMessageBoxComboInput(String.Format(System.Globalization.CultureInfo.CurrentUICulture, Strings.InfoSelectModule, TestXML.NameForLocalizedUI), UIMessageDialog.Icons.NoticeIcon, UIMessageDialog.Buttons.OkCancel, modules);
 
             // An empty selection is treated as a cancel.
             if (castModule == Strings.EmptyString)

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Agilent.LabDeviceToolkit.IO;
 using System.Threading;
-using Agilent.LabDeviceToolkit.UIControls;
 using System.Text.RegularExpressions;
 using System.Windows.Forms;
 using System.Globalization;
@@ -241,17 +240,17 @@ namespace Agilent.LabDeviceToolkit.LC
             {
                 Agilent.LabDeviceToolkit.IO.LCProtocolData protocolData = (Agilent.LabDeviceToolkit.IO.LCProtocolData)e.Data;
 
-                if (protocolData.EventType == LCProtocolData.ProtocolEventType.connectionLost )
+                if (protocolData.EventType == LCProtocolData.ProtocolEventType.ErrorDisconnect )
                 {
                     InvokeConnectionLostIfApplicable();
 
                     
                 }
-                else if (protocolData.EventType == LCProtocolData.ProtocolEventType.moduleOnline || protocolData.EventType == LCProtocolData.ProtocolEventType.moduleOffline)
+                else if (protocolData.EventType == LCProtocolData.ProtocolEventType.ConfigChangeNewModule || protocolData.EventType == LCProtocolData.ProtocolEventType.ConfigChangeRemovedModule)
                 {
                     lock (mProtocolChangeLock)
                     {
-                        if (protocolData.EventType == LCProtocolData.ProtocolEventType.moduleOnline
+                        if (protocolData.EventType == LCProtocolData.ProtocolEventType.ConfigChangeNewModule
                             && mModulesToWaitFor.Contains(protocolData.Param.Replace("-R:", ":")))
                         {
                             mModulesToWaitFor.Remove(protocolData.Param.Replace("-R:", ":"));
@@ -2147,13 +2146,13 @@ namespace Agilent.LabDeviceToolkit.LC
         {
             if (null != mDeviceDriver && null != module)
             {
-                if (LC1100AnalysisSTM.analyzing == mDeviceDriver.GetCommonStateMachines(module).AnalysisSTM
-                    || LC1100AnalysisSTM.postAnalysis == mDeviceDriver.GetCommonStateMachines(module).AnalysisSTM)
+                if (LC1100AnalysisSTM.Analysis == mDeviceDriver.GetCommonStateMachines(module).AnalysisSTM
+                    || LC1100AnalysisSTM.AnalysisPending == mDeviceDriver.GetCommonStateMachines(module).AnalysisSTM)
                 {
                     return true;
                 }
 
-                if (LC1100TestSTM.testing == mDeviceDriver.GetCommonStateMachines(module).TestSTM)
+                if (LC1100TestSTM.Test == mDeviceDriver.GetCommonStateMachines(module).TestSTM)
                 {
                     return true;
                 }
@@ -2188,7 +2187,7 @@ namespace Agilent.LabDeviceToolkit.LC
                 if (!module.IsCANSlave)
                 {
                     LCReplyData data = DeviceDriverSend(module, "MOMO?"); //Query mode of module.
-                    if (null != data && LCReplyData.ReplyType.AcceptedCommand == data.Type && data.Reply.Length > 0)
+                    if (null != data && LCReplyData.ReplyType.ReplyAccepted == data.Type && data.Reply.Length > 0)
                     {
                         // A MOMO? reply of "3" marks a hosted module.
                         isHosted = data.Reply.Equals("3"); //"MAIN:HOSTED"
@@ -2398,7 +2397,7 @@ namespace Agilent.LabDeviceToolkit.LC
             {
                 data = new LCReplyData();
                 data.CodeDescriptionLocalized = Strings.FWUpdateError;
-                data.Type = LCReplyData.ReplyType.CommandError;
+                data.Type = LCReplyData.ReplyType.ReplyError;
                 return data;
             }
 
@@ -2417,7 +2416,7 @@ namespace Agilent.LabDeviceToolkit.LC
                 data = new LCReplyData();
                 data.CodeDescriptionLocalized = Strings.FWUpdateErrorConnectionLost;
                 mDeviceReplyError = Strings.FWUpdateErrorConnectionLost;
-                data.Type = LCReplyData.ReplyType.CommandError;
+                data.Type = LCReplyData.ReplyType.ReplyError;
 
             }
             catch
@@ -2425,7 +2424,7 @@ namespace Agilent.LabDeviceToolkit.LC
                 data = new LCReplyData();
                 data.CodeDescriptionLocalized = Strings.FWUpdateError;
                 mDeviceReplyError = Strings.FWUpdateError;
-                data.Type = LCReplyData.ReplyType.CommandError;
+                data.Type = LCReplyData.ReplyType.ReplyError;
             }
 
             return data;
@@ -2653,7 +2652,7 @@ namespace Agilent.LabDeviceToolkit.LC
 
                     // CommandError is only made by DeviceDriverSend on an exception or a missing
                     // driver, so it is handled as a possible lost connection.
-                    if (LCReplyData.ReplyType.CommandError == data.Type)
+                    if (LCReplyData.ReplyType.ReplyError == data.Type)
                     {
                         trace.WriteLn("Error: Reply impossible", TraceEventType.Error);
 

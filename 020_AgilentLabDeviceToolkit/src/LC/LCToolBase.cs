@@ -6,14 +6,10 @@ using System.Xml.Serialization;
 using System.Text.RegularExpressions;
 
 using Agilent.LabDeviceToolkit.IO;
-using Agilent.LabDeviceToolkit.Framework;
-using Agilent.LabDeviceToolkit.Forms;
 using Agilent.LabDeviceToolkit;
 using Agilent.LabDeviceToolkit.Common;
 using Agilent.LabDeviceToolkit.UI;
 using Agilent.LabDeviceToolkit.Xml;
-using ModuleSeriesType = Agilent.LabDeviceToolkit.IO.ILC1100ModuleX.ModuleSeriesType;
-using ModuleConnectionType = Agilent.LabDeviceToolkit.IO.ILC1100ModuleX.ModuleConnectionType;
 using System.Runtime.Remoting;
 
 namespace Agilent.LabDeviceToolkit.LC
@@ -318,10 +314,10 @@ namespace Agilent.LabDeviceToolkit.LC
 
 			switch (moduleMask)
 			{
-				case ModuleLockClass.ALL_MODULES:
+				case ModuleLockClass.ALL:
 					return true;
 
-				case ModuleLockClass.CURRENT_MODULE:
+				case ModuleLockClass.MODULE_UNDER_TEST:
 					// CURRENT_MODULE and OTHER_MODULES read ModuleUnderTest, so these cases need
 					// it to be non-null.
 					if (module.ModuleUniqueIdentifier == ModuleUnderTest.ModuleUniqueIdentifier)

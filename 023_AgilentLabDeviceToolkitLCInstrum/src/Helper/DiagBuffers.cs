@@ -371,7 +371,7 @@ namespace Agilent.LabDeviceToolkit.LC.InstrumentControl.Helper
                 if (!module.HasCU("TR"))
                     continue;
                 // Do not call LastPanic on module in boot mode
-                if (module.ModuleMode == (int)LC1100Module.ReadyMode.Boot) continue;
+                if (module.IsResidentSystemActive) continue;
                 
                 string lastPanicMessage = CallTraceFunction(module, 10000, "call LastPanic()");
                 if (!String.IsNullOrEmpty(lastPanicMessage))
@@ -698,7 +698,7 @@ namespace Agilent.LabDeviceToolkit.LC.InstrumentControl.Helper
             {
                 bufferInfo.MaxLines = Convert.ToInt32(split[2]);
             }
-            bufferInfo.NameLong = instrument.LookupDescriptionEnglish(bufferInfo.IsOptionalList ? IxteVexDevDrv.LookupTypes.LIST : IxteVexDevDrv.LookupTypes.DIAG, bufferInfo.NameShort, module.ModuleType);
+            bufferInfo.NameLong = instrument.LookupDescriptionEnglish(bufferInfo.IsOptionalList ? IxteVexDevDrv.LookupTypes.ListBuffers : IxteVexDevDrv.LookupTypes.DiagBuffers, bufferInfo.NameShort, module.ModuleType);
             return bufferInfo;
         }
 

@@ -88,8 +88,7 @@ namespace InstrDiag.Tests.Core
     }
 
     /// <summary>
-    /// Answers the message boxes the code shows on the calling (UI) thread while it lives, and
-    /// keeps their texts.
+    /// Answers the message boxes the code shows while it lives, and keeps their texts.
     /// </summary>
     internal sealed class MessageBoxAnswerer : IDisposable
     {
@@ -106,10 +105,12 @@ namespace InstrDiag.Tests.Core
             {
                 foreach (Form form in new List<Form>(Application.OpenForms.Cast()))
                 {
-                    if (!known.Contains(form) && form.Modal && !form.InvokeRequired)
+                    if (known.Add(form) && form.Modal)
                     {
+                        // A box that the code posts is shown on the thread that handles the
+                        // process's WinForms posts (see CollectionOrder).
                         Texts.Add(AllText(form));
-                        form.Close();
+                        form.BeginInvoke(new MethodInvoker(form.Close));
                     }
                 }
             };

@@ -1,5 +1,6 @@
 namespace Agilent.LabDeviceToolkit.LC.Data {
     using Agilent.LabDeviceToolkit.IO;
+    using Strings = Agilent.LabDeviceToolkit.LC.Strings;
     using System.Globalization;
     using System.Xml.Serialization;
 
@@ -336,24 +337,24 @@ namespace Agilent.LabDeviceToolkit.LC.Data {
             if (this.Condition != null) {
                 if (this.IsConditionMet()) {
                     base.EpcResources.EpcTest.EPTrace.ScriptItemDetails("Test Passed.");
-                    base.EpcResources.EpcTest.TestStatus = Agilent.LabDeviceToolkit.Xml.TESTSTATUS.PASSED;
+                    base.EpcResources.EpcTest.TestStatus = Agilent.LabDeviceToolkit.Xml.TESTSTATUS.Passed;
                 }
                 else {
                     base.EpcResources.EpcTest.EPTrace.ScriptItemDetails("Test Failed.");
-                    base.EpcResources.EpcTest.TestStatus = Agilent.LabDeviceToolkit.Xml.TESTSTATUS.FAILED;
+                    base.EpcResources.EpcTest.TestStatus = Agilent.LabDeviceToolkit.Xml.TESTSTATUS.Failed;
                 }
             }
             else {
                 if (this.StatusSpecified) {
                     switch (this.Status) {
                         case TestResultStatus.Passed:
-                            base.EpcResources.EpcTest.TestStatus = Agilent.LabDeviceToolkit.Xml.TESTSTATUS.PASSED;
+                            base.EpcResources.EpcTest.TestStatus = Agilent.LabDeviceToolkit.Xml.TESTSTATUS.Passed;
                             break;
                         case TestResultStatus.Failed:
-                            base.EpcResources.EpcTest.TestStatus = Agilent.LabDeviceToolkit.Xml.TESTSTATUS.FAILED;
+                            base.EpcResources.EpcTest.TestStatus = Agilent.LabDeviceToolkit.Xml.TESTSTATUS.Failed;
                             break;
                         case TestResultStatus.Done:
-                            base.EpcResources.EpcTest.TestStatus = Agilent.LabDeviceToolkit.Xml.TESTSTATUS.DONE;
+                            base.EpcResources.EpcTest.TestStatus = Agilent.LabDeviceToolkit.Xml.TESTSTATUS.Done;
                             break;
                     }
                 }
@@ -515,7 +516,7 @@ namespace Agilent.LabDeviceToolkit.LC.Data {
                 base.EpcResources.EpcTest.EPTrace.InstrumentCommand(string.Format(CultureInfo.InvariantCulture, "DIAG:LIST \"{0}\"", bufferName));
 
                 LCReplyData reply1 = base.EpcResources.EpcTest.Instrument.SendCommand(base.EpcResources.GetUsedModule(this.Module), string.Format(CultureInfo.InvariantCulture, "DIAG:LIST \"{0}\"", bufferName));
-                if (reply1.Type != LCReplyType.Success) {
+                if (reply1.Type != LCReplyData.ReplyType.ReplyAccepted) {
                     base.EpcResources.EpcTest.EPTrace.InstrumentReplyWarning("Command not accepted");
                     if (this.OnError == null || onErrorField == null || this.OnError.Action != OnErrorAction.Ignore)
                         throw new EnhancedLCPluginException(Strings.ResourceManager.GetString("ErrFWUnexpectedReplyCode", CultureInfo.InvariantCulture) + " " + reply1.UnParsed, Strings.ErrFWUnexpectedReplyCode);

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Text.RegularExpressions;
 using Agilent.LabDeviceToolkit.IO;
-using Agilent.LabDeviceToolkit.IO.IxteVex;
 
 namespace Agilent.LabDeviceToolkit.LC.DeviceRemoteService
 {
@@ -348,8 +347,8 @@ namespace Agilent.LabDeviceToolkit.LC.DeviceRemoteService
                 catch { return false; }
                 if (reply != null && reply.IsAcceptedCommand)
                 {
-                    if (reply.Type == LCReplyData.ReplyType.NOK
-                        || reply.Type == LCReplyData.ReplyType.ERR) { return false; }
+                    if (reply.Type == LCReplyData.ReplyType.ReplyImpossible
+                        || reply.Type == LCReplyData.ReplyType.ReplyError) { return false; }
 
                     if (reply.AdditionalLabDeviceData != null && reply.AdditionalLabDeviceData is LCListData)
                     {
@@ -507,7 +506,7 @@ namespace Agilent.LabDeviceToolkit.LC.DeviceRemoteService
                         // base.Name.
                         if (!String.IsNullOrEmpty(_uniqueIdentifier) && _uniqueIdentifier.Contains(":"))
                         {
-                            return _devDrv.LookupDescriptionLocalized(IxteVexDevDrv.LookupTypes.LookupModuleDescriptionLongNameOriginal, _uniqueIdentifier.Split(':')[0], "");
+                            return _devDrv.LookupDescriptionLocalized(IxteVexDevDrv.LookupTypes.ModuleNames, _uniqueIdentifier.Split(':')[0], "");
                         }
                 }
                 return base.Name;
@@ -545,13 +544,13 @@ namespace Agilent.LabDeviceToolkit.LC.DeviceRemoteService
                     {
                         case LC1100ModuleState.Error:
                             return Color.Red;
-                        case LC1100ModuleState.Not_Present:
+                        case LC1100ModuleState.Resident:
                             return Color.Gray;
-                        case LC1100ModuleState.Ready:
+                        case LC1100ModuleState.Idle:
                             return Color.Lime;
-                        case LC1100ModuleState.Not_Ready:
+                        case LC1100ModuleState.NotReady:
                             return Color.Yellow;
-                        case LC1100ModuleState.Cannot_Read:
+                        case LC1100ModuleState.Unknown:
                             // Cannot_Read shows yellow for 1100-series modules and red for all
                             // others.
                             if (_lcModule.ModuleSeriesType == LC1100Module.SeriesTypes.Series1100)
@@ -559,9 +558,9 @@ namespace Agilent.LabDeviceToolkit.LC.DeviceRemoteService
                                 return Color.Yellow;
                             }
                             return Color.Red;
-                        case LC1100ModuleState.Initializing:
+                        case LC1100ModuleState.Test:
                             return Color.Yellow;
-                        case LC1100ModuleState.Undefined:
+                        case LC1100ModuleState.Measurement:
                             return Color.Gray;
                         default:
                             return Color.Gray;
