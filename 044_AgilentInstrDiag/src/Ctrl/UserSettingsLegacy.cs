@@ -5,9 +5,6 @@ using System.Data;
 using System.IO;
 using Microsoft.Win32;
 using System.Runtime.Serialization.Formatters.Binary;
-using Agilent.InstrDiag.TalkerServices.Common;
-using Agilent.InstrDiag.NetEnv;
-using Agilent.Shared.UserSettings;
 using Newtonsoft.Json;
 
 namespace Agilent.InstrDiag.Ctrl
@@ -169,7 +166,7 @@ namespace Agilent.InstrDiag.Ctrl
                         }
                         catch (Exception e)
                         {
-                            FileLogger.Write(LogCategory.Application, LogLevel.Debug, "Could not deserialize value from LegacyUserSettings: " + (string)r["Name"] + " Type: " + (string)r["Type"], e);
+                            FileLogger.Write(LogCategory.Application, LogLevel.Verbose, "Could not deserialize value from LegacyUserSettings: " + (string)r["Name"] + " Type: " + (string)r["Type"], e);
                         }
                     }
                     return scopeSettings;
