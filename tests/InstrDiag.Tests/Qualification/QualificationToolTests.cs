@@ -1,4 +1,5 @@
 using System;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Threading;
@@ -12,32 +13,40 @@ namespace InstrDiag.Tests.Qualification
 {
     /// <summary>
     /// The qualification tool reads its products from the parent of its folder (IQConfigFiles,
-    /// IQProducts), which for these tests is the parent of the test output folder.
+    /// IQProducts): the program started as a process finds them beside the test output folder,
+    /// the library inside this test host one folder further up (its base folder has no trailing
+    /// separator), so the products are made in both places.
     /// </summary>
     public class QualificationToolTests : IDisposable
     {
         private static readonly string AppBase = Path.GetDirectoryName(Path.GetDirectoryName(AppDomain.CurrentDomain.BaseDirectory));
-        private readonly string files = Path.Combine(AppBase, "IqTestFiles");
+        private static readonly string ProgramBase = Path.GetDirectoryName(Path.GetDirectoryName(typeof(ProductQualified).Assembly.Location));
+        private readonly string files = Path.Combine(ProgramBase, "IqTestFiles");
 
         public QualificationToolTests()
         {
-            Directory.CreateDirectory(Path.Combine(AppBase, "IQConfigFiles"));
-            Directory.CreateDirectory(Path.Combine(AppBase, "IQProducts"));
-            Directory.CreateDirectory(files);
+            foreach (string root in new[] { AppBase, ProgramBase })
+            {
+                Directory.CreateDirectory(Path.Combine(root, "IQConfigFiles"));
+                Directory.CreateDirectory(Path.Combine(root, "IQProducts"));
+            }
         }
 
         public void Dispose()
         {
-            foreach (string dir in new[] { files, Path.Combine(AppBase, "IQProducts", "IqTestDemo"), Path.Combine(AppBase, "IQProducts", "IqTestNoRef") })
+            foreach (string root in new[] { AppBase, ProgramBase })
             {
-                if (Directory.Exists(dir))
+                foreach (string dir in new[] { Path.Combine(root, "IqTestFiles"), Path.Combine(root, "IQProducts", "IqTestDemo"), Path.Combine(root, "IQProducts", "IqTestNoRef") })
                 {
-                    Directory.Delete(dir, true);
+                    if (Directory.Exists(dir))
+                    {
+                        Directory.Delete(dir, true);
+                    }
                 }
-            }
-            foreach (string ini in Directory.GetFiles(Path.Combine(AppBase, "IQConfigFiles"), "config_IqTest*.ini"))
-            {
-                File.Delete(ini);
+                foreach (string ini in Directory.GetFiles(Path.Combine(root, "IQConfigFiles"), "config_IqTest*.ini"))
+                {
+                    File.Delete(ini);
+                }
             }
         }
 
@@ -50,52 +59,43 @@ namespace InstrDiag.Tests.Qualification
         [Fact]
         public void ProgramQualifiesTheProductGivenAndReportsEachFile()
         {
-            Write(Path.Combine(files, "intact.txt"), "123456789");
-            Write(Path.Combine(files, "changed.txt"), "changed");
-            Write(Path.Combine(AppBase, "IQConfigFiles", "config_IqTestDemo.ini"), "[Product]\nName=IQ Test Demo\nReferenceFile=..\\IQProducts\\IqTestDemo\\Demo.xml\n");
-            Write(Path.Combine(AppBase, "IQConfigFiles", "config_IqTestGone.ini"), "[Product]\nName=IQ Test Gone\nReferenceFile=..\\IQProducts\\IqTestDemo\\Demo.xml\nRegistryKey=Software\\IqTest\\NotInstalled\n");
-            Write(Path.Combine(AppBase, "IQProducts", "IqTestDemo", "Demo.xml"),
-                "<Reference><BASE>" +
-                "<File Name=\"..\\..\\IqTestFiles\\intact.txt\" Checksum=\"BB3D\"/>" +
-                "<File Name=\"..\\..\\IqTestFiles\\changed.txt\" Checksum=\"1234\"/>" +
-                "<File Name=\"..\\..\\IqTestFiles\\missing.txt\" Checksum=\"1234\"/>" +
-                "</BASE></Reference>");
+            foreach (string root in new[] { AppBase, ProgramBase })
+            {
+                Write(Path.Combine(root, "IqTestFiles", "intact.txt"), "123456789");
+                Write(Path.Combine(root, "IqTestFiles", "changed.txt"), "changed");
+                Write(Path.Combine(root, "IQConfigFiles", "config_IqTestDemo.ini"), "[Product]\nName=IQ Test Demo\nReferenceFile=..\\IQProducts\\IqTestDemo\\Demo.xml\n");
+                Write(Path.Combine(root, "IQConfigFiles", "config_IqTestGone.ini"), "[Product]\nName=IQ Test Gone\nReferenceFile=..\\IQProducts\\IqTestDemo\\Demo.xml\nRegistryKey=Software\\IqTest\\NotInstalled\n");
+                Write(Path.Combine(root, "IQProducts", "IqTestDemo", "Demo.xml"),
+                    "<Reference><BASE>" +
+                    "<File Name=\"..\\..\\IqTestFiles\\intact.txt\" Checksum=\"BB3D\"/>" +
+                    "<File Name=\"..\\..\\IqTestFiles\\changed.txt\" Checksum=\"1234\"/>" +
+                    "<File Name=\"..\\..\\IqTestFiles\\missing.txt\" Checksum=\"1234\"/>" +
+                    "</BASE></Reference>");
+            }
 
             string[] installed = ProductHelper.GetInstalledProducts().Select(p => p.Name).ToArray();
             Assert.Contains("IQ Test Demo", installed);
             Assert.DoesNotContain("IQ Test Gone", installed);
 
-            Exception failure = null;
-            Thread ui = new Thread(() =>
+            // The program runs as the user starts it: its own process (a process has one WinForms
+            // set-up, which other window tests in this one have already made).
+            string exe = typeof(ProductQualified).Assembly.Location;
+            using (Process program = Process.Start(new ProcessStartInfo("mono", "\"" + exe + "\" -p:IqTestDemo -ok -qt") { UseShellExecute = false }))
             {
-                try
+                string reports = Path.Combine(ProgramBase, "IQProducts", "IqTestDemo", "Reports");
+                for (int i = 0; i < 600 && !(Directory.Exists(reports) && Directory.GetFiles(reports, "IQReport_*.html").Length > 0); i++)
                 {
-                    typeof(ProductQualified).Assembly.EntryPoint.Invoke(null, new object[] { new[] { "-p:IqTestDemo", "-ok", "-qt" } });
+                    Thread.Sleep(100);
                 }
-                catch (Exception e)
+                // With -qt the form closes after handing the report to the browser; where the desktop
+                // opens no browser it stays, and is ended here.
+                if (!program.WaitForExit(3000))
                 {
-                    failure = e;
+                    program.Kill();
                 }
-            });
-            ui.SetApartmentState(ApartmentState.STA);
-            ui.Start();
-            string reports = Path.Combine(AppBase, "IQProducts", "IqTestDemo", "Reports");
-            for (int i = 0; i < 600 && !(Directory.Exists(reports) && Directory.GetFiles(reports, "IQReport_*.html").Length > 0); i++)
-            {
-                Thread.Sleep(100);
             }
-            // With -qt the form closes after handing the report to the browser; where the desktop
-            // opens no browser it stays, and is closed here.
-            Thread.Sleep(500);
-            Form form = Application.OpenForms.OfType<ProductQualificationForm>().FirstOrDefault();
-            if (form != null)
-            {
-                form.Invoke(new MethodInvoker(form.Close));
-            }
-            Assert.True(ui.Join(30000));
-            Assert.Null(failure);
-
-            string report = File.ReadAllText(Directory.GetFiles(reports, "IQReport_*.html").Single());
+            string reportsFolder = Path.Combine(ProgramBase, "IQProducts", "IqTestDemo", "Reports");
+            string report = File.ReadAllText(Directory.GetFiles(reportsFolder, "IQReport_*.html").Single());
             Assert.Contains("intact.txt</td><td>BB3D</td><td>BB3D</td><td>PASS", report);
             Assert.Contains("changed.txt</td><td>1234</td><td>" + MELDANOHelper.CalculateFileChecksum(Path.Combine(files, "changed.txt")) + "</td><td>FAIL", report);
             Assert.Contains("missing.txt</td><td>1234</td><td>missing</td><td>FAIL", report);
