@@ -61,10 +61,10 @@ namespace Agilent.LabDeviceToolkit.LC
 
 				switch (Procedure.CurrentStep.STEPINTERACTION)
 				{
-					case STEPINTERACTION.EP1_LC_NEW_TEST_START: return true;
-					case STEPINTERACTION.EP1_LC_NEW_TEST:       return false;
-					case STEPINTERACTION.USER_INPUT:
-					case STEPINTERACTION.USER_INPUT_GO_ON:
+					case STEPINTERACTION.NoInteraction: return true;
+					case STEPINTERACTION.UserConfirmation:       return false;
+					case STEPINTERACTION.UserInput:
+					case STEPINTERACTION.AllowSkip:
 						StepScript script = this.CurrentScript;
 						if ((script != null) && (script.Timing == ScriptTiming.BeforeUserInteraction))
 							return true;
@@ -82,10 +82,10 @@ namespace Agilent.LabDeviceToolkit.LC
 			{
 				switch (Procedure.CurrentStep.STEPINTERACTION)
 				{
-					case STEPINTERACTION.EP1_LC_NEW_TEST_START: return false;
-					case STEPINTERACTION.EP1_LC_NEW_TEST:       return true;
-					case STEPINTERACTION.USER_INPUT:
-					case STEPINTERACTION.USER_INPUT_GO_ON:
+					case STEPINTERACTION.NoInteraction: return false;
+					case STEPINTERACTION.UserConfirmation:       return true;
+					case STEPINTERACTION.UserInput:
+					case STEPINTERACTION.AllowSkip:
 						StepScript script = this.CurrentScript;
 						if ((script != null) && (script.Timing == ScriptTiming.BeforeUserInteraction))
 							return false;
@@ -115,7 +115,7 @@ namespace Agilent.LabDeviceToolkit.LC
 					}
         }
 
-		protected override void TestAutomation_StartingInternal(object sender, Automation.TestStartEventArgs e)
+		protected override void TestAutomation_StartingInternal(object sender, TestStartEventArgs e)
 		{
 			EPTrace.Info("%%%%%%%%%% S T A R T I N G   E P C   T E S T   " + Name + " %%%%%%%%%%");
 			EPTrace.EventHandler(EPEvent.Automation);
@@ -182,7 +182,7 @@ namespace Agilent.LabDeviceToolkit.LC
 			}
 		} // TestAutomation_StartingInternal()
 
-		protected override void TestAutomation_FinishedInternal(object sender, Automation.TestFinishEventArgs e)
+		protected override void TestAutomation_FinishedInternal(object sender, TestFinishEventArgs e)
 		{
  			base.TestAutomation_FinishedInternal (sender, e);
 
@@ -194,14 +194,10 @@ namespace Agilent.LabDeviceToolkit.LC
 
 		private bool IsReadyToShow(DataResultValue val)
 		{
-			// Lower- and upper-case enum members are both accepted, so either spelling in the
-			// definition shows the value at start.
 			switch (val.ItemDef.ShowToUserWhen)
 			{
-				case ShowToUserWhen.TestStart:
-				case ShowToUserWhen.WhenAny:
-				case ShowToUserWhen.testStart:
-				case ShowToUserWhen.whenAny:
+				case ShowToUserWhen.TestStarts:
+				case ShowToUserWhen.Always:
 					return true;
 			}
 			return false;
@@ -272,7 +268,7 @@ namespace Agilent.LabDeviceToolkit.LC
 			{
 				// A test-start step needs no operator answer, so the procedure moves on at once
 				// after its script.
-				if (Procedure.CurrentStep.STEPINTERACTION == STEPINTERACTION.EP1_LC_NEW_TEST_START)
+				if (Procedure.CurrentStep.STEPINTERACTION == STEPINTERACTION.NoInteraction)
 					ProceedWithNextProcStep();
 			}
 			EPTrace.EventHandler(EPEvent.Procedure, EPCallState.Leave);
@@ -320,9 +316,9 @@ namespace Agilent.LabDeviceToolkit.LC
 			// Status is changed only while the test is running; a status already set, for example
 			// by an exception, is kept, and only an undefined one is derived from the current
 			// step.
-			if (TestResult.TESTSTATUS == TESTSTATUS.TEST_RUNNING)
+			if (TestResult.TESTSTATUS == TESTSTATUS.Running)
 			{
-				TestStatus = (TestStatus != TESTSTATUS.TEST_UNDEFINED)
+				TestStatus = (TestStatus != TESTSTATUS.NotSet)
 								? TestStatus
 								: GetTestStatusForStepStatus(Procedure.CurrentStep.STEPSTATUS);
 			}
@@ -334,15 +330,14 @@ namespace Agilent.LabDeviceToolkit.LC
 
 			switch (stepStatus)
 			{
-				case STEPSTATUS.STEPS_SKIPPED:  return TESTSTATUS.TEST_PASS;
-				case STEPSTATUS.STEPS_PASS:     return TESTSTATUS.TEST_PASS;
+				case STEPSTATUS.Skipped:  return TESTSTATUS.Passed;
+				case STEPSTATUS.Done:     return TESTSTATUS.Passed;
 				// A stopped step maps to TEST_RUNNING, so stopping leaves the test status
 				// unchanged.
-				case STEPSTATUS.STEPS_STOPPED:  return TESTSTATUS.TEST_RUNNING;
-				case STEPSTATUS.STEPS_TIMEOUT:  return TESTSTATUS.TEST_TIMEOUT;
-				case STEPSTATUS.STEPS_FAIL:     return TESTSTATUS.TEST_ERROR;
+				case STEPSTATUS.Aborted:  return TESTSTATUS.Running;
+				case STEPSTATUS.Failed:     return TESTSTATUS.Failed;
 			}
-			return TESTSTATUS.TEST_UNDEFINED;
+			return TESTSTATUS.NotSet;
 		}
 
 		private void ExecuteScript()
@@ -418,7 +413,7 @@ namespace Agilent.LabDeviceToolkit.LC
 					TestResult.SET_COMMENT = string.Format(System.Globalization.CultureInfo.CurrentUICulture, Strings.ErrUnhandledException, Name)
                                             + Environment.NewLine + message;
 					EPTrace.Error(TestResult.COMMENT + Environment.NewLine + ex.ToString());
-					TestStatus = TESTSTATUS.TEST_ERROR;
+					TestStatus = TESTSTATUS.Failed;
 				}
 			}
 		}
