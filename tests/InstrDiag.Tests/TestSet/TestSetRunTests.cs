@@ -44,6 +44,19 @@ namespace SampleTests
         }
     }
 
+    public class SummaryTool : LdtBase
+    {
+        public SummaryTool()
+        {
+            IsTest = true;
+            TestAutomation.Started += (s, e) =>
+            {
+                TestResult.NAMEDVALUES.Add(""All passed"", Automation.AllTestsPassed.ToString(), """", true);
+                TestAutomation.Finish(TESTSTATUS.Done);
+            };
+        }
+    }
+
     public class FlowTest : LdtBase
     {
         public FlowTest()
@@ -129,12 +142,58 @@ namespace SampleTests
             }));
         }
 
+        internal static string ToolsTestSetXml(string libName, string logFolder, bool pressureTestIsTool)
+        {
+            return @"<?xml version=""1.0"" encoding=""utf-8""?>
+<TESTSET NAME=""Tools"">
+  <RESULT_LOG_CONFIGURATION>
+    <RESULT_LOG_PATH>" + logFolder + @"</RESULT_LOG_PATH>
+    <RESULT_LOG_FILENAME><FIXEDSTRING>ToolsRun</FIXEDSTRING></RESULT_LOG_FILENAME>
+    <RESULT_LOG_EXTENSION>lrs</RESULT_LOG_EXTENSION>
+    <RESULT_LOG_SAVEMODE>RESULT_SAVEMODE_RUN</RESULT_LOG_SAVEMODE>
+  </RESULT_LOG_CONFIGURATION>
+  <TEST ID=""_1"" NAME=""Leak test"">
+    <LIB><LIBNAME>" + libName + @"</LIBNAME><OBJECTNAME>LeakTest</OBJECTNAME></LIB>
+    <AUTOMATION><ONERROR><ONERRORACTION>ONERRORACTION_CONTINUE</ONERRORACTION></ONERROR></AUTOMATION>
+  </TEST>
+  <TESTGROUP NAME=""Service"">
+    <TEST ID=""_2"" NAME=""Pressure check"">
+      <LIB><LIBNAME>" + libName + @"</LIBNAME><OBJECTNAME>PressureTest</OBJECTNAME></LIB>
+      <AUTOMATION><ONERROR><ONERRORACTION>ONERRORACTION_CONTINUE</ONERRORACTION></ONERROR><ISTOOL>" + (pressureTestIsTool ? "true" : "false") + @"</ISTOOL></AUTOMATION>
+    </TEST>
+    <TEST ID=""_3"" NAME=""Summary"">
+      <LIB><LIBNAME>" + libName + @"</LIBNAME><OBJECTNAME>SummaryTool</OBJECTNAME></LIB>
+      <AUTOMATION><ONERROR><ONERRORACTION>ONERRORACTION_CONTINUE</ONERRORACTION></ONERROR><ISTOOL>true</ISTOOL></AUTOMATION>
+    </TEST>
+  </TESTGROUP>
+</TESTSET>";
+        }
+
+        [Theory]
+        [InlineData(true, "True")]
+        [InlineData(false, "False")]
+        public void AFailedToolDoesNotFailTheTestSet(bool pressureTestIsTool, string allPassed)
+        {
+            UIThread.Run(() => RunSampleTestSet((lib, folder) => ToolsTestSetXml(lib, folder, pressureTestIsTool), (testSet, folder, lrsFile) =>
+            {
+                Assert.Equal(new[] { TESTSTATUS.Passed, TESTSTATUS.Failed, TESTSTATUS.Done },
+                    testSet.Tests.Select(t => t.RESULTS.Last().TESTSTATUS).ToArray());
+                Assert.Equal("All passed", testSet.Tests[2].RESULTS.Last().NAMEDVALUES[0].NAME);
+                Assert.Equal(allPassed, testSet.Tests[2].RESULTS.Last().NAMEDVALUES[0].NAMEDVALUE_VALUE);
+            }));
+        }
+
         private static void RunSampleTestSet(string pressureTestOnError, Action<TESTSET, string, string> check)
+        {
+            RunSampleTestSet((lib, folder) => TestSetXml(lib, folder, pressureTestOnError), check);
+        }
+
+        private static void RunSampleTestSet(Func<string, string, string> xml, Action<TESTSET, string, string> check)
         {
             string folder = PlugInBuilder.NewFolder();
             string lib = PlugInBuilder.Build(folder, "SampleTests.dll", SampleTests);
             string xmlFile = Path.Combine(folder, "Sample.xml");
-            File.WriteAllText(xmlFile, TestSetXml(lib, folder, pressureTestOnError));
+            File.WriteAllText(xmlFile, xml(lib, folder));
             Globals.gAppConf = new AppConfiguration();
 
             TESTSET testSet = TESTSET.DeSerializeTestsetXML(xmlFile);
