@@ -34,7 +34,8 @@ namespace Agilent.InstrDiag.Controller.AuthProvider.NT
             this.nTAuthProvider = nTAuthProvider;
             
             // The identity and group lookup runs off the UI thread. Label updates are marshalled
-            // back through Invoke.
+            // back through Invoke, which needs the window handle: it is made before the task starts.
+            CreateHandle();
             getAuthInformationTask = Task.Factory.StartNew(
             new Action(
               () =>
