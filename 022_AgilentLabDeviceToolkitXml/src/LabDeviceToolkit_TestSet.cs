@@ -948,6 +948,7 @@ namespace Agilent.LabDeviceToolkit.Xml {
         SINGLE,
         MULTI,
         ANY,
+        SELECTIVE,
     }
 
     /// <remarks/>

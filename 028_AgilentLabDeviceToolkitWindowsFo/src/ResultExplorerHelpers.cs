@@ -130,9 +130,9 @@ namespace Agilent.LabDeviceToolkit.Windows.Forms
                         string resultText = string.Format(CultureInfo.CurrentUICulture, Strings.TreeNodeResult, result + 1, r.TESTSTATUS.ToString());
 
                         TreeNode resultNode = new TreeNode();
-                        // STARTED results get the "Passed" image, so only results with any other
+                        // Running results get the "Passed" image, so only results with any other
                         // status are shown as failed.
-                        if (r.TESTSTATUS == TESTSTATUS.PASSED || r.TESTSTATUS == TESTSTATUS.STARTED)
+                        if (r.TESTSTATUS == TESTSTATUS.Passed || r.TESTSTATUS == TESTSTATUS.Running)
                         {
                             resultNode = testNode.Nodes.Add("result" + result.ToString(), resultText, "Passed");
                         }

@@ -24,6 +24,7 @@ using Agilent.LabDeviceToolkit.Common;
 using Agilent.LabDeviceToolkit.Windows.Forms;
 using Agilent.LabDeviceToolkit.Globalization;
 using Agilent.LabDeviceToolkit.ExternalDebugUI;
+using DataEngine = Agilent.LabDeviceToolkit.Data.DataEngine; // 028 has an internal class of that name
 
 
 namespace Agilent.LabDeviceToolkit

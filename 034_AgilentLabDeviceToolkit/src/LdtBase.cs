@@ -17,6 +17,7 @@ using Agilent.LabDeviceToolkit.Windows.Forms;
 using Agilent.LabDeviceToolkit.IO;
 using Agilent.LabDeviceToolkit.Xml;
 using System.Globalization;
+using DataEngine = Agilent.LabDeviceToolkit.Data.DataEngine; // 028 has an internal class of that name
 /// <summary>
 /// The Agilent.LabDeviceToolkit namespace contains the interface of Agilent LabDeviceToolkit, the TestBase class and all other necessary base components for implementing new tests.
 /// </summary>
