@@ -883,7 +883,8 @@ namespace Agilent.LabDeviceToolkit.Xml {
 
         public RESULT_LOG_NAME RESULT_LOG_FILENAME;
 
-        public string RESULT_LOG_EXTENSION;
+        [DefaultValueAttribute("lrs")]
+        public string RESULT_LOG_EXTENSION = "lrs";
 
         public RESULT_LOG_SAVEMODE RESULT_LOG_SAVEMODE;
 

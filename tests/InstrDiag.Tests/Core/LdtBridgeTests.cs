@@ -1,0 +1,183 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Windows.Forms;
+using Agilent.InstrDiag;
+using Agilent.InstrDiag.Common;
+using Agilent.InstrDiag.Ctrl;
+using Agilent.LabDeviceToolkit.IO;
+using Agilent.LabDeviceToolkit.Xml;
+using InstrDiag.Tests.TestSet;
+using LicopModuleStandIn;
+using Xunit;
+
+namespace InstrDiag.Tests.Core
+{
+    /// <summary>
+    /// The bridge (part 002) runs a diagnostic procedure of an add-on through the toolkit's test
+    /// runner on a driver connected to the LC module stand-in, and the review shows its result file.
+    /// </summary>
+    [Collection("LICOP stand-in")]
+    public class LdtBridgeTests : IDisposable
+    {
+        private const string Procedures = @"
+using Agilent.LabDeviceToolkit;
+using Agilent.LabDeviceToolkit.Xml;
+namespace Procedures
+{
+    public class LeakTest : LdtBase
+    {
+        public LeakTest()
+        {
+            IsTest = true;
+            TestAutomation.Started += (s, e) =>
+            {
+                TestResult.NAMEDVALUES.Add(""Leak rate"", ""0.2"", ""ul/min"", true);
+                AddLogLine(""leak rate within limit"", LOG_CATEGORY.LogMessage);
+                TestAutomation.Finish(TESTSTATUS.Passed);
+            };
+        }
+    }
+}";
+
+        /// <summary>Test helper: a procedure as an add-on lists it (IInstrumentAdapter.GetLDTPlugins).</summary>
+        private class Procedure : ILDTPlugin
+        {
+            public string Id { get { return "leak"; } }
+            public string Name { get { return "Leak test"; } }
+            public string GrayOutReason { get { return null; } }
+            public string Description { get { return "Checks the pump for leaks"; } }
+            public string ApproximateTime { get { return "1 min"; } }
+            public ProcedureUI PluginUI { get; set; }
+            public string AssemblyName { get; set; }
+            public string ClassName { get { return "LeakTest"; } }
+            public string HelpFilePath { get { return null; } }
+            public string HelpId { get { return null; } }
+            public ProcedureTraceLevel TraceLevel { get { return ProcedureTraceLevel.Warning; } }
+            public object PrivateDataSection { get { return null; } }
+            public object TestSpecificSection { get { return null; } }
+            public object Testset { get { return null; } }
+        }
+
+        private readonly StandInServer standIn = new StandInServer(IPAddress.Loopback, 0, 0);
+        private IxteVexDevDrv driver;
+
+        public LdtBridgeTests()
+        {
+            standIn.Start();
+        }
+
+        public void Dispose()
+        {
+            if (driver != null && driver.Connection != null)
+                driver.Connection.Disconnect();
+            standIn.Dispose();
+            // The test set's in-memory trace listeners (TRACING.InitializeTracing) stay registered
+            // after the run; they are taken out so that later tests see the process's own.
+            while (System.Diagnostics.Trace.Listeners["LabDeviceToolkit_CommunicationTraceListener"] != null)
+                System.Diagnostics.Trace.Listeners.Remove("LabDeviceToolkit_CommunicationTraceListener");
+        }
+
+        private static LDTPrintDetails PrintDetails()
+        {
+            return new LDTPrintDetails { UserRealName = "Ann Operator", UserPhoneNumber = "555-0100", UserEmail = "ann@lab.example", SoftwareRevision = "InstrDiag 1.0" };
+        }
+
+        [Fact]
+        public void ProcedureRunsOnTheConnectedModuleItsResultFileIsAnnouncedAndTheReviewShowsIt()
+        {
+            string folder = PlugInBuilder.NewFolder();
+            var procedure = new Procedure { AssemblyName = PlugInBuilder.Build(folder, "Procedures.dll", Procedures), PluginUI = ProcedureUI.Avdvanced };
+            driver = new IxteVexDevDrv { Identifier = "LC1", Connection = new AgilentNETLICOPConnector { Address = "Device=127.0.0.1:" + standIn.Port + ";Timeout=10" } };
+
+            UIThread.Run(() =>
+            {
+                var written = new List<string[]>();
+                var errors = new List<string>();
+                bool started = false, done = false;
+                using (var boxes = new MessageBoxAnswerer())
+                using (var host = new Form())
+                using (var controller = new LDT2Controller())
+                {
+                    host.Show();
+                    controller.LDTStart += (s, e) => started = true;
+                    controller.LDTDone += (s, e) => done = true;
+                    controller.ErrorOccured += (s, msg) => errors.Add(msg);
+                    controller.LRSWritten += (s, lrs, status, module, result) => written.Add(new[] { lrs, status, module, result });
+
+                    controller.StartTestrun("G1311C:DEAAB00001", procedure, new IInstrument[] { driver }, host, PrintDetails());
+                    TestSetRunTests.WaitFor(() => done && controller.LrsFileName != string.Empty, 60);
+                    controller.Release();
+
+                    Assert.Empty(errors);
+                    Assert.Empty(boxes.Texts);
+                    Assert.True(started);
+                    Assert.True(driver.Connection.Connected);
+                    Assert.Contains(driver.Modules, m => m.ModuleUniqueIdentifier == "G1311C:DEAAB00001");
+                    Assert.Single(written);
+                    Assert.Equal(new[] { controller.LrsFileName, "Passed", "G1311C:DEAAB00001", "Leak test" }, written[0]);
+                    Assert.False(host.Controls.OfType<Agilent.LabDeviceToolkit.UIApplication>().Any());
+                }
+
+                TESTSET stored = TESTSET.DeSerializeTestsetXML(written[0][0]);
+                TEST test = stored.Tests.Single();
+                Assert.Equal("Leak rate", test.RESULTS.Last().NAMEDVALUES[0].NAME);
+                Assert.Equal(UI_TO_USE.StandardUI2, test.AUTOMATION.UI_TO_USE);
+
+                using (var form = new Form())
+                using (var review = new LdtTestReview(stored, test.ID))
+                {
+                    review.Dock = DockStyle.Fill;
+                    form.Controls.Add(review);
+                    form.Show();
+                    Application.DoEvents();
+
+                    Assert.Same(test, review.SelectedTest);
+                    Assert.Equal(test.RESULTS.Length - 1, review.SelectedResultIndex);
+                    Assert.Contains("Leak test", review.Text);
+                    Assert.True(Descendants(review).OfType<UIXMLResultView>().Single().Visible);
+                    Assert.Contains("Leak rate", Descendants(review).OfType<DataGridView>().SelectMany(g => g.Rows.Cast<DataGridViewRow>()).SelectMany(r => r.Cells.Cast<DataGridViewCell>()).Select(c => Convert.ToString(c.Value)));
+                }
+            });
+        }
+
+        [Fact]
+        public void AMissingDriverEndsTheRunWithAnErrorBeforeTheRunnerIsShown()
+        {
+            UIThread.Run(() =>
+            {
+                var errors = new List<string>();
+                int done = 0;
+                using (var host = new Form())
+                using (var controller = new LDT2Controller())
+                {
+                    controller.LDTDone += (s, e) => done++;
+                    controller.ErrorOccured += (s, msg) => errors.Add(msg);
+                    var procedure = new Procedure { AssemblyName = "Procedures.dll", PluginUI = ProcedureUI.Standard };
+
+                    controller.StartTestrun("G1311C:DEAAB00001", procedure, new IInstrument[0], host, PrintDetails());
+                    Assert.Equal(1, done);
+                    Assert.Null(controller.Testset);
+
+                    controller.StartTestrun("G1311C:DEAAB00001", procedure, new IInstrument[] { null }, host, PrintDetails());
+                    Assert.Equal(2, done);
+                    Assert.Contains("driverList[0] is null", Assert.Single(errors));
+                    Assert.Empty(host.Controls);
+                    Assert.Equal("G1311C:DEAAB00001", controller.Testset.Tests[0].TEST_SPECIFIC.GENERAL.MODULE_UID);
+                }
+            });
+        }
+
+        private static IEnumerable<Control> Descendants(Control parent)
+        {
+            foreach (Control child in parent.Controls)
+            {
+                yield return child;
+                foreach (Control grandChild in Descendants(child))
+                    yield return grandChild;
+            }
+        }
+    }
+}
