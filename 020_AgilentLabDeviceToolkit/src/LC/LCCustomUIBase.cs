@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Agilent.LabDeviceToolkit;
 using Agilent.LabDeviceToolkit.Windows.Forms.VisualStyles;
-using Agilent.LabDeviceToolkit.Windows.Forms.ErrorProviders;
 
 namespace Agilent.LabDeviceToolkit.LC
 {	
@@ -103,8 +102,8 @@ namespace Agilent.LabDeviceToolkit.LC
                 if (Instrument != null && ModuleUnderTest != null)
                 {
                     // Both Analysing and AnalysisReady count as an analysis in progress.
-                    if (IO.LC1100AnalysisSTM.Analysing == Instrument.GetCommonStateMachines(ModuleUnderTest).AnalysisSTM ||
-                        IO.LC1100AnalysisSTM.AnalysisReady == Instrument.GetCommonStateMachines(ModuleUnderTest).AnalysisSTM)
+                    if (IO.LC1100AnalysisSTM.Analysis == Instrument.GetCommonStateMachines(ModuleUnderTest).AnalysisSTM ||
+                        IO.LC1100AnalysisSTM.AnalysisPending == Instrument.GetCommonStateMachines(ModuleUnderTest).AnalysisSTM)
                         return true;
                 }
                 
@@ -491,7 +490,7 @@ namespace Agilent.LabDeviceToolkit.LC
                 newTestResult.SET_CONFIGURATION_UNDER_TEST(mTest.ModuleUnderTest.ModuleUniqueIdentifier);
                 newTestResult.SET_CONFIGURATION_UNDER_TEST_USERFRIENDLY(mTest.ModuleUnderTest.ModuleLabelName);
             }
-            newTestResult.SET_TESTSTATUS = Xml.TESTSTATUS.InitialState;
+            newTestResult.SET_TESTSTATUS = Xml.TESTSTATUS.NotSet;
             newTestResult.SET_STARTTIME = DateTime.Now;
             newTestResult.SET_STOPTIME = DateTime.Now;
 
@@ -603,7 +602,7 @@ namespace Agilent.LabDeviceToolkit.LC
         /// An existing table is matched by title alone; its headers and display level are not
         /// compared. Passing null headers makes this a lookup only.
         /// </summary>
-        protected Xml.TABLE AddOrGetResultTable(string name, List<string> columnHeaders, Xml.DISPLAYLEVEL displayLevel)
+        protected Xml.TABLE AddOrGetResultTable(string name, List<string> columnHeaders, Xml.DISPLAYLEVEL displayLevel = Xml.DISPLAYLEVEL.Standard)
         {
             if (EnsureThatTestResultBlockExists())
             {

@@ -16,7 +16,7 @@ namespace Agilent.LabDeviceToolkit.LC
             TestAutomation.Finishing += TestAutomation_Finishing;
         }
 
-        protected override void TestAutomation_StartingInternal(object sender, Automation.TestStartEventArgs e)
+        protected override void TestAutomation_StartingInternal(object sender, TestStartEventArgs e)
         {
             this.EPTrace.EventHandler(EPEvent.Automation);
 
@@ -48,11 +48,11 @@ namespace Agilent.LabDeviceToolkit.LC
             {
                 // Throwing BeforeStartFailedException aborts the start. The state machines are
                 // queried again for each check, so each check sees the current state.
-                if (checkErrorStm && Instrument.GetCommonStateMachines(ModuleUnderTest).ErrorSTM == IO.LC1100ErrorSTM.InError)
+                if (checkErrorStm && Instrument.GetCommonStateMachines(ModuleUnderTest).ErrorSTM == IO.LC1100ErrorSTM.Error)
                 {
                     throw new BeforeStartFailedException(string.Format(Strings.ErrModuleInErrorState, Name));
                 }
-                if (checkTestStm && Instrument.GetCommonStateMachines(ModuleUnderTest).TestSTM == IO.LC1100TestSTM.TestStopped)
+                if (checkTestStm && Instrument.GetCommonStateMachines(ModuleUnderTest).TestSTM == IO.LC1100TestSTM.Test)
                 {
                     throw new BeforeStartFailedException(string.Format(Strings.ErrModuleInTestState, Name));
                 }
@@ -63,7 +63,7 @@ namespace Agilent.LabDeviceToolkit.LC
             RemoveAllOnSignalDataEventHandlers();
         }
 
-        protected virtual void TestAutomation_Finishing(object sender, Automation.TestFinishEventArgs e)
+        protected virtual void TestAutomation_Finishing(object sender, TestFinishEventArgs e)
         {
             this.EPTrace.EventHandler(EPEvent.Automation);
 
@@ -140,7 +140,7 @@ namespace Agilent.LabDeviceToolkit.LC
                                 IO.LCReplyData cntRid = Instrument.SendCommand(ModuleUnderTest, "AOCP?");
                                 if (null != cntRid)
                                 {
-                                    if (cntRid.Type == IO.LCReplyData.ReplyType.Value && cntRid.Reply == "0")
+                                    if (cntRid.Type == IO.LCReplyData.ReplyType.ReplyAccepted && cntRid.Reply == "0")
                                     {
                                         bDoSendDefaultStopCommand = true;
                                     }
@@ -151,7 +151,7 @@ namespace Agilent.LabDeviceToolkit.LC
                                         // means no STOP is sent.
                                         string oldCntRid = cntRid.Reply;
                                         cntRid = Instrument.SendCommand(ModuleUnderTest, "OCPY?");
-                                        if (null != cntRid && cntRid.Type == IO.LCReplyData.ReplyType.Value)
+                                        if (null != cntRid && cntRid.Type == IO.LCReplyData.ReplyType.ReplyAccepted)
                                         {
                                             if (cntRid.Reply == oldCntRid)
                                             {

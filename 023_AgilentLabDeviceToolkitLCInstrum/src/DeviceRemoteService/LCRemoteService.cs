@@ -390,7 +390,7 @@ namespace Agilent.LabDeviceToolkit.LC.InstrumentControl.DeviceRemoteService
         {
             retVal = new List<RemoteServiceServer>();
             // If any precondition fails, nothing is sent and false is returned.
-            if (_devDrv != null && _devDrv.Connection != null && _devDrv.Connection.State == ConnectionState.Open && LcModule != null && !string.IsNullOrEmpty(command))
+            if (_devDrv != null && _devDrv.Connection != null && _devDrv.Connection.State == ConnectionState.Connected && LcModule != null && !string.IsNullOrEmpty(command))
             {
                 LCReplyData reply;
                 try
@@ -408,7 +408,7 @@ namespace Agilent.LabDeviceToolkit.LC.InstrumentControl.DeviceRemoteService
                 {
                     // An accepted command that replies with a warning or error counts as a
                     // failure, which lets the fallback chain continue.
-                    if (reply.Type == LCReplyData.ReplyType.REP_Warning || reply.Type == LCReplyData.ReplyType.REP_Error)
+                    if (reply.Type == LCReplyData.ReplyType.ReplyImpossible || reply.Type == LCReplyData.ReplyType.ReplyError)
                     {
                         return false;
                     }
@@ -591,7 +591,7 @@ namespace Agilent.LabDeviceToolkit.LC.InstrumentControl.DeviceRemoteService
                 else if (_devDrv != null && !string.IsNullOrEmpty(_uniqueIdentifier) && _uniqueIdentifier.Contains(":"))
                 {
                     // Only the part before ':' is used as the lookup key.
-                    return _devDrv.LookupDescriptionLocalized(IxteVexDevDrv.LookupTypes.CAN_LND, _uniqueIdentifier.Split(':')[0], "");
+                    return _devDrv.LookupDescriptionLocalized(IxteVexDevDrv.LookupTypes.ModuleNames, _uniqueIdentifier.Split(':')[0], "");
                 }
                 return base.Name;
             }
@@ -621,15 +621,15 @@ namespace Agilent.LabDeviceToolkit.LC.InstrumentControl.DeviceRemoteService
                 {
                     switch (_devDrv.GetModuleState(LcModule))
                     {
-                        case LC1100ModuleState.LC1100MODULESTATE_FATAL:
+                        case LC1100ModuleState.Error:
                             return Color.Red;
-                        case LC1100ModuleState.LC1100MODULESTATE_OFFLINE:
+                        case LC1100ModuleState.Resident:
                             return Color.Gray;
-                        case LC1100ModuleState.LC1100MODULESTATE_READY:
+                        case LC1100ModuleState.Idle:
                             return Color.Lime;
-                        case LC1100ModuleState.LC1100MODULESTATE_WARNING:
+                        case LC1100ModuleState.Measurement:
                             return Color.Yellow;
-                        case LC1100ModuleState.LC1100MODULESTATE_NOT_READY:
+                        case LC1100ModuleState.NotReady:
                             // NOT_READY is shown in yellow for the 1200 series and in red for all
                             // others.
                             if (LcModule.ModuleSeriesType == LC1100Module.SeriesTypes.Series1200)
@@ -640,9 +640,9 @@ namespace Agilent.LabDeviceToolkit.LC.InstrumentControl.DeviceRemoteService
                             {
                                 return Color.Red;
                             }
-                        case LC1100ModuleState.LC1100MODULESTATE_SELFRUN:
+                        case LC1100ModuleState.Test:
                             return Color.Yellow;
-                        case LC1100ModuleState.LC1100MODULESTATE_UNKNOWN:
+                        case LC1100ModuleState.Unknown:
                             return Color.Gray;
                         default:
                             return Color.Gray;
