@@ -3,7 +3,6 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps
     using System;
     using Agilent.LabDeviceToolkit.Xml;
     using System.Threading;
-    using Agilent.LabDeviceToolkit.LC.Utilities;
     using Agilent.LabDeviceToolkit.IO;
 
     /// <summary>
@@ -64,7 +63,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps
             LCSignalData lsd = e.Data as LCSignalData;
             // Only read-signal records from 4220 modules are counted, so data from other modules
             // on the same instrument is ignored.
-            if(lsd != null && lsd.RecordType == LCSignalDataBase.RecordTypes.ReadSignal && (lsd.ModuleType.StartsWith("G4220") || lsd.ModuleType.StartsWith("K4220")))
+            if(lsd != null && lsd.RecordType == LCSignalDataBase.RecordTypes.Data && (lsd.ModuleType.StartsWith("G4220") || lsd.ModuleType.StartsWith("K4220")))
             {
                 switch(lsd.SignalID)
                 {
@@ -94,9 +93,9 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps
             // The timeout is in seconds and converted to milliseconds, for example 60 becomes
             // 60000 ms, and reaching it finishes the test as a failure.
             if (!_TestValidResetEvent.WaitOne(_MaxMeasurementTime * 1000))
-                TestAutomation.Finish(TESTSTATUS.EC_FAIL);
+                TestAutomation.Finish(TESTSTATUS.Failed);
             else
-                TestAutomation.Finish(TESTSTATUS.EC_PASS);
+                TestAutomation.Finish(TESTSTATUS.Passed);
         }
 
         /// <summary>

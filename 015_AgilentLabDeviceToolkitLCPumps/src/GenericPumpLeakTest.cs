@@ -10,10 +10,8 @@ using System.Security.Permissions;
 using System.Threading;
 using System.Windows.Forms;
 
-using Agilent.LabDeviceToolkit.Automation;
 using Agilent.LabDeviceToolkit.Common;
 using Agilent.LabDeviceToolkit.IO;
-using Agilent.LabDeviceToolkit.IO.IxteVex;
 using Agilent.LabDeviceToolkit.LC;
 using Agilent.LabDeviceToolkit.LC.Common;
 using Agilent.LabDeviceToolkit.LC.Data;
@@ -224,7 +222,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps
 				case 22244:
 				case (int)ErrorID.ErrorEventPressureNotStable:
 					// Both codes abort the run with the device's localized description.
-					ErrorAction(this, TESTSTATUS.tsABORTED,data.CodeDescriptionLocalized);
+					ErrorAction(this, TESTSTATUS.AbortedbyUser,data.CodeDescriptionLocalized);
 					break;
 				case 150://user abort
 					break;
@@ -278,17 +276,17 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps
 			bool fwCheckOk = FirmwareCheck(mPump, "131[01][ABC]", "131[01][BC]", @"[A-Z].((0[6-9])|([1-9][0-9])).((06)|(10)|([3-9][3-9])|([4-9][0-9]))");
 			if (!fwCheckOk)
 			{
-				ShowMessageBox(string.Format(Strings.DialogErrorPromptFirmwareVersion, "A.06.33"), UIMessageDialog.Icons.Information, UIMessageDialog.Buttons.OK);
-				TestAutomation.Abort(TESTSTATUS.tsABORTED);
+				ShowMessageBox(string.Format(Strings.DialogErrorPromptFirmwareVersion, "A.06.33"), UIMessageDialog.Icons.NoticeIcon, UIMessageDialog.Buttons.Ok);
+				TestAutomation.Abort(TESTSTATUS.AbortedbyUser);
 				TestResult.SET_COMMENT = Strings.ResultCommentInvalidFirmwareVersion;
 			}
 			else if (!PluginData.TestValues.ContainsKey("RessourceCheck"))
 			{
-				ErrorAction(this, TESTSTATUS.tsABORTED, "Missing test value 'RessourceCheck'");
+				ErrorAction(this, TESTSTATUS.AbortedbyUser, "Missing test value 'RessourceCheck'");
 			}
 			else if (!PluginData.TestValues.ContainsKey("ListExchangeValues"))
 			{
-				ErrorAction(this, TESTSTATUS.tsABORTED, "Missing test value 'ListExchangeValues'");
+				ErrorAction(this, TESTSTATUS.AbortedbyUser, "Missing test value 'ListExchangeValues'");
 			}
 			else
 			{
@@ -374,7 +372,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps
 			EPTrace.Method();
 			if (null == mPump)
 			{
-				ErrorAction(this, TESTSTATUS.tsABORTED, "No valid pump found");
+				ErrorAction(this, TESTSTATUS.AbortedbyUser, "No valid pump found");
 				return;
 			}
 			// The pump is re-assigned as the module under test before its state machine is looked
@@ -383,7 +381,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps
 			LCEventData psm = Instrument.LookupStateMachine(mPump, "Pump");
 			if (null == psm)
 			{
-				ErrorAction(this, TESTSTATUS.tsABORTED, "Pump \"pump state\" statemachine not available");
+				ErrorAction(this, TESTSTATUS.AbortedbyUser, "Pump \"pump state\" statemachine not available");
 				return;
 			}
 			//This sends a pump on command if the pump state is not in Pump On
@@ -393,7 +391,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps
 				LCReplyData reply = Instrument.SendAndWaitForEvent(mPump, "PUMP 1", 60000, false, "2104");
 				if (null == reply.AdditionalLabDeviceData)
 				{
-					ErrorAction(this, TESTSTATUS.tsABORTED, Strings.ErrorPumpOn);
+					ErrorAction(this, TESTSTATUS.AbortedbyUser, Strings.ErrorPumpOn);
 				}
 			}
 		}
@@ -453,7 +451,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps
 
 			if (!ok)
 			{
-				ErrorAction(this, TESTSTATUS.tsCANCELED, null);
+				ErrorAction(this, TESTSTATUS.AbortedbyUser, null);
 			}
 			else
 				ConfigureLeakTestGenericPart();
@@ -479,7 +477,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps
 						mValveCloseInstruction = parsedStringValues[2];
 					}
 					if (null == mValveModule || string.IsNullOrEmpty(mValveOpenInstruction) || string.IsNullOrEmpty(mValveCloseInstruction))
-						ErrorAction(this, TESTSTATUS.tsABORTED, "No automatic valve module found or wrong configuration");
+						ErrorAction(this, TESTSTATUS.AbortedbyUser, "No automatic valve module found or wrong configuration");
 				}
 			}
 
@@ -503,7 +501,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps
 				}
 				else
 				{
-					ErrorAction(this, TESTSTATUS.tsABORTED, Strings.ErrorDownloadingCosyList);
+					ErrorAction(this, TESTSTATUS.AbortedbyUser, Strings.ErrorDownloadingCosyList);
 					return;
 				}
 			}
@@ -529,7 +527,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps
 			PluginData.ResultValues["WorkingPressure"].Value = PluginData.ResultValues["MaxSystemPressure"].Value - 100;
 			if (!InstrumentCommand(this, mPump, this.ExchangeValuesInCosyList(PluginData, downLoadCommands, PluginData.TestValues["ListExchangeValues"].ItemDef.Value.Val.Split(';'))))
 			{
-				ErrorAction(this, TESTSTATUS.tsABORTED, Strings.ErrorDownloadingCosyList);
+				ErrorAction(this, TESTSTATUS.AbortedbyUser, Strings.ErrorDownloadingCosyList);
 			}
 		}
 
@@ -564,7 +562,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps
 			}
 			else
 			{
-				TestAutomation.Abort(TESTSTATUS.tsABORTED);
+				TestAutomation.Abort(TESTSTATUS.AbortedbyUser);
 			}
 
 			if (!string.IsNullOrEmpty(PluginData.TestValues["KeepPressureCommandLine"].TestXmlItem.VALUEVAL))
@@ -573,7 +571,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps
 			}
 			else
 			{
-				TestAutomation.Abort(TESTSTATUS.tsABORTED);
+				TestAutomation.Abort(TESTSTATUS.AbortedbyUser);
 			}
 		}
 
@@ -621,7 +619,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps
 			}
 			else
 			{
-				ErrorAction(this, TESTSTATUS.tsABORTED, Strings.ErrorOpenRdChannel);
+				ErrorAction(this, TESTSTATUS.AbortedbyUser, Strings.ErrorOpenRdChannel);
 			}
 
 			InstrumentCommand(this, mPump, "STRS 7");
@@ -631,7 +629,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps
 		{
 			// A failed channel open only sets the status. The method still goes on.
 			if (!Instrument.OpenChannel(ModuleUnderTest, "MO"))
-				TestStatus = TESTSTATUS.tsABORTED;
+				TestStatus = TESTSTATUS.AbortedbyUser;
 
 			LCReplyData reply7 = Instrument.SendCommand(mPump, "MONI:STAT?");
 
@@ -667,7 +665,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps
 
 			LCReplyData reply = Instrument.SendCommand(mPump, "MONI:STRT 1,'" + commandString + "'");
 			if (!reply.IsAcceptedCommand)
-				ErrorAction(this, TESTSTATUS.tsABORTED, reply.UnParsed);
+				ErrorAction(this, TESTSTATUS.AbortedbyUser, reply.UnParsed);
 		}
 
 		private void RemoveMonitorData(string command)
@@ -729,7 +727,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps
 			}
 			else
 			{
-				ErrorAction(this, TESTSTATUS.tsABORTED, Strings.ErrorOpenRdChannel);
+				ErrorAction(this, TESTSTATUS.AbortedbyUser, Strings.ErrorOpenRdChannel);
 			}
 
 			// A new PressureCheck is created for each phase, and its measurement time is set for
@@ -798,7 +796,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps
 			LCReplyData reply = Instrument.SendCommand(mPump, "LKML?");//LKM-Low in ml/min @phase n
 			if (!reply.IsAcceptedCommand)
 			{
-				ErrorAction(this, TESTSTATUS.tsABORTED, "");
+				ErrorAction(this, TESTSTATUS.AbortedbyUser, "");
 				return;
 			}
 
@@ -831,7 +829,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps
 					PluginData.Signals["FlowIntakePhase"].AddYValues(mFlowValuesIntake);
 					break;
 				default:
-					ErrorAction(this, TESTSTATUS.tsABORTED, "Unknown Phase " + phase + " in QueryLKM"); 
+					ErrorAction(this, TESTSTATUS.AbortedbyUser, "Unknown Phase " + phase + " in QueryLKM"); 
 					break;
 			}
 		}
@@ -870,7 +868,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps
 			{
 				// Only results whose validity is specified can fail the test.
 				if (!item.TestXmlItem.ISVALID && item.TestXmlItem.ISVALIDSpecified)
-					TestStatus = TESTSTATUS.tsFAILED;
+					TestStatus = TESTSTATUS.Failed;
 			}
 		}
 		/// <summary>
@@ -888,7 +886,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps
 			// bool.Parse throws on other text.
 			if (!val.IsValid && bool.Parse(LimitCheck))
 			{
-				TestAutomation.Abort(TESTSTATUS.tsFAILED);
+				TestAutomation.Abort(TESTSTATUS.Failed);
 				TestResult.SET_COMMENT = Strings.ErrorPumpLeakTooHigh;
 			}
 		}

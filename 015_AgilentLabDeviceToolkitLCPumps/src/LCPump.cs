@@ -3,7 +3,6 @@ using System.Windows.Forms;
 using Agilent.LabDeviceToolkit.LC.Data;
 using Agilent.LabDeviceToolkit.IO;
 using Agilent.LabDeviceToolkit.Windows.Forms;
-using Agilent.LabDeviceToolkit.LC.ColumnCommon;
 using Agilent.LabDeviceToolkit.Xml;
 
 namespace Agilent.LabDeviceToolkit.LC.Pumps

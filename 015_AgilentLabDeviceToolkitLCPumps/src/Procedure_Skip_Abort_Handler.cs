@@ -35,7 +35,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps
 		private void Procedure_Procedure_Stopped(bool byUser)
 		{
 			// A remote stop ends the run as ABORTED, regardless of whether the user started it.
-			lcBase.TestAutomation.Abort(Xml.TESTSTATUS.ABORTED);
+			lcBase.TestAutomation.Abort(Xml.TESTSTATUS.AbortedbyUser);
 		}
 
 		private void Procedure_Procedure_StepSkipped()

@@ -7,8 +7,6 @@ using System.Xml.Serialization;
 using System.Drawing;
 
 using Agilent.LabDeviceToolkit;
-using Agilent.LabDeviceToolkit.Automation;
-using Agilent.LabDeviceToolkit.IO.IxteVex;
 using Agilent.LabDeviceToolkit.LC.Pumps;
 using Agilent.LabDeviceToolkit.LC;
 using Agilent.LabDeviceToolkit.UIControls;
@@ -155,24 +153,24 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps
             if (!ReadOutValues()) 
                 return;
 
-            if (Instrument.GetCommonStateMachines(ModuleUnderTest).ErrorSTM == LC1100ErrorSTM.ERROR )
+            if (Instrument.GetCommonStateMachines(ModuleUnderTest).ErrorSTM == LC1100ErrorSTM.Error )
             {
                 TestResult.SET_COMMENT = Strings.PumpErrorState;
-                TestAutomation.Abort(TESTSTATUS.ERROR);
+                TestAutomation.Abort(TESTSTATUS.AbortedbySystem);
                 return;
             }
            
-            if (Instrument.GetCommonStateMachines(ModuleUnderTest).TestSTM == LC1100TestSTM.RUN)
+            if (Instrument.GetCommonStateMachines(ModuleUnderTest).TestSTM == LC1100TestSTM.Test)
             {
                 TestResult.SET_COMMENT = Strings.PumpTestState;
-                TestAutomation.Abort(TESTSTATUS.ERROR);
+                TestAutomation.Abort(TESTSTATUS.AbortedbySystem);
                 return;
             }
 
             if (!Instrument.OpenChannel(ModuleUnderTest, "MO"))
             {
                 TestResult.SET_COMMENT = Strings.FailedToOpenChannel;
-                TestAutomation.Abort(TESTSTATUS.ERROR);
+                TestAutomation.Abort(TESTSTATUS.AbortedbySystem);
                 return;
             }
 
@@ -273,7 +271,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps
                 case (int) ProcedureStep.PurgeAir:
                     // If the purge step is marked failed, purging is skipped and the procedure
                     // jumps straight to TestPressure.
-                    if ( Procedure.CurrentStep.STEPSTATUS != STEPSTATUS.FAIL)
+                    if ( Procedure.CurrentStep.STEPSTATUS != STEPSTATUS.Failed)
                     {
                         PurgePump();
                         Procedure.PerformNextStep();
@@ -300,11 +298,11 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps
                     // value state when the user confirms OpenPurge.
                     if (mLeakValue.ISVALID)
                     {
-                        TestAutomation.Finish(TESTSTATUS.OK);
+                        TestAutomation.Finish(TESTSTATUS.Passed);
                     }
                     else
                     {
-                        TestAutomation.Abort(TESTSTATUS.FAIL);
+                        TestAutomation.Abort(TESTSTATUS.Failed);
                     }
                     break;
             }
@@ -465,7 +463,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps
             {
                 EPTrace.Error("Failed to Open RD Channel");
                 TestResult.SET_COMMENT = Strings.FailedToOpenChannel;
-                TestAutomation.Abort(TESTSTATUS.ERROR);
+                TestAutomation.Abort(TESTSTATUS.AbortedbySystem);
                 return;
             }
             
@@ -475,7 +473,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps
             if (!Instrument.OpenChannel(ModuleUnderTest, "MO"))
             {
                 TestResult.SET_COMMENT = Strings.FailedToOpenChannel;
-                TestAutomation.Abort(TESTSTATUS.ERROR);
+                TestAutomation.Abort(TESTSTATUS.AbortedbySystem);
                 return;
             }
 
@@ -528,7 +526,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps
                 if (mDefinedPressure == null)
                 {
                     TestResult.SET_COMMENT = Strings.TestConfigurationInvalid;
-                    TestAutomation.Abort(TESTSTATUS.ERROR);
+                    TestAutomation.Abort(TESTSTATUS.AbortedbySystem);
                     return false;
                 }
 
@@ -536,7 +534,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps
                 if (mDefinedMaxFlow == null)
                 {
                     TestResult.SET_COMMENT = Strings.TestConfigurationInvalid;
-                    TestAutomation.Abort(TESTSTATUS.ERROR);
+                    TestAutomation.Abort(TESTSTATUS.AbortedbySystem);
                     return false;
                 }
 
@@ -544,14 +542,14 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps
                 if (mDefinedHiPressure == null)
                 {
                     TestResult.SET_COMMENT = Strings.TestConfigurationInvalid;
-                    TestAutomation.Abort(TESTSTATUS.ERROR);
+                    TestAutomation.Abort(TESTSTATUS.AbortedbySystem);
                     return false;
                 }
             }
             else
             {
                 TestResult.SET_COMMENT = Strings.TestConfigurationInvalid;
-                TestAutomation.Abort(TESTSTATUS.ERROR);
+                TestAutomation.Abort(TESTSTATUS.AbortedbySystem);
                 return false;
             }
             return true;
@@ -617,7 +615,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps
             {
                 TestResult.SET_PROGRESS(PumpPressureTest.mEvaluationWindow, PumpPressureTest.mEvaluationWindow, 0);
                 TestResult.SET_COMMENT = Strings.PumpOnFailure;
-                TestAutomation.Abort(TESTSTATUS.ERROR);
+                TestAutomation.Abort(TESTSTATUS.AbortedbySystem);
                 EPTrace.Info("TurnPumpOn(): end (FAILURE)");
                 return false;
             }
@@ -638,14 +636,14 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps
 
             signalCollection = TestResult.SIGNALCOLLECTIONS.Add(Strings.PistonDirections_SignalCollectionName, LocalizedStrings.AxisLabels.Time, Strings.PistonMovement_AxisLabel);
             signalCollection.SET_GRAPH_YAXIS_SCALE(0, 3);
-            signalCollection.DISPLAYLEVEL = DISPLAYLEVEL.USERADVANCED;
+            signalCollection.DISPLAYLEVEL = DISPLAYLEVEL.Advanced;
 
             mChannelAPistonSignal = signalCollection.AddSignal(Strings.PistonChannelA_SignalName, Color.Green);
             mChannelAPistonSignal.SET_XSTEP(0, 25.0/60.0/1000.0);
 
 
             signalCollection = TestResult.SIGNALCOLLECTIONS.Add(Strings.EncoderValues_SignalCollectionName, LocalizedStrings.AxisLabels.Time, Strings.EncoderValues_AxisLabel);
-            signalCollection.DISPLAYLEVEL = DISPLAYLEVEL.USERADVANCED;
+            signalCollection.DISPLAYLEVEL = DISPLAYLEVEL.Advanced;
             mChannelAEncoderSignal = signalCollection.AddSignal(Strings.EncoderChannelA_SignalName, Color.White);
             mChannelAEncoderSignal.SET_XSTEP(0, 25.0/60.0/1000.0);  
 
@@ -718,7 +716,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps
 				EPTrace.Info("Total Test time reached. elapsed: " + DateTime.Now.Subtract(TestStartTime).TotalSeconds + " timeout: " + mTestTimeOut);
 				TestResult.SET_COMMENT = Strings.TestTimeOut.Replace("*", ((double)mTestTimeOut / 60.0).ToString("0.00"));
 				TestResult.SET_COMMENT = Strings.RecommendPumpTest;
-				TestAutomation.Abort(TESTSTATUS.ERROR);
+				TestAutomation.Abort(TESTSTATUS.AbortedbySystem);
 				return;
 			}	
 
@@ -991,7 +989,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps
                 if (currPressure <= mDefinedBuildUpPressure)
                 {
                     TestResult.SET_COMMENT = Strings.PressureFailed;
-                    TestAutomation.Abort(TESTSTATUS.ERROR);
+                    TestAutomation.Abort(TESTSTATUS.AbortedbySystem);
                 }
             }
 

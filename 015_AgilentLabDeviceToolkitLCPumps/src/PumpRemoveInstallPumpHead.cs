@@ -2,9 +2,7 @@ using System;
 using System.Threading;
 using System.Windows.Forms;
 using Agilent.LabDeviceToolkit.IO;
-using Agilent.LabDeviceToolkit.IO.IxteVex;
 using Agilent.LabDeviceToolkit.Analysis;
-using Agilent.LabDeviceToolkit.Automation;
 using Agilent.LabDeviceToolkit.Windows.Forms;
 using Agilent.LabDeviceToolkit.Xml;
 
@@ -49,8 +47,8 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps
         {
             // A failed result is reported as a warning, so this step never makes the whole run
             // fail.
-            if (TestResult.TESTSTATUS == TESTSTATUS.TEST_FAILED)
-                TestResult.SET_TESTSTATUS = TESTSTATUS.WARNING;
+            if (TestResult.TESTSTATUS == TESTSTATUS.Failed)
+                TestResult.SET_TESTSTATUS = TESTSTATUS.Passed;
         }
 
 
@@ -69,7 +67,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps
                     // error branch instead of waiting out its timeout.
                     mTrigger[(int)EventStates.PumpHeadParkError].Set();
                     TestResult.SET_COMMENT = data.CodeDescriptionLocalized;
-                    TestAutomation.Abort(TESTSTATUS.TEST_COMPLETE_WITH_ERRORS);
+                    TestAutomation.Abort(TESTSTATUS.Failed);
                 }
                 //Pump head is parked
                 if (data.CodeNumber == 22440)
@@ -97,17 +95,17 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps
             //Tiemout waiting for an event
             if (returnValue == WaitHandle.WaitTimeout)
             {
-                PumpTests.ErrorAction((LCBase)this, TESTSTATUS.TEST_COMPLETE_WITH_ERRORS, Strings.ErrInitPumpTimeout);
+                PumpTests.ErrorAction((LCBase)this, TESTSTATUS.Failed, Strings.ErrInitPumpTimeout);
             }
             //We caught Pumps Error - Lost communication with it
             else if (returnValue == (int)EventStates.PumpHeadParkError)
             {
-                TestAutomation.Abort(TESTSTATUS.TEST_COMPLETE_WITH_ERRORS);
+                TestAutomation.Abort(TESTSTATUS.Failed);
             }
             //We caught Pumps Event stateing the pump head is parked
             else
             {
-                ShowMessageBox(Strings.PumpHeadRemoveDialogPrompt, UIMessageDialog.Icons.Warning, UIMessageDialog.Buttons.Ok); 
+                ShowMessageBox(Strings.PumpHeadRemoveDialogPrompt, UIMessageDialog.Icons.WarningIcon, UIMessageDialog.Buttons.Ok); 
             }
         }
 
@@ -116,7 +114,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps
         /// </summary>
         public void ShowDialogInstallPumpHead()
         {
-            ShowMessageBox(Strings.PumpHeadInstallDialogPrompt, UIMessageDialog.Icons.Warning, UIMessageDialog.Buttons.Ok);
+            ShowMessageBox(Strings.PumpHeadInstallDialogPrompt, UIMessageDialog.Icons.WarningIcon, UIMessageDialog.Buttons.Ok);
             // Sent only after the user confirms the head is back in, which starts
             // re-initialization; either ready code ends the wait.
             PumpTests.InstrumentCommand((LCBase)this, ModuleUnderTest, "PUMP 1");
@@ -127,12 +125,12 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps
             //Tiemout waiting for an event
             if (returnValue == WaitHandle.WaitTimeout)
             {
-                PumpTests.ErrorAction((LCBase)this, TESTSTATUS.TEST_COMPLETE_WITH_ERRORS, Strings.ErrInitPumpTimeout);
+                PumpTests.ErrorAction((LCBase)this, TESTSTATUS.Failed, Strings.ErrInitPumpTimeout);
             }
             //We caught Pumps Error - Lost communication with it
             else if (returnValue == (int)EventStates.PumpHeadParkError)
             {
-                TestAutomation.Abort(TESTSTATUS.TEST_COMPLETE_WITH_ERRORS);
+                TestAutomation.Abort(TESTSTATUS.Failed);
             }
         }
     }

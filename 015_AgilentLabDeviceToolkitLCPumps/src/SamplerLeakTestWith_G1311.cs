@@ -78,12 +78,12 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps
 			// start as DONTKNOW before any module is touched.
 			if (!PluginData.TestValues.ContainsKey("RessourceCheck"))
 			{
-				ErrorAction(this, TESTSTATUS.DONTKNOW, "Missing test value 'RessourceCheck'");
+				ErrorAction(this, TESTSTATUS.AbortedbySystem, "Missing test value 'RessourceCheck'");
 				return;
 			}
 			if (!PluginData.TestValues.ContainsKey("ListExchangeValues"))
 			{
-				ErrorAction(this, TESTSTATUS.DONTKNOW, "Missing test value 'ListExchangeValues'");
+				ErrorAction(this, TESTSTATUS.AbortedbySystem, "Missing test value 'ListExchangeValues'");
 				return;
 			}
 
@@ -116,7 +116,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps
 						mValveCloseInstruction = values1[2];
 					}
 					if (mValveModule == null || string.IsNullOrEmpty(mValveOpenInstruction) || string.IsNullOrEmpty(mValveCloseInstruction))
-						ErrorAction(this, TESTSTATUS.DONTKNOW, "No automatic valve module found or wrong configuration");
+						ErrorAction(this, TESTSTATUS.AbortedbySystem, "No automatic valve module found or wrong configuration");
 				}
 			}
 		}
@@ -130,13 +130,13 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps
 				mPump = CheckPump(this, TestXML.TEST_SPECIFIC.GENERAL.REQUIRED_MODULES[0]);
 			else
 			{
-				ErrorAction(this, TESTSTATUS.DONTKNOW, "no required module found");
+				ErrorAction(this, TESTSTATUS.AbortedbySystem, "no required module found");
 				return;
 			}
 
 			//'A.06.33' or higher
 			if (!FirmwareCheck(mPump, "G131[01][ABC]|G5611", "G131[01][BC]|G5611", @"[A-Z].((0[6-9])|([1-9][0-9])).((06)|(11)|([3-9][3-9])|([4-9][0-9]))"))
-				ErrorAction(this, TESTSTATUS.DONTKNOW, string.Format(Strings.DialogErrorPromptFirmwareVersion, "A.06.33"));
+				ErrorAction(this, TESTSTATUS.AbortedbySystem, string.Format(Strings.DialogErrorPromptFirmwareVersion, "A.06.33"));
 
 			mSampler = CheckSampler(this, TestXML.TEST_SPECIFIC.GENERAL.SUPPORTED_MODULES);
 			if (mPump == null || mSampler == null)
@@ -157,7 +157,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps
 			// prompt repeats until the door is closed.
 			while (evt.CodeNumber != (int)LCEventData.AsyncEventCodes.ExtFrontdoorClosed)
 			{
-				ShowMessageBox(Strings.LeakTestALSCloseFrontDoor, UIMessageDialog.Icons.Warning, UIMessageDialog.Buttons.OK);
+				ShowMessageBox(Strings.LeakTestALSCloseFrontDoor, UIMessageDialog.Icons.WarningIcon, UIMessageDialog.Buttons.Ok);
 				evt = Instrument.LookupStateMachine(mSampler, "FrontDoor");
 			}
 		}
@@ -185,10 +185,10 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps
 					break;
 
 				case LCEventData.AsyncEventCodes.LeakAboveLimitUhLMaxPressureXBarSamplerDepartmentHasLeaked: // 2246
-					ErrorAction(this, TESTSTATUS.DONTKNOW, leS.CodeDescriptionLocalized);
+					ErrorAction(this, TESTSTATUS.AbortedbySystem, leS.CodeDescriptionLocalized);
 					break;
 				case LCEventData.AsyncEventCodes.LeakAboveLimitUhLMaxPressureXBarPumpHasLeaked: // 2247
-					ErrorAction(this, TESTSTATUS.DONTKNOW, Strings.ResultCommentLeakAbove10uLiters);
+					ErrorAction(this, TESTSTATUS.AbortedbySystem, Strings.ResultCommentLeakAbove10uLiters);
 					break;
 				case LCEventData.AsyncEventCodes.LeakMeasurementSuccessful: // 2248
 					EPTrace.Info("Leak measurement checked");
@@ -311,7 +311,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps
 			// is kept and left for the end evaluation.
 			if (!val.IsValid && bool.Parse(LimitCheck))
 			{
-				TestAutomation.Abort(TESTSTATUS.FAILED);
+				TestAutomation.Abort(TESTSTATUS.Failed);
 				TestResult.SET_COMMENT = Strings.ErrorPumpLeakTooHigh;
 
 			}
@@ -364,17 +364,17 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps
 			ClosePurgeValve();
 
 			if (!InstrumentCommand(this, mPump, p))
-				ErrorAction(this, TESTSTATUS.DONTKNOW, Strings.ErrorDownloadingCosyList);
+				ErrorAction(this, TESTSTATUS.AbortedbySystem, Strings.ErrorDownloadingCosyList);
 			if (!InstrumentCommand(this, mSampler, s))
-				ErrorAction(this, TESTSTATUS.DONTKNOW, Strings.ErrorDownloadingCosyList);
+				ErrorAction(this, TESTSTATUS.AbortedbySystem, Strings.ErrorDownloadingCosyList);
 			if (!string.IsNullOrEmpty(mAdditionalMultiLineInstruction))
 				if (!InstrumentCommand(this, mPump, mAdditionalMultiLineInstruction))
-					ErrorAction(this, TESTSTATUS.DONTKNOW, Strings.ErrorDownloadingCosyList);
+					ErrorAction(this, TESTSTATUS.AbortedbySystem, Strings.ErrorDownloadingCosyList);
 			//Start Pump V Sampler test
 			if (!InstrumentCommand(this, mPump, "COSY:STRT 7"))
-				ErrorAction(this, TESTSTATUS.DONTKNOW, Strings.ErrCouldNotStartLeakMeasurement);
+				ErrorAction(this, TESTSTATUS.AbortedbySystem, Strings.ErrCouldNotStartLeakMeasurement);
 			if (!InstrumentCommand(this, mSampler, "COSY:STRT 7"))
-				ErrorAction(this, TESTSTATUS.DONTKNOW, Strings.ErrCouldNotStartLeakMeasurement);
+				ErrorAction(this, TESTSTATUS.AbortedbySystem, Strings.ErrCouldNotStartLeakMeasurement);
 		}
 
 		/// <summary>
@@ -386,7 +386,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps
 			EPTrace.Method();
 			LCReplyData reply = Instrument.SendCommand(mPump, "LKML?");
 			if (!reply.IsAcceptedCommand)
-				ErrorAction(this, TESTSTATUS.DONTKNOW, "");
+				ErrorAction(this, TESTSTATUS.AbortedbySystem, "");
 			// The LKML reply is divided by 1000; e.g. a reply of 2500 stores 2.5.
 			val.Value = reply.GetDoubleParam(0) / 1000;
 		}
@@ -453,7 +453,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps
 
 			if (!result)
 			{
-				ErrorAction(this, TESTSTATUS.ABORTED, null);
+				ErrorAction(this, TESTSTATUS.AbortedbyUser, null);
 				return;
 			}
 			else
@@ -587,7 +587,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps
 		{
 			foreach (DataResultValue result in PluginData.ResultValues.Values)
 				if (!result.TestXmlItem.ISVALID && result.TestXmlItem.ISVALIDSpecified)
-					TestStatus = TESTSTATUS.FAILED;
+					TestStatus = TESTSTATUS.Failed;
 		}
 	}
 }

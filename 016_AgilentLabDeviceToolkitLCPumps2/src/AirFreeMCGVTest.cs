@@ -247,7 +247,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2
             {
                 // A failed switch-on only requests an abort and does not return, so the downloads
                 // are still attempted.
-                if (!mICLPump.SwitchOn()) TestAutomation.Abort(TESTSTATUS.A);
+                if (!mICLPump.SwitchOn()) TestAutomation.Abort(TESTSTATUS.AbortedbySystem);
                 LCReplyData reply = mICLPump.SendCommand(OpenValvesToFillInCosy.ToArray());
                 if (!reply.IsAcceptedCommand)
                 {
@@ -268,7 +268,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2
             {
                 EPTrace.Error("Prepare: " + e.Message);
                 TestResult.SET_COMMENT = e.Message;
-                TestAutomation.Abort(TESTSTATUS.A);
+                TestAutomation.Abort(TESTSTATUS.AbortedbySystem);
             }
         }
 
@@ -277,14 +277,14 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2
         /// </summary>
         public void OpenValvesToFillInLiquid()
         {
-            if (DialogResult.Yes == ShowMessageBox("Skip hydrostatic air removal? Will take 3mins...", Windows.Forms.UIMessageDialog.Icons.Question, Windows.Forms.UIMessageDialog.Buttons.YesNo))
+            if (DialogResult.Yes == ShowMessageBox("Skip hydrostatic air removal? Will take 3mins...", Windows.Forms.UIMessageDialog.Icons.NoticeIcon, Windows.Forms.UIMessageDialog.Buttons.YesNo))
             {
                 // Skip current test
-                Procedure.Steps[Procedure.CurrentStepIndex].STEPSTATUS = STEPSTATUS.S;
+                Procedure.Steps[Procedure.CurrentStepIndex].STEPSTATUS = STEPSTATUS.Done;
             }
             else
             {
-                ShowMessageBox("OK then, connect the MCGV outlet tube to waste.", Windows.Forms.UIMessageDialog.Icons.Question, Windows.Forms.UIMessageDialog.Buttons.OK);
+                ShowMessageBox("OK then, connect the MCGV outlet tube to waste.", Windows.Forms.UIMessageDialog.Icons.NoticeIcon, Windows.Forms.UIMessageDialog.Buttons.Ok);
 
                 // Execute COSY
                 int timeout = 180;
@@ -327,7 +327,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2
         /// </summary>
         public void SuckOutAir()
         {
-            ShowMessageBox("Connect MCGV Outlet with pump head inlet", Windows.Forms.UIMessageDialog.Icons.Question, Windows.Forms.UIMessageDialog.Buttons.OK);
+            ShowMessageBox("Connect MCGV Outlet with pump head inlet", Windows.Forms.UIMessageDialog.Icons.NoticeIcon, Windows.Forms.UIMessageDialog.Buttons.Ok);
 
             //Execute COSY
             int timeout = 300;

@@ -6,8 +6,6 @@ using System.Windows.Forms;
 using Agilent.LabDeviceToolkit.IO;
 using Agilent.LabDeviceToolkit.LC;
 using Agilent.LabDeviceToolkit.LC.InstrumentControlScreen;
-using Agilent.LabDeviceToolkit.Parser;
-using Agilent.LabDeviceToolkit.Utils;
 using Agilent.LabDeviceToolkit.Windows.Forms;
 using static Agilent.LabDeviceToolkit.Windows.Forms.NumericValue;
 using Agilent.LabDeviceToolkit.Windows.Forms.VisualStyles;

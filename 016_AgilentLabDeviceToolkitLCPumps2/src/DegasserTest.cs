@@ -1,7 +1,6 @@
 using Agilent.LabDeviceToolkit.Analysis;
 using Agilent.LabDeviceToolkit.LC.Data;
 using Agilent.LabDeviceToolkit.LC.InstrumentControl.Pump.characterisitics;
-using Agilent.LabDeviceToolkit.LC.InstrumentControl.Tests;
 using Agilent.LabDeviceToolkit.Xml;
 using System;
 using System.Drawing;
@@ -35,13 +34,13 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2
 
             if (!(mICLPump is IHaveADegasser))
             {
-                PumpTests.ErrorAction(this, TESTSTATUS.TESTSTATUS_ERROR, "The selected pump has no degasser support implemented!");
+                PumpTests.ErrorAction(this, TESTSTATUS.AbortedbySystem, "The selected pump has no degasser support implemented!");
                 return;
             }
             
             if (!(mICLPump as IHaveADegasser).DegasserInstalled)
             {
-                PumpTests.ErrorAction(this, TESTSTATUS.TESTSTATUS_ERROR, "The selected pump FW says it has no degasser option installed!");
+                PumpTests.ErrorAction(this, TESTSTATUS.AbortedbySystem, "The selected pump FW says it has no degasser option installed!");
                 return;
             }
 
@@ -57,7 +56,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2
 
             if (this.Data.Signals.Pressure.YValues.Length < 1)
             {
-                PumpTests.ErrorAction(this, TESTSTATUS.TESTSTATUS_ERROR, "Did not receive monitor data!");
+                PumpTests.ErrorAction(this, TESTSTATUS.AbortedbySystem, "Did not receive monitor data!");
                 return;
             }
 
@@ -73,7 +72,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2
             {
                 if (DateTime.Now.Subtract(startTime).TotalSeconds > PREPARE_TIME_IN_SECONDS)
                 {
-                    PumpTests.ErrorAction(this, TESTSTATUS.TESTSTATUS_ERROR, string.Format("Degasser pressure did not reach required start pressure of {0}mbar within {1}s!",
+                    PumpTests.ErrorAction(this, TESTSTATUS.AbortedbySystem, string.Format("Degasser pressure did not reach required start pressure of {0}mbar within {1}s!",
                         this.Data.Limits.InitialPressureMinimum.XmlItemAsValue.LIMITVAL,
                         PREPARE_TIME_IN_SECONDS));
                     return;
@@ -118,7 +117,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2
             {
                 if (DateTime.Now.Subtract(startTime).Minutes > this.Data.Limits.EvacuationEvalTimeout.XmlItemAsValue.LIMITVAL)
                 {
-                    PumpTests.ErrorAction(this, TESTSTATUS.TESTSTATUS_ERROR, string.Format("Degasser pressure did stabilize below required start pressure of {0}mbar within {1}min", 
+                    PumpTests.ErrorAction(this, TESTSTATUS.AbortedbySystem, string.Format("Degasser pressure did stabilize below required start pressure of {0}mbar within {1}min", 
                         maxEvacuationPressure, this.Data.Limits.EvacuationEvalTimeout.XmlItemAsValue.LIMITVAL));
                     return;
                 }
@@ -301,7 +300,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2
             catch (Exception exception)
             {
                 EPTrace.Error("Cleanup: " + exception.Message);
-                TestAutomation.Abort(TESTSTATUS.TESTSTATUS_ERROR);
+                TestAutomation.Abort(TESTSTATUS.AbortedbySystem);
             }
         }
     }

@@ -15,14 +15,12 @@ using Agilent.LabDeviceToolkit.LC.Pumps2;
 using Agilent.LabDeviceToolkit.LC.LocalizedStrings;
 using Agilent.LabDeviceToolkit.LC.InstrumentControl;
 using Agilent.LabDeviceToolkit.IO;
-using Agilent.LabDeviceToolkit.LC.Common;
 using Agilent.LabDeviceToolkit.Xml;
 using Agilent.LabDeviceToolkit.Analysis;
 using Agilent.LabDeviceToolkit.UIControls;
 using Agilent.LabDeviceToolkit.UIControls2;
-using Agilent.LabDeviceToolkit.Automation;
 using Agilent.LabDeviceToolkit.LC.InstrumentControlScreen;
-using Agilent.LabDeviceToolkit.LC.InstrumentControlScreen.CommonScreen;
+using Agilent.LabDeviceToolkit.LC.Pumps;
 
 namespace Agilent.LabDeviceToolkit.LC.Pumps2
 {
@@ -107,18 +105,18 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2
         {
             // Only a step still in progress changes the outcome; a step that needs no interaction
             // keeps the status that Abort sets.
-            if (Procedure.CurrentStep.STEPSTATUS == STEPSTATUS.InProgress)
+            if (Procedure.CurrentStep.STEPSTATUS == STEPSTATUS.Running)
             {
-                if (Procedure.CurrentStep.STEPINTERACTION != STEPINTERACTION.NoInteractionRequired)
-                    TestResult.SET_TESTSTATUS = TESTSTATUS.Stopped;
+                if (Procedure.CurrentStep.STEPINTERACTION != STEPINTERACTION.NoInteraction)
+                    TestResult.SET_TESTSTATUS = TESTSTATUS.AbortedbyUser;
                 if (byUser)
                 {
                     TestResult.SET_COMMENT = "Test aborted by user";
-                    TestAutomation.Abort(TESTSTATUS.Stopped);
+                    TestAutomation.Abort(TESTSTATUS.AbortedbyUser);
                 }
                 else
                 {
-                    TestAutomation.Abort(TESTSTATUS.Error);
+                    TestAutomation.Abort(TESTSTATUS.AbortedbySystem);
                 }
             }
         }
@@ -172,17 +170,17 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2
             mEPTNBufferA = null;
             mEPTNBufferB = null;
 
-            if (Instrument.GetCommonStateMachines(ModuleUnderTest).ErrorSTM == LC1100ErrorSTM.ErrorState)
+            if (Instrument.GetCommonStateMachines(ModuleUnderTest).ErrorSTM == LC1100ErrorSTM.Error)
             {
                 TestResult.SET_COMMENT = Strings.ErrorState;
-                TestAutomation.Abort(TESTSTATUS.Error);
+                TestAutomation.Abort(TESTSTATUS.AbortedbySystem);
                 return;
             }
 
             SIGNALCOLLECTION collection = TestResult.SIGNALCOLLECTIONS.Add(
                                             Strings.PressureWhileCalibrating_SignalName,
-                                            LocalizedStrings.AxisLabels.Time_in_Minutes,
-                                            LocalizedStrings.AxisLabels.Pressure_in_bar);
+                                            LC.LocalizedStrings.AxisLabels.Time_in_Minutes,
+                                            LC.LocalizedStrings.AxisLabels.Pressure_in_bar);
             collection.SET_GRAPH_YAXIS_SCALE(0, 700);
             mCalibrationSignalA = collection.AddSignal(Strings.MessageChannelA, Color.Blue);
             mCalibrationSignalB = collection.AddSignal(Strings.MessageChannelB, Color.Red);
@@ -201,8 +199,8 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2
 
             collection = TestResult.SIGNALCOLLECTIONS.Add(
                                             Strings.PressureWhileConditioning_SignalName,
-                                            LocalizedStrings.AxisLabels.Time_in_Minutes,
-                                            LocalizedStrings.AxisLabels.Pressure_in_bar);
+                                            LC.LocalizedStrings.AxisLabels.Time_in_Minutes,
+                                            LC.LocalizedStrings.AxisLabels.Pressure_in_bar);
             collection.SET_GRAPH_YAXIS_SCALE(0, 700);
             mPumpSignalA = collection.AddSignal(Strings.MessageChannelA, Color.Blue);
             mPumpSignalB = collection.AddSignal(Strings.MessageChannelB, Color.Red);
@@ -235,7 +233,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2
             if (!Instrument.OpenChannel(ModuleUnderTest, "MO"))
             {
                 TestResult.SET_COMMENT = Strings.ErrorOpenMoChannel;
-                TestAutomation.Abort(TESTSTATUS.Error);
+                TestAutomation.Abort(TESTSTATUS.AbortedbySystem);
                 return;
             }
             if (mPlotRawData)
@@ -243,7 +241,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2
                 if (!Instrument.OpenChannel(ModuleUnderTest, "RD"))
                 {
                     TestResult.SET_COMMENT = Strings.ErrorOpenRdChannel;
-                    TestAutomation.Abort(TESTSTATUS.Error);
+                    TestAutomation.Abort(TESTSTATUS.AbortedbySystem);
                     return;
                 }
                 Instrument.SendManagedCommand(ModuleUnderTest, "RAWD:RSET");
@@ -321,7 +319,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2
 						if (Instrument.GetCommonStateMachines(ModuleUnderTest).ReadySTM != LC1100ReadySTM.Ready)
 						{
 							TestResult.SET_COMMENT = Strings.ErrorStateNotReady;
-							TestAutomation.Abort(TESTSTATUS.Error);
+							TestAutomation.Abort(TESTSTATUS.AbortedbySystem);
 							return;
 						}
 						Procedure.PerformNextStep();
@@ -329,7 +327,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2
 					else
 					{
 						TestResult.SET_COMMENT = Strings.ErrorPumpOn;
-						TestAutomation.Abort(TESTSTATUS.Error);
+						TestAutomation.Abort(TESTSTATUS.AbortedbySystem);
 					}
 					break;
                 case ProcedureStep.ClosePurgeValve:
@@ -357,15 +355,15 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2
                     // parseable integer.
                     LCReplyData reply = Instrument.SendCommand(ModuleUnderTest, "STRS " + mCalibrationListNumber);  
                     // start calibration
-                    if (reply.Type != LCReplyData.ReplyType.ACC)
+                    if (reply.Type != LCReplyData.ReplyType.ReplyAccepted)
                     {
                         TestResult.SET_COMMENT = Strings.ErrorReply + " " + reply.UnParsed + " " + reply.CodeDescriptionLocalized;
-                        TestAutomation.Abort(TESTSTATUS.Error);
+                        TestAutomation.Abort(TESTSTATUS.AbortedbySystem);
                     }
                     else if (reply.CodeNumber == 704)  // error = analysis running
                     {
                         TestResult.SET_COMMENT = Strings.ErrorAnalysisRunning;
-                        TestAutomation.Abort(TESTSTATUS.Error);
+                        TestAutomation.Abort(TESTSTATUS.AbortedbySystem);
                     }
                     else
                         InitCalibrationStep();
@@ -374,15 +372,15 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2
                     SetChannel(FlowChannel.ChannelB);
                     reply = Instrument.SendCommand(ModuleUnderTest, "STRS " + mCalibrationListNumber);  
                     // start calibration
-                    if (reply.Type != LCReplyData.ReplyType.ACC)
+                    if (reply.Type != LCReplyData.ReplyType.ReplyAccepted)
                     {
                         TestResult.SET_COMMENT = Strings.ErrorReply + " " + reply.UnParsed + " " + reply.CodeDescriptionLocalized;
-                        TestAutomation.Abort(TESTSTATUS.Error);
+                        TestAutomation.Abort(TESTSTATUS.AbortedbySystem);
                     }
                     else if (reply.CodeNumber == 704)  // error = analysis running
                     {
                         TestResult.SET_COMMENT = Strings.ErrorAnalysisRunning;
-                        TestAutomation.Abort(TESTSTATUS.Error);
+                        TestAutomation.Abort(TESTSTATUS.AbortedbySystem);
                     }
                     else
                         InitCalibrationStep();
@@ -393,7 +391,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2
                     if (!ParseEPTN(mEPTNBufferA, elasticityList))
                     {
                         TestResult.SET_COMMENT = Strings.ErrorElasticity;
-                        TestAutomation.Abort(TESTSTATUS.Error);
+                        TestAutomation.Abort(TESTSTATUS.AbortedbySystem);
                         break;
                     }
                     // Elasticity must not rise as pressure rises; for example 120, 110, 110, 95
@@ -412,7 +410,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2
                     if (!ParseEPTN(mEPTNBufferB, elasticityList1))
                     {
                         TestResult.SET_COMMENT = Strings.ErrorElasticity;
-                        TestAutomation.Abort(TESTSTATUS.Error);
+                        TestAutomation.Abort(TESTSTATUS.AbortedbySystem);
                         break;
                     }
                     for (int i = 0; i < elasticityList1.Count - 1; i++)
@@ -505,15 +503,15 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2
                 // the instrument's own description.
                 if (eventData.CodeNumber == 2053)
                 {
-                    AddLogLine(Strings.ErrorLowPressure, LOG_CATEGORY.Alert);
+                    AddLogLine(Strings.ErrorLowPressure, LOG_CATEGORY.LogWarning);
                     TestResult.SET_COMMENT = Strings.ErrorLowPressure;
-                    TestAutomation.Abort(TESTSTATUS.Error);
+                    TestAutomation.Abort(TESTSTATUS.AbortedbySystem);
                 }
                 else
                 {
-                    AddLogLine(string.Format(Strings.MessageInstrumentErrorOccured, eventData.EventType, eventData.Code, eventData.Param, eventData.CodeDescriptionLocalized), LOG_CATEGORY.Alert);
+                    AddLogLine(string.Format(Strings.MessageInstrumentErrorOccured, eventData.EventType, eventData.Code, eventData.Param, eventData.CodeDescriptionLocalized), LOG_CATEGORY.LogWarning);
                     TestResult.SET_COMMENT = string.Format(Strings.MessageInstrumentErrorOccured, eventData.EventType, eventData.Code, eventData.Param, eventData.CodeDescriptionLocalized);
-                    TestAutomation.Abort(TESTSTATUS.Error);
+                    TestAutomation.Abort(TESTSTATUS.AbortedbySystem);
                 }
             }
 
@@ -536,10 +534,10 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2
                     case 1200:  // Calibration failed
                     case 1210:  // Calibration done
                         LCReplyData reply = Instrument.SendCommand(ModuleUnderTest, "DIAG:LIST \"EPTN\"");
-                        if (reply.Type != LCReplyData.ReplyType.ACC)
+                        if (reply.Type != LCReplyData.ReplyType.ReplyAccepted)
                         {
                             TestResult.SET_COMMENT = Strings.ErrorReply + " " + reply.CodeDescriptionLocalized;
-                            TestAutomation.Abort(TESTSTATUS.Error);
+                            TestAutomation.Abort(TESTSTATUS.AbortedbySystem);
                             return;
                         }
                         // The buffer is kept per channel by the current step; on 1200 it is still
@@ -558,7 +556,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2
                         if (eventData.ParamNumber == 1200)  // Calibration failed
                         {
                             TestResult.SET_COMMENT = Strings.CalibrationFailed;
-                            TestAutomation.Abort(TESTSTATUS.Error);
+                            TestAutomation.Abort(TESTSTATUS.AbortedbySystem);
                             return;
                         }
                         break;
@@ -609,7 +607,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2
             LCSignalData data = e.Data as LCSignalData;
             // Only pressure records with at least one point are used, which also keeps
             // pressures[0] in the trace lines valid.
-            if (data.RecordType != LCSignalData.RecordTypes.PPRS || data.DataPoints.Count == 0)
+            if (data.RecordType != LCSignalData.RecordTypes.Data || data.DataPoints.Count == 0)
                 return;
             double[] pressures = new double[data.DataPoints.Count];
             for (int i = 0; i < data.DataPoints.Count; i++)
@@ -649,7 +647,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2
                     Strings.SetupPump_StepName,
                     Strings.ElasticityCalib_ConnectWater);
                 if (dr == DialogResult.Cancel)
-                    TestAutomation.Abort(TESTSTATUS.Stopped);
+                    TestAutomation.Abort(TESTSTATUS.AbortedbyUser);
                 return;
             }
 
@@ -663,20 +661,20 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2
             // Abort does not return from this method, so the selected channels are still sent to
             // the pump after a cancel.
             if (fdrResult == DialogResult.Cancel)
-                TestAutomation.Abort(TESTSTATUS.Stopped);
+                TestAutomation.Abort(TESTSTATUS.AbortedbyUser);
             for (int i = 0; i < dlg.Channels.Length; i++)
             {
                 PurgeDlg.ChannelStruct ch = dlg.Channels[i];
                 PumpChannel enmChannelStruct = (PumpChannel)Enum.Parse(typeof(PumpChannel), ch.ID);
                 if (ch.Selected == true)
                 {
-                    if (enmChannelStruct == PumpChannel.Channel_1)
+                    if (enmChannelStruct == PumpChannel.A1)
                         Instrument.SendCommand(ModuleUnderTest, "SSVA 0");
-                    if (enmChannelStruct == PumpChannel.Channel_2)
+                    if (enmChannelStruct == PumpChannel.A2)
                         Instrument.SendCommand(ModuleUnderTest, "SSVA 1");
-                    if (enmChannelStruct == PumpChannel.Channel_3)
+                    if (enmChannelStruct == PumpChannel.B1)
                         Instrument.SendCommand(ModuleUnderTest, "SSVB 0");
-                    if (enmChannelStruct == PumpChannel.Channel_4)
+                    if (enmChannelStruct == PumpChannel.B2)
                         Instrument.SendCommand(ModuleUnderTest, "SSVB 1");
                 }
             }

@@ -43,7 +43,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2
             }
             try
             {
-                if (!mICLPump.SwitchOn()) TestAutomation.Abort(TESTSTATUS.A);
+                if (!mICLPump.SwitchOn()) TestAutomation.Abort(TESTSTATUS.AbortedbySystem);
                 _PressureSignal = new SignalContainer();
                 // The pressure signal is recorded until the Finished handler stops it.
                 mICLPump.RecordSignal(2, _PressureSignal);
@@ -52,7 +52,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2
             {
                 EPTrace.Error("Prepare: " + ex.Message);
                 TestResult.SET_COMMENT = ex.Message;
-                TestAutomation.Abort(TESTSTATUS.A);
+                TestAutomation.Abort(TESTSTATUS.AbortedbySystem);
             }
         }
 
@@ -72,7 +72,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2
             LCReplyData response = mICLPump.SendCommand(commands.ToArray());
             if (!response.IsAcceptedCommand)
             {
-                AddLogLine(string.Format("Failed to configure pump!\r\n{0}", response.Reply), LOG_CATEGORY.ERROR);
+                AddLogLine(string.Format("Failed to configure pump!\r\n{0}", response.Reply), LOG_CATEGORY.LogError);
                 TestAutomation.Abort();
                 return;
             }
@@ -81,12 +81,12 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2
             ICL_Reply reply = mICLPump.SendAndWaitForEvent("STRS 42", true, new string[] { "110", "300", "111" }, (TimeInSeconds.ValueInt + 15) * 1000);
             if (!reply.Succeeded)
             {
-                AddLogLine(string.Format("Error while executing analysis: \r\n{0}", reply.Result), LOG_CATEGORY.ERROR);
+                AddLogLine(string.Format("Error while executing analysis: \r\n{0}", reply.Result), LOG_CATEGORY.LogError);
                 TestAutomation.Abort();
             }
             else
             {
-                TestAutomation.Finish(TESTSTATUS.P);
+                TestAutomation.Finish(TESTSTATUS.Passed);
             }
         }
 
@@ -134,7 +134,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2
             catch(Exception ex)
             {
                 EPTrace.Error("Cleanup: " + ex.Message);
-                TestAutomation.Abort(TESTSTATUS.A);
+                TestAutomation.Abort(TESTSTATUS.AbortedbySystem);
             }
         }
     }

@@ -1,12 +1,11 @@
 using System;
-using Agilent.LabDeviceToolkit.Automation;
 using Agilent.LabDeviceToolkit.Xml;
+using Agilent.LabDeviceToolkit.LC.Common;
 using Agilent.LabDeviceToolkit.LC.Data;
 using Agilent.LabDeviceToolkit.LC.InstrumentControl;
 using Agilent.LabDeviceToolkit.IO;
 using Agilent.LabDeviceToolkit.Analysis;
 using System.Windows.Forms;
-using Agilent.LabDeviceToolkit.LC.Common;
 using Math = Agilent.LabDeviceToolkit.Analysis.Math;
 
 
@@ -46,14 +45,14 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2
                 DialogResult dr = MessageDlg.ShowDialog(Strings.LeakRateTestStepNamePrepare, Strings.PressureTestStepDescInsertBlankNut);
                 if (dr == DialogResult.Cancel)
                 {
-                    TestAutomation.Abort(TESTSTATUS.ABORTED);
+                    TestAutomation.Abort(TESTSTATUS.AbortedbyUser);
                     return;
                 }
 
                 DialogResult dr1 = MessageDlg.ShowDialog(Strings.LeakRateTestStepNamePrepare, Strings.OpenPurgeValveForPurging_StepDesc);
                 if (dr1 == DialogResult.Cancel)
                 {
-                    TestAutomation.Abort(TESTSTATUS.ABORTED);
+                    TestAutomation.Abort(TESTSTATUS.AbortedbyUser);
                     return;
                 }
             }
@@ -181,7 +180,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2
             }
             else
             {
-                PumpTests.ErrorAction(this, TESTSTATUS.ERROR, Strings.ErrorOpenRdChannel);
+                PumpTests.ErrorAction(this, TESTSTATUS.AbortedbySystem, Strings.ErrorOpenRdChannel);
             }
         }
 
@@ -194,7 +193,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2
             DialogResult dr1 = MessageDlg.ShowDialog(Strings.ConfigurePurging_StepName, Strings.ClosePurgeValve_StepDesc);
             if (dr1 == DialogResult.Cancel)
             {
-                TestAutomation.Abort(TESTSTATUS.ABORTED);
+                TestAutomation.Abort(TESTSTATUS.AbortedbyUser);
             }
         }
 

@@ -1,12 +1,10 @@
 using System;
 using System.Collections.Generic;
-using Agilent.LabDeviceToolkit.Automation;
 using Agilent.LabDeviceToolkit.Xml;
 using Agilent.LabDeviceToolkit.LC.Data;
 using Agilent.LabDeviceToolkit.LC.InstrumentControl;
 using Agilent.LabDeviceToolkit.IO;
 using System.Windows.Forms;
-using Agilent.LabDeviceToolkit.LC.Common;
 
 namespace Agilent.LabDeviceToolkit.LC.Pumps2
 {
@@ -67,14 +65,14 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2
                 DialogResult dr = MessageDlg.ShowDialog(Strings.LeakRateTestStepNamePrepare, Strings.DialogPromptBlanknutPumpOutlet);
                 if (dr == DialogResult.Cancel)
                 {
-                    TestAutomation.Abort(TESTSTATUS.ABORTED);
+                    TestAutomation.Abort(TESTSTATUS.AbortedbyUser);
                     return;
                 }
 
                 DialogResult dr1 = MessageDlg.ShowDialog(Strings.LeakRateTestStepNamePrepare, Strings.OpenPurgeValveForPurging_StepDesc);
                 if (dr1 == DialogResult.Cancel)
                 {
-                    TestAutomation.Abort(TESTSTATUS.ABORTED);
+                    TestAutomation.Abort(TESTSTATUS.AbortedbyUser);
                     return;
                 }
             }
@@ -161,7 +159,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2
             DialogResult dr1 = MessageDlg.ShowDialog(Strings.ConfigurePurging_StepName, Strings.ClosePurgeValve_StepDesc);
             if (dr1 == DialogResult.Cancel)
             {
-                TestAutomation.Abort(TESTSTATUS.ABORTED);
+                TestAutomation.Abort(TESTSTATUS.AbortedbyUser);
             }
         }
 
@@ -176,7 +174,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2
             // channel opens.
             if (!Instrument.OpenChannel(ModuleUnderTest, "MO"))
             {
-                TestStatus = TESTSTATUS.ERROR;
+                TestStatus = TESTSTATUS.AbortedbySystem;
                 return;
             }
 
@@ -198,7 +196,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2
         {
             EPTrace.Method();
             LCReplyData reply = mICLPump.SendCommand("LKML?");
-            if (!reply.IsAcceptedCommand) PumpTests.ErrorAction(this, TESTSTATUS.ERROR, "");
+            if (!reply.IsAcceptedCommand) PumpTests.ErrorAction(this, TESTSTATUS.AbortedbySystem, "");
 
             // The reading is divided by 1000, e.g. 2500 gives 2.5. A second parameter of 0 marks
             // the maximum as reached and the result as invalid. The minimum test uses the raw
@@ -225,7 +223,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2
                     PluginData.Signals["FlowIntakePhase"].AddYValues(_FlowValuesIntake);
                     break;
                 default:
-                    PumpTests.ErrorAction(this, TESTSTATUS.ERROR, "Unknown Phase " + phase + " in QueryLKM");
+                    PumpTests.ErrorAction(this, TESTSTATUS.AbortedbySystem, "Unknown Phase " + phase + " in QueryLKM");
                     break;
             }
 
@@ -313,7 +311,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2
             }
             catch (Exception ex)
             {
-                EPTrace.TraceLine("LeakRate1260 Finished: " + ex.Message, EPTraceLevels.ERROR);
+                EPTrace.TraceLine("LeakRate1260 Finished: " + ex.Message, EPTraceLevels.Error);
             }
         }
     }

@@ -139,7 +139,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2
                                                 Strings.ClosePurgeValve_StepDesc);
                 if (result == DialogResult.Cancel)
                 {
-                    TestAutomation.Abort(TESTSTATUS.tsAborted);
+                    TestAutomation.Abort(TESTSTATUS.AbortedbyUser);
                     return;
                 }
             }
@@ -189,7 +189,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2
                 if (_FinalTestRun)
                 {
                     AddLogLine(string.Format("Major leak at channel {0}", PluginData.ResultValues["Channel"].ValueStr),
-                               LOG_CATEGORY.lcInfo);
+                               LOG_CATEGORY.LogMessage);
                     return 100;
                 }
 
@@ -207,8 +207,8 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2
         /// <param name="color">The color.</param>
         private void AddXMarker(string text, System.Drawing.Color color)
         {
-            Data.DataSignal ds_pr = PluginData.Signals["Pressure"];
-            Data.DataSignal ds_fl = PluginData.Signals["Flow"];
+            LC.Data.DataSignal ds_pr = PluginData.Signals["Pressure"];
+            LC.Data.DataSignal ds_fl = PluginData.Signals["Flow"];
 
             double stepsize = 0.01;
             if (ds_pr.YValues != null)
@@ -250,7 +250,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2
 
                 if (result3 == DialogResult.Cancel)
                 {
-                    TestAutomation.Abort(TESTSTATUS.tsAborted);
+                    TestAutomation.Abort(TESTSTATUS.AbortedbyUser);
                     return;
                 }
 
@@ -259,7 +259,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2
 
                 if (result == DialogResult.Cancel)
                 {
-                    TestAutomation.Abort(TESTSTATUS.tsAborted);
+                    TestAutomation.Abort(TESTSTATUS.AbortedbyUser);
                     return;
                 }
             }
@@ -406,7 +406,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2
                 EPTrace.Info("Measure Primary: " + e.Message);
                 // Any failure here, including an operator cancel that turns up later as an error,
                 // is reported as an internal error rather than rethrown.
-                PumpTests.ErrorAction(this, TESTSTATUS.tsInternalError, e.Message);
+                PumpTests.ErrorAction(this, TESTSTATUS.AbortedbySystem, e.Message);
             }
         }
 
@@ -449,7 +449,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2
             catch (Exception ex)
             {
                 EPTrace.Info("Measure Secondary: " + ex.Message);
-                PumpTests.ErrorAction(this, TESTSTATUS.tsInternalError, ex.Message);
+                PumpTests.ErrorAction(this, TESTSTATUS.AbortedbySystem, ex.Message);
                 // Returns without opening the valve, so after a failure it is left as it was.
                 return;
             }

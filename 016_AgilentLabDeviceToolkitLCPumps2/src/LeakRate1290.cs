@@ -101,13 +101,13 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2
         /// </summary>
         public void EvaluateResultValues()
         {
-            foreach (Data.DataResultValue v in PluginData.ResultValues.Values)
+            foreach (LC.Data.DataResultValue v in PluginData.ResultValues.Values)
             {
                 // Only results with a validity flag that is explicitly set and false fail the
                 // test; results without a validity flag are ignored.
                 if (!v.TestXmlItem.ISVALID && v.TestXmlItem.ISVALIDSpecified)
                 {
-                    TestStatus = TESTSTATUS.tsFailed;
+                    TestStatus = TESTSTATUS.Failed;
                 }
             }
         }
@@ -159,7 +159,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2
             // On failure the result node is not written and the error is reported as internal.
             if (!result.Succeeded)
             {
-                PumpTests.ErrorAction(this, TESTSTATUS.tsInternalError, result.ErrorMessage);
+                PumpTests.ErrorAction(this, TESTSTATUS.AbortedbySystem, result.ErrorMessage);
                 return;
             }
             PluginData.ResultValues[resNode].Value = result.ReturnValue;
@@ -208,7 +208,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2
             }
             if (!result.Succeeded)
             {
-                PumpTests.ErrorAction(this, TESTSTATUS.tsInternalError, result.ErrorMessage);
+                PumpTests.ErrorAction(this, TESTSTATUS.AbortedbySystem, result.ErrorMessage);
                 return;
             }
             PluginData.ResultValues[resNode].Value = result.ReturnValue;

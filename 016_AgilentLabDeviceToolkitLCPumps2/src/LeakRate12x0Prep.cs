@@ -13,11 +13,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Forms;
 using Agilent.LabDeviceToolkit.Common;
-using Agilent.LabDeviceToolkit.IO.IxteVex;
-using Agilent.LabDeviceToolkit.LC.Common;
-using Agilent.LabDeviceToolkit.LC.Common.Common;
 using Agilent.LabDeviceToolkit.LC.InstrumentControlScreen;
-using Agilent.LabDeviceToolkit.UIControls2.SystemPrepDialogs;
 using Heads = Agilent.LabDeviceToolkit.LC.InstrumentControl.Pumps.ICL_Pump_Cetus.Heads;
 using DialogResult = System.Windows.Forms.DialogResult;
 using HeadTypes = Agilent.LabDeviceToolkit.LC.InstrumentControl.Pumps.ICL_Pump_Cetus.HeadTypes;
@@ -181,7 +177,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2
                msg);
             if (answer == DialogResult.Cancel)
             {
-               PumpTests.ErrorAction(this, TESTSTATUS.STOPPED, "");
+               PumpTests.ErrorAction(this, TESTSTATUS.AbortedbyUser, "");
                return;
             }
             // The operator is only asked to confirm pump readiness when the test is attended.
@@ -316,7 +312,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2
             // explicitly specified.
             if (resultValue.TestXmlItem.ISVALID == false)
                if (resultValue.TestXmlItem.ISVALIDSpecified)
-                  TestStatus = TESTSTATUS.INVALID;
+                  TestStatus = TESTSTATUS.Failed;
          }
       }
       //--------------------------------------------------------------------------------
@@ -411,12 +407,12 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2
             {
                if (PrepHeadSelection.ChannelSelected(CurrentHead, PrepHeadSelection.Channel.A))
                {
-                  AddLogLine("Message to user: close Channel A purge valve", LOG_CATEGORY.AUTOMATIONSTEP);
+                  AddLogLine("Message to user: close Channel A purge valve", LOG_CATEGORY.LogMessage);
                   ClosePurgeValve(string.Format(Strings.CloseTheChannelPurgeValve, Strings.MessageChannelA));
                }
                else
                {
-                  AddLogLine("Message to user: close Channel B purge valve", LOG_CATEGORY.AUTOMATIONSTEP);
+                  AddLogLine("Message to user: close Channel B purge valve", LOG_CATEGORY.LogMessage);
                   ClosePurgeValve(string.Format(Strings.CloseTheChannelPurgeValve, Strings.MessageChannelB));
                }
             }
@@ -454,12 +450,12 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2
          // The operator is only asked to release pressure while heads remain and the test is still
          // valid.
          if (HeadsToTest.Count > 0 &&
-             TestStatus != TESTSTATUS.INVALID)
+             TestStatus != TESTSTATUS.Failed)
          {
             if( IsIndyPump )
             {
                string channelText = PrepHeadSelection.ChannelSelected(CurrentHead, PrepHeadSelection.Channel.A ) ? Strings.MessageChannelA : Strings.MessageChannelB;
-               AddLogLine("Message to user: open " + CurrentHead+ " purge valve", LOG_CATEGORY.AUTOMATIONSTEP);
+               AddLogLine("Message to user: open " + CurrentHead+ " purge valve", LOG_CATEGORY.LogMessage);
                OpenPurgeValve( string.Format( Strings.OpenTheChannelPurgeValve, channelText ) );
                // The test waits until the pressure is below 5 before the next head is handled.
                if ( !WaitTillPressureDecreased( 5 ) )
@@ -470,7 +466,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2
                // channel. For heads on the same channel the valve stays open.
                if (!PrepHeadSelection.ChannelIdentical(CurrentHead, HeadsToTest[0]))
                {
-                  AddLogLine("Message to user: close " + CurrentHead+ " purge valve and apply blanknutto B", LOG_CATEGORY.AUTOMATIONSTEP);
+                  AddLogLine("Message to user: close " + CurrentHead+ " purge valve and apply blanknutto B", LOG_CATEGORY.LogMessage);
                   ClosePurgeValve( string.Format( Strings.CloseTheChannelPurgeValve, channelText ) + "\r\n" + Strings.EnterBlanknutChannelBIfNotYetDone);
                }
             }
@@ -492,7 +488,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2
          }
          else
          {
-            AddLogLine("All heads tested", LOG_CATEGORY.AUTOMATIONSTEP);
+            AddLogLine("All heads tested", LOG_CATEGORY.LogMessage);
          }
       }
       private bool WaitTillPressureDecreased(double maxPressure)
@@ -540,7 +536,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2
          }
          else
          {
-            TESTSTATUS tmpStatus = TESTSTATUS.ERROR;
+            TESTSTATUS tmpStatus = TESTSTATUS.AbortedbySystem;
             // A negative value on a failed reply counts as "not available". This forces
             // ContinueOnLeakFail to false, so the test stops even if the operator chose to
             // continue.
@@ -554,7 +550,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2
             {
                // A failed reply with a non-negative value is reported as the maximum leak being
                // reached. It is only collected as a comment when ContinueOnLeakFail is true.
-               tmpStatus = TESTSTATUS.INVALID;
+               tmpStatus = TESTSTATUS.Failed;
                PluginData.ResultValues[resultValueName].TestXmlItem.SET_VALUE = Strings.ResultPrepLeakMaximumReached;
                if (ContinueOnLeakFail)
                {
@@ -610,7 +606,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2
          ICL_Reply reply = ( mICLPump as ICL_Pump_Cetus ).ParkHeadForLeaktest( head );
          if (!reply.Succeeded)
          {
-            PumpTests.ErrorAction(this, TESTSTATUS.ERROR, reply.ErrorMessage);
+            PumpTests.ErrorAction(this, TESTSTATUS.AbortedbySystem, reply.ErrorMessage);
             result = false;
          }
          else if (!IsTestAutomationRunning(false))

@@ -9,6 +9,7 @@ using Agilent.LabDeviceToolkit.LC.InstrumentControl.Pumps;
 using Agilent.LabDeviceToolkit.LC.Pumps2.Data;
 using Agilent.LabDeviceToolkit.Windows.Forms;
 using Agilent.LabDeviceToolkit.Windows.Forms.VisualStyles;
+using ComboBoxStyle = System.Windows.Forms.ComboBoxStyle;
 
 namespace Agilent.LabDeviceToolkit.LC.Pumps2
 {

@@ -7,8 +7,6 @@ using Agilent.LabDeviceToolkit.Windows.Forms;
 using Agilent.LabDeviceToolkit.LC.InstrumentControl.Pumps;
 using Agilent.LabDeviceToolkit.LC.Pumps2.Data;
 using Agilent.LabDeviceToolkit.Windows.Forms.VisualStyles;
-using Agilent.LabDeviceToolkit.LC.Instrument;
-using Agilent.LabDeviceToolkit.LC.Common.Resources;
 using Agilent.LabDeviceToolkit.LC.InstrumentControl;
 
 namespace Agilent.LabDeviceToolkit.LC.Pumps2

@@ -1,9 +1,5 @@
 using Agilent.LabDeviceToolkit.LC.InstrumentControl;
-using Agilent.LabDeviceToolkit.LC.InstrumentControl.ColumnCompartments;
-using Agilent.LabDeviceToolkit.LC.InstrumentControl.General;
 using Agilent.LabDeviceToolkit.LC.InstrumentControl.Pumps;
-using Agilent.LabDeviceToolkit.LC.InstrumentControl.ScheduleRequest;
-using Agilent.LabDeviceToolkit.LC.InstrumentControl.Samplers;
 using Agilent.LabDeviceToolkit.LC.Pumps2.Data;
 using Agilent.LabDeviceToolkit.LC.Pumps2.Dialog.PrepareDialogs.Data;
 using Agilent.LabDeviceToolkit.Windows.Forms;
@@ -16,6 +12,7 @@ using System.Drawing;
 using System.Globalization;
 using System.Linq;
 using System.Windows.Forms;
+using ComboBoxStyle = System.Windows.Forms.ComboBoxStyle;
 
 namespace Agilent.LabDeviceToolkit.LC.Pumps2
 {

@@ -3,19 +3,18 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 using System.Drawing;
 using Agilent.LabDeviceToolkit.Windows.Forms.VisualStyles;
-using PumpTypeCast = Agilent.LabDeviceToolkit.LC.Common.TypeCast;
-using PumpSerializer = Agilent.LabDeviceToolkit.LC.Common.LDTLcSerializer;
 using System.Text.RegularExpressions;
-using Agilent.LabDeviceToolkit.Core;
 using Agilent.LabDeviceToolkit.Windows.Forms;
 using Agilent.LabDeviceToolkit.Common;
+using Agilent.LabDeviceToolkit.LC.Pumps2.Data;
+using ComboBoxStyle = System.Windows.Forms.ComboBoxStyle;
 
 namespace Agilent.LabDeviceToolkit.LC.Pumps2
 {
     public partial class PrepareDlg : Form,ILdtVisualStyleSupport
     {
         private List<CheckBox> _ChannelBoxes = new List<CheckBox>();
-        private List<PurgeDlg.ChannelStruct> _Channels;
+        private List<ChannelStruct> _Channels;
         private SelectionRule _CheckRule;
         private List<string> _FlowItems = new List<string>(new string[] { "5", "4", "3", "2", "1" });
 
@@ -44,7 +43,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2
             set { txtPrompt.Text = value; }
         }
 
-        public PurgeDlg.ChannelStruct[] Channels
+        public ChannelStruct[] Channels
         {
             get
             {
@@ -159,7 +158,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2
             for (int index = 0; index < _ChannelBoxes.Count; index++)
             {
                 CheckBox tmp = _ChannelBoxes[index];
-                PurgeDlg.ChannelStruct channel = tmp.Tag as PurgeDlg.ChannelStruct;
+                ChannelStruct channel = tmp.Tag as ChannelStruct;
                 channel.Selected = tmp.Checked;
                 flag |= tmp.Checked;
             }
@@ -179,12 +178,12 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2
                  _FlowItems = new List<string>(new string[] { "2500", "2000", "1500", "1000", "500" });    
             }
 
-            this._Channels = new List<PurgeDlg.ChannelStruct>();
+            this._Channels = new List<ChannelStruct>();
             foreach (string ch in channels)
             {
                 // The flow and time given to the constructor are replaced on the next lines by the
                 // list defaults.
-                PurgeDlg.ChannelStruct ChannelStruct = new PurgeDlg.ChannelStruct(ch, false, "0", 0);
+                ChannelStruct ChannelStruct = new ChannelStruct(ch, false, "0", 0);
                 ChannelStruct.FlowStr = _FlowItems[3];
                 ChannelStruct.TimeStr = _TimeItems[3];
                 _Channels.Add(ChannelStruct);
@@ -262,7 +261,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2
             }
             foreach (CheckBox tmp in _ChannelBoxes)
             {
-                PurgeDlg.ChannelStruct channel = tmp.Tag as PurgeDlg.ChannelStruct;
+                ChannelStruct channel = tmp.Tag as ChannelStruct;
                 channel.Selected = tmp.Checked;
             }
             SetOkState();
@@ -273,7 +272,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2
             ComboBox timeCB = (ComboBox)sender;
             if (timeCB.SelectedItem == null) return;
             string time = timeCB.SelectedItem.ToString();
-            PurgeDlg.ChannelStruct ch = timeCB.Tag as PurgeDlg.ChannelStruct;
+            ChannelStruct ch = timeCB.Tag as ChannelStruct;
             ch.TimeStr = timeCB.Text;
         }
 
@@ -282,7 +281,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2
             ComboBox flowCB = (ComboBox)sender;
             if (flowCB.SelectedItem == null) return;
             string flow = flowCB.SelectedItem.ToString();
-            PurgeDlg.ChannelStruct ch = flowCB.Tag as PurgeDlg.ChannelStruct;
+            ChannelStruct ch = flowCB.Tag as ChannelStruct;
             ch.FlowStr = flowCB.Text;
         }
 

@@ -6,13 +6,12 @@ using Agilent.LabDeviceToolkit.IO;
 using Agilent.LabDeviceToolkit.LC;
 using Agilent.LabDeviceToolkit.LC.InstrumentControl;
 using Agilent.LabDeviceToolkit.LC.InstrumentControl.Pumps;
-using Agilent.LabDeviceToolkit.LC.Pumps2.Resources;
 using Agilent.LabDeviceToolkit.Xml;
 using System.Text.RegularExpressions;
 using Agilent.LabDeviceToolkit.Analysis;
-using Agilent.LabDeviceToolkit.LC.Pumps2.LocalizedStrings;
 using Agilent.LabDeviceToolkit.LC.LocalizedStrings;
 using System.Globalization;
+using Agilent.LabDeviceToolkit.LC.Pumps;
 
 namespace Agilent.LabDeviceToolkit.LC.Pumps2
 {
@@ -148,7 +147,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2
 
         public PumpPressureTest()
         {
-            TestSetResource = Resources.Resources.ResourceManager.GetString("PumpPressureTest", System.Globalization.CultureInfo.InvariantCulture);    
+            TestSetResource = Resources.ResourceManager.GetString("PumpPressureTest", System.Globalization.CultureInfo.InvariantCulture);    
             IsTest = true;
 
             // All handlers are attached once, here in the constructor. initVariables is what
@@ -217,24 +216,24 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2
             else
             {
                 //check pump error state
-                if (Instrument.GetCommonStateMachines(ModuleUnderTest).ErrorSTM == LC1100ErrorSTM.ERROR)
+                if (Instrument.GetCommonStateMachines(ModuleUnderTest).ErrorSTM == LC1100ErrorSTM.Error)
                 {
                     TestResult.SET_COMMENT = Strings.PumpErrorState;
-                    TestAutomation.Abort(TESTSTATUS.FAILED);
+                    TestAutomation.Abort(TESTSTATUS.Failed);
                     return;
                 }
                 //check pump tst state
-                if (Instrument.GetCommonStateMachines(ModuleUnderTest).TestSTM == LC1100TestSTM.TEST)
+                if (Instrument.GetCommonStateMachines(ModuleUnderTest).TestSTM == LC1100TestSTM.Test)
                 {
                     TestResult.SET_COMMENT = Strings.PumpTestState;
-                    TestAutomation.Abort(TESTSTATUS.FAILED);
+                    TestAutomation.Abort(TESTSTATUS.Failed);
                     return;
                 }
                 //open MO Channel
                 if (!Instrument.OpenChannel(ModuleUnderTest, "MO"))
                 {
                     TestResult.SET_COMMENT = Strings.FailedToOpenChannel;
-                    TestAutomation.Abort(TESTSTATUS.FAILED);
+                    TestAutomation.Abort(TESTSTATUS.Failed);
                     return;
                 }
 
@@ -311,7 +310,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2
                     {
                         // When the purge step has completed, the operator prompt for this step is
                         // skipped and the pump is moved to the low test flow directly.
-                        if (Procedure.Steps[(int)ProcedureStep.PurgeAir].STEPSTATUS == STEPSTATUS.DONE)
+                        if (Procedure.Steps[(int)ProcedureStep.PurgeAir].STEPSTATUS == STEPSTATUS.Done)
                         {
                             Procedure.SkipStep();
                             StopPurgePump();
@@ -326,7 +325,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2
                     }
                 case (int)ProcedureStep.ClosePurge:
                     {
-                        if (Procedure.Steps[(int)ProcedureStep.PurgeAir].STEPSTATUS == STEPSTATUS.DONE)
+                        if (Procedure.Steps[(int)ProcedureStep.PurgeAir].STEPSTATUS == STEPSTATUS.Done)
                         {
                             Procedure.SkipStep();
                         }                        
@@ -392,11 +391,11 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2
                         // mLeakValue exists only after InitTest has run in the TestPressure step.
                         if (mLeakValue.ISVALID == true)
                         {
-                            TestAutomation.Finish(TESTSTATUS.PASSED);
+                            TestAutomation.Finish(TESTSTATUS.Passed);
                         }
                         else
                         {
-                            TestAutomation.Abort(TESTSTATUS.ABORTED);
+                            TestAutomation.Abort(TESTSTATUS.AbortedbyUser);
                         }
                         break;
                     }
@@ -449,10 +448,10 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2
 
             switch (rData.RecordType)
             {
-                case LCSignalData.RecordTypes.Rawmoni: EPTrace.Info("Monitor record received"); break;
-                case LCSignalData.RecordTypes.Rawstrt: EPTrace.Info("Monitor start record received"); break;
-                case LCSignalData.RecordTypes.Rawstop: EPTrace.Info("Monitor stop record received"); break;
-                case LCSignalData.RecordTypes.Rawdata:
+                case LCSignalData.RecordTypes.CompleteMonitorInfo: EPTrace.Info("Monitor record received"); break;
+                case LCSignalData.RecordTypes.SignalStart: EPTrace.Info("Monitor start record received"); break;
+                case LCSignalData.RecordTypes.SignalStop: EPTrace.Info("Monitor stop record received"); break;
+                case LCSignalData.RecordTypes.Data:
                     {
                         // An empty record adds nothing and is not evaluated.
                         if (rData.DataPoints.Count == 0) return;
@@ -570,7 +569,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2
             {
                 EPTrace.Error("Failed to Open RD Channel");
                 TestResult.SET_COMMENT = Strings.FailedToOpenChannel;
-                TestAutomation.Abort(TESTSTATUS.FAILED);
+                TestAutomation.Abort(TESTSTATUS.Failed);
             }
 
             if (!TurnPumpOn()) return;
@@ -578,7 +577,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2
             if (!Instrument.OpenChannel(ModuleUnderTest, "MO"))
             {
                 TestResult.SET_COMMENT = Strings.FailedToOpenChannel;
-                TestAutomation.Abort(TESTSTATUS.FAILED);
+                TestAutomation.Abort(TESTSTATUS.Failed);
                 return;
             }
 
@@ -626,28 +625,28 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2
                 if (mDefinedPressure == null)
                 {
                     TestResult.SET_COMMENT = Strings.TestConfigurationInvalid;
-                    TestAutomation.Abort(TESTSTATUS.FAILED);
+                    TestAutomation.Abort(TESTSTATUS.Failed);
                     return false;
                 }
                 mDefinedMaxFlow = (VALUE)Values["MaxFlow"];
                 if (mDefinedMaxFlow == null)
                 {
                     TestResult.SET_COMMENT = Strings.TestConfigurationInvalid;
-                    TestAutomation.Abort(TESTSTATUS.FAILED);
+                    TestAutomation.Abort(TESTSTATUS.Failed);
                     return false;
                 }
                 mDefinedHiPressure = (VALUE)Values["HiPressureLimit"];
                 if (mDefinedHiPressure == null)
                 {
                     TestResult.SET_COMMENT = Strings.TestConfigurationInvalid;
-                    TestAutomation.Abort(TESTSTATUS.FAILED);
+                    TestAutomation.Abort(TESTSTATUS.Failed);
                     return false;
                 }
             }
             else
             {
                 TestResult.SET_COMMENT = Strings.TestConfigurationInvalid;
-                TestAutomation.Abort(TESTSTATUS.FAILED);
+                TestAutomation.Abort(TESTSTATUS.Failed);
                 return false;
             }
             return true;
@@ -676,18 +675,18 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2
             if (result == DialogResult.Cancel)
             {
                 // Abort is requested, but the channel list is still read and applied below.
-                TestAutomation.Abort(TESTSTATUS.CANCELED);
+                TestAutomation.Abort(TESTSTATUS.AbortedbyUser);
             }
             mConfiguredChannels = dlg.Channels;
             if (mConfiguredChannels[0].Selected || (mConfiguredChannels.Length > 2 && mConfiguredChannels[1].Selected))
             {
                 mChannelASelected = true;
-                TestResult.NAMEDVALUES.Add(Strings.ResultValChannel, "A", "", DISPLAYLEVEL.RESULTS);
+                TestResult.NAMEDVALUES.Add(Strings.ResultValChannel, "A", "", DISPLAYLEVEL.Standard);
             }
             else
             {
                 mChannelASelected = false;
-                TestResult.NAMEDVALUES.Add(Strings.ResultValChannel, "B", "", DISPLAYLEVEL.RESULTS);
+                TestResult.NAMEDVALUES.Add(Strings.ResultValChannel, "B", "", DISPLAYLEVEL.Standard);
             }
             ICL_Pump pump = mInstr.GetModule<ICL_Pump>(ModuleUnderTest.ModuleUniqueIdentifier);
             for (int i = 0; i < mConfiguredChannels.Length; i++)
@@ -720,14 +719,14 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2
                     if (!answer1)
                     {
                         TestResult.SET_COMMENT = String.Format(Strings.PurgeFailed, answer1);
-                        TestAutomation.Abort(TESTSTATUS.FAILED);
+                        TestAutomation.Abort(TESTSTATUS.Failed);
                     }                                        
                     
                     LCReplyData answer2 = pump.SendCommand("FLOW 5");
                     if (!answer2.IsAcceptedCommand)
                     {
                         TestResult.SET_COMMENT = String.Format(Strings.PurgeFailed, answer2.Reply);
-                        TestAutomation.Abort(TESTSTATUS.FAILED);
+                        TestAutomation.Abort(TESTSTATUS.Failed);
                     }
                 }
             }
@@ -782,7 +781,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2
                 // Fills the progress bar before the failure is reported.
                 TestResult.SET_PROGRESS(10, 10, 0);
                 TestResult.SET_COMMENT = Strings.PumpOnFailure;
-                TestAutomation.Abort(TESTSTATUS.FAILED);
+                TestAutomation.Abort(TESTSTATUS.Failed);
                 EPTrace.Info("TurnPumpOn(): end (FAILURE)");
                 return false;
             }
@@ -805,12 +804,12 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2
             sc = TestResult.SIGNALCOLLECTIONS.Add(Strings.PistonDirections_SignalCollectionName, AxisLabels.Time, Strings.PistonMovement_AxisLabel);
             // Piston values are 1 or 2, so a fixed 0..3 axis keeps both visible.
             sc.SET_GRAPH_YAXIS_SCALE(0, 3);
-            sc.DISPLAYLEVEL = DISPLAYLEVEL.PLOTS;                        
+            sc.DISPLAYLEVEL = DISPLAYLEVEL.Advanced;                        
             mPistonSignal = sc.AddSignal(pistonSignalName, System.Drawing.Color.Green);
             mPistonSignal.SET_XSTEP(0.0, 0.0004166666666666667);
 
             sc = TestResult.SIGNALCOLLECTIONS.Add(Strings.EncoderValues_SignalCollectionName, AxisLabels.Time, Strings.EncoderValues_AxisLabel);
-            sc.DISPLAYLEVEL = DISPLAYLEVEL.PLOTS;                        
+            sc.DISPLAYLEVEL = DISPLAYLEVEL.Advanced;                        
             mEncoderSignal = sc.AddSignal(encSignalName, System.Drawing.Color.DarkKhaki);
             mEncoderSignal.SET_XSTEP(0.0, 0.0004166666666666667);
 
@@ -886,7 +885,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2
                 EPTrace.Info("Total Test time reached. elapsed: " + DateTime.Now.Subtract(TestStartTime).TotalSeconds + " timeout: " + mTestTimeOut);
                 TestResult.SET_COMMENT = Strings.TestTimeOut.Replace("*",(mApproximateTimeSeconds/60).ToString("0.00"));
                 TestResult.SET_COMMENT = Strings.RecommendPumpTest;
-                TestAutomation.Abort(TESTSTATUS.FAILED);
+                TestAutomation.Abort(TESTSTATUS.Failed);
                 return;
             }            
 
@@ -958,7 +957,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2
             // A reply that is not a number is treated as zero pressure variance.
             LCReplyData reply = Instrument.SendCommand(ModuleUnderTest, "act:pvr?");            
             string variance = reply.Reply;
-            if (reply.Type != LCReplyData.ReplyType.NUMBER)
+            if (reply.Type != LCReplyData.ReplyType.ReplyAccepted)
             {
                 variance = "0";
             }
@@ -1159,7 +1158,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2
                     if (pressure <= mDefinedBuildUpPressure)
                     {
                         TestResult.SET_COMMENT = Strings.PressureFailed;
-                        TestAutomation.Abort(TESTSTATUS.FAILED);
+                        TestAutomation.Abort(TESTSTATUS.Failed);
                     }
                 }
                 mCurrentFlowPos += evaluationWindowSize;

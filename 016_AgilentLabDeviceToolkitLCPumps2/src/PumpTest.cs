@@ -6,17 +6,14 @@ using Agilent.LabDeviceToolkit;
 using Agilent.LabDeviceToolkit.Analysis;
 using Agilent.LabDeviceToolkit.Common;
 using Agilent.LabDeviceToolkit.IO;
-using Agilent.LabDeviceToolkit.LC.Common;
 using Agilent.LabDeviceToolkit.LC.Data;
 using Agilent.LabDeviceToolkit.LC.InstrumentControl;
 using Agilent.LabDeviceToolkit.LC.InstrumentControl.Slaves;
-using Agilent.LabDeviceToolkit.LC.InstrumentControl.Triggers;
 using Agilent.LabDeviceToolkit.LC.InstrumentControlScreen;
+using Agilent.LabDeviceToolkit.LC.Pumps2.Data;
 using Agilent.LabDeviceToolkit.UIControls;
 using Agilent.LabDeviceToolkit.UIControls2;
-using Agilent.LabDeviceToolkit.Windows.Controls;
 using Agilent.LabDeviceToolkit.Windows.Forms;
-using Agilent.LabDeviceToolkit.Windows.Forms.Utility;
 using Agilent.LabDeviceToolkit.Xml;
 
 
@@ -284,7 +281,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2
 		/// Counterpart of AutoUnblockSystem that uses the block positions. Switching is skipped
 		/// unless unattended.
 		/// </summary>
-		protected virtual void AutoBlockSystem()
+		protected virtual void AutoBlockSystem(bool swtichToCalibCapillary = false)
 		{
 			_FinalTestRun = bool.Parse(PluginData.TestValues["FinalTestRun"].ValueStr);
 			if (mUnattendedFlag)
@@ -373,15 +370,15 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2
 				// result comment is set after the abort.
 				if (_FwCheck.Check(ModuleUnderTest) == false)
 				{
-					ShowMessageBox(Strings.ErrFirmwareCheck, UIMessageDialog.Icons.Warning, UIMessageDialog.Buttons.OK);
-					TestAutomation.Abort(TESTSTATUS.TESTError);
+					ShowMessageBox(Strings.ErrFirmwareCheck, UIMessageDialog.Icons.WarningIcon, UIMessageDialog.Buttons.Ok);
+					TestAutomation.Abort(TESTSTATUS.AbortedbySystem);
 					TestResult.SET_COMMENT = Strings.ResultCommentInvalidFirmwareVersion;
 				}
 			}
 			else
 			{
 				// Without a module under test the run is aborted with no message.
-				TestAutomation.Abort(TESTSTATUS.TESTError);
+				TestAutomation.Abort(TESTSTATUS.AbortedbySystem);
 			}
 		}
 
@@ -395,7 +392,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2
 					ActiveObject.Abort(_AyncObj);
 
 			// The instrument trace is only written for runs that ended in error.
-			if (TestResult.TESTSTATUS == TESTSTATUS.TESTError)
+			if (TestResult.TESTSTATUS == TESTSTATUS.AbortedbySystem)
 				// dump some important ICL extended info - this does not output to ICLInfo Tab (at least) in GUI
 				if (this.mICLInstr != null)
 				{
@@ -451,9 +448,37 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2
 				if (reply.Code == "0504")	// 0504 locked...
 					msg += " " + Strings.ErrInstrumentLocked;
 
-				PumpTests.ErrorAction(this, TESTSTATUS.TESTError, msg);
+				PumpTests.ErrorAction(this, TESTSTATUS.AbortedbySystem, msg);
 				throw new Exception(reply.CodeDescription);
 			}
+		}
+
+		/// <summary>Checks an instrument-control reply; an error ends the test and throws.</summary>
+		protected void HandleReply(ICL_Reply reply)
+		{
+			HandleReply(reply, null);
+		}
+
+		/// <summary>As HandleReply, with the message to record when the reply holds an error.</summary>
+		protected void HandleReply(ICL_Reply reply, string errorMessage)
+		{
+			if (!reply)
+			{
+				string msg = string.IsNullOrEmpty(errorMessage) ? reply.ErrorMessage : errorMessage;
+				PumpTests.ErrorAction(this, TESTSTATUS.AbortedbySystem, msg);
+				throw new Exception(msg);
+			}
+		}
+
+		/// <summary>As HandleReply, with the message to record when the command was rejected.</summary>
+		protected void HandleReply(LCReplyData reply, string errorMessage)
+		{
+			if (!reply.IsAcceptedCommand && !string.IsNullOrEmpty(errorMessage))
+			{
+				PumpTests.ErrorAction(this, TESTSTATUS.AbortedbySystem, errorMessage);
+				throw new Exception(reply.CodeDescription);
+			}
+			HandleReply(reply);
 		}
 
 		/// <summary>
@@ -464,11 +489,11 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2
 		{
 			if (evData == null)		// time-out has occurred --> abort
 			{
-				PumpTests.ErrorAction(this, TESTSTATUS.TESTError, errMsg);
+				PumpTests.ErrorAction(this, TESTSTATUS.AbortedbySystem, errMsg);
 				throw new Exception(errMsg);
 			}
 
-			if ((TestResult.TESTSTATUS == TESTSTATUS.Aborted) || (TestResult.TESTSTATUS == TESTSTATUS.TESTError))
+			if ((TestResult.TESTSTATUS == TESTSTATUS.AbortedbyUser) || (TestResult.TESTSTATUS == TESTSTATUS.AbortedbySystem))
 			{
 				throw new Exception("");		//no dialog needed here
 			}
@@ -525,7 +550,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2
 				// Cancelling marks the run aborted and leaves the pump pressure limit unsent.
 				if (DialogResult.Cancel == ShowDlgModal(f))
 				{
-					TestStatus = TESTSTATUS.Aborted;
+					TestStatus = TESTSTATUS.AbortedbyUser;
 					return false;
 				}
 
@@ -538,7 +563,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2
 				// Purge parameters are a copy of the selected channels, or null when purging is
 				// not requested.
 				if (f.Purge)
-					mPurgeParams = new List<PurgeDlg.ChannelStruct>(f.Channels);
+					mPurgeParams = new List<ChannelStruct>(f.Channels);
 				else
 					mPurgeParams = null;
 
@@ -549,11 +574,11 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2
 
 				// Only the first selected channel is switched on the pump. Later selections are
 				// kept in mChannels only.
-				foreach (PurgeDlg.ChannelStruct channel in mChannels)
+				foreach (ChannelStruct channel in mChannels)
 				{
 					if (channel.Selected)
 					{
-						mICLPump.SetChannel((PumpChannel)Enum.Parse(typeof(PumpChannel), channel.ID));
+						mICLPump.SetChannel((PumpChannel)Enum.Parse(typeof(PumpChannel), channel.ID.ToString()));
 						break;
 					}
 
@@ -578,7 +603,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2
 			LCReplyData reply = ((ICL_BaseDevice)mICLPump).SendCommand("HIPR " + _MaxPressure);
 			if (!reply.IsAcceptedCommand)
 			{
-				PumpTests.ErrorAction(this, TESTSTATUS.TESTError, reply.CodeDescriptionLocalized);
+				PumpTests.ErrorAction(this, TESTSTATUS.AbortedbySystem, reply.CodeDescriptionLocalized);
 				return false;
 			}
 			return true;
@@ -630,6 +655,142 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2
 
 
 		#endregion 
+
+		#region Members the later tests use: properties over the fields above, the prepare dialog with its configuration, the leak measurement
+
+		protected double MaxPressure { get { return _MaxPressure; } set { _MaxPressure = value; } }
+
+		protected double MinPressure { get { return _MinPressure; } set { _MinPressure = value; } }
+
+		protected SelectionRule ChannelConfig { get { return _ChannelConfig; } set { _ChannelConfig = value; } }
+
+		protected string PreparePrompt { get { return _PreparePromt; } set { _PreparePromt = value; } }
+
+		/// <summary>The prepare dialog offers no way around purging.</summary>
+		protected bool IsPurgingEnforced { get; set; }
+
+		/// <summary>Markers for opening and closing the purge valve are set on the signals.</summary>
+		protected bool ShowOpenClosePurgeValveMarker { get; set; } = true;
+
+		/// <summary>Sets the working pressure of the test (and its result value MaxSystemPressure).</summary>
+		protected void SetMaxPressure(double pressure)
+		{
+			_MaxPressure = pressure;
+			DataResultValue value;
+			if (PluginData != null && PluginData.ResultValues.TryGetValue("MaxSystemPressure", out value))
+				value.Value = pressure;
+		}
+
+		/// <summary>Sends the working pressure to the pump as its upper pressure limit.</summary>
+		protected void SetMaxPressureAsHIPR()
+		{
+			HandleReply(mICLPump.SendCommand("HIPR " + _MaxPressure.ToString(System.Globalization.CultureInfo.InvariantCulture)));
+		}
+
+		/// <summary>Takes the pump's own pressure limit as the working pressure.</summary>
+		protected void SetInstrumentDependentMaxPressure()
+		{
+			SetMaxPressure(mICLPump.HighPressureLimit);
+		}
+
+		/// <summary>
+		/// Shows the prepare dialog the configuration asks for (ShowPrepareDialog) and takes over
+		/// its choices: working pressure, channels, purge settings; the first selected channel is
+		/// switched on the pump and the working pressure is sent as its upper limit. False when the
+		/// operator cancels or the limit is refused.
+		/// </summary>
+		protected bool ConfigurePumpTest(PrepareDialogConfig config)
+		{
+			if (_MaxPressure == 0)
+				_MaxPressure = mICLPump.HighPressureLimit;
+			PluginData.ResultValues["MaxSystemPressure"].Value = _MaxPressure;
+			_FinalTestRun = FinalTestRun;
+
+			if (!mUnattendedFlag)
+			{
+				PrepareDialogOutput output = ShowPrepareDialog(config);
+				if (output == null || !output.Result)
+				{
+					TestStatus = TESTSTATUS.AbortedbyUser;
+					return false;
+				}
+				if (config.WorkingPressureSelectionMode != PrepareDialogConfig.WorkingPressure.NotConfigurable)
+				{
+					_MaxPressure = output.TestPressure;
+					PluginData.ResultValues["MaxSystemPressure"].Value = output.TestPressure;
+				}
+				mChannels = output.Channels;
+				mPurgeParams = output.Purge ? new List<ChannelStruct>(output.Channels) : null;
+				foreach (ChannelStruct channel in mChannels)
+				{
+					if (channel.Selected)
+					{
+						mICLPump.SetChannel(channel.ID);
+						break;
+					}
+				}
+			}
+
+			LCReplyData reply = ((ICL_BaseDevice)mICLPump).SendCommand("HIPR " + _MaxPressure.ToString(System.Globalization.CultureInfo.InvariantCulture));
+			if (!reply.IsAcceptedCommand)
+			{
+				PumpTests.ErrorAction(this, TESTSTATUS.AbortedbySystem, reply.CodeDescriptionLocalized);
+				return false;
+			}
+			return true;
+		}
+
+		/// <summary>The prepare dialog for the pump (with its solvent compressibility settings if asked for).</summary>
+		protected virtual PrepareDialogOutput ShowPrepareDialog(PrepareDialogConfig config)
+		{
+			IPumpPrepareDialog dlg;
+			if (config.ShowCompressibilitySettings)
+				dlg = new PrepareDialogStandardWithCompressibility();
+			else
+				dlg = new PrepareDialogStandard();
+			dlg.Title = Strings.DlgPrepare_Title;
+			dlg.Message = string.IsNullOrEmpty(_PreparePromt) ? Strings.DlgPrepare_Prompt : _PreparePromt;
+			dlg.IsPurgingEnforced = IsPurgingEnforced;
+			dlg.SetChannels(mICLPump);
+			dlg.SetSelectionRule(_ChannelConfig);
+			if (config.WorkingPressureSelectionMode == PrepareDialogConfig.WorkingPressure.UserCanDefinePressureInRange)
+				dlg.SetPressureRange(_MinPressure, _MaxPressure);
+			else if (config.WorkingPressureSelectionMode == PrepareDialogConfig.WorkingPressure.UserCanSelectPressureProfile)
+				dlg.SetPressureProfiles(config.PressureProfiles);
+
+			PrepareDialogOutput output = new PrepareDialogOutput();
+			output.Result = ShowDlgModal(dlg.UIForm) != DialogResult.Cancel;
+			if (output.Result)
+			{
+				output.TestPressure = dlg.TestPressure;
+				output.Purge = dlg.Purge;
+				output.Channels = dlg.Channels;
+			}
+			return output;
+		}
+
+		/// <summary>
+		/// Measures the leak of the system the pump is closed against at the working pressure (the
+		/// pump's system leak measurement); throws when the measurement fails.
+		/// </summary>
+		protected double MeasureSysLeak()
+		{
+			ICL_ReplyLoad<double> result = mICLPump.SystemLeak(_MaxPressure);
+			if (!result)
+				throw new PumpTestException(result.ErrorMessage);
+			return result.ReturnValue;
+		}
+
+		/// <summary>As MeasureSysLeak, with the outcome returned instead of thrown.</summary>
+		protected bool MeasurePumpLeak(out double leak, out string message)
+		{
+			ICL_ReplyLoad<double> result = mICLPump.SystemLeak(_MaxPressure);
+			leak = result ? result.ReturnValue : double.NaN;
+			message = result.ErrorMessage;
+			return result;
+		}
+
+		#endregion
 
 		#region Delegates
 

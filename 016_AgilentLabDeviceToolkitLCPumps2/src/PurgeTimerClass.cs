@@ -1,4 +1,3 @@
-using Agilent.LabDeviceToolkit.LC.InstrumentControl.Tests;
 using Agilent.LabDeviceToolkit.Xml;
 using System;
 using System.Timers;

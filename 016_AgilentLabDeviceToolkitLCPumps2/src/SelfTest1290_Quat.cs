@@ -4,6 +4,7 @@ using Agilent.LabDeviceToolkit.IO;
 using Agilent.LabDeviceToolkit.LC.Data;
 using Agilent.LabDeviceToolkit.LC.InstrumentControl;
 using Agilent.LabDeviceToolkit.Xml;
+using Agilent.LabDeviceToolkit.LC.Pumps2.Data;
 using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
@@ -163,7 +164,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2
                 _InitDlg.SetSampler(selectableSampler);
                 if (DialogResult.Cancel == ShowDlgModal(_InitDlg))
                 {
-                    TestAutomation.Abort(TESTSTATUS.TSABORTED_CLOSE);
+                    TestAutomation.Abort(TESTSTATUS.AbortedbyUser);
                     return;
                 }
 
@@ -178,7 +179,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2
 				mountPrompt.Message = Strings.SelfTest_BlanknutPrompt;
 				if (DialogResult.Cancel == ShowDlgModal(mountPrompt))
 				{
-						TestAutomation.Abort(TESTSTATUS.TSABORTED_CLOSE);
+						TestAutomation.Abort(TESTSTATUS.AbortedbyUser);
 						return;
 					}
 				}
@@ -194,7 +195,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2
             {
                 // A failed switch-on only requests an abort; the setup below still runs.
                 if (!mICLPump.SwitchOn())
-                    TestAutomation.Abort(TESTSTATUS.TSABORTED_ERROR);
+                    TestAutomation.Abort(TESTSTATUS.AbortedbySystem);
                 _PressureSignal = new SignalContainer();
                 mICLPump.RecordSignal(2, _PressureSignal);
                 mICLPump.RegisterRecvHandler(new RecvSignal(new int[] { 3 }, OnSignal_Flow));
@@ -204,7 +205,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2
             {
                 EPTrace.Error("Prepare: " + ex.Message);
                 TestResult.SET_COMMENT = ex.Message;
-                TestAutomation.Abort(TESTSTATUS.TSABORTED_ERROR);
+                TestAutomation.Abort(TESTSTATUS.AbortedbySystem);
             }
         }
 
@@ -220,17 +221,17 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2
                 if (mICLSampler == null)
                 {
                     TestResult.SET_COMMENT = String.Format(Strings.ErrSamplerMissing, _InitDlg.SamplerID);
-                    TestAutomation.Abort(TESTSTATUS.TSABORTED_CLOSE);
+                    TestAutomation.Abort(TESTSTATUS.AbortedbyUser);
                     return;
                 }
                 if (mPurgeParams != null)
                 {
                     SwitchSamplerToMainpassNeedleInWaste();
-                    foreach (PurgeDlg.ChannelStruct channel in mPurgeParams)
+                    foreach (ChannelStruct channel in mPurgeParams)
                         if (channel.Selected)
                         {
                             TestResult.NAMEDVALUES.Add(Strings.RemainingPurgeTimeLabel, "", "");
-                            var timeout = new PumpTests.PurgeTimerClass();
+                            var timeout = new PurgeTimerClass();
                             timeout.InitializePurgeTimer(channel.Time, TestResult.NAMEDVALUES[Strings.RemainingPurgeTimeLabel]);
                             timeout.StartPurgeTimer();
                             mICLPump.SendCommand("FLOW 1");
@@ -242,7 +243,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2
                         }
                 }
                 else
-                    Procedure.Steps[Procedure.CurrentStepIndex].STEPSTATUS = STEPSTATUS.TSSTEP_SKIPPED;
+                    Procedure.Steps[Procedure.CurrentStepIndex].STEPSTATUS = STEPSTATUS.Skipped;
                 // The needle is returned to the blind seat after purging, even when the purge
                 // itself was skipped.
                 SwitchSamplerToMainpassNeedleInBlindseat();
@@ -256,7 +257,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2
             // Test has not been started by UI.
             if (!_InitDlg.DoPumpLeakTest && !_InitDlg.DoMixerLeakTest && !_InitDlg.DoTotalPumpLeakTest)
             {
-                Procedure.Steps[Procedure.CurrentStepIndex].STEPSTATUS = STEPSTATUS.TSSTEP_SKIPPED;
+                Procedure.Steps[Procedure.CurrentStepIndex].STEPSTATUS = STEPSTATUS.Skipped;
                 return;
             }
             EPTrace.Info("====== Start pump leak check ======");
@@ -273,7 +274,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2
                 if (!leakSecondary.Succeeded)
                 {
                     TestResult.SET_COMMENT = leakSecondary.ErrorMessage;
-                    TestAutomation.Abort(TESTSTATUS.TSABORTED_ERROR);
+                    TestAutomation.Abort(TESTSTATUS.AbortedbySystem);
                     return;
                 }
                 _SecondaryLeak = leakSecondary.ReturnValue;
@@ -292,7 +293,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2
                     if (!leakPrimary.Succeeded)
                     {
                         TestResult.SET_COMMENT = leakPrimary.ErrorMessage;
-                        TestAutomation.Abort(TESTSTATUS.TSABORTED_ERROR);
+                        TestAutomation.Abort(TESTSTATUS.AbortedbySystem);
                         return;
                     }
                     PluginData.ResultValues["PrimaryLeak"].Value = leakPrimary.ReturnValue;
@@ -307,7 +308,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2
             {
                 EPTrace.Error("Pump leak: " + ex.Message);
                 TestResult.SET_COMMENT = ex.Message;
-                TestAutomation.Abort(TESTSTATUS.TSABORTED_ERROR);
+                TestAutomation.Abort(TESTSTATUS.AbortedbySystem);
             }
         }
 
@@ -316,7 +317,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2
             // Test has not been started by UI
             if (!_InitDlg.DoFilterLeakTest && !_InitDlg.DoTotalPumpLeakTest)
             {
-                Procedure.Steps[Procedure.CurrentStepIndex].STEPSTATUS = STEPSTATUS.TSSTEP_SKIPPED;
+                Procedure.Steps[Procedure.CurrentStepIndex].STEPSTATUS = STEPSTATUS.Skipped;
                 return;
             }
             EPTrace.Info("====== Start system leak check ======");
@@ -336,14 +337,14 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2
                 if (_SystemLeak > PluginData.Limits["MajorLeak"].XmlItemAsValue.LIMITVAL)
                 {
                     TestResult.SET_COMMENT = Strings.ErrMajorLeak;
-                    TestAutomation.Abort(TESTSTATUS.TSABORTED_ERROR);
+                    TestAutomation.Abort(TESTSTATUS.AbortedbySystem);
                 }
             }
             catch (Exception ex)
             {
                 EPTrace.Error("Pump leak: " + ex.Message);
                 TestResult.SET_COMMENT = ex.Message;
-                TestAutomation.Abort(TESTSTATUS.TSABORTED_ERROR);
+                TestAutomation.Abort(TESTSTATUS.AbortedbySystem);
             }
         }
 
@@ -352,7 +353,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2
             // Test has not been started by UI
             if (!_InitDlg.DoMixerLeakTest)
             {
-                Procedure.Steps[Procedure.CurrentStepIndex].STEPSTATUS = STEPSTATUS.TSSTEP_SKIPPED;
+                Procedure.Steps[Procedure.CurrentStepIndex].STEPSTATUS = STEPSTATUS.Skipped;
                 return;
             }
             EPTrace.Info("====== Start mixer leak check ======");
@@ -377,7 +378,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2
                 if (_FinalTestRun)
                 {
                     TestResult.SET_COMMENT = ex.Message;
-                    TestAutomation.Abort(TESTSTATUS.TSABORTED_ERROR);
+                    TestAutomation.Abort(TESTSTATUS.AbortedbySystem);
                 }
                 else
                 {
@@ -395,7 +396,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2
             // Test has not been started by UI
             if (!_InitDlg.DoFilterLeakTest)
             {
-                Procedure.Steps[Procedure.CurrentStepIndex].STEPSTATUS = STEPSTATUS.TSSTEP_SKIPPED;
+                Procedure.Steps[Procedure.CurrentStepIndex].STEPSTATUS = STEPSTATUS.Skipped;
                 return;
             }
             EPTrace.Info("====== Start filter leak check ======");
@@ -419,7 +420,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2
                 if (_FinalTestRun)
                 {
                     TestResult.SET_COMMENT = ex.Message;
-                    TestAutomation.Abort(TESTSTATUS.TSABORTED_ERROR);
+                    TestAutomation.Abort(TESTSTATUS.AbortedbySystem);
                 }
                 else
                 {
@@ -436,7 +437,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2
             // Test has not been started by UI
             if (!_InitDlg.DoTotalPumpLeakTest)
             {
-                Procedure.Steps[Procedure.CurrentStepIndex].STEPSTATUS = STEPSTATUS.TSSTEP_SKIPPED;
+                Procedure.Steps[Procedure.CurrentStepIndex].STEPSTATUS = STEPSTATUS.Skipped;
                 return;
             }
             EPTrace.Info("====== Start total pump leak check ======");
@@ -463,7 +464,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2
                 if (_FinalTestRun)
                 {
                     TestResult.SET_COMMENT = ex.Message;
-                    TestAutomation.Abort(TESTSTATUS.TSABORTED_ERROR);
+                    TestAutomation.Abort(TESTSTATUS.AbortedbySystem);
                 }
                 else
                 {
@@ -498,7 +499,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2
                             removeBlind.Message = Strings.DlgSelfTest_MoveBlanknut;
                             if (DialogResult.Cancel == ShowDlgModal(removeBlind))
                             {
-                                TestAutomation.Abort(TESTSTATUS.TSABORTED_CLOSE);
+                                TestAutomation.Abort(TESTSTATUS.AbortedbyUser);
                                 return;
                             }
                         }
@@ -508,7 +509,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2
                         connectTube.Message = Strings.DlgSelfTest_AttachTube;
                         if (DialogResult.Cancel == ShowDlgModal(connectTube))
                         {
-                            TestAutomation.Abort(TESTSTATUS.TSABORTED_CLOSE);
+                            TestAutomation.Abort(TESTSTATUS.AbortedbyUser);
                             return;
                         }
                     }
@@ -519,7 +520,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2
             {
                 EPTrace.Info("Filter Rest: " + ex.Message);
                 TestResult.SET_COMMENT = Strings.ErrSysRestriction;
-                TestAutomation.Abort(TESTSTATUS.TSABORTED_ERROR);
+                TestAutomation.Abort(TESTSTATUS.AbortedbySystem);
             }
         }
 
@@ -528,7 +529,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2
             // Test has not been started by UI
             if (!_InitDlg.DoFilterRestrictionTest)
             {
-                Procedure.Steps[Procedure.CurrentStepIndex].STEPSTATUS = STEPSTATUS.TSSTEP_SKIPPED;
+                Procedure.Steps[Procedure.CurrentStepIndex].STEPSTATUS = STEPSTATUS.Skipped;
                 return;
             }
             EPTrace.Info("====== Filter restriction check ======");
@@ -553,7 +554,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2
             // Test has not been started by UI
             if (!_InitDlg.DoMixerRestrictionTest)
             {
-                Procedure.Steps[Procedure.CurrentStepIndex].STEPSTATUS = STEPSTATUS.TSSTEP_SKIPPED;
+                Procedure.Steps[Procedure.CurrentStepIndex].STEPSTATUS = STEPSTATUS.Skipped;
                 return;
             }
             EPTrace.Info("====== Mixer restriction check ======");
@@ -616,7 +617,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2
             catch (Exception ex)
             {
                 EPTrace.Error("Cleanup: " + ex.Message);
-                TestAutomation.Abort(TESTSTATUS.TSABORTED_ERROR);
+                TestAutomation.Abort(TESTSTATUS.AbortedbySystem);
             }
         }
 

@@ -14,6 +14,7 @@ using Agilent.LabDeviceToolkit.LC.Pumps.Data;
 using Agilent.LabDeviceToolkit.Windows.Forms;
 using Agilent.LabDeviceToolkit.Xml;
 using Drawing = System.Drawing;
+using Agilent.LabDeviceToolkit.LC.Pumps;
 
 namespace Agilent.LabDeviceToolkit.LC.Pumps2
 {
@@ -171,20 +172,20 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2
          mSCTNBuffer = null;
 
          // check initial states
-         if (Instrument.GetCommonStateMachines(ModuleUnderTest).ErrorSTM == LC1100ErrorSTM.On)
+         if (Instrument.GetCommonStateMachines(ModuleUnderTest).ErrorSTM == LC1100ErrorSTM.Error)
          {
             TestResult.SET_COMMENT = Strings.ErrorState;
-            TestAutomation.Abort(TESTSTATUS.ABORTED);
+            TestAutomation.Abort(TESTSTATUS.AbortedbyUser);
             return;
          }
 
          // create result signals
          Agilent.LabDeviceToolkit.Xml.SIGNALCOLLECTION collection =
             TestResult.SIGNALCOLLECTIONS.Add(Strings.PressureWhileCalibrating_SignalName,
-                                             LocalizedStrings.AxisLabels.Time_in_Minutes,
-                                             LocalizedStrings.AxisLabels.Pressure_in_bar);
+                                             LC.LocalizedStrings.AxisLabels.Time_in_Minutes,
+                                             LC.LocalizedStrings.AxisLabels.Pressure_in_bar);
          collection.SET_GRAPH_YAXIS_SCALE(0, 700);
-         mCalibrationSignal = collection.AddSignal("", Drawing.Color.Blue);
+         mCalibrationSignal = collection.AddSignal("", System.Drawing.Color.Blue);
          // X step is in minutes: raw data at 2400 points per minute, actuals every 5 s give 5/60
          // min per point.
          if (mPlotRawData)
@@ -193,10 +194,10 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2
             mCalibrationSignal.SET_XSTEP(0, (double)ACTUAL_INTERVAL_CALIB / 60);
 
          collection = TestResult.SIGNALCOLLECTIONS.Add(Strings.PressureWhileConditioning_SignalName,
-                                                       LocalizedStrings.AxisLabels.Time_in_Minutes,
-                                                       LocalizedStrings.AxisLabels.Pressure_in_bar);
+                                                       LC.LocalizedStrings.AxisLabels.Time_in_Minutes,
+                                                       LC.LocalizedStrings.AxisLabels.Pressure_in_bar);
          collection.SET_GRAPH_YAXIS_SCALE(0, 700);
-         mConditioningSignal = collection.AddSignal("", Drawing.Color.Blue);
+         mConditioningSignal = collection.AddSignal("", System.Drawing.Color.Blue);
          // Conditioning samples every 2 s, so each point is 2/60 min apart.
          mConditioningSignal.SET_XSTEP(0, (double)ACTUAL_INTERVAL_COND / 60);
 
@@ -232,7 +233,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2
          if (!Instrument.OpenChannel(ModuleUnderTest, "MO"))
          {
             TestResult.SET_COMMENT = Strings.ErrorOpenMoChannel;
-            TestAutomation.Abort(TESTSTATUS.ABORTED);
+            TestAutomation.Abort(TESTSTATUS.AbortedbyUser);
             return;
          }
 
@@ -244,7 +245,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2
             if (!Instrument.OpenChannel(ModuleUnderTest, "RD"))
             {
                TestResult.SET_COMMENT = Strings.ErrorOpenRdChannel;
-               TestAutomation.Abort(TESTSTATUS.ABORTED);
+               TestAutomation.Abort(TESTSTATUS.AbortedbyUser);
                return;
             }
 
@@ -300,7 +301,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2
          switch ((ProcedureStep) Procedure.CurrentStepIndex)
          {
             case ProcedureStep.ConnectSolvent:
-               string channel = ShowMessageBoxComboInput(Strings.MessageConnectSolvent, UIMessageDialog.Icons.Information, UIMessageDialog.Buttons.OKCancel, mChannelList);
+               string channel = ShowMessageBoxComboInput(Strings.MessageConnectSolvent, UIMessageDialog.Icons.NoticeIcon, UIMessageDialog.Buttons.OkCancel, mChannelList);
                if (!string.IsNullOrEmpty(channel))
                {
                   // Choice text decides the channel: anything not containing the channel A text is
@@ -328,17 +329,17 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2
                else
                {
                   TestResult.SET_COMMENT = Strings.ErrorChannelSelection;
-                  TestAutomation.Abort(TESTSTATUS.CANCELED);
+                  TestAutomation.Abort(TESTSTATUS.AbortedbyUser);
                }
                break;
             case ProcedureStep.SwitchPumpOn:
                if (SwitchPumpOn())
                {
                   // Pump must report ready before flushing; otherwise the test aborts here.
-                  if (Instrument.GetCommonStateMachines(ModuleUnderTest).ReadySTM != LC1100ReadySTM.IsReady)
+                  if (Instrument.GetCommonStateMachines(ModuleUnderTest).ReadySTM != LC1100ReadySTM.Ready)
                   {
                      TestResult.SET_COMMENT = Strings.ErrorStateNotReady;
-                     TestAutomation.Abort(TESTSTATUS.ABORTED);
+                     TestAutomation.Abort(TESTSTATUS.AbortedbyUser);
                      break;
                   }
                   Procedure.PerformNextStep();
@@ -346,7 +347,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2
                else
                {
                   TestResult.SET_COMMENT = Strings.ErrorPumpOn;
-                  TestAutomation.Abort(TESTSTATUS.ABORTED);
+                  TestAutomation.Abort(TESTSTATUS.AbortedbyUser);
                }
                break;
             // Only the valves are set here; flow starts when the user confirms the step in
@@ -364,18 +365,18 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2
                // Starts the conditioning program by list number; code 704 means an analysis is
                // already running and the test aborts.
                LCReplyData reply = Instrument.SendCommand(ModuleUnderTest, "STRS " + mConditioningListNumber);
-               if (reply.Type != LCReplyData.ReplyType.Reply)
+               if (reply.Type != LCReplyData.ReplyType.ReplyAccepted)
                {
                   TestResult.SET_COMMENT = Strings.ErrorReply + " " + reply.UnParsed + " " +
                                            reply.CodeDescriptionLocalized;
-                  TestAutomation.Abort(TESTSTATUS.ABORTED);
+                  TestAutomation.Abort(TESTSTATUS.AbortedbyUser);
                }
                else
                {
                   if (reply.CodeNumber == 704)
                   {
                      TestResult.SET_COMMENT = Strings.ErrorAnalysisRunning;
-                     TestAutomation.Abort(TESTSTATUS.ABORTED);
+                     TestAutomation.Abort(TESTSTATUS.AbortedbyUser);
                      break;
                   }
 
@@ -397,18 +398,18 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2
 
                // remote command to pump to start the calibration program
                reply = Instrument.SendCommand(ModuleUnderTest, "STRS " + mCalibrationListNumber);
-               if (reply.Type != LCReplyData.ReplyType.Reply)
+               if (reply.Type != LCReplyData.ReplyType.ReplyAccepted)
                {
                   TestResult.SET_COMMENT = Strings.ErrorReply + " " + reply.UnParsed + " " +
                                            reply.CodeDescriptionLocalized;
-                  TestAutomation.Abort(TESTSTATUS.ABORTED);
+                  TestAutomation.Abort(TESTSTATUS.AbortedbyUser);
                }
                else
                {
                   if (reply.CodeNumber == 704)
                   {
                      TestResult.SET_COMMENT = Strings.ErrorAnalysisRunning;
-                     TestAutomation.Abort(TESTSTATUS.ABORTED);
+                     TestAutomation.Abort(TESTSTATUS.AbortedbyUser);
                      break;
                   }
                   InitCalibrationStep();
@@ -421,7 +422,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2
                if (!ParseSCTN(mSCTNBuffer, compressTable))
                {
                   TestResult.SET_COMMENT = Strings.ErrorCompressTable;
-                  TestAutomation.Abort(TESTSTATUS.ABORTED);
+                  TestAutomation.Abort(TESTSTATUS.AbortedbyUser);
                   break;
                }
 
@@ -429,7 +430,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2
                if (!ParseSTTN(mSTTNBuffer, thermalExpansion))
                {
                   TestResult.SET_COMMENT = Strings.ErrorThermalExpansion;
-                  TestAutomation.Abort(TESTSTATUS.ABORTED);
+                  TestAutomation.Abort(TESTSTATUS.AbortedbyUser);
                   break;
                }
 
@@ -480,7 +481,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2
             case ProcedureStep.FlushChannel:
                // A rejected flush step skips the 5 minute flush and goes straight to low flow;
                // otherwise flow 5 runs until OnTimer fires once.
-               if (Procedure.CurrentStep.STEPSTATUS == STEPSTATUS.REJECTED)
+               if (Procedure.CurrentStep.STEPSTATUS == STEPSTATUS.Failed)
                {
                   Instrument.SendManagedCommand(ModuleUnderTest, "FLOW 0.1");
                   Procedure.PerformNextStep();
@@ -499,7 +500,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2
       private void SolventCalibration_Procedure_AllDone()
       {
          TestResult.SET_PROGRESS((int) ProcedureStep.Done, (int) ProcedureStep.Done, 0);
-         TestAutomation.Finish(TESTSTATUS.PASSED);
+         TestAutomation.Finish(TESTSTATUS.Passed);
       }
 
       private void SolventCalibration_OnEvent(object sender, ComponentDataEventArgs e)
@@ -522,15 +523,15 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2
             // Low pressure aborts; every other error event finishes the test instead of aborting.
             if (eventMsg.CodeNumber == 2053)
             {
-               AddLogLine(Strings.ErrorLowPressure, LOG_CATEGORY.FAILED);
+               AddLogLine(Strings.ErrorLowPressure, LOG_CATEGORY.LogError);
                TestResult.SET_COMMENT = Strings.ErrorLowPressure;
-               TestAutomation.Abort(TESTSTATUS.ABORTED);
+               TestAutomation.Abort(TESTSTATUS.AbortedbyUser);
             }
             else
             {
                AddLogLine(
                   string.Format(Strings.MessageInstrumentErrorOccured, eventMsg.EventType, eventMsg.Code, eventMsg.Param,
-                                eventMsg.CodeDescriptionLocalized), LOG_CATEGORY.FAILED);
+                                eventMsg.CodeDescriptionLocalized), LOG_CATEGORY.LogError);
                TestResult.SET_COMMENT = string.Format(Strings.MessageInstrumentErrorOccured, eventMsg.EventType, eventMsg.Code, eventMsg.Param, eventMsg.CodeDescriptionLocalized);
                TestAutomation.Finish();
             }
@@ -571,10 +572,10 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2
                case 1230:
                   // read diagnostic buffer SCTN
                   LCReplyData reply = Instrument.SendCommand(ModuleUnderTest, "DIAG:LIST \"SCTN\"");
-                  if (reply.Type != LCReplyData.ReplyType.Reply)
+                  if (reply.Type != LCReplyData.ReplyType.ReplyAccepted)
                   {
                      TestResult.SET_COMMENT = Strings.ErrorReply + " " + reply.CodeDescriptionLocalized;
-                     TestAutomation.Abort(TESTSTATUS.ABORTED);
+                     TestAutomation.Abort(TESTSTATUS.AbortedbyUser);
                      break;
                   }
                   mSCTNBuffer = (LCDiagData) reply.AdditionalLabDeviceData;
@@ -582,10 +583,10 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2
 
                   // read diagnostic buffer STTN
                   reply = Instrument.SendCommand(ModuleUnderTest, "DIAG:LIST \"STTN\"");
-                  if (reply.Type != LCReplyData.ReplyType.Reply)
+                  if (reply.Type != LCReplyData.ReplyType.ReplyAccepted)
                   {
                      TestResult.SET_COMMENT = Strings.ErrorReply + " " + reply.CodeDescriptionLocalized;
-                     TestAutomation.Abort(TESTSTATUS.ABORTED);
+                     TestAutomation.Abort(TESTSTATUS.AbortedbyUser);
                      break;
                   }
                   mSTTNBuffer = (LCDiagData) reply.AdditionalLabDeviceData;
@@ -596,7 +597,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2
                   if (eventMsg.ParamNumber == 1220)
                   {
                      TestResult.SET_COMMENT = Strings.CalibrationFailed;
-                     TestAutomation.Abort(TESTSTATUS.ABORTED);
+                     TestAutomation.Abort(TESTSTATUS.AbortedbyUser);
                   }
                   else
                   {
@@ -638,7 +639,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2
       {
          var signalData = e.Data as LCSignalData;
          // only interested in raw data and if they contain any data
-         if (signalData.RecordType != LCSignalData.RecordTypes.Raw || signalData.DataPoints.Count == 0)
+         if (signalData.RecordType != LCSignalData.RecordTypes.Data || signalData.DataPoints.Count == 0)
             return;
 
          // if calibration started add actual values to the signal
@@ -862,7 +863,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2
          catch (Exception)
          {
             TestResult.SET_COMMENT = Strings.ErrorOutputFile;
-            TestAutomation.Abort(TESTSTATUS.ABORTED);
+            TestAutomation.Abort(TESTSTATUS.AbortedbyUser);
             return;
          }
 
@@ -897,7 +898,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2
          catch (Exception)
          {
             TestResult.SET_COMMENT = Strings.ErrorSerialization;
-            TestAutomation.Abort(TESTSTATUS.ABORTED);
+            TestAutomation.Abort(TESTSTATUS.AbortedbyUser);
             return;
          }
 

@@ -88,7 +88,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2
 			// The test never runs a measurement: starting it only records this comment and aborts
 			// with a skip status, so the tool is used through its custom UI instead.
 			TestResult.SET_COMMENT = "This test cannot be started.";
-			TestAutomation.Abort(Agilent.LabDeviceToolkit.Xml.TESTSTATUS.TEST_SKIP);
+			TestAutomation.Abort(Agilent.LabDeviceToolkit.Xml.TESTSTATUS.Done);
 		}
 		#endregion
 

@@ -3381,5 +3381,2066 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2 {
                 return ResourceManager.GetString("WarningMonotony", resourceCulture);
             }
         }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Analytical Bypass.
+        /// </summary>
+        internal static string AnalyticalBypass {
+            get {
+                return ResourceManager.GetString("AnalyticalBypass", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Analytical Mainpass.
+        /// </summary>
+        internal static string AnalyticalMainpass {
+            get {
+                return ResourceManager.GetString("AnalyticalMainpass", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Axis Label Current.
+        /// </summary>
+        internal static string AxisLabel_Current {
+            get {
+                return ResourceManager.GetString("AxisLabel_Current", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Blank Nut Mixer.
+        /// </summary>
+        internal static string BlankNut_Mixer {
+            get {
+                return ResourceManager.GetString("BlankNut_Mixer", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Blank Nut Post Analytical Loop.
+        /// </summary>
+        internal static string BlankNut_PostAnalyticalLoop {
+            get {
+                return ResourceManager.GetString("BlankNut_PostAnalyticalLoop", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Blank Nut Post Jet Weaver.
+        /// </summary>
+        internal static string BlankNut_PostJetWeaver {
+            get {
+                return ResourceManager.GetString("BlankNut_PostJetWeaver", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Blank Nut Post Metering.
+        /// </summary>
+        internal static string BlankNut_PostMetering {
+            get {
+                return ResourceManager.GetString("BlankNut_PostMetering", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Blank Nut Post Prep Loop.
+        /// </summary>
+        internal static string BlankNut_PostPrepLoop {
+            get {
+                return ResourceManager.GetString("BlankNut_PostPrepLoop", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Blank Nut Pre Analytical Loop.
+        /// </summary>
+        internal static string BlankNut_PreAnalyticalLoop {
+            get {
+                return ResourceManager.GetString("BlankNut_PreAnalyticalLoop", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Blank Nut Pre Jet Weaver.
+        /// </summary>
+        internal static string BlankNut_PreJetWeaver {
+            get {
+                return ResourceManager.GetString("BlankNut_PreJetWeaver", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Blank Nut Pre Metering.
+        /// </summary>
+        internal static string BlankNut_PreMetering {
+            get {
+                return ResourceManager.GetString("BlankNut_PreMetering", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Blank Nut Pre Prep Loop.
+        /// </summary>
+        internal static string BlankNut_PrePrepLoop {
+            get {
+                return ResourceManager.GetString("BlankNut_PrePrepLoop", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Blank Nut Pump Outlet.
+        /// </summary>
+        internal static string BlankNut_PumpOutlet {
+            get {
+                return ResourceManager.GetString("BlankNut_PumpOutlet", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Blank Nut Sampler Outlet.
+        /// </summary>
+        internal static string BlankNut_SamplerOutlet {
+            get {
+                return ResourceManager.GetString("BlankNut_SamplerOutlet", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Calibrated.
+        /// </summary>
+        internal static string Calibrated {
+            get {
+                return ResourceManager.GetString("Calibrated", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Calibration Done But Not Monotone.
+        /// </summary>
+        internal static string CalibrationDoneButNotMonotone {
+            get {
+                return ResourceManager.GetString("CalibrationDoneButNotMonotone", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Capillary Leak2 DLC Loop A.
+        /// </summary>
+        internal static string CapillaryLeak2DLC_LoopA {
+            get {
+                return ResourceManager.GetString("CapillaryLeak2DLC_LoopA", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Capillary Leak2 DLC Loop B.
+        /// </summary>
+        internal static string CapillaryLeak2DLC_LoopB {
+            get {
+                return ResourceManager.GetString("CapillaryLeak2DLC_LoopB", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Capillary Leak2 Dlc Test Show Config Ui: {0}, {1}.
+        /// </summary>
+        internal static string CapillaryLeak2DlcTest_ShowConfigUi_ {
+            get {
+                return ResourceManager.GetString("CapillaryLeak2DlcTest_ShowConfigUi_", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Configure the test run.
+        /// </summary>
+        internal static string CapillaryLeak2DlcTest_ShowConfigUi_Configure_the_test_run {
+            get {
+                return ResourceManager.GetString("CapillaryLeak2DlcTest_ShowConfigUi_Configure_the_test_run", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Capillary Leak2 Dlc Test Show Config Ui Message.
+        /// </summary>
+        internal static string CapillaryLeak2DlcTest_ShowConfigUi_Message {
+            get {
+                return ResourceManager.GetString("CapillaryLeak2DlcTest_ShowConfigUi_Message", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Error while identifying the system.
+        /// </summary>
+        internal static string CapillaryLeak2DlcTest_StepPrepare_Error_while_identifying_the_system {
+            get {
+                return ResourceManager.GetString("CapillaryLeak2DlcTest_StepPrepare_Error_while_identifying_the_system", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Capillary Leak2 Dlc Test Step Prepare No Loops Configured.
+        /// </summary>
+        internal static string CapillaryLeak2DlcTest_StepPrepare_NoLoopsConfigured {
+            get {
+                return ResourceManager.GetString("CapillaryLeak2DlcTest_StepPrepare_NoLoopsConfigured", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Please remove the blank nut.
+        /// </summary>
+        internal static string CapillaryLeak2DlcTest_TestAutomation_GenericFinished_Please_remove_the_blank_nut {
+            get {
+                return ResourceManager.GetString("CapillaryLeak2DlcTest_TestAutomation_GenericFinished_Please_remove_the_blank_nut", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Failure during measurement.
+        /// </summary>
+        internal static string CapillaryLeak2DlcTest_UpdateResults_Failure_during_measurement {
+            get {
+                return ResourceManager.GetString("CapillaryLeak2DlcTest_UpdateResults_Failure_during_measurement", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Failure during preparation.
+        /// </summary>
+        internal static string CapillaryLeak2DlcTest_UpdateResults_Failure_during_preparation {
+            get {
+                return ResourceManager.GetString("CapillaryLeak2DlcTest_UpdateResults_Failure_during_preparation", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Measurement out of limits.
+        /// </summary>
+        internal static string CapillaryLeak2DlcTest_UpdateResults_Measurement_out_of_limits {
+            get {
+                return ResourceManager.GetString("CapillaryLeak2DlcTest_UpdateResults_Measurement_out_of_limits", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Close Purge Valves.
+        /// </summary>
+        internal static string ClosePurgeValves {
+            get {
+                return ResourceManager.GetString("ClosePurgeValves", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Close The Channel Purge Valve: {0}.
+        /// </summary>
+        internal static string CloseTheChannelPurgeValve {
+            get {
+                return ResourceManager.GetString("CloseTheChannelPurgeValve", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Column Compartment.
+        /// </summary>
+        internal static string ColumnCompartment {
+            get {
+                return ResourceManager.GetString("ColumnCompartment", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to No 1D pump found in instrument.
+        /// </summary>
+        internal static string Controller2DSystem_IdentifySystem_No_1D_pump_found_in_instrument_ {
+            get {
+                return ResourceManager.GetString("Controller2DSystem_IdentifySystem_No_1D_pump_found_in_instrument_", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to No 2D pump found in instrument.
+        /// </summary>
+        internal static string Controller2DSystem_IdentifySystem_No_2D_pump_found_in_instrument {
+            get {
+                return ResourceManager.GetString("Controller2DSystem_IdentifySystem_No_2D_pump_found_in_instrument", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Switching valve configuration not valid.
+        /// </summary>
+        internal static string Controller2DSystem_IdentifySystem_Switching_valve_configuration_not_valid_ {
+            get {
+                return ResourceManager.GetString("Controller2DSystem_IdentifySystem_Switching_valve_configuration_not_valid_", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The test does not support custom 2D LC capillaries.
+        /// </summary>
+        internal static string Controller2DSystem_IdentifySystem_The_test_does_not_support_custom_2D_LC_capillaries_ {
+            get {
+                return ResourceManager.GetString("Controller2DSystem_IdentifySystem_The_test_does_not_support_custom_2D_LC_capillaries_", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Changing 2D valve to side {0} failed.
+        /// </summary>
+        internal static string Controller2DSystem_MeasureSide_Changing_2D_valve_to_side__0__failed {
+            get {
+                return ResourceManager.GetString("Controller2DSystem_MeasureSide_Changing_2D_valve_to_side__0__failed", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Changing deck failed: {0}, {1}, {2}.
+        /// </summary>
+        internal static string Controller2DSystem_MeasureSide_Changing_deck_failed {
+            get {
+                return ResourceManager.GetString("Controller2DSystem_MeasureSide_Changing_deck_failed", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Park deck configuration not valid.
+        /// </summary>
+        internal static string Controller2DSystem_Validate_Park_deck_configuration_not_valid_ {
+            get {
+                return ResourceManager.GetString("Controller2DSystem_Validate_Park_deck_configuration_not_valid_", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Dialog Prepare Sampler Pump Link Warning: {0}.
+        /// </summary>
+        internal static string DialogPrepare_SamplerPumpLinkWarning {
+            get {
+                return ResourceManager.GetString("DialogPrepare_SamplerPumpLinkWarning", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Dialog Prompt Blanknut To Analytical Out.
+        /// </summary>
+        internal static string DialogPromptBlanknutToAnalyticalOut {
+            get {
+                return ResourceManager.GetString("DialogPromptBlanknutToAnalyticalOut", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Dialog Prompt Blanknut To Prep Out.
+        /// </summary>
+        internal static string DialogPromptBlanknutToPrepOut {
+            get {
+                return ResourceManager.GetString("DialogPromptBlanknutToPrepOut", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Dlg Prepare Prep Pump.
+        /// </summary>
+        internal static string DlgPreparePrepPump {
+            get {
+                return ResourceManager.GetString("DlgPreparePrepPump", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Dlg Prepare Prompt Combined Sampler Leak.
+        /// </summary>
+        internal static string DlgPreparePromptCombinedSamplerLeak {
+            get {
+                return ResourceManager.GetString("DlgPreparePromptCombinedSamplerLeak", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Dlg Prepare Prompt With Sampler.
+        /// </summary>
+        internal static string DlgPrepare_PromptWithSampler {
+            get {
+                return ResourceManager.GetString("DlgPrepare_PromptWithSampler", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Dlg Prepare Prompt With Sampler Note Analytical: {0}.
+        /// </summary>
+        internal static string DlgPrepare_PromptWithSamplerNoteAnalytical {
+            get {
+                return ResourceManager.GetString("DlgPrepare_PromptWithSamplerNoteAnalytical", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Dlg Prepare Prompt With Sampler Note Prep: {0}.
+        /// </summary>
+        internal static string DlgPrepare_PromptWithSamplerNotePrep {
+            get {
+                return ResourceManager.GetString("DlgPrepare_PromptWithSamplerNotePrep", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Elasticity Error During Calibration.
+        /// </summary>
+        internal static string ElasticityErrorDuringCalibration {
+            get {
+                return ResourceManager.GetString("ElasticityErrorDuringCalibration", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Elasticity Parking Unused Channel Failed.
+        /// </summary>
+        internal static string ElasticityParkingUnusedChannelFailed {
+            get {
+                return ResourceManager.GetString("ElasticityParkingUnusedChannelFailed", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Elasticity Result Verification Pending.
+        /// </summary>
+        internal static string ElasticityResultVerificationPending {
+            get {
+                return ResourceManager.GetString("ElasticityResultVerificationPending", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Enter Blanknut Channel A.
+        /// </summary>
+        internal static string EnterBlanknutChannelA {
+            get {
+                return ResourceManager.GetString("EnterBlanknutChannelA", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Enter Blanknut Channel B.
+        /// </summary>
+        internal static string EnterBlanknutChannelB {
+            get {
+                return ResourceManager.GetString("EnterBlanknutChannelB", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Enter Blanknut Channel B If Available.
+        /// </summary>
+        internal static string EnterBlanknutChannelBIfAvailable {
+            get {
+                return ResourceManager.GetString("EnterBlanknutChannelBIfAvailable", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Enter Blanknut Channel B If Not Yet Done.
+        /// </summary>
+        internal static string EnterBlanknutChannelBIfNotYetDone {
+            get {
+                return ResourceManager.GetString("EnterBlanknutChannelBIfNotYetDone", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Enter Solvent Name And Comment Desc.
+        /// </summary>
+        internal static string EnterSolventNameAndComment_Desc {
+            get {
+                return ResourceManager.GetString("EnterSolventNameAndComment_Desc", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Err Not Available.
+        /// </summary>
+        internal static string ErrNotAvailable {
+            get {
+                return ResourceManager.GetString("ErrNotAvailable", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Err Pump Head Tag Not Ready: {0}.
+        /// </summary>
+        internal static string ErrPumpHeadTagNotReady {
+            get {
+                return ResourceManager.GetString("ErrPumpHeadTagNotReady", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Err Pump Head Tag Write Failed: {0}.
+        /// </summary>
+        internal static string ErrPumpHeadTagWriteFailed {
+            get {
+                return ResourceManager.GetString("ErrPumpHeadTagWriteFailed", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Error Calculated Elasticity Values Invalid.
+        /// </summary>
+        internal static string ErrorCalculatedElasticityValuesInvalid {
+            get {
+                return ResourceManager.GetString("ErrorCalculatedElasticityValuesInvalid", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Error Not Tightened Blanknut Anayltical Path.
+        /// </summary>
+        internal static string ErrorNotTightenedBlanknutAnaylticalPath {
+            get {
+                return ResourceManager.GetString("ErrorNotTightenedBlanknutAnaylticalPath", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Error Not Tightened Blanknut Prep Path.
+        /// </summary>
+        internal static string ErrorNotTightenedBlanknutPrepPath {
+            get {
+                return ResourceManager.GetString("ErrorNotTightenedBlanknutPrepPath", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Configuring the leak measurement failed.
+        /// </summary>
+        internal static string FlushHeadFunctionTest_Configuring_the_leak_measurement_failed {
+            get {
+                return ResourceManager.GetString("FlushHeadFunctionTest_Configuring_the_leak_measurement_failed", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Configuring the leak priming failed.
+        /// </summary>
+        internal static string FlushHeadFunctionTest_Configuring_the_leak_priming_failed {
+            get {
+                return ResourceManager.GetString("FlushHeadFunctionTest_Configuring_the_leak_priming_failed", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Flush Head Function Test Install Blanknut.
+        /// </summary>
+        internal static string FlushHeadFunctionTest_InstallBlanknut {
+            get {
+                return ResourceManager.GetString("FlushHeadFunctionTest_InstallBlanknut", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Measurement timed out.
+        /// </summary>
+        internal static string FlushHeadFunctionTest_Measurement_timed_out {
+            get {
+                return ResourceManager.GetString("FlushHeadFunctionTest_Measurement_timed_out", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Flush Head Function Test Possible Fail Reasons Auto Mode.
+        /// </summary>
+        internal static string FlushHeadFunctionTest_PossibleFailReasons_AutoMode {
+            get {
+                return ResourceManager.GetString("FlushHeadFunctionTest_PossibleFailReasons_AutoMode", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Flush Head Function Test Possible Fail Reasons Manual Mode.
+        /// </summary>
+        internal static string FlushHeadFunctionTest_PossibleFailReasons_ManualMode {
+            get {
+                return ResourceManager.GetString("FlushHeadFunctionTest_PossibleFailReasons_ManualMode", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Flush Head Function Test Priming.
+        /// </summary>
+        internal static string FlushHeadFunctionTest_Priming {
+            get {
+                return ResourceManager.GetString("FlushHeadFunctionTest_Priming", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Flush Head Function Test Remove Blanknut.
+        /// </summary>
+        internal static string FlushHeadFunctionTest_RemoveBlanknut {
+            get {
+                return ResourceManager.GetString("FlushHeadFunctionTest_RemoveBlanknut", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Start of measurement failed.
+        /// </summary>
+        internal static string FlushHeadFunctionTest_Start_of_measurement_failed {
+            get {
+                return ResourceManager.GetString("FlushHeadFunctionTest_Start_of_measurement_failed", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Start of priming failed.
+        /// </summary>
+        internal static string FlushHeadFunctionTest_Start_of_priming_failed {
+            get {
+                return ResourceManager.GetString("FlushHeadFunctionTest_Start_of_priming_failed", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Priming timed out.
+        /// </summary>
+        internal static string FlushHeadFunctionTest_priming_timed_out {
+            get {
+                return ResourceManager.GetString("FlushHeadFunctionTest_priming_timed_out", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Hint Writing Tag Data: {0}.
+        /// </summary>
+        internal static string HintWritingTagData {
+            get {
+                return ResourceManager.GetString("HintWritingTagData", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Hydraulic Path Leak Test Injection Path.
+        /// </summary>
+        internal static string HydraulicPathLeakTestInjectionPath {
+            get {
+                return ResourceManager.GetString("HydraulicPathLeakTestInjectionPath", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Hydraulic Path Leak Test Leak Message: {0}.
+        /// </summary>
+        internal static string HydraulicPathLeakTestLeakMessage {
+            get {
+                return ResourceManager.GetString("HydraulicPathLeakTestLeakMessage", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Hydraulic Path Leak Test Leak Message Both Invalid: {0}, {1}.
+        /// </summary>
+        internal static string HydraulicPathLeakTestLeakMessageBothInvalid {
+            get {
+                return ResourceManager.GetString("HydraulicPathLeakTestLeakMessageBothInvalid", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Hydraulic Path Leak Test Sampling Path.
+        /// </summary>
+        internal static string HydraulicPathLeakTestSamplingPath {
+            get {
+                return ResourceManager.GetString("HydraulicPathLeakTestSamplingPath", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Hydraulic Path Leak Test Step Injection Path.
+        /// </summary>
+        internal static string HydraulicPathLeakTestStepInjectionPath {
+            get {
+                return ResourceManager.GetString("HydraulicPathLeakTestStepInjectionPath", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Hydraulic Path Leak Test Step Purge.
+        /// </summary>
+        internal static string HydraulicPathLeakTestStepPurge {
+            get {
+                return ResourceManager.GetString("HydraulicPathLeakTestStepPurge", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Hydraulic Path Leak Test Step Sampling Path.
+        /// </summary>
+        internal static string HydraulicPathLeakTestStepSamplingPath {
+            get {
+                return ResourceManager.GetString("HydraulicPathLeakTestStepSamplingPath", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Configuring the leak measurement failed.
+        /// </summary>
+        internal static string HydraulicPathLeakTest_Configuring_the_leak_measurement_failed {
+            get {
+                return ResourceManager.GetString("HydraulicPathLeakTest_Configuring_the_leak_measurement_failed", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Hydraulic Path Leak Test Define Max Pressure: {0}, {1}.
+        /// </summary>
+        internal static string HydraulicPathLeakTest_Define_Max_Pressure {
+            get {
+                return ResourceManager.GetString("HydraulicPathLeakTest_Define_Max_Pressure", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to External valve max pressure: {0}.
+        /// </summary>
+        internal static string HydraulicPathLeakTest_DetermineMaxPressure_External_valve_max_pressure {
+            get {
+                return ResourceManager.GetString("HydraulicPathLeakTest_DetermineMaxPressure_External_valve_max_pressure", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Configuring the purge process failed.
+        /// </summary>
+        internal static string HydraulicPathLeakTest_DoPurge_Configuring_the_purge_process_failed_ {
+            get {
+                return ResourceManager.GetString("HydraulicPathLeakTest_DoPurge_Configuring_the_purge_process_failed_", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Purging the hydraulic path failed.
+        /// </summary>
+        internal static string HydraulicPathLeakTest_DoPurge_Purging_the_hydraulic_path_failed_ {
+            get {
+                return ResourceManager.GetString("HydraulicPathLeakTest_DoPurge_Purging_the_hydraulic_path_failed_", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Timeout while purging the hydraulic path.
+        /// </summary>
+        internal static string HydraulicPathLeakTest_DoPurge_Timeout_while_purging_the_hydraulic_path {
+            get {
+                return ResourceManager.GetString("HydraulicPathLeakTest_DoPurge_Timeout_while_purging_the_hydraulic_path", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Hydraulic Path Leak Test Max Pressure Input Invalid: {0}, {1}.
+        /// </summary>
+        internal static string HydraulicPathLeakTest_MaxPressureInputInvalid {
+            get {
+                return ResourceManager.GetString("HydraulicPathLeakTest_MaxPressureInputInvalid", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Hydraulic Path Leak Test Show Hint And Abort Info.
+        /// </summary>
+        internal static string HydraulicPathLeakTest_ShowHintAndAbort_Info {
+            get {
+                return ResourceManager.GetString("HydraulicPathLeakTest_ShowHintAndAbort_Info", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Start of leak measurement failed: {0}.
+        /// </summary>
+        internal static string HydraulicPathLeakTest_Start_of_leak_measurement_failed {
+            get {
+                return ResourceManager.GetString("HydraulicPathLeakTest_Start_of_leak_measurement_failed", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Measurement of {0} failed.
+        /// </summary>
+        internal static string HydraulicPathLeakTest_StepEvaluate_Measurement_of___0___failed {
+            get {
+                return ResourceManager.GetString("HydraulicPathLeakTest_StepEvaluate_Measurement_of___0___failed", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Leak measurement of {0} timed out.
+        /// </summary>
+        internal static string HydraulicPathLeakTest_StepLeakMeasurementInjectionPath_Leak_measurement_of__0__timed_out {
+            get {
+                return ResourceManager.GetString("HydraulicPathLeakTest_StepLeakMeasurementInjectionPath_Leak_measurement_of__0__timed_out", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Leak measurement of {0} was aborted during unexpectedly.
+        /// </summary>
+        internal static string HydraulicPathLeakTest_StepLeakMeasurementInjectionPath_Leak_measurement_of__0__was_aborted_during_unexpectedly {
+            get {
+                return ResourceManager.GetString("HydraulicPathLeakTest_StepLeakMeasurementInjectionPath_Leak_measurement_of__0__was_aborted_during_unexpectedly", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Path measurement is not available with G7167C sampler.
+        /// </summary>
+        internal static string HydraulicPathLeakTest_StepLeakMeasurementSamplingPath_Sampling_Path_measurement_is_not_available_with_G7167C_sampler {
+            get {
+                return ResourceManager.GetString("HydraulicPathLeakTest_StepLeakMeasurementSamplingPath_Sampling_Path_measurement_is_not_available_with_G7167C_sampler", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Hydraulic Path Leak Test Step Prepare Blockage Auto.
+        /// </summary>
+        internal static string HydraulicPathLeakTest_StepPrepare_Blockage_Auto {
+            get {
+                return ResourceManager.GetString("HydraulicPathLeakTest_StepPrepare_Blockage_Auto", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Hydraulic Path Leak Test Step Prepare Blockage Manual.
+        /// </summary>
+        internal static string HydraulicPathLeakTest_StepPrepare_Blockage_Manual {
+            get {
+                return ResourceManager.GetString("HydraulicPathLeakTest_StepPrepare_Blockage_Manual", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Hydraulic Path Leak Test Step Prepare Choose Blockage Method.
+        /// </summary>
+        internal static string HydraulicPathLeakTest_StepPrepare_Choose_Blockage_Method {
+            get {
+                return ResourceManager.GetString("HydraulicPathLeakTest_StepPrepare_Choose_Blockage_Method", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to External valve not linked or unavailable.
+        /// </summary>
+        internal static string HydraulicPathLeakTest_StepPrepare_Comment_External_valve_not_linked_or_unavailable {
+            get {
+                return ResourceManager.GetString("HydraulicPathLeakTest_StepPrepare_Comment_External_valve_not_linked_or_unavailable", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Ensure solvent is connected to port S2 of the Multiwash block.
+        /// </summary>
+        internal static string HydraulicPathLeakTest_StepPrepare_Ensure_solvent_is_connected_to_port_S2_of_the_Multiwash_block {
+            get {
+                return ResourceManager.GetString("HydraulicPathLeakTest_StepPrepare_Ensure_solvent_is_connected_to_port_S2_of_the_Multiwash_block", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Hydraulic Path Leak Test Step Prepare Message Valve Not Linked: {0}.
+        /// </summary>
+        internal static string HydraulicPathLeakTest_StepPrepare_Message_Valve_Not_Linked {
+            get {
+                return ResourceManager.GetString("HydraulicPathLeakTest_StepPrepare_Message_Valve_Not_Linked", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Please ensure a solvent is connected to port S2 of the Multiwash block.
+        /// </summary>
+        internal static string HydraulicPathLeakTest_StepPrepare_Please_ensure_a_solvent_is_connected_to_port_S2_of_the_Multiwash_block_ {
+            get {
+                return ResourceManager.GetString("HydraulicPathLeakTest_StepPrepare_Please_ensure_a_solvent_is_connected_to_port_S2_of_the_Multiwash_block_", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Target pressure not reached.
+        /// </summary>
+        internal static string HydraulicPathLeakTest_Target_pressure_not_reached {
+            get {
+                return ResourceManager.GetString("HydraulicPathLeakTest_Target_pressure_not_reached", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Target pressure not reached after repressurize.
+        /// </summary>
+        internal static string HydraulicPathLeakTest_Target_pressure_not_reached_after_repressurize {
+            get {
+                return ResourceManager.GetString("HydraulicPathLeakTest_Target_pressure_not_reached_after_repressurize", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Ignore Sampler.
+        /// </summary>
+        internal static string IgnoreSampler {
+            get {
+                return ResourceManager.GetString("IgnoreSampler", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to LS Accuracy Test Comment Measuring Cell By Pumping: {0}, {1}.
+        /// </summary>
+        internal static string LSAccuracyTest_Comment_MeasuringCellByPumping {
+            get {
+                return ResourceManager.GetString("LSAccuracyTest_Comment_MeasuringCellByPumping", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to LS Accuracy Test Limits Failed.
+        /// </summary>
+        internal static string LSAccuracyTest_LimitsFailed {
+            get {
+                return ResourceManager.GetString("LSAccuracyTest_LimitsFailed", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Error occured while pumping from bottle.
+        /// </summary>
+        internal static string LSAccuracyTest_MeasureCell_Error_occured_while_pumping_from_bottle {
+            get {
+                return ResourceManager.GetString("LSAccuracyTest_MeasureCell_Error_occured_while_pumping_from_bottle", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Measured an unexpected increase on scale.
+        /// </summary>
+        internal static string LSAccuracyTest_MeasureCell_Measured_an_unexpected_increase_on_scale {
+            get {
+                return ResourceManager.GetString("LSAccuracyTest_MeasureCell_Measured_an_unexpected_increase_on_scale", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Starting pump flow failed.
+        /// </summary>
+        internal static string LSAccuracyTest_MeasureCell_Starting_pump_flow_failed {
+            get {
+                return ResourceManager.GetString("LSAccuracyTest_MeasureCell_Starting_pump_flow_failed", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to LS Accuracy Test Move Bottle To Scale: {0}.
+        /// </summary>
+        internal static string LSAccuracyTest_MoveBottleToScale {
+            get {
+                return ResourceManager.GetString("LSAccuracyTest_MoveBottleToScale", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to LS Accuracy Test Purge Comment: {0}, {1}, {2}.
+        /// </summary>
+        internal static string LSAccuracyTest_PurgeComment {
+            get {
+                return ResourceManager.GetString("LSAccuracyTest_PurgeComment", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to LS Accuracy Test Status Measure Cell Time Remaining.
+        /// </summary>
+        internal static string LSAccuracyTest_Status_MeasureCellTimeRemaining {
+            get {
+                return ResourceManager.GetString("LSAccuracyTest_Status_MeasureCellTimeRemaining", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to LS Accuracy Test Status Purge Time Remaining.
+        /// </summary>
+        internal static string LSAccuracyTest_Status_PurgeTimeRemaining {
+            get {
+                return ResourceManager.GetString("LSAccuracyTest_Status_PurgeTimeRemaining", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to LS Accuracy Test Step Prepare Prepare Message: {0}.
+        /// </summary>
+        internal static string LSAccuracyTest_StepPrepare_PrepareMessage {
+            get {
+                return ResourceManager.GetString("LSAccuracyTest_StepPrepare_PrepareMessage", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to LS Calibration Move Weight: {0}.
+        /// </summary>
+        internal static string LSCalibration_MoveWeight {
+            get {
+                return ResourceManager.GetString("LSCalibration_MoveWeight", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to LS Calibration RV Calibration Weight.
+        /// </summary>
+        internal static string LSCalibration_RV_CalibrationWeight {
+            get {
+                return ResourceManager.GetString("LSCalibration_RV_CalibrationWeight", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to LS Calibration Step Prepare Prepare Message.
+        /// </summary>
+        internal static string LSCalibration_StepPrepare_PrepareMessage {
+            get {
+                return ResourceManager.GetString("LSCalibration_StepPrepare_PrepareMessage", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Leakrate Prep Measure Head Comment: {0}.
+        /// </summary>
+        internal static string LeakratePrep_MeasureHeadComment {
+            get {
+                return ResourceManager.GetString("LeakratePrep_MeasureHeadComment", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Leakrate Prep Parking Head Comment: {0}.
+        /// </summary>
+        internal static string LeakratePrep_ParkingHeadComment {
+            get {
+                return ResourceManager.GetString("LeakratePrep_ParkingHeadComment", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Preparing measurement.
+        /// </summary>
+        internal static string LevelSensingAccuracyTest_StepMeasurement_Preparing_measurement {
+            get {
+                return ResourceManager.GetString("LevelSensingAccuracyTest_StepMeasurement_Preparing_measurement", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Load Cell Result Get Weight Final.
+        /// </summary>
+        internal static string LoadCellResult_GetWeight_Final {
+            get {
+                return ResourceManager.GetString("LoadCellResult_GetWeight_Final", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Load Cell Result Get Weight Initial.
+        /// </summary>
+        internal static string LoadCellResult_GetWeight_Initial {
+            get {
+                return ResourceManager.GetString("LoadCellResult_GetWeight_Initial", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Marker Start.
+        /// </summary>
+        internal static string Marker_Start {
+            get {
+                return ResourceManager.GetString("Marker_Start", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Mode Exchange.
+        /// </summary>
+        internal static string ModeExchange {
+            get {
+                return ResourceManager.GetString("ModeExchange", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Mode Service.
+        /// </summary>
+        internal static string ModeService {
+            get {
+                return ResourceManager.GetString("ModeService", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Multi Sampler Steady Inject Depressurized To High.
+        /// </summary>
+        internal static string MultiSamplerSteadyInject_Depressurized_ToHigh {
+            get {
+                return ResourceManager.GetString("MultiSamplerSteadyInject_Depressurized_ToHigh", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Multi Sampler Steady Inject Disconnect Column.
+        /// </summary>
+        internal static string MultiSamplerSteadyInject_DisconnectColumn {
+            get {
+                return ResourceManager.GetString("MultiSamplerSteadyInject_DisconnectColumn", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Multi Sampler Steady Inject Failed Configure Speed.
+        /// </summary>
+        internal static string MultiSamplerSteadyInject_FailedConfigureSpeed {
+            get {
+                return ResourceManager.GetString("MultiSamplerSteadyInject_FailedConfigureSpeed", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Multi Sampler Steady Inject Failed To Depressurize.
+        /// </summary>
+        internal static string MultiSamplerSteadyInject_FailedToDepressurize {
+            get {
+                return ResourceManager.GetString("MultiSamplerSteadyInject_FailedToDepressurize", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Multi Sampler Steady Inject Failed To Move To Start.
+        /// </summary>
+        internal static string MultiSamplerSteadyInject_FailedToMoveToStart {
+            get {
+                return ResourceManager.GetString("MultiSamplerSteadyInject_FailedToMoveToStart", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Multi Sampler Steady Inject Failed To Pressurize.
+        /// </summary>
+        internal static string MultiSamplerSteadyInject_FailedToPressurize {
+            get {
+                return ResourceManager.GetString("MultiSamplerSteadyInject_FailedToPressurize", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Multi Sampler Steady Inject Injection Valve Not Supported: {0}.
+        /// </summary>
+        internal static string MultiSamplerSteadyInject_InjectionValveNotSupported {
+            get {
+                return ResourceManager.GetString("MultiSamplerSteadyInject_InjectionValveNotSupported", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Multi Sampler Steady Inject Last Measurement Failed: {0}.
+        /// </summary>
+        internal static string MultiSamplerSteadyInject_LastMeasurementFailed {
+            get {
+                return ResourceManager.GetString("MultiSamplerSteadyInject_LastMeasurementFailed", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Multi Sampler Steady Inject Purging System.
+        /// </summary>
+        internal static string MultiSamplerSteadyInject_PurgingSystem {
+            get {
+                return ResourceManager.GetString("MultiSamplerSteadyInject_PurgingSystem", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Named Value Solvent Comment.
+        /// </summary>
+        internal static string NamedValueSolventComment {
+            get {
+                return ResourceManager.GetString("NamedValueSolventComment", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to No.
+        /// </summary>
+        internal static string No {
+            get {
+                return ResourceManager.GetString("No", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Not Yet Available.
+        /// </summary>
+        internal static string NotYetAvailable {
+            get {
+                return ResourceManager.GetString("NotYetAvailable", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Open Purge Valve Of Channel For Purging: {0}.
+        /// </summary>
+        internal static string OpenPurgeValveOfChannelForPurging {
+            get {
+                return ResourceManager.GetString("OpenPurgeValveOfChannelForPurging", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Open Purge Valves For Pump Init.
+        /// </summary>
+        internal static string OpenPurgeValvesForPumpInit {
+            get {
+                return ResourceManager.GetString("OpenPurgeValvesForPumpInit", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Open The Channel Purge Valve: {0}.
+        /// </summary>
+        internal static string OpenTheChannelPurgeValve {
+            get {
+                return ResourceManager.GetString("OpenTheChannelPurgeValve", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Parking Heads Xand Y: {0}, {1}.
+        /// </summary>
+        internal static string ParkingHeadsXandY {
+            get {
+                return ResourceManager.GetString("ParkingHeadsXandY", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Position Left.
+        /// </summary>
+        internal static string PositionLeft {
+            get {
+                return ResourceManager.GetString("PositionLeft", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Position Right.
+        /// </summary>
+        internal static string PositionRight {
+            get {
+                return ResourceManager.GetString("PositionRight", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Prep Bypass.
+        /// </summary>
+        internal static string PrepBypass {
+            get {
+                return ResourceManager.GetString("PrepBypass", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Prep Mainpass.
+        /// </summary>
+        internal static string PrepMainpass {
+            get {
+                return ResourceManager.GetString("PrepMainpass", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Prep Maint Changes.
+        /// </summary>
+        internal static string PrepMaintChanges {
+            get {
+                return ResourceManager.GetString("PrepMaintChanges", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Prep Maint Cleared EMF Data: {0}, {1}.
+        /// </summary>
+        internal static string PrepMaintClearedEMFData {
+            get {
+                return ResourceManager.GetString("PrepMaintClearedEMFData", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Prep Maint Follower.
+        /// </summary>
+        internal static string PrepMaintFollower {
+            get {
+                return ResourceManager.GetString("PrepMaintFollower", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Prep Maint Piston.
+        /// </summary>
+        internal static string PrepMaintPiston {
+            get {
+                return ResourceManager.GetString("PrepMaintPiston", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Prep Maint Pump Head.
+        /// </summary>
+        internal static string PrepMaintPumpHead {
+            get {
+                return ResourceManager.GetString("PrepMaintPumpHead", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Prep Maint Pump Heads.
+        /// </summary>
+        internal static string PrepMaintPumpHeads {
+            get {
+                return ResourceManager.GetString("PrepMaintPumpHeads", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Prep Maint Seal.
+        /// </summary>
+        internal static string PrepMaintSeal {
+            get {
+                return ResourceManager.GetString("PrepMaintSeal", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Prep Maint Select Changes For Heads.
+        /// </summary>
+        internal static string PrepMaintSelectChangesForHeads {
+            get {
+                return ResourceManager.GetString("PrepMaintSelectChangesForHeads", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Prep Maint Task Reset EMF.
+        /// </summary>
+        internal static string PrepMaintTaskResetEMF {
+            get {
+                return ResourceManager.GetString("PrepMaintTaskResetEMF", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Prep Maint Task Reset EMF Info.
+        /// </summary>
+        internal static string PrepMaintTaskResetEMFInfo {
+            get {
+                return ResourceManager.GetString("PrepMaintTaskResetEMFInfo", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Prep Maint Task Service Heads: {0}.
+        /// </summary>
+        internal static string PrepMaintTaskServiceHeads {
+            get {
+                return ResourceManager.GetString("PrepMaintTaskServiceHeads", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Prep Maint Task Step Assemble Exchanged Heads: {0}, {1}, {2}.
+        /// </summary>
+        internal static string PrepMaintTaskStepAssembleExchangedHeads {
+            get {
+                return ResourceManager.GetString("PrepMaintTaskStepAssembleExchangedHeads", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Prep Maint Task Step Assemble Exchangedd Heads Info: {0}, {1}, {2}.
+        /// </summary>
+        internal static string PrepMaintTaskStepAssembleExchangeddHeadsInfo {
+            get {
+                return ResourceManager.GetString("PrepMaintTaskStepAssembleExchangeddHeadsInfo", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Prep Maint Task Step Assemble Serviced Heads: {0}, {1}, {2}.
+        /// </summary>
+        internal static string PrepMaintTaskStepAssembleServicedHeads {
+            get {
+                return ResourceManager.GetString("PrepMaintTaskStepAssembleServicedHeads", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Prep Maint Task Step Assemble Serviced Heads Info: {0}, {1}, {2}.
+        /// </summary>
+        internal static string PrepMaintTaskStepAssembleServicedHeadsInfo {
+            get {
+                return ResourceManager.GetString("PrepMaintTaskStepAssembleServicedHeadsInfo", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Prep Maint Task Step Info Close Purge Valve Next.
+        /// </summary>
+        internal static string PrepMaintTaskStepInfoClosePurgeValveNext {
+            get {
+                return ResourceManager.GetString("PrepMaintTaskStepInfoClosePurgeValveNext", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Prep Maint Task Step Info Open Purge Valve Next.
+        /// </summary>
+        internal static string PrepMaintTaskStepInfoOpenPurgeValveNext {
+            get {
+                return ResourceManager.GetString("PrepMaintTaskStepInfoOpenPurgeValveNext", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Prep Maint Task Step Info Remove Heads: {0}, {1}, {2}.
+        /// </summary>
+        internal static string PrepMaintTaskStepInfoRemoveHeads {
+            get {
+                return ResourceManager.GetString("PrepMaintTaskStepInfoRemoveHeads", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Prep Maint Task Step Info Wait Heads Parked: {0}.
+        /// </summary>
+        internal static string PrepMaintTaskStepInfoWaitHeadsParked {
+            get {
+                return ResourceManager.GetString("PrepMaintTaskStepInfoWaitHeadsParked", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Prep Maint Task Step Parking Heads: {0}, {1}, {2}.
+        /// </summary>
+        internal static string PrepMaintTaskStepParkingHeads {
+            get {
+                return ResourceManager.GetString("PrepMaintTaskStepParkingHeads", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Prep Maint Task Step Remove Heads: {0}, {1}, {2}.
+        /// </summary>
+        internal static string PrepMaintTaskStepRemoveHeads {
+            get {
+                return ResourceManager.GetString("PrepMaintTaskStepRemoveHeads", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Pressure Test Blanknut Behind Mixing Point.
+        /// </summary>
+        internal static string PressureTestBlanknutBehindMixingPoint {
+            get {
+                return ResourceManager.GetString("PressureTestBlanknutBehindMixingPoint", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Pressure Test Step Desc Insert Blank Nut Dual Needle.
+        /// </summary>
+        internal static string PressureTestStepDescInsertBlankNutDualNeedle {
+            get {
+                return ResourceManager.GetString("PressureTestStepDescInsertBlankNutDualNeedle", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Pump AIV.
+        /// </summary>
+        internal static string PumpAIV {
+            get {
+                return ResourceManager.GetString("PumpAIV", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Pump OBV.
+        /// </summary>
+        internal static string PumpOBV {
+            get {
+                return ResourceManager.GetString("PumpOBV", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Pump Stroke.
+        /// </summary>
+        internal static string PumpStroke {
+            get {
+                return ResourceManager.GetString("PumpStroke", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Quick MCGV Test Limit Composition Drift Description: {0}.
+        /// </summary>
+        internal static string QuickMCGVTest_LimitCompositionDrift_Description {
+            get {
+                return ResourceManager.GetString("QuickMCGVTest_LimitCompositionDrift_Description", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Quick MCGV Test Limit Composition Noise Description: {0}.
+        /// </summary>
+        internal static string QuickMCGVTest_LimitCompositionNoise_Description {
+            get {
+                return ResourceManager.GetString("QuickMCGVTest_LimitCompositionNoise_Description", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Quick MCGV Test Limit Wandering Description: {0}.
+        /// </summary>
+        internal static string QuickMCGVTest_LimitWandering_Description {
+            get {
+                return ResourceManager.GetString("QuickMCGVTest_LimitWandering_Description", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Quick MCGV Test Limit Composition Drift: {0}.
+        /// </summary>
+        internal static string QuickMCGVTest_Limit_Composition_Drift {
+            get {
+                return ResourceManager.GetString("QuickMCGVTest_Limit_Composition_Drift", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Quick MCGV Test Limit Composition Noise: {0}.
+        /// </summary>
+        internal static string QuickMCGVTest_Limit_Composition_Noise {
+            get {
+                return ResourceManager.GetString("QuickMCGVTest_Limit_Composition_Noise", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Quick MCGV Test Limit Composition Wandering: {0}.
+        /// </summary>
+        internal static string QuickMCGVTest_Limit_Composition_Wandering {
+            get {
+                return ResourceManager.GetString("QuickMCGVTest_Limit_Composition_Wandering", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Quick MCGV Test Limit Level Error: {0}.
+        /// </summary>
+        internal static string QuickMCGVTest_Limit_Level_Error {
+            get {
+                return ResourceManager.GetString("QuickMCGVTest_Limit_Level_Error", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Quick MCGV Test Limit Level Error Description: {0}.
+        /// </summary>
+        internal static string QuickMCGVTest_Limit_Level_Error_Description {
+            get {
+                return ResourceManager.GetString("QuickMCGVTest_Limit_Level_Error_Description", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Quick MCGV Test Limit Mean Base Absorbance.
+        /// </summary>
+        internal static string QuickMCGVTest_Limit_MeanBaseAbsorbance {
+            get {
+                return ResourceManager.GetString("QuickMCGVTest_Limit_MeanBaseAbsorbance", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Quick MCGV Test Limit Mean Base Absorbance Description.
+        /// </summary>
+        internal static string QuickMCGVTest_Limit_MeanBaseAbsorbance_Description {
+            get {
+                return ResourceManager.GetString("QuickMCGVTest_Limit_MeanBaseAbsorbance_Description", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Quick MCGV Test Limit Mean High Absorbance.
+        /// </summary>
+        internal static string QuickMCGVTest_Limit_MeanHighAbsorbance {
+            get {
+                return ResourceManager.GetString("QuickMCGVTest_Limit_MeanHighAbsorbance", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Quick MCGV Test Limit Mean High Absorbance Description.
+        /// </summary>
+        internal static string QuickMCGVTest_Limit_MeanHighAbsorbance_Description {
+            get {
+                return ResourceManager.GetString("QuickMCGVTest_Limit_MeanHighAbsorbance_Description", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Quick MCGV Test Limit Mean Low Absorbance.
+        /// </summary>
+        internal static string QuickMCGVTest_Limit_MeanLowAbsorbance {
+            get {
+                return ResourceManager.GetString("QuickMCGVTest_Limit_MeanLowAbsorbance", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Quick MCGV Test Limit Mean Low Absorbance Description.
+        /// </summary>
+        internal static string QuickMCGVTest_Limit_MeanLowAbsorbance_Description {
+            get {
+                return ResourceManager.GetString("QuickMCGVTest_Limit_MeanLowAbsorbance_Description", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Quick MCGV Test Segment Suffix All Channels.
+        /// </summary>
+        internal static string QuickMCGVTest_SegmentSuffix_AllChannels {
+            get {
+                return ResourceManager.GetString("QuickMCGVTest_SegmentSuffix_AllChannels", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Quick MCGV Test Segment Suffix Single Channel.
+        /// </summary>
+        internal static string QuickMCGVTest_SegmentSuffix_SingleChannel {
+            get {
+                return ResourceManager.GetString("QuickMCGVTest_SegmentSuffix_SingleChannel", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Quick MCGV Test Segment Suffix Two Channels.
+        /// </summary>
+        internal static string QuickMCGVTest_SegmentSuffix_TwoChannels {
+            get {
+                return ResourceManager.GetString("QuickMCGVTest_SegmentSuffix_TwoChannels", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to RV Head Type Info Value: {0}, {1}, {2}.
+        /// </summary>
+        internal static string RVHeadTypeInfoValue {
+            get {
+                return ResourceManager.GetString("RVHeadTypeInfoValue", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to RV Head Type Value Atop.
+        /// </summary>
+        internal static string RVHeadTypeValueAtop {
+            get {
+                return ResourceManager.GetString("RVHeadTypeValueAtop", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to RV Head Type Value Prep.
+        /// </summary>
+        internal static string RVHeadTypeValuePrep {
+            get {
+                return ResourceManager.GetString("RVHeadTypeValuePrep", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to RV Maximum Pressure.
+        /// </summary>
+        internal static string RVMaximumPressure {
+            get {
+                return ResourceManager.GetString("RVMaximumPressure", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to RV Pressure Limitation Reason.
+        /// </summary>
+        internal static string RVPressureLimitationReason {
+            get {
+                return ResourceManager.GetString("RVPressureLimitationReason", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to RV Sampler In Flow Path Reduces Pressure.
+        /// </summary>
+        internal static string RVSamplerInFlowPathReducesPressure {
+            get {
+                return ResourceManager.GetString("RVSamplerInFlowPathReducesPressure", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to RV Sampler Valve Selection Limitiation.
+        /// </summary>
+        internal static string RVSamplerValveSelectionLimitiation {
+            get {
+                return ResourceManager.GetString("RVSamplerValveSelectionLimitiation", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to RV Sampler Valve Selection Limitiation Description: {0}.
+        /// </summary>
+        internal static string RVSamplerValveSelectionLimitiationDescription {
+            get {
+                return ResourceManager.GetString("RVSamplerValveSelectionLimitiationDescription", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Remove Reason Pump In2 D Lc Mode: {0}.
+        /// </summary>
+        internal static string RemoveReasonPumpIn2DLcMode {
+            get {
+                return ResourceManager.GetString("RemoveReasonPumpIn2DLcMode", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Result Comment Not All Results In Limit.
+        /// </summary>
+        internal static string ResultComment_NotAllResultsInLimit {
+            get {
+                return ResourceManager.GetString("ResultComment_NotAllResultsInLimit", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Result Leak Minimum 5.
+        /// </summary>
+        internal static string ResultLeakMinimum_5 {
+            get {
+                return ResourceManager.GetString("ResultLeakMinimum_5", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Result Prep Leak Maximum Reached.
+        /// </summary>
+        internal static string ResultPrepLeakMaximumReached {
+            get {
+                return ResourceManager.GetString("ResultPrepLeakMaximumReached", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Ripple.
+        /// </summary>
+        internal static string Ripple {
+            get {
+                return ResourceManager.GetString("Ripple", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Maximum wear in runtime reached.
+        /// </summary>
+        internal static string SealWearInProcedure_StepWearIn_Maximum_wear_in_runtime_reached {
+            get {
+                return ResourceManager.GetString("SealWearInProcedure_StepWearIn_Maximum_wear_in_runtime_reached", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Seal Wear In Procedure Step Wear In OK.
+        /// </summary>
+        internal static string SealWearInProcedure_StepWearIn_OK {
+            get {
+                return ResourceManager.GetString("SealWearInProcedure_StepWearIn_OK", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Too low.
+        /// </summary>
+        internal static string SealWearInProcedure_StepWearIn_Too_low {
+            get {
+                return ResourceManager.GetString("SealWearInProcedure_StepWearIn_Too_low", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Seal Wear In Procedure Step Wear In Unstable.
+        /// </summary>
+        internal static string SealWearInProcedure_StepWearIn_Unstable {
+            get {
+                return ResourceManager.GetString("SealWearInProcedure_StepWearIn_Unstable", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Failed to start pressure ramp.
+        /// </summary>
+        internal static string SealWearInProcedure_Text_Failed_to_start_pressure_ramp {
+            get {
+                return ResourceManager.GetString("SealWearInProcedure_Text_Failed_to_start_pressure_ramp", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Switching pump on failed.
+        /// </summary>
+        internal static string SealWearInProcedure_Text_Switching_pump_on_failed {
+            get {
+                return ResourceManager.GetString("SealWearInProcedure_Text_Switching_pump_on_failed", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Seal Wear In Text Prepare Dialog.
+        /// </summary>
+        internal static string SealWearIn_Text_PrepareDialog {
+            get {
+                return ResourceManager.GetString("SealWearIn_Text_PrepareDialog", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Segments1 5mlMin Channel A B 50 water 50 water 0 1 acetone.
+        /// </summary>
+        internal static string SegmentConfiguration_Segments1_5mlMin_Channel_A_B__50__water_50__water_0_1__acetone {
+            get {
+                return ResourceManager.GetString("SegmentConfiguration_Segments1_5mlMin_Channel_A_B__50__water_50__water_0_1__acetone", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Segments1 5mlMin Channel A B 99 water 1 water 0 1 acetone.
+        /// </summary>
+        internal static string SegmentConfiguration_Segments1_5mlMin_Channel_A_B__99__water_1__water_0_1__acetone {
+            get {
+                return ResourceManager.GetString("SegmentConfiguration_Segments1_5mlMin_Channel_A_B__99__water_1__water_0_1__acetone", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Segments1 5mlMin Channels B C 99 water 0 1 acetone 1 water.
+        /// </summary>
+        internal static string SegmentConfiguration_Segments1_5mlMin_Channels_B_C__99__water_0_1__acetone_1__water {
+            get {
+                return ResourceManager.GetString("SegmentConfiguration_Segments1_5mlMin_Channels_B_C__99__water_0_1__acetone_1__water", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Segments1 5mlMin Channels C D 50 water 50 water 0 1 acetone.
+        /// </summary>
+        internal static string SegmentConfiguration_Segments1_5mlMin_Channels_C_D__50__water_50__water_0_1__acetone {
+            get {
+                return ResourceManager.GetString("SegmentConfiguration_Segments1_5mlMin_Channels_C_D__50__water_50__water_0_1__acetone", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Segments1 5mlMin Channels C D 99 water 1 water 0 1 acetone.
+        /// </summary>
+        internal static string SegmentConfiguration_Segments1_5mlMin_Channels_C_D__99__water_1__water_0_1__acetone {
+            get {
+                return ResourceManager.GetString("SegmentConfiguration_Segments1_5mlMin_Channels_C_D__99__water_1__water_0_1__acetone", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Segments1 5mlMin Channels D A 99 water 0 1 acetone 1 water.
+        /// </summary>
+        internal static string SegmentConfiguration_Segments1_5mlMin_Channels_D_A__99__water_0_1__acetone_1__water {
+            get {
+                return ResourceManager.GetString("SegmentConfiguration_Segments1_5mlMin_Channels_D_A__99__water_0_1__acetone_1__water", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Segments1 5mlMin Four channels 25 each.
+        /// </summary>
+        internal static string SegmentConfiguration_Segments1_5mlMin_Four_channels___25__each {
+            get {
+                return ResourceManager.GetString("SegmentConfiguration_Segments1_5mlMin_Four_channels___25__each", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Segments1 5mlMin Four channels 25 each zero level plateau.
+        /// </summary>
+        internal static string SegmentConfiguration_Segments1_5mlMin_Four_channels___25__each___zero_level__plateau_ {
+            get {
+                return ResourceManager.GetString("SegmentConfiguration_Segments1_5mlMin_Four_channels___25__each___zero_level__plateau_", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Select Heads To Test.
+        /// </summary>
+        internal static string SelectHeadsToTest {
+            get {
+                return ResourceManager.GetString("SelectHeadsToTest", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Skipped.
+        /// </summary>
+        internal static string Skipped {
+            get {
+                return ResourceManager.GetString("Skipped", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Status Error With Message And Error Code: {0}, {1}.
+        /// </summary>
+        internal static string StatusErrorWithMessageAndErrorCode {
+            get {
+                return ResourceManager.GetString("StatusErrorWithMessageAndErrorCode", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Step Check Tag Contents.
+        /// </summary>
+        internal static string Step_CheckTagContents {
+            get {
+                return ResourceManager.GetString("Step_CheckTagContents", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Step Measure.
+        /// </summary>
+        internal static string Step_Measure {
+            get {
+                return ResourceManager.GetString("Step_Measure", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Sys Pressure Error Switching Flow Path: {0}.
+        /// </summary>
+        internal static string SysPressure_ErrorSwitchingFlowPath {
+            get {
+                return ResourceManager.GetString("SysPressure_ErrorSwitchingFlowPath", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Sys Pressure No Sampler Found.
+        /// </summary>
+        internal static string SysPressure_NoSamplerFound {
+            get {
+                return ResourceManager.GetString("SysPressure_NoSamplerFound", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Sys Pressure Selected Flow Path.
+        /// </summary>
+        internal static string SysPressure_SelectedFlowPath {
+            get {
+                return ResourceManager.GetString("SysPressure_SelectedFlowPath", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Sys Pressure Selected Sampler.
+        /// </summary>
+        internal static string SysPressure_SelectedSampler {
+            get {
+                return ResourceManager.GetString("SysPressure_SelectedSampler", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Waiting Until Pressure Released To Continue.
+        /// </summary>
+        internal static string WaitingUntilPressureReleasedToContinue {
+            get {
+                return ResourceManager.GetString("WaitingUntilPressureReleasedToContinue", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Warning Message Reboot Required.
+        /// </summary>
+        internal static string WarningMessageRebootRequired {
+            get {
+                return ResourceManager.GetString("WarningMessageRebootRequired", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Yes.
+        /// </summary>
+        internal static string Yes {
+            get {
+                return ResourceManager.GetString("Yes", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Dialog Close Purge Valve.
+        /// </summary>
+        internal static string dialogClosePurgeValve {
+            get {
+                return ResourceManager.GetString("dialogClosePurgeValve", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Dialog Open Purge Valves.
+        /// </summary>
+        internal static string dialogOpenPurgeValves {
+            get {
+                return ResourceManager.GetString("dialogOpenPurgeValves", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The module {0} is not supported by this test..
+        /// </summary>
+        internal static string ErrWrongModuleType {
+            get {
+                return ResourceManager.GetString("ErrWrongModuleType", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The pump could not be switched on or is not ready..
+        /// </summary>
+        internal static string ErrPumpNotReady {
+            get {
+                return ResourceManager.GetString("ErrPumpNotReady", resourceCulture);
+            }
+        }
     }
 }

@@ -5,7 +5,6 @@ using System.Diagnostics;
 using Agilent.LabDeviceToolkit;
 using Agilent.LabDeviceToolkit.IO;
 using Agilent.LabDeviceToolkit.Xml;
-using Agilent.LabDeviceToolkit.LC.Common;
 using Agilent.LabDeviceToolkit.LC.InstrumentControl;
 using Agilent.LabDeviceToolkit.LC.InstrumentControl.Pumps;
 
@@ -44,7 +43,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2
             // pressure recorded; without it the step ends with an error.
             if (!Instrument.OpenChannel(mICLPump.LcModule, "RDSIGMON")) 
             {
-                ErrorAction(this, TESTSTATUS.ERROR, Strings.ErrorOpenRdChannel);
+                ErrorAction(this, TESTSTATUS.AbortedbySystem, Strings.ErrorOpenRdChannel);
                 return;
             }
 
@@ -59,7 +58,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2
                 DialogResult wDR = MessageDlg.ShowDialog(Strings.MessagePreparePressureTest, Strings.PressureTestStepDescInsertBlankNut);
                 if (wDR == DialogResult.Cancel)
                 {
-                    TestAutomation.Abort(TESTSTATUS.DISABLED);
+                    TestAutomation.Abort(TESTSTATUS.AbortedbySystem);
                     return;
                 }
             }
@@ -90,7 +89,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2
 
 			DialogResult wDr = MessageDlg.ShowDialog(Strings.ConfigurePurging_StepName, Strings.ClosePurgeValve_StepDesc);
 			if ( wDr == DialogResult.Cancel ) 
-				TestAutomation.Abort( TESTSTATUS.DISABLED );
+				TestAutomation.Abort( TESTSTATUS.AbortedbySystem );
 		}
 
         public void RunPressureTest()
@@ -102,7 +101,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2
             catch (Exception e)
             {
                 EPTrace.Info("Measure Leak: " + e.Message);
-                ErrorAction(this, TESTSTATUS.ERROR, e.Message);
+                ErrorAction(this, TESTSTATUS.AbortedbySystem, e.Message);
             }
         }
 

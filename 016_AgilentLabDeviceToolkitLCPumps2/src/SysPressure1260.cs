@@ -4,7 +4,6 @@ using System.Windows.Forms;
 using Agilent.LabDeviceToolkit;
 using Agilent.LabDeviceToolkit.IO;
 using Agilent.LabDeviceToolkit.Xml;
-using Agilent.LabDeviceToolkit.LC.Common;
 using Agilent.LabDeviceToolkit.LC.InstrumentControl;
 using Agilent.LabDeviceToolkit.LC.InstrumentControl.Pumps;
 
@@ -53,7 +52,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2
                     DialogResult wDR = MessageDlg.ShowDialog(Strings.MessagePreparePressureTest, Strings.OpenPurgeValveForPurging_StepDesc);
                     if (wDR == DialogResult.Cancel)
                     {
-                        TestAutomation.Abort(TESTSTATUS.DISABLED);
+                        TestAutomation.Abort(TESTSTATUS.AbortedbySystem);
                         return;
                     }
                 }
@@ -81,7 +80,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2
             }
             else
             {
-                ErrorAction(this, TESTSTATUS.ERROR, Strings.ErrorOpenRdChannel);
+                ErrorAction(this, TESTSTATUS.AbortedbySystem, Strings.ErrorOpenRdChannel);
             }
 		}
 
@@ -98,7 +97,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2
             {
                 DialogResult wDr = MessageDlg.ShowDialog(Strings.ConfigurePurging_StepName, Strings.ClosePurgeValve_StepDesc);
                 if (wDr == DialogResult.Cancel)
-                    TestAutomation.Abort(TESTSTATUS.DISABLED);
+                    TestAutomation.Abort(TESTSTATUS.AbortedbySystem);
             }
         }
 
@@ -114,7 +113,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2
             catch (Exception e)
             {
                 EPTrace.Info("Measure Leak: " + e.Message);
-                ErrorAction(this, TESTSTATUS.ERROR, e.Message);
+                ErrorAction(this, TESTSTATUS.AbortedbySystem, e.Message);
             }
         }
 

@@ -4,7 +4,7 @@ using System.Windows.Forms;
 using Agilent.LabDeviceToolkit;
 using Agilent.LabDeviceToolkit.IO;
 using Agilent.LabDeviceToolkit.Xml;
-using Agilent.LabDeviceToolkit.LC.Common;
+using Agilent.LabDeviceToolkit.LC.Pumps2.Data;
 using Agilent.LabDeviceToolkit.LC.InstrumentControl;
 using Agilent.LabDeviceToolkit.LC.InstrumentControl.Pumps;
 
@@ -47,7 +47,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2
 
 			if(!Instrument.OpenChannel(mICLPump.LcModule, "RDSIGMON")) 
 			{
-				ErrorAction(this, TESTSTATUS.ERROR, Strings.ErrorOpenRdChannel);
+				ErrorAction(this, TESTSTATUS.AbortedbySystem, Strings.ErrorOpenRdChannel);
 				return;
 			}
 
@@ -55,11 +55,11 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2
 			if(mChannels != null)
 			{
 				// If several channels are selected, the last one is stored.
-				foreach(PurgeDlg.ChannelStruct ch in mChannels)
+				foreach(ChannelStruct ch in mChannels)
 				{
 					if(ch.Selected)
 					{
-						PluginData.ResultValues["Channel"].ValueStr = ch.ID;
+						PluginData.ResultValues["Channel"].ValueStr = ch.ID.ToString();
 					}
 				}
 			}
@@ -73,7 +73,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2
 			    DialogResult wDR = MessageDlg.ShowDialog(Strings.MessagePreparePressureTest, Strings.PressureTestStepDescInsertBlankNut);
                 if (wDR == DialogResult.Cancel)
                 {
-                    TestAutomation.Abort(TESTSTATUS.DISABLED);
+                    TestAutomation.Abort(TESTSTATUS.AbortedbySystem);
                     return;
                 }
 			}
@@ -103,7 +103,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2
             catch (Exception e)
             {
                 EPTrace.Info("Measure Leak: " + e.Message);
-                ErrorAction(this, TESTSTATUS.ERROR, e.Message);
+                ErrorAction(this, TESTSTATUS.AbortedbySystem, e.Message);
             }
         }
 

@@ -2,8 +2,6 @@ using Agilent.LabDeviceToolkit.LC.Pumps2.Data;
 using Agilent.LabDeviceToolkit.LC.InstrumentControl;
 using Agilent.LabDeviceToolkit.LC.InstrumentControl.Pump.characterisitics;
 using Agilent.LabDeviceToolkit.LC.InstrumentControl.Pumps;
-using Agilent.LabDeviceToolkit.LC.Pumps2.Test;
-using Agilent.LabDeviceToolkit.LC.Pumps2.Test.Models;
 using Agilent.LabDeviceToolkit.Xml;
 using System;
 using System.Linq;
@@ -58,7 +56,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2
             // A failure is reported as a failed test, but the method still returns normally.
             if (!Instrument.OpenChannel(mICLPump.LcModule, "RDSIGMON"))
             {
-                PumpTests.ErrorAction(this, TESTSTATUS.TSFAILED, Strings.ErrorOpenRdChannel);
+                PumpTests.ErrorAction(this, TESTSTATUS.Failed, Strings.ErrorOpenRdChannel);
             }
             else if (mChannels != null)
             {
@@ -86,7 +84,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2
             var result = (mICLPump as ICL_Pump_Cetus).ParkHeadForSystemLeak();
             if (!result)
             {
-                PumpTests.ErrorAction(this, TESTSTATUS.TSFAILED, result.ErrorMessage);
+                PumpTests.ErrorAction(this, TESTSTATUS.Failed, result.ErrorMessage);
             }
         }
 

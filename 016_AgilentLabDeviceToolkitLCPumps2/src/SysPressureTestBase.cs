@@ -3,25 +3,18 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Text;
 using Agilent.LabDeviceToolkit.Analysis;
-using Agilent.LabDeviceToolkit.Automation;
 using Agilent.LabDeviceToolkit.IO;
-using Agilent.LabDeviceToolkit.IO.IxteVex;
-using Agilent.LabDeviceToolkit.LC.Common;
 using Agilent.LabDeviceToolkit.LC.Data;
-using Agilent.LabDeviceToolkit.LC.Helpers;
 using Agilent.LabDeviceToolkit.LC.InstrumentControl;
 using Agilent.LabDeviceToolkit.LC.InstrumentControl.Pumps;
 using Agilent.LabDeviceToolkit.LC.InstrumentControl.Sampler;
 using Agilent.LabDeviceToolkit.LC.InstrumentControl.Sampler.HathiSampler;
 using Agilent.LabDeviceToolkit.LC.InstrumentControlScreen;
 using Agilent.LabDeviceToolkit.LC.Pumps2.Data;
-using Agilent.LabDeviceToolkit.LC.Pumps2.Dialogs;
-using Agilent.LabDeviceToolkit.LC.Samplers;
 using Agilent.LabDeviceToolkit.UIControls;
 using Agilent.LabDeviceToolkit.Xml;
 using System.Windows.Forms;
 
-using Settings = Agilent.LabDeviceToolkit.LC.Pumps2.Properties.Settings;
 
 namespace Agilent.LabDeviceToolkit.LC.Pumps2
 {
@@ -120,7 +113,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2
 					SetMaxPressure(Sampler.MaxPressure);
 					SetMaxPressureAsHIPR();
 
-				    TestResult.NAMEDVALUES.Replace(Strings.RVPressureLimitationReason, Strings.RVPressureLimitationReason, "SelectedSamplerMaxPressure", Strings.RVSamplerInFlowPathReducesPressure, string.Empty, string.Empty, NAMEDVALUES.NAMEDVALUE_VALIDSTATE.NORMAL, DISPLAYLEVEL.NORMAL, true);
+				    TestResult.NAMEDVALUES.Replace(Strings.RVPressureLimitationReason, Strings.RVPressureLimitationReason, "SelectedSamplerMaxPressure", Strings.RVSamplerInFlowPathReducesPressure, string.Empty, string.Empty, NAMEDVALUES.NAMEDVALUE_VALIDSTATE.NORMAL, DISPLAYLEVEL.Standard, true);
 				}
 
 				// Runs after the pressure limit is settled, because it may switch valves and purge
@@ -260,7 +253,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2
                 {
                     if (DialogResult.Cancel == MessageDlg.ShowDialog(Strings.MessagePreparePressureTest, InsertBlanknutDescription))
                     {
-                        TestAutomation.Abort(TESTSTATUS.TERMINATED);
+                        TestAutomation.Abort(TESTSTATUS.AbortedbySystem);
                         return false;
                     }
                 }
@@ -271,7 +264,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2
                     {
                         if (DialogResult.Cancel == MessageDlg.ShowDialog(Strings.MessagePreparePressureTest, Strings.PressureTestStepDescInsertBlankNutDualNeedle))
                         {
-                            TestAutomation.Abort(TESTSTATUS.TERMINATED);
+                            TestAutomation.Abort(TESTSTATUS.AbortedbySystem);
                             return false;
                         }
                     }
@@ -309,7 +302,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2
 						var dialogResult = MessageDlg.ShowDialog(Strings.MessagePreparePressureTest, Strings.PressureTestStepDescInsertBlankNutDualNeedle);
 						if (dialogResult == DialogResult.Cancel)
 						{
-							TestAutomation.Abort(TESTSTATUS.TERMINATED);
+							TestAutomation.Abort(TESTSTATUS.AbortedbySystem);
 							return;
 						}
 					}
@@ -336,7 +329,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2
 			catch (Exception ex)
 			{
 				EPTrace.Info("Measure Leak: " + ex.Message);
-				PumpTests.ErrorAction(this, TESTSTATUS.ABORTED, ex.Message);
+				PumpTests.ErrorAction(this, TESTSTATUS.AbortedbyUser, ex.Message);
 			}
 			
 		}
@@ -380,7 +373,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2
 				var result = MessageDlg.ShowDialog(string.Empty, Strings.LeakTestALSCloseFrontDoor);
 				if (result == System.Windows.Forms.DialogResult.Cancel)
 				{
-					PumpTests.ErrorAction(this, TESTSTATUS.TERMINATED, Strings.SamplerDoorOpen);
+					PumpTests.ErrorAction(this, TESTSTATUS.AbortedbySystem, Strings.SamplerDoorOpen);
 					return;
 				}
 				state = Sampler.LookupStateMachine("FrontDoor");
@@ -494,7 +487,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2
 			{
 				TestResult.NAMEDVALUES.Replace("SamplerSelection_ValvePositionRestrictions", Strings.RVSamplerValveSelectionLimitiation,
 					"Sample loop > 5ml", string.Format(Strings.RVSamplerValveSelectionLimitiationDescription, hathi.ModuleID), string.Empty,
-                    string.Empty, NAMEDVALUES.NAMEDVALUE_VALIDSTATE.NORMAL, DISPLAYLEVEL.NORMAL, true);
+                    string.Empty, NAMEDVALUES.NAMEDVALUE_VALIDSTATE.NORMAL, DISPLAYLEVEL.Standard, true);
 			}
 		}
 
@@ -517,7 +510,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2
 			    houdini.Needles.ActiveNeedle = oldActiveNeedle;
                 if (!reply && doHandleEvent)
 				{
-					PumpTests.ErrorAction(this, TESTSTATUS.ABORTED, reply.ErrorMessage);
+					PumpTests.ErrorAction(this, TESTSTATUS.AbortedbyUser, reply.ErrorMessage);
 				}
 			}
 		}
@@ -539,7 +532,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2
                 houdini.Needles.ActiveNeedle = oldActiveNeedle;
                 if (!reply)
 				{
-					PumpTests.ErrorAction(this, TESTSTATUS.ABORTED, reply.ErrorMessage);
+					PumpTests.ErrorAction(this, TESTSTATUS.AbortedbyUser, reply.ErrorMessage);
 				}
 			}
 		}

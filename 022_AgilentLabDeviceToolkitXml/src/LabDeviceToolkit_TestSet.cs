@@ -442,6 +442,8 @@ namespace Agilent.LabDeviceToolkit.Xml {
         /// <summary>
         /// The LIMITVALUE with this NAME; KeyNotFoundException when there is none.
         /// </summary>
+        public object this[string name] { get { return (object)Array.Find(LIMITVALUE ?? new LIMITVALUE[0], l => l.NAME == name) ?? (object)Array.Find(LIMITRANGE ?? new LIMITRANGE[0], l => l.NAME == name) ?? Array.Find(LIMITRELATIVE ?? new LIMITRELATIVE[0], l => l.NAME == name); } }
+
         public LIMITVALUE GetLimitValue(string name) {
             return Find(LIMITVALUE, l => l.NAME == name, name);
         }
@@ -858,6 +860,8 @@ namespace Agilent.LabDeviceToolkit.Xml {
 
         [XmlElementAttribute("VALUE")]
         public VALUE[] VALUE;
+
+        public VALUE this[string name] { get { return VALUE == null ? null : Array.Find(VALUE, v => v.NAME == name); } }
     }
 
     /// <remarks/>

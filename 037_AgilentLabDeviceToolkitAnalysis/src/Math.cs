@@ -6,7 +6,7 @@ namespace Agilent.LabDeviceToolkit.Analysis {
         /// <summary>
         /// Returns NaN for null or empty input rather than throwing.
         /// </summary>
-        public static double MinArray(double[] values) {
+        public static double MinArray(params double[] values) {
             double min = double.NaN;
 
             if (values != null && values.Length > 0) {

@@ -3,11 +3,6 @@ using Agilent.LabDeviceToolkit.LC.InstrumentControl;
 using Agilent.LabDeviceToolkit.LC.InstrumentControl.Pumps;
 using Agilent.LabDeviceToolkit.LC.InstrumentControl.Sampler;
 using Agilent.LabDeviceToolkit.LC.Pumps2.Dialog;
-using Agilent.LabDeviceToolkit.LC.Pumps2.Util;
-using Agilent.LabDeviceToolkit.LC.Pumps2.Data.FinalTest;
-using Agilent.LabDeviceToolkit.LC.Pumps2.Data.PumpCheckBorder;
-using Agilent.LabDeviceToolkit.Analysis.Pumps.PumpAccuracy;
-using Agilent.LabDeviceToolkit.Analysis.Pumps.PumpPrecision;
 using Agilent.LabDeviceToolkit.Xml;
 using System.Collections.Generic;
 using System.Linq;
@@ -85,34 +80,34 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2.Data
             ValveChannelResultValues cs = new ValveChannelResultValues(result);
 
             // AIV Asymptote
-            cs.AIVAsymptote.SET_NAME = channel == ValveTest.Channels.A ? Strings.ChannelA_AIV : Strings.ChannelB_AIV;
+            cs.AIVAsymptote.SET_NAME = channel == ValveTest.Channels.ChannelA ? Strings.ChannelA_AIV : Strings.ChannelB_AIV;
             cs.AIVAsymptote.SET_UNIT = LocalizedStrings.Units.Bar;
             cs.AIVAsymptote.ValidState = NAMEDVALUES.NAMEDVALUE_VALIDSTATE.Invalid;
             cs.AIVAsymptote.SET_VALUE = Strings.PumpNotEvaluated;
             cs.AIVAsymptote.Show();
 
             // OBV Asymptote
-            cs.OBVAsymptote.SET_NAME = channel == ValveTest.Channels.A ? Strings.ChannelA_OBV : Strings.ChannelB_OBV;
+            cs.OBVAsymptote.SET_NAME = channel == ValveTest.Channels.ChannelA ? Strings.ChannelA_OBV : Strings.ChannelB_OBV;
             cs.OBVAsymptote.SET_UNIT = LocalizedStrings.Units.Bar;
             cs.OBVAsymptote.ValidState = NAMEDVALUES.NAMEDVALUE_VALIDSTATE.Invalid;
             cs.OBVAsymptote.SET_VALUE = Strings.PumpNotEvaluated;
             cs.OBVAsymptote.Show();
 
             // Overall Result
-            cs.Result.SET_NAME = channel == ValveTest.Channels.A ? Strings.ChannelAResult : Strings.ChannelBResult;
+            cs.Result.SET_NAME = channel == ValveTest.Channels.ChannelA ? Strings.ChannelAResult : Strings.ChannelBResult;
             cs.Result.ValidState = NAMEDVALUES.NAMEDVALUE_VALIDSTATE.Invalid;
             cs.Result.SET_VALUE = Strings.PumpNotEvaluated;
             cs.Result.Show();
 
             // Init flow rate
-            cs.InitFlowRate.SET_NAME = string.Format("{0} {1}", channel == ValveTest.Channels.A ? Strings.MessageChannelA : Strings.MessageChannelB, Strings.FlowRate_ResultValueName);
+            cs.InitFlowRate.SET_NAME = string.Format("{0} {1}", channel == ValveTest.Channels.ChannelA ? Strings.MessageChannelA : Strings.MessageChannelB, Strings.FlowRate_ResultValueName);
             cs.InitFlowRate.ValidState = NAMEDVALUES.NAMEDVALUE_VALIDSTATE.Invalid;
             cs.InitFlowRate.SET_VALUE = Strings.PumpNotEvaluated;
             cs.InitFlowRate.SET_UNIT = LocalizedStrings.Units.Milliliter_per_Minute;
             cs.InitFlowRate.Show();
 
             // Init ripple
-            cs.InitRipple.SET_NAME = string.Format("{0} {1}", channel == ValveTest.Channels.A ? Strings.MessageChannelA : Strings.MessageChannelB, Strings.Ripple);
+            cs.InitRipple.SET_NAME = string.Format("{0} {1}", channel == ValveTest.Channels.ChannelA ? Strings.MessageChannelA : Strings.MessageChannelB, Strings.Ripple);
             cs.InitRipple.ValidState = NAMEDVALUES.NAMEDVALUE_VALIDSTATE.Invalid;
             cs.InitRipple.SET_VALUE = Strings.PumpNotEvaluated;
             cs.InitRipple.SET_UNIT = LocalizedStrings.Units.Percent;

@@ -11,7 +11,6 @@ using Agilent.LabDeviceToolkit.LC.InstrumentControl.Pumps;
 using Agilent.LabDeviceToolkit.LC.TaskList;
 using Agilent.LabDeviceToolkit.UIControls;
 using Agilent.LabDeviceToolkit.UIControls2;
-using Agilent.LabDeviceToolkit.Xml.Settings;
 using Heads = Agilent.LabDeviceToolkit.LC.InstrumentControl.Pumps.ICL_Pump_Cetus.Heads;
 
 

@@ -22,7 +22,7 @@ namespace Agilent.LabDeviceToolkit.Globalization
 		/// Under de-DE, "1,5" becomes "1.5". NumberStyles.Float rejects group separators, so
 		/// "1,234" fails under en-US. If neither culture parses the text, it is returned unchanged.
 		/// </summary>
-		public static string ToLCNumberString(string userEnteredString)
+		public static string ToLCNumberString(this string userEnteredString)
 		{
 			Double number;
 			if (Double.TryParse(userEnteredString, NumberStyles.Float, CultureInfo.CurrentCulture, out number))

@@ -139,7 +139,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2.Calibrations.BinPump1260ElasticityC
                 {
                     if (ModuleUnderTest.IsFWRevisionAtMost(7, 19))
                     {
-                        ShowMessageBox(Strings.WarningMessageRebootRequired, global::Agilent.LabDeviceToolkit.Windows.Forms.UIMessageDialog.Icons.Warning, global::Agilent.LabDeviceToolkit.Windows.Forms.UIMessageDialog.Buttons.YesNo);
+                        ShowMessageBox(Strings.WarningMessageRebootRequired, global::Agilent.LabDeviceToolkit.Windows.Forms.UIMessageDialog.Icons.WarningIcon, global::Agilent.LabDeviceToolkit.Windows.Forms.UIMessageDialog.Buttons.YesNo);
                         mICLPump.SendCommand("boot:rset");
                     }
                 }
@@ -158,12 +158,12 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2.Calibrations.BinPump1260ElasticityC
                 if (ev.CodeNumber == 2017) //ZERO FLOW
                 {
                     TestResult.SET_COMMENT = ev.CodeDescriptionLocalized;
-                    TestAutomation.Abort(TESTSTATUS.TS_FAILED);
+                    TestAutomation.Abort(TESTSTATUS.Failed);
                 }
                 else if (ev.CodeNumber == 2053) //LOW PRESSURE
                 {
                     TestResult.SET_COMMENT = Strings.ErrorLowPressure;
-                    TestAutomation.Abort(TESTSTATUS.TS_FAILED);
+                    TestAutomation.Abort(TESTSTATUS.Failed);
                 }
                 else
                 {
@@ -266,7 +266,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2.Calibrations.BinPump1260ElasticityC
                     else if (LogUnusedChannelStartPosition)
                     {
                         this.LogUnusedChannelStartPosition = false;
-                        AddLogLine($"Channel {ChannelA.DriveString} park position: {signalData.ScaledDataPoints.Last()}", LOG_CATEGORY.Normal);
+                        AddLogLine($"Channel {ChannelA.DriveString} park position: {signalData.ScaledDataPoints.Last()}", LOG_CATEGORY.LogMessage);
                     }
                 }
                 else if (signalData.SignalID == 9 && !mICLPump.IsNucleus && DebugEncoderPlot != null)
@@ -278,7 +278,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2.Calibrations.BinPump1260ElasticityC
                     else if (LogUnusedChannelStartPosition)
                     {
                         this.LogUnusedChannelStartPosition = false;
-                        AddLogLine($"Channel {ChannelB.DriveString} park position: {signalData.ScaledDataPoints.Last()}", LOG_CATEGORY.Normal);
+                        AddLogLine($"Channel {ChannelB.DriveString} park position: {signalData.ScaledDataPoints.Last()}", LOG_CATEGORY.LogMessage);
                     }
                 }
             }
@@ -363,7 +363,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2.Calibrations.BinPump1260ElasticityC
 
             if (UIMessageDialog.Results.Abort == res)
             {
-                TestAutomation.Abort(TESTSTATUS.TS_ABORTED);
+                TestAutomation.Abort(TESTSTATUS.AbortedbyUser);
             }
         }
 
@@ -383,10 +383,10 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2.Calibrations.BinPump1260ElasticityC
                 };
 
                 List<InputValueDescription> res = ShowMessageBoxValueInput(Strings.EnterSolventNameAndComment_Desc,
-                        UIMessageDialog.Icons.Question, UIMessageDialog.Buttons.OKCancel, vd);
+                        UIMessageDialog.Icons.NoticeIcon, UIMessageDialog.Buttons.OkCancel, vd);
                 if (res == null)
                 {
-                    TestAutomation.Abort(TESTSTATUS.TS_ABORTED);
+                    TestAutomation.Abort(TESTSTATUS.AbortedbyUser);
                     return;
                 }
                 PluginData.ResultValues["SolventName"].ValueStr = res[0].Value;
@@ -456,7 +456,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2.Calibrations.BinPump1260ElasticityC
 
             if (DialogResult.Cancel == ShowDlgModal(prepDialog.UIForm))
             {
-                TestAutomation.Abort(TESTSTATUS.TS_ABORTED);
+                TestAutomation.Abort(TESTSTATUS.AbortedbyUser);
                 return;
             }
 
@@ -521,7 +521,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2.Calibrations.BinPump1260ElasticityC
                                             : new int[] { 0, 1, 8, 9 };
             if (!mICLPump.ActivateSignal(inputs))
             {
-                AddLogLine("Could not start debug signals!", LOG_CATEGORY.Warning);
+                AddLogLine("Could not start debug signals!", LOG_CATEGORY.LogWarning);
             }
             if (!mICLPump.IsNucleus)
             {
@@ -539,14 +539,14 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2.Calibrations.BinPump1260ElasticityC
         {
             if (mUnattendedFlag || SkipFlushing || !ChannelA.DoCalibration)
             {
-                Procedure.Steps[Procedure.CurrentStepIndex].STEPSTATUS = STEPSTATUS.STS_SKIPPED;
+                Procedure.Steps[Procedure.CurrentStepIndex].STEPSTATUS = STEPSTATUS.Skipped;
                 return;
             }
 
             SetChannelToUse(ChannelA);
             if (!PumpInCosyList(ChannelA.ChannelToUse, FLUSH_FLOW, PluginData.TestValues["FlushTimeInSeconds"].ValueInt))
             {
-                TestAutomation.Abort(TESTSTATUS.TS_FAILED);
+                TestAutomation.Abort(TESTSTATUS.Failed);
                 return;
             }
 
@@ -564,13 +564,13 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2.Calibrations.BinPump1260ElasticityC
 
             if (skipLeaveCommand)
             {
-                Procedure.Steps[Procedure.CurrentStepIndex].STEPSTATUS = STEPSTATUS.STS_SKIPPED;
+                Procedure.Steps[Procedure.CurrentStepIndex].STEPSTATUS = STEPSTATUS.Skipped;
                 return;
             }
             SetChannelToUse(ChannelB);
             if (!PumpInCosyList(ChannelB.ChannelToUse, FLUSH_FLOW, PluginData.TestValues["FlushTimeInSeconds"].ValueInt))
             {
-                TestAutomation.Abort(TESTSTATUS.TS_FAILED);
+                TestAutomation.Abort(TESTSTATUS.Failed);
                 return;
             }
             SetChannelToUse(ChannelA);
@@ -580,7 +580,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2.Calibrations.BinPump1260ElasticityC
         {
             if (!ChannelA.DoCalibration)
             {
-                Procedure.Steps[Procedure.CurrentStepIndex].STEPSTATUS = STEPSTATUS.STS_SKIPPED;
+                Procedure.Steps[Procedure.CurrentStepIndex].STEPSTATUS = STEPSTATUS.Skipped;
                 return;
             }
             mICLPump.Flow = 0.0;
@@ -593,7 +593,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2.Calibrations.BinPump1260ElasticityC
             {
                 if (!PumpInCosyList(CurrentChannel.ChannelToUse, 1, PluginData.TestValues["ConditioningTimeInSeconds"].ValueInt))
                 {
-                    TestAutomation.Abort(TESTSTATUS.TS_FAILED);
+                    TestAutomation.Abort(TESTSTATUS.Failed);
                     return;
                 }
             }
@@ -603,7 +603,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2.Calibrations.BinPump1260ElasticityC
                 {
                     if (!PumpInCosyList(CurrentChannel.ChannelToUse, 1, PluginData.TestValues["ConditioningTimeInSeconds"].ValueInt))
                     {
-                        TestAutomation.Abort(TESTSTATUS.TS_FAILED);
+                        TestAutomation.Abort(TESTSTATUS.Failed);
                         return;
                     }
                 }
@@ -626,7 +626,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2.Calibrations.BinPump1260ElasticityC
             // Solvent calibration always uses ChannelA, so the B steps are skipped.
             if (CalibrationType == CalibrationTypes.Solvent || !ChannelB.DoCalibration)
             {
-                Procedure.Steps[Procedure.CurrentStepIndex].STEPSTATUS = STEPSTATUS.STS_SKIPPED;
+                Procedure.Steps[Procedure.CurrentStepIndex].STEPSTATUS = STEPSTATUS.Skipped;
                 return;
             }
             mICLPump.Flow = 0.0;
@@ -639,7 +639,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2.Calibrations.BinPump1260ElasticityC
             SetChannelToUse(ChannelB, SignalGatherStep.Conditioning);
             if (!PumpInCosyList(CurrentChannel.ChannelToUse, 1, PluginData.TestValues["ConditioningTimeInSeconds"].ValueInt))
             {
-                TestAutomation.Abort(TESTSTATUS.TS_FAILED);
+                TestAutomation.Abort(TESTSTATUS.Failed);
                 return;
             }
             SetChannelToUse(ChannelB);
@@ -664,7 +664,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2.Calibrations.BinPump1260ElasticityC
                 {
                     ChannelA.SetStatus(Strings.Skipped);
                 }
-                Procedure.Steps[Procedure.CurrentStepIndex].STEPSTATUS = STEPSTATUS.STS_SKIPPED;
+                Procedure.Steps[Procedure.CurrentStepIndex].STEPSTATUS = STEPSTATUS.Skipped;
             }
         }
 
@@ -687,7 +687,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2.Calibrations.BinPump1260ElasticityC
                 {
                     ChannelB.SetStatus(Strings.Skipped);
                 }
-                Procedure.Steps[Procedure.CurrentStepIndex].STEPSTATUS = STEPSTATUS.STS_SKIPPED;
+                Procedure.Steps[Procedure.CurrentStepIndex].STEPSTATUS = STEPSTATUS.Skipped;
             }
             HandleReply(mICLPump.SendCommand("FLOW 0"), "");
         }
@@ -723,7 +723,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2.Calibrations.BinPump1260ElasticityC
                 if (!VerifiySolventCalibration())
                     return;
             }
-            TestAutomation.Finish(TESTSTATUS.TS_PASSED);
+            TestAutomation.Finish(TESTSTATUS.Passed);
         }
 
         private void Init()
@@ -926,7 +926,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2.Calibrations.BinPump1260ElasticityC
             if (!ParseEPTN(queryData, CurrentChannel.Drive, out List<DIAGElasticityData> lameAssValues))
             {
                 TestResult.SET_COMMENT = Strings.ErrorElasticity;
-                TestAutomation.Abort(TESTSTATUS.TS_FAILED);
+                TestAutomation.Abort(TESTSTATUS.Failed);
                 return false;
             }
             CurrentChannel.EPTNData = lameAssValues;
@@ -950,7 +950,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2.Calibrations.BinPump1260ElasticityC
             if (!ParseSCTN(queryData1, out List<DIAGElasticityData> lameAssValues))
             {
                 TestResult.SET_COMMENT = Strings.ErrorCompressTable;
-                TestAutomation.Abort(TESTSTATUS.TS_FAILED);
+                TestAutomation.Abort(TESTSTATUS.Failed);
                 return false;
             }
             SCTNData = lameAssValues;
@@ -965,7 +965,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2.Calibrations.BinPump1260ElasticityC
             if (!ParseSTTN(queryData2, out DIAGSTTNData sttnData))
             {
                 TestResult.SET_COMMENT = Strings.ErrorThermalExpansion;
-                TestAutomation.Abort(TESTSTATUS.TS_FAILED);
+                TestAutomation.Abort(TESTSTATUS.Failed);
                 return false;
             }
 
@@ -991,7 +991,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2.Calibrations.BinPump1260ElasticityC
             if (ReplyType.OK != queryReply.Type)
             {
                 TestResult.SET_COMMENT = $"{Strings.ErrorReply} {queryReply.CodeDescriptionLocalized}";
-                TestAutomation.Abort(TESTSTATUS.TS_FAILED);
+                TestAutomation.Abort(TESTSTATUS.Failed);
                 return false;
             }
             lCDiagData = (LCDiagData)queryReply.AdditionalLabDeviceData;
@@ -1155,7 +1155,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2.Calibrations.BinPump1260ElasticityC
             if ((completedBeforePhase4 == null) || (completedBeforePhase2 != null))
             {
                 TestResult.SET_COMMENT = Strings.CalibrationFailed;
-                TestAutomation.Abort(TESTSTATUS.TS_FAILED);
+                TestAutomation.Abort(TESTSTATUS.Failed);
             }
             else
             {
@@ -1250,7 +1250,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2.Calibrations.BinPump1260ElasticityC
             if (!DIAGElasticityData.CreateCompressTable(SCTNData, out compressTable))
             {
                 TestResult.SET_COMMENT = Strings.ErrorThermalExpansion;
-                TestAutomation.Abort(TESTSTATUS.TS_FAILED);
+                TestAutomation.Abort(TESTSTATUS.Failed);
                 return false;
             }
             ThermalExpansion thermalExp = new ThermalExpansion
@@ -1319,7 +1319,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2.Calibrations.BinPump1260ElasticityC
                     TestResult.SET_COMMENT = $"Channel {(ChannelA.DoCalibration ? "A" : "B")}: {Strings.WarningMonotony}";
                     // In final test a non-monotone curve ends with an error; otherwise it is only
                     // a warning and the result still passes.
-                    TestAutomation.Finish(TESTSTATUS.TS_ERROR);
+                    TestAutomation.Finish(TESTSTATUS.AbortedbySystem);
                     return false;
                 }
             }
@@ -1368,9 +1368,9 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2.Calibrations.BinPump1260ElasticityC
             {
                 // Drive 0 is reported as channel A, any other drive as B.
                 string sMsg = $"{(data[0].Drive == 0 ? "A" : "B")}: Not all elasticity results within limits!";
-                AddLogLine(sMsg, LOG_CATEGORY.Error);
+                AddLogLine(sMsg, LOG_CATEGORY.LogError);
                 TestResult.SET_COMMENT = sMsg;
-                TestAutomation.Abort(TESTSTATUS.TS_ERROR);
+                TestAutomation.Abort(TESTSTATUS.AbortedbySystem);
                 return false;
             }
         }
@@ -1430,7 +1430,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2.Calibrations.BinPump1260ElasticityC
             catch (Exception)
             {
                 TestResult.SET_COMMENT = Strings.ErrorOutputFile;
-                TestAutomation.Abort(TESTSTATUS.TS_FAILED);
+                TestAutomation.Abort(TESTSTATUS.Failed);
                 return;
             }
             SolventCompressibility calibrationRecord = new SolventCompressibility();
@@ -1458,7 +1458,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2.Calibrations.BinPump1260ElasticityC
             catch (Exception)
             {
                 TestResult.SET_COMMENT = Strings.ErrorSerialization;
-                TestAutomation.Abort(TESTSTATUS.TS_FAILED);
+                TestAutomation.Abort(TESTSTATUS.Failed);
                 return;
             }
             // The stream is closed only after successful serialization.

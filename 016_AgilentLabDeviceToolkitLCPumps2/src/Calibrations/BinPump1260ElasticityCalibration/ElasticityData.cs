@@ -3,7 +3,6 @@ using System.Globalization;
 using System.Linq;
 using System.Text;
 using Agilent.LabDeviceToolkit.LC.Pumps.Data;
-using Agilent.LabDeviceToolkit.LC.Common.Logging;
 
 
 namespace Agilent.LabDeviceToolkit.LC.Pumps2.Calibrations.BinPump1260ElasticityCalibration

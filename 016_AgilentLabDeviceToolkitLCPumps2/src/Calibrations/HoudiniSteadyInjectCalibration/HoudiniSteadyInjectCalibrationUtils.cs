@@ -1,4 +1,3 @@
-using Agilent.LabDeviceToolkit.LC.InstrumentControl.Samplers;
 using Agilent.LabDeviceToolkit.LC.InstrumentControl.Pumps;
 using Agilent.LabDeviceToolkit.LC.InstrumentControl;
 using Agilent.LabDeviceToolkit.LC.Data;

@@ -1,12 +1,9 @@
 using Agilent.LabDeviceToolkit.IO;
-using Agilent.LabDeviceToolkit.LC.Common;
-using Agilent.LabDeviceToolkit.LC.Common.Modules;
 using Agilent.LabDeviceToolkit.LC.Data;
 using Agilent.LabDeviceToolkit.LC.InstrumentControl;
 using Agilent.LabDeviceToolkit.LC.InstrumentControl.Sampler;
 using Agilent.LabDeviceToolkit.LC.InstrumentControl.Signal;
 using Agilent.LabDeviceToolkit.LC.Pumps2.Extensions;
-using Agilent.LabDeviceToolkit.LC.SoftwareEssentials.Utils;
 using Agilent.LabDeviceToolkit.Xml;
 using Newtonsoft.Json;
 using System;
@@ -18,7 +15,6 @@ using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Forms;
 using ICL_Reply = Agilent.LabDeviceToolkit.LC.InstrumentControl.ICL_Reply;
-using static Agilent.LabDeviceToolkit.LC.SoftwareEssentials.Utils.TestStepResultFactory;
 using Agilent.LabDeviceToolkit.LC.InstrumentControl.Pumps;
 using Agilent.LabDeviceToolkit.Common;
 
@@ -81,8 +77,8 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2.Calibrations.HoudiniSteadyInjectCal
             if (FactoryMaxCurrentOverwriteEnabled)
             {
                 List<InputValueDescription> input = ShowMessageBoxValueInput("Enter a maximum current limit (1 < current < 100)",
-    UIMessageDialog.Icons.Information,
-    UIMessageDialog.Buttons.OK,
+    UIMessageDialog.Icons.NoticeIcon,
+    UIMessageDialog.Buttons.Ok,
     new List<InputValueDescription> { new InputValueDescription("Maximum Current", new System.Text.RegularExpressions.Regex(@"^\d+$"), MaxCurrent.ToString(CultureInfo.InvariantCulture))});
                 if (input != null)
                 {
@@ -91,7 +87,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2.Calibrations.HoudiniSteadyInjectCal
                     // 100.
                     MaxCurrentLimit = Math.Max(1, MaxCurrentLimit);
                     MaxCurrentLimit = Math.Min(100, MaxCurrentLimit);
-                    AddLogLine($"User set max current limit to {MaxCurrentLimit}", LOG_CATEGORY.CATEGORY_MANUAL);
+                    AddLogLine($"User set max current limit to {MaxCurrentLimit}", LOG_CATEGORY.LogMessage);
                 }
             }
             // From here on, the instrument state is changed and must be restored by Cleanup.
@@ -115,7 +111,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2.Calibrations.HoudiniSteadyInjectCal
             {
                 if (DialogResult.Cancel == MessageDlg.ShowDialog(string.Empty, Strings.LeakTestALSCloseFrontDoor))
                 {
-                    PumpTests.ErrorAction(this, TESTSTATUS.STATUS_ABORTED, Strings.SamplerDoorOpen);
+                    PumpTests.ErrorAction(this, TESTSTATUS.AbortedbyUser, Strings.SamplerDoorOpen);
                     return;
                 }
                 lastDoorState = Sampler.LookupStateMachine("FrontDoor");
@@ -153,7 +149,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2.Calibrations.HoudiniSteadyInjectCal
 
             if (CurrentProductLevel < 50 && DialogResult.Cancel == MessageDlg.ShowDialog(string.Empty, Strings.MultiSamplerSteadyInject_DisconnectColumn))
             {
-                TestAutomation.Abort(TESTSTATUS.STATUS_ABORTED);
+                TestAutomation.Abort(TESTSTATUS.AbortedbyUser);
             }
         }
 
@@ -200,7 +196,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2.Calibrations.HoudiniSteadyInjectCal
             mICLPump.SendCommand("BKPR:STOP");
             if (movementResult != MeterMovementResult.Done)
             {
-                PumpTests.ErrorAction(this, TESTSTATUS.STATUS_FAILED, Strings.MultiSamplerSteadyInject_FailedToMoveToStart);
+                PumpTests.ErrorAction(this, TESTSTATUS.Failed, Strings.MultiSamplerSteadyInject_FailedToMoveToStart);
                 return;
             }
             Thread.Sleep(TimeSpan.FromSeconds(1));
@@ -215,7 +211,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2.Calibrations.HoudiniSteadyInjectCal
             //set precompress speed
             if (!ConfigurePrecompressSpeed())
             {
-                PumpTests.ErrorAction(this, TESTSTATUS.STATUS_FAILED, Strings.MultiSamplerSteadyInject_FailedConfigureSpeed);
+                PumpTests.ErrorAction(this, TESTSTATUS.Failed, Strings.MultiSamplerSteadyInject_FailedConfigureSpeed);
                 return;
             }
             // The default speed is recorded as a result. Cleanup restores it with the extra flag 0
@@ -251,9 +247,9 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2.Calibrations.HoudiniSteadyInjectCal
                 if (advanceMeterResult == MeterMovementResult.Done)
                 {
                     MeasurementStep abortPositionStep = GetMeasurementValues(actCurrent, TimeSpan.FromSeconds(4), estimatedPressure);
-                    AddLogLine($"Abort Position:{abortPositionStep}", LOG_CATEGORY.CATEGORY_MANUAL);
+                    AddLogLine($"Abort Position:{abortPositionStep}", LOG_CATEGORY.LogMessage);
                     MeteringMoveDecreasePressure(meterPositionReference - abortPositionStep.MeterPosition);
-                    PumpTests.ErrorAction(this, TESTSTATUS.STATUS_FAILED, Strings.MultiSamplerSteadyInject_FailedToPressurize);
+                    PumpTests.ErrorAction(this, TESTSTATUS.Failed, Strings.MultiSamplerSteadyInject_FailedToPressurize);
                     return;
                 }
                 // Pressure settles before the 4 s window is sampled.
@@ -261,7 +257,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2.Calibrations.HoudiniSteadyInjectCal
 
                 Measurements.Steps.Add(GetMeasurementValues(actCurrent, TimeSpan.FromSeconds(4), estimatedPressure));
                 MeasurementStep step = Measurements.Last();
-                AddLogLine(step.ToString(), LOG_CATEGORY.CATEGORY_MANUAL);
+                AddLogLine(step.ToString(), LOG_CATEGORY.LogMessage);
                 SignalCalibrationValues.TestXmlItem.AddDataPointXY(step.MeterCurrent, step.Pressure);
                 Thread.Sleep(1500);
                 if (!IsTestAutomationRunning(false))
@@ -270,7 +266,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2.Calibrations.HoudiniSteadyInjectCal
                 MeterMovementResult decreasePressureResult = MeteringMoveDecreasePressure(meterPositionReference - step.MeterPosition);
                 if (decreasePressureResult != MeterMovementResult.Done)
                 {
-                    PumpTests.ErrorAction(this, TESTSTATUS.STATUS_FAILED, Strings.MultiSamplerSteadyInject_FailedToDepressurize);
+                    PumpTests.ErrorAction(this, TESTSTATUS.Failed, Strings.MultiSamplerSteadyInject_FailedToDepressurize);
                     return;
                 }
                 Thread.Sleep(2500);
@@ -287,7 +283,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2.Calibrations.HoudiniSteadyInjectCal
                 {
                     if (estimatedPressure >= MaximumPressureLimitValue)
                     {
-                        AddLogLine($"Next current {actCurrent} will lead to estimated {estimatedPressure} bar vs. allowed {MaximumPressureLimitValue} bar, stopping now", LOG_CATEGORY.CATEGORY_MANUAL);
+                        AddLogLine($"Next current {actCurrent} will lead to estimated {estimatedPressure} bar vs. allowed {MaximumPressureLimitValue} bar, stopping now", LOG_CATEGORY.LogMessage);
                     }
                     else
                     {
@@ -341,7 +337,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2.Calibrations.HoudiniSteadyInjectCal
                     }
                 } catch (Exception ex)
                 {
-                    AddLogLine($"Failed to write data json file: {ex}",LOG_CATEGORY.CATEGORY_WARNING);
+                    AddLogLine($"Failed to write data json file: {ex}",LOG_CATEGORY.LogWarning);
                 }
             }
 
@@ -352,7 +348,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2.Calibrations.HoudiniSteadyInjectCal
             // written.
             if (LastPressure.Value <= (MaximumPressure.ValueInt * 0.8) && Measurements.GetNextEstimatedPressure() <= MaximumPressureLimitValue && !(CurrentProductLevel >= 40 && DialogResult.Yes == MessageBox.Show(ask)))
             {
-                PumpTests.ErrorAction(this, TESTSTATUS.STATUS_SKIPPED, string.Format(Strings.MultiSamplerSteadyInject_LastMeasurementFailed, LastPressure.Value));
+                PumpTests.ErrorAction(this, TESTSTATUS.Done, string.Format(Strings.MultiSamplerSteadyInject_LastMeasurementFailed, LastPressure.Value));
                 return;
             }
 
@@ -370,7 +366,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2.Calibrations.HoudiniSteadyInjectCal
         public void StepCleanup()
         {
             Cleanup();
-            TestAutomation.Finish(TESTSTATUS.STATUS_PASSED);
+            TestAutomation.Finish(TESTSTATUS.Passed);
         }
 
         private void MeteringMoveToHome()
@@ -444,7 +440,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2.Calibrations.HoudiniSteadyInjectCal
                 pressureSignalData = _signals[PumpPressure].GetSignalDataY();
                 if (pressureSignalData.Length < 1 || Math.Abs(pressureSignalData.Last()) > 10)
                 {
-                    PumpTests.ErrorAction(this, TESTSTATUS.STATUS_FAILED, Strings.MultiSamplerSteadyInject_Depressurized_ToHigh);
+                    PumpTests.ErrorAction(this, TESTSTATUS.Failed, Strings.MultiSamplerSteadyInject_Depressurized_ToHigh);
                     return;
                 }
             }
@@ -518,7 +514,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2.Calibrations.HoudiniSteadyInjectCal
                     }
                     break;
                 default:
-                    PumpTests.ErrorAction(this, TESTSTATUS.STATUS_FAILED, "Pump " + mICLPump.LcModule.ModuleType + " type not supported");
+                    PumpTests.ErrorAction(this, TESTSTATUS.Failed, "Pump " + mICLPump.LcModule.ModuleType + " type not supported");
                     return null;
             }
             // Gives the valve time to switch before the caller continues.
@@ -679,7 +675,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2.Calibrations.HoudiniSteadyInjectCal
             Sampler = mICLInstr.GetModule<ICL_Houdini>(ModuleUnderTest.ModuleUniqueIdentifier);
             if (Sampler.OptionType != HoudiniOption.MULTI_WASH)
             {
-                PumpTests.ErrorAction(this, TESTSTATUS.STATUS_FAILED, "Only MultiSamplers with MULTI_WASH hydraulic box supported!");
+                PumpTests.ErrorAction(this, TESTSTATUS.Failed, "Only MultiSamplers with MULTI_WASH hydraulic box supported!");
                 return;
             }
             List<ICL_Pump> availablePumps = mICLInstr.GetModules<ICL_Pump>(TestXML.TEST_SPECIFIC.GENERAL.REQUIRED_MODULES[0]);
@@ -697,7 +693,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2.Calibrations.HoudiniSteadyInjectCal
 
             if (availablePumps.Count == 0)
             {
-                PumpTests.ErrorAction(this, TESTSTATUS.STATUS_FAILED, Strings.ErrNoValidPump + (removeReasons.Count > 0 ? "\n" + string.Join("\n", removeReasons.ToArray()) : ""));
+                PumpTests.ErrorAction(this, TESTSTATUS.Failed, Strings.ErrNoValidPump + (removeReasons.Count > 0 ? "\n" + string.Join("\n", removeReasons.ToArray()) : ""));
             }
             else if (availablePumps.Count == 1)
             {
@@ -710,7 +706,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2.Calibrations.HoudiniSteadyInjectCal
                 form.SetModules(availablePumps.Select(mod => mod.ModuleID).ToArray());
                 if (ShowDlgModal(form) == System.Windows.Forms.DialogResult.Cancel)
                 {
-                    PumpTests.ErrorAction(this, TESTSTATUS.STATUS_ABORTED, "");
+                    PumpTests.ErrorAction(this, TESTSTATUS.AbortedbyUser, "");
                 }
                 else
                     mICLPump = mICLInstr.GetModule<ICL_Pump>(form.SelectedModule);

@@ -49,13 +49,13 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2.Calibrations.LevelSensing
 				// test.
 				if (inputResult == null)
 				{
-					PumpTests.ErrorAction(this, TESTSTATUS.ABORTED);
+					PumpTests.ErrorAction(this, TESTSTATUS.AbortedbyUser);
 					return;
 				}
 
 				if (!int.TryParse(inputResult.Value, out inputValue))
 				{
-					PumpTests.ErrorAction(this, TESTSTATUS.ERROR, "Entered weight no valid integer");
+					PumpTests.ErrorAction(this, TESTSTATUS.AbortedbySystem, "Entered weight no valid integer");
 					return;
 				}
 
@@ -109,10 +109,10 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2.Calibrations.LevelSensing
 			{
 				// overall skipped
 				TestResult.SET_COMMENT = "User skipped all bottle plates";
-				TestAutomation.Finish(TESTSTATUS.ABORTED);
+				TestAutomation.Finish(TESTSTATUS.AbortedbyUser);
 				return;
 			}
-			TestAutomation.Finish(TESTSTATUS.PASSED);
+			TestAutomation.Finish(TESTSTATUS.Passed);
 		}
 
 		private void LevelSensingCalibration_Started(object sender, TestStartEventArgs e)
@@ -166,7 +166,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2.Calibrations.LevelSensing
 			{
 				// Cancel aborts the test; Retry falls through and calibrates the same as OK.
 				case DialogResult.Cancel:
-					PumpTests.ErrorAction(this, TESTSTATUS.ABORTED);
+					PumpTests.ErrorAction(this, TESTSTATUS.AbortedbyUser);
 					return false;
 
 				case DialogResult.Ignore:
@@ -194,7 +194,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2.Calibrations.LevelSensing
 
 			if (!isStable)
 			{
-				PumpTests.ErrorAction(this, TESTSTATUS.ERROR, "No weight change detected or signal did not stabilize!");
+				PumpTests.ErrorAction(this, TESTSTATUS.AbortedbySystem, "No weight change detected or signal did not stabilize!");
 				return false;
 			}
 
@@ -212,7 +212,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2.Calibrations.LevelSensing
 			{
 				result.Results.NewCalibration.IsValid = false;
 				TestResult.SET_COMMENT = $"{lc} calibration value is not in expected range!{Environment.NewLine}Restart procedure and ensure nothing is on the plates in the beginning.";
-				TestAutomation.Finish(TESTSTATUS.ERROR);
+				TestAutomation.Finish(TESTSTATUS.AbortedbySystem);
 				return false;
 			}
 
@@ -276,7 +276,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2.Calibrations.LevelSensing
 			return timeElapsed < timeOut;
 		}
 
-		private void NewSignalData(ICL_BaseDevice sender, Signal.ISignalInfo signal, IO.LCSignalData signalData)
+		private void NewSignalData(ICL_BaseDevice sender, LC.InstrumentControl.Signal.ISignalInfo signal, IO.LCSignalData signalData)
 		{
 			// Empty packets are dropped so the Last() lookups in GetAdc and GetWeight see real
 			// samples.
@@ -295,14 +295,14 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2.Calibrations.LevelSensing
 			var loadCellSignal = LsModule.Signals.FirstOrDefault(s => s.Name.Contains($"LoadCell_{(int)result.Cell}"));
 			if (loadCellSignal == null)
 			{
-				PumpTests.ErrorAction(this, TESTSTATUS.ERROR, "Bottle plate signal not found!");
+				PumpTests.ErrorAction(this, TESTSTATUS.AbortedbySystem, "Bottle plate signal not found!");
 				return;
 			}
 
 			var adcSignal = LsModule.Signals.FirstOrDefault(s => s.Name.Contains($"ADC_LC_{(int)result.Cell}"));
 			if (adcSignal == null)
 			{
-				PumpTests.ErrorAction(this, TESTSTATUS.ERROR, "ADC signal not found!");
+				PumpTests.ErrorAction(this, TESTSTATUS.AbortedbySystem, "ADC signal not found!");
 				return;
 			}
 
@@ -319,7 +319,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2.Calibrations.LevelSensing
 			// start signal (second for lc so is primary signal)
 			if (!LsModule.ActivateSignal(new[] { adcSignal, loadCellSignal }))
 			{
-				PumpTests.ErrorAction(this, TESTSTATUS.ERROR, "Failed to activate signals!");
+				PumpTests.ErrorAction(this, TESTSTATUS.AbortedbySystem, "Failed to activate signals!");
 				return;
 			}
 

@@ -1,6 +1,7 @@
 using Agilent.LabDeviceToolkit.Analysis;
 using Agilent.LabDeviceToolkit.LC.Pumps2.Data;
 using Agilent.LabDeviceToolkit.LC.Pumps2.Extensions;
+using Agilent.LabDeviceToolkit.LC.Data;
 using Agilent.LabDeviceToolkit.Xml;
 using System;
 using System.Linq;

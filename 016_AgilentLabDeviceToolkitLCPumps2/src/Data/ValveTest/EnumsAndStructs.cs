@@ -1,4 +1,3 @@
-using Agilent.LabDeviceToolkit.LC.InstrumentControl.Samplers;
 
 
 namespace Agilent.LabDeviceToolkit.LC.Pumps2.Data.ValveTest

@@ -146,7 +146,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2.Data.ValveTest
                 }
             if (table == null)
             {
-                table = result.TABLES.Add(name, header, DISPLAYLEVEL.HIGH);
+                table = result.TABLES.Add(name, header, DISPLAYLEVEL.Advanced);
                 // A visibility level is set only when the table is first created.
                 table.SET_MIN_VISIBILITY_LEVEL = 40;
             }
@@ -167,7 +167,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2.Data.ValveTest
             SIGNALCOLLECTION coll = result.SIGNALCOLLECTIONS[channelStroke];
             if (coll == null)
             {
-                coll = result.SIGNALCOLLECTIONS.Add(string.Format("{0}", channelStroke), DISPLAYLEVEL.HIGH);
+                coll = result.SIGNALCOLLECTIONS.Add(string.Format("{0}", channelStroke), DISPLAYLEVEL.Advanced);
             }
 
             // Only strokes 6, 10 and 15 keep the default visibility. Every other stroke is shown

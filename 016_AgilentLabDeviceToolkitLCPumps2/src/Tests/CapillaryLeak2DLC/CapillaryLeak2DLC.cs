@@ -1,12 +1,8 @@
-using Agilent.LabDeviceToolkit.Configuration;
 using Agilent.LabDeviceToolkit.IO;
-using Agilent.LabDeviceToolkit.LC.Common;
 using Agilent.LabDeviceToolkit.LC.InstrumentControl;
 using Agilent.LabDeviceToolkit.LC.InstrumentControl.Pumps;
 using Agilent.LabDeviceToolkit.LC.InstrumentControl.Slaves;
 using Agilent.LabDeviceToolkit.LC.InstrumentControlScreen;
-using Agilent.LabDeviceToolkit.LC.InstrumentControlScreen.DeviceExplorerUI;
-using Agilent.LabDeviceToolkit.UI.UIControls;
 using Agilent.LabDeviceToolkit.UIControls;
 using Agilent.LabDeviceToolkit.Windows.Forms.VisualStyles;
 using Agilent.LabDeviceToolkit.Xml;

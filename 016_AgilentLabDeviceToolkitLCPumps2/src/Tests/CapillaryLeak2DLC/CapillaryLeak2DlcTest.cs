@@ -4,31 +4,15 @@ using System.Linq;
 using System.Windows.Forms;
 using Agilent.LabDeviceToolkit.IO;
 using Agilent.LabDeviceToolkit.LC.Data;
-using Agilent.LabDeviceToolkit.LC.InstrumentControl.ParamProviders;
 using Agilent.LabDeviceToolkit.LC.InstrumentControl.Pumps;
 using Agilent.LabDeviceToolkit.LC.InstrumentControl.Signal;
-using Agilent.LabDeviceToolkit.LC.InstrumentControl.VASUControl;
-using Agilent.LabDeviceToolkit.LC.InstrumentControl.ValveControl;
-using Agilent.LabDeviceToolkit.LC.InstrumentControl.ValveControl.ValveSwitch;
 using Agilent.LabDeviceToolkit.LC.InstrumentControlScreen;
-using Agilent.LabDeviceToolkit.LC.Pumps2.Tests.FlowAccuracyDLC;
-using Agilent.LabDeviceToolkit.MethodControl.Command;
-using Agilent.LabDeviceToolkit.UI.Import;
 using Agilent.LabDeviceToolkit.UIControls;
-using Agilent.LabDeviceToolkit.UIControls.HelpViewerSupport;
 using Agilent.LabDeviceToolkit.UIControls2;
-using Agilent.LabDeviceToolkit.UIControls2.DeviceControlDialog;
 using Agilent.LabDeviceToolkit.Windows.Forms;
 using Agilent.LabDeviceToolkit.Xml;
-using Agilent.LabDeviceToolkit.LC.Common;
-using Agilent.LabDeviceToolkit.UIControls2.WindowDialog;
-using Agilent.LabDeviceToolkit.VisitNumberControl;
-using static Agilent.LabDeviceToolkit.LC.Pumps2.Tests.DialogHelper2D;
 using System.Threading;
 using Agilent.LabDeviceToolkit.LC.InstrumentControl;
-using Agilent.LabDeviceToolkit.LC.InstrumentControl.Pumps.Pump2D;
-using Agilent.LabDeviceToolkit.LC.InstrumentControl.Signal.EventArguments;
-using Agilent.LabDeviceToolkit.Xml.NAMEDVALUES;
 
 namespace Agilent.LabDeviceToolkit.LC.Pumps2.Tests.CapillaryLeak2DLC
 {
@@ -78,7 +62,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2.Tests.CapillaryLeak2DLC
             // fit the blank nut at that point.
             if (ShowBlankNutRemoveMessage)
             {
-                ShowMessageBox(Strings.CapillaryLeak2DlcTest_TestAutomation_GenericFinished_Please_remove_the_blank_nut, UIMessageDialog.Icons.Information, UIMessageDialog.Buttons.OK);
+                ShowMessageBox(Strings.CapillaryLeak2DlcTest_TestAutomation_GenericFinished_Please_remove_the_blank_nut, UIMessageDialog.Icons.NoticeIcon, UIMessageDialog.Buttons.Ok);
             }
         }
 
@@ -107,7 +91,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2.Tests.CapillaryLeak2DLC
             }
             catch (Exception x)
             {
-                ErrorAction(this, TESTSTATUS.FAILED, $"{Strings.CapillaryLeak2DlcTest_StepPrepare_Error_while_identifying_the_system}: {x.Message}");
+                ErrorAction(this, TESTSTATUS.Failed, $"{Strings.CapillaryLeak2DlcTest_StepPrepare_Error_while_identifying_the_system}: {x.Message}");
                 return;
 
             }
@@ -116,7 +100,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2.Tests.CapillaryLeak2DLC
             // to measure.
             if (Controller.DeckALoops < 1 && Controller.DeckBLoops < 1)
             {
-                ErrorAction(this, TESTSTATUS.FAILED, Strings.CapillaryLeak2DlcTest_StepPrepare_NoLoopsConfigured);
+                ErrorAction(this, TESTSTATUS.Failed, Strings.CapillaryLeak2DlcTest_StepPrepare_NoLoopsConfigured);
                 return;
             }
 
@@ -133,7 +117,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2.Tests.CapillaryLeak2DLC
             var dialogResult = ShowConfigUi();
             if (DialogResult.Cancel == dialogResult)
             {
-                ErrorAction(this, TESTSTATUS.USER_ABORTED, "Config UI");
+                ErrorAction(this, TESTSTATUS.AbortedbyUser, "Config UI");
                 return;
             }
 
@@ -160,7 +144,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2.Tests.CapillaryLeak2DLC
             }
 
             if (!Controller.MakeReady())
-                ErrorAction(this, TESTSTATUS.FAILED, "Making 2D pump ready failed!");
+                ErrorAction(this, TESTSTATUS.Failed, "Making 2D pump ready failed!");
         }
 
         public void StepLeakMeasurementSideA()
@@ -176,7 +160,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2.Tests.CapillaryLeak2DLC
             // A side the user did not select is marked skipped rather than failed.
             if (!Config.MeasureLoopPath.HasFlag(side))
             {
-                Procedure.Steps[Procedure.CurrentStepIndex].STEPSTATUS = STEPSTATUS.SKIPPED;
+                Procedure.Steps[Procedure.CurrentStepIndex].STEPSTATUS = STEPSTATUS.Skipped;
                 return;
             }
 
@@ -196,11 +180,11 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2.Tests.CapillaryLeak2DLC
                 // A preparation failure always ends the test; a measurement failure ends it only
                 // when continuing on failure is off.
                 case LeakResult.Status.FailureInPrepare:
-                    ErrorAction(this, TESTSTATUS.FAILED, result.SummaryMessage);
+                    ErrorAction(this, TESTSTATUS.Failed, result.SummaryMessage);
                     break;
                 case LeakResult.Status.FailureInMeasurement:
                     if (!Config.ContinueOnFail)
-                        ErrorAction(this, TESTSTATUS.FAILED, string.Join("\r\n", result.Results.Where(r => r.ResultStatus == LeakResult.Status.FailureInMeasurement).ToList()).ToString());
+                        ErrorAction(this, TESTSTATUS.Failed, string.Join("\r\n", result.Results.Where(r => r.ResultStatus == LeakResult.Status.FailureInMeasurement).ToList()).ToString());
                     break;
             }
 
@@ -241,7 +225,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2.Tests.CapillaryLeak2DLC
                 // Cancelling the token first lets a MeasureSide call that is still running return
                 // before the test is terminated.
                 TokenSource.Cancel();
-                ErrorAction(this, TESTSTATUS.TERMINATED, Strings.CapillaryLeak2DlcTest_UpdateResults_Measurement_out_of_limits);
+                ErrorAction(this, TESTSTATUS.AbortedbySystem, Strings.CapillaryLeak2DlcTest_UpdateResults_Measurement_out_of_limits);
             }
         }
 
@@ -260,7 +244,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2.Tests.CapillaryLeak2DLC
                 return true;
 
             if (setTestStatus)
-                TestStatus = TESTSTATUS.TERMINATED;
+                TestStatus = TESTSTATUS.AbortedbySystem;
 
             return false;
         }
@@ -296,7 +280,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2.Tests.CapillaryLeak2DLC
             }
             else
             {
-                AddLogLine("FYI...no signals Pressure and Flow found on the module!?", LOG_CATEGORY.WARNING);
+                AddLogLine("FYI...no signals Pressure and Flow found on the module!?", LOG_CATEGORY.LogWarning);
             }
         }
 
@@ -403,7 +387,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2.Tests.CapillaryLeak2DLC
             int plug = Controller.ValveSwitch.ValveType == ValveType.Valve_6_7_DVM ? 7 : 10;
 
             // The user can still cancel at this point, which StepPrepare treats as a user abort.
-            result = ShowMessageBox(string.Format(Strings.CapillaryLeak2DlcTest_ShowConfigUi_, port, plug), UIMessageDialog.Icons.Information, UIMessageDialog.Buttons.OKCancel);
+            result = ShowMessageBox(string.Format(Strings.CapillaryLeak2DlcTest_ShowConfigUi_, port, plug), UIMessageDialog.Icons.NoticeIcon, UIMessageDialog.Buttons.OkCancel);
             return result;
         }
     }

@@ -13,8 +13,7 @@ using Agilent.LabDeviceToolkit.LC.InstrumentControl.Signal;
 using Agilent.LabDeviceToolkit.Windows.Forms;
 using Agilent.LabDeviceToolkit.Xml;
 using Newtonsoft.Json.Linq;
-using static Agilent.LabDeviceToolkit.LC.Pumps2.Tests.PumpTests;
-using STEPTYPE = Agilent.LabDeviceToolkit.Xml.STEPTYPE;
+using static Agilent.LabDeviceToolkit.LC.PumpTests;
 
 namespace Agilent.LabDeviceToolkit.LC.Pumps2.Tests.HydraulicPathLeak
 {
@@ -61,8 +60,8 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2.Tests.HydraulicPathLeak
 				// moved, as an abort rather than an inconclusive result.
 				if (moduleNotReadyList.ContainsKey(32))
 				{
-					ShowMessageBox(string.Format(Strings.HydraulicPathLeakTest_StepPrepare_Message_Valve_Not_Linked, Sampler.LcModule.ModuleLabelName), UIMessageDialog.Icons.Error, UIMessageDialog.Buttons.OK);
-					ErrorAction(this, TESTSTATUS.TEST_ABORTED, Strings.HydraulicPathLeakTest_StepPrepare_Comment_External_valve_not_linked_or_unavailable);
+					ShowMessageBox(string.Format(Strings.HydraulicPathLeakTest_StepPrepare_Message_Valve_Not_Linked, Sampler.LcModule.ModuleLabelName), UIMessageDialog.Icons.ErrorIcon, UIMessageDialog.Buttons.Ok);
+					ErrorAction(this, TESTSTATUS.AbortedbyUser, Strings.HydraulicPathLeakTest_StepPrepare_Comment_External_valve_not_linked_or_unavailable);
 					return;
 				}
 			}
@@ -71,7 +70,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2.Tests.HydraulicPathLeak
 			// inconclusive, not failed.
 			if (!Sampler.LcModule.IsSimulator && DialogResult.Cancel == MessageDlg.ShowDialog(string.Empty, Strings.HydraulicPathLeakTest_StepPrepare_Please_ensure_a_solvent_is_connected_to_port_S2_of_the_Multiwash_block_))
 			{
-				ErrorAction(this, TESTSTATUS.TEST_INCONCLUSIVE, Strings.HydraulicPathLeakTest_StepPrepare_Ensure_solvent_is_connected_to_port_S2_of_the_Multiwash_block);
+				ErrorAction(this, TESTSTATUS.AbortedbySystem, Strings.HydraulicPathLeakTest_StepPrepare_Ensure_solvent_is_connected_to_port_S2_of_the_Multiwash_block);
 				return;
 			}
 
@@ -82,7 +81,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2.Tests.HydraulicPathLeak
 			{
 				if (DialogResult.Cancel == MessageDlg.ShowDialog(string.Empty, Strings.LeakTestALSCloseFrontDoor))
 				{
-					ErrorAction(this, TESTSTATUS.TEST_INCONCLUSIVE, Strings.SamplerDoorOpen);
+					ErrorAction(this, TESTSTATUS.AbortedbySystem, Strings.SamplerDoorOpen);
 					return;
 				}
 				lcEventData = Sampler.LookupStateMachine("FrontDoor");
@@ -102,9 +101,9 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2.Tests.HydraulicPathLeak
 		{
 			// Skipping is offered only at product level 40 or above. A skipped step leaves the
 			// lines unprimed.
-			if (CurrentProductLevel >= 40 && ShowMessageBox("Skip Priming?", UIMessageDialog.Icons.Question, UIMessageDialog.Buttons.NO) == DialogResult.Yes)
+			if (CurrentProductLevel >= 40 && ShowMessageBox("Skip Priming?", UIMessageDialog.Icons.NoticeIcon, UIMessageDialog.Buttons.NO) == DialogResult.Yes)
 			{
-				base.Procedure.CurrentStep.STEPSTATUS = STEPSTATUS.SKIPPED;
+				base.Procedure.CurrentStep.STEPSTATUS = STEPSTATUS.Skipped;
 				return;
 			}
 
@@ -126,7 +125,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2.Tests.HydraulicPathLeak
 			int listNumber = 20;
 			var list = GetMeasurementCosy(listNumber, Sampler).ToList();
 
-			var selectedBlockage = ShowMessageBoxComboInput(Strings.HydraulicPathLeakTest_StepPrepare_Choose_Blockage_Method, UIMessageDialog.Icons.Question, UIMessageDialog.Buttons.OK, new List<string> { Strings.HydraulicPathLeakTest_StepPrepare_Blockage_Auto, Strings.HydraulicPathLeakTest_StepPrepare_Blockage_Manual });
+			var selectedBlockage = ShowMessageBoxComboInput(Strings.HydraulicPathLeakTest_StepPrepare_Choose_Blockage_Method, UIMessageDialog.Icons.NoticeIcon, UIMessageDialog.Buttons.Ok, new List<string> { Strings.HydraulicPathLeakTest_StepPrepare_Blockage_Auto, Strings.HydraulicPathLeakTest_StepPrepare_Blockage_Manual });
 			// Only an exact match on the manual label selects manual mode. Any other answer,
 			// including an empty one, runs in auto mode.
 			ManualMode = Strings.HydraulicPathLeakTest_StepPrepare_Blockage_Manual == selectedBlockage;
@@ -150,7 +149,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2.Tests.HydraulicPathLeak
 				PluginData.ResultValues["RVPossibleFailReasons"].IsValid = false;
 			}
 
-			TestStatus = dataComplete ? TESTSTATUS.TEST_PASSED : TESTSTATUS.TEST_FAILED;
+			TestStatus = dataComplete ? TESTSTATUS.Passed : TESTSTATUS.Failed;
 		}
 
 		private void SamplerLeak_Started(object sender, Agilent.LabDeviceToolkit.TestStartEventArgs e)
@@ -246,7 +245,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2.Tests.HydraulicPathLeak
 					case 1010:
 						if (ManualMode)
 						{
-							ShowMessageBox(Strings.FlushHeadFunctionTest_InstallBlanknut, UIMessageDialog.Icons.Question, UIMessageDialog.Buttons.OK);
+							ShowMessageBox(Strings.FlushHeadFunctionTest_InstallBlanknut, UIMessageDialog.Icons.NoticeIcon, UIMessageDialog.Buttons.Ok);
 							BlankNutInstalled = true;
 						}
 						Sampler.SendCommand("COSY:SND 1110");
@@ -293,16 +292,16 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2.Tests.HydraulicPathLeak
 			// Checked in order, so a run that started and then timed out is reported with the
 			// timeout message.
 			if (!cosyStarted)
-				ErrorAction(this, TESTSTATUS.TEST_ABORTED, String.Format(cosyStartError));
+				ErrorAction(this, TESTSTATUS.AbortedbyUser, String.Format(cosyStartError));
 			else if (cosyAborted)
-				ErrorAction(this, TESTSTATUS.TEST_ABORTED, String.Format(cosyAbortedError));
+				ErrorAction(this, TESTSTATUS.AbortedbyUser, String.Format(cosyAbortedError));
 			else if (!cosySucceeded)
-				ErrorAction(this, TESTSTATUS.TEST_ABORTED, String.Format(cosyTimedOutError));
+				ErrorAction(this, TESTSTATUS.AbortedbyUser, String.Format(cosyTimedOutError));
 		}
 
 		private void ReinstallCapillary()
 		{
-			ShowMessageBox(Strings.FlushHeadFunctionTest_RemoveBlanknut, UIMessageDialog.Icons.Information, UIMessageDialog.Buttons.OK);
+			ShowMessageBox(Strings.FlushHeadFunctionTest_RemoveBlanknut, UIMessageDialog.Icons.NoticeIcon, UIMessageDialog.Buttons.Ok);
 		}
 
 		private (int, double) ExtractPosition()
@@ -313,7 +312,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2.Tests.HydraulicPathLeak
 			double[] dataY = _signals[Position].GetSignalDataY();
 			int index = dataY.Length - 1;
 			double position = dataY.Last();
-			AddLogLine($"Stop Position: {position}", LOG_CATEGORY.info);
+			AddLogLine($"Stop Position: {position}", LOG_CATEGORY.LogMessage);
 			return (index, position);
 		}
 		private void ActivateEventSignal()
@@ -561,7 +560,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2.Tests.HydraulicPathLeak
 				}
 				catch (Exception e)
 				{
-					AddLogLine(e.ToString(), LOG_CATEGORY.error);
+					AddLogLine(e.ToString(), LOG_CATEGORY.LogError);
 				}
 			}
 		}

@@ -7,9 +7,7 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using System.Threading;
 using System.Threading.Tasks;
-using Agilent.LabDeviceToolkit.Automation;
 using Agilent.LabDeviceToolkit.IO;
-using Agilent.LabDeviceToolkit.LC.Common;
 using Agilent.LabDeviceToolkit.LC.Data;
 using Agilent.LabDeviceToolkit.LC.InstrumentControl;
 using Agilent.LabDeviceToolkit.LC.InstrumentControl.DeviceRemoteService;
@@ -87,15 +85,15 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2.Tests.HydraulicPathLeak
                 var notReadyList = Instrument.DeviceDriver.GetModuleNotReadyList(Sampler.LcModule, CultureInfo.CurrentUICulture);
                 if (notReadyList.ContainsKey(32))
                 {
-                    ShowMessageBox(String.Format(Strings.HydraulicPathLeakTest_StepPrepare_Message_Valve_Not_Linked, Sampler.LcModule.ModuleLabelName), UIMessageDialog.Icons.Information, UIMessageDialog.Buttons.OK);
-                    this.ErrorAction(TESTSTATUS.TESTSTATUS_ERROR, Strings.HydraulicPathLeakTest_StepPrepare_Comment_External_valve_not_linked_or_unavailable);
+                    ShowMessageBox(String.Format(Strings.HydraulicPathLeakTest_StepPrepare_Message_Valve_Not_Linked, Sampler.LcModule.ModuleLabelName), UIMessageDialog.Icons.NoticeIcon, UIMessageDialog.Buttons.Ok);
+                    this.ErrorAction(TESTSTATUS.AbortedbySystem, Strings.HydraulicPathLeakTest_StepPrepare_Comment_External_valve_not_linked_or_unavailable);
                     return;
                 }
             }
 
             if (!Sampler.LcModule.IsSimulator && DialogResult.Cancel == MessageDlg.ShowDialog(String.Empty, Strings.HydraulicPathLeakTest_StepPrepare_Please_ensure_a_solvent_is_connected_to_port_S2_of_the_Multiwash_block_))
             {
-                this.ErrorAction(TESTSTATUS.TESTSTATUS_ABORT, Strings.HydraulicPathLeakTest_StepPrepare_Ensure_solvent_is_connected_to_port_S2_of_the_Multiwash_block);
+                this.ErrorAction(TESTSTATUS.AbortedbyUser, Strings.HydraulicPathLeakTest_StepPrepare_Ensure_solvent_is_connected_to_port_S2_of_the_Multiwash_block);
                 return;
             }
 
@@ -107,7 +105,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2.Tests.HydraulicPathLeak
             {
                 if (DialogResult.Cancel == MessageDlg.ShowDialog(String.Empty, Strings.LeakTestALSCloseFrontDoor))
                 {
-                    this.ErrorAction(TESTSTATUS.TESTSTATUS_ABORT, Strings.SamplerDoorOpen);
+                    this.ErrorAction(TESTSTATUS.AbortedbyUser, Strings.SamplerDoorOpen);
                     return;
                 }
             }
@@ -157,7 +155,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2.Tests.HydraulicPathLeak
                 {
                     // Records that the external valve rating, not the sampler, limits the test
                     // pressure.
-                    TestResult.NAMEDVALUES.Replace(Strings.RVPressureLimitationReason, Strings.RVPressureLimitationReason, string.Format(Strings.HydraulicPathLeakTest_DetermineMaxPressure_External_valve_max_pressure, maxPressureExternalValve), string.Format(Strings.HydraulicPathLeakTest_DetermineMaxPressure_External_valve_max_pressure, maxPressureExternalValve), String.Empty, string.Empty, NAMEDVALUES.NAMEDVALUE_VALIDSTATE.RESULT_IS_VALID, DISPLAYLEVEL.RESULT, true, 0);
+                    TestResult.NAMEDVALUES.Replace(Strings.RVPressureLimitationReason, Strings.RVPressureLimitationReason, string.Format(Strings.HydraulicPathLeakTest_DetermineMaxPressure_External_valve_max_pressure, maxPressureExternalValve), string.Format(Strings.HydraulicPathLeakTest_DetermineMaxPressure_External_valve_max_pressure, maxPressureExternalValve), String.Empty, string.Empty, NAMEDVALUES.NAMEDVALUE_VALIDSTATE.RESULT_IS_VALID, DISPLAYLEVEL.Standard, true, 0);
 
                     maxPressure = maxPressureExternalValve;
                 }
@@ -171,16 +169,16 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2.Tests.HydraulicPathLeak
             bool entered;
             do
             {
-                var inputDialog = ShowMessageBoxValueInput(String.Format(Strings.HydraulicPathLeakTest_Define_Max_Pressure, definedMaxPressure, maxPressure), UIMessageDialog.Icons.Question, UIMessageDialog.Buttons.OKCancel, valueDescription);
+                var inputDialog = ShowMessageBoxValueInput(String.Format(Strings.HydraulicPathLeakTest_Define_Max_Pressure, definedMaxPressure, maxPressure), UIMessageDialog.Icons.NoticeIcon, UIMessageDialog.Buttons.OkCancel, valueDescription);
                 if (inputDialog == null)
                 {
-                    this.ErrorAction(TESTSTATUS.TESTSTATUS_ABORT, "");
+                    this.ErrorAction(TESTSTATUS.AbortedbyUser, "");
                     return false;
                 }
 
                 if (!int.TryParse(inputDialog.Value, out value))
                 {
-                    this.ErrorAction(TESTSTATUS.TESTSTATUS_ERROR, "Entered maximum is no valid integer!");
+                    this.ErrorAction(TESTSTATUS.AbortedbySystem, "Entered maximum is no valid integer!");
                     return false;
                 }
 
@@ -188,13 +186,13 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2.Tests.HydraulicPathLeak
                 entered = definedMaxPressure <= value && !(value > maxPressure);
                 if (!entered)
                 {
-                    ShowMessageBox(String.Format(Strings.HydraulicPathLeakTest_MaxPressureInputInvalid, definedMaxPressure, maxPressure), UIMessageDialog.Icons.Warning, UIMessageDialog.Buttons.OK);
+                    ShowMessageBox(String.Format(Strings.HydraulicPathLeakTest_MaxPressureInputInvalid, definedMaxPressure, maxPressure), UIMessageDialog.Icons.WarningIcon, UIMessageDialog.Buttons.Ok);
                 }
             } while (!entered);
 
             if (value < maxPressure)
             {
-                AddLogLine(String.Format("User defined reduced max pressure {0} bar (instead of {1}", value, maxPressure), LOG_CATEGORY.LOG_CATEGORY_INFO);
+                AddLogLine(String.Format("User defined reduced max pressure {0} bar (instead of {1}", value, maxPressure), LOG_CATEGORY.LogMessage);
             }
 
             // This sets MaxPressure, which the COSY target pressure and CheckTargetPressure both
@@ -265,7 +263,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2.Tests.HydraulicPathLeak
         {
             if (Sampler.MatchesType("7167C|7137B"))
             {
-                AddLogLine(Strings.HydraulicPathLeakTest_StepLeakMeasurementSamplingPath_Sampling_Path_measurement_is_not_available_with_G7167C_sampler, LOG_CATEGORY.LOG_CATEGORY_WARNING);
+                AddLogLine(Strings.HydraulicPathLeakTest_StepLeakMeasurementSamplingPath_Sampling_Path_measurement_is_not_available_with_G7167C_sampler, LOG_CATEGORY.LogWarning);
             }
             else
             {
@@ -313,22 +311,22 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2.Tests.HydraulicPathLeak
                 // value is measured.
                 if (!LeakInjectionPath.IsValid)
                 {
-                    ShowHintAndAbort(Resources._7167CD_InjectionPath, irregularPaths.Any() ? debugInfo : String.Format(Strings.HydraulicPathLeakTestLeakMessage, Strings.HydraulicPathLeakTestInjectionPath), TESTSTATUS.TESTSTATUS_FAILED);
+                    ShowHintAndAbort(Resources._7167CD_InjectionPath, irregularPaths.Any() ? debugInfo : String.Format(Strings.HydraulicPathLeakTestLeakMessage, Strings.HydraulicPathLeakTestInjectionPath), TESTSTATUS.Failed);
                 }
             }
             else
             {
                 if (!LeakInjectionPath.IsValid && !LeakSamplingPath.IsValid)
                 {
-                    ShowHintAndAbort(Resources._3167_InjectionPath, irregularPaths.Any() ? debugInfo : String.Format(Strings.HydraulicPathLeakTestLeakMessageBothInvalid, Strings.HydraulicPathLeakTestSamplingPath, Strings.HydraulicPathLeakTestInjectionPath), TESTSTATUS.TESTSTATUS_FAILED);
+                    ShowHintAndAbort(Resources._3167_InjectionPath, irregularPaths.Any() ? debugInfo : String.Format(Strings.HydraulicPathLeakTestLeakMessageBothInvalid, Strings.HydraulicPathLeakTestSamplingPath, Strings.HydraulicPathLeakTestInjectionPath), TESTSTATUS.Failed);
                 }
                 else if (!LeakInjectionPath.IsValid)
                 {
-                    ShowHintAndAbort(Resources._3167_SamplingTight_InjectionLeaky, irregularPaths.Any() ? debugInfo : String.Format(Strings.HydraulicPathLeakTestLeakMessage, Strings.HydraulicPathLeakTestInjectionPath), TESTSTATUS.TESTSTATUS_FAILED);
+                    ShowHintAndAbort(Resources._3167_SamplingTight_InjectionLeaky, irregularPaths.Any() ? debugInfo : String.Format(Strings.HydraulicPathLeakTestLeakMessage, Strings.HydraulicPathLeakTestInjectionPath), TESTSTATUS.Failed);
                 }
                 else if (!LeakSamplingPath.IsValid)
                 {
-                    ShowHintAndAbort(Resources._3167_SamplingPath, irregularPaths.Any() ? debugInfo : String.Format(Strings.HydraulicPathLeakTestLeakMessage, Strings.HydraulicPathLeakTestSamplingPath), TESTSTATUS.TESTSTATUS_FAILED);
+                    ShowHintAndAbort(Resources._3167_SamplingPath, irregularPaths.Any() ? debugInfo : String.Format(Strings.HydraulicPathLeakTestLeakMessage, Strings.HydraulicPathLeakTestSamplingPath), TESTSTATUS.Failed);
                 }
                 else
                 {
@@ -494,10 +492,10 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2.Tests.HydraulicPathLeak
             switch (reply.Result)
             {
                 case LC_Reply.MethodResult.CospLCModuleErr:
-                    this.ErrorAction(TESTSTATUS.TESTSTATUS_ERROR, String.Format(Strings.HydraulicPathLeakTest_Start_of_leak_measurement_failed, GetLocalizedPath(PathInUse)));
+                    this.ErrorAction(TESTSTATUS.AbortedbySystem, String.Format(Strings.HydraulicPathLeakTest_Start_of_leak_measurement_failed, GetLocalizedPath(PathInUse)));
                     break;
                 case LC_Reply.MethodResult.CospLCModuleTimeOut:
-                    this.ErrorAction(TESTSTATUS.TESTSTATUS_ERROR, String.Format(Strings.HydraulicPathLeakTest_StepLeakMeasurementInjectionPath_Leak_measurement_of__0__timed_out, GetLocalizedPath(PathInUse)));
+                    this.ErrorAction(TESTSTATUS.AbortedbySystem, String.Format(Strings.HydraulicPathLeakTest_StepLeakMeasurementInjectionPath_Leak_measurement_of__0__timed_out, GetLocalizedPath(PathInUse)));
                     break;
                 default: // all others are fine with the COSY list
                     {
@@ -526,7 +524,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2.Tests.HydraulicPathLeak
                             // Any other Result, including the initial one, means no final compress
                             // event arrived.
                             default:
-                                this.ErrorAction(TESTSTATUS.TESTSTATUS_ERROR, String.Format(Strings.HydraulicPathLeakTest_StepLeakMeasurementInjectionPath_Leak_measurement_of__0__was_aborted_during_unexpectedly, GetLocalizedPath(PathInUse)));
+                                this.ErrorAction(TESTSTATUS.AbortedbySystem, String.Format(Strings.HydraulicPathLeakTest_StepLeakMeasurementInjectionPath_Leak_measurement_of__0__was_aborted_during_unexpectedly, GetLocalizedPath(PathInUse)));
                                 break;
                         }
 
@@ -535,7 +533,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2.Tests.HydraulicPathLeak
             }
         }
 
-        private void ShowHintAndAbort(Bitmap picture, string message, TESTSTATUS status = TESTSTATUS.TESTSTATUS_ERROR)
+        private void ShowHintAndAbort(Bitmap picture, string message, TESTSTATUS status = TESTSTATUS.AbortedbySystem)
         {
             // Signals stop before the modal dialog, so the charts stop growing while the user
             // reads the hint.
@@ -653,7 +651,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2.Tests.HydraulicPathLeak
             // A 305 reply can pass HandleReply as a received event, so it is checked separately.
             if (reply.LCReply.CodeNumber == 305)
             {
-                this.ErrorAction(TESTSTATUS.TESTSTATUS_ERROR, Strings.HydraulicPathLeakTest_DoPurge_Purging_the_hydraulic_path_failed_);
+                this.ErrorAction(TESTSTATUS.AbortedbySystem, Strings.HydraulicPathLeakTest_DoPurge_Purging_the_hydraulic_path_failed_);
             }
         }
 
@@ -726,7 +724,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2.Tests.HydraulicPathLeak
                 }
                 catch (Exception ex)
                 {
-                    AddLogLine(ex.ToString(), LOG_CATEGORY.LOG_CATEGORY_WARNING);
+                    AddLogLine(ex.ToString(), LOG_CATEGORY.LogWarning);
                 }
             }
         }

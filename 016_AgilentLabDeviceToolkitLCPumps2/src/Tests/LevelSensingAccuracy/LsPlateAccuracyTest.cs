@@ -4,23 +4,17 @@ using System.Linq;
 using System.Windows.Forms;
 using Agilent.LabDeviceToolkit.LC.Data;
 using Agilent.LabDeviceToolkit.LC.InstrumentControl;
-using Agilent.LabDeviceToolkit.LC.InstrumentControl.Device;
 using Agilent.LabDeviceToolkit.LC.InstrumentControl.Pumps;
 using Agilent.LabDeviceToolkit.LC.InstrumentControl.Signal;
 using Agilent.LabDeviceToolkit.LC.InstrumentControl.Slaves;
 using Agilent.LabDeviceToolkit.LC.Pumps2.Data;
 using Agilent.LabDeviceToolkit.LC.Pumps2.Extensions;
-using Agilent.LabDeviceToolkit.LC.Pumps2.Properties;
-using Agilent.LabDeviceToolkit.LC.Pumps2.Tests.Pressure;
-using Agilent.LabDeviceToolkit.LC.Pumps2.UIControls;
-using Agilent.LabDeviceToolkit.TestAPI;
 using System.Threading;
 using System.Threading.Tasks;
 using Agilent.LabDeviceToolkit.IO;
 using Agilent.LabDeviceToolkit.UIControls;
 using Agilent.LabDeviceToolkit.Windows.Forms;
 using Agilent.LabDeviceToolkit.Xml;
-using static Agilent.LabDeviceToolkit.LC.Pumps2.Tests.LevelSensingAccuracy.Helpers.TestRuntimeEstimationHelper;
 
 namespace Agilent.LabDeviceToolkit.LC.Pumps2.Tests.LevelSensingAccuracy
 {
@@ -94,7 +88,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2.Tests.LevelSensingAccuracy
 
             if (DialogResult.Cancel == ShowDlgModal(prepareDlg))
             {
-                this.ErrorAction(TESTSTATUS.NOT_DONE, "");
+                this.ErrorAction(TESTSTATUS.AbortedbySystem, "");
                 return;
             }
 
@@ -108,7 +102,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2.Tests.LevelSensingAccuracy
 
             if (!mICLPump.SwitchOn())
             {
-                this.ErrorAction(TESTSTATUS.PREREQUISITES_ERROR, Strings.ErrorPumpOn);
+                this.ErrorAction(TESTSTATUS.AbortedbySystem, Strings.ErrorPumpOn);
                 return;
             }
 
@@ -152,7 +146,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2.Tests.LevelSensingAccuracy
             Status.TestXmlItem.COMPLETETOSHOW = false;
 
             if (!ret.Succeeded)
-                this.ErrorAction(TESTSTATUS.PREREQUISITES_ERROR, string.Format(Strings.PurgeFailed, ret));
+                this.ErrorAction(TESTSTATUS.AbortedbySystem, string.Format(Strings.PurgeFailed, ret));
             else
                 TestResult.SET_COMMENT = string.Empty;
         }
@@ -181,12 +175,12 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2.Tests.LevelSensingAccuracy
             if (Results.Any(lc => !lc.Value.Results.Delta.IsValid))
             {
                 TestResult.SET_COMMENT = Strings.ResultComment_NotAllResultsInLimit;
-                ShowMessageBox(Strings.LSAccuracyTest_LimitsFailed, UIMessageDialog.Icons.FAILED);
-                TestAutomation.Finish(TESTSTATUS.FAILED);
+                ShowMessageBox(Strings.LSAccuracyTest_LimitsFailed, UIMessageDialog.Icons.ErrorIcon);
+                TestAutomation.Finish(TESTSTATUS.Failed);
             }
             else
             {
-                TestAutomation.Finish(TESTSTATUS.PASSED);
+                TestAutomation.Finish(TESTSTATUS.Passed);
             }
         }
 
@@ -252,7 +246,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2.Tests.LevelSensingAccuracy
             var avaialblePumps = InstrumentPumps;
             if (avaialblePumps.Count == 0)
             {
-                this.ErrorAction(TESTSTATUS.PREREQUISITES_ERROR, Strings.ErrNoValidPump);
+                this.ErrorAction(TESTSTATUS.AbortedbySystem, Strings.ErrNoValidPump);
                 return false;
             }
 
@@ -268,7 +262,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2.Tests.LevelSensingAccuracy
                 d.SetModules(pumps.ToArray());
                 if (ShowDlgModal(d) == DialogResult.Cancel)
                 {
-                    this.ErrorAction(TESTSTATUS.NOT_DONE, "");
+                    this.ErrorAction(TESTSTATUS.AbortedbySystem, "");
                     return false;
                 }
 
@@ -296,10 +290,10 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2.Tests.LevelSensingAccuracy
             var cell = result.Cell;
             if (DialogResult.Cancel ==
                 ShowMessageBox(string.Format(Strings.LSAccuracyTest_MoveBottleToScale, cell),
-                    UIMessageDialog.Icons.INSTRUCTION,
-                    UIMessageDialog.Buttons.CONTINUE_CANCEL))
+                    UIMessageDialog.Icons.NoticeIcon,
+                    UIMessageDialog.Buttons.OkCancel))
             {
-                this.ErrorAction(TESTSTATUS.NOT_DONE, "");
+                this.ErrorAction(TESTSTATUS.AbortedbySystem, "");
                 return false;
             }
 
@@ -314,7 +308,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2.Tests.LevelSensingAccuracy
                 MeasureVolumeMl);
             if (!InitiatePumping())
             {
-                this.ErrorAction(TESTSTATUS.PREREQUISITES_ERROR,
+                this.ErrorAction(TESTSTATUS.AbortedbySystem,
                     Strings.LSAccuracyTest_MeasureCell_Starting_pump_flow_failed);
                 return false;
             }
@@ -334,7 +328,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2.Tests.LevelSensingAccuracy
                     Strings.LSAccuracyTest_Status_MeasureCellTimeRemaining,
                     TimeSpan.FromSeconds(MeasurementTime.TotalSeconds * 1)))
             {
-                this.ErrorAction(TESTSTATUS.PREREQUISITES_ERROR,
+                this.ErrorAction(TESTSTATUS.AbortedbySystem,
                     Strings.LSAccuracyTest_MeasureCell_Error_occured_while_pumping_from_bottle);
                 return false;
             }
@@ -353,7 +347,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2.Tests.LevelSensingAccuracy
 
             if (!StopPumping())
             {
-                this.ErrorAction(TESTSTATUS.PREREQUISITES_ERROR,
+                this.ErrorAction(TESTSTATUS.AbortedbySystem,
                     Strings.LSAccuracyTest_MeasureCell_Starting_pump_flow_failed);
                 return false;
             }
@@ -518,7 +512,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2.Tests.LevelSensingAccuracy
                 LsModule.Signals.FirstOrDefault(s => s.Name.Contains($"LoadCell_{(int)result.Cell}"));
             if (signalLoadCell == null)
             {
-                this.ErrorAction(TESTSTATUS.PREREQUISITES_ERROR, "Bottle plate signal not found!");
+                this.ErrorAction(TESTSTATUS.AbortedbySystem, "Bottle plate signal not found!");
                 return;
             }
 
@@ -527,7 +521,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2.Tests.LevelSensingAccuracy
                     s.Name.Contains($"ADC_LC_{(int)result.Cell}"));
             if (signalAdc == null)
             {
-                this.ErrorAction(TESTSTATUS.PREREQUISITES_ERROR, "ADC signal not found!");
+                this.ErrorAction(TESTSTATUS.AbortedbySystem, "ADC signal not found!");
                 return;
             }
 
@@ -535,7 +529,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2.Tests.LevelSensingAccuracy
             // activate load cell signal
             if (!LsModule.ActivateSignal(signalLoadCell))
             {
-                this.ErrorAction(TESTSTATUS.PREREQUISITES_ERROR, "Failed to activate bottle plate signal!");
+                this.ErrorAction(TESTSTATUS.AbortedbySystem, "Failed to activate bottle plate signal!");
                 return;
             }
 
@@ -548,7 +542,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2.Tests.LevelSensingAccuracy
             // activate load cell ADC signal
             if (!LsModule.ActivateSignal(signalAdc))
             {
-                this.ErrorAction(TESTSTATUS.PREREQUISITES_ERROR, "Failed to activate ADC bottle plate signal!");
+                this.ErrorAction(TESTSTATUS.AbortedbySystem, "Failed to activate ADC bottle plate signal!");
                 return;
             }
 

@@ -1,7 +1,6 @@
 using System.Linq;
 using Agilent.LabDeviceToolkit.LC.Pumps2.Data;
 using Agilent.LabDeviceToolkit.LC.Pumps2.Extensions;
-using Agilent.LabDeviceToolkit.LC.Pumps2.Properties;
 
 namespace Agilent.LabDeviceToolkit.LC.Pumps2.Tests.LevelSensingAccuracy
 {

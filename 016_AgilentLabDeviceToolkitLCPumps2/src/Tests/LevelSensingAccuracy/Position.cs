@@ -1,4 +1,3 @@
-using Agilent.LabDeviceToolkit.LC.Common.Logging;
 using Agilent.LabDeviceToolkit.LC.Data;
 using Agilent.LabDeviceToolkit.LC.InstrumentControl.Pumps;
 using Agilent.LabDeviceToolkit.LC.Pumps2.Data;

@@ -6,17 +6,14 @@ using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Forms;
-using Agilent.LabDeviceToolkit.Automation;
 using Agilent.LabDeviceToolkit.Common;
 using Agilent.LabDeviceToolkit.IO;
-using Agilent.LabDeviceToolkit.IO.IxteVex;
 using Agilent.LabDeviceToolkit.LC.Data;
 using Agilent.LabDeviceToolkit.LC.InstrumentControl;
 using Agilent.LabDeviceToolkit.LC.InstrumentControl.Pumps;
 using Agilent.LabDeviceToolkit.LC.InstrumentControl.Sampler;
 using Agilent.LabDeviceToolkit.LC.LocalizedStrings;
 using Agilent.LabDeviceToolkit.LC.Pumps2.Data;
-using Agilent.LabDeviceToolkit.Plugins;
 using Agilent.LabDeviceToolkit.UIControls;
 using Agilent.LabDeviceToolkit.Xml;
 
@@ -334,7 +331,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2.Tests.SamplerLeakTest
             });
             if (pumps.Count == 0)
             {
-                PumpTests.ErrorAction(this, TESTSTATUS.T_TerminatedWithError, Strings.ErrNoValidPump + (removeReasons.Count > 0 ? "\n" + string.Join("\n", removeReasons):""));
+                PumpTests.ErrorAction(this, TESTSTATUS.AbortedbySystem, Strings.ErrNoValidPump + (removeReasons.Count > 0 ? "\n" + string.Join("\n", removeReasons):""));
                 return;
             }
             // A single pump is used directly, and several pumps in an attended run are chosen in a
@@ -351,7 +348,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2.Tests.SamplerLeakTest
                 pumpSelection.SetModules(pumpSlotNames.ToArray());
                 if (ShowDlgModal(pumpSelection) == DialogResult.Cancel)
                 {
-                    PumpTests.ErrorAction(this, TESTSTATUS.T_Cancelled, "");
+                    PumpTests.ErrorAction(this, TESTSTATUS.AbortedbyUser, "");
                     return;
                 }
                 mICLPump = mICLInstr.GetModule<ICL_Pump>(pumpSelection.SelectedModule);
@@ -418,7 +415,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2.Tests.SamplerLeakTest
             }
             else
             {
-                Procedure.Steps[Procedure.CurrentStepIndex].STEPSTATUS = STEPSTATUS.S_Skipped;
+                Procedure.Steps[Procedure.CurrentStepIndex].STEPSTATUS = STEPSTATUS.Skipped;
             }
         }
 
@@ -457,7 +454,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2.Tests.SamplerLeakTest
 
 			if (!ok)
 			{
-                PumpTests.ErrorAction(this, TESTSTATUS.T_TerminatedWithError, msg);
+                PumpTests.ErrorAction(this, TESTSTATUS.AbortedbySystem, msg);
 				return;
 			}
 
@@ -529,7 +526,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2.Tests.SamplerLeakTest
             catch (Exception ex)
             {
                 string errorMsg = string.IsNullOrEmpty(msg) ? ex.Message : msg + " - " + ex.Message;
-                PumpTests.ErrorAction(this, TESTSTATUS.T_TerminatedWithError, errorMsg);
+                PumpTests.ErrorAction(this, TESTSTATUS.AbortedbySystem, errorMsg);
             }
         }
 

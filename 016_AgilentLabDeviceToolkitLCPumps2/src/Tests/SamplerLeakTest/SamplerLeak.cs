@@ -1,12 +1,12 @@
 using Agilent.LabDeviceToolkit.Common;
 using Agilent.LabDeviceToolkit.IO;
-using Agilent.LabDeviceToolkit.LC.Common;
 using Agilent.LabDeviceToolkit.LC.Data;
 using Agilent.LabDeviceToolkit.LC.InstrumentControl;
 using Agilent.LabDeviceToolkit.LC.InstrumentControl.Pumps;
 using Agilent.LabDeviceToolkit.LC.InstrumentControl.Sampler;
 using Agilent.LabDeviceToolkit.LC.InstrumentControlScreen;
 using Agilent.LabDeviceToolkit.Xml;
+using Agilent.LabDeviceToolkit.LC.Pumps2.Data;
 
 using System;
 using System.Collections.Generic;
@@ -123,7 +123,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2.Tests.SamplerLeakTest
             if (ModuleUnderTest.ModuleUniqueIdentifier.Contains("7167") && ModuleUnderTest.ModuleOptions.Contains("DUAL_NEEDLE"))
             {
                 MessageBox.Show(Application.OpenForms[0], Strings.ErrorDualNeedleNotSupported, TestXML.NameForLocalizedUI, MessageBoxButtons.OK, MessageBoxIcon.Error);
-                PumpTests.ErrorAction(this, TESTSTATUS.TSERROR, Strings.ErrorDualNeedleNotSupported);
+                PumpTests.ErrorAction(this, TESTSTATUS.AbortedbySystem, Strings.ErrorDualNeedleNotSupported);
                 return;
             }
 
@@ -167,7 +167,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2.Tests.SamplerLeakTest
             // line.
             if (listSelPumps.Count == 0)
             {
-                PumpTests.ErrorAction(this, TESTSTATUS.TSERROR, Strings.ErrNoValidPump+(removeReasons.Count>0?"\n"+string.Join("\n",removeReasons.ToArray()):""));
+                PumpTests.ErrorAction(this, TESTSTATUS.AbortedbySystem, Strings.ErrNoValidPump+(removeReasons.Count>0?"\n"+string.Join("\n",removeReasons.ToArray()):""));
                 return;
             }
             // A single candidate is used without asking. With several candidates, the user picks
@@ -191,7 +191,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2.Tests.SamplerLeakTest
                     modSelection.SetModules(strModules.ToArray());
                     if (ShowDlgModal(modSelection) == DialogResult.Cancel)
                     {
-                        PumpTests.ErrorAction(this, TESTSTATUS.TSUSERSTOPPED, "");
+                        PumpTests.ErrorAction(this, TESTSTATUS.AbortedbyUser, "");
                         return;
                     }
                     mICLPump = mICLInstr.GetModule<ICL_Pump>(modSelection.SelectedModule);
@@ -240,7 +240,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2.Tests.SamplerLeakTest
             {
                 if (DialogResult.Cancel == MessageDlg.ShowDialog(string.Empty, Strings.LeakTestALSCloseFrontDoor))
                 {
-                    PumpTests.ErrorAction(this, TESTSTATUS.TSUSERSTOPPED, Strings.SamplerDoorOpen);
+                    PumpTests.ErrorAction(this, TESTSTATUS.AbortedbyUser, Strings.SamplerDoorOpen);
                     return;
                 }
                 else
@@ -266,13 +266,13 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2.Tests.SamplerLeakTest
                     ICL_ReplyLoad<double> rlMPB = (mICLPump as ICL_Pump_CougarB).LeakSecondaryPiston("A", _MaxPressure);
                     if (!rlMPB.Succeeded)
                     {
-                        PumpTests.ErrorAction(this, TESTSTATUS.TSERROR, rlMPB.ErrorMessage);
+                        PumpTests.ErrorAction(this, TESTSTATUS.AbortedbySystem, rlMPB.ErrorMessage);
                         return;
                     }
                     ICL_ReplyLoad<double> rlSPB = (mICLPump as ICL_Pump_CougarB).LeakSecondaryPiston("B", _MaxPressure);
                     if (!rlSPB.Succeeded)
                     {
-                        PumpTests.ErrorAction(this, TESTSTATUS.TSERROR, rlSPB.ErrorMessage);
+                        PumpTests.ErrorAction(this, TESTSTATUS.AbortedbySystem, rlSPB.ErrorMessage);
                         return;
                     }
                     double main_piston = rlMPB.ReturnValue;
@@ -284,7 +284,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2.Tests.SamplerLeakTest
                     ICL_ReplyLoad<double> load = (mICLPump as ICL_Pump_Wildcat).LeakSecondaryPiston(_MaxPressure);
                     if (!load.Succeeded)
                     {
-                        PumpTests.ErrorAction(this, TESTSTATUS.TSERROR, load.ErrorMessage);
+                        PumpTests.ErrorAction(this, TESTSTATUS.AbortedbySystem, load.ErrorMessage);
                         return;
                     }
                     mPumpLeak = load.ReturnValue;
@@ -304,7 +304,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2.Tests.SamplerLeakTest
             }
             catch(Exception ex)
             {
-                PumpTests.ErrorAction(this, TESTSTATUS.TSERROR, ex.Message);
+                PumpTests.ErrorAction(this, TESTSTATUS.AbortedbySystem, ex.Message);
             }
         }
 
@@ -313,11 +313,11 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2.Tests.SamplerLeakTest
             if (mPurgeParams != null)
             {
                 SwitchSamplerToMainpassNeedleInWaste();
-                foreach (PurgeDlg.ChannelStruct structChannel in mPurgeParams)
+                foreach (ChannelStruct structChannel in mPurgeParams)
                 {
                     if (structChannel.Selected)
                     {
-                        mICLPump.SetChannel((PumpChannel)Enum.Parse(typeof(PumpChannel), structChannel.ID));
+                        mICLPump.SetChannel((PumpChannel)Enum.Parse(typeof(PumpChannel), structChannel.ID.ToString()));
                         mICLPump.SendCommand("FLOW " + structChannel.Flow);
                         // Time is in minutes, so 2 minutes sleeps 120000 ms. The flow is set to
                         // zero and left to settle before the next channel.
@@ -331,7 +331,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2.Tests.SamplerLeakTest
             else
             {
                 // Without purge parameters, the step is marked as skipped instead of run.
-                Procedure.Steps[Procedure.CurrentStepIndex].STEPSTATUS = STEPSTATUS.SSSKIP;
+                Procedure.Steps[Procedure.CurrentStepIndex].STEPSTATUS = STEPSTATUS.Skipped;
             }
         }
 
@@ -396,7 +396,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2.Tests.SamplerLeakTest
             }
             catch (Exception ex)
             {
-                PumpTests.ErrorAction(this, TESTSTATUS.TSERROR, ex.Message);
+                PumpTests.ErrorAction(this, TESTSTATUS.AbortedbySystem, ex.Message);
             }
         }
 
@@ -451,7 +451,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2.Tests.SamplerLeakTest
             catch (Exception ex)
             {
                 EPTrace.Error("Cleanup: " + ex.Message);
-                TestAutomation.Abort(TESTSTATUS.TSERROR);
+                TestAutomation.Abort(TESTSTATUS.AbortedbySystem);
             }
 
         }

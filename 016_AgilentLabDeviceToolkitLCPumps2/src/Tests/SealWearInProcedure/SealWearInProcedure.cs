@@ -164,7 +164,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2.Tests.SealWearInProcedure
             {
                 this.ShowMessageBox(
                     "LC Simulator detected: \r\n * Pressure & Flow simulation is active\r\n * purge and run times will be reduced\r\n * have fun!",
-                    UIMessageDialog.Icons.Information, UIMessageDialog.Buttons.OK);
+                    UIMessageDialog.Icons.NoticeIcon, UIMessageDialog.Buttons.Ok);
                 // The simulator runs between 1 and 3 minutes instead.
                 this.MaxRunTime = TimeSpan.FromMinutes(3);
                 this.MinRunTime = TimeSpan.FromMinutes(1);
@@ -211,7 +211,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2.Tests.SealWearInProcedure
 
             if (DialogResult.Cancel == this.ShowDlgModal(prepareDialog))
             {
-                PumpTests.ErrorAction(this, TESTSTATUS.CANCELED, string.Empty);
+                PumpTests.ErrorAction(this, TESTSTATUS.AbortedbyUser, string.Empty);
             }
             else
             {
@@ -244,7 +244,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2.Tests.SealWearInProcedure
                 //// switch pump on
                 if (!this.mICLPump.SwitchOn())
                 {
-                    PumpTests.ErrorAction(this, TESTSTATUS.FAILED, Strings.SealWearInProcedure_Text_Switching_pump_on_failed);
+                    PumpTests.ErrorAction(this, TESTSTATUS.Failed, Strings.SealWearInProcedure_Text_Switching_pump_on_failed);
                 }
 
                 // The full limit applies until StepWearIn; there Aegir lowers it to the target
@@ -272,7 +272,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2.Tests.SealWearInProcedure
         {
             if (this.SkipPurge)
             {
-                base.Procedure.CurrentStep.STEPSTATUS = STEPSTATUS.CHECKER_SKIPPED;
+                base.Procedure.CurrentStep.STEPSTATUS = STEPSTATUS.Skipped;
             }
             else
             {
@@ -347,7 +347,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2.Tests.SealWearInProcedure
                 // separator is '.' on any locale; a rejected command fails the test.
                 if (!x.IsAcceptedCommand)
                 {
-                    PumpTests.ErrorAction(this, TESTSTATUS.FAILED, Strings.SealWearInProcedure_Text_Failed_to_start_pressure_ramp + "\r\n" + x.CodeDescriptionLocalized);
+                    PumpTests.ErrorAction(this, TESTSTATUS.Failed, Strings.SealWearInProcedure_Text_Failed_to_start_pressure_ramp + "\r\n" + x.CodeDescriptionLocalized);
                 }
             }
 
@@ -439,7 +439,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2.Tests.SealWearInProcedure
             if (!this.WaitTillPressureDecreased(20)) return;
 
             // all done, without errors!
-            this.TestStatus = TESTSTATUS.PASSED;
+            this.TestStatus = TESTSTATUS.Passed;
         }
 
         /// <summary>
@@ -527,7 +527,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2.Tests.SealWearInProcedure
             if (!this.mICLPump.ActivateActual(new[] { "ACT:PRES", "ACT:FLOW", "ACT:RIPL" }))
             {
                 // On failure recording stays off.
-                PumpTests.ErrorAction(this, TESTSTATUS.FAILED, "Failed to activate monitor data from device!");
+                PumpTests.ErrorAction(this, TESTSTATUS.Failed, "Failed to activate monitor data from device!");
                 return;
             }
 

@@ -1,12 +1,9 @@
 using System;
 using Agilent.LabDeviceToolkit.Analysis;
 using Agilent.LabDeviceToolkit.IO;
-using Agilent.LabDeviceToolkit.LC.UIControls;
-using Agilent.LabDeviceToolkit.LC.UserInterface;
 using Agilent.LabDeviceToolkit.LC.InstrumentControl;
 using Agilent.LabDeviceToolkit.LC.Data;
 using Agilent.LabDeviceToolkit.Xml;
-using Agilent.LabDeviceToolkit.LauncherModel;
 
 namespace Agilent.LabDeviceToolkit.LC.Pumps2.Tests.SelfTest
 {
@@ -70,7 +67,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2.Tests.SelfTest
 				try
                 {
                     if (!mICLPump.SwitchOn())
-                        TestAutomation.Abort(TESTSTATUS.EXECUTING);
+                        TestAutomation.Abort(TESTSTATUS.AbortedbySystem);
                     _PressureSignal = new
                       Agilent.LabDeviceToolkit.LC.InstrumentControl.SignalContainer();
                     // Recording starts here and is stopped only in the Finished handler.
@@ -81,7 +78,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2.Tests.SelfTest
                 {
                     EPTrace.Error("Prepare: " + ex.Message);
                     TestResult.SET_COMMENT = ex.Message;
-                    TestAutomation.Abort(TESTSTATUS.EXECUTING);
+                    TestAutomation.Abort(TESTSTATUS.AbortedbySystem);
                 }
             }
         }
@@ -130,7 +127,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2.Tests.SelfTest
             {
                 EPTrace.Error("Pump leak: " + ex.Message);
                 TestResult.SET_COMMENT = ex.Message;
-                TestAutomation.Abort(TESTSTATUS.EXECUTING);
+                TestAutomation.Abort(TESTSTATUS.AbortedbySystem);
             }
 		}
 
@@ -153,7 +150,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2.Tests.SelfTest
             catch (System.Exception ex)
             {
                 EPTrace.Error("Cleanup: " + ex.Message);
-                TestAutomation.Abort(TESTSTATUS.EXECUTING);
+                TestAutomation.Abort(TESTSTATUS.AbortedbySystem);
             }
         }
     }

@@ -14,8 +14,8 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2.Tests.FactoryTests.MCGVFunctionTest
         /// </summary>
         internal static void ShowMetaInfo(TESTRESULT testResult, double evaluationWindowSize, double flow)
         {
-            testResult.NAMEDVALUES.Replace("MeasurementFlow", Strings.ResultValues_ShowMetaInfo_Measurement_flow, flow.ToString("F2", CultureInfo.InvariantCulture), flow.ToString("F2"), "ml/min", Units.Milliliter_per_Minute, default(NAMEDVALUES.NAMEDVALUE_VALIDSTATE), DISPLAYLEVEL.Primary, true, 0);
-            NAMEDVALUE evalWindow = testResult.NAMEDVALUES.Replace("Evaluation Windows Size", "Evaluation Windows Size", evaluationWindowSize.ToString("F2", CultureInfo.InvariantCulture), evaluationWindowSize.ToString("F2"), "min", Units.Minutes, default(NAMEDVALUES.NAMEDVALUE_VALIDSTATE), DISPLAYLEVEL.Primary, true, 0);
+            testResult.NAMEDVALUES.Replace("MeasurementFlow", Strings.ResultValues_ShowMetaInfo_Measurement_flow, flow.ToString("F2", CultureInfo.InvariantCulture), flow.ToString("F2"), "ml/min", Units.Milliliter_per_Minute, default(NAMEDVALUES.NAMEDVALUE_VALIDSTATE), DISPLAYLEVEL.Standard, true, 0);
+            NAMEDVALUE evalWindow = testResult.NAMEDVALUES.Replace("Evaluation Windows Size", "Evaluation Windows Size", evaluationWindowSize.ToString("F2", CultureInfo.InvariantCulture), evaluationWindowSize.ToString("F2"), "min", Units.Minutes, default(NAMEDVALUES.NAMEDVALUE_VALIDSTATE), DISPLAYLEVEL.Standard, true, 0);
             // Raising the visibility level keeps the window size out of the default view.
             evalWindow.MIN_VISIBILITY_LEVEL = 40;
         }
@@ -65,7 +65,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2.Tests.FactoryTests.MCGVFunctionTest
         {
             foreach (var segmentResult in results)
             {
-                NAMEDVALUE absorbance = testResult.NAMEDVALUES.Replace(segmentResult.Name + " Mean", segmentResult.Name + " " + Strings.RV_Mean, segmentResult.Mean.ToString("F3", CultureInfo.InvariantCulture), segmentResult.Mean.ToString("F3"), "mAU", Units.mAU, default(NAMEDVALUES.NAMEDVALUE_VALIDSTATE), DISPLAYLEVEL.Primary, true, 0);
+                NAMEDVALUE absorbance = testResult.NAMEDVALUES.Replace(segmentResult.Name + " Mean", segmentResult.Name + " " + Strings.RV_Mean, segmentResult.Mean.ToString("F3", CultureInfo.InvariantCulture), segmentResult.Mean.ToString("F3"), "mAU", Units.mAU, default(NAMEDVALUES.NAMEDVALUE_VALIDSTATE), DISPLAYLEVEL.Standard, true, 0);
                 // A single-channel step is checked against one side only. A negative mean is
                 // judged by the low limit and a non-negative mean by the high limit.
                 if (segmentResult.Configuration.SegmentType == SegmentType._100_Percent)
@@ -99,10 +99,10 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2.Tests.FactoryTests.MCGVFunctionTest
 
                 // When the value is NaN, the shown flag is false, so a failed measurement is
                 // hidden instead of displayed as "NaN".
-                NAMEDVALUE compositionError = testResult.NAMEDVALUES.Replace(segmentResult.Name + " Composition Error", segmentResult.Name + " " + Strings.QuickMVGV_RV_evel_Error, segmentResult.LevelErrorPercent.ToString("F3", CultureInfo.InvariantCulture), segmentResult.LevelErrorPercent.ToString("F3"), "%", Units.Percent, default(NAMEDVALUES.NAMEDVALUE_VALIDSTATE), DISPLAYLEVEL.Primary, !double.IsNaN(segmentResult.LevelErrorPercent), 0);
-                NAMEDVALUE compositionDrift = testResult.NAMEDVALUES.Replace(segmentResult.Name + " Composition Drift", segmentResult.Name + " " + Strings.QuickMCGV_RV_Composition_Drift, segmentResult.CompositionDrift.ToString("F3", CultureInfo.InvariantCulture), segmentResult.CompositionDrift.ToString("F3"), "%", Units.Percent, default(NAMEDVALUES.NAMEDVALUE_VALIDSTATE), DISPLAYLEVEL.Primary, !double.IsNaN(segmentResult.CompositionDrift), 0);
-                NAMEDVALUE compositionNoise = testResult.NAMEDVALUES.Replace(segmentResult.Name + " Composition Noise", segmentResult.Name + " " + Strings.QuickMVGV_RV_CompositionNoise, segmentResult.CompositionNoise.ToString("F3", CultureInfo.InvariantCulture), segmentResult.CompositionNoise.ToString("F3"), "%", Units.Percent, default(NAMEDVALUES.NAMEDVALUE_VALIDSTATE), DISPLAYLEVEL.Primary, !double.IsNaN(segmentResult.CompositionNoise), 0);
-                NAMEDVALUE compositionWander = testResult.NAMEDVALUES.Replace(segmentResult.Name + " Composition Wander", segmentResult.Name + " " + Strings.QuickMVGV_RV_Composition_Wander, segmentResult.CompositionWander.ToString("F3", CultureInfo.InvariantCulture), segmentResult.CompositionWander.ToString("F3"), "%", Units.Percent, default(NAMEDVALUES.NAMEDVALUE_VALIDSTATE), DISPLAYLEVEL.Primary, !double.IsNaN(segmentResult.CompositionWander), 0);
+                NAMEDVALUE compositionError = testResult.NAMEDVALUES.Replace(segmentResult.Name + " Composition Error", segmentResult.Name + " " + Strings.QuickMVGV_RV_evel_Error, segmentResult.LevelErrorPercent.ToString("F3", CultureInfo.InvariantCulture), segmentResult.LevelErrorPercent.ToString("F3"), "%", Units.Percent, default(NAMEDVALUES.NAMEDVALUE_VALIDSTATE), DISPLAYLEVEL.Standard, !double.IsNaN(segmentResult.LevelErrorPercent), 0);
+                NAMEDVALUE compositionDrift = testResult.NAMEDVALUES.Replace(segmentResult.Name + " Composition Drift", segmentResult.Name + " " + Strings.QuickMCGV_RV_Composition_Drift, segmentResult.CompositionDrift.ToString("F3", CultureInfo.InvariantCulture), segmentResult.CompositionDrift.ToString("F3"), "%", Units.Percent, default(NAMEDVALUES.NAMEDVALUE_VALIDSTATE), DISPLAYLEVEL.Standard, !double.IsNaN(segmentResult.CompositionDrift), 0);
+                NAMEDVALUE compositionNoise = testResult.NAMEDVALUES.Replace(segmentResult.Name + " Composition Noise", segmentResult.Name + " " + Strings.QuickMVGV_RV_CompositionNoise, segmentResult.CompositionNoise.ToString("F3", CultureInfo.InvariantCulture), segmentResult.CompositionNoise.ToString("F3"), "%", Units.Percent, default(NAMEDVALUES.NAMEDVALUE_VALIDSTATE), DISPLAYLEVEL.Standard, !double.IsNaN(segmentResult.CompositionNoise), 0);
+                NAMEDVALUE compositionWander = testResult.NAMEDVALUES.Replace(segmentResult.Name + " Composition Wander", segmentResult.Name + " " + Strings.QuickMVGV_RV_Composition_Wander, segmentResult.CompositionWander.ToString("F3", CultureInfo.InvariantCulture), segmentResult.CompositionWander.ToString("F3"), "%", Units.Percent, default(NAMEDVALUES.NAMEDVALUE_VALIDSTATE), DISPLAYLEVEL.Standard, !double.IsNaN(segmentResult.CompositionWander), 0);
 
                 StepLimitSet segmentLimits = limits.GetSegmentLimits(segmentResult.Configuration.SegmentType);
 

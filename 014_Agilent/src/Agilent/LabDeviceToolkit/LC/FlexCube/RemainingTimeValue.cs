@@ -51,7 +51,7 @@ namespace Agilent.LabDeviceToolkit.LC.FlexCube
             {
                 // Only a result marked as shown from the system starts hidden; it reappears on the
                 // first tick that still has time left.
-                if (_DataResultValue.TestXmlItem.DISPLAYLEVELSpecified && ShowToUserWhen.fromSystem == _DataResultValue.ItemDef.ShowToUserWhen)
+                if (_DataResultValue.TestXmlItem.DISPLAYLEVELSpecified && ShowToUserWhen.Assigned == _DataResultValue.ItemDef.ShowToUserWhen)
                 {
                     _DataResultValue.TestXmlItem.SHOWTOUSER = false;
                 }

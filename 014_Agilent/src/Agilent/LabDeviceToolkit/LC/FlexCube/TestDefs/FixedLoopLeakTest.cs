@@ -12,12 +12,9 @@ using Agilent.LabDeviceToolkit.IO;
 using Agilent.LabDeviceToolkit.LC.Data;
 using Agilent.LabDeviceToolkit.Windows.Forms;
 using Agilent.LabDeviceToolkit.Xml;
+using Convert = System.Convert;
 
-using Agilent.LabDeviceToolkit.LC.Common;
-using Agilent.LabDeviceToolkit.LC.Common.Reports;
-using Agilent.LabDeviceToolkit.LC.Common.TestConfiguration;
 
-using TestRecord = Agilent.LabDeviceToolkit.LC.Common.TestRecord;
 
 
 // everything in LC namespaces are reuseable components
@@ -118,7 +115,7 @@ namespace Agilent.LabDeviceToolkit.LC.FlexCube.TestDefs
 
             // The test aborts here on every run, so the steps below this point are reached only if
             // they are called from elsewhere.
-            ErrorAction(this, TESTSTATUS.TERROR, "TEST IS NOT YET IMPLEMENTED!!!");
+            ErrorAction(this, TESTSTATUS.AbortedbySystem, "TEST IS NOT YET IMPLEMENTED!!!");
         }
 
 
@@ -133,7 +130,7 @@ namespace Agilent.LabDeviceToolkit.LC.FlexCube.TestDefs
 
             if(mPump == null)
             {
-                ErrorAction(this, TESTSTATUS.TERROR, "No suitable pump found!");
+                ErrorAction(this, TESTSTATUS.AbortedbySystem, "No suitable pump found!");
             }
         }
 
@@ -175,7 +172,7 @@ namespace Agilent.LabDeviceToolkit.LC.FlexCube.TestDefs
             }
             else
             {
-                ErrorAction(this, TESTSTATUS.TERROR, "Error while staring purge pump!");
+                ErrorAction(this, TESTSTATUS.AbortedbySystem, "Error while staring purge pump!");
             }
         }
 

@@ -7,10 +7,11 @@ using System.Globalization;
 using System.Resources;
 
 using Agilent.LabDeviceToolkit;
+using Agilent.LabDeviceToolkit.Globalization;
 using Agilent.LabDeviceToolkit.IO;
 using Agilent.LabDeviceToolkit.LC.Data;
-using Agilent.LabDeviceToolkit.Mapper;
 using Agilent.LabDeviceToolkit.Xml;
+using Convert = System.Convert;
 
 using Agilent.LabDeviceToolkit.Windows.Forms;
 using static Agilent.LabDeviceToolkit.Windows.Forms.NumericValue;
@@ -213,9 +214,9 @@ namespace Agilent.LabDeviceToolkit.LC.FlexCube.TestDefs
         /// </summary>
         public void ConfirmStart()
         {
-            if (DialogResult.Cancel == this.ShowMessageBox("", UIMessageDialog.Icons.Warning, UIMessageDialog.Buttons.OKCancel))
+            if (DialogResult.Cancel == this.ShowMessageBox("", UIMessageDialog.Icons.WarningIcon, UIMessageDialog.Buttons.OkCancel))
             {
-                this.TestAutomation.Abort(TESTSTATUS.Cancelled);
+                this.TestAutomation.Abort(TESTSTATUS.AbortedbyUser);
             }
         }
 
@@ -286,7 +287,7 @@ namespace Agilent.LabDeviceToolkit.LC.FlexCube.TestDefs
             LC1100CommonStateMachines cmStates = this.Instrument.GetCommonStateMachines(this.ModuleUnderTest);
             // The heater is only switched on while the module reports the tune ready state;
             // otherwise nothing is sent.
-            if (LC1100ReadySTM.LC1100ReadySTM_BY_TUNE == cmStates.ReadySTM)
+            if (LC1100ReadySTM.Ready == cmStates.ReadySTM)
             {
                 LCReplyData reply = this.Instrument.SendCommand(this.ModuleUnderTest, "ACT:THRM?");
                 // A reply below 1.0 is read as heater off; the reply must parse in the invariant
@@ -328,7 +329,7 @@ namespace Agilent.LabDeviceToolkit.LC.FlexCube.TestDefs
                 StaticFunctions.SetAndShowValue(mTestData.ResultValues.ResValSecondCalTemperature, inputBox.Values[1]);
             }
             else
-                this.TestAutomation.Abort(TESTSTATUS.Cancelled);
+                this.TestAutomation.Abort(TESTSTATUS.AbortedbyUser);
         }
 
         /// <summary>
