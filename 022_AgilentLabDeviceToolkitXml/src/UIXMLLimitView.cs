@@ -210,9 +210,9 @@ namespace Agilent.LabDeviceToolkit.Xml
 				gridLimitValues.Columns[0].Width = 250;
 				gridLimitValues.Columns[1].Width = 200;
 				gridLimitValues.Columns[2].MinimumWidth = 150;
-				// The last column takes the remaining width but never less than 148. For example,
-				// width 700 gives 700 - 452 = 248, and width 400 gives 148.
-				gridLimitValues.Columns[2].Width = System.Math.Max(148, gridLimitValues.Width - (250 + 200 + 2));
+				// The last column takes the remaining width but never less than its minimum of 150. For example,
+				// width 700 gives 700 - 452 = 248, and width 400 gives 150.
+				gridLimitValues.Columns[2].Width = System.Math.Max(150, gridLimitValues.Width - (250 + 200 + 2));
 			}
 
 			if (gridLimitsMisc.Columns.Count == 4)
@@ -221,7 +221,7 @@ namespace Agilent.LabDeviceToolkit.Xml
 				gridLimitsMisc.Columns[1].Width = 100;
 				gridLimitsMisc.Columns[2].Width = 100;
 				gridLimitsMisc.Columns[3].MinimumWidth = 150;
-				gridLimitsMisc.Columns[3].Width = System.Math.Max(148, gridLimitsMisc.Width - (250 + 100 + 100 + 2));
+				gridLimitsMisc.Columns[3].Width = System.Math.Max(150, gridLimitsMisc.Width - (250 + 100 + 100 + 2));
 			}
 
 			// adapt the height of the grids

@@ -1,0 +1,287 @@
+// Stand-in for an LC instrument (see Program.cs): a binary pump and a FlexCube, for the pump and
+// FlexCube plug-ins. They are not part of the default stack; a caller adds them to
+// StandInServer.Modules before the program connects. Each keeps its settings and answers from
+// them; the values are simple physics, not a model of real hardware.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+
+namespace LicopModuleStandIn
+{
+    /// <summary>
+    /// Binary pump: two channels (A, B) with flow, composition (% B), pressure limits, the
+    /// closed-loop bandwidth of each channel (CCBL), a solvent selection valve (SSVA/SSVB, 0 or 1)
+    /// and a solvent compressibility table for each: seven values (CTx1..CTx3), the thermal
+    /// expansion (CTHx FRO,FDEL,FDR) and the solvent's name (CTxN). PUMP 1 switches it on (state
+    /// event 2104), PUMP 0 off (2100). Several commands may come in one message, separated by ';'.
+    /// </summary>
+    public sealed class BinaryPumpModule : StandInModule
+    {
+        private const double BarPerFlow = 100.0;
+        private readonly Dictionary<char, SolventTable> mTables = new Dictionary<char, SolventTable>
+        {
+            { 'A', new SolventTable("Water") },
+            { 'B', new SolventTable("Water") }
+        };
+
+        public BinaryPumpModule(StandInServer server, string type, string serial) : base(server, type, serial)
+        {
+            Options = "SSV";
+            HighPressureLimit = 400;
+            ClosedLoop = new[] { "0", "0" };
+            SelectionValve = new[] { 0, 0 };
+            NotReadyBits = 0;
+        }
+
+        public bool PumpOn { get; private set; }
+        public double Flow { get; private set; }
+        public double Composition { get; private set; }
+        public double HighPressureLimit { get; private set; }
+        public double LowPressureLimit { get; private set; }
+        public string[] ClosedLoop { get; private set; }
+        public int[] SelectionValve { get; private set; }
+        public double Pressure { get { return PumpOn ? Flow * BarPerFlow : 0; } }
+
+        /// <summary>The compressibility table of a channel ('A' or 'B').</summary>
+        public SolventTable Table(char channel)
+        {
+            return mTables[channel];
+        }
+
+        protected override string Execute(string header, string argument)
+        {
+            int more = argument.IndexOf(';');
+            if (more >= 0)
+            {
+                // The rest of the message: the next commands, run in order after this one.
+                string rest = argument.Substring(more + 1);
+                string value = Execute(header, argument.Substring(0, more));
+                foreach (string command in rest.Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries))
+                {
+                    string trimmed = command.Trim();
+                    int space = trimmed.IndexOf(' ');
+                    if (Execute((space < 0 ? trimmed : trimmed.Substring(0, space)).ToUpperInvariant(), space < 0 ? "" : trimmed.Substring(space + 1).Trim()) == null)
+                        return null;
+                }
+                return value;
+            }
+            // CTA1..CTA3, CTAN (name) and CTHA (thermal expansion) of channel A, the same for B.
+            if (header.StartsWith("CTH") && (header == "CTHA" || header == "CTHB" || header == "CTHA?" || header == "CTHB?"))
+                return header.Length == 4 ? SetTable(header[3], 'H', argument) : TableValue(header[3], 'H');
+            if (header.Length == 4 && header.StartsWith("CT") && (header[2] == 'A' || header[2] == 'B') && "123N".IndexOf(header[3]) >= 0)
+                return SetTable(header[2], header[3], argument);
+            if (header.Length == 5 && header.StartsWith("CT") && header[4] == '?' && (header[2] == 'A' || header[2] == 'B'))
+                return TableValue(header[2], header[3]);
+            switch (header)
+            {
+                case "PUMP":
+                    PumpOn = Number(argument, 0, 1) == 1;
+                    Raise("ES", PumpOn ? 2104 : 2100, 0);
+                    return "";
+                case "PUMP?": return PumpOn ? "1" : "0";
+                case "FLOW":
+                    Flow = Number(argument, 0, 10);
+                    if (Pressure > HighPressureLimit)
+                    {
+                        long pressure = (long)Pressure;
+                        Flow = 0;
+                        RaiseError(2011, pressure);
+                    }
+                    return "";
+                case "FLOW?": return Flow.ToString("0.000", Invariant);
+                case "COMP": Composition = Number(argument.Split(',')[0], 0, 100); return "";
+                case "COMP?": return Composition.ToString("0.0", Invariant);
+                case "HIPR": HighPressureLimit = Number(argument, 0, 600); return "";
+                case "HIPR?": return HighPressureLimit.ToString("0.0", Invariant);
+                case "LOPR": LowPressureLimit = Number(argument, 0, 600); return "";
+                case "LOPR?": return LowPressureLimit.ToString("0.0", Invariant);
+                case "PRES?":
+                case "ACT:PRES?": return Pressure.ToString("0.0", Invariant);
+                case "ACT:FLOW?": return (PumpOn ? Flow : 0).ToString("0.000", Invariant);
+                case "CCBL":
+                    {
+                        string[] values = argument.Split(',').Select(v => v.Trim()).ToArray();
+                        if (values.Length != 2)
+                            throw new ArgumentException(argument);
+                        for (int i = 0; i < 2; i++)
+                            Number(values[i], -2, 1000);
+                        ClosedLoop = values;
+                        return "";
+                    }
+                case "CCBL?": return ClosedLoop[0] + "," + ClosedLoop[1];
+                case "SSVA": SelectionValve[0] = (int)Number(argument, 0, 1); return "";
+                case "SSVB": SelectionValve[1] = (int)Number(argument, 0, 1); return "";
+                case "SSVA?": return SelectionValve[0].ToString(Invariant);
+                case "SSVB?": return SelectionValve[1].ToString(Invariant);
+                default: return null;
+            }
+        }
+
+        private string SetTable(char channel, char part, string argument)
+        {
+            SolventTable table = mTables[channel];
+            if (part == 'N')
+            {
+                table.Name = argument.Trim().Trim('"');
+                return "";
+            }
+            double[] values = argument.Split(',').Select(v => Number(v.Trim(), -100000, 100000)).ToArray();
+            switch (part)
+            {
+                case '1':
+                case '2':
+                    if (values.Length != 3)
+                        throw new ArgumentException(argument);
+                    Array.Copy(values.Select(v => (int)v).ToArray(), 0, table.Compress, part == '1' ? 0 : 3, 3);
+                    return "";
+                case '3':
+                    if (values.Length != 1)
+                        throw new ArgumentException(argument);
+                    table.Compress[6] = (int)values[0];
+                    return "";
+                default:
+                    if (values.Length != 3)
+                        throw new ArgumentException(argument);
+                    table.ThermalExpansion = values;
+                    return "";
+            }
+        }
+
+        private string TableValue(char channel, char part)
+        {
+            SolventTable table = mTables[channel];
+            switch (part)
+            {
+                case 'N': return Quote(table.Name);
+                case '1': return string.Join(",", table.Compress.Take(3));
+                case '2': return string.Join(",", table.Compress.Skip(3).Take(3));
+                case '3': return table.Compress[6].ToString(Invariant);
+                case 'H': return string.Join(",", table.ThermalExpansion.Select(v => v.ToString(Invariant)));
+                default: return null;
+            }
+        }
+
+        protected override IEnumerable<string> HomeValues()
+        {
+            yield return "FLOW " + Flow.ToString("0.000", Invariant);
+            yield return "COMP " + Composition.ToString("0.0", Invariant);
+            yield return "HIPR " + HighPressureLimit.ToString("0.0", Invariant);
+        }
+
+        protected override string Actuals()
+        {
+            lock (Sync)
+                return string.Format(Invariant, "ACT:FLOW {0:0.000};ACT:PRES {1:0.0}", PumpOn ? Flow : 0, Pressure);
+        }
+
+        /// <summary>A channel's solvent compressibility table.</summary>
+        public sealed class SolventTable
+        {
+            public SolventTable(string name)
+            {
+                Name = name;
+                Compress = new int[7];
+                ThermalExpansion = new double[3];
+            }
+
+            public string Name { get; set; }
+            public int[] Compress { get; private set; }
+            public double[] ThermalExpansion { get; set; }
+        }
+    }
+
+    /// <summary>
+    /// FlexCube: two valves (VLVn:POS, ACT:VLVn:POS?, positions 1..12), the solvent selection of
+    /// each (SSVA/SSVB, 0..3) and a purge pump (PPMP 0/1, its flow PPMP:FLOW in ml/min). Its heater
+    /// part: THRM 1 switches the heater on (event 2800), TEMP/RTMP set the left and right
+    /// temperatures, which the actual temperatures follow at once; L2PC/R2PC take a two-point
+    /// calibration (set, measured, set, measured) per side.
+    /// </summary>
+    public sealed class FlexCubeModule : StandInModule
+    {
+        public FlexCubeModule(StandInServer server, string type, string serial) : base(server, type, serial)
+        {
+            ValvePosition = new[] { 1, 1 };
+            SolventChannel = new[] { 0, 0 };
+            PurgeFlow = 1.0;
+            Temperature = new[] { 25.0, 25.0 };
+            Calibration = new string[2];
+            NotReadyBits = 0;
+        }
+
+        public int[] ValvePosition { get; private set; }
+        public int[] SolventChannel { get; private set; }
+        public bool PurgePumpOn { get; private set; }
+        public double PurgeFlow { get; private set; }
+        public bool HeaterOn { get; private set; }
+        /// <summary>How often the heater was switched on.</summary>
+        public int HeaterSwitchOns { get; private set; }
+        /// <summary>The left and right temperatures (°C).</summary>
+        public double[] Temperature { get; private set; }
+        /// <summary>The left and right two-point calibrations as sent, null until one is sent.</summary>
+        public string[] Calibration { get; private set; }
+
+        protected override string Execute(string header, string argument)
+        {
+            switch (header)
+            {
+                case "VLV1:POS": ValvePosition[0] = (int)Number(argument, 1, 12); return "";
+                case "VLV2:POS": ValvePosition[1] = (int)Number(argument, 1, 12); return "";
+                case "ACT:VLV1:POS?": return ValvePosition[0].ToString(Invariant);
+                case "ACT:VLV2:POS?": return ValvePosition[1].ToString(Invariant);
+                case "SSVA": SolventChannel[0] = (int)Number(argument, 0, 3); return "";
+                case "SSVB": SolventChannel[1] = (int)Number(argument, 0, 3); return "";
+                case "SSVA?": return SolventChannel[0].ToString(Invariant);
+                case "SSVB?": return SolventChannel[1].ToString(Invariant);
+                case "PPMP": PurgePumpOn = Number(argument, 0, 1) == 1; return "";
+                case "ACT:PPMP?": return PurgePumpOn ? "1" : "0";
+                case "PPMP:FLOW": PurgeFlow = Number(argument, 0.001, 4.0); return "";
+                case "PPMP:FLOW?": return PurgeFlow.ToString("0.000", Invariant);
+                case "NEED:PPMP?": return "1";
+                case "THRM":
+                    HeaterOn = Number(argument, 0, 1) == 1;
+                    if (HeaterOn)
+                    {
+                        HeaterSwitchOns++;
+                        Raise("ES", 2800, 0);
+                    }
+                    return "";
+                case "THRM?":
+                case "ACT:THRM?": return HeaterOn ? "1" : "0";
+                case "SEP": Number(argument, 0, 1); return "";
+                case "TEMP": Temperature[0] = Number(argument, 4, 100); return "";
+                case "RTMP": Temperature[1] = Number(argument, 4, 100); return "";
+                case "TEMP?":
+                case "ACT:TEMP?": return Temperature[0].ToString("0.00", Invariant);
+                case "RTMP?":
+                case "ACT:RTMP?": return Temperature[1].ToString("0.00", Invariant);
+                case "L2PC": Calibration[0] = TwoPoints(argument); return "";
+                case "R2PC": Calibration[1] = TwoPoints(argument); return "";
+                case "L2PC?": return Calibration[0] ?? "";
+                case "R2PC?": return Calibration[1] ?? "";
+                default: return null;
+            }
+        }
+
+        private static string TwoPoints(string argument)
+        {
+            double[] values = argument.Split(',').Select(v => Number(v.Trim(), 0, 200)).ToArray();
+            if (values.Length != 4)
+                throw new ArgumentException(argument);
+            return string.Join(",", values.Select(v => v.ToString(CultureInfo.InvariantCulture)));
+        }
+
+        protected override IEnumerable<string> HomeValues()
+        {
+            yield return "TEMP " + Temperature[0].ToString("0.00", Invariant);
+            yield return "RTMP " + Temperature[1].ToString("0.00", Invariant);
+        }
+
+        protected override string Actuals()
+        {
+            lock (Sync)
+                return string.Format(Invariant, "ACT:TEMP {0:0.00};ACT:RTMP {1:0.00};ACT:PRES {2:0.0}", Temperature[0], Temperature[1], PurgePumpOn ? PurgeFlow * 10 : 0);
+        }
+    }
+}
