@@ -26,7 +26,7 @@ namespace Agilent.InstrDiag
             // MENU
             newStyle.Menu.BackgroundRenderer = new GradientBackgroundRenderer(Color.FromArgb(240, 240, 240), Color.FromArgb(235, 235, 235), 90.0f);
             newStyle.Menu.ForeColor = Color.Black;
-            newStyle.Menu.LogoColor = AgilentLogoColor.DarkGrey;
+            newStyle.Menu.LogoColor = AgilentLogoColor.Black;
             newStyle.Menu.Height = 1;
             newStyle.Menu.Visible = false;
 
@@ -70,7 +70,7 @@ namespace Agilent.InstrDiag
             newStyle.ModuleGrid.ForeColor = Color.Black;
             newStyle.ModuleGrid.SelectionBackColor = selectionBackColor;
             newStyle.ModuleGrid.SelectionForeColor = selectionForeColor;
-            newStyle.ModuleGrid.SelectionStyle = ModuleGridStyle.ModuleGridSelectionStyle.ModuleOnly;
+            newStyle.ModuleGrid.SelectionStyle = ModuleGridStyle.ModuleGridSelectionStyle.Default;
 
             newStyle.Global.Grid.BackColor = Color.GhostWhite;
             newStyle.Global.Grid.ForeColor = Color.Black;
@@ -125,7 +125,7 @@ namespace Agilent.InstrDiag
             newStyle.TestResult.ProcedureView.BackColor = Color.White;
             newStyle.TestResult.ProcedureView.ForeColor = Color.Black;
             newStyle.TestResult.ProcedureView.Font = SystemFonts.DefaultFont;
-            newStyle.TestResult.SignalPlot.YAxisOrientation = Agilent.LabDeviceToolkit.Windows.Forms.LDTGraph.LDTGraphAxisOrientation.Left;
+            newStyle.TestResult.SignalPlot.YAxisOrientation = Agilent.LabDeviceToolkit.Windows.Forms.LDTGraph.LDTGraphAxisOrientation.Vertical;
             newStyle.TestResult.SignalPlot.BackColor = Color.White;
             // The selection colours are reused here, so the plot caption looks like a selected
             // row.

@@ -87,21 +87,21 @@ namespace Agilent.InstrDiag
             TESTSTATUS status = GetTestStatusOfLatestResult();
             switch (status)
             {
-                case TESTSTATUS.TESTSTATUS_COMPLETED_GOOD:
+                case TESTSTATUS.Passed:
                     Image =
                         GetImage("Agilent.InstrDiag.EmbeddedFiles.ldt_check.png");
                     break;
                 // Warnings count as passed and get the check image.
-                case TESTSTATUS.TESTSTATUS_COMPLETED_WARNING:
+                case TESTSTATUS.Warning:
                     Image = GetImage("Agilent.InstrDiag.EmbeddedFiles.ldt_check.png");
                     break;
-                case TESTSTATUS.TESTSTATUS_COMPLETED_ERROR:
+                case TESTSTATUS.Failed:
                     Image = GetImage("Agilent.InstrDiag.EmbeddedFiles.ldt_x.png");
                     break;
-                case TESTSTATUS.TESTSTATUS_COMPLETED_FAILURE:
+                case TESTSTATUS.Overload:
                     Image = GetImage("Agilent.InstrDiag.EmbeddedFiles.ldt_x.png");
                     break;
-                case TESTSTATUS.TESTSTATUS_COMPLETED_TERMINATED:
+                case TESTSTATUS.AbortedbyUser:
                     Image = GetImage("Agilent.InstrDiag.EmbeddedFiles.ldt_x.png");
                     break;
                 default:

@@ -2,7 +2,7 @@ using System;
 using System.Windows.Forms;
 using System.Drawing;
 using System.Globalization;
-using Agilent.LabDeviceToolkit.Automation;
+using static Agilent.LabDeviceToolkit.Automation;
 using Agilent.InstrDiag;
 using Agilent.LabDeviceToolkit.Xml;
 using Agilent.LabDeviceToolkit.Windows.Forms.VisualStyles;
@@ -166,7 +166,7 @@ namespace Agilent.InstrDiag
 		private void CreateLDTReviewTestUI(TESTSET testSet, string testID)
 		{
 			_uiResView = new UIXMLResultView();
-			_uiResView.DisplayMode = DISPLAYLEVEL.DISPLAYLEVEL_DETAIL;
+			_uiResView.DisplayMode = DISPLAYLEVEL.Advanced;
 
 			_uiResView.Dock = DockStyle.Fill;
 			ldtPanel.Controls.Add(_uiResView);
@@ -227,19 +227,19 @@ namespace Agilent.InstrDiag
                 {
                     switch (log.LOG_CATEGORY)
                     {
-                        case LOG_CATEGORY.LOGGING_ERROR:
+                        case LOG_CATEGORY.LogError:
                             // Timestamps are shown in local time. Only the category cell is
                             // colored.
                             int rIndex = dgvLogEntries.Rows.Add("Error", log.LOG_SOURCE,
                                 log.LOG_TIMESTAMP.ToLocalTime(), log.LOG_MESSAGE);
                             dgvLogEntries.Rows[rIndex].Cells[0].Style.BackColor = Color.Red;
                             break;
-                        case LOG_CATEGORY.LOGGING_WARNING:
+                        case LOG_CATEGORY.LogWarning:
                             int wIndex = dgvLogEntries.Rows.Add("Warning", log.LOG_SOURCE,
                                 log.LOG_TIMESTAMP.ToLocalTime(), log.LOG_MESSAGE);
                             dgvLogEntries.Rows[wIndex].Cells[0].Style.BackColor = Color.Yellow;
                             break;
-                        case LOG_CATEGORY.LOGGING_MESSAGE:
+                        case LOG_CATEGORY.LogMessage:
                             int mIndex = dgvLogEntries.Rows.Add("Message", log.LOG_SOURCE,
                                log.LOG_TIMESTAMP.ToLocalTime(), log.LOG_MESSAGE);
                             dgvLogEntries.Rows[mIndex].Cells[0].Style.BackColor = Color.Green;

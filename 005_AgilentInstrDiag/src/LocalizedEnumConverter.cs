@@ -11,7 +11,7 @@ namespace Agilent.InstrDiag
 	internal class LocalizedEnumConverter : ResourceEnumConverter
 	{
 		public LocalizedEnumConverter(Type type)
-			: base(type, Resources.ResourceManager)
+			: base(type, Properties.Resources.ResourceManager)
 		{
 		}
 	}

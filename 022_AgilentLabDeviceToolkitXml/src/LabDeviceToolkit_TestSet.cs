@@ -1149,6 +1149,7 @@ namespace Agilent.LabDeviceToolkit.Xml {
         Failed,
         AbortedbySystem,
         AbortedbyUser,
+        Warning, Overload,
     }
 
     /// <remarks/>

@@ -412,9 +412,9 @@ namespace Agilent.LabDeviceToolkit.Windows.Forms
 
         #region nodes
 
-        public void AddNode(CustomUCTreeNode node)
+        public void AddNode(CustomUCTreeNode node, int index = -1)
         {
-            mNodes.Add(node);
+            mNodes.Insert(index < 0 || index > mNodes.Count ? mNodes.Count : index, node);
             if (mTree != null)
             {
                 node.Attach(mTree, this);

@@ -14,6 +14,7 @@ namespace Agilent.InstrDiag.Common
         Offline = 0,
         Idle = 1,
         ReadyForUpdate = 2,
-        Busy = 3
+        Busy = 3,
+        Selfupdate = 4
     }
 }

@@ -30,6 +30,16 @@ namespace Agilent.InstrDiag.Common
             DataSources = dataSources;
         }
 
+        public AddonReportProcessingEventArgs(string reportPath, IList dataSources, IDictionary<string, LabReportParameter> parameters) : this(reportPath, dataSources)
+        {
+            Parameters = parameters;
+        }
+
+        /// <summary>
+        /// The sub-report's parameters by name.
+        /// </summary>
+        public IDictionary<string, LabReportParameter> Parameters { get; private set; }
+
         public string ReportPath { get; private set; }
 
         public IList DataSources { get; private set; }

@@ -59,6 +59,7 @@ namespace Agilent.InstrDiag.Common
     /// <summary>
     /// The state of the module or instrument is not known
     /// </summary>
+    Normal = 12, Done = 22, Warning = 32, FatalError = 42, Used = 70, Insufficient_EMFs = 80, ExpiredEMFs = 81, Removed = 101, NotAvailable = 102, Missing = 103, RE_CONNECTING = 111,
     UNKNOWN = 130
   }
 }

@@ -36,6 +36,45 @@ namespace Microsoft.Reporting.WinForms
 
     public delegate void SubreportProcessingEventHandler(object sender, SubreportProcessingEventArgs e);
 
+    public delegate void RenderingCompleteEventHandler(object sender, RenderingCompleteEventArgs e);
+
+    public delegate void ZoomChangedEventHandler(object sender, ZoomChangeEventArgs e);
+
+    public delegate void ReportPrintEventHandler(object sender, ReportPrintEventArgs e);
+
+    public sealed class RenderingCompleteEventArgs : EventArgs
+    {
+        internal RenderingCompleteEventArgs(Warning[] warnings)
+        {
+            Warnings = warnings;
+        }
+
+        public Warning[] Warnings { get; private set; }
+    }
+
+    public sealed class ZoomChangeEventArgs : EventArgs
+    {
+        internal ZoomChangeEventArgs(ZoomMode zoomMode, int zoomPercent)
+        {
+            ZoomMode = zoomMode;
+            ZoomPercent = zoomPercent;
+        }
+
+        public ZoomMode ZoomMode { get; private set; }
+
+        public int ZoomPercent { get; private set; }
+    }
+
+    public sealed class ReportPrintEventArgs : System.ComponentModel.CancelEventArgs
+    {
+        internal ReportPrintEventArgs(PrinterSettings printerSettings)
+        {
+            PrinterSettings = printerSettings;
+        }
+
+        public PrinterSettings PrinterSettings { get; private set; }
+    }
+
     /// <summary>A message of the renderer.</summary>
     public sealed class Warning
     {
@@ -131,6 +170,19 @@ namespace Microsoft.Reporting.WinForms
         public List<string> Values { get; private set; }
 
         public bool Visible { get; set; } = true;
+    }
+
+    /// <summary>A parameter as a sub-report receives it.</summary>
+    public sealed class ReportParameterInfo
+    {
+        public string Name { get; private set; }
+
+        public IList<string> Values { get; private set; }
+
+        public static explicit operator ReportParameterInfo(ReportParameter parameter)
+        {
+            return new ReportParameterInfo { Name = parameter.Name, Values = parameter.Values.AsReadOnly() };
+        }
     }
 
     /// <summary>Paper size and margins of a report.</summary>
@@ -292,6 +344,14 @@ namespace Microsoft.Reporting.WinForms
 
         public bool ShowFindControls { get; set; } = true;
 
+        public bool ShowParameterPrompts { get; set; } = true;
+
+        public bool ShowRefreshButton { get; set; } = true;
+
+        public bool ShowStopButton { get; set; } = true;
+
+        public event EventHandler PageSettingsChanged;
+
         public bool ShowToolBar
         {
             get { return toolStrip.Visible; }
@@ -300,11 +360,17 @@ namespace Microsoft.Reporting.WinForms
 
         public event SubreportProcessingEventHandler SubreportProcessing;
 
-        public event EventHandler ReportRefresh;
+        public event System.ComponentModel.CancelEventHandler ReportRefresh;
 
-        public event EventHandler RenderingBegin;
+        public event System.ComponentModel.CancelEventHandler RenderingBegin;
 
-        public event EventHandler RenderingComplete;
+        public event RenderingCompleteEventHandler RenderingComplete;
+
+        public event ZoomChangedEventHandler ZoomChange;
+
+        public event System.ComponentModel.CancelEventHandler ViewButtonClick;
+
+        public event ReportPrintEventHandler PrintingBegin;
 
         public void SetDisplayMode(DisplayMode mode)
         {
@@ -313,11 +379,15 @@ namespace Microsoft.Reporting.WinForms
 
         public void RefreshReport()
         {
-            ReportRefresh?.Invoke(this, EventArgs.Empty);
-            RenderingBegin?.Invoke(this, EventArgs.Empty);
+            System.ComponentModel.CancelEventArgs refresh = new System.ComponentModel.CancelEventArgs();
+            ReportRefresh?.Invoke(this, refresh);
+            System.ComponentModel.CancelEventArgs begin = new System.ComponentModel.CancelEventArgs();
+            RenderingBegin?.Invoke(this, begin);
+            if (refresh.Cancel || begin.Cancel)
+                return;
             LocalReport.Refresh();
             page.Text = LocalReport.DisplayName;
-            RenderingComplete?.Invoke(this, EventArgs.Empty);
+            RenderingComplete?.Invoke(this, new RenderingCompleteEventArgs(new Warning[0]));
         }
 
         public void CancelRendering(int millisecondsTimeout)
@@ -339,6 +409,7 @@ namespace Microsoft.Reporting.WinForms
         public void SetPageSettings(PageSettings pageSettings)
         {
             this.pageSettings = pageSettings;
+            PageSettingsChanged?.Invoke(this, EventArgs.Empty);
         }
     }
 }

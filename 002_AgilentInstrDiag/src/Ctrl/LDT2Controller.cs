@@ -307,7 +307,7 @@ namespace Agilent.InstrDiag.Ctrl
                 }
 
                 // check if testset includes non GUI test
-                if (myTest.AUTOMATION == null || myTest.AUTOMATION.UI_TO_USESpecified == false ||  myTest.AUTOMATION.UI_TO_USE != UI_TO_USE.CUSTOM_UI_ONLY)
+                if (myTest.AUTOMATION == null || myTest.AUTOMATION.UI_TO_USESpecified == false ||  myTest.AUTOMATION.UI_TO_USE != UI_TO_USE.CustomUI)
                 {
                     // One test that is not custom-UI-only (or has no automation setting) is enough
                     // to clear the flag for the whole set.
@@ -563,7 +563,7 @@ namespace Agilent.InstrDiag.Ctrl
         {
         	// Runner log messages are written with the Error category and level, whatever their
         	// origin.
-        	FileLogger.Write(LogCategory.Error, LogLevel.Error, "LDT ERROR: " + e.Message, e.Exception);
+        	FileLogger.Write(Agilent.InstrDiag.Common.LogCategory.Error, Agilent.InstrDiag.Common.LogLevel.Error, "LDT ERROR: " + e.Message, e.Exception);
         }
 
         public void StopTestrun()
@@ -630,7 +630,7 @@ namespace Agilent.InstrDiag.Ctrl
             // Keeps the highest TESTSTATUS seen, compared by enum integer value. For example,
             // values 1 and 3 give 3, so the worst-ranked status wins if the enum orders by
             // severity.
-            TESTSTATUS status = TESTSTATUS.NONE;
+            TESTSTATUS status = TESTSTATUS.NotSet;
             string modUnderTest = string.Empty;
             //Search testrun status
             foreach (TEST test in runningTestset.Tests)
@@ -656,7 +656,7 @@ namespace Agilent.InstrDiag.Ctrl
             }
 
             // Nothing is announced when no test produced a result, even though an LRS file exists.
-            if (status != TESTSTATUS.NONE)
+            if (status != TESTSTATUS.NotSet)
             {
                 OnLRSWritten(this.lrsFileName, TestsetEnumConverter.ToString(status), modUnderTest, resultName);
             }
@@ -710,7 +710,7 @@ namespace Agilent.InstrDiag.Ctrl
                 testSet.RESULT_LOG_CONFIGURATION = new RESULT_LOG_CONFIGURATION();
                 // The result log is saved both after the test run and on close, so LrsFileWritten
                 // can arrive in either case.
-                testSet.RESULT_LOG_CONFIGURATION.RESULT_LOG_SAVEMODE = RESULT_LOG_SAVEMODE.SAVE_ON_CLOSE_AND_TESTRUN;
+                testSet.RESULT_LOG_CONFIGURATION.RESULT_LOG_SAVEMODE = RESULT_LOG_SAVEMODE.RESULT_SAVEMODE_TESTRUN;
 
                 testSet.TRACING = new TRACING();
 
@@ -764,15 +764,15 @@ namespace Agilent.InstrDiag.Ctrl
                 // default-and-custom UI.
                 switch (plugin.PluginUI)
                 {
-                    case ProcedureUI.CustomUI:
-                        test.AUTOMATION.UI_TO_USE = UI_TO_USE.CUSTOM_UI_ONLY;
+                    case ProcedureUI.Custom:
+                        test.AUTOMATION.UI_TO_USE = UI_TO_USE.CustomUI;
                         break;
-                    case ProcedureUI.LegacyUI:
-                        test.AUTOMATION.UI_TO_USE = UI_TO_USE.DEFAULT_UI_ONLY;
+                    case ProcedureUI.Standard:
+                        test.AUTOMATION.UI_TO_USE = UI_TO_USE.StandardUI1;
                         break;
-                    case ProcedureUI.CustomAndLegacyUI:
+                    case ProcedureUI.Avdvanced:
                     default:
-                        test.AUTOMATION.UI_TO_USE = UI_TO_USE.DEFAULT_AND_CUSTOM_UI;
+                        test.AUTOMATION.UI_TO_USE = UI_TO_USE.StandardUI2;
                         break;
                 }
 
@@ -896,7 +896,7 @@ namespace Agilent.InstrDiag.Ctrl
         private void LDT_TestStatusChanged(object sender, TestStatusChangedEventArgs e)
         {
             // Only the RelayTestRunning state counts as start. Other state changes raise nothing.
-            if (e.TestAutomationState == TestAutomationState.RelayTestRunning)
+            if (e.TestAutomationState == TestAutomationState.Running)
             {
                 this.OnLDTStart();
             }

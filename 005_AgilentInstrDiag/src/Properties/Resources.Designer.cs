@@ -2323,5 +2323,115 @@ namespace Agilent.InstrDiag.Properties {
                 return ResourceManager.GetString("WriteLogFailed", resourceCulture);
             }
         }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Please log in as an administrator to switch access control on.
+        /// </summary>
+        internal static string AuthPleaseLoginAsAdmin {
+            get {
+                return ResourceManager.GetString("AuthPleaseLoginAsAdmin", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Access control switched on.
+        /// </summary>
+        internal static string AuthSystemEnabledAuditLog {
+            get {
+                return ResourceManager.GetString("AuthSystemEnabledAuditLog", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to User logged in.
+        /// </summary>
+        internal static string AuthUserLoggedInAuditLog {
+            get {
+                return ResourceManager.GetString("AuthUserLoggedInAuditLog", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Error.
+        /// </summary>
+        internal static string Error {
+            get {
+                return ResourceManager.GetString("Error", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to The folder does not exist.
+        /// </summary>
+        internal static string ErrorMessageFolderDoesNotExist {
+            get {
+                return ResourceManager.GetString("ErrorMessageFolderDoesNotExist", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Open containing folder.
+        /// </summary>
+        internal static string OpenContainingFolder {
+            get {
+                return ResourceManager.GetString("OpenContainingFolder", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Creating the trace file....
+        /// </summary>
+        internal static string TraceFileGeneration {
+            get {
+                return ResourceManager.GetString("TraceFileGeneration", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to The trace file {0} has been written.
+        /// </summary>
+        internal static string TraceWritten {
+            get {
+                return ResourceManager.GetString("TraceWritten", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized resource of type System.Drawing.Bitmap.
+        /// </summary>
+        internal static System.Drawing.Bitmap Bulb {
+            get {
+                object obj = ResourceManager.GetObject("Bulb", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized resource of type System.Drawing.Bitmap.
+        /// </summary>
+        internal static System.Drawing.Bitmap copy16 {
+            get {
+                object obj = ResourceManager.GetObject("copy16", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to S/N:.
+        /// </summary>
+        internal static string RowModuleSerialNumber {
+            get {
+                return ResourceManager.GetString("RowModuleSerialNumber", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to FW:.
+        /// </summary>
+        internal static string RowModuleFirmware {
+            get {
+                return ResourceManager.GetString("RowModuleFirmware", resourceCulture);
+            }
+        }
     }
 }

@@ -18,6 +18,7 @@ namespace Agilent.InstrDiag.Reporting
     using System.Xml.Serialization;
     using Agilent.InstrDiag.Ctrl;
     using System.ComponentModel;
+    using Label = System.Windows.Forms.Label;
     using Agilent.InstrDiag.UIShared.NotificationBar;
     public class LabReportViewer : ReportViewer, INotifyPropertyChanged, ILdtVisualStyleSupport
 	{
@@ -116,6 +117,11 @@ namespace Agilent.InstrDiag.Reporting
 			get { return showExportToExcelButton; }
 			set { showExportToExcelButton = value; }
 		}
+
+		/// <summary>
+		/// Whether the PDF options are offered; this viewer has no PDF options button, so it only keeps the wish.
+		/// </summary>
+		public bool ShowPDFOptionsButton { get; set; }
 
 		public bool ShowExportToWordButton
 		{
@@ -372,7 +378,7 @@ namespace Agilent.InstrDiag.Reporting
 
 						    if (userSettings != null)
 						    {
-						        userSettings.Save();
+						        (userSettings as UserSettingsLegacy)?.Save();
 						    }
 
 							base.RefreshReport();
@@ -438,7 +444,7 @@ namespace Agilent.InstrDiag.Reporting
 
 					if (userSettings != null)
 					{
-					    userSettings.Save();
+					    (userSettings as UserSettingsLegacy)?.Save();
 					}
 
 					base.RefreshReport();
@@ -509,7 +515,7 @@ namespace Agilent.InstrDiag.Reporting
 				// name>", so switching printers restores that printer's own paper and margins.
 				userSettings.Set<PageSettings>(string.Format("ReportingPageSettings.{0}", lastPrinterused), pageSettings);
 
-				userSettings.Save();
+				(userSettings as UserSettingsLegacy)?.Save();
 			}
 		}
 		/// <summary>

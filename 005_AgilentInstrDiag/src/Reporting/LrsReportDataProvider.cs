@@ -52,7 +52,7 @@ namespace Agilent.InstrDiag.Reporting
         private DateTime _initialDateTime = new DateTime(0);
 
         /// <summary>The overall status of the test, depending on all test statuses</summary>
-        private TESTSTATUS _overallTestStatus = TESTSTATUS.NONE;
+        private TESTSTATUS _overallTestStatus = TESTSTATUS.NotSet;
 
         /// <summary>
         /// Initializes a new instance of the <see cref="LrsReportDataProvider"/> class.
@@ -585,13 +585,13 @@ namespace Agilent.InstrDiag.Reporting
             // and then sticks. Otherwise a test with WARNING or FAILED replaces the current
             // status, and other statuses leave it alone. For example, PASSED, FAILED, PASSED gives
             // FAILED.
-            if (_overallTestStatus == TESTSTATUS.NONE)
+            if (_overallTestStatus == TESTSTATUS.NotSet)
                 _overallTestStatus = destTest.TestOverallStatus;
-            else if (destTest.TestOverallStatus == TESTSTATUS.OVERLOAD)
+            else if (destTest.TestOverallStatus == TESTSTATUS.Overload)
                 _overallTestStatus = destTest.TestOverallStatus;
-            else if (_overallTestStatus != TESTSTATUS.OVERLOAD)
+            else if (_overallTestStatus != TESTSTATUS.Overload)
             {
-                if (destTest.TestOverallStatus == TESTSTATUS.WARNING || destTest.TestOverallStatus == TESTSTATUS.FAILED)
+                if (destTest.TestOverallStatus == TESTSTATUS.Warning || destTest.TestOverallStatus == TESTSTATUS.Failed)
                     _overallTestStatus = destTest.TestOverallStatus;
             }
             #endregion

@@ -11,6 +11,7 @@ using XSignal = Agilent.LabDeviceToolkit.Xml.SIGNAL;
 
 namespace Agilent.InstrDiag.Reporting
 {
+    using Resources = Agilent.InstrDiag.Properties.Resources;
     /// <summary>
     /// Report viewer for test results, with extra toolbar buttons for report options and a report
     /// comment. Any change to the test set, test id or result id redraws the report.
@@ -29,7 +30,7 @@ namespace Agilent.InstrDiag.Reporting
         {
             InitializeComponent();
 
-            UserSettings = UserSettings.GetInstance("Reporting.Options.Lrs");
+            UserSettings = Ctrl.UserSettings.GetInstance("Reporting.Options.Lrs");
 
             // -1 stands for no test and no result selected until the properties are set.
             testId = -1;
@@ -74,7 +75,7 @@ namespace Agilent.InstrDiag.Reporting
                     // Each setter rebuilds the provider from the current test set, test id and
                     // result id, then renders. Setting the ids one after another renders once per
                     // setter, each time with the values set so far.
-                    reportDataProvider = new LrsReportDataProvider(UserSettings.GetInstance("Reporting.Options.Lrs"), testSet, testId, resultId);
+                    reportDataProvider = new LrsReportDataProvider(Ctrl.UserSettings.GetInstance("Reporting.Options.Lrs"), testSet, testId, resultId);
                 }
                 RenderReport();
             }
@@ -93,7 +94,7 @@ namespace Agilent.InstrDiag.Reporting
                 }
                 if (testSet != null)
                 {
-                    reportDataProvider = new LrsReportDataProvider(UserSettings.GetInstance("Reporting.Options.Lrs"), testSet, testId, resultId);
+                    reportDataProvider = new LrsReportDataProvider(Ctrl.UserSettings.GetInstance("Reporting.Options.Lrs"), testSet, testId, resultId);
                 }
                 RenderReport();
             }
@@ -112,7 +113,7 @@ namespace Agilent.InstrDiag.Reporting
                 }
                 if (testSet != null)
                 {
-                    reportDataProvider = new LrsReportDataProvider(UserSettings.GetInstance("Reporting.Options.Lrs"), testSet, testId, resultId);
+                    reportDataProvider = new LrsReportDataProvider(Ctrl.UserSettings.GetInstance("Reporting.Options.Lrs"), testSet, testId, resultId);
                 }
                 RenderReport();
             }

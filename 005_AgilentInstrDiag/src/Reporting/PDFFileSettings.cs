@@ -11,6 +11,7 @@ using System.Windows.Forms;
 
 namespace Agilent.InstrDiag.Reporting
 {
+    using Strings = Agilent.InstrDiag.Resources.Strings;
     /// <summary>
     /// User control (editor) for the user settings regarding PDF file creation
     /// </summary>

@@ -329,7 +329,7 @@ namespace Agilent.InstrDiag.Reporting
             {
                 if (this.RESULTS == null)
                 {
-                    return TESTSTATUS.NOTRUN;
+                    return TESTSTATUS.NotSet;
                 }
 
                 // For this library's TestSuite object the first source result decides the status.
@@ -339,7 +339,7 @@ namespace Agilent.InstrDiag.Reporting
                     return this._ldtTest.RESULTS[0].TESTSTATUS;
                 }
 
-                TESTSTATUS result = TESTSTATUS.NOTRUN;
+                TESTSTATUS result = TESTSTATUS.NotSet;
 
                 // In all other cases the last source result decides. A missing, empty or
                 // null-ended result array counts as NOTRUN.
@@ -412,19 +412,19 @@ namespace Agilent.InstrDiag.Reporting
         {
             switch (testStatus)
             {
-                case TESTSTATUS.NOTRUN:
+                case TESTSTATUS.NotSet:
                     return ReportStrings.NoResultsAvailable;
-                case TESTSTATUS.RUNNING:
+                case TESTSTATUS.Running:
                     return ReportStrings.Running;
-                case TESTSTATUS.PASSED:
+                case TESTSTATUS.Passed:
                     return ReportStrings.Passed;
-                case TESTSTATUS.DONE:
+                case TESTSTATUS.Done:
                     return ReportStrings.Done;
-                case TESTSTATUS.FAILED:
+                case TESTSTATUS.Failed:
                     return ReportStrings.Failed;
-                case TESTSTATUS.ABORTEDSYSTEM:
+                case TESTSTATUS.AbortedbySystem:
                     return ReportStrings.AbortedBySystem;
-                case TESTSTATUS.ABORTEDUSER:
+                case TESTSTATUS.AbortedbyUser:
                     return ReportStrings.AbortedByUser;
                 default:
                     return ReportStrings.NoResultsAvailable;
@@ -435,17 +435,17 @@ namespace Agilent.InstrDiag.Reporting
         {
             switch (stepStatus)
             {
-                case STEPSTATUS.ABORTED:
+                case STEPSTATUS.Aborted:
                     return ReportStrings.StepStatusAborted;
-                case STEPSTATUS.DONE:
+                case STEPSTATUS.Done:
                     return ReportStrings.StepStatusDone;
-                case STEPSTATUS.FAILED:
+                case STEPSTATUS.Failed:
                     return ReportStrings.StepStatusFailed;
-                case STEPSTATUS.OPEN:
+                case STEPSTATUS.Open:
                     return ReportStrings.StepStatusOpen;
-                case STEPSTATUS.RUNNING:
+                case STEPSTATUS.Running:
                     return ReportStrings.StepStatusRunning;
-                case STEPSTATUS.SKIPPED:
+                case STEPSTATUS.Skipped:
                     return ReportStrings.StepStatusSkipped;
                 default:
                     return ReportStrings.StepStatusUnknown;
@@ -456,13 +456,13 @@ namespace Agilent.InstrDiag.Reporting
         {
             switch (stepInteraction)
             {
-                case STEPINTERACTION.ALLOWSKIP:
+                case STEPINTERACTION.AllowSkip:
                     return ReportStrings.StepInteractionAllowSkip;
-                case STEPINTERACTION.NOINTERACTION:
+                case STEPINTERACTION.NoInteraction:
                     return ReportStrings.StepInteractionNoInteraction;
-                case STEPINTERACTION.USERCONFIRMATION:
+                case STEPINTERACTION.UserConfirmation:
                     return ReportStrings.StepInteractionUserConfirmation;
-                case STEPINTERACTION.USERINPUT:
+                case STEPINTERACTION.UserInput:
                     return ReportStrings.StepInteractionUserInput;
                 default:
                     return ReportStrings.StepInteractionUnknown;

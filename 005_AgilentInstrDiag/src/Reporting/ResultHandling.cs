@@ -956,25 +956,25 @@ namespace Agilent.InstrDiag.Reporting
             // An unlisted status keeps the previous TESTSTATUS, which is "" on a new object.
             switch (result.TESTSTATUS)
             {
-                case Agilent.LabDeviceToolkit.Xml.TESTSTATUS.NORESULTSAVAILABLE:
+                case Agilent.LabDeviceToolkit.Xml.TESTSTATUS.NotSet:
                     this.TESTSTATUS = ReportStrings.NoResultsAvailable;
                     break;
-                case Agilent.LabDeviceToolkit.Xml.TESTSTATUS.RUNNING:
+                case Agilent.LabDeviceToolkit.Xml.TESTSTATUS.Running:
                     this.TESTSTATUS = ReportStrings.Running;
                     break;
-                case Agilent.LabDeviceToolkit.Xml.TESTSTATUS.PASSED:
+                case Agilent.LabDeviceToolkit.Xml.TESTSTATUS.Passed:
                     this.TESTSTATUS = ReportStrings.Passed;
                     break;
-                case Agilent.LabDeviceToolkit.Xml.TESTSTATUS.DONE:
+                case Agilent.LabDeviceToolkit.Xml.TESTSTATUS.Done:
                     this.TESTSTATUS = ReportStrings.Done;
                     break;
-                case Agilent.LabDeviceToolkit.Xml.TESTSTATUS.FAILED:
+                case Agilent.LabDeviceToolkit.Xml.TESTSTATUS.Failed:
                     this.TESTSTATUS = ReportStrings.Failed;
                     break;
-                case Agilent.LabDeviceToolkit.Xml.TESTSTATUS.ABORTED_SYSTEM:
+                case Agilent.LabDeviceToolkit.Xml.TESTSTATUS.AbortedbySystem:
                     this.TESTSTATUS = ReportStrings.AbortedBySystem;
                     break;
-                case Agilent.LabDeviceToolkit.Xml.TESTSTATUS.ABORTED_USER:
+                case Agilent.LabDeviceToolkit.Xml.TESTSTATUS.AbortedbyUser:
                     this.TESTSTATUS = ReportStrings.AbortedByUser;
                     break;
             }
@@ -1359,13 +1359,13 @@ namespace Agilent.InstrDiag.Reporting
             // An unlisted category leaves LOG_CATEGORY null.
             switch (src.LOG_CATEGORY)
             {
-                case Agilent.LabDeviceToolkit.Xml.LOG_CATEGORY.LOG_CATEGORY_MESSAGE:
+                case Agilent.LabDeviceToolkit.Xml.LOG_CATEGORY.LogMessage:
                     this.LOG_CATEGORY = ReportStrings.LogMessage;
                     break;
-                case Agilent.LabDeviceToolkit.Xml.LOG_CATEGORY.LOG_CATEGORY_WARNING:
+                case Agilent.LabDeviceToolkit.Xml.LOG_CATEGORY.LogWarning:
                     this.LOG_CATEGORY = ReportStrings.LogWarning;
                     break;
-                case Agilent.LabDeviceToolkit.Xml.LOG_CATEGORY.LOG_CATEGORY_ERROR:
+                case Agilent.LabDeviceToolkit.Xml.LOG_CATEGORY.LogError:
                     this.LOG_CATEGORY = ReportStrings.LogError;
                     break;
             }

@@ -1,4 +1,3 @@
-using Agilent.LabDeviceToolkit.Framework;
 using System;
 
 namespace Agilent.InstrDiag.Reporting

@@ -1510,5 +1510,203 @@ namespace Agilent.InstrDiag.Resources {
                 return ResourceManager.GetString("WarningShutDownOtherInstances", resourceCulture);
             }
         }
+
+        /// <summary>
+        ///   Looks up a localized string similar to The file name may not be empty.
+        /// </summary>
+        internal static string ErrorFileNameMayNotBeEmpty {
+            get {
+                return ResourceManager.GetString("ErrorFileNameMayNotBeEmpty", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Please describe the problem here.
+        /// </summary>
+        internal static string ExportTraceCommentHint {
+            get {
+                return ResourceManager.GetString("ExportTraceCommentHint", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to No target folder is given.
+        /// </summary>
+        internal static string ExportTraceDirectoryNotSpecified {
+            get {
+                return ResourceManager.GetString("ExportTraceDirectoryNotSpecified", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to The trace file could not be created: {0}.
+        /// </summary>
+        internal static string ExportTraceFileCreationError {
+            get {
+                return ResourceManager.GetString("ExportTraceFileCreationError", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to The file {0} exists already. Do you want to replace it?.
+        /// </summary>
+        internal static string MessageFileExistsReplace {
+            get {
+                return ResourceManager.GetString("MessageFileExistsReplace", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to All files (*.*)|*.*.
+        /// </summary>
+        internal static string openFileDialogAllFilesFilter {
+            get {
+                return ResourceManager.GetString("openFileDialogAllFilesFilter", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to System report preview.
+        /// </summary>
+        internal static string ExportTraceSystemReportPreview {
+            get {
+                return ResourceManager.GetString("ExportTraceSystemReportPreview", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Contact information.
+        /// </summary>
+        internal static string ExportTraceContactInformation {
+            get {
+                return ResourceManager.GetString("ExportTraceContactInformation", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to The target folder is not valid.
+        /// </summary>
+        internal static string ExportTraceTargetFolderInvalidWarning {
+            get {
+                return ResourceManager.GetString("ExportTraceTargetFolderInvalidWarning", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Add files.
+        /// </summary>
+        internal static string TraceExportAddFile {
+            get {
+                return ResourceManager.GetString("TraceExportAddFile", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to System report ({0}).
+        /// </summary>
+        internal static string ExportTraceSystemReportTab {
+            get {
+                return ResourceManager.GetString("ExportTraceSystemReportTab", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to {0} files.
+        /// </summary>
+        internal static string ExportTraceNumberOfFiles {
+            get {
+                return ResourceManager.GetString("ExportTraceNumberOfFiles", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to The report viewer could not be created.
+        /// </summary>
+        internal static string ExportTraceCantCreateReportViewer {
+            get {
+                return ResourceManager.GetString("ExportTraceCantCreateReportViewer", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Confirm.
+        /// </summary>
+        internal static string Confirm {
+            get {
+                return ResourceManager.GetString("Confirm", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to The trace file was created with warnings: {0}.
+        /// </summary>
+        internal static string ExportTraceFileCreationWarning {
+            get {
+                return ResourceManager.GetString("ExportTraceFileCreationWarning", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Please find the trace file {0} attached.
+        /// </summary>
+        internal static string ExportTraceMessageBody {
+            get {
+                return ResourceManager.GetString("ExportTraceMessageBody", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Send by e-mail.
+        /// </summary>
+        internal static string TraceExportSendMail {
+            get {
+                return ResourceManager.GetString("TraceExportSendMail", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Finish.
+        /// </summary>
+        internal static string WizardFinishButtonText {
+            get {
+                return ResourceManager.GetString("WizardFinishButtonText", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Next &gt;.
+        /// </summary>
+        internal static string WizardNextButtonText {
+            get {
+                return ResourceManager.GetString("WizardNextButtonText", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to &lt; Back.
+        /// </summary>
+        internal static string WizardPreviousButtonText {
+            get {
+                return ResourceManager.GetString("WizardPreviousButtonText", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Please select an option.
+        /// </summary>
+        internal static string ConsentBoxPleaseSelectAnOption {
+            get {
+                return ResourceManager.GetString("ConsentBoxPleaseSelectAnOption", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to {0} of {1} licences are in use; no more modules can be licensed.
+        /// </summary>
+        internal static string ManageSharedLicensedLicenseCountExceeded {
+            get {
+                return ResourceManager.GetString("ManageSharedLicensedLicenseCountExceeded", resourceCulture);
+            }
+        }
     }
 }

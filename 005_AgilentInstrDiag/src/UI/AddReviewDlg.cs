@@ -8,6 +8,7 @@ using Strings = Agilent.InstrDiag.Resources.Strings;
 
 namespace Agilent.InstrDiag.UI
 {
+    using Strings = Agilent.InstrDiag.Resources.Strings;
     public partial class AddReviewDlg : Form
     {
         /// <summary>

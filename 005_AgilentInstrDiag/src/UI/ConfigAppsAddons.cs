@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
-using Agilent.LabDeviceToolkit.UIControls.SearchByScanForm;
 using Agilent.InstrDiag.Controller;
 using System.Drawing;
 using Agilent.InstrDiag.Lax.Services;
@@ -9,20 +8,18 @@ using System.Diagnostics;
 using System.Reflection;
 using System.ComponentModel;
 using Agilent.InstrDiag.Common;
-using Agilent.InstrDiag.UI.AdvancedView;
 using System.Xml.Serialization;
 using Agilent.InstrDiag.Data;
-using Agilent.InstrDiag.LDTLib;
 using Agilent.InstrDiag.UIShared.NotificationBar;
 using Agilent.InstrDiag.UIShared;
 using System.Threading;
 using Agilent.InstrDiag.Properties;
 using Agilent.InstrDiag.Ctrl;
-using Agilent.InstrDiag.Common.Helpers;
 using Agilent.InstrDiag.Resources;
 
 namespace Agilent.InstrDiag.UI
 {
+	using Strings = Agilent.InstrDiag.Resources.Strings;
 	using Resources = global::Agilent.InstrDiag.Properties.Resources;
 
 	public partial class ConfigAppsAddons : UserControl, IConfigScreen
@@ -120,7 +117,7 @@ namespace Agilent.InstrDiag.UI
                     Description = Strings.AddonsPreinstalledAddonDescription;
                 }
 
-				if ((pi.Type & PluginInfo.PluginType.ResultView) != 0)
+				if ((pi.Type & PluginInfo.PluginType.App) != 0)
 				{
 				    Type = Strings.AddonTypeApp;
 					IsDisableable = false;
@@ -130,8 +127,8 @@ namespace Agilent.InstrDiag.UI
 				// An item with both ResultView and extension flags ends up with the add-on
 				// settings, since this block runs second and overwrites them.
 				if ( ( pi.Type & 
-					( PluginInfo.PluginType.ExtensionMeasurement |
-					  PluginInfo.PluginType.ExtensionDiagnostic ) ) != 0 )
+					( PluginInfo.PluginType.Instrument |
+					  PluginInfo.PluginType.Screen ) ) != 0 )
 				{
 				    Type = Strings.AddonTypeAddon;
 					IsDisableable = true;
@@ -157,7 +154,7 @@ namespace Agilent.InstrDiag.UI
                     }
                     // A load failure replaces any incompatibility message, because it is assigned
                     // after it.
-                    if (pi.State == PluginInfo.PluginState.LOAD_FAILED)
+                    if (pi.State == PluginInfo.PluginState.LOADFAILED)
                     {
                         HoverMessage = string.Format(Strings.PluginDisabledCrash, pi.Name);
                         ForeColor = AgilentUIColor.StatusRed;
@@ -184,10 +181,10 @@ namespace Agilent.InstrDiag.UI
 					{
 						case PluginInfo.PluginState.DISABLED: State |= PackageState.DISABLED; break;
 						case PluginInfo.PluginState.ENABLED: State |= PackageState.ENABLED; break;
-						case PluginInfo.PluginState.INCOMPATIBLE_VERSION: State |= PackageState.INCOMPATIBLE; break;
-						case PluginInfo.PluginState.LOAD_FAILED: State |= PackageState.LOADFAILED; break;
-						case PluginInfo.PluginState.TO_BE_DISABLED: State |= PackageState.TOBEDISABLED; break;
-						case PluginInfo.PluginState.TO_BE_ENABLED: State |= PackageState.TOBEENABLED; break;
+						case PluginInfo.PluginState.INCOMPATIBLE: State |= PackageState.INCOMPATIBLE; break;
+						case PluginInfo.PluginState.LOADFAILED: State |= PackageState.LOADFAILED; break;
+						case PluginInfo.PluginState.TOBEDISABLED: State |= PackageState.TOBEDISABLED; break;
+						case PluginInfo.PluginState.TOBEENABLED: State |= PackageState.TOBEENABLED; break;
 					}
 				}
 
@@ -199,7 +196,7 @@ namespace Agilent.InstrDiag.UI
 					{
 						// Only INSTALLED_OLD marks a package updatable; ForeColor turns blue here
 						// and overrides any red set earlier in the constructor.
-						if (comp.InstallState == RepoComponent.ComponentInstallState.INSTALLED_OLD) // older version installed
+						if (comp.InstallState == RepoComponent.ComponentInstallState.UPDATABLE) // older version installed
 						{
 							State |= PackageState.UPDATABLE;
 							ForeColor = AgilentUIColor.StatusBlue;
@@ -322,7 +319,7 @@ namespace Agilent.InstrDiag.UI
 			}
 			else
 			{
-                if (AppSet.Settings.ProductLevel >= ProductLevelEnum.Release)
+                if (AppSet.Settings.ProductLevel >= ProductLevel.CE)
                 {
                     // Index 3 is the weekly item and index 0 the never item, in the order the
                     // items were added above.
@@ -472,7 +469,7 @@ namespace Agilent.InstrDiag.UI
                     {
                         Id = "laxInvalid",
                         Message = Strings.AddonScreenLaxInvalidNotification,
-                        Severity = MessageSeverity.ERROR,
+                        Severity = MessageSeverity.Error,
                         Timeout = 0 // stays until closed
                     });
 					FileLogger.Write( LogCategory.System, LogLevel.Information, String.Format( "Attempt to install an invalid LAX file. Package invalid reason: \"{0}\"", info.PackageInvalidReason ) );
@@ -527,7 +524,7 @@ namespace Agilent.InstrDiag.UI
 			// branch hides it.
 			UpdateController.Instance.GetRepoAsync( "update", true, delegate ( UpdateController.WebRequestStatus status, Repository repo )
 			{
-				if ( status == UpdateController.WebRequestStatus.SUCCESSFUL )
+				if ( status == UpdateController.WebRequestStatus.OK )
 				{
 					this.Invoke( new Action( delegate()
 					{
@@ -626,7 +623,7 @@ namespace Agilent.InstrDiag.UI
 				{
 					Id = "pleaseRestart",
 					Message = Strings.AddonEnableChanged,
-					Severity = MessageSeverity.WARNING,
+					Severity = MessageSeverity.Warning,
 					Timeout = 10000,
 					ActionButtons = new ActionButton[]
 					{
@@ -786,7 +783,7 @@ namespace Agilent.InstrDiag.UI
 
 					// The UI is restored before the result is inspected, so it is re-enabled on
 					// success, error and any other status alike.
-					if ( status == UpdateController.WebRequestStatus.SUCCESSFUL )
+					if ( status == UpdateController.WebRequestStatus.OK )
 					{
 						// depending on the type, install it
 						switch ( ctx.Package.Type )
@@ -799,7 +796,7 @@ namespace Agilent.InstrDiag.UI
 								break;
 						}
 					}
-					else if ( status == UpdateController.WebRequestStatus.ERROR )
+					else if ( status == UpdateController.WebRequestStatus.FAILED )
 					{
 						UpdateController.ShowFailureNotification( ctx, failReason );
 					}

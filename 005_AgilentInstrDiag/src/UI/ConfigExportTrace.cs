@@ -5,7 +5,6 @@ using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using Agilent.InstrDiag.Common;
-using Agilent.InstrDiag.Instr;
 using Agilent.InstrDiag.Reporting;
 using Agilent.LabDeviceToolkit.Common;
 using Agilent.InstrDiag.Ctrl;
@@ -17,6 +16,8 @@ using Agilent.InstrDiag.UIShared;
 
 namespace Agilent.InstrDiag.UI
 {
+    using Strings = Agilent.InstrDiag.Resources.Strings;
+    using View = System.Windows.Forms.View;
     /// <summary>
     /// This wizard allows for a custmized export of trace files, to archive trace results and/or to send them for analysis.
     /// </summary>
@@ -653,12 +654,12 @@ namespace Agilent.InstrDiag.UI
             }
             // Required and recommended configurations are switched on before the checkbox state is
             // read from them.
-            if (configuration.Importance == TraceFileImportance.Required || configuration.Importance == TraceFileImportance.Recommended)
+            if (configuration.Importance == TraceFileImportance.Mandatory || configuration.Importance == TraceFileImportance.Recommended)
                 configuration.IsActive = true;
 
             checkBox.Checked = configuration.IsActive;
             // A required configuration that is active cannot be unchecked by the user.
-            if (configuration.IsActive && configuration.Importance == TraceFileImportance.Required)
+            if (configuration.IsActive && configuration.Importance == TraceFileImportance.Mandatory)
                 checkBox.Enabled = false;
             checkBox.Text = instrumentNameString + configuration.UserName;
             checkBox.CheckedChanged +=

@@ -12,6 +12,7 @@ using System.Windows.Forms;
 
 namespace Agilent.InstrDiag.UI
 {
+    using Strings = Agilent.InstrDiag.Resources.Strings;
     public partial class ConfigExportTraceDialog : OverlayBox
     {
         #region Properties

@@ -7,6 +7,7 @@ using Agilent.InstrDiag.Properties;
 
 namespace Agilent.InstrDiag.UI
 {
+    using Resources = Agilent.InstrDiag.Properties.Resources;
     public class ListBoxEx : ListBox
     {
         private IContainer components = null;

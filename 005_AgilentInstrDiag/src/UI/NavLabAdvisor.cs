@@ -5,6 +5,7 @@ using Agilent.InstrDiag.Properties;
 
 namespace Agilent.InstrDiag.UI
 {
+    using Strings = Agilent.InstrDiag.Resources.Strings;
     internal class NavLabAdvisor : NavBase
     {
         private System.ComponentModel.IContainer components = null;
@@ -18,7 +19,7 @@ namespace Agilent.InstrDiag.UI
             NavLink linkLDS = new NavLink(Strings.navSystemOverview, Properties.Resources.SystemOverview_24, typeof(UcLaaG),1);
             NavLink linkLogsAndResults = new NavLink(Strings.HeadlineLogsResults, Properties.Resources.LogsAndResults_24, typeof(UcLogsResults),2);
             NavLink linkConfiguration = new NavLink(Strings.navConfiguration, Properties.Resources.Configuration_24, typeof(UcConfig),3);
-            NavLink linkApps = new NavLink(Strings.navApps, Properties.Resources.Apps_24, typeof(UcCalculators),4);
+            NavLink linkApps = new NavLink(Strings.navApps, Properties.Resources.Apps_24, typeof(UcApps),4);
             NavLink linkFW = new NavLink(Strings.navFirmwareUpdate, Properties.Resources.FirmwareUpdate_24, typeof(UcFWUpdate),5);
 
             this.mLinkList.Add(linkLDS);

@@ -4,11 +4,9 @@ using System.Collections.Generic;
 using System.Globalization;
 
 using Agilent.InstrDiag.Resources;
-using Agilent.InstrDiag.Control;
 using Agilent.InstrDiag.Ctrl;
 using Agilent.InstrDiag.Common;
 using Agilent.InstrDiag.UIShared;
-using Agilent.InstrDiag.LDTLib;
 
 using System.Collections.ObjectModel;
 using Agilent.LabDeviceToolkit.Common;
@@ -19,6 +17,7 @@ using Microsoft.Win32;
 
 namespace Agilent.InstrDiag.UI
 {
+  using Strings = Agilent.InstrDiag.Resources.Strings;
   /// <summary>
   /// This class represents a DataSet for the status report.
   /// </summary>
@@ -75,7 +74,7 @@ namespace Agilent.InstrDiag.UI
     /// <param name="dataSource"></param>
     /// <param name="includeType"></param>
     /// <returns></returns>
-    public DataSet CreateReport(IObserveData dataSource, string reportName, LogInfoIncludeType includeType)
+    public DataSet CreateReport(IObserveData dataSource, string reportName, LogInfoIncludeType includeType, ILabSystem system = null)
     {
       //reset everything but not the contact info
       foreach (DataTable t in reportData.Tables)
@@ -86,7 +85,7 @@ namespace Agilent.InstrDiag.UI
           t.Clear();
       }
       // fill in report infos:
-      ILabSystem sys = dataSource.GetSelectedSystem();
+      ILabSystem sys = system ?? dataSource.GetSelectedSystem();
       // The report info, PC info and LA info tables each clear and refill their own table, so
       // calling CreateReport again replaces their single row.
       CreateReportInfo(reportName, sys);
@@ -439,21 +438,21 @@ namespace Agilent.InstrDiag.UI
         string stateString = "";
         switch (info.State)
         {
-          case Controller.PluginInfo.PluginState.Enabled:
+          case Controller.PluginInfo.PluginState.ENABLED:
             break;
-          case Controller.PluginInfo.PluginState.Disabled:
+          case Controller.PluginInfo.PluginState.DISABLED:
             stateString = Strings.AddonDisabled;
             break;
-          case Controller.PluginInfo.PluginState.ErrorDisabled:
+          case Controller.PluginInfo.PluginState.LOADFAILED:
             stateString = Strings.AddonLoadFailed;
             break;
-          case Controller.PluginInfo.PluginState.PendingEnable:
+          case Controller.PluginInfo.PluginState.TOBEENABLED:
             stateString = Strings.AddonToBeDisabled;
             break;
-          case Controller.PluginInfo.PluginState.PendingDisable:
+          case Controller.PluginInfo.PluginState.TOBEDISABLED:
             stateString = Strings.AddonToBeDisabled;
             break;
-          case Controller.PluginInfo.PluginState.Incompatible:
+          case Controller.PluginInfo.PluginState.INCOMPATIBLE:
             stateString = Strings.AddonIncompatible;
             break;
         }

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
-using AgilentGraph;
 using Agilent.LabDeviceToolkit.UIControls;
 using Agilent.InstrDiag.Common;
 using System.Diagnostics.CodeAnalysis;
@@ -17,7 +16,7 @@ namespace Agilent.InstrDiag.UI
         /// <summary>
         /// This stays NotConnected until a data source is assigned.
         /// </summary>
-        Status mStat = Status.NotConnected;
+        Status mStat = Status.Offline;
         ILabDevice mDataSource;
         DataBinder mDataBinder = new DataBinder();
 
@@ -171,7 +170,7 @@ namespace Agilent.InstrDiag.UI
 
             // This relies on the declared order of Status: NotConnected and every value after it
             // count as not connected. In review mode the check is skipped.
-            if ((mStat >= Status.NotConnected) && !Globals.ReviewMode)
+            if ((mStat >= Status.Offline) && !Globals.ReviewMode)
             {
                 pbEMF.Image = global::Agilent.InstrDiag.Properties.Resources.EMF_NotConnected;
             }

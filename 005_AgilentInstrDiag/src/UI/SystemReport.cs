@@ -2,9 +2,6 @@ namespace Agilent.InstrDiag.UI
 {
     using Agilent.InstrDiag.Common;
     using Agilent.InstrDiag.Ctrl;
-    using Agilent.InstrDiag.LDTLib;
-    using Agilent.InstrDiag.LDTLib.ConType;
-    using Agilent.InstrDiag.LDTLib.Control;
     using Agilent.InstrDiag.Properties;
     using Agilent.InstrDiag.Resources;
     using Agilent.InstrDiag.View.Screens;
@@ -56,6 +53,27 @@ namespace Agilent.InstrDiag.UI
         }
 
         #endregion
+
+        /// <summary>
+        /// The system the report is about; null means the selected system.
+        /// </summary>
+        public ILabSystem LabSystem { get; set; }
+
+        /// <summary>
+        /// A reference the report carries (the export's reference), passed to the report as "Reference".
+        /// </summary>
+        public string Reference { get; set; }
+
+        /// <summary>
+        /// What the comment box asks for, shown as its tool tip.
+        /// </summary>
+        public string HintForComments
+        {
+            get { return hintToolTip.GetToolTip(tbComment); }
+            set { hintToolTip.SetToolTip(tbComment, value); }
+        }
+
+        private readonly ToolTip hintToolTip = new ToolTip();
         
         #region ILabReport members
 
@@ -108,7 +126,8 @@ namespace Agilent.InstrDiag.UI
                 UpdateReportData();
                 return new List<LabReportParameter>
                 {
-                    new LabReportParameter("HideInstrName", (AppController.Instance.Data.GetSelectedSystem().SysInstruments.Count <= 1).ToString()),
+                    new LabReportParameter("HideInstrName", ((LabSystem ?? AppController.Instance.Data.GetSelectedSystem()).SysInstruments.Count <= 1).ToString()),
+                    new LabReportParameter("Reference", Reference ?? string.Empty),
                     new LabReportParameter("ReportExecutionTime", DateTime.Now.ToString(CultureInfo.CurrentCulture)),
                     new LabReportParameter("HideAssociatedLogs", (reportDataSet.Tables["Error"] == null || reportDataSet.Tables["Error"].Rows.Count == 0).ToString()),
                     new LabReportParameter("HideTestAndCalibrationResults", (reportDataSet.Tables["Result"] == null || reportDataSet.Tables["Result"].Rows.Count == 0).ToString()),
@@ -318,7 +337,7 @@ namespace Agilent.InstrDiag.UI
             }
 
             // Operators may not change the name
-            if (uiController.SecurityLevel == SecurityLevel.Operator)
+            if (uiController.SecurityLevel == SecurityLevel.None)
             {
                 tbName.Enabled = false;
             }
@@ -361,7 +380,7 @@ namespace Agilent.InstrDiag.UI
             cbActuals.CheckedChanged += new EventHandler(this.Actuals_CheckedChanged);
         }
 
-        private void UpdateReportData()
+        internal void UpdateReportData()
         {
             // Controls are read below, so when called from another thread the work is marshalled
             // to the UI thread; Invoke blocks until the data set has been rebuilt.
@@ -382,11 +401,11 @@ namespace Agilent.InstrDiag.UI
                 // With no item selected (SelectedIndex -1), all log data is included.
                 if (logInfoItem == null)
                 {
-                    reportDataSet = reportDataCreator.CreateReport(AppController.Instance.Data, ReportUserName, ReportDataCreator.LogInfoIncludeType.AllData);
+                    reportDataSet = reportDataCreator.CreateReport(AppController.Instance.Data, ReportUserName, ReportDataCreator.LogInfoIncludeType.AllData, LabSystem);
                 }
                 else
                 {
-                    reportDataSet = reportDataCreator.CreateReport(AppController.Instance.Data, ReportUserName, logInfoItem.IncludeType);
+                    reportDataSet = reportDataCreator.CreateReport(AppController.Instance.Data, ReportUserName, logInfoItem.IncludeType, LabSystem);
                 }
             }
         }

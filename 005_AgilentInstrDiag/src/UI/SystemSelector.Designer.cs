@@ -8,6 +8,7 @@ using Agilent.InstrDiag.Properties;
 
 namespace Agilent.InstrDiag.UI
 {
+    using Resources = Agilent.InstrDiag.Properties.Resources;
     public class SystemSelector : UserControl
     {
         private System.Windows.Forms.TreeView treeView;

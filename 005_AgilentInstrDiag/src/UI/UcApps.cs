@@ -15,10 +15,10 @@ using Agilent.InstrDiag.UIShared;
 using Agilent.InstrDiag.Common.Interfaces;
 using Agilent.InstrDiag.Controller;
 using Agilent.InstrDiag.Resources;
-using Agilent.InstrDiag.Common.Addons.API;
 
 namespace Agilent.InstrDiag.UI
 {
+    using Strings = Agilent.InstrDiag.Resources.Strings;
     /// <summary>
     /// Screen that lists the add-on apps allowed by the licence level and keys, hosts one app at a
     /// time in pCalcDisplay and reacts to that app's callback requests.
@@ -435,7 +435,7 @@ namespace Agilent.InstrDiag.UI
                         appController.AddSystem(vars[0], new List<string> { vars[0] }, new List<string> { vars[1] }, new List<string> { vars[2] });
                     }
                     break;
-                case AppActions.Initialize:
+                case AppActions.DisconnectSystems:
                     var ctrl = InstrController.Instance;
 
                     foreach (var sys in mApp.Data.GetSystemList())
@@ -447,7 +447,7 @@ namespace Agilent.InstrDiag.UI
                     }
                     }
                     break;
-                case AppActions.RequestLandingPageView:
+                case AppActions.ShowLandingPage:
                     ShowLanding();
                     break;
             

@@ -32,7 +32,7 @@ namespace Agilent.InstrDiag.UI
 
 		public override void UpdateScreen(Ctrl.ChangeType type)
 		{
-			if (type == Ctrl.ChangeType.AppLoaded)
+			if (type == Ctrl.ChangeType.ApplicationLoaded)
 			{
 				// Settings are saved before plugins are loaded.
 				AppSet.Save();
@@ -239,7 +239,7 @@ namespace Agilent.InstrDiag.UI
 
 			switch (action)
 			{
-				case AppActions.AddNewSystemToHardware:
+				case AppActions.AddSystem:
 					// check if the system exists already
 					if (param is string)
 					{
@@ -263,7 +263,7 @@ namespace Agilent.InstrDiag.UI
 						}
 					}
 					break;
-				case AppActions.CloseAllRemoteConnections:
+				case AppActions.DisconnectSystems:
 					// disconnect all remote systems
 					Ctrl.InstrController ic = Ctrl.InstrController.Instance;
 					foreach (ILabSystem sys in mApp.Data.GetSystemList())

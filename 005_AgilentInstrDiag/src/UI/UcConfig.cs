@@ -11,13 +11,11 @@ using System.ComponentModel.Design;
 using Agilent.InstrDiag.Controller;
 using Agilent.InstrDiag.UIShared;
 using Agilent.InstrDiag.UIControls;
-using Agilent.InstrDiag.UI.AppSettings;
-using Agilent.InstrDiag.UIControls2;
 using Agilent.InstrDiag.Resources;
-using Agilent.InstrDiag.UI.UISettings;
 
 namespace Agilent.InstrDiag.UI
 {
+    using Strings = Agilent.InstrDiag.Resources.Strings;
     public class UcConfig : AppScreenBase, IConfigScreen, INavigatableScreen
     {
         private ConfigSW configSoftware;
@@ -59,7 +57,7 @@ namespace Agilent.InstrDiag.UI
                 customUcList1.AddItem(new ConfigIcon(Strings.configMarket, Agilent.InstrDiag.Properties.Resources.market_logo_32, "Market"));
 
                 // Traceability appears only for product levels above Service.
-                if (AppSettings.AppSet.Settings.ProductLevel > ProductLevelType.Service)
+                if (AppSet.Settings.ProductLevel > ProductLevel.CE)
                 {
                     customUcList1.AddItem(new ConfigIcon(Strings.configTraceability, Agilent.InstrDiag.Properties.Resources.Traceability_32,"Trace"));
                 }

@@ -6,14 +6,13 @@ using System.Linq;
 using System.Windows.Forms;
 using Agilent.InstrDiag.Common;
 using Agilent.InstrDiag.Common.Interfaces;
-using Agilent.InstrDiag.Control;
 using Agilent.InstrDiag.Controller;
 using Agilent.InstrDiag.Ctrl;
 using Agilent.InstrDiag.Resources;
 using Agilent.InstrDiag.UI;
 using Agilent.InstrDiag.UIControls;
 using S = Agilent.InstrDiag.Resources.Strings;
-using D = Agilent.InstrDiag.Common.Definitions;
+using D = Agilent.InstrDiag.Ctrl.Definitions;
 using Agilent.LabDeviceToolkit.UI.LC;
 using Agilent.LabDeviceToolkit.Windows.Forms;
 
@@ -98,7 +97,7 @@ namespace Agilent.InstrDiag.UI
         selectedSystem = AppController.Instance.Data.GetSelectedSystem();
 
         // Any status at or above LaaG leaves this screen for UcLaaG, and the tree is not rebuilt.
-        if (selectedSystem.SysStatus >= Status.LaaG)
+        if (selectedSystem.SysStatus >= Status.Offline)
         {
           mApp.ShowScreen(typeof(UcLaaG));
           return;
@@ -283,7 +282,7 @@ namespace Agilent.InstrDiag.UI
           InstrParentNode.FullRowSelect = false;
           InstrParentNode.DisplayControl = instrHeader;
           InstrParentNode.SeperatorColor = Color.Transparent;
-          InstrParentNode.Enabled = !(instr.InstrStatus == Status.LaaG);
+          InstrParentNode.Enabled = !(instr.InstrStatus == Status.Offline);
           InstrParentNode.Tag = instr;
           if (parentNode == null)
           {
@@ -294,7 +293,7 @@ namespace Agilent.InstrDiag.UI
             parentNode.AddNode(InstrParentNode);
           }
         }
-        if (instr.InstrStatus != Status.LaaG)
+        if (instr.InstrStatus != Status.Offline)
         {
           this.AddDeviceNodes(instr);
         }
@@ -383,14 +382,14 @@ namespace Agilent.InstrDiag.UI
         // if system status is changed, check if it's laag and we are still in UCScreen. Break connection if yes. 
         case "SysStatus":
           var sys = sender as ILabSystem;
-          if (sys.SysStatus == Status.LaaG)
+          if (sys.SysStatus == Status.Offline)
           {
             mApp.ShowScreen(typeof(UcLaaG));
             mApp.SetNavigation(true);
             // runningLDTTestName holds the last started procedure. It is null if none was started
             // on this screen.
             UIController.Instance.ShowStatusMsg(string.Format(S.DiagnosticAbortedDueConnectionLoss, runningLDTTestName, sys.SysName),
-             NotificationSeverity.Error,
+             NotificationSeverity.ERROR,
              0,
              "diagnosticAborted");
           }
@@ -468,7 +467,7 @@ namespace Agilent.InstrDiag.UI
         if (dgvPlugins.SelectedRows[0].DefaultCellStyle.ForeColor == SystemColors.GrayText)
         {
           UIController.Instance.ShowStatusMsg(string.Format(Properties.Resources.DiagnosticProcedureCantBeStarted, dgvPlugins.SelectedRows[0].Cells[0].ToolTipText)
-              , NotificationSeverity.Warning
+              , NotificationSeverity.WARNING
               , 0, "testStartWarning");
           btnStart.Enabled = false;
         }

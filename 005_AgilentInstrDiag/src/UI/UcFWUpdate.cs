@@ -20,6 +20,7 @@ using Agilent.InstrDiag.UIShared;
 
 namespace Agilent.InstrDiag.UI
 {
+	using Strings = Agilent.InstrDiag.Resources.Strings;
 	public partial class UcFWUpdate : AppScreenBase
 	{		        
         private List<System.Windows.Forms.Control> updateControls = new List<System.Windows.Forms.Control>();
@@ -241,10 +242,7 @@ namespace Agilent.InstrDiag.UI
                 {
                     // Only instruments already in a connected state are recorded, keyed by
                     // instrument name. Dictionary.Add throws if two such instruments share a name.
-                    if (instr.InstrStatus == Status.CONNECTED || instr.InstrStatus == Status.CONNECTING ||
-                        instr.InstrStatus == Status.CONNECTED_WARNING || instr.InstrStatus == Status.CONNECTED_NON_VISA ||
-                        instr.InstrStatus == Status.CONNECTED_NON_IDN || instr.InstrStatus == Status.CONNECTED_NOT_REQ ||
-                        instr.InstrStatus == Status.CONNECTED_NOT_APPLICABLE)
+                    if (instr.InstrStatus < Status.Offline || instr.InstrStatus == Status.Connecting)
                     {
                         systemsAlreadyConnectedInLabAdvisor.Add(instr.InstrName, system);
                     }
@@ -381,7 +379,7 @@ namespace Agilent.InstrDiag.UI
                         // while the instrument may be in use by other screens
                         switch (instr.InstrStatus)
                         {
-                            case Status.CONNECTING:
+                            case Status.Connecting:
                             case Status.RE_CONNECTING:
                                 // Connecting and reconnecting put the header into its progress
                                 // state. Every other status only clears that state if the header
@@ -396,7 +394,7 @@ namespace Agilent.InstrDiag.UI
                                 }
                                 break;
                             default:
-                                if (instrHead.DisplayedInstrumentStatus == Status.CONNECTING ||
+                                if (instrHead.DisplayedInstrumentStatus == Status.Connecting ||
                                     instrHead.DisplayedInstrumentStatus == Status.RE_CONNECTING)
                                 {
                                     instrHead.DisplayedInstrumentStatus = instr.InstrStatus;
@@ -739,20 +737,20 @@ namespace Agilent.InstrDiag.UI
             {
                 // Entering TryConnect reconnects the systems this control freed before, so they
                 // are back before the next connect attempt.
-                case FwUpdateState.TryConnect:  // Show connection in porgress
+                case FwUpdateState.Offline:  // Show connection in porgress
                     fwUpdateHeader.BtnConnectEnabled = true;
                     ReconnectSystems(fwUpdateControl);
                     fwUpdateHeader.BtnUpdate.Enabled = false;
                     SetNavigationLockState();
                     break;
 
-                case FwUpdateState.Update:  // Update is in progress
+                case FwUpdateState.Busy:  // Update is in progress
                     fwUpdateHeader.BtnConnectEnabled = true;
                     fwUpdateHeader.BtnUpdate.Enabled = false;
                     SetNavigationLockState();
                     break;
 
-                case FwUpdateState.Ready:   // Ready for update, Instrument can't be connected until MD is initialise
+                case FwUpdateState.ReadyForUpdate:   // Ready for update, Instrument can't be connected until MD is initialise
                     fwUpdateHeader.BtnConnectEnabled = true;
                     fwUpdateHeader.BtnUpdate.Enabled = true;
                     SetNavigationLockState();

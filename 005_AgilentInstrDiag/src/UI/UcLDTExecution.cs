@@ -8,6 +8,7 @@ using Agilent.InstrDiag.Common;
 using Agilent.InstrDiag.UIControls;
 using Agilent.LabDeviceToolkit.IO;
 using Agilent.LabDeviceToolkit.Windows.Forms;
+using VisualStyles = Agilent.LabDeviceToolkit.Windows.Forms.VisualStyles;
 using Agilent.LabDeviceToolkit.Xml;
 using Agilent.LabDeviceToolkit.UI.LC;
 using Agilent.LabDeviceToolkit.Common;
@@ -134,7 +135,7 @@ namespace Agilent.InstrDiag.UI
                 foreach (ILabInstrument inst in system.SysInstruments)
                 {
                     // Check Battery Operated System
-                    if (inst.InstrStatus == Status.NotAvail)
+                    if (inst.InstrStatus == Status.NotAvailable)
                         continue;
 
                     // The as cast yields null for drivers that do not implement IInstrument.

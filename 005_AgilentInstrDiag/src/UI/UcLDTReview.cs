@@ -5,6 +5,7 @@ using Agilent.InstrDiag.Ctrl;
 using Agilent.InstrDiag.Common;
 using Agilent.InstrDiag.Resources;
 using Agilent.LabDeviceToolkit.Windows.Forms;
+using VisualStyles = Agilent.LabDeviceToolkit.Windows.Forms.VisualStyles;
 using Agilent.LabDeviceToolkit.Xml;
 using Agilent.InstrDiag.Reporting;
 

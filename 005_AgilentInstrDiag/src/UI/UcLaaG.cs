@@ -14,6 +14,7 @@ using Agilent.InstrDiag.Controller;
 
 namespace Agilent.InstrDiag.UI
 {
+	using Strings = Agilent.InstrDiag.Resources.Strings;
 	public partial class UcLaaG : AppScreenBase
 	{
 		#region Help redirection
@@ -112,7 +113,7 @@ namespace Agilent.InstrDiag.UI
 				cbFastConnectType.Items.Clear();
 				foreach (IAddonInstrument addon in LabAddons.InstrumentAddons) 
 				{
-					if ((addon.Features & AddonFeature.FastConnect) == AddonFeature.FastConnect) 
+					if ((addon.Features & AddonFeatures.FastConnect) == AddonFeatures.FastConnect) 
 					{
 						cbFastConnectType.Items.Add(addon.AddonName);
 						// Selecting index 0 on each match leaves the first matching add-on
@@ -227,7 +228,7 @@ namespace Agilent.InstrDiag.UI
 						// Counts the systems in this tab with status below Ready. An "@" is added
 						// when any of them has insufficient or expired EMFs, e.g. 2 such systems
 						// with one EMF problem give "Group (@2)".
-						if(sys.SysStatus < Status.Ready)
+						if(sys.SysStatus < Status.Offline)
 						{
 							stat++;
 						}
@@ -331,8 +332,8 @@ namespace Agilent.InstrDiag.UI
 					node.SelectNode();
 					// Edit and Remove are enabled only while the system status is at or below
 					// Ready; higher states leave both buttons as they were.
-					btnEdit.Enabled = (selSys.SysStatus <= Status.Ready) ? true : false;
-					btnRemove.Enabled = (selSys.SysStatus <= Status.Ready) ? true : false;
+					btnEdit.Enabled = (selSys.SysStatus <= Status.Offline) ? true : false;
+					btnRemove.Enabled = (selSys.SysStatus <= Status.Offline) ? true : false;
 				}
 			}
 			// Rehook up events

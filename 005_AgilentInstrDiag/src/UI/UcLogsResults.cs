@@ -8,13 +8,13 @@ using System.Windows.Forms;
 using Agilent.InstrDiag.Data;
 using Agilent.LabDeviceToolkit.Xml;
 using Agilent.InstrDiag.Reporting;
-using Agilent.LabDeviceToolkit.UIControls.BaseClasses;
 using Agilent.InstrDiag.Properties;
 using Agilent.InstrDiag.Common;
 using Ionic.Zip;
 
 namespace Agilent.InstrDiag.UI
 {
+    using Strings = Agilent.InstrDiag.Resources.Strings;
     public class UcLogsResults : AppScreenBase
     {
         private ILogResult mSelectedLog;

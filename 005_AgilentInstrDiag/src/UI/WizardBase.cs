@@ -6,6 +6,7 @@ using System.Windows.Forms;
 
 namespace Agilent.InstrDiag.UI
 {
+    using Strings = Agilent.InstrDiag.Resources.Strings;
     /// <summary>
     /// Pages are laid out in the designer's tabControl and then taken over by TransferTabPages.
     /// From then on, tabControl holds at most one page: the one on screen.

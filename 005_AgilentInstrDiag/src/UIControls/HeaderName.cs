@@ -3,6 +3,7 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 using Agilent.InstrDiag.Common;
+using Agilent.InstrDiag.Ctrl;
 using Agilent.InstrDiag.Properties;
 
 namespace Agilent.InstrDiag.UIControls

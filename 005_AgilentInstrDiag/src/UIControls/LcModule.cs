@@ -8,6 +8,7 @@ using Agilent.InstrDiag.Properties;
 
 namespace Agilent.InstrDiag.UIControls
 {
+	using Resources = Agilent.InstrDiag.Properties.Resources;
 	/// <summary>
 	/// Owner-drawn module tile: picture in the left column (modImageBox) and name, type, serial
 	/// and, in full view, firmware in the right column (infoSectionBox).

@@ -141,7 +141,7 @@ namespace Agilent.InstrDiag.UIControls
                             Facility = "auth",
                             Id = "systemEnabled",
                             MessageLocalized = Resources_UI.AuthSystemEnabledAuditLog,
-                            Severity = Controller.AuditLog.Severity.Audit
+                            Severity = Controller.AuditLog.Severity.IMPORTANT
                         });
                     }
                     else
@@ -152,7 +152,7 @@ namespace Agilent.InstrDiag.UIControls
                     // login leaves both audit entries.
                     AuditLogController.Log(new LogData()
                     {
-                        Severity = Controller.AuditLog.Severity.Informational,
+                        Severity = Controller.AuditLog.Severity.INFO,
                         Facility = "auth",
                         Id = "loginSuccess",
                         MessageLocalized = Resources_UI.AuthUserLoggedInAuditLog

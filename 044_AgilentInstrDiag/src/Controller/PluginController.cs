@@ -24,6 +24,7 @@ namespace Agilent.InstrDiag.Controller
             Screen = 0x4,
             Auth = 0x8,
             InfoProvider = 0x10,
+            GraphicsExtension = 0x20,
         }
         public enum PluginState
         {

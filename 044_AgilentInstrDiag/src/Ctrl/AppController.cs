@@ -216,6 +216,7 @@ namespace Agilent.InstrDiag.Ctrl
         {
             data.AddGroup(sysGroup);
             data.SystemGroups.SelectedSystemGroup = sysGroup;
+            data.RaisePropertyChanged("SelectedSystem");
         }
 
         /// <summary>
@@ -230,6 +231,7 @@ namespace Agilent.InstrDiag.Ctrl
             {
                 group.SelectedSystem = sys != null ? sysName : null;
             }
+            data.RaisePropertyChanged("SelectedSystem");
         }
 
         public void SelectInstr(string instrName)
@@ -318,6 +320,21 @@ namespace Agilent.InstrDiag.Ctrl
         public ILabDevice GetDeviceCanvas(string devId)
         {
             return DeviceDummies.Instance.GetDeviceCanvas(devId).LabDev;
+        }
+
+        /// <summary>
+        /// Adds a result to the device of that id in each instrument that holds it, and saves the device.
+        /// </summary>
+        public void AddResult(string devId, ILogResult result)
+        {
+            foreach (InstrumentType instr in data.GetInstrByDevice(devId))
+            {
+                ILabDevice dev = instr.GetDevice(DeviceHelper.GetDevType(devId), DeviceHelper.GetDevSerial(devId));
+                if (dev != null && dev.AddResult(result))
+                {
+                    FileController.Instance.SaveDevice(instr, dev);
+                }
+            }
         }
 
         public IEnumerable<ILogResult> LoadDeviceResults(string devId)

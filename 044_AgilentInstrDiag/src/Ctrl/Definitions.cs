@@ -19,6 +19,7 @@ namespace Agilent.InstrDiag.Ctrl
         /// Trace name passed to FileLogger by this layer.
         /// </summary>
         public static string TRACE_NAME = "CTRL";
+        public static System.Drawing.Color COLOR_SYSTEM_SELECT = System.Drawing.Color.FromArgb(0, 153, 255), COLOR_SYSTEM_BACKGROUND = System.Drawing.Color.FromArgb(209, 215, 225), COLOR_INSTRUMENT_BACKGROUND = System.Drawing.Color.FromArgb(232, 235, 241);
     }
 
     /// <summary>

@@ -5,6 +5,7 @@ namespace Agilent.InstrDiag.Ctrl
     /// </summary>
     public enum ChangeType
     {
+        ApplicationLoaded = 1, AppData, InitializeScreen, ShowDevice, SourceDataChanged, Some, System,
         Initial = 10,
         SystemCount = 20,
         SystemDetails = 30,

@@ -14,6 +14,7 @@ namespace Agilent.InstrDiag.Ctrl
         Error,
         Maintenance,
         FWRevision,
-        EMF
+        EMF,
+        HostCommand
     }
 }

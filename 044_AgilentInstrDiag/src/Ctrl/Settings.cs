@@ -322,6 +322,12 @@ namespace Agilent.InstrDiag.Ctrl {
             }
         }
 
+        /// <summary>
+        /// How much the crash handler reports: everything with the user's consent to the data collection, else nothing.
+        /// </summary>
+        [System.Xml.Serialization.XmlIgnoreAttribute()]
+        public Agilent.InstrDiag.Common.HermesLevel HermesLevel => HermesActive ? Agilent.InstrDiag.Common.HermesLevel.Full : Agilent.InstrDiag.Common.HermesLevel.Off;
+
         public bool ShowSystemGroups{
             get {
                 return this.showSystemGroupsField;

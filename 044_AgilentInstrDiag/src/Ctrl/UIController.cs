@@ -85,6 +85,24 @@ namespace Agilent.InstrDiag.Ctrl
         /// <summary>
         /// True if a valid licence key is held for one of the product numbers.
         /// </summary>
+        /// <summary>
+        /// The signed-in user as a contact (name, e-mail and phone where the sign-in knows them), or null.
+        /// </summary>
+        public Contact CurrentContact
+        {
+            get
+            {
+                Common.IUser user = AuthController.Instance.CurrentUser;
+                Common.IAdvancedUserInfo info = user as Common.IAdvancedUserInfo;
+                return user == null ? null : new Contact { Name = user.DisplayName, Mail = info?.EMail, Phone = info?.Phone, Admin = AuthController.Instance.InGroup(AuthController.GROUP_ADMIN) };
+            }
+        }
+
+        /// <summary>
+        /// None (an operator) for a signed-in user outside the administrators, else Full.
+        /// </summary>
+        public SecurityLevel SecurityLevel => CurrentContact == null || CurrentContact.Admin ? SecurityLevel.Full : SecurityLevel.None;
+
         public bool ContainsValidKey(List<int> productNumbers)
         {
             return productNumbers != null && LicenseController.Instance.Licenses.OfType<LicenseKey>()

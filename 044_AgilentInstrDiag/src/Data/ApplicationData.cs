@@ -12,8 +12,15 @@ namespace Agilent.InstrDiag.Data
     /// stored as one XML file (AgiInstrDiag.Data2.xml) in the data folder, beside the device files.
     /// </summary>
     [XmlRoot("ApplicationData", Namespace = "", IsNullable = false)]
-    public class ApplicationData : IObserveData
+    public class ApplicationData : IObserveData, System.ComponentModel.INotifyPropertyChanged
     {
+        /// <summary>
+        /// "SystemAdded:name", "SystemRemoved:name" and "SelectedSystem", for the screens.
+        /// </summary>
+        public event System.ComponentModel.PropertyChangedEventHandler PropertyChanged;
+
+        internal void RaisePropertyChanged(string name) => PropertyChanged?.Invoke(this, new System.ComponentModel.PropertyChangedEventArgs(name));
+
         private static readonly object fileLock = new object();
 
         private List<SystemType> systems = new List<SystemType>();
@@ -171,6 +178,7 @@ namespace Agilent.InstrDiag.Data
             sys.Description = description;
             Attach(sys);
             systems.Add(sys);
+            RaisePropertyChanged("SystemAdded:" + uniqueName);
             return sys;
         }
 
@@ -209,6 +217,7 @@ namespace Agilent.InstrDiag.Data
                     sys.RemoveInstr(instrName);
                 }
                 systems.Remove(sys);
+                RaisePropertyChanged("SystemRemoved:" + sysName);
             }
         }
 

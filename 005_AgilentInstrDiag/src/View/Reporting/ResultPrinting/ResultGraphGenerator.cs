@@ -5,6 +5,7 @@ using Agilent.InstrDiag.Reporting;
 using Agilent.LabDeviceToolkit.Xml;
 using SignalCollection = Agilent.LabDeviceToolkit.Xml.SIGNALCOLLECTION;
 using XSignal = Agilent.LabDeviceToolkit.Xml.SIGNAL;
+using RESULT = Agilent.InstrDiag.Reporting.RESULT;
 
 namespace Agilent.InstrDiag.View.Reporting.ResultPrinting
 {
@@ -35,7 +36,7 @@ namespace Agilent.InstrDiag.View.Reporting.ResultPrinting
             FontSpecBold.Border.IsVisible = false;
 
             // With the PRODUCTION default, signals and collections of every level get a graph.
-            DisplayLevel = Agilent.LabDeviceToolkit.Xml.DISPLAYLEVEL.PRODUCTION;
+            DisplayLevel = Agilent.LabDeviceToolkit.Xml.DISPLAYLEVEL.Advanced;
         }
 
         /// <summary>
@@ -145,8 +146,8 @@ namespace Agilent.InstrDiag.View.Reporting.ResultPrinting
                 return null;
 
             // skip if level doesn't suffice
-            if ((signal.DISPLAYLEVEL != Agilent.LabDeviceToolkit.Xml.DISPLAYLEVEL.RELIABILITY) &&
-                (DisplayLevel != Agilent.LabDeviceToolkit.Xml.DISPLAYLEVEL.PRODUCTION))
+            if ((signal.DISPLAYLEVEL != Agilent.LabDeviceToolkit.Xml.DISPLAYLEVEL.Standard) &&
+                (DisplayLevel != Agilent.LabDeviceToolkit.Xml.DISPLAYLEVEL.Advanced))
                 return null;
 
             JALTERIX.GUI.ZedGraphWrapper.AgilentGraphControl newGraph = 
@@ -166,8 +167,8 @@ namespace Agilent.InstrDiag.View.Reporting.ResultPrinting
         private JALTERIX.GUI.ZedGraphWrapper.AgilentGraphControl GetGraphFromSignalCollection(SignalCollection sigCol)
         {
             // skip if level doesn't suffice
-            if ((sigCol.DISPLAYLEVEL != Agilent.LabDeviceToolkit.Xml.DISPLAYLEVEL.RELIABILITY) &&
-                (DisplayLevel != Agilent.LabDeviceToolkit.Xml.DISPLAYLEVEL.PRODUCTION))
+            if ((sigCol.DISPLAYLEVEL != Agilent.LabDeviceToolkit.Xml.DISPLAYLEVEL.Standard) &&
+                (DisplayLevel != Agilent.LabDeviceToolkit.Xml.DISPLAYLEVEL.Advanced))
                 return null;
 
             JALTERIX.GUI.ZedGraphWrapper.AgilentGraphControl newGraph = 
@@ -421,7 +422,7 @@ namespace Agilent.InstrDiag.View.Reporting.ResultPrinting
             {
                 // The Y label is drawn as a text object at X2/Y2 scale coordinates 0.01 and -0.04
                 // with clipping off, so it can appear outside the chart area.
-                TextObj yAxisStartIndex = new TextObj(yAxisLabel, 0.01, -0.04, CoordType.AxisX2Y2Scale, AlignH.Left, AlignV.Bottom);
+                TextObj yAxisStartIndex = new TextObj(yAxisLabel, 0.01, -0.04, CoordType.XPaneFractionYChartFraction, AlignH.Left, AlignV.Bottom);
                 yAxisStartIndex.FontSpec = new FontSpec(FontSpecNormal);
                 yAxisStartIndex.FontSpec.Fill.IsVisible = true;
                 yAxisStartIndex.FontSpec.Border.IsVisible = false;

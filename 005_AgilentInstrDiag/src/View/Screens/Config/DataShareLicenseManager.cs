@@ -1,4 +1,3 @@
-using Agilent.InstrDiag.Common.DBData;
 using Agilent.InstrDiag.Controller;
 using Agilent.InstrDiag.DBData;
 using Agilent.InstrDiag.UIShared;
@@ -13,6 +12,7 @@ using System.Windows.Forms;
 
 namespace Agilent.InstrDiag.View.Screens.Config
 {
+	using Strings = Agilent.InstrDiag.Resources.Strings;
 	public partial class DataShareLicenseManager : UserControl
 	{
 		/// <summary>
