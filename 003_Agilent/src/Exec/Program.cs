@@ -96,13 +96,13 @@ namespace Exec {
 
       // This is read inside the crash handler so that the dump can include the exception being
       // handled.
-      IntPtr ExceptionPointer = Marshal.GetExceptionPointers();
       string filename = Settings.DumpPath + "\\" + this_dump;
       int processID = Process.GetCurrentProcess().Id;
       int excThread = Thread.CurrentThread.ManagedThreadId;
 
       try
       {
+        IntPtr ExceptionPointer = Marshal.GetExceptionPointers();
         // The status is ignored and any failure, including a missing Clrdump.dll, is swallowed so
         // that crash handling goes on to the message and the report.
         int status = CreateDump(processID, filename, (int)MINIDUMP_TYPE.MiniDumpNormal, Thread.CurrentThread.ManagedThreadId, ExceptionPointer);

@@ -42,6 +42,7 @@ namespace Agilent.InstrDiag.UI
         private Label lblHeadline;
         private Button btnBack;
         private Button btnHelp;
+        private ContextMenuStrip helpMenu;
         private Button btnLogin;
         private Button btnProfile;
         private NotificationBar notificationBar;
@@ -69,6 +70,14 @@ namespace Agilent.InstrDiag.UI
                 int space = versionText.LastIndexOf(' ');
                 AppSet.Settings.AppVersion = versionText.Substring(space + 1);
                 Globals.ReviewMode = AppSet.Settings.ReviewMode;
+                if (Globals.ReviewMode && string.IsNullOrEmpty(AppSet.Settings.ReviewPath))
+                {
+                    AppSet.Settings.ReviewPath = System.IO.Path.Combine(AppSet.Settings.RootPath, "Review");
+                }
+                // The crash handler writes its dumps there, and the logs screen reads results from there.
+                System.IO.Directory.CreateDirectory(AppSet.Settings.DumpPath);
+                System.IO.Directory.CreateDirectory(AppSet.Settings.LrsPath);
+                System.IO.Directory.CreateDirectory(AppSet.Settings.AppDataPath);
                 VisualStyle.CreateStyle();
                 InitializeComponent();
 
@@ -293,6 +302,8 @@ namespace Agilent.InstrDiag.UI
             {
                 ShowLogin();
             }
+            // The data collection runs as the user last agreed; until asked, it runs and so asks.
+            AppSet.Settings.HermesActive = UserSettings.GetInstance(null).Get("IsHermesAllowed", true);
             foreach (IActivityItem activity in new IActivityItem[] { new HelpMergeActivity(), new UpdateCheckActivity(), new HermesActivity() })
             {
                 BackgroundController.Instance.EnqueueActivity(activity);
@@ -325,6 +336,15 @@ namespace Agilent.InstrDiag.UI
             UIController.Instance.ScreenRequested -= NavigateToScreen;
             ConsentController.Instance.AskUserConsent -= ConsentController_AskUserConsent;
             OnlineHelp.DeleteTempHelpFiles();
+            // The screens not shown are no children of the window: they go here, with their
+            // subscriptions to the lab data.
+            foreach (AppScreenBase screen in new List<AppScreenBase>(screens.Values))
+            {
+                if (screen.Parent == null)
+                {
+                    screen.Dispose();
+                }
+            }
             if (StartAfterShutdown != null)
             {
                 Process.Start(StartAfterShutdown);
@@ -342,7 +362,7 @@ namespace Agilent.InstrDiag.UI
             {
                 screen = (AppScreenBase)Activator.CreateInstance(screenType);
                 screen.Initialize(this);
-                foreach (ChangeType change in new[] { ChangeType.ApplicationLoaded, ChangeType.AppData, ChangeType.Some, ChangeType.System })
+                foreach (ChangeType change in new[] { ChangeType.ApplicationLoaded, ChangeType.AppData, ChangeType.Some })
                 {
                     screen.UpdateScreen(change);
                 }
@@ -371,7 +391,9 @@ namespace Agilent.InstrDiag.UI
             lblHeadline.Text = screen.Headline;
             navLabAdvisor.SetSelected(screen.GetType());
             navSystem.SetSelected(screen.GetType());
+            // Each time it is shown a screen brings its systems and the selected device up to date.
             screen.UpdateScreen(ChangeType.InitializeScreen);
+            screen.UpdateScreen(ChangeType.System);
             screen.UpdateScreen(ChangeType.ShowDevice);
             if (screen is IConfigScreen)
             {
@@ -527,17 +549,32 @@ namespace Agilent.InstrDiag.UI
 
         private void BtnHelp_Click(object sender, EventArgs e)
         {
+            helpMenu.Show(btnHelp, new Point(0, btnHelp.Height));
+        }
+
+        private void ShowHelp()
+        {
             if (currentScreen != null)
             {
                 OnlineHelp.ShowHelp(this, currentScreen.HelpFileName, currentScreen.HelpID, currentScreen);
             }
         }
 
+        /// <summary>
+        /// The export trace wizard over the window.
+        /// </summary>
+        public ConfigExportTraceDialog ShowExportTrace()
+        {
+            ConfigExportTraceDialog dialog = new ConfigExportTraceDialog(panelScreen);
+            dialog.Show();
+            return dialog;
+        }
+
         protected override bool ProcessCmdKey(ref Message msg, Keys keyData)
         {
             if (keyData == Keys.F1)
             {
-                BtnHelp_Click(this, EventArgs.Empty);
+                ShowHelp();
                 return true;
             }
             return base.ProcessCmdKey(ref msg, keyData);
@@ -567,6 +604,9 @@ namespace Agilent.InstrDiag.UI
             btnBack.Click += BtnBack_Click;
             btnHelp = new Button { Dock = DockStyle.Right, Width = 40, Image = Properties.Resources.Help_24, FlatStyle = FlatStyle.Flat };
             btnHelp.Click += BtnHelp_Click;
+            helpMenu = new ContextMenuStrip();
+            helpMenu.Items.Add(Strings.NavHelpTopics, null, (s, e) => ShowHelp());
+            helpMenu.Items.Add("Export trace files...", null, (s, e) => ShowExportTrace());
             btnLogin = new Button { Dock = DockStyle.Right, Width = 80, FlatStyle = FlatStyle.Flat };
             btnLogin.Click += BtnLogin_Click;
             btnProfile = new Button { Dock = DockStyle.Right, Width = 80, Text = "Profile", FlatStyle = FlatStyle.Flat, Visible = false };

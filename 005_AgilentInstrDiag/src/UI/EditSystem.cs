@@ -90,6 +90,8 @@ namespace Agilent.InstrDiag.UI
             }
             control.SaveData();
             control.SelectSystem(name);
+            // The screens find the renamed system again by its new name.
+            ((ApplicationData)control.Data).RaisePropertyChanged("SelectedSystem");
             DialogResult = DialogResult.OK;
             Close();
         }

@@ -489,12 +489,14 @@ namespace Agilent.InstrDiag.UI
       DataRow pcInfoTableDataRow = pcInfoTable.NewRow();
       pcInfoTableDataRow["Name"] = System.Environment.MachineName;
 
-      // diskspace of the system drive
+      // diskspace of the system drive (Mono names no system folder: there the root of the
+      // temporary folder counts)
+      string systemRoot = Path.GetPathRoot(string.IsNullOrEmpty(Environment.SystemDirectory) ? Path.GetTempPath() : Environment.SystemDirectory);
       foreach (DriveInfo drive in DriveInfo.GetDrives())
       {
         // The system drive is found by comparing the drive root (for example "C:\") with the root
         // of the system directory. If no ready drive matches, PCDiskSpaceC stays DBNull.
-        if (drive.IsReady && drive.Name == Path.GetPathRoot(Environment.SystemDirectory)) // use drive with system folder
+        if (drive.IsReady && drive.Name == systemRoot) // use drive with system folder
         {
           pcInfoTableDataRow["PCDiskSpaceC"] = CreateDriveAvailableFreeSpaceString(drive.Name, drive.AvailableFreeSpace);
           break;

@@ -96,8 +96,9 @@ namespace Agilent.InstrDiag.UI
       {
         selectedSystem = AppController.Instance.Data.GetSelectedSystem();
 
-        // Any status at or above LaaG leaves this screen for UcLaaG, and the tree is not rebuilt.
-        if (selectedSystem.SysStatus >= Status.Offline)
+        // Any status at or above LaaG, or no system (an empty group chosen on the overview),
+        // leaves this screen for UcLaaG, and the tree is not rebuilt.
+        if (selectedSystem == null || selectedSystem.SysStatus >= Status.Offline)
         {
           mApp.ShowScreen(typeof(UcLaaG));
           return;
@@ -217,7 +218,12 @@ namespace Agilent.InstrDiag.UI
           displayedPlugins.Add(plugin.Id, plugin);
           // The Id goes in the colName column. PluginGrid_SelectionChanged and Start_Click read it
           // back from there to look the plugin up.
-          dgvPlugins.Rows.Add(new object[] { plugin.Name, plugin.Id });
+          // The row gets its values before it is added: Mono's grid selects a row added with
+          // Rows.Add(values) before it fills the cells.
+          DataGridViewRow filled = new DataGridViewRow();
+          filled.Cells.Add(new DataGridViewTextBoxCell { Value = plugin.Name });
+          filled.Cells.Add(new DataGridViewTextBoxCell { Value = plugin.Id });
+          dgvPlugins.Rows.Add(filled);
 
           // see if there is a reason to show this plug-in as greyed-out and unavailable to the user
           if (!string.IsNullOrEmpty(plugin.GrayOutReason))
@@ -370,7 +376,10 @@ namespace Agilent.InstrDiag.UI
       {
         // Only a change of the selected system rebuilds the screen.
         case "SelectedSystem":
-          this.UpdateScreen(ChangeType.ShowDevice);
+          // A screen that is not shown (the main window holds only the current one) is rebuilt
+          // when it is shown again.
+          if (this.Parent != null && this.Visible)
+            this.UpdateScreen(ChangeType.ShowDevice);
           break;
       }
     }
@@ -415,6 +424,9 @@ namespace Agilent.InstrDiag.UI
 
     private void DeviceTree_SelectionChanged(object sender, EventArgs e)
     {
+      // The tree also reports a change when its nodes are cleared for a rebuild.
+      if (this.ctSystems.SelectedNode == null)
+        return;
       // The node's Tag type decides the scope: a system clears both selections, and an instrument
       // clears the device.
       if (this.ctSystems.SelectedNode.Tag is ILabSystem)

@@ -792,6 +792,9 @@ namespace Agilent.InstrDiag.UI
 
 		private void ctSystems_NodeClicked(object sender, EventArgs e)
 		{
+			// The tree also reports a selection change when its nodes are cleared on a refill.
+			if (ctSystems.SelectedNode == null)
+				return;
 			AppController control = AppController.Instance;
 			string id = ctSystems.SelectedNode.Name;
 			control.SelectSystem(id);

@@ -214,9 +214,11 @@ namespace Agilent.InstrDiag.Ctrl
 
         public void SelectGroup(string sysGroup)
         {
+            ILabSystem before = data.GetSelectedSystem();
             data.AddGroup(sysGroup);
             data.SystemGroups.SelectedSystemGroup = sysGroup;
-            data.RaisePropertyChanged("SelectedSystem");
+            if (before != data.GetSelectedSystem())
+                data.RaisePropertyChanged("SelectedSystem");
         }
 
         /// <summary>
@@ -225,13 +227,15 @@ namespace Agilent.InstrDiag.Ctrl
         /// </summary>
         public void SelectSystem(string sysName)
         {
+            ILabSystem before = data.GetSelectedSystem();
             ILabSystem sys = data.GetSystem(sysName);
             SystemGroupType group = data.SystemGroups.Find(sys != null ? sys.SysGroup : data.GetSelectedGroup());
             if (group != null)
             {
                 group.SelectedSystem = sys != null ? sysName : null;
             }
-            data.RaisePropertyChanged("SelectedSystem");
+            if (before != data.GetSelectedSystem())
+                data.RaisePropertyChanged("SelectedSystem");
         }
 
         public void SelectInstr(string instrName)

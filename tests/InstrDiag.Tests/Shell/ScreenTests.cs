@@ -1,0 +1,278 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using Agilent.InstrDiag;
+using Agilent.InstrDiag.Common;
+using Agilent.InstrDiag.Controller;
+using Agilent.InstrDiag.Ctrl;
+using Agilent.InstrDiag.Data;
+using Agilent.InstrDiag.UI;
+using Agilent.InstrDiag.UIControls;
+using Agilent.LabDeviceToolkit.Windows.Forms;
+using InstrDiag.Tests.Core;
+using Ionic.Zip;
+using Xunit;
+
+namespace InstrDiag.Tests.Shell
+{
+    [Collection(AppDataCollection.Name)]
+    public class ScreenTests
+    {
+        private static ILabSystem AddConnectedSystem(string name)
+        {
+            AppController app = AppController.Instance;
+            if (app.Data.GetSystemList().All(s => s.SysName != name))
+                Assert.Equal(string.Empty, app.AddSystem(name, new List<string> { name + " stack" }, new List<string> { "127.0.0.1" }, new List<string> { ShellKit.AddonName }));
+            InstrController.Instance.ConnectSystem(name);
+            app.SelectSystem(name);
+            return app.Data.GetSystemList().Single(s => s.SysName == name);
+        }
+
+        [Fact]
+        public void OverviewAddsRenamesAndDeletesGroupsAndAddsEditsRemovesAndImportsSystems()
+        {
+            AppSet.Settings.ShowSystemGroups = true;
+            DaidalosMainForm form = ShellKit.Open();
+            try
+            {
+                UcLaaG overview = (UcLaaG)form.CurrentScreen;
+                CustomTabControl tabs = ShellKit.Field<CustomTabControl>(overview, "tcGroups");
+                tabs.AddNewTab();
+                string added = tabs.SelectedTabID;
+                Assert.Contains(added, form.Data.GetSystemGroups());
+                Assert.True(tabs.RenameTab(tabs.SelectedTab, "Bench"));
+                Assert.Contains("Bench", form.Data.GetSystemGroups());
+                Assert.DoesNotContain(added, form.Data.GetSystemGroups());
+                Assert.Equal("Bench", form.Data.GetSelectedGroup());
+
+                ShellKit.WithDialog<AddSystem>(() => ShellKit.Field<Button>(overview, "btnAdd").PerformClick(), dialog =>
+                {
+                    InstrumentProperties instrument = ShellKit.All<InstrumentProperties>(dialog).Single();
+                    instrument.InstrumentName = "QC stack";
+                    instrument.InstrumentAddress = "10.0.0.7";
+                    ShellKit.Field<Button>(dialog, "btnOk").PerformClick();
+                });
+                ILabSystem system = form.Data.GetSystemsInGroup("Bench").Single();
+                Assert.Equal("QC stack", system.SysName);
+                Assert.Equal(ShellKit.AddonName, system.SysInstruments.Single().InstrType);
+                Assert.NotNull(ShellKit.Field<CustomUCTree>(overview, "ctSystems").Find("QC stack"));
+
+                ShellKit.WithDialog<EditSystem>(() => ShellKit.Field<Button>(overview, "btnEdit").PerformClick(), dialog =>
+                {
+                    ShellKit.Find<TextBox>(dialog, "tbName").Text = "QC bench";
+                    ShellKit.Find<Button>(dialog, "btnOk").PerformClick();
+                });
+                Assert.Equal("QC bench", system.SysName);
+
+                // A group that still holds systems is kept.
+                using (var answerer = new MessageBoxAnswerer())
+                    tabs.DeleteTab(tabs.SelectedTab);
+                Assert.Contains("Bench", form.Data.GetSystemGroups());
+
+                ShellKit.Field<Button>(overview, "btnRemove").PerformClick();
+                Assert.Empty(form.Data.GetSystemsInGroup("Bench"));
+                tabs.DeleteTab(tabs.SelectedTab);
+                Assert.DoesNotContain("Bench", form.Data.GetSystemGroups());
+
+                // Another lab's data file beside the own one: one of its systems is taken over.
+                string other = Path.Combine(AppSet.Settings.AppDataPath, "OtherLab");
+                Directory.CreateDirectory(other);
+                ApplicationData otherLab = new ApplicationData { DataPath = other };
+                string unique;
+                otherLab.CreateSystem("Imported LC", "Review", out unique).InstrumentsRef.Add("Imported stack");
+                otherLab.Instruments.Add(new InstrumentType("Imported stack") { InstrType = ShellKit.AddonName });
+                otherLab.FileWriteTo(other, AppController.DATA_FILE_NAME);
+                using (var import = new AddReviewDlg(form.Data, FileExplorer.SelectMode.System, form.Data.GetSelectedGroup()))
+                {
+                    import.Show();
+                    TreeView files = ShellKit.All<TreeView>(import).Single();
+                    files.SelectedNode = files.Nodes.Cast<TreeNode>().Single(n => n.Name.StartsWith(other)).Nodes["Imported LC"];
+                    ShellKit.Field<Button>(import, "btnAdd").PerformClick();
+                }
+                Assert.Equal("Imported stack", form.Data.GetSystemList().Single(s => s.SysName == "Imported LC").SysInstruments.Single().InstrName);
+            }
+            finally
+            {
+                AppSet.Settings.ShowSystemGroups = false;
+                ShellKit.Close(form);
+            }
+        }
+
+        [Fact]
+        public void DiagnosticsListsAModulesProceduresAndStartsOneOnTheExecutionScreen()
+        {
+            DaidalosMainForm form = ShellKit.Open();
+            try
+            {
+                ILabSystem system = AddConnectedSystem("Diag LC");
+                ShellKit.Navigate(form, typeof(UcDiagnostic));
+                UcDiagnostic diagnostics = (UcDiagnostic)form.CurrentScreen;
+                ShellKit.Field<CheckBox>(diagnostics, "cbTests").Checked = true;
+                ShellKit.Field<CustomUCTree>(diagnostics, "ctSystems").Find("G1311B:DEAB000001").SelectNode();
+                DataGridView procedures = ShellKit.Field<DataGridView>(diagnostics, "dgvPlugins");
+                ShellKit.Pump(() => procedures.Rows.Count == 1);
+                Assert.Equal("Pressure Test", procedures.Rows[0].Cells[0].Value);
+
+                Button start = ShellKit.Field<Button>(diagnostics, "btnStart");
+                ShellKit.Pump(() => start.Enabled);
+                start.PerformClick();
+                Assert.Equal("PressureTest", ShellKit.Adapter.Started.Last().Id);
+                Assert.IsType<UcLDTExecution>(form.CurrentScreen);
+            }
+            finally
+            {
+                ShellKit.Close(form);
+            }
+        }
+
+        [Fact]
+        public void LogsAreFilteredAnEntryIsAddedAndAResultIsReviewedAndPrinted()
+        {
+            DaidalosMainForm form = ShellKit.Open();
+            try
+            {
+                ILabSystem system = AddConnectedSystem("Logs LC");
+                ILabDevice module = system.SysInstruments.Single().InstrDevList.Single();
+                string lrs = "PressureTest_logs.lrs";
+                new Agilent.LabDeviceToolkit.Xml.TESTSET { Items = new object[] { new Agilent.LabDeviceToolkit.Xml.TEST { NAME = "Pressure Test", RESULTS = new[] { new Agilent.LabDeviceToolkit.Xml.RESULT { TESTSTATUS = Agilent.LabDeviceToolkit.Xml.TESTSTATUS.Passed, TESTSTARTTIME = DateTime.Now.AddDays(-3), TESTSTOPTIME = DateTime.Now.AddDays(-3).AddMinutes(5) } } } } }.SerializeToXMLFile(AppSet.Settings.LrsPath, lrs);
+                module.AddResult(new LogResult { Title = "Pressure Test", LogType = "Result", Result = "Passed", FilePath = lrs, TimeStamp = DateTime.Now.AddDays(-3), DeviceType = module.Type, DeviceSerial = module.Serial });
+
+                ShellKit.Navigate(form, typeof(UcLogsResults));
+                UcLogsResults logs = (UcLogsResults)form.CurrentScreen;
+                LogGridView grid = ShellKit.Field<LogGridView>(logs, "mLogView");
+                ShellKit.Pump(() => grid.Data.Count == 1);
+                ShellKit.Field<ListBox>(logs, "lbTime").SelectedIndex = 2; // last 24 hours
+                Assert.Empty(grid.Data);
+                ShellKit.Field<ListBox>(logs, "lbTime").SelectedIndex = 0; // all
+
+                ShellKit.WithDialog<AddLog>(() => ShellKit.Field<Button>(logs, "btnAddLog").PerformClick(), dialog =>
+                {
+                    ShellKit.Field<TextBox>(dialog, "tbLogText").Text = "Seals replaced";
+                    ShellKit.Field<Button>(dialog, "btnOK").PerformClick();
+                });
+                Assert.Contains(module.Results, r => r.Title == "Seals replaced");
+
+                // The user clicks the result in the grid (a choice counts while the grid has the focus).
+                DataGridView rows = ShellKit.All<DataGridView>(grid).Single(g => g.Rows.Cast<DataGridViewRow>().Any(r => ((ILogResult)r.Tag).FilePath == lrs));
+                form.Activate();
+                rows.Focus();
+                ShellKit.Pump(() => rows.Focused);
+                rows.ClearSelection();
+                rows.Rows.Cast<DataGridViewRow>().Single(r => ((ILogResult)r.Tag).FilePath == lrs).Selected = true;
+                Assert.True(ShellKit.Field<Button>(logs, "btnPrint").Enabled);
+                ShellKit.Field<Button>(logs, "btnPrint").PerformClick();
+                Assert.Single(ShellKit.All<Agilent.InstrDiag.Reporting.LrsReportViewer>(form));
+                ShellKit.Field<Button>(logs, "btnReview").PerformClick();
+                Assert.IsType<UcLDTReview>(form.CurrentScreen);
+                form.HideLDT();
+                Assert.IsType<UcLogsResults>(form.CurrentScreen);
+            }
+            finally
+            {
+                ShellKit.Close(form);
+            }
+        }
+
+        [Fact]
+        public void FirmwareScreenListsTheInstrumentsOfTheSystemGroup()
+        {
+            DaidalosMainForm form = ShellKit.Open();
+            try
+            {
+                ILabSystem system = AddConnectedSystem("Firmware LC");
+                ShellKit.Navigate(form, typeof(UcFWUpdate));
+                Assert.Contains(ShellKit.All<FWUHeader>(form.CurrentScreen), h => h.HeaderName == "Firmware LC stack");
+            }
+            finally
+            {
+                ShellKit.Close(form);
+            }
+        }
+
+        [Fact]
+        public void ConfigurationShowsItsPagesAndRefusesAKeyThatIsNotValid()
+        {
+            DaidalosMainForm form = ShellKit.Open();
+            try
+            {
+                ShellKit.Navigate(form, typeof(UcConfig));
+                UcConfig config = (UcConfig)form.CurrentScreen;
+                CustomUcList pages = ShellKit.Field<CustomUcList>(config, "customUcList1");
+                Panel page = ShellKit.Field<Panel>(config, "panelConfig");
+                var shown = new Dictionary<string, Type>();
+                foreach (CustomUcListItem item in pages.Items)
+                {
+                    pages.SetSelectedItem(item.DisplayControl);
+                    shown[item.DisplayControl.Name] = page.Controls.Count == 0 ? null : page.Controls[0].GetType();
+                }
+                Assert.Equal(typeof(ConfigSW), shown["Software"]);
+                Assert.Equal(typeof(ConfigAppsAddons), shown["Extensions"]);
+                Assert.Equal(typeof(ConfigAbout), shown["About"]);
+
+                pages.SetSelectedItem(pages.Items.Single(i => i.DisplayControl.Name == "License").DisplayControl);
+                ConfigLicenses licenses = (ConfigLicenses)page.Controls[0];
+                int held = LicenseController.Instance.Licenses.Count();
+                ShellKit.Find<TextBox>(licenses, "tbKey").Text = "ABCD-EFGH-IJKL-MNOP";
+                ShellKit.Find<Button>(licenses, "btnAdd").PerformClick();
+                Assert.Equal(held, LicenseController.Instance.Licenses.Count());
+            }
+            finally
+            {
+                ShellKit.Close(form);
+            }
+        }
+
+        [Fact]
+        public void AppsScreenListsNoAppThatTheLicencesDoNotCover()
+        {
+            DaidalosMainForm form = ShellKit.Open();
+            var app = new PluginInfo("ShellApps") { DllPath = new List<string> { typeof(ShellKit).Assembly.Location } };
+            ShellKit.Plugins().Plugins.Add(app);
+            try
+            {
+                ShellKit.Navigate(form, typeof(UcApps));
+                Assert.Empty(ShellKit.All<AppPanel>(form.CurrentScreen));
+            }
+            finally
+            {
+                ShellKit.Plugins().Plugins.Remove(app);
+                ShellKit.Close(form);
+            }
+        }
+
+        [Fact]
+        public void ExportTraceWritesTheZipWithTheSystemReportAndSystemInformation()
+        {
+            DaidalosMainForm form = ShellKit.Open();
+            try
+            {
+                AddConnectedSystem("Trace LC");
+                ConfigExportTraceDialog dialog = form.ShowExportTrace();
+                ExportTraceConfiguration configuration = dialog.Control.Configuration;
+                configuration.TargetDirectory = Path.Combine(Path.GetTempPath(), "trace-" + Guid.NewGuid().ToString("N"));
+                configuration.IsExportLabAdvisorLogsAndDumps = false;
+                bool ended = false;
+                dialog.ExportEnded += (s, e) => ended = true;
+                string problem = null;
+                bool started = dialog.Control.CreateZipFile(p => { if (p.State == ExportTraceController.CreateZipProgressState.Idle) { ended = true; problem = p.Message; } });
+                Assert.True(started, problem);
+                ShellKit.Pump(() => ended && File.Exists(configuration.TargetFileNamePath));
+                using (ZipFile zip = ZipFile.Read(configuration.TargetFileNamePath))
+                {
+                    Assert.Contains("SystemInformation.txt", zip.EntryFileNames);
+                    Assert.Contains("ContactInformation.txt", zip.EntryFileNames);
+                    string report;
+                    using (var reader = new StreamReader(zip["SystemReport.xml"].OpenReader()))
+                        report = reader.ReadToEnd();
+                    Assert.Contains("Trace LC stack", report);
+                }
+            }
+            finally
+            {
+                ShellKit.Close(form);
+            }
+        }
+    }
+}
