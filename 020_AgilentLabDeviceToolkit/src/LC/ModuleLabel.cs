@@ -612,7 +612,7 @@ namespace Agilent.LabDeviceToolkit.LC{
         Invoke( new RefreshDelegate( Refresh ) );
         return;
       }
-      if( SelectionStyle.None != mSelectionStyle ){
+      if( SelectionStyle.Default != mSelectionStyle ){
         Column1.BackColor = this.BackColor;
         Column2.BackColor = this.BackColor;
         Column3.BackColor = this.BackColor;
@@ -932,7 +932,7 @@ namespace Agilent.LabDeviceToolkit.LC{
             if( null != mInstrument ){
                 try
                 {
-                    s = mInstrument.LookupDescription(IxteVexDevDrv.LookupTypes.STATE_NOT_READY, bitPos, module.ModuleType);
+                    s = mInstrument.LookupDescription(IxteVexDevDrv.LookupTypes.NotReadyNames, bitPos, module.ModuleType);
                 }
                 catch{
                     s = null;
@@ -940,7 +940,7 @@ namespace Agilent.LabDeviceToolkit.LC{
             } else {
               if( null != mDeviceDriver ){
                 try{
-                  s = mDeviceDriver.LookupDescriptionLocalized( IxteVexDevDrv.LookupTypes.STATE_NOT_READY, bitPos, module.ModuleType );
+                  s = mDeviceDriver.LookupDescriptionLocalized( IxteVexDevDrv.LookupTypes.NotReadyNames, bitPos, module.ModuleType );
                 } catch{
                   s = null;
                 }
@@ -1051,7 +1051,7 @@ namespace Agilent.LabDeviceToolkit.LC{
                 evd = mInstrument.LookupLastError( module );
               }
               if( null != evd ){
-                state = mInstrument.DeviceDriver.LookupDescription( IxteVexDevDrv.LookupTypes.ERRORS, evd.Code, evd.Param );
+                state = mInstrument.DeviceDriver.LookupDescription( IxteVexDevDrv.LookupTypes.Events, evd.Code, evd.Param );
                 if( string.IsNullOrEmpty ( state ) ){
                   state = Strings.Error;
                 }
@@ -1067,7 +1067,7 @@ namespace Agilent.LabDeviceToolkit.LC{
             mModuleLabelDeviceState = ModuleLabelDeviceState.Test;
             LCEventData evd = mInstrument.DeviceDriver.LookupStateMachine( module, "Test" );
             if( null != evd ){
-              state = mInstrument.DeviceDriver.LookupDescription( IxteVexDevDrv.LookupTypes.ERRORS, evd.Code, evd.Param );
+              state = mInstrument.DeviceDriver.LookupDescription( IxteVexDevDrv.LookupTypes.Events, evd.Code, evd.Param );
               if( string.IsNullOrEmpty( state ) ){
                 state = evd.CodeDescriptionLocalized;
               }
@@ -1092,7 +1092,7 @@ namespace Agilent.LabDeviceToolkit.LC{
               }
             }
 
-          } else if( ( LC1100AnalysisSTM.Setup == mInstrument.DeviceDriver.GetCommonStateMachines( module ).AnalysisSTM )
+          } else if( ( LC1100AnalysisSTM.AnalysisPending == mInstrument.DeviceDriver.GetCommonStateMachines( module ).AnalysisSTM )
                      || ( LC1100AnalysisSTM.Analysis == mInstrument.DeviceDriver.GetCommonStateMachines( module ).AnalysisSTM ) ){
             color = Color.Fuchsia;
             mModuleLabelDeviceState = ModuleLabelDeviceState.Analysis;
@@ -1116,7 +1116,7 @@ namespace Agilent.LabDeviceToolkit.LC{
                 color = Color.Blue;
                 mModuleLabelDeviceState = ModuleLabelDeviceState.Run;
                 break;
-              case LC1100RunSTM.Undefined:
+              case LC1100RunSTM.Unknown:
                 if( LC1100ReadySTM.Ready == mInstrument.DeviceDriver.GetCommonStateMachines( module ).ReadySTM ){
                   color = Color.Lime;
                   mModuleLabelDeviceState = ModuleLabelDeviceState.Run;
@@ -1218,7 +1218,7 @@ namespace Agilent.LabDeviceToolkit.LC{
                   evd = mDeviceDriver.GetLastError( module );
                 }
                 if( null != evd ){
-                  state = mDeviceDriver.LookupDescriptionLocalized( IxteVexDevDrv.LookupTypes.ERRORS, evd.Code, evd.Param );
+                  state = mDeviceDriver.LookupDescriptionLocalized( IxteVexDevDrv.LookupTypes.Events, evd.Code, evd.Param );
                   if( string.IsNullOrEmpty( state ) ){
                     state = Strings.Error;
                   }
@@ -1244,7 +1244,7 @@ namespace Agilent.LabDeviceToolkit.LC{
             mModuleLabelDeviceState = ModuleLabelDeviceState.Test;
             LCEventData evd = mDeviceDriver.LookupStateMachine( module, "Test" );
             if( null != evd ){
-              state = mDeviceDriver.LookupDescriptionLocalized( IxteVexDevDrv.LookupTypes.ERRORS, evd.Code, evd.Param );
+              state = mDeviceDriver.LookupDescriptionLocalized( IxteVexDevDrv.LookupTypes.Events, evd.Code, evd.Param );
               if( string.IsNullOrEmpty( state ) ){
                 state = evd.CodeDescriptionLocalized;
               }
@@ -1273,7 +1273,7 @@ namespace Agilent.LabDeviceToolkit.LC{
               }
             }
 
-          } else if( ( LC1100AnalysisSTM.Setup == mDeviceDriver.GetCommonStateMachines( module ).AnalysisSTM )
+          } else if( ( LC1100AnalysisSTM.AnalysisPending == mDeviceDriver.GetCommonStateMachines( module ).AnalysisSTM )
                      || ( LC1100AnalysisSTM.Analysis == mDeviceDriver.GetCommonStateMachines( module ).AnalysisSTM ) ){
             color = Color.Fuchsia;
             mModuleLabelDeviceState = ModuleLabelDeviceState.Analysis;
@@ -1301,7 +1301,7 @@ namespace Agilent.LabDeviceToolkit.LC{
                 color = Color.Blue;
                 mModuleLabelDeviceState = ModuleLabelDeviceState.Run;
                 break;
-              case LC1100RunSTM.Undefined:
+              case LC1100RunSTM.Unknown:
                 if( LC1100ReadySTM.Ready == mDeviceDriver.GetCommonStateMachines( module ).ReadySTM ){
                   color = Color.Lime;
                   mModuleLabelDeviceState = ModuleLabelDeviceState.Ready;

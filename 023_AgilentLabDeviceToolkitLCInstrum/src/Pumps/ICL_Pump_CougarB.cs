@@ -1,4 +1,5 @@
 using Agilent.LabDeviceToolkit.IO;
+using Agilent.LabDeviceToolkit.LC.InstrumentControl.Pump;
 using Agilent.LabDeviceToolkit.LC.InstrumentControl.DeviceRemoteService;
 using Agilent.LabDeviceToolkit.LC.InstrumentControl.Helper;
 using Agilent.LabDeviceToolkit.LC.InstrumentControl.Pump.characterisitics;
@@ -590,7 +591,7 @@ namespace Agilent.LabDeviceToolkit.LC.InstrumentControl.Pumps
                 SendCommand("COSY:STOP 500");
 
                 // configure cosy list
-                if (!SendCommand(cosyCommands).IsAcceptedCommand)
+                if (!SendCommand(cosyCommands, false).IsAcceptedCommand)
                 {
                     result.AddError("Error configuring pressure release cosy list");
                     return false;
@@ -739,7 +740,7 @@ namespace Agilent.LabDeviceToolkit.LC.InstrumentControl.Pumps
             result.AddReply(SendCommand($"P2DLC:VALVE:SWITCH {valveIndex}, {position}"));
 
             // If the pump is busy afterward, the reply is reported as unsupported.
-            if (Status == LC1100ModuleState.Busy)
+            if (Status == LC1100ModuleState.Measurement)
             {
                 // the TCL command interface always returns 0 for the above commands
                 // so we will explicitly return what we want it to
@@ -747,7 +748,7 @@ namespace Agilent.LabDeviceToolkit.LC.InstrumentControl.Pumps
                 // we only can switch one at a time
                 // so in that case we want to return an appropriate response
                 // this seems to work on Cougar and CompactLC firmware
-                result.LCReply.Type = LCReplyData.ReplyType.Unsupported;
+                result.LCReply.Type = LCReplyData.ReplyType.ReplyImpossible;
                 result.LCReply.CodeDescription = Strings.ResourceManager.GetString("ErrValveSwitchingNotAllowed", CultureInfo.InvariantCulture);
                 result.LCReply.CodeDescriptionLocalized = Strings.ErrValveSwitchingNotAllowed;
             }
