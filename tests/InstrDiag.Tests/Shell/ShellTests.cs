@@ -111,9 +111,10 @@ namespace InstrDiag.Tests.Shell
             ShellKit.All<RadioButton>(content).Single(r => (int)r.Tag == 0).Checked = true;
             ShellKit.All<Button>(content).Single().PerformClick();
             ShellKit.Pump(() => !overlay.Visible);
-            ShellKit.Pump(() => !UserSettings.GetInstance(null).Get("IsHermesAllowed", true));
+            // The answer is stored, then the data collection stops.
+            ShellKit.Pump(() => !AppSet.Settings.HermesActive);
+            Assert.False(UserSettings.GetInstance(null).Get("IsHermesAllowed", true));
             Assert.Equal(new[] { 0 }, ConsentController.Instance.GetLatestAnswer("anonymized_telemetry").Answer);
-            Assert.False(AppSet.Settings.HermesActive);
             }
             finally
             {
