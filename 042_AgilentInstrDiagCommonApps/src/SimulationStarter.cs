@@ -99,7 +99,7 @@ namespace Agilent.InstrDiag.CommonApps
         {
             if (CallbackEvent != null)
             {
-                CallbackEvent(this, new AppCallEventArgs(AppActions.OpenConnection, args));
+                CallbackEvent(this, new AppCallEventArgs(AppActions.AddSystem, args));
             }
         }
 
@@ -203,7 +203,7 @@ namespace Agilent.InstrDiag.CommonApps
                 }
             }
 
-            // One OpenConnection request with this comma-separated string is sent, even when no
+            // One AddSystem request with this comma-separated string is sent, even when no
             // row was selected or every start failed.
             OnCallbackEvent("HW Simulation,localhost,IxteVex");
         }

@@ -1,6 +1,5 @@
 using Agilent.InstrDiag.Common;
 using Agilent.InstrDiag.Controller;
-using Agilent.InstrDiag.Driver;
 using Agilent.InstrDiag.UI;
 using Agilent.InstrDiag.UIShared;
 using System;

@@ -50,7 +50,7 @@ namespace Agilent.InstrDiag.Controller
                 Node = Environment.MachineName,
                 UserIdentifier = user?.UserUniqueIdentifier,
                 UserDisplayName = user?.DisplayName,
-                Severity = data.Severity,
+                Severity = (int)data.Severity,
                 FacilityIdentifier = data.Facility,
                 MessageId = data.Id,
                 MessageLocalized = data.MessageLocalized

@@ -61,7 +61,7 @@ namespace InstrDiag.Tests.Core
 
             var entries = AuditLogController.Instance.Entries.Skip(auditedBefore).ToList();
             Assert.Equal(new[] { "failedLogin", "failedLogin", "loginSuccess" }, entries.Select(e => e.MessageId));
-            Assert.All(entries.Take(2), e => Assert.Equal(Severity.WARNING, e.Severity));
+            Assert.All(entries.Take(2), e => Assert.Equal((int)Severity.WARNING, e.Severity));
             Assert.Null(entries[0].UserIdentifier);
             Assert.Equal(AppDataFixture.Operator, entries[2].UserIdentifier);
 

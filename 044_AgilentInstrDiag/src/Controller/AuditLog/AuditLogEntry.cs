@@ -20,7 +20,7 @@ namespace Agilent.InstrDiag.Controller.AuditLog
 
         public string UserDisplayName { get; set; }
 
-        public Severity Severity { get; set; }
+        public int Severity { get; set; }
 
         public string FacilityIdentifier { get; set; }
 
