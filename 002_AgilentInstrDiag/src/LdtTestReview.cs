@@ -2,6 +2,7 @@ using System;
 using System.Windows.Forms;
 using System.Drawing;
 using System.Globalization;
+using static Agilent.LabDeviceToolkit.Automation;
 using Agilent.InstrDiag;
 using Agilent.LabDeviceToolkit.Xml;
 using Agilent.LabDeviceToolkit.Windows.Forms.VisualStyles;

@@ -214,8 +214,11 @@ namespace Agilent.InstrDiag.Ctrl
 
         public void SelectGroup(string sysGroup)
         {
+            ILabSystem before = data.GetSelectedSystem();
             data.AddGroup(sysGroup);
             data.SystemGroups.SelectedSystemGroup = sysGroup;
+            if (before != data.GetSelectedSystem())
+                data.RaisePropertyChanged("SelectedSystem");
         }
 
         /// <summary>
@@ -224,12 +227,15 @@ namespace Agilent.InstrDiag.Ctrl
         /// </summary>
         public void SelectSystem(string sysName)
         {
+            ILabSystem before = data.GetSelectedSystem();
             ILabSystem sys = data.GetSystem(sysName);
             SystemGroupType group = data.SystemGroups.Find(sys != null ? sys.SysGroup : data.GetSelectedGroup());
             if (group != null)
             {
                 group.SelectedSystem = sys != null ? sysName : null;
             }
+            if (before != data.GetSelectedSystem())
+                data.RaisePropertyChanged("SelectedSystem");
         }
 
         public void SelectInstr(string instrName)
@@ -318,6 +324,21 @@ namespace Agilent.InstrDiag.Ctrl
         public ILabDevice GetDeviceCanvas(string devId)
         {
             return DeviceDummies.Instance.GetDeviceCanvas(devId).LabDev;
+        }
+
+        /// <summary>
+        /// Adds a result to the device of that id in each instrument that holds it, and saves the device.
+        /// </summary>
+        public void AddResult(string devId, ILogResult result)
+        {
+            foreach (InstrumentType instr in data.GetInstrByDevice(devId))
+            {
+                ILabDevice dev = instr.GetDevice(DeviceHelper.GetDevType(devId), DeviceHelper.GetDevSerial(devId));
+                if (dev != null && dev.AddResult(result))
+                {
+                    FileController.Instance.SaveDevice(instr, dev);
+                }
+            }
         }
 
         public IEnumerable<ILogResult> LoadDeviceResults(string devId)
