@@ -25,6 +25,7 @@ namespace InstrDiag.Tests.Core
         private const string Procedures = @"
 using Agilent.LabDeviceToolkit;
 using Agilent.LabDeviceToolkit.Xml;
+using System.Windows.Forms;
 namespace Procedures
 {
     public class LeakTest : LdtBase
@@ -40,19 +41,32 @@ namespace Procedures
             };
         }
     }
+
+    public class GuidedTool : LdtBase, ICustomUI
+    {
+        private readonly UserControl panel = new UserControl { Name = ""GuidedToolPanel"" };
+
+        public GuidedTool()
+        {
+            IsTest = true;
+            TestAutomation.Started += (s, e) => TestAutomation.Finish(TESTSTATUS.Done);
+        }
+
+        public UserControl CustomUI { get { return panel; } }
+    }
 }";
 
         /// <summary>Test helper: a procedure as an add-on lists it (IInstrumentAdapter.GetLDTPlugins).</summary>
         private class Procedure : ILDTPlugin
         {
-            public string Id { get { return "leak"; } }
-            public string Name { get { return "Leak test"; } }
+            public string Id { get { return ClassName; } }
+            public string Name { get; set; }
             public string GrayOutReason { get { return null; } }
             public string Description { get { return "Checks the pump for leaks"; } }
             public string ApproximateTime { get { return "1 min"; } }
             public ProcedureUI PluginUI { get; set; }
             public string AssemblyName { get; set; }
-            public string ClassName { get { return "LeakTest"; } }
+            public string ClassName { get; set; }
             public string HelpFilePath { get { return null; } }
             public string HelpId { get { return null; } }
             public ProcedureTraceLevel TraceLevel { get { return ProcedureTraceLevel.Warning; } }
@@ -85,43 +99,54 @@ namespace Procedures
             return new LDTPrintDetails { UserRealName = "Ann Operator", UserPhoneNumber = "555-0100", UserEmail = "ann@lab.example", SoftwareRevision = "InstrDiag 1.0" };
         }
 
+        /// <summary>
+        /// Runs a procedure of Procedures.dll through the bridge as the execution screen does, on
+        /// a driver for the stand-in, and releases it as the screen's Back does; hands back what
+        /// LRSWritten reported.
+        /// </summary>
+        private string[] Run(string className, string name, ProcedureUI ui, Action<Form> whenDone)
+        {
+            string folder = PlugInBuilder.NewFolder();
+            var procedure = new Procedure { AssemblyName = PlugInBuilder.Build(folder, "Procedures.dll", Procedures), ClassName = className, Name = name, PluginUI = ui };
+            driver = new IxteVexDevDrv { Identifier = "LC1", Connection = new AgilentNETLICOPConnector { Address = "Device=127.0.0.1:" + standIn.Port + ";Timeout=10" } };
+            var written = new List<string[]>();
+            var errors = new List<string>();
+            bool started = false, done = false;
+            using (var boxes = new MessageBoxAnswerer())
+            using (var host = new Form())
+            using (var controller = new LDT2Controller())
+            {
+                host.Show();
+                controller.LDTStart += (s, e) => started = true;
+                controller.LDTDone += (s, e) => done = true;
+                controller.ErrorOccured += (s, msg) => errors.Add(msg);
+                controller.LRSWritten += (s, lrs, status, module, result) => written.Add(new[] { lrs, status, module, result });
+
+                controller.StartTestrun("G1311C:DEAAB00001", procedure, new IInstrument[] { driver }, host, PrintDetails());
+                TestSetRunTests.WaitFor(() => done && controller.LrsFileName != string.Empty, 60);
+                whenDone(host);
+                controller.Release();
+
+                Assert.Empty(errors);
+                Assert.Empty(boxes.Texts);
+                Assert.True(started);
+                Assert.True(driver.Connection.Connected);
+                Assert.Contains(driver.Modules, m => m.ModuleUniqueIdentifier == "G1311C:DEAAB00001");
+                Assert.Equal(controller.LrsFileName, Assert.Single(written)[0]);
+                Assert.False(host.Controls.OfType<Agilent.LabDeviceToolkit.UIApplication>().Any());
+            }
+            return written[0];
+        }
+
         [Fact]
         public void ProcedureRunsOnTheConnectedModuleItsResultFileIsAnnouncedAndTheReviewShowsIt()
         {
-            string folder = PlugInBuilder.NewFolder();
-            var procedure = new Procedure { AssemblyName = PlugInBuilder.Build(folder, "Procedures.dll", Procedures), PluginUI = ProcedureUI.Avdvanced };
-            driver = new IxteVexDevDrv { Identifier = "LC1", Connection = new AgilentNETLICOPConnector { Address = "Device=127.0.0.1:" + standIn.Port + ";Timeout=10" } };
-
             UIThread.Run(() =>
             {
-                var written = new List<string[]>();
-                var errors = new List<string>();
-                bool started = false, done = false;
-                using (var boxes = new MessageBoxAnswerer())
-                using (var host = new Form())
-                using (var controller = new LDT2Controller())
-                {
-                    host.Show();
-                    controller.LDTStart += (s, e) => started = true;
-                    controller.LDTDone += (s, e) => done = true;
-                    controller.ErrorOccured += (s, msg) => errors.Add(msg);
-                    controller.LRSWritten += (s, lrs, status, module, result) => written.Add(new[] { lrs, status, module, result });
+                string[] written = Run("LeakTest", "Leak test", ProcedureUI.Avdvanced, host => { });
+                Assert.Equal(new[] { "Passed", "G1311C:DEAAB00001", "Leak test" }, written.Skip(1));
 
-                    controller.StartTestrun("G1311C:DEAAB00001", procedure, new IInstrument[] { driver }, host, PrintDetails());
-                    TestSetRunTests.WaitFor(() => done && controller.LrsFileName != string.Empty, 60);
-                    controller.Release();
-
-                    Assert.Empty(errors);
-                    Assert.Empty(boxes.Texts);
-                    Assert.True(started);
-                    Assert.True(driver.Connection.Connected);
-                    Assert.Contains(driver.Modules, m => m.ModuleUniqueIdentifier == "G1311C:DEAAB00001");
-                    Assert.Single(written);
-                    Assert.Equal(new[] { controller.LrsFileName, "Passed", "G1311C:DEAAB00001", "Leak test" }, written[0]);
-                    Assert.False(host.Controls.OfType<Agilent.LabDeviceToolkit.UIApplication>().Any());
-                }
-
-                TESTSET stored = TESTSET.DeSerializeTestsetXML(written[0][0]);
+                TESTSET stored = TESTSET.DeSerializeTestsetXML(written[0]);
                 TEST test = stored.Tests.Single();
                 Assert.Equal("Leak rate", test.RESULTS.Last().NAMEDVALUES[0].NAME);
                 Assert.Equal(UI_TO_USE.StandardUI2, test.AUTOMATION.UI_TO_USE);
@@ -144,6 +169,18 @@ namespace Procedures
         }
 
         [Fact]
+        public void CustomUIProcedureShowsItsOwnControlInTheHost()
+        {
+            UIThread.Run(() =>
+            {
+                string[] written = Run("GuidedTool", "Guided tool", ProcedureUI.Custom,
+                    host => Assert.Contains(Descendants(host), c => c.Name == "GuidedToolPanel"));
+                Assert.Equal(new[] { "Done", "G1311C:DEAAB00001", "Guided tool" }, written.Skip(1));
+                Assert.Equal(UI_TO_USE.CustomUI, TESTSET.DeSerializeTestsetXML(written[0]).Tests.Single().AUTOMATION.UI_TO_USE);
+            });
+        }
+
+        [Fact]
         public void AMissingDriverEndsTheRunWithAnErrorBeforeTheRunnerIsShown()
         {
             UIThread.Run(() =>
@@ -155,7 +192,7 @@ namespace Procedures
                 {
                     controller.LDTDone += (s, e) => done++;
                     controller.ErrorOccured += (s, msg) => errors.Add(msg);
-                    var procedure = new Procedure { AssemblyName = "Procedures.dll", PluginUI = ProcedureUI.Standard };
+                    var procedure = new Procedure { AssemblyName = "Procedures.dll", ClassName = "LeakTest", Name = "Leak test", PluginUI = ProcedureUI.Standard };
 
                     controller.StartTestrun("G1311C:DEAAB00001", procedure, new IInstrument[0], host, PrintDetails());
                     Assert.Equal(1, done);
