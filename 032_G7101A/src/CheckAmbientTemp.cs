@@ -2,10 +2,8 @@ using System;
 using System.Windows.Forms;
 using Agilent.LabDeviceToolkit;
 using Agilent.LabDeviceToolkit.Xml;
-using Agilent.LabDeviceToolkit.Utilities;
 using Agilent.LabDeviceToolkit.Analysis;
 using Agilent.LabDeviceToolkit.Windows.Forms;
-using Agilent.LabDeviceToolkit.Windows.Forms.UserControls;
 using G7101A.Resources;
 using Agilent.LabDeviceToolkit.UIControls;
 using Agilent.LabDeviceToolkit.IO;
@@ -107,7 +105,7 @@ namespace G7101A
                         Automation.AddGlobalInformation("AmbientTemperature",
                             ambTemp);
 
-                        TestAutomation.Finish(TESTSTATUS.STATUS_PASS);
+                        TestAutomation.Finish(TESTSTATUS.Passed);
 
                     }
                     else
@@ -117,7 +115,7 @@ namespace G7101A
                             Strings.DegreeCelsius, false, "ActAmbientTemp",
                             Limits.GetLimitRange("AllowedAmbientTempRange"));
 
-                        AbortTest(Strings.AmbientTempOutsideLimit, TESTSTATUS.STATUS_FAIL);
+                        AbortTest(Strings.AmbientTempOutsideLimit, TESTSTATUS.Failed);
                     }
 
 
@@ -145,7 +143,7 @@ namespace G7101A
             }
             catch (Exception)
             {
-                AbortTest(Strings.FailedGetAmbientFromExternalSensor, TESTSTATUS.STATUS_ERROR);
+                AbortTest(Strings.FailedGetAmbientFromExternalSensor, TESTSTATUS.AbortedbySystem);
                 return -1.0;
             }
 

@@ -7,9 +7,7 @@ using Agilent.LabDeviceToolkit;
 using Agilent.LabDeviceToolkit.LC;
 using Agilent.LabDeviceToolkit.Xml;
 using Agilent.LabDeviceToolkit.Analysis;
-using Agilent.LabDeviceToolkit.Utilities;
 using Agilent.LabDeviceToolkit.IO;
-using Agilent.LabDeviceToolkit.Windows.Forms.UserControls;
 using Agilent.LabDeviceToolkit.Windows.Forms;
 using G7101A.Resources;
 
@@ -59,7 +57,7 @@ namespace G7101A
             }
             else
             {
-                TestAutomation.Abort(TESTSTATUS.STATUS_ERROR);
+                TestAutomation.Abort(TESTSTATUS.AbortedbySystem);
             }
 
             if (Automation.GetGlobalInformation("DetectorModule") != null)
@@ -68,7 +66,7 @@ namespace G7101A
             }
             else
             {
-                TestAutomation.Abort(TESTSTATUS.STATUS_ERROR);
+                TestAutomation.Abort(TESTSTATUS.AbortedbySystem);
             }
         }
 
@@ -102,7 +100,7 @@ namespace G7101A
                     //This will allow HWTest mdoe in next power on
                     Instrument.SendCommand(CEModule, "PRSC 1");
 
-                    TestAutomation.Finish(TESTSTATUS.STATUS_PASS);
+                    TestAutomation.Finish(TESTSTATUS.Passed);
                     break;
             }
         }

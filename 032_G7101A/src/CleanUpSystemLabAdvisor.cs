@@ -6,9 +6,7 @@ using System.Windows.Forms;
 using Agilent.LabDeviceToolkit;
 using Agilent.LabDeviceToolkit.Xml;
 using Agilent.LabDeviceToolkit.Analysis;
-using Agilent.LabDeviceToolkit.Utilities;
 using Agilent.LabDeviceToolkit.IO;
-using Agilent.LabDeviceToolkit.Windows.Forms.UserControls;
 using Agilent.LabDeviceToolkit.Windows.Forms;
 using Agilent.LabDeviceToolkit.LC;
 using G7101A.Resources;
@@ -58,7 +56,7 @@ namespace G7101A
             }
             else
             {
-                TestAutomation.Abort(TESTSTATUS.STATUS_ERROR);
+                TestAutomation.Abort(TESTSTATUS.AbortedbySystem);
             }
 
             if (Automation.GetGlobalInformation("DetectorModule") != null)
@@ -67,7 +65,7 @@ namespace G7101A
             }
             else
             {
-                TestAutomation.Abort(TESTSTATUS.STATUS_ERROR);
+                TestAutomation.Abort(TESTSTATUS.AbortedbySystem);
             }
         }
 
@@ -109,11 +107,11 @@ namespace G7101A
                     // not fail because of it.
                     try
                     {
-                        TestAutomation.Finish(TESTSTATUS.STATUS_PASS);
+                        TestAutomation.Finish(TESTSTATUS.Passed);
                     }
                     catch (Exception ex)
                     {
-                        AddLogLine(ex.Message, LOG_CATEGORY.ERROR);
+                        AddLogLine(ex.Message, LOG_CATEGORY.LogError);
                     }
 
                     break;
@@ -148,34 +146,34 @@ namespace G7101A
         {
             string errorMessage;
 
-            if (GetLoadedVial(PhysicalPositionTypes.InletLifter) > 0)
+            if (GetLoadedVial((int)PhysicalPositionTypes.InletLifter) > 0)
             {
                 if (CheckForTimeout(SendWaitEvent(CEModule, "RINL", 40000, new string[] { "15550" })))
                 {
                     errorMessage = Strings.TimeoutRemoveVialFromInletLifter;
                     SetComment(errorMessage);
-                    AddLogLine(errorMessage + ". " + Strings.TestAborted, LOG_CATEGORY.ERROR);
+                    AddLogLine(errorMessage + ". " + Strings.TestAborted, LOG_CATEGORY.LogError);
                 }
             }
 
-            if (GetLoadedVial(PhysicalPositionTypes.OutletLifter) > 0)
+            if (GetLoadedVial((int)PhysicalPositionTypes.OutletLifter) > 0)
             {
                 if (CheckForTimeout(SendWaitEvent(CEModule, "ROUT", 40000, new string[] { "15550" })))
                 {
                     errorMessage = Strings.TimeoutRemoveVialFromOutletLifter;
                     SetComment(errorMessage);
-                    AddLogLine(errorMessage + ". " + Strings.TestAborted, LOG_CATEGORY.ERROR);
+                    AddLogLine(errorMessage + ". " + Strings.TestAborted, LOG_CATEGORY.LogError);
                 }
             }
 
 
-            if (GetLoadedVial(PhysicalPositionTypes.ReplenishLifter) > 0)
+            if (GetLoadedVial((int)PhysicalPositionTypes.ReplenishLifter) > 0)
             {
                 if (CheckForTimeout(SendWaitEvent(CEModule, "RRPL", 40000, new string[] { "15550" })))
                 {
                     errorMessage = Strings.TimeoutOccuredWhileRemovingTheVialFromTheReplenishLifter;
                     SetComment(errorMessage);
-                    AddLogLine(errorMessage + ". " + Strings.TestAborted, LOG_CATEGORY.ERROR);
+                    AddLogLine(errorMessage + ". " + Strings.TestAborted, LOG_CATEGORY.LogError);
                 }
             }
 

@@ -6,12 +6,10 @@ using Agilent.LabDeviceToolkit.IO;
 using Agilent.LabDeviceToolkit.Xml;
 using Agilent.LabDeviceToolkit.Analysis;
 using Agilent.LabDeviceToolkit.Common;
-using Agilent.LabDeviceToolkit.Automation;
 using Agilent.LabDeviceToolkit.UIControls;
 using Agilent.LabDeviceToolkit.Windows.Forms;
 using System.Diagnostics;
 using Agilent.TMFramework.InstrumentIO;
-using Agilent.LabDeviceToolkit.Xml.Resources;
 using G7101A.Resources;
 using System.Threading;
 
@@ -123,12 +121,12 @@ namespace G7101A
                                 // gives 0.5. Only the first record sets it.
                                 _SigColBringToAmbient.SIGNALS[sigCollIndex].SET_XSTEP(0, (lcSignal.Interval / 1000.0));
                             }
-                            if (lcSignal.RecordType == LCSignalDataBase.RecordTypes.rtDefinition || lcSignal.RecordType == LCSignalDataBase.RecordTypes.rtDefinitionM)
+                            if (lcSignal.RecordType == LCSignalDataBase.RecordTypes.CompleteMonitorInfo || lcSignal.RecordType == LCSignalDataBase.RecordTypes.SampleMonitorInfo)
                             {
                                 _IgnoreSignals = false;
                             }
 
-                            if ((_IgnoreSignals == true) || (lcSignal.RecordType != LCSignalDataBase.RecordTypes.rtRawData)
+                            if ((_IgnoreSignals == true) || (lcSignal.RecordType != LCSignalDataBase.RecordTypes.SampleMonitorData)
                                     || lcSignal.DataPoints.Count == 0) return;
 
                             _SigColBringToAmbient.SIGNALS[sigCollIndex].AddDataPointsY(lcSignal.ScaledDataPoints);
@@ -154,14 +152,14 @@ namespace G7101A
                             if(Limits.GetLimitRange("MaxTimeReachStartCond").CompareTo(r.TotalSeconds)!=0)
                             {
                                 _WaitForTemperature.Set();
-                                AbortTest(G7101A.Resources.Strings.TimeoutStartingCoolingTest, TESTSTATUS.tsFailed);
+                                AbortTest(G7101A.Resources.Strings.TimeoutStartingCoolingTest, TESTSTATUS.Failed);
                             }
                             // Passes as soon as the latest deviation falls inside the limit range.
                             // This can happen on the same sample as a timeout abort.
                             if (Limits.GetLimitRange("PeltHotColdDev").CompareTo(PeltierHotColdDev) == 0)
                             {
                                 SetTestInformation(G7101A.Resources.Strings.StartConditionCoolingTestReached);
-                                TestAutomation.Finish(TESTSTATUS.tsPassed);
+                                TestAutomation.Finish(TESTSTATUS.Passed);
                             }
                             break;
                         }
@@ -221,7 +219,7 @@ namespace G7101A
                         // as an error rather than as a failure.
                         if (!Instrument.OpenChannel(CEModule, "RDSIGMON"))
                         {
-                            AbortTest(G7101A.Resources.Strings.UnableOpenRawDataChannel, TESTSTATUS.tsError);
+                            AbortTest(G7101A.Resources.Strings.UnableOpenRawDataChannel, TESTSTATUS.AbortedbySystem);
                             return;
                         }
 
@@ -229,7 +227,7 @@ namespace G7101A
                         double coldSide;
                         if (!ReadPeltierTemperatures(out coldSide, out hotSide))
                         {
-                            AbortTest(G7101A.Resources.Strings.FailedToReadPeltierTemperatures, TESTSTATUS.tsError);
+                            AbortTest(G7101A.Resources.Strings.FailedToReadPeltierTemperatures, TESTSTATUS.AbortedbySystem);
                             return;
                         }
 
@@ -246,7 +244,7 @@ namespace G7101A
                             // If the cassette already sits within 1 degree of that target, the
                             // target is lowered by 1 degree. For example, 23.0 against a cassette
                             // at 22.5 becomes 22.0.
-                            if (Math.Abs(_CoolDownStartTemperature - cassetteTemp) < 1.0)
+                            if (System.Math.Abs(_CoolDownStartTemperature - cassetteTemp) < 1.0)
                             {
                                 _CoolDownStartTemperature--;
                             }
@@ -292,7 +290,7 @@ namespace G7101A
                         _WaitForTemperature.Reset();
                         if (!_WaitForTemperature.WaitOne(waittime))
                         {
-                            AbortTest(G7101A.Resources.Strings.TimeoutStartingCoolingTest, TESTSTATUS.tsFailed);
+                            AbortTest(G7101A.Resources.Strings.TimeoutStartingCoolingTest, TESTSTATUS.Failed);
                         }
 
                         if (_CassetteTempReachedAmbient)

@@ -3,10 +3,8 @@ using System.Drawing;
 using System.Windows.Forms;
 using Agilent.LabDeviceToolkit;
 using Agilent.LabDeviceToolkit.Xml;
-using Agilent.LabDeviceToolkit.Utilities;
 using Agilent.LabDeviceToolkit.Analysis;
 using Agilent.LabDeviceToolkit.Windows.Forms;
-using Agilent.LabDeviceToolkit.Windows.Forms.UserControls;
 using G7101A.Resources;
 using Agilent.LabDeviceToolkit.UIControls;
 using Agilent.LabDeviceToolkit.IO;
@@ -138,7 +136,7 @@ namespace G7101A
 
                                 // A timeout aborts here, but the delta check below is still run on
                                 // the same packet.
-                                AbortTest(Strings.TimeoutCoolingDownCassette, TESTSTATUS.STATUS_FAIL);
+                                AbortTest(Strings.TimeoutCoolingDownCassette, TESTSTATUS.Failed);
                             }
 
                             // Drop = start temperature minus the latest cassette temperature; for
@@ -158,7 +156,7 @@ namespace G7101A
                                     Strings.DegreeCelsius, true, "CoolingCoolDownTemp", Limits.GetLimitRange("CoolDownDeltaTemp"));
 
                                 SetTestInformation(Strings.CassetteTempCoolDownValueOK);
-                                TestAutomation.Finish(TESTSTATUS.STATUS_PASS);
+                                TestAutomation.Finish(TESTSTATUS.Passed);
                             }
                         }
                         break;
@@ -206,7 +204,7 @@ namespace G7101A
                     {
                         //Unable to open channel
                         AbortTest(Strings.UnableOpenRawDataChannel,
-                            TESTSTATUS.STATUS_ERROR);
+                            TESTSTATUS.AbortedbySystem);
                     }
                     else
                     {

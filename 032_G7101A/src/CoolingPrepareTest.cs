@@ -2,10 +2,8 @@ using System;
 using System.Windows.Forms;
 using Agilent.LabDeviceToolkit;
 using Agilent.LabDeviceToolkit.Xml;
-using Agilent.LabDeviceToolkit.Utilities;
 using Agilent.LabDeviceToolkit.Analysis;
 using Agilent.LabDeviceToolkit.Windows.Forms;
-using Agilent.LabDeviceToolkit.Windows.Forms.UserControls;
 using G7101A.Resources;
 using Agilent.LabDeviceToolkit.UIControls;
 using Agilent.LabDeviceToolkit.IO;
@@ -79,7 +77,7 @@ namespace G7101A
 
         private void CheckForDefectiveTempSensors(LCSignalData data)
         {
-            if (data.RecordType == LCSignalData.RecordTypes.SigMonRaw)
+            if (data.RecordType == LCSignalData.RecordTypes.SampleMonitorData)
             {
                 switch (data.SignalID)
                 {
@@ -87,7 +85,7 @@ namespace G7101A
                         if (data.MinValue < SensorDefectValue
                             && data.MaxValue < SensorDefectValue)
                         {
-                            AbortTest(Strings.TempSensorCassetteNotOK, TESTSTATUS.STATUS_FAIL);
+                            AbortTest(Strings.TempSensorCassetteNotOK, TESTSTATUS.Failed);
                         }
                         else
                         {
@@ -99,7 +97,7 @@ namespace G7101A
                         if (data.MinValue < SensorDefectValue
                             && data.MaxValue < SensorDefectValue)
                         {
-                            AbortTest(Strings.TempSensorPeltierColdNotOK, TESTSTATUS.STATUS_FAIL);
+                            AbortTest(Strings.TempSensorPeltierColdNotOK, TESTSTATUS.Failed);
                         }
                         else
                         {
@@ -111,7 +109,7 @@ namespace G7101A
                         if (data.MinValue < SensorDefectValue
                             && data.MaxValue < SensorDefectValue)
                         {
-                            AbortTest(Strings.TempSensorPeltierHotNotOK, TESTSTATUS.STATUS_FAIL);
+                            AbortTest(Strings.TempSensorPeltierHotNotOK, TESTSTATUS.Failed);
                         }
                         else
                         {
@@ -128,7 +126,7 @@ namespace G7101A
                     SetTestInformation(Strings.AllCoolingSysTempSensorsOK);
                     if (IsModuleTest)
                     {
-                        TestAutomation.Finish(TESTSTATUS.STATUS_PASS);
+                        TestAutomation.Finish(TESTSTATUS.Passed);
                     }
                     else
                     {
@@ -164,7 +162,7 @@ namespace G7101A
                     {
                         //Unable to open channel
                         AbortTest(Strings.UnableOpenRawDataChannel,
-                            TESTSTATUS.STATUS_ERROR);
+                            TESTSTATUS.AbortedbySystem);
                     }
                     else
                     {
@@ -204,10 +202,10 @@ namespace G7101A
 
                             //Ask user to change cassette
                             if (ShowMessageBox(Strings.PleaseInstallTheTestCassetteWithCapillary,
-                                UIMessageDialog.Icons.Question,
-                                UIMessageDialog.Buttons.OKCancel) != DialogResult.OK)
+                                UIMessageDialog.Icons.NoticeIcon,
+                                UIMessageDialog.Buttons.OkCancel) != DialogResult.OK)
                             {
-                                AbortTest(Strings.AbortedByUserInstallCassetteWithCapillary, TESTSTATUS.STATUS_CANCEL);
+                                AbortTest(Strings.AbortedByUserInstallCassetteWithCapillary, TESTSTATUS.AbortedbyUser);
                                 break;
                             }
 
@@ -233,10 +231,10 @@ namespace G7101A
 
                             //Ask user to change cassette
                             if (ShowMessageBox(Strings.PleaseInstallNoiseDriftCassette,
-                                UIMessageDialog.Icons.Question,
-                                UIMessageDialog.Buttons.OKCancel) != DialogResult.OK)
+                                UIMessageDialog.Icons.NoticeIcon,
+                                UIMessageDialog.Buttons.OkCancel) != DialogResult.OK)
                             {
-                                AbortTest(Strings.AbortedByUserWhileNoiseDriftCassetteInstallation, TESTSTATUS.STATUS_CANCEL);
+                                AbortTest(Strings.AbortedByUserWhileNoiseDriftCassetteInstallation, TESTSTATUS.AbortedbyUser);
                                 break;
                             }
 
@@ -244,7 +242,7 @@ namespace G7101A
                             SetTestInformation("User confirmed the installation of the correct cassette");
                         }
                     }
-                    TestAutomation.Finish(TESTSTATUS.STATUS_PASS);
+                    TestAutomation.Finish(TESTSTATUS.Passed);
                     break;
 
             }

@@ -1,12 +1,7 @@
 using System;
 using System.Drawing;
-using Agilent.LabDeviceToolkit.Automation;
-using Agilent.LabDeviceToolkit.Automation.G7101A;
 using Agilent.LabDeviceToolkit.Common;
-using Agilent.LabDeviceToolkit.DeviceModel;
 using Agilent.LabDeviceToolkit.IO;
-using Agilent.LabDeviceToolkit.IO.IxteVex;
-using Agilent.LabDeviceToolkit.LC.Common;
 using Agilent.LabDeviceToolkit.Windows.Forms;
 using Agilent.LabDeviceToolkit.Xml;
 using G7101A.Resources;
@@ -150,7 +145,7 @@ namespace G7101A
                     if (abortTest)
                     {
                         System.Diagnostics.Debug.WriteLine("Aborting test because detector did not become ready in time!");
-                        AbortTest(Strings.FailedToStartAnalysis, TESTSTATUS.Fatal_Error);
+                        AbortTest(Strings.FailedToStartAnalysis, TESTSTATUS.AbortedbySystem);
                     }
 
                     return false;
@@ -187,7 +182,7 @@ namespace G7101A
 
                         if (!Instrument.OpenChannel(DetectorModule, "RDSIGMON"))
                         {
-                            AbortTest(Strings.UnableOpenRawDataChannel, TESTSTATUS.Fatal_Error);
+                            AbortTest(Strings.UnableOpenRawDataChannel, TESTSTATUS.AbortedbySystem);
                         }
                         else
                         {
@@ -230,9 +225,9 @@ namespace G7101A
                                 return;
 
                             if (ShowMessageBox(useCassetteWithGreenInterface ? Strings.PleaseInstallNoiseDriftCassetteGreen : Strings.PleaseInstallNoiseDriftCassette
-                                , UIMessageDialog.Icons.Information, UIMessageDialog.Buttons.OK_Cancel) != System.Windows.Forms.DialogResult.OK)
+                                , UIMessageDialog.Icons.NoticeIcon, UIMessageDialog.Buttons.OkCancel) != System.Windows.Forms.DialogResult.OK)
                             {
-                                AbortTest(Strings.AbortedByUserWhileNoiseDriftCassetteInstallation, TESTSTATUS.Aborted);
+                                AbortTest(Strings.AbortedByUserWhileNoiseDriftCassetteInstallation, TESTSTATUS.AbortedbyUser);
                                 break;
                             }
                             SetInsertedCassette(useCassetteWithGreenInterface ? AvailableCassettes.DetectorTestCassetteGreenInterface : AvailableCassettes.DetectorTestCassetteRedInterface);
@@ -243,14 +238,14 @@ namespace G7101A
                         // count as final test.
                         if (Values["IsFinalTest"].VALUEVAL.Replace(" ", "").ToUpper() == "YES")
                         {
-                            if (System.Windows.Forms.DialogResult.No == ShowMessageBox(G7101A.Resources.Strings.AnyProblemsDuringCassetteInstallation, UIMessageDialog.Icons.Information, UIMessageDialog.Buttons.YesNo))
+                            if (System.Windows.Forms.DialogResult.No == ShowMessageBox(G7101A.Resources.Strings.AnyProblemsDuringCassetteInstallation, UIMessageDialog.Icons.NoticeIcon, UIMessageDialog.Buttons.YesNo))
                             {
                                 SetTestInformation(Strings.NoiseDriftCassetteInstallationOK);
                                 base.Procedure.PerformNextStep();
                             }
                             else
                             {
-                                AbortTest(Strings.NoiseDriftCassetteInstallationNotOK, TESTSTATUS.ChecksFailed);
+                                AbortTest(Strings.NoiseDriftCassetteInstallationNotOK, TESTSTATUS.Failed);
                             }
                         }
                         else
@@ -264,10 +259,10 @@ namespace G7101A
                         //* Control the Detector *
                         //************************
 
-                        LCEventData ev = SendWaitEvent(DetectorModule, "prep", 30000, "00109");
+                        LCReplyData ev = SendWaitEvent(DetectorModule, "prep", 30000, "00109");
                         if (CheckForTimeout(ev))
                         {
-                            AbortTest(Strings.TimeoutOccuredWhilePreparingDetector, TESTSTATUS.Fatal_Error);
+                            AbortTest(Strings.TimeoutOccuredWhilePreparingDetector, TESTSTATUS.AbortedbySystem);
                             break;
                         }
 
@@ -314,7 +309,7 @@ namespace G7101A
                                          "00300," + COSYList.ToString());
                         if (CheckForTimeout(ev))
                         {
-                            AbortTest(Strings.TimeoutWhileRunningCosylist, TESTSTATUS.Fatal_Error);
+                            AbortTest(Strings.TimeoutWhileRunningCosylist, TESTSTATUS.AbortedbySystem);
 
                             Instrument.SendCommand(CEModule, "abrt");
 
@@ -325,13 +320,13 @@ namespace G7101A
                         // this reply text is checked on its own before IsAcceptedCommand.
                         if (ev.CodeDescription.Contains("Analysis already in progress"))
                         {
-                            AbortTest(ev.CodeDescriptionLocalized, TESTSTATUS.Fatal_Error);
+                            AbortTest(ev.CodeDescriptionLocalized, TESTSTATUS.AbortedbySystem);
                             break;
                         }
 
                         if (!ev.IsAcceptedCommand)
                         {
-                            AbortTest(ev.CodeDescriptionLocalized, TESTSTATUS.Fatal_Error);
+                            AbortTest(ev.CodeDescriptionLocalized, TESTSTATUS.AbortedbySystem);
                             break;
                         }
 
@@ -354,7 +349,7 @@ namespace G7101A
                         else
                         {
                             AddNamedValue(Strings.MeasuredBaselineDeflection, ConvertDoubleToString(maxdev), Strings.MAU, false, "BaseLineDeflectionMechShock", Limits.GetLimitRange("MaxBaselineDeflection"));
-                            AbortTest(Strings.BaselineDeflectionMechShockNotOK, TESTSTATUS.ChecksFailed);
+                            AbortTest(Strings.BaselineDeflectionMechShockNotOK, TESTSTATUS.Failed);
                         }
                        
                         break;

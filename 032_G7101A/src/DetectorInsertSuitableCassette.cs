@@ -5,11 +5,9 @@ using Agilent.LabDeviceToolkit.IO;
 using Agilent.LabDeviceToolkit.Xml;
 using Agilent.LabDeviceToolkit.Analysis;
 using Agilent.LabDeviceToolkit.Common;
-using Agilent.LabDeviceToolkit.Automation;
 using Agilent.LabDeviceToolkit.UIControls;
 using Agilent.LabDeviceToolkit.Windows.Forms;
 using Agilent.TMFramework.InstrumentIO;
-using Agilent.LabDeviceToolkit.Xml.Resources;
 using G7101A.Resources;
 
 namespace G7101A
@@ -64,7 +62,7 @@ namespace G7101A
                     {
                         if (!AskForSuitableCassette(test, useGreenCassette))
                         {
-                            AbortTest(string.Empty, TESTSTATUS.tsIncomplete);
+                            AbortTest(string.Empty, TESTSTATUS.NotSet);
                             return;
                         }
                     }
@@ -73,7 +71,7 @@ namespace G7101A
                         TestResult.SET_COMMENT = G7101A.Resources.Strings.TestCommentNoCassetteRequired;
                         // Marks the step as done when no cassette is needed, so it is not reported
                         // as run.
-                        Procedure.CurrentStep.STEPSTATUS = STEPSTATUS.ssDone; // just to ensure that Level 3 does not include this step
+                        Procedure.CurrentStep.STEPSTATUS = STEPSTATUS.Done; // just to ensure that Level 3 does not include this step
                     }
                     // Advances on both paths; only an operator abort or a failed unload stops the
                     // procedure.
@@ -149,7 +147,7 @@ namespace G7101A
 
                 // 'Please install a noise drift cassette.' - 'Noise Drift Test'
                 if (ShowMessageBox(useGreenCassette ? G7101A.Resources.Strings.PleaseInstallNoiseDriftCassetteGreen : G7101A.Resources.Strings.PleaseInstallNoiseDriftCassette,
-                    UIMessageDialog.Icons.ICON_WARNING, UIMessageDialog.Buttons.BUTTON_OK) != System.Windows.Forms.DialogResult.OK)
+                    UIMessageDialog.Icons.WarningIcon, UIMessageDialog.Buttons.Ok) != System.Windows.Forms.DialogResult.OK)
                 {
                     return false;
                 }

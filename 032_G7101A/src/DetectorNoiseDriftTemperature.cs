@@ -146,7 +146,7 @@ namespace G7101A
                 if (data.ParamNumber == _PreRunStartParamNo)
                     Procedure.PerformNextStep();
                 else if (data.ParamNumber == _PreRunStopParamNo)
-                    AbortTest(G7101A.Resources.Strings.TimeoutWaitForStableNoiseDrift, TESTSTATUS.Error);
+                    AbortTest(G7101A.Resources.Strings.TimeoutWaitForStableNoiseDrift, TESTSTATUS.AbortedbySystem);
                 else if (data.ParamNumber == _TestRunStartParamNo)
                     _EvaluateSignal = true;
                 else if (data.ParamNumber == _TestRunStopParamNo)
@@ -298,7 +298,7 @@ namespace G7101A
 
                     LCReplyData rd = Instrument.SendCommand(DetectorModule, @"act:cnt? ""D_ON""");
 
-                    if (rd.Type == LCReplyData.ReplyType.OK)
+                    if (rd.Type == LCReplyData.ReplyType.ReplyAccepted)
                     {
                         // The reply is taken as comma-separated, with the elapsed warm-up time in
                         // the third field.
@@ -328,11 +328,11 @@ namespace G7101A
                         if (!UnloadAllLifters())
                             return;
 
-                        DialogResult result = ShowMessageBox(useCassetteWithGreenInterface ? G7101A.Resources.Strings.PleaseInstallNoiseDriftCassetteGreen : G7101A.Resources.Strings.PleaseInstallNoiseDriftCassette, UIMessageDialog.Icons.Information, UIMessageDialog.Buttons.OKCancel);
+                        DialogResult result = ShowMessageBox(useCassetteWithGreenInterface ? G7101A.Resources.Strings.PleaseInstallNoiseDriftCassetteGreen : G7101A.Resources.Strings.PleaseInstallNoiseDriftCassette, UIMessageDialog.Icons.NoticeIcon, UIMessageDialog.Buttons.OkCancel);
 
                         if (result != DialogResult.OK)
                         {
-                            AbortTest(G7101A.Resources.Strings.AbortedByUserWhileNoiseDriftCassetteInstallation, TESTSTATUS.Abort);
+                            AbortTest(G7101A.Resources.Strings.AbortedByUserWhileNoiseDriftCassetteInstallation, TESTSTATUS.AbortedbyUser);
                             // After an abort, break skips the rest of the detector setup.
                             break;
                         }
@@ -348,7 +348,7 @@ namespace G7101A
 
                     if (!Instrument.OpenChannel(DetectorModule, "RDSIGMON"))
                     {
-                        AbortTest(G7101A.Resources.Strings.UnableOpenRawDataChannel, TESTSTATUS.Error);
+                        AbortTest(G7101A.Resources.Strings.UnableOpenRawDataChannel, TESTSTATUS.AbortedbySystem);
                     }
                     else
                     {
@@ -423,7 +423,7 @@ namespace G7101A
 
                     if (!rd.IsAcceptedCommand)
                     {
-                        AbortTest(rd.CodeDescriptionLocalized, TESTSTATUS.Error);
+                        AbortTest(rd.CodeDescriptionLocalized, TESTSTATUS.AbortedbySystem);
                         return;
                     }
 
@@ -485,7 +485,7 @@ namespace G7101A
                     // never overlaps the first.
                     if (rd.CodeDescription.Contains("Analysis already in progress") || !rd.IsAcceptedCommand)
                     {
-                        AbortTest(rd.CodeDescriptionLocalized, TESTSTATUS.Error);
+                        AbortTest(rd.CodeDescriptionLocalized, TESTSTATUS.AbortedbySystem);
                         return;
                     }
 
@@ -581,7 +581,7 @@ namespace G7101A
                     // sends "strs 2802". Otherwise that start is rejected and the test aborts.
                     if (CheckForTimeout(SendWaitEvent(DetectorModule, "STOP", 15000, new string[] { "00129" })))
                     {
-                        AbortTest(G7101A.Resources.Strings.TimeoutWhileStoppingPrepareRun, TESTSTATUS.Error);
+                        AbortTest(G7101A.Resources.Strings.TimeoutWhileStoppingPrepareRun, TESTSTATUS.AbortedbySystem);
                         return;
                     }
 
@@ -631,7 +631,7 @@ namespace G7101A
                 else
                 {
                     SetTestInformation(G7101A.Resources.Strings.NoiseDriftTempStabOK);
-                    TestAutomation.Finish(TESTSTATUS.Completed);
+                    TestAutomation.Finish(TESTSTATUS.Done);
                 }
             }
         }

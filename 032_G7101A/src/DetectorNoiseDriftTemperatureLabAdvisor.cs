@@ -206,7 +206,7 @@ namespace G7101A
                     // The pre-run wait ran out without StartTestIfReady stopping the run, so the
                     // baseline never became stable in time.
                     case _PreRunStopParamNo:
-                        AbortTest(Resources.Strings.TimeoutWaitForStableNoiseDrift, TESTSTATUS.Error);
+                        AbortTest(Resources.Strings.TimeoutWaitForStableNoiseDrift, TESTSTATUS.AbortedbySystem);
                         break;
 
                     // Signal evaluation for the measurement step is switched on only here, not in
@@ -235,7 +235,7 @@ namespace G7101A
             LCSignalData s = e.Data as LCSignalData;
             // Takes the base class finish lock, so data is not added while a finish is in
             // progress.
-            lock (this._LockFinishTest)
+            lock (_LockFinishTest)
             {
                 // Signals 0 and 1 always get the fixed scale. For signal 11 a scale above 1 is
                 // inverted, so 4 becomes 0.25. Signal 11 is not stored or evaluated below, because
@@ -346,7 +346,7 @@ namespace G7101A
                     if (abortTest)
                     {
                         Debug.WriteLine("Aborting test because detector did not become ready in time!");
-                        AbortTest(Resources.Strings.FailedToStartAnalysis, TESTSTATUS.Error);
+                        AbortTest(Resources.Strings.FailedToStartAnalysis, TESTSTATUS.AbortedbySystem);
                     }
                     Debug.WriteLine("Timeout, detector did not become ready in time.");
                     return false;
@@ -387,7 +387,7 @@ namespace G7101A
                     _DriftBResultAvailable = false;
 
                     LCReplyData data = Instrument.SendCommand(DetectorModule, "act:cnt? \"D_ON\"");
-                    if (data.Type == LCReplyData.ReplyType.RESPONSE)
+                    if (data.Type == LCReplyData.ReplyType.ReplyAccepted)
                     {
                         string[] arr = data.Reply.Split(',');
                         // The third comma-separated field of the reply is recorded as the warm-up
@@ -416,9 +416,9 @@ namespace G7101A
                         if (!UnloadAllLifters())
                             return;
 
-                        if (ShowMessageBox(useCassetteWithGreenInterface ? Resources.Strings.PleaseInstallNoiseDriftCassetteGreen : Resources.Strings.PleaseInstallNoiseDriftCassette, UIMessageDialog.Icons.Information, UIMessageDialog.Buttons.OKCancel) != DialogResult.OK)
+                        if (ShowMessageBox(useCassetteWithGreenInterface ? Resources.Strings.PleaseInstallNoiseDriftCassetteGreen : Resources.Strings.PleaseInstallNoiseDriftCassette, UIMessageDialog.Icons.NoticeIcon, UIMessageDialog.Buttons.OkCancel) != DialogResult.OK)
                         {
-                            AbortTest(Resources.Strings.AbortedByUserWhileNoiseDriftCassetteInstallation, TESTSTATUS.Cancelled);
+                            AbortTest(Resources.Strings.AbortedByUserWhileNoiseDriftCassetteInstallation, TESTSTATUS.AbortedbyUser);
                             break;
                         }
 
@@ -430,7 +430,7 @@ namespace G7101A
                     }
                     if (!Instrument.OpenChannel(DetectorModule, "RDSIGMON"))
                     {
-                        AbortTest(Resources.Strings.UnableOpenRawDataChannel, TESTSTATUS.Error);
+                        AbortTest(Resources.Strings.UnableOpenRawDataChannel, TESTSTATUS.AbortedbySystem);
                         break;
                     }
 
@@ -484,7 +484,7 @@ namespace G7101A
                     data = Instrument.SendCommand(DetectorModule, "strs 2801");
                     if (!data.IsAcceptedCommand)
                     {
-                        AbortTest(data.CodeDescriptionLocalized, TESTSTATUS.Error);
+                        AbortTest(data.CodeDescriptionLocalized, TESTSTATUS.AbortedbySystem);
                     }
                     break;
 
@@ -531,7 +531,7 @@ namespace G7101A
                     // command was rejected.
                     if (data.CodeDescription.Contains("Analysis already in progress") || !data.IsAcceptedCommand)
                     {
-                        AbortTest(data.CodeDescriptionLocalized, TESTSTATUS.Error);
+                        AbortTest(data.CodeDescriptionLocalized, TESTSTATUS.AbortedbySystem);
                     }
                     break;
             }
@@ -589,7 +589,7 @@ namespace G7101A
                 // Close run
                 if (CheckForTimeout(SendWaitEvent(DetectorModule, "STOP", 15000, "00129")))
                 {
-                    AbortTest(Resources.Strings.TimeoutWhileStoppingPrepareRun, TESTSTATUS.Error);
+                    AbortTest(Resources.Strings.TimeoutWhileStoppingPrepareRun, TESTSTATUS.AbortedbySystem);
                     return;
                 }
 
@@ -631,25 +631,25 @@ namespace G7101A
                 // Only the first failing value, in this order, decides the abort message.
                 if (!_valueDrift1.ISVALID)
                 {
-                    AbortTest(Resources.Strings.DriftSig1NotOK, TESTSTATUS.Fail);
+                    AbortTest(Resources.Strings.DriftSig1NotOK, TESTSTATUS.Failed);
                 }
                 else if (!_valueNoise1.ISVALID)
                 {
-                    AbortTest(Resources.Strings.NoiseSig1NotOK, TESTSTATUS.Fail);
+                    AbortTest(Resources.Strings.NoiseSig1NotOK, TESTSTATUS.Failed);
                 }
                 else if (!_valueDrift2.ISVALID)
                 {
-                    AbortTest(Resources.Strings.DriftSig2NotOK, TESTSTATUS.Fail);
+                    AbortTest(Resources.Strings.DriftSig2NotOK, TESTSTATUS.Failed);
                 }
                 else if (!_valueNoise2.ISVALID)
                 {
-                    AbortTest(Resources.Strings.NoiseSig2NotOK, TESTSTATUS.Fail);
+                    AbortTest(Resources.Strings.NoiseSig2NotOK, TESTSTATUS.Failed);
                 }
                 else
                 {
                     // Test finished now
                     SetTestInformation(Resources.Strings.NoiseDriftTempStabOK);
-                    TestAutomation.Finish(TESTSTATUS.Pass);
+                    TestAutomation.Finish(TESTSTATUS.Passed);
                 }
             }
         }
@@ -658,7 +658,7 @@ namespace G7101A
         {
             // Values are rounded to the given decimals before the range check, so 0.0149 is
             // compared as 0.01. A nonzero CompareTo means outside the range.
-            return Limits.GetLimitRange(limitName).CompareTo(Math.Round(value, decimals)) != 0 ? NAMEDVALUES.NAMEDVALUE_VALIDSTATE.INVALID : NAMEDVALUES.NAMEDVALUE_VALIDSTATE.VALID;
+            return Limits.GetLimitRange(limitName).CompareTo(System.Math.Round(value, decimals)) != 0 ? NAMEDVALUES.NAMEDVALUE_VALIDSTATE.Invalid : NAMEDVALUES.NAMEDVALUE_VALIDSTATE.Valid;
         }
 
         public bool CanClose()
@@ -668,7 +668,7 @@ namespace G7101A
                 // If a sequence may be running, the detector is stopped and the test is cancelled.
                 // Closing is always allowed.
                 SendWaitEvent(DetectorModule, "STOP", 15000, "00129");
-                AbortTest(String.Empty, TESTSTATUS.Cancelled);
+                AbortTest(String.Empty, TESTSTATUS.AbortedbyUser);
             }
 
             return true;

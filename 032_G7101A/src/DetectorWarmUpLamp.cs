@@ -1,12 +1,7 @@
 using System;
 using System.Collections.Generic;
-using Agilent.LabDeviceToolkit.Automation;
-using Agilent.LabDeviceToolkit.Automation.G7101A;
 using Agilent.LabDeviceToolkit.Common;
-using Agilent.LabDeviceToolkit.DeviceModel;
 using Agilent.LabDeviceToolkit.IO;
-using Agilent.LabDeviceToolkit.IO.IxteVex;
-using Agilent.LabDeviceToolkit.LC.Common;
 using Agilent.LabDeviceToolkit.UIControls;
 using Agilent.LabDeviceToolkit.Windows.Forms;
 using Agilent.LabDeviceToolkit.Xml;
@@ -139,7 +134,7 @@ namespace G7101A
                         }
                         else
                         {
-                            AbortTest(Strings.FailedSwitchOnD2, TESTSTATUS.Fatal_Error);
+                            AbortTest(Strings.FailedSwitchOnD2, TESTSTATUS.AbortedbySystem);
                         }
 
                         break;
@@ -149,7 +144,7 @@ namespace G7101A
                     {
                         if (!Instrument.OpenChannel(DetectorModule, "MO"))
                         {
-                            AbortTest(Strings.UnableOpenMonitorChannel, TESTSTATUS.Fatal_Error);
+                            AbortTest(Strings.UnableOpenMonitorChannel, TESTSTATUS.AbortedbySystem);
                         }
                         else
                         {
@@ -161,7 +156,7 @@ namespace G7101A
 
                             if (!data.IsAcceptedCommand)
                             {
-                                AbortTest(Strings.UnableStartMonitoring, TESTSTATUS.Fatal_Error);
+                                AbortTest(Strings.UnableStartMonitoring, TESTSTATUS.AbortedbySystem);
                             }
                         }
                         break;
@@ -208,9 +203,9 @@ namespace G7101A
                     return false;
 
                 if (ShowMessageBox(useGreenCassette ? Strings.PleaseInstallNoiseDriftCassetteGreen : Strings.PleaseInstallNoiseDriftCassette
-                    , UIMessageDialog.Icons.Information, UIMessageDialog.Buttons.OK_Cancel) != System.Windows.Forms.DialogResult.OK)
+                    , UIMessageDialog.Icons.NoticeIcon, UIMessageDialog.Buttons.OkCancel) != System.Windows.Forms.DialogResult.OK)
                 {
-                    AbortTest(Strings.AbortedByUserWhileNoiseDriftCassetteInstallation, TESTSTATUS.Aborted);
+                    AbortTest(Strings.AbortedByUserWhileNoiseDriftCassetteInstallation, TESTSTATUS.AbortedbyUser);
                     return false;
                 }
 

@@ -1,14 +1,9 @@
 using System;
-using Agilent.LabDeviceToolkit.Automation.G7101A;
 using Agilent.LabDeviceToolkit.IO;
-using Agilent.LabDeviceToolkit.LC.Common;
 using Agilent.LabDeviceToolkit.Xml;
 using Agilent.LabDeviceToolkit.Windows.Forms;
-using Agilent.LabDeviceToolkit.DeviceModel;
 using Agilent.LabDeviceToolkit.UIControls;
 using System.Windows.Forms;
-using Agilent.LabDeviceToolkit.Automation;
-using Agilent.LabDeviceToolkit.IO.IxteVex;
 using Agilent.LabDeviceToolkit.Common;
 using G7101A.Resources;
 
@@ -93,9 +88,9 @@ namespace G7101A
                             // again, only Cancel leaves the loop.
                             do
                             {
-                                if (DialogResult.Cancel == ShowMessageBox(Strings.PleaseCloseTopCover, UIMessageDialog.Icons.Warning, UIMessageDialog.Buttons.YesNoCancel))
+                                if (DialogResult.Cancel == ShowMessageBox(Strings.PleaseCloseTopCover, UIMessageDialog.Icons.WarningIcon, UIMessageDialog.Buttons.YesNoAbrt))
                                 {
-                                    AbortTest(Strings.AbortedByUserWhileDoorSensorTest, TESTSTATUS.Aborted);
+                                    AbortTest(Strings.AbortedByUserWhileDoorSensorTest, TESTSTATUS.AbortedbyUser);
                                     // Only leaves the loop; PerformNextStep below still runs after
                                     // the abort.
                                     break;
@@ -116,9 +111,9 @@ namespace G7101A
                         {
                             do
                             {
-                                if (DialogResult.Cancel == ShowMessageBox(Strings.PleaseCloseTrayDoor, UIMessageDialog.Icons.Warning, UIMessageDialog.Buttons.YesNoCancel))
+                                if (DialogResult.Cancel == ShowMessageBox(Strings.PleaseCloseTrayDoor, UIMessageDialog.Icons.WarningIcon, UIMessageDialog.Buttons.YesNoAbrt))
                                 {
-                                    AbortTest(Strings.AbortedByUserWhileDoorSensorTest, TESTSTATUS.Aborted);
+                                    AbortTest(Strings.AbortedByUserWhileDoorSensorTest, TESTSTATUS.AbortedbyUser);
                                     break;
                                 }
 
@@ -140,7 +135,7 @@ namespace G7101A
                             base.TestAutomation.Finish(TESTSTATUS.Passed);
                         }
                         else
-                            AbortTest(Strings.AbortedByUserWhileDoorSensorTest, TESTSTATUS.Aborted);
+                            AbortTest(Strings.AbortedByUserWhileDoorSensorTest, TESTSTATUS.AbortedbyUser);
 
                         break;
                     }
@@ -158,7 +153,7 @@ namespace G7101A
             do//check top cover status by opening it!
             {
                 if (DialogResult.Cancel == base.ShowMessageBox(G7101A.Resources.Strings.PleaseOpenTopCover
-                    , UIMessageDialog.Icons.Warning, UIMessageDialog.Buttons.YesNoCancel))
+                    , UIMessageDialog.Icons.WarningIcon, UIMessageDialog.Buttons.YesNoAbrt))
                 {
                     return false;
                 }
@@ -177,7 +172,7 @@ namespace G7101A
             do
             {
                 if (DialogResult.Cancel == base.ShowMessageBox(G7101A.Resources.Strings.PleaseCloseTopCover
-                    , UIMessageDialog.Icons.Warning, UIMessageDialog.Buttons.YesNoCancel))
+                    , UIMessageDialog.Icons.WarningIcon, UIMessageDialog.Buttons.YesNoAbrt))
                 {
                     return false;
                 }
@@ -195,7 +190,7 @@ namespace G7101A
             do
             {
                 if (DialogResult.Cancel == base.ShowMessageBox(G7101A.Resources.Strings.PleaseOpenTrayDoor
-                    , UIMessageDialog.Icons.Warning, UIMessageDialog.Buttons.YesNoCancel))
+                    , UIMessageDialog.Icons.WarningIcon, UIMessageDialog.Buttons.YesNoAbrt))
                 {
                     return false;
                 }
@@ -211,7 +206,7 @@ namespace G7101A
             do
             {
                 if (DialogResult.Cancel == base.ShowMessageBox(G7101A.Resources.Strings.PleaseCloseTrayDoor
-                    , UIMessageDialog.Icons.Warning, UIMessageDialog.Buttons.YesNoCancel))
+                    , UIMessageDialog.Icons.WarningIcon, UIMessageDialog.Buttons.YesNoAbrt))
                 {
                     return false;
                 }

@@ -2,7 +2,6 @@ using System;
 using System.ComponentModel;
 using System.Windows.Forms;
 using Agilent.LabDeviceToolkit.IO;
-using Agilent.LabDeviceToolkit.LC.LCBase;
 using Agilent.LabDeviceToolkit.Xml;
 
 namespace G7101A

@@ -2,7 +2,6 @@ using System;
 using Agilent.LabDeviceToolkit;
 using Agilent.LabDeviceToolkit.IO;
 using Agilent.LabDeviceToolkit.Xml;
-using gDF = Agilent.LabDeviceToolkit.Analysis.GUI.DataFormula;
 using Agilent.LabDeviceToolkit.Windows.Forms;
 using G = Agilent.LabDeviceToolkit.Windows.Forms.UIMessageDialog;
 using System.Windows.Forms;
@@ -246,9 +245,9 @@ namespace G7101A
                             // read only after the door is closed.
                             while ((state & (int)Math.Pow(2, 9)) > 0)
                             {
-                                if (DialogResult.OK != ShowMessageBox(Resources.Strings.PleaseCloseTrayDoorShort, G.Icons.Information, G.Buttons.OkCancel))
+                                if (DialogResult.OK != ShowMessageBox(Resources.Strings.PleaseCloseTrayDoorShort, G.Icons.NoticeIcon, G.Buttons.OkCancel))
                                 {
-                                    AbortTest(Resources.Strings.AbortedByUserWhileFillingTray, TESTSTATUS.Aborted);
+                                    AbortTest(Resources.Strings.AbortedByUserWhileFillingTray, TESTSTATUS.AbortedbyUser);
                                     return;
                                 }
                                 ecReply = Instrument.SendCommand(CEModule, "act:nrdy?");
@@ -295,9 +294,9 @@ namespace G7101A
 
                             if (bEmptyVial == true)
                             {
-                                if (DialogResult.OK != ShowMessageBox(Resources.Strings.FillTrayAccToTable + headline + sVialsListTable, G.Icons.Exclamation, G.Buttons.OkCancel, nLeftPos, nTopPos))
+                                if (DialogResult.OK != ShowMessageBox(Resources.Strings.FillTrayAccToTable + headline + sVialsListTable, G.Icons.WarningIcon, G.Buttons.OkCancel, nLeftPos, nTopPos))
                                 {
-                                    AbortTest(Resources.Strings.AbortedByUserWhileFillingTray, TESTSTATUS.Aborted);
+                                    AbortTest(Resources.Strings.AbortedByUserWhileFillingTray, TESTSTATUS.AbortedbyUser);
                                     return;
                                 }
                             }

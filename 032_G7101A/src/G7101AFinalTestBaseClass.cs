@@ -85,7 +85,7 @@ namespace G7101A
             // logging it would show a false instrument error.
             if (data.EventType.ToUpper() == "EE" && data.Code != _AbortTestEV)
             {
-                AddLogLine("Instrument Error: " + data.EventType + data.Code + "; " + data.CodeDescriptionLocalized, LOG_CATEGORY.WARNING);
+                AddLogLine("Instrument Error: " + data.EventType + data.Code + "; " + data.CodeDescriptionLocalized, LOG_CATEGORY.LogWarning);
             }
         }
 
@@ -133,13 +133,13 @@ namespace G7101A
                 // skipped entirely.
                 if (nrdyRes == 0)
                 {
-                    AddLogLine("Instrument is ready", LOG_CATEGORY.INFO);
+                    AddLogLine("Instrument is ready", LOG_CATEGORY.LogMessage);
                     Start();
                     return;
                 }
                 else
                 {
-                    AddLogLine("Waiting till the instrument is ready", LOG_CATEGORY.WARNING);
+                    AddLogLine("Waiting till the instrument is ready", LOG_CATEGORY.LogWarning);
                 }
 
                 //*** Activate cassette temperature mesurement, if it is not yet switched on. ***
@@ -174,7 +174,7 @@ namespace G7101A
                         // Waith 100 ready. VHS Running
                         if (!WaitEvent(CEModule, _VialHandlerInitTimeOut * 1000, "15091", "15092", "15093", "15094", "15096"))
                         {
-                            AbortTest(Resources.Strings.TimeoutInitVialhandler, TESTSTATUS.Aborted);
+                            AbortTest(Resources.Strings.TimeoutInitVialhandler, TESTSTATUS.AbortedbySystem);
                             return;
                         }
                 }
@@ -187,7 +187,7 @@ namespace G7101A
 
                     if (!WaitEvent(CEModule, _VialHandlerInitTimeOut * 1000, "15091", "15092", "15093", "15094"))
                     {
-                        AbortTest(Resources.Strings.TimeoutInitVialhandler, TESTSTATUS.Aborted);
+                        AbortTest(Resources.Strings.TimeoutInitVialhandler, TESTSTATUS.AbortedbySystem);
                         return;
                     }
                 }
@@ -205,13 +205,13 @@ namespace G7101A
                     // Abort if a vial is in the tray without being detected. Vial 100 or 101 could be in tray.
                     if ((nrdyRes & (int)Math.Pow(2, 13)) > 0 || (nrdyRes & (int)Math.Pow(2, 12)) > 0)
                     {
-                        AddLogLine(Resources.Strings.UnknownVialInTray, LOG_CATEGORY.WARNING);
+                        AddLogLine(Resources.Strings.UnknownVialInTray, LOG_CATEGORY.LogWarning);
 
-                        if (ShowMessageBox(Resources.Strings.RemoveUnknownVial, UIMessageDialog.Icons.WARNING, UIMessageDialog.Buttons.OKCancel) == DialogResult.Cancel)
+                        if (ShowMessageBox(Resources.Strings.RemoveUnknownVial, UIMessageDialog.Icons.WarningIcon, UIMessageDialog.Buttons.OkCancel) == DialogResult.Cancel)
                         {
                             // A cancel here ends the test with Error status, unlike the other
                             // preparation aborts, which use Aborted.
-                            AbortTest(Resources.Strings.TestAbortedByUser, TESTSTATUS.Error);
+                            AbortTest(Resources.Strings.TestAbortedByUser, TESTSTATUS.AbortedbySystem);
                             return;
                         }
 
@@ -227,7 +227,7 @@ namespace G7101A
                         {
                             if (!WaitEvent(CEModule, _VialHandlerInitTimeOut * 1000, "15091", "15092", "15093", "15094"))
                             {
-                                AbortTest(Resources.Strings.TimeoutInitVialhandler, TESTSTATUS.Aborted);
+                                AbortTest(Resources.Strings.TimeoutInitVialhandler, TESTSTATUS.AbortedbySystem);
                                 return;
                             }
                         }
@@ -244,10 +244,10 @@ namespace G7101A
                 // Wait if the instrument is in abort state.
                 if ((nrdyRes & (int)Math.Pow(2, 7)) > 0)
                 {
-                    AddLogLine(@"Instrument in Abort state, waiting...", LOG_CATEGORY.WARNING);
+                    AddLogLine(@"Instrument in Abort state, waiting...", LOG_CATEGORY.LogWarning);
                     if (!WaitEvent(CEModule, _AbortTimeOut * 1000, "00129"))	// CE Analysis Aborted
                     {
-                        AbortTest(Resources.Strings.TimeoutOccuredWhileAbortingAnalysis, TESTSTATUS.Aborted);
+                        AbortTest(Resources.Strings.TimeoutOccuredWhileAbortingAnalysis, TESTSTATUS.AbortedbySystem);
                         return;
                     }
 
@@ -265,13 +265,13 @@ namespace G7101A
                     if (((nrdyRes) >> 17 != 0 || (nrdyRes) << 18 != 0))
                     {
                         res = Instrument.SendCommand(CEModule, "~rdy?");
-                        AddLogLine(@"Instrument could not reach ready state: """ + res.Reply + @"""", LOG_CATEGORY.ERROR);
-                        AbortTest(string.Format(CultureInfo.CurrentCulture, Resources.Strings.CouldNotReachReadyState, res.Reply), TESTSTATUS.Aborted);
+                        AddLogLine(@"Instrument could not reach ready state: """ + res.Reply + @"""", LOG_CATEGORY.LogError);
+                        AbortTest(string.Format(CultureInfo.CurrentCulture, Resources.Strings.CouldNotReachReadyState, res.Reply), TESTSTATUS.AbortedbySystem);
                         return;
                     }
                 }
 
-                AddLogLine(@"Instrument is ready...", LOG_CATEGORY.INFO);
+                AddLogLine(@"Instrument is ready...", LOG_CATEGORY.LogMessage);
             }
             
             // Start is reached only when every preparation step succeeded; every failure path
@@ -315,20 +315,20 @@ namespace G7101A
                 LCEventData evData = Reply.AdditionalLabDeviceData as LCEventData;
                 if (evData.Code == _AbortTestEV)
                 {
-                    AddLogLine("AbortTestEV received", LOG_CATEGORY.WARNING);
+                    AddLogLine("AbortTestEV received", LOG_CATEGORY.LogWarning);
                     return true;
                 }
             }
             return false;
         }
 
-        protected void AbortTest(string Message, TESTSTATUS Status)
+        protected void AbortTest(string Message, TESTSTATUS Status = TESTSTATUS.AbortedbySystem)
         {
             // Outside a running test, abort and logging are skipped, so helpers may be called
             // during preparation or after finish without side effects.
             if (!this.TestAutomation.IsRunning) return;//Do not add log line when to abort is triggered, while the test is not running!
             TestResult.SET_COMMENT = Message;
-            AddLogLine(Message + ". " + Resources.Strings.TestAborted, LOG_CATEGORY.ERROR);
+            AddLogLine(Message + ". " + Resources.Strings.TestAborted, LOG_CATEGORY.LogError);
             this.TestAutomation.Abort(Status);
         }
 
@@ -336,10 +336,10 @@ namespace G7101A
         {
             if (!this.TestAutomation.IsRunning) return;//Do not add log line when to abort is triggered, while the test is not running!
             
-            AddLogLine(ActualStatus, LOG_CATEGORY.INFO);            
+            AddLogLine(ActualStatus, LOG_CATEGORY.LogMessage);            
         }
 
-        protected void SetTroubleShootingInfo(string[] SourceOfError)
+        protected void SetTroubleShootingInfo(params string[] SourceOfError)
         {
             if (!this.TestAutomation.IsRunning) return;//Do not add log line when to abort is triggered, while the test is not running!
             string t = "Error could be caused by: ";
@@ -348,7 +348,7 @@ namespace G7101A
                 // Each entry is followed by ", ", so the line ends with a trailing separator.
                 t = t + s + ", ";
             }
-            AddLogLine(t, LOG_CATEGORY.WARNING);
+            AddLogLine(t, LOG_CATEGORY.LogWarning);
         }
 
         protected bool DeactivateValves()
@@ -376,10 +376,10 @@ namespace G7101A
                 // Abort if Covers (Top Low/High Beams or Tray) is open
                 if ((nrdyRes & (int)Math.Pow(2, 9)) > 0)
                 {
-                    if (ShowMessageBox(Resources.Strings.MakeSureTheTrayDoorIsClosed, UIMessageDialog.Icons.WARNING, UIMessageDialog.Buttons.OKCancel)
+                    if (ShowMessageBox(Resources.Strings.MakeSureTheTrayDoorIsClosed, UIMessageDialog.Icons.WarningIcon, UIMessageDialog.Buttons.OkCancel)
                         != DialogResult.OK)
                     {
-                        AbortTest(Resources.Strings.TrayDoorIsOpen, TESTSTATUS.Aborted);
+                        AbortTest(Resources.Strings.TrayDoorIsOpen, TESTSTATUS.AbortedbySystem);
                         return false;
                     }
                 }
@@ -398,11 +398,11 @@ namespace G7101A
                 // Abort if Covers (Top Low/High Beams or Tray) is open
                 if ((nrdyRes & (int)Math.Pow(2, 20)) > 0)
                 {
-                    if (ShowMessageBox(Resources.Strings.MakeSureTheTopCoverIsClosed, UIMessageDialog.Icons.WARNING, UIMessageDialog.Buttons.OKCancel)
+                    if (ShowMessageBox(Resources.Strings.MakeSureTheTopCoverIsClosed, UIMessageDialog.Icons.WarningIcon, UIMessageDialog.Buttons.OkCancel)
                         != DialogResult.OK)
                     {
-                        AddLogLine("Top cover is open", LOG_CATEGORY.ERROR);
-                        AbortTest(Resources.Strings.TopCoverIsOpen, TESTSTATUS.Aborted);
+                        AddLogLine("Top cover is open", LOG_CATEGORY.LogError);
+                        AbortTest(Resources.Strings.TopCoverIsOpen, TESTSTATUS.AbortedbySystem);
                         return false;
                     }
                 }
@@ -470,7 +470,7 @@ namespace G7101A
                     sStr = sStr.TrimEnd(new char[] { ' ', ',' });
                     // The prompt lists every requested position, not only the occupied ones. OK
                     // means the user has acted, and the door is checked before the next pass.
-                    if (ShowMessageBox(Resources.Strings.EmptyTrayAtFollowingPositions + "\r\n\r\n" + sStr + "\r\n\r\n" + Resources.Strings.MakeSureTheTrayDoorIsClosed, UIMessageDialog.Icons.WARNING, UIMessageDialog.Buttons.OKCancel)
+                    if (ShowMessageBox(Resources.Strings.EmptyTrayAtFollowingPositions + "\r\n\r\n" + sStr + "\r\n\r\n" + Resources.Strings.MakeSureTheTrayDoorIsClosed, UIMessageDialog.Icons.WarningIcon, UIMessageDialog.Buttons.OkCancel)
                         != DialogResult.OK)
                         return false;
 
@@ -513,7 +513,7 @@ namespace G7101A
             TestXML.SET_APPROXIMATE_TIME(string.Format(CultureInfo.GetCultureInfo("en-US").NumberFormat, "{0:0.}", testRuntime) + " " + Resources.Strings.Minutes);
         }
 
-        protected void CalculateAndSetTestProgress(bool TestFinished)
+        protected void CalculateAndSetTestProgress(bool TestFinished = false)
         {
             if (TestFinished)
             {
@@ -620,7 +620,7 @@ namespace G7101A
             {
                 // The test is aborted before the throw, so the caller's remaining code never runs
                 // on a bad value.
-                AbortTest("The string: \"" + StringToParse + "\" could not be converted to a double value.", TESTSTATUS.Aborted);
+                AbortTest("The string: \"" + StringToParse + "\" could not be converted to a double value.", TESTSTATUS.AbortedbySystem);
                 throw new Exception("The string: \"" + StringToParse + "\" could not be converted to an double value.");
             }            
         }
@@ -635,7 +635,7 @@ namespace G7101A
             }
             else
             {
-                AbortTest("The string: \"" + StringToParse + "\" could not be converted to an integer value.", TESTSTATUS.Aborted);
+                AbortTest("The string: \"" + StringToParse + "\" could not be converted to an integer value.", TESTSTATUS.AbortedbySystem);
                 throw new Exception("The string: \"" + StringToParse + "\" could not be converted to an integer value.");
             }            
         }
@@ -1078,7 +1078,7 @@ namespace G7101A
             NoCassette
         };
 
-        protected void AddNamedValue(string Name, string Value, string Unit, bool IsValid)
+        protected void AddNamedValue(string Name, string Value, string Unit, bool IsValid = true)
         {
             TestResult.NAMEDVALUES.Add(Name, Value, Unit, IsValid);
         }
@@ -1103,7 +1103,7 @@ namespace G7101A
             {
                 AbortTest("The Value that contains the following CSV-header designator could not be found.: '" +
                     ValueVal +
-                    "'", TESTSTATUS.Aborted);
+                    "'", TESTSTATUS.AbortedbySystem);
                 // When no header matches, the test is aborted and no named value is added; callers
                 // get null.
                 return null;
@@ -1247,7 +1247,7 @@ namespace G7101A
             {
                 if (CheckForTimeout(SendWaitEvent(CEModule, "RINL", _VialHandlerCommandTimeOut * 1000, "15550")))
                 {
-                    AbortTest(Resources.Strings.TimeoutRemoveVialFromInletLifter, TESTSTATUS.Aborted);
+                    AbortTest(Resources.Strings.TimeoutRemoveVialFromInletLifter, TESTSTATUS.AbortedbySystem);
                     return false;
                 }
             }
@@ -1255,7 +1255,7 @@ namespace G7101A
             {
                 if (CheckForTimeout(SendWaitEvent(CEModule, "ROUT", _VialHandlerCommandTimeOut * 1000, "15550")))
                 {
-                    AbortTest(Resources.Strings.TimeoutRemoveVialFromOutletLifter, TESTSTATUS.Aborted);
+                    AbortTest(Resources.Strings.TimeoutRemoveVialFromOutletLifter, TESTSTATUS.AbortedbySystem);
                     return false;
                 }
             }
@@ -1263,7 +1263,7 @@ namespace G7101A
             {
                 if (CheckForTimeout(SendWaitEvent(CEModule, "RRPL", _VialHandlerCommandTimeOut * 1000, "15550")))
                 {
-                    AbortTest(Resources.Strings.TimeoutOccuredWhileRemovingTheVialFromTheReplenishLifter, TESTSTATUS.Aborted);
+                    AbortTest(Resources.Strings.TimeoutOccuredWhileRemovingTheVialFromTheReplenishLifter, TESTSTATUS.AbortedbySystem);
                     return false;
                 }
             }
@@ -1275,7 +1275,7 @@ namespace G7101A
             LCReplyData res = Instrument.SendCommand(CEModule, "lifter:occupied? " + lifter.ToString());
             int vialpos = -1;
 
-            if (res.Type == LCReplyData.ReplyType.AckDataNoErr)
+            if (res.Type == LCReplyData.ReplyType.ReplyAccepted)
             {
                 // The reply is expected as two comma-separated fields, with the vial position
                 // second. Without an error-free data reply the result is -1, so callers test for >
@@ -1335,7 +1335,7 @@ namespace G7101A
 
         }
 
-        protected int GetThresholdIndex(double Threshold, double[] Data, bool Falling)
+        protected int GetThresholdIndex(double Threshold, double[] Data, bool Falling = false)
         {
             if (Falling)
             {

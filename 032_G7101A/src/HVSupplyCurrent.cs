@@ -125,9 +125,9 @@ namespace G7101A
 						// the test stays in Initialize.
 						if (!UnloadAllLifters())
 							return;
-						if (ShowMessageBox(Strings.PleaseInsertHighVoltageCassette, Agilent.LabDeviceToolkit.Windows.Forms.UIMessageDialog.Icons.Information, Agilent.LabDeviceToolkit.Windows.Forms.UIMessageDialog.Buttons.OKCancel) != DialogResult.OK)
+						if (ShowMessageBox(Strings.PleaseInsertHighVoltageCassette, Agilent.LabDeviceToolkit.Windows.Forms.UIMessageDialog.Icons.NoticeIcon, Agilent.LabDeviceToolkit.Windows.Forms.UIMessageDialog.Buttons.OkCancel) != DialogResult.OK)
 						{
-							AbortTest(Strings.AbortedByUserInstallationHighVoltageCassette, TESTSTATUS.INVALID);
+							AbortTest(Strings.AbortedByUserInstallationHighVoltageCassette, TESTSTATUS.NotSet);
 							break;
 						}
 						SetInsertedCassette(AvailableCassettes.HVTestCassette);
@@ -170,7 +170,7 @@ namespace G7101A
 								_Multimeter = new Multimeter34401A(Values["MultimeterPort"].VALUEVAL);
 							else
 							{
-								AbortTest("Invalid multimeter type specification in testset XML.", TESTSTATUS.ERROR);
+								AbortTest("Invalid multimeter type specification in testset XML.", TESTSTATUS.AbortedbySystem);
 								break;
 							}
 							_Multimeter.DataReceivedEvent += new Multimeter.DateReceivedEventHandler(Multimeter_DataReceivedEvent);
@@ -199,13 +199,13 @@ namespace G7101A
 						{
 							if (!_Multimeter.OpenChannel(2000, Values["MultimeterType"].VALUEVAL))
 							{
-								if (ShowMessageBox("Please make sure the multimeter is switched on and press OK!", Agilent.LabDeviceToolkit.Windows.Forms.UIMessageDialog.Icons.Information, Agilent.LabDeviceToolkit.Windows.Forms.UIMessageDialog.Buttons.OKCancel) == DialogResult.Cancel)
+								if (ShowMessageBox("Please make sure the multimeter is switched on and press OK!", Agilent.LabDeviceToolkit.Windows.Forms.UIMessageDialog.Icons.NoticeIcon, Agilent.LabDeviceToolkit.Windows.Forms.UIMessageDialog.Buttons.OkCancel) == DialogResult.Cancel)
 								{
 									SetTroubleShootingInfo(
 										new string[]{
 											"Check if Multimeter is connected and switched on"
 										});
-									AbortTest(Strings.FailedToOpenChannelToMultimeter, TESTSTATUS.ERROR);
+									AbortTest(Strings.FailedToOpenChannelToMultimeter, TESTSTATUS.AbortedbySystem);
 									return;
 								}
 							}
@@ -227,7 +227,7 @@ namespace G7101A
 								new string[]{
 									"Check if Multimeter is connected and switched on"
 								});
-							AbortTest(Strings.FailedToConfigureTheInstrument, TESTSTATUS.ERROR);
+							AbortTest(Strings.FailedToConfigureTheInstrument, TESTSTATUS.AbortedbySystem);
 							break;
 						}
 
@@ -237,7 +237,7 @@ namespace G7101A
 								new string[]{
 									"Check if Multimeter is connected and switched on"
 								});
-							AbortTest(Strings.FailedToStartMeasurement, TESTSTATUS.ERROR);
+							AbortTest(Strings.FailedToStartMeasurement, TESTSTATUS.AbortedbySystem);
 							break;
 						}
 					}
@@ -258,7 +258,7 @@ namespace G7101A
 					{
 						if (!WaitEvent(CEModule, 100000, new string[] { "00109" }))
 						{
-							AbortTest(Strings.FailedToStartAnalysis, TESTSTATUS.ERROR);
+							AbortTest(Strings.FailedToStartAnalysis, TESTSTATUS.AbortedbySystem);
 							break;
 						}
 					}
@@ -269,7 +269,7 @@ namespace G7101A
 					// both are checked.
 					if (ReplyData.CodeDescription.Contains("Analysis already in progress") || !ReplyData.IsAcceptedCommand)
 					{
-						AbortTest(Strings.FailedToStartAnalysis, TESTSTATUS.ERROR);
+						AbortTest(Strings.FailedToStartAnalysis, TESTSTATUS.AbortedbySystem);
 						break;
 					}
 					else
@@ -294,7 +294,7 @@ namespace G7101A
 						{
 							// On failure nothing happens here, because each evaluation already
 							// aborted with its own status.
-							this.TestAutomation.Finish(TESTSTATUS.PASSED);
+							this.TestAutomation.Finish(TESTSTATUS.Passed);
 							SetTestInformation(Strings.AllMonitoredValuesAreWithinTheLimits);
 						}
 					}
@@ -302,7 +302,7 @@ namespace G7101A
 					{
 						if (EvaluateSignal(_privateData) && EvaluateLeakCurrent(_LeakCurrent, _privateData))
 						{
-							this.TestAutomation.Finish(TESTSTATUS.PASSED);
+							this.TestAutomation.Finish(TESTSTATUS.Passed);
 							SetTestInformation(Strings.AllMonitoredValuesAreWithinTheLimits);
 						}
 					}
@@ -437,13 +437,13 @@ namespace G7101A
 			// reported as ERROR, not FAILED.
 			if (StartIndexLow == -1 || StartIndexHigh == -1 || StopIndexHigh == -1 || StopIndexLow == -1)
 			{
-				AbortTest(Strings.AtLeastOneIndexCouldNotBeFound, TESTSTATUS.ERROR);
+				AbortTest(Strings.AtLeastOneIndexCouldNotBeFound, TESTSTATUS.AbortedbySystem);
 				return false;
 			}
 			// Check StopIndexHigh - StartIndexLow for len of signal. Check for aggre Signal term
 			if (StopIndexHigh - StartIndexLow < ConvertStringToDouble(this.Values["TimeToTest"].VALUEVAL) / SigToEvaluate.X_STEP * 0.8)
 			{ //if it is less the acc Signal term is not reached
-				AbortTest(Strings.SignalRangeTooShort, TESTSTATUS.ERROR);
+				AbortTest(Strings.SignalRangeTooShort, TESTSTATUS.AbortedbySystem);
 				return false;
 			}
 			// Calculate Rise time 
@@ -456,7 +456,7 @@ namespace G7101A
 			if (AllRiseTi.CompareTo(RiseTime) != 0)//the result is a double
 			{
 				AddNamedValue(Strings.CalculatedRiseTime, ConvertDoubleToString(RiseTime), Strings.Seconds, false);
-				AbortTest(Strings.RiseTimeOutOfLimit, TESTSTATUS.FAILED);
+				AbortTest(Strings.RiseTimeOutOfLimit, TESTSTATUS.Failed);
 				return false;
 			}
 			AddNamedValue(Strings.CalculatedRiseTime, ConvertDoubleToString(RiseTime), Strings.Seconds, true);
@@ -465,7 +465,7 @@ namespace G7101A
 			if (AllFallTi.CompareTo(FallTime) != 0)//the result is a double
 			{
 				AddNamedValue(Strings.CalculatedFallTime, ConvertDoubleToString(FallTime), Strings.Seconds, false);
-				AbortTest(Strings.FallTimeOutOfLimit, TESTSTATUS.FAILED);
+				AbortTest(Strings.FallTimeOutOfLimit, TESTSTATUS.Failed);
 				return false;
 			}
 			AddNamedValue(Strings.CalculatedFallTime, ConvertDoubleToString(FallTime), Strings.Seconds, true);
@@ -500,7 +500,7 @@ namespace G7101A
 			}
 			else
 			{
-				AbortTest(Strings.CurrentOutOfLimits, TESTSTATUS.FAILED);
+				AbortTest(Strings.CurrentOutOfLimits, TESTSTATUS.Failed);
 				return false;
 			}
 		}
@@ -539,7 +539,7 @@ namespace G7101A
 
 			if (StartIndexHigh == -1 || StopIndexHigh == -1)
 			{
-				AbortTest(Strings.AtLeastOneIndexCouldNotBeFound, TESTSTATUS.ERROR);
+				AbortTest(Strings.AtLeastOneIndexCouldNotBeFound, TESTSTATUS.AbortedbySystem);
 				return false;
 			}
 
@@ -547,7 +547,7 @@ namespace G7101A
 			// evaluated.
 			if (StartIndexHigh >= StopIndexHigh)
 			{
-				AbortTest(Strings.LimitStartGreaterStopIndex, TESTSTATUS.ERROR);
+				AbortTest(Strings.LimitStartGreaterStopIndex, TESTSTATUS.AbortedbySystem);
 				return false;
 			}
 
@@ -582,11 +582,11 @@ namespace G7101A
 			}
 			else if(Math.Abs(MinLeakCurrSig)>ArcingThreshold || Math.Abs(MaxLeakCurrSig) > ArcingThreshold)
 			{
-				AbortTest(Strings.ArcingDetected, TESTSTATUS.FAILED);
+				AbortTest(Strings.ArcingDetected, TESTSTATUS.Failed);
 				return false;
 			}
 
-			AbortTest(Strings.LeakCurrentIsOutOfLimit, TESTSTATUS.FAILED);
+			AbortTest(Strings.LeakCurrentIsOutOfLimit, TESTSTATUS.Failed);
 			return false;
 		}
 	}

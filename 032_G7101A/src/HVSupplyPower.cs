@@ -1,7 +1,6 @@
 using System;
 using System.Diagnostics;
 using G7101A.Resources;
-using TMFramework.InstrumentIO;
 using Agilent.LabDeviceToolkit;
 using Agilent.LabDeviceToolkit.Xml;
 using Agilent.LabDeviceToolkit.Windows.Forms;
@@ -120,9 +119,9 @@ namespace G7101A
                         if (!UnloadAllLifters())
                             break;
 
-                        if (ShowMessageBox(Strings.PleaseInsertHighVoltageCassette, UIMessageDialog.Icons.INFORMATION, UIMessageDialog.Buttons.OK) != System.Windows.Forms.DialogResult.OK)
+                        if (ShowMessageBox(Strings.PleaseInsertHighVoltageCassette, UIMessageDialog.Icons.NoticeIcon, UIMessageDialog.Buttons.Ok) != System.Windows.Forms.DialogResult.OK)
                         {
-                            AbortTest(Strings.AbortedByUserInstallationHighVoltageCassette, TESTSTATUS.ABORTED);
+                            AbortTest(Strings.AbortedByUserInstallationHighVoltageCassette, TESTSTATUS.AbortedbyUser);
                             break;
                         }
                         SetInsertedCassette(AvailableCassettes.HVTestCassette);
@@ -165,7 +164,7 @@ namespace G7101A
                                 _Multimeter = new Multimeter34401A(Values["MultimeterPort"].VALUEVAL);
                             else
                             {
-                                AbortTest("Invalid multimeter type specification in testset XML.", TESTSTATUS.FAILED);
+                                AbortTest("Invalid multimeter type specification in testset XML.", TESTSTATUS.Failed);
                                 break;
                             }
 
@@ -200,10 +199,10 @@ namespace G7101A
                         // and aborts. Return is used because the test is already aborted.
                         while (_Multimeter.OpenChannel(2000, Values["MultimeterType"].VALUEVAL) != true)
                         {
-                            if (ShowMessageBox("Please make sure the multimeter is switched on and press OK!", UIMessageDialog.Icons.INFORMATION, UIMessageDialog.Buttons.OK) == System.Windows.Forms.DialogResult.Cancel)
+                            if (ShowMessageBox("Please make sure the multimeter is switched on and press OK!", UIMessageDialog.Icons.NoticeIcon, UIMessageDialog.Buttons.Ok) == System.Windows.Forms.DialogResult.Cancel)
                             {                                
                                 SetTroubleShootingInfo(new string[] {"Check if Multimeter is connected and switched on"});
-                                AbortTest(Strings.FailedToOpenChannelToMultimeter, TESTSTATUS.FAILED);
+                                AbortTest(Strings.FailedToOpenChannelToMultimeter, TESTSTATUS.Failed);
                                 return;
                             }
 
@@ -212,7 +211,7 @@ namespace G7101A
                         if (_Multimeter.ConfigInstrument(new string[] { "CONF:VOLT:DC", "Sample:COUNT 100", "VOLT:NPLCYCLES 1" }) != true)
                         {
                             SetTroubleShootingInfo(new string[] { "Check if Multimeter is connected and switched on" });
-                            AbortTest(Strings.FailedToConfigureTheInstrument, TESTSTATUS.FAILED);
+                            AbortTest(Strings.FailedToConfigureTheInstrument, TESTSTATUS.Failed);
                             break;
                         }
 
@@ -220,7 +219,7 @@ namespace G7101A
                         if (_Multimeter.StartMeasurement(1000) != true)
                         {
                             SetTroubleShootingInfo(new string[] { "Check if Multimeter is connected and switched on" });
-                            AbortTest(Strings.FailedToStartMeasurement, TESTSTATUS.FAILED);
+                            AbortTest(Strings.FailedToStartMeasurement, TESTSTATUS.Failed);
                             break;
                         }
                     }
@@ -257,7 +256,7 @@ namespace G7101A
                         //Make step to start                    
                         if (WaitEvent(CEModule, 100000, new string[] { "00109" }) != true)
                         {
-                            AbortTest(Strings.FailedToStartAnalysis, TESTSTATUS.FAILED);
+                            AbortTest(Strings.FailedToStartAnalysis, TESTSTATUS.Failed);
                             break;
                         }
                     }
@@ -268,7 +267,7 @@ namespace G7101A
                     // treated as a start failure.
                     if ((Reply.CodeDescription.Contains("Analysis already in progress")) || (Reply.IsAcceptedCommand != true))
                     {
-                        AbortTest(Strings.FailedToStartAnalysis, TESTSTATUS.FAILED);
+                        AbortTest(Strings.FailedToStartAnalysis, TESTSTATUS.Failed);
                     }
                     
                     Procedure.PerformNextStep();
@@ -285,7 +284,7 @@ namespace G7101A
                     {
                         if (EvaluateSignal(_ExternalData) && EvaluateLeakCurrent(_LeakCurrent, _privateData))
                         {
-                            TestAutomation.Finish(TESTSTATUS.PASSED);
+                            TestAutomation.Finish(TESTSTATUS.Passed);
                             SetTestInformation(Strings.AllMonitoredValuesAreWithinTheLimits);
                         }
                     }
@@ -293,7 +292,7 @@ namespace G7101A
                     {
                         if (EvaluateSignal(_privateData) && EvaluateLeakCurrent(_LeakCurrent, _privateData))
                         {
-                            TestAutomation.Finish(TESTSTATUS.PASSED);
+                            TestAutomation.Finish(TESTSTATUS.Passed);
                             SetTestInformation(Strings.AllMonitoredValuesAreWithinTheLimits);
                         }
 
@@ -458,7 +457,7 @@ namespace G7101A
             //Simple check: no index should result in -1
             if ((StartIndexLowH == -1) || (StartIndexHighL == -1) || (StopIndexHighL == -1) || (StopIndexLowH == -1))
             {
-                AbortTest(Strings.AtLeastOneIndexCouldNotBeFound, TESTSTATUS.FAILED);
+                AbortTest(Strings.AtLeastOneIndexCouldNotBeFound, TESTSTATUS.Failed);
                 return false;
             }
                 
@@ -467,7 +466,7 @@ namespace G7101A
             //Check if signal is inside timing
             if ((StopIndexHighL - StartIndexLowH) < ((ConvertStringToDouble(Values["TimeToTest"].VALUEVAL)) / (SigToEvaluate.X_STEP) * 0.8))
             {
-                AbortTest(Strings.SignalRangeTooShort, TESTSTATUS.FAILED);
+                AbortTest(Strings.SignalRangeTooShort, TESTSTATUS.Failed);
                 return false;
             }
 
@@ -480,12 +479,12 @@ namespace G7101A
             double FallTime = (StopIndexLowH - StopIndexHighL) * SigToEvaluate.X_STEP + SigToEvaluate.X_STEP;
 
             //Check Rising time
-            if (Limits.GetLimitRange("MaxSwitchOnTime").CompareTo((object)RiseTime) != 0)
+            if (Limits.GetLimitRange("MaxSwitchOnTime").CompareTo(RiseTime) != 0)
             {
                 AddNamedValue(Strings.CalculatedRiseTime, ConvertDoubleToString(RiseTime), Strings.Seconds, false);
                 // Out-of-limit timing ends with DONE status, while missing indices or a too short
                 // signal use FAILED.
-                AbortTest(Strings.RiseTimeOutOfLimit, TESTSTATUS.DONE);
+                AbortTest(Strings.RiseTimeOutOfLimit, TESTSTATUS.Done);
                 return false;
             }
             else
@@ -494,10 +493,10 @@ namespace G7101A
             }
 
             //Check Falling time
-            if (Limits.GetLimitRange("MaxSwitchOffTime").CompareTo((object)FallTime) != 0)
+            if (Limits.GetLimitRange("MaxSwitchOffTime").CompareTo(FallTime) != 0)
             {
                 AddNamedValue(Strings.CalculatedFallTime, ConvertDoubleToString(FallTime), Strings.Seconds, false);
-                AbortTest(Strings.FallTimeOutOfLimit, TESTSTATUS.DONE);
+                AbortTest(Strings.FallTimeOutOfLimit, TESTSTATUS.Done);
                 return false;
             }
             else
@@ -521,14 +520,14 @@ namespace G7101A
 
             
 
-            if (pwrRangeHV.CompareTo((object)PowerMean) == 0)
+            if (pwrRangeHV.CompareTo(PowerMean) == 0)
             {
                 MeanSuccess = true;
             }
 
             // Stability is the peak-to-peak spread of power on the trimmed plateau, not a standard
             // deviation.
-            if (pwrRangeStability.CompareTo((object)System.Math.Abs(PowerHigh - PowerLow)) == 0)
+            if (pwrRangeStability.CompareTo(System.Math.Abs(PowerHigh - PowerLow)) == 0)
             {
                 StabilitySuccess = true;
             }
@@ -543,7 +542,7 @@ namespace G7101A
             }
             else
             {
-                AbortTest(Strings.PowerOutOfLimits, TESTSTATUS.DONE);
+                AbortTest(Strings.PowerOutOfLimits, TESTSTATUS.Done);
 
                 return false;
             }
@@ -595,7 +594,7 @@ namespace G7101A
 
             if ((StartIndexHigh == -1) || (StopIndexHigh == -1))
             {
-                AbortTest(Strings.AtLeastOneIndexCouldNotBeFound, TESTSTATUS.FAILED);
+                AbortTest(Strings.AtLeastOneIndexCouldNotBeFound, TESTSTATUS.Failed);
                 return false;
             }
 
@@ -603,7 +602,7 @@ namespace G7101A
             // before stop.
             if (StartIndexHigh >= StopIndexHigh)
             {
-                AbortTest(Strings.LimitStartGreaterStopIndex, TESTSTATUS.FAILED);
+                AbortTest(Strings.LimitStartGreaterStopIndex, TESTSTATUS.Failed);
             }
 
             
@@ -620,12 +619,12 @@ namespace G7101A
             bool MinLeakCurrentSucceeded = false;
             bool MaxLeakCurrentSucceeded = false;
 
-            if (leakCurrentRange.CompareTo((object)MinLeakCurrent) == 0)
+            if (leakCurrentRange.CompareTo(MinLeakCurrent) == 0)
             {
                 MinLeakCurrentSucceeded = true;
             }
 
-            if (leakCurrentRange.CompareTo((object)MaxLeakCurrent) == 0)
+            if (leakCurrentRange.CompareTo(MaxLeakCurrent) == 0)
             {
                 MaxLeakCurrentSucceeded = true;
             }
@@ -646,11 +645,11 @@ namespace G7101A
             // arcing rather than plain leak current.
             if ((System.Math.Abs(MinLeakCurrent) > arcingThreshold) || (System.Math.Abs(MaxLeakCurrent) > arcingThreshold))
             {
-                AbortTest(Strings.ArcingDetected, TESTSTATUS.DONE);
+                AbortTest(Strings.ArcingDetected, TESTSTATUS.Done);
             }
             else
             {
-                AbortTest(Strings.LeakCurrentIsOutOfLimit, TESTSTATUS.DONE);
+                AbortTest(Strings.LeakCurrentIsOutOfLimit, TESTSTATUS.Done);
             }
 
             return false;

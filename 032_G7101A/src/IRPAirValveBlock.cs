@@ -84,7 +84,7 @@ namespace G7101A
             //Checks for a global timeout for the amout of time that the system is taking to settle
             if (Limits.GetLimitRange("AllowedTimeWaitForStableSystem").CompareTo(_DataCounter * _SigPressure.X_STEP) != 0)
             {
-                AbortTest("Timeout waiting for stable pressure.", TESTSTATUS.TS_ERROR);
+                AbortTest("Timeout waiting for stable pressure.", TESTSTATUS.AbortedbySystem);
                 return;
             }
 
@@ -137,7 +137,7 @@ namespace G7101A
                         else
                         {
                             AddNamedValue("Block tightness leak rate", ConvertDoubleToString(timeDiff / (_EvalSignal.Count * _SigPressure.X_STEP)), "mbar/s", false);
-                            AbortTest(Strings.LeakIsHigherThanTheLimit, TESTSTATUS.TS_ERROR);
+                            AbortTest(Strings.LeakIsHigherThanTheLimit, TESTSTATUS.AbortedbySystem);
                         }
                     }
                     break;
@@ -163,7 +163,7 @@ namespace G7101A
                         else
                         {
                             AddNamedValue("Valve to chamber leak rate", ConvertDoubleToString(timeDiff / (_EvalSignal.Count * _SigPressure.X_STEP)), "mbar/s", false);
-                            AbortTest(Strings.LeakIsHigherThanTheLimit, TESTSTATUS.TS_ERROR);
+                            AbortTest(Strings.LeakIsHigherThanTheLimit, TESTSTATUS.AbortedbySystem);
                         }
                     }
                     break;
@@ -181,7 +181,7 @@ namespace G7101A
                         else
                         {
                             AddNamedValue("Fall valve pressure ramp", ConvertDoubleToString(timeDiff / (_EvalSignal.Count * _SigPressure.X_STEP)), "mbar/s", false);
-                            AbortTest(Strings.LeakIsHigherThanTheLimit, TESTSTATUS.TS_ERROR);
+                            AbortTest(Strings.LeakIsHigherThanTheLimit, TESTSTATUS.AbortedbySystem);
                         }
                     }
                     break;
@@ -207,7 +207,7 @@ namespace G7101A
                         else
                         {
                             AddNamedValue("Rise valve pressure ramp", ConvertDoubleToString(timeDiff / (_EvalSignal.Count * _SigPressure.X_STEP)), "mbar/s", false);
-                            AbortTest(Strings.LeakIsHigherThanTheLimit, TESTSTATUS.TS_ERROR);
+                            AbortTest(Strings.LeakIsHigherThanTheLimit, TESTSTATUS.AbortedbySystem);
                         }
                     }
                     break;

@@ -110,13 +110,13 @@ namespace G7101A
 						base.Instrument.SendCommand(CEModule, "RAWD:SIGMON 0");
 						if (_initPressureCheck[_initPressureCheck.Count - 1] < 1000.0)
 						{
-							if (ShowMessageBox(Strings.PleaseMakeSureExternalPressure, UIMessageDialog.Icons.Information, UIMessageDialog.Buttons.OkCancel) == DialogResult.OK)
+							if (ShowMessageBox(Strings.PleaseMakeSureExternalPressure, UIMessageDialog.Icons.NoticeIcon, UIMessageDialog.Buttons.OkCancel) == DialogResult.OK)
 							{
 								SetTestInformation(Strings.UserConfirmedExternalPressureApplied);
 							}
 							else
 							{
-								AbortTest(Strings.UserCanceledRequestForExternalPressure, TESTSTATUS.Cancel);
+								AbortTest(Strings.UserCanceledRequestForExternalPressure, TESTSTATUS.AbortedbyUser);
 							}
 						}
 						base.Instrument.SendCommand(CEModule, "RAWD:SIGMON 1");
@@ -451,7 +451,7 @@ namespace G7101A
 			// with an error before any new setup is applied.
 			if (!DeactivateValves())
 			{
-				AbortTest(Strings.TimeoutDeactivateValves, TESTSTATUS.Error);
+				AbortTest(Strings.TimeoutDeactivateValves, TESTSTATUS.AbortedbySystem);
 				return;
 			}
 			switch (base.Procedure.CurrentStepIndex)
@@ -464,9 +464,9 @@ namespace G7101A
 					// The connection is retried until it succeeds or the operator cancels.
 					while (!_usbValve.Connect())
 					{
-						if (ShowMessageBox("Error connecting USB valve. Please make sure the USB valve is connected and press OK!", UIMessageDialog.Icons.Information, UIMessageDialog.Buttons.OkCancel) != DialogResult.OK)
+						if (ShowMessageBox("Error connecting USB valve. Please make sure the USB valve is connected and press OK!", UIMessageDialog.Icons.NoticeIcon, UIMessageDialog.Buttons.OkCancel) != DialogResult.OK)
 						{
-							AbortTest("Test aborted by user during USB valve connect.", TESTSTATUS.Cancel);
+							AbortTest("Test aborted by user during USB valve connect.", TESTSTATUS.AbortedbyUser);
 							return;
 						}
 					}
@@ -496,7 +496,7 @@ namespace G7101A
 						"15550"
 					})))
 					{
-						AbortTest(Strings.TimeoutRemoveVialFromInletLifter, TESTSTATUS.Error);
+						AbortTest(Strings.TimeoutRemoveVialFromInletLifter, TESTSTATUS.AbortedbySystem);
 						return;
 					}
 					if (CheckForTimeout(SendWaitEvent(CEModule, "rout", 40000, new string[1]
@@ -504,7 +504,7 @@ namespace G7101A
 						"15550"
 					})))
 					{
-						AbortTest(Strings.TimeoutRemoveVialFromOutletLifter, TESTSTATUS.Error);
+						AbortTest(Strings.TimeoutRemoveVialFromOutletLifter, TESTSTATUS.AbortedbySystem);
 						return;
 					}
 				}
@@ -554,7 +554,7 @@ namespace G7101A
 						"15550"
 					})))
 					{
-						AbortTest(Strings.TimeoutSealingInletLifter, TESTSTATUS.Error);
+						AbortTest(Strings.TimeoutSealingInletLifter, TESTSTATUS.AbortedbySystem);
 						return;
 					}
 				}
@@ -575,7 +575,7 @@ namespace G7101A
 						"15550"
 					})))
 					{
-						AbortTest(Strings.TimeoutSealingOutletLifter, TESTSTATUS.Error);
+						AbortTest(Strings.TimeoutSealingOutletLifter, TESTSTATUS.AbortedbySystem);
 						return;
 					}
 				}
@@ -592,7 +592,7 @@ namespace G7101A
 						"15550"
 					})))
 					{
-						AbortTest(Strings.TimeoutSealingInletLifter, TESTSTATUS.Error);
+						AbortTest(Strings.TimeoutSealingInletLifter, TESTSTATUS.AbortedbySystem);
 						return;
 					}
 					if (CheckForTimeout(SendWaitEvent(CEModule, "Vialhandler:Loadvial 2,3," + _UsedVialsList["VialO"].VialPos, 40000, new string[1]
@@ -600,7 +600,7 @@ namespace G7101A
 						"15550"
 					})))
 					{
-						AbortTest(Strings.TimeoutSealingOutletLifter, TESTSTATUS.Error);
+						AbortTest(Strings.TimeoutSealingOutletLifter, TESTSTATUS.AbortedbySystem);
 						return;
 					}
 				}
@@ -622,7 +622,7 @@ namespace G7101A
 						"15550"
 					})))
 					{
-						AbortTest(Strings.TimeoutRemoveVialFromInletLifter, TESTSTATUS.Error);
+						AbortTest(Strings.TimeoutRemoveVialFromInletLifter, TESTSTATUS.AbortedbySystem);
 						return;
 					}
 				}
@@ -645,7 +645,7 @@ namespace G7101A
 						"15550"
 					})))
 					{
-						AbortTest(Strings.TimeoutRemoveVialFromOutletLifter, TESTSTATUS.Error);
+						AbortTest(Strings.TimeoutRemoveVialFromOutletLifter, TESTSTATUS.AbortedbySystem);
 						return;
 					}
 				}

@@ -4,9 +4,7 @@ using System.Xml.Serialization;
 
 using Agilent.LabDeviceToolkit;
 using Agilent.LabDeviceToolkit.Analysis;
-using Agilent.LabDeviceToolkit.Automation;
 using Agilent.LabDeviceToolkit.IO;
-using Agilent.LabDeviceToolkit.IO.IxteVex;
 using Agilent.LabDeviceToolkit.Xml;
 
 namespace G7101A
@@ -61,7 +59,7 @@ namespace G7101A
 
 			if (!IsModuleTest)
 				if (CheckForTimeout(SendWaitEvent(CEModule, "rrpl", 40000, "15550")))
-					AbortTest(Resources.Strings.TimeoutRemoveVialFromReplenishLifter, TESTSTATUS.TESTSTATUS_ABORT);
+					AbortTest(Resources.Strings.TimeoutRemoveVialFromReplenishLifter, TESTSTATUS.AbortedbySystem);
 
 			CalculateAndSetTestProgress(true);
 		}
@@ -139,7 +137,7 @@ namespace G7101A
 						if (Limits.GetLimitRange("AllowedTimeRangeForSensing").CompareTo(TimeAfterSwitch) > 0)
 						{
 							AddNamedValue(Resources.Strings.NeededTime, ConvertDoubleToString(TimeAfterSwitch), Resources.Strings.Seconds);
-							AbortTest(Resources.Strings.ReplenishLevelSensorStabilityTimedOut, TESTSTATUS.TESTSTATUS_FAIL);
+							AbortTest(Resources.Strings.ReplenishLevelSensorStabilityTimedOut, TESTSTATUS.Failed);
 							_EvaluateSignal = false;
 						}
 						else if (!_StableSystem)
@@ -174,7 +172,7 @@ namespace G7101A
 								"tube 6 defective or plugged",
 								"sensor EMS#3 defecitve" });
 
-									AbortTest(Resources.Strings.ReplenishLevelSensorVacuumOutOfLimits, TESTSTATUS.TESTSTATUS_FAIL);
+									AbortTest(Resources.Strings.ReplenishLevelSensorVacuumOutOfLimits, TESTSTATUS.Failed);
 								}
 							}
 						}
@@ -188,7 +186,7 @@ namespace G7101A
 						{
 							AddNamedValue(Resources.Strings.IRPLevelSensingNeededTime, ConvertDoubleToString(TimeAfterSwitch), Resources.Strings.Seconds);
 							_EvaluateSignal = false;
-							AbortTest(Resources.Strings.ReplenishLevelSensorStabilityTimedOut, TESTSTATUS.TESTSTATUS_FAIL);
+							AbortTest(Resources.Strings.ReplenishLevelSensorStabilityTimedOut, TESTSTATUS.Failed);
 						}
 						else if (!_StableSystem)
 						{
@@ -218,7 +216,7 @@ namespace G7101A
 								"sensor EMS#3 defecitve",
 					"replenish needle B defective or plugged"});
 
-									AbortTest(Resources.Strings.ReplenishLevelVacuumActiveOutOfLimits, TESTSTATUS.TESTSTATUS_FAIL);
+									AbortTest(Resources.Strings.ReplenishLevelVacuumActiveOutOfLimits, TESTSTATUS.Failed);
 								}
 							}
 						}
@@ -292,7 +290,7 @@ namespace G7101A
 									ConvertDoubleToString(TimeAfterSwitch), Resources.Strings.Seconds, false);
 
 								_EvaluateSignal = false;
-								AbortTest(Resources.Strings.TimeoutWaitingForStableSysPress, TESTSTATUS.TESTSTATUS_ABORT);
+								AbortTest(Resources.Strings.TimeoutWaitingForStableSysPress, TESTSTATUS.AbortedbySystem);
 							}
 
 							_StableSystem = CheckStableValue(_SigColSystemPressure.SIGNALS[0].GetSignalDataY(),
@@ -305,7 +303,7 @@ namespace G7101A
 								// elapsed time are counted from that switch.
 								if (CheckForTimeout(SendWaitEvent(CEModule, "valve:switch 3,1", 5000, "15055")))
 								{
-									AbortTest(Resources.Strings.TimeoutActivateFillValve, TESTSTATUS.TESTSTATUS_ABORT);
+									AbortTest(Resources.Strings.TimeoutActivateFillValve, TESTSTATUS.AbortedbySystem);
 									_EvaluateSignal = false;
 								}
 								else
@@ -338,7 +336,7 @@ namespace G7101A
 									// The fill valve is closed before the pass result is recorded.
 									Instrument.SendCommand(CEModule, "VALVE:SWITCH 3,0");
 									_EvaluateSignal = false;
-									TestAutomation.Finish(TESTSTATUS.TESTSTATUS_PASS);
+									TestAutomation.Finish(TESTSTATUS.Passed);
 								}
 								else
 								{
@@ -353,7 +351,7 @@ namespace G7101A
 									"tube between pressure reg. valve and electrolyte bottle defective or plugged",
 									"sensor EMS#1 defective" });
 
-									AbortTest(Resources.Strings.SysPressReachedSwitchOffPressDropFillNotOK, TESTSTATUS.TESTSTATUS_FAIL);
+									AbortTest(Resources.Strings.SysPressReachedSwitchOffPressDropFillNotOK, TESTSTATUS.Failed);
 								}
 							}
 							else if (TimeAfterSwitch > dMaxTimeAllowed)
@@ -369,7 +367,7 @@ namespace G7101A
 									"tube between pressure reg. valve and electrolyte bottle plugged",
 									"sensor EMS#1 defective" });
 
-								AbortTest(Resources.Strings.SysPressNotReachedSwitchOffWithinTime, TESTSTATUS.TESTSTATUS_ABORT);
+								AbortTest(Resources.Strings.SysPressNotReachedSwitchOffWithinTime, TESTSTATUS.AbortedbySystem);
 							}
 						}
 						break;
@@ -407,7 +405,7 @@ namespace G7101A
 							if (CheckForTimeout(
 								SendWaitEvent(CEModule, "vialhandler:loadvial 3,6," + _UsedVialsList["VialM"].VialPos, 40000, "15550")))
 							{
-								AbortTest(Resources.Strings.TimeoutLoadingReplenishVial, TESTSTATUS.TESTSTATUS_ABORT);
+								AbortTest(Resources.Strings.TimeoutLoadingReplenishVial, TESTSTATUS.AbortedbySystem);
 								// A failed vial load leaves this case early, so monitoring never
 								// starts and evaluation stays off.
 								break;
@@ -415,7 +413,7 @@ namespace G7101A
 						}
 						if (!DeactivateValves())
 						{
-							AbortTest(Resources.Strings.TimeoutDeactivateValves, TESTSTATUS.TESTSTATUS_ABORT);
+							AbortTest(Resources.Strings.TimeoutDeactivateValves, TESTSTATUS.AbortedbySystem);
 						}
 						SetTestInformation(Resources.Strings.SystemPressAndVacReady);
 
@@ -441,7 +439,7 @@ namespace G7101A
 					}
 					else
 					{
-						AbortTest(oRespActPressure.Message, TESTSTATUS.TESTSTATUS_ABORT);
+						AbortTest(oRespActPressure.Message, TESTSTATUS.AbortedbySystem);
 					}
 
 					break;
@@ -464,7 +462,7 @@ namespace G7101A
 
 					if (!DeactivateValves())
 					{
-						AbortTest(Resources.Strings.TimeoutDeactivateValves, TESTSTATUS.TESTSTATUS_ABORT);
+						AbortTest(Resources.Strings.TimeoutDeactivateValves, TESTSTATUS.AbortedbySystem);
 					}
 					else if (_SigColSystemPressure == null)
 					{

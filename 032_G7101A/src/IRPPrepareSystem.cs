@@ -4,7 +4,6 @@ using Agilent.LabDeviceToolkit;
 using Agilent.LabDeviceToolkit.IO;
 using Agilent.LabDeviceToolkit.Xml;
 using Agilent.LabDeviceToolkit.Windows.Forms;
-using gDF = Agilent.LabDeviceToolkit.Analysis.GUI.DataFormula;
 using G = Agilent.LabDeviceToolkit.Windows.Forms.UIMessageDialog;
 using System.Windows.Forms;
 using G7101A;
@@ -181,9 +180,9 @@ namespace G7101A
                             //For IntelliTest the Procedure
                             //is to Remove & install a Cassette
 
-                            if (ShowMessageBox(Resources.Strings.PleaseInstallTheTestCassetteWithCapillary, G.Icons.Information, G.Buttons.OkCancel) != DialogResult.OK)
+                            if (ShowMessageBox(Resources.Strings.PleaseInstallTheTestCassetteWithCapillary, G.Icons.NoticeIcon, G.Buttons.OkCancel) != DialogResult.OK)
                             {
-                                AbortTest(Resources.Strings.AbortedByUserInstallCassetteWithCapillary, TESTSTATUS.Aborted);
+                                AbortTest(Resources.Strings.AbortedByUserInstallCassetteWithCapillary, TESTSTATUS.AbortedbyUser);
                                 return;
                             }
                             // The cassette is recorded only from the operator's confirmation; it
@@ -202,16 +201,16 @@ namespace G7101A
                     //IntelliTest
                     if (!IsModuleTest)
                     {
-                        if (ShowMessageBox(Resources.Strings.Use500mlBottlesAreWasteAndElectrolyteBottlesEmpty, G.Icons.Information, G.Buttons.YesNo) != DialogResult.Yes)
+                        if (ShowMessageBox(Resources.Strings.Use500mlBottlesAreWasteAndElectrolyteBottlesEmpty, G.Icons.NoticeIcon, G.Buttons.YesNo) != DialogResult.Yes)
                         {
                             // Pressure and vacuum are released before the operator opens the
                             // bottles. If the release does not finish within 300, the test fails
                             // instead of prompting.
                             if (PressVacuumRelease(300))
                             {
-                                if (ShowMessageBox(Resources.Strings.PleaseEmptyWasteAndElectrolyteBottle, G.Icons.Information, G.Buttons.OkCancel) != DialogResult.OK)
+                                if (ShowMessageBox(Resources.Strings.PleaseEmptyWasteAndElectrolyteBottle, G.Icons.NoticeIcon, G.Buttons.OkCancel) != DialogResult.OK)
                                 {
-                                    AbortTest(Resources.Strings.AbortedByUserDuringOpeningBottles, TESTSTATUS.Aborted);
+                                    AbortTest(Resources.Strings.AbortedByUserDuringOpeningBottles, TESTSTATUS.AbortedbyUser);
                                     return;
                                 }
                             }

@@ -165,7 +165,7 @@ namespace G7101A
 
             // Updates to the buffer and evaluation share a lock with the test-finish handling, so
             // that a finish cannot interleave with a half-evaluated sample.
-            lock (this._LockFinishTest)
+            lock (_LockFinishTest)
             {
                 #region Create SignalCollection
 
@@ -265,7 +265,7 @@ namespace G7101A
                                                                     "ambient valve plugged or defective");
 
 
-                                        AbortTest(Strings.TimeoutSysPressRelease, TESTSTATUS.FAILED);
+                                        AbortTest(Strings.TimeoutSysPressRelease, TESTSTATUS.Failed);
                                         
 
                                         return;
@@ -289,7 +289,7 @@ namespace G7101A
 
                                 SetTroubleShootingInfo("pressure reg valve leaky or defective", "tube 1 plugged", "tube between pressure reg valve and electrolyte bottle plugged");
 
-                                AbortTest(Strings.ActSysPressHigherThanLimit, TESTSTATUS.FAILED);
+                                AbortTest(Strings.ActSysPressHigherThanLimit, TESTSTATUS.Failed);
 
                                 return;
                             }
@@ -328,7 +328,7 @@ namespace G7101A
                                     , "sensor EMS#1 defective"
                                     , "air valve block leaky"
                                     , "flush bypass valve leaky");
-                                AbortTest(Strings.SysPressNotCreatedWithinTime, TESTSTATUS.FAILED);
+                                AbortTest(Strings.SysPressNotCreatedWithinTime, TESTSTATUS.Failed);
 
                                 return;
                             }
@@ -356,7 +356,7 @@ namespace G7101A
                                         , "sensor EMS#1 defective"
                                         , "air valve block leaky"
                                         , "flush bypass valve leaky");
-                                    AbortTest(Strings.TimeoutWaitingForStableSysPress, TESTSTATUS.FAILED);
+                                    AbortTest(Strings.TimeoutWaitingForStableSysPress, TESTSTATUS.Failed);
                                 }
 
                                 // Has the current signal achieved the stability criteria ? */
@@ -378,7 +378,7 @@ namespace G7101A
                                                                     , "sensor EMS#1 defective"
                                                                     , "air valve block leaky"
                                                                     , "flush bypass valve leaky");
-                                        AbortTest(Strings.SysPressNotValidForTightnessTest, TESTSTATUS.FAILED);
+                                        AbortTest(Strings.SysPressNotValidForTightnessTest, TESTSTATUS.Failed);
                                     }
                                     else
                                     {
@@ -417,7 +417,7 @@ namespace G7101A
                                                         , "sensor EMS#1 defective"
                                                         , "air valve block leaky"
                                                         , "flush bypass valve leaky");
-                                    AbortTest(Strings.LeakIsHigherThanTheLimit, TESTSTATUS.FAILED);
+                                    AbortTest(Strings.LeakIsHigherThanTheLimit, TESTSTATUS.Failed);
                                 }
                                 else
                                 {
@@ -500,7 +500,7 @@ namespace G7101A
                                     AddNamedValue(Strings.PressureDropRate, ConvertDoubleToString(Steigung), Strings.MbarPerSecond, false, "PressureDropFlushValve", this.Limits.GetLimitRange("AllowedPressureDropRate"));
                                     SetTroubleShootingInfo("flush bypass valve defective or plugged", "Air valve block internally plugged", "ambient valve defective or plugged", "sensor EMS#1 defective");
 
-                                    AbortTest(Strings.SysPressReachedSwitchOffPressDropFlushNotOK, TESTSTATUS.FAILED);
+                                    AbortTest(Strings.SysPressReachedSwitchOffPressDropFlushNotOK, TESTSTATUS.Failed);
                                 }
                             }
                             else if (deltaSignalTime > Steigung)
@@ -509,7 +509,7 @@ namespace G7101A
                                 AddNamedValue(Strings.PressureDropRate, ConvertDoubleToString(deltaSignal / deltaSignalTime), Strings.MbarPerSecond, false, "PressureDropFlushValve", this.Limits.GetLimitRange("AllowedPressureDropRate"));
                                 SetTroubleShootingInfo("flush bypass valve defective or plugged", "Air valve block internally plugged", "ambient valve defective or plugged", "sensor EMS#1 defective");
 
-                                AbortTest(Strings.SysPressNotReachedSwitchOffWithinTime, TESTSTATUS.FAILED);
+                                AbortTest(Strings.SysPressNotReachedSwitchOffWithinTime, TESTSTATUS.Failed);
                             }
 
 
@@ -529,7 +529,7 @@ namespace G7101A
                                                         , "tube 1 plugged"
                                                         , "tube between pressure reg valve and electrolyte bottle plugged");
 
-                                AbortTest(Strings.ActSysPressHigherThanLimit, TESTSTATUS.FAILED);
+                                AbortTest(Strings.ActSysPressHigherThanLimit, TESTSTATUS.Failed);
 
                                 return;
                             }
@@ -576,7 +576,7 @@ namespace G7101A
                                     , "junction valve leaky");
 
 
-                                AbortTest(Strings.SysPressNotCreatedWithinTime, TESTSTATUS.FAILED);
+                                AbortTest(Strings.SysPressNotCreatedWithinTime, TESTSTATUS.Failed);
 
                                 return;
 
@@ -612,7 +612,7 @@ namespace G7101A
                                                             , "tube 4 leaky"
                                                             , "sensor EMS#4 leaky"
                                                              , "junction valve leaky");
-                                    AbortTest(Strings.TimeoutWaitingForStableSysPress, TESTSTATUS.FAILED);
+                                    AbortTest(Strings.TimeoutWaitingForStableSysPress, TESTSTATUS.Failed);
                                 }
 
                                 // Has the current signal achieved the stability criteria ? */
@@ -640,7 +640,7 @@ namespace G7101A
                                                                 , "tube 4 leaky"
                                                                 , "sensor EMS#4 leaky"
                                                                 , "junction valve leaky");
-                                        AbortTest(Strings.SysPressNotValidForTightnessTest, TESTSTATUS.FAILED);
+                                        AbortTest(Strings.SysPressNotValidForTightnessTest, TESTSTATUS.Failed);
                                         
                                     }
                                     else
@@ -683,7 +683,7 @@ namespace G7101A
                                                             , "tube 4 leaky"
                                                             , "sensor EMS#4 leaky"
                                                             , "junction valve leaky");
-                                    AbortTest(Strings.LeakIsHigherThanTheLimit, TESTSTATUS.FAILED);
+                                    AbortTest(Strings.LeakIsHigherThanTheLimit, TESTSTATUS.Failed);
                                 }
                                 else
                                 {
@@ -704,13 +704,13 @@ namespace G7101A
                                             if(CheckForTimeout(SendWaitEvent(CEModule, "valve:switch 10,0"
                                                                                     , 5000
                                                                                     , "15068")))//Deaktivate Junction Valve
-                                                AbortTest(Strings.TimeoutDeactivateJunctionValve, TESTSTATUS.ABORT);
+                                                AbortTest(Strings.TimeoutDeactivateJunctionValve, TESTSTATUS.AbortedbySystem);
 
 
                                             if(CheckForTimeout(SendWaitEvent(CEModule, "rinl"
                                                                                     , 40000
                                                                                     , "15550")))//To remove vial from inlet lifter
-                                                AbortTest(Strings.TimeoutRemoveVialFromInletLifter, TESTSTATUS.ABORT);
+                                                AbortTest(Strings.TimeoutRemoveVialFromInletLifter, TESTSTATUS.AbortedbySystem);
                                             
                                         }
                                                                      
@@ -763,7 +763,7 @@ namespace G7101A
 
                                     // This is the last step, so a pass finishes the automation
                                     // directly instead of calling PerformNextStep.
-                                    base.TestAutomation.Finish(TESTSTATUS.SUCCESS);
+                                    base.TestAutomation.Finish(TESTSTATUS.Passed);
 
                                 }
                                 else
@@ -772,7 +772,7 @@ namespace G7101A
                                     AddNamedValue(Strings.PressureDropRate, ConvertDoubleToString(Steigung), Strings.MbarPerSecond, false, "PressureDropAmbientValve", this.Limits.GetLimitRange("AllowedPressureDropRate"));
                                     SetTroubleShootingInfo("flush bypass valve defective or plugged", "Air valve block internally plugged", "ambient valve defective or plugged", "sensor EMS#1 defective");
 
-                                    AbortTest(Strings.SysPressReachedSwitchOffPressDropAmbientNotOK, TESTSTATUS.FAILED);
+                                    AbortTest(Strings.SysPressReachedSwitchOffPressDropAmbientNotOK, TESTSTATUS.Failed);
                                 }
                             }
                             else if (deltaSignalTime > Steigung)
@@ -781,7 +781,7 @@ namespace G7101A
                                 AddNamedValue(Strings.PressureDropRate, ConvertDoubleToString(deltaSignal / deltaSignalTime), Strings.MbarPerSecond, false, "PressureDropAmbientValve", this.Limits.GetLimitRange("AllowedPressureDropRate"));
                                 SetTroubleShootingInfo("flush bypass valve defective or plugged", "Air valve block internally plugged", "ambient valve defective or plugged", "sensor EMS#1 defective");
 
-                                AbortTest(Strings.SysPressNotReachedSwitchOffWithinTime, TESTSTATUS.FAILED);
+                                AbortTest(Strings.SysPressNotReachedSwitchOffWithinTime, TESTSTATUS.Failed);
                             }
 
 
@@ -830,7 +830,7 @@ namespace G7101A
                     if (CheckForTimeout(SendWaitEvent(CEModule, "PRSC 1"
                                                             , (int)this.Limits.GetLimitRange("MaxTimeReachOperatingSystemPressure").UPPERLIMIT * 1000
                                                             , "15020")))
-                        AbortTest(Strings.SysPressNotCreatedWithinTime, TESTSTATUS.ABORT);
+                        AbortTest(Strings.SysPressNotCreatedWithinTime, TESTSTATUS.AbortedbySystem);
                     else
                     {
                         this._IsSystemPressurePrepared = true;
@@ -855,7 +855,7 @@ namespace G7101A
                     //All valves will be closed
                     if (!this.DeactivateValves())
                     {
-                        AbortTest(Strings.TimeoutDeactivateValves, TESTSTATUS.ABORT);
+                        AbortTest(Strings.TimeoutDeactivateValves, TESTSTATUS.AbortedbySystem);
                     }
 
                     // Every measuring step starts its window at the newest sample, so earlier data
@@ -870,7 +870,7 @@ namespace G7101A
                     //All valves will be closed
                     if (!this.DeactivateValves())
                     {
-                        AbortTest(Strings.TimeoutDeactivateValves, TESTSTATUS.ABORT);
+                        AbortTest(Strings.TimeoutDeactivateValves, TESTSTATUS.AbortedbySystem);
                     }
 
                     base.Instrument.SendCommand(CEModule, "valve:switch 8,1");
@@ -895,7 +895,7 @@ namespace G7101A
                     //All valves will be closed
                     if (!this.DeactivateValves())
                     {
-                        AbortTest(Strings.TimeoutDeactivateValves, TESTSTATUS.ABORT);
+                        AbortTest(Strings.TimeoutDeactivateValves, TESTSTATUS.AbortedbySystem);
                     }
 
                     //load the vial that seals the inlet lifter
@@ -905,13 +905,13 @@ namespace G7101A
                         if (CheckForTimeout(SendWaitEvent(CEModule, "Vialhandler:Loadvial 1,3," + _UsedVialsList["VialN"].VialPos.ToString()
                                                                 , 40000
                                                                 , "15550")))
-                            AbortTest(Strings.TimeoutSealingInletLifter, TESTSTATUS.ABORT);
+                            AbortTest(Strings.TimeoutSealingInletLifter, TESTSTATUS.AbortedbySystem);
 
                         //Activate Junction Valve
                         if (CheckForTimeout(SendWaitEvent(CEModule, "valve:switch 10,1"
                                                                 , 5000
                                                                 , "15069")))
-                            AbortTest(Strings.TimeoutActivateJunctionValve, TESTSTATUS.ABORT);
+                            AbortTest(Strings.TimeoutActivateJunctionValve, TESTSTATUS.AbortedbySystem);
                     }
 
                     // Valves 9 and 8 are opened after all valves are closed, so the whole system
@@ -932,7 +932,7 @@ namespace G7101A
                     //All valves will be closed
                     if (!this.DeactivateValves())
                     {
-                        AbortTest(Strings.TimeoutDeactivateValves, TESTSTATUS.ABORT);
+                        AbortTest(Strings.TimeoutDeactivateValves, TESTSTATUS.AbortedbySystem);
                     }
 
                     // Valve 9 is switched back to 0 here, while valve 8 stays at 1.

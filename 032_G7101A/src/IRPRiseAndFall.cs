@@ -1,5 +1,4 @@
 using Agilent.LabDeviceToolkit;
-using Agilent.LabDeviceToolkit.Automation;
 using Agilent.LabDeviceToolkit.IO;
 using Agilent.LabDeviceToolkit.Xml;
 using System;
@@ -163,7 +162,7 @@ namespace G7101A
                                         "tube 4 plugged",
                                         "Sensor EMS#4 defective"
                                     });
-                                AbortTest(Resources.Strings.TimeoutWaitingForStableInjVac, TESTSTATUS.FAILED);
+                                AbortTest(Resources.Strings.TimeoutWaitingForStableInjVac, TESTSTATUS.Failed);
                             }
                             else
                             {
@@ -204,7 +203,7 @@ namespace G7101A
                                        });
 
 
-                                        AbortTest(Resources.Strings.InjVacNotReadyToEvaluate, TESTSTATUS.FAILED);
+                                        AbortTest(Resources.Strings.InjVacNotReadyToEvaluate, TESTSTATUS.Failed);
                                     }
                                 }
                             }
@@ -227,7 +226,7 @@ namespace G7101A
                                         "tube 4 plugged",
                                         "Sensor EMS#4 defective"
                                     });
-                                AbortTest(Resources.Strings.InjVacHigherThanLimit, TESTSTATUS.FAILED);
+                                AbortTest(Resources.Strings.InjVacHigherThanLimit, TESTSTATUS.Failed);
 
 
                             }
@@ -269,7 +268,7 @@ namespace G7101A
                                             "Sensor EMS#4 defective",
                                             "junction valve leaky or defective"
                                         });
-                                    AbortTest(Resources.Strings.InjVacReachedSwitchOffSlopeNotOK, TESTSTATUS.FAILED);
+                                    AbortTest(Resources.Strings.InjVacReachedSwitchOffSlopeNotOK, TESTSTATUS.Failed);
                                 }
                             }
                             else if (elapsedTime > timeOutSlopeTest)
@@ -286,7 +285,7 @@ namespace G7101A
                                         "Sensor EMS#4 defective",
                                         "junction valve leaky or defective"
                                     });
-                                AbortTest(Resources.Strings.InjVacNotCreatedWithinTime, TESTSTATUS.FAILED);
+                                AbortTest(Resources.Strings.InjVacNotCreatedWithinTime, TESTSTATUS.Failed);
                             }
 
 
@@ -312,7 +311,7 @@ namespace G7101A
                                         "Sensor EMS#4 defective",
                                         "junction valve leaky or defective"
                                     });
-                                AbortTest(Resources.Strings.TimeoutWaitingForStableInjPress, TESTSTATUS.FAILED);
+                                AbortTest(Resources.Strings.TimeoutWaitingForStableInjPress, TESTSTATUS.Failed);
                             }
                             else
                             {
@@ -347,7 +346,7 @@ namespace G7101A
                                                       "Sensor EMS#4 defective",
                                                       "junction valve leaky or defective"
                                                 });
-                                        AbortTest(Resources.Strings.InjPressNotReadyToEvaluate, TESTSTATUS.FAILED);
+                                        AbortTest(Resources.Strings.InjPressNotReadyToEvaluate, TESTSTATUS.Failed);
                                     }
                                 }
 
@@ -371,7 +370,7 @@ namespace G7101A
                                      "tube 4 plugged",
                                      "Sensor EMS#4 defective"
                                    });
-                                AbortTest(Resources.Strings.InjPressHigherThanLimit, TESTSTATUS.FAILED);
+                                AbortTest(Resources.Strings.InjPressHigherThanLimit, TESTSTATUS.Failed);
                             }
                             else if (Limits.GetLimitRange("InjectionPressure").CompareTo(max) == 0)
                             {
@@ -401,7 +400,7 @@ namespace G7101A
                                              "Sensor EMS#4 defective",
                                              "junction valve leaky or defective"
                                          });
-                                    AbortTest(Resources.Strings.InjPressReachedSwitchOffSlopeNotOK, TESTSTATUS.FAILED);
+                                    AbortTest(Resources.Strings.InjPressReachedSwitchOffSlopeNotOK, TESTSTATUS.Failed);
                                 }
 
 
@@ -420,7 +419,7 @@ namespace G7101A
                                       "Sensor EMS#4 defective",
                                       "junction valve leaky or defective"
                                        });
-                                AbortTest(Resources.Strings.InjPressNotCreatedWithinTime, TESTSTATUS.FAILED);
+                                AbortTest(Resources.Strings.InjPressNotCreatedWithinTime, TESTSTATUS.Failed);
                             }
 
 
@@ -447,7 +446,7 @@ namespace G7101A
                                         "Sensor EMS#4 defective",
                                         "junction valve leaky or defective"
                                      });
-                                AbortTest(Resources.Strings.TimeoutWaitingForStableInjPress, TESTSTATUS.FAILED);
+                                AbortTest(Resources.Strings.TimeoutWaitingForStableInjPress, TESTSTATUS.Failed);
                             }
                             // The tightness step uses a 50 point argument for the stability check,
                             // where the other steps use 100.
@@ -475,7 +474,7 @@ namespace G7101A
                                     "Sensor EMS#4 defective",
                                     "junction valve leaky or defective"
                                 });
-                                    AbortTest(Resources.Strings.InjPressNotValidForTightnessTest, TESTSTATUS.FAILED);
+                                    AbortTest(Resources.Strings.InjPressNotValidForTightnessTest, TESTSTATUS.Failed);
                                 }
                                 else
                                 {
@@ -511,7 +510,7 @@ namespace G7101A
                                          "Sensor EMS#4 defective",
                                          "junction valve leaky or defective"
                                      });
-                                AbortTest(Resources.Strings.LeakIsHigherThanTheLimit, TESTSTATUS.FAILED);
+                                AbortTest(Resources.Strings.LeakIsHigherThanTheLimit, TESTSTATUS.Failed);
 
                             }
                             else if (elapsedTime >= ConvertStringToDouble(Values["TimeForTightnessTest"].VALUEVAL))
@@ -542,7 +541,7 @@ namespace G7101A
                                        "Sensor EMS#4 defective",
                                        "junction valve leaky or defective"
                                     });
-                                AbortTest(Resources.Strings.TimeoutWaitingForStableInjPress, TESTSTATUS.FAILED);
+                                AbortTest(Resources.Strings.TimeoutWaitingForStableInjPress, TESTSTATUS.Failed);
 
 
                             }
@@ -585,7 +584,7 @@ namespace G7101A
                                     SetTestInformation(Resources.Strings.InjPressReachedSwitchOffPressDropAmbientOK);
                                     // Finishing as passed raises the Finished event, whose handler
                                     // stops the monitor and deactivates the valves.
-                                    TestAutomation.Finish(TESTSTATUS.PASSED);
+                                    TestAutomation.Finish(TESTSTATUS.Passed);
                                 }
                                 else
                                 {
@@ -603,7 +602,7 @@ namespace G7101A
                                       "tube 7 plugged or not connected",
                                       "inlet prepuncher plugged or net connected"
                                    });
-                                    AbortTest(Resources.Strings.InjPressReachedSwitchOffPressDropAmbientNotOK, TESTSTATUS.FAILED);
+                                    AbortTest(Resources.Strings.InjPressReachedSwitchOffPressDropAmbientNotOK, TESTSTATUS.Failed);
                                 }
 
 
@@ -622,7 +621,7 @@ namespace G7101A
                                       "tube 7 plugged",
                                       "inlet prepuncher plugged"
                                    });
-                                AbortTest(Resources.Strings.InjPressNotReachedSwitchOffWithinTime, TESTSTATUS.FAILED);
+                                AbortTest(Resources.Strings.InjPressNotReachedSwitchOffWithinTime, TESTSTATUS.Failed);
                             }
                         }
                         #endregion
@@ -650,7 +649,7 @@ namespace G7101A
                     _StableSystem = false;
                     if (!DeactivateValves())
                     {
-                        AbortTest(Resources.Strings.TimeoutDeactivateValves, TESTSTATUS.NOTSTARTED);
+                        AbortTest(Resources.Strings.TimeoutDeactivateValves, TESTSTATUS.NotSet);
                     }
                     // The signal monitor is set up only if the system pressure could be activated.
                     CommandReply responseFlushPressure = ActivateSystemPressure(_ActivateSystemPressureTimeLimit);
@@ -668,7 +667,7 @@ namespace G7101A
                     }
                     else
                     {
-                        AbortTest(responseFlushPressure.Message, TESTSTATUS.NOTSTARTED);
+                        AbortTest(responseFlushPressure.Message, TESTSTATUS.NotSet);
                     }
                     // Moves straight on to the vacuum step; data is only evaluated from there on.
                     Procedure.PerformNextStep();
@@ -678,7 +677,7 @@ namespace G7101A
                 case (int)ProcedureSteps.CreateInjectionVacuum:
                     if (!DeactivateValves())
                     {
-                        AbortTest(Resources.Strings.TimeoutDeactivateValves, TESTSTATUS.NOTSTARTED);
+                        AbortTest(Resources.Strings.TimeoutDeactivateValves, TESTSTATUS.NotSet);
                     }
                     // Valve 9 is switched on here, and the release step switches it off once
                     // pressure is stable.
@@ -715,7 +714,7 @@ namespace G7101A
                     {
                         if (CheckForTimeout(SendWaitEvent(CEModule, "rinl", 40000, new[] { "15550" })))
                         {
-                            AbortTest(Resources.Strings.TimeoutRemoveVialFromInletLifter, TESTSTATUS.NOTSTARTED);
+                            AbortTest(Resources.Strings.TimeoutRemoveVialFromInletLifter, TESTSTATUS.NotSet);
                         }
                     }
                     _LowerBoundIndex = _SigColRiseAndFall.SIGNALS[0].GetSignalDataY().Length - 1;

@@ -185,15 +185,15 @@ namespace G7101A
 
                 case ProcedureSteps.CalibrateSensors:
                     // Any answer other than OK aborts the test as not applicable.
-                    if (ShowMessageBox(Strings.PleaseOpenTheWasteAndElectrolyteBottle, UIMessageDialog.Icons.Exclamation, UIMessageDialog.Buttons.OK) != DialogResult.OK)
+                    if (ShowMessageBox(Strings.PleaseOpenTheWasteAndElectrolyteBottle, UIMessageDialog.Icons.WarningIcon, UIMessageDialog.Buttons.Ok) != DialogResult.OK)
                     {
-                        AbortTest(Strings.AbortedByUserDuringOpeningBottles, TESTSTATUS.NOTAPPLICABLE);
+                        AbortTest(Strings.AbortedByUserDuringOpeningBottles, TESTSTATUS.NotSet);
                         return;
                     }
                     LCReplyData lcReplyData = Instrument.SendCommand(CEModule, "POFS");
-                    if (lcReplyData.Type != LCReplyTypes.OK)
+                    if (lcReplyData.Type != LCReplyData.ReplyType.ReplyAccepted)
                     {
-                        AbortTest("Error starting sensor calibration: " + lcReplyData.UnParsed, TESTSTATUS.FAILED);
+                        AbortTest("Error starting sensor calibration: " + lcReplyData.UnParsed, TESTSTATUS.Failed);
                         return;
                     }
                     // In module tests, valve 12 is closed after calibration starts.
@@ -204,19 +204,19 @@ namespace G7101A
                     if (!WaitEvent(CEModule, _SensorCalibrationTimeout * 1000, "15560"))
                     {
                         SetTroubleShootingInfo(new[] { "sensors defective", "tube between vacuum valve and waste bottle plugged", "tube between pressure reg. valve and electrolyte bottle plugged", "hi pot valve defective", "hi reg valve defective" });
-                        AbortTest(Strings.TimeoutSensorCalibration, TESTSTATUS.FAILED);
+                        AbortTest(Strings.TimeoutSensorCalibration, TESTSTATUS.Failed);
                     }
-                    else if (ShowMessageBox(Strings.PleaseCloseWasteAndElectrolyteBottle, UIMessageDialog.Icons.Exclamation, UIMessageDialog.Buttons.OK) == DialogResult.OK)
+                    else if (ShowMessageBox(Strings.PleaseCloseWasteAndElectrolyteBottle, UIMessageDialog.Icons.WarningIcon, UIMessageDialog.Buttons.Ok) == DialogResult.OK)
                     {
                         SetTestInformation(Strings.SensorCalibrationFinished);
                         // Monitoring is stopped here before finishing; the finish handler also
                         // stops it and closes the channel.
                         Instrument.SendCommand(CEModule, "RAWD:SIGMON 0");
-                        TestAutomation.Finish(TESTSTATUS.PASSED);
+                        TestAutomation.Finish(TESTSTATUS.Passed);
                     }
                     else
                     {
-                        AbortTest(Strings.AbortedByUserDuringOpeningBottles, TESTSTATUS.NOTAPPLICABLE);
+                        AbortTest(Strings.AbortedByUserDuringOpeningBottles, TESTSTATUS.NotSet);
                     }
                     break;
             }

@@ -209,7 +209,7 @@ namespace G7101A
                                     AddNamedValue(Strings.SysVacValueAfterVacRelease, ConvertDoubleToString(value),Strings.Mbar,false);
                                     AddNamedValue(Strings.NeededTime, ConvertDoubleToString(elapsedTime),Strings.Seconds,false);
                                     SetTroubleShootingInfo(new[] {"EMS#2 defective", "tube between vacuum valve and waste bottle plugged", "tube '6' plugged", "empty valve not responding or defective", "tube 'A' plugged", "replenish needle 'A' plugged"});
-                                    AbortTest(Strings.TimeoutSysVacRelease, TESTSTATUS.FAILED);
+                                    AbortTest(Strings.TimeoutSysVacRelease, TESTSTATUS.Failed);
                                     return;
                                 }
                             }
@@ -223,7 +223,7 @@ namespace G7101A
                             {
                                 AddNamedValue(Strings.MaximumMeasuredSystemVacuum, ConvertDoubleToString(vacuumLastValue), Strings.Mbar, false);
                                 SetTroubleShootingInfo(new[] {"EMS#2 defective", "tube between vacuum valve and waste bottle plugged", "vacuum valve not responding or defective"});
-                                AbortTest(Strings.ActSysVacHigherThanLimit, TESTSTATUS.FAILED);
+                                AbortTest(Strings.ActSysVacHigherThanLimit, TESTSTATUS.Failed);
                             }
                             else if (Limits.GetLimitRange("MaxTimeReachOperatingSystemVacuum").CompareTo(elapsedTime) <= 0)
                             {
@@ -245,7 +245,7 @@ namespace G7101A
                                 AddNamedValue(Strings.TimeReachSysOperatingVac, ConvertDoubleToString(elapsedTime), Strings.Seconds, false, "TimeToCreateSysVacuum", Limits.GetLimitRange("MaxTimeReachOperatingSystemVacuum"));
                                 AddNamedValue(Strings.MaximumMeasuredSystemVacuum, ConvertDoubleToString(vacuumLastValue), Strings.Mbar, false);
                                 SetTroubleShootingInfo(new[] {"air pump defective", "tube 'D' plugged or leaky", "vacuum valve not responding or defective", "EMS#2 defective", "tube '2' plugged or leaky", "waste bottle open or leaking", "tube between vacuum valve and waste bottle leaky", "tube 6 leaky", "empty valve leaky", "blue capillary leaky", "fall valve leaky"});
-                                AbortTest(Strings.VacuumNotBeWithinTimeLimit, TESTSTATUS.FAILED);
+                                AbortTest(Strings.VacuumNotBeWithinTimeLimit, TESTSTATUS.Failed);
                             }
                             break;
 
@@ -271,7 +271,7 @@ namespace G7101A
                                     _EvaluateSignal = false;
                                     AddNamedValue(Strings.VacuumLeakRate, ConvertDoubleToString((vacuumCurrentValue - vacuumLastValue) / elapsedTime), Strings.MbarPerSecond, false, "LeakVacuumSystem", Limits.GetLimitRange("AllowedVacuumLeakRate"));
                                     SetTroubleShootingInfo(new[] { "vacuum valve not responding or defective", "EMS#2 defective", "tube '2' leaky", "waste bottle open or leaking", "tube between vacuum valve and waste bottle leaky", "tube 6 leaky", "empty valve leaky", "blue capillary leaky", "fall valve leaky" });
-                                    AbortTest(Strings.LeakIsHigherThanTheLimit, TESTSTATUS.FAILED);
+                                    AbortTest(Strings.LeakIsHigherThanTheLimit, TESTSTATUS.Failed);
                                 }
                                 else if (elapsedTime >= ConvertStringToDouble(Values["TimeForTightnessTest"].VALUEVAL))
                                 {
@@ -291,7 +291,7 @@ namespace G7101A
                                     AddNamedValue(Strings.ElapsedTimeWaitForStableSysVac, ConvertDoubleToString(elapsedTime), Strings.Seconds, false);
                                     _EvaluateSignal = false;
                                     SetTroubleShootingInfo(new[] { "vacuum valve not responding or defective", "EMS#2 defective", "tube '2' leaky", "waste bottle open or leaking", "tube between vacuum valve and waste bottle leaky", "tube 6 leaky", "empty valve leaky", "blue capillary leaky", "fall valve leaky" });
-                                    AbortTest(Strings.TimeoutWaitingForStableSysVac, TESTSTATUS.FAILED);
+                                    AbortTest(Strings.TimeoutWaitingForStableSysVac, TESTSTATUS.Failed);
                                 }
                                 // The arguments 1 and 100 are passed as-is to the base-class
                                 // stability check over the whole recorded signal.
@@ -307,7 +307,7 @@ namespace G7101A
                                     {
                                         AddNamedValue(Strings.SysVacStartTightnessTest, ConvertDoubleToString(_SigColVacuumSystem.SIGNALS[0].GetSignalDataY()[_LowerBoundIndex - 1]), Strings.Mbar, false);
                                         SetTroubleShootingInfo(new[] { "vacuum valve not responding or defective", "EMS#2 defective", "tube '2' leaky", "waste bottle open or leaking", "tube between vacuum valve and waste bottle leaky", "tube 6 leaky", "empty valve leaky", "blue capillary leaky", "fall valve leaky" });
-                                        AbortTest(Strings.SysVacNotValidForTightnessTest, TESTSTATUS.FAILED);
+                                        AbortTest(Strings.SysVacNotValidForTightnessTest, TESTSTATUS.Failed);
                                     }
                                     else
                                     {
@@ -342,20 +342,20 @@ namespace G7101A
                                 {
                                     AddNamedValue(Strings.VacuumDropRate, ConvertDoubleToString(vacuumDeltaDrop), Strings.MbarPerSecond, true, "VacuumDropRate", Limits.GetLimitRange("AllowedVacuumDropRate"));
                                     SetTestInformation(Strings.VacReachedSwitchOffVacDropOK);
-                                    TestAutomation.Finish(TESTSTATUS.PASSED);
+                                    TestAutomation.Finish(TESTSTATUS.Passed);
                                 }
                                 else
                                 {
                                     AddNamedValue(Strings.VacuumDropRate, ConvertDoubleToString(vacuumDeltaDrop), Strings.MbarPerSecond, false, "VacuumDropRate", Limits.GetLimitRange("AllowedVacuumDropRate"));
                                     SetTroubleShootingInfo(new[] { "tube '6' plugged", "empty valve not responding or defective", "tube 'A' plugged or leaky", "replenish needle 'A' plugged or fitting leaky", "fill valve leaky or not responding" });
-                                    AbortTest(Strings.VacReachedSwitchOffVacDropNotOK, TESTSTATUS.FAILED);
+                                    AbortTest(Strings.VacReachedSwitchOffVacDropNotOK, TESTSTATUS.Failed);
                                 }
                             }
                             else if (elapsedTime > maximumAllowedSwitchOffTime)
                             {
                                 AddNamedValue(Strings.VacuumDropRate, ConvertDoubleToString(vacuumDelta / elapsedTime), Strings.MbarPerSecond, false, "VacuumDropRate", Limits.GetLimitRange("AllowedVacuumDropRate"));
                                 SetTroubleShootingInfo(new[] { "tube between vacuum valve and waste bottle plugged", "tube '6' plugged", "empty valve not responding or defective", "tube 'A' plugged", "replenish needle 'A' plugged" });
-                                AbortTest(Strings.SysVacNotReachedSwitchOffWithinTime, TESTSTATUS.FAILED);
+                                AbortTest(Strings.SysVacNotReachedSwitchOffWithinTime, TESTSTATUS.Failed);
                             }
                             break;
                     }
@@ -406,7 +406,7 @@ namespace G7101A
                     // sealed system.
                     if (!DeactivateValves())
                     {
-                        AbortTest(Strings.TimeoutDeactivateValves, TESTSTATUS.INTERRUPT);
+                        AbortTest(Strings.TimeoutDeactivateValves, TESTSTATUS.AbortedbySystem);
                     }
                     _LowerBoundIndex = _SigColVacuumSystem.SIGNALS[0].GetSignalDataY().Length - 1;
                     _EvaluateSignal = true;
@@ -419,12 +419,12 @@ namespace G7101A
                         // lifter (event 15550, 40 s timeout).
                         if (CheckForTimeout(SendWaitEvent(CEModule, "rrpl", 40000, "15550")))
                         {
-                            AbortTest(Strings.TimeoutRemoveVialFromReplenishLifter, TESTSTATUS.INTERRUPT);
+                            AbortTest(Strings.TimeoutRemoveVialFromReplenishLifter, TESTSTATUS.AbortedbySystem);
                         }
                     }
                     if (!DeactivateValves())
                     {
-                        AbortTest(Strings.TimeoutDeactivateValves, TESTSTATUS.INTERRUPT);
+                        AbortTest(Strings.TimeoutDeactivateValves, TESTSTATUS.AbortedbySystem);
                     }
                     // Valve 4 opens the empty valve path; the drop window starts at the current
                     // sample.

@@ -82,7 +82,7 @@ namespace G7101A
           }
           else
           {
-            AbortTest(Resources.Strings.ErrorFindingDevices, TESTSTATUS.FAILED);
+            AbortTest(Resources.Strings.ErrorFindingDevices, TESTSTATUS.Failed);
           }
           break;
         case (int)ProcedureSteps.PrepareInstrument:
@@ -117,7 +117,7 @@ namespace G7101A
             Instrument.SendCommand(DetectorModule, "ABRT");
           }
 
-          TestAutomation.Finish(TESTSTATUS.PASSED);
+          TestAutomation.Finish(TESTSTATUS.Passed);
           break;
       }
     }
@@ -133,13 +133,13 @@ namespace G7101A
       {
         // Only the first module of each required type is taken; later modules of the same type are
         // ignored because the null check fails.
-        if(module.ModuleType == (int)Values["RequiredCEModule"].VALUEVAL && CEModule == null)
+        if(module.ModuleType == Values["RequiredCEModule"].VALUEVAL && CEModule == null)
         {
           CEModule = module;
 
           Automation.AddGlobalInformation("CEModule", CEModule);
         }
-        else if(module.ModuleType == (int)Values["RequiredDetectorModule"].VALUEVAL && DetectorModule == null)
+        else if(module.ModuleType == Values["RequiredDetectorModule"].VALUEVAL && DetectorModule == null)
         {
           DetectorModule = module;
 

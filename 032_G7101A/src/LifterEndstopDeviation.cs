@@ -3,9 +3,7 @@ using System.Collections.Generic;
 
 using Agilent.LabDeviceToolkit;
 using Agilent.LabDeviceToolkit.Analysis;
-using Agilent.LabDeviceToolkit.Automation;
 using Agilent.LabDeviceToolkit.IO;
-using Agilent.LabDeviceToolkit.IO.IxteVex;
 using Agilent.LabDeviceToolkit.UIControls;
 using Agilent.LabDeviceToolkit.Xml;
 
@@ -153,7 +151,7 @@ namespace G7101A
 										AddNamedValue(Resources.Strings.EncoderEndStopDeviation, ConvertDoubleToString(EncoderDeviation), Resources.Strings.EncoderSteps,
 										false, TroubleShootName, Limits.GetLimitRange("EndStopPosDeviation"));
 
-										AbortTest(Resources.Strings.EncoderDevNotWithinLimit, TESTSTATUS.TESTSTATUS_FAIL);
+										AbortTest(Resources.Strings.EncoderDevNotWithinLimit, TESTSTATUS.Failed);
 									}
 								}
 							}
@@ -337,11 +335,11 @@ namespace G7101A
 
 					if (!Instrument.OpenChannel(CEModule, "TR"))
 					{
-						AbortTest(Resources.Strings.UnableOpenTraceChannel, TESTSTATUS.TESTSTATUS_ABORT);
+						AbortTest(Resources.Strings.UnableOpenTraceChannel, TESTSTATUS.AbortedbySystem);
 					}
 					else if (!Instrument.OpenChannel(CEModule, "RDSIGMON"))
 					{
-						AbortTest(Resources.Strings.UnableOpenRawDataChannel, TESTSTATUS.TESTSTATUS_ABORT);
+						AbortTest(Resources.Strings.UnableOpenRawDataChannel, TESTSTATUS.AbortedbySystem);
 					}
 					else
 					{
@@ -365,7 +363,7 @@ namespace G7101A
 					{
 						if (CheckForTimeout(SendWaitEvent(CEModule, "tray:movevial 1,50", 15000, "15510")))
 						{
-							AbortTest(Resources.Strings.TimeoutMovingTray, TESTSTATUS.TESTSTATUS_ABORT);
+							AbortTest(Resources.Strings.TimeoutMovingTray, TESTSTATUS.AbortedbySystem);
 							break;
 						}
 						// Selects which lifter's encoder is sent out as signal 4001. It must match
@@ -384,7 +382,7 @@ namespace G7101A
 				case (int)ProcedureSteps.OutletLifterEndStopDeviation:
 					if (CheckForTimeout(SendWaitEvent(CEModule, "tray:movevial 2,50", 15000, "15510")))
 					{
-						AbortTest(Resources.Strings.TimeoutMovingTray, TESTSTATUS.TESTSTATUS_ABORT);
+						AbortTest(Resources.Strings.TimeoutMovingTray, TESTSTATUS.AbortedbySystem);
 					}
 					else
 					{
@@ -396,7 +394,7 @@ namespace G7101A
 				case (int)ProcedureSteps.ReplenishLifterEndStopDeviation:
 					if (CheckForTimeout(SendWaitEvent(CEModule, "tray:movevial 3,50", 15000, "15510")))
 					{
-						AbortTest(Resources.Strings.TimeoutMovingTray, TESTSTATUS.TESTSTATUS_ABORT);
+						AbortTest(Resources.Strings.TimeoutMovingTray, TESTSTATUS.AbortedbySystem);
 					}
 					else
 					{

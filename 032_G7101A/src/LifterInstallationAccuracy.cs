@@ -84,7 +84,7 @@ namespace G7101A
                     if (CheckForTimeout(labDev))
                     {
                         // Each lifter has its own timeout message.
-                        AbortTest(Strings.TimeoutGetLiftFingerDevInlet, TESTSTATUS.FAIL);
+                        AbortTest(Strings.TimeoutGetLiftFingerDevInlet, TESTSTATUS.Failed);
                     }
                     else
                         EvaluateLiftFingerDeviation(labDev.AdditionalLabDeviceData as LCDiagData);
@@ -94,7 +94,7 @@ namespace G7101A
                     labDev = Instrument.SendCommand(CEModule, "DIAG:LIST \"OffsetOutl\"");
                     if (CheckForTimeout(labDev))
                     {
-                        AbortTest(Strings.TimeoutGetLiftFingerDevOutlet, TESTSTATUS.FAIL);
+                        AbortTest(Strings.TimeoutGetLiftFingerDevOutlet, TESTSTATUS.Failed);
                     }
                     else
                         EvaluateLiftFingerDeviation(labDev.AdditionalLabDeviceData as LCDiagData);
@@ -104,7 +104,7 @@ namespace G7101A
                     labDev = Instrument.SendCommand(CEModule, "DIAG:LIST \"OffsetRepl\"");
                     if (CheckForTimeout(labDev))
                     {
-                        AbortTest(Strings.TimeoutGetLiftFingerDevReplenish, TESTSTATUS.FAIL);
+                        AbortTest(Strings.TimeoutGetLiftFingerDevReplenish, TESTSTATUS.Failed);
                     }
                     else
                         EvaluateLiftFingerDeviation(labDev.AdditionalLabDeviceData as LCDiagData);
@@ -145,7 +145,7 @@ namespace G7101A
             else
             {
                 AddNamedValue(Strings.LiftFingerDeviation, ConvertDoubleToString(dev), Strings.EncoderSteps, false, Names, Limits.GetLimitRange("LiftFingerCenterDeviation"));
-                AbortTest(Strings.LiftFingerDeviationOutOfLimit, TESTSTATUS.ERROR);
+                AbortTest(Strings.LiftFingerDeviationOutOfLimit, TESTSTATUS.AbortedbySystem);
             }
         }
   }

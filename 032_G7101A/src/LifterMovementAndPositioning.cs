@@ -5,9 +5,7 @@ using System.Text;
 
 using Agilent.LabDeviceToolkit;
 using Agilent.LabDeviceToolkit.IO;
-using Agilent.LabDeviceToolkit.IO.IxteVex;
 using Agilent.LabDeviceToolkit.Xml;
-using Agilent.LabDeviceToolkit.Automation;
 using Agilent.LabDeviceToolkit.Common;
 using Agilent.LabDeviceToolkit.UIControls;
 using Agilent.LabDeviceToolkit.Analysis;
@@ -524,7 +522,7 @@ namespace G7101A
                 {
                     _EvaluateSignal = false;
                     AddNamedValue(Resources.Strings.LifterCurrentMeanValUpMove, ConvertDoubleToString(lifterCurrentMeanUpMove), Resources.Strings.CurrentUnits, false, strValueName, Limits.GetLimitRange("MoveUpCurrentRange"));
-                    AbortTest(Resources.Strings.UpMoveCurrentNotOK, TESTSTATUS.FAIL);
+                    AbortTest(Resources.Strings.UpMoveCurrentNotOK, TESTSTATUS.Failed);
                 }
             }
             else
@@ -544,7 +542,7 @@ namespace G7101A
                     {
                         _EvaluateSignal = false;
                         AddNamedValue(Resources.Strings.LifterCurrentMeanValDownMove, ConvertDoubleToString(lifterCurrentMeanDownMove), Resources.Strings.CurrentUnits, false, strValueName, Limits.GetLimitRange("MoveDownCurrentRange"));
-                        AbortTest(Resources.Strings.DownMoveCurrentNotOK, TESTSTATUS.FAIL);
+                        AbortTest(Resources.Strings.DownMoveCurrentNotOK, TESTSTATUS.Failed);
                     }
                 }
                 else
@@ -587,7 +585,7 @@ namespace G7101A
                         {
                             _EvaluateSignal = false;
                             AddNamedValue(Resources.Strings.MotorCurrentDevUpMove, ConvertDoubleToString(maxDevFromMeanUpMove), Resources.Strings.CurrentUnits, false, strValueName, Limits.GetLimitRange("CurrentMeanValDeviation"));
-                            AbortTest(Resources.Strings.DevMotCurrentUpMoveNotOK, TESTSTATUS.FAIL);
+                            AbortTest(Resources.Strings.DevMotCurrentUpMoveNotOK, TESTSTATUS.Failed);
                         }
                     }
                     else
@@ -607,7 +605,7 @@ namespace G7101A
                             {
                                 _EvaluateSignal = false;
                                 AddNamedValue(Resources.Strings.MotorCurrentDevDownMove, ConvertDoubleToString(maxDevFromMeanDownMove), Resources.Strings.CurrentUnits, false, strValueName, Limits.GetLimitRange("CurrentMeanValDeviation"));
-                                AbortTest(Resources.Strings.DevMotCurrentDownMoveNotOK, TESTSTATUS.FAIL);
+                                AbortTest(Resources.Strings.DevMotCurrentDownMoveNotOK, TESTSTATUS.Failed);
                             }
                         }
                         else
@@ -667,7 +665,7 @@ namespace G7101A
                 else
                 {
                     AddNamedValue(Resources.Strings.LifterMovingRange, ConvertDoubleToString(EncoderSteps), Resources.Strings.EncoderSteps, false, strValueName, Limits.GetLimitRange(limitsName));
-                    AbortTest(Resources.Strings.LifterMoveRangeNotOK, TESTSTATUS.FAIL);
+                    AbortTest(Resources.Strings.LifterMoveRangeNotOK, TESTSTATUS.Failed);
                 }
             }
         }
@@ -694,11 +692,11 @@ namespace G7101A
                     // Open the trace channel
                     if (!Instrument.OpenChannel(CEModule, "TR"))
                     {
-                        AbortTest(Resources.Strings.UnableOpenTraceChannel, TESTSTATUS.EXPT);
+                        AbortTest(Resources.Strings.UnableOpenTraceChannel, TESTSTATUS.AbortedbySystem);
                     }
                     else if (!Instrument.OpenChannel(CEModule, "RDSIGMON"))
                     {
-                        AbortTest(Resources.Strings.UnableOpenRawDataChannel, TESTSTATUS.EXPT);
+                        AbortTest(Resources.Strings.UnableOpenRawDataChannel, TESTSTATUS.AbortedbySystem);
                     }
                     else
                     {
@@ -727,10 +725,10 @@ namespace G7101A
                     {
                         // The tray is positioned for the lifter before moving and must report
                         // event 15510 within 15 s. Otherwise the step aborts.
-                        string sResponse = SendWaitEvent(CEModule, "tray:movevial 1,50", 15000, new string[] { "15510" });
+                        LCReplyData sResponse = SendWaitEvent(CEModule, "tray:movevial 1,50", 15000, new string[] { "15510" });
                         if (CheckForTimeout(sResponse))
                         {
-                            AbortTest(Resources.Strings.TimeoutMovingTray, TESTSTATUS.EXPT);
+                            AbortTest(Resources.Strings.TimeoutMovingTray, TESTSTATUS.AbortedbySystem);
                             break;
                         }
                         // Selects which lifter's signals feed the signal monitor. It must match
@@ -754,7 +752,7 @@ namespace G7101A
                     Instrument.SendCommandEx(CEModule, "clear * all", "TR");
                     if (CheckForTimeout(SendWaitEvent(CEModule, "tray:movevial 2,50", 15000, new string[] { "15510" })))
                     {
-                        AbortTest(Resources.Strings.TimeoutMovingTray, TESTSTATUS.EXPT);
+                        AbortTest(Resources.Strings.TimeoutMovingTray, TESTSTATUS.AbortedbySystem);
                     }
                     else
                     {
@@ -776,7 +774,7 @@ namespace G7101A
                     Instrument.SendCommandEx(CEModule, "clear * all", "TR");
                     if (CheckForTimeout(SendWaitEvent(CEModule, "tray:movevial 3,50", 15000, new string[] { "15510" })))
                     {
-                        AbortTest(Resources.Strings.TimeoutMovingTray, TESTSTATUS.EXPT);
+                        AbortTest(Resources.Strings.TimeoutMovingTray, TESTSTATUS.AbortedbySystem);
                     }
                     else
                     {

@@ -133,16 +133,16 @@ namespace G7101A
           if (CheckForTimeout(replyMethod))
           {
             Instrument.SendCommand(CEModule, "ABRT");
-            AbortTest("Timeout occured while conditioning the capillary", TESTSTATUS.ERROR);
+            AbortTest("Timeout occured while conditioning the capillary", TESTSTATUS.AbortedbySystem);
           }
           else if ((replyMethod.CodeDescription.Contains("Analysis already in progress")) || (replyMethod.IsAcceptedCommand == false))
           {
-            AbortTest(replyMethod.CodeDescriptionLocalized, TESTSTATUS.ERROR);
+            AbortTest(replyMethod.CodeDescriptionLocalized, TESTSTATUS.AbortedbySystem);
           }
           else
           {
             SetTestInformation("Conditioning of the capillary completed");
-            TestAutomation.Finish(TESTSTATUS.PASSED);
+            TestAutomation.Finish(TESTSTATUS.Passed);
           }
           break;
       }

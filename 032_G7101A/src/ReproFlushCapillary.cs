@@ -70,8 +70,8 @@ namespace G7101A
           // On failure the test is aborted but execution still falls through to the dialog below.
           if (!ReadXMLValues())
           {
-            AddLogLine("XML values misconfigured", Agilent.LabDeviceToolkit.Xml.LOG_CATEGORY.ERROR);
-            TestAutomation.Abort(Agilent.LabDeviceToolkit.Xml.TESTSTATUS.CATEGORY_ERROR);
+            AddLogLine("XML values misconfigured", Agilent.LabDeviceToolkit.Xml.LOG_CATEGORY.LogError);
+            TestAutomation.Abort(Agilent.LabDeviceToolkit.Xml.TESTSTATUS.AbortedbySystem);
           }
 
           // The regex accepts only positive whole numbers, leading zeros allowed: "0030" is fine,
@@ -79,12 +79,12 @@ namespace G7101A
           var valueinput = new Agilent.LabDeviceToolkit.Windows.Forms.InputValueDescription("Flush time", new System.Text.RegularExpressions.Regex(@"^0*[1-9][0-9]*$"), mTime.ToString());
 
           var message = $"Press OK to use standard flush time or enter new flush time (in seconds).\r\nTest flushes from vial [{mInletvial.ToString()}] to [{mOutletVial.ToString()}]. Press Cancel to skip test.";
-          valueinput = ShowMessageBoxValueInput(message, Agilent.LabDeviceToolkit.Windows.Forms.UIMessageDialog.Icons.QUESTION, Agilent.LabDeviceToolkit.Windows.Forms.UIMessageDialog.Buttons.OK_CANCEL, valueinput);
+          valueinput = ShowMessageBoxValueInput(message, Agilent.LabDeviceToolkit.Windows.Forms.UIMessageDialog.Icons.NoticeIcon, Agilent.LabDeviceToolkit.Windows.Forms.UIMessageDialog.Buttons.OkCancel, valueinput);
           // Null means the operator pressed Cancel; skipping counts as a pass.
           if (valueinput == null)
           {
-            AddLogLine("Operator skipped 'FlushCapillary'", Agilent.LabDeviceToolkit.Xml.LOG_CATEGORY.INFO);
-            TestAutomation.Finish(Agilent.LabDeviceToolkit.Xml.TESTSTATUS.PASS);
+            AddLogLine("Operator skipped 'FlushCapillary'", Agilent.LabDeviceToolkit.Xml.LOG_CATEGORY.LogMessage);
+            TestAutomation.Finish(Agilent.LabDeviceToolkit.Xml.TESTSTATUS.Passed);
             break;
           }
           else
@@ -92,7 +92,7 @@ namespace G7101A
             // Digits beyond int range pass the regex but fail here, ending the test with an error.
             if (!int.TryParse(valueinput.Value, out mTime))
             {
-              TestAutomation.Finish(Agilent.LabDeviceToolkit.Xml.TESTSTATUS.CATEGORY_ERROR);
+              TestAutomation.Finish(Agilent.LabDeviceToolkit.Xml.TESTSTATUS.AbortedbySystem);
               break;
             }
 
@@ -111,7 +111,7 @@ namespace G7101A
             replyCosy = Instrument.SendCommand(CEModule, "COSY:STRT 200");
             if (!replyCosy.IsAcceptedCommand)
             {
-              AbortTest("Command not accepted", Agilent.LabDeviceToolkit.Xml.TESTSTATUS.CATEGORY_ERROR);
+              AbortTest("Command not accepted", Agilent.LabDeviceToolkit.Xml.TESTSTATUS.AbortedbySystem);
             }
           }
           break;
@@ -156,7 +156,7 @@ namespace G7101A
           case _FinishedFlushEVParam:
             {
               SetTestInformation(Procedure.CurrentStep.STEPNAME + ": Finished flushing capillary");
-              TestAutomation.Finish(Agilent.LabDeviceToolkit.Xml.TESTSTATUS.PASS);
+              TestAutomation.Finish(Agilent.LabDeviceToolkit.Xml.TESTSTATUS.Passed);
               break;
             }
 
@@ -170,12 +170,12 @@ namespace G7101A
       {
         Instrument.SendCommand(CEModule, "stop");
         Instrument.SendCommand(DetectorModule, "Cosy:stop 200");
-        AddLogLine($"Vial missing. Check if inlet [{mInletvial.ToString()}] and outlet [{mOutletVial.ToString()}] vial are available!", Agilent.LabDeviceToolkit.Xml.LOG_CATEGORY.ERROR);
-        TestAutomation.Finish(Agilent.LabDeviceToolkit.Xml.TESTSTATUS.CATEGORY_ERROR);
+        AddLogLine($"Vial missing. Check if inlet [{mInletvial.ToString()}] and outlet [{mOutletVial.ToString()}] vial are available!", Agilent.LabDeviceToolkit.Xml.LOG_CATEGORY.LogError);
+        TestAutomation.Finish(Agilent.LabDeviceToolkit.Xml.TESTSTATUS.AbortedbySystem);
       }
       else if (ev.EventType.ToUpper() == "EE")
       {
-        TestAutomation.Finish(Agilent.LabDeviceToolkit.Xml.TESTSTATUS.CATEGORY_ERROR);
+        TestAutomation.Finish(Agilent.LabDeviceToolkit.Xml.TESTSTATUS.AbortedbySystem);
       }
     }
   }

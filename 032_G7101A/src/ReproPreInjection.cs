@@ -1,7 +1,5 @@
 using Agilent.LabDeviceToolkit;
-using Agilent.LabDeviceToolkit.Common.Utility;
 using Agilent.LabDeviceToolkit.IO;
-using Agilent.LabDeviceToolkit.IO.IxteVex;
 using Agilent.LabDeviceToolkit.Xml;
 using System;
 using System.Collections.Generic;
@@ -193,11 +191,11 @@ namespace G7101A
             lock (_LockFinishTest)
             {
                 //Evaluate Signal data
-                if (sigData.RecordType == LCSignalData.RecordTypes.SamplingList)   //9
+                if (sigData.RecordType == LCSignalData.RecordTypes.MonitorStart)   //9
                 {
                     _MoniStartRecordReceived = true;
                 }
-                else if (sigData.RecordType == LCSignalData.RecordTypes.AnalogOutput1)    //14
+                else if (sigData.RecordType == LCSignalData.RecordTypes.Data)    //14
                 {
                     if (_MoniStartRecordReceived)
                     {
@@ -223,7 +221,7 @@ namespace G7101A
 
         private void _TimeOutTimer_Elapsed(object sender, ElapsedEventArgs e)
         {
-            AbortTest(Resources.Strings.TimeoutOccuredDuringTestRun, TESTSTATUS.ABORT);
+            AbortTest(Resources.Strings.TimeoutOccuredDuringTestRun, TESTSTATUS.AbortedbySystem);
         }
 
         private void StartAnalysis()
@@ -237,7 +235,7 @@ namespace G7101A
             // injection-finished event would follow.
             if (resp.CodeDescription.Contains("Analysis already in progress") || !resp.IsAcceptedCommand)
             {
-                AbortTest(resp.CodeDescriptionLocalized, TESTSTATUS.ABORT);
+                AbortTest(resp.CodeDescriptionLocalized, TESTSTATUS.AbortedbySystem);
             }
         }
 
@@ -311,7 +309,7 @@ namespace G7101A
                         //Open Raw-Data and start it (Monitor for 10 ms)
                         if (Instrument.OpenChannel(DetectorModule, "RDSIGMON") == false)
                         {
-                            AbortTest(Resources.Strings.UnableOpenRawDataChannel, TESTSTATUS.ABORT);
+                            AbortTest(Resources.Strings.UnableOpenRawDataChannel, TESTSTATUS.AbortedbySystem);
                         }
                         else
                         {
@@ -392,12 +390,12 @@ namespace G7101A
                             // The running list is stopped before aborting so it does not keep
                             // running after the test ends.
                             Instrument.SendCommand(CEModule, "Cosy:stop " + _PrepCEStartedEVParam);     //abort running Cosy-List
-                            AbortTest(Resources.Strings.TimeoutOccuredWhilePreparingInstrument, TESTSTATUS.ABORT);
+                            AbortTest(Resources.Strings.TimeoutOccuredWhilePreparingInstrument, TESTSTATUS.AbortedbySystem);
                             break;
                         }
                         else if (!resp.IsAcceptedCommand)
                         {
-                            AbortTest(resp.CodeDescriptionLocalized, TESTSTATUS.ABORT);
+                            AbortTest(resp.CodeDescriptionLocalized, TESTSTATUS.AbortedbySystem);
                             break;
                         }
 
@@ -408,12 +406,12 @@ namespace G7101A
                         if (CheckForTimeout(resp))
                         {
                             Instrument.SendCommand(DetectorModule, "Cosy:stop " + _PrepDADStartedEVParam);     //abort running Cosy-List
-                            AbortTest(Resources.Strings.TimeoutOccuredWhilePreparingDetector, TESTSTATUS.ABORT);
+                            AbortTest(Resources.Strings.TimeoutOccuredWhilePreparingDetector, TESTSTATUS.AbortedbySystem);
                             break;
                         }
                         else if (!resp.IsAcceptedCommand)
                         {
-                            AbortTest(resp.CodeDescriptionLocalized, TESTSTATUS.ABORT);
+                            AbortTest(resp.CodeDescriptionLocalized, TESTSTATUS.AbortedbySystem);
                             break;
                         }
 

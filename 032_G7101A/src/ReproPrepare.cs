@@ -62,11 +62,11 @@ namespace G7101A
                         }
 
                         // Show the user the error message to ask him to change the cassette.
-                        if (ShowMessageBox(Resources.Strings.PleaseInstallTheTestCassetteWithCapillary, UIMessageDialog.Icons.Information,
-                            UIMessageDialog.Buttons.OKCancel) != DialogResult.OK)
+                        if (ShowMessageBox(Resources.Strings.PleaseInstallTheTestCassetteWithCapillary, UIMessageDialog.Icons.NoticeIcon,
+                            UIMessageDialog.Buttons.OkCancel) != DialogResult.OK)
                         {
                             // User has clicked on the Cancel button. Test needs to be stopped
-                            AbortTest(Resources.Strings.AbortedByUserInstallCassetteWithCapillary, Agilent.LabDeviceToolkit.Xml.TESTSTATUS.Abort);
+                            AbortTest(Resources.Strings.AbortedByUserInstallCassetteWithCapillary, Agilent.LabDeviceToolkit.Xml.TESTSTATUS.AbortedbyUser);
                             return;
                         }
 
@@ -88,11 +88,11 @@ namespace G7101A
                     CommandReply reply = ActivateSystemPressure(_ActivateSystemPressureTimeLimit);
                     if (reply.IsSucceeded)
                     {
-                        TestAutomation.Finish(Agilent.LabDeviceToolkit.Xml.TESTSTATUS.Pass);
+                        TestAutomation.Finish(Agilent.LabDeviceToolkit.Xml.TESTSTATUS.Passed);
                     }
                     else
                     {
-                        AbortTest(reply.Message, Agilent.LabDeviceToolkit.Xml.TESTSTATUS.TestRunError);
+                        AbortTest(reply.Message, Agilent.LabDeviceToolkit.Xml.TESTSTATUS.AbortedbySystem);
                     }
                     break;
             }

@@ -103,7 +103,7 @@ namespace G7101A
         /// <param name="e"></param>
         private void _TimeOutTimer_Elapsed(object sender, System.Timers.ElapsedEventArgs e)
         {
-            AbortTest(Resources.Strings.TimeoutOccuredDuringTestRun, TESTSTATUS.ERROR);
+            AbortTest(Resources.Strings.TimeoutOccuredDuringTestRun, TESTSTATUS.AbortedbySystem);
         }
 
         /// <summary>
@@ -256,7 +256,7 @@ namespace G7101A
                 var reply = Instrument.SendCommand(CEModule, "STRS 400");
                 if (reply.CodeDescription.Contains("Analysis already in progress") || (reply.IsAcceptedCommand == false))
                 {
-                    AbortTest(reply.CodeDescriptionLocalized, TESTSTATUS.ERROR);
+                    AbortTest(reply.CodeDescriptionLocalized, TESTSTATUS.AbortedbySystem);
                 }
             }
 
@@ -371,21 +371,21 @@ namespace G7101A
                     _VoltSignChangeIndex = 0;
 
                     //Open bottles for preconditioning 
-                    if (ShowMessageBox("Is the electrolyte bottle currently filled with destilled water ?", Agilent.LabDeviceToolkit.Windows.Forms.UIMessageDialog.Icons.Question, Agilent.LabDeviceToolkit.Windows.Forms.UIMessageDialog.Buttons.YesNo) != System.Windows.Forms.DialogResult.Yes)
+                    if (ShowMessageBox("Is the electrolyte bottle currently filled with destilled water ?", Agilent.LabDeviceToolkit.Windows.Forms.UIMessageDialog.Icons.NoticeIcon, Agilent.LabDeviceToolkit.Windows.Forms.UIMessageDialog.Buttons.YesNo) != System.Windows.Forms.DialogResult.Yes)
                     {
                         // Releasing the vacuum allows the bottle to be opened for refilling; a
                         // timeout aborts the test.
                         if (PressVacuumRelease(300))  //wait max 5 minutes
                         {
-                            if (ShowMessageBox("Please fill the electrolyte bottle with destilled water ond press 'OK' to continue", Agilent.LabDeviceToolkit.Windows.Forms.UIMessageDialog.Icons.Question, Agilent.LabDeviceToolkit.Windows.Forms.UIMessageDialog.Buttons.OK) != System.Windows.Forms.DialogResult.OK)
+                            if (ShowMessageBox("Please fill the electrolyte bottle with destilled water ond press 'OK' to continue", Agilent.LabDeviceToolkit.Windows.Forms.UIMessageDialog.Icons.NoticeIcon, Agilent.LabDeviceToolkit.Windows.Forms.UIMessageDialog.Buttons.Ok) != System.Windows.Forms.DialogResult.OK)
                             {
-                                AbortTest(Resources.Strings.AbortedByUserDuringOpeningBottles, TESTSTATUS.ABORTED);
+                                AbortTest(Resources.Strings.AbortedByUserDuringOpeningBottles, TESTSTATUS.AbortedbyUser);
                                 break;
                             }
                         }
                         else
                         {
-                            AbortTest(Resources.Strings.TimeoutReleaseSysPressVac, TESTSTATUS.ERROR);
+                            AbortTest(Resources.Strings.TimeoutReleaseSysPressVac, TESTSTATUS.AbortedbySystem);
                             break;
                         }
 
@@ -395,7 +395,7 @@ namespace G7101A
                     CommandReply rep = ActivateSystemPressure(_ActivateSystemPressureTimeLimit );
                     if (rep.IsSucceeded == false)
                     {
-                        AbortTest(rep.Message, TESTSTATUS.ERROR);
+                        AbortTest(rep.Message, TESTSTATUS.AbortedbySystem);
                         break;
                     }
 
@@ -450,11 +450,11 @@ namespace G7101A
                     if (CheckForTimeout(replyCosyPrepSys))
                     {
                         Instrument.SendCommand(CEModule, "Cosy:stop 3001");
-                        AbortTest(Resources.Strings.TimeoutOccuredWhilePreparingInstrument, TESTSTATUS.ERROR);
+                        AbortTest(Resources.Strings.TimeoutOccuredWhilePreparingInstrument, TESTSTATUS.AbortedbySystem);
                     }
                     else if (replyCosyPrepSys.IsAcceptedCommand == false)
                     {
-                        AbortTest(replyCosyPrepSys.CodeDescriptionLocalized, TESTSTATUS.ERROR);
+                        AbortTest(replyCosyPrepSys.CodeDescriptionLocalized, TESTSTATUS.AbortedbySystem);
                     }
                     else
                     {
@@ -475,7 +475,7 @@ namespace G7101A
                     Reply = Instrument.SendCommand(CEModule, "STRT");
                     if (Reply.CodeDescription.Contains("Analysis already in progress") || (Reply.IsAcceptedCommand == false))
                     {
-                        AbortTest(Reply.CodeDescriptionLocalized, TESTSTATUS.ERROR);
+                        AbortTest(Reply.CodeDescriptionLocalized, TESTSTATUS.AbortedbySystem);
                     }
 
                     Instrument.OpenChannel(CEModule, "RDSIGMON");
@@ -529,7 +529,7 @@ namespace G7101A
                 if (Limits.GetLimitRange("MaxVoltDev").CompareTo(MaxPosVolt - VoltageValues[i]) != 0)
                 {
                     AddNamedValue(Resources.Strings.PositiveVoltageDeviation, ConvertDoubleToString(MaxPosVolt - VoltageValues[i]), Resources.Strings.KiloVolt, false);
-                    AbortTest(Resources.Strings.DeviationPositiveVoltageNotOK, TESTSTATUS.FAILED);
+                    AbortTest(Resources.Strings.DeviationPositiveVoltageNotOK, TESTSTATUS.Failed);
                     return;
                 }
             }
@@ -540,14 +540,14 @@ namespace G7101A
                 if (Limits.GetLimitRange("MaxVoltDev").CompareTo(MaxNegVolt - VoltageValues[i]) != 0)
                 {
                     AddNamedValue(Resources.Strings.NegativeVoltageDeviation, ConvertDoubleToString(MaxNegVolt - VoltageValues[i]), Resources.Strings.KiloVolt, false);
-                    AbortTest(Resources.Strings.DeviationNegativeVoltageNotOK, TESTSTATUS.FAILED);
+                    AbortTest(Resources.Strings.DeviationNegativeVoltageNotOK, TESTSTATUS.Failed);
                     return;
                 }
             }
             SetTestInformation(Resources.Strings.AllVoltagesOK);
             // The test passes only when every checked point in both phases is within MaxVoltDev of
             // its set value.
-            TestAutomation.Finish(TESTSTATUS.PASSED);
+            TestAutomation.Finish(TESTSTATUS.Passed);
         }
     }
 }

@@ -10,8 +10,6 @@ using System.Timers;
 using Agilent.LabDeviceToolkit;
 using Agilent.LabDeviceToolkit.Analysis;
 using Agilent.LabDeviceToolkit.IO;
-using Agilent.LabDeviceToolkit.IO.Configuration;
-using Agilent.LabDeviceToolkit.IO.Paradaq;
 using Agilent.LabDeviceToolkit.Xml;
 using Agilent.TMFramework.InstrumentIO;
 using Math = Agilent.LabDeviceToolkit.Analysis.Math;
@@ -192,7 +190,7 @@ namespace G7101A
                     return;
                 }
 
-                if (Data.RecordType == LCSignalData.RecordTypes.MonitorValue && _MonitorStartRecordReceived)
+                if (Data.RecordType == LCSignalData.RecordTypes.SampleMonitorData && _MonitorStartRecordReceived)
                 {
                     // The counter starts at -1 and increments after the comparison, so the first
                     // seven monitor records after MonitorStart are skipped and the eighth is the
@@ -217,7 +215,7 @@ namespace G7101A
 
         private void _TimeOutTimer_Elapsed(object sender, ElapsedEventArgs e)
         {
-            AbortTest(Resources.Strings.TimeoutOccuredDuringTestRun, TESTSTATUS.ERROR);
+            AbortTest(Resources.Strings.TimeoutOccuredDuringTestRun, TESTSTATUS.AbortedbySystem);
         }
 
         private void StartAnalysis()
@@ -229,7 +227,7 @@ namespace G7101A
             // just started is never left waiting on a run that did not begin.
             if (Reply.CodeDescription.Contains("Analysis already in progress") || !Reply.IsAcceptedCommand)
             {
-                AbortTest(Reply.CodeDescriptionLocalized, TESTSTATUS.ERROR);
+                AbortTest(Reply.CodeDescriptionLocalized, TESTSTATUS.AbortedbySystem);
             }
         }
 
@@ -327,17 +325,17 @@ namespace G7101A
             double[] peaks;
             double[] valleys;
 
-            Math.PeakDetector(DataYCopy, MinPeakHeight, 3, Math.PeakPolarity.Positive, true, out axis1, out peaks, out valleys);
+            Math.PeakDetector(DataYCopy, MinPeakHeight, 3, Math.PeakPolarity.Peaks, true, out axis1, out peaks, out valleys);
             // Exactly one peak is expected per injection; zero or several abort the whole test
             // instead of recording a run.
             if (peaks.Length > 1)
             {
-                AbortTest("Too many peaks found.", TESTSTATUS.ERROR);
+                AbortTest("Too many peaks found.", TESTSTATUS.AbortedbySystem);
                 return;
             }
             if (peaks.Length == 0)
             {
-                AbortTest("No valid peak found.", TESTSTATUS.ERROR);
+                AbortTest("No valid peak found.", TESTSTATUS.AbortedbySystem);
                 return;
             }
 
@@ -464,12 +462,12 @@ namespace G7101A
                 if (TestResult)
                 {
                     Debug.WriteLine("Finished and passed");
-                    TestAutomation.Finish(TESTSTATUS.PASSED);
+                    TestAutomation.Finish(TESTSTATUS.Passed);
                 }
                 else
                 {
                     Debug.WriteLine("Finished and failed");
-                    TestAutomation.Abort(TESTSTATUS.FAILED);
+                    TestAutomation.Abort(TESTSTATUS.Failed);
                 }
             }
             else
@@ -508,7 +506,7 @@ namespace G7101A
 
                     if (!Instrument.OpenChannel(DetectorModule, "RDSIGMON"))
                     {
-                        AbortTest(Resources.Strings.UnableOpenRawDataChannel, TESTSTATUS.ERROR);
+                        AbortTest(Resources.Strings.UnableOpenRawDataChannel, TESTSTATUS.AbortedbySystem);
                     }
                     else
                     {
@@ -555,12 +553,12 @@ namespace G7101A
                     if (CheckForTimeout(Reply4))
                     {
                         Instrument.SendCommand(CEModule, "Cosy:stop 3201");
-                        AbortTest(Resources.Strings.TimeoutOccuredWhilePreparingInstrument, TESTSTATUS.ERROR);
+                        AbortTest(Resources.Strings.TimeoutOccuredWhilePreparingInstrument, TESTSTATUS.AbortedbySystem);
                         return;
                     }
                     else if (!Reply4.IsAcceptedCommand)
                     {
-                        AbortTest(Reply4.CodeDescriptionLocalized, TESTSTATUS.ERROR);
+                        AbortTest(Reply4.CodeDescriptionLocalized, TESTSTATUS.AbortedbySystem);
                         return;
                     }
 
@@ -569,12 +567,12 @@ namespace G7101A
                     if (CheckForTimeout(Reply5))
                     {
                         Instrument.SendCommand(DetectorModule, "Cosy:stop 3202");
-                        AbortTest(Resources.Strings.TimeoutOccuredWhilePreparingDetector, TESTSTATUS.ERROR);
+                        AbortTest(Resources.Strings.TimeoutOccuredWhilePreparingDetector, TESTSTATUS.AbortedbySystem);
                         return;
                     }
                     else if (!Reply5.IsAcceptedCommand)
                     {
-                        AbortTest(Reply5.CodeDescriptionLocalized, TESTSTATUS.ERROR);
+                        AbortTest(Reply5.CodeDescriptionLocalized, TESTSTATUS.AbortedbySystem);
                         return;
                     }
 

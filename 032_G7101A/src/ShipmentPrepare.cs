@@ -56,7 +56,7 @@ namespace G7101A
             {
               if (_LogLineEntries.ContainsKey(_ActProgressEVCount))
               {
-                AddLogLine(_LogLineEntries[_ActProgressEVCount], Agilent.LabDeviceToolkit.Xml.LOG_CATEGORY.INFO);
+                AddLogLine(_LogLineEntries[_ActProgressEVCount], Agilent.LabDeviceToolkit.Xml.LOG_CATEGORY.LogMessage);
               }
 
               TestResult.SET_PROGRESS(_ActProgressEVCount, _NoOfProgressEV);
@@ -67,10 +67,10 @@ namespace G7101A
           case _CosyFinishEV:
             {
               TestResult.SET_COMMENT = _TestResultString;
-              AddLogLine(_TestResultString, Agilent.LabDeviceToolkit.Xml.LOG_CATEGORY.INFO);
+              AddLogLine(_TestResultString, Agilent.LabDeviceToolkit.Xml.LOG_CATEGORY.LogMessage);
               // The finish event forces progress to 100% even if progress events were missed.
               TestResult.SET_PROGRESS(_NoOfProgressEV, _NoOfProgressEV);
-              TestAutomation.Finish(Agilent.LabDeviceToolkit.Xml.TESTSTATUS.PASS);
+              TestAutomation.Finish(Agilent.LabDeviceToolkit.Xml.TESTSTATUS.Passed);
               break;
             }
           default:
@@ -164,7 +164,7 @@ namespace G7101A
           // needed.
           if (replyCosy.CodeDescription.Contains("Analysis already in progress") || !replyCosy.IsAcceptedCommand)
           {
-            AbortTest("Failed to start Analysis.", Agilent.LabDeviceToolkit.Xml.TESTSTATUS.CATEGORY_ERROR);
+            AbortTest("Failed to start Analysis.", Agilent.LabDeviceToolkit.Xml.TESTSTATUS.AbortedbySystem);
           }
           break;
       }

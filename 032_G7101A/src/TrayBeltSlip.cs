@@ -13,6 +13,8 @@ namespace G7101A
   /// </summary>
   public class TrayBeltSlip : G7101AFinalTestBaseClass
     {
+        private const int TIME_OUT_15000 = 15000;
+        private const int ONE_HUNDRED_THOUSAND = 100000;
         /// <summary>
         /// Handles test initialization
         /// Resets all values to get a new measurement and connects all self defined procedure steps with
@@ -167,7 +169,7 @@ namespace G7101A
                                 else
                                 {
                                     AddNamedValue(Strings.ReferencePinPositionDeviation, ConvertDoubleToString(StepsDev), Strings.EncoderSteps, false, "TrayBeltSlipClockwiseStepDeviation", Limits.GetLimitRange("MaxRefPinCenterDeviation"));
-                                    AbortTest(Strings.RefPinPosDevClockwNotOK, TESTSTATUS.ERROR);
+                                    AbortTest(Strings.RefPinPosDevClockwNotOK, TESTSTATUS.AbortedbySystem);
                                 }
                             }
                         }
@@ -240,12 +242,12 @@ namespace G7101A
                                     AddNamedValue(Strings.ReferencePinPositionDeviation, ConvertDoubleToString(StepsDev), Strings.EncoderSteps, true, "TrayBeltSlipCounterClockwiseStepDeviation", Limits.GetLimitRange("MaxRefPinCenterDeviation"));
                                     // This is the last step, so the test finishes instead of
                                     // advancing.
-                                    TestAutomation.Finish(TESTSTATUS.COMPLETED);
+                                    TestAutomation.Finish(TESTSTATUS.Done);
                                 }
                                 else
                                 {
                                     AddNamedValue(Strings.ReferencePinPositionDeviation, ConvertDoubleToString(StepsDev), Strings.EncoderSteps, false, "TrayBeltSlipCounterClockwiseStepDeviation", Limits.GetLimitRange("MaxRefPinCenterDeviation"));
-                                    AbortTest(Strings.RefPinPosDevCounterClockwNotOK, TESTSTATUS.ERROR);
+                                    AbortTest(Strings.RefPinPosDevCounterClockwNotOK, TESTSTATUS.AbortedbySystem);
                                 }
                             }
                         }
@@ -298,7 +300,7 @@ namespace G7101A
                         _CurrentMoveIsClockwise = false;
                         if (!Instrument.OpenChannel(CEModule, "TR"))
                         {
-                            AbortTest(Strings.UnableOpenTraceChannel, TESTSTATUS.FAIL);
+                            AbortTest(Strings.UnableOpenTraceChannel, TESTSTATUS.Failed);
                         }
                         else
                         {
@@ -309,7 +311,7 @@ namespace G7101A
                                 Procedure.PerformNextStep();
                             }
                             else
-                            { AbortTest(Strings.EmptyTrayCancelled, TESTSTATUS.CANCELLED); }
+                            { AbortTest(Strings.EmptyTrayCancelled, TESTSTATUS.AbortedbyUser); }
                         }
                     break;
 
@@ -318,7 +320,7 @@ namespace G7101A
                     // move is issued.
                     if (CheckForTimeout(SendWaitEvent(CEModule, "tray:movevial 5,2", TIME_OUT_15000, new string[] { "15510" })))
                     {
-                        AbortTest(Strings.TimeoutMovingTray, TESTSTATUS.FAIL);
+                        AbortTest(Strings.TimeoutMovingTray, TESTSTATUS.Failed);
                     }
                     else
                     {
@@ -358,7 +360,7 @@ namespace G7101A
                         return;
                     if (CheckForTimeout(SendWaitEvent(CEModule, "tray:movevial 5,49", TIME_OUT_15000, new string[] { "15510" })))
                     {
-                        AbortTest(Strings.TimeoutMovingTray, TESTSTATUS.FAIL);
+                        AbortTest(Strings.TimeoutMovingTray, TESTSTATUS.Failed);
                     }
                     else
                     {
@@ -408,7 +410,7 @@ namespace G7101A
                     TryCount += 1;
                     if (TryCount > 1)
                     {
-                        AbortTest(Strings.TimeoutInitVialhandler, TESTSTATUS.FAIL);
+                        AbortTest(Strings.TimeoutInitVialhandler, TESTSTATUS.Failed);
                         return false;
                     }
                 }

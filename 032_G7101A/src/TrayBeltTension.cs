@@ -91,7 +91,7 @@ namespace G7101A
                     labDev = Instrument.SendCommand(CEModule, "DIAG:LIST \"OffsetInlt\"");
                     if (CheckForTimeout(labDev))
                     {
-                        AbortTest(Strings.TimeoutGetLiftFingerClearanceInlet, TESTSTATUS.FAIL);
+                        AbortTest(Strings.TimeoutGetLiftFingerClearanceInlet, TESTSTATUS.Failed);
                     }
                     else
                     {
@@ -105,7 +105,7 @@ namespace G7101A
                         {
                             // The outlet and replenish timeouts report the inlet timeout message
                             // as shown.
-                            AbortTest(Strings.TimeoutGetLiftFingerClearanceInlet, TESTSTATUS.FAIL);
+                            AbortTest(Strings.TimeoutGetLiftFingerClearanceInlet, TESTSTATUS.Failed);
                         }
                         else
                         {
@@ -115,7 +115,7 @@ namespace G7101A
                             labDev = Instrument.SendCommand(CEModule, "DIAG:LIST \"OffsetRepl\"");
                             if (CheckForTimeout(labDev))
                             {
-                                AbortTest(Strings.TimeoutGetLiftFingerClearanceInlet, TESTSTATUS.FAIL);
+                                AbortTest(Strings.TimeoutGetLiftFingerClearanceInlet, TESTSTATUS.Failed);
                             }
                             else
                             {
@@ -132,12 +132,12 @@ namespace G7101A
                                 {
                                     SetTestInformation(Strings.LiftFingerClearanceOK);
                                     AddNamedValue(Strings.LiftFingerClearance, ConvertDoubleToString(meanClearance), Strings.EncoderSteps, true, "LiftFingerMeanClearance", Limits.GetLimitRange("LiftFingerTrayClearance"));
-                                    TestAutomation.Finish(TESTSTATUS.COMPLETED);
+                                    TestAutomation.Finish(TESTSTATUS.Done);
                                 }
                                 else
                                 {
                                     AddNamedValue(Strings.LiftFingerClearance, ConvertDoubleToString(meanClearance), Strings.EncoderSteps, false, "LiftFingerMeanClearance", Limits.GetLimitRange("LiftFingerTrayClearance"));
-                                    AbortTest(Strings.LiftFingerClearanceNotOK, TESTSTATUS.ERROR);
+                                    AbortTest(Strings.LiftFingerClearanceNotOK, TESTSTATUS.AbortedbySystem);
                                 }
                             }
                         }

@@ -174,7 +174,7 @@ namespace G7101A
                 if (Limits.GetLimitRange("AllowedStepsLowCurrent").CompareTo(StepsDev) != 0)
                 {
                     AddNamedValue(Strings.MovedEncoderSteps, ConvertDoubleToString(StepsDev), Strings.EncoderSteps, false, "MovedStepsLowCurrent", Limits.GetLimitRange("AllowedStepsLowCurrent"));
-                    AbortTest(Strings.LowCurrentMoveNotOK, TESTSTATUS.ERROR);
+                    AbortTest(Strings.LowCurrentMoveNotOK, TESTSTATUS.AbortedbySystem);
                 }
                 else
                 {
@@ -196,7 +196,7 @@ namespace G7101A
                 else
                 {
                     AddNamedValue(Strings.EncoderStepDeviation, ConvertDoubleToString(StepsDev), Strings.EncoderSteps, false, "StepDeviationHighCurrent", Limits.GetLimitRange("AllowedStepDeviationHighCurrent"));
-                    AbortTest(Strings.HighCurrentMoveNotOK, TESTSTATUS.ERROR);
+                    AbortTest(Strings.HighCurrentMoveNotOK, TESTSTATUS.AbortedbySystem);
                 }
             }
         }
@@ -223,7 +223,7 @@ namespace G7101A
                 case (int)ProcedureSteps.Initialize:
                     if (!Instrument.OpenChannel(CEModule, "TR"))
                     {
-                        AbortTest(Strings.UnableOpenTraceChannel, TESTSTATUS.FAIL);
+                        AbortTest(Strings.UnableOpenTraceChannel, TESTSTATUS.Failed);
                     }
                     else
                     {
@@ -242,7 +242,7 @@ namespace G7101A
                         if (state.Code != "15091")
                         {
                             // After an abort the step still advances, as shown.
-                            AbortTest(Strings.TimeoutInitVialhandler, TESTSTATUS.FAIL);
+                            AbortTest(Strings.TimeoutInitVialhandler, TESTSTATUS.Failed);
                         }
                         Procedure.PerformNextStep();
                     }

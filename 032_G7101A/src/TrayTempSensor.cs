@@ -51,11 +51,11 @@ namespace G7101A
                 // Only long-type records of signal 22 are used, matching the signal selected by
                 // RAWD:CSIGMON:SET 22.
                 if (sigMonData.SignalID != 22) return;
-                if (sigMonData.RecordType != LCSignalDataBase.RecordTypes.Long) return;
+                if (sigMonData.RecordType != LCSignalDataBase.RecordTypes.SampleMonitorData) return;
 
                 if (sigMonData.MinValue == SensorDefectValue && sigMonData.MaxValue == SensorDefectValue)
                 {
-                    AbortTest(Resources.Strings.TrayTempSensNotConnect, Agilent.LabDeviceToolkit.Xml.TESTSTATUS.SpecError);
+                    AbortTest(Resources.Strings.TrayTempSensNotConnect, Agilent.LabDeviceToolkit.Xml.TESTSTATUS.Failed);
 
                     return;
                 }
@@ -104,7 +104,7 @@ namespace G7101A
                     if (Limits.GetLimitRange("AllowedTimeWaitForStableSystem").CompareTo(WaitingTime) != 0)
                     {
                         AddNamedValue(Resources.Strings.ElapsedTimeWaitStableTrayTemp, ConvertDoubleToString(WaitingTime), Resources.Strings.Seconds, false);
-                        AbortTest(Resources.Strings.TimeoutOccuredWaitStableTrayTemp, Agilent.LabDeviceToolkit.Xml.TESTSTATUS.SpecError);
+                        AbortTest(Resources.Strings.TimeoutOccuredWaitStableTrayTemp, Agilent.LabDeviceToolkit.Xml.TESTSTATUS.Failed);
 
                         return;
                     }
@@ -121,7 +121,7 @@ namespace G7101A
                     {
                         AddNamedValue(Resources.Strings.ActTrayTemp, ConvertDoubleToString(TrayTemp), Resources.Strings.DegreeCelsius, false);
                         AddNamedValue(Resources.Strings.DevAmbientTrayTemp, ConvertDoubleToString(Math.Abs(TrayTemp - ambientTemp)), Resources.Strings.DegreeCelsius, false);
-                        AbortTest(Resources.Strings.DevAmbientTrayTempNotOK, Agilent.LabDeviceToolkit.Xml.TESTSTATUS.SpecError);
+                        AbortTest(Resources.Strings.DevAmbientTrayTempNotOK, Agilent.LabDeviceToolkit.Xml.TESTSTATUS.Failed);
 
                         return;
                     }
@@ -131,7 +131,7 @@ namespace G7101A
                         AddNamedValue(Resources.Strings.DevAmbientTrayTemp, ConvertDoubleToString(Math.Abs(TrayTemp - ambientTemp)), Resources.Strings.DegreeCelsius, true);
                         SetTestInformation(Resources.Strings.DevAmbientTrayTempOK);
 
-                        TestAutomation.Finish(Agilent.LabDeviceToolkit.Xml.TESTSTATUS.Pass);
+                        TestAutomation.Finish(Agilent.LabDeviceToolkit.Xml.TESTSTATUS.Passed);
                     }
                 }
             }
@@ -171,7 +171,7 @@ namespace G7101A
 
                     if (Instrument.OpenChannel(CEModule, "RDSIGMON") == false)
                     {
-                        AbortTest(Resources.Strings.UnableOpenRawDataChannel, Agilent.LabDeviceToolkit.Xml.TESTSTATUS.TestRunError);                       
+                        AbortTest(Resources.Strings.UnableOpenRawDataChannel, Agilent.LabDeviceToolkit.Xml.TESTSTATUS.AbortedbySystem);                       
                         return;
                     }
 

@@ -1,12 +1,7 @@
 using System;
 using Agilent.LabDeviceToolkit.IO;
-using Agilent.LabDeviceToolkit.Automation.G7101A;
-using Agilent.LabDeviceToolkit.DeviceModel;
-using Agilent.LabDeviceToolkit.LC.Common;
 using Agilent.LabDeviceToolkit.Xml;
 using Agilent.LabDeviceToolkit.Common;
-using Agilent.LabDeviceToolkit.Automation;
-using Agilent.LabDeviceToolkit.IO.IxteVex;
 using Agilent.LabDeviceToolkit.UIControls;
 using System.Windows.Forms;
 using Agilent.LabDeviceToolkit.Windows.Forms;
@@ -60,12 +55,12 @@ namespace G7101A
                     {
                         // Moves to position 50 first so the loop below starts its run from the far
                         // end.
-                        LCEventData ev = SendWaitEvent(CEModule, "tray:movevial 4,50"
+                        LCReplyData ev = SendWaitEvent(CEModule, "tray:movevial 4,50"
                             , 30000, "15510");
 
                         if (CheckForTimeout(ev))
                         {
-                            AbortTest(Strings.TimeoutMovingTray, TESTSTATUS.Fatal_Error);
+                            AbortTest(Strings.TimeoutMovingTray, TESTSTATUS.AbortedbySystem);
                         }
                         else
                             base.Procedure.PerformNextStep();
@@ -76,12 +71,12 @@ namespace G7101A
                         //Move tray one vial per time to ensure that on all positions the sensors are hit
                         for (int i = 1; i <= 50; i++)
                         {
-                            LCEventData ev = SendWaitEvent(CEModule, "tray:movevial 4," + i.ToString()
+                            LCReplyData ev = SendWaitEvent(CEModule, "tray:movevial 4," + i.ToString()
                                                 , 3000, "15510");
 
                             if (CheckForTimeout(ev))
                             {
-                                AbortTest(Strings.TimeoutMovingTray, TESTSTATUS.Fatal_Error);
+                                AbortTest(Strings.TimeoutMovingTray, TESTSTATUS.AbortedbySystem);
                                 return;
                             }
                         }

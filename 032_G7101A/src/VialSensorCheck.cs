@@ -60,7 +60,7 @@ namespace G7101A
 
                     if (CheckForTimeout(diagListReply))
                     {
-                        AbortTest(Resources.Strings.VialSensorCheckTimeOut, Agilent.LabDeviceToolkit.Xml.TESTSTATUS.TestRunError);
+                        AbortTest(Resources.Strings.VialSensorCheckTimeOut, Agilent.LabDeviceToolkit.Xml.TESTSTATUS.AbortedbySystem);
                         return;
                     }
 
@@ -78,12 +78,12 @@ namespace G7101A
                     {
                         SetTestInformation(Resources.Strings.VialSensorCheckOK);
                         AddNamedValue(Resources.Strings.MeasuredRefPinWidth, ConvertDoubleToString(refPinWidth), Resources.Strings.EncoderSteps, true, "VialSensorRefPinWidth", Limits.GetLimitRange("AllowedRefPinWidth"));
-                        TestAutomation.Finish(Agilent.LabDeviceToolkit.Xml.TESTSTATUS.Pass);
+                        TestAutomation.Finish(Agilent.LabDeviceToolkit.Xml.TESTSTATUS.Passed);
                     }
                     else
                     {
                         AddNamedValue(Resources.Strings.MeasuredRefPinWidth, ConvertDoubleToString(refPinWidth), Resources.Strings.EncoderSteps, false, "VialSensorRefPinWidth", Limits.GetLimitRange("AllowedRefPinWidth"));
-                        AbortTest(Resources.Strings.VialSensorCheckOutOfLimit, Agilent.LabDeviceToolkit.Xml.TESTSTATUS.SpecError);
+                        AbortTest(Resources.Strings.VialSensorCheckOutOfLimit, Agilent.LabDeviceToolkit.Xml.TESTSTATUS.Failed);
                     }
 
                     break;
