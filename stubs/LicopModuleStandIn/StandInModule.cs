@@ -249,6 +249,12 @@ namespace LicopModuleStandIn
             return null;
         }
 
+        /// <summary>The text of a diagnosis buffer (DIAG:LIST name) that holds lines of its own, null if there is none.</summary>
+        protected virtual string TestText(string name)
+        {
+            return null;
+        }
+
         protected virtual string Actuals()
         {
             return null;
@@ -348,6 +354,8 @@ namespace LicopModuleStandIn
                 foreach (KeyValuePair<string, double> counter in Counters)
                     text.AppendFormat(Invariant, "{0},0,{1:0},{2}\n", counter.Key, counter.Value, 1000000);
             }
+            else if (TestText(name) != null)
+                text.Append(TestText(name));
             else if (TestBuffer(name) != null)
             {
                 foreach (double value in TestBuffer(name))

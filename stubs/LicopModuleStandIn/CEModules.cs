@@ -1,0 +1,455 @@
+// Stand-in for an LC instrument (see Program.cs): a capillary-electrophoresis (CE) module and its
+// detector, for the CE final tests (part 032). They are not part of the default stack; a caller
+// adds them to StandInServer.Modules before the program connects. Each keeps its state (valves,
+// pressure, vials, cassette temperature, lamp) and answers from it; the values are simple
+// physics, not a model of real hardware.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using System.Threading;
+
+namespace LicopModuleStandIn
+{
+    /// <summary>
+    /// What both CE modules share: command sequences (COSY:NEW, ISEQ, EVNT, WAIT, STRT/STRS, STOP,
+    /// DEL, RSET) that run their commands in order and report event 300 with the EVNT parameter,
+    /// the analysis state (STAT?, ABRT/STOP report event 129) and "~ev" (an event of the caller's
+    /// choice: ~ev "V",99999,42 sends event EV 99999 with parameter 42).
+    /// </summary>
+    public abstract class CEModuleBase : StandInModule
+    {
+        private readonly Dictionary<int, List<string>> mSequences = new Dictionary<int, List<string>>();
+        private readonly HashSet<int> mStopped = new HashSet<int>();
+
+        protected CEModuleBase(StandInServer server, string type, string serial) : base(server, type, serial)
+        {
+            NotReadyBits = 0;
+        }
+
+        /// <summary>True while a sequence runs (an analysis).</summary>
+        public bool Running { get; private set; }
+
+        protected override string Execute(string header, string argument)
+        {
+            string[] args = argument.Split(new[] { ',' }, 2);
+            switch (header)
+            {
+                case "~EV":
+                    string[] ev = argument.Split(',');
+                    Raise("E" + ev[0].Trim('"', ' '), (int)Number(ev[1], 0, 99999), (long)Number(ev[2], long.MinValue, long.MaxValue));
+                    return "";
+                case "STAT?": return Quote(Running ? "RUN" : "NO_ANALYSIS");
+                case "ABRT":
+                case "STOP":
+                    lock (mSequences)
+                        mStopped.UnionWith(mSequences.Keys);
+                    Raise("ES", 129, 0);
+                    return "";
+                case "RSET":
+                case "COSY:RSET":
+                    lock (mSequences)
+                    {
+                        mStopped.UnionWith(mSequences.Keys);
+                        mSequences.Clear();
+                    }
+                    return header == "RSET" ? Reset() : "";
+                case "COSY:NEW":
+                    lock (mSequences)
+                        mSequences[Sequence(args[0])] = new List<string>();
+                    return "";
+                case "COSY:DEL":
+                    lock (mSequences)
+                        mSequences.Remove(Sequence(args[0]));
+                    return "";
+                case "COSY:ISEQ":
+                case "COSY:EVNT":
+                case "COSY:WAIT":
+                    lock (mSequences)
+                    {
+                        int number = Sequence(args[0]);
+                        if (!mSequences.ContainsKey(number))
+                            mSequences[number] = new List<string>();
+                        mSequences[number].Add(header + " " + (args.Length > 1 ? args[1].Trim().Trim('"') : ""));
+                    }
+                    return "";
+                case "COSY:REPT":
+                case "COSY:ERPT":
+                    return "";
+                case "COSY:STRT":
+                case "STRS":
+                    RunSequence(Sequence(args[0]));
+                    return "";
+                case "COSY:STOP":
+                    lock (mSequences)
+                        mStopped.Add(Sequence(args[0]));
+                    return "";
+                default:
+                    return null;
+            }
+        }
+
+        /// <summary>Does an action of the module (under its lock) after a time, as a movement or an ignition takes.</summary>
+        protected void Later(int milliseconds, Action action)
+        {
+            new Thread(() => { Thread.Sleep(milliseconds); lock (Sync) action(); }) { IsBackground = true }.Start();
+        }
+
+        /// <summary>RSET: the module's own state back to its start.</summary>
+        protected abstract string Reset();
+
+        private int Sequence(string argument)
+        {
+            int number = (int)Number(argument.Trim(), 1, 99999);
+            return number;
+        }
+
+        /// <summary>Runs the sequence's lines in order on a thread of its own; a WAIT line waits its seconds.</summary>
+        private void RunSequence(int number)
+        {
+            List<string> lines;
+            if (Running)
+                throw new InvalidOperationException();
+            lock (mSequences)
+            {
+                if (!mSequences.TryGetValue(number, out lines))
+                    throw new InvalidOperationException();
+                lines = lines.ToList();
+                mStopped.Remove(number);
+            }
+            Running = true;
+            new Thread(() =>
+            {
+                foreach (string line in lines)
+                {
+                    lock (mSequences)
+                        if (mStopped.Contains(number))
+                            break;
+                    int space = line.IndexOf(' ');
+                    string kind = line.Substring(0, space), value = line.Substring(space + 1);
+                    if (kind == "COSY:WAIT")
+                        Thread.Sleep((int)(Number(value, 0, 100000) * 1000));
+                    else if (kind == "COSY:EVNT")
+                        Raise("EV", 300, (long)Number(value, 0, 99999));
+                    else
+                    {
+                        int blank = value.IndexOf(' ');
+                        lock (Sync)
+                            Execute((blank < 0 ? value : value.Substring(0, blank)).ToUpperInvariant(), blank < 0 ? "" : value.Substring(blank + 1).Trim());
+                    }
+                }
+                Running = false;
+            }) { IsBackground = true }.Start();
+        }
+    }
+
+    /// <summary>
+    /// CE module: valves 1..12 (VALVE:SWITCH n,s reports event 15048 + 2n + s), pressure control
+    /// (PRSC 1 builds the system pressure and vacuum, not-ready bits 14 and 15 while they build,
+    /// event 15020 once reached; PRSC 0 and 2 release them, event 15561), a tray of 50 vial
+    /// positions and three lifters (inlet 1, outlet 2, replenish 3: VIALHANDLER:LOADVIAL
+    /// lifter,mode,position and RINL/ROUT/RRPL report event 15550, TRAY:MOVEVIAL event 15510),
+    /// the cassette temperature (moves towards its setpoint while controlled) and the ambient
+    /// temperature of the leak sensor (ACT:LEAK?). POFS calibrates the pressure sensors' zero
+    /// (event 15560) while the pressure control is off. The top cover (not-ready bit 20, events
+    /// 15100 open, 15101 closed) and the tray door (bit 9, events 15110 open, 15111 closed) are
+    /// opened and closed by the operator (TopCoverOpen, TrayDoorOpen).
+    /// </summary>
+    public sealed class CEModule : CEModuleBase
+    {
+        public const double OperatingPressure = 950, OperatingVacuum = -850;
+        private const int PressureBuilding = 1 << 14, VacuumBuilding = 1 << 15, TrayDoor = 1 << 9, TopCover = 1 << 20;
+        private double mPressureOffset = 3.5, mVacuumOffset = -2.5;
+
+        public CEModule(StandInServer server, string type, string serial) : base(server, type, serial)
+        {
+            Ambient = 23.5;
+            CassetteTemperature = Ambient;
+            CassetteSetpoint = 20;
+            Valves = new int[13];
+            Tray = new int[51];
+            for (int position = 1; position <= 50; position++)
+                Tray[position] = 1;
+            Lifters = new int[4];
+            MarkerWidth = 42;
+        }
+
+        public double Ambient { get; set; }
+        public int[] Valves { get; private set; }
+        /// <summary>The pressure control mode of PRSC: 0 off, 1 on, 2 released for cleaning.</summary>
+        public int PressureControl { get; private set; }
+        public double Pressure { get; private set; }
+        public double Vacuum { get; private set; }
+        public bool CassetteControl { get; private set; }
+        public double CassetteSetpoint { get; private set; }
+        public double CassetteTemperature { get; private set; }
+        /// <summary>Tray position by position (1..50): 0 empty, 1 a vial in the tray, 2..4 the vial on the inlet, outlet or replenish lifter.</summary>
+        public int[] Tray { get; private set; }
+        /// <summary>The tray position of the vial on each lifter (1..3), 0 for none.</summary>
+        public int[] Lifters { get; private set; }
+        /// <summary>The tray position in front of the vial sensor.</summary>
+        public int TrayPosition { get; private set; }
+        /// <summary>True once POFS has zeroed the pressure sensors (they read a few mbar off before).</summary>
+        public bool SensorsCalibrated { get { return mPressureOffset == 0 && mVacuumOffset == 0; } }
+
+        public bool TopCoverOpen
+        {
+            get { return (NotReadyBits & TopCover) != 0; }
+            set { lock (Sync) { SetNotReady(TopCover, value); Raise("ES", value ? 15100 : 15101, 0); } }
+        }
+
+        public bool TrayDoorOpen
+        {
+            get { return (NotReadyBits & TrayDoor) != 0; }
+            set { lock (Sync) { SetNotReady(TrayDoor, value); Raise("ES", value ? 15110 : 15111, 0); } }
+        }
+
+        /// <summary>The width of the reference pin as the vial sensor sees it (encoder steps).</summary>
+        public double MarkerWidth { get; set; }
+
+        protected override string Execute(string header, string argument)
+        {
+            string[] args = argument.Split(',').Select(a => a.Trim()).ToArray();
+            switch (header)
+            {
+                case "CASSETTETEMPERATURECONTROL": CassetteControl = Number(argument, 0, 1) == 1; return "";
+                case "CASSETTETEMPERATURE": CassetteSetpoint = Number(argument, 4, 60); return "";
+                case "CASSETTETEMPERATUREENABLEANALYSIS": Number(argument, 0, 1); return "";
+                case "ACT:CASSETTETEMPERATURE?": return CassetteTemperature.ToString("0.00", Invariant);
+                case "ACT:PELTIERTEMPERATURE?": return string.Format(Invariant, "{0:0.00},{1:0.00}", CassetteTemperature - 2, Ambient + 5);
+                case "ACT:LEAK?": return Ambient.ToString("0.00", Invariant);
+                case "~RDY?": return Quote(NotReadyBits == 0 ? "READY" : "NOT READY " + NotReadyBits.ToString(Invariant));
+                case "VALVE:SWITCH":
+                    {
+                        int valve = (int)Number(args[0], 1, 12), state = (int)Number(args[1], 0, 1);
+                        Valves[valve] = state;
+                        Raise("EF", 15048 + 2 * valve + state, 0);
+                        return "";
+                    }
+                case "VALVE:GETACTUALSTATE?":
+                    {
+                        int valve = (int)Number(args[0], 1, 12);
+                        return valve + "," + Valves[valve];
+                    }
+                case "PRSC":
+                    PressureControl = (int)Number(argument, 0, 2);
+                    if (PressureControl == 1)
+                        SetNotReady(PressureBuilding | VacuumBuilding, true);
+                    return "";
+                case "ACT:PRSC?": return PressureControl.ToString(Invariant);
+                case "POFS":
+                    if (PressureControl == 1)
+                        throw new InvalidOperationException();
+                    // Zeroing takes half a second once the pressure is gone.
+                    Later(500, () =>
+                    {
+                        mPressureOffset = 0;
+                        mVacuumOffset = 0;
+                        Raise("EF", 15560, 0);
+                    });
+                    return "";
+                case "PRESSURE:GETACTUALPRESSURE?":
+                    {
+                        int sensor = (int)Number(args[0], 1, 2);
+                        return sensor + "," + (sensor == 1 ? Pressure + mPressureOffset : Vacuum + mVacuumOffset).ToString("0.0", Invariant);
+                    }
+                case "VIALHANDLER:SIMULATEDOOR":
+                case "VIALHANDLER:OVERRIDEDOOR":
+                    Number(argument, 0, 1);
+                    return "";
+                case "VIALHANDLER:LOADVIAL":
+                    {
+                        int lifter = (int)Number(args[0], 1, 3), position = (int)Number(args[2], 1, 50);
+                        if (Lifters[lifter] != 0 || Tray[position] != 1)
+                            throw new InvalidOperationException();
+                        Lifters[lifter] = position;
+                        Tray[position] = lifter + 1;
+                        Later(300, () => Raise("EF", 15550, lifter));
+                        return "";
+                    }
+                case "RINL": return Unload(1);
+                case "ROUT": return Unload(2);
+                case "RRPL": return Unload(3);
+                case "LIFTER:OCCUPIED?":
+                    {
+                        int lifter = (int)Number(argument, 1, 3);
+                        return lifter + "," + Lifters[lifter];
+                    }
+                case "TRAY:GETVIALSTATE?":
+                    {
+                        int position = (int)Number(argument, 1, 50);
+                        return position + "," + Tray[position];
+                    }
+                case "TRAY:MOVEVIAL":
+                    {
+                        Number(args[0], 1, 5);
+                        int position = (int)Number(args[1], 1, 50);
+                        // The tray turns at 25 positions a second.
+                        int time = 40 * Math.Min(Math.Abs(position - TrayPosition), 50 - Math.Abs(position - TrayPosition));
+                        TrayPosition = position;
+                        Later(time, () => Raise("EF", 15510, position));
+                        return "";
+                    }
+                default:
+                    return base.Execute(header, argument);
+            }
+        }
+
+        protected override string Reset()
+        {
+            for (int valve = 0; valve < Valves.Length; valve++)
+                Valves[valve] = 0;
+            return "";
+        }
+
+        protected override IEnumerable<string> HomeValues()
+        {
+            yield return "PRSC " + PressureControl.ToString(Invariant);
+            yield return "CASSETTETEMPERATURE " + CassetteSetpoint.ToString("0.0", Invariant);
+        }
+
+        protected override string TestText(string name)
+        {
+            // The vial sensor's reference pin: "position, width".
+            return name == "MarkerWidth" ? string.Format(Invariant, "0, {0:0}\n", MarkerWidth) : null;
+        }
+
+        protected override void TickModule(DateTime now)
+        {
+            lock (Sync)
+            {
+                // Pressure and vacuum move a tenth of the way to their target each 100 ms tick.
+                double pressureTarget = PressureControl == 1 ? OperatingPressure : 0, vacuumTarget = PressureControl == 1 ? OperatingVacuum : 0;
+                bool wasReleased = Math.Abs(Pressure) < 5 && Math.Abs(Vacuum) < 5;
+                Pressure += (pressureTarget - Pressure) / 5;
+                Vacuum += (vacuumTarget - Vacuum) / 5;
+                if (PressureControl == 1 && (NotReadyBits & (PressureBuilding | VacuumBuilding)) != 0
+                    && Pressure > 0.98 * OperatingPressure && Vacuum < 0.98 * OperatingVacuum)
+                {
+                    SetNotReady(PressureBuilding | VacuumBuilding, false);
+                    Raise("EF", 15020, 0);
+                }
+                if (PressureControl != 1 && !wasReleased && Math.Abs(Pressure) < 5 && Math.Abs(Vacuum) < 5)
+                    Raise("EF", 15561, 0);
+                double target = CassetteControl ? CassetteSetpoint : Ambient;
+                CassetteTemperature += (target - CassetteTemperature) / 50;
+            }
+        }
+
+        private string Unload(int lifter)
+        {
+            int position = Lifters[lifter];
+            if (position != 0)
+                Tray[position] = 1;
+            Lifters[lifter] = 0;
+            Later(300, () => Raise("EF", 15550, lifter));
+            return "";
+        }
+
+    }
+
+    /// <summary>
+    /// The CE module's detector: its deuterium lamp (LAMP 1 ignites it, event 7404 once it is on
+    /// a second later; ACT:LAMP? 0 off, 2 igniting, 1 on), the lamp's on-time counter D_ON in
+    /// seconds (ACT:CNT? "D_ON": name,0,value,limit), peak width (PKWD), PREP (event 109) and monitoring of
+    /// actuals on MO (MONI:STRT interval,"query;query...", MONI:STOP).
+    /// </summary>
+    public sealed class CEDetectorModule : CEModuleBase
+    {
+        private string[] mMonitored = new string[0];
+
+        public CEDetectorModule(StandInServer server, string type, string serial) : base(server, type, serial)
+        {
+            Counters["D_ON"] = 0;
+            PeakWidth = 4;
+        }
+
+        /// <summary>0 off, 2 igniting, 1 on.</summary>
+        public int Lamp { get; private set; }
+        public int PeakWidth { get; private set; }
+
+        protected override string Execute(string header, string argument)
+        {
+            switch (header)
+            {
+                case "LAMP":
+                    if (Number(argument, 0, 1) == 0)
+                        Lamp = 0;
+                    else if (Lamp == 0)
+                    {
+                        Lamp = 2;
+                        Later(1000, () => { Lamp = 1; Raise("EF", 7404, 0); });
+                    }
+                    return "";
+                case "ACT:LAMP?": return Lamp.ToString(Invariant);
+                case "ACT:CNT?":
+                    return Counter(argument.Trim('"'));
+                case "PKWD": PeakWidth = (int)Number(argument, 0, 10); return "";
+                case "PKWD?": return PeakWidth.ToString(Invariant);
+                case "PREP":
+                    Raise("ES", 109, 0);
+                    return "";
+                case "MONI:STRT":
+                    {
+                        int comma = argument.IndexOf(',');
+                        Number(argument.Substring(0, comma), 0, 3600);
+                        string queries = argument.Substring(comma + 1).Trim();
+                        // The queries stand in quotes, each one's own quotes doubled or not.
+                        queries = queries.Substring(1, queries.Length - 2).Replace("\"\"", "\"");
+                        mMonitored = queries.Split(';').Select(q => q.Trim()).Where(q => q.Length > 0).ToArray();
+                        return "";
+                    }
+                case "MONI:STOP":
+                    mMonitored = new string[0];
+                    return "";
+                default:
+                    return base.Execute(header, argument);
+            }
+        }
+
+        protected override string Reset()
+        {
+            mMonitored = new string[0];
+            return "";
+        }
+
+        protected override IEnumerable<string> HomeValues()
+        {
+            yield return "PKWD " + PeakWidth.ToString(Invariant);
+        }
+
+        protected override string Actuals()
+        {
+            lock (Sync)
+            {
+                // Each monitored query's answer under the query's name (without its '?'), e.g. ACT:CNT "D_ON",0,12,1000000.
+                List<string> values = new List<string>();
+                foreach (string query in mMonitored)
+                {
+                    int space = query.IndexOf(' ');
+                    string name = (space < 0 ? query : query.Substring(0, space)).ToUpperInvariant();
+                    string argument = space < 0 ? "" : query.Substring(space + 1).Trim();
+                    string value = Execute(name, argument);
+                    if (value != null)
+                        values.Add(name.TrimEnd('?') + " " + value);
+                }
+                return values.Count == 0 ? null : string.Join(";", values);
+            }
+        }
+
+        protected override void TickModule(DateTime now)
+        {
+            lock (Sync)
+                if (Lamp == 1)
+                    Counters["D_ON"] += 0.1;
+        }
+
+        private string Counter(string name)
+        {
+            double value;
+            if (!Counters.TryGetValue(name, out value))
+                throw new ArgumentException(name);
+            return string.Format(Invariant, "{0},0,{1:0},1000000", Quote(name), value);
+        }
+    }
+}
