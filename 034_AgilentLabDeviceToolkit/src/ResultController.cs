@@ -5,6 +5,7 @@ using System.Drawing;
 using System.Windows.Forms;
 using Agilent.LabDeviceToolkit.Xml;
 using Agilent.LabDeviceToolkit.Xml.Reporting;
+using TEST = Agilent.LabDeviceToolkit.Xml.TEST;
 using Agilent.LabDeviceToolkit.Windows.Forms.VisualStyles;
 
 namespace Agilent.LabDeviceToolkit
@@ -25,6 +26,16 @@ namespace Agilent.LabDeviceToolkit
 			// otherwise.
 			PanelRuns.Visible = false;
 
+			// The result views get their handles on this (the interface) thread, so that results
+			// a test reports from its own thread are passed to it by the views' Invoke.
+			CreateHandles(this);
+		}
+
+		private static void CreateHandles(Control control)
+		{
+			IntPtr handle = control.Handle;
+			foreach (Control child in control.Controls)
+				CreateHandles(child);
 		}
 
 
@@ -415,7 +426,7 @@ namespace Agilent.LabDeviceToolkit
 			// 
 			// resultView
 			// 
-			this.resultView.DisplayMode = Agilent.LabDeviceToolkit.Xml.DISPLAYLEVEL.ALL;
+			this.resultView.DisplayMode = Agilent.LabDeviceToolkit.Xml.DISPLAYLEVEL.All;
 			this.resultView.Dock = System.Windows.Forms.DockStyle.Fill;
 			this.resultView.Location = new System.Drawing.Point(0, 40);
 			this.resultView.Name = "resultView";
