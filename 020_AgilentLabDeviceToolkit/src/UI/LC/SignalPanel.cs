@@ -11,7 +11,6 @@ using Agilent.LabDeviceToolkit.Analysis;
 using Agilent.LabDeviceToolkit.IO;
 using Agilent.JALTERIX.GUI.ZedGraphWrapper;
 using Agilent.LabDeviceToolkit.Automation;
-using Agilent.LabDeviceToolkit.UIControls;
 using Agilent.LabDeviceToolkit.Common;
 using Agilent.LabDeviceToolkit.Xml;
 
@@ -20,6 +19,8 @@ using Strings = Agilent.LabDeviceToolkit.LC.Strings;
 
 namespace Agilent.LabDeviceToolkit.UI.LC
 {
+    using Strings = Agilent.LabDeviceToolkit.LC.Strings;
+
     /// <summary>
     /// This class represents a panel in our application, which
     /// is able to display signals acquired from a loaded region.
