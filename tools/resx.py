@@ -176,6 +176,13 @@ def main():
                 path = os.path.join(folder, cls + '.resx')
                 old = resources.get(path, (name, []))[1]
                 resources[path] = (name, old + form_entries(src))
+        for f in files:
+            # the other parts of a partial resource class (Strings.2.Designer.cs ...) hold more keys
+            src = open(f, encoding='utf-8-sig', errors='replace').read()
+            m = re.search(r'partial\s+class\s+(\w+)', src)
+            path = m and os.path.join(os.path.dirname(f), m.group(1) + '.resx')
+            if m and path in resources and 'ResourceManager.GetString(' in src and not re.search(r'new\s+(?:global::)?(?:System\.Resources\.)?ResourceManager\(', src):
+                resources[path] = (resources[path][0], resources[path][1] + designer_entries(src))
         for path, (name, entries) in resources.items():
             old = open(path, encoding='utf-8').read() if os.path.exists(path) else HEAD + '</root>\n'
             seen, body = set(html.unescape(n) for n in re.findall(r'<data name="([^"]*)"', old)), []

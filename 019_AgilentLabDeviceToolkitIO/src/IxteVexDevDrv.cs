@@ -2073,6 +2073,7 @@ namespace Agilent.LabDeviceToolkit.IO
             ProductNumbers,
             OptionIsModuleType,
             CounterAllowLimitChange,
+            SBSPlateType, ODFOBJECT, NameKeys, FriendlyNameOfObservableKey,
 		}
 
 		#endregion

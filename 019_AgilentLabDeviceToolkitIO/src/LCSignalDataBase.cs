@@ -61,7 +61,8 @@ namespace Agilent.LabDeviceToolkit.IO
             LEOMonitor = 18,
             ALPRawInfo = 19,
             DataDNMMonitorInfo = 20,
-            DataIPGMonitorInfo = 21
+            DataIPGMonitorInfo = 21,
+            LevelData, SubtractSignal, RawSubtractSignal, HighResSubtractSignal, RawData, Error, Value2D, SignalFileName, CurrentErrors, Filetime, LcStatus, MonitoringValues, PumpPressure, PumpPressureWithGradientTable, SignalDataAcknowlegment, AnalogSignal
         }
 
         public enum PacketFormatTypes

@@ -308,8 +308,9 @@ namespace Agilent.LabDeviceToolkit.Xml {
             return Add(namedValue);
         }
 
-        public NAMEDVALUE Add(string name, string value, string unit, bool isValid) {
+        public NAMEDVALUE Add(string name, string value, string unit, bool isValid, bool completeToShow = true) {
             NAMEDVALUE namedValue = new NAMEDVALUE();
+            namedValue.COMPLETETOSHOW = completeToShow;
             namedValue.NAME = name;
             namedValue.NAMEDVALUE_VALUE = value;
             namedValue.NAMEDVALUE_UNIT = unit;
@@ -858,6 +859,9 @@ namespace Agilent.LabDeviceToolkit.Xml {
 
         [XmlElementAttribute("VALUE")]
         public VALUE[] VALUE;
+
+        /// <summary>The value of that name, null when there is none.</summary>
+        public VALUE this[string name] => VALUE == null ? null : System.Array.Find(VALUE, value => value.NAME == name);
     }
 
     /// <remarks/>

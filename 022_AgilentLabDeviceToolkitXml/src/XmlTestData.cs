@@ -877,7 +877,7 @@ namespace Agilent.LabDeviceToolkit.Xml
             }
         }
 
-        public void SET_PROGRESS(int value, int max, int min)
+        public void SET_PROGRESS(int value, int max, int min = 0)
         {
             // PROGRESS is created and attached to the result on the first call only; later calls
             // update the same object.

@@ -11,5 +11,6 @@ namespace Agilent.LabDeviceToolkit.LC.InstrumentControl
         B2 = 6,
         C = 7,
         D = 8,
+        A3 = 9, B3 = 10,
     }
 }

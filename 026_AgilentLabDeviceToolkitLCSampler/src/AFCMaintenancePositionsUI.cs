@@ -1,7 +1,5 @@
-using Agilent.LabDeviceToolkit.Analysis2;
 using Agilent.LabDeviceToolkit.IO;
 using Agilent.LabDeviceToolkit.UIControls2;
-using Agilent.LabDeviceToolkit.UIControls2.LabDeviceTestForms;
 using Agilent.LabDeviceToolkit.Windows.Forms;
 using Agilent.LabDeviceToolkit.Windows.Forms.VisualStyles;
 using System;
@@ -415,7 +413,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                 // confirmation and go straight to the reset.
                 if (sender != null || e != null)
                 {
-                    if (DialogResult.Cancel == this.Test.ShowMessageBox(Strings.MessageResetRequiredPleaseWait, UIMessageDialog.Icons.Asterisk, UIMessageDialog.Buttons.OKCancel))
+                    if (DialogResult.Cancel == this.Test.ShowMessageBox(Strings.MessageResetRequiredPleaseWait, UIMessageDialog.Icons.NoticeIcon, UIMessageDialog.Buttons.OkCancel))
                     {
                         EnableButtons();
                         return;
@@ -475,7 +473,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                                 SamplerUtilities util = new SamplerUtilities(this.Test);
                                 if (!util.IsAnyTrayInstalled())
                                 {
-                                    this.Test.ShowMessageBox(Strings.MessageTrayRequiredForReset, UIMessageDialog.Icons.Asterisk, UIMessageDialog.Buttons.OK);
+                                    this.Test.ShowMessageBox(Strings.MessageTrayRequiredForReset, UIMessageDialog.Icons.NoticeIcon, UIMessageDialog.Buttons.Ok);
                                 }
                             }
                             this.Refresh();
@@ -727,7 +725,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             {
                 // Yes sends "PUMP 0" to every pump module, not only the running one. Send failures
                 // are ignored and true is still returned. No returns false so the caller aborts.
-                if (DialogResult.Yes == this.Test.ShowMessageBox(Strings.MaintenancePositionsAFCPumpIsOnDoWantToTurnOff, UIMessageDialog.Icons.Asterisk, UIMessageDialog.Buttons.YesNo))
+                if (DialogResult.Yes == this.Test.ShowMessageBox(Strings.MaintenancePositionsAFCPumpIsOnDoWantToTurnOff, UIMessageDialog.Icons.NoticeIcon, UIMessageDialog.Buttons.YesNo))
                 {
                     foreach (LC1100Module module in this.Instrument.Modules)
                     {

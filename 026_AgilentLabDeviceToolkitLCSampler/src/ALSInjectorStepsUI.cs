@@ -4,9 +4,8 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Globalization;
 using System.Windows.Forms;
-using Agilent.LabDeviceToolkit.Automation;
+using static Agilent.LabDeviceToolkit.Automation;
 using Agilent.LabDeviceToolkit.IO;
-using Agilent.LabDeviceToolkit.LC.Common;
 using Agilent.LabDeviceToolkit.UIControls;
 using Agilent.LabDeviceToolkit.UIControls2;
 using Agilent.LabDeviceToolkit.Windows.Forms;
@@ -208,10 +207,10 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
 						string apos = "";
 						if (!this.GetPosition(ref apos))
 						{
-							this.Test.ShowMessageBox(Strings.MessageInvalidLocation, UIMessageDialog.Icons.Error, UIMessageDialog.Buttons.Ok);
+							this.Test.ShowMessageBox(Strings.MessageInvalidLocation, UIMessageDialog.Icons.ErrorIcon, UIMessageDialog.Buttons.Ok);
 							this.mLocationTextBox.Focus();
 							r = new LCReplyData();
-							r.Type = LCReplyData.ReplyType.Error;
+							r.Type = LCReplyData.ReplyType.ReplyError;
 							r.CodeDescription = Strings.StatusInvalidLocation;
 							r.CodeDescriptionLocalized = Strings.StatusInvalidLocation;
 							return r;
@@ -373,7 +372,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
 
 			if (doorOpen && showMessageBox)
 			{
-				this.Test.ShowMessageBox(Strings.MessageDoorOpen, UIMessageDialog.Icons.Warning, UIMessageDialog.Buttons.Ok);
+				this.Test.ShowMessageBox(Strings.MessageDoorOpen, UIMessageDialog.Icons.WarningIcon, UIMessageDialog.Buttons.Ok);
 			}
 
 			return doorOpen;
@@ -539,7 +538,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
 						// descriptions.
 						if (lcEventData != null && lcEventData.Code == "34216")
 						{
-							reply.Type = LCReplyData.ReplyType.Error;
+							reply.Type = LCReplyData.ReplyType.ReplyError;
 							reply.Code = lcEventData.Code;
 							reply.CodeDescription = lcEventData.CodeDescription;
 							reply.CodeDescriptionLocalized = lcEventData.CodeDescriptionLocalized;
@@ -730,13 +729,13 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
 					{
 					case 4019: //Missing Vial
 					case 34305:
-						this.Test.ShowMessageBox(Strings.MessageMissingVial, UIMessageDialog.Icons.Warning, UIMessageDialog.Buttons.Ok);
+						this.Test.ShowMessageBox(Strings.MessageMissingVial, UIMessageDialog.Icons.WarningIcon, UIMessageDialog.Buttons.Ok);
 						this.Instrument.SendCommand(this.ModuleUnderTest, "CLER");
 						this.EnableButtons();
 						this.mCanClose = true;
 						break;
 					case 4706: //Missing vessel
-						this.Test.ShowMessageBox(Strings.MessageMissingVessel, UIMessageDialog.Icons.Warning, UIMessageDialog.Buttons.Ok);
+						this.Test.ShowMessageBox(Strings.MessageMissingVessel, UIMessageDialog.Icons.WarningIcon, UIMessageDialog.Buttons.Ok);
 						this.Instrument.SendCommand(this.ModuleUnderTest, "CLER");
 						this.EnableButtons();
 						this.mCanClose = true;

@@ -2,15 +2,18 @@ using Agilent.LabDeviceToolkit.IO;
 using Agilent.LabDeviceToolkit.LC.InstrumentControl;
 using Agilent.LabDeviceToolkit.LC.InstrumentControlScreen;
 using Agilent.LabDeviceToolkit.Xml;
-using LCDeviceBase;
-using SamplerDevice;
+using static Agilent.LabDeviceToolkit.LC.LCDeviceBase;
+using static Agilent.LabDeviceToolkit.LC.Samplers.SamplerDevice;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing;
 using System.Globalization;
 using System.Windows.Forms;
-using Logger = Agilent.LabDeviceToolkit.Common.Logger;
+using Agilent.LabDeviceToolkit.LC.InstrumentControl.Sampler;
+using SamplerNeedleState = Agilent.LabDeviceToolkit.LC.InstrumentControl.Sampler.ICL_Sampler.SamplerNeedleState;
+using UserInteractionEventArgs = Agilent.LabDeviceToolkit.LC.Samplers.SamplerDevice.UserInteractionEventArgs;
+using DeviceBoolean = Agilent.LabDeviceToolkit.LC.LCDeviceBase.DeviceBoolean;
 
 namespace Agilent.LabDeviceToolkit.LC.Samplers
 
@@ -52,7 +55,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                 {
                     _testStatus = value;
                     // A test that is not run carries no comment.
-                    if (_testStatus == TESTSTATUS.TETSTATUS_NOTTESTED)
+                    if (_testStatus == TESTSTATUS.NotSet)
                     {
                         TestComment = "";
                     }
@@ -119,10 +122,10 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                     lcStatusBox1.Text = Strings.AfracoResetRequired;
                     // An aborted test keeps its aborted status rather than being turned into a
                     // failure.
-                    if (TestStatus != TESTSTATUS.TETSTATUS_ABORTED)
+                    if (TestStatus != TESTSTATUS.AbortedbyUser)
                     {
                         TestComment = Strings.AfracoInitializationFailed;
-                        TestStatus = TESTSTATUS.TESTSTATUS_FAILED;
+                        TestStatus = TESTSTATUS.Failed;
                     }
                 }
                 else
@@ -137,13 +140,13 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                     {
                         _disabledCount = 0;
                         // Reset stays usable only when the module is disconnected.
-                        SetEnabledState(false, lcStatusBox1.ModuleState == LC1100ModuleState.LC1100_Disconnected);
+                        SetEnabledState(false, lcStatusBox1.ModuleState == LC1100ModuleState.Unknown);
                         return;
                     }
                     else
                     {
                         TestComment = "";
-                        TestStatus = TESTSTATUS.TETSTATUS_NOTTESTED;
+                        TestStatus = TESTSTATUS.NotSet;
                         // Command start and finish toggle the enabled state only when this handler
                         // is attached. That happens only after the prerequisites have passed.
                         _afracoDevice.OnEvent += _afracoDevice_OnEvent;
@@ -190,7 +193,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             this.PositionComboBox.Items.Add(new PositionComboBoxItem(Strings.AfracoArmLengthPlate3RightFront, cv));
 
             _disabledCount = 0;
-            if (lcStatusBox1.ModuleState != LC1100ModuleState.LC1100_Disconnected)
+            if (lcStatusBox1.ModuleState != LC1100ModuleState.Unknown)
             {
                 SetEnabledState(true, true);
                 // Setting the index raises SelectedValueChanged, so the needle moves to the
@@ -231,17 +234,17 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             // Cancelled without a tray counts as aborted, not failed.
             if (!_afracoDevice.TrayInformation.IsWellplateTrayInstalled)
             {
-                TestStatus = TESTSTATUS.TETSTATUS_ABORTED;
+                TestStatus = TESTSTATUS.AbortedbyUser;
                 return false;
             }
 
             // All wellplates have to be configured to use the 384 wellplate type
-            if (AreAllRequiredPlatesConfiguredFor384Wellplates() != DeviceBoolean.LC1100_True)
+            if (AreAllRequiredPlatesConfiguredFor384Wellplates() != DeviceBoolean.True)
             {
                 MessageBox.Show(this, Strings.Message384WPNotConfiguredAllRequired,
                             Text, MessageBoxButtons.OK, MessageBoxIcon.Error);
                 TestComment = Strings.TestCommentInvalidTrayConfiguration;
-                TestStatus = TESTSTATUS.TESTSTATUS_FAILED;
+                TestStatus = TESTSTATUS.Failed;
                 return false;
             }
 
@@ -249,7 +252,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             if (MessageBox.Show(this, Strings.Message384WPRequired, Text,
                        MessageBoxButtons.OKCancel, MessageBoxIcon.Warning) == DialogResult.Cancel)
             {
-                TestStatus = TESTSTATUS.TETSTATUS_ABORTED;
+                TestStatus = TESTSTATUS.AbortedbyUser;
                 return false;
             }
 
@@ -264,24 +267,24 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
         private DeviceBoolean AreAllRequiredPlatesConfiguredFor384Wellplates()
         {
             if (_afracoDevice == null)
-                return DeviceBoolean.LC1100_Unknown;
+                return DeviceBoolean.Undefined;
 
             TrayUnitDefinition trayUnit = _afracoDevice.GetTrayUnitDefinition(1, 1, _trayUnitDefinitions);    // Get the configuration of plate 1 Unit A
             // A missing definition counts as not configured. The plate must have exactly 384
             // wells, for example 16 rows × 24 columns.
             if (trayUnit == null || trayUnit.NumberOfColumns * trayUnit.NumberOfRows != 384)
             {
-                return DeviceBoolean.LC1100_False;
+                return DeviceBoolean.False;
             }
 
             trayUnit = _afracoDevice.GetTrayUnitDefinition(1, 3, _trayUnitDefinitions);                       // Get the configuration of plate 3 Unit A
 
             if (trayUnit == null || trayUnit.NumberOfColumns * trayUnit.NumberOfRows != 384)
             {
-                return DeviceBoolean.LC1100_False;
+                return DeviceBoolean.False;
             }
 
-            return DeviceBoolean.LC1100_True;
+            return DeviceBoolean.True;
         }
 
         /// <summary>
@@ -309,7 +312,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             // If not, skip the needle check
             if (_afracoDevice.PusherState != AfracoPusherState.Installed)
             {
-                TestStatus = TESTSTATUS.TETSTATUS_ABORTED;
+                TestStatus = TESTSTATUS.AbortedbyUser;
                 return false;
             }
 
@@ -327,7 +330,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                     MessageBox.Show(this, Strings.MessageNeedleBent,
                         Text, MessageBoxButtons.OK, MessageBoxIcon.Warning);
                     TestComment = Strings.NeedleStateBent;
-                    TestStatus = TESTSTATUS.TESTSTATUS_FAILED;
+                    TestStatus = TESTSTATUS.Failed;
                     return false;
             }
 
@@ -404,7 +407,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                 // Cancelling at the door prompt aborts both the command and the test. Only Reset
                 // remains usable.
                 e.Abort = true;
-                TestStatus = TESTSTATUS.TETSTATUS_ABORTED;
+                TestStatus = TESTSTATUS.AbortedbyUser;
                 SetEnabledState(false, true);
             }
         }
@@ -417,7 +420,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                 // Declining to turn off the pump aborts the command and the test the same way as
                 // the door prompt.
                 e.Abort = true;
-                TestStatus = TESTSTATUS.TETSTATUS_ABORTED;
+                TestStatus = TESTSTATUS.AbortedbyUser;
                 SetEnabledState(false, true);
             }
         }
@@ -433,7 +436,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             // itself.
             if (e.PropertyName.Equals("ModuleState"))
             {
-                if (lcStatusBox1.ModuleState == LC1100ModuleState.LC1100_Disconnected)
+                if (lcStatusBox1.ModuleState == LC1100ModuleState.Unknown)
                 {
                     SetEnabledState(false, true);
                 }
@@ -455,11 +458,11 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                     MessageBoxButtons.YesNo, MessageBoxIcon.Warning) == DialogResult.No)
                 {
                     RevertChangesButton_Click(this, new EventArgs());
-                    TestStatus = TESTSTATUS.TETSTATUS_ABORTED;
+                    TestStatus = TESTSTATUS.AbortedbyUser;
                 }
                 else
                 {
-                    TestStatus = TESTSTATUS.TETSTATUS_NOTTESTED;
+                    TestStatus = TESTSTATUS.NotSet;
                 }
             }
         }
@@ -493,7 +496,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
         private double _oldArmLength = 0;
         private bool _modified = false;
         private string _testComment = "";
-        private TESTSTATUS _testStatus = TESTSTATUS.TETSTATUS_NOTTESTED;
+        private TESTSTATUS _testStatus = TESTSTATUS.NotSet;
         private int _disabledCount;
         private Dictionary<string, Agilent.LabDeviceToolkit.LC.Samplers.TrayUnitDefinition> _trayUnitDefinitions;
         private AfracoDevice _afracoDevice;
@@ -609,7 +612,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
         private Agilent.LabDeviceToolkit.LC.Samplers.RestrictedComboBox PositionComboBox;
         private System.Windows.Forms.GroupBox groupBox2;
         private System.Windows.Forms.Button ResetButton;
-        private Agilent.LabDeviceToolkit.LC.Samplers.LCStatusBox lcStatusBox1;
+        private Agilent.LabDeviceToolkit.LC.LCStatusBox lcStatusBox1;
         private System.Windows.Forms.Label SamplerIdentifierLabel;
         private System.Windows.Forms.Label label4;
         private System.Windows.Forms.Button RightButton;
@@ -663,7 +666,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             this.ArmLengthLabel = new System.Windows.Forms.Label();
             this.label1 = new System.Windows.Forms.Label();
             this.RevertChangesButton = new System.Windows.Forms.Button();
-            this.lcStatusBox1 = new Agilent.LabDeviceToolkit.LC.Samplers.LCStatusBox();
+            this.lcStatusBox1 = new Agilent.LabDeviceToolkit.LC.LCStatusBox();
             this.PositionComboBox = new Agilent.LabDeviceToolkit.LC.Samplers.RestrictedComboBox();
             this.panel1.SuspendLayout();
             this.HintGroupBox.SuspendLayout();

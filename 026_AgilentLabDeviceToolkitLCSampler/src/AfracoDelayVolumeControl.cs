@@ -6,10 +6,13 @@ using System.Linq;
 using System.Windows.Forms;
 using Agilent.LabDeviceToolkit.IO;
 using Agilent.LabDeviceToolkit.Windows.Forms;
-using SamplerDevice;
+using static Agilent.LabDeviceToolkit.LC.Samplers.SamplerDevice;
 using Agilent.LabDeviceToolkit.LC;
 using Agilent.LabDeviceToolkit.LC.LocalizedStrings;
 using Agilent.LabDeviceToolkit.Xml;
+using Agilent.LabDeviceToolkit.LC.InstrumentControl.Sampler;
+using UserInteractionEventArgs = Agilent.LabDeviceToolkit.LC.Samplers.SamplerDevice.UserInteractionEventArgs;
+using DeviceInt = Agilent.LabDeviceToolkit.LC.LCDeviceBase.DeviceInt;
 namespace Agilent.LabDeviceToolkit.LC.Samplers
 {
     public partial class AfracoDelayVolumeControl : UserControl, System.ComponentModel.INotifyPropertyChanged 
@@ -20,7 +23,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
         private int _disabledCount = 0;
         private bool _showAvailableDevices = true;
         private ImageList _stateImageListDefault = null;
-        private TESTSTATUS _testStatus = TESTSTATUS.OK;
+        private TESTSTATUS _testStatus = TESTSTATUS.Passed;
         private string _testComment = "";
         private TabPage _availableDevicesTab = null;
         private DelayVolumeInformation _delayVolumeInformation = null;
@@ -144,7 +147,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                 if (_testStatus != value)
                 {
                     _testStatus = value;
-                    if (_testStatus == TESTSTATUS.OK)
+                    if (_testStatus == TESTSTATUS.Passed)
                     {
                         this.TestComment = "";
                     }
@@ -391,7 +394,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                                 // The comment is set before the status, so listeners that react to
                                 // the status change already see the comment.
                                 this.TestComment = Strings.AfracoErrorDeviceIsInErrorState;
-                                this.TestStatus = TESTSTATUS.Error;
+                                this.TestStatus = TESTSTATUS.Failed;
                             }
                             else
                             {
@@ -400,7 +403,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                                     // Setting the status to OK also clears the comment through the
                                     // TestStatus setter.
                                     this.TestComment = "";
-                                    this.TestStatus = TESTSTATUS.OK;
+                                    this.TestStatus = TESTSTATUS.Passed;
 
                                     this._afracoDevice.OnEvent += new EventHandler<ComponentDataEventArgs>(this._afracoDevice_OnEvent);
                                     this._afracoDevice.CommandExecutionStarted += new EventHandler(this._afracoDevice_CommandExecutionStarted);
@@ -429,7 +432,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             if (System.Windows.Forms.MessageBox.Show(this, Strings.MaintenancePositionsAFCPumpIsOnDoWantToTurnOff, this.Text, MessageBoxButtons.OKCancel, MessageBoxIcon.Exclamation) == System.Windows.Forms.DialogResult.Cancel)
             {
                 e.Abort = true;
-                TestStatus = TESTSTATUS.Aborted;
+                TestStatus = TESTSTATUS.AbortedbyUser;
                 SetEnabledState(false, true);
             }
         }
@@ -499,7 +502,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             if (System.Windows.Forms.MessageBox.Show(this, Strings.MessageSamplersDoorOpenedPleaseClose, this.Text, MessageBoxButtons.RetryCancel, MessageBoxIcon.Exclamation) == System.Windows.Forms.DialogResult.Cancel)
             {
                 e.Abort = true;
-                TestStatus = TESTSTATUS.Aborted;
+                TestStatus = TESTSTATUS.AbortedbyUser;
             }
         }
 

@@ -7,6 +7,8 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using System.Windows.Forms;
 using Lct = Agilent.LabDeviceToolkit.LC;
+using Agilent.LabDeviceToolkit.LC.InstrumentControl.Sampler;
+using SamplerNeedleState = Agilent.LabDeviceToolkit.LC.InstrumentControl.Sampler.ICL_Sampler.SamplerNeedleState;
 
 namespace Agilent.LabDeviceToolkit.LC.Samplers
 {
@@ -1976,7 +1978,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                 {
                     // A reply that was accepted but typed as failure or abort still counts as a
                     // failed query.
-                    if (reply.Type == LCReplyData.ReplyType.MessageFailure || reply.Type == LCReplyData.ReplyType.MessageAbort)
+                    if (reply.Type == LCReplyData.ReplyType.ReplyError || reply.Type == LCReplyData.ReplyType.ReplyImpossible)
                     {
                         return false;
                     }
@@ -2327,7 +2329,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
 
                 if (reply != null && reply.IsAcceptedCommand)
                 {
-                    if (reply.Type == LCReplyData.ReplyType.MessageFailure || reply.Type == LCReplyData.ReplyType.MessageAbort)
+                    if (reply.Type == LCReplyData.ReplyType.ReplyError || reply.Type == LCReplyData.ReplyType.ReplyImpossible)
                     {
                         errorMessage = reply.CodeDescriptionLocalized;
                         return false;

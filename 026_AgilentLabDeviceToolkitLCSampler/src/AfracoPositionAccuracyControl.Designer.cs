@@ -2,7 +2,6 @@ using System;
 using System.Windows.Forms;
 using Agilent.LabDeviceToolkit.IO;
 using Agilent.LabDeviceToolkit.LC;
-using Agilent.LabDeviceToolkit.LC.Common;
 using Agilent.LabDeviceToolkit.Windows.Forms;
 
 namespace Agilent.LabDeviceToolkit.LC.Samplers

@@ -3,12 +3,13 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Threading;
 using System.Windows.Forms;
-using Agilent.LabDeviceToolkit.Automation;
+using static Agilent.LabDeviceToolkit.Automation;
 using Agilent.LabDeviceToolkit.IO;
 using Agilent.LabDeviceToolkit.LC;
-using Agilent.LabDeviceToolkit.LC.Common;
 using Agilent.LabDeviceToolkit.Windows.Forms;
 using Timer = System.Windows.Forms.Timer;
+using Agilent.LabDeviceToolkit.LC.InstrumentControl.Sampler;
+using SamplerNeedleState = Agilent.LabDeviceToolkit.LC.InstrumentControl.Sampler.ICL_Sampler.SamplerNeedleState;
 
 namespace Agilent.LabDeviceToolkit.LC.Samplers
 {
@@ -83,7 +84,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
         Dictionary<string, TrayUnitDefinition> _trayUnitDefinitions = null;
         AfracoDevice _afracoDevice = null;
 
-        Agilent.LabDeviceToolkit.Xml.TESTSTATUS _testStatus = Agilent.LabDeviceToolkit.Xml.TESTSTATUS.PASSED;
+        Agilent.LabDeviceToolkit.Xml.TESTSTATUS _testStatus = Agilent.LabDeviceToolkit.Xml.TESTSTATUS.Passed;
         string _testComment = "";
 
         List<AfracoPositionCorrectionValue> _correctionValues = new List<AfracoPositionCorrectionValue>();
@@ -304,10 +305,10 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
 
                     // An earlier SKIPPED result is kept; otherwise the failed initialization is
                     // recorded.
-                    if (TestStatus != Agilent.LabDeviceToolkit.Xml.TESTSTATUS.SKIPPED)
+                    if (TestStatus != Agilent.LabDeviceToolkit.Xml.TESTSTATUS.Done)
                     {
                         TestComment = Strings.AfracoInitializationFailed;
-                        TestStatus = Agilent.LabDeviceToolkit.Xml.TESTSTATUS.FAILED;
+                        TestStatus = Agilent.LabDeviceToolkit.Xml.TESTSTATUS.Failed;
                     }
 
                     return;
@@ -356,7 +357,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                 // The result stays SKIPPED with this comment until a save, a rejected move or a
                 // persist changes it. The first accepted step clears the comment.
                 TestComment = Strings.TestCommentNoChangesMade;
-                TestStatus = Agilent.LabDeviceToolkit.Xml.TESTSTATUS.SKIPPED;
+                TestStatus = Agilent.LabDeviceToolkit.Xml.TESTSTATUS.Done;
 
                 // Add afraco eventhandler
                 _afracoDevice.OnEvent += new EventHandler<ComponentDataEventArgs>(_afracoDevice_OnEvent);
@@ -379,7 +380,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
         private LCDeviceBase.DeviceBoolean AreAllPlatesConfiguredFor384Wellplates()
         {
             if (_afracoDevice == null)
-                return LCDeviceBase.DeviceBoolean.UNKNOWN;
+                return LCDeviceBase.DeviceBoolean.Undefined;
 
             TrayUnitDefinition trayUnit = null;
 
@@ -389,17 +390,17 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
 
                 if ((trayUnit == null) || ((trayUnit.NumberOfColumns * trayUnit.NumberOfRows) != 384))
                 {
-                    return LCDeviceBase.DeviceBoolean.FALSE;
+                    return LCDeviceBase.DeviceBoolean.False;
                 }
             }
 
-            return LCDeviceBase.DeviceBoolean.TRUE;
+            return LCDeviceBase.DeviceBoolean.True;
         }
 
         private LCDeviceBase.DeviceBoolean IsAtLeastOnePlateConfiguredForMALDI()
         {
             if (_afracoDevice == null)
-                return LCDeviceBase.DeviceBoolean.UNKNOWN;
+                return LCDeviceBase.DeviceBoolean.Undefined;
 
             TrayUnitDefinition trayUnit = null;
 
@@ -409,11 +410,11 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
 
                 if ((trayUnit != null) && trayUnit.IsMALDI)
                 {
-                    return LCDeviceBase.DeviceBoolean.TRUE;
+                    return LCDeviceBase.DeviceBoolean.True;
                 }
             }
 
-            return LCDeviceBase.DeviceBoolean.FALSE;
+            return LCDeviceBase.DeviceBoolean.False;
         }
         
         /// <summary>
@@ -423,7 +424,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
         private LCDeviceBase.DeviceBoolean AreAllConfiguredMALDITargetsOfSameType()
         {
             if (_afracoDevice == null)
-                return LCDeviceBase.DeviceBoolean.UNKNOWN;
+                return LCDeviceBase.DeviceBoolean.Undefined;
 
             string targetId = string.Empty;
             TrayUnitDefinition trayUnit = null;
@@ -442,19 +443,19 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                     {
                         if (targetId.Equals(trayUnit.Id) == false)
                         {
-                            return LCDeviceBase.DeviceBoolean.FALSE;
+                            return LCDeviceBase.DeviceBoolean.False;
                         }
                     }
                 }
             }
 
-            return LCDeviceBase.DeviceBoolean.TRUE;
+            return LCDeviceBase.DeviceBoolean.True;
         }
 
         private LCDeviceBase.DeviceBoolean AreAllPlatesConfiguredForMALDI()
         {
             if (_afracoDevice == null)
-                return LCDeviceBase.DeviceBoolean.UNKNOWN;
+                return LCDeviceBase.DeviceBoolean.Undefined;
 
             TrayUnitDefinition trayUnit = null;
 
@@ -464,11 +465,11 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
 
                 if ((trayUnit == null) || (trayUnit.IsMALDI == false))
                 {
-                    return LCDeviceBase.DeviceBoolean.FALSE;
+                    return LCDeviceBase.DeviceBoolean.False;
                 }
             }
 
-            return LCDeviceBase.DeviceBoolean.TRUE;
+            return LCDeviceBase.DeviceBoolean.True;
         }
 
         void AddPositionComboBoxItem(int row, int column)
@@ -744,41 +745,41 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             // Cancel leads to SKIPPED, not FAILED.
             if (_afracoDevice.TrayInformation.IsWellplateTrayInstalled == false)
             {
-                TestStatus = Agilent.LabDeviceToolkit.Xml.TESTSTATUS.SKIPPED;
+                TestStatus = Agilent.LabDeviceToolkit.Xml.TESTSTATUS.Done;
                 return false;
             }
 
             if (LayoutType != LayoutTypeEnum.MALDI)
             {
                 // Any result other than TRUE fails, including UNKNOWN.
-                if (AreAllPlatesConfiguredFor384Wellplates() != LCDeviceBase.DeviceBoolean.TRUE)
+                if (AreAllPlatesConfiguredFor384Wellplates() != LCDeviceBase.DeviceBoolean.True)
                 {
                     MessageBox.Show(this, Strings.Message384WPNotConfigured, this.Text, MessageBoxButtons.OK, MessageBoxIcon.Error);
 
                     TestComment = Strings.TestCommentInvalidTrayConfiguration;
-                    TestStatus = Agilent.LabDeviceToolkit.Xml.TESTSTATUS.FAILED;
+                    TestStatus = Agilent.LabDeviceToolkit.Xml.TESTSTATUS.Failed;
 
                     return false;
                 }
             }
             else
             {
-                if (IsAtLeastOnePlateConfiguredForMALDI() != LCDeviceBase.DeviceBoolean.TRUE)
+                if (IsAtLeastOnePlateConfiguredForMALDI() != LCDeviceBase.DeviceBoolean.True)
                 {
                     MessageBox.Show(this, Strings.MessageMALDINotConfiguredASingleOne, this.Text, MessageBoxButtons.OK, MessageBoxIcon.Error);
 
                     TestComment = Strings.TestCommentInvalidTrayConfiguration;
-                    TestStatus = Agilent.LabDeviceToolkit.Xml.TESTSTATUS.FAILED;
+                    TestStatus = Agilent.LabDeviceToolkit.Xml.TESTSTATUS.Failed;
 
                     return false;
                 }
 
-                if (AreAllConfiguredMALDITargetsOfSameType() != LCDeviceBase.DeviceBoolean.TRUE)
+                if (AreAllConfiguredMALDITargetsOfSameType() != LCDeviceBase.DeviceBoolean.True)
                 {
                     MessageBox.Show(this, Strings.MessageMALDINotAllTargetsOfIdenticalType, this.Text, MessageBoxButtons.OK, MessageBoxIcon.Error);
 
                     TestComment = Strings.TestCommentInvalidTrayConfiguration;
-                    TestStatus = Agilent.LabDeviceToolkit.Xml.TESTSTATUS.FAILED;
+                    TestStatus = Agilent.LabDeviceToolkit.Xml.TESTSTATUS.Failed;
 
                     return false;
                 }
@@ -825,7 +826,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
 
                 if (_afracoDevice.PusherState == AfracoPusherState.Installed)
                 {
-                    TestStatus = Agilent.LabDeviceToolkit.Xml.TESTSTATUS.SKIPPED;
+                    TestStatus = Agilent.LabDeviceToolkit.Xml.TESTSTATUS.Done;
 
                     return false;
                 }
@@ -847,7 +848,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
 
                 if (_afracoDevice.PusherState != AfracoPusherState.Installed)
                 {
-                    TestStatus = Agilent.LabDeviceToolkit.Xml.TESTSTATUS.SKIPPED;
+                    TestStatus = Agilent.LabDeviceToolkit.Xml.TESTSTATUS.Done;
 
                     return false;
                 }
@@ -861,7 +862,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                     MessageBox.Show(this, Strings.MessageNeedleBent, this.Text, MessageBoxButtons.OK, MessageBoxIcon.Warning);
 
                     TestComment = Strings.NeedleStateBent;
-                    TestStatus = Agilent.LabDeviceToolkit.Xml.TESTSTATUS.FAILED;
+                    TestStatus = Agilent.LabDeviceToolkit.Xml.TESTSTATUS.Failed;
 
                     return false;
                 }
@@ -922,7 +923,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             {
                 e.Abort = true;
 
-                TestStatus = Agilent.LabDeviceToolkit.Xml.TESTSTATUS.SKIPPED;
+                TestStatus = Agilent.LabDeviceToolkit.Xml.TESTSTATUS.Done;
 
                 SetEnabledState(false, true);
             }
@@ -938,7 +939,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             {
                 e.Abort = true;
 
-                TestStatus = Agilent.LabDeviceToolkit.Xml.TESTSTATUS.SKIPPED;
+                TestStatus = Agilent.LabDeviceToolkit.Xml.TESTSTATUS.Done;
 
                 SetEnabledState(false, true);
             }
@@ -1001,7 +1002,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                                                     this.PositionComboBox.Text,
                                                     replyData.CodeDescriptionLocalized, 
                                                     replyData.Code);
-                        TestStatus = Agilent.LabDeviceToolkit.Xml.TESTSTATUS.ERROR;
+                        TestStatus = Agilent.LabDeviceToolkit.Xml.TESTSTATUS.Failed;
 
                         MessageBox.Show(this, _testComment, this.Text, MessageBoxButtons.OK, MessageBoxIcon.Error);
                     }
@@ -1440,7 +1441,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
 
                     if (Modified == true)
                     {
-                        TestStatus = Agilent.LabDeviceToolkit.Xml.TESTSTATUS.ERROR;
+                        TestStatus = Agilent.LabDeviceToolkit.Xml.TESTSTATUS.Failed;
                         TestComment = Strings.MessageErrorAfracoWhilePersitingCorrectionValues;
 
                         MessageBox.Show(this, _testComment, this.Text, MessageBoxButtons.OK, MessageBoxIcon.Error);
@@ -1448,7 +1449,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                     else
                     {
                         TestComment = "";
-                        TestStatus = Agilent.LabDeviceToolkit.Xml.TESTSTATUS.PASSED;
+                        TestStatus = Agilent.LabDeviceToolkit.Xml.TESTSTATUS.Passed;
                     }
 
                     return true;
@@ -1456,7 +1457,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                 else
                 {
                     _modified = false;
-                    TestStatus = Agilent.LabDeviceToolkit.Xml.TESTSTATUS.SKIPPED;
+                    TestStatus = Agilent.LabDeviceToolkit.Xml.TESTSTATUS.Done;
                 }
             }
 
@@ -1590,7 +1591,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             // PersistCorrectionValues disables and re-enables one level itself.
             if (PersistCorrectionValues() == false)
             {
-                TestStatus = Agilent.LabDeviceToolkit.Xml.TESTSTATUS.ERROR;
+                TestStatus = Agilent.LabDeviceToolkit.Xml.TESTSTATUS.Failed;
                 TestComment = Strings.MessageErrorAfracoWhilePersitingCorrectionValues;
 
                 MessageBox.Show(this, _testComment, this.Text, MessageBoxButtons.OK, MessageBoxIcon.Error);
@@ -1600,7 +1601,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             else
             {
                 TestComment = "";
-                TestStatus = Agilent.LabDeviceToolkit.Xml.TESTSTATUS.PASSED;
+                TestStatus = Agilent.LabDeviceToolkit.Xml.TESTSTATUS.Passed;
             }
 
             // Raised after every save attempt, whether it failed or not.

@@ -1,5 +1,4 @@
 using Agilent.LabDeviceToolkit.IO;
-using Agilent.LabDeviceToolkit.LC.Common;
 using Agilent.LabDeviceToolkit.Tests.LC;
 using Agilent.LabDeviceToolkit.Tests.LC.Samplers;
 using Agilent.LabDeviceToolkit.Xml;
@@ -70,7 +69,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             if (isNotValidModule == true)
             {
                 SetTestResultComment(string.Format(CultureInfo.CurrentCulture, Strings.ExceptionModuleNotSupported, ModuleUnderTest.ModuleType));
-                AddLogLine("unknown module type(" + ModuleUnderTest.ModuleType + ")", LOG_CATEGORY.ERROR);
+                AddLogLine("unknown module type(" + ModuleUnderTest.ModuleType + ")", LOG_CATEGORY.LogError);
                 TestAutomation.Abort();
                 return;
             }
@@ -150,7 +149,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                 // Only after an abort or error is the sampler driven to X 15000 and then home,
                 // which frees it for the next run.
                 if ((TestResult != null)
-                    && ((TestResult.TESTSTATUS == TESTSTATUS.ABORTED) || (TestResult.TESTSTATUS == TESTSTATUS.ERROR)))
+                    && ((TestResult.TESTSTATUS == TESTSTATUS.AbortedbyUser) || (TestResult.TESTSTATUS == TESTSTATUS.Failed)))
                 {
                     // Unlike SendAlsMoveCommand, this call can return null, so the reply is
                     // checked for null before it is used.
@@ -218,13 +217,13 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             if (mTrayHandler.GetTraySensorValues(out trayType, out trayClass) == false)
             {
                 SetTestResultComment(string.Format(CultureInfo.CurrentCulture, Strings.AlsTorqueCommentUnknownTrayType, trayType, trayClass));
-                AddLogLine("unknown tray type(" + trayType + "," + trayClass + ")", LOG_CATEGORY.ERROR);
+                AddLogLine("unknown tray type(" + trayType + "," + trayClass + ")", LOG_CATEGORY.LogError);
                 TestAutomation.Abort();
                 return;
             }
             string trayClassType;
             mTrayHandler.GetTrayTypesAsString(trayType, trayClass, out trayClassType);
-            AddLogLine("Tray=" + trayClassType, LOG_CATEGORY.INFO);
+            AddLogLine("Tray=" + trayClassType, LOG_CATEGORY.LogMessage);
 
             // A tray type of 0 means no tray. The test is aborted, and the later steps then return
             // because the test is no longer running.
@@ -232,7 +231,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             {
                 //trayClass not relevant for no tray
                 SetTestResultComment(Strings.TestCommentInvalidOrNoTray);
-                AddLogLine("insert tray with vial position 1", LOG_CATEGORY.ERROR);
+                AddLogLine("insert tray with vial position 1", LOG_CATEGORY.LogError);
                 TestAutomation.Abort();
             }
             //result depends later from tray type and tray class information
@@ -258,7 +257,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                         DoTorqueMoveToStartPosition();
                         return;
                     }
-                    TestAutomation.Abort(TESTSTATUS.ERROR);
+                    TestAutomation.Abort(TESTSTATUS.Failed);
                     return;
                 }
             }
@@ -269,7 +268,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             }
             if (SendAlsMoveCommand("TRAY:MOVE 1", 40000) != AlsTorque.CommandResult.Succeeded)
             {
-                TestAutomation.Abort(TESTSTATUS.ERROR);
+                TestAutomation.Abort(TESTSTATUS.Failed);
                 return;
             }
 
@@ -282,7 +281,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             int thetaEncValue;
             if (SendCommandGetParameterInt("TRAY:ENC? 2", 3, out thetaEncValue) == false)
             {
-                TestAutomation.Abort(TESTSTATUS.ERROR);
+                TestAutomation.Abort(TESTSTATUS.Failed);
                 return;
             }
 
@@ -290,7 +289,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             {
                 return;
             }
-            AddLogLine("ThetaEncValues=" + thetaEncValue, LOG_CATEGORY.INFO);
+            AddLogLine("ThetaEncValues=" + thetaEncValue, LOG_CATEGORY.LogMessage);
             //Theta axis should be back to HOME position, but should not have a delta > one nibble to prevent double moves.
             if (Math.Abs(thetaEncValue) > 43008)
             {
@@ -300,7 +299,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                     DoTorqueMoveToStartPosition();
                     return;
                 }
-                TestAutomation.Abort(TESTSTATUS.ERROR);
+                TestAutomation.Abort(TESTSTATUS.Failed);
                 return;
             }
 
@@ -316,7 +315,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                 //Move 95 and move 10, each step takes about 45ms => compensate theta axis fluctuations!
                 if (SendAlsMoveCommand("TRAY:MOVE 95", 20000) != AlsTorque.CommandResult.Succeeded)
                 {
-                    TestAutomation.Abort(TESTSTATUS.ERROR);
+                    TestAutomation.Abort(TESTSTATUS.Failed);
                     return;
                 }
                 if (TestIsRunning() == false)
@@ -325,7 +324,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                 }
                 if (SendAlsMoveCommand("TRAY:MOVE 10", 20000) != AlsTorque.CommandResult.Succeeded)
                 {
-                    TestAutomation.Abort(TESTSTATUS.ERROR);
+                    TestAutomation.Abort(TESTSTATUS.Failed);
                     return;
                 }
                 if (TestIsRunning() == false)
@@ -334,7 +333,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                 }
                 if (SendAlsMoveCommand("TRAY:MOVE 1", 20000) != AlsTorque.CommandResult.Succeeded)
                 {
-                    TestAutomation.Abort(TESTSTATUS.ERROR);
+                    TestAutomation.Abort(TESTSTATUS.Failed);
                     return;
                 }
             }
@@ -350,7 +349,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                 //Move 10 and move 95, each step takes about 45ms => compensate theta axis fluctuations!
                 if (SendAlsMoveCommand("TRAY:MOVE 10", 20000) != AlsTorque.CommandResult.Succeeded)
                 {
-                    TestAutomation.Abort(TESTSTATUS.ERROR);
+                    TestAutomation.Abort(TESTSTATUS.Failed);
                     return;
                 }
                 if (TestIsRunning() == false)
@@ -359,7 +358,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                 }
                 if (SendAlsMoveCommand("TRAY:MOVE 95", 20000) != AlsTorque.CommandResult.Succeeded)
                 {
-                    TestAutomation.Abort(TESTSTATUS.ERROR);
+                    TestAutomation.Abort(TESTSTATUS.Failed);
                     return;
                 }
                 if (TestIsRunning() == false)
@@ -368,7 +367,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                 }
                 if (SendAlsMoveCommand("TRAY:MOVE 1", 20000) != AlsTorque.CommandResult.Succeeded)
                 {
-                    TestAutomation.Abort(TESTSTATUS.ERROR);
+                    TestAutomation.Abort(TESTSTATUS.Failed);
                     return;
                 }
                 if (TestIsRunning() == false)
@@ -388,7 +387,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                 case AlsTorque.CommandResult.Succeeded:
                     break;
                 case AlsTorque.CommandResult.ReplyError:
-                    TestAutomation.Abort(TESTSTATUS.ERROR);
+                    TestAutomation.Abort(TESTSTATUS.Failed);
                     break;
                 case AlsTorque.CommandResult.Timeout:
                     //Do reset in case of timeout
@@ -397,7 +396,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                         DoTorqueMoveToStartPosition();
                         return;
                     }
-                    TestAutomation.Abort(TESTSTATUS.ERROR);
+                    TestAutomation.Abort(TESTSTATUS.Failed);
                     break;
                 default:
                     break;
@@ -414,7 +413,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             //Start torque measurement for z-axis
             if (SendCommand("MONA:TRQ 1,1") == false)
             {
-                TestAutomation.Abort(TESTSTATUS.ERROR);
+                TestAutomation.Abort(TESTSTATUS.Failed);
                 return;
             }
 
@@ -425,7 +424,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             // Down to 29000 is recorded as Z RIGHT.
             if (SendAlsMoveCommand("TRAY:MOVZ 29000", 20000) != AlsTorque.CommandResult.Succeeded)
             {
-                TestAutomation.Abort(TESTSTATUS.ERROR);
+                TestAutomation.Abort(TESTSTATUS.Failed);
                 return;
             }
             //Read out torque values and store them
@@ -435,7 +434,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             }
             if (ReadOutTorqueValues(AlsAxis.Numbers.Z_AXIS, AlsAxis.Direction.RIGHT) == false)
             {
-                TestAutomation.Abort(TESTSTATUS.ERROR);
+                TestAutomation.Abort(TESTSTATUS.Failed);
                 return;
             }
 
@@ -446,7 +445,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             }
             if (SendCommand("MONA:TRQ 1,1") == false)
             {
-                TestAutomation.Abort(TESTSTATUS.ERROR);
+                TestAutomation.Abort(TESTSTATUS.Failed);
                 return;
             }
 
@@ -457,7 +456,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             }
             if (SendAlsMoveCommand("TRAY:MOVZ 0", 20000) != AlsTorque.CommandResult.Succeeded)
             {
-                TestAutomation.Abort(TESTSTATUS.ERROR);
+                TestAutomation.Abort(TESTSTATUS.Failed);
                 return;
             }
 
@@ -468,7 +467,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             }
             if (ReadOutTorqueValues(AlsAxis.Numbers.Z_AXIS, AlsAxis.Direction.LEFT) == false)
             {
-                TestAutomation.Abort(TESTSTATUS.ERROR);
+                TestAutomation.Abort(TESTSTATUS.Failed);
                 return;
             }
         }
@@ -482,7 +481,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             // X is moved to 12000 first so theta has room to turn.
             if (SendAlsMoveCommand("TRAY:MOVX 12000", 10000) != AlsTorque.CommandResult.Succeeded)
             {
-                TestAutomation.Abort(TESTSTATUS.ERROR);
+                TestAutomation.Abort(TESTSTATUS.Failed);
                 return;
             }
 
@@ -493,7 +492,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             }
             if (SendCommand("MONA:TRQ 2,1") == false)
             {
-                TestAutomation.Abort(TESTSTATUS.ERROR);
+                TestAutomation.Abort(TESTSTATUS.Failed);
                 return;
             }
 
@@ -505,7 +504,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             // 4650 is recorded as theta RIGHT (clockwise), and the return to 0 as LEFT.
             if (SendAlsMoveCommand("TRAY:MOVT 4650", 20000) != AlsTorque.CommandResult.Succeeded)
             {
-                TestAutomation.Abort(TESTSTATUS.ERROR);
+                TestAutomation.Abort(TESTSTATUS.Failed);
                 return;
             }
 
@@ -516,7 +515,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             }
             if (ReadOutTorqueValues(AlsAxis.Numbers.THETA, AlsAxis.Direction.RIGHT) == false)
             {
-                TestAutomation.Abort(TESTSTATUS.ERROR);
+                TestAutomation.Abort(TESTSTATUS.Failed);
                 return;
             }
 
@@ -527,7 +526,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             }
             if (SendCommand("MONA:TRQ 2,1") == false)
             {
-                TestAutomation.Abort(TESTSTATUS.ERROR);
+                TestAutomation.Abort(TESTSTATUS.Failed);
                 return;
             }
 
@@ -538,7 +537,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             }
             if (SendAlsMoveCommand("TRAY:MOVT 0", 20000) != AlsTorque.CommandResult.Succeeded)
             {
-                TestAutomation.Abort(TESTSTATUS.ERROR);
+                TestAutomation.Abort(TESTSTATUS.Failed);
                 return;
             }
 
@@ -549,7 +548,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             }
             if (ReadOutTorqueValues(AlsAxis.Numbers.THETA, AlsAxis.Direction.LEFT) == false)
             {
-                TestAutomation.Abort(TESTSTATUS.ERROR);
+                TestAutomation.Abort(TESTSTATUS.Failed);
                 return;
             }
         }
@@ -564,7 +563,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             //Start torque measurement for gripper
             if (SendCommand("MONA:TRQ 3,1") == false)
             {
-                TestAutomation.Abort(TESTSTATUS.ERROR);
+                TestAutomation.Abort(TESTSTATUS.Failed);
                 return;
             }
 
@@ -576,7 +575,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             // Opening to 3100 is recorded as gripper RIGHT; closing to 2 is recorded as LEFT.
             if (SendAlsMoveCommand("TRAY:MOVG 3100", 20000) != AlsTorque.CommandResult.Succeeded)
             {
-                TestAutomation.Abort(TESTSTATUS.ERROR);
+                TestAutomation.Abort(TESTSTATUS.Failed);
                 return;
             }
 
@@ -587,7 +586,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             }
             if (ReadOutTorqueValues(AlsAxis.Numbers.GRIPPER, AlsAxis.Direction.RIGHT) == false)
             {
-                TestAutomation.Abort(TESTSTATUS.ERROR);
+                TestAutomation.Abort(TESTSTATUS.Failed);
                 return;
             }
 
@@ -598,7 +597,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             }
             if (SendCommand("MONA:TRQ 3,1") == false)
             {
-                TestAutomation.Abort(TESTSTATUS.ERROR);
+                TestAutomation.Abort(TESTSTATUS.Failed);
                 return;
             }
 
@@ -609,7 +608,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             }
             if (SendAlsMoveCommand("TRAY:MOVG 2", 20000) != AlsTorque.CommandResult.Succeeded)
             {
-                TestAutomation.Abort(TESTSTATUS.ERROR);
+                TestAutomation.Abort(TESTSTATUS.Failed);
                 return;
             }
 
@@ -620,7 +619,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             }
             if (ReadOutTorqueValues(AlsAxis.Numbers.GRIPPER, AlsAxis.Direction.LEFT) == false)
             {
-                TestAutomation.Abort(TESTSTATUS.ERROR);
+                TestAutomation.Abort(TESTSTATUS.Failed);
                 return;
             }
         }
@@ -635,7 +634,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             // and steps 0 to 100 are left out of the measurement.
             if (SendAlsMoveCommand("TRAY:MOVT 3072", 20000) != AlsTorque.CommandResult.Succeeded)
             {
-                TestAutomation.Abort(TESTSTATUS.ERROR);
+                TestAutomation.Abort(TESTSTATUS.Failed);
                 return;
             }
 
@@ -645,7 +644,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             }
             if (SendAlsMoveCommand("TRAY:MOVX 100", 20000) != AlsTorque.CommandResult.Succeeded)
             {
-                TestAutomation.Abort(TESTSTATUS.ERROR);
+                TestAutomation.Abort(TESTSTATUS.Failed);
                 return;
             }
 
@@ -656,7 +655,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             }
             if (SendCommand("MONA:TRQ 0,1") == false)
             {
-                TestAutomation.Abort(TESTSTATUS.ERROR);
+                TestAutomation.Abort(TESTSTATUS.Failed);
                 return;
             }
 
@@ -667,7 +666,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             }
             if (SendAlsMoveCommand("TRAY:MOVX 28000", 20000) != AlsTorque.CommandResult.Succeeded)
             {
-                TestAutomation.Abort(TESTSTATUS.ERROR);
+                TestAutomation.Abort(TESTSTATUS.Failed);
                 return;
             }
 
@@ -678,7 +677,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             }
             if (ReadOutTorqueValues(AlsAxis.Numbers.X_AXIS, AlsAxis.Direction.RIGHT) == false)
             {
-                TestAutomation.Abort(TESTSTATUS.ERROR);
+                TestAutomation.Abort(TESTSTATUS.Failed);
                 return;
             }
 
@@ -689,7 +688,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             }
             if (SendCommand("MONA:TRQ 0,1") == false)
             {
-                TestAutomation.Abort(TESTSTATUS.ERROR);
+                TestAutomation.Abort(TESTSTATUS.Failed);
                 return;
             }
 
@@ -700,7 +699,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             }
             if (SendAlsMoveCommand("TRAY:MOVX 100", 20000) != AlsTorque.CommandResult.Succeeded)
             {
-                TestAutomation.Abort(TESTSTATUS.ERROR);
+                TestAutomation.Abort(TESTSTATUS.Failed);
                 return;
             }
 
@@ -711,7 +710,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             }
             if (ReadOutTorqueValues(AlsAxis.Numbers.X_AXIS, AlsAxis.Direction.LEFT) == false)
             {
-                TestAutomation.Abort(TESTSTATUS.ERROR);
+                TestAutomation.Abort(TESTSTATUS.Failed);
                 return;
             }
         }
@@ -726,7 +725,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             // before it homes.
             if (SendAlsMoveCommand("TRAY:MOVX 15000", 30000) != AlsTorque.CommandResult.Succeeded)
             {
-                TestAutomation.Abort(TESTSTATUS.ERROR);
+                TestAutomation.Abort(TESTSTATUS.Failed);
                 return;
             }
 
@@ -737,7 +736,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             }
             if (SendMoveHomeCommand() == false)
             {
-                TestAutomation.Abort(TESTSTATUS.ERROR);
+                TestAutomation.Abort(TESTSTATUS.Failed);
                 return;
             }
         }
@@ -755,7 +754,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                 && mTestData.ResultValues.XAxisLeftAverage.IsInLimitRange
                 && mTestData.ResultValues.XAxisRightAverage.IsInLimitRange;
             //Test will be marked as failed by event, so there is no need to abort procedure setting to failed.
-            TestAutomation.Finish(TESTSTATUS.PASSED);
+            TestAutomation.Finish(TESTSTATUS.Passed);
         }
 
         // Helper methods for commands
@@ -803,7 +802,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
         private bool ReadOutTorqueValues(AlsAxis.Numbers axis, AlsAxis.Direction direction)
         {
             LCReplyData torqueReply = Instrument.SendCommand(ModuleUnderTest, "MONA:TRQ?");
-            if (torqueReply.Type != LCReplyData.ReplyType.Reply)
+            if (torqueReply.Type != LCReplyData.ReplyType.ReplyAccepted)
             {
                 SetTestResultComment(string.Format(CultureInfo.CurrentUICulture, Strings.AlsTorqueCommandNotAccepted, torqueReply.UnParsed));
                 return false; //message already written
@@ -838,7 +837,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             LCReplyData reply;
             reply = Instrument.SendCommand(ModuleUnderTest, command);
 
-            if (reply.Type != LCReplyData.ReplyType.Reply)
+            if (reply.Type != LCReplyData.ReplyType.ReplyAccepted)
             {
                 SetTestResultComment(string.Format(CultureInfo.CurrentUICulture, Strings.AlsTorqueCommandNotAccepted, reply.UnParsed));
                 value = 0; //message already written
@@ -855,7 +854,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             LCReplyData reply;
             reply = Instrument.SendCommand(ModuleUnderTest, command);
 
-            if (reply.Type != LCReplyData.ReplyType.Reply)
+            if (reply.Type != LCReplyData.ReplyType.ReplyAccepted)
             {
                 SetTestResultComment(string.Format(CultureInfo.CurrentUICulture, Strings.AlsTorqueCommandNotAccepted, reply.UnParsed));
                 return false; //message already written
@@ -868,7 +867,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             LCReplyData reply;
             reply = Instrument.SendAndWaitForEvent(ModuleUnderTest, "RSET", timeout_millisec, true, "0109");
 
-            if (reply.Type != LCReplyData.ReplyType.Reply)
+            if (reply.Type != LCReplyData.ReplyType.ReplyAccepted)
             {
                 SetTestResultComment(string.Format(CultureInfo.CurrentUICulture, Strings.AlsTorqueCommandNotAccepted, reply.UnParsed));
                 return CommandResult.ReplyError;
@@ -887,7 +886,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             LCReplyData reply;
             reply = Instrument.SendAndWaitForEvent(ModuleUnderTest, command, timeout_millisec, false, defaultEventsToWaitFor);
 
-            if (reply.Type != LCReplyData.ReplyType.Reply)
+            if (reply.Type != LCReplyData.ReplyType.ReplyAccepted)
             {
                 SetTestResultComment(string.Format(CultureInfo.CurrentUICulture, Strings.AlsTorqueCommandNotAccepted, reply.UnParsed));
                 return CommandResult.ReplyError;
@@ -905,7 +904,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             LCReplyData cmdReply;
             cmdReply = Instrument.SendAndWaitForEvent(ModuleUnderTest, "TRAY:HOME", 30000, false, defaultEventsToWaitFor);
 
-            if (cmdReply.Type != LCReplyData.ReplyType.Reply)
+            if (cmdReply.Type != LCReplyData.ReplyType.ReplyAccepted)
             {
                 //Could not move to HOME, range check to HOME might result in error message later
                 return (SendAlsMoveCommand("SRNG  3,0,9", 30000) == AlsTorque.CommandResult.Succeeded);

@@ -26,7 +26,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             resources.ApplyResources(this.afracoArmLengthControl, "afracoArmLengthControl");
             this.afracoArmLengthControl.Name = "afracoArmLengthControl";
             this.afracoArmLengthControl.TestComment = "";
-            this.afracoArmLengthControl.TestStatus = Agilent.LabDeviceToolkit.Xml.TESTSTATUS.PASS;
+            this.afracoArmLengthControl.TestStatus = Agilent.LabDeviceToolkit.Xml.TESTSTATUS.Passed;
             // 
             // ArmLengthCalibrationUI
             // 

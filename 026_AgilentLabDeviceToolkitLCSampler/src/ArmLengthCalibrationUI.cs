@@ -4,8 +4,6 @@ using System.Linq;
 using System.Windows.Forms;
 using Agilent.LabDeviceToolkit.Xml;
 using Agilent.LabDeviceToolkit.Analysis;
-using Agilent.LabDeviceToolkit.Analysis2;
-using Agilent.LabDeviceToolkit.LC.Common;
 using Agilent.LabDeviceToolkit.Common;
 using Agilent.LabDeviceToolkit.UIControls2;
 
@@ -46,7 +44,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             {
                 if (_afracoDevice != null)
                 {
-                    if (afracoArmLengthControl.TestStatus == TESTSTATUS.PASS)
+                    if (afracoArmLengthControl.TestStatus == TESTSTATUS.Passed)
                     {
                         if (_testResult.NAMEDVALUES.Count() > 0)
                         {
@@ -70,7 +68,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                 // Without the control there is nothing to report, so the result is marked as an
                 // internal error.
                 _testResult.SET_COMMENT = Strings.StatusInternalError;
-                _testResult.SET_TESTSTATUS = TESTSTATUS.ERROR;
+                _testResult.SET_TESTSTATUS = TESTSTATUS.Failed;
             }
         }
         #endregion

@@ -1,4 +1,3 @@
-using Agilent.LabDeviceToolkit.LC.Common;
 using Agilent.LabDeviceToolkit.Tests.LC;
 using AgilentUtilities = Agilent.LabDeviceToolkit;
 

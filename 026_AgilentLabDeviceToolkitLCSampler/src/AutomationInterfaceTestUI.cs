@@ -381,7 +381,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
 		{
 			if (DialogResult.Cancel == Test.ShowMessageBox(
 				Strings.MessageAIBarcodeTest,
-				UIMessageDialog.Icons.Information,
+				UIMessageDialog.Icons.NoticeIcon,
 				UIMessageDialog.Buttons.OkCancel))
 			{
 				return;

@@ -1,5 +1,3 @@
-using Agilent.LabDeviceToolkit.Common.Logging;
-using Agilent.LabDeviceToolkit.Common.Miscellaneous;
 using Agilent.LabDeviceToolkit.UIControls;
 using Agilent.LabDeviceToolkit.UIControls2;
 

@@ -1,5 +1,5 @@
 using Agilent.LabDeviceToolkit.LC.TaskList;
-using Agilent.LabDeviceToolkit.LC.TaskList.ProcedureView;
+using static Agilent.LabDeviceToolkit.LC.TaskList.ProcedureView;
 using Agilent.LabDeviceToolkit.Windows.Forms.VisualStyles;
 using System;
 using System.Drawing;
@@ -51,7 +51,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
         private async void PerformStepPreparation(object sender, ProcedureEventArgs e)
         {
             this.SetHintBoxProperties(e.StepData.Hint, MessageBoxIcon.Asterisk, this.helpContent);
-            e.StepData.State = ViewState.Running;
+            e.StepData.State = ViewState.Processing;
             bool succeeded = EnsureDoorClosed();
 
             if (succeeded)
@@ -68,7 +68,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
         private void PerformStepCleaning(object sender, ProcedureEventArgs e)
         {
             this.SetHintBoxProperties(e.StepData.Hint, MessageBoxIcon.Asterisk, this.helpContent);
-            e.StepData.State = ViewState.Waiting;
+            e.StepData.State = ViewState.None;
 
             BCRCleaningToolInstructionDialog dialog = new BCRCleaningToolInstructionDialog()
             {
@@ -105,7 +105,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             // dialog, counts as a user abort.
             if (dialog.ShowDialog(this) != DialogResult.OK)
             {
-                this.HandleAbortedByUser(true, e.StepData, ViewState.Aborted, Strings.HathiReWetAbortedByUserMessage);
+                this.HandleAbortedByUser(true, e.StepData, ViewState.AbortedByUser, Strings.HathiReWetAbortedByUserMessage);
                 return;
             }
 
@@ -147,7 +147,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
         private async void PerformStepFinalization(object sender, ProcedureEventArgs e)
         {
             this.SetHintBoxProperties(e.StepData.Hint, MessageBoxIcon.Asterisk, this.helpContent);
-            e.StepData.State = ViewState.Running;
+            e.StepData.State = ViewState.Processing;
             bool succeeded = EnsureDoorClosed();
 
             if (succeeded)
@@ -198,7 +198,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
         /// </summary>
         private void FinalizeProcedureStep(TaskListProcedureStepData procedureStepData, bool isSucceeded, bool doPerformStartButtonClick = true, string errorMessage = null)
         {
-            this.FinalizeProcedureStep(procedureStepData, isSucceeded ? ViewState.Succeeded : ViewState.Failed, isSucceeded, doPerformStartButtonClick, errorMessage);
+            this.FinalizeProcedureStep(procedureStepData, isSucceeded ? ViewState.OK : ViewState.Error, isSucceeded, doPerformStartButtonClick, errorMessage);
         }
 
         /// <summary>
@@ -292,7 +292,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                 // Set explicitly because the CreateTestResultValues override only marks ABORTED
                 // while the first step is still Initial, which no longer holds once a step has
                 // run.
-                this.Test.TestResult.SET_TESTSTATUS = Xml.TESTSTATUS.ABORTED;
+                this.Test.TestResult.SET_TESTSTATUS = Xml.TESTSTATUS.AbortedbyUser;
                 this.UpdateLRSFile();
             }));
         }
@@ -329,9 +329,9 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
 
             // A run that never started (no steps, or the first step still Initial) is reported as
             // aborted.
-            if (this.procedureSteps == null || this.procedureSteps.Count == 0 || this.procedureSteps[0].State == ViewState.Initial)
+            if (this.procedureSteps == null || this.procedureSteps.Count == 0 || this.procedureSteps[0].State == ViewState.None)
             {
-                this.Test.TestResult.SET_TESTSTATUS = Xml.TESTSTATUS.ABORTED;
+                this.Test.TestResult.SET_TESTSTATUS = Xml.TESTSTATUS.AbortedbyUser;
             }
         }
 

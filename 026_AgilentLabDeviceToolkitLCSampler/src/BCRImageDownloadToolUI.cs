@@ -1,4 +1,3 @@
-using Agilent.LabDeviceToolkit.LC.Samplers.Houdini_GALS.BCR.BCRImageDownloadTool.BCRImageDownloader;
 using Agilent.LabDeviceToolkit.LC.Samplers.Houdini_GALS.BCR.BCRImageDownloader;
 using Agilent.LabDeviceToolkit.Xml;
 using System;
@@ -15,7 +14,8 @@ using System.Windows.Forms;
 
 namespace Agilent.LabDeviceToolkit.LC.Samplers
 {
-    public class BCRImageDownloadToolUI : LCCustomUIBase,
+    using ProgressBar = System.Windows.Forms.ProgressBar;
+        public class BCRImageDownloadToolUI : LCCustomUIBase,
         Agilent.LabDeviceToolkit.ITestClosing,
         Agilent.LabDeviceToolkit.Windows.Forms.VisualStyles.ILdtVisualStyleSupport
     {
@@ -608,7 +608,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                 catch (Exception error)
                 {
                     isErrorOccured = true;
-                    Test.AddLogLine(error.Message, LOG_CATEGORY.ERROR);
+                    Test.AddLogLine(error.Message, LOG_CATEGORY.LogError);
                     logListBox.Items.Add(error.ToString());
                     break;
                 }
@@ -680,7 +680,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             string resultValueName = string.Format(CultureInfo.CurrentUICulture, Strings.BCRImageDownloadLogResultValueName, directory);
             TABLE table = AddOrGetResultTable(resultValueName, 
                 new List<string> { Strings.BCRImageDownloadLogMessageColumn }, 
-                DISPLAYLEVEL.LEVEL1);
+                DISPLAYLEVEL.Standard);
 
             List<ROW> rows;
             if (table.ROWS == null)

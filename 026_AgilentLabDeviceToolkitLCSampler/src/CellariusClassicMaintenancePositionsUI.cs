@@ -143,13 +143,13 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                     // Reply types other than these three add no log entry.
                     switch (replyData.Type)
                     {
-                        case LCReplyData.ReplyType.Ok:
+                        case LCReplyData.ReplyType.ReplyAccepted:
                             this.AddLog(DeviceLogEntry.CategoryType.DeviceReplyAccepted, Strings.Ok);
                             break;
-                        case LCReplyData.ReplyType.Error:
+                        case LCReplyData.ReplyType.ReplyError:
                             this.AddLog(DeviceLogEntry.CategoryType.DeviceError, $"{replyData.CodeDescriptionLocalized} (RE {replyData.CodeNumber})");
                             break;
-                        case LCReplyData.ReplyType.Timeout:
+                        case LCReplyData.ReplyType.ReplyTimeout:
                             this.AddLog(DeviceLogEntry.CategoryType.DeviceReplyTimeout, Strings.ErrorInstrumentTimeout);
                             break;
                     }
@@ -204,7 +204,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             // Result generation.
             this.HasTestResult = true;
             this.EnsureThatTestResultBlockExists();
-            this.Test.TestResult.SET_TESTSTATUS = TESTSTATUS.Undefined;
+            this.Test.TestResult.SET_TESTSTATUS = TESTSTATUS.NotSet;
 
             List<string> tableHeaders = new List<string>
             {
@@ -212,7 +212,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                 Strings.TestResultLogsTableColumnResult
             };
 
-            this.AddOrGetResultTable(Strings.TestResultLogsTableName, tableHeaders, DISPLAYLEVEL.ResulttableDisplaylevel_All);
+            this.AddOrGetResultTable(Strings.TestResultLogsTableName, tableHeaders, DISPLAYLEVEL.All);
 
             this.cellariusDevice = new CellariusDevice(this.Instrument.DeviceDriver, this.ModuleUnderTest);
             // The light state is captured before it is forced on, so that CanClose can restore it.
@@ -521,7 +521,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             this.logView.AddLog(entry);
 
             // Result generation.
-            var table = this.AddOrGetResultTable(Strings.TestResultLogsTableName, null, DISPLAYLEVEL.ResulttableDisplaylevel_All);
+            var table = this.AddOrGetResultTable(Strings.TestResultLogsTableName, null, DISPLAYLEVEL.All);
             if (table != null)
             {
                 this.AddResultTableRow(table, new string[] { entry.Action, entry.Result });
@@ -653,7 +653,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             this.mEndChangePartsButton = new System.Windows.Forms.Button();
             this.mStartChangePartsButton = new System.Windows.Forms.Button();
             this.mStatusGroupBox = new System.Windows.Forms.GroupBox();
-            this.deviceStatusBox = new Agilent.LabDeviceToolkit.LC.Samplers.LCStatusBox();
+            this.deviceStatusBox = new Agilent.LabDeviceToolkit.LC.LCStatusBox();
             this.mResetButton = new System.Windows.Forms.Button();
             this.mArmPositionGroupBox = new System.Windows.Forms.GroupBox();
             this.mParkArmButton = new System.Windows.Forms.Button();

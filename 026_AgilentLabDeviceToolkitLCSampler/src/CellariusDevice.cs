@@ -8,6 +8,7 @@ using System.Threading;
 using System.Windows.Forms;
 
 using Agilent.LabDeviceToolkit.IO;
+using Agilent.LabDeviceToolkit.LC.InstrumentControl.Sampler;
 
 namespace Agilent.LabDeviceToolkit.LC.Samplers
 {
@@ -1449,7 +1450,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
     {
       // Locations without a move, such as Bed or Draw, return this error reply without sending
       // anything and without raising an event.
-      LCReplyData replyData = new LCReplyData { Type = LCReplyData.ReplyType.Error };
+      LCReplyData replyData = new LCReplyData { Type = LCReplyData.ReplyType.ReplyError };
 
       switch (location)
       {
@@ -1504,7 +1505,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
         // pretend that it is ok
         replyData = new LCReplyData();
         // A warning reply counts as accepted, because the success event is raised for it.
-        replyData.Type = LCReplyData.ReplyType.Warning;
+        replyData.Type = LCReplyData.ReplyType.ReplyTimeout;
       }
 
       if (replyData != null && replyData.IsAcceptedCommand)
@@ -1577,7 +1578,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
       else
       {
         // CreateReplyData makes a reply of type Response, which takes the success branch below.
-        replyData = CreateReplyData(LCReplyData.ReplyType.Response) as LCReplyData;
+        replyData = CreateReplyData(LCReplyData.ReplyType.ReplyAccepted) as LCReplyData;
       }
 
       if (replyData != null && replyData.IsAcceptedCommand && replyData.CodeNumber != 37602)
@@ -1607,7 +1608,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
       }
       else
       {
-        replyData = CreateReplyData(LCReplyData.ReplyType.Response) as LCReplyData;
+        replyData = CreateReplyData(LCReplyData.ReplyType.ReplyAccepted) as LCReplyData;
       }
 
       if (replyData != null && replyData.IsAcceptedCommand)
@@ -1690,7 +1691,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
       LCEventData eventData = replyData.AdditionalLabDeviceData as LCEventData;
       // A warning reply is accepted but treated as a timeout, so the message becomes ErrorTimeout
       // rather than the code description.
-      if (replyData.IsAcceptedCommand == false || replyData.Type == LCReplyData.ReplyType.Warning)
+      if (replyData.IsAcceptedCommand == false || replyData.Type == LCReplyData.ReplyType.ReplyTimeout)
       {
         errorMessage = replyData.IsAcceptedCommand ? Strings.ErrorTimeout : replyData.CodeDescriptionLocalized;
         return false;
@@ -1719,7 +1720,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
       // Service mode is left even when the user cancelled, so the arm does not stay in the service
       // position. A failure here returns false whatever the dialog result was.
       replyData = LeaveServiceMode();
-      if (replyData.IsAcceptedCommand == false || replyData.Type == LCReplyData.ReplyType.Warning)
+      if (replyData.IsAcceptedCommand == false || replyData.Type == LCReplyData.ReplyType.ReplyTimeout)
         return false;
 
       // True only when the last dialog answer was OK, meaning the door reported closed after an

@@ -12,7 +12,6 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
     using Agilent.LabDeviceToolkit.Analysis;
     using Agilent.LabDeviceToolkit.Common;
     using Agilent.LabDeviceToolkit.IO;
-    using Agilent.LabDeviceToolkit.LC.Common;
     using Agilent.LabDeviceToolkit.LC.Data;
     using Agilent.LabDeviceToolkit.LC.InstrumentControl;
     using Agilent.LabDeviceToolkit.LC.InstrumentControlScreen;
@@ -207,16 +206,16 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                     switch(lcEvent.Param)
                     {
                         case "1":
-                            this.ErrorAction(this, TESTSTATUS.StTestError, Strings.ChillerSCTSensorMissingOrDefect + " " + Strings.ChillerSCTServiceManualHint);
+                            this.ErrorAction(this, TESTSTATUS.Failed, Strings.ChillerSCTSensorMissingOrDefect + " " + Strings.ChillerSCTServiceManualHint);
                             break;
                         case "2":
-                            this.ErrorAction(this, TESTSTATUS.StTestError, Strings.ChillerSCTCondensateSensorMissingOrDefect + " " + Strings.ChillerSCTServiceManualHint);
+                            this.ErrorAction(this, TESTSTATUS.Failed, Strings.ChillerSCTCondensateSensorMissingOrDefect + " " + Strings.ChillerSCTServiceManualHint);
                             break;
                         case "4":
-                            this.ErrorAction(this, TESTSTATUS.StTestError, Strings.ChillerSCTSuperheatSensorMissingOrDefect + " " + Strings.ChillerSCTServiceManualHint);
+                            this.ErrorAction(this, TESTSTATUS.Failed, Strings.ChillerSCTSuperheatSensorMissingOrDefect + " " + Strings.ChillerSCTServiceManualHint);
                             break;
                         default:
-                            this.ErrorAction(this, TESTSTATUS.StTestError, string.Format(CultureInfo.CurrentUICulture, Strings.ErrInstrumentError, lcEvent.EventType, lcEvent.Code, lcEvent.Param, lcEvent.CodeDescriptionLocalized));
+                            this.ErrorAction(this, TESTSTATUS.Failed, string.Format(CultureInfo.CurrentUICulture, Strings.ErrInstrumentError, lcEvent.EventType, lcEvent.Code, lcEvent.Param, lcEvent.CodeDescriptionLocalized));
                             break;
                     }
                     break;
@@ -290,14 +289,14 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                 if(!replyOpt.Reply.Contains("THERMOSTAT"))
                 {
                     this.TestResult.SET_COMMENT = Strings.TestCommentMissingOptionThermostat;
-                    this.TestStatus = TESTSTATUS.StTestError;
+                    this.TestStatus = TESTSTATUS.Failed;
                     return false;
                 }
             }
             else
             {
                 this.TestResult.SET_COMMENT = string.Format(CultureInfo.CurrentUICulture, Strings.ErrorInstrumentReply, replyOpt.CodeDescriptionLocalized);
-                this.TestStatus = TESTSTATUS.StTestError;
+                this.TestStatus = TESTSTATUS.Failed;
                 return false;
             }
 
@@ -314,7 +313,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             if(string.IsNullOrEmpty(serialnr))
             {
                 this.TestResult.SET_COMMENT = Strings.InvalidSerialNumber;
-                this.TestStatus = TESTSTATUS.StSkipped;
+                this.TestStatus = TESTSTATUS.Done;
                 return false;
             }
             else
@@ -326,7 +325,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             if(string.IsNullOrEmpty(partnr))
             {
                 this.TestResult.SET_COMMENT = Strings.InvalidPartNumber;
-                this.TestStatus = TESTSTATUS.StSkipped;
+                this.TestStatus = TESTSTATUS.Done;
                 return false;
             }
             else
@@ -338,7 +337,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             if(string.IsNullOrEmpty(boardrev))
             {
                 this.TestResult.SET_COMMENT = Strings.InvalidCoolerRevision;
-                this.TestStatus = TESTSTATUS.StSkipped;
+                this.TestStatus = TESTSTATUS.Done;
                 return false;
             }
             else
@@ -353,7 +352,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             if(!pattern.IsMatch(modelCheck) && modelCheck != "0")
             {
                 this.TestResult.SET_COMMENT = string.Format(Strings.ChillerSCTUnsupportedTypeNumber, partnr);
-                this.TestStatus = TESTSTATUS.StSkipped;
+                this.TestStatus = TESTSTATUS.Done;
                 return false;
             }
 
@@ -391,7 +390,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             if(boardrev != "17" && !this.ModuleUnderTest.IsFWRevisionAtLeast(requiredFWMajor, requiredFWMinor))
             {
                 this.TestResult.SET_COMMENT = errorMessage;
-                this.TestStatus = TESTSTATUS.StSkipped;
+                this.TestStatus = TESTSTATUS.Done;
                 return false;
             }
 
@@ -608,7 +607,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                         if (!this.IsValidSensorSignal(this.testData.Signals.EvaporatorSuperheatSensor.YValues, 100))
                         {
                             this.TestResult.SET_COMMENT = Strings.ChillerSCTSuperheatSensorMissingOrDefect + " " + Strings.ChillerSCTServiceManualHint;
-                            this.TestStatus = TESTSTATUS.StSkipped;
+                            this.TestStatus = TESTSTATUS.Done;
                         }
 
                         break;
@@ -623,7 +622,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                         if (!this.IsValidSensorSignal(this.testData.Signals.CondenserTemp.YValues, 100))
                         {
                             this.TestResult.SET_COMMENT = Strings.ChillerSCTCondensateSensorMissingOrDefect + " " + Strings.ChillerSCTServiceManualHint;
-                            this.TestStatus = TESTSTATUS.StSkipped;
+                            this.TestStatus = TESTSTATUS.Done;
                         }
 
                         break;
@@ -656,7 +655,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                             if (!this.IsValidSensorSignal(tmpData.ScaledDataPoints, tmpData.ScaledDataPoints.Length))
                             {
                                 this.TestResult.SET_COMMENT = Strings.ChillerSCTSensorMissingOrDefect + " " + Strings.ChillerSCTServiceManualHint;
-                                this.TestStatus = TESTSTATUS.StSkipped;
+                                this.TestStatus = TESTSTATUS.Done;
                                 break;
                             }
 
@@ -688,7 +687,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                                 if (DateTime.Now - this.warmupStartTime > TimeSpan.FromSeconds(this.warmupMaxWaitTime))
                                 {
                                     this.TestResult.SET_COMMENT = Strings.ChillerSCTErrorStartConditionsNotReached;
-                                    this.TestStatus = TESTSTATUS.StTestError;
+                                    this.TestStatus = TESTSTATUS.Failed;
                                     this.AddMarkerToPT1000TempSignal(Strings.ChillerSCTAbortWarmup, System.Drawing.Color.DarkSlateGray);
                                     this.waitForEndOfWarmUpPhase.Set();
                                     break;
@@ -761,7 +760,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                                     if(this.condenserTargetTemperatureDifference <= 0)
                                     {
                                         this.TestResult.SET_COMMENT = Strings.ChillerSCTErrorTemperatureTooLowToStartTheTest;
-                                        this.TestStatus = TESTSTATUS.StTestError;
+                                        this.TestStatus = TESTSTATUS.Failed;
                                         return;
                                     }
                                     
@@ -1088,7 +1087,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             if(this.isStartCoolerForWarmupRequired)
             {
                 // A warmup timeout or error returns without waiting for equilibration.
-                if(!this.waitForEndOfWarmUpPhase.WaitOne(this.warmupMaxWaitTime * 1000) || this.TestStatus == TESTSTATUS.StTestError)
+                if(!this.waitForEndOfWarmUpPhase.WaitOne(this.warmupMaxWaitTime * 1000) || this.TestStatus == TESTSTATUS.Failed)
                 {
                     return;
                 }
@@ -1100,7 +1099,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             if(!this.waitForEndOfEquilibrationPhase.WaitOne(this.equilibrationMaxWaitTime * 1000))
             {
                 this.TestResult.SET_COMMENT = Strings.StatusTimeout;
-                this.TestStatus = TESTSTATUS.StTestError;
+                this.TestStatus = TESTSTATUS.Failed;
             }
         }
 
@@ -1114,7 +1113,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             if(!this.isWarmupPhase && this.condenserTargetTemperatureCheckPoint1 == double.MaxValue)
             {
                 this.TestResult.SET_COMMENT = Strings.ChillerSCTInvalidTargetTemp;
-                this.TestStatus = TESTSTATUS.StTestError;
+                this.TestStatus = TESTSTATUS.Failed;
             }
 
             // we do not wait for the setting of temperature and output state to avoid that we pass target temperature during wait
@@ -1122,7 +1121,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             if(!replySetTemp.IsAcceptedCommand)
             {
                 this.TestResult.SET_COMMENT = string.Format(Strings.ChillerSCTErrorSettingTargetTemp, replySetTemp.CodeDescriptionLocalized);
-                this.TestStatus = TESTSTATUS.StTestError;
+                this.TestStatus = TESTSTATUS.Failed;
             }
             else
             {
@@ -1130,7 +1129,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                 if(!replySetTemp.IsAcceptedCommand)
                 {
                     this.TestResult.SET_COMMENT = string.Format(Strings.ChillerSCTErrorSwitchOnCooler, replySetTemp.CodeDescriptionLocalized);
-                    this.TestStatus = TESTSTATUS.StTestError;
+                    this.TestStatus = TESTSTATUS.Failed;
                 }
                 else
                 {
@@ -1218,7 +1217,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                                                         ? Strings.ChillerSCTErrorCouldNotInitializeSignals
                                                         : string.Format(Strings.ChillerSCTErrorCouldNotInitializeSignalsWithErrorMessage, reply1.CodeDescriptionLocalized, reply1.Code);
 
-                    this.TestStatus = TESTSTATUS.StTestError;
+                    this.TestStatus = TESTSTATUS.Failed;
                 }
 
                 // All graphs span 0..signalWaitTime seconds.
@@ -1246,13 +1245,13 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                                                         ? Strings.ChillerSCTErrorCouldNotInitializeSignals
                                                         : string.Format(Strings.ChillerSCTErrorCouldNotInitializeSignalsWithErrorMessage, reply2.CodeDescriptionLocalized, reply2.Code);
 
-                    this.TestStatus = TESTSTATUS.StTestError;
+                    this.TestStatus = TESTSTATUS.Failed;
                 }
             }
             else
             {
                 this.TestResult.SET_COMMENT = Strings.ChillerSCTErrorCouldNotInitializeSignals;
-                this.TestStatus = TESTSTATUS.StTestError;
+                this.TestStatus = TESTSTATUS.Failed;
             }
         }
 
@@ -1261,7 +1260,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
         /// </summary>
         public void DoWaitForEndOfDataAcquisition()
         {
-            if(this.isRDSigMonCUOpened && this.TestStatus != TESTSTATUS.StTestError && this.TestStatus != TESTSTATUS.StAborted)
+            if(this.isRDSigMonCUOpened && this.TestStatus != TESTSTATUS.Failed && this.TestStatus != TESTSTATUS.AbortedbyUser)
             {
                 // The wait ends either on the timeout or when EvaluateTemperatureSignal or
                 // TestAutomation_Finished sets the event.
@@ -1279,7 +1278,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             if(!this.doPerformHeaterTest)
             {
             }
-            else if(this.isRDSigMonCUOpened && this.TestStatus != TESTSTATUS.StTestError && this.TestStatus != TESTSTATUS.StAborted && this.isThirdTemperatureCheckpointPassed)
+            else if(this.isRDSigMonCUOpened && this.TestStatus != TESTSTATUS.Failed && this.TestStatus != TESTSTATUS.AbortedbyUser && this.isThirdTemperatureCheckpointPassed)
             {
                 this.isHeaterTestRunning = true;
 
@@ -1293,7 +1292,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                 if(!replyHeaterState.IsAcceptedCommand)
                 {
                     this.TestResult.SET_COMMENT = string.Format(Strings.ErrorInstrumentReply, string.Format("{0} (EE {1})", replyHeaterState.CodeDescriptionLocalized, replyHeaterState.Code));
-                    this.TestStatus = TESTSTATUS.StSkipped;
+                    this.TestStatus = TESTSTATUS.Done;
                     this.AddMarkerToPT1000TempSignal(Strings.ChillerSCTCheckHeatingUnitFailed, System.Drawing.Color.Red);
                 }
                 else
@@ -1308,7 +1307,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                         if(!replyHeaterState.IsAcceptedCommand)
                         {
                             this.TestResult.SET_COMMENT = string.Format(Strings.ErrorInstrumentReply, string.Format("{0} (EE {1})", replyHeaterState.CodeDescriptionLocalized, replyHeaterState.Code));
-                            this.TestStatus = TESTSTATUS.StSkipped;
+                            this.TestStatus = TESTSTATUS.Done;
                         }
                         else
                         {
@@ -1317,7 +1316,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                             if(!replyHeaterVoltage.IsAcceptedCommand)
                             {
                                 this.TestResult.SET_COMMENT = string.Format(Strings.ErrorInstrumentReply, string.Format("{0} (EE {1})", replyHeaterVoltage.CodeDescriptionLocalized, replyHeaterVoltage.Code));
-                                this.TestStatus = TESTSTATUS.StSkipped;
+                                this.TestStatus = TESTSTATUS.Done;
                             }
                             else
                             {
@@ -1328,7 +1327,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                                 if(!replyHeaterVoltage.IsAcceptedCommand)
                                 {
                                     this.TestResult.SET_COMMENT = string.Format(Strings.ErrorInstrumentReply, string.Format("{0} (EE {1})", replyHeaterVoltage.CodeDescriptionLocalized, replyHeaterVoltage.Code));
-                                    this.TestStatus = TESTSTATUS.StSkipped;
+                                    this.TestStatus = TESTSTATUS.Done;
                                 }
                                 else
                                 {
@@ -1359,19 +1358,19 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                                         {
                                             this.testData.ResultValues.HeaterResistance.IsValid = false;
                                             this.TestResult.SET_COMMENT = Strings.ChillerSCTHeatingUnitTestFailed;
-                                            this.TestStatus = TESTSTATUS.StSkipped;
+                                            this.TestStatus = TESTSTATUS.Done;
                                         }
                                     }
                                     else
                                     {
                                         this.TestResult.SET_COMMENT = Strings.ChillerSCTErrorReadHeaterResistance + Environment.NewLine + replyHeaterVoltage.CodeDescriptionLocalized;
-                                        this.TestStatus = TESTSTATUS.StSkipped;
+                                        this.TestStatus = TESTSTATUS.Done;
                                     }
                                 }
 
                                 // The marker reflects the whole test status, so an earlier skip
                                 // also marks the heater check as failed.
-                                if(this.TestStatus == TESTSTATUS.StSkipped)
+                                if(this.TestStatus == TESTSTATUS.Done)
                                 {
                                     this.AddMarkerToPT1000TempSignal(Strings.ChillerSCTCheckHeatingUnitFailed, System.Drawing.Color.Red);
                                 }
@@ -1421,11 +1420,11 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             if(!(!this.waitForTemperatureReached && this.isFirstTemperatureCheckpointPassed) || this.isFirstTemperatureCheckpointPassed && !this.isThirdTemperatureCheckpointPassed)
             {
                 this.TestResult.SET_COMMENT = Strings.ChillerSCTErrorTargetTempNotReached;
-                this.TestStatus = TESTSTATUS.StSkipped;
+                this.TestStatus = TESTSTATUS.Done;
             }
             else
             {
-                this.TestStatus = TESTSTATUS.StTestOk;
+                this.TestStatus = TESTSTATUS.Passed;
             }
         }
         /// <summary>

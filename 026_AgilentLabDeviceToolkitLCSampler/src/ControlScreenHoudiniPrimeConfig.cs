@@ -3,10 +3,8 @@ using System.ComponentModel;
 using System.Globalization;
 using System.Windows.Forms;
 
-using Agilent.LabDeviceToolkit.Analysis2;
 using Agilent.LabDeviceToolkit.IO;
 using Agilent.LabDeviceToolkit.LC.InstrumentControlScreen;
-using Agilent.LabDeviceToolkit.LC.IO;
 using Agilent.LabDeviceToolkit.UIControls2;
 
 namespace Agilent.LabDeviceToolkit.LC.Samplers

@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Windows.Forms;
-using Agilent.LabDeviceToolkit.Analysis2;
-using Agilent.LabDeviceToolkit.LC.IO;
 using Agilent.LabDeviceToolkit.UIControls2;
 using Agilent.LabDeviceToolkit.Windows.Forms;
 

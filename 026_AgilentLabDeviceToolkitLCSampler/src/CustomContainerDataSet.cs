@@ -1,6 +1,5 @@
 using System.Data;
 using System;
-using Agilent.LabDeviceToolkit.Workspace;
 using Agilent.LabDeviceToolkit.IO;
 using System.Collections.Generic;
 

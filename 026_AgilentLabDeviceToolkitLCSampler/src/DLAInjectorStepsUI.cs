@@ -4,7 +4,6 @@ using System.Globalization;
 using System.Threading;
 using System.Windows.Forms;
 using Agilent.LabDeviceToolkit.IO;
-using Agilent.LabDeviceToolkit.LC.Common;
 using Agilent.LabDeviceToolkit.LC.InstrumentControl;
 using Agilent.LabDeviceToolkit.LC.InstrumentControlScreen;
 using Agilent.LabDeviceToolkit.Windows.Forms;
@@ -118,7 +117,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             reply = Instrument.SendAndWaitForEvent(ModuleUnderTest, "NDLE 0,0,0", 15000, true, new string[] { "4260" });
             // The tray moves only after needle-up returned a normal reply together with its event.
             // Otherwise the needle-up reply is returned, so the caller sees that step's outcome.
-            if (reply.Type == LCReplyData.ReplyType.Normal && reply.AdditionalLabDeviceData != null)
+            if (reply.Type == LCReplyData.ReplyType.ReplyAccepted && reply.AdditionalLabDeviceData != null)
             {
                 reply = Instrument.SendAndWaitForEvent(ModuleUnderTest, "TRAY:MOVE " + apos, 15000, true, new string[] { "4260" });
             }
@@ -217,7 +216,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             {
                 // Here 5 is used only to fill the error message; no command is sent.
                 volume = (double)5;              
-                Test.ShowMessageBox(String.Format(CultureInfo.CurrentUICulture, Strings.MessageInvalidVolume, volume.ToString("0.00", CultureInfo.CurrentCulture)), UIMessageDialog.Icons.Error, UIMessageDialog.Buttons.OK);
+                Test.ShowMessageBox(String.Format(CultureInfo.CurrentUICulture, Strings.MessageInvalidVolume, volume.ToString("0.00", CultureInfo.CurrentCulture)), UIMessageDialog.Icons.ErrorIcon, UIMessageDialog.Buttons.Ok);
                 mVolumeTextBox.Focus();
             }
             else

@@ -370,7 +370,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             this.InjectorVialPositionTextBox.BackColor = System.Drawing.SystemColors.Window;
             resources.ApplyResources(this.InjectorVialPositionTextBox, "InjectorVialPositionTextBox");
             this.InjectorVialPositionTextBox.ErrorColor = System.Drawing.SystemColors.Window;
-            this.InjectorVialPositionTextBox.ErrorIconPosition = Agilent.LabDeviceToolkit.Windows.Forms.NumberComboBox.ErrorIconPositionEnum.InsideRight;
+            this.InjectorVialPositionTextBox.ErrorIconPosition = NumberComboBox.ErrorIconPositionEnum.InsideRight;
             this.InjectorVialPositionTextBox.IgnoreWellplatePositions = true;
             this.InjectorVialPositionTextBox.IsValid = false;
             this.InjectorVialPositionTextBox.LeftTray = Agilent.LabDeviceToolkit.LC.Samplers.TrayType.NoTray;

@@ -79,7 +79,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                 // An empty selection reads as ChannelOne, so callers always get a channel even
                 // when the pump has none.
                 if (ChannelComboBox.SelectedIndex == -1)
-                    return PumpChannel.ChannelOne;
+                    return PumpChannel.A1;
 
                 // Items are the PumpChannel values added from the ICL pump, so the cast holds as
                 // long as nothing else enters the list.
@@ -920,7 +920,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                     ++i;
                     if (injector == tmpInjector)
                     {
-                        mInjector = new SamplerDevice(null, injector);
+                        mInjector = new SamplerDevice((IxteVexDevDrv)null, injector);
                         InjectorComboBox.SelectedIndex = i;
                         break;
                     }
@@ -1077,7 +1077,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
 
                     if (mInjector == null)
                     {
-                        mInjector = new SamplerDevice(null, module);
+                        mInjector = new SamplerDevice((IxteVexDevDrv)null, module);
                         InjectorComboBox.SelectedIndex = InjectorComboBox.Items.Count - 1;
                         InitializeWorkingLoopControls(mInjector);
                     }
@@ -1093,7 +1093,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             // chosen from the sampler mode instead of the first pump found.
             if (mInjector == null)
             {
-                mInjector = new SamplerDevice(null, injectorModule);
+                mInjector = new SamplerDevice((IxteVexDevDrv)null, injectorModule);
                 InjectorComboBox.SelectedIndex = InjectorComboBox.Items.Count - 1;
                 InitializeWorkingLoopControls(mInjector);
             }
@@ -1629,7 +1629,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                     }
                 }
 
-                mInjector = new SamplerDevice(null, mInjectors[InjectorComboBox.SelectedIndex]);
+                mInjector = new SamplerDevice((IxteVexDevDrv)null, mInjectors[InjectorComboBox.SelectedIndex]);
 
                 // Vial box visibility follows the new injector before the open-bed branch relies
                 // on it.

@@ -29,6 +29,10 @@ using Agilent.LabDeviceToolkit.Tests.LC.Samplers;
 using Agilent.LabDeviceToolkit.Common;
 using Convert = System.Convert;
 using Strings = Agilent.LabDeviceToolkit.LC.Samplers.DelayVolumeCalibrationResourceStrings;
+using Agilent.LabDeviceToolkit.LC.InstrumentControl.Sampler;
+using SamplerNeedleState = Agilent.LabDeviceToolkit.LC.InstrumentControl.Sampler.ICL_Sampler.SamplerNeedleState;
+using LabDeviceToolkit.LC;
+using Math = System.Math;
 
 namespace Agilent.LabDeviceToolkit.LC.Samplers
 { 
@@ -618,7 +622,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                     lampName = global::Agilent.LabDeviceToolkit.LC.Samplers.DelayVolumeCalibrationResourceStrings.MessageTheDetectorLampsAreStillTurnedOnDoYouWantThemToBeTurnedOff;
                 }
 
-                if (System.Windows.Forms.DialogResult.Yes == ShowMessageBox(lampName, UIMessageDialog.Icons.Question, UIMessageDialog.Buttons.YesNo))
+                if (System.Windows.Forms.DialogResult.Yes == ShowMessageBox(lampName, UIMessageDialog.Icons.NoticeIcon, UIMessageDialog.Buttons.YesNo))
                 {
                     InstrumentSendCommand(mDetector, "LAMP 0");
                     // Only DAD, MWD and VWD labels get a separate VIS 0; other detectors are
@@ -695,7 +699,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
 
                     if (pumpIsOn) // Pump is on
                     {
-                        if (unattended || System.Windows.Forms.DialogResult.Yes == ShowMessageBox(global::Agilent.LabDeviceToolkit.LC.Samplers.DelayVolumeCalibrationResourceStrings.MessageThePumpIsStillRunningDoYouWantItToBeTurnedOff, UIMessageDialog.Icons.Question, UIMessageDialog.Buttons.YesNo))
+                        if (unattended || System.Windows.Forms.DialogResult.Yes == ShowMessageBox(global::Agilent.LabDeviceToolkit.LC.Samplers.DelayVolumeCalibrationResourceStrings.MessageThePumpIsStillRunningDoYouWantItToBeTurnedOff, UIMessageDialog.Icons.NoticeIcon, UIMessageDialog.Buttons.YesNo))
                         {
                             foreach (var pump in clusterPumps)
                             {
@@ -715,7 +719,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             
                 if (pumpIsOn) // Pump is on
                 {
-                    if (unattended || System.Windows.Forms.DialogResult.Yes == ShowMessageBox(global::Agilent.LabDeviceToolkit.LC.Samplers.DelayVolumeCalibrationResourceStrings.MessageThePumpIsStillRunningDoYouWantItToBeTurnedOff, UIMessageDialog.Icons.Question, UIMessageDialog.Buttons.YesNo))
+                    if (unattended || System.Windows.Forms.DialogResult.Yes == ShowMessageBox(global::Agilent.LabDeviceToolkit.LC.Samplers.DelayVolumeCalibrationResourceStrings.MessageThePumpIsStillRunningDoYouWantItToBeTurnedOff, UIMessageDialog.Icons.NoticeIcon, UIMessageDialog.Buttons.YesNo))
                     {
                         InstrumentSendCommand(mPump, "PUMP 0");
                     }
@@ -735,7 +739,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             // and fail the step.
             if (mICLPump == null)
             {
-                EPTrace.TraceLine($"No ICL pump module found.", EPTraceLevels.INSTRUCTION);
+                EPTrace.TraceLine($"No ICL pump module found.", EPTraceLevels.Info);
                 return InternalTestResult.Error;
             }
 
@@ -745,7 +749,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                 CancellationToken.None);
             if (!reply.Succeeded)
             {
-                EPTrace.TraceLine($"{reply.ErrorMessage}", EPTraceLevels.INSTRUCTION);
+                EPTrace.TraceLine($"{reply.ErrorMessage}", EPTraceLevels.Info);
                 return InternalTestResult.Error;
             }
 
@@ -831,11 +835,11 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                         await detector.Lamp_SwitchOnAsync(CancellationToken.None);
                     });
 
-                    EPTrace.TraceLine("Turned on the Hg-Xe lamp.", EPTraceLevels.INSTRUCTION);
+                    EPTrace.TraceLine("Turned on the Hg-Xe lamp.", EPTraceLevels.Info);
                 }
                 catch(Exception exc)
                 {
-                    EPTrace.TraceLine($"Failed to turn on the Hg-Xe lamp: {exc.Message}", EPTraceLevels.INSTRUCTION);
+                    EPTrace.TraceLine($"Failed to turn on the Hg-Xe lamp: {exc.Message}", EPTraceLevels.Info);
                     return InternalTestResult.Error;
                 }
             }
@@ -2398,7 +2402,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                     // NEW V2.1D.002 Allow proceeding if both trays are removed.
                     while ((leftTray != TrayType.NoTray) || (rightTray != TrayType.NoTray))
                     {
-                        if (DialogResult.Cancel == ShowMessageBox(strTrayMissing, UIMessageDialog.Icons.Information, UIMessageDialog.Buttons.OKCancel))
+                        if (DialogResult.Cancel == ShowMessageBox(strTrayMissing, UIMessageDialog.Icons.NoticeIcon, UIMessageDialog.Buttons.OkCancel))
                         {
                             TestResult.SET_COMMENT = global::Agilent.LabDeviceToolkit.LC.Samplers.DelayVolumeCalibrationResourceStrings.TestCommentInvalidTrayConfiguration;
                             return InternalTestResult.AbortedByUser;
@@ -2416,7 +2420,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                     // NEW V2.1D.002 Allow proceeding if both trays are removed.
                     while (trays.Count > 0)
                     {
-                        if (DialogResult.Cancel == ShowMessageBox(trayMissing, UIMessageDialog.Icons.Information, UIMessageDialog.Buttons.OKCancel))
+                        if (DialogResult.Cancel == ShowMessageBox(trayMissing, UIMessageDialog.Icons.NoticeIcon, UIMessageDialog.Buttons.OkCancel))
                         {
                             TestResult.SET_COMMENT = Strings.TestCommentInvalidTrayConfiguration;
                             return InternalTestResult.AbortedByUser;
@@ -2433,7 +2437,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             {
                 while ((leftTray == TrayType.NoTray) && (rightTray == TrayType.NoTray))
                 {
-                    if (DialogResult.Cancel == ShowMessageBox(global::Agilent.LabDeviceToolkit.LC.Samplers.DelayVolumeCalibrationResourceStrings.MessageWPTrayMissing, UIMessageDialog.Icons.Information, UIMessageDialog.Buttons.OKCancel))
+                    if (DialogResult.Cancel == ShowMessageBox(global::Agilent.LabDeviceToolkit.LC.Samplers.DelayVolumeCalibrationResourceStrings.MessageWPTrayMissing, UIMessageDialog.Icons.NoticeIcon, UIMessageDialog.Buttons.OkCancel))
                     {
                         TestResult.SET_COMMENT = global::Agilent.LabDeviceToolkit.LC.Samplers.DelayVolumeCalibrationResourceStrings.TestCommentInvalidTrayConfiguration;
                         return InternalTestResult.AbortedByUser;
@@ -2463,7 +2467,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             mWasTurnOffPumpAlreadyAsked = false; // this is a workaround for RC-342
 
             // do we have an error state?
-            if (Instrument.GetCommonStateMachines(ModuleUnderTest).ErrorSTM == LC1100ErrorSTM.ES_ERROR)
+            if (Instrument.GetCommonStateMachines(ModuleUnderTest).ErrorSTM == LC1100ErrorSTM.Error)
             {
                 TestResult.SET_COMMENT = global::Agilent.LabDeviceToolkit.LC.Samplers.DelayVolumeCalibrationResourceStrings.ErrorStateError;
                 return InternalTestResult.Error;
@@ -2473,7 +2477,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             if (samplerUtilities.IsDoorOpen(true, null))
                 return InternalTestResult.AbortedByUser;
 
-            EPTrace.TraceLine("Got error state machine. No error.", EPTraceLevels.INSTRUCTION);
+            EPTrace.TraceLine("Got error state machine. No error.", EPTraceLevels.Info);
 
             this.mICLInstrument = new ICL_Instrument(this.Instrument.DeviceDriver);
             this.mICLPump = this.mICLInstrument.GetModule<ICL_Pump>(ModuleUnderTest.ModuleUniqueIdentifier);
@@ -2683,7 +2687,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             if (needleState != SamplerNeedleState.ES_AFC_NEEDLE_OK && needleState != SamplerNeedleState.ES_AFC_NEEDLE_NEAR_OK && needleState != SamplerNeedleState.ES_AFC_NEEDLE_UNKNOWN)
             {
                 // inform the user that the needle is bent and should be replaced
-                ShowMessageBox(global::Agilent.LabDeviceToolkit.LC.Samplers.DelayVolumeCalibrationResourceStrings.MessageNeedleBent, UIMessageDialog.Icons.Warning, UIMessageDialog.Buttons.OK);
+                ShowMessageBox(global::Agilent.LabDeviceToolkit.LC.Samplers.DelayVolumeCalibrationResourceStrings.MessageNeedleBent, UIMessageDialog.Icons.WarningIcon, UIMessageDialog.Buttons.Ok);
                 this.TestResult.SET_COMMENT = global::Agilent.LabDeviceToolkit.LC.Samplers.DelayVolumeCalibrationResourceStrings.NeedleStateBent;
                 return InternalTestResult.Error;
             }
@@ -2705,7 +2709,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
         private void mAfraco_OnCloseDoorRequired(object sender, SamplerDevice.UserInteractionEventArgs e)
         {
             // Cancel aborts the device operation that asked for the door to be closed.
-            e.Abort = (DialogResult.Cancel == ShowMessageBox(global::Agilent.LabDeviceToolkit.LC.Samplers.DelayVolumeCalibrationResourceStrings.MessageSamplersDoorOpenedPleaseClose, UIMessageDialog.Icons.Question, UIMessageDialog.Buttons.OKCancel));
+            e.Abort = (DialogResult.Cancel == ShowMessageBox(global::Agilent.LabDeviceToolkit.LC.Samplers.DelayVolumeCalibrationResourceStrings.MessageSamplersDoorOpenedPleaseClose, UIMessageDialog.Icons.NoticeIcon, UIMessageDialog.Buttons.OkCancel));
         }
 
         protected DetectorType DetermineDetectorType(LC1100Module detector)
@@ -2914,7 +2918,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                 {
                     TestResult.SET_COMMENT = Strings.TestCommentPumpParametersOutOfRange;
                     EPTrace.TraceLine("ERROR: Pump parameter(s) out of range.",
-                        EPTraceLevels.INSTRUCTION);
+                        EPTraceLevels.Info);
                     return InternalTestResult.Error;
                 }
 
@@ -2924,7 +2928,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                 {
                     TestResult.SET_COMMENT = Strings.TestCommentInjectorParametersOutOfRange;
                     EPTrace.TraceLine("ERROR: Injector parameter(s) out of range.",
-                        EPTraceLevels.INSTRUCTION);
+                        EPTraceLevels.Info);
                     return InternalTestResult.Error;
                 }
 
@@ -2938,7 +2942,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                 {
                     TestResult.SET_COMMENT = Strings.TestCommentInjectorParametersOutOfRange;
                     EPTrace.TraceLine("ERROR: Injector parameter(s) out of range.",
-                        EPTraceLevels.INSTRUCTION);
+                        EPTraceLevels.Info);
                     return InternalTestResult.Error;
                 }
 
@@ -2982,7 +2986,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
 
             if (mDetector == null || mPump == null || mInjector == null)
             {
-                EPTrace.TraceLine("ERROR: Failed to either find detector, pump or injector or each of them.", EPTraceLevels.INSTRUCTION);
+                EPTrace.TraceLine("ERROR: Failed to either find detector, pump or injector or each of them.", EPTraceLevels.Info);
                 return InternalTestResult.Error;
             }
 
@@ -3075,11 +3079,11 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                     InternalTestResult result = TurnOnUVLamp(detector);
                     if (result == InternalTestResult.Success)
                     {
-                        EPTrace.TraceLine("Turned on the UV lamp.", EPTraceLevels.INSTRUCTION);
+                        EPTrace.TraceLine("Turned on the UV lamp.", EPTraceLevels.Info);
                     }
                     else
                     {
-                        EPTrace.TraceLine("Failed to turn on the UV lamp.", EPTraceLevels.INSTRUCTION);
+                        EPTrace.TraceLine("Failed to turn on the UV lamp.", EPTraceLevels.Info);
                     }
 
                     return result;
@@ -3142,11 +3146,11 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                     InternalTestResult result = TurnOnVisLamp(detector);
                     if (result == InternalTestResult.Success)
                     {
-                        EPTrace.TraceLine("Turned on the VIS lamp.", EPTraceLevels.INSTRUCTION);
+                        EPTrace.TraceLine("Turned on the VIS lamp.", EPTraceLevels.Info);
                     }
                     else
                     {
-                        EPTrace.TraceLine("Failed to turn on the VIS lamp.", EPTraceLevels.INSTRUCTION);
+                        EPTrace.TraceLine("Failed to turn on the VIS lamp.", EPTraceLevels.Info);
                     }
 
                     return result;
@@ -3825,7 +3829,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                     // (open), until it closes or the user cancels.
                     while ((DialogResult.Cancel != retVal) && stm != null && 4350 == stm.CodeNumber) // equals 'IsOpen' 4350
                     {
-                        retVal = ShowMessageBox(message, UIMessageDialog.Icons.Question, UIMessageDialog.Buttons.OKCancel);
+                        retVal = ShowMessageBox(message, UIMessageDialog.Icons.NoticeIcon, UIMessageDialog.Buttons.OkCancel);
                         System.Threading.Thread.Sleep(500);
                         stm = Instrument.LookupStateMachine(ModuleUnderTest, "FrontDoor");
                     }
@@ -4339,7 +4343,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                 else
                 {
                     TestResult.SET_COMMENT = Strings.TestCommentFailedOpenSignalFractionCollector;
-                    EPTrace.TraceLine("ERROR: Could not open RD CU!!!", EPTraceLevels.INSTRUCTION);
+                    EPTrace.TraceLine("ERROR: Could not open RD CU!!!", EPTraceLevels.Info);
                     SetTestResult(InternalTestResult.Error);
                 }
             }
@@ -4415,7 +4419,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             if (mIsDetectorRDSCUOpened == false && mIsDetectorRAWDCUOpened == false)
             {
                 TestResult.SET_COMMENT = Strings.TestCommentFailedOpenSignalDetector;
-                EPTrace.TraceLine("ERROR: Could not open RD/RDSigMon CU!!!", EPTraceLevels.INSTRUCTION);
+                EPTrace.TraceLine("ERROR: Could not open RD/RDSigMon CU!!!", EPTraceLevels.Info);
                 SetTestResult(InternalTestResult.Error);
             }
             else
@@ -4737,7 +4741,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
 
             if (mPump == null)
             {
-                if (DialogResult.Cancel == ShowMessageBox(String.Format(System.Globalization.CultureInfo.CurrentCulture, global::Agilent.LabDeviceToolkit.LC.Samplers.DelayVolumeCalibrationResourceStrings.DVCStartExternalPumpNow, mTestData.ResultValues.PumpFlowRate.ValueStr, Environment.NewLine), UIMessageDialog.Icons.Question, UIMessageDialog.Buttons.OKCancel))
+                if (DialogResult.Cancel == ShowMessageBox(String.Format(System.Globalization.CultureInfo.CurrentCulture, global::Agilent.LabDeviceToolkit.LC.Samplers.DelayVolumeCalibrationResourceStrings.DVCStartExternalPumpNow, mTestData.ResultValues.PumpFlowRate.ValueStr, Environment.NewLine), UIMessageDialog.Icons.NoticeIcon, UIMessageDialog.Buttons.OkCancel))
                 {
                     SetTestResult(InternalTestResult.AbortedByUser);
                     return;
@@ -4789,7 +4793,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             {
                 if (eventData.CodeNumber > 0) // Error exceptions always have the response code > 0 - so cancel specific sequence ASAP after something went wrong with _any_ device ...
                 {
-                    ErrorAction(this, TESTSTATUS.aborted, String.Format(global::Agilent.LabDeviceToolkit.LC.Samplers.DelayVolumeCalibrationResourceStrings.TestAbortAfterDeviceError, new object[] { eventData.ModuleUniqueIdentifier, Environment.NewLine, eventData.CodeDescriptionLocalized, eventData.CodeNumber }));
+                    ErrorAction(this, TESTSTATUS.AbortedbyUser, String.Format(global::Agilent.LabDeviceToolkit.LC.Samplers.DelayVolumeCalibrationResourceStrings.TestAbortAfterDeviceError, new object[] { eventData.ModuleUniqueIdentifier, Environment.NewLine, eventData.CodeDescriptionLocalized, eventData.CodeNumber }));
                 }
             }
         }
@@ -5078,11 +5082,11 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                 catch (Exception exc)  
                 {
                     TestResult.SET_COMMENT = string.Format(Strings.DeviceDriverExceptionCaught, exc.Message);
-                    EPTrace.TraceLine(string.Format("ERROR: Caught exception while performing instrument command. Message: {0}", exc.Message), EPTraceLevels.INSTRUCTION);
+                    EPTrace.TraceLine(string.Format("ERROR: Caught exception while performing instrument command. Message: {0}", exc.Message), EPTraceLevels.Info);
                     LCReplyData reply = new LCReplyData();
                     reply.CodeDescription = exc.Message;
                     reply.CodeDescriptionLocalized = exc.Message;
-                    reply.Type = LCReplyData.ReplyType.Unknown;
+                    reply.Type = LCReplyData.ReplyType.ReplyError;
                     return reply;
                 }
             }
@@ -5094,7 +5098,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
         {
             if (lcModule == null)
             {
-                return LC1100ModuleState.Undefined;
+                return LC1100ModuleState.Unknown;
             }
 
             string ignore = "";
@@ -5127,7 +5131,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             {
                 // When not busy the command is not sent, and the detector reply is checked again
                 // below.
-                if (GetModuleState(this.ModuleUnderTest) == LC1100ModuleState.Busy)
+                if (GetModuleState(this.ModuleUnderTest) == LC1100ModuleState.Measurement)
                 {
                     commandReply = Instrument.SendAndWaitForEvent(ModuleUnderTest, command, 10000, true, new string[] { "109" });
                 }
@@ -5147,7 +5151,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                 command = "CLER;";
                 if (wait)
                 {
-                    if (GetModuleState(mPump) == LC1100ModuleState.Busy)
+                    if (GetModuleState(mPump) == LC1100ModuleState.Measurement)
                     {
                         commandReply = Instrument.SendAndWaitForEvent(mPump, command, 10000, true, new string[] { "109" });
                     }

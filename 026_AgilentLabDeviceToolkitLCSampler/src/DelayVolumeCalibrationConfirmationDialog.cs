@@ -284,7 +284,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers {
             }
 
             if (result != null) {
-                signalView.DisplayMode = DISPLAYLEVEL.OneRunOfMultipleResults;
+                signalView.DisplayMode = DISPLAYLEVEL.Standard;
                 signalView.InitializeViewMode(this.test, result);
 
                 if (result.SIGNALS != null) {
@@ -398,7 +398,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers {
                     // The marker is changed in place, so the signal object carries the edited
                     // time.
                     marker.X_VALUE = Convert.ToDouble(peakPositionValue);
-                    signalView.RefreshMarker(marker);
+                    signalView.SignalChanged(signal);
                     RaiseSignalMarkerChanged();
                     resetButton.Visible = true;
                 }

@@ -8,6 +8,7 @@ using System.IO;
 using System.Reflection;
 using System.Windows.Forms;
 using System.Drawing;
+using Agilent.LabDeviceToolkit.LC.InstrumentControl.Sampler;
 
 namespace Agilent.LabDeviceToolkit.LC.Samplers
 {
@@ -138,7 +139,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                                 // mAfraco is only created when test environments exist. The
                                 // "Detector" case below calls into it, so this must run before the
                                 // named values are read.
-                                mAfraco = new AfracoDevice(null, ModuleUnderTest);
+                                mAfraco = new AfracoDevice((IxteVexDevDrv)null, ModuleUnderTest);
                             }
                             else
                             {
@@ -455,7 +456,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             namedValue.SET_VALUE = value;
             namedValue.SET_UNIT = unit;
             namedValue.SET_ISVALID = true;
-            namedValue.SET_DISPLAYLEVEL = DISPLAYLEVEL.SIMPLE;
+            namedValue.SET_DISPLAYLEVEL = DISPLAYLEVEL.Standard;
             namedValue.SHOWTOUSER = true;
             namedValue.COMPLETETOSHOW = true;
         }

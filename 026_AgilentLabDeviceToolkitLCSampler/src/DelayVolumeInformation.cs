@@ -1,6 +1,4 @@
 using System.Collections.Concurrent;
-using Agilent.LabDeviceToolkit.Interfaces;
-using Agilent.LabDeviceToolkit.Interfaces.LC;
 using Agilent.LabDeviceToolkit.LC;
 using Agilent.LabDeviceToolkit.LC.LocalizedStrings;
 using Agilent.LabDeviceToolkit.Xml;

@@ -1,9 +1,7 @@
 using Agilent.LabDeviceToolkit.Common;
 using Agilent.LabDeviceToolkit.Xml;
-using Agilent.LabDeviceToolkit.LC.Common;
-using Agilent.LabDeviceToolkit.IO.IxteVex;
+using Agilent.LabDeviceToolkit.IO;
 using Agilent.LabDeviceToolkit.Analysis;
-using Agilent.LabDeviceToolkit.Analysis2;
 using Agilent.LabDeviceToolkit.UIControls;
 using Agilent.LabDeviceToolkit.UIControls2;
 using Agilent.LabDeviceToolkit.LC.InstrumentControl;

@@ -5,8 +5,6 @@ using System.Linq;
 using System.Windows.Forms;
 using Agilent.LabDeviceToolkit.Xml;
 using Agilent.LabDeviceToolkit.Analysis;
-using Agilent.LabDeviceToolkit.Analysis2;
-using Agilent.LabDeviceToolkit.LC.Common;
 using Agilent.LabDeviceToolkit.Common;
 using Agilent.LabDeviceToolkit.UIControls2;
 using System.Threading;

@@ -4,7 +4,6 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 using Agilent.LabDeviceToolkit.IO;
-using Agilent.LabDeviceToolkit.LC.Common;
 using Agilent.LabDeviceToolkit.LC.InstrumentControl;
 using Agilent.LabDeviceToolkit.LC.InstrumentControlScreen;
 

@@ -1,4 +1,3 @@
-using Agilent.LabDeviceToolkit.LC.Common;
 using Agilent.LabDeviceToolkit.LC.InstrumentControl;
 
 namespace Agilent.LabDeviceToolkit.LC.Samplers

@@ -797,7 +797,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             if (Test.EPTrace.EPTraceLevel != 0)
             {
                 SetEPTraceToLogLines(true);
-                this.SetEPTraceLevels(Test.EPTrace.EPTraceLevel | EPTraceLevels.LC1100IOMessages | EPTraceLevels.LC1290IOMessages | EPTraceLevels.LC1200IOMessages | EPTraceLevels.EventMessages | EPTraceLevels.LC1200ARMessages);	
+                this.SetEPTraceLevels(Test.EPTrace.EPTraceLevel | EPTraceLevels.EPInstrumentCommands | EPTraceLevels.EPInstrumentCommands | EPTraceLevels.EPInstrumentCommands | EPTraceLevels.EPInstrumentEvents | EPTraceLevels.EPInstrumentReplies);	
             }
         }
 
@@ -1250,7 +1250,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
 			this.Name = "GripperAlignmentBase";
 			this.UIInitialized += new System.EventHandler(this.GripperAlignmentBase_UIInitialized);
 			this.KeyDown += new System.Windows.Forms.KeyEventHandler(this.GripperAlignmentBase_KeyDown);
-			this.DeviceEventModuleUnderTest += new Agilent.LabDeviceToolkit.IO.DeviceEventHandler(this.GripperAlignmentBase_DeviceEventModuleUnderTest);
+			this.DeviceEventModuleUnderTest += new Agilent.LabDeviceToolkit.LC.DeviceEventHandler(this.GripperAlignmentBase_DeviceEventModuleUnderTest);
 			this.groupBox1.ResumeLayout(false);
 			this.groupBox1.PerformLayout();
 			this.groupBox2.ResumeLayout(false);

@@ -410,7 +410,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
 			if (lCStateMachines != null)
 			{
 				LC1100ErrorSTM lcErrorSTM = lCStateMachines.ErrorSTM;
-				normalEmpty = lcErrorSTM == LC1100ErrorSTM.Empty;
+				normalEmpty = lcErrorSTM == LC1100ErrorSTM.NoError;
 				if (normalEmpty && clearError)
 				{
 					Instrument.SendCommand(ModuleUnderTest, "CLER");
@@ -432,18 +432,18 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
 				switch (requiredTrayType)
 				{
 					case TrayType.V100:
-						Test.ShowMessageBox(Strings.MessageWrongTrayForGripperVerification, UIMessageDialog.Icons.Exclamation, UIMessageDialog.Buttons.OK);
+						Test.ShowMessageBox(Strings.MessageWrongTrayForGripperVerification, UIMessageDialog.Icons.WarningIcon, UIMessageDialog.Buttons.Ok);
 						break;
 					case TrayType.V66:
-						Test.ShowMessageBox(Strings.MessageWrongTrayForGripperVerification66VialsTray, UIMessageDialog.Icons.Exclamation, UIMessageDialog.Buttons.OK);
+						Test.ShowMessageBox(Strings.MessageWrongTrayForGripperVerification66VialsTray, UIMessageDialog.Icons.WarningIcon, UIMessageDialog.Buttons.Ok);
 
 						break;
 					case TrayType.V18:
-						Test.ShowMessageBox(Strings.MessageWrongTrayForGripperVerification18or66VialsTray, UIMessageDialog.Icons.Exclamation, UIMessageDialog.Buttons.OK);
+						Test.ShowMessageBox(Strings.MessageWrongTrayForGripperVerification18or66VialsTray, UIMessageDialog.Icons.WarningIcon, UIMessageDialog.Buttons.Ok);
 
 						break;
 					default:
-						Test.ShowMessageBox(Strings.MessageWrongTray, UIMessageDialog.Icons.Exclamation, UIMessageDialog.Buttons.OK);
+						Test.ShowMessageBox(Strings.MessageWrongTray, UIMessageDialog.Icons.WarningIcon, UIMessageDialog.Buttons.Ok);
 						break;
 				}
 			}
@@ -463,7 +463,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
 		protected bool CommandSucceeded(LCReplyData reply)
 		{
 			// Any reply type other than Accepted counts as failure.
-			return reply.Type == LCReplyData.ReplyType.Accepted;
+			return reply.Type == LCReplyData.ReplyType.ReplyAccepted;
 		}
 
 		private void mResetButton_Click(object sender, EventArgs e)
@@ -504,7 +504,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
 			// straight on to raising the gripper. Each later step runs only if the step before was
 			// accepted, so the first rejection stops the chain and its description is shown.
 			LCReplyData reply = new LCReplyData();
-			reply.Type = LCReplyData.ReplyType.Accepted;
+			reply.Type = LCReplyData.ReplyType.ReplyAccepted;
 
 			SetStatus(Strings.StatusInProgress, CommandStatus.Processing);
 

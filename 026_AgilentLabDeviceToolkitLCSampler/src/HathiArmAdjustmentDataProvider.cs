@@ -473,7 +473,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             // localized one in CodeDescriptionLocalized.
             if (this.Instrument == null || !this.Instrument.Connection.Connected || this.Module == null)
             {
-                return new LCReplyData() { Type = LCReplyData.ReplyType.Error, Code = "99999", CodeDescription = Strings.ResourceManager.GetString("ErrorInstrumentOrModuleNotSet", CultureInfo.InvariantCulture), CodeDescriptionLocalized = Strings.ErrorInstrumentOrModuleNotSet };
+                return new LCReplyData() { Type = LCReplyData.ReplyType.ReplyError, Code = "99999", CodeDescription = Strings.ResourceManager.GetString("ErrorInstrumentOrModuleNotSet", CultureInfo.InvariantCulture), CodeDescriptionLocalized = Strings.ErrorInstrumentOrModuleNotSet };
             }
             else
             {

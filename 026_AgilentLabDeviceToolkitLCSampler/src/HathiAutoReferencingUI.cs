@@ -8,7 +8,7 @@ using System.Threading;
 using System.Windows.Forms;
 using Agilent.LabDeviceToolkit.IO;
 using Agilent.LabDeviceToolkit.LC.TaskList;
-using Agilent.LabDeviceToolkit.LC.TaskList.ProcedureView;
+using static Agilent.LabDeviceToolkit.LC.TaskList.ProcedureView;
 using Agilent.LabDeviceToolkit.Xml;
 using Agilent.LabDeviceToolkit.Windows.Forms.VisualStyles;
 
@@ -304,7 +304,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
         private void PerformStepRemoveExistingWashers(object sender, TaskListProcedureStepData.ProcedureEventArgs e)
         {
             this.SetHintBoxProperties(e.StepData.Hint, MessageBoxIcon.Asterisk, helpContent);
-            e.StepData.State = ViewState.ActionRequired;
+            e.StepData.State = ViewState.UserInteraction;
             DialogResult dialogResult = MessageBox.Show(
                 this,
                 Strings.HathiArmAdjustmentAutoRefHint,
@@ -372,7 +372,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
         {
             this.SetHintBoxProperties(Strings.HathiAutoRefPleaseWaitUntilFinished, MessageBoxIcon.Asterisk);
             helpContent = null;
-            e.StepData.State = ViewState.Running;
+            e.StepData.State = ViewState.Processing;
 
             if (!this.IsArmAdjustmentMode)
             {
@@ -403,7 +403,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
         {
             this.SetHintBoxProperties(Strings.HathiAutoRefPleaseWaitUntilFinished, MessageBoxIcon.Asterisk);
             helpContent = null;
-            e.StepData.State = ViewState.Running;
+            e.StepData.State = ViewState.Processing;
 
             if (this.IsArmAdjustmentMode)
             {
@@ -457,7 +457,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
         private void PerformEnterServiceMode(object sender, TaskListProcedureStepData.ProcedureEventArgs e)
         {
             this.SetHintBoxProperties(e.StepData.Hint, MessageBoxIcon.Asterisk, helpContent);
-            e.StepData.State = ViewState.Running;
+            e.StepData.State = ViewState.Processing;
             LCReplyData replyData = this.SetServiceModeOn();
             // Only a reply that arrived and was rejected counts as a failure. A null reply lets
             // the step finish.
@@ -487,7 +487,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
         private void PerformLeaveServiceMode(object sender, TaskListProcedureStepData.ProcedureEventArgs e)
         {
             this.SetHintBoxProperties(e.StepData.Hint, MessageBoxIcon.Asterisk, helpContent);
-            e.StepData.State = ViewState.Running;
+            e.StepData.State = ViewState.Processing;
             LCReplyData replyData = this.SetServiceModeOff();
             if (replyData != null && !replyData.IsAcceptedCommand)
             {
@@ -520,7 +520,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             this.panel2.Height = 68;
             this.panel2.Visible = true;
             this.SetHintBoxProperties(e.StepData.Hint, MessageBoxIcon.Asterisk, helpContent);
-            e.StepData.State = ViewState.ActionRequired;
+            e.StepData.State = ViewState.UserInteraction;
             this.currentContainerType = ContainerType.CalibrationPlate;
             this.currentDrawer = 2;
 
@@ -576,7 +576,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             this.panel2.Height = 68;
             this.panel2.Visible = true;
             this.SetHintBoxProperties(e.StepData.Hint, MessageBoxIcon.Asterisk, helpContent);
-            e.StepData.State = ViewState.ActionRequired;
+            e.StepData.State = ViewState.UserInteraction;
             this.currentContainerType = ContainerType.Tubes;
             currentDrawer = 1;
 
@@ -610,7 +610,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             this.panel2.Height = 68;
             this.panel2.Visible = true;
             this.SetHintBoxProperties(e.StepData.Hint, MessageBoxIcon.Asterisk, helpContent);
-            e.StepData.State = ViewState.ActionRequired;
+            e.StepData.State = ViewState.UserInteraction;
             this.currentContainerType = ContainerType.Tubes;
             currentDrawer = 2;
 
@@ -638,7 +638,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             this.panel2.Height = 68;
             this.panel2.Visible = true;
             this.SetHintBoxProperties(e.StepData.Hint, MessageBoxIcon.Asterisk, helpContent);
-            e.StepData.State = ViewState.ActionRequired;
+            e.StepData.State = ViewState.UserInteraction;
             this.currentContainerType = ContainerType.Tubes;
             currentDrawer = 3;
 
@@ -670,7 +670,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
         {
             this.SetHintBoxProperties(Strings.HathiAutoRefPleaseWaitUntilFinished, MessageBoxIcon.Asterisk);
             helpContent = null;
-            e.StepData.State = ViewState.Running;
+            e.StepData.State = ViewState.Processing;
 
             // Without a plate there is no radius step, so drawer 1 is the first measurement. Here
             // the "before" values are recorded and the values zeroed. With a plate,
@@ -702,7 +702,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
         {
             this.SetHintBoxProperties(Strings.HathiAutoRefPleaseWaitUntilFinished, MessageBoxIcon.Asterisk);
             helpContent = null;
-            e.StepData.State = ViewState.Running;
+            e.StepData.State = ViewState.Processing;
 
             ExecuteCalibration(2, e, delegate { this.FinalizeProcedureStep(e.StepData, true, true); });
         }
@@ -720,7 +720,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
         {
             this.SetHintBoxProperties(Strings.HathiAutoRefPleaseWaitUntilFinished, MessageBoxIcon.Asterisk);
             helpContent = null;
-            e.StepData.State = ViewState.Running;
+            e.StepData.State = ViewState.Processing;
 
             // Only firmware at or below revision 7.10 with a numeric build number below 6 gets the
             // enclosure value set to 0. The brackets are stripped first, so "[5]" parses to 5. A
@@ -764,7 +764,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
 
             this.SetHintBoxProperties(Strings.HathiAutoRefPleaseWaitUntilFinished, MessageBoxIcon.Asterisk);
             helpContent = null;
-            e.StepData.State = ViewState.ActionRequired;
+            e.StepData.State = ViewState.UserInteraction;
             if (!this.IsAdapterMountedAtCurrentPosition())
             {
                 // stop flow
@@ -794,7 +794,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
         private void PerformStoreCalibrationValues(object sender, TaskListProcedureStepData.ProcedureEventArgs e)
         {
             this.SetHintBoxProperties(e.StepData.Hint, MessageBoxIcon.Asterisk, helpContent);
-            e.StepData.State = ViewState.ActionRequired;
+            e.StepData.State = ViewState.UserInteraction;
 
             WaitForNextButtonPressed(delegate
             {
@@ -805,7 +805,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
 
                 this.SetHintBoxProperties(Strings.HathiAutoRefPleaseWaitUntilCalibrationValuesStored, MessageBoxIcon.Asterisk);
                 helpContent = null;
-                e.StepData.State = ViewState.Running;
+                e.StepData.State = ViewState.Processing;
 
                 // The unsaved flag is cleared by the store call itself, before the "after" values
                 // are read back into the result.
@@ -830,7 +830,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
         private void PerformStoreNeedleCalibrationValues(object sender, TaskListProcedureStepData.ProcedureEventArgs e)
         {
             this.SetHintBoxProperties(e.StepData.Hint, MessageBoxIcon.Asterisk, helpContent);
-            e.StepData.State = ViewState.ActionRequired;
+            e.StepData.State = ViewState.UserInteraction;
 
             WaitForNextButtonPressed(delegate
             {
@@ -838,7 +838,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
 
                 this.SetHintBoxProperties(Strings.HathiAutoRefPleaseWaitUntilCalibrationValuesStored, MessageBoxIcon.Asterisk);
                 helpContent = null;
-                e.StepData.State = ViewState.Running;
+                e.StepData.State = ViewState.Processing;
 
                 this.StoreNeedleCalibrationDataOnDevice();
 
@@ -869,9 +869,9 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                 delegate
                 {
                     this.SetHintBoxProperties(string.Empty, MessageBoxIcon.None);
-                    e.StepData.State = ViewState.Running;
+                    e.StepData.State = ViewState.Processing;
                 });
-            ViewState procedureState = ViewState.Finished;
+            ViewState procedureState = ViewState.OK;
             HathiArmAdjustmentDataProvider armDataProvider = new HathiArmAdjustmentDataProvider(this.hathiDevice.DeviceDriver, this.hathiDevice.Module, this.washers);
             HathiArmAdjustmentDataProvider.AdjustmentData data = armDataProvider.GetAdjustmentData();
 
@@ -898,7 +898,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
 
                 var dialogResult = hathiArmAdjustmentForm.ShowDialog(this);
 
-                procedureState = dialogResult == DialogResult.OK ? ViewState.Finished : ViewState.Canceled;
+                procedureState = dialogResult == DialogResult.OK ? ViewState.OK : ViewState.AbortedByUser;
             }
 
             DoInvokeMethod(
@@ -906,12 +906,12 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                 {
                     switch (procedureState)
                     {
-                        case ViewState.Finished:
-                            e.StepData.State = ViewState.Finished;
+                        case ViewState.OK:
+                            e.StepData.State = ViewState.OK;
                             this.SetHintBoxProperties(string.Empty, MessageBoxIcon.None);
                             break;
-                        case ViewState.Canceled:
-                            e.StepData.State = ViewState.Canceled;
+                        case ViewState.AbortedByUser:
+                            e.StepData.State = ViewState.AbortedByUser;
                             this.SetHintBoxProperties(string.Empty, MessageBoxIcon.None);
                             break;
                         default:
@@ -995,7 +995,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                 LCEventData eventData = replyData == null ? null : replyData.AdditionalLabDeviceData as LCEventData; // might be only a continued received event
                 // A missing reply, a timeout, or an accepted command without event data are all
                 // reported as a timeout. The step is finalized as failed.
-                if ((replyData == null || replyData.Type == LCReplyData.ReplyType.Timeout) || (replyData.IsAcceptedCommand && eventData == null))
+                if ((replyData == null || replyData.Type == LCReplyData.ReplyType.ReplyTimeout) || (replyData.IsAcceptedCommand && eventData == null))
                 {
                     this.isCalibrationValuesUnsaved = false;
                     this.FinalizeProcedureStep(e.StepData, false, false);
@@ -1075,7 +1075,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             {
                 LCReplyData replyData = replyEventArgs.ReplyData;
                 LCEventData eventData = replyData == null ? null : replyData.AdditionalLabDeviceData as LCEventData; // might be only a continued received event
-                if ((replyData == null || replyData.Type == LCReplyData.ReplyType.Timeout) || (replyData.IsAcceptedCommand && eventData == null))
+                if ((replyData == null || replyData.Type == LCReplyData.ReplyType.ReplyTimeout) || (replyData.IsAcceptedCommand && eventData == null))
                 {
                     this.isCalibrationValuesUnsaved = false;
                     this.FinalizeProcedureStep(e.StepData, false, false);
@@ -1355,12 +1355,12 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                         this.SetHintBoxProperties(message, MessageBoxIcon.Exclamation);
                     }
 
-                    procedureStepData.State = ViewState.Aborted;
+                    procedureStepData.State = ViewState.AbortedByUser;
 
                     // Result values are created and the status set before the result file is
                     // written, so the file contains both.
                     this.CreateTestResultValues(true);
-                    this.Test.TestResult.SET_TESTSTATUS = TESTSTATUS.Canceled;
+                    this.Test.TestResult.SET_TESTSTATUS = TESTSTATUS.AbortedbyUser;
                     this.UpdateLRSFile();
                 });
         }
@@ -1594,7 +1594,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                 delegate(object dummy, EventDataArgs eventDataArgs)
                 {
                     this.SetHintBoxProperties(e.StepData.Hint, MessageBoxIcon.Asterisk, helpContent);
-                    e.StepData.State = ViewState.ActionRequired;
+                    e.StepData.State = ViewState.UserInteraction;
                     WaitForNextButtonPressed(delegate
                     {
                         this.FinalizeProcedureStep(e.StepData, true, true);

@@ -6,6 +6,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
+using ComboBoxStyle = System.Windows.Forms.ComboBoxStyle;
 
 namespace Agilent.LabDeviceToolkit.LC.Samplers
 {

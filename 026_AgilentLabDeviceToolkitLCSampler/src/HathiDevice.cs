@@ -11,7 +11,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
     using System.Text.RegularExpressions;
     using System.Threading;
 
-    public class HathiDevice : LCDeviceBase
+    public partial class HathiDevice : LCDeviceBase
     {
         private const int BedNumberOfTrays = 3;
         private const int BedNumberOfRacks = 3;
@@ -1397,7 +1397,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                 return replyData;
             }
             replyData = this.DoNeedleUp();
-            if (!((replyData != null) && replyData.IsAcceptedCommand) || (replyData.Type == LCReplyData.ReplyType.Error))
+            if (!((replyData != null) && replyData.IsAcceptedCommand) || (replyData.Type == LCReplyData.ReplyType.ReplyError))
             {
                 this.RaiseDeviceError(replyData);
                 return replyData;
@@ -1406,7 +1406,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             // This waits up to 10 s for the three needle-move events. Only event 33197 counts as
             // arrival; any other event aborts before the height is read.
             replyData = this.DeviceDriver.SendAndWaitForEvent(this.samplerModule, command, 10000, false, new string[] { "33197", "33198", "33199" });
-            if (!((replyData != null) && replyData.IsAcceptedCommand && (replyData.Type != LCReplyData.ReplyType.Error)) || (replyData.AdditionalLabDeviceData == null))
+            if (!((replyData != null) && replyData.IsAcceptedCommand && (replyData.Type != LCReplyData.ReplyType.ReplyError)) || (replyData.AdditionalLabDeviceData == null))
             {
                 this.RaiseDeviceError(replyData);
                 return replyData;
@@ -1467,24 +1467,24 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
         }
         public LCReplyData GetVMode(bool doRaiseError, out LCDeviceBase.DeviceBoolean isVModeOn)
         {
-            isVModeOn = DeviceBoolean.IsSet;
+            isVModeOn = DeviceBoolean.True;
             LCReplyData replyData = this.SendCommandToSamplerSynchronously("NEEDLE:VMODE?");
             if (doRaiseError && ((replyData == null) || !replyData.IsAcceptedCommand))
             {
                 this.RaiseDeviceError(replyData);
             }
-            isVModeOn = (replyData.Reply == "1") ? DeviceBoolean.Off : DeviceBoolean.On;
+            isVModeOn = (replyData.Reply == "1") ? DeviceBoolean.False : DeviceBoolean.True;
             return replyData;
         }
 
         public LCReplyData SetVMode(bool doRaiseError, LCDeviceBase.DeviceBoolean isVModeOn)
         {
             // IsSet means no state was read, so nothing is sent and an empty reply is returned.
-            if (isVModeOn == DeviceBoolean.IsSet)
+            if (isVModeOn == DeviceBoolean.True)
             {
                 return new LCReplyData();
             }
-            return this.SetVMode(doRaiseError, isVModeOn == DeviceBoolean.On ? true : false);
+            return this.SetVMode(doRaiseError, isVModeOn == DeviceBoolean.True ? true : false);
         }
 
         public LCReplyData SetVMode(bool doRaiseError, bool isVModeOn)
@@ -1810,7 +1810,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                         return this.MoveArmToParkPosition();
                     }
             }
-            return new LCReplyData { Type = LCReplyData.ReplyType.Unknown };
+            return new LCReplyData { Type = LCReplyData.ReplyType.ReplyError };
         }
 
         public LCReplyData MoveArmToWastePosition(Tool tool)
@@ -1839,7 +1839,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             }
             if (replyData == null)
             {
-                replyData = new LCReplyData { Type = LCReplyData.ReplyType.Error };
+                replyData = new LCReplyData { Type = LCReplyData.ReplyType.ReplyError };
             }
             if ((replyData != null) && replyData.IsAcceptedCommand)
             {
@@ -1863,7 +1863,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             }
             if (replyData == null)
             {
-                replyData = new LCReplyData { Type = LCReplyData.ReplyType.Error };
+                replyData = new LCReplyData { Type = LCReplyData.ReplyType.ReplyError };
             }
             if ((replyData != null) && replyData.IsAcceptedCommand)
             {
@@ -1883,7 +1883,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             LCReplyData replyData = this.InternalSendCommand(string.Format("ROBOT:POS 4,{0}", (int)tool), 0xbb8, false, new string[] { "29520" }, true, false);
             if (replyData == null)
             {
-                replyData = new LCReplyData { Type = LCReplyData.ReplyType.Error };
+                replyData = new LCReplyData { Type = LCReplyData.ReplyType.ReplyError };
             }
             if ((replyData != null) && replyData.IsAcceptedCommand)
             {
@@ -2064,7 +2064,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             replyData.CodeDescriptionLocalized = Strings.LogEntryNoUnitSpecified;
             replyData.Code = "0000";
             replyData.CodeNumber = 0;
-            replyData.Type = LCReplyData.ReplyType.Warning;
+            replyData.Type = LCReplyData.ReplyType.ReplyTimeout;
             this.RaiseDeviceError(replyData);
             return replyData;
         }
@@ -2103,7 +2103,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                 replyData.CodeDescriptionLocalized = Strings.LogEntryNoUnitSpecified;
                 replyData.Code = "0000";
                 replyData.CodeNumber = 0;
-                replyData.Type = LCReplyData.ReplyType.Warning;
+                replyData.Type = LCReplyData.ReplyType.ReplyTimeout;
                 this.RaiseDeviceError(replyData);
                 return replyData;
             }
@@ -2279,7 +2279,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             LCReplyData replyData = new LCReplyData();
             replyData.CodeDescriptionLocalized = Strings.ErrorNotSupportedFromDevice;
             replyData.CodeDescription = Strings.ResourceManager.GetString("ErrorNotSupportedFromDevice", CultureInfo.InvariantCulture);
-            replyData.Type = LCReplyData.ReplyType.Warning;
+            replyData.Type = LCReplyData.ReplyType.ReplyTimeout;
             replyData.Reply = "RE 0000";
             replyData.Code = "0000";
             replyData.CodeNumber = 0;
@@ -2729,7 +2729,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             // exceptions become Warning replies carrying the exception message with code number 0.
             if ((this.DeviceDriver == null) || (module == null))
             {
-                return new LCReplyData { Type = LCReplyData.ReplyType.Unknown };
+                return new LCReplyData { Type = LCReplyData.ReplyType.ReplyError };
             }
             try
             {
@@ -2738,7 +2738,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             catch (Exception ex)
             {
                 LCReplyData replyData = new LCReplyData();
-                replyData.Type = LCReplyData.ReplyType.Warning;
+                replyData.Type = LCReplyData.ReplyType.ReplyTimeout;
                 replyData.CodeDescription = ex.Message;
                 replyData.CodeDescriptionLocalized = ex.Message;
                 replyData.CodeNumber = 0;
@@ -2755,7 +2755,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
         {
             if ((this.DeviceDriver == null) || (module == null))
             {
-                return new LCReplyData { Type = LCReplyData.ReplyType.Unknown };
+                return new LCReplyData { Type = LCReplyData.ReplyType.ReplyError };
             }
             try
             {
@@ -2764,7 +2764,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             catch (Exception ex)
             {
                 LCReplyData replyData = new LCReplyData();
-                replyData.Type = LCReplyData.ReplyType.Warning;
+                replyData.Type = LCReplyData.ReplyType.ReplyTimeout;
                 replyData.CodeDescription = ex.Message;
                 replyData.CodeDescriptionLocalized = ex.Message;
                 replyData.CodeNumber = 0;

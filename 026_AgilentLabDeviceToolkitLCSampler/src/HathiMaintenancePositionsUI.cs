@@ -474,7 +474,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
     private void PerformChangeTubing( object sender, TaskListProcedureStepData.ProcedureEventArgs e )
     {
       SetHintBoxProperties( Strings.HathiMaintenanceChangeTubing01, MessageBoxIcon.Information );
-      e.StepData.State = ProcedureView.ViewState.Active;
+      e.StepData.State = ProcedureView.ViewState.Processing;
       // The tubing is read before and after the change, so both old and new values appear in the
       // result table. A rejected query only omits that row.
       LCReplyData replyData = SendCommand( hathiDevice.AfracoModule, "OBFC:TUBING?" );
@@ -484,16 +484,16 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
       }
       // Service on waits up to 60000 ms for event 38097. A reply without event data counts as a
       // failure, like a rejected command.
-      SendCommandAsynchronous( hathiDevice.AfracoModule, "OBFC:SERVICE:ON", timeoutResponse: 60000, eventCodesToWaitFor: new string[] { "38097" }, androidd: delegate ( ReplyEventArgs replyEventArgs )
+      SendCommandAsynchronous( hathiDevice.AfracoModule, "OBFC:SERVICE:ON", 60000, new string[] { "38097" }, delegate ( ReplyEventArgs replyEventArgs )
        {
          replyData = replyEventArgs.ReplyData;
          if ( !replyData.IsAcceptedCommand || replyData.AdditionalLabDeviceData == null )
          {
-           FinalizeProcedureStep( e.StepData, failed: false, useDelayCommand: false );
+           FinalizeProcedureStep( e.StepData, false, false );
            DoInvokeMethod( new MethodInvoker( () =>
            {
              startButton.Enabled = true;
-             if ( replyData.Type == LCReplyData.ReplyType.Timeout )
+             if ( replyData.Type == LCReplyData.ReplyType.ReplyTimeout )
              {
                HandleError( e.StepData, string.Format( Strings.StatusErrorWithMessage, Strings.ErrorTimeout ) );
              }
@@ -506,31 +506,31 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
          else
          {
            SetHintBoxProperties( Strings.HathiMaintenanceChangeTubing02, MessageBoxIcon.Information );
-           e.StepData.State = ProcedureView.ViewState.Pending;
+           e.StepData.State = ProcedureView.ViewState.None;
            // The dialog may close while the user swaps tubing. CanClose then finds the module in
            // service mode and sends OBFC:SERVICE:OFF itself.
            canClose = true;
            WaitForNextButtonPressed( delegate ( object a, EventArgs b )
               {
                 SetHintBoxProperties( Strings.HathiMaintenanceChangeTubing03, MessageBoxIcon.Warning );
-                e.StepData.State = ProcedureView.ViewState.Active;
+                e.StepData.State = ProcedureView.ViewState.Processing;
                 replyData = SendCommand( hathiDevice.AfracoModule, "OBFC:TUBING?" );
                 if ( replyData.IsAcceptedCommand )
                 {
                   AddOrSetResultValue( Strings.HathiResultValueNewTubing, replyData.Reply, string.Empty, true );
                 }
-                SendCommandAsynchronous( hathiDevice.AfracoModule, "OBFC:SERVICE:OFF", timeoutResponse: 60000, eventCodesToWaitFor: new string[] { "38097" }, androidd: delegate ( ReplyEventArgs replyEventArgs3 )
+                SendCommandAsynchronous( hathiDevice.AfracoModule, "OBFC:SERVICE:OFF", 60000, new string[] { "38097" }, delegate ( ReplyEventArgs replyEventArgs3 )
                  {
                    replyData = replyEventArgs3.ReplyData;
                    // For SERVICE:OFF only acceptance is checked; a missing event payload does not
                    // fail the step.
                    if ( !replyData.IsAcceptedCommand )
                    {
-                     FinalizeProcedureStep( e.StepData, failed: false, useDelayCommand: false );
+                     FinalizeProcedureStep( e.StepData, false, false );
                      DoInvokeMethod( new MethodInvoker( ()=> {
                       
                        startButton.Enabled = true;
-                       if ( replyData.Type == LCReplyData.ReplyType.Timeout )
+                       if ( replyData.Type == LCReplyData.ReplyType.ReplyTimeout )
                        {
                          HandleError( e.StepData, string.Format( Strings.StatusErrorWithMessage, Strings.ErrorTimeout ) );
                        }
@@ -554,11 +554,11 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
 
     private void PerformChangeSeat( object sender, TaskListProcedureStepData.ProcedureEventArgs e )
     {
-      SetHintBoxProperties( message: Strings.MosquitoMaintenanceChangeSeatStep1, icon: MessageBoxIcon.Information );
-      e.StepData.State = ProcedureView.ViewState.Active;
-      e.StepData.State = ProcedureView.ViewState.Active;
+      SetHintBoxProperties( Strings.MosquitoMaintenanceChangeSeatStep1, MessageBoxIcon.Information );
+      e.StepData.State = ProcedureView.ViewState.Processing;
+      e.StepData.State = ProcedureView.ViewState.Processing;
       LCReplyData replyData;
-      SendCommandAsynchronous( hathiDevice.SamplerModule, "CNON", timeoutResponse: 60000, eventCodesToWaitFor: new string[] { "34212" }, androidd: delegate ( ReplyEventArgs replyEventArgs )
+      SendCommandAsynchronous( hathiDevice.SamplerModule, "CNON", 60000, new string[] { "34212" }, delegate ( ReplyEventArgs replyEventArgs )
       {
         replyData = replyEventArgs.ReplyData;
         if ( !replyData.IsAcceptedCommand || replyData.AdditionalLabDeviceData == null )
@@ -567,11 +567,11 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
           // exactly as if CNON had succeeded.
           if ( !( replyData.CodeNumber == 34448 ) )
           {
-            FinalizeProcedureStep( e.StepData, failed: false, useDelayCommand: false );
+            FinalizeProcedureStep( e.StepData, false, false );
             DoInvokeMethod( new MethodInvoker( delegate
             {
               startButton.Enabled = true;
-              if ( replyData.Type == LCReplyData.ReplyType.Timeout )
+              if ( replyData.Type == LCReplyData.ReplyType.ReplyTimeout )
               {
                 HandleError( e.StepData, string.Format( Strings.StatusErrorWithMessage, Strings.ErrorTimeout ) );
               }
@@ -587,39 +587,39 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
         // While the flap prompt is shown, closability follows the confirmation box: the dialog can
         // close only while it is unchecked.
         IsConfirmationCheckedChanged += HathiMaintenancePositionsUI_IsConfirmationCheckedChanged;
-        SetHintBoxProperties( message: Strings.MosquitoMaintenanceChangeSeatStep2, hint: Strings.MosquitoMaintenanceConfirmSafetyFlapInServicePosition, icon: MessageBoxIcon.Warning );
-        e.StepData.State = ProcedureView.ViewState.Pending;
+        SetHintBoxProperties( Strings.MosquitoMaintenanceChangeSeatStep2, Strings.MosquitoMaintenanceConfirmSafetyFlapInServicePosition, MessageBoxIcon.Warning );
+        e.StepData.State = ProcedureView.ViewState.None;
         WaitForNextButtonPressed( delegate
         {
           // The confirmation handler is detached at the next press, so later checkbox changes no
           // longer affect canClose.
           IsConfirmationCheckedChanged -= HathiMaintenancePositionsUI_IsConfirmationCheckedChanged;
           canClose = false;
-          SetHintBoxProperties( message: Strings.MosquitoMaintenanceChangeSeatStep3, icon: MessageBoxIcon.Warning );
-          e.StepData.State = ProcedureView.ViewState.Pending;
+          SetHintBoxProperties( Strings.MosquitoMaintenanceChangeSeatStep3, MessageBoxIcon.Warning );
+          e.StepData.State = ProcedureView.ViewState.None;
           WaitForNextButtonPressed( delegate
            {
              // The seat counter is queued for reset at the user's press, before CNOF is sent. A
              // later CNOF failure leaves it queued.
              AddEmfCounterForReset( hathiDevice.SamplerModule, emfCounterSeat );
-             SetHintBoxProperties( message: Strings.MosquitoMaintenanceChangeSeatStep4, hint: Strings.MosquitoMaintenanceConfirmSafetyFlapInNormalPosition, icon: MessageBoxIcon.Warning );
-             e.StepData.State = ProcedureView.ViewState.Pending;
+             SetHintBoxProperties( Strings.MosquitoMaintenanceChangeSeatStep4, Strings.MosquitoMaintenanceConfirmSafetyFlapInNormalPosition, MessageBoxIcon.Warning );
+             e.StepData.State = ProcedureView.ViewState.None;
              WaitForNextButtonPressed( delegate
               {
-                SetHintBoxProperties( message: Strings.MosquitoMaintenanceChangeSeatStep5, icon: MessageBoxIcon.Information );
-                e.StepData.State = ProcedureView.ViewState.Active;
-                SendCommandAsynchronous( hathiDevice.SamplerModule, "CNOF", timeoutResponse: 60000, eventCodesToWaitFor: new string[] { "34212" }, androidd: delegate ( ReplyEventArgs replyEventArgs2 )
+                SetHintBoxProperties( Strings.MosquitoMaintenanceChangeSeatStep5, MessageBoxIcon.Information );
+                e.StepData.State = ProcedureView.ViewState.Processing;
+                SendCommandAsynchronous( hathiDevice.SamplerModule, "CNOF", 60000, new string[] { "34212" }, delegate ( ReplyEventArgs replyEventArgs2 )
                 {
                   replyData = replyEventArgs2.ReplyData;
                   // canClose is cleared on every CNOF reply, including success.
                   canClose = false;
                   if ( !replyData.IsAcceptedCommand || replyData.AdditionalLabDeviceData == null )
                   {
-                    FinalizeProcedureStep( e.StepData, failed: false, useDelayCommand: false );
+                    FinalizeProcedureStep( e.StepData, false, false );
                     DoInvokeMethod( new MethodInvoker( delegate
                     {
                       startButton.Enabled = true;
-                      if ( replyData.Type == LCReplyData.ReplyType.Timeout )
+                      if ( replyData.Type == LCReplyData.ReplyType.ReplyTimeout )
                       {
                         HandleError( e.StepData, string.Format( Strings.StatusErrorWithMessage, Strings.ErrorTimeout ) );
                       }
@@ -660,17 +660,17 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
     private void PerformChangeNeedle( object sender, TaskListProcedureStepData.ProcedureEventArgs e )
     {
       SetHintBoxProperties( Strings.HathiMaintenancePleaseWaitMoveNeedleToWastePos, MessageBoxIcon.Information );
-      e.StepData.State = ProcedureView.ViewState.Active;
+      e.StepData.State = ProcedureView.ViewState.Processing;
       // The move to the waste position is synchronous. A reply without event data counts as a
       // failure.
       LCReplyData replyData = hathiDevice.MoveArmToWastePosition( HathiDevice.Tool.Needle, HathiDevice.ModuleKind.Sampler );
       if ( !replyData.IsAcceptedCommand || replyData.AdditionalLabDeviceData == null )
       {
-        FinalizeProcedureStep( e.StepData, failed: false, useDelayCommand: false );
+        FinalizeProcedureStep( e.StepData, false, false );
         DoInvokeMethod( new MethodInvoker( () =>
         {
           startButton.Enabled = true;
-          if ( replyData.Type == LCReplyData.ReplyType.Timeout )
+          if ( replyData.Type == LCReplyData.ReplyType.ReplyTimeout )
           {
             HandleError( e.StepData, string.Format( Strings.StatusErrorWithMessage, Strings.ErrorTimeout ) );
           }
@@ -683,14 +683,14 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
       else
       {
         SetHintBoxProperties( Strings.HathiMPosChangeNeedlePurgeNeedleTubing, Strings.HathiMPosTheNeedleTubingIsEmpty, MessageBoxIcon.Warning, HelpItems.HathiEjectLiquidFromNeedleTubing );
-        e.StepData.State = ProcedureView.ViewState.Pending;
+        e.StepData.State = ProcedureView.ViewState.None;
         canClose = true;
         WaitForNextButtonPressed( delegate
          {
            // Tubing service is set to 0 before the needle moves to its service position. Every
            // exit after this point sends "SERVICE:TUBING 1" again.
            SendCommand( hathiDevice.SamplerModule, "SERVICE:TUBING 0" );
-           SendCommandAsynchronous( hathiDevice.SamplerModule, "SERVICE:NEEDLE:TO:SERVICE", timeoutResponse: 60000, eventCodesToWaitFor: new string[] { "33197" }, androidd: delegate ( ReplyEventArgs replyEventArgs )
+           SendCommandAsynchronous( hathiDevice.SamplerModule, "SERVICE:NEEDLE:TO:SERVICE", 60000, new string[] { "33197" }, delegate ( ReplyEventArgs replyEventArgs )
             {
               replyData = replyEventArgs.ReplyData;
               if ( !replyData.IsAcceptedCommand || replyData.AdditionalLabDeviceData == null )
@@ -698,11 +698,11 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                 // The tubing setting is restored before the error is reported, so a failed move
                 // does not leave tubing service at 0.
                 SendCommand( hathiDevice.SamplerModule, "SERVICE:TUBING 1" );
-                FinalizeProcedureStep( e.StepData, failed: false, useDelayCommand: false );
+                FinalizeProcedureStep( e.StepData, false, false );
                 DoInvokeMethod( new MethodInvoker( () =>
                   {
                     startButton.Enabled = true;
-                    if ( replyData.Type == LCReplyData.ReplyType.Timeout )
+                    if ( replyData.Type == LCReplyData.ReplyType.ReplyTimeout )
                     {
                       HandleError( e.StepData, string.Format( Strings.StatusErrorWithMessage, Strings.ErrorTimeout ) );
                     }
@@ -715,26 +715,26 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
               else
               {
                 SetHintBoxProperties( Strings.HathiMaintenanceChangeNeedleStep02, MessageBoxIcon.Information, HelpItems.HathiRemoveNeedle );
-                e.StepData.State = ProcedureView.ViewState.Pending;
+                e.StepData.State = ProcedureView.ViewState.None;
                 // Closing is blocked while the needle is out of the sampler.
                 canClose = false;
                 WaitForNextButtonPressed( delegate
                  {
                    SetHintBoxProperties( Strings.HathiMaintenanceChangeNeedleStep03, MessageBoxIcon.Warning , null);
-                   e.StepData.State = ProcedureView.ViewState.Active;
+                   e.StepData.State = ProcedureView.ViewState.Processing;
                    // Tubing service goes back to 1 before homing. Homing gets 120000 ms, twice the
                    // 60000 ms allowed for the other moves.
                    SendCommand( hathiDevice.SamplerModule, "SERVICE:TUBING 1" );
-                   SendCommandAsynchronous( hathiDevice.SamplerModule, "SERVICE:NEEDLE:TO:HOME", timeoutResponse: 120000, eventCodesToWaitFor: new string[] { "33197" }, androidd: delegate ( ReplyEventArgs replyEventArgs3 )
+                   SendCommandAsynchronous( hathiDevice.SamplerModule, "SERVICE:NEEDLE:TO:HOME", 120000, new string[] { "33197" }, delegate ( ReplyEventArgs replyEventArgs3 )
                     {
                       replyData = replyEventArgs3.ReplyData;
                       if ( !replyData.IsAcceptedCommand )
                       {
-                        FinalizeProcedureStep( e.StepData, failed: false, useDelayCommand: false );
+                        FinalizeProcedureStep( e.StepData, false, false );
                         DoInvokeMethod( new MethodInvoker( () =>
                           {
                             startButton.Enabled = true;
-                            if ( replyData.Type == LCReplyData.ReplyType.Timeout )
+                            if ( replyData.Type == LCReplyData.ReplyType.ReplyTimeout )
                             {
                               HandleError( e.StepData, string.Format( Strings.StatusErrorWithMessage, Strings.ErrorTimeout ) );
                             }
@@ -761,7 +761,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
     private void PerformPrepareSampler( object sender, TaskListProcedureStepData.ProcedureEventArgs e )
     {
       SetHintBoxProperties( Strings.HathiManualNeedleCleanPrepareSamplerHint, MessageBoxIcon.Information, null );
-      e.StepData.State = ProcedureView.ViewState.Pending;
+      e.StepData.State = ProcedureView.ViewState.None;
 
       DoInvokeMethod( new MethodInvoker( () =>
       {
@@ -787,8 +787,8 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
       }
       else
       {
-        SetHintBoxProperties( message: Strings.HathiMaintenancePleaseWaitMoveNeedleToHomePos, icon: MessageBoxIcon.Information );
-        e.StepData.State = ProcedureView.ViewState.Active;
+        SetHintBoxProperties( Strings.HathiMaintenancePleaseWaitMoveNeedleToHomePos, MessageBoxIcon.Information );
+        e.StepData.State = ProcedureView.ViewState.Processing;
         // Closing is blocked only for the synchronous home move. Any reply, good or bad, lets the
         // dialog close again.
         canClose = false;
@@ -796,11 +796,11 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
         canClose = true;
         if ( !replyData.IsAcceptedCommand || replyData.AdditionalLabDeviceData == null )
         {
-          FinalizeProcedureStep( e.StepData, failed: false, useDelayCommand: false );
+          FinalizeProcedureStep( e.StepData, false, false );
           DoInvokeMethod( new MethodInvoker( () =>
           {
             startButton.Enabled = true;
-            if ( replyData.Type == LCReplyData.ReplyType.Timeout || replyData.AdditionalLabDeviceData == null )
+            if ( replyData.Type == LCReplyData.ReplyType.ReplyTimeout || replyData.AdditionalLabDeviceData == null )
             {
               HandleError( e.StepData, string.Format( Strings.StatusErrorWithMessage, Strings.ErrorTimeout ) );
             }
@@ -830,12 +830,12 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
           }
           else
           {
-            e.StepData.State = ProcedureView.ViewState.Pending;
+            e.StepData.State = ProcedureView.ViewState.None;
             SetHintBoxProperties( Strings.HathiMaintenancePleaseWaitMoveNeedleToManualCleanPos, string.Empty, MessageBoxIcon.Warning, null );
             canClose = false;
             // The needle moves through service positions 0, 2 and 3, with a user prompt between
             // moves, before a final homing.
-            SendCommandAsynchronous( hathiDevice.SamplerModule, "SERVICE:NEEDLE:TO:SERVICE 0", timeoutResponse: 60000, eventCodesToWaitFor: new string[] { "33197", "33198", "33199" }, androidd: replyEventArgs =>
+            SendCommandAsynchronous( hathiDevice.SamplerModule, "SERVICE:NEEDLE:TO:SERVICE 0", 60000, new string[] { "33197", "33198", "33199" }, replyEventArgs =>
             {
               replyData = replyEventArgs.ReplyData;
               // "as" already yields null for non-LCEventData payloads, so the eventData null test
@@ -845,10 +845,10 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
               // all end the step as an error.
               if ( !replyData.IsAcceptedCommand || replyData.AdditionalLabDeviceData == null || eventData == null || eventData.CodeNumber == 33199 || eventData.CodeNumber == 33198 )
               {
-                FinalizeProcedureStep( e.StepData, failed: false, useDelayCommand: false );
+                FinalizeProcedureStep( e.StepData, false, false );
                 DoInvokeMethod( new MethodInvoker( () =>
                   {
-                    if ( replyData.Type == LCReplyData.ReplyType.Timeout )
+                    if ( replyData.Type == LCReplyData.ReplyType.ReplyTimeout )
                     {
                       HandleError( e.StepData, string.Format( Strings.StatusErrorWithMessage, Strings.ErrorTimeout ) );
                     }
@@ -868,7 +868,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
               }
               else
               {
-                SetHintBoxProperties( string.Empty, string.Empty, icon: MessageBoxIcon.Information, helpItemToOpen: null );
+                SetHintBoxProperties( string.Empty, string.Empty, MessageBoxIcon.Information, null );
                 DoInvokeMethod( new MethodInvoker( delegate
                 {
                   dialogResult = MessageBox.Show( this, Strings.HathiMaintenanceNeedleInjuryWarning, Test.TestXML.NameForLocalizedUI, MessageBoxButtons.OK, MessageBoxIcon.Warning );
@@ -881,16 +881,16 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                   {
                     // Position 2 is sent with the synchronous SendCommand on the invoked thread,
                     // unlike positions 0 and 3.
-                    LCReplyData replyData2 = SendCommand( hathiDevice.SamplerModule, "SERVICE:NEEDLE:TO:SERVICE 2", timeoutResponse: 60000, eventCodesToWaitFor: new string[] { "33197", "33198", "33199" } );
+                    LCReplyData replyData2 = SendCommand( hathiDevice.SamplerModule, "SERVICE:NEEDLE:TO:SERVICE 2", 60000, new string[] { "33197", "33198", "33199" } );
                     LCEventData eventData2 = ( replyData2.AdditionalLabDeviceData == null ) ? null : ( replyData2.AdditionalLabDeviceData as LCEventData );
                     if ( !replyData2.IsAcceptedCommand || replyData2.AdditionalLabDeviceData == null || eventData2 == null || eventData2.CodeNumber == 33199 || eventData2.CodeNumber == 33198 )
                     {
-                      FinalizeProcedureStep( e.StepData, failed: false, useDelayCommand: false );
+                      FinalizeProcedureStep( e.StepData, false, false );
                       DoInvokeMethod( new MethodInvoker( () =>
                       {
                         // A missing event is reported as a timeout. A rejected command reports the
                         // reply code, and any other failure reports the event's code.
-                        if ( replyData2.Type == LCReplyData.ReplyType.Timeout || eventData2 == null )
+                        if ( replyData2.Type == LCReplyData.ReplyType.ReplyTimeout || eventData2 == null )
                         {
                           HandleError( e.StepData, string.Format( Strings.StatusErrorWithMessage, Strings.ErrorTimeout ) );
                         }
@@ -919,20 +919,20 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                       else
                       {
                         SetHintBoxProperties( Strings.HathiMaintenanceManualCleanNeedleLowerPartHint, MessageBoxIcon.Information, null );
-                        e.StepData.State = ProcedureView.ViewState.Pending;
+                        e.StepData.State = ProcedureView.ViewState.None;
                         WaitForNextButtonPressed( delegate ( object a, EventArgs b )
                         {
                           dialogResult = MessageBox.Show( this, Strings.HathiMaintenanceNeedleInjuryWarning, Test.TestXML.NameForLocalizedUI, MessageBoxButtons.OK, MessageBoxIcon.Warning );
-                          SendCommandAsynchronous( hathiDevice.SamplerModule, "SERVICE:NEEDLE:TO:SERVICE 3", timeoutResponse: 60000, eventCodesToWaitFor: new string[] { "33197", "33198", "33199" }, androidd: delegate ( ReplyEventArgs replyEventArgs2 )
+                          SendCommandAsynchronous( hathiDevice.SamplerModule, "SERVICE:NEEDLE:TO:SERVICE 3", 60000, new string[] { "33197", "33198", "33199" }, delegate ( ReplyEventArgs replyEventArgs2 )
                           {
                             replyData = replyEventArgs2.ReplyData;
                             eventData = replyData.AdditionalLabDeviceData == null ? null : replyData.AdditionalLabDeviceData as LCEventData;
                             if ( !replyData.IsAcceptedCommand || replyData.AdditionalLabDeviceData == null || eventData == null || eventData.CodeNumber == 33199 || eventData.CodeNumber == 33198 )
                             {
-                              FinalizeProcedureStep( e.StepData, failed: false, useDelayCommand: false );
+                              FinalizeProcedureStep( e.StepData, false, false );
                               DoInvokeMethod( new MethodInvoker( () =>
                               {
-                                if ( replyData.Type == LCReplyData.ReplyType.Timeout || eventData == null )
+                                if ( replyData.Type == LCReplyData.ReplyType.ReplyTimeout || eventData == null )
                                 {
                                   HandleError( e.StepData, string.Format( Strings.StatusErrorWithMessage, Strings.ErrorTimeout ) );
                                 }
@@ -953,23 +953,23 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                             else
                             {
                               SetHintBoxProperties( Strings.HathiMaintenanceManualCleanNeedleUpperPartHint, MessageBoxIcon.Information, null );
-                              e.StepData.State = ProcedureView.ViewState.Pending;
+                              e.StepData.State = ProcedureView.ViewState.None;
                               WaitForNextButtonPressed( delegate ( object d, EventArgs i )
                               {
-                                SetHintBoxProperties( message: Strings.HathiMaintenanceCleanNeedleFinalStep, icon: MessageBoxIcon.Warning );
-                                e.StepData.State = ProcedureView.ViewState.Active;
+                                SetHintBoxProperties( Strings.HathiMaintenanceCleanNeedleFinalStep, MessageBoxIcon.Warning );
+                                e.StepData.State = ProcedureView.ViewState.Processing;
                                 // Only this final homing re-enables the start button on failure.
-                                SendCommandAsynchronous( hathiDevice.SamplerModule, "SERVICE:NEEDLE:TO:HOME", timeoutResponse: 120000, eventCodesToWaitFor: new string[] { "33197", "33198", "33199" }, androidd: delegate ( ReplyEventArgs replyEventArgs3 )
+                                SendCommandAsynchronous( hathiDevice.SamplerModule, "SERVICE:NEEDLE:TO:HOME", 120000, new string[] { "33197", "33198", "33199" }, delegate ( ReplyEventArgs replyEventArgs3 )
                                  {
                                    replyData = replyEventArgs3.ReplyData;
                                    eventData = replyData.AdditionalLabDeviceData == null ? null : replyData.AdditionalLabDeviceData as LCEventData;
                                    if ( !replyData.IsAcceptedCommand || replyData.AdditionalLabDeviceData == null || eventData == null || eventData.CodeNumber == 33199 || eventData.CodeNumber == 33198 )
                                    {
-                                     FinalizeProcedureStep( e.StepData, failed: false, useDelayCommand: false );
+                                     FinalizeProcedureStep( e.StepData, false, false );
                                      DoInvokeMethod( new MethodInvoker( () =>
                                      {
                                        startButton.Enabled = true;
-                                       if ( replyData.Type == LCReplyData.ReplyType.Timeout || eventData == null )
+                                       if ( replyData.Type == LCReplyData.ReplyType.ReplyTimeout || eventData == null )
                                        {
                                          HandleError( e.StepData, string.Format( Strings.StatusErrorWithMessage, Strings.ErrorTimeout ) );
                                        }
@@ -1016,7 +1016,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
       DoInvokeMethod( new MethodInvoker( () =>
       {
         SetHintBoxProperties( Strings.HathiMaintenanceReplaceDienerPumpHint, MessageBoxIcon.Information );
-        e.StepData.State = ProcedureView.ViewState.Pending;
+        e.StepData.State = ProcedureView.ViewState.None;
         canClose = false;
         WaitForNextButtonPressed( ( object a, EventArgs b ) =>
          {
@@ -1036,7 +1036,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
       DoInvokeMethod( new MethodInvoker( () =>
       {
         SetHintBoxProperties( Strings.HathiMaintenanceReplaceDrawPumpHint, MessageBoxIcon.Information );
-        e.StepData.State = ProcedureView.ViewState.Pending;
+        e.StepData.State = ProcedureView.ViewState.None;
         canClose = false;
         WaitForNextButtonPressed( ( object a, EventArgs b ) =>
         {
@@ -1054,7 +1054,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
       DoInvokeMethod( new MethodInvoker( () =>
       {
         SetHintBoxProperties( Strings.HathiMaintenanceReplaceWashPumpHint, MessageBoxIcon.Information );
-        e.StepData.State = ProcedureView.ViewState.Pending;
+        e.StepData.State = ProcedureView.ViewState.None;
         canClose = false;
         WaitForNextButtonPressed( ( object a, EventArgs b ) =>
         {
@@ -1151,9 +1151,9 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
       // Closing is refused while later steps carry the "CanBeSkipped" label. The user is shown
       // only those steps to edit, and false is returned even after the editor closes.
       if ( procedureSteps.CurrentStep != null &&
-        procedureSteps.GetStepsByCriteria( procedureSteps.CurrentStep.Index, "CanBeSkipped", ProcedureView.ViewState.All ).Count > 0 )
+        procedureSteps.GetStepsByCriteria( procedureSteps.CurrentStep.Index, "CanBeSkipped", ProcedureView.ViewState.Unspecified ).Count > 0 )
       {
-        List<TaskListProcedureStepData> stepsToShow = procedureSteps.GetStepsByCriteria( procedureSteps.CurrentStep.Index, "CanBeSkipped", ProcedureView.ViewState.All );
+        List<TaskListProcedureStepData> stepsToShow = procedureSteps.GetStepsByCriteria( procedureSteps.CurrentStep.Index, "CanBeSkipped", ProcedureView.ViewState.Unspecified );
         ProcedureStepsEditorDialog stepEditor = new ProcedureStepsEditorDialog( stepsToShow );
         stepEditor.Caption = Strings.MaintenancePositionsProcedureStepsCaption;
         stepEditor.Hint = Strings.MaintenancePositionsProcedureStepsHint;
@@ -1171,7 +1171,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
     {
       int selection;
       startButton.Enabled = false;
-      SetHintBoxProperties( String.Empty, icon: MessageBoxIcon.None );
+      SetHintBoxProperties( String.Empty, MessageBoxIcon.None );
       // Steps, results and counter resets are cleared together, so a rebuild starts from an empty
       // queue.
       procedureSteps.Clear();

@@ -13,11 +13,9 @@ using Agilent.JALTERIX.GUI.ZedGraphWrapper;
 using Agilent.LabDeviceToolkit.Windows.Forms;
 using Agilent.LabDeviceToolkit.Windows.Forms.VisualStyles;
 using static Agilent.LabDeviceToolkit.Windows.Forms.NumericValue;
-using Agilent.LabDeviceToolkit.LC.Control;
-using LCDeviceBase = Agilent.LabDeviceToolkit.LC.Control.LCDeviceBase;
+using LCDeviceBase = Agilent.LabDeviceToolkit.LC.LCDeviceBase;
 using LCStatusBoxBase = Agilent.LabDeviceToolkit.LC.LCStatusBoxBase;
 using Agilent.LabDeviceToolkit.IO;
-using Agilent.LabDeviceToolkit.ToolkitElements;
 using Convert = Agilent.LabDeviceToolkit.LC.Data.Convert;
 
 namespace Agilent.LabDeviceToolkit.LC.Samplers
@@ -112,7 +110,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             isCommandRunning = false;
             isButtonCommandRunning = false;
             // DontCheck means the mode has not been read yet. CanClose then skips restoring it.
-            initialVModeOn = LCDeviceBase.DeviceBoolean.DontCheck;
+            initialVModeOn = LCDeviceBase.DeviceBoolean.Undefined;
             // NaN means no offset has been read yet. CanClose restores the offset only when it is
             // not NaN.
             initialVOffsetValue = double.NaN;
@@ -472,7 +470,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                 double v;
                 // The device's current offset and vertical mode are saved on attach, so CanClose
                 // can restore them later.
-                this.hathiDevice.GetVOffset(bSimulationMode: false, out v);
+                this.hathiDevice.GetVOffset(false, out v);
                 if (!Double.IsNaN(v))
                 {
                     this.initialVOffsetValue = v;
@@ -480,7 +478,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                     // with the current culture too.
                     this.vOffsetTextBox.Text = String.Format("{0:0.0}", v);
                 }
-                this.hathiDevice.GetVMode(bSimulationMode: false, out this.initialVModeOn);
+                this.hathiDevice.GetVMode(false, out this.initialVModeOn);
 
                 UpdateRowAndColumnLimits();
             }
@@ -721,11 +719,11 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                 LCReplyData replyData;
                 if (!double.IsNaN(this.initialVOffsetValue))
                 {
-                    replyData = this.hathiDevice.SetVOffset(bSimulationMode: false, this.initialVOffsetValue);
+                    replyData = this.hathiDevice.SetVOffset(false, this.initialVOffsetValue);
                 }
-                if (this.initialVModeOn != LCDeviceBase.DeviceBoolean.DontCheck)
+                if (this.initialVModeOn != LCDeviceBase.DeviceBoolean.Undefined)
                 {
-                    replyData = this.hathiDevice.SetVMode(bSimulationMode: false, this.initialVModeOn == LCDeviceBase.DeviceBoolean.True);
+                    replyData = this.hathiDevice.SetVMode(false, this.initialVModeOn == LCDeviceBase.DeviceBoolean.True);
                 }
 
                 // The home command is sent on every close with a device attached, even when

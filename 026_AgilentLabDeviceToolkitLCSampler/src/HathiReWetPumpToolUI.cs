@@ -1,6 +1,6 @@
 using Agilent.LabDeviceToolkit.IO;
 using Agilent.LabDeviceToolkit.LC.TaskList;
-using Agilent.LabDeviceToolkit.LC.TaskList.ProcedureView;
+using static Agilent.LabDeviceToolkit.LC.TaskList.ProcedureView;
 using Agilent.LabDeviceToolkit.Windows.Forms.VisualStyles;
 using System;
 using System.ComponentModel;
@@ -74,7 +74,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
 		private void PerformStepPreparation(object sender, TaskListProcedureStepData.ProcedureEventArgs e)
 		{
 			base.SetHintBoxProperties(e.StepData.Hint, MessageBoxIcon.Information, this.helpContent);
-			e.StepData.State = ViewState.Running;
+			e.StepData.State = ViewState.Processing;
 
 			// show warning
 			this.DoInvokeMethod(() =>
@@ -97,7 +97,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
 			{
 				// Nothing on this path clicks start, so the procedure stops here and the later
 				// steps do not run.
-				this.HandleAbortedByUser(true, e.StepData, ViewState.Aborted, Strings.HathiReWetAbortedByUserMessage);
+				this.HandleAbortedByUser(true, e.StepData, ViewState.AbortedByUser, Strings.HathiReWetAbortedByUserMessage);
 			}
 			else
 			{
@@ -108,7 +108,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
 		private void PerformStepExecuteReWetProcedure(object sender, TaskListProcedureStepData.ProcedureEventArgs e)
 		{
 			base.SetHintBoxProperties(e.StepData.Hint, MessageBoxIcon.Information);
-			e.StepData.State = ViewState.Running;
+			e.StepData.State = ViewState.Processing;
 
 			// Starting as NotInitialized makes the loop below run at least once.
 			HathiDevice.ProcedureReply procedureReply = new HathiDevice.ProcedureReply(HathiDevice.ProcedureState.NotInitialized, new LCReplyData());
@@ -148,7 +148,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
 						}
 						else
 						{
-							e.StepData.State = ViewState.Waiting;
+							e.StepData.State = ViewState.None;
 						}
 					});
 
@@ -161,7 +161,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
 					}
 
 					isEjectRequired = true;
-					abortedByUserViewState = ViewState.Aborted;
+					abortedByUserViewState = ViewState.AbortedByUser;
 
 					// execute REWET routine
 					procedureReply = this.hathiDevice.DoExecuteReWetMeteringPump();
@@ -170,7 +170,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
 					// UI thread.
 					this.DoInvokeMethod(() =>
 					{
-						e.StepData.State = ViewState.Running;
+						e.StepData.State = ViewState.Processing;
 
 						switch (procedureReply.State)
 						{
@@ -238,7 +238,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
 				base.SetHintBoxProperties(this.errorMessage, MessageBoxIcon.Error, this.helpContent);
 			}
 
-			e.StepData.State = ViewState.Running;
+			e.StepData.State = ViewState.Processing;
 
 			// prompt operator
 			HathiReWetPumpStartDialog ejectStartDialog = new HathiReWetPumpStartDialog();
@@ -344,7 +344,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
 		/// </summary>
 		private void FinalizeProcedureStep(TaskListProcedureStepData procedureStepData, bool isSucceeded, bool doPerformStartButtonClick, string errorMessage)
 		{
-			this.FinalizeProcedureStep(procedureStepData, isSucceeded ? ViewState.Completed : ViewState.Failed, isSucceeded, doPerformStartButtonClick, errorMessage);
+			this.FinalizeProcedureStep(procedureStepData, isSucceeded ? ViewState.OK : ViewState.Error, isSucceeded, doPerformStartButtonClick, errorMessage);
 		}
 
 		private void FinalizeProcedureStep(TaskListProcedureStepData procedureStepData, ViewState viewState, bool isSucceeded, bool doPerformStartButtonClick, string errorMessage)
@@ -411,7 +411,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
 				procedureStepData.State = viewState;
 
 				this.CreateTestResultValues(true);
-				this.Test.TestResult.SET_TESTSTATUS = Xml.TESTSTATUS.ABORTED;
+				this.Test.TestResult.SET_TESTSTATUS = Xml.TESTSTATUS.AbortedbyUser;
 
 				this.UpdateLRSFile();
 			});

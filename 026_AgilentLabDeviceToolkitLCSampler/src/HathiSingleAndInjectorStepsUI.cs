@@ -1,4 +1,4 @@
-using Agilent.LabDeviceToolkit.IO.IxteVex;
+using Agilent.LabDeviceToolkit.IO;
 using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
@@ -150,10 +150,10 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             EnsureThatTestResultBlockExists();
             Test.TestResult.SET_STARTTIME = DateTime.Now;
             // The result starts as FAIL with a start time. Log entries later update the stop time.
-            Test.TestResult.SET_TESTSTATUS = Xml.TESTSTATUS.FAIL;
+            Test.TestResult.SET_TESTSTATUS = Xml.TESTSTATUS.Failed;
             List<string> columns = new List<string>(new string[] { Strings.TestResultLogsTableColumnAction, Strings.TestResultLogsTableColumnResult });
             // The log table has two columns, action and result. Each AddLog call appends one row.
-            AddOrGetResultTable(Strings.TestResultLogsTableName, columns, Xml.DISPLAYLEVEL.UIOnly);
+            AddOrGetResultTable(Strings.TestResultLogsTableName, columns, Xml.DISPLAYLEVEL.Standard);
 
             var kind = hathiDevice.Kind;
 
@@ -589,16 +589,16 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
         {
             switch (replyData.Type)
             {
-                case IO.LCReplyData.ReplyType.Accepted:
+                case IO.LCReplyData.ReplyType.ReplyAccepted:
                     AddLog(DeviceLogEntry.CategoryType.DeviceReplyAccepted, actionName);
                     break;
-                case IO.LCReplyData.ReplyType.Error:
+                case IO.LCReplyData.ReplyType.ReplyError:
                     AddLog(DeviceLogEntry.CategoryType.DeviceReplyError, string.Format("{0}", replyData.CodeDescriptionLocalized));
                     break;
-                case IO.LCReplyData.ReplyType.Impossible:
+                case IO.LCReplyData.ReplyType.ReplyImpossible:
                     AddLog(DeviceLogEntry.CategoryType.DeviceReplyImpossible, string.Format("{0}", replyData.CodeDescriptionLocalized));
                     break;
-                case IO.LCReplyData.ReplyType.Timeout:
+                case IO.LCReplyData.ReplyType.ReplyTimeout:
                     AddLog(DeviceLogEntry.CategoryType.DeviceReplyTimeout, string.Format("{0}", actionName));
                     break;
             }
@@ -1054,7 +1054,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                 // A speed of -1 (Maximum) sends SpeedParameterMode.Draw. Any other value is sent
                 // as Percent. For example, 50 sends Percent with 50. The volume's double value is
                 // cast to int.
-                hathiDevice.DoDrawFromCurrentSamplePosition((int)volumeTextBox.Number, speedComboBox.Number == -1 ? HathiDevice.SpeedParameterMode.Draw : HathiDevice.SpeedParameterMode.Percent, (int)speedComboBox.Number);
+                hathiDevice.DoDrawFromCurrentSamplePosition((int)volumeTextBox.Number, speedComboBox.Number == -1 ? HathiDevice.SpeedParameterMode.AsMethod : HathiDevice.SpeedParameterMode.AsProvided, (int)speedComboBox.Number);
 
                 // The sample button is restored and the Abort button disposed on the UI thread
                 // once the draw call returns.

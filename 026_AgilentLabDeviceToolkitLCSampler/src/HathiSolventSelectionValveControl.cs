@@ -1,5 +1,3 @@
-using Agilent.LabDeviceToolkit.Common.Miscellaneous;
-using Agilent.LabDeviceToolkit.Common.Logging;
 using Agilent.LabDeviceToolkit.IO;
 using System;
 using System.ComponentModel;

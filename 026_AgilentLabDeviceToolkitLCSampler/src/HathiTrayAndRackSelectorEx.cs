@@ -1,6 +1,6 @@
 namespace Agilent.LabDeviceToolkit.LC.Samplers
 {
-    using HathiDevice;
+    using static HathiDevice;
     using System;
     using System.Collections.Generic;
     using System.ComponentModel;
@@ -245,7 +245,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                     // place.
                     this.controlGrid.ColumnWidth = this.buttonSize.Width;
                     this.controlGrid.RowHeight = this.buttonSize.Height;
-                    this.ApplyCellHeightsAndWidths(true);
+                    this.HandleUnassociatedItems();
 
                     foreach (var button in this.Items)
                     {

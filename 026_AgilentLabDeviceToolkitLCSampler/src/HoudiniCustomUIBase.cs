@@ -136,7 +136,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                     this.sendCommandAutoEvent.Reset();
                     // Timeout is in milliseconds. If it expires, the reply is marked Timeout.
                     if (!this.sendCommandAutoEvent.WaitOne(timeout))
-                        replyData.Type = Agilent.LabDeviceToolkit.IO.LCReplyData.ReplyType.Timeout;
+                        replyData.Type = Agilent.LabDeviceToolkit.IO.LCReplyData.ReplyType.ReplyTimeout;
                 }
 
                 // The callback runs on the UI thread before OnCommandExecutionFinished.

@@ -4,7 +4,6 @@ using System.Globalization;
 using System.Linq;
 using System.Text.RegularExpressions;
 using Agilent.LabDeviceToolkit.IO;
-using Agilent.LabDeviceToolkit.LC.Common;
 using Agilent.LabDeviceToolkit.LC.InstrumentControl;
 using Agilent.LabDeviceToolkit.LC.InstrumentControl.Sampler;
 using Agilent.LabDeviceToolkit.LC.InstrumentControl.Sampler.instance.ProjectSpecific.Houdini;
@@ -625,7 +624,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
         {
             var replyData = isOn ? this.iclHoudini.IndoorLight.TurnOn() : this.iclHoudini.IndoorLight.TurnOff(); 
 
-            return replyData.Succeeded;
+            return replyData.IsAcceptedCommand;
         }
 
         public async Task<bool> DoBCRCleaningOnOffAsync(bool isOn)
@@ -733,7 +732,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                 {
                     // The command can be accepted while the awaited event reports failure, so the
                     // reply type is checked as well.
-                    if (replyData.Type == LCReplyData.ReplyType.FAIL)
+                    if (replyData.Type == LCReplyData.ReplyType.ReplyError)
                     {
                         RaiseDeviceError(replyData);
                         return;
@@ -834,7 +833,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
 
             command = "NEEDLE:UP";
             replyData = this.SendCommand(command, 10000, false, new string[] { "25020", "25021", "25022" });
-            if ((replyData == null) || (!replyData.IsAcceptedCommand) || (replyData.Type == LCReplyData.ReplyType.FAIL) || (replyData.AdditionalLabDeviceData == null))
+            if ((replyData == null) || (!replyData.IsAcceptedCommand) || (replyData.Type == LCReplyData.ReplyType.ReplyError) || (replyData.AdditionalLabDeviceData == null))
             {
                 RaiseDeviceError(replyData);
                 return replyData;
@@ -853,7 +852,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             command = string.Format("NEEDLE:TO:POS {0},{1},0,0,{2},{3},{4},{5},{6}", 0, 0, internalFloorNumber, rack, unit, row, column);
 
             replyData = this.SendCommand(command, 10000, false, new string[] { "25020", "25021", "25022" });
-            if ((replyData == null) || (!replyData.IsAcceptedCommand) || (replyData.Type == LCReplyData.ReplyType.FAIL) || (replyData.AdditionalLabDeviceData == null))
+            if ((replyData == null) || (!replyData.IsAcceptedCommand) || (replyData.Type == LCReplyData.ReplyType.ReplyError) || (replyData.AdditionalLabDeviceData == null))
             {
                 RaiseDeviceError(replyData);
                 return replyData;
@@ -925,7 +924,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
 
         public LCReplyData GetVMode(bool doRaiseError, out DeviceBoolean isVModeOn)
         {
-            isVModeOn = DeviceBoolean.Unknown;
+            isVModeOn = DeviceBoolean.Undefined;
 
             LCReplyData replyData = this.SendCommandSynchronously("NEEDLE:VMODE?");
             if (doRaiseError && ((replyData == null) || (!replyData.IsAcceptedCommand)))
@@ -943,7 +942,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
         {
             // Unknown writes nothing and returns an empty reply, so a failed earlier read is not
             // written back.
-            if (isVModeOn == DeviceBoolean.Unknown)
+            if (isVModeOn == DeviceBoolean.Undefined)
             {
                 return new LCReplyData();
             }
@@ -975,7 +974,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             string command = string.Format("NEEDLE:TO:POS {0},{1},0,0,{2},{3},{4},{5},{6}", 0, 0, internalFloorNumber, rack, unit, row, column);
 
             replyData = this.SendCommand(command, 10000, false, new string[] { "25020", "25021", "25022" });
-            if ((replyData == null) || (!replyData.IsAcceptedCommand) || (replyData.Type == LCReplyData.ReplyType.FAIL) || (replyData.AdditionalLabDeviceData == null))
+            if ((replyData == null) || (!replyData.IsAcceptedCommand) || (replyData.Type == LCReplyData.ReplyType.ReplyError) || (replyData.AdditionalLabDeviceData == null))
             {
                 if (doRaiseError)
                 {
@@ -1477,11 +1476,11 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
         {
             string command = "ACT:ACTIVE:PALETTE?";
             LCReplyData replyData = this.SendCommandSynchronously(command);
-            if ((replyData == null) || (replyData.Type != LCReplyData.ReplyType.OK))
+            if ((replyData == null) || (replyData.Type != LCReplyData.ReplyType.ReplyAccepted))
             {
                 command = "ACT:TRAVEL:PALETTE?";
                 replyData = this.SendCommandSynchronously(command);
-                if ((replyData == null) || (replyData.Type != LCReplyData.ReplyType.OK))
+                if ((replyData == null) || (replyData.Type != LCReplyData.ReplyType.ReplyAccepted))
                 {
                     return PaletteTrayInformation.PaletteTrayState.Unknown;
                 }
@@ -1528,13 +1527,13 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
 
             string command = "ACT:ACTIVE:PALETTE?";
             LCReplyData replyData = this.SendCommandSynchronously(command);
-            if ((replyData == null) || (replyData.Type != LCReplyData.ReplyType.OK))
+            if ((replyData == null) || (replyData.Type != LCReplyData.ReplyType.ReplyAccepted))
             {
                 command = "ACT:TRAVEL:PALETTE?";
                 replyData = this.SendCommandSynchronously(command);
             }
 
-            if ((replyData == null) || (replyData.Type != LCReplyData.ReplyType.OK))
+            if ((replyData == null) || (replyData.Type != LCReplyData.ReplyType.ReplyAccepted))
             {
                 return;
             }
@@ -1570,13 +1569,13 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
         {
             string command = "ACT:ACTIVE:NEEDLE?";
             LCReplyData replyActiveNeedle = this.SendCommandSynchronously(command);
-            if ((replyActiveNeedle == null) || (replyActiveNeedle.Type != LCReplyData.ReplyType.OK))
+            if ((replyActiveNeedle == null) || (replyActiveNeedle.Type != LCReplyData.ReplyType.ReplyAccepted))
             {
                 command = "ACT:TRAVEL:NEEDLE?";
                 replyActiveNeedle = this.SendCommandSynchronously(command);
             }
 
-            if ((replyActiveNeedle == null) || (replyActiveNeedle.Type != LCReplyData.ReplyType.OK))
+            if ((replyActiveNeedle == null) || (replyActiveNeedle.Type != LCReplyData.ReplyType.ReplyAccepted))
             {
                 return HoudiniNeedlesInformation.NeedleState.Unknown;
             }

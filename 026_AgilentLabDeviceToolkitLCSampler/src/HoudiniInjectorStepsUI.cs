@@ -302,12 +302,12 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
 
 			EnsureThatTestResultBlockExists();
 			Test.TestResult.SET_STARTTIME = DateTime.Now;
-			Test.TestResult.SET_TESTSTATUS = TESTSTATUS.IN_PROCESS;
+			Test.TestResult.SET_TESTSTATUS = TESTSTATUS.Running;
 
 			// Creates the log table with its columns. Later AddLog calls pass null columns and
 			// only fetch the existing table.
 			List<string> columnNames = new List<string> { Strings.TestResultLogsTableColumnAction, Strings.TestResultLogsTableColumnResult };
-			this.AddOrGetResultTable(Strings.TestResultLogsTableName, columnNames, DISPLAYLEVEL.Internal);
+			this.AddOrGetResultTable(Strings.TestResultLogsTableName, columnNames, DISPLAYLEVEL.Advanced);
 
 			SetButtonsEnabledState();
 			if ((houdiniDevice.NeedlesInformation.NeedleLocation.Target == NeedleLocation.TargetType.PaletteOnLobby || houdiniDevice.NeedlesInformation.NeedleLocation.Target == NeedleLocation.TargetType.Vessel) ||
@@ -530,16 +530,16 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
 		{
 			switch (replyData.Type)
 			{
-				case LCReplyData.ReplyType.OK:
+				case LCReplyData.ReplyType.ReplyAccepted:
 					AddLog(DeviceLogEntry.CategoryType.DeviceReplyAccepted, actionName);
 					break;
-				case LCReplyData.ReplyType.ERROR:
+				case LCReplyData.ReplyType.ReplyError:
 					AddLog(DeviceLogEntry.CategoryType.DeviceReplyError, string.Format("{0}", replyData.CodeDescriptionLocalized));
 					break;
-				case LCReplyData.ReplyType.IMPOSSIBLE:
+				case LCReplyData.ReplyType.ReplyImpossible:
 					AddLog(DeviceLogEntry.CategoryType.DeviceReplyImpossible, string.Format("{0}", replyData.CodeDescriptionLocalized));
 					break;
-				case LCReplyData.ReplyType.TIMEOUT:
+				case LCReplyData.ReplyType.ReplyTimeout:
 					AddLog(DeviceLogEntry.CategoryType.DeviceReplyTimeout, string.Format("{0}", actionName));
 					break;
 			}
@@ -550,7 +550,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
 			this.logView.AddLog(actionName, resultText, Color.Empty, backColor);
 
 			// add log data to LRS test result.
-			TABLE table = this.AddOrGetResultTable(Strings.TestResultLogsTableName, null, DISPLAYLEVEL.Internal);
+			TABLE table = this.AddOrGetResultTable(Strings.TestResultLogsTableName, null, DISPLAYLEVEL.Advanced);
 			if (table != null)
 			{
 				this.AddResultTableRow(table, new string[] { actionName, resultText});
@@ -579,7 +579,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
 				this.logView.AddLog(logEntry);
 
 				// add log data to LRS test result.
-				TABLE table = this.AddOrGetResultTable(Strings.TestResultLogsTableName, null, DISPLAYLEVEL.Internal);
+				TABLE table = this.AddOrGetResultTable(Strings.TestResultLogsTableName, null, DISPLAYLEVEL.Advanced);
 				if (table != null)
 				{
 					this.AddResultTableRow(table, new string[] { logEntry.Action, logEntry.Result});

@@ -162,7 +162,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
         {
             // Closing is allowed only when no service position is held by this screen and the
             // current step is not busy.
-            if (this.canClose && !(this.procedureSteps.CurrentStep != null && this.procedureSteps.CurrentStep.State == ProcedureView.ViewState.Busy))
+            if (this.canClose && !(this.procedureSteps.CurrentStep != null && this.procedureSteps.CurrentStep.State == ProcedureView.ViewState.Processing))
             {
 
                 return true;
@@ -172,7 +172,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                 List<TaskListProcedureStepData> incompleteFollowingSteps = new List<TaskListProcedureStepData>();
                 // Otherwise the user is offered the remaining skippable steps from the current one
                 // onwards. The method returns false either way, so the screen stays open.
-                foreach (HoudiniProcedureStepData stepData in this.procedureSteps.GetStepsByCriteria(this.procedureSteps.CurrentStep.Index, "CanBeSkipped", ProcedureView.ViewState.All))
+                foreach (HoudiniProcedureStepData stepData in this.procedureSteps.GetStepsByCriteria(this.procedureSteps.CurrentStep.Index, "CanBeSkipped", ProcedureView.ViewState.Unspecified))
                 {
                     incompleteFollowingSteps.Add(stepData);
                 }
@@ -223,7 +223,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                 // any step failed, and then updates the LRS file.
                 case "CurrentStep":
                     this.Refresh();
-                    this.CreateTestResultValues(TESTSTATUS.UNEXECUTED, true);
+                    this.CreateTestResultValues(TESTSTATUS.NotSet, true);
                     this.UpdateLRSFile();
                     break;
             }
@@ -240,7 +240,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             this.HasTestResult = true;
 
             this.EnsureThatTestResultBlockExists();
-            this.CreateTestResultValues(TESTSTATUS.UNEXECUTED, true);
+            this.CreateTestResultValues(TESTSTATUS.NotSet, true);
 
             // The device is created here and not in the constructor because it needs Instrument
             // and ModuleUnderTest.
@@ -388,7 +388,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             {
                 this.DoInvokeMethod(delegate ()
                 {
-                    e.StepData.State = ProcedureView.ViewState.Busy;
+                    e.StepData.State = ProcedureView.ViewState.Processing;
                     this.SetHintBoxProperties(hintText, MessageBoxIcon.Information);
                 });
             }
@@ -554,7 +554,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
 
             EMFCounterDialog dlg = new EMFCounterDialog(this.houdiniDevice.DeviceDriver, this.houdiniDevice.Module, this.emfCountersForReset);
             dlg.Text = Strings.HoudiniMaintenanceResetEMFCounters;
-            ProcedureView.ViewState currenState = ProcedureView.ViewState.Finished;
+            ProcedureView.ViewState currenState = ProcedureView.ViewState.OK;
             if (dlg.ShowDialog(this) == DialogResult.OK)
             {
                 foreach (EMFCounterDialog.SelectedEmfCounterItem selectedCounter in dlg.SelectedEmfCounters)
@@ -615,7 +615,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
 
             this.DoInvokeMethod(delegate ()
             {
-                e.StepData.State = ProcedureView.ViewState.Busy;
+                e.StepData.State = ProcedureView.ViewState.Processing;
                 this.SetHintBoxProperties(string.Empty, MessageBoxIcon.None);
             });
 
@@ -639,8 +639,8 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                 {
                     switch (resetCountersState)
                     {
-                        case ProcedureView.ViewState.Finished:
-                            e.StepData.State = ProcedureView.ViewState.Finished;
+                        case ProcedureView.ViewState.OK:
+                            e.StepData.State = ProcedureView.ViewState.OK;
                             break;
 
                         case ProcedureView.ViewState.Skipped:
@@ -668,7 +668,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
 
             this.DoInvokeMethod(delegate ()
             {
-                e.StepData.State = ProcedureView.ViewState.Busy;
+                e.StepData.State = ProcedureView.ViewState.Processing;
                 this.SetHintBoxProperties(Strings.HoudiniMaintenancePleaseWaitServiceModeOff, MessageBoxIcon.Information);
             });
 
@@ -692,7 +692,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                 }
                 else
                 {
-                    e.StepData.State = ProcedureView.ViewState.Finished;
+                    e.StepData.State = ProcedureView.ViewState.OK;
                 }
 
                 this.SetHintBoxProperties(string.Empty, MessageBoxIcon.None);
@@ -718,7 +718,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             this.DoInvokeMethod(delegate ()
             {
                 this.startButton.Enabled = false;
-                e.StepData.State = ProcedureView.ViewState.Busy;
+                e.StepData.State = ProcedureView.ViewState.Processing;
                 this.SetHintBoxProperties(Strings.HoudiniMaintenancePleaseWaitMoveToNeedleChangeChangePos, MessageBoxIcon.Information);
             });
 
@@ -736,7 +736,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
         {
             // Paused means the module waits in the change position for the manual work. The next
             // Start click marks the step Finished.
-            e.StepData.State = ProcedureView.ViewState.Paused;
+            e.StepData.State = ProcedureView.ViewState.UserInteraction;
             this.SetNeedleSaftyWarningVisible(true);
             if (this.isSingleNeedle)
             {
@@ -775,7 +775,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                 else
                 {
                     // state machine feedback or timeout after change needle position runout
-                    e.StepData.State = ProcedureView.ViewState.Paused;
+                    e.StepData.State = ProcedureView.ViewState.UserInteraction;
                     this.SetNeedleSaftyWarningVisible(true);
                     if (this.isSingleNeedle)
                     {
@@ -833,7 +833,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
 
         private void FinishPerformChangeSeat(TaskListProcedureStepData.ProcedureEventArgs e, int needle)
         {
-            e.StepData.State = ProcedureView.ViewState.Paused;
+            e.StepData.State = ProcedureView.ViewState.UserInteraction;
             if (this.isSingleNeedle)
             {
                 this.SetHintBoxProperties(Strings.HoudiniMaintenanceChangeSeatAfterwardsPressNext, MessageBoxIcon.Question);
@@ -931,21 +931,21 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
 
         private void FinishPerformChangeRotorSeal(TaskListProcedureStepData.ProcedureEventArgs e)
         {
-            e.StepData.State = ProcedureView.ViewState.Paused;
+            e.StepData.State = ProcedureView.ViewState.UserInteraction;
             this.SetHintBoxProperties(Strings.HoudiniMaintenanceChangeRotorSealAfterwardsPressNext, MessageBoxIcon.Question);
             this.startButton.Enabled = this.procedureSteps.IsAnyStepPending("CanBeSkipped");
         }
 
         private void FinishPerformChangeMeteringDevice(TaskListProcedureStepData.ProcedureEventArgs e)
         {
-            e.StepData.State = ProcedureView.ViewState.Paused;
+            e.StepData.State = ProcedureView.ViewState.UserInteraction;
             this.SetHintBoxProperties(Strings.HoudiniMaintenanceChangeMeteringDeviceAfterwardsPressNext, MessageBoxIcon.Question);
             this.startButton.Enabled = this.procedureSteps.IsAnyStepPending("CanBeSkipped");
         }
 
         private void FinishPerformChangePeripheralValveHead(TaskListProcedureStepData.ProcedureEventArgs e)
         {
-            e.StepData.State = ProcedureView.ViewState.Paused;
+            e.StepData.State = ProcedureView.ViewState.UserInteraction;
             this.SetHintBoxProperties(Strings.HoudiniMaintenanceChangePeripheralValveHeadAfterwardsPressNext, MessageBoxIcon.Question);
             this.startButton.Enabled = this.procedureSteps.IsAnyStepPending("CanBeSkipped");
         }
@@ -977,7 +977,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
 
         private void FinishPerformChangeCapillaries(TaskListProcedureStepData.ProcedureEventArgs e, int needle)
         {
-            e.StepData.State = ProcedureView.ViewState.Paused;
+            e.StepData.State = ProcedureView.ViewState.UserInteraction;
             this.SetHintBoxProperties(Strings.HoudiniMaintenanceChangeLoopAfterwardsPressNext, MessageBoxIcon.Question);
             this.startButton.Enabled = this.procedureSteps.IsAnyStepPending("CanBeSkipped");
         }
@@ -1023,7 +1023,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                 }
                 else
                 {
-                    e.StepData.State = ProcedureView.ViewState.Paused;
+                    e.StepData.State = ProcedureView.ViewState.UserInteraction;
                     ControlScreenHoudiniAutoReferencingDialog dialog = new ControlScreenHoudiniAutoReferencingDialog();
                     dialog.ShowCancel = allowCancel;
                     dialog.SimpleUserInterface = true;
@@ -1080,7 +1080,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                                 }
                                 else
                                 {
-                                    e.StepData.State = ProcedureView.ViewState.Finished;
+                                    e.StepData.State = ProcedureView.ViewState.OK;
                                     // Cleared so that a later leave-service-mode call does not
                                     // request referencing again.
                                     this.isAutoReferencingRequired = false;
@@ -1098,7 +1098,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
 
                             case DialogResult.None:
                                 // A dialog closed without any result counts as Aborted, not Error.
-                                e.StepData.State = ProcedureView.ViewState.Aborted;
+                                e.StepData.State = ProcedureView.ViewState.AbortedByUser;
                                 break;
 
                             case DialogResult.No:
@@ -1109,7 +1109,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
 
                     // Only a finished referencing step advances automatically. Otherwise the
                     // procedure waits on this step.
-                    if (e.StepData.State == ProcedureView.ViewState.Finished)
+                    if (e.StepData.State == ProcedureView.ViewState.OK)
                     {
                         this.startButton.Enabled = this.procedureSteps.IsAnyStepPending("CanBeSkipped");
                         this.startButton.PerformClick();
@@ -1139,7 +1139,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                 }
                 else
                 {
-                    e.StepData.State = ProcedureView.ViewState.Paused;
+                    e.StepData.State = ProcedureView.ViewState.UserInteraction;
 
                     HoudiniCheckLoopConfigDialog dlg = new HoudiniCheckLoopConfigDialog(this.houdiniDevice.DeviceDriver, this.ModuleUnderTest);
                     dlg.ShowDialog(this);
@@ -1151,10 +1151,10 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                     }
                     else
                     {
-                        e.StepData.State = ProcedureView.ViewState.Finished;
+                        e.StepData.State = ProcedureView.ViewState.OK;
                     }
 
-                    if (e.StepData.State == ProcedureView.ViewState.Finished)
+                    if (e.StepData.State == ProcedureView.ViewState.OK)
                     {
                         this.startButton.Enabled = this.procedureSteps.IsAnyStepPending("CanBeSkipped");
                         this.startButton.PerformClick();
@@ -1418,7 +1418,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             {
                 table = this.AddOrGetResultTable(Strings.HoudiniMaintenancePerformedSteps,
                                             new List<string> { Strings.Step, Strings.TestResultLogsTableColumnResult },
-                                            DISPLAYLEVEL.TESTVIEW);
+                                            DISPLAYLEVEL.Standard);
                 // Rows are rebuilt from scratch on every call, so the table always mirrors the
                 // current step states.
                 table.ROWS = new ROW[0];
@@ -1432,7 +1432,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                 HoudiniProcedureStepData procedureStep = this.procedureSteps[index];
                 switch (procedureStep.State)
                 {
-                    case ProcedureView.ViewState.NotExecuted:
+                    case ProcedureView.ViewState.None:
                         maintenance += procedureStep.Text;
                         if (createTable)
                         {
@@ -1445,7 +1445,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                         maintenance += string.Format("{0} [{1}]", procedureStep.Text, Strings.StatusError);
                         // A single failed step turns the reported status into ERROR, whatever
                         // status was passed in.
-                        testStatus = TESTSTATUS.ERROR;
+                        testStatus = TESTSTATUS.Failed;
                         if (createTable)
                         {
                             this.AddResultTableRow(table, new string[] { procedureStep.Text, Strings.StatusError });
@@ -1453,7 +1453,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
 
                         break;
 
-                    case ProcedureView.ViewState.Finished:
+                    case ProcedureView.ViewState.OK:
                         maintenance += string.Format("{0} [{1}]", procedureStep.Text, Strings.StatusDone);
                         if (createTable)
                         {
@@ -1471,7 +1471,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
 
                         break;
 
-                    case ProcedureView.ViewState.Aborted:
+                    case ProcedureView.ViewState.AbortedByUser:
                         maintenance += string.Format("{0} [{1}]", procedureStep.Text, Strings.StatusAborted);
                         if (createTable)
                         {
@@ -1571,9 +1571,9 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                 }
                 else
                 {
-                    if (this.procedureSteps.CurrentStep.State == ProcedureView.ViewState.Paused)
+                    if (this.procedureSteps.CurrentStep.State == ProcedureView.ViewState.UserInteraction)
                     {
-                        this.procedureSteps.CurrentStep.State = ProcedureView.ViewState.Finished;
+                        this.procedureSteps.CurrentStep.State = ProcedureView.ViewState.OK;
                     }
 
                     this.procedureSteps.SelectNextStep();
@@ -1604,10 +1604,10 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             {
                 if (this.Instrument != null && this.Instrument.DeviceDriver != null && !this.Instrument.DeviceDriver.Connection.Connected)
                 {
-                    return new LCReplyData { Type = LCReplyData.ReplyType.Rejected, Code = "99999", CodeDescription = Strings.ResourceManager.GetString("ErrorNoInstrumentConnection", CultureInfo.InvariantCulture), CodeDescriptionLocalized = Strings.ErrorNoInstrumentConnection };
+                    return new LCReplyData { Type = LCReplyData.ReplyType.ReplyError, Code = "99999", CodeDescription = Strings.ResourceManager.GetString("ErrorNoInstrumentConnection", CultureInfo.InvariantCulture), CodeDescriptionLocalized = Strings.ErrorNoInstrumentConnection };
                 }
 
-                return new LCReplyData { Type = LCReplyData.ReplyType.Rejected, Code = "99999", CodeDescription = Strings.ResourceManager.GetString("ErrorInstrumentOrModuleNotSet", CultureInfo.InvariantCulture), CodeDescriptionLocalized = Strings.ErrorInstrumentOrModuleNotSet };
+                return new LCReplyData { Type = LCReplyData.ReplyType.ReplyError, Code = "99999", CodeDescription = Strings.ResourceManager.GetString("ErrorInstrumentOrModuleNotSet", CultureInfo.InvariantCulture), CodeDescriptionLocalized = Strings.ErrorInstrumentOrModuleNotSet };
             }
 
             LCReplyData replyData = this.Instrument.DeviceDriver.Send(this.ModuleUnderTest, command);

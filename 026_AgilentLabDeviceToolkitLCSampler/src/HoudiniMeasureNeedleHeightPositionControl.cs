@@ -50,7 +50,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             isButtonCommandRunning = false;
             // Error and NaN mark values not yet read from the device, and CanClose skips restoring
             // them.
-            initialVMode = LCDeviceBase.DeviceBoolean.Error;
+            initialVMode = LCDeviceBase.DeviceBoolean.Undefined;
             initialVOffsetValue = double.NaN;
             tryoutVOffsetValue = double.NaN;
             zAxisSignalDataPoints = new PointPairList();
@@ -610,9 +610,9 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                 {
                     this.houdiniDevice.SetVOffset(false, this.initialVOffsetValue);
                 }
-                if (!(initialVMode == LCDeviceBase.DeviceBoolean.Error))
+                if (!(initialVMode == LCDeviceBase.DeviceBoolean.Undefined))
                 {
-                    this.houdiniDevice.SetVMode(false, initialVMode == LCDeviceBase.DeviceBoolean.On);
+                    this.houdiniDevice.SetVMode(false, initialVMode == LCDeviceBase.DeviceBoolean.True);
                 }
                 //Move needle to home position
                 LCReplyData replyData = this.houdiniDevice.MoveNeedleToHome();

@@ -3,21 +3,12 @@ using System.Collections.Generic;
 using System.Threading;
 using System.Windows.Forms;
 using Agilent.LabDeviceToolkit.IO;
-using Agilent.LabDeviceToolkit.LC.Automation;
-using Agilent.LabDeviceToolkit.LC.Common;
 using Agilent.LabDeviceToolkit.LC.InstrumentControl;
-using Agilent.LabDeviceToolkit.LC.InstrumentControl.Columns;
-using Agilent.LabDeviceToolkit.LC.InstrumentControl.Envelopes;
 using Agilent.LabDeviceToolkit.LC.InstrumentControl.Pumps;
 using Agilent.LabDeviceToolkit.LC.Data;
 using Agilent.LabDeviceToolkit.Xml;
-using Agilent.LabDeviceToolkit.LC.UI.Controls;
-using Agilent.LabDeviceToolkit.LC.UI.Controls.ProcedureControls;
 using System.Linq;
-using Agilent.LabDeviceToolkit.LC.DataProviders.SampleHandler;
 using System.Globalization;
-using AgilentGraph.Data;
-using Agilent.LabDeviceToolkit.LC.InstrumentControlScreen.SampleHandler;
 
 namespace Agilent.LabDeviceToolkit.LC.Samplers
 {
@@ -95,9 +86,9 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                         desc = "//----- Clear error -----//";
                     }
                     else {
-                        desc = Instrument.DeviceDriver.LookupDescription(IxteVexDevDrv.LookupTypes.LookupTypeEE, ee, prm, mopt);
+                        desc = Instrument.DeviceDriver.LookupDescription(IxteVexDevDrv.LookupTypes.Events, ee, prm, mopt);
                     }
-                    string addinfo = Instrument.DeviceDriver.LookupDescription(IxteVexDevDrv.LookupTypes.LookupTypeAddInfo, ee, "", mopt);
+                    string addinfo = Instrument.DeviceDriver.LookupDescription(IxteVexDevDrv.LookupTypes.EventInfos, ee, "", mopt);
                     // The timestamp is taken as seconds since 1970-01-01, so "86400" becomes
                     // 1970-01-02 00:00:00Z in the "u" format. A non-numeric first field throws
                     // here; the callers in InitTest and DoFinalizeTest swallow that, and the ERR2
@@ -136,11 +127,11 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                 // Trimming the leading newline avoids an empty first line when the comment was
                 // empty before.
                 base.TestResult.SET_COMMENT = comment.TrimStart(Environment.NewLine.ToCharArray());
-                base.TestResult.SET_TESTSTATUS = TESTSTATUS.TESTSTATUS_FAILED;
-                base.TestStatus = TESTSTATUS.TESTSTATUS_FAILED;
+                base.TestResult.SET_TESTSTATUS = TESTSTATUS.Failed;
+                base.TestStatus = TESTSTATUS.Failed;
                 // The result and the test status are both set to failed before the abort, so the
                 // stored result matches the abort status.
-                base.TestAutomation.Abort(TESTSTATUS.TESTSTATUS_FAILED);
+                base.TestAutomation.Abort(TESTSTATUS.Failed);
 
                 return true;
             }
@@ -197,7 +188,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
 
                     // Any status other than NONE means HandleErrorEvent already dealt with the
                     // error, so the generic trace, comment and abort are skipped.
-                    if (status != TESTSTATUS.TESTSTATUS_NONE) {
+                    if (status != TESTSTATUS.NotSet) {
                         this.blockProcedureIfErrorHandlerActive.Set();
                         return;
                     }
@@ -214,7 +205,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                     // automation.
                     if (this.TestAutomation.IsRunning)
                     {
-                        this.TestAutomation.Abort(TESTSTATUS.TESTSTATUS_FAILED);
+                        this.TestAutomation.Abort(TESTSTATUS.Failed);
                     }
                     this.blockProcedureIfErrorHandlerActive.Set();
                 }
@@ -259,7 +250,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             ReadRobotAssyBeltRevision(false);
             this.isMotorInfoOK = ReadMotorInformation();
             if (!this.isMotorInfoOK) {
-                this.AddLogLine("Error while collecting robot meta data!", LOG_CATEGORY.LOG_CATEGORY_CRITICAL);
+                this.AddLogLine("Error while collecting robot meta data!", LOG_CATEGORY.LogError);
             }
 
             // The positions 0 to 3 are the fixed sensor slots; each result is left unset when its
@@ -365,7 +356,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                 this.PluginData.ResultValues["EnvironmentTemperature"].ValueStrLocalized = s;
             }
 
-            if (TestResult.TESTSTATUS == TESTSTATUS.TESTSTATUS_RUNNING) {
+            if (TestResult.TESTSTATUS == TESTSTATUS.Running) {
 
                 var form = new HoudiniSampleHandlerFunctionTestPreparationForm();
                 form.Text = TestXML.NameForLocalizedUI;
@@ -390,7 +381,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                 // Cancel aborts before the event handler is hooked up and before the sampler is
                 // initialized.
                 if (result == DialogResult.Cancel) {
-                    this.TestAutomation.Abort(TESTSTATUS.TESTSTATUS_ABORTED);
+                    this.TestAutomation.Abort(TESTSTATUS.AbortedbyUser);
                     return;
                 }
                 else {
@@ -427,8 +418,8 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             if (!int.TryParse(timeoutMS, out timeout)) {
                 string comment = "Error in EPC, parameter invalid: Timeout";
                 TestResult.SET_COMMENT = comment;
-                AddLogLine(comment, LOG_CATEGORY.LOG_CATEGORY_CRITICAL);
-                TestAutomation.Abort(TESTSTATUS.TESTSTATUS_FAILED);
+                AddLogLine(comment, LOG_CATEGORY.LogError);
+                TestAutomation.Abort(TESTSTATUS.Failed);
                 return;
             }
 
@@ -470,12 +461,12 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             // must be at least 07.23 to run SERVICE:TRANS:INIT.
             if (!ModuleUnderTest.ModuleType.StartsWith("K") && !ModuleUnderTest.IsFWRevisionAtLeast(7, 23)) {
                 if (!this.isDevelopmentMode) {
-                    AddLogLine("Firmwarerevision too low (must be 07.23 at least).", LOG_CATEGORY.LOG_CATEGORY_CRITICAL);
+                    AddLogLine("Firmwarerevision too low (must be 07.23 at least).", LOG_CATEGORY.LogError);
                     TestResult.SET_COMMENT = string.Format(Strings.InsufficientFirmwareVersionForThisTest, ModuleUnderTest.ModuleUniqueIdentifier, ModuleUnderTest.ModuleFWRevision, @"07.23");
-                    TestAutomation.Abort(TESTSTATUS.TESTSTATUS_FAILED);
+                    TestAutomation.Abort(TESTSTATUS.Failed);
                 }
                 else {
-                    AddLogLine("Firmwarerevision too low (must be 07.23 at least). Skipped sending SERVICE:TRANS:INIT command.", LOG_CATEGORY.LOG_CATEGORY_INFO);
+                    AddLogLine("Firmwarerevision too low (must be 07.23 at least). Skipped sending SERVICE:TRANS:INIT command.", LOG_CATEGORY.LogMessage);
                     this.ICLSampler.SendCommand("HOME:ALL");
                 }
             }
@@ -498,7 +489,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                 }
             }
 
-            if (TestResult.TESTSTATUS == TESTSTATUS.TESTSTATUS_RUNNING) {
+            if (TestResult.TESTSTATUS == TESTSTATUS.Running) {
                 CollectRobotMetaData();
                 bool abort = false;
 
@@ -534,7 +525,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                         break;
                 }
                 if (abort) {
-                    TestAutomation.Abort(TESTSTATUS.TESTSTATUS_FAILED);
+                    TestAutomation.Abort(TESTSTATUS.Failed);
                 }
             }
         }
@@ -714,7 +705,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             SetEvaluationState(ProcedureData.ResultValues.EvaluationStateDriveRange, isDriveRangeEvaluationPassed);
             // Only failed or skipped evaluations abort. Known invalid friction errors are shown
             // first, and the generic failure comment then replaces any earlier comment.
-            if (testStatusAfterEvaluation == TESTSTATUS.TESTSTATUS_FAILED || testStatusAfterEvaluation == TESTSTATUS.TESTSTATUS_SKIPPED) {
+            if (testStatusAfterEvaluation == TESTSTATUS.Failed || testStatusAfterEvaluation == TESTSTATUS.Done) {
                 if (invalidKnownFrictionErrors.Count > 0) {
                     ShowKnownInvalidResultValuesDialog(Strings.FrictionTestCommentFrictionValuesEvaluationFailed, this.invalidKnownFrictionErrors, MessageBoxButtons.OK);
                 }

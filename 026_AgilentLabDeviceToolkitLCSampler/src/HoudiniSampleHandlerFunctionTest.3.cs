@@ -11,7 +11,6 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
     using System.IO;
     using System.Resources;
     using Agilent.LabDeviceToolkit.IO;
-    using Agilent.LabDeviceToolkit.IO.IxteVex;
     using Agilent.LabDeviceToolkit.LC.Data;
     using Agilent.LabDeviceToolkit.LC.InstrumentControl;
     using Agilent.LabDeviceToolkit.LC.InstrumentControlScreen;
@@ -90,9 +89,9 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                     TestResult.SET_COMMENT = commentFinalResult;
 
                     commentFinalResult = string.Format(Strings.FrictionTestDeviceError, abortedEvent.CodeDescription, abortedEvent.Code);
-                    AddLogLine(commentFinalResult, LOG_CATEGORY.WARNING);
+                    AddLogLine(commentFinalResult, LOG_CATEGORY.LogWarning);
 
-                    TestAutomation.Abort(TESTSTATUS.ERROR);
+                    TestAutomation.Abort(TESTSTATUS.Failed);
                     return false;
                 }
             }
@@ -103,9 +102,9 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                 TestResult.SET_COMMENT = commentFinalResult;
 
                 commentFinalResult = string.Format(Strings.FrictionTestDeviceError, errorEvent.CodeDescription, errorEvent.Code);
-                AddLogLine(commentFinalResult, LOG_CATEGORY.WARNING);
+                AddLogLine(commentFinalResult, LOG_CATEGORY.LogWarning);
 
-                TestAutomation.Abort(TESTSTATUS.ERROR);
+                TestAutomation.Abort(TESTSTATUS.Failed);
                 return false;
             }
             return true;
@@ -183,12 +182,12 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             }
             if(!anySuccess)
             {
-                AddLogLine(string.Format("Could not get diag buffer AR_NDLE_REPO/ARV_NDLE_REPO"), LOG_CATEGORY.WARNING);
+                AddLogLine(string.Format("Could not get diag buffer AR_NDLE_REPO/ARV_NDLE_REPO"), LOG_CATEGORY.LogWarning);
                 return false;
             }
             if(rows.Count < 1)
             {
-                AddLogLine(string.Format("No data found in {0} done after timestamp {1}", diagBufferName, minimumTime), LOG_CATEGORY.WARNING);
+                AddLogLine(string.Format("No data found in {0} done after timestamp {1}", diagBufferName, minimumTime), LOG_CATEGORY.LogWarning);
                 return false;
             }
             try
@@ -241,21 +240,21 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                             }
                             else
                             {
-                                AddLogLine(string.Format("Something is wrong, diag buffer {0} contains data for a needle {1}!? Call SW Eng", diagBufferName, needle), LOG_CATEGORY.WARNING);
+                                AddLogLine(string.Format("Something is wrong, diag buffer {0} contains data for a needle {1}!? Call SW Eng", diagBufferName, needle), LOG_CATEGORY.LogWarning);
                                 return false;
                             }
                         }
                     }
                     catch
                     {
-                        AddLogLine(string.Format("Error while internally parsing {0}", diagBufferName), LOG_CATEGORY.WARNING);
+                        AddLogLine(string.Format("Error while internally parsing {0}", diagBufferName), LOG_CATEGORY.LogWarning);
                         return false;
                     }
                 }
             }
             catch(Exception)
             {
-                AddLogLine(string.Format("Error while parsing {0}", diagBufferName), LOG_CATEGORY.WARNING);
+                AddLogLine(string.Format("Error while parsing {0}", diagBufferName), LOG_CATEGORY.LogWarning);
                 return false;
             }
             return true;
@@ -273,7 +272,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             {
                 if(doWriteLogLineErrors)
                 {
-                    AddLogLine(string.Format("Could not get diag buffer {0}", buffer), LOG_CATEGORY.WARNING);
+                    AddLogLine(string.Format("Could not get diag buffer {0}", buffer), LOG_CATEGORY.LogWarning);
                 }
                 return false;
             }
@@ -282,7 +281,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             // is logged as INFO rather than WARNING.
             if(diagdata.Data[0].Values.Count < 1)
             {
-                AddLogLine(string.Format("No data in diag buffer {0}", buffer), LOG_CATEGORY.INFO);
+                AddLogLine(string.Format("No data in diag buffer {0}", buffer), LOG_CATEGORY.LogMessage);
                 return false;
             }
             return true;
@@ -291,7 +290,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
         {
             // Only the first non-PASSED status is kept. A later call cannot overwrite an earlier
             // warning or error.
-            if(testStatusAfterEvaluation == TESTSTATUS.PASSED)
+            if(testStatusAfterEvaluation == TESTSTATUS.Passed)
             {
                 testStatusAfterEvaluation = testStatus;
             }
@@ -363,7 +362,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
 
             if(dialogResult == DialogResult.Cancel)
             {
-                TestAutomation.Abort(TESTSTATUS.ABORTED);
+                TestAutomation.Abort(TESTSTATUS.AbortedbyUser);
             }
             else
             {
@@ -372,7 +371,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                 Thread.Sleep(400);
                 blockProcedureIfErrorHandlerActive.WaitOne();
 
-                if(TestStatus == TESTSTATUS.OK)
+                if(TestStatus == TESTSTATUS.Passed)
                 {
                     // NotStarted, Running and Error all count as failure. Only the remaining
                     // states let the evaluation continue.
@@ -381,7 +380,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                             case AutoReferencingExecutionState.Running:
                             case AutoReferencingExecutionState.Error: {
                                     TestResult.SET_COMMENT = Strings.FrictionTestCommentAutoRefFailed;
-                                    TestAutomation.Abort(TESTSTATUS.ERROR);
+                                    TestAutomation.Abort(TESTSTATUS.Failed);
                                     return;
                                 }
                             default:
@@ -406,12 +405,12 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                 // entries from this referencing run are evaluated.
                 isReadingAutoRefBuffersPassed = ReadBuffersAndEvaluate(tsStart);
 
-                if(TestStatus == TESTSTATUS.OK)
+                if(TestStatus == TESTSTATUS.Passed)
                 {
                     if(!GetMetaDataForAutoRefExport(tsStart, tsEnd))
                     {
                         TestResult.SET_COMMENT = Strings.FrictionTestCommentReadMotorDataFailed;
-                        TestAutomation.Abort(TESTSTATUS.ERROR);
+                        TestAutomation.Abort(TESTSTATUS.Failed);
                         return;
                     }
                 }
@@ -436,7 +435,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
 
                 if(!cmdResult.IsAcceptedCommand)
                 {
-                    AddLogLine(string.Format("Couldn't reset drive encoder diagnostic data for drive {0}: {1}", driveNo, cmdResult.CodeDescription), LOG_CATEGORY.WARNING);
+                    AddLogLine(string.Format("Couldn't reset drive encoder diagnostic data for drive {0}: {1}", driveNo, cmdResult.CodeDescription), LOG_CATEGORY.LogWarning);
 
                     ProcedureData.ResultValues.EvaluationResultDriveEncoders.ValueStr = String.Format(Strings.FrictionTestCommentDriveEncoderResetError, ConvertToDriveName(driveNo));
                     ProcedureData.ResultValues.EvaluationResultDriveEncoders.TestXmlItem.SET_MIN_VISIBILITY_LEVEL = 0;
@@ -477,7 +476,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                     ProcedureData.ResultValues.EvaluationResultDriveEncoders.ValueStr = String.Format(Strings.FrictionTestCommentDriveEncoderErrorSerial, ConvertToDriveName(driveNo));
                     ProcedureData.ResultValues.EvaluationResultDriveEncoders.IsValid = false;
                     ProcedureData.ResultValues.EvaluationResultDriveEncoders.TestXmlItem.SET_MIN_VISIBILITY_LEVEL = 0;
-                    SetTestStatusAfterEvaluation(TESTSTATUS.WARNING);
+                    SetTestStatusAfterEvaluation(TESTSTATUS.Done);
                     return;
                 }
 
@@ -491,7 +490,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                     ProcedureData.ResultValues.EvaluationResultDriveEncoders.ValueStr = String.Format(Strings.FrictionTestCommentDriveEncoderErrorValues, driveNo.ToString());
                     ProcedureData.ResultValues.EvaluationResultDriveEncoders.IsValid = false;
                     ProcedureData.ResultValues.EvaluationResultDriveEncoders.TestXmlItem.SET_MIN_VISIBILITY_LEVEL = 0;
-                    SetTestStatusAfterEvaluation(TESTSTATUS.WARNING);
+                    SetTestStatusAfterEvaluation(TESTSTATUS.Done);
                     return;
                 }
 
@@ -500,12 +499,12 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                 // Otherwise the step is marked ERROR and the check stops.
                 if(!PluginData.ResultValues.TryGetValue(motorNames[driveNo], out logResults))
                 {
-                    AddLogLine("Result value " + motorNames[driveNo] + " not found", LOG_CATEGORY.WARNING);
+                    AddLogLine("Result value " + motorNames[driveNo] + " not found", LOG_CATEGORY.LogWarning);
 
                     if(isDevelopmentMode)
                     {
                         TestResult.SET_COMMENT = "Result value " + motorNames[driveNo] + " not found";
-                        TestAutomation.Abort(TESTSTATUS.ERROR);
+                        TestAutomation.Abort(TESTSTATUS.Failed);
                     }
                     else
                     {
@@ -618,14 +617,14 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                 ProcedureData.ResultValues.EvaluationResultDriveEncoders.ValueStr = String.Format(Strings.FrictionTestCommentDriveEncoderErrorneous, string.Join(",", ConvertToDriveNames(drivesInvalidNumbers).ToArray()));
                 ProcedureData.ResultValues.EvaluationResultDriveEncoders.IsValid = false;
                 ProcedureData.ResultValues.EvaluationResultDriveEncoders.TestXmlItem.SET_MIN_VISIBILITY_LEVEL = 0;
-                SetTestStatusAfterEvaluation(TESTSTATUS.WARNING);
+                SetTestStatusAfterEvaluation(TESTSTATUS.Done);
             }
             else if(!isMotorInfoOK)
             {
                 ProcedureData.ResultValues.EvaluationResultDriveEncoders.ValueStr = Strings.FrictionTestCommentDriveCalibrationDataMissing;
                 ProcedureData.ResultValues.EvaluationResultDriveEncoders.IsValid = false;
                 ProcedureData.ResultValues.EvaluationResultDriveEncoders.TestXmlItem.SET_MIN_VISIBILITY_LEVEL = 0;
-                SetTestStatusAfterEvaluation(TESTSTATUS.WARNING);
+                SetTestStatusAfterEvaluation(TESTSTATUS.Done);
             }
             else if(!isRobotAssySerialOK)
             {

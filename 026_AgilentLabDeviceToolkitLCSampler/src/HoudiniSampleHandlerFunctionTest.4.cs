@@ -4,17 +4,10 @@ using System.Globalization;
 using System.Linq;
 using Agilent.LabDeviceToolkit.IO;
 using Agilent.LabDeviceToolkit.LC.InstrumentControl;
-using Agilent.LabDeviceToolkit.LC.InstrumentControl.Properties;
 using Agilent.LabDeviceToolkit.LC.InstrumentControl.Sampler;
-using Agilent.LabDeviceToolkit.LC.InstrumentControl.Sampler.Properties;
-using Agilent.LabDeviceToolkit.LC.Library;
 using Agilent.LabDeviceToolkit.LC.Samplers;
-using Agilent.LabDeviceToolkit.LC.UI.Base;
-using Agilent.LabDeviceToolkit.LC.UI.Base.Properties;
-using Agilent.LabDeviceToolkit.LC.XmlUtil;
 using Agilent.LabDeviceToolkit.UI;
 using Agilent.LabDeviceToolkit.UIControls;
-using Agilent.LabDeviceToolkit.UIControls2.Forms;
 using Agilent.LabDeviceToolkit.Xml;
 
 
@@ -107,7 +100,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
 
             if (reply == null || !reply.IsAcceptedCommand)
             {
-                this.AddLogLine("Error by reading diagnostic buffer " + (reply != null ? reply.CodeDescription : string.Empty), LOG_CATEGORY.ERROR);
+                this.AddLogLine("Error by reading diagnostic buffer " + (reply != null ? reply.CodeDescription : string.Empty), LOG_CATEGORY.LogError);
                 return false;
             }
 
@@ -357,13 +350,13 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
 
                 if (!offsets.ContainsKey(positionName))
                 {
-                    this.AddLogLine(string.Format("Mandatory reference point missing: {0}", positionName.ToString()), LOG_CATEGORY.WARNING);
+                    this.AddLogLine(string.Format("Mandatory reference point missing: {0}", positionName.ToString()), LOG_CATEGORY.LogWarning);
                     return false;
                 }
 
                 if (!offsets[positionName].PositionsValid())
                 {
-                    this.AddLogLine(string.Format("Invalid mandatory reference point: {0}", offsets[positionName].Name), LOG_CATEGORY.WARNING);
+                    this.AddLogLine(string.Format("Invalid mandatory reference point: {0}", offsets[positionName].Name), LOG_CATEGORY.LogWarning);
                     allValid = false;
                 }
             }
@@ -650,10 +643,10 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             }
             catch (Exception)
             {
-                this.AddLogLine(string.Format("Error while getting x/y/z positions from reply '{0}'", reply.Reply), LOG_CATEGORY.ERROR);
+                this.AddLogLine(string.Format("Error while getting x/y/z positions from reply '{0}'", reply.Reply), LOG_CATEGORY.LogError);
 
                 // stop test to abort all processes
-                this.TestAutomation.Abort(TESTSTATUS.ABORTED);
+                this.TestAutomation.Abort(TESTSTATUS.AbortedbyUser);
 
                 return false;
             }

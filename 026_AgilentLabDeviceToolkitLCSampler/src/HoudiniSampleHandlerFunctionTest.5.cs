@@ -3,19 +3,17 @@ using System.Linq;
 using System.Collections.Generic;
 using System.Globalization;
 using Agilent.LabDeviceToolkit.Analysis;
-using Agilent.LabDeviceToolkit.Analysis2;
 using Agilent.LabDeviceToolkit.IO;
 using Agilent.LabDeviceToolkit.LC.InstrumentControl;
-using Agilent.LabDeviceToolkit.LC.Common;
 using Agilent.LabDeviceToolkit.LC.Data;
-using Agilent.LabDeviceToolkit.LC.Analysis;
 using Agilent.LabDeviceToolkit.Xml;
+using Math = System.Math;
+using Convert = System.Convert;
 
 namespace Agilent.LabDeviceToolkit.LC.Samplers
 {
   public partial class HoudiniSampleHandlerFunctionTest : HoudiniTestBase
   {
-    private static int hiddenItemsMinVisibilityLevel = 40;
 
     #region helper functions
     #region nested classes
@@ -94,7 +92,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
         TestPhase = testPhase;
         // Every known event starts as FAIL, and it counts as occurred only once EventData is
         // assigned.
-        TestStatus = TESTSTATUS.FAIL;
+        TestStatus = TESTSTATUS.Failed;
       }
 
       /// <summary>
@@ -859,7 +857,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
       }
       catch (Exception)
       {
-        AddLogLine(string.Format("Error while parsing {0}", bufferName), LOG_CATEGORY.ERROR);
+        AddLogLine(string.Format("Error while parsing {0}", bufferName), LOG_CATEGORY.LogError);
         return false;
       }
       return true;

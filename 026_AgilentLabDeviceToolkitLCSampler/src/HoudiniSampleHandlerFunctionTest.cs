@@ -3,7 +3,6 @@ using Agilent.LabDeviceToolkit;
 using Agilent.LabDeviceToolkit.Common;
 using Agilent.LabDeviceToolkit.IO;
 using Agilent.LabDeviceToolkit.Xml;
-using Agilent.LabDeviceToolkit.LC.Common;
 using Agilent.LabDeviceToolkit.LC.Data;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -16,9 +15,7 @@ using System.Globalization;
 using System.Threading;
 using Agilent.LabDeviceToolkit.UIControls2;
 using ZedGraph;
-using AgilentGraph;
 using System.Reflection;
-using Agilent.LabDeviceToolkit.Common.SeqCompatibility;
 
 namespace Agilent.LabDeviceToolkit.LC.Samplers
 {
@@ -69,7 +66,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             WaitEvent = -1;
             FrictionItems = new List<FrictionItem>();
 
-            testStatusAfterEvaluation = TESTSTATUS.PASS;
+            testStatusAfterEvaluation = TESTSTATUS.Passed;
             resultCommentAfterEvaluation = string.Empty;
             doSkipAutoreferencing = false;
             isDevelopmentMode = false;
@@ -406,7 +403,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             // also return UNKNOWN.
             if (this.isAlreadyHandlingErrorEvent)
             {
-                return TESTSTATUS.UNKNOWN;
+                return TESTSTATUS.NotSet;
             }
             this.isAlreadyHandlingErrorEvent = true;
             if (knownErrors[0].EventData != null)
@@ -452,8 +449,8 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                 this.TestResult.SET_COMMENT = (this.TestResult.COMMENT + Environment.NewLine + knownErrors[0].GetFormattedEventDescription()).TrimStart(Environment.NewLine.ToCharArray());
                 if (knownErrors[0].TestStatus != default(TESTSTATUS))
                 {
-                    this.TestStatus = TESTSTATUS.ERROR;
-                    this.TestAutomation.Abort(TESTSTATUS.ERROR);
+                    this.TestStatus = TESTSTATUS.Failed;
+                    this.TestAutomation.Abort(TESTSTATUS.Failed);
                     return this.TestStatus;
                 }
             }

@@ -80,7 +80,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                     // Falls back to the generic text when no known error supplied any details.
                     ProcedureData.ResultValues.EvaluationResultFriction.ValueStr = string.IsNullOrEmpty(evalResultString) ? Strings.FrictionTestCommentFrictionValuesEvaluationFailed : evalResultString;
                     ProcedureData.ResultValues.EvaluationResultFriction.IsValid = false;
-                    SetTestStatusAfterEvaluation(TESTSTATUS.TESTSTATUS_FAILED);
+                    SetTestStatusAfterEvaluation(TESTSTATUS.Failed);
                 }
             }
 
@@ -102,14 +102,14 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             {
                 ProcedureData.ResultValues.EvaluationResultAutoRef.ValueStr = Strings.FrictionTestCommentAutoRefEvaluationFailed;
                 ProcedureData.ResultValues.EvaluationResultAutoRef.IsValid = false;
-                SetTestStatusAfterEvaluation(TESTSTATUS.TESTSTATUS_FAILED);
+                SetTestStatusAfterEvaluation(TESTSTATUS.Failed);
             }
             else if (!isReadingAutoRefBuffersPassed)
             {
-                AddLogLine("AutoReferencing: Could not read all required buffers!", LOG_CATEGORY.LOG_ERROR);
+                AddLogLine("AutoReferencing: Could not read all required buffers!", LOG_CATEGORY.LogError);
                 ProcedureData.ResultValues.EvaluationResultAutoRef.ValueStr = Strings.FrictionTestAutoRefBufferMissing;
                 ProcedureData.ResultValues.EvaluationResultAutoRef.IsValid = false;
-                SetTestStatusAfterEvaluation(TESTSTATUS.TESTSTATUS_FAILED);
+                SetTestStatusAfterEvaluation(TESTSTATUS.Failed);
             }
         }
 
@@ -122,7 +122,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             {
                 ProcedureData.ResultValues.EvaluationResultDriveRange.ValueStr = Strings.FrictionTestCommentDriveRangeValuesEvaluationFailed;
                 ProcedureData.ResultValues.EvaluationResultDriveRange.IsValid = false;
-                SetTestStatusAfterEvaluation(TESTSTATUS.TESTSTATUS_FAILED);
+                SetTestStatusAfterEvaluation(TESTSTATUS.Failed);
                 isDriveRangeEvaluationPassed = false;
             }
         }
@@ -146,8 +146,8 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                 DataResultValue resVal;
                 if (!PluginData.ResultValues.TryGetValue(fi.ResValId, out resVal))
                 {
-                    SetFrictionEvaluationErrorResult(Strings.TestCommentMissingSomeResultValue, TESTSTATUS.TESTSTATUS_NOT_FINISHED);
-                    AddLogLine(string.Format(Strings.TestCommentMissingResultValue, fi.Name), LOG_CATEGORY.LOG_ERROR);
+                    SetFrictionEvaluationErrorResult(Strings.TestCommentMissingSomeResultValue, TESTSTATUS.AbortedbySystem);
+                    AddLogLine(string.Format(Strings.TestCommentMissingResultValue, fi.Name), LOG_CATEGORY.LogError);
                     return;
                 }
 
@@ -170,7 +170,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                     // continues into the padding below.
                     if (!BarlettFilter(sigCur.YValues, lenght, out sigvalues))
                     {
-                        SetFrictionEvaluationErrorResult(string.Format(Strings.TestCommentSignalFilteringFailed, sigCur.TestXmlItem.DefId), TESTSTATUS.TESTSTATUS_NOT_FINISHED);
+                        SetFrictionEvaluationErrorResult(string.Format(Strings.TestCommentSignalFilteringFailed, sigCur.TestXmlItem.DefId), TESTSTATUS.AbortedbySystem);
                     }
 
                     sigFilter.TestXmlItem.SET_XSTEP(0, sigCur.TestXmlItem.X_STEP);
@@ -201,7 +201,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                 // clear of the mechanical limits.
                 if (!PluginData.TestValues.TryGetValue("KeepAwayFromLimit", out valDeviationValue))
                 {
-                    SetFrictionEvaluationErrorResult(Strings.FrictionTestDefinitionMissingInXmlKeepAway, TESTSTATUS.TESTSTATUS_NOT_FINISHED);
+                    SetFrictionEvaluationErrorResult(Strings.FrictionTestDefinitionMissingInXmlKeepAway, TESTSTATUS.AbortedbySystem);
                     EPTrace.Error(Strings.FrictionTestDefinitionMissingInXmlKeepAway);
                     return;
                 }
@@ -336,7 +336,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             }
             catch
             {
-                AddLogLine("Error in CalculateFilterData", LOG_CATEGORY.LOG_ERROR);
+                AddLogLine("Error in CalculateFilterData", LOG_CATEGORY.LogError);
                 return false;
             }
 
@@ -542,7 +542,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
 
         private void ErrorAction(string msg)
         {
-            ErrorAction(msg, TESTSTATUS.TESTSTATUS_NOT_FINISHED);
+            ErrorAction(msg, TESTSTATUS.AbortedbySystem);
         }
 
         private void ErrorAction(string msg, TESTSTATUS status)
@@ -580,7 +580,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
 
             // While the test runs, the tag status is queried. Otherwise a direct serial query is
             // sent, where reply code 618 means no main or backup EEPROM was found.
-            if (TestResult.TESTSTATUS == TESTSTATUS.TESTSTATUS_RUNNING)
+            if (TestResult.TESTSTATUS == TESTSTATUS.Running)
             {
                 result = ICLSampler.TagEEProm.CheckStatus(string.Format("Motor{0}", motor), "Ready", false);
             }
@@ -628,7 +628,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
 
                 if (!resData.IsAcceptedCommand)
                 {
-                    AddLogLine(string.Format("Failed reading serial number from motor {0}. Looks as if the motor tag wasn't written correctly.{1}Error:{2}", motors[i], Environment.NewLine, resData.Reply), LOG_CATEGORY.LOG_ERROR);
+                    AddLogLine(string.Format("Failed reading serial number from motor {0}. Looks as if the motor tag wasn't written correctly.{1}Error:{2}", motors[i], Environment.NewLine, resData.Reply), LOG_CATEGORY.LogError);
                 }
                 else
                 {
@@ -642,7 +642,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                 if (!resData.IsAcceptedCommand)
                 {
                     retVal = false;
-                    AddLogLine(string.Format("Could not reading calibration data from motor {0}. Motor is not calibrated.{1}Error:{2}", motors[i], Environment.NewLine, resData.Reply), LOG_CATEGORY.LOG_ERROR);
+                    AddLogLine(string.Format("Could not reading calibration data from motor {0}. Motor is not calibrated.{1}Error:{2}", motors[i], Environment.NewLine, resData.Reply), LOG_CATEGORY.LogError);
                 }
                 else
                 {
@@ -653,7 +653,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
 
                 if (!resData.IsAcceptedCommand)
                 {
-                    AddLogLine(string.Format("Failed reading type information from motor {0}. Looks as if the motor tag wasn't written correctly.{1}Error:{2}", motors[i], Environment.NewLine, resData.Reply), LOG_CATEGORY.LOG_ERROR);
+                    AddLogLine(string.Format("Failed reading type information from motor {0}. Looks as if the motor tag wasn't written correctly.{1}Error:{2}", motors[i], Environment.NewLine, resData.Reply), LOG_CATEGORY.LogError);
                 }
                 else
                 {
@@ -717,7 +717,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                 }
                 else
                 {
-                    AddLogLine(sb.ToString(), LOG_CATEGORY.LOG_WARNING);
+                    AddLogLine(sb.ToString(), LOG_CATEGORY.LogWarning);
                 }
             }
 
@@ -784,7 +784,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                 }
                 else
                 {
-                    AddLogLine(sb.ToString(), LOG_CATEGORY.LOG_WARNING);
+                    AddLogLine(sb.ToString(), LOG_CATEGORY.LogWarning);
                 }
             }
 

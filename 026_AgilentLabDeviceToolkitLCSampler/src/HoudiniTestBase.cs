@@ -9,6 +9,7 @@ using System;
 using System.Collections.Generic;
 using System.Text;
 using System.Timers;
+using Timer = System.Timers.Timer;
 
 
 namespace Agilent.LabDeviceToolkit.LC.Samplers
@@ -74,7 +75,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                             StartMelodyTimer();
                             if (!reply.IsAcceptedCommand)
                             {
-                                AddLogLine(reply.UnParsed, LOG_CATEGORY.WARNING);
+                                AddLogLine(reply.UnParsed, LOG_CATEGORY.LogWarning);
                             }
                         }
                         catch { }
@@ -103,7 +104,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                 LCReplyData reply = ICLSampler.SendCommand("~hps:tone 12,0");
                 if (!reply.IsAcceptedCommand)
                 {
-                    AddLogLine(reply.UnParsed, LOG_CATEGORY.WARNING);
+                    AddLogLine(reply.UnParsed, LOG_CATEGORY.LogWarning);
                 }
             }
             catch { }
@@ -124,17 +125,17 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             // set to true, so an AutoRef-only not-ready state does not fail the run.
             if (!SwitchAutoRefNRDY(false))
             {
-                TestAutomation.Abort(TESTSTATUS.ABORTING);
+                TestAutomation.Abort(TESTSTATUS.AbortedbyUser);
                 return;
             }
             else if (!SwitchMovingPalettesWithoutPlate(true))
             {
-                TestAutomation.Abort(TESTSTATUS.ABORTING);
+                TestAutomation.Abort(TESTSTATUS.AbortedbyUser);
                 return;
             }
             else if (!CheckModuleReady(true))
             {
-                TestAutomation.Abort(TESTSTATUS.ABORTING);
+                TestAutomation.Abort(TESTSTATUS.AbortedbyUser);
                 return;
             }
 
@@ -180,8 +181,8 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             //Bit 16 RemoteServerInvalid
             if (((nrdyStatus >> 16) & 0x01) == 1)
             {
-                AddLogLine("Remote server is missing. This could mean the pump is turned off or has a wrong FW version", LOG_CATEGORY.ERROR);
-                TestAutomation.Abort(TESTSTATUS.ABORTING);
+                AddLogLine("Remote server is missing. This could mean the pump is turned off or has a wrong FW version", LOG_CATEGORY.LogError);
+                TestAutomation.Abort(TESTSTATUS.AbortedbyUser);
                 return false;
             }
             return true;
@@ -207,7 +208,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                     }
                 }
 
-                AddLogLine(sb.ToString(), LOG_CATEGORY.ERROR);
+                AddLogLine(sb.ToString(), LOG_CATEGORY.LogError);
 
                 return false;
             }
@@ -216,7 +217,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             // again every second, and a null state ends the loop without a prompt.
             for (Event = ICLSampler.LookupStateMachine("FrontDoor"); Event != null && Event.CodeNumber != 25048; Event = ICLSampler.LookupStateMachine("FrontDoor"))
             {
-                ShowMessageBox("Door is opened! Close the door to continue and press OK...", UIMessageDialog.Icons.ICON_HAND, UIMessageDialog.Buttons.BUTTON_OK);
+                ShowMessageBox("Door is opened! Close the door to continue and press OK...", UIMessageDialog.Icons.ErrorIcon, UIMessageDialog.Buttons.Ok);
                 System.Threading.Thread.Sleep(1000);
             }
 
@@ -282,7 +283,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                     {
                         notReadyReason.AppendLine("Besser einen Reset machen falls das Gerät nicht mehr hochkommt...");
                     }
-                    AddLogLine(notReadyReason.ToString(), LOG_CATEGORY.ERROR);
+                    AddLogLine(notReadyReason.ToString(), LOG_CATEGORY.LogError);
                     return false;
                 }
             }
@@ -309,11 +310,11 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             if (failed)
             {
                 TestResult.SET_COMMENT = "Not all results within limits";
-                TestAutomation.Finish(TESTSTATUS.FAILED);
+                TestAutomation.Finish(TESTSTATUS.Failed);
             }
             else
             {
-                TestAutomation.Finish(TESTSTATUS.PASSED);
+                TestAutomation.Finish(TESTSTATUS.Passed);
             }
         }
 
@@ -350,7 +351,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             if (!reply.IsAcceptedCommand)
             {
                 TestResult.SET_COMMENT = String.Format(Strings.FrictionTestDeviceError, reply.CodeDescriptionLocalized, reply.CodeNumber);
-                TestAutomation.Abort(TESTSTATUS.ABORTING);
+                TestAutomation.Abort(TESTSTATUS.AbortedbyUser);
                 return false;
             }
             if (doCheckTimeout)
@@ -358,7 +359,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                 if (eventData == null)
                 {
                     TestResult.SET_COMMENT = Strings.ErrorInstrumentTimeout;
-                    TestAutomation.Abort(TESTSTATUS.ABORTING);
+                    TestAutomation.Abort(TESTSTATUS.AbortedbyUser);
                     return false;
                 }
             }
@@ -372,7 +373,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             if (!ireply)
             {
                 TestResult.SET_COMMENT = String.Format("Module communication error:\r\n{0} {1}", ireply.ErrorCode, ireply.ErrorMessage);
-                TestAutomation.Abort(TESTSTATUS.ABORTING);
+                TestAutomation.Abort(TESTSTATUS.AbortedbyUser);
                 return false;
             }
             return true;
@@ -383,7 +384,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             LCReplyData reply = ICLSampler.SendCommand(string.Format("~HPS:AR:CHECK {0}", enableNRDYStatus ? "1" : "0"));
             if (!reply.IsAcceptedCommand)
             {
-                AddLogLine("Could not switch 'AutoRefNRDY' on/off", LOG_CATEGORY.ERROR);
+                AddLogLine("Could not switch 'AutoRefNRDY' on/off", LOG_CATEGORY.LogError);
                 return false;
             }
             else {
@@ -407,7 +408,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             success &= ICLSampler.SendCommand(string.Format("~hps:hall 3315, {0}", value)).IsAcceptedCommand;//PV,2 = don’t need Plate Track Sensor
             if (!success)
             {
-                AddLogLine("Could not set pallete withouth plate handling", LOG_CATEGORY.ERROR);
+                AddLogLine("Could not set pallete withouth plate handling", LOG_CATEGORY.LogError);
             }
             return success;
         }
@@ -423,13 +424,13 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                 // and returns false.
                 if (diagData.Data[0].Values.Count < 1)
                 {
-                    AddLogLine("No HALLANALOG diag data available", LOG_CATEGORY.ERROR);
+                    AddLogLine("No HALLANALOG diag data available", LOG_CATEGORY.LogError);
                     return false;
                 }
                 string[] lineVals = (diagData.Data[0].Values[0] as string).Split(new char[] { ',' });
                 if (lineVals.Length != 17)
                 {
-                    AddLogLine("HALLANALOG diag data does not have 16 columns", LOG_CATEGORY.ERROR);
+                    AddLogLine("HALLANALOG diag data does not have 16 columns", LOG_CATEGORY.LogError);
                     return false;
                 }
                    
@@ -444,7 +445,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             }
             catch (Exception)
             {
-                AddLogLine("Error while parsing HALLANALOG", LOG_CATEGORY.ERROR);
+                AddLogLine("Error while parsing HALLANALOG", LOG_CATEGORY.LogError);
                 return false;
             }
             return true;

@@ -61,7 +61,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             if (((SamplerDevice)mLCDevice).IsManualInjector)
             {
                 LCReplyData ret1 = new LCReplyData();
-                ret1.Type = LCReplyData.ReplyType.Unknown;
+                ret1.Type = LCReplyData.ReplyType.ReplyError;
                 return ret1;
             }
 
@@ -88,7 +88,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             if (((SamplerDevice)mLCDevice).IsManualInjector)
             {
                 LCReplyData ret1 = new LCReplyData();
-                ret1.Type = LCReplyData.ReplyType.Unknown;
+                ret1.Type = LCReplyData.ReplyType.ReplyError;
                 return ret1;
             }
 

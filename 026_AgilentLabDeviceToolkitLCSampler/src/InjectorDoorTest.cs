@@ -21,6 +21,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers {
         public InjectorDoorTest() {
             this.OnEvent += new EventHandler<ComponentDataEventArgs>(InjectorDoorTest_OnEvent);
             this.Procedure.Procedure_NextStep += new TestProcedure.Procedure_NextStepEventHandler(InjectorDoorTest_Procedure_NextStep);
+            this.Procedure.Procedure_ApproveStep += (needInputVerify, userInput) => InjectorDoorTest_Procedure_ConfirmStep(userInput);
 
         }
 
@@ -66,7 +67,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers {
                             this.Procedure.PerformNextStep();
                         } else { //door closed first, so we'll abort, something's wrong
                             this.TestResult.SET_COMMENT = "Received Door Closed event before Door Open event. Try again.";
-                            this.TestAutomation.Abort(TESTSTATUS.Abort);
+                            this.TestAutomation.Abort(TESTSTATUS.AbortedbyUser);
                         }
                         break;
                 }
@@ -90,10 +91,10 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers {
                         this.TestResult.SET_PROGRESS(this.Procedure.CurrentStepIndex, 3);
                         // The door handlers and TimeOutTick call CloseCurrentVisibleMessageBox, so
                         // this box may be dismissed without user input.
-                        System.Windows.Forms.DialogResult Res = this.ShowMessageBox(this.Procedure.CurrentStep.STEPNAME, UIMessageDialog.Icons.Info, UIMessageDialog.Buttons.OKCancel);
+                        System.Windows.Forms.DialogResult Res = this.ShowMessageBox(this.Procedure.CurrentStep.STEPNAME, UIMessageDialog.Icons.NoticeIcon, UIMessageDialog.Buttons.OkCancel);
 
                         if (Res == System.Windows.Forms.DialogResult.Cancel) {
-                            this.TestAutomation.Abort(TESTSTATUS.Canceled);
+                            this.TestAutomation.Abort(TESTSTATUS.AbortedbyUser);
                         } else {
                             if (this.Procedure.CurrentStepIndex == 2) //must wait for door transitions, otherwise we assume they wont happened
                                 this.mTimeOut.Change(System.Threading.Timeout.Infinite, System.Threading.Timeout.Infinite);
@@ -138,7 +139,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers {
                         // A failed light step is recorded as Diode board = 1 before aborting;
                         // otherwise it keeps its initial 0.
                         this.TestResult.NAMEDVALUES["Diode board"].SET_VALUE = "1";
-                        this.TestAutomation.Abort(TESTSTATUS.Abort);
+                        this.TestAutomation.Abort(TESTSTATUS.AbortedbyUser);
                     } else {
                         this.Instrument.SendManagedCommand(this.ModuleUnderTest, "LGHT 0");
                         this.Procedure.PerformNextStep();
@@ -156,7 +157,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers {
             // open on screen.
             this.TestResult.SET_COMMENT = "Timeout occured. Open and close door as instructed or Open door cannot be detected.";
             this.CloseCurrentVisibleMessageBox(); //thread contention.. 
-            this.TestAutomation.Abort(TESTSTATUS.Abort);
+            this.TestAutomation.Abort(TESTSTATUS.AbortedbyUser);
         }
 
         #region SamplerTestBase Members
@@ -189,7 +190,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers {
             } else {
                 // The answer is not checked. After OK or Cancel, the door is queried exactly once
                 // more before the test gives up.
-                this.ShowMessageBox("Door is open please close Frontdoor !", UIMessageDialog.Icons.Info, UIMessageDialog.Buttons.OKCancel);
+                this.ShowMessageBox("Door is open please close Frontdoor !", UIMessageDialog.Icons.NoticeIcon, UIMessageDialog.Buttons.OkCancel);
                 repData = this.Instrument.SendCommand(this.ModuleUnderTest, "MONA:DOOR?");
                 returnVal = int.Parse(repData.Reply);
                 if (returnVal == 1) {
@@ -197,7 +198,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers {
                 } else {
                     this.TestResult.SET_PROGRESS(1, 1);
                     this.TestResult.SET_COMMENT = "Front Door Sensor shows door is open." + System.Environment.NewLine + "Close the Door or Check Door Sensor and Mainboard Sensor.";
-                    this.TestAutomation.Abort(TESTSTATUS.Abort);
+                    this.TestAutomation.Abort(TESTSTATUS.AbortedbyUser);
                 }
             }
         }

@@ -18,6 +18,7 @@ using System.Drawing;
 
 namespace Agilent.LabDeviceToolkit.LC.Samplers
 {
+    using ProgressBar = System.Windows.Forms.ProgressBar;
     
 	/// <summary>
 	/// This control drives single injector steps. Subclasses override the On* methods, which run on
@@ -395,7 +396,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
 
             // The report table "Log" takes the grid column names Number, Step and Status. The
             // IsError flag goes to the grid only.
-            TABLE resultTable = AddOrGetResultTable( "Log", new List<string>( new string[] { mGrid.Columns[0].Name, mGrid.Columns[1].Name, mGrid.Columns[2].Name } ), DISPLAYLEVEL.Normal );
+            TABLE resultTable = AddOrGetResultTable( "Log", new List<string>( new string[] { mGrid.Columns[0].Name, mGrid.Columns[1].Name, mGrid.Columns[2].Name } ), DISPLAYLEVEL.Standard );
             AddResultTableRow( resultTable, new string[] { mDataTable.Rows.Count.ToString(), step, status } );
 
             mGrid.Refresh();
@@ -413,7 +414,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             mDataTable.Rows[mDataTable.Rows.Count - 1]["Status"] = status;
             mDataTable.Rows[mDataTable.Rows.Count - 1]["IsError"] = isError;
 
-            TABLE resultTable = AddOrGetResultTable( "Log", new List<string>( new string[] { mGrid.Columns[0].Name, mGrid.Columns[1].Name, mGrid.Columns[2].Name } ), DISPLAYLEVEL.Normal );
+            TABLE resultTable = AddOrGetResultTable( "Log", new List<string>( new string[] { mGrid.Columns[0].Name, mGrid.Columns[1].Name, mGrid.Columns[2].Name } ), DISPLAYLEVEL.Standard );
             // The report row gets only the status text, not the error flag.
             resultTable.ROWS[resultTable.ROWS.Length - 1].CELL[2].CELLVAL = status;
 
@@ -703,9 +704,9 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
         /// </summary>
         /// <returns>An artificial reply.</returns>
         protected virtual LCReplyData ShowNotYetImplementedMessageBox() {
-            Test.ShowMessageBox( Strings.MessageNotYetImplemented, UIMessageDialog.Icons.Warning, UIMessageDialog.Buttons.OK );
+            Test.ShowMessageBox( Strings.MessageNotYetImplemented, UIMessageDialog.Icons.WarningIcon, UIMessageDialog.Buttons.Ok );
             LCReplyData reply = new LCReplyData();
-            reply.Type = LCReplyData.ReplyType.Executed;
+            reply.Type = LCReplyData.ReplyType.ReplyAccepted;
             return reply;
         }
 
@@ -794,7 +795,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                         // comes back on every 2 s poll.
                         if( IsDoorOpen( false ) ) {
                             // show message box
-                            Test.ShowMessageBox( Strings.MessageCloseDoorBeforeInit, UIMessageDialog.Icons.Error, UIMessageDialog.Buttons.OK );
+                            Test.ShowMessageBox( Strings.MessageCloseDoorBeforeInit, UIMessageDialog.Icons.ErrorIcon, UIMessageDialog.Buttons.Ok );
                         }
                     } );
 
@@ -1089,7 +1090,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             // The position is computed on the UI thread before disabling the controls. The lambda
             // captures it, and the log shows the raw text the user entered.
             if( !GetPosition( ref pos ) ) {
-                Test.ShowMessageBox( Strings.MessageInvalidLocation, UIMessageDialog.Icons.Error, UIMessageDialog.Buttons.OK );
+                Test.ShowMessageBox( Strings.MessageInvalidLocation, UIMessageDialog.Icons.ErrorIcon, UIMessageDialog.Buttons.Ok );
                 mLocationTextBox.Focus();
                 return;
             }
@@ -1191,7 +1192,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             string pos = "";
 
             if( !GetPosition( ref pos ) ) {
-                Test.ShowMessageBox( Strings.MessageInvalidLocation, UIMessageDialog.Icons.Error, UIMessageDialog.Buttons.OK );
+                Test.ShowMessageBox( Strings.MessageInvalidLocation, UIMessageDialog.Icons.ErrorIcon, UIMessageDialog.Buttons.Ok );
                 mLocationTextBox.Focus();
                 return;
             }
@@ -1250,7 +1251,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                 // The message always quotes 5.00, whatever was entered and whatever the syringe
                 // volume is.
                 volume = 5;
-                Test.ShowMessageBox( string.Format( CultureInfo.CurrentUICulture, Strings.MessageInvalidVolume, volume.ToString( "0.00", CultureInfo.CurrentCulture ) ), UIMessageDialog.Icons.Error, UIMessageDialog.Buttons.OK );
+                Test.ShowMessageBox( string.Format( CultureInfo.CurrentUICulture, Strings.MessageInvalidVolume, volume.ToString( "0.00", CultureInfo.CurrentCulture ) ), UIMessageDialog.Icons.ErrorIcon, UIMessageDialog.Buttons.Ok );
                 mVolumeTextBox.Focus();
                 return;
             }
@@ -1496,13 +1497,13 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
 
             // neither left or right tray?
             if( mTrayConfig.LeftTray == TrayType.NoTray && mTrayConfig.RightTray == TrayType.NoTray ) {
-                Test.ShowMessageBox( Strings.MessageNoTray, UIMessageDialog.Icons.Warning, UIMessageDialog.Buttons.OK );
+                Test.ShowMessageBox( Strings.MessageNoTray, UIMessageDialog.Icons.WarningIcon, UIMessageDialog.Buttons.Ok );
                 return false;
             }
 
             // is this product supported
             if( mTrayConfig.LeftTray == TrayType.Unsupported || mTrayConfig.RightTray == TrayType.Unsupported ) {
-                Test.ShowMessageBox( Strings.MessageWrongTray, UIMessageDialog.Icons.Warning, UIMessageDialog.Buttons.OK );
+                Test.ShowMessageBox( Strings.MessageWrongTray, UIMessageDialog.Icons.WarningIcon, UIMessageDialog.Buttons.Ok );
                 return false;
             }
 

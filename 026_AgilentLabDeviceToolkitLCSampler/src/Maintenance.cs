@@ -29,7 +29,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             if (((SamplerDevice)mLCDevice).IsManualInjector)
             {
                 LCReplyData ret1 = new LCReplyData();
-                ret1.Type = LCReplyData.ReplyType.Unknown;
+                ret1.Type = LCReplyData.ReplyType.ReplyError;
                 return ret1;
             }
             else
@@ -47,7 +47,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             if (((SamplerDevice)mLCDevice).IsManualInjector)
             {
                 LCReplyData ret1 = new LCReplyData();
-                ret1.Type = LCReplyData.ReplyType.Unknown;
+                ret1.Type = LCReplyData.ReplyType.ReplyError;
                 return ret1;
             }
             else

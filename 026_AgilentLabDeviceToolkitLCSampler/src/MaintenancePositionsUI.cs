@@ -6,12 +6,9 @@ using Agilent.LabDeviceToolkit;
 using Agilent.LabDeviceToolkit.Analysis;
 using Agilent.LabDeviceToolkit.Common;
 using Agilent.LabDeviceToolkit.IO;
-using Agilent.LabDeviceToolkit.LC.Common;
 using Agilent.LabDeviceToolkit.LC.InstrumentControl;
 using Agilent.LabDeviceToolkit.LC.InstrumentControlScreen;
 using Agilent.LabDeviceToolkit.Xml;
-using Agilent.LabDeviceToolkit.UIControls2.MarqueeLabel;
-using Agilent.LabDeviceToolkit.UIControls2.ProgressDialog;
 using Agilent.LabDeviceToolkit.Windows.Forms;
 using Agilent.LabDeviceToolkit.Windows.Forms.VisualStyles;
 
@@ -108,7 +105,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             EnsureThatTestResultBlockExists();
             // The result starts as ERROR, so a session closed without any later status change is
             // recorded as failed.
-            CreateTestResultValues(TESTSTATUS.ERROR);
+            CreateTestResultValues(TESTSTATUS.Failed);
 
             if (CheckError(false))
             {
@@ -340,7 +337,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                 if (!samplerUtilities.IsAnyTrayInstalled())
                 {
                     ((LCBase)Test).ShowMessageBox(Strings.MessageNoTray,
-                            UIMessageDialog.Icons.Question, UIMessageDialog.Buttons.Ok);
+                            UIMessageDialog.Icons.NoticeIcon, UIMessageDialog.Buttons.Ok);
 
                     return;
                 }
@@ -593,12 +590,12 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             {
                 // Both branches return true only when the user confirms with OK.
                 return (DialogResult.OK == ((LCBase)Test).ShowMessageBox(Strings.MaintenancePositionsResetRequiredToReturnToNormalOperation,
-                                            UIMessageDialog.Icons.Question, UIMessageDialog.Buttons.Ok));
+                                            UIMessageDialog.Icons.NoticeIcon, UIMessageDialog.Buttons.Ok));
             }
             else
             {
                 return (DialogResult.OK == ((LCBase)Test).ShowMessageBox(Strings.MaintenancePositionsServiceModeStillActive,
-                                            UIMessageDialog.Icons.Question, UIMessageDialog.Buttons.Ok));
+                                            UIMessageDialog.Icons.NoticeIcon, UIMessageDialog.Buttons.Ok));
             }
         }
 
@@ -663,7 +660,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
         {
             // Every close rewrites the result as ERROR with a new stop time before the file is
             // updated; mCanClose decides whether closing goes ahead.
-            CreateTestResultValues(TESTSTATUS.ERROR);
+            CreateTestResultValues(TESTSTATUS.Failed);
             UpdateLRSFile();
             return mCanClose;
         }
@@ -684,7 +681,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             this.mChangeNeedleEndButton = new System.Windows.Forms.Button();
             this.mChangeNeedleStartButton = new System.Windows.Forms.Button();
             this.mStatusGroupBox = new System.Windows.Forms.GroupBox();
-            this.mStatusTextBox = new Agilent.LabDeviceToolkit.UIControls2.MarqueeLabel.MarqueeBox();
+            this.mStatusTextBox = new MarqueeBox();
             this.mResetButton = new System.Windows.Forms.Button();
             this.mStatusToolTip = new System.Windows.Forms.ToolTip(this.components);
             this.mSamplerInitializeBox = new LC.Samplers.SamplerInitializeBox();
@@ -747,7 +744,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             // mStatusTextBox
             // 
             this.mStatusTextBox.BackColor = System.Drawing.SystemColors.Control;
-            this.mStatusTextBox.Behaviour = Agilent.LabDeviceToolkit.UIControls2.MarqueeLabel.MarqueeBox.BehaviourType.Alternate;
+            this.mStatusTextBox.Behaviour = MarqueeBox.BehaviourType.Alternate;
             this.mStatusTextBox.BorderColor = System.Drawing.Color.Silver;
             this.mStatusTextBox.BorderShadeColor = System.Drawing.Color.Silver;
             this.mStatusTextBox.DelayOnDirectionChange = true;
@@ -790,7 +787,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             this.Load += new System.EventHandler(this.MaintenancePositionsUI_Load);
             this.UIInitialized += new System.EventHandler(this.MaintenancePositionsUI_UIInitialized);
             this.VisibleChanged += new System.EventHandler(this.MaintenancePositionsUI_VisibleChanged);
-            this.DeviceEventModuleUnderTest += new Agilent.LabDeviceToolkit.LC.InstrumentControl.DeviceEventHandler(this.MaintenancePositionsUI_DeviceEventModuleUnderTest);
+            this.DeviceEventModuleUnderTest += new Agilent.LabDeviceToolkit.LC.DeviceEventHandler(this.MaintenancePositionsUI_DeviceEventModuleUnderTest);
             this.mArmPositionGroupBox.ResumeLayout(false);
             this.mChangeNeedleGroupBox.ResumeLayout(false);
             this.mStatusGroupBox.ResumeLayout(false);

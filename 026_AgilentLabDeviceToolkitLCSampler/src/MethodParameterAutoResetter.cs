@@ -1,6 +1,5 @@
 using System;
 using Agilent.LabDeviceToolkit.Analysis;
-using Agilent.LabDeviceToolkit.Analysis2;
 using Agilent.LabDeviceToolkit.IO;
 
 #pragma warning disable CS1591

@@ -10,7 +10,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
 	using System.Windows.Forms;
 	using Agilent.LabDeviceToolkit.IO;
 	using Agilent.LabDeviceToolkit.LC.TaskList;
-	using Agilent.LabDeviceToolkit.LC.TaskList.ProcedureView;
+	using static Agilent.LabDeviceToolkit.LC.TaskList.ProcedureView;
 	using Agilent.LabDeviceToolkit.Windows.Forms.VisualStyles;
 	using Agilent.LabDeviceToolkit.Xml;
 
@@ -123,7 +123,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
 			base.CreateTestResultValues(createTable);
 
 			// Add the alignment values.
-			TABLE alignmentTable = this.AddOrGetResultTable(Strings.MosquitoAutoRefResValAlignmentSummary, new List<string> { Strings.MosquitoAutoRefResValAlignmentParameter, Strings.MosquitoAutoRefResValOldValue, Strings.MosquitoAutoRefResValNewValue }, DISPLAYLEVEL.Level_2);
+			TABLE alignmentTable = this.AddOrGetResultTable(Strings.MosquitoAutoRefResValAlignmentSummary, new List<string> { Strings.MosquitoAutoRefResValAlignmentParameter, Strings.MosquitoAutoRefResValOldValue, Strings.MosquitoAutoRefResValNewValue }, DISPLAYLEVEL.Advanced);
 			alignmentTable.SET_MIN_VISIBILITY_LEVEL = 40;
 			alignmentTable.ROWS = new ROW[] { };
 
@@ -301,7 +301,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
 			this.startButton.Enabled = false;
 
 			this.canClose = true;  // It's not possible to stop a command
-			e.StepData.State = ViewState.Running;
+			e.StepData.State = ViewState.Processing;
 
 			LCReplyData reply = this.SendCommand("TRAY:TYPE?");
 			if (!reply.IsAcceptedCommand)
@@ -321,7 +321,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
 				if (dialogResult == DialogResult.Cancel)
 				{
 					this.FinalizeProcedureStep(e.StepData, false, false);
-					e.StepData.State = ViewState.Cancelled;
+					e.StepData.State = ViewState.AbortedByUser;
 
 					return;
 				}
@@ -345,7 +345,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
 			// helpContent is cleared so the hint shown at event 34215 carries no help content from
 			// an earlier step.
 			this.helpContent = null;
-			e.StepData.State = ViewState.Running;
+			e.StepData.State = ViewState.Processing;
 
 			// SendHome blocks until the first reply, so the confirmation dialog opens only after
 			// the robot has answered. Passing false leaves finalizing to this method.
@@ -357,7 +357,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
 			if (dialogResult == DialogResult.Cancel)
 			{
 				base.FinalizeProcedureStep(e.StepData, false, false);
-				e.StepData.State = ViewState.Cancelled;
+				e.StepData.State = ViewState.AbortedByUser;
 			}
 			else
 			{
@@ -375,7 +375,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
 		{
 			this.SetHintBoxProperties(Strings.MosquitoAutoRefWaitForChangeGripperPos, MessageBoxIcon.Information);
 			this.helpContent = null;
-			e.StepData.State = ViewState.Running;
+			e.StepData.State = ViewState.Processing;
 
 			LCReplyData reply = this.SendCommand("TRAY:TWST?");
 			if (reply.IsAcceptedCommand)
@@ -400,7 +400,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
 			if (dialogResult == DialogResult.Cancel)
 			{
 				base.FinalizeProcedureStep(e.StepData, false, false);
-				e.StepData.State = ViewState.Cancelled;
+				e.StepData.State = ViewState.AbortedByUser;
 			}
 			else
 			{
@@ -416,7 +416,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
 		private void PerformCalibration(object sender, TaskListProcedureStepData.ProcedureEventArgs e)
 		{
 			this.SetHintBoxProperties(e.StepData.Hint, MessageBoxIcon.Information);
-			e.StepData.State = ViewState.Running;
+			e.StepData.State = ViewState.Processing;
 
 			this.helpContent = null;
 			this.canClose = false;  // It's not possible to stop a command
@@ -516,7 +516,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
 		private void PerformRemoveGripperAdapter(object sender, TaskListProcedureStepData.ProcedureEventArgs e)
 		{
 			this.SetHintBoxProperties(Strings.MosquitoAutoRefWaitForChangeGripperPos, MessageBoxIcon.Information);
-			e.StepData.State = ViewState.Running;
+			e.StepData.State = ViewState.Processing;
 
 			LCReplyData reply = this.SendCommand("TRAY:TWST?");
 			if (reply.IsAcceptedCommand)
@@ -526,7 +526,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
 				// New values are recorded only after a completed calibration. A failed or skipped
 				// calibration leaves the new column as not applicable, while the raw reply is
 				// still stored as a hidden result.
-				if (this.calibrationStep.State == TaskList.ProcedureView.ViewState.Completed)
+				if (this.calibrationStep.State == TaskList.ProcedureView.ViewState.OK)
 				{
 					this.SetAlignmentValues(reply, false);
 				}
@@ -545,7 +545,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
 		private void PerformRemoveFixture(object sender, TaskListProcedureStepData.ProcedureEventArgs e)
 		{
 			this.SetHintBoxProperties(Strings.MosquitoAutoRefWaitForHomePos, MessageBoxIcon.Information);
-			e.StepData.State = ViewState.Running;
+			e.StepData.State = ViewState.Processing;
 
 			// Passing true finishes this step when Next is pressed rather than here.
 			this.SendHome(e, true);
@@ -559,7 +559,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
 		private void PerformValidation(object sender, TaskListProcedureStepData.ProcedureEventArgs e)
 		{
 			this.SetHintBoxProperties(e.StepData.Hint, MessageBoxIcon.Information);
-			e.StepData.State = ViewState.Running;
+			e.StepData.State = ViewState.Processing;
 
 			this.helpContent = null;
 			this.canClose = false;  // It's not possible to stop a command
@@ -598,7 +598,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
 						this.DoInvokeMethod(() =>
 						{
 							// Reset this step.
-							e.StepData.State = ViewState.Pending;
+							e.StepData.State = ViewState.None;
 
 							e.StepData.ErrorMessage = Strings.MosquitoAutoRefValidationStepErrorMessage;
 							this.SetHintBoxProperties(e.StepData.ErrorMessage, MessageBoxIcon.Error);
@@ -698,7 +698,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
 				else if (potentialEvent.CodeNumber == 34215)
 				{
 					this.SetHintBoxProperties(e.StepData.Hint, MessageBoxIcon.Information, this.helpContent);
-					e.StepData.State = ViewState.Updating;
+					e.StepData.State = ViewState.Processing;
 
 					if (doWaitForNextButtonPressed)
 					{
@@ -765,7 +765,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
 				else if (potentialEvent.CodeNumber == 34215)
 				{
 					this.SetHintBoxProperties(e.StepData.Hint, MessageBoxIcon.Information, this.helpContent);
-					e.StepData.State = ViewState.Updating;
+					e.StepData.State = ViewState.Processing;
 
 					if (doWaitForNextButtonPressed)
 					{
@@ -789,7 +789,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
 
 		private void FinishPerformChangePeripheralValveHead(TaskListProcedureStepData.ProcedureEventArgs e)
 		{
-			e.StepData.State = ViewState.Updating;
+			e.StepData.State = ViewState.Processing;
 			this.SetHintBoxProperties(Strings.HoudiniMaintenanceChangePeripheralValveHeadAfterwardsPressNext, MessageBoxIcon.Question);
 			this.startButton.Enabled = this.procedureSteps.IsAnyStepPending;
 		}

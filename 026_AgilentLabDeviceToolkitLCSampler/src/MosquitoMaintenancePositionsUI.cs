@@ -211,7 +211,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
 
       // Pending is shown while the command runs. ManualOperationNeeded marks the waits for the
       // Next button.
-      e.StepData.State = ProcedureView.ViewState.Pending;
+      e.StepData.State = ProcedureView.ViewState.None;
       this.SendCommandAsynchronous("CNON", 70000, new[] {"34212"},
                               (replyEventArgs) =>
                               {
@@ -236,7 +236,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                                     this.DoInvokeMethod(delegate()
                                     {
                                       this.startButton.Enabled = false;
-                                      if (replyData.Type == LCReplyData.ReplyType.Timeout)
+                                      if (replyData.Type == LCReplyData.ReplyType.ReplyTimeout)
                                       {
                                         this.HandleError(e.StepData,
                                                          String.Format(Strings.StatusErrorWithMessage,
@@ -259,7 +259,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                                                           Strings.MosquitoMaintenanceConfirmSafetyFlapInServicePosition,
                                                           MessageBoxIcon.Warning,
                                                           Images.afc_valve_to_waste);
-                                e.StepData.State = ProcedureView.ViewState.ManualOperationNeeded;
+                                e.StepData.State = ProcedureView.ViewState.UserInteraction;
                                 // Closing is allowed while the technician is asked to move the
                                 // flap. The confirmation handler attached next revokes this once
                                 // the box is checked.
@@ -277,7 +277,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
 
                                   this.SetHintBoxProperties(Strings.MosquitoMaintenanceChangeNeedleStep03,
                                                             MessageBoxIcon.Warning);
-                                  e.StepData.State = ProcedureView.ViewState.Pending;
+                                  e.StepData.State = ProcedureView.ViewState.None;
                                   this.SendCommandAsynchronous("CNDWN", 120000, new[] {"34212"},
                                     (replyEventArgs2) =>
                                     {
@@ -290,7 +290,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                                         this.DoInvokeMethod(delegate()
                                         {
                                           this.startButton.Enabled = false;
-                                          if (replyData.Type == LCReplyData.ReplyType.Timeout)
+                                          if (replyData.Type == LCReplyData.ReplyType.ReplyTimeout)
                                           {
                                             this.HandleError(e.StepData,
                                                              String.Format(Strings.StatusErrorWithMessage,
@@ -310,7 +310,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                                       {
                                         this.SetHintBoxProperties(Strings.MosquitoMaintenanceChangeNeedleStep05,
                                                                   MessageBoxIcon.Information);
-                                        e.StepData.State = ProcedureView.ViewState.ManualOperationNeeded;
+                                        e.StepData.State = ProcedureView.ViewState.UserInteraction;
 
                                         this.WaitForNextButtonPressed((a2, b2) =>
                                         {
@@ -319,7 +319,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
 
                                           this.SetHintBoxProperties(Strings.MosquitoMaintenanceChangeNeedleStep09,
                                                                     MessageBoxIcon.Warning);
-                                          e.StepData.State = ProcedureView.ViewState.Pending;
+                                          e.StepData.State = ProcedureView.ViewState.None;
 
                                           this.SendCommandAsynchronous("CNUP", 120000, new[] {"34212"},
                                             (replyEventArgs3) =>
@@ -333,7 +333,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                                                 this.DoInvokeMethod(delegate()
                                                 {
                                                   this.startButton.Enabled = false;
-                                                  if (replyData.Type == LCReplyData.ReplyType.Timeout)
+                                                  if (replyData.Type == LCReplyData.ReplyType.ReplyTimeout)
                                                   {
                                                     this.HandleError(e.StepData,
                                                                      String.Format(Strings.StatusErrorWithMessage,
@@ -354,19 +354,19 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                                                 this.SetHintBoxProperties(Strings.MosquitoMaintenanceChangeNeedleStep10,
                                                                           Strings.MosquitoMaintenanceConfirmSafetyFlapInNormalPosition,
                                                                           MessageBoxIcon.Warning);
-                                                e.StepData.State = ProcedureView.ViewState.ManualOperationNeeded;
+                                                e.StepData.State = ProcedureView.ViewState.UserInteraction;
 
                                                 this.WaitForNextButtonPressed((a3, b3) =>
                                                 {
                                                   this.SetHintBoxProperties(Strings.MosquitoMaintenanceChangeNeedleStep11,
                                                                             MessageBoxIcon.Warning);
-                                                  e.StepData.State = ProcedureView.ViewState.ManualOperationNeeded;
+                                                  e.StepData.State = ProcedureView.ViewState.UserInteraction;
 
                                                   this.WaitForNextButtonPressed((a4, b4) =>
                                                   {
                                                     this.SetHintBoxProperties(Strings.MosquitoMaintenanceChangeNeedleStep12,
                                                                               MessageBoxIcon.Information);
-                                                    e.StepData.State = ProcedureView.ViewState.Pending;
+                                                    e.StepData.State = ProcedureView.ViewState.None;
 
                                                     this.SendCommandAsynchronous("CNOF", 70000, new[] {"10180"},
                                                       (replyEventArgs4) =>
@@ -380,7 +380,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                                                           this.DoInvokeMethod(delegate()
                                                           {
                                                             this.startButton.Enabled = false;
-                                                            if (replyData.Type == LCReplyData.ReplyType.Timeout)
+                                                            if (replyData.Type == LCReplyData.ReplyType.ReplyTimeout)
                                                             {
                                                               this.HandleError(e.StepData,
                                                                                String.Format(Strings.StatusErrorWithMessage,
@@ -421,8 +421,8 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
       this.SetHintBoxProperties(Strings.MosquitoMaintenanceChangeSeatStep1,
                                 MessageBoxIcon.Information);
 
-      e.StepData.State = ProcedureView.ViewState.Pending;
-      e.StepData.State = ProcedureView.ViewState.Pending;
+      e.StepData.State = ProcedureView.ViewState.None;
+      e.StepData.State = ProcedureView.ViewState.None;
       this.SendCommandAsynchronous("CNON", 60000, new[] {"34212"},
                                   (replyEventArgs) =>
                                   {
@@ -439,7 +439,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                                           this.startButton.Enabled = false;
                                           // A reply without a data block is reported with the
                                           // timeout message instead of its code.
-                                          if ((replyData.Type == LCReplyData.ReplyType.Timeout) ||
+                                          if ((replyData.Type == LCReplyData.ReplyType.ReplyTimeout) ||
                                               (replyData.AdditionalLabDeviceData == null))
                                           {
                                             this.HandleError(e.StepData,
@@ -466,7 +466,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                                     this.SetHintBoxProperties(Strings.MosquitoMaintenanceChangeSeatStep2,
                                                               Strings.MosquitoMaintenanceConfirmSafetyFlapInServicePosition,
                                                               MessageBoxIcon.Warning);
-                                    e.StepData.State = ProcedureView.ViewState.ManualOperationNeeded;
+                                    e.StepData.State = ProcedureView.ViewState.UserInteraction;
 
                                     this.WaitForNextButtonPressed((a, b) =>
                                     {
@@ -476,7 +476,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
 
                                       this.SetHintBoxProperties(Strings.MosquitoMaintenanceChangeSeatStep3,
                                                                 MessageBoxIcon.Warning);
-                                      e.StepData.State = ProcedureView.ViewState.ManualOperationNeeded;
+                                      e.StepData.State = ProcedureView.ViewState.UserInteraction;
 
                                       this.WaitForNextButtonPressed((a2, b2) =>
                                       {
@@ -485,13 +485,13 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                                         this.SetHintBoxProperties(Strings.MosquitoMaintenanceChangeSeatStep4,
                                                                   Strings.MosquitoMaintenanceConfirmSafetyFlapInNormalPosition,
                                                                   MessageBoxIcon.Warning);
-                                        e.StepData.State = ProcedureView.ViewState.ManualOperationNeeded;
+                                        e.StepData.State = ProcedureView.ViewState.UserInteraction;
 
                                         this.WaitForNextButtonPressed((a3, b3) =>
                                         {
                                           this.SetHintBoxProperties(Strings.MosquitoMaintenanceChangeSeatStep5,
                                                                     MessageBoxIcon.Information);
-                                          e.StepData.State = ProcedureView.ViewState.Pending;
+                                          e.StepData.State = ProcedureView.ViewState.None;
                                           this.SendCommandAsynchronous("CNOF", 60000, new[] {"34212"},
                                                                   (replyEventArgs2) =>
                                                                   {
@@ -506,7 +506,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                                                                       this.DoInvokeMethod(delegate()
                                                                       {
                                                                         this.startButton.Enabled = false;
-                                                                        if (replyData.Type == LCReplyData.ReplyType.Timeout)
+                                                                        if (replyData.Type == LCReplyData.ReplyType.ReplyTimeout)
                                                                         {
                                                                           this.HandleError(e.StepData,
                                                                                            String.Format(Strings.StatusErrorWithMessage,
@@ -558,7 +558,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
         {
           this.FinalizeProcedureStep(e.StepData, false, false);
           // Set after finalizing, so Canceled is the state left on the step.
-          e.StepData.State = ProcedureView.ViewState.Canceled;
+          e.StepData.State = ProcedureView.ViewState.AbortedByUser;
           return;
         }
       }
@@ -567,7 +567,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
       this.SetHintBoxProperties(Strings.MosquitoMaintenanceChangeNeedleStep01,
                                 MessageBoxIcon.Information);
 
-      e.StepData.State = ProcedureView.ViewState.Pending;
+      e.StepData.State = ProcedureView.ViewState.None;
       this.SendCommandAsynchronous("CNON", 60000, new[] {"34212"},
                                   (replyEventArgs) =>
                                   {
@@ -582,7 +582,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                                         this.DoInvokeMethod(delegate()
                                         {
                                           this.startButton.Enabled = false;
-                                          if (replyData.Type == LCReplyData.ReplyType.Timeout)
+                                          if (replyData.Type == LCReplyData.ReplyType.ReplyTimeout)
                                           {
                                             this.HandleError(e.StepData,
                                                              String.Format(Strings.StatusErrorWithMessage,
@@ -609,7 +609,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                                                               Strings.MosquitoMaintenanceConfirmSafetyFlapInServicePosition,
                                                               MessageBoxIcon.Warning,
                                                               this.GetHelpContent(HelpTopic.CN1RemoveSafetyFlap));
-                                    e.StepData.State = ProcedureView.ViewState.ManualOperationNeeded;
+                                    e.StepData.State = ProcedureView.ViewState.UserInteraction;
 
                                     this.WaitForNextButtonPressed((a, b) =>
                                     {
@@ -619,7 +619,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
 
                                       this.SetHintBoxProperties(Strings.MosquitoMaintenanceChangeNeedleStep03,
                                                                 MessageBoxIcon.Warning);
-                                      e.StepData.State = ProcedureView.ViewState.Pending;
+                                      e.StepData.State = ProcedureView.ViewState.None;
                                       this.SendCommandAsynchronous("CNDWN", 120000, new[] {"34212"},
                                         (replyEventArgs2) =>
                                         {
@@ -633,7 +633,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                                             this.DoInvokeMethod(delegate()
                                             {
                                               this.startButton.Enabled = false;
-                                              if ((replyData.Type == LCReplyData.ReplyType.Timeout) ||
+                                              if ((replyData.Type == LCReplyData.ReplyType.ReplyTimeout) ||
                                                   (replyData.AdditionalLabDeviceData == null))
                                               {
                                                 this.HandleError(e.StepData,
@@ -655,7 +655,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                                             this.SetHintBoxProperties(Strings.MosquitoMaintenanceChangeNeedleStep04,
                                                                       MessageBoxIcon.Information,
                                                                       this.GetHelpContent(HelpTopic.CN2RemoveLoopAndNeedle));
-                                            e.StepData.State = ProcedureView.ViewState.ManualOperationNeeded;
+                                            e.StepData.State = ProcedureView.ViewState.UserInteraction;
                                             // The needle step buttons are shown only from removing
                                             // the old needle until the new tip is aligned. They
                                             // are hidden again before CNUP moves the needle.
@@ -670,7 +670,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                                               this.SetHintBoxProperties(Strings.MosquitoMaintenanceChangeNeedleStep05,
                                                                         MessageBoxIcon.Information,
                                                                         this.GetHelpContent(HelpTopic.CN3ReplaceTheSeat));
-                                              e.StepData.State = ProcedureView.ViewState.ManualOperationNeeded;
+                                              e.StepData.State = ProcedureView.ViewState.UserInteraction;
 
                                               this.WaitForNextButtonPressed((a3, b3) =>
                                               {
@@ -680,21 +680,21 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                                                 this.SetHintBoxProperties(Strings.MosquitoMaintenanceChangeNeedleStep06,
                                                                           MessageBoxIcon.Information,
                                                                           this.GetHelpContent(HelpTopic.CN4InsertNewNeedle));
-                                                e.StepData.State = ProcedureView.ViewState.ManualOperationNeeded;
+                                                e.StepData.State = ProcedureView.ViewState.UserInteraction;
 
                                                 this.WaitForNextButtonPressed((a4, b4) =>
                                                 {
                                                   this.SetHintBoxProperties(Strings.MosquitoMaintenanceChangeNeedleStep07,
                                                                             MessageBoxIcon.Information,
                                                                             this.GetHelpContent(HelpTopic.CN5InstallLoop));
-                                                  e.StepData.State = ProcedureView.ViewState.ManualOperationNeeded;
+                                                  e.StepData.State = ProcedureView.ViewState.UserInteraction;
 
                                                   this.WaitForNextButtonPressed((a5, b5) =>
                                                   {
                                                     this.SetHintBoxProperties(Strings.MosquitoMaintenanceChangeNeedleStep08,
                                                                               MessageBoxIcon.Information,
                                                                               this.GetHelpContent(HelpTopic.CN6AlignNeedleTip));
-                                                    e.StepData.State = ProcedureView.ViewState.ManualOperationNeeded;
+                                                    e.StepData.State = ProcedureView.ViewState.UserInteraction;
 
                                                     this.WaitForNextButtonPressed((a6, b6) =>
                                                     {
@@ -703,7 +703,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                                                       this.SetInstrumentControlVisible(false);
                                                       this.SetHintBoxProperties(Strings.MosquitoMaintenanceChangeNeedleStep09,
                                                                                 MessageBoxIcon.Warning);
-                                                      e.StepData.State = ProcedureView.ViewState.Pending;
+                                                      e.StepData.State = ProcedureView.ViewState.None;
 
                                                       this.SendCommandAsynchronous("CNUP", 120000, new[] {"34212"},
                                                         (replyEventArgs3) =>
@@ -717,7 +717,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                                                             this.DoInvokeMethod(delegate()
                                                             {
                                                               this.startButton.Enabled = false;
-                                                              if (replyData.Type == LCReplyData.ReplyType.Timeout)
+                                                              if (replyData.Type == LCReplyData.ReplyType.ReplyTimeout)
                                                               {
                                                                 this.HandleError(e.StepData,
                                                                                  String.Format(Strings.StatusErrorWithMessage,
@@ -739,20 +739,20 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                                                                                       Strings.MosquitoMaintenanceConfirmSafetyFlapInNormalPosition,
                                                                                       MessageBoxIcon.Warning,
                                                                                       this.GetHelpContent(HelpTopic.CN7MoveWashPortInNormalPosition));
-                                                            e.StepData.State = ProcedureView.ViewState.ManualOperationNeeded;
+                                                            e.StepData.State = ProcedureView.ViewState.UserInteraction;
 
                                                             this.WaitForNextButtonPressed((a7, b7) =>
                                                             {
                                                               this.SetHintBoxProperties(Strings.MosquitoMaintenanceChangeNeedleStep11,
                                                                                         MessageBoxIcon.Warning,
                                                                                         this.GetHelpContent(HelpTopic.CN8CloseSafetyFlap));
-                                                              e.StepData.State = ProcedureView.ViewState.ManualOperationNeeded;
+                                                              e.StepData.State = ProcedureView.ViewState.UserInteraction;
 
                                                               this.WaitForNextButtonPressed((a8, b8) =>
                                                               {
                                                                 this.SetHintBoxProperties(Strings.MosquitoMaintenanceChangeNeedleStep12,
                                                                                           MessageBoxIcon.Information);
-                                                                e.StepData.State = ProcedureView.ViewState.Pending;
+                                                                e.StepData.State = ProcedureView.ViewState.None;
 
                                                                 this.SendCommandAsynchronous("CNOF", 60000, new[] {"34212"},
                                                                   (replyEventArgs4) =>
@@ -766,7 +766,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                                                                       this.DoInvokeMethod(delegate()
                                                                       {
                                                                         this.startButton.Enabled = false;
-                                                                        if (replyData.Type == LCReplyData.ReplyType.Timeout)
+                                                                        if (replyData.Type == LCReplyData.ReplyType.ReplyTimeout)
                                                                         {
                                                                           this.HandleError(e.StepData,
                                                                                            String.Format(Strings.StatusErrorWithMessage,
@@ -818,7 +818,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
         if (dialogResult == DialogResult.Cancel)
         {
           this.FinalizeProcedureStep(e.StepData, false, false);
-          e.StepData.State = ProcedureView.ViewState.Canceled;
+          e.StepData.State = ProcedureView.ViewState.AbortedByUser;
           return;
         }
       }
@@ -826,7 +826,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
       //Send CPON
       this.SetHintBoxProperties(Strings.MosquitoMaintenanceChangePistonAndMeteringSealStep1,
                                 MessageBoxIcon.Information);
-      e.StepData.State = ProcedureView.ViewState.Pending;
+      e.StepData.State = ProcedureView.ViewState.None;
       // A reply carrying code number 34316 fails the step even when accepted with data. Only 34448
       // lets a failed reply continue.
       this.SendCommandAsynchronous("CPON", 180000, new[] {"34200", "34316"},
@@ -845,7 +845,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                                           this.DoInvokeMethod(delegate()
                                           {
                                             this.startButton.Enabled = false;
-                                            if ((replyData.Type == LCReplyData.ReplyType.Timeout) ||
+                                            if ((replyData.Type == LCReplyData.ReplyType.ReplyTimeout) ||
                                                 (replyData.AdditionalLabDeviceData == null))
                                             {
                                               this.HandleError(e.StepData,
@@ -874,13 +874,13 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                                                                 MessageBoxIcon.Warning,
                                                                 this.GetHelpContent(HelpTopic.ChangeMeteringSealAndPiston
                                                                   ));
-                                      e.StepData.State = ProcedureView.ViewState.ManualOperationNeeded;
+                                      e.StepData.State = ProcedureView.ViewState.UserInteraction;
 
                                       this.WaitForNextButtonPressed((a, b) =>
                                       {
                                         this.SetHintBoxProperties(Strings.MosquitoMaintenanceChangePistonAndMeteringSealStep3,
                                                                   MessageBoxIcon.Warning);
-                                        e.StepData.State = ProcedureView.ViewState.Pending;
+                                        e.StepData.State = ProcedureView.ViewState.None;
                                         this.SendCommandAsynchronous("CPOF", 60000, new[] {"34378", "34316"},
                                                                      (replyEventArgs2) =>
                                                                      {
@@ -899,7 +899,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                                                                          this.DoInvokeMethod(delegate()
                                                                          {
                                                                            this.startButton.Enabled = false;
-                                                                           if ((replyData.Type == LCReplyData.ReplyType.Timeout) ||
+                                                                           if ((replyData.Type == LCReplyData.ReplyType.ReplyTimeout) ||
                                                                                (replyData.AdditionalLabDeviceData == null))
                                                                            {
                                                                              this.HandleError(e.StepData,
@@ -937,7 +937,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
         if (dialogResult == DialogResult.Cancel)
         {
           this.FinalizeProcedureStep(e.StepData, false, false);
-          e.StepData.State = ProcedureView.ViewState.Canceled;
+          e.StepData.State = ProcedureView.ViewState.AbortedByUser;
           return;
         }
       }
@@ -945,7 +945,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
       //Send CGON
       this.SetHintBoxProperties(Strings.MosquitoMaintenanceChangeGripperStep1,
                                 MessageBoxIcon.Information);
-      e.StepData.State = ProcedureView.ViewState.Pending;
+      e.StepData.State = ProcedureView.ViewState.None;
       this.SendCommandAsynchronous("CGON", 60000, new[] {"34377", "34317"},
                                     (replyEventArgs) =>
                                     {
@@ -963,7 +963,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                                           // directly from the reply callback without
                                           // DoInvokeMethod, and the start button is not disabled
                                           // here.
-                                          if ((replyData.Type == LCReplyData.ReplyType.Timeout) ||
+                                          if ((replyData.Type == LCReplyData.ReplyType.ReplyTimeout) ||
                                               (replyData.AdditionalLabDeviceData == null))
                                           {
                                             this.HandleError(e.StepData,
@@ -987,13 +987,13 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                                       this.SetHintBoxProperties(Strings.MosquitoMaintenanceChangeGripperStep2,
                                                                 MessageBoxIcon.Warning,
                                                                 this.GetHelpContent(HelpTopic.ChangeGripper));
-                                      e.StepData.State = ProcedureView.ViewState.ManualOperationNeeded;
+                                      e.StepData.State = ProcedureView.ViewState.UserInteraction;
 
                                       this.WaitForNextButtonPressed((a, b) =>
                                       {
                                         this.SetHintBoxProperties(Strings.MosquitoMaintenanceChangeGripperStep3,
                                                                   MessageBoxIcon.Warning);
-                                        e.StepData.State = ProcedureView.ViewState.Pending;
+                                        e.StepData.State = ProcedureView.ViewState.None;
                                         this.SendCommandAsynchronous("CGOF", 60000, new[] {"34376", "34317"},
                                                                      (replyEventArgs2) =>
                                                                      {
@@ -1012,7 +1012,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                                                                          {
                                                                            this.startButton.Enabled = false;
 
-                                                                           if (replyData.Type == LCReplyData.ReplyType.Timeout)
+                                                                           if (replyData.Type == LCReplyData.ReplyType.ReplyTimeout)
                                                                            {
                                                                              this.HandleError(e.StepData,
                                                                                               String.Format(Strings.StatusErrorWithMessage,
@@ -1042,7 +1042,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
 
       this.DoInvokeMethod(delegate()
                           {
-                            e.StepData.State = ProcedureView.ViewState.ManualOperationNeeded;
+                            e.StepData.State = ProcedureView.ViewState.UserInteraction;
 
                             var mosquitoLoopConfiguration =
                               new MosquitoCheckLoopConfigDialog(this.Instrument.DeviceDriver,
@@ -1053,17 +1053,17 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                             // not applicable but leaves start as it was.
                             if (mosquitoLoopConfiguration.ShowDialog(this) == DialogResult.Cancel)
                             {
-                              e.StepData.State = ProcedureView.ViewState.NotApplicable;
+                              e.StepData.State = ProcedureView.ViewState.Skipped;
                               this.startButton.Enabled = false;
                             }
                             else
                             {
                               if (mosquitoLoopConfiguration.IsErrorOccured)
-                                e.StepData.State = ProcedureView.ViewState.NotApplicable;
+                                e.StepData.State = ProcedureView.ViewState.Skipped;
                               else
-                                e.StepData.State = ProcedureView.ViewState.Ok;
+                                e.StepData.State = ProcedureView.ViewState.OK;
 
-                              if (e.StepData.State == ProcedureView.ViewState.Ok)
+                              if (e.StepData.State == ProcedureView.ViewState.OK)
                               {
                                 // On success, start is enabled only if steps remain pending, and
                                 // it is clicked to continue straight into them.
@@ -1133,7 +1133,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
         List<TaskListProcedureStepData> skippableSteps =
           this.procedureSteps.GetStepsByCriteria(this.procedureSteps.CurrentStep.Index,
                                                  "CanBeSkipped",
-                                                 ProcedureView.ViewState.Any);
+                                                 ProcedureView.ViewState.Unspecified);
         if (skippableSteps.Count > 0)
         {
           var editorDialog = new ProcedureStepsEditorDialog(skippableSteps);

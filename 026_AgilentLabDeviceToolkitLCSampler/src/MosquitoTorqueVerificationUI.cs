@@ -338,7 +338,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
 		/// </summary>
 		private void CreateTestResultValues()
 		{
-			Xml.TESTSTATUS testState = Xml.TESTSTATUS.UNDEFINED;
+			Xml.TESTSTATUS testState = Xml.TESTSTATUS.NotSet;
 			Xml.TABLE table = null;
 			List<string> columnHeaders = new List<string>();
 
@@ -351,7 +351,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
 				}
 			}
 
-			table = AddOrGetResultTable(Strings.TorqueValuesTableName, columnHeaders, Xml.DISPLAYLEVEL.NORMAL);
+			table = AddOrGetResultTable(Strings.TorqueValuesTableName, columnHeaders, Xml.DISPLAYLEVEL.Standard);
 
 			// Clear all rows from the table.
 			table.ROWS = new Xml.ROW[0];
@@ -479,7 +479,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
 
 					if (result != null)
 					{
-						result.MIN_VISIBILITY_LEVEL = Xml.DISPLAYLEVEL.ENGINEERING;
+						result.MIN_VISIBILITY_LEVEL = (int)Xml.DISPLAYLEVEL.Advanced;
 						result.MIN_VISIBILITY_LEVELSpecified = true;
 						result.NAME_LOCALIZED = localizedName;
 						result.SET_NAME = invariantName;

@@ -396,7 +396,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
       if (IsAborted)
       {
         value = int.MinValue;
-        reply = new LCReplyData() { Type = LCReplyData.ReplyType.UserCancel };
+        reply = new LCReplyData() { Type = LCReplyData.ReplyType.ReplyImpossible };
         return reply;
       }
 
@@ -423,7 +423,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
           // query below is skipped because the reply is no longer accepted.
           if ((eventData != null) && (eventData.Code == "34216"))
           {
-            reply.Type = LCReplyData.ReplyType.Exception;
+            reply.Type = LCReplyData.ReplyType.ReplyError;
             reply.Code = eventData.Code;
             reply.CodeDescription = eventData.CodeDescription;
             reply.CodeDescriptionLocalized = eventData.CodeDescriptionLocalized;
@@ -441,7 +441,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
       if (reply == null)
       {
         value = int.MinValue;
-        reply = new LCReplyData() { Type = LCReplyData.ReplyType.UserCancel };
+        reply = new LCReplyData() { Type = LCReplyData.ReplyType.ReplyImpossible };
       }
       else if (reply.IsAcceptedCommand == false)
       {
@@ -482,7 +482,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
           // No event data after the wait is treated as a timeout, so the caller sees a rejected
           // command.
           if (reply.AdditionalLabDeviceData == null)
-            reply.Type = LCReplyData.ReplyType.Timeout;
+            reply.Type = LCReplyData.ReplyType.ReplyTimeout;
           return reply;
         }
       } else

@@ -1,6 +1,5 @@
 using Agilent.LabDeviceToolkit.LC.InstrumentControl;
 using Agilent.LabDeviceToolkit.LC.InstrumentControl.Pumps;
-using Agilent.LabDeviceToolkit.LC.Samplers.Common;
 using Agilent.LabDeviceToolkit.LC.Samplers.Pump;
 using System.Collections.Generic;
 using System.Linq;

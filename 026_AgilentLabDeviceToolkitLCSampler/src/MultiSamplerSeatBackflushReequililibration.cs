@@ -639,7 +639,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             this.timeTextBox.ErrorCaptureFocus = false;
             this.timeTextBox.ErrorColor = System.Drawing.Color.Red;
             this.timeTextBox.ErrorHint = null;
-            this.timeTextBox.ErrorIconPosition = LabDeviceToolkit.Windows.Forms.NumericTextBox.ErrorIconPositionEnum.LEFT_OUTSIDE;
+            this.timeTextBox.ErrorIconPosition = LabDeviceToolkit.Windows.Forms.NumericTextBox.ErrorIconPositionEnum.OutsideRight;
             resources.ApplyResources(this.timeTextBox, "timeTextBox");
             this.timeTextBox.MouseWheelDelta = 3D;
             this.timeTextBox.MouseWheelNumberAlternation = false;

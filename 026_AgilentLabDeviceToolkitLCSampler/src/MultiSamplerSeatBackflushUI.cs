@@ -9,9 +9,8 @@ using Agilent.LabDeviceToolkit.IO;
 using Agilent.LabDeviceToolkit.LC.InstrumentControl;
 using Agilent.LabDeviceToolkit.LC.InstrumentControl.Sampler;
 using Agilent.LabDeviceToolkit.LC.Samplers.Pump;
-using Agilent.LabDeviceToolkit.LC.Samplers.Properties;
 using Agilent.LabDeviceToolkit.LC.TaskList;
-using Agilent.LabDeviceToolkit.LC.TaskList.ProcedureView;
+using static Agilent.LabDeviceToolkit.LC.TaskList.ProcedureView;
 using Agilent.LabDeviceToolkit;
 using Agilent.LabDeviceToolkit.LC.InstrumentControl.Pumps;
 using Agilent.LabDeviceToolkit.Xml;
@@ -144,14 +143,14 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
         private void PerformStepPreparation(object sender, TaskListProcedureStepData.ProcedureEventArgs e)
         {
             SetHintBoxProperties(e.StepData.Hint, MessageBoxIcon.Asterisk, helpContent);
-            e.StepData.State = ViewState.Executing;
+            e.StepData.State = ViewState.Processing;
             DoInvokeMethod(() => this.Refresh());
 
             MultiSamplerSeatBackflushWelcome welcome = new MultiSamplerSeatBackflushWelcome();
             welcome.Text = this.Test.TestXML.NameForLocalizedUI;
             if (welcome.ShowDialog(this) != DialogResult.OK)
             {
-                HandleAbortedByUser(true, e.StepData, ViewState.Cancelled, Strings.SeatFlushbackAbortedByUser);
+                HandleAbortedByUser(true, e.StepData, ViewState.AbortedByUser, Strings.SeatFlushbackAbortedByUser);
                 return;
             }
 
@@ -161,7 +160,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             preparation.WarningMessage = Strings.SBSafetyWarning;
             if (preparation.ShowDialog(this) != DialogResult.OK)
             {
-                HandleAbortedByUser(true, e.StepData, ViewState.Cancelled, Strings.SeatFlushbackAbortedByUser);
+                HandleAbortedByUser(true, e.StepData, ViewState.AbortedByUser, Strings.SeatFlushbackAbortedByUser);
                 return;
             }
 
@@ -187,15 +186,15 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
 
             // X/M/I-Series sampler must enter bypass mode
             if (houdiniDevice.InstrumentControl.MatchesTypeOriginal("3167|7167C|7137B") &&
-                (houdiniDevice.InstrumentControl.SamplerMode != Sampler.SamplerMode.Bypass))
+                (houdiniDevice.InstrumentControl.SamplerMode != SamplerMode.Bypass))
             {
                 // Any failed reply ends the step as a failure before the next step starts.
-                ICL_Reply reply = houdiniDevice.InstrumentControl.SetSamplerMode(Sampler.SamplerMode.Bypass);
+                ICL_Reply reply = houdiniDevice.InstrumentControl.SetSamplerMode(SamplerMode.Bypass);
 
                 if (!reply.Succeeded)
                 {
                     HandleError(true, e.StepData, reply.ErrorMessage);
-                    Test.TestResult.SET_TESTSTATUS = TESTSTATUS.FAILURE;
+                    Test.TestResult.SET_TESTSTATUS = TESTSTATUS.Failed;
                     return;
                 }
             }
@@ -209,7 +208,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
         private void PerformStepExecutePurgePump(object sender, TaskListProcedureStepData.ProcedureEventArgs e)
         {
             SetHintBoxProperties(e.StepData.Hint, MessageBoxIcon.Asterisk);
-            e.StepData.State = ViewState.Running;
+            e.StepData.State = ViewState.Processing;
 
             List<ChannelStruct> selectedChannels = settings.PurgeChannels.FindAll(temp => temp.Selected);
 
@@ -225,7 +224,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             // Ask if the purge valve is opened
             if (!settings.Pump.AutomatedPurgeValve && MessageBox.Show(this, string.Format(Strings.dialogOpenPurgeValves, settings.Pump.ModuleID), System.Windows.Forms.Application.ProductName, MessageBoxButtons.OKCancel, MessageBoxIcon.Asterisk) == DialogResult.Cancel)
             {
-                HandleAbortedByUser(true, e.StepData, ViewState.Cancelled, Strings.SeatFlushbackAbortedByUser);
+                HandleAbortedByUser(true, e.StepData, ViewState.AbortedByUser, Strings.SeatFlushbackAbortedByUser);
                 return;
             }
 
@@ -275,7 +274,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                         if (!reply.Succeeded)
                         {
                             HandleError(true, e.StepData, reply.ErrorMessage);
-                            Test.TestResult.SET_TESTSTATUS = TESTSTATUS.FAILURE;
+                            Test.TestResult.SET_TESTSTATUS = TESTSTATUS.Failed;
                             canClose = true;
                             return;
                         }
@@ -291,7 +290,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                 {
                     SetHintBoxProperties(String.Empty, MessageBoxIcon.None);
                     HandleError(true, e.StepData, String.Format(Strings.TestCommentFailedTurnOnPumpUniqueIdentifier, settings.Pump.ModuleID));
-                    Test.TestResult.SET_TESTSTATUS = TESTSTATUS.FAILURE;
+                    Test.TestResult.SET_TESTSTATUS = TESTSTATUS.Failed;
                     canClose = true;
                     return;
                 }
@@ -301,7 +300,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                 {
                     if (!settings.Pump.AutomatedPurgeValve && MessageBox.Show(this, string.Format(Strings.dialogClosePurgeValve, settings.Pump), System.Windows.Forms.Application.ProductName, MessageBoxButtons.OK, MessageBoxIcon.Asterisk) == DialogResult.Cancel)
                     {
-                        HandleAbortedByUser(true, e.StepData, ViewState.Cancelled, Strings.SeatFlushbackAbortedByUser);
+                        HandleAbortedByUser(true, e.StepData, ViewState.AbortedByUser, Strings.SeatFlushbackAbortedByUser);
                     }
 
                 });
@@ -325,9 +324,9 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                 // Handle ending solution
                 if (tokenSource.Token.IsCancellationRequested)
                 {
-                    HandleAbortedByUser(true, e.StepData, ViewState.Cancelled, Strings.SeatFlushbackAbortedByUser);
+                    HandleAbortedByUser(true, e.StepData, ViewState.AbortedByUser, Strings.SeatFlushbackAbortedByUser);
                 }
-                else if (e.StepData.State != ViewState.Failure)
+                else if (e.StepData.State != ViewState.Error)
                 {
                     FinalizeProcedureStep(e.StepData, true, true);
                 }
@@ -349,7 +348,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             }
 
             SetHintBoxProperties(e.StepData.Hint, MessageBoxIcon.Asterisk);
-            e.StepData.State = ViewState.Executing;
+            e.StepData.State = ViewState.Processing;
 
             canClose = false;
             Task.Run(() =>
@@ -362,7 +361,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                 if (!DoStartServiceMode(sender, e, 2, Strings.MosquitoMaintenanceChangeNeedleStep01, () => { }))
                 {
                     HandleError(e.StepData, e.StepData.ErrorMessage);
-                    Test.TestResult.SET_TESTSTATUS = TESTSTATUS.FAILURE;
+                    Test.TestResult.SET_TESTSTATUS = TESTSTATUS.Failed;
                 }
 
                 StopListenToErrorEvents();
@@ -372,7 +371,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                     HandleError(true, e.StepData, lastErrorEventData);
                 }
 
-                if (e.StepData.State == ViewState.Failure)
+                if (e.StepData.State == ViewState.Error)
                 {
                     canClose = true;
                     return;
@@ -390,7 +389,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
 
                 if (result == DialogResult.Cancel)
                 {
-                    HandleAbortedByUser(true, e.StepData, ViewState.Cancelled, Strings.SeatFlushbackAbortedByUser);
+                    HandleAbortedByUser(true, e.StepData, ViewState.AbortedByUser, Strings.SeatFlushbackAbortedByUser);
                     canClose = true;
                     return;
                 }
@@ -436,7 +435,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                             FinalizeProcedureStep(e.StepData, true, true);
                             if (skip)
                             {
-                                e.StepData.State = ViewState.Cancelled;
+                                e.StepData.State = ViewState.AbortedByUser;
                             }
 
                             if (lastErrorEventData != null)
@@ -452,7 +451,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                             DoSwitchOffPump(settings.Pump);
                             SetHintBoxProperties(String.Empty, MessageBoxIcon.None);
                             HandleError(true, e.StepData, Strings.TestCommentFailedTurnOnPump);
-                            Test.TestResult.SET_TESTSTATUS = TESTSTATUS.FAILURE;
+                            Test.TestResult.SET_TESTSTATUS = TESTSTATUS.Failed;
                             canClose = true;
                         }
                     }
@@ -460,7 +459,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                     {
                         SetHintBoxProperties(String.Empty, MessageBoxIcon.None);
                         HandleError(true, e.StepData, Strings.TestCommentFailedTurnOnPump);
-                        Test.TestResult.SET_TESTSTATUS = TESTSTATUS.FAILURE;
+                        Test.TestResult.SET_TESTSTATUS = TESTSTATUS.Failed;
                         canClose = true;
                     }
                 }
@@ -478,7 +477,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             }
 
             SetHintBoxProperties(e.StepData.Hint, MessageBoxIcon.Asterisk);
-            e.StepData.State = ViewState.Executing;
+            e.StepData.State = ViewState.Processing;
 
             canClose = false;
             Task.Run(() =>
@@ -495,7 +494,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                     // Ask if the needle is removed from waste and placed in mobile phase bottle
                     if (reequilibration.ShowDialog(this) == DialogResult.Cancel)
                     {
-                        HandleAbortedByUser(true, e.StepData, ViewState.Cancelled, Strings.SeatFlushbackAbortedByUser);
+                        HandleAbortedByUser(true, e.StepData, ViewState.AbortedByUser, Strings.SeatFlushbackAbortedByUser);
                         canClose = true;
 
                         // Create test results here, since result screen is cancellable, i.e. not called.
@@ -513,7 +512,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                 // Run re-equilibration
                 if (settings.IsReequilibrationIncluded && settings.ReequilibrationPump != null)
                 {
-                    e.StepData.State = ViewState.Running;
+                    e.StepData.State = ViewState.Processing;
 
                     DoInvokeMethod(() =>
                     {
@@ -542,11 +541,11 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                     // Cancelled aborts, and Failure lets the user decide whether to continue.
                     switch (result.State)
                     {
-                        case ViewState.Cancelled:
-                            HandleAbortedByUser(true, e.StepData, ViewState.Cancelled, Strings.SeatFlushbackAbortedByUser);
+                        case ViewState.AbortedByUser:
+                            HandleAbortedByUser(true, e.StepData, ViewState.AbortedByUser, Strings.SeatFlushbackAbortedByUser);
                             canClose = true;
                             return;
-                        case ViewState.Failure:
+                        case ViewState.Error:
                             {
                                 if (!string.IsNullOrEmpty(result.Message))
                                 {
@@ -561,7 +560,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                                     if (System.Windows.Forms.MessageBox.Show(this, message, System.Windows.Forms.Application.ProductName, System.Windows.Forms.MessageBoxButtons.YesNo, System.Windows.Forms.MessageBoxIcon.Asterisk) == System.Windows.Forms.DialogResult.No)
                                     {
                                         HandleError(true, e.StepData, result.Message);
-                                        Test.TestResult.SET_TESTSTATUS = TESTSTATUS.FAILURE;
+                                        Test.TestResult.SET_TESTSTATUS = TESTSTATUS.Failed;
                                         canClose = true;
                                         return;
                                     }
@@ -581,7 +580,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
 
                         // Reset so the failure check below refers only to the timed run, not to
                         // the purge.
-                        result = new MethodResult { State = ViewState.Success };
+                        result = new MethodResult { State = ViewState.OK };
 
                         if (settings.ReequilibrationPump.DoMakeReady())
                         {
@@ -623,18 +622,18 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                             else
                             {
                                 SetHintBoxProperties(string.Empty, MessageBoxIcon.None);
-                                result.State = ViewState.Failure;
+                                result.State = ViewState.Error;
                                 result.Message = string.Format(Strings.TestCommentFailedTurnOnPumpUniqueIdentifier, settings.ReequilibrationPump.ModuleID);
                             }
                         }
                         else
                         {
                             SetHintBoxProperties(string.Empty, MessageBoxIcon.None);
-                            result.State = ViewState.Failure;
+                            result.State = ViewState.Error;
                             result.Message = string.Format(Strings.TestCommentFailedTurnOnPumpUniqueIdentifier, settings.ReequilibrationPump.ModuleID);
                         }
 
-                        if (result.State == ViewState.Failure)
+                        if (result.State == ViewState.Error)
                         {
                             if (!string.IsNullOrEmpty(result.Message))
                             {
@@ -647,7 +646,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                                 if (System.Windows.Forms.MessageBox.Show(this, message, System.Windows.Forms.Application.ProductName, System.Windows.Forms.MessageBoxButtons.YesNo, System.Windows.Forms.MessageBoxIcon.Asterisk) == System.Windows.Forms.DialogResult.No)
                                 {
                                     HandleError(true, e.StepData, result.Message);
-                                    Test.TestResult.SET_TESTSTATUS = TESTSTATUS.FAILURE;
+                                    Test.TestResult.SET_TESTSTATUS = TESTSTATUS.Failed;
                                     canClose = true;
                                     return;
                                 }
@@ -660,7 +659,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
 
                 if (dlgResult == DialogResult.Cancel)
                 {
-                    HandleAbortedByUser(true, e.StepData, ViewState.Cancelled, Strings.SeatFlushbackAbortedByUser);
+                    HandleAbortedByUser(true, e.StepData, ViewState.AbortedByUser, Strings.SeatFlushbackAbortedByUser);
                     canClose = true;
                     return;
                 }
@@ -699,7 +698,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
 
             if (pump == null || purgeChannels == null || purgeChannels.Count == 0)
             {
-                result.State = ViewState.Info;
+                result.State = ViewState.Warning;
                 return result;
             }
 
@@ -719,13 +718,13 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                     // Records the declined purge in the settings, separately from the Cancelled
                     // state returned to the caller.
                     settings.IsReequilibrationPurgeSkipped = true;
-                    result.State = ViewState.Cancelled;
+                    result.State = ViewState.AbortedByUser;
                 }
             });
 
             // This reads the state set inside the delegate above, so it relies on DoInvokeMethod
             // having run the delegate before it returns.
-            if (result.State == ViewState.Cancelled)
+            if (result.State == ViewState.AbortedByUser)
             {
                 return result;
             }
@@ -759,7 +758,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
 
                     if (!reply.Succeeded)
                     {
-                        result.State = ViewState.Failure;
+                        result.State = ViewState.Error;
                         result.Message = reply.ErrorMessage;
                         return result;
                     }
@@ -774,7 +773,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             else
             {
                 SetHintBoxProperties(string.Empty, MessageBoxIcon.None);
-                result.State = ViewState.Failure;
+                result.State = ViewState.Error;
                 result.Message = string.Format(Strings.TestCommentFailedTurnOnPumpUniqueIdentifier, pump.ModuleID);
                 return result;
             }
@@ -806,11 +805,11 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             // Handle ending solution
             if (tokenSource.Token.IsCancellationRequested)
             {
-                result.State = ViewState.Cancelled;
+                result.State = ViewState.AbortedByUser;
                 return result;
             }
 
-            result.State = ViewState.Success;
+            result.State = ViewState.OK;
             return result;
         }
 
@@ -1092,7 +1091,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             {
                 DoInvokeMethod(() =>
                 {
-                    e.StepData.State = ViewState.Running;
+                    e.StepData.State = ViewState.Processing;
                     SetHintBoxProperties(hintText, MessageBoxIcon.Asterisk);
                 });
             }
@@ -1145,7 +1144,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                     }
 
                     SetHintBoxProperties(e.StepData.ErrorMessage, MessageBoxIcon.Error);
-                    e.StepData.State = ViewState.Failure;
+                    e.StepData.State = ViewState.Error;
                     return false;
                 }
                 // The finish callback runs on the UI thread and only while the control is not
@@ -1168,7 +1167,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                 }
 
                 SetHintBoxProperties(e.StepData.ErrorMessage, MessageBoxIcon.Error);
-                e.StepData.State = ViewState.Failure;
+                e.StepData.State = ViewState.Error;
                 return false;
             }
         }
@@ -1182,7 +1181,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             {
                 DoInvokeMethod(() =>
                 {
-                    e.StepData.State = ViewState.Running;
+                    e.StepData.State = ViewState.Processing;
                     SetHintBoxProperties(hintText, MessageBoxIcon.Asterisk);
                 });
             }
@@ -1210,7 +1209,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
 
         void FinalizeProcedureStep(TaskListProcedureStepData procedureStepData, bool isSucceeded, bool doPerformStartButtonClick, string errorMessage)
         {
-            FinalizeProcedureStep(procedureStepData, isSucceeded ? ViewState.Success : ViewState.Failure, isSucceeded, doPerformStartButtonClick, errorMessage);
+            FinalizeProcedureStep(procedureStepData, isSucceeded ? ViewState.OK : ViewState.Error, isSucceeded, doPerformStartButtonClick, errorMessage);
         }
 
         void FinalizeProcedureStep(TaskListProcedureStepData procedureStepData, ViewState viewState, bool isSucceeded, bool doPerformStartButtonClick, string errorMessage)
@@ -1258,13 +1257,13 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             // This overload always passes true for canClose and always marks the test as failed.
             string errorMessage = String.Format(Strings.TestAbortAfterDeviceError, errorEventData.ModuleUniqueIdentifier, " ", errorEventData.CodeDescriptionLocalized, errorEventData.CodeNumber);
             HandleError(true, procedureStepData, errorMessage);
-            Test.TestResult.SET_TESTSTATUS = TESTSTATUS.FAILURE;
+            Test.TestResult.SET_TESTSTATUS = TESTSTATUS.Failed;
         }
 
         private bool IsAbortedBySystem()
         {
             // A missing TestResult counts as not aborted. FAILURE and ERROR both stop later steps.
-            return Test.TestResult != null && (Test.TestResult.TESTSTATUS == TESTSTATUS.FAILURE || Test.TestResult.TESTSTATUS == TESTSTATUS.ERROR);
+            return Test.TestResult != null && (Test.TestResult.TESTSTATUS == TESTSTATUS.Failed || Test.TestResult.TESTSTATUS == TESTSTATUS.Failed);
         }
 
         //---------------------------------------------------------------------
@@ -1274,12 +1273,12 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             base.CreateTestResultValues(createTable, true);
 
             // ERROR is reported as FAILURE, so the comment below is written for both.
-            if (Test.TestResult.TESTSTATUS == TESTSTATUS.ERROR)
+            if (Test.TestResult.TESTSTATUS == TESTSTATUS.Failed)
             {
-                Test.TestResult.SET_TESTSTATUS = TESTSTATUS.FAILURE;
+                Test.TestResult.SET_TESTSTATUS = TESTSTATUS.Failed;
             }
 
-            if (Test.TestResult.TESTSTATUS == TESTSTATUS.FAILURE)
+            if (Test.TestResult.TESTSTATUS == TESTSTATUS.Failed)
             {
                 string message = String.Empty;
                 // Only failed steps that carry an error message contribute to the test comment, in
@@ -1287,7 +1286,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                 for (int i = 0; i < procedureSteps.Count; i++)
                 {
                     TaskListProcedureStepData step = procedureSteps[i] as TaskListProcedureStepData;
-                    if (step.State == ViewState.Failure && !String.IsNullOrEmpty(step.ErrorMessage))
+                    if (step.State == ViewState.Error && !String.IsNullOrEmpty(step.ErrorMessage))
                     {
                         message += step.ErrorMessage + Environment.NewLine;
                     }
@@ -1380,7 +1379,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                 // Results are built before the status is set. CreateTestResultValues turns ERROR
                 // into FAILURE, and setting ABORTED afterwards keeps that conversion from
                 // overriding the abort.
-                Test.TestResult.SET_TESTSTATUS = TESTSTATUS.ABORTED;
+                Test.TestResult.SET_TESTSTATUS = TESTSTATUS.AbortedbyUser;
                 this.UpdateLRSFile();
             });
         }
@@ -1663,7 +1662,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
 
             public MethodResult()
             {
-                State = ViewState.Initialized;
+                State = ViewState.None;
                 Message = String.Empty;
             }
         }

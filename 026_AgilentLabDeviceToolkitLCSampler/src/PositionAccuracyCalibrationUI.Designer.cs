@@ -27,7 +27,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             this.afracoPositionAccuracyControl.Name = "afracoPositionAccuracyControl";
             this.afracoPositionAccuracyControl.PersistOnLeave = false;
             this.afracoPositionAccuracyControl.TestComment = "No changes made.";
-            this.afracoPositionAccuracyControl.TestStatus = Agilent.LabDeviceToolkit.Xml.TESTSTATUS.PASS;
+            this.afracoPositionAccuracyControl.TestStatus = Agilent.LabDeviceToolkit.Xml.TESTSTATUS.Passed;
             // 
             // PositionAccuracyCalibrationUI
             // 

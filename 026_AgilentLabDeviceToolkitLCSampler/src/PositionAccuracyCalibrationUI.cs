@@ -4,8 +4,6 @@ using System.ComponentModel;
 using System.Windows.Forms;
 using Agilent.LabDeviceToolkit.Xml;
 using Agilent.LabDeviceToolkit.Analysis;
-using Agilent.LabDeviceToolkit.Analysis2;
-using Agilent.LabDeviceToolkit.LC.Common;
 using Agilent.LabDeviceToolkit.Common;
 using Agilent.LabDeviceToolkit.UIControls2;
 
@@ -43,7 +41,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
         {
             if (_testResult == null) return;
 
-            if (afracoPositionAccuracyControl.TestStatus == TESTSTATUS.PASS)
+            if (afracoPositionAccuracyControl.TestStatus == TESTSTATUS.Passed)
             {
                 if ((_table == null) && (afracoPositionAccuracyControl.CorrectionValues.Count > 0))
                 {
@@ -66,7 +64,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                     foreach (AfracoPositionCorrectionValue correctionValue in afracoPositionAccuracyControl.CorrectionValues)
                     {
                         List<string> cells = new List<string>();
-                        if ((afracoPositionAccuracyControl.TestStatus == TESTSTATUS.PASS) && correctionValue.Saved)
+                        if ((afracoPositionAccuracyControl.TestStatus == TESTSTATUS.Passed) && correctionValue.Saved)
                         {
                             // "*" marks entries that have been saved.
                             cells.Add("*");
@@ -136,7 +134,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
         {
             // A save only updates the report when the status is PASS. The stop time is stamped on
             // the current result before the result block is checked and read again.
-            if (afracoPositionAccuracyControl.TestStatus == TESTSTATUS.PASS)
+            if (afracoPositionAccuracyControl.TestStatus == TESTSTATUS.Passed)
             {
                 if (_testResult != null)
                 {

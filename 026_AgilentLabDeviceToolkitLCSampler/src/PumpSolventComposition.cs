@@ -4,7 +4,6 @@ using System.Globalization;
 using System.Linq;
 using System.Windows.Forms;
 using Agilent.LabDeviceToolkit.IO;
-using Agilent.LabDeviceToolkit.IO.IxteVex;
 using Agilent.LabDeviceToolkit.LC.InstrumentControl;
 using Agilent.LabDeviceToolkit.LC.InstrumentControl.Pumps;
 using Agilent.LabDeviceToolkit.Windows.Forms;
@@ -243,8 +242,8 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
 
             SetChannelData(new ChannelSolventValue { Channel = PumpChannel.A1, Value = 100, IsActive = true, UsesSSVPosition1 = false });
             SetChannelData(new ChannelSolventValue { Channel = PumpChannel.B1, Value = 0, IsActive = isActiveChannelBCD, UsesSSVPosition1 = false });
-            SetChannelData(new ChannelSolventValue { Channel = PumpChannel.C1, Value = 0, IsActive = isActiveChannelBCD, UsesSSVPosition1 = false });
-            SetChannelData(new ChannelSolventValue { Channel = PumpChannel.D1, Value = 0, IsActive = isActiveChannelBCD, UsesSSVPosition1 = false });
+            SetChannelData(new ChannelSolventValue { Channel = PumpChannel.C, Value = 0, IsActive = isActiveChannelBCD, UsesSSVPosition1 = false });
+            SetChannelData(new ChannelSolventValue { Channel = PumpChannel.D, Value = 0, IsActive = isActiveChannelBCD, UsesSSVPosition1 = false });
         }
 
         public void SetChannelData(ChannelSolventValue channelData)
@@ -307,7 +306,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                     channelBTextBox.ValidateOnTextChange = channelBTextBox.Enabled;
                     channelBTextBox.Text = channelBTextBox.Enabled ? string.Format("{0}", channelData.Value) : string.Empty;
                     break;
-                case PumpChannel.C1:
+                case PumpChannel.C:
                     channelCLabel.Visible = channelData.IsActive || showInactiveChannels;
                     channelCTextBox.Visible = channelCLabel.Visible;
                     channelCLabel.Enabled = !isISOPump && channelData.IsActive;
@@ -315,7 +314,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                     channelCTextBox.ValidateOnTextChange = channelCTextBox.Enabled;
                     channelCTextBox.Text = channelCTextBox.Enabled ? string.Format("{0}", channelData.Value) : string.Empty;
                     break;
-                case PumpChannel.D1:
+                case PumpChannel.D:
                     channelDLabel.Visible = channelData.IsActive || showInactiveChannels;
                     channelDTextBox.Visible = channelDLabel.Visible;
                     channelDLabel.Enabled = channelData.IsActive;
@@ -426,10 +425,10 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                             result.Add(PumpChannel.B3, (int)value);
                             break;
                         case 2:
-                            result.Add(PumpChannel.C1, (int)value);
+                            result.Add(PumpChannel.C, (int)value);
                             break;
                         case 3:
-                            result.Add(PumpChannel.D1, (int)value);
+                            result.Add(PumpChannel.D, (int)value);
                             break;
                     }
                 }
@@ -451,13 +450,13 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                 // Channel A is always labelled A1 here, even when the pump uses A2 or A3.
                 result = string.Format(Strings.SettingsCompositionPerChannel, PumpChannel.A1, channelATextBox.Number) + ", ";
                 result += string.Format(Strings.SettingsCompositionPerChannel, PumpChannel.B1, channelBTextBox.Number) + ", ";
-                if (pump.Channels.Contains(PumpChannel.C1))
+                if (pump.Channels.Contains(PumpChannel.C))
                 {
-                    result += string.Format(Strings.SettingsCompositionPerChannel, PumpChannel.C1, channelCTextBox.Number) + ", ";
+                    result += string.Format(Strings.SettingsCompositionPerChannel, PumpChannel.C, channelCTextBox.Number) + ", ";
                 }
-                if (pump.Channels.Contains(PumpChannel.D1))
+                if (pump.Channels.Contains(PumpChannel.D))
                 {
-                    result += string.Format(Strings.SettingsCompositionPerChannel, PumpChannel.D1, channelDTextBox.Number) + ", ";
+                    result += string.Format(Strings.SettingsCompositionPerChannel, PumpChannel.D, channelDTextBox.Number) + ", ";
                 }
             }
             // Removes the separator left after the last channel.
@@ -487,8 +486,8 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             }
             else return
                 string.Format("COMP {0}, ", channelBTextBox.Number) +
-                string.Format("{0}, ", pump.Channels.Contains(PumpChannel.C1) ? channelCTextBox.Number : 0) +
-                string.Format("{0}", pump.Channels.Contains(PumpChannel.D1) ? channelDTextBox.Number : 0);
+                string.Format("{0}, ", pump.Channels.Contains(PumpChannel.C) ? channelCTextBox.Number : 0) +
+                string.Format("{0}", pump.Channels.Contains(PumpChannel.D) ? channelDTextBox.Number : 0);
         }
 
         public bool HasSSV(ICL_Pump pump)

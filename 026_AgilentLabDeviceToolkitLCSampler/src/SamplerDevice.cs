@@ -1,9 +1,10 @@
 using System;
 using System.Globalization;
 using Agilent.LabDeviceToolkit.IO;
-using Agilent.LabDeviceToolkit.LC.Common;
 using System.Collections.Generic;
 using System.Threading;
+using Agilent.LabDeviceToolkit.LC.InstrumentControl.Sampler;
+using SamplerNeedleState = Agilent.LabDeviceToolkit.LC.InstrumentControl.Sampler.ICL_Sampler.SamplerNeedleState;
 
 namespace Agilent.LabDeviceToolkit.LC.Samplers
 {
@@ -463,7 +464,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             if (IsManualInjector)
             {
                 ret = new LCReplyData();
-                ret.Type = LCReplyData.ReplyType.Log;
+                ret.Type = LCReplyData.ReplyType.ReplyAccepted;
                 return ret;
             }
 

@@ -113,7 +113,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             if (((SamplerDevice)mLCDevice).IsManualInjector)
             {
                 LCReplyData ret1 = new LCReplyData();
-                ret1.Type = LCReplyData.ReplyType.Unknown;
+                ret1.Type = LCReplyData.ReplyType.ReplyError;
                 return ret1;
             }
 
@@ -148,7 +148,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             if (((SamplerDevice)mLCDevice).IsManualInjector)
             {
                 LCReplyData ret1 = new LCReplyData();
-                ret1.Type = LCReplyData.ReplyType.Unknown;
+                ret1.Type = LCReplyData.ReplyType.ReplyError;
                 return ret1;
             }
 
@@ -171,7 +171,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             if (((SamplerDevice)mLCDevice).IsManualInjector)
             {
                 LCReplyData ret1 = new LCReplyData();
-                ret1.Type = LCReplyData.ReplyType.Unknown;
+                ret1.Type = LCReplyData.ReplyType.ReplyError;
                 return ret1;
             }
 

@@ -1,6 +1,7 @@
 using Agilent.LabDeviceToolkit.Analysis;
 using System;
 using System.Collections.Generic;
+using Math = System.Math;
 
 namespace Agilent.LabDeviceToolkit.LC.Samplers
 {

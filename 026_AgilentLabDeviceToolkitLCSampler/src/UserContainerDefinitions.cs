@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using Agilent.LabDeviceToolkit.IO.IxteVex.Exceptions;
 
 namespace Agilent.LabDeviceToolkit.LC.Samplers
 {

@@ -17,6 +17,7 @@ using Agilent.LabDeviceToolkit.Common;
 
 using Agilent.LabDeviceToolkit.UIControls;
 using Agilent.LabDeviceToolkit.Windows.Forms;
+using Agilent.LabDeviceToolkit.LC.InstrumentControl.Sampler;
 
 namespace Agilent.LabDeviceToolkit.LC.Samplers
 {
@@ -125,7 +126,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
         {    
             DialogResult result = DialogResult.None;
 
-            result = ShowMessageBox(Strings.MessageRemoveWellPlate, UIMessageDialog.Icons.Information, UIMessageDialog.Buttons.OKCancel);
+            result = ShowMessageBox(Strings.MessageRemoveWellPlate, UIMessageDialog.Icons.NoticeIcon, UIMessageDialog.Buttons.OkCancel);
 
             // Cancel, or a tray that cannot be confirmed afterwards, aborts the test.
             if (System.Windows.Forms.DialogResult.Cancel == result
@@ -322,7 +323,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                     // The reset state is read again after the door prompt, because closing the
                     // door can change the NRDY bits that decide whether RSET is sent below.
                     resetRequired = this.IsResetRequired();
-                    if (DialogResult.Cancel == ShowMessageBox(Strings.MessageResetRequiredPleaseWait, UIMessageDialog.Icons.Information, UIMessageDialog.Buttons.OKCancel))
+                    if (DialogResult.Cancel == ShowMessageBox(Strings.MessageResetRequiredPleaseWait, UIMessageDialog.Icons.NoticeIcon, UIMessageDialog.Buttons.OkCancel))
                     {
                         return InternalTestResult.AbortedByUser;
                     }
@@ -382,7 +383,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             if (mAfracoDevice.InitializationState != AfracoInitializationState.InitializationFinished)
             {
                 this.SetTestResultComment(Strings.AfracoInitializationFailed);
-                if (TESTSTATUS.ABORTED == base.TestResult.TESTSTATUS)
+                if (TESTSTATUS.AbortedbyUser == base.TestResult.TESTSTATUS)
                 {
                     // User aborted test
                     return InternalTestResult.AbortedByUser;
@@ -402,7 +403,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             //
             if (mAfracoDevice.NotReadyContains(4096))
             {
-				if (base.ShowMessageBox(Strings.TACAlreadyIsInServiceModeDoReset, UIMessageDialog.Icons.Information, UIMessageDialog.Buttons.OKCancel) == DialogResult.OK)
+				if (base.ShowMessageBox(Strings.TACAlreadyIsInServiceModeDoReset, UIMessageDialog.Icons.NoticeIcon, UIMessageDialog.Buttons.OkCancel) == DialogResult.OK)
 				{
 					base.Instrument.SendAndWaitForEvent(base.ModuleUnderTest, "RSET", 3000, true, new string[] { "4600" });
 				}
@@ -496,7 +497,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                     {
                         while (InternalTestResult.Success != this.IsTrayInstalled())
                         {
-                            if (DialogResult.Cancel == ShowMessageBox(Strings.MessageTrayRequiredBeforeProceed, UIMessageDialog.Icons.Information, UIMessageDialog.Buttons.OKCancel))
+                            if (DialogResult.Cancel == ShowMessageBox(Strings.MessageTrayRequiredBeforeProceed, UIMessageDialog.Icons.NoticeIcon, UIMessageDialog.Buttons.OkCancel))
                             {
                                 return InternalTestResult.AbortedByUser;
                             }
@@ -557,7 +558,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
 
         void mAfracoDevice_OnTurnOffPumpRequired(object sender, SamplerDevice.UserInteractionEventArgs e)
         {
-            if ( base.ShowMessageBox(Strings.MaintenancePositionsAFCPumpIsOnDoWantToTurnOff, UIMessageDialog.Icons.Information, UIMessageDialog.Buttons.OKCancel) == DialogResult.Cancel)
+            if ( base.ShowMessageBox(Strings.MaintenancePositionsAFCPumpIsOnDoWantToTurnOff, UIMessageDialog.Icons.NoticeIcon, UIMessageDialog.Buttons.OkCancel) == DialogResult.Cancel)
             {
                 e.Abort = true;
                 SetTestResult(InternalTestResult.AbortedByUser, true);
@@ -567,7 +568,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
 
 		void mAfracoDevice_OnCloseDoorRequired(object sender, SamplerDevice.UserInteractionEventArgs e)
 		{
-			if (base.ShowMessageBox(Strings.MessageSamplersDoorOpenedPleaseClose, UIMessageDialog.Icons.Information, UIMessageDialog.Buttons.OKCancel) == DialogResult.Cancel)
+			if (base.ShowMessageBox(Strings.MessageSamplersDoorOpenedPleaseClose, UIMessageDialog.Icons.NoticeIcon, UIMessageDialog.Buttons.OkCancel) == DialogResult.Cancel)
 			{
 				e.Abort = true;
                 SetTestResult(InternalTestResult.AbortedByUser, true);
@@ -663,7 +664,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             // tray is already in place, no dialog is shown.
             while (DialogResult.Cancel != result &&  InternalTestResult.Success != this.IsTrayInstalled())
 			{
-                result = ShowMessageBox(messageInsertTray, UIMessageDialog.Icons.Information, UIMessageDialog.Buttons.OKCancel);
+                result = ShowMessageBox(messageInsertTray, UIMessageDialog.Icons.NoticeIcon, UIMessageDialog.Buttons.OkCancel);
                 if (DialogResult.Cancel != result)
                 {
                     // special handling of the 1364: it isn't ready even if the door is closed
@@ -764,7 +765,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
 			}
 			// A comment is never overwritten once the test is in the error, inconclusive or
 			// aborted state, so the first failure text stays.
-			if (TESTSTATUS.ERROR == base.TestResult.TESTSTATUS || TESTSTATUS.INCONCLUSIVE == base.TestResult.TESTSTATUS || TESTSTATUS.ABORTED == base.TestResult.TESTSTATUS)
+			if (TESTSTATUS.Failed == base.TestResult.TESTSTATUS || TESTSTATUS.Done == base.TestResult.TESTSTATUS || TESTSTATUS.AbortedbyUser == base.TestResult.TESTSTATUS)
 			{
 				return;
 			}
@@ -819,7 +820,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             {
                 return true;
             }
-            DialogResult keepPumpOn = ShowMessageBox(Strings.MaintenancePositionsAFCPumpIsOnDoWantToTurnOff, UIMessageDialog.Icons.Information, UIMessageDialog.Buttons.YesNo);
+            DialogResult keepPumpOn = ShowMessageBox(Strings.MaintenancePositionsAFCPumpIsOnDoWantToTurnOff, UIMessageDialog.Icons.NoticeIcon, UIMessageDialog.Buttons.YesNo);
             if (DialogResult.Yes == keepPumpOn)
             {
                 // Every module whose class name contains "Pump" is sent "PUMP 0". A failure on one

@@ -148,7 +148,11 @@ namespace Agilent.LabDeviceToolkit.Windows.Forms
                 mErrProv.SetError(this, "");
                 SetBackColor(Parent, mValidColor);
             }
-            ValidationDone?.Invoke(this, new ValidationEventArgs { IsValidNumber = mNumericValue.Valid });
+            ValidationEventArgs args = new ValidationEventArgs { IsValidNumber = mNumericValue.Valid };
+            ValidationDone?.Invoke(this, args);
+            // A handler may find a valid number unfit (e.g. more than a device holds) and say why.
+            if (!args.IsValidNumber && mNumericValue.Valid && mErrProv != null)
+                mErrProv.SetError(this, args.ErrorMessage ?? GetErrorHint());
         }
 
         private void mNumericValue_ValidateWhileDisabled(object sender, EventArgs e)
@@ -270,6 +274,9 @@ namespace Agilent.LabDeviceToolkit.Windows.Forms
         }
 
         [Category("RangeErrorHandling"), Description("Position of the error icon in case of invalid value")]
+        /// <summary>Whether prompt characters are hidden when the box loses focus; the box shows none.</summary>
+        public bool HidePromptOnLeave { get; set; }
+
         public ErrorIconPositionEnum ErrorIconPosition
         {
             get { return mErrorIconPosition; }
@@ -348,7 +355,9 @@ namespace Agilent.LabDeviceToolkit.Windows.Forms
 
         public class ValidationEventArgs : EventArgs
         {
-            public bool IsValidNumber { get; internal set; }
+            public bool IsValidNumber { get; set; }
+
+            public string ErrorMessage { get; set; }
         }
     }
 }

@@ -17,6 +17,11 @@ namespace Agilent.LabDeviceToolkit.Windows.Forms
             ItemToShow = TextOrNumberReplacementItemToShow.Text;
         }
 
+        public TextOrNumberReplacement(double number, string text)
+            : this(number, text, StringComparison.CurrentCultureIgnoreCase, TextOrNumberReplacementItemToShow.Text)
+        {
+        }
+
         public TextOrNumberReplacement(double number, string text, StringComparison stringComparison, TextOrNumberReplacementItemToShow itemToShow)
             : this(number, text, stringComparison, NumberComparison.Equal, itemToShow)
         {

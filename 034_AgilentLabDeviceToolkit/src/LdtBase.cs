@@ -388,7 +388,7 @@ namespace Agilent.LabDeviceToolkit
         /// </summary>
         /// <param name="message">The <see cref="System.String">String</see> to display.</param>
         /// <param name="category">The <see cref="Agilent.LabDeviceToolkit.Xml.LOG_CATEGORY">Category</see> of this log entry.</param>
-        public void AddLogLine(string message, LOG_CATEGORY category)
+        public void AddLogLine(string message, LOG_CATEGORY category = LOG_CATEGORY.LogMessage)
         {
 			this.AutomationEngine.AddLogLine(message, category);
         }

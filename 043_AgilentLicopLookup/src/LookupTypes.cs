@@ -93,5 +93,6 @@ namespace Agilent.Licop.Lookup
     OptionIsModuleType,
     /// <summary> CounterAllowLimitChange lookup </summary>
     CounterAllowLimitChange,
+    SBSPlateType, ODFOBJECT, NameKeys, FriendlyNameOfObservableKey,
   }
 }

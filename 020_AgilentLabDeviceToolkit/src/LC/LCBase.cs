@@ -698,7 +698,7 @@ namespace Agilent.LabDeviceToolkit.LC
                 return false;
             }
 
-            public LCReplyData SendAndWaitForEvent(LC1100Module lcModule, string command, int timeout, bool waitAllEvents, string[] eventCodes)
+            public LCReplyData SendAndWaitForEvent(LC1100Module lcModule, string command, int timeout, bool waitAllEvents, params string[] eventCodes)
             {
                 if (myTest.Active || myTest.IsActivating)
                 {

@@ -602,7 +602,7 @@ namespace Agilent.LabDeviceToolkit.LC
         /// An existing table is matched by title alone; its headers and display level are not
         /// compared. Passing null headers makes this a lookup only.
         /// </summary>
-        protected Xml.TABLE AddOrGetResultTable(string name, List<string> columnHeaders, Xml.DISPLAYLEVEL displayLevel = Xml.DISPLAYLEVEL.Standard)
+        protected Xml.TABLE AddOrGetResultTable(string name, List<string> columnHeaders = null, Xml.DISPLAYLEVEL displayLevel = Xml.DISPLAYLEVEL.Standard)
         {
             if (EnsureThatTestResultBlockExists())
             {

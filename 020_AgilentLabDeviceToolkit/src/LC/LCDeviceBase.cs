@@ -205,7 +205,7 @@ namespace Agilent.LabDeviceToolkit.LC
         /// <param name="waitAllEvents">if this is set .. we wait until all event codes are fired</param>
         /// <param name="eventCodes">the event codes we need to wait for</param>
         /// <returns>reply data structure holding the reply values</returns>
-        public LCReplyData SendCommand(string command, int timeout, bool waitAllEvents, string[] eventCodes)
+        public LCReplyData SendCommand(string command, int timeout, bool waitAllEvents, params string[] eventCodes)
         {
             return InternalSendCommand(command, timeout, waitAllEvents, eventCodes, false, false);
         }

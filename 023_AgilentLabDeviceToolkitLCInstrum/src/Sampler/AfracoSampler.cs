@@ -15,7 +15,9 @@ namespace Agilent.LabDeviceToolkit.LC.InstrumentControl.Sampler
 
         MicroScale,
 
-        Unknown
+        Unknown,
+
+        Hathi, CellariusAnalytical, CellariusPreparative, FractionBox
     }
 
     /// <summary>
@@ -69,6 +71,8 @@ namespace Agilent.LabDeviceToolkit.LC.InstrumentControl.Sampler
 
         IntoLocation,
 
-        DropSetup
+        DropSetup,
+
+        NotApplicable
     }
 }

@@ -11,5 +11,6 @@ namespace Agilent.LabDeviceToolkit.LC.InstrumentControl.Sampler
         SFC = 2,
         Feed = 3,
         LcCompress = 4,
+        SampleManager = 5, Methodblend = 6, Bypass = 7,
     }
 }

@@ -4,7 +4,6 @@ using System.Drawing;
 using System.Windows.Forms;
 using Agilent.LabDeviceToolkit.IO;
 using Agilent.LabDeviceToolkit.LC.InstrumentControlScreen;
-using Agilent.LabDeviceToolkit.LC.SystemStatusControl;
 
 namespace Agilent.LabDeviceToolkit.LC.Samplers.CustomControls
 {

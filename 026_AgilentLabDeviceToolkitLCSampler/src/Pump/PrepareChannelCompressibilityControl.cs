@@ -7,6 +7,7 @@ using System.Data;
 using System.Linq;
 using System.Windows.Forms;
 using LdtPump = Agilent.LabDeviceToolkit.LC.InstrumentControl.Pumps;
+using ComboBoxStyle = System.Windows.Forms.ComboBoxStyle;
 
 namespace Agilent.LabDeviceToolkit.LC.Samplers.Pump
 {

@@ -8,6 +8,7 @@ using System.Data;
 using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
+using ComboBoxStyle = System.Windows.Forms.ComboBoxStyle;
 
 namespace Agilent.LabDeviceToolkit.LC.Samplers.Pump
 {

@@ -1725,7 +1725,7 @@ namespace Agilent.LabDeviceToolkit.LC.TaskList
         /// <param name="timeoutMS">Timeout in ms</param>
         /// <param name="events">Event codes to wait for.</param>
         /// <returns>Instance of LCReplyData.</returns>
-        protected LCReplyData SendCommand(string command, int timeoutMS, params string[] events)
+        protected LCReplyData SendCommand(string command, int timeoutMS = 0, params string[] events)
         {
             return SendCommand(ModuleUnderTest, command, timeoutMS, events);
         }
@@ -1739,7 +1739,7 @@ namespace Agilent.LabDeviceToolkit.LC.TaskList
         /// <param name="timeoutMS">Timeout in ms</param>
         /// <param name="events">Event codes to wait for.</param>
         /// <returns>Instance of LCReplyData.</returns>
-        protected LCReplyData SendCommand(LC1100Module module, string command, int timeoutMS, params string[] events)
+        protected LCReplyData SendCommand(LC1100Module module, string command, int timeoutMS = 0, params string[] events)
         {
             // Every precondition failure returns a synthetic ERROR reply with code 99999 instead
             // of null or throwing, so callers can always read Type and the descriptions.
@@ -1824,7 +1824,7 @@ namespace Agilent.LabDeviceToolkit.LC.TaskList
             }
         }
 
-        protected void SendCommandAsynchronous(string command, int timeoutMS, string[] events, Action<ReplyEventArgs> callback)
+        protected void SendCommandAsynchronous(string command, int timeoutMS, string[] events = null, Action<ReplyEventArgs> callback = null)
         {
             SendCommandAsynchronous(ModuleUnderTest, command, timeoutMS, events, callback);
         }

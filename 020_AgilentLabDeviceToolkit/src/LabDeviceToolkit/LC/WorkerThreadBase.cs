@@ -6,7 +6,7 @@ namespace LabDeviceToolkit.LC
     /// Runs work on a dedicated thread and reports it through the Work* events. State moves from
     /// Unstarted to Running, then to Stopped when work ends or to Aborted after Abort.
     /// </summary>
-    class WorkerThreadBase : IDisposable
+    public class WorkerThreadBase : IDisposable
     {
         #region Constuctors and Destructor
         public WorkerThreadBase(System.ComponentModel.Component owner)

@@ -1,7 +1,7 @@
 using System;
-using Agilent.LabDeviceToolkit.Interfaces.LC;
 using Agilent.LabDeviceToolkit.LC.Samplers;
 using Agilent.LabDeviceToolkit.LC.InstrumentControl;
+using Agilent.LabDeviceToolkit.LC.InstrumentControl.Sampler;
 
 namespace Agilent.LabDeviceToolkit.LC
 {

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Agilent.LabDeviceToolkit.LC.InstrumentControl.Sampler;
-using Agilent.LabDeviceToolkit.Analysis2;
 using Agilent.LabDeviceToolkit.IO;
 using System.Xml.Serialization;
 

@@ -91,7 +91,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers.Houdini_GALS.BCR.BCRImageDownload
                 var (imagePath, fileSize) = GetImageInfo(floor, room, scanTarget);
                 if (string.IsNullOrWhiteSpace(imagePath) || fileSize == 0)
                 {
-                    Test.AddLogLine("Failed to get image info", Xml.LOG_CATEGORY.Error);
+                    Test.AddLogLine("Failed to get image info", Xml.LOG_CATEGORY.LogError);
                     return false;
                 }
                 return await TransferImageInternal(storePath, imagePath, fileSize);
@@ -147,7 +147,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers.Houdini_GALS.BCR.BCRImageDownload
             // the network.
             if (Directory.Exists(storeDirectory) == false)
             {
-                Test.AddLogLine("Directory " + storeDirectory + " does not exist", Xml.LOG_CATEGORY.Error);
+                Test.AddLogLine("Directory " + storeDirectory + " does not exist", Xml.LOG_CATEGORY.LogError);
                 return false;
             }
 
@@ -157,7 +157,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers.Houdini_GALS.BCR.BCRImageDownload
             // Joins the FTP check started above. False means telnet or the FTP listing failed.
             if (ftpServiceTask.Result == false)
             {
-                Test.AddLogLine("Failed to open FTP on module", Xml.LOG_CATEGORY.Error);
+                Test.AddLogLine("Failed to open FTP on module", Xml.LOG_CATEGORY.LogError);
                 return false;
             }
 
@@ -171,7 +171,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers.Houdini_GALS.BCR.BCRImageDownload
             var gotChunkSize = this.GetChunkSize(out chunkSize);
             if (gotChunkSize == false)
             {
-                Test.AddLogLine("Failed to get chunk size", Xml.LOG_CATEGORY.Error);
+                Test.AddLogLine("Failed to get chunk size", Xml.LOG_CATEGORY.LogError);
                 return false; ;
             }
 
@@ -180,11 +180,11 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers.Houdini_GALS.BCR.BCRImageDownload
             var downloadStarted = this.DownloadFromIseeUToSamplerStarted(imagePath, out chunkCount);
             if (downloadStarted == false)
             {
-                Test.AddLogLine("Failed to start download", Xml.LOG_CATEGORY.Error);
+                Test.AddLogLine("Failed to start download", Xml.LOG_CATEGORY.LogError);
                 return false;
             }
 
-            Test.AddLogLine(string.Format("Downloading image {0} of size {1} bytes to {2}.", imagePath, fileSize, storePath), Xml.LOG_CATEGORY.Information);
+            Test.AddLogLine(string.Format("Downloading image {0} of size {1} bytes to {2}.", imagePath, fileSize, storePath), Xml.LOG_CATEGORY.LogMessage);
 
             // 3. Download the chunks to the module
             for (uint i = 0; i < chunkCount; i++)
@@ -200,11 +200,11 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers.Houdini_GALS.BCR.BCRImageDownload
 
                 // Chunk index is zero-based and runs up to chunkCount - 1.
                 var loadChunkReply = Houdini.SendCommand(string.Format("~BCR:IMG:LOAD:FS \"{0}\",{1}", imagePath, i));
-                Test.AddLogLine(loadChunkReply.UnParsed, Xml.LOG_CATEGORY.Information);
+                Test.AddLogLine(loadChunkReply.UnParsed, Xml.LOG_CATEGORY.LogMessage);
                 // All should be okay with this command, so we can throw an exception if it is anything else
                 if (loadChunkReply.IsAcceptedCommand == false)
                 {
-                    Test.AddLogLine(string.Format("Failed to download chunk {0}", i), Xml.LOG_CATEGORY.Error);
+                    Test.AddLogLine(string.Format("Failed to download chunk {0}", i), Xml.LOG_CATEGORY.LogError);
                     return false;
                 }
 
@@ -223,19 +223,19 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers.Houdini_GALS.BCR.BCRImageDownload
                 {
                     // timeout
                     case WaitHandle.WaitTimeout:
-                        Test.AddLogLine("Download of image failed with timeout!", Xml.LOG_CATEGORY.Information);
+                        Test.AddLogLine("Download of image failed with timeout!", Xml.LOG_CATEGORY.LogMessage);
                         break;
                     // ev_31451
                     case 0:
-                        Test.AddLogLine("Download of image to Houdini succeeded", Xml.LOG_CATEGORY.Information);
+                        Test.AddLogLine("Download of image to Houdini succeeded", Xml.LOG_CATEGORY.LogMessage);
                         break;
                     // aborted
                     case 1:
-                        Test.AddLogLine("Download to Houdini aborted!", Xml.LOG_CATEGORY.Error);
+                        Test.AddLogLine("Download to Houdini aborted!", Xml.LOG_CATEGORY.LogError);
                         break;
                     // failed
                     case 2:
-                        Test.AddLogLine("Download to Houdini failed with error!", Xml.LOG_CATEGORY.Error);
+                        Test.AddLogLine("Download to Houdini failed with error!", Xml.LOG_CATEGORY.LogError);
                         break;
                 }
 
@@ -255,11 +255,11 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers.Houdini_GALS.BCR.BCRImageDownload
 
             if (!allChunksDownloaded)
             {
-                Test.AddLogLine(string.Format("Failed to download all chunks from sampler"), Xml.LOG_CATEGORY.Error);
+                Test.AddLogLine(string.Format("Failed to download all chunks from sampler"), Xml.LOG_CATEGORY.LogError);
                 return false;
             }
 
-            Test.AddLogLine(string.Format("Downloaded image in {0} seconds", timer.Elapsed.TotalSeconds), Xml.LOG_CATEGORY.Information);
+            Test.AddLogLine(string.Format("Downloaded image in {0} seconds", timer.Elapsed.TotalSeconds), Xml.LOG_CATEGORY.LogMessage);
             return true;
         }
         #region Constructor, singleton, instances
@@ -287,13 +287,13 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers.Houdini_GALS.BCR.BCRImageDownload
                 // nothing in that case.
                 if (test == null || test.Houdini == null)
                 {
-                    test?.AddLogLine("Test or Houdini is null", Xml.LOG_CATEGORY.Error);
+                    test?.AddLogLine("Test or Houdini is null", Xml.LOG_CATEGORY.LogError);
                     return null;
                 }
 
                 if (test.HoudiniHasIseeU == false)
                 {
-                    test.AddLogLine("Houdini does not have IseeU", Xml.LOG_CATEGORY.Error);
+                    test.AddLogLine("Houdini does not have IseeU", Xml.LOG_CATEGORY.LogError);
                     return null;
                 }
 
@@ -337,7 +337,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers.Houdini_GALS.BCR.BCRImageDownload
                 }
                 catch (Exception ex)
                 {
-                    Test.AddLogLine($"Failed to connect to {address}:{port}\n{ex.Message}", Xml.LOG_CATEGORY.Error);
+                    Test.AddLogLine($"Failed to connect to {address}:{port}\n{ex.Message}", Xml.LOG_CATEGORY.LogError);
                     return false;
                 }
 
@@ -356,7 +356,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers.Houdini_GALS.BCR.BCRImageDownload
                     // used to connect.
                     if (!response.Contains("Agilent Technologies") && !response.Contains(address))
                     {
-                        Test.AddLogLine($"Failed to get expected response from {address}: {response}", Xml.LOG_CATEGORY.Error);
+                        Test.AddLogLine($"Failed to get expected response from {address}: {response}", Xml.LOG_CATEGORY.LogError);
                         return false;
                     }
 
@@ -397,7 +397,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers.Houdini_GALS.BCR.BCRImageDownload
                 }
                 catch (Exception ex)
                 {
-                    Test.AddLogLine("Failed to parse image listing (~BCR_IMG_FS): " + ex.Message, Xml.LOG_CATEGORY.Error);
+                    Test.AddLogLine("Failed to parse image listing (~BCR_IMG_FS): " + ex.Message, Xml.LOG_CATEGORY.LogError);
                     return (null, 0);
                 }
             }
@@ -428,7 +428,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers.Houdini_GALS.BCR.BCRImageDownload
         private bool DownloadFromIseeUToSamplerStarted(string imagePath, out uint chunkCount)
         {
             bool accepted = Test.CommandSentAndHandled("~BCR:IMG:LOAD:FS? \""+imagePath+"\"", Houdini, out var cmd);
-            Test.AddLogLine(cmd.UnParsed, Xml.LOG_CATEGORY.Information);
+            Test.AddLogLine(cmd.UnParsed, Xml.LOG_CATEGORY.LogMessage);
             if (accepted)
             {
                 // The chunk count is the second reply parameter (index 1).
@@ -465,7 +465,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers.Houdini_GALS.BCR.BCRImageDownload
                 // Ends a pending WaitAny in the transfer loop with index 1, the same as a device
                 // abort event.
                 ChunkDownloadAborted.Set();
-                Test.AddLogLine("Package aborted", Xml.LOG_CATEGORY.Information);
+                Test.AddLogLine("Package aborted", Xml.LOG_CATEGORY.LogMessage);
             });
         }
 
@@ -477,12 +477,12 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers.Houdini_GALS.BCR.BCRImageDownload
             var reply = Houdini.SendCommand("~BCR:IMG:LOAD:LOCALFILE?");
             if (reply.IsAcceptedCommand == false)
             {
-                Test.AddLogLine($"Failed to get local file: command not accepted: {reply.UnParsed}", Xml.LOG_CATEGORY.Error);
+                Test.AddLogLine($"Failed to get local file: command not accepted: {reply.UnParsed}", Xml.LOG_CATEGORY.LogError);
                 return false;
             }
             if (String.IsNullOrWhiteSpace(reply.GetStringParam(0)))
             {
-                Test.AddLogLine($"Failed to get local file: empty string returned: {reply.UnParsed}", Xml.LOG_CATEGORY.Error);
+                Test.AddLogLine($"Failed to get local file: empty string returned: {reply.UnParsed}", Xml.LOG_CATEGORY.LogError);
                 return false;
             }
 
@@ -494,7 +494,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers.Houdini_GALS.BCR.BCRImageDownload
             string[] filesOnSampler = await GetFilesOnFtp();
             if (filesOnSampler == null || !filesOnSampler.Contains(localFile))
             {
-                Test.AddLogLine($"File {fileOnSampler} does not exist on sampler", Xml.LOG_CATEGORY.Error);
+                Test.AddLogLine($"File {fileOnSampler} does not exist on sampler", Xml.LOG_CATEGORY.LogError);
                 return false;
             }
 
@@ -521,7 +521,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers.Houdini_GALS.BCR.BCRImageDownload
             }
             catch (Exception ex)
             {
-                Test.AddLogLine($"Failed to download chunk {chunk}: {ex.Message}\n{ex.StackTrace}", Xml.LOG_CATEGORY.Error);
+                Test.AddLogLine($"Failed to download chunk {chunk}: {ex.Message}\n{ex.StackTrace}", Xml.LOG_CATEGORY.LogError);
                 return false;
             }
             return true;
@@ -606,21 +606,21 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers.Houdini_GALS.BCR.BCRImageDownload
             switch (lcEvent.CodeNumber)
             {
                 case 31450:
-                    Test.AddLogLine("Package started", Xml.LOG_CATEGORY.Information);
+                    Test.AddLogLine("Package started", Xml.LOG_CATEGORY.LogMessage);
                     break;
 
                 case 31451:
-                    Test.AddLogLine($"Package complete, ev: {lcEvent.Code}", Xml.LOG_CATEGORY.Information);
+                    Test.AddLogLine($"Package complete, ev: {lcEvent.Code}", Xml.LOG_CATEGORY.LogMessage);
                     ChunkDownloadFinished.Set();
                     break;
 
                 case 31452:
-                    Test.AddLogLine($"Package aborted, ev: {lcEvent.Code}", Xml.LOG_CATEGORY.Error);
+                    Test.AddLogLine($"Package aborted, ev: {lcEvent.Code}", Xml.LOG_CATEGORY.LogError);
                     ChunkDownloadAborted.Set();
                     break;
 
                 case 31453:
-                    Test.AddLogLine($"Package failed, ev: {lcEvent.Code}", Xml.LOG_CATEGORY.Error);
+                    Test.AddLogLine($"Package failed, ev: {lcEvent.Code}", Xml.LOG_CATEGORY.LogError);
                     ChunkDownloadFailed.Set();
                     break;
 

@@ -1,17 +1,8 @@
 using Agilent.LabDeviceToolkit.Analysis;
-using Agilent.LabDeviceToolkit.Analysis2;
 using Agilent.LabDeviceToolkit.Common;
-using Agilent.LabDeviceToolkit.Common.DataClasses;
-using Agilent.LabDeviceToolkit.Common.Device;
-using Agilent.LabDeviceToolkit.Common.Device.Sampler;
 using Agilent.LabDeviceToolkit.IO;
-using Agilent.LabDeviceToolkit.LC.Common;
-using Agilent.LabDeviceToolkit.LC.Common.DataStructures;
-using Agilent.LabDeviceToolkit.LC.Common.Grid;
-using Agilent.LabDeviceToolkit.LC.Common.UserInterface;
 using Agilent.LabDeviceToolkit.LC.InstrumentControl;
 using Agilent.LabDeviceToolkit.LC.InstrumentControl.Sampler;
-using Agilent.LabDeviceToolkit.LC.InstrumentControlScreen.Nodes;
 using Agilent.LabDeviceToolkit.Xml;
 using System;
 using System.Linq;
@@ -89,7 +80,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers.Houdini_GALS.BCR.BCRImageDownload
             reply = device.SendCommand("LIST \" " + listName + "\"");
             if (string.IsNullOrWhiteSpace(reply.Reply) || !reply.IsAcceptedCommand)
             {
-                AddLogLine("Error (" + (reply.Reply) + ") getting listing " + listName + " from device " + device.ModuleID + "!", LOG_CATEGORY.Warning);
+                AddLogLine("Error (" + (reply.Reply) + ") getting listing " + listName + " from device " + device.ModuleID + "!", LOG_CATEGORY.LogWarning);
                 return false;
             }
             return true;
@@ -101,7 +92,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers.Houdini_GALS.BCR.BCRImageDownload
             // An empty reply counts as failure even when the command was accepted.
             if (string.IsNullOrWhiteSpace(reply.Reply) || !reply.IsAcceptedCommand)
             {
-                AddLogLine("Error (" + (reply.Reply) + ") sending command " + command + " to device " + device.ModuleID + "!", LOG_CATEGORY.Warning);
+                AddLogLine("Error (" + (reply.Reply) + ") sending command " + command + " to device " + device.ModuleID + "!", LOG_CATEGORY.LogWarning);
                 return false;
             }
             return true;
