@@ -19,7 +19,6 @@ using Agilent.LabDeviceToolkit.CE.Common.Instrument;
 using Agilent.LabDeviceToolkit.CE.Common.Dialogs;
 using Agilent.LabDeviceToolkit.IO;
 using Agilent.LabDeviceToolkit.Common;
-using Agilent.LabDeviceToolkit.Automation;
 
 #endregion
 
@@ -336,11 +335,11 @@ namespace Agilent.LabDeviceToolkit.CE.Common
             // report a lifter.
             if (String.Compare(e.EventType, "EE") == 0)
             {
-                Test.AddLogLine(e.ToString(), LOG_CATEGORY.LOGOTHER);
+                Test.AddLogLine(e.ToString(), LOG_CATEGORY.LogMessage);
             }
             else if (String.Compare(e.EventType, "ES") == 0)
             {
-                Test.AddLogLine(e.ToString(), LOG_CATEGORY.LOGINFO);
+                Test.AddLogLine(e.ToString(), LOG_CATEGORY.LogMessage);
                 // An ES event without a state machine name cannot be matched to a valve. It is
                 // logged but changes no picture.
                 if ((null != e.StateMachine) && (0 < e.StateMachine.Length))
@@ -350,7 +349,7 @@ namespace Agilent.LabDeviceToolkit.CE.Common
             }
             else if (String.Compare(e.EventType, "EV") == 0)
             {
-                Test.AddLogLine(e.ToString(), LOG_CATEGORY.LOGINFO);
+                Test.AddLogLine(e.ToString(), LOG_CATEGORY.LogMessage);
                 // For code 15500 the parameter selects the lifter: 1 is inlet, 2 is outlet and 3
                 // is replenish. Any other number is ignored. Int32.Parse throws if the parameter
                 // is not an integer.
@@ -462,7 +461,7 @@ namespace Agilent.LabDeviceToolkit.CE.Common
                         break;
                     // An unknown IRP signal is only logged and is not graphed.
                     default:
-                        Test.AddLogLine(String.Format(CultureInfo.CurrentCulture.NumberFormat, Resources.MonitorSignals_SignalNotFound, Resources.Module_CE, e.SignalID), LOG_CATEGORY.LOGOTHER);
+                        Test.AddLogLine(String.Format(CultureInfo.CurrentCulture.NumberFormat, Resources.MonitorSignals_SignalNotFound, Resources.Module_CE, e.SignalID), LOG_CATEGORY.LogMessage);
                         break;
                 }
 
@@ -484,7 +483,7 @@ namespace Agilent.LabDeviceToolkit.CE.Common
                         this.UpdateGraph( InstrumentModule.DAD, e.ScaledAvgValue, e.SignalID);
                         break;
                     default:
-                        Test.AddLogLine(String.Format(CultureInfo.CurrentCulture.NumberFormat, Resources.MonitorSignals_SignalNotFound, Resources.Module_Detector, e.SignalID), LOG_CATEGORY.LOGOTHER);
+                        Test.AddLogLine(String.Format(CultureInfo.CurrentCulture.NumberFormat, Resources.MonitorSignals_SignalNotFound, Resources.Module_Detector, e.SignalID), LOG_CATEGORY.LogMessage);
                         break;
                 }
             }
@@ -623,7 +622,7 @@ namespace Agilent.LabDeviceToolkit.CE.Common
             // An empty or null product level means LDT. "IS" and "CE" map to FSE, and "FULL" or
             // "Full" map to Full. The match is case sensitive, so any other text, "full" included,
             // falls to Lite.
-            string licenseLevel = Test.GetCurrentLMDProductLevel();
+            string licenseLevel = Test.CurrentProductLevelName;
             if (String.IsNullOrEmpty(licenseLevel))
             {
                 // infinity / no license, i.e. LDT
@@ -711,7 +710,7 @@ namespace Agilent.LabDeviceToolkit.CE.Common
         private void treeView1_AfterCheck(object sender, TreeViewEventArgs e)
         {
             TreeNode node = e.Node;
-            Test.AddLogLine(node.Nodes.Count.ToString(), LOG_CATEGORY.LOGINFO);
+            Test.AddLogLine(node.Nodes.Count.ToString(), LOG_CATEGORY.LogMessage);
 
             TreeNodeCollection treeNodes = node.Nodes;
             if (treeNodes.Count > 0)
@@ -1001,7 +1000,7 @@ namespace Agilent.LabDeviceToolkit.CE.Common
                     // to occupy.
                     if (setOccupy)
                     {
-                        m_Instrument.ShowLDTMessageBox(Resources.ModuleState_Occupied, UIMessageDialog.Icons.stop, UIMessageDialog.Buttons.Ok );
+                        m_Instrument.ShowLDTMessageBox(Resources.ModuleState_Occupied, UIMessageDialog.Icons.ErrorIcon, UIMessageDialog.Buttons.Ok );
                     }
                     break;
                 
@@ -1479,7 +1478,7 @@ namespace Agilent.LabDeviceToolkit.CE.Common
 
                 if (null != eventData)
                 {
-                    Test.AddLogLine(eventData.ToString(), LOG_CATEGORY.LOGINFO);
+                    Test.AddLogLine(eventData.ToString(), LOG_CATEGORY.LogMessage);
                     // Toggle rule: an odd code is shown as open, so it requests 0, and an even
                     // code is shown as closed, so it requests 1. For example, code 7 gives (7 + 1)
                     // % 2 = 0 and code 4 gives 1. This matches the parity test in SetValveState,
@@ -2614,7 +2613,7 @@ namespace Agilent.LabDeviceToolkit.CE.Common
             this.lifterMoveReplenish.Instrument = null;
             this.lifterMoveReplenish.IsResetRequired = false;
             this.lifterMoveReplenish.IsSafe = true;
-            this.lifterMoveReplenish.LifterIndex = Agilent.LabDeviceToolkit.Common.VialState.Inlet;
+            this.lifterMoveReplenish.LifterIndex = Agilent.LabDeviceToolkit.CE.Common.VialState.Inlet;
             this.lifterMoveReplenish.LifterName = null;
             this.lifterMoveReplenish.Name = "lifterMoveReplenish";
             // 
@@ -2625,7 +2624,7 @@ namespace Agilent.LabDeviceToolkit.CE.Common
             this.lifterMoveInlet.Instrument = null;
             this.lifterMoveInlet.IsResetRequired = false;
             this.lifterMoveInlet.IsSafe = true;
-            this.lifterMoveInlet.LifterIndex = Agilent.LabDeviceToolkit.Common.VialState.Inlet;
+            this.lifterMoveInlet.LifterIndex = Agilent.LabDeviceToolkit.CE.Common.VialState.Inlet;
             this.lifterMoveInlet.LifterName = null;
             this.lifterMoveInlet.Name = "lifterMoveInlet";
             // 
@@ -2636,7 +2635,7 @@ namespace Agilent.LabDeviceToolkit.CE.Common
             this.lifterMoveOutlet.Instrument = null;
             this.lifterMoveOutlet.IsResetRequired = false;
             this.lifterMoveOutlet.IsSafe = true;
-            this.lifterMoveOutlet.LifterIndex = Agilent.LabDeviceToolkit.Common.VialState.Inlet;
+            this.lifterMoveOutlet.LifterIndex = Agilent.LabDeviceToolkit.CE.Common.VialState.Inlet;
             this.lifterMoveOutlet.LifterName = null;
             this.lifterMoveOutlet.Name = "lifterMoveOutlet";
             // 

@@ -310,13 +310,13 @@ public class SignalMonitor : UserControl
         private void ReportOpenChannelError(string module)
         {
             string message = string.Format(Resources.MonitorSignals_OpenChannelFailed, module);
-            m_Instrument.Test.AddLogLine(message, LOG_CATEGORY.ERROR);
+            m_Instrument.Test.AddLogLine(message, LOG_CATEGORY.LogError);
 
             m_Instrument.ShowLDTMessageBox(
                         message + System.Environment.NewLine + System.Environment.NewLine
                         + Resources.Error_PotentialReason + System.Environment.NewLine
                         + Resources.Error_TooManyInstrumentConnections,
-                        UIMessageDialog.Icons.Critical, UIMessageDialog.Buttons.OK);
+                        UIMessageDialog.Icons.ErrorIcon, UIMessageDialog.Buttons.Ok);
         }
 
   /// <summary>
@@ -342,7 +342,7 @@ public class SignalMonitor : UserControl
                 // A failed close is only logged, with no dialog, unlike a failed open.
                 if (false == success)
                 {
-                  m_Instrument.Test.AddLogLine(String.Format(Resources.MonitorSignals_CloseChannelFailed, Resources.Module_CE), LOG_CATEGORY.ERROR);
+                  m_Instrument.Test.AddLogLine(String.Format(Resources.MonitorSignals_CloseChannelFailed, Resources.Module_CE), LOG_CATEGORY.LogError);
                 }
             }
 
@@ -356,7 +356,7 @@ public class SignalMonitor : UserControl
 
                 if (false == success)
                 {
-                    m_Instrument.Test.AddLogLine(String.Format(Resources.MonitorSignals_CloseChannelFailed, Resources.Module_Detector), LOG_CATEGORY.ERROR);
+                    m_Instrument.Test.AddLogLine(String.Format(Resources.MonitorSignals_CloseChannelFailed, Resources.Module_Detector), LOG_CATEGORY.LogError);
                 }
             }
         }

@@ -30,6 +30,48 @@ namespace Agilent.LabDeviceToolkit.CE.Common
         }
 
         /// <summary>
+        /// Signal IDs of the CE module's signal monitor (the channels of ChannelId; the two
+        /// auxiliary channels are graphed unscaled) and the resolution of one raw count.
+        /// </summary>
+        public const int HV_Voltage = (int)ChannelId.HighVoltageVoltage;
+        public const int HV_Current = (int)ChannelId.HighVoltageCurrent;
+        public const int HV_Power = (int)ChannelId.HighVoltagePower;
+        public const int HV_Leak_Current = (int)ChannelId.HighVoltageLeakCurrent;
+        public const int PressureInternal = (int)ChannelId.PressureInternal;
+        public const int PressureVacuum = (int)ChannelId.PressureVacuum;
+        public const int PressureReplenish = (int)ChannelId.PressureReplenish;
+        public const int PressureInjection = (int)ChannelId.PressureInjection;
+        public const int PressureAmbiente = (int)ChannelId.PressureExternal;
+        public const int TemperatureCassette = (int)ChannelId.TemperatureCassette;
+        public const int TemperaturePeltierCold = (int)ChannelId.TemperaturePeltierCold;
+        public const int TemperaturePeltierHot = (int)ChannelId.TemperaturePeltierHot;
+        public const int HV_Set_Polarity = (int)ChannelId.AuxilliaryPeltierPWND;
+        public const int PumpIndicator = (int)ChannelId.AuxilliaryAnalogIn;
+
+        public const double HV_VoltageResolution = 0.001;           // V -> kV
+        public const double HV_CurrentResolution = 0.1;             // 0.1 uA
+        public const double HV_PowerResolution = 0.001;             // mW -> W
+        public const double HV_LeakCurrentResolution = 0.1;         // 0.1 uA
+        public const double PressureInternalResolution = 0.001;     // mbar -> bar
+        public const double PressureVacuumResolution = 0.001;
+        public const double PressureFillReplenishResolution = 0.001;
+        public const double PressureInjectionResolution = 0.001;
+        public const double PressureAmbientResolution = 0.001;
+        public const double TemperatureCassetteScale = 0.01;        // 0.01 degC
+        public const double TemperaturePeltierColdScale = 0.01;
+        public const double TemperaturePeltierHotScale = 0.01;
+
+        /// <summary>Signal IDs of the detector's eight signals A to H.</summary>
+        public const int Wavelength_A = 0;
+        public const int Wavelength_B = 1;
+        public const int Wavelength_C = 2;
+        public const int Wavelength_D = 3;
+        public const int Wavelength_E = 4;
+        public const int Wavelength_F = 5;
+        public const int Wavelength_G = 6;
+        public const int Wavelength_H = 7;
+
+        /// <summary>
         /// Module type strings compared against what the instrument reports, so they must match
         /// exactly.
         /// </summary>

@@ -22,12 +22,12 @@ namespace Agilent.LabDeviceToolkit.LC.ChipCube
         {
             if (bError)
             {
-                test.ShowMessageBox(strMsg, UIMessageDialog.Icons.Error, UIMessageDialog.Buttons.OK) ;
-                test.AddLogLine(strMsg, LOG_CATEGORY.ERROR);
+                test.ShowMessageBox(strMsg, UIMessageDialog.Icons.ErrorIcon, UIMessageDialog.Buttons.Ok) ;
+                test.AddLogLine(strMsg, LOG_CATEGORY.LogError);
             }
             else
             {
-                test.ShowMessageBox(strMsg, UIMessageDialog.Icons.None, UIMessageDialog.Buttons.OK);                
+                test.ShowMessageBox(strMsg, UIMessageDialog.Icons.NoticeIcon, UIMessageDialog.Buttons.Ok);                
             }
         }
 
@@ -55,7 +55,7 @@ namespace Agilent.LabDeviceToolkit.LC.ChipCube
                     test.TestResult.NAMEDVALUES[0].SET_ISVALID = false;
                     test.TestResult.NAMEDVALUES[0].SET_VALUE = strMsg;
                 }
-                test.AddLogLine(strMsg, LOG_CATEGORY.ERROR);
+                test.AddLogLine(strMsg, LOG_CATEGORY.LogError);
             }
             else
             {
@@ -63,7 +63,7 @@ namespace Agilent.LabDeviceToolkit.LC.ChipCube
                 {
                     test.TestResult.NAMEDVALUES[0].SET_VALUE = strMsg;
                 }
-                test.AddLogLine(strMsg, LOG_CATEGORY.INFORMATION);
+                test.AddLogLine(strMsg, LOG_CATEGORY.LogMessage);
             }
         }
 

@@ -85,7 +85,7 @@ namespace Agilent.LabDeviceToolkit.LC.ChipCube
                 // In the FlashToBeUpgraded error state, the reply is replaced with the pending
                 // device error event when one can be read. Otherwise the reply is returned as-is.
                 if (mChipCube.DeviceDriver.GetCommonStateMachines(mChipCube.Module).ErrorSTM ==
-                    LC1100ErrorSTM.FlashToBeUpgraded)
+                    LC1100ErrorSTM.Error)
 
                 {
                     LCEventData ec =
@@ -101,7 +101,7 @@ namespace Agilent.LabDeviceToolkit.LC.ChipCube
                         cdErr.CodeDescriptionLocalized =
                             mChipCube.LookupErrorMessage(ec,
                                                          false);
-                        cdErr.Type = LCReplyData.ReplyType.DeviceError;
+                        cdErr.Type = LCReplyData.ReplyType.ReplyError;
                         cd = cdErr;
                     }
                 }
@@ -281,7 +281,7 @@ namespace Agilent.LabDeviceToolkit.LC.ChipCube
             if (chipPosition == Position)
             {
                 cd = new LCReplyData();
-                cd.Type = LCReplyData.ReplyType.Command;
+                cd.Type = LCReplyData.ReplyType.ReplyAccepted;
                 return cd;
             }
 
@@ -355,13 +355,13 @@ namespace Agilent.LabDeviceToolkit.LC.ChipCube
                         ((ChipCubeDevice)mChipCube).LookupDescription(mLastErrorEvent);
                     cd.CodeDescriptionLocalized =
                         ((ChipCubeDevice)mChipCube).LookupDescriptionLocalized(mLastErrorEvent);
-                    cd.Type = LCReplyData.ReplyType.DeviceError;
+                    cd.Type = LCReplyData.ReplyType.ReplyError;
                 }
 
                 // A timeout is reported as device error 62 with the position set to Unknown. This
                 // check runs after the error-event check, so it replaces a prior result only when
                 // the reply type is still TimeOut.
-                if (LCReplyData.ReplyType.TimeOut ==
+                if (LCReplyData.ReplyType.ReplyTimeout ==
                 cd.Type)
                 {
                     mPosition = Positions.Unknown;
@@ -370,15 +370,15 @@ namespace Agilent.LabDeviceToolkit.LC.ChipCube
                     cdErr.CodeNumber = 62;
                     cdErr.CodeDescription =
                         mChipCube.DeviceDriver.LookupDescription(
-                        IxteVexDevDrv.LookupTypes.ErrorCode,
+                        IxteVexDevDrv.LookupTypes.Replies,
                         "62",
                         "0");
                     cdErr.CodeDescriptionLocalized =
                         mChipCube.DeviceDriver.LookupDescriptionLocalized(
-                        IxteVexDevDrv.LookupTypes.ErrorCode,
+                        IxteVexDevDrv.LookupTypes.Replies,
                         "62",
                         "0");
-                    cdErr.Type = LCReplyData.ReplyType.DeviceError;
+                    cdErr.Type = LCReplyData.ReplyType.ReplyError;
                     cd = cdErr;
                 }
             }

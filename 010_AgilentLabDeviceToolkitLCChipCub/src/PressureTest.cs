@@ -402,7 +402,7 @@ namespace Agilent.LabDeviceToolkit.LC.ChipCube
                 // completion event, giving up early on event code 5457.
                 reply = Instrument.SendAndWaitForEvent(ModuleUnderTest, "load 2", 50000, false, "5457" /*rotor not in place or error*/);
                 this.CheckForTimeout(reply);
-                if (reply.Type != LCReplyData.ReplyType.Success)
+                if (reply.Type != LCReplyData.ReplyType.ReplyAccepted)
                 {
                     ChipCubeCommon.SetDeviceInfo(this, Strings.MessageNoChipInserted, true);
 
@@ -433,7 +433,7 @@ namespace Agilent.LabDeviceToolkit.LC.ChipCube
             {
                 reply = Instrument.SendAndWaitForEvent(ModuleUnderTest, "load 2", 30000, false, "5457" /*wrong arguments*/);
                 this.CheckForTimeout(reply);
-                if (reply.Type != LCReplyData.ReplyType.Success)
+                if (reply.Type != LCReplyData.ReplyType.ReplyAccepted)
                 {
                     ChipCubeCommon.SetDeviceInfo(this, Strings.MessageFailedToLoadChip, true);
                     return false;
@@ -466,8 +466,8 @@ namespace Agilent.LabDeviceToolkit.LC.ChipCube
             if (nPumpsFound>1)
             {
                 DialogResult result = base.ShowMessageBox(string.Format(CultureInfo.CurrentUICulture, Strings.MessageMultipleNanoPumpsDetected,
-                                                          nPumpsFound.ToString(CultureInfo.CurrentCulture), this.myPump), UIMessageDialog.Icons.Warning,
-                                                          UIMessageDialog.Buttons.OKCancel);
+                                                          nPumpsFound.ToString(CultureInfo.CurrentCulture), this.myPump), UIMessageDialog.Icons.WarningIcon,
+                                                          UIMessageDialog.Buttons.OkCancel);
                 if (result == System.Windows.Forms.DialogResult.Cancel)
                 {
                     ChipCubeCommon.SetDeviceInfo(this, Strings.MessageTestCanceledByUser, true);
@@ -482,7 +482,7 @@ namespace Agilent.LabDeviceToolkit.LC.ChipCube
             reply = Instrument.SendCommand(this.mPumpModule, "pump 0");
             reply = Instrument.SendAndWaitForEvent(this.mPumpModule, "pump 1", 100000, false, "2104"/*Pump not ready*/);
             this.CheckForTimeout(reply);
-            if (reply.Type != LCReplyData.ReplyType.Success)
+            if (reply.Type != LCReplyData.ReplyType.ReplyAccepted)
             {
                 ChipCubeCommon.SetDeviceInfo(this, Strings.MessageFailedToStartNanoPump, true);
 
@@ -491,7 +491,7 @@ namespace Agilent.LabDeviceToolkit.LC.ChipCube
 
             reply = Instrument.SendCommand(ModuleUnderTest, "GRP \"" + this.myPump + "\"");
           
-            if (reply.Type != LCReplyData.ReplyType.Success)
+            if (reply.Type != LCReplyData.ReplyType.ReplyAccepted)
             {
                 ChipCubeCommon.SetDeviceInfo(this, Strings.MessageCannotAssignNanoPumpToChipCube, true);
 
@@ -523,7 +523,7 @@ namespace Agilent.LabDeviceToolkit.LC.ChipCube
             
             ChipCubeCommon.SetDeviceInfo(this, Strings.MessageOpeningEMPV, false);
             reply = Instrument.SendCommand(this.mPumpModule, "TEST:PVLV 1");
-            if (reply.Type != LCReplyData.ReplyType.Success)
+            if (reply.Type != LCReplyData.ReplyType.ReplyAccepted)
             {
                 ChipCubeCommon.SetDeviceInfo(this, Strings.MessageOpeningEMPVFailed, true);
                 return false;
@@ -570,7 +570,7 @@ namespace Agilent.LabDeviceToolkit.LC.ChipCube
             SendMonitorCU(mPumpModule, true);           
             // Once this signal exists, actuals packets feed the flush pressure plot and the
             // pressure sum.
-            this.mNanoFlushPress = this.TestResult.SIGNALS.Add(Strings.SignalFlushNanoPumpPressureBar, System.Drawing.Color.Red, DISPLAYLEVEL.COMMONLY_USED);
+            this.mNanoFlushPress = this.TestResult.SIGNALS.Add(Strings.SignalFlushNanoPumpPressureBar, System.Drawing.Color.Red, DISPLAYLEVEL.Standard);
 
             //Start calculation of mean pressure
             this.mAnalysisActive = true;
@@ -584,7 +584,7 @@ namespace Agilent.LabDeviceToolkit.LC.ChipCube
                     // completion event and gives up on event code 111.
                     reply = Instrument.SendAndWaitForEvent(this.mPumpModule, "STRS 42", 300000, false, "111"/*Start run canceled*/);
                     this.CheckForTimeout(reply);
-                    if (reply.Type != LCReplyData.ReplyType.Success)
+                    if (reply.Type != LCReplyData.ReplyType.ReplyAccepted)
                     {
                         ChipCubeCommon.SetDeviceInfo(this, Strings.MessageFlushingFailed, true);
                         return false;
@@ -605,7 +605,7 @@ namespace Agilent.LabDeviceToolkit.LC.ChipCube
                 ChipCubeCommon.SetDeviceInfo(this, ex.ToString(), true);
                 return false;
             }
-            if (reply.Type != LCReplyData.ReplyType.Success)
+            if (reply.Type != LCReplyData.ReplyType.ReplyAccepted)
             {
                 ChipCubeCommon.SetDeviceInfo(this, Strings.MessageFailedToStartAnalysis, true);
                 return false;
@@ -627,7 +627,7 @@ namespace Agilent.LabDeviceToolkit.LC.ChipCube
                 ChipCubeCommon.SetDeviceInfo(this, Strings.MessageClosingEMPV, false);
                 reply = Instrument.SendCommand(this.mPumpModule, "TEST:PVLV 0");
 
-                if (reply.Type != LCReplyData.ReplyType.Success)
+                if (reply.Type != LCReplyData.ReplyType.ReplyAccepted)
                 {
                     ChipCubeCommon.SetDeviceInfo(this, Strings.MessageOpeningEMPVFailed, true);
                     return false;
@@ -651,7 +651,7 @@ namespace Agilent.LabDeviceToolkit.LC.ChipCube
             {
                 reply = Instrument.SendAndWaitForEvent(this.mPumpModule, "pump 1", 100000, false, "2104"/*Pump not ready*/);
                 this.CheckForTimeout(reply);
-                if (reply.Type != LCReplyData.ReplyType.Success)
+                if (reply.Type != LCReplyData.ReplyType.ReplyAccepted)
                 {
                     ChipCubeCommon.SetDeviceInfo(this, Strings.MessageFailedToStartNanoPump, true);
                     return false;
@@ -660,8 +660,8 @@ namespace Agilent.LabDeviceToolkit.LC.ChipCube
 
             SendMonitorCU(mPumpModule, true);           
 
-            this.mFlowSensor = this.TestResult.SIGNALS.Add(Strings.SignalFlushFlowSensorFlowUlMin, System.Drawing.Color.Blue, DISPLAYLEVEL.COMMONLY_USED);
-            this.mFlowSensor_pres = this.TestResult.SIGNALS.Add(Strings.SignalFlushFlowSensorPressureBar, System.Drawing.Color.Red, DISPLAYLEVEL.COMMONLY_USED);
+            this.mFlowSensor = this.TestResult.SIGNALS.Add(Strings.SignalFlushFlowSensorFlowUlMin, System.Drawing.Color.Blue, DISPLAYLEVEL.Standard);
+            this.mFlowSensor_pres = this.TestResult.SIGNALS.Add(Strings.SignalFlushFlowSensorPressureBar, System.Drawing.Color.Red, DISPLAYLEVEL.Standard);
 
             
             ChipCubeCommon.SetDeviceInfo(this, Strings.MessageFlushingStarted, false);
@@ -730,7 +730,7 @@ namespace Agilent.LabDeviceToolkit.LC.ChipCube
             {
                 reply = Instrument.SendAndWaitForEvent(this.mPumpModule, "pump 1", 100000, false, "2104"/*Pump not ready*/);
                 this.CheckForTimeout(reply);
-                if (reply.Type != LCReplyData.ReplyType.Success)
+                if (reply.Type != LCReplyData.ReplyType.ReplyAccepted)
                 {
                     ChipCubeCommon.SetDeviceInfo(this, Strings.MessageFailedToStartNanoPump, true);
                     return false;
@@ -747,7 +747,7 @@ namespace Agilent.LabDeviceToolkit.LC.ChipCube
 
             // The extra 10 s wait gives the pump time to reach its run state. It is not rechecked
             // afterwards.
-            if (Instrument.GetCommonStateMachines(this.mPumpModule).ReadySTM != LC1100ReadySTM.Run)
+            if (Instrument.GetCommonStateMachines(this.mPumpModule).ReadySTM != LC1100ReadySTM.Ready)
             {
 
                 Thread.Sleep(10000);
@@ -756,8 +756,8 @@ namespace Agilent.LabDeviceToolkit.LC.ChipCube
             //From here on start checking the sensors for "actual" values sent from the pump to ensure that the 'expected' commanded flow and pressures are actually produced
             SendMonitorCU(mPumpModule, true);
 
-            this.mFlushFlowRate = this.TestResult.SIGNALS.Add(Strings.SignalFlushSystemFlowUlMin, System.Drawing.Color.Blue, DISPLAYLEVEL.COMMONLY_USED);
-            this.mFlushPressure = this.TestResult.SIGNALS.Add(Strings.SignalFlushSystemPressureBar, System.Drawing.Color.Red, DISPLAYLEVEL.COMMONLY_USED);
+            this.mFlushFlowRate = this.TestResult.SIGNALS.Add(Strings.SignalFlushSystemFlowUlMin, System.Drawing.Color.Blue, DISPLAYLEVEL.Standard);
+            this.mFlushPressure = this.TestResult.SIGNALS.Add(Strings.SignalFlushSystemPressureBar, System.Drawing.Color.Red, DISPLAYLEVEL.Standard);
 
 
 
@@ -768,7 +768,7 @@ namespace Agilent.LabDeviceToolkit.LC.ChipCube
                 ChipCubeCommon.SetDeviceInfo(this, Strings.MessageFlushingStarted, false);
                 reply = Instrument.SendAndWaitForEvent(this.mPumpModule, "STRS 7", 300000, false, "111"/*Start run canceled*/);
                 this.CheckForTimeout(reply);
-                if (reply.Type != LCReplyData.ReplyType.Success)
+                if (reply.Type != LCReplyData.ReplyType.ReplyAccepted)
                 {
                     ChipCubeCommon.SetDeviceInfo(this, Strings.MessageFlushingFailed, true);
                     return false;
@@ -791,7 +791,7 @@ namespace Agilent.LabDeviceToolkit.LC.ChipCube
 
             // The reply is always a success at this point, because the failure paths above have
             // already returned.
-            if (reply.Type != LCReplyData.ReplyType.Success)
+            if (reply.Type != LCReplyData.ReplyType.ReplyAccepted)
             {
                 ChipCubeCommon.SetDeviceInfo(this, Strings.MessageFailedToStartAnalysis, true);
             }
@@ -816,7 +816,7 @@ namespace Agilent.LabDeviceToolkit.LC.ChipCube
             {
                 reply = Instrument.SendAndWaitForEvent(this.mPumpModule, "PUMP 1", 100000, false, "2104"/*Pump not ready*/);
                 this.CheckForTimeout(reply);
-                if (reply.Type != LCReplyData.ReplyType.Success)
+                if (reply.Type != LCReplyData.ReplyType.ReplyAccepted)
                 {
                     ChipCubeCommon.SetDeviceInfo(this, Strings.MessageFailedToStartNanoPump, true);
                     return false;
@@ -835,7 +835,7 @@ namespace Agilent.LabDeviceToolkit.LC.ChipCube
             {
                 reply = Instrument.SendAndWaitForEvent(this.ModuleUnderTest, "load 1", 30000, false, "5456" /*wrong arguments*/);
                 this.CheckForTimeout(reply);
-                if (reply.Type != LCReplyData.ReplyType.Success)
+                if (reply.Type != LCReplyData.ReplyType.ReplyAccepted)
                 {
                     ChipCubeCommon.SetDeviceInfo(this, Strings.MessageFailedToLoadChip, true);
                     return false;
@@ -858,7 +858,7 @@ namespace Agilent.LabDeviceToolkit.LC.ChipCube
             // the mean is 0 and the test passes. For example, a sum of 1.8 over 60 readings gives
             // 0.03 µl/min, which passes, and 3.6 over 60 gives 0.06, which fails.
             double MeanFlowRate = (this.mSumOfFlowReadings / Math.Max(this.mCounterFlowReadings, 1));
-            this.TestResult.TABLES.Add(Strings.MessageSystemPressureTestResults, new List<string>(new string[] { Strings.Limits, Strings.Measured }), DISPLAYLEVEL.COMMONLY_USED)
+            this.TestResult.TABLES.Add(Strings.MessageSystemPressureTestResults, new List<string>(new string[] { Strings.Limits, Strings.Measured }), DISPLAYLEVEL.Standard)
                 .AddRow(new List<string>(new string[] { Strings.PressureTestResult_005_UlMin, String.Format(Strings.PressureTestResult_Format_UlMin, MeanFlowRate.ToString("0.00")) }));
              
 
@@ -905,7 +905,7 @@ namespace Agilent.LabDeviceToolkit.LC.ChipCube
 
             // Disconnecting nano pump before doing the test ensures that the Actual Values go back to zero
             LCReplyData reply = this.Instrument.SendCommand(ModuleUnderTest, "GRP \"\"");
-            if (reply.Type != LCReplyData.ReplyType.Success)
+            if (reply.Type != LCReplyData.ReplyType.ReplyAccepted)
             {
                 ChipCubeCommon.SetDeviceInfo(this, Strings.DisconnectingNanoPumpFailed, true);
             }
@@ -941,14 +941,14 @@ namespace Agilent.LabDeviceToolkit.LC.ChipCube
             {
                 reply = Instrument.SendAndWaitForEvent(this.mPumpModule, "pump 1", 100000, false, "2104"/*Pump not ready*/);
                 this.CheckForTimeout(reply);
-                if (reply.Type != LCReplyData.ReplyType.Success)
+                if (reply.Type != LCReplyData.ReplyType.ReplyAccepted)
                 {
                     ChipCubeCommon.SetDeviceInfo(this, Strings.MessageFailedToStartNanoPump, true);
                     return false;
                 }
             }
 
-            if (Instrument.GetCommonStateMachines(this.mPumpModule).ReadySTM != LC1100ReadySTM.Run)
+            if (Instrument.GetCommonStateMachines(this.mPumpModule).ReadySTM != LC1100ReadySTM.Ready)
             {
                
                 Thread.Sleep(10000);
@@ -963,7 +963,7 @@ namespace Agilent.LabDeviceToolkit.LC.ChipCube
                     // sequence 7 that was set as main above.
                     reply = Instrument.SendAndWaitForEvent(this.mPumpModule, "STRS", 300000, false, "111"/*Start run canceled*/);
                     this.CheckForTimeout(reply);
-                    if (reply.Type != LCReplyData.ReplyType.Success)
+                    if (reply.Type != LCReplyData.ReplyType.ReplyAccepted)
                     {
                         return false;
                     }
@@ -1020,11 +1020,11 @@ namespace Agilent.LabDeviceToolkit.LC.ChipCube
         {
             // A reply that reports success but carries no event data is treated as an expired
             // event wait. The test is aborted only if the user confirms with OK.
-            if ((Reply.AdditionalLabDeviceData == null) && (Reply.Type == LCReplyData.ReplyType.Success))
+            if ((Reply.AdditionalLabDeviceData == null) && (Reply.Type == LCReplyData.ReplyType.ReplyAccepted))
             {
                 // Event wait timeout occurred
-                DialogResult result = base.ShowMessageBox(Strings.RotorMaintenanceMessageTimeoutOccured, UIMessageDialog.Icons.Error,
-                                                          UIMessageDialog.Buttons.OKCancel);
+                DialogResult result = base.ShowMessageBox(Strings.RotorMaintenanceMessageTimeoutOccured, UIMessageDialog.Icons.ErrorIcon,
+                                                          UIMessageDialog.Buttons.OkCancel);
                 if (result == DialogResult.OK)
                 {
                     ChipCubeCommon.SetDeviceInfo(this, Strings.ValveCalibrationMessageTimeoutOccured, true);
@@ -1045,7 +1045,7 @@ namespace Agilent.LabDeviceToolkit.LC.ChipCube
                     return true;
                 Instrument.OpenChannel(module, "MO");
                 reply = Instrument.SendCommand(module, cstrStartPumpActuals);
-                if (reply.Type != LCReplyData.ReplyType.Success)
+                if (reply.Type != LCReplyData.ReplyType.ReplyAccepted)
                 {
                     // The channel is closed again if the monitor start failed, so the flag and the
                     // channel state stay consistent.
@@ -1061,7 +1061,7 @@ namespace Agilent.LabDeviceToolkit.LC.ChipCube
                 if ((module == null) || (bMoniCUstarted == false))
                     return true;
                 reply = Instrument.SendCommand(module, cstrStopPumpActuals);
-                if (reply.Type != LCReplyData.ReplyType.Success)
+                if (reply.Type != LCReplyData.ReplyType.ReplyAccepted)
                 {
                     return false;
                 }
@@ -1184,7 +1184,7 @@ namespace Agilent.LabDeviceToolkit.LC.ChipCube
                                 SendMonitorCU(this.mPumpModule, true);
 
                                 //Start checking the sensors for "actual" values sent from the pump to ensure that the 'expected' commanded flow and pressures are actually produced
-                                this.mSignalFlow = this.TestResult.SIGNALS.Add(Strings.PressureTestSignalFlowUlMin, System.Drawing.Color.Blue, DISPLAYLEVEL.COMMONLY_USED);
+                                this.mSignalFlow = this.TestResult.SIGNALS.Add(Strings.PressureTestSignalFlowUlMin, System.Drawing.Color.Blue, DISPLAYLEVEL.Standard);
 
                                 ChipCubeCommon.SetDeviceInfo(this, Strings.CollectingDataStarted, false);
 

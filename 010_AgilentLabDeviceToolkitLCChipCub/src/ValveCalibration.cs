@@ -497,7 +497,7 @@ namespace Agilent.LabDeviceToolkit.LC.ChipCube
                     return false;
                 }
                 // may return error because chip is missing
-                if (Reply.Type != LCReplyData.ReplyType.Ok)
+                if (Reply.Type != LCReplyData.ReplyType.ReplyAccepted)
                 {
                     ChipCubeCommon.SetDeviceInfo(this, Strings.MessageNoChipInserted, true);
                     return false;
@@ -540,7 +540,7 @@ namespace Agilent.LabDeviceToolkit.LC.ChipCube
                     return false;
                 }
                 // may return error because chip is missing
-                if (Reply.Type != LCReplyData.ReplyType.Ok)
+                if (Reply.Type != LCReplyData.ReplyType.ReplyAccepted)
                 {
                     ChipCubeCommon.SetDeviceInfo(this, Strings.MessageFailedToLoadChip, true);
                     return false;
@@ -597,7 +597,7 @@ namespace Agilent.LabDeviceToolkit.LC.ChipCube
                     String.Format(CultureInfo.CurrentUICulture,
                     Strings.MessageMultipleNanoPumpsDetected, NumofPumpsInConfig.ToString(
                     CultureInfo.CurrentCulture), myPump),
-                    UIMessageDialog.Icons.Question, UIMessageDialog.Buttons.OKCancel);
+                    UIMessageDialog.Icons.NoticeIcon, UIMessageDialog.Buttons.OkCancel);
 
                 if (UserAnswer == DialogResult.Cancel)
                 {
@@ -617,7 +617,7 @@ namespace Agilent.LabDeviceToolkit.LC.ChipCube
                 return false;
             }
 
-            if (Reply.Type != LCReplyData.ReplyType.Ok)
+            if (Reply.Type != LCReplyData.ReplyType.ReplyAccepted)
             {
                 ChipCubeCommon.SetDeviceInfo(this, Strings.MessageFailedToStartNanoPump, true);
                 return false;
@@ -625,7 +625,7 @@ namespace Agilent.LabDeviceToolkit.LC.ChipCube
 
             // Assign pump to moduleundertest
             Reply = Instrument.SendCommand(ModuleUnderTest, "GRP \"" + myPump + "\"");
-            if (Reply.Type != LCReplyData.ReplyType.Ok)
+            if (Reply.Type != LCReplyData.ReplyType.ReplyAccepted)
             {
                 ChipCubeCommon.SetDeviceInfo(this, Strings.MessageCannotAssignNanoPumpToChipCube, true);
                 return false;
@@ -703,7 +703,7 @@ namespace Agilent.LabDeviceToolkit.LC.ChipCube
             //Open EMPV
             ChipCubeCommon.SetDeviceInfo(this, Strings.MessageOpeningEMPV, false);
             Reply = Instrument.SendCommand(mPumpModule, cstrOpenEMPV);
-            if (Reply.Type != LCReplyData.ReplyType.Ok)
+            if (Reply.Type != LCReplyData.ReplyType.ReplyAccepted)
             {
                 ChipCubeCommon.SetDeviceInfo(this, Strings.MessageOpeningEMPVFailed, true);
                 return false;
@@ -751,7 +751,7 @@ namespace Agilent.LabDeviceToolkit.LC.ChipCube
             SendMonitorCU(mPumpModule, true);
 
             mNanoFlushPress = ChipCubeCommon.AddSignal(this, Strings.SignalFlushNanoPumpPressureBar, System.Drawing.Color.Red,
-                DISPLAYLEVEL.AdvancedUser, Strings.SignalLabelTimeInS, Strings.SignalLabelPressureInBar);
+                DISPLAYLEVEL.Advanced, Strings.SignalLabelTimeInS, Strings.SignalLabelPressureInBar);
 
             ChipCubeCommon.SetSignalXAxisLength(mNanoFlushPress, 0, fprime);
 
@@ -767,7 +767,7 @@ namespace Agilent.LabDeviceToolkit.LC.ChipCube
 
                 IsTimeoutOccured(Reply);
 
-                if (Reply.Type != LCReplyData.ReplyType.Ok)
+                if (Reply.Type != LCReplyData.ReplyType.ReplyAccepted)
                 {
                     ChipCubeCommon.SetDeviceInfo(this, Strings.MessageFlushingFailed, true);
                     return false;
@@ -780,7 +780,7 @@ namespace Agilent.LabDeviceToolkit.LC.ChipCube
                 return false;
             }
 
-            if (Reply.Type != LCReplyData.ReplyType.Ok)
+            if (Reply.Type != LCReplyData.ReplyType.ReplyAccepted)
             {
                 ChipCubeCommon.SetDeviceInfo(this, Strings.MessageFailedToStartAnalysis, true);
                 return false;
@@ -805,7 +805,7 @@ namespace Agilent.LabDeviceToolkit.LC.ChipCube
             DoWait(4);
             ChipCubeCommon.SetDeviceInfo(this, Strings.MessageClosingEMPV, false);
             Reply = Instrument.SendCommand(mPumpModule, cstrCloseEMPV);
-            if (Reply.Type != LCReplyData.ReplyType.Ok)
+            if (Reply.Type != LCReplyData.ReplyType.ReplyAccepted)
             {
                 ChipCubeCommon.SetDeviceInfo(this, Strings.MessageClosingEMPVFailed, true);
                 return false;
@@ -838,7 +838,7 @@ namespace Agilent.LabDeviceToolkit.LC.ChipCube
 
                 IsTimeoutOccured(Reply);
 
-                if (Reply.Type != LCReplyData.ReplyType.Ok)
+                if (Reply.Type != LCReplyData.ReplyType.ReplyAccepted)
                 {
                     ChipCubeCommon.SetDeviceInfo(this, Strings.MessageFailedToStartNanoPump, true);
                     return false;
@@ -849,13 +849,13 @@ namespace Agilent.LabDeviceToolkit.LC.ChipCube
             SendMonitorCU(mPumpModule, true);
 
             mFlowSensor = ChipCubeCommon.AddSignal(this, Strings.SignalFlushFlowSensorFlowUlMin,
-                Color.Blue, DISPLAYLEVEL.AdvancedUser, Strings.SignalLabelTimeInS, Strings.SignalLabelFlowInUlMin);
+                Color.Blue, DISPLAYLEVEL.Advanced, Strings.SignalLabelTimeInS, Strings.SignalLabelFlowInUlMin);
 
             ChipCubeCommon.SetSignalXAxisLength(mFlowSensor, 0, ftimemin);
             ChipCubeCommon.SetSignalYAxisLength(mFlowSensor, 0, mfprime + 10);
 
             mFlowSensor_pres = ChipCubeCommon.AddSignal(this, Strings.SignalFlushFlowSensorPressureBar,
-                Color.Red, DISPLAYLEVEL.AdvancedUser, Strings.SignalLabelTimeInS, Strings.SignalLabelPressureInBar);
+                Color.Red, DISPLAYLEVEL.Advanced, Strings.SignalLabelTimeInS, Strings.SignalLabelPressureInBar);
 
             ChipCubeCommon.SetSignalXAxisLength(mFlowSensor_pres, 0, ftimemin);
 
@@ -934,7 +934,7 @@ namespace Agilent.LabDeviceToolkit.LC.ChipCube
 
                 IsTimeoutOccured(Reply);
 
-                if (Reply.Type != LCReplyData.ReplyType.Ok)
+                if (Reply.Type != LCReplyData.ReplyType.ReplyAccepted)
                 {
                     ChipCubeCommon.SetDeviceInfo(this, Strings.MessageFailedToStartNanoPump, true);
                     return false;
@@ -955,7 +955,7 @@ namespace Agilent.LabDeviceToolkit.LC.ChipCube
             // If the pump is not yet at stand-still after 1 s, the code waits a flat 10 s more
             // rather than polling.
             if (Instrument.GetCommonStateMachines(mPumpModule).ReadySTM !=
-                    LC1100ReadySTM.StandStill)
+                    LC1100ReadySTM.NotReady)
             {
                 DoWait(10);
             }
@@ -964,13 +964,13 @@ namespace Agilent.LabDeviceToolkit.LC.ChipCube
             SendMonitorCU(mPumpModule, true);
 
             mFlushFlowRate = ChipCubeCommon.AddSignal(this, Strings.SignalFlushSystemFlowUlMin,
-                Color.Blue, DISPLAYLEVEL.AdvancedUser, Strings.SignalLabelTimeInS, Strings.SignalLabelFlowInUlMin);
+                Color.Blue, DISPLAYLEVEL.Advanced, Strings.SignalLabelTimeInS, Strings.SignalLabelFlowInUlMin);
 
             ChipCubeCommon.SetSignalXAxisLength(mFlushFlowRate, 0, frpm);
             ChipCubeCommon.SetSignalYAxisLength(mFlushFlowRate, 0, fprime + 0.1);
 
             mFlushPressure = ChipCubeCommon.AddSignal(this, Strings.SignalFlushSystemPressureBar,
-                Color.Red, DISPLAYLEVEL.AdvancedUser, Strings.SignalLabelTimeInS, Strings.SignalLabelPressureInBar);
+                Color.Red, DISPLAYLEVEL.Advanced, Strings.SignalLabelTimeInS, Strings.SignalLabelPressureInBar);
 
             ChipCubeCommon.SetSignalXAxisLength(mFlushPressure, 0, frpm);
 
@@ -984,7 +984,7 @@ namespace Agilent.LabDeviceToolkit.LC.ChipCube
 
                 IsTimeoutOccured(Reply);
 
-                if (Reply.Type != LCReplyData.ReplyType.Ok)
+                if (Reply.Type != LCReplyData.ReplyType.ReplyAccepted)
                 {
                     ChipCubeCommon.SetDeviceInfo(this, Strings.MessageFlushingFailed, true);
                     return false;
@@ -999,7 +999,7 @@ namespace Agilent.LabDeviceToolkit.LC.ChipCube
             }
 
             // Ready...
-            if (Reply.Type != LCReplyData.ReplyType.Ok)
+            if (Reply.Type != LCReplyData.ReplyType.ReplyAccepted)
             {
                 ChipCubeCommon.SetDeviceInfo(this, Strings.MessageFailedToStartAnalysis, true);
             }
@@ -1030,7 +1030,7 @@ namespace Agilent.LabDeviceToolkit.LC.ChipCube
 
                 IsTimeoutOccured(Reply);
 
-                if (Reply.Type != LCReplyData.ReplyType.Ok)
+                if (Reply.Type != LCReplyData.ReplyType.ReplyAccepted)
                 {
                     ChipCubeCommon.SetDeviceInfo(this, Strings.MessageFailedToStartNanoPump, true);
                     return false;
@@ -1083,12 +1083,12 @@ namespace Agilent.LabDeviceToolkit.LC.ChipCube
 
             // create new signals
             mSignalFlow = ChipCubeCommon.AddSignal(this, Strings.ValveCalibrationSignalCalibrationFlowUlMin, System.Drawing.Color.Blue,
-                DISPLAYLEVEL.AdvancedUser, Strings.SignalLabelTimeInS, Strings.SignalLabelFlowInUlMin);
+                DISPLAYLEVEL.Advanced, Strings.SignalLabelTimeInS, Strings.SignalLabelFlowInUlMin);
 
             ChipCubeCommon.SetSignalXAxisLength(mSignalFlow, 0, 650);
 
             mSignalPressure = ChipCubeCommon.AddSignal(this, Strings.ValveCalibrationSignalCalibrationPressureBar, System.Drawing.Color.Red,
-                DISPLAYLEVEL.AdvancedUser, Strings.SignalLabelTimeInS, Strings.SignalLabelPressureInBar);
+                DISPLAYLEVEL.Advanced, Strings.SignalLabelTimeInS, Strings.SignalLabelPressureInBar);
 
             ChipCubeCommon.SetSignalXAxisLength(mSignalPressure, 0, 650);
             ChipCubeCommon.SetSignalYAxisLength(mSignalPressure, 0, 100);
@@ -1106,7 +1106,7 @@ namespace Agilent.LabDeviceToolkit.LC.ChipCube
                     // plots.
                     Reply = Instrument.SendAndWaitForEvent(ModuleUnderTest, strStartCalibCommand, 650000, false, "5418");
                     IsTimeoutOccured(Reply);
-                    if (Reply.Type != LCReplyData.ReplyType.Ok)
+                    if (Reply.Type != LCReplyData.ReplyType.ReplyAccepted)
                     {
                         return false;
                     }
@@ -1115,7 +1115,7 @@ namespace Agilent.LabDeviceToolkit.LC.ChipCube
                 {
                     Reply = Instrument.SendAndWaitForEvent(ModuleUnderTest, strStartCalibCommand, 650000, false, "5411");
                     IsTimeoutOccured(Reply);
-                    if (Reply.Type != LCReplyData.ReplyType.Ok)
+                    if (Reply.Type != LCReplyData.ReplyType.ReplyAccepted)
                     {
                         return false;
                     }
@@ -1156,7 +1156,7 @@ namespace Agilent.LabDeviceToolkit.LC.ChipCube
                     + ValveSide + "PT, V" + ValveSide + "VL\"");
 
                 // mini XML report (for AWP only)
-                if (Reply != null && Reply.Type == LCReplyData.ReplyType.Ok &&
+                if (Reply != null && Reply.Type == LCReplyData.ReplyType.ReplyAccepted &&
                     Reply.AdditionalLabDeviceData != null && Reply.AdditionalLabDeviceData is LCDiagData)
                 {
                     string ProductLevel = GetCurrentLMDProductLevel();
@@ -1168,7 +1168,7 @@ namespace Agilent.LabDeviceToolkit.LC.ChipCube
                         // No messages in AWP Report
                         TABLE ComponentDiagnosisBufferTable = TestResult.TABLES.Add(
                             Strings.ValveCalibrationTableChipCubeDiagnosisBuffer,
-                            new List<string>(new string[] { Strings.ValveCalibrationTableValues }), DISPLAYLEVEL.AdvancedUser);
+                            new List<string>(new string[] { Strings.ValveCalibrationTableValues }), DISPLAYLEVEL.Advanced);
 
                         // output required values only in XML Report
                         foreach (LCDiagDataRecord ValveRecord in ((LCDiagData)Reply.AdditionalLabDeviceData).Data)
@@ -1207,7 +1207,7 @@ namespace Agilent.LabDeviceToolkit.LC.ChipCube
                     "V" + ValveSide + "EE\"");
 
                 // mini XML report (for AWP only)
-                if (Reply != null && Reply.Type == LCReplyData.ReplyType.Ok &&
+                if (Reply != null && Reply.Type == LCReplyData.ReplyType.ReplyAccepted &&
                     Reply.AdditionalLabDeviceData != null && Reply.AdditionalLabDeviceData is LCDiagData)
                 {
                     string ProductLevel = GetCurrentLMDProductLevel();
@@ -1217,7 +1217,7 @@ namespace Agilent.LabDeviceToolkit.LC.ChipCube
                         // No messages in AWP Report
                         TABLE ComponentDiagnosisBufferTable =
                             TestResult.TABLES.Add(Strings.ValveCalibrationTableChipCubeDiagnosisBuffer,
-                            new List<string>(new string[] { Strings.ValveCalibrationTableValues }), DISPLAYLEVEL.AdvancedUser);
+                            new List<string>(new string[] { Strings.ValveCalibrationTableValues }), DISPLAYLEVEL.Advanced);
 
                         // output required values only in XML Report
                         foreach (LCDiagDataRecord ValveRecord in ((LCDiagData)Reply.AdditionalLabDeviceData).Data)
@@ -1294,7 +1294,7 @@ namespace Agilent.LabDeviceToolkit.LC.ChipCube
                     {// set status of the current step as Skiped, and perform next step
                         // Only this step marks itself as skipped on Ignore. The two checklist
                         // steps below move on without changing their status.
-                        Procedure.Steps[Procedure.CurrentStepIndex].STEPSTATUS = STEPSTATUS.Skiped;
+                        Procedure.Steps[Procedure.CurrentStepIndex].STEPSTATUS = STEPSTATUS.Skipped;
                         Procedure.PerformNextStep();
                     }
                     else if (DialogResult.OK == Result)
@@ -1417,11 +1417,11 @@ namespace Agilent.LabDeviceToolkit.LC.ChipCube
             // A timeout is taken to be an Ok reply with no extra device data, meaning the awaited
             // event never came. Most callers ignore the return value and then test Reply.Type,
             // which is still Ok in that case, so they go on after the abort has been requested.
-            if (Reply.AdditionalLabDeviceData == null && Reply.Type == LCReplyData.ReplyType.Ok)
+            if (Reply.AdditionalLabDeviceData == null && Reply.Type == LCReplyData.ReplyType.ReplyAccepted)
             {
                 DialogResult UserAnswer = ShowMessageBox(
                     Strings.RotorMaintenanceMessageTimeoutOccured,
-                    UIMessageDialog.Icons.Error, UIMessageDialog.Buttons.OK);
+                    UIMessageDialog.Icons.ErrorIcon, UIMessageDialog.Buttons.Ok);
                 {
                     if (UserAnswer == DialogResult.OK)
                     {
@@ -1456,7 +1456,7 @@ namespace Agilent.LabDeviceToolkit.LC.ChipCube
                     Instrument.OpenChannel(module, "MO");
 
                     Reply = Instrument.SendCommand(module, cstrStartPumpActuals);
-                    if (Reply.Type != LCReplyData.ReplyType.Ok)
+                    if (Reply.Type != LCReplyData.ReplyType.ReplyAccepted)
                     {
                         Instrument.CloseChannel(module, "MO");
                         return false;
@@ -1470,7 +1470,7 @@ namespace Agilent.LabDeviceToolkit.LC.ChipCube
                 if (module != null && bMoniCUstarted)
                 {
                     Reply = Instrument.SendCommand(module, cstrStopPumpActuals);
-                    if (Reply.Type != LCReplyData.ReplyType.Ok)
+                    if (Reply.Type != LCReplyData.ReplyType.ReplyAccepted)
                     {
                         return false;
                     }

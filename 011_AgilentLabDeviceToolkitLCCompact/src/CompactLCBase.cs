@@ -1,8 +1,6 @@
 using System.Collections.ObjectModel;
 using System.Resources;
-using Agilent.LabDeviceToolkit.Automation;
 using Agilent.LabDeviceToolkit.Common;
-using Agilent.LabDeviceToolkit.LC.Common;
 
 namespace Agilent.LabDeviceToolkit.LC.CompactLC
 {

@@ -4,7 +4,7 @@ using System.Threading;
 using Agilent.LabDeviceToolkit.Analysis;
 using Agilent.LabDeviceToolkit.IO;
 using Agilent.LabDeviceToolkit.LC.Data;
-using Agilent.LabDeviceToolkit.LC.Modules.StateMachines;
+using Convert = System.Convert;
 
 namespace Agilent.LabDeviceToolkit.LC.CompactLC
 {
@@ -170,7 +170,7 @@ namespace Agilent.LabDeviceToolkit.LC.CompactLC
             {
                 System.Windows.Forms.DialogResult ret = ShowMessageBox(
                     "Please install restriction capillary Agilent Part No. 5022-2159. Use water for channel A and water with 0.5% aceton as marker for channel B.",
-                    Windows.Forms.UIMessageDialog.Icons.Information, Windows.Forms.UIMessageDialog.Buttons.OKCancel);
+                    Windows.Forms.UIMessageDialog.Icons.NoticeIcon, Windows.Forms.UIMessageDialog.Buttons.OkCancel);
                 if (ret == System.Windows.Forms.DialogResult.Cancel)
                     TestAutomation.AbortByUser();
             }
@@ -254,7 +254,7 @@ namespace Agilent.LabDeviceToolkit.LC.CompactLC
             // Allows five times the measuring time before aborting as a timeout.
             if (mEvalLock.WaitOne((int)(measureTimeMin * 60000 * 5), true) == false)
             {
-                TestAutomation.Abort(Xml.TESTSTATUS.TST_TIMEOUT);
+                TestAutomation.Abort(Xml.TESTSTATUS.AbortedbySystem);
                 mEvalState = EvalState.EVAL_ERROR_TIMEOUT;
             }
 

@@ -1,7 +1,6 @@
 using Agilent.LabDeviceToolkit.IO;
 using Agilent.LabDeviceToolkit.Xml;
 using SIGNAL=Agilent.LabDeviceToolkit.Xml.SIGNAL;
-using CALCULATION=Agilent.LabDeviceToolkit.Xml.CALCULATION;
 using System.Drawing;
 using System.Collections.Generic;
 using Agilent.LabDeviceToolkit.Analysis;

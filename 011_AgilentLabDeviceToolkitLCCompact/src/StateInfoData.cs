@@ -1,5 +1,3 @@
-using Agilent.LabDeviceToolkit.LabAutomation;
-using Agilent.LabDeviceToolkit.LabAutomation.DataStorage;
 using Agilent.LabDeviceToolkit.LC.Data;
 using Agilent.LabDeviceToolkit.UIControls;
 using Agilent.LabDeviceToolkit.UIControls2;

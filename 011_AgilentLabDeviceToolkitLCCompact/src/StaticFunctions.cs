@@ -4,6 +4,7 @@ using Agilent.LabDeviceToolkit.UIControls;
 using System.Windows.Forms;
 
 using Agilent.LabDeviceToolkit.LC.Data;
+using Convert = System.Convert;
 using Agilent.LabDeviceToolkit;
 using Agilent.LabDeviceToolkit.Analysis;
 using Agilent.LabDeviceToolkit.IO;
@@ -52,9 +53,9 @@ namespace Agilent.LabDeviceToolkit.LC.CompactLC
         {
             bool ShownToUser = false;
 
-            if (dataResultValue.ItemDef.ShowToUserWhen == ShowToUserWhen.TestAlways
-                || dataResultValue.ItemDef.ShowToUserWhen == ShowToUserWhen.OnTestFailure
-                || dataResultValue.ItemDef.ShowToUserWhen == ShowToUserWhen.OnTestSuccessful)
+            if (dataResultValue.ItemDef.ShowToUserWhen == ShowToUserWhen.Always
+                || dataResultValue.ItemDef.ShowToUserWhen == ShowToUserWhen.TestDone
+                || dataResultValue.ItemDef.ShowToUserWhen == ShowToUserWhen.Assigned)
             {
                 ShownToUser = true;
             }

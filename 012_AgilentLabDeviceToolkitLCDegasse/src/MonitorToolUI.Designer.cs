@@ -251,10 +251,10 @@ namespace Agilent.LabDeviceToolkit.LC.Degassers
             this.mTemperatureGraph.Name = "mTemperatureGraph";
             this.mTemperatureGraph.PlotAreaColor = System.Drawing.Color.DarkGray;
             this.mTemperatureGraph.XAxisCaption = "";
-            this.mTemperatureGraph.XAxisScaleMode = Agilent.LabDeviceToolkit.Windows.Forms.GraphScaleMode.Auto;
+            this.mTemperatureGraph.XAxisScaleMode = Agilent.LabDeviceToolkit.Windows.Forms.GraphScaleMode.AutoScale;
             this.mTemperatureGraph.XAxisVisible = true;
             this.mTemperatureGraph.YAxisCaption = "";
-            this.mTemperatureGraph.YAxisScaleMode = Agilent.LabDeviceToolkit.Windows.Forms.GraphScaleMode.Auto;
+            this.mTemperatureGraph.YAxisScaleMode = Agilent.LabDeviceToolkit.Windows.Forms.GraphScaleMode.AutoScale;
             this.mTemperatureGraph.YAxisVisible = true;
             // 
             // mValveCurrentGraph
@@ -266,10 +266,10 @@ namespace Agilent.LabDeviceToolkit.LC.Degassers
             this.mValveCurrentGraph.Name = "mValveCurrentGraph";
             this.mValveCurrentGraph.PlotAreaColor = System.Drawing.Color.DarkGray;
             this.mValveCurrentGraph.XAxisCaption = "";
-            this.mValveCurrentGraph.XAxisScaleMode = Agilent.LabDeviceToolkit.Windows.Forms.GraphScaleMode.Auto;
+            this.mValveCurrentGraph.XAxisScaleMode = Agilent.LabDeviceToolkit.Windows.Forms.GraphScaleMode.AutoScale;
             this.mValveCurrentGraph.XAxisVisible = true;
             this.mValveCurrentGraph.YAxisCaption = "";
-            this.mValveCurrentGraph.YAxisScaleMode = Agilent.LabDeviceToolkit.Windows.Forms.GraphScaleMode.Auto;
+            this.mValveCurrentGraph.YAxisScaleMode = Agilent.LabDeviceToolkit.Windows.Forms.GraphScaleMode.AutoScale;
             this.mValveCurrentGraph.YAxisVisible = true;
             // 
             // mPumpCurrentGraph
@@ -281,10 +281,10 @@ namespace Agilent.LabDeviceToolkit.LC.Degassers
             this.mPumpCurrentGraph.Name = "mPumpCurrentGraph";
             this.mPumpCurrentGraph.PlotAreaColor = System.Drawing.Color.DarkGray;
             this.mPumpCurrentGraph.XAxisCaption = "";
-            this.mPumpCurrentGraph.XAxisScaleMode = Agilent.LabDeviceToolkit.Windows.Forms.GraphScaleMode.Auto;
+            this.mPumpCurrentGraph.XAxisScaleMode = Agilent.LabDeviceToolkit.Windows.Forms.GraphScaleMode.AutoScale;
             this.mPumpCurrentGraph.XAxisVisible = true;
             this.mPumpCurrentGraph.YAxisCaption = "";
-            this.mPumpCurrentGraph.YAxisScaleMode = Agilent.LabDeviceToolkit.Windows.Forms.GraphScaleMode.Auto;
+            this.mPumpCurrentGraph.YAxisScaleMode = Agilent.LabDeviceToolkit.Windows.Forms.GraphScaleMode.AutoScale;
             this.mPumpCurrentGraph.YAxisVisible = true;
             // 
             // mPumpVoltageGraph
@@ -296,10 +296,10 @@ namespace Agilent.LabDeviceToolkit.LC.Degassers
             this.mPumpVoltageGraph.Name = "mPumpVoltageGraph";
             this.mPumpVoltageGraph.PlotAreaColor = System.Drawing.Color.DarkGray;
             this.mPumpVoltageGraph.XAxisCaption = "";
-            this.mPumpVoltageGraph.XAxisScaleMode = Agilent.LabDeviceToolkit.Windows.Forms.GraphScaleMode.Auto;
+            this.mPumpVoltageGraph.XAxisScaleMode = Agilent.LabDeviceToolkit.Windows.Forms.GraphScaleMode.AutoScale;
             this.mPumpVoltageGraph.XAxisVisible = true;
             this.mPumpVoltageGraph.YAxisCaption = "";
-            this.mPumpVoltageGraph.YAxisScaleMode = Agilent.LabDeviceToolkit.Windows.Forms.GraphScaleMode.Auto;
+            this.mPumpVoltageGraph.YAxisScaleMode = Agilent.LabDeviceToolkit.Windows.Forms.GraphScaleMode.AutoScale;
             this.mPumpVoltageGraph.YAxisVisible = true;
             // 
             // mPressureGraph
@@ -311,10 +311,10 @@ namespace Agilent.LabDeviceToolkit.LC.Degassers
             this.mPressureGraph.Name = "mPressureGraph";
             this.mPressureGraph.PlotAreaColor = System.Drawing.Color.DarkGray;
             this.mPressureGraph.XAxisCaption = "";
-            this.mPressureGraph.XAxisScaleMode = Agilent.LabDeviceToolkit.Windows.Forms.GraphScaleMode.Auto;
+            this.mPressureGraph.XAxisScaleMode = Agilent.LabDeviceToolkit.Windows.Forms.GraphScaleMode.AutoScale;
             this.mPressureGraph.XAxisVisible = true;
             this.mPressureGraph.YAxisCaption = "";
-            this.mPressureGraph.YAxisScaleMode = Agilent.LabDeviceToolkit.Windows.Forms.GraphScaleMode.Auto;
+            this.mPressureGraph.YAxisScaleMode = Agilent.LabDeviceToolkit.Windows.Forms.GraphScaleMode.AutoScale;
             this.mPressureGraph.YAxisVisible = true;
             // 
             // mTemperatureGroupBox

@@ -335,7 +335,7 @@ namespace Agilent.LabDeviceToolkit.LC.Degassers
             graph.YAxisCaption = axisCaption;
             graph.SetXAxisRange(0.0, 300.0);
             graph.SetYAxisRange(axisRangeMin, axisRangeMax);
-            graph.XAxisScaleMode = GraphScaleMode.Sliding;
+            graph.XAxisScaleMode = GraphScaleMode.ScrollingRange;
             graph.YAxisScaleMode = GraphScaleMode.Fixed;
             graph.LegendVisible = false;
         }

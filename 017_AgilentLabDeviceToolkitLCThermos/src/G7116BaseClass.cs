@@ -37,9 +37,9 @@ namespace Agilent.LabDeviceToolkit.LC.Thermostat
             {
                 // Each OK re-reads DoorOpen, so the prompt repeats until the door reports closed;
                 // Cancel is the only other way out of the loop.
-                if(ShowMessageBox(Strings.MCTCloseTheDoor, UIMessageDialog.Icons.Information, UIMessageDialog.Buttons.OKCancel) == DialogResult.Cancel)
+                if(ShowMessageBox(Strings.MCTCloseTheDoor, UIMessageDialog.Icons.NoticeIcon, UIMessageDialog.Buttons.OkCancel) == DialogResult.Cancel)
                 {
-                    TestAutomation.Finish(TESTSTATUS.ABORTED);
+                    TestAutomation.Finish(TESTSTATUS.AbortedbyUser);
                     // Finish does not throw here, so callers must not assume the door is closed
                     // after this returns.
                     return;

@@ -2,6 +2,7 @@ using System;
 using Agilent.LabDeviceToolkit.LC.Data;
 using System.Windows.Forms;
 using System.Globalization;
+using Convert = System.Convert;
 
 namespace Agilent.LabDeviceToolkit.LC.Thermostat
 {
@@ -47,9 +48,9 @@ namespace Agilent.LabDeviceToolkit.LC.Thermostat
             bool shown = false;
 
             // some settings indicate that the result should be shown regardless of what the value is
-            if (dataResultValue.ItemDef.ShowToUserWhen == ShowToUserWhen.LotrDebugOnly ||
+            if (dataResultValue.ItemDef.ShowToUserWhen == ShowToUserWhen.OnDemand ||
                 dataResultValue.ItemDef.ShowToUserWhen == ShowToUserWhen.Always ||
-                dataResultValue.ItemDef.ShowToUserWhen == ShowToUserWhen.AlwaysOpenInNewView)
+                dataResultValue.ItemDef.ShowToUserWhen == ShowToUserWhen.Assigned)
             {
                 shown = true;
             }

@@ -108,7 +108,7 @@ namespace Agilent.LabDeviceToolkit.IO
 			return "";
 		}
 
-		public Double GetActualDoubleParam(string strActualName, int nParamIndex)
+		public Double GetActualDoubleParam(string strActualName, int nParamIndex = 0)
 		{
 			string strActual = GetActual(strActualName);
 			if (strActual != "")

@@ -2,7 +2,6 @@ using System;
 using System.Drawing;
 using System.Windows.Forms;
 
-using Agilent.LabDeviceToolkit.Automation;
 using Agilent.LabDeviceToolkit.Windows.Forms;
 using Agilent.LabDeviceToolkit.IO;
 using Agilent.LabDeviceToolkit.Xml;
@@ -156,7 +155,7 @@ namespace Agilent.LabDeviceToolkit.CE.Common.Actions
                 CheckAndSetOccupy(m_CEModule, true);
             }
             //1100 detector occuppy
-            if ((int)InstrumentModule.Detector == ((int)m_PreOccupyModules & (int)InstrumentModule.Detector))
+            if ((int)InstrumentModule.DAD == ((int)m_PreOccupyModules & (int)InstrumentModule.DAD))
             {
                 CheckAndSetOccupy(m_DetectorModule, true);
             }            
@@ -179,7 +178,7 @@ namespace Agilent.LabDeviceToolkit.CE.Common.Actions
                     Resources.Error_Action
                     , Resources.Action_Reset
                     , e.Message)
-                    , LOG_CATEGORY.CommandError);
+                    , LOG_CATEGORY.LogError);
             }
         }
 
@@ -364,16 +363,16 @@ namespace Agilent.LabDeviceToolkit.CE.Common.Actions
             switch (buttons)
             {
                 case MessageBoxButtons.OK:
-                    return UIMessageDialog.Buttons.OK;
+                    return UIMessageDialog.Buttons.Ok;
                 case MessageBoxButtons.OKCancel:
-                    return UIMessageDialog.Buttons.OKCancel;
+                    return UIMessageDialog.Buttons.OkCancel;
                 case MessageBoxButtons.YesNo:
                     return UIMessageDialog.Buttons.YesNo;
                 case MessageBoxButtons.YesNoCancel:
-                    return UIMessageDialog.Buttons.YesNoCancel;
+                    return UIMessageDialog.Buttons.YesNoAbrt;
                 default:
                     // Unmapped button sets fall back to OK alone.
-                    return UIMessageDialog.Buttons.OK;
+                    return UIMessageDialog.Buttons.Ok;
             }
         }
         public static UIMessageDialog.Icons ConvertIcon(MessageBoxIcon icon)
@@ -381,12 +380,12 @@ namespace Agilent.LabDeviceToolkit.CE.Common.Actions
             switch (icon)
             {
                 case MessageBoxIcon.Error:
-                    return UIMessageDialog.Icons.Error;
+                    return UIMessageDialog.Icons.ErrorIcon;
                 case MessageBoxIcon.Warning:
-                    return UIMessageDialog.Icons.Warning;
+                    return UIMessageDialog.Icons.WarningIcon;
                 default:
                     // Icons other than Error and Warning fall back to no icon.
-                    return UIMessageDialog.Icons.None;
+                    return UIMessageDialog.Icons.NoticeIcon;
             }
         }
         /// <summary>
@@ -466,7 +465,7 @@ namespace Agilent.LabDeviceToolkit.CE.Common.Actions
         protected bool WaitUntilReady(LC1100Module module, TimeSpan timeout,
             float timeoutPercent, string progressMessage, out string readyState, out TimeSpan duration)
         {
-            LC1100ModuleState lc1100ModuleState = LC1100ModuleState.NotInfo;
+            LC1100ModuleState lc1100ModuleState = LC1100ModuleState.NotReady;
 
             readyState = Resources.ModuleState_NotReady;
 
@@ -509,10 +508,10 @@ namespace Agilent.LabDeviceToolkit.CE.Common.Actions
                 case LC1100ModuleState.Idle:
                     readyState = Resources.ModuleState_Idle;
                     break;
-                case LC1100ModuleState.MeasurementRunning:
+                case LC1100ModuleState.Measurement:
                     readyState = Resources.ModuleState_Measurement;
                     break;
-                case LC1100ModuleState.NotInfo:
+                case LC1100ModuleState.NotReady:
                     break;
                 case LC1100ModuleState.Resident:
                     readyState = Resources.ModuleState_Resident;
@@ -678,7 +677,7 @@ namespace Agilent.LabDeviceToolkit.CE.Common.Actions
                     m_ProgressingState = ActionState.Error;
                     CEException.LogError(e);
                     m_Test.AddLogLine(string.Format(Resources.Error_Action, m_ActionName, e.Message)
-                        , LOG_CATEGORY.CommandError);
+                        , LOG_CATEGORY.LogError);
                     m_LastErrorMessage = e.Message;
                 }
                 if (e.GetType() == typeof(CEException))
@@ -772,7 +771,7 @@ namespace Agilent.LabDeviceToolkit.CE.Common.Actions
                         {
                             ReportError(new CEException(errMessage));
 
-                            m_Test.AddLogLine(errMessage, LOG_CATEGORY.CommandError);
+                            m_Test.AddLogLine(errMessage, LOG_CATEGORY.LogError);
                         }
                     }
                     TrackEvent(eventData);

@@ -99,7 +99,7 @@ namespace Agilent.LabDeviceToolkit.CE.Common.Actions
                     {
                         ActionRunning(this, false, m_Action.DisplayProgress);
                     }
-                    m_Instrument.ShowLDTMessageBox(string.Format(Resources.Action_NotReadyToRun, Resources.Module_CE, m_Action.ActionName, message), UIMessageDialog.Icons.Hand, UIMessageDialog.Buttons.OK);
+                    m_Instrument.ShowLDTMessageBox(string.Format(Resources.Action_NotReadyToRun, Resources.Module_CE, m_Action.ActionName, message), UIMessageDialog.Icons.ErrorIcon, UIMessageDialog.Buttons.Ok);
                     if (null != ActionRunning)
                     {
                         ActionRunning(this, false, m_Action.DisplayProgress);
@@ -134,7 +134,7 @@ namespace Agilent.LabDeviceToolkit.CE.Common.Actions
             catch (Exception ex)
             {
                 CEException.LogError(ex);
-                m_Instrument.ShowLDTMessageBox(ex.Message, UIMessageDialog.Icons.X, UIMessageDialog.Buttons.OK);
+                m_Instrument.ShowLDTMessageBox(ex.Message, UIMessageDialog.Icons.ErrorIcon, UIMessageDialog.Buttons.Ok);
                 if (null != m_Action)
                 {
                     // Only the progress handler is removed here; the dialog handlers are attached

@@ -12,7 +12,7 @@ namespace Agilent.LabDeviceToolkit.CE.Common.Actions
 	/// Lets the user move a vial to the electrode for alignment. Dialogs drive the moves, and on
 	/// exit a vial left in a lifter is released.
 	/// </summary>
-	public class Alignment : VialAction, IInstrumentInfo
+	public class Alignment : VialAction, IAction, IInstrumentInfo
 	{
 		public bool ShortElectrode
 		{

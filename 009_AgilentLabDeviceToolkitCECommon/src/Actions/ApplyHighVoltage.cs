@@ -1,19 +1,11 @@
 using System;
-using Agilent.LabDeviceToolkit.DataAccess;
 using Agilent.LabDeviceToolkit.IO;
-using Agilent.LabDeviceToolkit.LC.Common;
-using Agilent.LabDeviceToolkit.ProgramLoader;
 using Agilent.LabDeviceToolkit.UIControls;
 using System.Threading;
 using Agilent.LabDeviceToolkit.CE.Common.Instrument;
-using Agilent.LabDeviceToolkit.Runner;
 using Agilent.LabDeviceToolkit.Xml;
-using Agilent.LabDeviceToolkit.CE.Column;
-using Agilent.LabDeviceToolkit.CE.Common.Vial;
-using Agilent.LabDeviceToolkit.Common.Trace;
 using ZedGraph;
 using System.Diagnostics.CodeAnalysis;
-using Agilent.LabDeviceToolkit.FileHandling;
 
 namespace Agilent.LabDeviceToolkit.CE.Common.Actions
 {

@@ -15,7 +15,7 @@ namespace Agilent.LabDeviceToolkit.CE.Common.Actions
     /// removes overfill, runs the flush cycles and removes the remaining liquid before the vial is
     /// released.
     /// </summary>
-    public class CleanLevelSensor : VialAction
+    public class CleanLevelSensor : VialAction, IAction
     {
         /// <summary>
         /// Starts as the estimate for 8 cycles so GetEstimatedDuration has a value before Run; Run
@@ -81,7 +81,7 @@ namespace Agilent.LabDeviceToolkit.CE.Common.Actions
                     }
                     else
                     {
-                        userInput = m_Test.ShowMessageBox(Message(m_LastErrorMessage), UIMessageDialog.Icons.None, UIMessageDialog.Buttons.OKCancel);
+                        userInput = m_Test.ShowMessageBox(Message(m_LastErrorMessage), UIMessageDialog.Icons.NoticeIcon, UIMessageDialog.Buttons.OkCancel);
                     }
                 }
                 while (!InstrumentInfo.IsVialStateValid(vialState) && userInput == DialogResult.OK && IsProcessing());   // update the vial configuration
@@ -132,7 +132,7 @@ namespace Agilent.LabDeviceToolkit.CE.Common.Actions
                         m_CurrentProgressRatio = m_CurrentProgress;
                         // The zero weight keeps this event wait from moving the progress bar; the
                         // timed waits below carry the progress.
-                        WaitForEvent(15091, new TimeSpan(0, 0, 30), 0.0, actionMessage);
+                        WaitForEvent(15091, new TimeSpan(0, 0, 30), 0.0f, actionMessage);
 
                         SendCommandCE("VALVE:SWITCH 5,1");		              // main drinking phase
                         Wait(DrinkingMainTimeInMilliSeconds, progressRatio, actionMessage);

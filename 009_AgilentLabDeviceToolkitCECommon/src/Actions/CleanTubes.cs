@@ -9,7 +9,7 @@ namespace Agilent.LabDeviceToolkit.CE.Common.Actions
     /// Cleans the tubing by running a command sequence on the module from the placed vial and waits
     /// for the end event.
     /// </summary>
-    public class CleanTubes : VialAction
+    public class CleanTubes : VialAction, IAction
     {
         /// <summary>
         /// One fixed sequence list id is shared by all calls below; it is deleted before creation
@@ -49,7 +49,7 @@ namespace Agilent.LabDeviceToolkit.CE.Common.Actions
                     }
                     else
                     {
-                        userInput = m_Test.ShowMessageBox(Message(m_LastErrorMessage), UIMessageDialog.Icons.None, UIMessageDialog.Buttons.OKCancel);
+                        userInput = m_Test.ShowMessageBox(Message(m_LastErrorMessage), UIMessageDialog.Icons.NoticeIcon, UIMessageDialog.Buttons.OkCancel);
                     }
                 }
                 while (!InstrumentInfo.IsVialStateValid(vialState) && userInput == DialogResult.OK && IsProcessing());
@@ -91,9 +91,9 @@ namespace Agilent.LabDeviceToolkit.CE.Common.Actions
                     // The first wait may advance progress by 89 percent; a timeout gets one more
                     // wait of equal length worth 1 percent, so the total wait can be twice the
                     // timeout.
-                    bool succeeded = WaitForEvent(15620, timeout, 89.0, Resources.CleanTubes_Cleaning);
+                    bool succeeded = WaitForEvent(15620, timeout, 89.0f, Resources.CleanTubes_Cleaning);
                     if (!succeeded)
-                        succeeded = WaitForEvent(15620, timeout, 1.0, Resources.CleanTubes_Cleaning);
+                        succeeded = WaitForEvent(15620, timeout, 1.0f, Resources.CleanTubes_Cleaning);
 
                     // The sequence list is stopped and deleted on success and on failure so the id
                     // is free for the next run.

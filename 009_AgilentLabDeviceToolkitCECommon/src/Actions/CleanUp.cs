@@ -10,7 +10,7 @@ namespace Agilent.LabDeviceToolkit.CE.Common.Actions
     /// Resets the module and, while it is not ready, lets the operator wait again for the ready
     /// event.
     /// </summary>
-    public class CleanUp : ActionItem
+    public class CleanUp : ActionItem, IAction
     {
         static private TimeSpan TimeoutForReset = new TimeSpan(0, 1, 30);
 

@@ -14,7 +14,7 @@ namespace Agilent.LabDeviceToolkit.CE.Common.Actions
     /// and opens the inlet and outlet tube valves to let the solvent flow
     /// on the CE tubes.
     /// </summary>
-    public class FlushTubes : VialAction
+    public class FlushTubes : VialAction, IAction
     {
         public const int EventPressureCommandFinished = 15561;
 
@@ -47,7 +47,7 @@ namespace Agilent.LabDeviceToolkit.CE.Common.Actions
                 {
                     // The dialog may end processing; in that case the last error is shown, and the
                     // result is replaced by that box's result.
-                    result = ((LdtBase)m_Test).ShowMessageBox(Message(m_LastErrorMessage), UIMessageDialog.Icons.None, UIMessageDialog.Buttons.OK);
+                    result = ((LdtBase)m_Test).ShowMessageBox(Message(m_LastErrorMessage), UIMessageDialog.Icons.NoticeIcon, UIMessageDialog.Buttons.Ok);
                 }
                 if (this.IsProcessing() && (DialogResult.OK == result))
                 {

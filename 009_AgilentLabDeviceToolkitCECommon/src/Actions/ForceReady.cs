@@ -9,7 +9,7 @@ namespace Agilent.LabDeviceToolkit.CE.Common.Actions
     /// Forces the module into a ready state, or restores it when a previous forced ready has to be
     /// undone.
     /// </summary>
-    public class ForceReady : ActionItem
+    public class ForceReady : ActionItem, IAction
     {
         public ForceReady()
         {

@@ -10,7 +10,7 @@ namespace Agilent.LabDeviceToolkit.CE.Common.Actions
     /// Unloads vials from the lifters so the parts reach their service positions, and lists the
     /// unloaded vials in the completion message.
     /// </summary>
-    public class MaintainancePositions : VialAction
+    public class MaintainancePositions : VialAction, IAction
     {
         public MaintainancePositions()
         {

@@ -1,9 +1,5 @@
 using System;
 using Agilent.LabDeviceToolkit.CE.Common.Instrument;
-using Agilent.LabDeviceToolkit.Runner;
-using Agilent.LabDeviceToolkit.CE.Column;
-using Agilent.LabDeviceToolkit.CE.Common.Vial;
-using Agilent.LabDeviceToolkit.Common.Trace;
 
 namespace Agilent.LabDeviceToolkit.CE.Common.Actions
 {

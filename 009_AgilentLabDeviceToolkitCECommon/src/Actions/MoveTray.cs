@@ -1,6 +1,5 @@
 using System;
 using Agilent.LabDeviceToolkit.CE.Common.Instrument;
-using Agilent.LabDeviceToolkit.Runner;
 using Agilent.LabDeviceToolkit.CE.Common.Actions;
 using System.Threading;
 

@@ -11,7 +11,7 @@ namespace Agilent.LabDeviceToolkit.CE.Common.Actions
     /// Releases the pressure, lets the operator open the bottles, corrects the pressure offset,
     /// then has the bottles closed and rebuilds pressure.
     /// </summary>
-    public class PerformPressureOffset : ActionItem
+    public class PerformPressureOffset : ActionItem, IAction
     {
         static private TimeSpan TimeOutVacuumReleased = new TimeSpan(0, 5, 0);
         static private TimeSpan TimeOutPressureCorrected = new TimeSpan(0, 5, 0);

@@ -137,7 +137,7 @@ namespace Agilent.LabDeviceToolkit.CE.Common.Actions
 					{
 						m_LastErrorMessage = String.Format( Resources.ReleasingVial_LifterError,
 							LifterNameLow( lifterId ),
-							String.Format( Resources.Command_TimedOut, Instrument.InstrumentInfo.DurationString( TimeOutUnloadVial ) ) );
+							String.Format( Resources.Command_TimedOut, InstrumentInfo.DurationString( TimeOutUnloadVial ) ) );
 						m_ProgressingState = ActionState.Error;
 					}
 					else

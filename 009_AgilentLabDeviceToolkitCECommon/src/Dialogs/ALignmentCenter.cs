@@ -10,8 +10,6 @@ using Agilent.LabDeviceToolkit.CE.Common.Instrument;
 using Agilent.LabDeviceToolkit.Xml;
 
 using Agilent.LabDeviceToolkit.UIControls;
-using Agilent.LabDeviceToolkit.UIControls.Xml;
-using Agilent.LabDeviceToolkit.Automation.Data;
 
 using Agilent.LabDeviceToolkit.CE.Common.Actions;
 

@@ -1,6 +1,6 @@
 using System;
 using Agilent.LabDeviceToolkit.LC;
-using Agilent.LabDeviceToolkit.LC.LCBase;
+using static Agilent.LabDeviceToolkit.LC.LCBase;
 using Agilent.LabDeviceToolkit.IO;
 
 namespace Agilent.LabDeviceToolkit.CE.Common.Instrument
@@ -12,7 +12,7 @@ namespace Agilent.LabDeviceToolkit.CE.Common.Instrument
     public interface IInstrumentInfo
     {
         InstrumentControl Instrument { get; set; } 
-        LCMethod Test { get; set; }
+        LCBase Test { get; set; }
         LC1100Module CEModule { get; set; }
         LC1100Module DetectorModule { get; set; }
         OccupyState OccupiedState { get; }

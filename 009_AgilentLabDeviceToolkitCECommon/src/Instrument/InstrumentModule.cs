@@ -1,5 +1,5 @@
 using System;
-using Agilent.LabDeviceToolkit.LC.LCBase;
+using static Agilent.LabDeviceToolkit.LC.LCBase;
 using Agilent.LabDeviceToolkit.LC;
 
 namespace Agilent.LabDeviceToolkit.CE.Common.Instrument
@@ -8,7 +8,8 @@ namespace Agilent.LabDeviceToolkit.CE.Common.Instrument
     {
         Free,
         OccupiedByOther,
-        OccupiedByThis
+        OccupiedByThis,
+        Error
     }
 
     /// <summary>

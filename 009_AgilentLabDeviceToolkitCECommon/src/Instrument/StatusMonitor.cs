@@ -3,7 +3,6 @@ using System.Drawing;
 using System.Windows.Forms;
 using Agilent.LabDeviceToolkit.CE.Common.Actions;
 using Agilent.LabDeviceToolkit.IO;
-using Agilent.LabDeviceToolkit.Watch;
 using Agilent.LabDeviceToolkit.Windows.Forms.VisualStyles;
 
 namespace Agilent.LabDeviceToolkit.CE.Common.Instrument

@@ -1,10 +1,8 @@
 using System;
 using System.Drawing;
 using System.Windows.Forms;
-using Agilent.LabDeviceToolkit.Utility;
 using Agilent.LabDeviceToolkit.Windows.Forms.VisualStyles;
 using Agilent.LabDeviceToolkit.IO;
-using Agilent.LabDeviceToolkit.Automation;
 
 namespace Agilent.LabDeviceToolkit.CE.Common.Instrument
 {
@@ -163,7 +161,7 @@ namespace Agilent.LabDeviceToolkit.CE.Common.Instrument
                                     pctInstrumentState.BackColor = Color.Green;
                                 }
                                 break;
-                            case LC1100ModuleState.Prerun:
+                            case LC1100ModuleState.NotReady:
                                 {
                                     lblReadyState.Text = instrumentState;
                                     pctInstrumentState.BackColor = Color.Yellow;

@@ -4,7 +4,6 @@ using System.Windows.Forms;
 
 using Agilent.LabDeviceToolkit;
 using Agilent.LabDeviceToolkit.IO;
-using Agilent.LabDeviceToolkit.LC.Common;
 using Agilent.LabDeviceToolkit.LC.ChipCube;
 
 namespace Agilent.LabDeviceToolkit.LC.ChipCube.UserControls

@@ -5,7 +5,6 @@ using System.Windows.Forms;
 using System.Globalization;
 
 using Agilent.LabDeviceToolkit;
-using Agilent.LabDeviceToolkit.LC.Common;
 using Agilent.LabDeviceToolkit.LC.ChipCube;
 
 

@@ -2,7 +2,6 @@ using System;
 using System.Windows.Forms;
 
 using Agilent.LabDeviceToolkit;
-using Agilent.LabDeviceToolkit.LC.Common;
 using Agilent.LabDeviceToolkit.LC.ChipCube;
 
 namespace Agilent.LabDeviceToolkit.LC.ChipCube.UserControls

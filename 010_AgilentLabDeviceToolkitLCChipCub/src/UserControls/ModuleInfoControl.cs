@@ -1,12 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
-using Agilent.LabDeviceToolkit.Tools;
-using Agilent.LabDeviceToolkit.LC.Common.Configurator;
 using Agilent.LabDeviceToolkit.Common;
 using Agilent.LabDeviceToolkit.IO;
-using Agilent.LabDeviceToolkit.LC.Common.UI;
-using Agilent.LabDeviceToolkit.Automation;
 
 namespace Agilent.LabDeviceToolkit.LC.ChipCube.UserControls
 {
@@ -46,14 +42,13 @@ namespace Agilent.LabDeviceToolkit.LC.ChipCube.UserControls
             }
         }
 
-        public List<bool> VisibleColumns
+        public ModuleGrid.ColumnVisibility VisibleColumns
         {
             get
             {
-                // Before the grid exists, this returns an empty list with capacity 3, so indexing
-                // it throws rather than yielding false.
+                // Before the grid exists there are no columns to show or hide.
                 if (null == mModuleGrid)
-                    return new List<bool>(3);
+                    return null;
                 return mModuleGrid.VisibleColumns;
             }
         }

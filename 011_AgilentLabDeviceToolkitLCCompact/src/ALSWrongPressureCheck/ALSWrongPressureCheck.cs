@@ -5,16 +5,12 @@ using Agilent.LabDeviceToolkit.Xml;
 using Agilent.LabDeviceToolkit.Common;
 using Agilent.LabDeviceToolkit.Analysis;
 using Agilent.LabDeviceToolkit.LC.Data;
-using Agilent.LabDeviceToolkit.LC.CommonUIHandler;
-using Agilent.LabDeviceToolkit.UICommunication;
+using Convert = System.Convert;
 using Agilent.LabDeviceToolkit.Windows.Forms;
 
 // Instrument specific namespaces
 using Agilent.LabDeviceToolkit.IO;
-using Agilent.LabDeviceToolkit.LC.Common;
-using Agilent.LabDeviceToolkit.Driver.IxteVex;
 using System.Globalization;
-using Agilent.LabDeviceToolkit.LC.Drivers.IxteVex;
 using Agilent.LabDeviceToolkit.LC.CompactLC;
 
 // Adding extra namespaces.
@@ -327,7 +323,7 @@ namespace Agilent.LabDeviceToolkit.LC.CompactLC.ALSWrongPressureCheck
                           PluginData.Signals["SignalPressure"].YValues[PluginData.Signals["SignalPressure"].YValues.Length - 1], 
                           Strings.UnitPressure);
         
-        RemoveTestResourcesAndAbort(TESTSTATUS.FAIL, pressure);
+        RemoveTestResourcesAndAbort(TESTSTATUS.Failed, pressure);
       }
     }
 
@@ -427,7 +423,7 @@ namespace Agilent.LabDeviceToolkit.LC.CompactLC.ALSWrongPressureCheck
             TestResult.NAMEDVALUES.Add(Strings.ResValConstantFlow,
                                        string.Format("{0:#.###}", mOperatingFlow),
                                        Strings.ResValConstantFlowUnit, 
-                                       DISPLAYLEVEL.DIAGNOSIS);
+                                       DISPLAYLEVEL.Advanced);
 
             // Stop pressure control
             replyData = Instrument.SendCommand(mPump, "KPRS:STOP");
@@ -440,17 +436,17 @@ namespace Agilent.LabDeviceToolkit.LC.CompactLC.ALSWrongPressureCheck
           }
           else
           {
-            RemoveTestResourcesAndAbort(TESTSTATUS.FAIL, Strings.MsgFilterBlocked);
+            RemoveTestResourcesAndAbort(TESTSTATUS.Failed, Strings.MsgFilterBlocked);
           }
         }
         else
         {
-          RemoveTestResourcesAndAbort(TESTSTATUS.FAIL, Strings.ErrorNotEnoughFlowValues);
+          RemoveTestResourcesAndAbort(TESTSTATUS.Failed, Strings.ErrorNotEnoughFlowValues);
         }
       }
       else
       {
-        RemoveTestResourcesAndAbort(TESTSTATUS.FAIL, Strings.ErrorNotEnoughFlowValues);
+        RemoveTestResourcesAndAbort(TESTSTATUS.Failed, Strings.ErrorNotEnoughFlowValues);
       }
     }
 
@@ -462,7 +458,7 @@ namespace Agilent.LabDeviceToolkit.LC.CompactLC.ALSWrongPressureCheck
 
       if (!lcReplyData.IsAcceptedCommand)
       {
-        RemoveTestResourcesAndAbort(TESTSTATUS.FAIL, lcReplyData.CodeDescriptionLocalized);
+        RemoveTestResourcesAndAbort(TESTSTATUS.Failed, lcReplyData.CodeDescriptionLocalized);
       }
     }
 
@@ -477,7 +473,7 @@ namespace Agilent.LabDeviceToolkit.LC.CompactLC.ALSWrongPressureCheck
 
       if (!replyData.IsAcceptedCommand)
       {
-        RemoveTestResourcesAndAbort(TESTSTATUS.FAIL, replyData.CodeDescriptionLocalized);
+        RemoveTestResourcesAndAbort(TESTSTATUS.Failed, replyData.CodeDescriptionLocalized);
       }
     }
 
@@ -610,7 +606,7 @@ namespace Agilent.LabDeviceToolkit.LC.CompactLC.ALSWrongPressureCheck
       }
       else
       {
-        RemoveTestResourcesAndAbort(TESTSTATUS.FAIL, string.Format(Strings.ErrorDataEvalSignalMissing, sig.ItemDef.Name));
+        RemoveTestResourcesAndAbort(TESTSTATUS.Failed, string.Format(Strings.ErrorDataEvalSignalMissing, sig.ItemDef.Name));
         return false;
       }
     }
@@ -694,25 +690,25 @@ namespace Agilent.LabDeviceToolkit.LC.CompactLC.ALSWrongPressureCheck
       if (valleyTime > 360) valleyTime -= 360;
       // show named values
       TestResult.NAMEDVALUES.Add(Strings.ResValPistonFirstMax, 
-                                 pistonFirstMax.ToString(), "", DISPLAYLEVEL.DIAGNOSIS);
+                                 pistonFirstMax.ToString(), "", DISPLAYLEVEL.Advanced);
 
       TestResult.NAMEDVALUES.Add(Strings.ResValPistonFirstMin, 
-                                 pistonFirstMin.ToString(), "", DISPLAYLEVEL.DIAGNOSIS);
+                                 pistonFirstMin.ToString(), "", DISPLAYLEVEL.Advanced);
 
       TestResult.NAMEDVALUES.Add(Strings.ResValPistonSecondMax, 
-                                 pistonSecondMax.ToString(), "", DISPLAYLEVEL.DIAGNOSIS);
+                                 pistonSecondMax.ToString(), "", DISPLAYLEVEL.Advanced);
      
       TestResult.NAMEDVALUES.Add(Strings.ResValPressurePeak, 
-                                 peakPhase.ToString(), "", DISPLAYLEVEL.DIAGNOSIS);
+                                 peakPhase.ToString(), "", DISPLAYLEVEL.Advanced);
      
       TestResult.NAMEDVALUES.Add(Strings.ResValPressureValley, 
-                                 pressValley1.ToString(), "", DISPLAYLEVEL.DIAGNOSIS);
+                                 pressValley1.ToString(), "", DISPLAYLEVEL.Advanced);
      
       TestResult.NAMEDVALUES.Add(Strings.ResValPeakPhase, 
-                                 peakTime.ToString(), "", DISPLAYLEVEL.DIAGNOSIS);
+                                 peakTime.ToString(), "", DISPLAYLEVEL.Advanced);
      
       TestResult.NAMEDVALUES.Add(Strings.ResValValleyPhase, 
-                                 valleyTime.ToString(), "", DISPLAYLEVEL.DIAGNOSIS);  
+                                 valleyTime.ToString(), "", DISPLAYLEVEL.Advanced);  
      
       // Pump leak evaluation: it is evaluated in comparison to the piston position of the pump
       if ((peakPhase == -1) || (valleyPhase == -1))
@@ -749,7 +745,7 @@ namespace Agilent.LabDeviceToolkit.LC.CompactLC.ALSWrongPressureCheck
 
     private void ShowDialog(string Message)
     {
-      ShowMessageBox(Message, UIMessageDialog.Icons.Warning, UIMessageDialog.Buttons.OK);
+      ShowMessageBox(Message, UIMessageDialog.Icons.WarningIcon, UIMessageDialog.Buttons.Ok);
       // The message is both shown and kept as the result comment, so the last dialog shown is the
       // one that stays in the result.
       TestResult.SET_COMMENT = Message;
@@ -774,7 +770,7 @@ namespace Agilent.LabDeviceToolkit.LC.CompactLC.ALSWrongPressureCheck
 
       if (error == true)
       {
-        CommonProcs.ErrorAction(this, TESTSTATUS.FAIL, string.Format(Strings.ErrorNoMonitor, mod.ModuleClassNameLocalized));
+        CommonProcs.ErrorAction(this, TESTSTATUS.Failed, string.Format(Strings.ErrorNoMonitor, mod.ModuleClassNameLocalized));
       }
     }
 
@@ -784,7 +780,7 @@ namespace Agilent.LabDeviceToolkit.LC.CompactLC.ALSWrongPressureCheck
 
       if (mPump == null)
       {
-        RemoveTestResourcesAndAbort(TESTSTATUS.WARNING, Strings.MsgNoValidPump);
+        RemoveTestResourcesAndAbort(TESTSTATUS.Failed, Strings.MsgNoValidPump);
         return false;
       }
 
@@ -800,7 +796,7 @@ namespace Agilent.LabDeviceToolkit.LC.CompactLC.ALSWrongPressureCheck
 
       if (mALS == null)
       {
-        RemoveTestResourcesAndAbort(TESTSTATUS.IRRECOVERABLE_ERROR, Strings.MsgNoValidALS);
+        RemoveTestResourcesAndAbort(TESTSTATUS.AbortedbySystem, Strings.MsgNoValidALS);
         return false;
       }
 
@@ -816,7 +812,7 @@ namespace Agilent.LabDeviceToolkit.LC.CompactLC.ALSWrongPressureCheck
       // reset flow to 0, even if it may be enabled
       Instrument.SendManagedCommand (mPump, "FLOW 0");
       // clear error LC1100
-      if (stmPStates.ErrorSTM != LC1100ErrorSTM.ClearError)
+      if (stmPStates.ErrorSTM != LC1100ErrorSTM.NoError)
       {
         //clear error
         Instrument.SendManagedCommand (mPump, "CLER");
@@ -838,7 +834,7 @@ namespace Agilent.LabDeviceToolkit.LC.CompactLC.ALSWrongPressureCheck
 
           if (replyData.AdditionalLabDeviceData == null)
           {
-            RemoveTestResourcesAndAbort (TESTSTATUS.IRRECOVERABLE_ERROR, Strings.MsgTimeoutPump);
+            RemoveTestResourcesAndAbort (TESTSTATUS.AbortedbySystem, Strings.MsgTimeoutPump);
           }
         }
       }
@@ -918,7 +914,7 @@ namespace Agilent.LabDeviceToolkit.LC.CompactLC.ALSWrongPressureCheck
       //check for error event common for all LC modules
       if (eventData.EventType == "EE")
       {
-        RemoveTestResourcesAndAbort(TESTSTATUS.FAIL, string.Format(Strings.ErrorInstrument, eventData.ModuleType, eventData.CodeDescriptionLocalized));
+        RemoveTestResourcesAndAbort(TESTSTATUS.Failed, string.Format(Strings.ErrorInstrument, eventData.ModuleType, eventData.CodeDescriptionLocalized));
       }
 
       //special events occur
@@ -930,9 +926,9 @@ namespace Agilent.LabDeviceToolkit.LC.CompactLC.ALSWrongPressureCheck
         // Vial empty .. ALS is set to off-line
         if (((eventData.CodeNumber == 108) || (eventData.CodeNumber == 128)) && 
             (mTestResource == TestResources.NoAbortAllowed) &&
-            (TestResult.TESTSTATUS != TESTSTATUS.MANUALLY_ABORTED))
+            (TestResult.TESTSTATUS != TESTSTATUS.AbortedbyUser))
         {
-          RemoveTestResourcesAndAbort(TESTSTATUS.FAIL, Strings.ErrorInstrumentAbort);
+          RemoveTestResourcesAndAbort(TESTSTATUS.Failed, Strings.ErrorInstrumentAbort);
         }
 
         //special events occur

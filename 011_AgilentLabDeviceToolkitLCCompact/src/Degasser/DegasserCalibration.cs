@@ -10,7 +10,7 @@ namespace Agilent.LabDeviceToolkit.LC.CompactLC.Degasser
         public void SendDegCalibrationValue(LC.Data.DataResultValue val)
         {
             InputValueDescription content = new InputValueDescription("");
-            InputValueDescription res = ShowMessageBoxValueInput(Strings.DegasserExchangeStepDesc,  UIMessageDialog.Icons.Question,  UIMessageDialog.Buttons.OKCancel, content);
+            InputValueDescription res = ShowMessageBoxValueInput(Strings.DegasserExchangeStepDesc,  UIMessageDialog.Icons.NoticeIcon,  UIMessageDialog.Buttons.OkCancel, content);
             // A null result means the technician cancelled, which aborts with CANCEL instead of
             // FAIL.
             if (res != null)
@@ -26,17 +26,17 @@ namespace Agilent.LabDeviceToolkit.LC.CompactLC.Degasser
                     string cmd = "DGAS:SETUP " + value.ToString( CultureInfo.InvariantCulture) + ", 100,100";
                     EPTrace.InstrumentCommand(cmd);
                     LCReplyData rep = Instrument.SendCommand(ModuleUnderTest, cmd);
-                    TestAutomation.Finish(TESTSTATUS.PASS);
+                    TestAutomation.Finish(TESTSTATUS.Passed);
                 }
                 else
                 {
-                    ShowMessageBox(Strings.DegasserExchangeMsgBoxUnallowedValue, UIMessageDialog.Icons.Error, UIMessageDialog.Buttons.OK);
-                    CommonProcs.ErrorAction(this, TESTSTATUS.FAIL, Strings.DegasserExchangeMsgBoxUnallowedValue);
+                    ShowMessageBox(Strings.DegasserExchangeMsgBoxUnallowedValue, UIMessageDialog.Icons.ErrorIcon, UIMessageDialog.Buttons.Ok);
+                    CommonProcs.ErrorAction(this, TESTSTATUS.Failed, Strings.DegasserExchangeMsgBoxUnallowedValue);
                 }
             }
             else
             {
-                CommonProcs.ErrorAction(this, TESTSTATUS.CANCEL, "");
+                CommonProcs.ErrorAction(this, TESTSTATUS.AbortedbyUser, "");
             }
         }
     }

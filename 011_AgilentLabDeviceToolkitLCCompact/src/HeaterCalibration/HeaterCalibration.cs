@@ -6,6 +6,7 @@ using System.Globalization;
 using Agilent.LabDeviceToolkit.Windows.Forms;
 using static Agilent.LabDeviceToolkit.Windows.Forms.NumericValue;
 using Agilent.LabDeviceToolkit.LC.Data;
+using Convert = System.Convert;
 
 namespace Agilent.LabDeviceToolkit.LC.CompactLC.HeaterCalibration
 {
@@ -99,27 +100,27 @@ namespace Agilent.LabDeviceToolkit.LC.CompactLC.HeaterCalibration
                 // The right-side command is only sent after the left side is accepted, so a
                 // rejection leaves the right side untouched.
                 if (!rep.IsAcceptedCommand)
-                    CommonProcs.ErrorAction(this, TESTSTATUS.ERROR, rep.CodeDescriptionLocalized);
+                    CommonProcs.ErrorAction(this, TESTSTATUS.AbortedbySystem, rep.CodeDescriptionLocalized);
                 else
                 {
                     EPTrace.InstrumentCommand(Upper);
                     rep = Instrument.SendCommand(ModuleUnderTest, Upper);
                     EPTrace.InstrumentReply(rep.UnParsed);
                     if (!rep.IsAcceptedCommand)
-                        CommonProcs.ErrorAction(this, TESTSTATUS.ERROR, rep.CodeDescriptionLocalized);
+                        CommonProcs.ErrorAction(this, TESTSTATUS.AbortedbySystem, rep.CodeDescriptionLocalized);
                     else
                     {
                     }
                 }
             }
-            else CommonProcs.ErrorAction(this, TESTSTATUS.CANCEL, Strings.MsgInvalidCalibrationValues);
+            else CommonProcs.ErrorAction(this, TESTSTATUS.AbortedbyUser, Strings.MsgInvalidCalibrationValues);
 
         }
 
         public void SwitchOnHeater()
         {
             LC1100CommonStateMachines states = Instrument.GetCommonStateMachines(ModuleUnderTest);
-            if (states.ReadySTM == LC1100ReadySTM.Thermo_Valve)
+            if (states.ReadySTM == LC1100ReadySTM.NotReady)
             {
                 LCReplyData rep = Instrument.SendCommand(ModuleUnderTest, "ACT:THRM?");
                 // The heater is only switched on when the module reports the thermostat off, and
@@ -143,7 +144,7 @@ namespace Agilent.LabDeviceToolkit.LC.CompactLC.HeaterCalibration
             if (System.Windows.Forms.DialogResult.OK == msg.ShowDialog()) StaticFunctions.SetAndShowValue(mTestData.ResultValues.MeasTempLow, msg.Values[0] );
             else
             {
-                TestAutomation.Abort(TESTSTATUS.CANCEL);
+                TestAutomation.Abort(TESTSTATUS.AbortedbyUser);
             }
         }
         
@@ -157,7 +158,7 @@ namespace Agilent.LabDeviceToolkit.LC.CompactLC.HeaterCalibration
             msg.AddTextBox(Strings.HeaterCalibrationResultValMeasuredTempAtUpperCalibPoint, Strings.UnitCelsius, StaticFunctions.ConvertToUserReadableString(mTestData.TestValues.SecondCalTemperature.TestXmlItem.VALUEVAL), rng);
             msg.FormClosing += new System.Windows.Forms.FormClosingEventHandler(inputBox_FormClosing);
             if (System.Windows.Forms.DialogResult.OK == msg.ShowDialog()) StaticFunctions.SetAndShowValue(mTestData.ResultValues.MeasTempHigh, msg.Values[0]);
-            else TestAutomation.Abort(TESTSTATUS.CANCEL);
+            else TestAutomation.Abort(TESTSTATUS.AbortedbyUser);
         }
 
         void inputBox_FormClosing(object sender, System.Windows.Forms.FormClosingEventArgs e)
@@ -171,15 +172,15 @@ namespace Agilent.LabDeviceToolkit.LC.CompactLC.HeaterCalibration
 
         public void SetAndWaitForTemperature(LC.Data.DataTestValue temp, LC.Data.DataTestValue time)
         {
-            Instrument.SendManagedCommand(ModuleUnderTest, "TEMP " + temp.TestXmlItem.ItemDef.Value.Val);
+            Instrument.SendManagedCommand(ModuleUnderTest, "TEMP " + temp.ItemDef.Value.Val);
             // The event is reset and the target stored before the state turns to Waiting, so the
             // actuals handler cannot release the wait against a stale target.
             mWaitEvent.Reset();
-            mWaitTemp = Convert.ToDouble(temp.TestXmlItem.ItemDef.Value.Val, CultureInfo.InvariantCulture);
+            mWaitTemp = Convert.ToDouble(temp.ItemDef.Value.Val, CultureInfo.InvariantCulture);
             mWaitState = WaitStates.Waiting;
             // The time value is taken as seconds and converted to milliseconds for WaitOne.
-            int totaltime = Convert.ToInt32( (time.TestXmlItem.ItemDef.Value.Val))*1000;
-            if ( !mWaitEvent.WaitOne(totaltime, false)) CommonProcs.ErrorAction(this, TESTSTATUS.ERROR, Strings.ErrorTimeOutHeater);
+            int totaltime = Convert.ToInt32( (time.ItemDef.Value.Val))*1000;
+            if ( !mWaitEvent.WaitOne(totaltime, false)) CommonProcs.ErrorAction(this, TESTSTATUS.AbortedbySystem, Strings.ErrorTimeOutHeater);
         }
 
         public void SetActTemp( LC.Data.DataResultValue temp)

@@ -2,8 +2,7 @@ using System;
 using System.Threading;
 using Agilent.LabDeviceToolkit.IO;
 using Agilent.LabDeviceToolkit.LC.Data;
-using Agilent.LabDeviceToolkit.LC.Modules.StateMachines;
-using Agilent.LabDeviceToolkit.LC.Modules;
+using Convert = System.Convert;
 
 namespace Agilent.LabDeviceToolkit.LC.CompactLC.HeaterFunctionTest
 {
@@ -105,12 +104,12 @@ namespace Agilent.LabDeviceToolkit.LC.CompactLC.HeaterFunctionTest
 
             // v1.2: replaced with common method FindSignalIndex
             if (!FindSignalIndex(tempL, lower, out minIndex))
-                CommonProcs.ErrorAction(this, Agilent.LabDeviceToolkit.Xml.TESTSTATUS.TST_ERROR, "no valid values found: left channel, minIndex");
+                CommonProcs.ErrorAction(this, Agilent.LabDeviceToolkit.Xml.TESTSTATUS.AbortedbySystem, "no valid values found: left channel, minIndex");
 
             // On a failed search the index stays 0; if ErrorAction returns, the slope is computed
             // with that index.
             if (!FindSignalIndex(tempL, upper, out maxIndex))
-                CommonProcs.ErrorAction(this, Agilent.LabDeviceToolkit.Xml.TESTSTATUS.TST_ERROR, "no valid values found: left channel, maxIndex");
+                CommonProcs.ErrorAction(this, Agilent.LabDeviceToolkit.Xml.TESTSTATUS.AbortedbySystem, "no valid values found: left channel, maxIndex");
 
             // v1.3: calculate in 1/min instead of 1/s (*60)
             double deltaTempL = tempL[maxIndex] - tempL[minIndex];
@@ -123,10 +122,10 @@ namespace Agilent.LabDeviceToolkit.LC.CompactLC.HeaterFunctionTest
             
             
             if (!FindSignalIndex(tempR, lower, out minIndex))
-                CommonProcs.ErrorAction(this, Agilent.LabDeviceToolkit.Xml.TESTSTATUS.TST_ERROR, "no valid values found: right channel, minIndex");
+                CommonProcs.ErrorAction(this, Agilent.LabDeviceToolkit.Xml.TESTSTATUS.AbortedbySystem, "no valid values found: right channel, minIndex");
 
             if (!FindSignalIndex(tempR, upper, out maxIndex))
-                CommonProcs.ErrorAction(this, Agilent.LabDeviceToolkit.Xml.TESTSTATUS.TST_ERROR, "no valid values found: right channel, maxIndex");
+                CommonProcs.ErrorAction(this, Agilent.LabDeviceToolkit.Xml.TESTSTATUS.AbortedbySystem, "no valid values found: right channel, maxIndex");
 
             // v1.2: calculate in 1/min instead of 1/s (*60)
             double deltaTempR = tempR[maxIndex] - tempR[minIndex];
@@ -154,7 +153,7 @@ namespace Agilent.LabDeviceToolkit.LC.CompactLC.HeaterFunctionTest
             mWaitState = WaitStates.Waiting;
             //and wait up to 200 s for it to be set.
             if (!this.mWaitEvent.WaitOne(200 * 1000, false))
-                CommonProcs.ErrorAction(this, Agilent.LabDeviceToolkit.Xml.TESTSTATUS.TST_ERROR, Strings.ErrorStabilizeTemp);
+                CommonProcs.ErrorAction(this, Agilent.LabDeviceToolkit.Xml.TESTSTATUS.AbortedbySystem, Strings.ErrorStabilizeTemp);
         }
 
         public void SetEndTemperature()
@@ -165,7 +164,7 @@ namespace Agilent.LabDeviceToolkit.LC.CompactLC.HeaterFunctionTest
             mWaitTemp = mTestData.ResultValues.EndTemp.Value;
             mWaitState = WaitStates.Waiting;
             if (!this.mWaitEvent.WaitOne(300 * 1000, false))
-                CommonProcs.ErrorAction(this, Agilent.LabDeviceToolkit.Xml.TESTSTATUS.TST_ERROR, Strings.ErrorTimeOutHeater);
+                CommonProcs.ErrorAction(this, Agilent.LabDeviceToolkit.Xml.TESTSTATUS.AbortedbySystem, Strings.ErrorTimeOutHeater);
         }
 
         public void SwitchOnHeater()
@@ -173,7 +172,7 @@ namespace Agilent.LabDeviceToolkit.LC.CompactLC.HeaterFunctionTest
             LC1100CommonStateMachines machines = Instrument.GetCommonStateMachines(ModuleUnderTest);
 
             // The thermostat is only switched on from IDLE and when ACT:THRM reports below 1.
-            if(machines.ReadySTM == LC1100ReadySTM.IDLE)
+            if(machines.ReadySTM == LC1100ReadySTM.Ready)
             {
                 LCReplyData replyData = Instrument.SendCommand(this.ModuleUnderTest, "ACT:THRM?");
                 if (Convert.ToDouble(replyData.Reply, System.Globalization.CultureInfo.InvariantCulture) < 1)
@@ -206,7 +205,7 @@ namespace Agilent.LabDeviceToolkit.LC.CompactLC.HeaterFunctionTest
                 Convert.ToDouble(mTestData.TestValues.TempInterval.TestXmlItem.VALUEVAL, System.Globalization.CultureInfo.InvariantCulture);
 
             if (!mTestData.ResultValues.EndTemp.IsValid)
-                CommonProcs.ErrorAction(this, Agilent.LabDeviceToolkit.Xml.TESTSTATUS.TST_ERROR, Strings.ErrorEndTemp);
+                CommonProcs.ErrorAction(this, Agilent.LabDeviceToolkit.Xml.TESTSTATUS.AbortedbySystem, Strings.ErrorEndTemp);
 
             mTestData.ResultValues.Temperature.Value = actualTemp;
         }

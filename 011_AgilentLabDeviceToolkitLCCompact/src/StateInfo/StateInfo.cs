@@ -6,6 +6,7 @@ using System.Windows.Forms;
 using Agilent.LabDeviceToolkit;
 using Agilent.LabDeviceToolkit.IO;
 using Agilent.LabDeviceToolkit.LC.Data;
+using Convert = System.Convert;
 using Agilent.LabDeviceToolkit.UIControls;
 using Agilent.LabDeviceToolkit.Xml;
 
@@ -103,7 +104,7 @@ namespace Agilent.LabDeviceToolkit.LC.CompactLC.StateInfo
                 OpenMonitor(mPump, MonitorStartCmdPreBA, true);
 
                 // do not show controls not present on 42x0 modules
-                mTestData.ResultValues.DegasserPressure.TestXmlItem.SET_DISPLAYLEVEL = DISPLAYLEVEL.NEVER;
+                mTestData.ResultValues.DegasserPressure.TestXmlItem.SET_DISPLAYLEVEL = DISPLAYLEVEL.None;
             }
             else
             {
@@ -311,7 +312,7 @@ namespace Agilent.LabDeviceToolkit.LC.CompactLC.StateInfo
 
             if (required && ChannelError)	// Since ALS is not required, no point in generating a log message
             {
-                CommonProcs.ErrorAction(this,Agilent.LabDeviceToolkit.Xml.TESTSTATUS.e_ERROR,
+                CommonProcs.ErrorAction(this,Agilent.LabDeviceToolkit.Xml.TESTSTATUS.AbortedbySystem,
                                      string.Format(Strings.ErrorNoMonitor, mod.ModuleClassNameLocalized));
             }
         }
@@ -409,7 +410,7 @@ namespace Agilent.LabDeviceToolkit.LC.CompactLC.StateInfo
                 LCReplyData Reply = Instrument.SendAndWaitForEvent(mPump, "PUMP 1", 120000, true, new string[] { "2104" });
                 if (Reply.AdditionalLabDeviceData == null)
                 {
-                    CommonProcs.ErrorAction(this, Agilent.LabDeviceToolkit.Xml.TESTSTATUS.e_WARNING, Strings.MsgTimeoutPump);
+                    CommonProcs.ErrorAction(this, Agilent.LabDeviceToolkit.Xml.TESTSTATUS.Failed, Strings.MsgTimeoutPump);
                 }
             }
         }
@@ -435,7 +436,7 @@ namespace Agilent.LabDeviceToolkit.LC.CompactLC.StateInfo
                     Reply = Instrument.SendAndWaitForEvent(mHeater, "THRM 1", 120000, true, new string[] { "2800" });
                     if (Reply.AdditionalLabDeviceData == null)
                     {
-                        CommonProcs.ErrorAction(this, Agilent.LabDeviceToolkit.Xml.TESTSTATUS.e_WARNING,Strings.MsgTimeoutOven);
+                        CommonProcs.ErrorAction(this, Agilent.LabDeviceToolkit.Xml.TESTSTATUS.Failed,Strings.MsgTimeoutOven);
                     }
                 }
             }
@@ -459,7 +460,7 @@ namespace Agilent.LabDeviceToolkit.LC.CompactLC.StateInfo
 				LCReplyData Reply = Instrument.SendAndWaitForEvent(mVWD, "LAMP 1", 120000, true, new string[] { "7404" });
 				if (Reply.AdditionalLabDeviceData == null)
 				{
-					CommonProcs.ErrorAction(this, Agilent.LabDeviceToolkit.Xml.TESTSTATUS.e_WARNING,
+					CommonProcs.ErrorAction(this, Agilent.LabDeviceToolkit.Xml.TESTSTATUS.Failed,
 											Strings.MsgTimeoutVWD);
 				}
 			}

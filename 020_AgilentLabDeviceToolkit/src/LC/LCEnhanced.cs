@@ -68,6 +68,16 @@ namespace Agilent.LabDeviceToolkit.LC
             }
         }
 
+        /// <summary>
+        /// The verdict the test ends with once its steps are done (Passed or Failed); setting it
+        /// does not end the test.
+        /// </summary>
+        public bool TestPassed
+        {
+            get { return m_testStatus == TESTSTATUS.Passed; }
+            set { m_testStatus = value ? TESTSTATUS.Passed : TESTSTATUS.Failed; }
+        }
+
         /// <summary>Replaces the procedure definition (the debugger hands in an edited copy).</summary>
         public void SetPluginDef(LC_EnhancedProcedure pluginDef)
         {

@@ -80,6 +80,9 @@ namespace Agilent.LabDeviceToolkit.LC
 
         public ColumnVisibility VisibleColumns { get; }
 
+        /// <summary>The grid that lists the modules.</summary>
+        public DataGridView Grid => grid;
+
         public bool HeaderVisible
         {
             get { return grid.ColumnHeadersVisible; }

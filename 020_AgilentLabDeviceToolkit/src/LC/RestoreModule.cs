@@ -38,7 +38,7 @@ namespace Agilent.LabDeviceToolkit.LC
         /// <summary>
         /// Queries the module immediately, including the "*" buffer.
         /// </summary>
-        public RestoreModule(object sender, LC1100Module module, string [] BackupRestoreParameters)
+        public RestoreModule(object sender, LC1100Module module, params string [] BackupRestoreParameters)
         {
             RestoreModuleCall(sender, module, BackupRestoreParameters, new string[0]);
         }

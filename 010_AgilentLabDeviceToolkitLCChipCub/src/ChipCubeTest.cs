@@ -1,0 +1,10 @@
+namespace Agilent.LabDeviceToolkit.LC.ChipCube
+{
+    /// <summary>
+    /// Base of the Chip Cube tests (pressure test, valve calibration): an LC test of the
+    /// module under test.
+    /// </summary>
+    public abstract class ChipCubeTest : LCBase
+    {
+    }
+}
