@@ -443,6 +443,8 @@ namespace Agilent.LabDeviceToolkit.Xml {
         /// <summary>
         /// The LIMITVALUE with this NAME; KeyNotFoundException when there is none.
         /// </summary>
+        public object this[string name] { get { return (object)Array.Find(LIMITVALUE ?? new LIMITVALUE[0], l => l.NAME == name) ?? (object)Array.Find(LIMITRANGE ?? new LIMITRANGE[0], l => l.NAME == name) ?? Array.Find(LIMITRELATIVE ?? new LIMITRELATIVE[0], l => l.NAME == name); } }
+
         public LIMITVALUE GetLimitValue(string name) {
             return Find(LIMITVALUE, l => l.NAME == name, name);
         }
@@ -861,8 +863,7 @@ namespace Agilent.LabDeviceToolkit.Xml {
         [XmlElementAttribute("VALUE")]
         public VALUE[] VALUE;
 
-        /// <summary>The value of that name, null when there is none.</summary>
-        public VALUE this[string name] => VALUE == null ? null : System.Array.Find(VALUE, value => value.NAME == name);
+        public VALUE this[string name] { get { return VALUE == null ? null : Array.Find(VALUE, v => v.NAME == name); } }
     }
 
     /// <remarks/>
@@ -952,6 +953,7 @@ namespace Agilent.LabDeviceToolkit.Xml {
         SINGLE,
         MULTI,
         ANY,
+        SELECTIVE,
     }
 
     /// <remarks/>
@@ -1154,6 +1156,7 @@ namespace Agilent.LabDeviceToolkit.Xml {
         Failed,
         AbortedbySystem,
         AbortedbyUser,
+        Warning, Overload,
     }
 
     /// <remarks/>
