@@ -24,6 +24,9 @@ namespace InstrDiag.Tests
     {
         static CollectionOrder()
         {
+            // Without an input method: Mono's X driver filters each event through it, which
+            // crashes (XFilterEvent) when windows of two threads come and go at once.
+            System.Environment.SetEnvironmentVariable("MONO_WINFORMS_XIM_STYLE", "disabled");
             using (var ready = new ManualResetEvent(false))
             {
                 var loop = new Thread(() =>

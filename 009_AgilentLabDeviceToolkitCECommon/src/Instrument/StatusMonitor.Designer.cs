@@ -62,6 +62,11 @@ namespace Agilent.LabDeviceToolkit.CE.Common.Instrument
             // 
             this.tableLayoutPanelMain.BackColor = System.Drawing.SystemColors.Control;
             resources.ApplyResources(this.tableLayoutPanelMain, "tableLayoutPanelMain");
+            // The columns: the occupation picture (fixed width, see OnOccupiedStateChanged), the CE, the detector and the action progress.
+            this.tableLayoutPanelMain.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle(System.Windows.Forms.SizeType.Absolute, 20F));
+            this.tableLayoutPanelMain.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle(System.Windows.Forms.SizeType.Percent, 33F));
+            this.tableLayoutPanelMain.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle(System.Windows.Forms.SizeType.Percent, 33F));
+            this.tableLayoutPanelMain.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle(System.Windows.Forms.SizeType.Percent, 34F));
             this.tableLayoutPanelMain.Controls.Add(this.pctOccupyStatus, 0, 0);
             this.tableLayoutPanelMain.Controls.Add(this.statusMonitorCE, 1, 0);
             this.tableLayoutPanelMain.Controls.Add(this.statusMonitorDAD, 2, 0);

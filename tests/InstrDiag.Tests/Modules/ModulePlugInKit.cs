@@ -100,8 +100,11 @@ namespace InstrDiag.Tests.Modules
                 }
                 else
                 {
-                    TreeView tree = AllControls(form).OfType<TreeView>().First();
-                    TreeNode node = AllNodes(tree.Nodes).First(n => n.Tag is int && (int)n.Tag == 1);
+                    // The test-set tree (a tool screen may hold trees of its own).
+                    TreeView tree = AllControls(form).OfType<TreeView>().FirstOrDefault(t => AllNodes(t.Nodes).Any(n => n.Tag is int));
+                    TreeNode node = tree == null ? null : AllNodes(tree.Nodes).FirstOrDefault(n => n.Tag is int && (int)n.Tag == 1);
+                    if (node == null)
+                        throw new InvalidOperationException("the test set lists no test; dialogs: " + string.Join(" / ", Dialogs) + "; nodes: " + (tree == null ? "no tree" : string.Join(",", AllNodes(tree.Nodes).Select(n => n.Text + "=" + n.Tag))));
                     tree.SelectedNode = null;
                     tree.SelectedNode = node;
                     try { TestSetRunTests.WaitFor(() => AllControls(form).Any(c => c.GetType().Name == toolScreen), 30); }

@@ -1,0 +1,80 @@
+using System.Linq;
+using System.Windows.Forms;
+using InstrDiag.Tests.TestSet;
+using LicopModuleStandIn;
+using Xunit;
+
+namespace InstrDiag.Tests.Modules
+{
+    /// <summary>The CE plug-in (009) from its test set: the control screen of a G7150A with its G7151A detector of the stand-in.</summary>
+    public class CEPlugInTests : ModulePlugInKit
+    {
+        private const string CEId = "G7150A:DEAAJ00010";
+        private readonly CEModule ce;
+        private readonly CEDetectorModule detector;
+
+        public CEPlugInTests()
+        {
+            ce = new CEModule(StandIn, "G7150A", "DEAAJ00010");
+            detector = new CEDetectorModule(StandIn, "G7151A", "DEAAK00011");
+            StandIn.Modules.Add(ce);
+            StandIn.Modules.Add(detector);
+        }
+
+        private static void Click(Control ui, string button)
+        {
+            Button found = AllControls(ui).OfType<Button>().First(b => b.Name == button);
+            TestSetRunTests.WaitFor(() => found.Enabled, 30);
+            found.PerformClick();
+        }
+
+        [Fact]
+        public void ControlScreenStartsTheSignalMonitorsAndForceReadyForcesAndRestoresTheReadyState()
+        {
+            ce.CassetteTemperatureAnalysis = 0;
+            int forced = -1, flagWhileForced = -1;
+            int[] ceSignals = null, detectorSignals = null;
+
+            Run(TestSetOf("CECommon.testset.xml", "_CEControlScreen", CEId), toolScreen: "IRPSystemUI", whileShown: form =>
+            {
+                Control ui = FindByTypeName(form, "IRPSystemUI");
+                TestSetRunTests.WaitFor(() => ce.SignalMonitorOn && detector.SignalMonitorOn, 30);
+                ceSignals = ce.MonitoredSignals;
+                detectorSignals = detector.MonitoredSignals;
+                Click(ui, "btnForceReady");
+                TestSetRunTests.WaitFor(() => ce.PressureControl == 3 && ce.CassetteTemperatureAnalysis == 1, 30);
+                forced = ce.PressureControl;
+                flagWhileForced = ce.CassetteTemperatureAnalysis;
+                // The second run of the action restores what the first changed.
+                Click(ui, "btnForceReady");
+                TestSetRunTests.WaitFor(() => ce.PressureControl == 1 && ce.CassetteTemperatureAnalysis == 0, 30);
+            });
+
+            Assert.Equal(3, forced);
+            Assert.Equal(1, flagWhileForced);
+            Assert.Equal(new[] { 0, 1, 2, 6, 11, 12, 13, 14, 15, 25, 26, 27, 28, 100 }, ceSignals);
+            Assert.Equal(new[] { 0, 1, 2, 3, 4, 5, 6, 7 }, detectorSignals);
+            // Leaving the screen stops the monitors.
+            Assert.False(ce.SignalMonitorOn);
+            Assert.Empty(ce.MonitoredSignals);
+        }
+
+        [Fact]
+        public void CleanUpResetsTheModuleAndFinishesOnTheVialHandlersReadyEvent()
+        {
+            Run(TestSetOf("CECommon.testset.xml", "_CEControlScreen", CEId), toolScreen: "IRPSystemUI", whileShown: form =>
+            {
+                Control ui = FindByTypeName(form, "IRPSystemUI");
+                Click(ui, "btnCleanUp");
+                TestSetRunTests.WaitFor(() => ce.Resets == 1, 30);
+                // The action reports its end in a message box.
+                TestSetRunTests.WaitFor(() => { lock (Dialogs) return Dialogs.Count > 0; }, 30);
+            });
+
+            Assert.Equal(1, ce.Resets);
+            Assert.Equal(1, ce.PressureControl);
+            Assert.Equal(0, ce.NotReadyBits);
+            Assert.Contains(Dialogs, d => d.Contains("0:0"));
+        }
+    }
+}
