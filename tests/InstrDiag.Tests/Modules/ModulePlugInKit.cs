@@ -25,6 +25,8 @@ namespace InstrDiag.Tests.Modules
         protected readonly StandInServer StandIn = new StandInServer(IPAddress.Loopback, 0, 0);
         protected readonly List<string> Dialogs = new List<string>();
         protected readonly Dictionary<string, DialogResult> Answers = new Dictionary<string, DialogResult>();
+        /// <summary>The text typed into the text boxes of a dialog of this type name before it is answered.</summary>
+        protected readonly Dictionary<string, string> Inputs = new Dictionary<string, string>();
         private readonly HashSet<Form> answered = new HashSet<Form>();
         private IxteVexDevDrv driver;
 
@@ -131,7 +133,16 @@ namespace InstrDiag.Tests.Modules
                 DialogResult answer;
                 if (!Answers.TryGetValue(dialog.GetType().Name, out answer))
                     answer = DialogResult.OK;
-                dialog.BeginInvoke(new MethodInvoker(() => { dialog.DialogResult = answer; dialog.Close(); }));
+                string input;
+                Inputs.TryGetValue(dialog.GetType().Name, out input);
+                dialog.BeginInvoke(new MethodInvoker(() =>
+                {
+                    if (input != null)
+                        foreach (TextBox box in AllControls(dialog).OfType<TextBox>())
+                            box.Text = input;
+                    dialog.DialogResult = answer;
+                    dialog.Close();
+                }));
             }
         }
 
