@@ -7,6 +7,7 @@ using Agilent.LabDeviceToolkit.Xml;
 using Agilent.LabDeviceToolkit.Instruments;
 using Agilent.LabDeviceToolkit.Analysis;
 using Math = Agilent.LabDeviceToolkit.Analysis.Math;
+using Convert = System.Convert;
 
 namespace Agilent.LabDeviceToolkit.Tests.LC.Detector
 {
@@ -42,7 +43,7 @@ namespace Agilent.LabDeviceToolkit.Tests.LC.Detector
       // A reply of "0" aborts the test as failed; any other reply lets it continue.
       result = this.Instrument.SendCommand(this.ModuleUnderTest, "CELL?");
       if (result.Reply == "0")
-        this.TestAutomation.Abort(TESTSTATUS.Fail);
+        this.TestAutomation.Abort(TESTSTATUS.Failed);
     }
 
     public void ResetEmission()
@@ -87,12 +88,12 @@ namespace Agilent.LabDeviceToolkit.Tests.LC.Detector
       catch (EnhancedLCPluginException ex)
       {
         ex.UpdateTestStatus(this);
-        TestStatus = TESTSTATUS.Fail;
+        TestStatus = TESTSTATUS.Failed;
       }
       catch (Exception ex)
       {
         EPTrace.Error(ex.Message);
-        TestStatus = TESTSTATUS.Fail;
+        TestStatus = TESTSTATUS.Failed;
       }
     }
 

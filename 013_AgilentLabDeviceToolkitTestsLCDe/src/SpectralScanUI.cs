@@ -12,6 +12,7 @@ using Agilent.LabDeviceToolkit.Windows.Forms;
 using Agilent.LabDeviceToolkit.LC;
 using Agilent.JALTERIX.GUI.ZedGraphWrapper;
 using ZedGraph;
+using Label = System.Windows.Forms.Label;
 
 namespace Agilent.LabDeviceToolkit.Tests.LC.Detector
 {
@@ -612,7 +613,7 @@ namespace Agilent.LabDeviceToolkit.Tests.LC.Detector
 
                 Test.ShowMessageBox(
                     string.Format(Strings.SCExportInfo, dlg.FileName, ModuleUnderTest.ModuleLabelNameOriginal),
-                    UIMessageDialog.Icons.Information,
+                    UIMessageDialog.Icons.NoticeIcon,
                     UIMessageDialog.Buttons.Ok);
             }
         }
@@ -935,7 +936,7 @@ namespace Agilent.LabDeviceToolkit.Tests.LC.Detector
                 LCDiagData lcd = lcr.AdditionalLabDeviceData as LCDiagData;
                 if (lcd != null && lcd.Data.Count > 0 && lcd.Data[0].Item == diagName)
                 {
-                    AddLogLine(lcd.ToString(), LOG_CATEGORY.MESSAGE);
+                    AddLogLine(lcd.ToString(), LOG_CATEGORY.LogMessage);
                     // The old samples are dropped only after the reply names the requested buffer,
                     // so a failed or mismatched reply leaves the previous scan intact.
                     mScanData.Clear();
@@ -971,17 +972,17 @@ namespace Agilent.LabDeviceToolkit.Tests.LC.Detector
             if (lcr == null)
             {
                 mstrMessage = Strings.SCNoReply;
-                AddLogLine(mstrMessage, LOG_CATEGORY.WARNING);
+                AddLogLine(mstrMessage, LOG_CATEGORY.LogWarning);
             }
             else if (!lcr.IsAcceptedCommand)
             {
                 mstrMessage = lcr.ToString();
-                AddLogLine(mstrMessage, LOG_CATEGORY.ERROR);
+                AddLogLine(mstrMessage, LOG_CATEGORY.LogError);
             }
             else
             {
                 mstrMessage = "";
-                AddLogLine(lcr.ToString(), LOG_CATEGORY.MESSAGE);
+                AddLogLine(lcr.ToString(), LOG_CATEGORY.LogMessage);
             }
 
             UpdateStatus();
@@ -989,23 +990,23 @@ namespace Agilent.LabDeviceToolkit.Tests.LC.Detector
             return lcr;
         }
 
-        protected LCReplyData SendCommand(string strCommand, int timeout, string[] eventCodes)
+        protected LCReplyData SendCommand(string strCommand, int timeout, params string[] eventCodes)
         {
             LCReplyData lcr = Instrument.SendAndWaitForEvent(ModuleUnderTest, strCommand, timeout, true, eventCodes);
             if (lcr == null)
             {
                 mstrMessage = Strings.SCNoReply;
-                AddLogLine(mstrMessage, LOG_CATEGORY.WARNING);
+                AddLogLine(mstrMessage, LOG_CATEGORY.LogWarning);
             }
             else if (!lcr.IsAcceptedCommand)
             {
                 mstrMessage = lcr.ToString();
-                AddLogLine(mstrMessage, LOG_CATEGORY.ERROR);
+                AddLogLine(mstrMessage, LOG_CATEGORY.LogError);
             }
             else
             {
                 mstrMessage = "";
-                AddLogLine(lcr.ToString(), LOG_CATEGORY.MESSAGE);
+                AddLogLine(lcr.ToString(), LOG_CATEGORY.LogMessage);
             }
 
             UpdateStatus();
@@ -1100,7 +1101,7 @@ namespace Agilent.LabDeviceToolkit.Tests.LC.Detector
         /// </summary>
         protected virtual void SpectralScanUI_DeviceEventModuleUnderTest(object sender, ref LCEventData e)
         {
-            AddLogLine(e.ToString(), LOG_CATEGORY.MESSAGE);
+            AddLogLine(e.ToString(), LOG_CATEGORY.LogMessage);
 
             if (LampOnSupported && HandledLampEvent(e))
             {

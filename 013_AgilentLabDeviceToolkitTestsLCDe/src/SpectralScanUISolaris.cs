@@ -13,6 +13,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using System.Windows.Forms;
 using static Agilent.LabDeviceToolkit.Windows.Forms.UIMessageDialog;
+using ProgressBar = System.Windows.Forms.ProgressBar;
 
 namespace Agilent.LabDeviceToolkit.Tests.LC.Detector
 {

@@ -22,7 +22,7 @@ namespace Agilent.LabDeviceToolkit.Tests.LC.Detector
                 // A failure here is only logged; the field may then hold an object whose restore
                 // instructions were never read, and the test still starts.
                 mutProperties = new Agilent.LabDeviceToolkit.LC.RestoreModule(this, this.ModuleUnderTest);
-                    mutProperties.GetRestoreInstructions();
+                    mutProperties.GetRestoreInstructions(new string[0]);
                 }
                 catch (Exception ex)
                 {

@@ -328,6 +328,24 @@ namespace Agilent.LabDeviceToolkit.Xml {
             return Add(namedValue);
         }
 
+        public NAMEDVALUE Add(string name, string value, string unit, DISPLAYLEVEL displayLevel, bool showToUser) {
+            NAMEDVALUE namedValue = Add(name, value, unit, displayLevel);
+            namedValue.SHOWTOUSER = showToUser;
+            return namedValue;
+        }
+
+        /// <summary>
+        /// Puts a value with these names and texts in place of the one with the same NAME, or adds it.
+        /// </summary>
+        public NAMEDVALUE Replace(string name, string nameLocalized, string value, string valueLocalized) {
+            NAMEDVALUE namedValue = new NAMEDVALUE();
+            namedValue.NAME = name;
+            namedValue.NAME_LOCALIZED = nameLocalized;
+            namedValue.NAMEDVALUE_VALUE = value;
+            namedValue.NAMEDVALUE_VALUE_LOCALIZED = valueLocalized;
+            return Replace(namedValue);
+        }
+
         private NAMEDVALUE Add(NAMEDVALUE namedValue) {
             if (this.NAMEDVALUE == null) {
                 this.NAMEDVALUE = new NAMEDVALUE[1];
@@ -442,6 +460,8 @@ namespace Agilent.LabDeviceToolkit.Xml {
         /// <summary>
         /// The LIMITVALUE with this NAME; KeyNotFoundException when there is none.
         /// </summary>
+        public object this[string name] { get { return (object)Array.Find(LIMITVALUE ?? new LIMITVALUE[0], l => l.NAME == name) ?? (object)Array.Find(LIMITRANGE ?? new LIMITRANGE[0], l => l.NAME == name) ?? Array.Find(LIMITRELATIVE ?? new LIMITRELATIVE[0], l => l.NAME == name); } }
+
         public LIMITVALUE GetLimitValue(string name) {
             return Find(LIMITVALUE, l => l.NAME == name, name);
         }
@@ -859,6 +879,8 @@ namespace Agilent.LabDeviceToolkit.Xml {
 
         [XmlElementAttribute("VALUE")]
         public VALUE[] VALUE;
+
+        public VALUE this[string name] { get { return VALUE == null ? null : Array.Find(VALUE, v => v.NAME == name); } }
     }
 
     /// <remarks/>

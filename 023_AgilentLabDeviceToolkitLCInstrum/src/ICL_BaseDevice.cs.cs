@@ -1924,7 +1924,7 @@ namespace Agilent.LabDeviceToolkit.LC.InstrumentControl
         /// Throws ModuleNotReadyException listing every reported not-ready bit that is not
         /// tolerated. Texts are in the invariant culture.
         /// </summary>
-        public void EnsureReady(int[] toleratedNotReadyBitPositions)
+        public void EnsureReady(params int[] toleratedNotReadyBitPositions)
         {
             if(toleratedNotReadyBitPositions.Any(b => b >= 128))
             {

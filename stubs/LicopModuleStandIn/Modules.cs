@@ -110,7 +110,7 @@ namespace LicopModuleStandIn
     /// lamp is off (bit 2). STRT starts a run that sends signal A on RD every 200 ms (two points,
     /// 100 ms apart, the absorbance of the lamp in µAU), STOP ends it.
     /// </summary>
-    public sealed class DetectorModule : StandInModule
+    public sealed partial class DetectorModule : StandInModule
     {
         private const int LampOff = 2;
         private DateTime mNextData;
@@ -140,6 +140,7 @@ namespace LicopModuleStandIn
                         Counters["D_SW"]++;
                     LampOn = on;
                     SetNotReady(LampOff, !on);
+                    LampSwitched(on);
                     return "";
                 case "LAMP?": return LampOn ? "1" : "0";
                 case "TEST:INT":
@@ -147,7 +148,7 @@ namespace LicopModuleStandIn
                     // reports the test's start, steps and end.
                     if (!LampOn || Running)
                         throw new InvalidOperationException();
-                    mIntensity = Enumerable.Range(190, 411).Select(Intensity).ToArray();
+                    mIntensity = Enumerable.Range(190, IntensityPoints).Select(nm => LampSpectrum(nm)).ToArray();
                     foreach (int code in new[] { 112, 1160, 7200, 7090, 113 })
                         Raise("ES", code, 0);
                     return "";
@@ -170,7 +171,7 @@ namespace LicopModuleStandIn
                         Raise("ES", 105, 0);
                     }
                     return "";
-                default: return null;
+                default: return ExecuteTest(header, argument);
             }
         }
 

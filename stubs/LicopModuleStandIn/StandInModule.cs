@@ -224,7 +224,7 @@ namespace LicopModuleStandIn
                     followUps.AddRange(Lists(argument.Trim('"', '\'')).Select(l => new KeyValuePair<string, byte[]>("LI", Encoding.ASCII.GetBytes(l))));
                     return "";
                 case "DIAG:LIST":
-                    followUps.Add(new KeyValuePair<string, byte[]>("DI", Encoding.ASCII.GetBytes(Diagnosis(argument.Trim('"', '\'')))));
+                    followUps.AddRange(DiagnosisMessages(argument.Trim('"', '\'')).Select(m => new KeyValuePair<string, byte[]>("DI", Encoding.ASCII.GetBytes(m))));
                     return "";
                 case "LOAD:RSET":
                     LoadState = 1;
@@ -247,6 +247,16 @@ namespace LicopModuleStandIn
         protected virtual IList<double> TestBuffer(string name)
         {
             return null;
+        }
+
+        /// <summary>
+        /// A module test's result buffer (DIAG:LIST name) as rows ("v1,v2,..."), with the x axis
+        /// its header gives (start, spacing); null if there is none. By default the TestBuffer values.
+        /// </summary>
+        protected virtual DiagBuffer TestRows(string name)
+        {
+            IList<double> values = TestBuffer(name);
+            return values == null ? null : new DiagBuffer(values.Select(v => v.ToString("0.000", Invariant)), 0, 0);
         }
 
         protected virtual string Actuals()
@@ -339,19 +349,44 @@ namespace LicopModuleStandIn
                 yield return (i + 1 == tables.Count ? "LIX " : "LIC ") + tables[i].Key + "\n" + string.Concat(tables[i].Value.Select(v => v + ";"));
         }
 
-        /// <summary>The DI message of a diagnosis buffer: counters ("ID,0,value,limit"), ERR or ERR2.</summary>
+        /// <summary>
+        /// The DI messages of a diagnosis buffer, each within the channel's message size (2048):
+        /// a long buffer goes as DIE (header), DIC parts and DIX (header again) last.
+        /// </summary>
+        private IEnumerable<string> DiagnosisMessages(string name)
+        {
+            string[] lines = Diagnosis(name).Split(new[] { '\n' }, StringSplitOptions.RemoveEmptyEntries);
+            List<string> chunks = new List<string>();
+            StringBuilder chunk = new StringBuilder();
+            foreach (string row in lines.Skip(1))
+            {
+                if (chunk.Length > 0 && chunk.Length + row.Length > 1900)
+                {
+                    chunks.Add(chunk.ToString());
+                    chunk.Clear();
+                }
+                chunk.Append(row).Append('\n');
+            }
+            chunks.Add(chunk.ToString());
+            for (int i = 0; i < chunks.Count; i++)
+                yield return (i == chunks.Count - 1 ? lines[0] : i == 0 ? "DIE" + lines[0].Substring(3) : string.Format(Invariant, "DIC {0:0000} {1}:", i, name)) + "\n" + chunks[i];
+        }
+
+        /// <summary>The DI message of a diagnosis buffer: counters ("ID,0,value,limit"), a test's rows, ERR or ERR2.</summary>
         private string Diagnosis(string name)
         {
-            StringBuilder text = new StringBuilder("DIX " + name + ",0,0,0,0,0\n");
+            DiagBuffer buffer = TestRows(name);
+            StringBuilder text = new StringBuilder(string.Format(Invariant, "DIX {0},0,0,{1},{2},{3}\n", name,
+                buffer == null ? 0 : buffer.XSpace, buffer == null ? 0 : buffer.XStart, buffer == null ? 0 : 1));
             if (name == "CNT")
             {
                 foreach (KeyValuePair<string, double> counter in Counters)
                     text.AppendFormat(Invariant, "{0},0,{1:0},{2}\n", counter.Key, counter.Value, 1000000);
             }
-            else if (TestBuffer(name) != null)
+            else if (buffer != null)
             {
-                foreach (double value in TestBuffer(name))
-                    text.AppendFormat(Invariant, "{0:0.000}\n", value);
+                foreach (string row in buffer.Rows)
+                    text.Append(row).Append('\n');
             }
             else if (name == "ERR" && mErrors.Count > 0)
                 text.Append(mErrors[0]).Append('\n');
@@ -414,6 +449,20 @@ namespace LicopModuleStandIn
         {
             int end = Array.IndexOf(request, (byte)0, 1);
             return Encoding.ASCII.GetString(request, 1, (end < 0 ? request.Length : end) - 1);
+        }
+
+        /// <summary>A module test's result buffer: its rows and the x axis of its header.</summary>
+        protected sealed class DiagBuffer
+        {
+            public DiagBuffer(IEnumerable<string> rows, long xStart, long xSpace)
+            {
+                Rows = rows.ToList();
+                XStart = xStart;
+                XSpace = xSpace;
+            }
+
+            public readonly IList<string> Rows;
+            public readonly long XStart, XSpace;
         }
 
         private sealed class FileTransfer
