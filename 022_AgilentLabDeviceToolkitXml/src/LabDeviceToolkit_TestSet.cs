@@ -970,6 +970,7 @@ namespace Agilent.LabDeviceToolkit.Xml {
         SINGLE,
         MULTI,
         ANY,
+        SELECTIVE,
     }
 
     /// <remarks/>
@@ -1172,6 +1173,7 @@ namespace Agilent.LabDeviceToolkit.Xml {
         Failed,
         AbortedbySystem,
         AbortedbyUser,
+        Warning, Overload,
     }
 
     /// <remarks/>
