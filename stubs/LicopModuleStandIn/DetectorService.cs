@@ -161,7 +161,7 @@ namespace LicopModuleStandIn
 
                 // Wavelength calibration: the deviations are thousandths of a nanometer.
                 case "WCAL?":
-                    return IsVwd ? string.Format(Invariant, "{0:0.000},{1:0.000},{2:0.000}", AlphaError * 10, BetaError * 10, Math.Max(AlphaError, BetaError) * 10)
+                    return IsVwd ? string.Format(Invariant, "{0:0.000},{1:0.000},{2:0.000}", BetaError * 10, AlphaError * 10, Math.Max(AlphaError, BetaError) * 10)
                         : string.Format(Invariant, "{0:0.000},{1:0.000}", AlphaError, BetaError);
                 case "WCAL":
                     {

@@ -145,8 +145,8 @@ namespace LicopModuleStandIn
                 case "LAMP?": return LampOn ? "1" : "0";
                 case "TEST:INT":
                     // Lamp intensity test: needs the lamp; measures the spectrum 190..600 nm and
-                    // reports the test's start, steps and end.
-                    if (!LampOn || Running)
+                    // reports the test's start, steps and end; not while a run or another module test goes on.
+                    if (!LampOn || Running || DarkCurrentMode)
                         throw new InvalidOperationException();
                     mIntensity = Enumerable.Range(190, IntensityPoints).Select(nm => LampSpectrum(nm)).ToArray();
                     foreach (int code in new[] { 112, 1160, 7200, 7090, 113 })

@@ -1,0 +1,353 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Windows.Forms;
+using System.Xml.Linq;
+using Agilent.LabDeviceToolkit;
+using Agilent.LabDeviceToolkit.IO;
+using Agilent.LabDeviceToolkit.Xml;
+using InstrDiag.Tests.TestSet;
+using LicopModuleStandIn;
+using Xunit;
+
+namespace InstrDiag.Tests.Detector
+{
+    /// <summary>
+    /// The detector tests plug-in (013) run by the test-set engine from its shipped test set against
+    /// detectors of the LC module stand-in; dialogs that open are answered OK.
+    /// </summary>
+    public class DetectorPlugInTests : IDisposable
+    {
+        private static readonly string Bin = AppDomain.CurrentDomain.BaseDirectory;
+
+        private readonly StandInServer standIn = new StandInServer(IPAddress.Loopback, 0, 0);
+        private readonly DetectorModule vwd, dad, wideDad, fld, rid;
+        private readonly IxteVexDevDrv driver;
+        private readonly List<string> dialogs = new List<string>();
+
+        public DetectorPlugInTests()
+        {
+            dad = standIn.Module<DetectorModule>();
+            standIn.Modules.Add(vwd = new DetectorModule(standIn, "G1314B", "DEAAH00007"));
+            standIn.Modules.Add(wideDad = new DetectorModule(standIn, "G1315B", "DEAAJ00008"));
+            standIn.Modules.Add(fld = new DetectorModule(standIn, "G1321A", "DEAAK00009"));
+            standIn.Modules.Add(rid = new DetectorModule(standIn, "G1362A", "DEAAL00010"));
+            standIn.Start();
+            driver = new IxteVexDevDrv { Connection = new AgilentNETLICOPConnector { Address = "127.0.0.1:" + standIn.Port } };
+            Assert.True(driver.Connection.Connect());
+        }
+
+        public void Dispose()
+        {
+            driver.Connection.Disconnect();
+            standIn.Dispose();
+        }
+
+        private static string Uid(DetectorModule module)
+        {
+            return module.Type + ":" + module.Serial;
+        }
+
+        /// <summary>The shipped test set with only the test of this ID, run on the module, its library from the test folder.</summary>
+        private static TESTSET TestSetOf(string testId, string moduleUid, string folder)
+        {
+            XElement test = XDocument.Load(Path.Combine(Bin, "DetectorTests.testset.xml")).Descendants("TEST").Single(t => (string)t.Attribute("ID") == testId);
+            test.SetAttributeValue("ID", "_1");
+            XElement lib = test.Element("LIB").Element("LIBNAME");
+            lib.Value = Path.Combine(Bin, lib.Value);
+            test.Element("TEST_SPECIFIC").Element("GENERAL").AddFirst(new XElement("MODULE_UID", moduleUid));
+            XElement testSet = new XElement("TESTSET", new XAttribute("NAME", "Detector"),
+                new XElement("RESULT_LOG_CONFIGURATION",
+                    new XElement("RESULT_LOG_PATH", folder),
+                    new XElement("RESULT_LOG_FILENAME", new XElement("FIXEDSTRING", "Run")),
+                    new XElement("RESULT_LOG_EXTENSION", "lrs"),
+                    new XElement("RESULT_LOG_SAVEMODE", "RESULT_SAVEMODE_RUN")),
+                test);
+            string xmlFile = Path.Combine(folder, "TestSet.xml");
+            testSet.Save(xmlFile);
+            return TESTSET.DeSerializeTestsetXML(xmlFile);
+        }
+
+        /// <summary>
+        /// Runs the test set's test with the stand-in as the instrument (a tool is only activated,
+        /// as when the operator selects it, until its screen shows; whileShown then works it).
+        /// </summary>
+        private RESULT Run(string testId, DetectorModule module, Action<Form> whileShown = null, string toolScreen = null)
+        {
+            return Run(testId, Uid(module), whileShown, toolScreen);
+        }
+
+        private RESULT Run(string testId, string moduleUid, Action<Form> whileShown = null, string toolScreen = null)
+        {
+            string folder = PlugInBuilder.NewFolder();
+            TESTSET testSet = TestSetOf(testId, moduleUid, folder);
+            Globals.gAppConf = new AppConfiguration();
+            INSTRUMENT lc = new INSTRUMENT { INSTRUMENT_NAME = "LC", INSTRUMENT_TYPE = "IxteVex", INSTRUMENT_PROTOCOL = "NETLICOP", CONNECTION_STRING = driver.Connection.Address };
+            LabDeviceMgr devices = new LabDeviceMgr(folder);
+            devices.AddLabDevice(driver, new[] { lc });
+            using (var form = new Form())
+            using (var app = new UIApplication { Dock = DockStyle.Fill })
+            {
+                bool answering = true;
+                var answer = new System.Threading.Thread(() => { while (answering) { AnswerDialogs(form); System.Threading.Thread.Sleep(100); } }) { IsBackground = true };
+                answer.Start();
+                form.Controls.Add(app);
+                form.Show();
+                try
+                {
+                    bool initDone = false, runDone = false;
+                    app.InitDone += (s, e) => initDone = true;
+                    app.TestRunDone += (s, e) => runDone = true;
+                    app.InitApplication(testSet, new[] { lc }, new object[] { devices });
+                    TestSetRunTests.WaitFor(() => initDone, 60);
+                    if (toolScreen == null)
+                    {
+                        app.StartTestRun(new List<int> { 1 });
+                        TestSetRunTests.WaitFor(() => runDone, 90);
+                    }
+                    else
+                    {
+                        TreeView tree = AllControls(form).OfType<TreeView>().First();
+                        tree.SelectedNode = null;
+                        tree.SelectedNode = AllNodes(tree.Nodes).First(n => n.Tag is int && (int)n.Tag == 1);
+                        TestSetRunTests.WaitFor(() => AllControls(form).Any(c => c.GetType().Name == toolScreen), 30);
+                    }
+                    whileShown?.Invoke(form);
+                }
+                finally
+                {
+                    answering = false;
+                    app.ExitApplication();
+                }
+            }
+            return testSet.Tests[0].RESULTS?.Last();
+        }
+
+        private readonly HashSet<Form> answered = new HashSet<Form>();
+
+        private void AnswerDialogs(Form main)
+        {
+            Form[] open;
+            try { open = Application.OpenForms.Cast<Form>().ToArray(); } catch (InvalidOperationException) { return; }
+            foreach (Form dialog in open.Where(f => f != main && f.Visible && f.IsHandleCreated && !answered.Contains(f)))
+            {
+                answered.Add(dialog);
+                object boxText = dialog.GetType().GetField("msgbox_text", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)?.GetValue(dialog);
+                lock (dialogs)
+                    dialogs.Add(dialog.GetType().Name + "|" + dialog.Text + "|" + boxText);
+                dialog.BeginInvoke(new MethodInvoker(() => { dialog.DialogResult = DialogResult.OK; dialog.Close(); }));
+            }
+        }
+
+        internal static IEnumerable<Control> AllControls(Control parent)
+        {
+            foreach (Control child in parent.Controls)
+            {
+                yield return child;
+                foreach (Control grandChild in AllControls(child))
+                    yield return grandChild;
+            }
+        }
+
+        private static IEnumerable<TreeNode> AllNodes(TreeNodeCollection nodes)
+        {
+            foreach (TreeNode node in nodes)
+            {
+                yield return node;
+                foreach (TreeNode child in AllNodes(node.Nodes))
+                    yield return child;
+            }
+        }
+
+        private void Send(DetectorModule module, string command)
+        {
+            Assert.True(driver.Send(driver.Modules.First(m => m.ModuleUniqueIdentifier == Uid(module)), command).IsAcceptedCommand);
+        }
+
+        private static string Value(RESULT result, string name)
+        {
+            return result.NAMEDVALUES.Single(v => v.NAME == name).NAMEDVALUE_VALUE;
+        }
+
+        private static double Number(RESULT result, string name)
+        {
+            return double.Parse(Value(result, name), System.Globalization.CultureInfo.InvariantCulture);
+        }
+
+        [Fact]
+        public void IntensityTestIgnitesTheLampsReadsTheSpectrumAndPassesAFreshLamp()
+        {
+            RESULT result = Run("_IntensityTestG1315A", wideDad);
+
+            Assert.Equal(TESTSTATUS.Passed, result.TESTSTATUS);
+            Assert.True(wideDad.LampOn);
+            Assert.True(wideDad.VisLampOn);
+            Assert.Equal("1", Value(result, "Act Lamp"));
+            // The deuterium maximum lies in the first window (190..350 nm), the minimum of the UV in the third.
+            Assert.True(Number(result, "Intensity Test Max1") > Number(result, "Intensity Test Min3"));
+        }
+
+        [Fact]
+        public void WavelengthCalibrationMeasuresTheDeuteriumLinesAndCorrectsTheModule()
+        {
+            RESULT result = Run("_WLCalibrationG1315C", dad);
+
+            Assert.Equal(TESTSTATUS.Done, result.TESTSTATUS);
+            Assert.InRange(Number(result, "Abs Alpha Dev"), 0.3, 0.4);
+            Assert.InRange(Number(result, "Alpha Line"), 656.4, 656.5);
+            // WCAL took the measured deviations off.
+            Assert.InRange(dad.AlphaError, -0.02, 0.02);
+            Assert.InRange(dad.BetaError, -0.02, 0.02);
+        }
+
+        [Fact]
+        public void VwdWavelengthCalibrationSendsTheMeasuredGaps()
+        {
+            RESULT result = Run("_WLCalibrationG1314A", vwd);
+
+            Assert.Equal(TESTSTATUS.Done, result.TESTSTATUS);
+            Assert.Equal(3.5, Number(result, "WLGap6"));
+            Assert.InRange(vwd.AlphaError, -0.001, 0.001);
+        }
+
+        [Fact]
+        public void CellTestFailsADirtyCell()
+        {
+            RESULT result = Run("_CellTestG1315A", wideDad);
+            Assert.Equal(TESTSTATUS.Passed, result.TESTSTATUS);
+
+            wideDad.CellTransmission = 0.3;
+            result = Run("_CellTestG1315A", wideDad);
+            Assert.Equal(TESTSTATUS.Failed, result.TESTSTATUS);
+        }
+
+        [Fact]
+        public void DarkCurrentTestLeavesTheDarkCurrentModeAndChecksTheMaximum()
+        {
+            RESULT result = Run("_DarkCurrentTestG1314A", vwd);
+
+            Assert.Equal(TESTSTATUS.Passed, result.TESTSTATUS);
+            Assert.False(vwd.DarkCurrentMode);
+            Assert.InRange(Number(result, "Sample Max Result Value"), 1800 * 1.05, 1840 * 1.05);
+        }
+
+        [Fact]
+        public void HolmiumOxideTestRunsTheFirmwareFilterTestAndKeepsItsScans()
+        {
+            Send(vwd, "INIT");
+            RESULT result = Run("_HolmiumOxideTestG1314A", vwd);
+
+            Assert.Equal(TESTSTATUS.Passed, result.TESTSTATUS);
+            Assert.Contains(result.SIGNALS, s => s.NAME == "Holmium Filter Scan WL 1");
+            // The deviation at 361 nm: the wavelength error found between the deuterium lines, extrapolated.
+            Assert.InRange(Number(result, "Holmium Dev1"), 0.15, 0.2);
+        }
+
+        [Fact]
+        public void AstmNoiseTestRecordsTheBaselineAndFailsANoisyOldLamp()
+        {
+            Send(dad, "LAMP 1");
+            dad.WarmUp(60);
+            RESULT result = Run("_ASTMDriftNoiseTestG1315C", dad);
+            Assert.Equal(TESTSTATUS.Passed, result.TESTSTATUS);
+            Assert.True(Number(result, "Noise Test UV Signal Noise") > 0);
+
+            dad.Counters["D_TI"] = 200000;
+            result = Run("_ASTMDriftNoiseTestG1315C", dad);
+            Assert.Equal(TESTSTATUS.Failed, result.TESTSTATUS);
+        }
+
+        [Fact]
+        public void FluorescenceWavelengthAccuracyFindsTheRamanLineOfWater()
+        {
+            RESULT result = Run("_WLAccuracyTestG1321A", fld);
+
+            Assert.Equal(TESTSTATUS.Passed, result.TESTSTATUS);
+            // The deviations of the found maxima from 350 and 397 nm.
+            Assert.InRange(Number(result, "WCALEx"), 0.3, 0.4);
+            Assert.InRange(Number(result, "WCALEm"), 0.2, 0.3);
+        }
+
+        [Fact]
+        public void ATestWhoseCommandTheModuleRejectsFails()
+        {
+            // The detector is in its dark current test: it refuses the intensity test.
+            Send(wideDad, "TEST:DARK 1");
+
+            RESULT result = Run("_IntensityTestG1315A", wideDad);
+
+            Assert.Equal(TESTSTATUS.Failed, result.TESTSTATUS);
+            Assert.Equal(STEPSTATUS.Failed, result.PROCEDURE.Single(p => p.STEPNAME == "Measure the lamp intensity").STEPSTATUS);
+        }
+
+        [Fact]
+        public void ATestOnAModuleOfAnotherTypeDoesNotRun()
+        {
+            RESULT result = Run("_IntensityTestG1315A", "G1311C:DEAAB00001");
+
+            Assert.Equal(TESTSTATUS.Failed, result.TESTSTATUS);
+            Assert.False(dad.LampOn);
+        }
+        private static T Field<T>(object owner, string name)
+        {
+            for (Type type = owner.GetType(); type != null; type = type.BaseType)
+            {
+                var field = type.GetField(name, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+                if (field != null)
+                    return (T)field.GetValue(owner);
+            }
+            throw new MissingFieldException(owner.GetType().Name, name);
+        }
+
+        /// <summary>What a click on the screen's button does (its Click handler; the screen's layout is the plain one of its resources).</summary>
+        private static void Click(Control screen, string handler)
+        {
+            for (Type type = screen.GetType(); type != null; type = type.BaseType)
+            {
+                var method = type.GetMethod(handler, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.DeclaredOnly);
+                if (method != null)
+                {
+                    method.Invoke(screen, new object[] { screen, EventArgs.Empty });
+                    return;
+                }
+            }
+            throw new MissingMethodException(screen.GetType().Name, handler);
+        }
+
+        [Fact]
+        public void SpectralScanOpensTheDiodeArrayScreenSwitchesTheLampOnAndPlotsAScan()
+        {
+            int points = 0;
+            Run("_SpectralScan", dad, form =>
+            {
+                Control ui = AllControls(form).First(c => c.GetType().Name == "SpectralScanUIG1315A");
+                Click(ui, "btnLamp_Click");
+                TestSetRunTests.WaitFor(() => dad.LampOn, 10);
+                Click(ui, "btnScan_Click");
+                TestSetRunTests.WaitFor(() => Field<ZedGraph.CurveItem>(ui, "mPlot1")?.Points.Count > 0, 30);
+                points = Field<ZedGraph.CurveItem>(ui, "mPlot1").Points.Count;
+            }, "SpectralScanUIG1315A");
+
+            // The scan runs over the detector's range, 190..950 nm, in its 2 nm steps.
+            Assert.Equal(381, points);
+        }
+
+        [Fact]
+        public void RidToolsShowTheOpticalBalanceAndSwitchTheRecycleValve()
+        {
+            string balance = null;
+            Run("_RIDTools", rid, form =>
+            {
+                Control ui = AllControls(form).First(c => c.GetType().Name == "RIDToolsUI");
+                Field<RadioButton>(ui, "m_radioOpticalBalanceOff").Checked = false;
+                balance = Field<Label>(ui, "m_ActDiodValue").Text;
+                Field<RadioButton>(ui, "m_radioRecycleValveWaste").Checked = true;
+            }, "RIDToolsUI");
+
+            Assert.Equal("1.250", balance);
+            Assert.False(rid.AutoRecalibration);
+        }
+    }
+}
