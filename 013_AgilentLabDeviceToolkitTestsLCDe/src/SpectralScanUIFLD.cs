@@ -181,21 +181,21 @@ namespace Agilent.LabDeviceToolkit.Tests.LC.Detector
 			scanGraph.SetGracePercentage(5.0);
 
 			List<ScanMode> scans = new List<ScanMode>();
-			scans.Add(new ScanMode() { ICLType = ICL_Det_FLD.ScanType.EmissionSpectrum, BeautyName = Strings.SpectralScanFLDEmissionSpectrum, EXWavelengthSettingsBoxName=Strings.SpectralScanFLDWavelengthSettings, WavelengthSettingCounterName=Strings.SpectralScanFLDExcitationWavelength  });
-			scans.Add(new ScanMode() { ICLType = ICL_Det_FLD.ScanType.ExcitationSpectrum, EXWavelengthSettingsBoxName = Strings.SpectralScanFLDWavelengthSettings, BeautyName = Strings.SpectralScanFLDExcitationSpectrum, WavelengthSettingCounterName=Strings.SpectralScanFLDEmissionWavelength });
-			scans.Add(new ScanMode() { ICLType = ICL_Det_FLD.ScanType.LampSpectrum, EXWavelengthSettingsBoxName = null, BeautyName = Strings.SpectralScanFLDLampSpectrum, WavelengthSettingCounterName=null });
+			scans.Add(new ScanMode() { ICLType = ICL_Det_FLD.ScanType.EMISSION, BeautyName = Strings.SpectralScanFLDEmissionSpectrum, EXWavelengthSettingsBoxName=Strings.SpectralScanFLDWavelengthSettings, WavelengthSettingCounterName=Strings.SpectralScanFLDExcitationWavelength  });
+			scans.Add(new ScanMode() { ICLType = ICL_Det_FLD.ScanType.EXCITATION, EXWavelengthSettingsBoxName = Strings.SpectralScanFLDWavelengthSettings, BeautyName = Strings.SpectralScanFLDExcitationSpectrum, WavelengthSettingCounterName=Strings.SpectralScanFLDEmissionWavelength });
+			scans.Add(new ScanMode() { ICLType = ICL_Det_FLD.ScanType.LAMP_CHARACTERISTIC, EXWavelengthSettingsBoxName = null, BeautyName = Strings.SpectralScanFLDLampSpectrum, WavelengthSettingCounterName=null });
 			// Level 30 and above adds the 3D scan and shows the live-update checkbox.
 			if(laProductLevelNumeric >= 30) {
 				updateGraph.Visible = true;
-				scans.Add(new ScanMode() {ICLType = ICL_Det_FLD.ScanType.IsometricPlot, EXWavelengthSettingsBoxName = Strings.SpectralScanFLDExcitationGrating, BeautyName=Strings.SpectralScanFLD3DScan, WavelengthSettingCounterName = null});
+				scans.Add(new ScanMode() {ICLType = ICL_Det_FLD.ScanType.SCAN_3D, EXWavelengthSettingsBoxName = Strings.SpectralScanFLDExcitationGrating, BeautyName=Strings.SpectralScanFLD3DScan, WavelengthSettingCounterName = null});
 			}
 			scanType.Items.AddRange(scans.ToArray());
 			scanType.SelectedIndex = 0;
 
 			List<AcquisitionMode> dmode = new List<AcquisitionMode>();
-			dmode.Add(new AcquisitionMode() { ICLType = ICL_Det_FLD.AcquisitionDelayMode.Fluorescence, BeautyName="Fluorescence"});
-			dmode.Add(new AcquisitionMode() { ICLType = ICL_Det_FLD.AcquisitionDelayMode.Phosphorescence, BeautyName = "Phosphorescence" });
-			dmode.Add(new AcquisitionMode() { ICLType = ICL_Det_FLD.AcquisitionDelayMode.Chemiluminescence, BeautyName = "Chemiluminescence" });
+			dmode.Add(new AcquisitionMode() { ICLType = ICL_Det_FLD.AcquisitionDelayMode.FLUORESCENCE, BeautyName="Fluorescence"});
+			dmode.Add(new AcquisitionMode() { ICLType = ICL_Det_FLD.AcquisitionDelayMode.PHOSPHORESCENCE, BeautyName = "Phosphorescence" });
+			dmode.Add(new AcquisitionMode() { ICLType = ICL_Det_FLD.AcquisitionDelayMode.CHEMOLUMINESCENCE, BeautyName = "Chemiluminescence" });
 			acquisitionMode.Items.AddRange(dmode.ToArray());
 			acquisitionMode.SelectedIndex = 0;
 		}
@@ -368,10 +368,10 @@ namespace Agilent.LabDeviceToolkit.Tests.LC.Detector
 				ScanMode currMode = scanType.SelectedItem as ScanMode;
 				switch (currMode.ICLType)
 				{
-					case ICL_Det_FLD.ScanType.IsometricPlot:
+					case ICL_Det_FLD.ScanType.SCAN_3D:
 						scanparams = new ICL_Det_FLD.ScanParameters3D()
 						{
-							ScanType = ICL_Det_FLD.ScanType.IsometricPlot,
+							ScanType = ICL_Det_FLD.ScanType.SCAN_3D,
 							EmissionStartWavelengthNm = (int)wlStartEm.Value,
 							EmissionStopWavelengthNm = (int)wlStopEm.Value,
 							EmissionStepSizeNm = (int)wlStepEm.Value,
@@ -381,9 +381,9 @@ namespace Agilent.LabDeviceToolkit.Tests.LC.Detector
 							PhotomultiplierGain = (int)pmtGainUpDwn.Value
 						};
 						break;
-					case ICL_Det_FLD.ScanType.EmissionSpectrum:
-					case ICL_Det_FLD.ScanType.ExcitationSpectrum:
-					case ICL_Det_FLD.ScanType.LampSpectrum:
+					case ICL_Det_FLD.ScanType.EMISSION:
+					case ICL_Det_FLD.ScanType.EXCITATION:
+					case ICL_Det_FLD.ScanType.LAMP_CHARACTERISTIC:
 						scanparams = new ICL_Det_FLD.ScanParameters2D()
 						{
 							ScanType = currMode.ICLType,
@@ -495,13 +495,13 @@ namespace Agilent.LabDeviceToolkit.Tests.LC.Detector
 						plot3D(result3d);
 				}
 
-				if (scanHandle.State == ICL_Det_FLD.ScanState.Aborted)
+				if (scanHandle.State == ICL_Det_FLD.ScanState.ABORTED)
 				{
 					// set scan active false, but make sure to be still able to see results
 					scanActive = false;
 
 				}
-				if (scanHandle.State == ICL_Det_FLD.ScanState.Ready)
+				if (scanHandle.State == ICL_Det_FLD.ScanState.FINISHED)
 				{
 					scanActive = false;
 					progressBar.Visible = false;
@@ -531,7 +531,7 @@ namespace Agilent.LabDeviceToolkit.Tests.LC.Detector
 
 						switch (result2d.ScanParameters.ScanType)
 						{
-							case ICL_Det_FLD.ScanType.EmissionSpectrum:
+							case ICL_Det_FLD.ScanType.EMISSION:
 								pane.Title.Text = string.Format(
 									Strings.SpectralScanFLDEmissionScanTitle,
 									result2d.ScanParameters.ComplementaryStaticWavelengthNm.ToString(),
@@ -539,7 +539,7 @@ namespace Agilent.LabDeviceToolkit.Tests.LC.Detector
 									result2d.ScanParameters.StepSizeNm.ToString());
 								pane.XAxis.Title.Text = Strings.SpectralScanFLDEmissionWLWithUnit;
 								break;
-							case ICL_Det_FLD.ScanType.ExcitationSpectrum:
+							case ICL_Det_FLD.ScanType.EXCITATION:
 								pane.Title.Text = string.Format(
 									Strings.SpectralScanFLDExcitationScanTitle,
 									result2d.ScanParameters.ComplementaryStaticWavelengthNm.ToString(),
@@ -547,7 +547,7 @@ namespace Agilent.LabDeviceToolkit.Tests.LC.Detector
 									result2d.ScanParameters.StepSizeNm.ToString());
 								pane.XAxis.Title.Text = Strings.SpectralScanFLDExcitationWLWithUnit;
 								break;
-							case ICL_Det_FLD.ScanType.LampSpectrum:
+							case ICL_Det_FLD.ScanType.LAMP_CHARACTERISTIC:
 								pane.Title.Text = Strings.SpectralScanFLDLampSpectrum;
 								pane.XAxis.Title.Text = Strings.SpectralScanFLDWavelengthXAxisWithUnit;
 								break;
@@ -582,7 +582,7 @@ namespace Agilent.LabDeviceToolkit.Tests.LC.Detector
 
 				switch (sm.ICLType)
 				{
-					case ICL_Det_FLD.ScanType.IsometricPlot:
+					case ICL_Det_FLD.ScanType.SCAN_3D:
 						// 3D Plot
 						excitationSettings.Visible = true;
 						emissionSettings.Visible = true;
@@ -592,8 +592,8 @@ namespace Agilent.LabDeviceToolkit.Tests.LC.Detector
 						// A 3D scan starts with live plotting off; the 2D modes turn it back on.
 						updateGraph.Checked = false;
 						break;
-					case ICL_Det_FLD.ScanType.EmissionSpectrum:
-					case ICL_Det_FLD.ScanType.ExcitationSpectrum:
+					case ICL_Det_FLD.ScanType.EMISSION:
+					case ICL_Det_FLD.ScanType.EXCITATION:
 						//2D Scan
 						excitationSettings.Visible = true;
 						emissionSettings.Visible = false;
@@ -604,7 +604,7 @@ namespace Agilent.LabDeviceToolkit.Tests.LC.Detector
 						samplesGrpBox.Visible = laProductLevelNumeric >= 30;
 						updateGraph.Checked = true;
 						break;
-					case ICL_Det_FLD.ScanType.LampSpectrum:
+					case ICL_Det_FLD.ScanType.LAMP_CHARACTERISTIC:
 						excitationSettings.Visible = false;
 						emissionSettings.Visible = false;
 						samplesGrpBox.Visible = laProductLevelNumeric >= 30;
@@ -853,7 +853,7 @@ namespace Agilent.LabDeviceToolkit.Tests.LC.Detector
 				Xml.SIGNALCOLLECTION sc = null;
 				switch (result2d.ScanParameters.ScanType)
 				{
-					case ICL_Det_FLD.ScanType.EmissionSpectrum:
+					case ICL_Det_FLD.ScanType.EMISSION:
 						sc = Test.TestResult.SIGNALCOLLECTIONS.Add(Strings.SpectralScanFLDEmissionSpectrum);
 						Test.TestResult.NAMEDVALUES.Add(Strings.SpectralScanFLDExcitationWavelength, result2d.ScanParameters.ComplementaryStaticWavelengthNm.ToString(), "nm");
 						Test.TestResult.NAMEDVALUES.Add(Strings.SpectralScanFLDPMT, result2d.ScanParameters.PhotomultiplierGain.ToString(), "");
@@ -861,13 +861,13 @@ namespace Agilent.LabDeviceToolkit.Tests.LC.Detector
 						// the sample count on screen.
 						Test.TestResult.NAMEDVALUES.Add(Strings.SpectralScanFLDNumberOfSamples, result2d.ScanParameters.Samples.ToString(), "").SET_MIN_VISIBILITY_LEVEL = 30;
 						break;
-					case ICL_Det_FLD.ScanType.ExcitationSpectrum:
+					case ICL_Det_FLD.ScanType.EXCITATION:
 						sc = Test.TestResult.SIGNALCOLLECTIONS.Add(Strings.SpectralScanFLDExcitationSpectrum);
 						Test.TestResult.NAMEDVALUES.Add(Strings.SpectralScanFLDEmissionWavelength, result2d.ScanParameters.ComplementaryStaticWavelengthNm.ToString(), "nm");
 						Test.TestResult.NAMEDVALUES.Add(Strings.SpectralScanFLDPMT, result2d.ScanParameters.PhotomultiplierGain.ToString(), "");
 						Test.TestResult.NAMEDVALUES.Add(Strings.SpectralScanFLDNumberOfSamples, result2d.ScanParameters.Samples.ToString(), "").SET_MIN_VISIBILITY_LEVEL = 30;
 						break;
-					case ICL_Det_FLD.ScanType.LampSpectrum:
+					case ICL_Det_FLD.ScanType.LAMP_CHARACTERISTIC:
 						sc = Test.TestResult.SIGNALCOLLECTIONS.Add(Strings.SpectralScanFLDLampSpectrum);
 						break;
 				}

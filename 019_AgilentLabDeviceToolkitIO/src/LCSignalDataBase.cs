@@ -61,7 +61,17 @@ namespace Agilent.LabDeviceToolkit.IO
             LEOMonitor = 18,
             ALPRawInfo = 19,
             DataDNMMonitorInfo = 20,
-            DataIPGMonitorInfo = 21
+            DataIPGMonitorInfo = 21,
+            // Scan control records of the fluorescence detector's raw data.
+            SPS_PAR_ARG_UPDATE = 22,
+            PAR_ARG_UPDATE = 23,
+            TEMP_SCRATCH_OPERATION = 24,
+            STPT2_ENABLE = 25,
+            DATA_SYNC_RECORD = 26,
+            NEW_REFERENCE_TAKEN = 27,
+            DARK_REFERENCE = 28,
+            RUN_DATA_READY = 29,
+            SCAN_READY = 30
         }
 
         public enum PacketFormatTypes

@@ -2,6 +2,7 @@ using System;
 using System.ComponentModel;
 using System.Windows.Forms;
 using Agilent.LabDeviceToolkit.IO;
+using Agilent.LabDeviceToolkit.UI.LC;
 using System.Collections.Generic;
 
 namespace Agilent.LabDeviceToolkit.LC.InstrumentControlScreen

@@ -3,6 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Xml;
+using Agilent.LabDeviceToolkit.LC.DataConfig;
 
 namespace Agilent.LabDeviceToolkit.LC.InstrumentControlScreen {
     [System.CodeDom.Compiler.GeneratedCodeAttribute("TallalorCodeGen", "1.0.2788.25655")]

@@ -9,6 +9,8 @@ using System.Windows.Forms;
 using System.Xml;
 using Agilent.LabDeviceToolkit.Windows.Forms;
 using Agilent.LabDeviceToolkit.Xml;
+using Agilent.LabDeviceToolkit.LC.DataConfig;
+using Agilent.LabDeviceToolkit.UI.LC;
 using System.Threading.Tasks;
 
 namespace Agilent.LabDeviceToolkit.LC.InstrumentControlScreen

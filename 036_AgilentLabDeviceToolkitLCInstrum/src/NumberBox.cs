@@ -234,7 +234,7 @@ namespace Agilent.LabDeviceToolkit.LC.InstrumentControlScreen {
                         temp.ErrorCaptureFocus = (_inputControl as NumericTextBox).ErrorCaptureFocus;
                         temp.ErrorColor = (_inputControl as NumericTextBox).ErrorColor;
                         temp.ErrorHint = (_inputControl as NumericTextBox).ErrorHint;
-                        temp.ErrorIconPosition = (_inputControl as NumericTextBox).ErrorIconPosition;
+                        temp.ErrorIconPosition = (NumericComboBox.ErrorIconPositionEnum)(_inputControl as NumericTextBox).ErrorIconPosition;
                         temp.NumberRanges.AddRange((_inputControl as NumericTextBox).NumberRanges);
                         temp.NumberStyles = (_inputControl as NumericTextBox).NumberStyles;
                         temp.Text = (_inputControl as NumericTextBox).Text;
@@ -275,7 +275,7 @@ namespace Agilent.LabDeviceToolkit.LC.InstrumentControlScreen {
                         temp.ErrorCaptureFocus = (_inputControl as NumericComboBox).ErrorCaptureFocus;
                         temp.ErrorColor = (_inputControl as NumericComboBox).ErrorColor;
                         temp.ErrorHint = (_inputControl as NumericComboBox).ErrorHint;
-                        temp.ErrorIconPosition = (_inputControl as NumericComboBox).ErrorIconPosition;
+                        temp.ErrorIconPosition = (NumericTextBox.ErrorIconPositionEnum)(_inputControl as NumericComboBox).ErrorIconPosition;
                         temp.NumberRanges.AddRange((_inputControl as NumericComboBox).NumberRanges);
                         temp.NumberStyles = (_inputControl as NumericComboBox).NumberStyles;
                         temp.Text = (_inputControl as NumericComboBox).Text;
@@ -546,11 +546,11 @@ namespace Agilent.LabDeviceToolkit.LC.InstrumentControlScreen {
             {
                 if (_inputControl is NumericTextBox)
                 {
-                    return (_inputControl as NumericTextBox).ErrorIconPosition;
+                    return (ErrorIconPositionEnum)(_inputControl as NumericTextBox).ErrorIconPosition;
                 }
                 else if (_inputControl is NumericComboBox)
                 {
-                    return (_inputControl as NumericComboBox).ErrorIconPosition;
+                    return (ErrorIconPositionEnum)(_inputControl as NumericComboBox).ErrorIconPosition;
                 }
                 else
                     return ErrorIconPositionEnum.OutsideRight;
@@ -559,11 +559,11 @@ namespace Agilent.LabDeviceToolkit.LC.InstrumentControlScreen {
             {
                 if (_inputControl is NumericTextBox)
                 {
-                    (_inputControl as NumericTextBox).ErrorIconPosition = value;
+                    (_inputControl as NumericTextBox).ErrorIconPosition = (NumericTextBox.ErrorIconPositionEnum)value;
                 }
                 else if (_inputControl is NumericComboBox)
                 {
-                    (_inputControl as NumericComboBox).ErrorIconPosition = value;
+                    (_inputControl as NumericComboBox).ErrorIconPosition = (NumericComboBox.ErrorIconPositionEnum)value;
                 }
             }
         }

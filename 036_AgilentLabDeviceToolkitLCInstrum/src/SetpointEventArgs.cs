@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using Agilent.LabDeviceToolkit.Common;
 using Agilent.LabDeviceToolkit.IO;
+using Agilent.LabDeviceToolkit.UI.LC;
 
 
 namespace Agilent.LabDeviceToolkit.LC.InstrumentControlScreen

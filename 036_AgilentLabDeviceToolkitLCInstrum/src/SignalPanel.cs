@@ -6,6 +6,7 @@ using System.Linq;
 using System.Threading;
 using System.Windows.Forms;
 using Agilent.LabDeviceToolkit.IO;
+using Agilent.LabDeviceToolkit.UI.LC;
 using Agilent.LabDeviceToolkit.Xml;
 
 namespace Agilent.LabDeviceToolkit.LC.InstrumentControlScreen

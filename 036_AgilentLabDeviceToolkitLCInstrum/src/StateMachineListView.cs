@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Windows.Forms;
 using Agilent.LabDeviceToolkit.IO;
+using Agilent.LabDeviceToolkit.UI.LC;
 
 namespace Agilent.LabDeviceToolkit.LC.InstrumentControlScreen
 {

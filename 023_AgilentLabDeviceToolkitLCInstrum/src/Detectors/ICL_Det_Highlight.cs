@@ -736,7 +736,7 @@ namespace Agilent.LabDeviceToolkit.LC.InstrumentControl.Detectors
 							break;
 						case LCSignalDataBase.RecordTypes.DARK_REFERENCE:               //initiates devDrv.ConfirmDataRecord  No Data in (scaledDataPoints)
 							break;
-						case LCSignalDataBase.RecordTypes.SCAN_START:                   //initiates devDrv.ConfirmDataRecord  No Data in (scaledDataPoints)
+						case LCSignalDataBase.RecordTypes.ScanStart:                   //initiates devDrv.ConfirmDataRecord  No Data in (scaledDataPoints)
 							lock (scanHandleLock)
 							{
 								if (scanHandle != null)
@@ -747,7 +747,7 @@ namespace Agilent.LabDeviceToolkit.LC.InstrumentControl.Detectors
 								}
 							}
 							break;
-						case LCSignalDataBase.RecordTypes.SCAN_DATA:			//in scaledDataPoints vid LCSignalData type 
+						case LCSignalDataBase.RecordTypes.ScanData:			//in scaledDataPoints vid LCSignalData type 
 							lock (scanHandleLock)
 							{
 								if (scanHandle != null)
@@ -798,7 +798,7 @@ namespace Agilent.LabDeviceToolkit.LC.InstrumentControl.Detectors
 									}
 							}
 							break;
-						case LCSignalDataBase.RecordTypes.SCAN_STOP:							//at the moment for Leonardo we use available samples (Notuse=0 or + , Notuse=Samples remaining)
+						case LCSignalDataBase.RecordTypes.ScanStop:							//at the moment for Leonardo we use available samples (Notuse=0 or + , Notuse=Samples remaining)
 							//NOTE: seems this doesnt work anymore after FLD Firmware has been updated to latest revision. Now once the module has completed the run we see a ERR 802, Next Run not possible.
 							if (!IsNucleus)
 							{

@@ -15,7 +15,7 @@ namespace Agilent.LabDeviceToolkit.LC.DataConfig
     [System.ComponentModel.DesignerCategoryAttribute("code")]
     public class ControlScreenConfigs
     {   
-        private System.Collections.Generic.List<ControlScreenConfigType> controlScreenConfigField;
+        private System.Collections.Generic.List<InstrumentControlScreen.ControlScreenConfigType> controlScreenConfigField;
         
         private System.Collections.Generic.List<StringsLocale> stringsField;
 
@@ -106,6 +106,24 @@ namespace Agilent.LabDeviceToolkit.LC.DataConfig
             return retVal;
         }
 
+        /// <summary>The number comparison of a configuration entry as the numeric controls compare.</summary>
+        public static Agilent.LabDeviceToolkit.Windows.Forms.NumberComparison ConvertToNumberComparison(InstrumentControlScreen.NumberToBeReplacedComparison comparison)
+        {
+            switch (comparison)
+            {
+                case InstrumentControlScreen.NumberToBeReplacedComparison.EqualOrGreater:
+                    return Agilent.LabDeviceToolkit.Windows.Forms.NumberComparison.EqualOrGreater;
+                case InstrumentControlScreen.NumberToBeReplacedComparison.EqualOrLess:
+                    return Agilent.LabDeviceToolkit.Windows.Forms.NumberComparison.EqualOrLess;
+                case InstrumentControlScreen.NumberToBeReplacedComparison.Greater:
+                    return Agilent.LabDeviceToolkit.Windows.Forms.NumberComparison.Greater;
+                case InstrumentControlScreen.NumberToBeReplacedComparison.Less:
+                    return Agilent.LabDeviceToolkit.Windows.Forms.NumberComparison.Less;
+                default:
+                    return Agilent.LabDeviceToolkit.Windows.Forms.NumberComparison.Equal;
+            }
+        }
+
         private static bool HasOption(LC1100Module module, string option)
         {
             if (module == null)
@@ -134,7 +152,7 @@ namespace Agilent.LabDeviceToolkit.LC.DataConfig
 
         /// <remarks/>
         [System.Xml.Serialization.XmlElementAttribute("ControlScreenConfig")]
-        public System.Collections.Generic.List<ControlScreenConfigType> ControlScreenConfig {
+        public System.Collections.Generic.List<InstrumentControlScreen.ControlScreenConfigType> ControlScreenConfig {
             get {
                 return this.controlScreenConfigField;
             }

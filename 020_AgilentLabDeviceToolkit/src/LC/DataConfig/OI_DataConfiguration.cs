@@ -215,28 +215,32 @@ namespace Agilent.LabDeviceToolkit.LC.DataConfig {
     [System.ComponentModel.DesignerCategoryAttribute("code")]
     public class ModuleType {
         
-        private System.Collections.Generic.List<CommandButton> commandButtonField;
+        private System.Collections.Generic.List<InstrumentControlScreen.CommandButton> commandButtonField;
         
-        private System.Collections.Generic.List<CommandSimple> commandSimpleField;
+        private System.Collections.Generic.List<InstrumentControlScreen.CommandSimple> commandSimpleField;
         
-        private System.Collections.Generic.List<CommandComplex> commandComplexField;
+        private System.Collections.Generic.List<InstrumentControlScreen.CommandComplex> commandComplexField;
         
-        private System.Collections.Generic.List<CommandMultipleChoice> commandMultipleChoiceField;
+        private System.Collections.Generic.List<InstrumentControlScreen.CommandMultipleChoice> commandMultipleChoiceField;
         
-        private System.Collections.Generic.List<CommandCustomControl> commandCustomControlField;
+        private System.Collections.Generic.List<InstrumentControlScreen.CommandCustomControl> commandCustomControlField;
         
-        private System.Collections.Generic.List<CommandSimpleText> commandSimpleTextField;
+        private System.Collections.Generic.List<InstrumentControlScreen.CommandSimpleText> commandSimpleTextField;
         
-        private System.Collections.Generic.List<Actual> actualField;
+        private System.Collections.Generic.List<InstrumentControlScreen.Actual> actualField;
         
-        private System.Collections.Generic.List<StateMachine> stateMachineField;
+        private System.Collections.Generic.List<InstrumentControlScreen.StateMachine> stateMachineField;
         
-        private System.Collections.Generic.List<Signal> signalField;
+        private System.Collections.Generic.List<InstrumentControlScreen.Signal> signalField;
         
         private string patternField;
         
+        /// <remarks/>
+        [System.Xml.Serialization.XmlArrayItemAttribute("NamedValue", IsNullable=false)]
+        public System.Collections.Generic.List<InstrumentControlScreen.NamedValue> NamedValues { get; set; }
+        
         [System.Xml.Serialization.XmlElementAttribute("CommandButton")]
-        public System.Collections.Generic.List<CommandButton> CommandButton {
+        public System.Collections.Generic.List<InstrumentControlScreen.CommandButton> CommandButton {
             get {
                 return this.commandButtonField;
             }
@@ -246,7 +250,7 @@ namespace Agilent.LabDeviceToolkit.LC.DataConfig {
         }
         
         [System.Xml.Serialization.XmlElementAttribute("CommandSimple")]
-        public System.Collections.Generic.List<CommandSimple> CommandSimple {
+        public System.Collections.Generic.List<InstrumentControlScreen.CommandSimple> CommandSimple {
             get {
                 return this.commandSimpleField;
             }
@@ -256,7 +260,7 @@ namespace Agilent.LabDeviceToolkit.LC.DataConfig {
         }
         
         [System.Xml.Serialization.XmlElementAttribute("CommandComplex")]
-        public System.Collections.Generic.List<CommandComplex> CommandComplex {
+        public System.Collections.Generic.List<InstrumentControlScreen.CommandComplex> CommandComplex {
             get {
                 return this.commandComplexField;
             }
@@ -266,7 +270,7 @@ namespace Agilent.LabDeviceToolkit.LC.DataConfig {
         }
         
         [System.Xml.Serialization.XmlElementAttribute("CommandMultipleChoice")]
-        public System.Collections.Generic.List<CommandMultipleChoice> CommandMultipleChoice {
+        public System.Collections.Generic.List<InstrumentControlScreen.CommandMultipleChoice> CommandMultipleChoice {
             get {
                 return this.commandMultipleChoiceField;
             }
@@ -276,7 +280,7 @@ namespace Agilent.LabDeviceToolkit.LC.DataConfig {
         }
         
         [System.Xml.Serialization.XmlElementAttribute("CommandCustomControl")]
-        public System.Collections.Generic.List<CommandCustomControl> CommandCustomControl {
+        public System.Collections.Generic.List<InstrumentControlScreen.CommandCustomControl> CommandCustomControl {
             get {
                 return this.commandCustomControlField;
             }
@@ -286,7 +290,7 @@ namespace Agilent.LabDeviceToolkit.LC.DataConfig {
         }
         
         [System.Xml.Serialization.XmlElementAttribute("CommandSimpleText")]
-        public System.Collections.Generic.List<CommandSimpleText> CommandSimpleText {
+        public System.Collections.Generic.List<InstrumentControlScreen.CommandSimpleText> CommandSimpleText {
             get {
                 return this.commandSimpleTextField;
             }
@@ -296,7 +300,7 @@ namespace Agilent.LabDeviceToolkit.LC.DataConfig {
         }
         
         [System.Xml.Serialization.XmlElementAttribute("Actual")]
-        public System.Collections.Generic.List<Actual> Actual {
+        public System.Collections.Generic.List<InstrumentControlScreen.Actual> Actual {
             get {
                 return this.actualField;
             }
@@ -306,7 +310,7 @@ namespace Agilent.LabDeviceToolkit.LC.DataConfig {
         }
         
         [System.Xml.Serialization.XmlElementAttribute("StateMachine")]
-        public System.Collections.Generic.List<StateMachine> StateMachine {
+        public System.Collections.Generic.List<InstrumentControlScreen.StateMachine> StateMachine {
             get {
                 return this.stateMachineField;
             }
@@ -316,7 +320,7 @@ namespace Agilent.LabDeviceToolkit.LC.DataConfig {
         }
         
         [System.Xml.Serialization.XmlElementAttribute("Signal")]
-        public System.Collections.Generic.List<Signal> Signal {
+        public System.Collections.Generic.List<InstrumentControlScreen.Signal> Signal {
             get {
                 return this.signalField;
             }
@@ -390,6 +394,10 @@ namespace Agilent.LabDeviceToolkit.LC.DataConfig {
                 this.priorityField = value;
             }
         }
+        
+        /// <remarks/>
+        [System.Xml.Serialization.XmlIgnoreAttribute()]
+        public bool PrioritySpecified { get; set; }
         
         [System.Xml.Serialization.XmlAttributeAttribute()]
         [System.ComponentModel.DefaultValueAttribute(GroupTypeStyle.Frame)]

@@ -12,15 +12,13 @@ namespace Agilent.LabDeviceToolkit.UI.LC
    using Agilent.LabDeviceToolkit.IO;
    using Agilent.LabDeviceToolkit.Windows.Forms;
    using AGG = AgilentGraph;
-   using Agilent.LabDeviceToolkit.Analysis.Initialization;
    using Agilent.LabDeviceToolkit.Analysis;
-   using Agilent.LabDeviceToolkit.Automation;
    using System.Globalization;
-   using Agilent.LabDeviceToolkit.LC.Analysis;
    using Agilent.LabDeviceToolkit.LC.DataConfig;
-   using Agilent.Utilities;
-   using Agilent.LabDeviceToolkit.LC.PerformanceMonitor;
    using Agilent.LabDeviceToolkit.LC;
+   using Strings = Agilent.LabDeviceToolkit.LC.Strings;
+   using CommandMultipleChoiceStyle = Agilent.LabDeviceToolkit.LC.InstrumentControlScreen.CommandMultipleChoiceStyle;
+   using InstructionPopup = Agilent.LabDeviceToolkit.LC.InstrumentControlScreen.InstructionPopup;
 
    public class ButtonPanel : UserControl
    {
@@ -190,6 +188,32 @@ namespace Agilent.LabDeviceToolkit.UI.LC
          control.GroupID = groupID;
          control.SendClicked += new EventHandler(control_SendClicked);
          mCustomControls.Add(control);
+      }
+
+      /// <summary>How grave a notification of a control of this panel is.</summary>
+      public enum NotificationLevel
+      {
+         ERROR,
+      }
+
+      /// <summary>Shows a notification of a control of this panel (such as the command line) to the user.</summary>
+      public void OnNotification(NotificationLevel level, string message)
+      {
+         MessageBox.Show(this, message, level.ToString(), MessageBoxButtons.OK, MessageBoxIcon.Error);
+      }
+
+      public void OnError(Exception ex)
+      {
+         OnNotification(NotificationLevel.ERROR, ex.Message);
+      }
+
+      /// <summary>
+      /// Fills the setpoint values into an instruction as the panel's controls send it ("{0}"
+      /// placeholders, "@" placeholders, or the values appended).
+      /// </summary>
+      public static string PreformatInstruction(string instruction, string setpointValues)
+      {
+         return new SetpointEventArgs(instruction, string.Empty, setpointValues).Instruction;
       }
 
       public void ShowCommandLine()
@@ -721,7 +745,7 @@ namespace Agilent.LabDeviceToolkit.UI.LC
       private void AddCustomToGroup(ILcButtonCtrl ctrl, LC1100Module module)
       {
          //Check if this custom control is applicable for the current module.
-         if (!ControlScreenConfigs.IsValidForModule(module, ctrl.ModulePattern, ctrl.ResidentMode, ctrl.CheckOTYPE, ctrl.CheckMaxFW, ctrl.CheckMaxFW, ctrl.CheckOPT))
+         if (!ControlScreenConfigs.IsValidForModule(module, ctrl.ModulePattern, ctrl.ResidentMode, ctrl.CheckOTYPE, ctrl.CheckMinFW, ctrl.CheckMaxFW, ctrl.CheckOPT))
          {
             return;
          }

@@ -1,8 +1,11 @@
 using System;
 using System.Collections.Generic;
-using Agilent.LabDeviceToolkit.LC.DataConfig;
+using Agilent.LabDeviceToolkit.LC.InstrumentControlScreen;
+using ControlScreenConfigs = Agilent.LabDeviceToolkit.LC.DataConfig.ControlScreenConfigs;
 using Agilent.LabDeviceToolkit.IO;
 using Agilent.LabDeviceToolkit.Windows.Forms;
+using System.Globalization;
+using System.Text.RegularExpressions;
 
 namespace Agilent.LabDeviceToolkit.UI.LC
 {
@@ -161,6 +164,111 @@ namespace Agilent.LabDeviceToolkit.UI.LC
             // firmware range together. Fields left as empty strings are passed through unchanged.
             return ControlScreenConfigs.IsValidForModule(module, mModulePattern, mResidentMode,
                 mCheckOTYPE, mCheckMinFW, mCheckMaxFW, mCheckOPT);
+        }
+
+        private string mCheckOPTMissing = string.Empty;
+        private readonly List<CheckReply> mCheckReplies = new List<CheckReply>();
+
+        /// <summary>Comma separated options of which the module must have none.</summary>
+        public string CheckOPTMissing
+        {
+            get { return mCheckOPTMissing; }
+            set { mCheckOPTMissing = value; }
+        }
+
+        /// <summary>Queries whose replies must be as expected for the item to be shown.</summary>
+        public List<CheckReply> CheckReplies
+        {
+            get { return mCheckReplies; }
+        }
+
+        public bool IsValidForModule(IxteVexDevDrv driver, LC1100Module module)
+        {
+            return IsValidForModule(driver, module, mCheckReplies);
+        }
+
+        /// <summary>
+        /// Valid as IsValidForModule(module) says, if the module has none of CheckOPTMissing and
+        /// the module answers each check query as the check expects.
+        /// </summary>
+        public bool IsValidForModule(IxteVexDevDrv driver, LC1100Module module, List<CheckReply> checkReplies)
+        {
+            if (!IsValidForModule(module))
+                return false;
+            if (!string.IsNullOrEmpty(mCheckOPTMissing))
+            {
+                foreach (string opt in mCheckOPTMissing.Split(','))
+                {
+                    if (Array.Exists(module.ModuleOptionsList, modOption => modOption.Trim() == opt.Trim()))
+                        return false;
+                }
+            }
+            if (checkReplies != null)
+            {
+                foreach (CheckReply check in checkReplies)
+                {
+                    if (!IsReplyAsExpected(driver, module, check))
+                        return false;
+                }
+            }
+            return true;
+        }
+
+        /// <summary>
+        /// Sends the check's query; the reply (or its field at Position, counted from 0) must be
+        /// accepted or not, a number that compares as given, or a matching text.
+        /// </summary>
+        private static bool IsReplyAsExpected(IxteVexDevDrv driver, LC1100Module module, CheckReply check)
+        {
+            LCReplyData reply;
+            try
+            {
+                reply = driver.Send(module, check.Query);
+            }
+            catch (InstrumentInvalidException)
+            {
+                return false;
+            }
+            CheckReplyAccepted accepted = check.Item as CheckReplyAccepted;
+            if (accepted != null)
+                return reply.IsAcceptedCommand == (accepted.ExpectedResult == CheckReplyAcceptedExpectedResult.Accepted);
+            if (!reply.IsAcceptedCommand)
+                return false;
+            string value = reply.Reply ?? string.Empty;
+            if (check.Position >= 0)
+            {
+                string[] fields = value.Split(',');
+                if (fields.Length <= check.Position)
+                    return false;
+                value = fields[check.Position];
+            }
+            value = value.Trim();
+            ExpectedReplyAsNumber number = check.Item as ExpectedReplyAsNumber;
+            if (number != null)
+            {
+                double replyNumber;
+                return double.TryParse(value, NumberStyles.Float, CultureInfo.InvariantCulture, out replyNumber)
+                    && new TextOrNumberReplacement(number.Number, null, StringComparison.Ordinal,
+                        ControlScreenConfigs.ConvertToNumberComparison(number.ComparisonType), TextOrNumberReplacementItemToShow.Number).MatchesNumber(replyNumber);
+            }
+            ExpectedReplyAsString text = check.Item as ExpectedReplyAsString;
+            if (text != null)
+            {
+                switch (text.ComparisonType)
+                {
+                    case ExpectedReplyAsStringComparison.Exact:
+                        return value == text.Value;
+                    case ExpectedReplyAsStringComparison.ExactIgnoreCase:
+                        return string.Equals(value, text.Value, StringComparison.OrdinalIgnoreCase);
+                    case ExpectedReplyAsStringComparison.PartOfReply:
+                        return value.Contains(text.Value);
+                    case ExpectedReplyAsStringComparison.PartOfReplyIgnoreCase:
+                        return value.IndexOf(text.Value, StringComparison.OrdinalIgnoreCase) >= 0;
+                    case ExpectedReplyAsStringComparison.RegularExpression:
+                        return Regex.IsMatch(value, text.Value);
+                }
+            }
+            return true;
         }
 
 	}// CSStruct
@@ -1087,6 +1195,12 @@ namespace Agilent.LabDeviceToolkit.UI.LC
         {
             isSignal = true;
         }
+
+        public CSSignal(Signal xmlItem)
+            : this()
+        {
+            XmlItem = xmlItem;
+        }
         #endregion
         #region public properties
         public bool IsSelected
@@ -1099,6 +1213,16 @@ namespace Agilent.LabDeviceToolkit.UI.LC
             get { return isSignal; }
             set { isSignal = value; }
         }
+
+        /// <summary>The configuration's name for IsSignal: raw data (true), not an actual value.</summary>
+        public bool IsDataFromActual
+        {
+            get { return isSignal; }
+            set { isSignal = value; }
+        }
+
+        /// <summary>The signal's entry in the configuration.</summary>
+        public Signal XmlItem { get; set; }
         #endregion
         #region public overriden method
         public override CSPlotBase Clone()
@@ -1120,6 +1244,9 @@ namespace Agilent.LabDeviceToolkit.UI.LC
             newItem.Scale = this.mScale;
             newItem.IsSelected = this.isSelected;
             newItem.IsSignal = this.isSignal;
+            newItem.XmlItem = this.XmlItem;
+            newItem.CheckOPTMissing = this.CheckOPTMissing;
+            newItem.CheckReplies.AddRange(this.CheckReplies);
 			return newItem;
         }
         #endregion

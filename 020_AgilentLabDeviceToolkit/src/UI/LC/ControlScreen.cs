@@ -6,6 +6,7 @@ using System.Xml.Serialization;
 using System.ComponentModel;
 using Agilent.LabDeviceToolkit.LC;
 using Agilent.LabDeviceToolkit.LC.DataConfig;
+using Agilent.LabDeviceToolkit.LC.InstrumentControlScreen;
 
 namespace Agilent.LabDeviceToolkit.UI.LC
 {

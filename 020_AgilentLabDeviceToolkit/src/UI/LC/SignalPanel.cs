@@ -10,7 +10,6 @@ using ZedGraph;
 using Agilent.LabDeviceToolkit.Analysis;
 using Agilent.LabDeviceToolkit.IO;
 using Agilent.JALTERIX.GUI.ZedGraphWrapper;
-using Agilent.LabDeviceToolkit.Automation;
 using Agilent.LabDeviceToolkit.Common;
 using Agilent.LabDeviceToolkit.Xml;
 
