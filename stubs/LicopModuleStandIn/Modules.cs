@@ -110,7 +110,7 @@ namespace LicopModuleStandIn
     /// lamp is off (bit 2). STRT starts a run that sends signal A on RD every 200 ms (two points,
     /// 100 ms apart, the absorbance of the lamp in µAU), STOP ends it.
     /// </summary>
-    public sealed class DetectorModule : StandInModule
+    public sealed partial class DetectorModule : StandInModule
     {
         private const int LampOff = 2;
         private DateTime mNextData;

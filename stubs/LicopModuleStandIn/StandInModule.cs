@@ -32,7 +32,7 @@ namespace LicopModuleStandIn
         }
     }
 
-    public abstract class StandInModule
+    public abstract partial class StandInModule
     {
         protected const int NotInitialized = 1;
         protected static readonly CultureInfo Invariant = CultureInfo.InvariantCulture;
@@ -143,10 +143,11 @@ namespace LicopModuleStandIn
                     LoadState = 3;
             }
             TickModule(now);
+            TickRawData(now);
             if (now >= mNextActuals)
             {
                 mNextActuals = now.AddMilliseconds(500);
-                string actuals = Actuals();
+                string actuals = Monitored(Actuals());
                 if (actuals != null)
                     Server.SendToAll(this, "MO", Encoding.ASCII.GetBytes(actuals));
             }
@@ -233,7 +234,7 @@ namespace LicopModuleStandIn
                 case "LOAD:STAT?":
                     return LoadState + ",0";
                 default:
-                    return null;
+                    return Monitor(header, argument, followUps);
             }
         }
 

@@ -1,0 +1,124 @@
+// Stand-in for an LC instrument (see Program.cs): the monitors a controller starts on a module.
+// MONI:STRT n,"ACT:X?;ACT:Y?;" chooses the actual values the module sends on MO (until then it
+// sends all of them) and MONI:STAT? tells the choice; RAWS <mask> chooses the raw signals (bit 0
+// signal A, bit 1 signal B, ...) that RAWD:STRT streams on RD until RAWD:STOP. A command line of
+// several commands joined by ';' runs each of them.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using System.Text;
+
+namespace LicopModuleStandIn
+{
+    public abstract partial class StandInModule
+    {
+        private const int RawDataMilliseconds = 200;
+        private List<string> mMonitored;
+        private int mRawSignals = 1;
+        private bool mRawRunning;
+        private int mRawPoint;
+        private DateTime mNextRaw;
+
+        /// <summary>The actual-value queries chosen with MONI:STRT; null while the module sends all its actual values.</summary>
+        public IList<string> MonitoredActuals { get { lock (Sync) return mMonitored == null ? null : mMonitored.ToArray(); } }
+
+        public bool RawDataRunning { get { return mRawRunning; } }
+
+        /// <summary>The value of a raw signal (0 = A) at a point, null if the module has no such signal.</summary>
+        protected virtual int? RawValue(int signal, int point)
+        {
+            return null;
+        }
+
+        private string Monitor(string header, string argument, List<KeyValuePair<string, byte[]>> followUps)
+        {
+            switch (header)
+            {
+                case "MONI:STRT":
+                    int comma = argument.IndexOf(',');
+                    if (comma < 0)
+                        throw new ArgumentException(argument);
+                    mMonitored = argument.Substring(comma + 1).Trim().Trim('"')
+                        .Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries).Select(q => q.Trim()).ToList();
+                    return "";
+                case "MONI:STAT?":
+                    return mMonitored == null ? "0,\"\"" : "1,\"" + string.Join(",", mMonitored) + "\"";
+                case "RAWS":
+                    mRawSignals = (int)Number(argument, 0, 0x3FFFFFF);
+                    return "";
+                case "RAWS?":
+                    return mRawSignals.ToString(Invariant);
+                case "RAWD:RSET":
+                    mRawPoint = 0;
+                    return "";
+                case "RAWD:STRT":
+                    if (RawValue(0, 0) == null)
+                        return null;
+                    mRawRunning = true;
+                    mNextRaw = DateTime.UtcNow.AddMilliseconds(RawDataMilliseconds);
+                    Server.SendToAll(this, "RD", Encoding.ASCII.GetBytes("RD MON  0000000000  001000"));
+                    return "";
+                case "RAWD:STOP":
+                    mRawRunning = false;
+                    return "";
+                default:
+                    return header.Contains(";") && argument.Length == 0 ? Commands(header, followUps) : null;
+            }
+        }
+
+        /// <summary>Runs each command of a line such as "RAWD:STOP;RAWD:RSET;RAWD:STRT"; null if one is unknown.</summary>
+        private string Commands(string line, List<KeyValuePair<string, byte[]>> followUps)
+        {
+            foreach (string command in line.Split(';'))
+            {
+                string header = command.Trim().ToUpperInvariant();
+                if (header.Length > 0 && (Common(header, "", followUps) ?? Execute(header, "")) == null)
+                    return null;
+            }
+            return "";
+        }
+
+        /// <summary>The module's actual values ("ACT:X v;ACT:Y w") reduced to those chosen with MONI:STRT.</summary>
+        private string Monitored(string actuals)
+        {
+            lock (Sync)
+            {
+                if (actuals == null || mMonitored == null)
+                    return actuals;
+                string[] chosen = actuals.Split(';').Where(a => mMonitored.Contains(a.Split(' ')[0] + "?")).ToArray();
+                return chosen.Length == 0 ? null : string.Join(";", chosen);
+            }
+        }
+
+        /// <summary>Sends two points of each chosen raw signal on RD every 200 ms, 100 ms apart.</summary>
+        private void TickRawData(DateTime now)
+        {
+            lock (Sync)
+            {
+                if (!mRawRunning || now < mNextRaw)
+                    return;
+                mNextRaw = now.AddMilliseconds(RawDataMilliseconds);
+                for (int signal = 0; signal < 26; signal++)
+                {
+                    int? first = RawValue(signal, mRawPoint), second = RawValue(signal, mRawPoint + 1);
+                    if ((mRawSignals & (1 << signal)) != 0 && first != null)
+                    {
+                        string record = string.Format(CultureInfo.InvariantCulture, "R{0} DEC 0002 {1},{2}", (char)('A' + signal), first, second);
+                        Server.SendToAll(this, "RD", Encoding.ASCII.GetBytes(record));
+                    }
+                }
+                mRawPoint += 2;
+            }
+        }
+    }
+
+    public sealed partial class DetectorModule
+    {
+        /// <summary>Raw signal A: the absorbance at the wavelength set.</summary>
+        protected override int? RawValue(int signal, int point)
+        {
+            return signal == 0 ? int.Parse(Absorbance(point), CultureInfo.InvariantCulture) : (int?)null;
+        }
+    }
+}

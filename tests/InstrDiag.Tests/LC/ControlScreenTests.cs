@@ -1,0 +1,102 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Linq;
+using System.Net;
+using System.Windows.Forms;
+using System.Xml;
+using Agilent.LabDeviceToolkit.IO;
+using Agilent.LabDeviceToolkit.UI.LC;
+using Agilent.LabDeviceToolkit.Windows.Forms;
+using InstrDiag.Tests.TestSet;
+using LicopModuleStandIn;
+using Xunit;
+
+namespace InstrDiag.Tests.LC
+{
+    /// <summary>The LC control screen (020 with 036's parser) on the modules of the LC module stand-in, under Xvfb.</summary>
+    public class ControlScreenTests : IDisposable
+    {
+        private readonly StandInServer standIn = new StandInServer(IPAddress.Loopback, 0, 0);
+        private readonly IxteVexDevDrv driver;
+
+        public ControlScreenTests()
+        {
+            standIn.Start();
+            driver = new IxteVexDevDrv { Connection = new AgilentNETLICOPConnector { Address = "127.0.0.1:" + standIn.Port } };
+            Assert.True(driver.Connection.Connect());
+        }
+
+        public void Dispose()
+        {
+            driver.Connection.Disconnect();
+            standIn.Dispose();
+        }
+
+        internal static IEnumerable<T> Find<T>(Control parent) where T : Control
+        {
+            foreach (Control child in parent.Controls)
+            {
+                if (child is T)
+                    yield return (T)child;
+                foreach (T inner in Find<T>(child))
+                    yield return inner;
+            }
+        }
+
+        [Fact]
+        public void ScreenFromItsConfigurationSendsTypedCommandsListsActualsAndPlotsSignals()
+        {
+            LC1100Module pump = driver.Modules.Single(m => m.ModuleType == "G1311C");
+            LC1100Module detector = driver.Modules.Single(m => m.ModuleType == "G1315D");
+            driver.Send(pump, "FLOW 1.5");
+
+            using (var form = new Form { Size = new Size(1200, 800) })
+            using (var screen = new ControlScreen { Dock = DockStyle.Fill })
+            {
+                form.Controls.Add(screen);
+                form.Show();
+                // An empty private configuration: the screen takes its embedded one.
+                screen.SetUserConfig(new XmlDocument());
+                screen.SetDataSource("LC", driver);
+                Assert.True(screen.Activate());
+                Application.DoEvents();
+
+                // The pump is the module selected first: its setpoints are queried, the command
+                // line sends to it and the reply panel shows the reply.
+                Assert.Same(pump, driver.Modules[0]);
+                CommandLine commandLine = Find<CommandLine>(screen).Single();
+                Find<ComboBox>(commandLine).Single().Text = "PMAX?";
+                // The command line's group starts collapsed: the user opens it first.
+                foreach (CustomUCTreeNode group in Find<CustomUCTree>(screen).Single().Nodes.Where(n => n.Collapsed))
+                    group.ExpandNode(true);
+                Assert.True(commandLine.Visible);
+                Find<Button>(commandLine).Single().PerformClick();
+                ReplyPanel replies = Find<ReplyPanel>(screen).Single();
+                Assert.Equal("RA 0000 PMAX 400.0", replies.ListItems.Cast<ListViewItem>().Last().Text);
+
+                // The actual values of the configuration are monitored and listed per module.
+                Assert.Contains("ACT:PRES?", standIn.Module<PumpModule>().MonitoredActuals);
+                ListView actuals = Find<ListView>(Find<ActualsListView>(screen).Single()).Single();
+                TestSetRunTests.WaitFor(() => actuals.Items.Cast<ListViewItem>().Any(
+                    i => i.Text == pump.ModuleUniqueIdentifier && i.SubItems[1].Text == "ACT:PRES" && i.SubItems[2].Text == "150.0"), 10);
+
+                // The detector's raw signal and the pump's pressure are plotted once observed.
+                SignalPanel signals = Find<SignalPanel>(screen).Single();
+                string signalA = detector.ModuleUniqueIdentifier + "-Signal A", pressure = pump.ModuleUniqueIdentifier + "-Pressure";
+                List<string> failed;
+                signals.SetObservedPlots(new List<string> { signalA, pressure }, out failed);
+                Assert.Empty(failed);
+                Assert.True(standIn.Module<DetectorModule>().RawDataRunning);
+                CSSignal plotA = signals.Signals.Single(s => s.ModuleID + "-" + s.Title == signalA);
+                CSSignal plotPressure = signals.Signals.Single(s => s.ModuleID + "-" + s.Title == pressure);
+                TestSetRunTests.WaitFor(() => plotA.Signal.NumRawPoints >= 4 && plotPressure.Signal.NumRawPoints >= 2, 10);
+                double x, y;
+                plotA.Signal.GetRawPointAt(0, out x, out y);
+                Assert.InRange(y, 966, 1066);
+                plotPressure.Signal.GetRawPointAt(0, out x, out y);
+                Assert.Equal(150.0, y);
+            }
+        }
+    }
+}
