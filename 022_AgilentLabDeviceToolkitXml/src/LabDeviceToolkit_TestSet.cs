@@ -442,6 +442,8 @@ namespace Agilent.LabDeviceToolkit.Xml {
         /// <summary>
         /// The LIMITVALUE with this NAME; KeyNotFoundException when there is none.
         /// </summary>
+        public object this[string name] { get { return (object)Array.Find(LIMITVALUE ?? new LIMITVALUE[0], l => l.NAME == name) ?? (object)Array.Find(LIMITRANGE ?? new LIMITRANGE[0], l => l.NAME == name) ?? Array.Find(LIMITRELATIVE ?? new LIMITRELATIVE[0], l => l.NAME == name); } }
+
         public LIMITVALUE GetLimitValue(string name) {
             return Find(LIMITVALUE, l => l.NAME == name, name);
         }
@@ -713,6 +715,7 @@ namespace Agilent.LabDeviceToolkit.Xml {
         public ONERRORACTION ONERRORACTION;
 
         [XmlElementAttribute(DataType="IDREF")]
+        [DefaultValueAttribute("")]
         public string RUNTEST = string.Empty;
     }
 
@@ -858,6 +861,8 @@ namespace Agilent.LabDeviceToolkit.Xml {
 
         [XmlElementAttribute("VALUE")]
         public VALUE[] VALUE;
+
+        public VALUE this[string name] { get { return VALUE == null ? null : Array.Find(VALUE, v => v.NAME == name); } }
     }
 
     /// <remarks/>
@@ -935,7 +940,7 @@ namespace Agilent.LabDeviceToolkit.Xml {
     [System.Xml.Serialization.XmlTypeAttribute(AnonymousType=true)]
     public class INSTRUMENTCONTEXT {
 
-        public INSTRUMENTSET INSTRUMENTSET;
+        public INSTRUMENTSET INSTRUMENTSET = INSTRUMENTSET.ANY;
 
         [XmlElementAttribute("INSTRUMENTFILTER")]
         public INSTRUMENTFILTER[] INSTRUMENTFILTER;
@@ -947,6 +952,7 @@ namespace Agilent.LabDeviceToolkit.Xml {
         SINGLE,
         MULTI,
         ANY,
+        SELECTIVE,
     }
 
     /// <remarks/>
