@@ -1220,6 +1220,7 @@ namespace Agilent.LabDeviceToolkit
 
         private void automation_LdtUIActionRemoved(object sender, LdtUIActionListEventArgs e)
         {
+            if (this.InvokeRequired) { this.Invoke(new EventHandler<LdtUIActionListEventArgs>(automation_LdtUIActionRemoved), new object[] { sender, e }); return; }
             // Both the added and removed notifications rebuild the merge from the action strip
             // carried in the event.
             MergeMenu(e.Actions);
@@ -1227,6 +1228,7 @@ namespace Agilent.LabDeviceToolkit
 
         private void automation_LdtUIActionAdded(object sender, LdtUIActionListEventArgs e)
         {
+            if (this.InvokeRequired) { this.Invoke(new EventHandler<LdtUIActionListEventArgs>(automation_LdtUIActionAdded), new object[] { sender, e }); return; }
             MergeMenu(e.Actions);
         }
 
@@ -1238,7 +1240,7 @@ namespace Agilent.LabDeviceToolkit
 
             // The previous merge is undone first, so merging a second source strip never stacks
             // items from both.
-            ToolStripManager.RevertMerge(this.menuMain);
+            if (mCurrentSourceMenu != null) ToolStripManager.RevertMerge(this.menuMain);
 
             // Walks the Help items backwards, because moving or removing an item shrinks the
             // collection at the current index.

@@ -400,26 +400,13 @@ namespace AdvancedDataGridView
         }
 
         /// <summary>
-        /// A node is read-only when all its cells are; setting it sets every cell, so that a cell
-        /// made writable afterwards stays writable, whether the node is shown or not.
+        /// Setting a node read-only sets every cell, so that a cell made writable afterwards stays
+        /// writable, whether the node is shown or not. The row's own flag is not read from its
+        /// cells: a cell asks its row whether it is read-only.
         /// </summary>
         public override bool ReadOnly
         {
-            get
-            {
-                if (Cells.Count == 0)
-                {
-                    return base.ReadOnly;
-                }
-                foreach (DataGridViewCell cell in Cells)
-                {
-                    if (!cell.ReadOnly)
-                    {
-                        return false;
-                    }
-                }
-                return true;
-            }
+            get { return base.ReadOnly; }
             set
             {
                 if (Cells.Count == 0)

@@ -1,7 +1,12 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net;
+using System.Windows.Forms;
+using Agilent.JALTERIX.Utilities.UI;
+using Agilent.LabDeviceToolkit;
+using Agilent.LabDeviceToolkit.LC.EPC_Debugging;
 using Agilent.LabDeviceToolkit.IO;
 using Agilent.LabDeviceToolkit.Xml;
 using InstrDiag.Tests.TestSet;
@@ -77,6 +82,63 @@ namespace EpcSample
             Assert.Equal(TESTSTATUS.Done, result.TESTSTATUS);
             Assert.Equal(1.2, standIn.Module<PumpModule>().Flow);
             Assert.Equal("120.0", result.NAMEDVALUES.Single(v => v.NAME == "Pump pressure").NAMEDVALUE_VALUE);
+        }
+
+        [Fact]
+        public void DebuggerWindowOfADebugTestSetOpensOnTheProcedure()
+        {
+            string folder = PlugInBuilder.NewFolder();
+            string lib = PlugInBuilder.Build(folder, "EpcSample.dll", Procedures);
+            string epcFile = Path.Combine(folder, "PumpProcedure.xml");
+            File.WriteAllText(epcFile, Epc);
+            string xml = LCTestRunTests.TestSetXml(lib, "PumpProcedure", folder,
+                "<MODULE_UID>" + Pump + "</MODULE_UID><SUPPORTED_MODULES>G1311</SUPPORTED_MODULES><ENHANCED_PROCEDURE><EPC_RESOURCE>" + epcFile + "</EPC_RESOURCE></ENHANCED_PROCEDURE>")
+                .Replace("<TESTSET NAME=\"LC\">", "<TESTSET NAME=\"LC\" DEBUG=\"true\">");
+            string xmlFile = Path.Combine(folder, "EpcDebug.xml");
+            File.WriteAllText(xmlFile, xml);
+
+            Globals.gAppConf = new AppConfiguration();
+            INSTRUMENT lc = new INSTRUMENT { INSTRUMENT_NAME = "LC", INSTRUMENT_TYPE = "IxteVex", INSTRUMENT_PROTOCOL = "NETLICOP", CONNECTION_STRING = driver.Connection.Address };
+            LabDeviceMgr devices = new LabDeviceMgr(folder);
+            devices.AddLabDevice(driver, new[] { lc });
+            UIThread.Run(() =>
+            {
+                using (var form = new Form())
+                using (var app = new UIApplication { Dock = DockStyle.Fill })
+                {
+                    form.Controls.Add(app);
+                    form.Show();
+                    bool initDone = false;
+                    app.InitDone += (s, e) => initDone = true;
+                    app.InitApplication(TESTSET.DeSerializeTestsetXML(xmlFile), new[] { lc }, new object[] { devices });
+                    TestSetRunTests.WaitFor(() => initDone, 30);
+
+                    // The active enhanced test of a debug test set offers its debugger in the menu.
+                    Func<ToolStripMenuItem> debuggerItem = () => ControlScreenTests.Find<MenuStrip>(app).SelectMany(m => MenuItems(m.Items))
+                        .SingleOrDefault(i => i.Text == "EPC Debug UI");
+                    TestSetRunTests.WaitFor(() => debuggerItem() != null, 30);
+                    debuggerItem().PerformClick();
+                    Application.DoEvents();
+
+                    ExternalUIWindow window = Application.OpenForms.OfType<ExternalUIWindow>().Single();
+                    Assert.True(window.Visible);
+                    EPC_DebugUI ui = ControlScreenTests.Find<EPC_DebugUI>(window).Single();
+                    Assert.True(ui.Active);
+                    XmlGridView procedure = ControlScreenTests.Find<XmlGridView>(ui).Single();
+                    Assert.NotNull(procedure.XmlDocument.SelectSingleNode("//Step[@ID='Flow']/Script/Command/CommandString[.='FLOW 1.2']"));
+                    app.ExitApplication();
+                }
+            });
+        }
+
+        private static IEnumerable<ToolStripMenuItem> MenuItems(ToolStripItemCollection items)
+        {
+            foreach (ToolStripMenuItem item in items.OfType<ToolStripMenuItem>())
+            {
+                yield return item;
+                foreach (ToolStripMenuItem inner in MenuItems(item.DropDownItems))
+                    yield return inner;
+            }
         }
     }
 }
