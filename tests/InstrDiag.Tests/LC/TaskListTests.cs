@@ -1,0 +1,128 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Windows.Forms;
+using Agilent.LabDeviceToolkit;
+using Agilent.LabDeviceToolkit.IO;
+using Agilent.LabDeviceToolkit.LC;
+using Agilent.LabDeviceToolkit.LC.TaskList;
+using Agilent.LabDeviceToolkit.Xml;
+using InstrDiag.Tests.TestSet;
+using LicopModuleStandIn;
+using Xunit;
+
+namespace InstrDiag.Tests.LC
+{
+    /// <summary>A task-list tool screen (020) of an LC tool plug-in, run by the test-set engine against the LC module stand-in.</summary>
+    public class TaskListTests : IDisposable
+    {
+        private const string Pump = "G1311C:DEAAB00001";
+
+        private const string Tools = @"
+using Agilent.LabDeviceToolkit.IO;
+using Agilent.LabDeviceToolkit.LC;
+using Agilent.LabDeviceToolkit.LC.TaskList;
+namespace TaskSample
+{
+    public class InitTool : LCToolBase
+    {
+        public InitTool()
+        {
+            MapModuleTypeNamesToUserControl(""1311"", typeof(InitToolUI));
+        }
+    }
+
+    public class InitToolUI : TaskListUI
+    {
+        public InitToolUI()
+        {
+            UIInitialized += (s, e) => InitializeProcedureSteps();
+        }
+
+        protected override void InitializeProcedureSteps()
+        {
+            procedureSteps.Clear();
+            procedureSteps.AddStep(""Initialize the pump"", ""The pump initializes."", (s, e) => ExecuteAsynchronous(() =>
+            {
+                LCReplyData reply = SendCommand(""INIT"", 10000, ""600"");
+                FinalizeProcedureStep(e.StepData, reply.AdditionalLabDeviceData is LCEventData);
+            }));
+            base.InitializeProcedureSteps();
+        }
+    }
+}";
+
+        private readonly StandInServer standIn = new StandInServer(IPAddress.Loopback, 0, 0);
+        private readonly IxteVexDevDrv driver;
+
+        public TaskListTests()
+        {
+            standIn.Start();
+            driver = new IxteVexDevDrv { Connection = new AgilentNETLICOPConnector { Address = "127.0.0.1:" + standIn.Port } };
+            Assert.True(driver.Connection.Connect());
+        }
+
+        public void Dispose()
+        {
+            driver.Connection.Disconnect();
+            standIn.Dispose();
+        }
+
+        [Fact]
+        public void ToolScreenShowsTheModuleAndRunsItsStepAgainstTheModule()
+        {
+            string folder = PlugInBuilder.NewFolder();
+            string lib = PlugInBuilder.Build(folder, "TaskSample.dll", Tools);
+            string xmlFile = Path.Combine(folder, "Tools.xml");
+            File.WriteAllText(xmlFile, LCTestRunTests.TestSetXml(lib, "InitTool", folder, "<MODULE_UID>" + Pump + "</MODULE_UID><SUPPORTED_MODULES>G1311</SUPPORTED_MODULES>")
+                .Replace("</LIB>", "</LIB><AUTOMATION><UI_TO_USE>CustomUI</UI_TO_USE></AUTOMATION>"));
+
+            Globals.gAppConf = new AppConfiguration();
+            INSTRUMENT lc = new INSTRUMENT { INSTRUMENT_NAME = "LC", INSTRUMENT_TYPE = "IxteVex", INSTRUMENT_PROTOCOL = "NETLICOP", CONNECTION_STRING = driver.Connection.Address };
+            LabDeviceMgr devices = new LabDeviceMgr(folder);
+            devices.AddLabDevice(driver, new[] { lc });
+            UIThread.Run(() =>
+            {
+                using (var form = new Form())
+                using (var app = new UIApplication { Dock = DockStyle.Fill })
+                {
+                    form.Controls.Add(app);
+                    form.Show();
+                    bool initDone = false;
+                    app.InitDone += (s, e) => initDone = true;
+                    app.InitApplication(TESTSET.DeSerializeTestsetXML(xmlFile), new[] { lc }, new object[] { devices });
+                    TestSetRunTests.WaitFor(() => initDone, 30);
+
+                    // Selecting the tool, as the operator does, shows its screen for the pump.
+                    TreeView tree = ControlScreenTests.Find<TreeView>(app).First();
+                    tree.SelectedNode = Nodes(tree.Nodes).First(n => n.Tag is int && (int)n.Tag == 1);
+                    TestSetRunTests.WaitFor(() => ControlScreenTests.Find<TaskListUI>(app).Any(), 30);
+                    TaskListUI screen = ControlScreenTests.Find<TaskListUI>(app).Single();
+                    TestSetRunTests.WaitFor(() => ControlScreenTests.Find<LCStatusBox>(screen).Single().Module != null, 30);
+                    Assert.Equal(Pump, ControlScreenTests.Find<LCStatusBox>(screen).Single().Module.ModuleUniqueIdentifier);
+
+                    // Start runs the step: INIT, then the module's event 600 marks it done.
+                    Button start = ControlScreenTests.Find<Button>(screen).Single(b => b.Name == "startButton");
+                    Assert.True(start.Enabled);
+                    start.PerformClick();
+                    var steps = (TaskListProcedureSteps)typeof(TaskListUI).GetField("procedureSteps", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(screen);
+                    TestSetRunTests.WaitFor(() => steps[0].State == ProcedureView.ViewState.OK || steps[0].State == ProcedureView.ViewState.Error, 30);
+                    Assert.Equal(ProcedureView.ViewState.OK, steps[0].State);
+                    app.ExitApplication();
+                }
+            });
+        }
+
+        private static IEnumerable<TreeNode> Nodes(TreeNodeCollection nodes)
+        {
+            foreach (TreeNode node in nodes)
+            {
+                yield return node;
+                foreach (TreeNode inner in Nodes(node.Nodes))
+                    yield return inner;
+            }
+        }
+    }
+}
