@@ -15,6 +15,7 @@ using Agilent.LabDeviceToolkit.Windows.Forms;
 using Agilent.JALTERIX.GUI.ZedGraphWrapper;
 using MathNet.Numerics;
 using ZedGraph;
+using ProgressBar = System.Windows.Forms.ProgressBar;
 
 namespace Agilent.LabDeviceToolkit.Tests.LC.Detector
 {
@@ -305,14 +306,14 @@ namespace Agilent.LabDeviceToolkit.Tests.LC.Detector
 			{
 				// Warmup and Ignition share one radio, which has no Click handler, so the user
 				// cannot request either state. Any other state leaves the radios unchanged.
-				case LampState.Warmup:
-				case LampState.Ignition:
+				case LampState.WARMUP:
+				case LampState.IGNITION:
 					lampWarmupRadio.Checked = true;
 					break;
-				case LampState.LampOn:
+				case LampState.ON:
 					lampOnRadio.Checked = true;
 					break;
-				case LampState.LampOff:
+				case LampState.OFF:
 					lampOffRadio.Checked = true;
 					break;
 			}
@@ -622,13 +623,13 @@ namespace Agilent.LabDeviceToolkit.Tests.LC.Detector
 		private void lampOnRadio_Click(object sender, EventArgs e)
 		{
 			if(!ignoreLampRadioChange)
-				iclDetector.Lamp = LampState.LampOn;
+				iclDetector.Lamp = LampState.ON;
 		}
 
 		private void lampOffRadio_Click(object sender, EventArgs e)
 		{
 			if(!ignoreLampRadioChange)
-				iclDetector.Lamp = LampState.LampOff;
+				iclDetector.Lamp = LampState.OFF;
 		}
 
 		private void scanGraph_ZoomEventAgilent(object sender, ZedGraph.ZoomState oldState, ZedGraph.ZoomState newState)
@@ -683,7 +684,7 @@ namespace Agilent.LabDeviceToolkit.Tests.LC.Detector
 			if (result2d == null && result3d == null)
 			{
 				Test.ShowMessageBox(Strings.SpectralScanNeedData,
-					Windows.Forms.UIMessageDialog.Icons.Warning, Windows.Forms.UIMessageDialog.Buttons.OK);
+					Windows.Forms.UIMessageDialog.Icons.WarningIcon, Windows.Forms.UIMessageDialog.Buttons.Ok);
 				return;
 			}
 			DateTime now = DateTime.Now;
@@ -733,7 +734,7 @@ namespace Agilent.LabDeviceToolkit.Tests.LC.Detector
 				
 				exportFile.Close();
 				Test.ShowMessageBox(string.Format(Strings.SCExportInfo, sfd.FileName, ModuleUnderTest.ModuleLabelNameOriginal),
-					Windows.Forms.UIMessageDialog.Icons.Info, Windows.Forms.UIMessageDialog.Buttons.OK);
+					Windows.Forms.UIMessageDialog.Icons.NoticeIcon, Windows.Forms.UIMessageDialog.Buttons.Ok);
 			}
 		}
 
@@ -741,13 +742,13 @@ namespace Agilent.LabDeviceToolkit.Tests.LC.Detector
 		{
 			if (result2d == null && result3d != null)
 			{
-				Test.ShowMessageBox("Can´t find peaks in 3D Scans yet!", Windows.Forms.UIMessageDialog.Icons.Error, Windows.Forms.UIMessageDialog.Buttons.OK);
+				Test.ShowMessageBox("Can´t find peaks in 3D Scans yet!", Windows.Forms.UIMessageDialog.Icons.ErrorIcon, Windows.Forms.UIMessageDialog.Buttons.Ok);
 				return;
 			}
 			if (result2d == null)
 			{
 				Test.ShowMessageBox(Strings.SpectralScanNeedData,
-					Windows.Forms.UIMessageDialog.Icons.Warning, Windows.Forms.UIMessageDialog.Buttons.OK);
+					Windows.Forms.UIMessageDialog.Icons.WarningIcon, Windows.Forms.UIMessageDialog.Buttons.Ok);
 				return;
 			}
 
@@ -755,20 +756,20 @@ namespace Agilent.LabDeviceToolkit.Tests.LC.Detector
 			// the wrong samples.
 			if (result2d.ScanParameters.StepSizeNm != 1)
 			{
-				Test.ShowMessageBox(Strings.SpectralScanPeakDetectOnlyPossibleForOneNmStepsize, Windows.Forms.UIMessageDialog.Icons.Warning, Windows.Forms.UIMessageDialog.Buttons.OK);
+				Test.ShowMessageBox(Strings.SpectralScanPeakDetectOnlyPossibleForOneNmStepsize, Windows.Forms.UIMessageDialog.Icons.WarningIcon, Windows.Forms.UIMessageDialog.Buttons.Ok);
 				return;
 			}
 
 			if ((double)wlStartPeak.Value < result2d.ScanParameters.StartWavelengthNm ||
 				(double)wlStopPeak.Value > result2d.ScanParameters.StopWavelengthNm)
 			{
-				Test.ShowMessageBox(Strings.SpectralScanPeakWindowMustBeInSpectrum, Windows.Forms.UIMessageDialog.Icons.Warning, Windows.Forms.UIMessageDialog.Buttons.OK);
+				Test.ShowMessageBox(Strings.SpectralScanPeakWindowMustBeInSpectrum, Windows.Forms.UIMessageDialog.Icons.WarningIcon, Windows.Forms.UIMessageDialog.Buttons.Ok);
 				return;
 			}
 
 			if (wlStartPeak.Value >= wlStopPeak.Value)
 			{
-				Test.ShowMessageBox(Strings.SpectralScanPeakStopMustBeLargerThanStart, Windows.Forms.UIMessageDialog.Icons.Warning, Windows.Forms.UIMessageDialog.Buttons.OK);
+				Test.ShowMessageBox(Strings.SpectralScanPeakStopMustBeLargerThanStart, Windows.Forms.UIMessageDialog.Icons.WarningIcon, Windows.Forms.UIMessageDialog.Buttons.Ok);
 				return;
 			}
 			peakAnalyzed = true;
@@ -836,7 +837,7 @@ namespace Agilent.LabDeviceToolkit.Tests.LC.Detector
 			if (result2d == null)
 			{
 				Test.ShowMessageBox(Strings.SpectralScanNeedData,
-					Windows.Forms.UIMessageDialog.Icons.Warning, Windows.Forms.UIMessageDialog.Buttons.OK);
+					Windows.Forms.UIMessageDialog.Icons.WarningIcon, Windows.Forms.UIMessageDialog.Buttons.Ok);
 			}
 			else
 			{
@@ -847,7 +848,7 @@ namespace Agilent.LabDeviceToolkit.Tests.LC.Detector
 				// instead of appending to them.
 				Test.TestResult.SIGNALCOLLECTIONS.SIGNALCOLLECTION = new Xml.SIGNALCOLLECTION[0];
 				Test.TestResult.NAMEDVALUES.NAMEDVALUE = new Xml.NAMEDVALUE[0];
-				Test.TestResult.SET_TESTSTATUS = Xml.TESTSTATUS.PASSED;
+				Test.TestResult.SET_TESTSTATUS = Xml.TESTSTATUS.Passed;
 
 				// build result file data
 				Xml.SIGNALCOLLECTION sc = null;
@@ -900,7 +901,7 @@ namespace Agilent.LabDeviceToolkit.Tests.LC.Detector
 
 				UpdateLRSFile();
 				Test.ShowMessageBox(Strings.SpectralScanSpectrumResultSaved,
-					Windows.Forms.UIMessageDialog.Icons.Info, Windows.Forms.UIMessageDialog.Buttons.OK);
+					Windows.Forms.UIMessageDialog.Icons.NoticeIcon, Windows.Forms.UIMessageDialog.Buttons.Ok);
 				saveResultBtn.Enabled = false;
 				// UpdateUIToScanState checks this flag and keeps saveResultBtn disabled after
 				// later scans too.

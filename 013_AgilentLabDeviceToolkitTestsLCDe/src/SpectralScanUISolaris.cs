@@ -90,19 +90,19 @@ namespace Agilent.LabDeviceToolkit.Tests.LC.Detector
             List<SpectralScanUIFLD.ScanMode> scanModes = new List<SpectralScanUIFLD.ScanMode>(3)
             {
                 new()  {
-                    ICLType = ICL_Det_FLD.ScanType.EmissionScan,
+                    ICLType = ICL_Det_FLD.ScanType.EMISSION,
                     BeautyName = Strings.SpectralScanFLDEmissionSpectrum,
                     EXWavelengthSettingsBoxName = Strings.SpectralScanFLDWavelengthSettings,
                     WavelengthSettingCounterName = Strings.SpectralScanFLDExcitationWavelength
                 },
                 new() {
-                    ICLType = ICL_Det_FLD.ScanType.ExcitationScan,
+                    ICLType = ICL_Det_FLD.ScanType.EXCITATION,
                     EXWavelengthSettingsBoxName = Strings.SpectralScanFLDWavelengthSettings,
                     BeautyName = Strings.SpectralScanFLDExcitationSpectrum,
                     WavelengthSettingCounterName = Strings.SpectralScanFLDEmissionWavelength
                 },
                 new() {
-                    ICLType = ICL_Det_FLD.ScanType.LampScan,
+                    ICLType = ICL_Det_FLD.ScanType.LAMP_CHARACTERISTIC,
 
                     EXWavelengthSettingsBoxName = null,
                     BeautyName = Strings.SpectralScanFLDLampSpectrum,
@@ -133,14 +133,14 @@ namespace Agilent.LabDeviceToolkit.Tests.LC.Detector
                 {
                     switch (lampState)
                     {
-                        case SolarisLampState.HalogenWarmup:
-                        case SolarisLampState.DeuteriumWarmup:
+                        case SolarisLampState.IGNITION:
+                        case SolarisLampState.WARM_UP:
                             lampWarmupRadio.Checked = true;
                             break;
-                        case SolarisLampState.Off:
+                        case SolarisLampState.OFF:
                             lampOffRadio.Checked = true;
                             break;
-                        case SolarisLampState.On:
+                        case SolarisLampState.ON:
                             lampOnRadio.Checked = true;
                             break;
                     }
@@ -164,7 +164,7 @@ namespace Agilent.LabDeviceToolkit.Tests.LC.Detector
                 }
                 else if (gainMediumRadio.Checked)
                 {
-                    return PmtGain.Standard;
+                    return PmtGain.Medium;
                 }
                 else
                 {
@@ -182,7 +182,7 @@ namespace Agilent.LabDeviceToolkit.Tests.LC.Detector
                             case PmtGain.High:
                                 gainHighRadio.Checked = true;
                                 break;
-                            case PmtGain.Standard:
+                            case PmtGain.Medium:
                                 gainMediumRadio.Checked = true;
                                 break;
                             case PmtGain.Low:
@@ -307,10 +307,10 @@ namespace Agilent.LabDeviceToolkit.Tests.LC.Detector
                         string title;
                         switch (scanMode.ICLType)
                         {
-                            case ICL_Det_FLD.ScanType.ExcitationScan:
-                            case ICL_Det_FLD.ScanType.EmissionScan:
+                            case ICL_Det_FLD.ScanType.EXCITATION:
+                            case ICL_Det_FLD.ScanType.EMISSION:
                                 var scanParam = (ScanParameters)null;
-                                if (scanMode.ICLType == ICL_Det_FLD.ScanType.EmissionScan)
+                                if (scanMode.ICLType == ICL_Det_FLD.ScanType.EMISSION)
                                 {
 
                                     scanParam = ScanParameters.CreateEmissionScan(counterWavelength, startWavelength, endWavelength, stepSize, TimeSpan.FromMilliseconds(integrationTimeMs));
@@ -322,7 +322,7 @@ namespace Agilent.LabDeviceToolkit.Tests.LC.Detector
                                 var scanResult = await sol.Scan_Take(scanParam);
 
                                 title = string.Format(
-                                    scanMode.ICLType == ICL_Det_FLD.ScanType.EmissionScan ? Strings.SpectralScanFLDEmissionScanTitle : Strings.SpectralScanFLDExcitationScanTitle,
+                                    scanMode.ICLType == ICL_Det_FLD.ScanType.EMISSION ? Strings.SpectralScanFLDEmissionScanTitle : Strings.SpectralScanFLDExcitationScanTitle,
                                     counterWavelength.ToString(),
                                     MapPMTGainToString(pmtGain),
                                     stepSize.ToString());
@@ -330,11 +330,11 @@ namespace Agilent.LabDeviceToolkit.Tests.LC.Detector
                                 // HandleScanResult is called from the background task; it marshals
                                 // the UI updates itself with Invoke.
                                 HandleScanResult(title,
-                                    scanMode.ICLType == ICL_Det_FLD.ScanType.EmissionScan ? Strings.SpectralScanFLDEmissionWLWithUnit : Strings.SpectralScanFLDExcitationWLWithUnit,
-                                    scanResult.Points.Select(p => scanMode.ICLType == ICL_Det_FLD.ScanType.ExcitationScan ? p.Ex : p.Em),
+                                    scanMode.ICLType == ICL_Det_FLD.ScanType.EMISSION ? Strings.SpectralScanFLDEmissionWLWithUnit : Strings.SpectralScanFLDExcitationWLWithUnit,
+                                    scanResult.Points.Select(p => (double)(scanMode.ICLType == ICL_Det_FLD.ScanType.EXCITATION ? p.Ex : p.Em)),
                                     scanResult.Points.Select(p => p.Sample));
                                 break;
-                            case ICL_Det_FLD.ScanType.LampScan:
+                            case ICL_Det_FLD.ScanType.LAMP_CHARACTERISTIC:
                                 // The velo scan is requested 175 nm lower than the displayed range
                                 // and the offset is added back to each point, so 200–1200 nm on
                                 // screen maps to a requested range of 25–1025; changing one side
@@ -343,8 +343,8 @@ namespace Agilent.LabDeviceToolkit.Tests.LC.Detector
                                 // The optical filter is switched to the clear position before the
                                 // lamp scan runs, and the scan only starts once the switch has
                                 // completed.
-                                await sol.OpticalFilter_Tilde_SwitchPosAsync(OpticalFilterPosition.Clear);
-                                var veloResult = await sol.Scan_Velo(Grating.Grating1, 200 - refDiodeOffsetNm, 1200 - refDiodeOffsetNm, 1, false, default, true);
+                                await sol.OpticalFilter_Tilde_SwitchPosAsync(OpticalFilterPosition.Open);
+                                var veloResult = await sol.Scan_Velo(Grating.Ex, 200 - refDiodeOffsetNm, 1200 - refDiodeOffsetNm, 1, false, default, true);
                                 // Points are sorted by wavelength because the graph's X range is
                                 // taken from the first and last element, which only gives the full
                                 // span when the data is ascending.
@@ -382,7 +382,7 @@ namespace Agilent.LabDeviceToolkit.Tests.LC.Detector
             return pmtGain switch
             {
                 PmtGain.Low => Strings.PmtGainLow,
-                PmtGain.Standard => Strings.PmtGainStandard,
+                PmtGain.Medium => Strings.PmtGainStandard,
                 PmtGain.High => Strings.PmtGainHigh,
                 _ => throw new Exception($"Unsupported PMT Gain value: {pmtGain}"),
             };
@@ -407,7 +407,7 @@ namespace Agilent.LabDeviceToolkit.Tests.LC.Detector
         });
 
         private void gainLowRadio_Click(object sender, EventArgs e) => SetPMTGainFromUI(PmtGain.Low);
-        private void gainMediumRadio_Click(object sender, EventArgs e) => SetPMTGainFromUI(PmtGain.Standard);
+        private void gainMediumRadio_Click(object sender, EventArgs e) => SetPMTGainFromUI(PmtGain.Medium);
         private void gainHighRadio_Click(object sender, EventArgs e) => SetPMTGainFromUI(PmtGain.High);
 
 
@@ -437,7 +437,7 @@ namespace Agilent.LabDeviceToolkit.Tests.LC.Detector
         {
             if (currentResult == null)
             {
-                Test.ShowMessageBox(Strings.SpectralScanNeedData, Icons.Warning, Buttons.OK);
+                Test.ShowMessageBox(Strings.SpectralScanNeedData, Icons.WarningIcon, Buttons.Ok);
                 return;
             }
 
@@ -476,7 +476,7 @@ namespace Agilent.LabDeviceToolkit.Tests.LC.Detector
                         handler.Write(values);
                     }
                     handler.Close();
-                    Test.ShowMessageBox(string.Format(Strings.SCExportInfo, saveFileDialog.FileName, ModuleUnderTest.ModuleLabelNameOriginal), Icons.Information, Buttons.OK);
+                    Test.ShowMessageBox(string.Format(Strings.SCExportInfo, saveFileDialog.FileName, ModuleUnderTest.ModuleLabelNameOriginal), Icons.NoticeIcon, Buttons.Ok);
                 }
             }
         }
@@ -490,13 +490,13 @@ namespace Agilent.LabDeviceToolkit.Tests.LC.Detector
                 // combo box.
                 switch (scanMode.ICLType)
                 {
-                    case ICL_Det_FLD.ScanType.EmissionScan:
-                    case ICL_Det_FLD.ScanType.ExcitationScan:
-                    case ICL_Det_FLD.ScanType.ChannelsScan:
+                    case ICL_Det_FLD.ScanType.EMISSION:
+                    case ICL_Det_FLD.ScanType.EXCITATION:
+                    case ICL_Det_FLD.ScanType.SCAN_3D:
                         excitationSettings.Visible = true;
                         gainCtrlGroup.Visible = true;
                         break;
-                    case ICL_Det_FLD.ScanType.LampScan:
+                    case ICL_Det_FLD.ScanType.LAMP_CHARACTERISTIC:
                         excitationSettings.Visible = false;
                         gainCtrlGroup.Visible = false;
                         break;

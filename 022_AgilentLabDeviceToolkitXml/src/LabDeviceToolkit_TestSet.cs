@@ -856,6 +856,11 @@ namespace Agilent.LabDeviceToolkit.Xml {
 
         [XmlAnyElementAttribute()]
         public System.Xml.XmlElement[] Any;
+
+        /// <summary>The private data element of this name, null if there is none.</summary>
+        public System.Xml.XmlElement this[string name] {
+            get { return Any == null ? null : System.Array.Find(Any, e => e.Name == name); }
+        }
     }
 
     /// <remarks/>
