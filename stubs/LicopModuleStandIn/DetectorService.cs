@@ -70,7 +70,7 @@ namespace LicopModuleStandIn
         }
 
         /// <summary>Points of the lamp intensity spectrum (INT, from 190 nm in 1 nm steps).</summary>
-        private int IntensityPoints => IsWideDad ? 761 : IsFld ? 501 : 411;
+        private int IntensityPoints => IsWideDad ? 761 : Regex.IsMatch(Type, "4212|7117") ? 451 : IsFld ? 501 : 411;
 
         private void LampSwitched(bool on)
         {
@@ -274,8 +274,11 @@ namespace LicopModuleStandIn
                 case "WLRG?": return string.Format(Invariant, "{0:0.0},{1:0.0},{2:0.0}", mScanFrom, mScanTo, mScanStep);
                 case "WLRG":
                     {
-                        double[] range = argument.Split(',').Select(v => Number(v.Trim(), 190, 950)).ToArray();
-                        if (range.Length != 3 || range[1] <= range[0])
+                        string[] parts = argument.Split(',');
+                        if (parts.Length != 3)
+                            throw new ArgumentException(argument);
+                        double[] range = { Number(parts[0].Trim(), 190, 950), Number(parts[1].Trim(), 190, 950), Number(parts[2].Trim(), 0.1, 10) };
+                        if (range[1] <= range[0])
                             throw new ArgumentException(argument);
                         mScanFrom = range[0];
                         mScanTo = range[1];
@@ -388,11 +391,14 @@ namespace LicopModuleStandIn
             return nms.Zip(weights, (nm, w) => nm * w).Sum() / weights.Sum();
         }
 
-        /// <summary>Absorbance (mAU) of the holmium oxide filter, its lines shifted by the wavelength error.</summary>
+        /// <summary>
+        /// Absorbance (mAU) of the holmium oxide filter, its lines shifted by the wavelength error;
+        /// the glass it sits in cuts off below 390 nm.
+        /// </summary>
         private double HolmiumAbsorbance(double nm)
         {
             double[] heights = { 650, 420, 380, 560 };
-            return 40 + HolmiumLines.Select((line, i) => heights[i] * Math.Exp(-Math.Pow((nm - line - WavelengthError(line)) / 3.5, 2))).Sum();
+            return 40 + 1500 / (1 + Math.Exp((nm - 390) / 5)) + HolmiumLines.Select((line, i) => heights[i] * Math.Exp(-Math.Pow((nm - line - WavelengthError(line)) / 3.5, 2))).Sum();
         }
 
         private static double FilterAbsorbance(double nm)
