@@ -170,7 +170,7 @@ def main():
             if m:
                 cls = m.group(2)
                 resources[os.path.join(folder, cls + '.resx')] = (m.group(1), designer_entries(src))
-            for cls in set(re.findall(r'ComponentResourceManager\(\s*typeof\s*\(\s*(\w+)\s*\)\s*\)', src)):
+            for cls in set(re.findall(r'ComponentResourceManager\(\s*typeof\s*\(\s*(?:global::)?(?:[\w\.]+\.)?(\w+)\s*\)\s*\)', src)):
                 ns = namespace_of(src, cls)
                 name = (ns + '.' if ns else '') + cls
                 path = os.path.join(folder, cls + '.resx')

@@ -4,10 +4,7 @@ using Agilent.LabDeviceToolkit;
 using Agilent.LabDeviceToolkit.Globalization;
 using Agilent.LabDeviceToolkit.Xml;
 using Agilent.LabDeviceToolkit.Windows.Forms;
-using Agilent.LabDeviceToolkit.Windows.Drawing;
-using Agilent.LabDeviceToolkit.UISupport;
 using Agilent.LabDeviceToolkit.IO;
-using Agilent.LabDeviceToolkit.IO.IxteVex.Component;
 
 namespace Agilent.LabDeviceToolkit.LC.UniversalTools
 {

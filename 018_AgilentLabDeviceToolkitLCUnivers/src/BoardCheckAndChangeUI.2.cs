@@ -5,7 +5,6 @@ using System.Windows.Forms;
 using Agilent.LabDeviceToolkit.IO;
 using Agilent.LabDeviceToolkit.Xml;
 using Agilent.LabDeviceToolkit.Globalization;
-using Agilent.LabDeviceToolkit.Help;
 
 namespace Agilent.LabDeviceToolkit.LC.UniversalTools
 {
@@ -67,7 +66,7 @@ namespace Agilent.LabDeviceToolkit.LC.UniversalTools
 			moduleGrid1.Modules = null;
 			moduleGrid1.Name = "moduleGrid1";
 			moduleGrid1.Selectable = true;
-			moduleGrid1.SelectionStyle = SelectionStyle.Single;
+			moduleGrid1.SelectionStyle = SelectionStyle.Filled;
 			moduleGrid1.SelectedModule = null;
 			moduleGrid1.SelectedModuleIndex = -1;
 			moduleGrid1.Dock = DockStyle.Fill;
@@ -231,7 +230,7 @@ namespace Agilent.LabDeviceToolkit.LC.UniversalTools
 
 			if (KBoardRegex.IsMatch(txtType.Text))
 			{
-				mTestImplementation.ShowMessageBox(string.Format(Strings.BCCChangeTypeToKNotPossible, txtType.Text), Agilent.LabDeviceToolkit.Windows.Forms.UIMessageDialog.Icons.Warning, Agilent.LabDeviceToolkit.Windows.Forms.UIMessageDialog.Buttons.OK);
+				mTestImplementation.ShowMessageBox(string.Format(Strings.BCCChangeTypeToKNotPossible, txtType.Text), Agilent.LabDeviceToolkit.Windows.Forms.UIMessageDialog.Icons.WarningIcon, Agilent.LabDeviceToolkit.Windows.Forms.UIMessageDialog.Buttons.Ok);
 			}
 			else
 			{
@@ -260,7 +259,7 @@ namespace Agilent.LabDeviceToolkit.LC.UniversalTools
 
 						MergeWithModuleSpecificText(moduleGrid1.SelectedModule, txtType.Text, ref strUserNotification);
 
-						mTestImplementation.ShowMessageBox(strUserNotification, Agilent.LabDeviceToolkit.Windows.Forms.UIMessageDialog.Icons.Information, Agilent.LabDeviceToolkit.Windows.Forms.UIMessageDialog.Buttons.OK);
+						mTestImplementation.ShowMessageBox(strUserNotification, Agilent.LabDeviceToolkit.Windows.Forms.UIMessageDialog.Icons.NoticeIcon, Agilent.LabDeviceToolkit.Windows.Forms.UIMessageDialog.Buttons.Ok);
 					}
 				}
 			}
@@ -302,7 +301,7 @@ namespace Agilent.LabDeviceToolkit.LC.UniversalTools
 				string strUserNotification = string.Format(System.Globalization.CultureInfo.CurrentUICulture,
 					TestSetGlobalization.ConvertLiteralEscapeCharacters(Strings.BoardCheckTypeChanged), lblOTYP.Text);
 
-				mTestImplementation.ShowMessageBox(strUserNotification, Agilent.LabDeviceToolkit.Windows.Forms.UIMessageDialog.Icons.Information, Agilent.LabDeviceToolkit.Windows.Forms.UIMessageDialog.Buttons.OK);
+				mTestImplementation.ShowMessageBox(strUserNotification, Agilent.LabDeviceToolkit.Windows.Forms.UIMessageDialog.Icons.NoticeIcon, Agilent.LabDeviceToolkit.Windows.Forms.UIMessageDialog.Buttons.Ok);
 			}
 		}
 
@@ -332,7 +331,7 @@ namespace Agilent.LabDeviceToolkit.LC.UniversalTools
 				LCReplyData Reply = mTestImplementation.Instrument.SendCommand(Module, strCommand);
 				if (Reply != null)
 				{
-					mTestImplementation.AddLogLine(Reply.ToString());
+					mTestImplementation.AddLogLine(Reply.ToString(), LOG_CATEGORY.LogMessage);
 
 					if (TextControl == null)
 					{

@@ -217,7 +217,7 @@ namespace Agilent.LabDeviceToolkit.LC.UniversalTools
 
             // List names and diagnostic buffer names are looked up in different description
             // tables, chosen by OptionalList.
-            Result.NameLong = Instrument.LookupDescriptionEnglish(Result.OptionalList ? IxteVexDevDrv.LookupTypes.ListName : IxteVexDevDrv.LookupTypes.DiagName, Result.NameShort, Module.ModuleType);
+            Result.NameLong = Instrument.LookupDescriptionEnglish(Result.OptionalList ? IxteVexDevDrv.LookupTypes.ListBuffers : IxteVexDevDrv.LookupTypes.DiagBuffers, Result.NameShort, Module.ModuleType);
 
             return Result;
         }
@@ -535,7 +535,7 @@ namespace Agilent.LabDeviceToolkit.LC.UniversalTools
             // are passed to the error table lookup.
             if (NameShort.Equals("ERR") && Instrument != null)
             {
-                String errInfo = Instrument.LookupDescriptionEnglish(IxteVexDevDrv.LookupTypes.ErrorTable, LongSplit[1], LongSplit[2]);
+                String errInfo = Instrument.LookupDescriptionEnglish(IxteVexDevDrv.LookupTypes.Events, LongSplit[1], LongSplit[2]);
                 if (!String.IsNullOrEmpty(errInfo))
                 {
                     result += " ['";

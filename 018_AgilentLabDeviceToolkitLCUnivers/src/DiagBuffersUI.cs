@@ -5,7 +5,6 @@ using System.IO;
 using System.Collections.Generic;
 using System.Windows.Forms;
 using System.Diagnostics;
-using Agilent.LabDeviceToolkit.LC.UniversalTools.Properties;
 
 
 #endregion
@@ -186,7 +185,7 @@ namespace Agilent.LabDeviceToolkit.LC.UniversalTools
                     streamWriter.Close();
 
                     this.mTest.ShowMessageBox(Strings.DiagBufferWriteSuccess + " " + saveFileDialog.FileName,
-                                Agilent.LabDeviceToolkit.Windows.Forms.UIMessageDialog.Icons.Info, Agilent.LabDeviceToolkit.Windows.Forms.UIMessageDialog.Buttons.Ok); 
+                                Agilent.LabDeviceToolkit.Windows.Forms.UIMessageDialog.Icons.NoticeIcon, Agilent.LabDeviceToolkit.Windows.Forms.UIMessageDialog.Buttons.Ok); 
                 }
                 
             }

@@ -574,7 +574,7 @@ namespace Agilent.LabDeviceToolkit.LC.UniversalTools
 			LCReplyData	reply;
 
 			reply = this.Instrument.SendCommand(mPump, "COMP?");
-			if (reply.Type == LCReplyData.ReplyType.OK)
+			if (reply.Type == LCReplyData.ReplyType.ReplyAccepted)
 			{
 				string[] sSplit = reply.Reply.Split(new char[]{','});
 				int nCompA = (int)double.Parse(sSplit[0], mCulture);
@@ -593,13 +593,13 @@ namespace Agilent.LabDeviceToolkit.LC.UniversalTools
 			}
 
 			reply = this.Instrument.SendCommand(mPump, "FLOW?");
-			if (reply.Type == LCReplyData.ReplyType.OK)
+			if (reply.Type == LCReplyData.ReplyType.ReplyAccepted)
 			{
 				this.mUI.SetFlow(double.Parse(reply.Reply, mCulture));
 			}
 
 			reply = this.Instrument.SendCommand(mPump, "ACT:PUMP?");
-			if (reply.Type == LCReplyData.ReplyType.OK)
+			if (reply.Type == LCReplyData.ReplyType.ReplyAccepted)
 			{                
                 int nState;
                 // If the reply is not an integer, TryParse leaves 0.
@@ -608,14 +608,14 @@ namespace Agilent.LabDeviceToolkit.LC.UniversalTools
 			}
 
 			reply = this.Instrument.SendCommand(mPump, "SSVA?");
-			if (reply.Type == LCReplyData.ReplyType.OK)
+			if (reply.Type == LCReplyData.ReplyType.ReplyAccepted)
 			{               
 				int nSSVA;
                 int.TryParse(reply.Reply, out nSSVA);
 				// SSVB is queried only if SSVA succeeded, and the form is updated only when both
 				// answered.
 				reply = this.Instrument.SendCommand(mPump, "SSVB?");
-				if (reply.Type == LCReplyData.ReplyType.OK)
+				if (reply.Type == LCReplyData.ReplyType.ReplyAccepted)
 				{
 					int nSSVB;
                     int.TryParse(reply.Reply, out nSSVB);
@@ -632,7 +632,7 @@ namespace Agilent.LabDeviceToolkit.LC.UniversalTools
 			LCReplyData	reply;
 
 			reply = this.Instrument.SendCommand(this.mDetector, "SIG1?");
-			if (reply.Type == LCReplyData.ReplyType.OK)
+			if (reply.Type == LCReplyData.ReplyType.ReplyAccepted)
 			{
 				if (mDetector.ModuleType.StartsWith("G1314"))
 				{
@@ -647,12 +647,12 @@ namespace Agilent.LabDeviceToolkit.LC.UniversalTools
 
 			int	nLAMP = 0;
 			reply = this.Instrument.SendCommand(this.mDetector, "ACT:LAMP?");
-			if (reply.Type == LCReplyData.ReplyType.OK)
+			if (reply.Type == LCReplyData.ReplyType.ReplyAccepted)
 				nLAMP = ((reply.Reply == "0") ? 0 : 1);
 
 			int	nVIS = 0;
 			reply = this.Instrument.SendCommand(this.mDetector, "ACT:VIS?");
-			if (reply.Type == LCReplyData.ReplyType.OK)
+			if (reply.Type == LCReplyData.ReplyType.ReplyAccepted)
 				nVIS = ((reply.Reply == "0") ? 0 : 1);
 
 			// A non-G1314 detector is shown as lit only when both LAMP and VIS report on.
@@ -676,7 +676,7 @@ namespace Agilent.LabDeviceToolkit.LC.UniversalTools
 
 			if (!this.mUI.GetComposition(out comp_d, out comp_a, out comp_b, out comp_c))
 			{
-				this.ShowMessageBox(Strings.GDMessageCompFormatError, UIMessageDialog.Icons.Warning, UIMessageDialog.Buttons.OK);
+				this.ShowMessageBox(Strings.GDMessageCompFormatError, UIMessageDialog.Icons.WarningIcon, UIMessageDialog.Buttons.Ok);
 				this.UpdatePumpUI();
 				return;
 			}
@@ -685,7 +685,7 @@ namespace Agilent.LabDeviceToolkit.LC.UniversalTools
 			// entered on the form consistent with what the pump will use.
 			if ((comp_d+comp_a+comp_b+comp_c) != 100)
 			{
-				this.ShowMessageBox(Strings.GDMessageWrongPercentage, UIMessageDialog.Icons.Warning, UIMessageDialog.Buttons.OK);
+				this.ShowMessageBox(Strings.GDMessageWrongPercentage, UIMessageDialog.Icons.WarningIcon, UIMessageDialog.Buttons.Ok);
 				this.UpdatePumpUI();
 				return;
 			}
@@ -694,9 +694,9 @@ namespace Agilent.LabDeviceToolkit.LC.UniversalTools
 			current = this.Instrument.SendCommand(mPump, "COMP " + comp_a.ToString(this.mCulture) + "," 
 																 + comp_b.ToString(this.mCulture) + "," 
 																 + comp_c.ToString(this.mCulture) );
-			if (current.Type != LCReplyData.ReplyType.OK)
+			if (current.Type != LCReplyData.ReplyType.ReplyAccepted)
 			{
-				this.ShowMessageBox(Strings.GDMessageCompositionError, UIMessageDialog.Icons.Error, UIMessageDialog.Buttons.OK);
+				this.ShowMessageBox(Strings.GDMessageCompositionError, UIMessageDialog.Icons.ErrorIcon, UIMessageDialog.Buttons.Ok);
 				this.UpdatePumpUI();
 				return;
 			}
@@ -704,15 +704,15 @@ namespace Agilent.LabDeviceToolkit.LC.UniversalTools
 			double dFlow;
 			if (!this.mUI.GetFlow(out dFlow))
 			{
-				this.ShowMessageBox(Strings.GDMessageFlowFormatError, UIMessageDialog.Icons.Warning, UIMessageDialog.Buttons.OK);
+				this.ShowMessageBox(Strings.GDMessageFlowFormatError, UIMessageDialog.Icons.WarningIcon, UIMessageDialog.Buttons.Ok);
 				this.UpdatePumpUI();
 				return;
 			}
 
 			current = this.Instrument.SendCommand(mPump, "FLOW " + dFlow.ToString(this.mCulture) );
-			if (current.Type != LCReplyData.ReplyType.OK)
+			if (current.Type != LCReplyData.ReplyType.ReplyAccepted)
 			{
-				this.ShowMessageBox(Strings.GDMessageFlowError, UIMessageDialog.Icons.Error, UIMessageDialog.Buttons.OK);
+				this.ShowMessageBox(Strings.GDMessageFlowError, UIMessageDialog.Icons.ErrorIcon, UIMessageDialog.Buttons.Ok);
 				this.UpdatePumpUI();
 				return;
 			}
@@ -723,9 +723,9 @@ namespace Agilent.LabDeviceToolkit.LC.UniversalTools
 				int nSSVA, nSSVB;
 				this.mUI.GetSolvent(out nSSVA, out nSSVB);
 				current = this.Instrument.SendCommand(mPump, "SSVA " + nSSVA.ToString() + "; SSVB " + nSSVB.ToString() );
-				if (current.Type != LCReplyData.ReplyType.OK)
+				if (current.Type != LCReplyData.ReplyType.ReplyAccepted)
 				{
-					this.ShowMessageBox(Strings.GDMessageSolventError, UIMessageDialog.Icons.Error, UIMessageDialog.Buttons.OK);
+					this.ShowMessageBox(Strings.GDMessageSolventError, UIMessageDialog.Icons.ErrorIcon, UIMessageDialog.Buttons.Ok);
 					this.UpdatePumpUI();
 					return;
 				}
@@ -735,9 +735,9 @@ namespace Agilent.LabDeviceToolkit.LC.UniversalTools
 			int nPump;
 			this.mUI.GetPumpState(out nPump);
 			current = this.Instrument.SendCommand(mPump, "PUMP " + nPump.ToString() );
-			if (current.Type != LCReplyData.ReplyType.OK)
+			if (current.Type != LCReplyData.ReplyType.ReplyAccepted)
 			{
-				this.ShowMessageBox(Strings.GDMessagePumpError, UIMessageDialog.Icons.Error, UIMessageDialog.Buttons.OK);
+				this.ShowMessageBox(Strings.GDMessagePumpError, UIMessageDialog.Icons.ErrorIcon, UIMessageDialog.Buttons.Ok);
 				this.UpdatePumpUI();
 				return;
 			}
@@ -758,7 +758,7 @@ namespace Agilent.LabDeviceToolkit.LC.UniversalTools
 			int nSIGA, nSIGB, nREFA, nREFB;
 			if (!this.mUI.GetSignal(out nSIGA, out nSIGB, out nREFA, out nREFB))
 			{
-				this.ShowMessageBox(Strings.GDMessageSigAFormatError, UIMessageDialog.Icons.Warning, UIMessageDialog.Buttons.OK);
+				this.ShowMessageBox(Strings.GDMessageSigAFormatError, UIMessageDialog.Icons.WarningIcon, UIMessageDialog.Buttons.Ok);
 				this.UpdateDetectorUI();
 				return;
 			}
@@ -772,9 +772,9 @@ namespace Agilent.LabDeviceToolkit.LC.UniversalTools
 																		+ nREFA.ToString(this.mCulture) + "," 
 																		+ nREFB.ToString(this.mCulture) );
 
-			if (current.Type != LCReplyData.ReplyType.OK)
+			if (current.Type != LCReplyData.ReplyType.ReplyAccepted)
 			{
-				this.ShowMessageBox(Strings.GDMessageSigAError, UIMessageDialog.Icons.Error, UIMessageDialog.Buttons.OK);
+				this.ShowMessageBox(Strings.GDMessageSigAError, UIMessageDialog.Icons.ErrorIcon, UIMessageDialog.Buttons.Ok);
 				this.UpdateDetectorUI();
 				return;
 			}
@@ -786,12 +786,12 @@ namespace Agilent.LabDeviceToolkit.LC.UniversalTools
 
 			int nVIS = 0;
 			reply = this.Instrument.SendCommand(this.mDetector, "ACT:VIS?");
-			if (reply.Type == LCReplyData.ReplyType.OK)
+			if (reply.Type == LCReplyData.ReplyType.ReplyAccepted)
 				nVIS = int.Parse(reply.Reply, mCulture);
 
 			int nLAMP_Current = 0;
 			reply = this.Instrument.SendCommand(this.mDetector, "ACT:LAMP?");
-			if (reply.Type == LCReplyData.ReplyType.OK)
+			if (reply.Type == LCReplyData.ReplyType.ReplyAccepted)
 				nLAMP_Current = int.Parse(reply.Reply, mCulture);
 
 			if (nLAMP == 0)
@@ -805,9 +805,9 @@ namespace Agilent.LabDeviceToolkit.LC.UniversalTools
 					{
 						// wait a maximum of 3 seconds for the lamp to switch off
 						reply = this.Instrument.SendAndWaitForEvent(this.mDetector, "VIS 0", 3000, true, "1024");
-						if (reply.Type != LCReplyData.ReplyType.OK)
+						if (reply.Type != LCReplyData.ReplyType.ReplyAccepted)
 						{
-							this.ShowMessageBox(Strings.GDMessageLampError, UIMessageDialog.Icons.Error, UIMessageDialog.Buttons.OK);
+							this.ShowMessageBox(Strings.GDMessageLampError, UIMessageDialog.Icons.ErrorIcon, UIMessageDialog.Buttons.Ok);
 							this.UpdateDetectorUI();
 							return;
 						}
@@ -819,9 +819,9 @@ namespace Agilent.LabDeviceToolkit.LC.UniversalTools
 				{
 					// wait a maximum of 3 seconds for the lamp to switch off
 					reply = this.Instrument.SendAndWaitForEvent(this.mDetector, "LAMP 0", 3000, true, "7403");
-					if (reply.Type != LCReplyData.ReplyType.OK)
+					if (reply.Type != LCReplyData.ReplyType.ReplyAccepted)
 					{
-						this.ShowMessageBox(Strings.GDMessageLampError, UIMessageDialog.Icons.Error, UIMessageDialog.Buttons.OK);
+						this.ShowMessageBox(Strings.GDMessageLampError, UIMessageDialog.Icons.ErrorIcon, UIMessageDialog.Buttons.Ok);
 						this.UpdateDetectorUI();
 						return;
 					}
@@ -838,9 +838,9 @@ namespace Agilent.LabDeviceToolkit.LC.UniversalTools
 					{
 						// wait a maximum of 3 seconds for the lamp to switch on
 						reply = this.Instrument.SendAndWaitForEvent(this.mDetector, "VIS 1", 3000, false, "1023");
-						if (reply.Type != LCReplyData.ReplyType.OK)
+						if (reply.Type != LCReplyData.ReplyType.ReplyAccepted)
 						{
-							this.ShowMessageBox(Strings.GDMessageLampError, UIMessageDialog.Icons.Error, UIMessageDialog.Buttons.OK);
+							this.ShowMessageBox(Strings.GDMessageLampError, UIMessageDialog.Icons.ErrorIcon, UIMessageDialog.Buttons.Ok);
 							this.UpdateDetectorUI();
 							return;
 						}
@@ -852,9 +852,9 @@ namespace Agilent.LabDeviceToolkit.LC.UniversalTools
 				{
 					// wait a maximum of 3 seconds for the lamp to switch on
 					reply = this.Instrument.SendAndWaitForEvent(this.mDetector, "LAMP 1", 3000, false, "7400", "7404");
-					if (reply.Type != LCReplyData.ReplyType.OK)
+					if (reply.Type != LCReplyData.ReplyType.ReplyAccepted)
 					{
-						this.ShowMessageBox(Strings.GDMessageLampError, UIMessageDialog.Icons.Error, UIMessageDialog.Buttons.OK);
+						this.ShowMessageBox(Strings.GDMessageLampError, UIMessageDialog.Icons.ErrorIcon, UIMessageDialog.Buttons.Ok);
 						this.UpdateDetectorUI();
 						return;
 					}
@@ -873,9 +873,9 @@ namespace Agilent.LabDeviceToolkit.LC.UniversalTools
 
 			// perform stop flow
 			LCReplyData	reply = this.Instrument.SendAndWaitForEvent(this.mDetector, "PREP", 10000, false, "7200");
-			if (reply.Type != LCReplyData.ReplyType.OK)
+			if (reply.Type != LCReplyData.ReplyType.ReplyAccepted)
 			{
-				this.ShowMessageBox(Strings.GDMessageBalanceError + " " + reply.CodeDescription, UIMessageDialog.Icons.Error, UIMessageDialog.Buttons.OK);
+				this.ShowMessageBox(Strings.GDMessageBalanceError + " " + reply.CodeDescription, UIMessageDialog.Icons.ErrorIcon, UIMessageDialog.Buttons.Ok);
 				return;
 			}
 		}

@@ -2,13 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
 using Agilent.LabDeviceToolkit.Xml;
-using Agilent.LabDeviceToolkit.LC.Common;
 using Agilent.LabDeviceToolkit.LC.LCHelperLib;
-using Agilent.LabDeviceToolkit.Automation;
-using Agilent.LabDeviceToolkit.Drivers.LC;
 using System.Resources;
 using Agilent.LabDeviceToolkit.Windows.Forms;
-using Agilent.LabDeviceToolkit.LdtBase.AutomationControl;
+using static Agilent.LabDeviceToolkit.LdtBase.AutomationControl;
 
 namespace Agilent.LabDeviceToolkit.LC.UniversalTools
 {
@@ -185,7 +182,7 @@ namespace Agilent.LabDeviceToolkit.LC.UniversalTools
 			if (!args.Continue)
 				ShowMessageBox(String.Format(System.Globalization.CultureInfo.CurrentUICulture,
 					Strings.SelectPluginInstrumentAlreadyLocked, args.SelectedTest.Name),
-					UIMessageDialog.Icons.Wrench, UIMessageDialog.Buttons.OK);
+					UIMessageDialog.Icons.ErrorIcon, UIMessageDialog.Buttons.Ok);
 		}
 
 		private string GetPrivateDataValue(string tagName)
@@ -329,19 +326,19 @@ namespace Agilent.LabDeviceToolkit.LC.UniversalTools
                                     string strResult = "";
                                     switch (result.TESTSTATUS)
                                     {
-                                        case TESTSTATUS.PASS:
+                                        case TESTSTATUS.Passed:
                                             strResult = Strings.PluginLastResultPassed;
                                             break;
-                                        case TESTSTATUS.DONE:
+                                        case TESTSTATUS.Done:
                                             strResult = Strings.PluginLastResultDone;
                                             break;
-                                        case TESTSTATUS.FAIL:
+                                        case TESTSTATUS.Failed:
                                             strResult = Strings.PluginLastResultFailed;
                                             break;
                                         // ABORT and ABEND both show as aborted. Any other status
                                         // is still recorded, with an empty result name.
-                                        case TESTSTATUS.ABORT:
-                                        case TESTSTATUS.ABEND:
+                                        case TESTSTATUS.AbortedbyUser:
+                                        case TESTSTATUS.AbortedbySystem:
                                             strResult = Strings.PluginLastResultAborted;
                                             break;
                                         default:
@@ -396,7 +393,7 @@ namespace Agilent.LabDeviceToolkit.LC.UniversalTools
                     // show some kind of error message
 					ShowMessageBox(String.Format(System.Globalization.CultureInfo.CurrentUICulture,
 						Strings.SelectPluginInstrumentAlreadyLocked, args.SelectedTest.Name),
-						UIMessageDialog.Icons.Wrench, UIMessageDialog.Buttons.OK);
+						UIMessageDialog.Icons.ErrorIcon, UIMessageDialog.Buttons.Ok);
 					return;
                 }
 		    }
@@ -418,7 +415,7 @@ namespace Agilent.LabDeviceToolkit.LC.UniversalTools
 			Automation.SetGlobalUIHeader(Automation.GetGlobalUIHeaderIcon(), mstrPluginClass + " / " + args.SelectedTest.Name);
 			if (blnStart)
 			{
-				Automation.StartAnotherTest(testIndex, ReturnModes.WhenTestDone, "");
+				Automation.StartAnotherTest(testIndex, ReturnModes.Automatic, "");
 			}
 			else
 			{

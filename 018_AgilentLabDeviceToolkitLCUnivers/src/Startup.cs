@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.Drawing;
 using Agilent.LabDeviceToolkit;
 using Agilent.LabDeviceToolkit.IO;
-using Agilent.LabDeviceToolkit.LC.Common;
-using Agilent.LabDeviceToolkit.LC.UniversalTools.Properties;
 using Agilent.LabDeviceToolkit.UIControls;
 using Agilent.LabDeviceToolkit.Windows.Forms;
 using Agilent.LabDeviceToolkit.Xml;
@@ -220,7 +218,7 @@ namespace Agilent.LabDeviceToolkit.LC.UniversalTools
 				// Start the given LDT test
 				if (action.StartTest == true)
 				{
-					Automation.StartAnotherTest(action.TestID, Agilent.LabDeviceToolkit.LdtBase.AutomationControl.ReturnModes.EXIT_FROM_TEST_RETURN_DIAGNOSTIC, "");
+					Automation.StartAnotherTest(action.TestID, Agilent.LabDeviceToolkit.LdtBase.AutomationControl.ReturnModes.Automatic, "");
 				}
 					// Activate the given LDT test
 				else
@@ -236,7 +234,7 @@ namespace Agilent.LabDeviceToolkit.LC.UniversalTools
 				Automation.SetGlobalUIHeader(Resources.ApplicationIcon, Strings.StartupOverallText);
 
 				// Test failed to start...
-				ShowMessageBox(Strings.StartupPluginStartFailed, UIMessageDialog.Icons.Critical, UIMessageDialog.Buttons.Ok);
+				ShowMessageBox(Strings.StartupPluginStartFailed, UIMessageDialog.Icons.ErrorIcon, UIMessageDialog.Buttons.Ok);
 			}
 		}
 

@@ -99,7 +99,7 @@ namespace Agilent.LabDeviceToolkit.LC.UniversalTools
             moduleGrid1.Modules = null;
             moduleGrid1.Name = "moduleGrid1";
             moduleGrid1.Selectable = false;
-            moduleGrid1.SelectionStyle = SelectionStyle.None;
+            moduleGrid1.SelectionStyle = SelectionStyle.Default;
             moduleGrid1.SelectedModule = null;
             moduleGrid1.SelectedModuleIndex = -1;
             moduleGrid1.Dock = DockStyle.Fill;

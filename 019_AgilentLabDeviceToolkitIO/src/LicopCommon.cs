@@ -309,6 +309,7 @@ namespace Agilent.LabDeviceToolkit.IO
         DataOldVWDSpectrum = 0x400000,
         DataSmoothAndSpline = 0x800000,
         QueryLRDY = 0x1000000,
+        SupportStatusBit = 0x8000000,
         TargetERISLave = 0x2000000,
         TargetReadyClass = 0x4000000,
     }

@@ -339,7 +339,7 @@ namespace LicopModuleStandIn
                 yield return (i + 1 == tables.Count ? "LIX " : "LIC ") + tables[i].Key + "\n" + string.Concat(tables[i].Value.Select(v => v + ";"));
         }
 
-        /// <summary>The DI message of a diagnosis buffer: counters ("ID,0,value,limit"), ERR or ERR2.</summary>
+        /// <summary>The DI message of a diagnosis buffer: counters ("ID,0,value,limit"), ERR or ERR2; LS names the buffers.</summary>
         private string Diagnosis(string name)
         {
             StringBuilder text = new StringBuilder("DIX " + name + ",0,0,0,0,0\n");
@@ -353,6 +353,8 @@ namespace LicopModuleStandIn
                 foreach (double value in TestBuffer(name))
                     text.AppendFormat(Invariant, "{0:0.000}\n", value);
             }
+            else if (name == "LS")
+                text.Append("CNT\nERR\nERR2\n");
             else if (name == "ERR" && mErrors.Count > 0)
                 text.Append(mErrors[0]).Append('\n');
             else if (name == "ERR2")

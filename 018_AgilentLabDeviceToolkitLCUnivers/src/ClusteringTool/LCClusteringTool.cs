@@ -1,8 +1,6 @@
 using Agilent.LabDeviceToolkit;
 using Agilent.LabDeviceToolkit.Xml;
 using Agilent.LabDeviceToolkit.Common;
-using Agilent.LabDeviceToolkit.Automation;
-using Agilent.LabDeviceToolkit.LC.Common;
 
 namespace Agilent.LabDeviceToolkit.LC.UniversalTools.ClusteringTool
 {

@@ -37,8 +37,10 @@ namespace Agilent.LabDeviceToolkit.LC.UniversalTools.ClusteringTool
             this.lcRemoteServiceTreeControl.Title = this.Test.TestXML.NameForLocalizedUI;
             // Device-specific clustering tasks are shown only when the product level equals "IS".
             this.lcRemoteServiceTreeControl.ShowDeviceSpecificClusteringTasks = this.Test.GetCurrentLMDProductLevel().Equals("IS");
-            // VisibleChanged is hooked only after initialization, because its handler reads Test.
+            // VisibleChanged is hooked only after initialization, because its handler reads Test;
+            // a view that is visible already (Mono raises no change when it is shown) is attached now.
             this.VisibleChanged += new System.EventHandler(LCClusteringToolUI_VisibleChanged);
+            LCClusteringToolUI_VisibleChanged(this, EventArgs.Empty);
         }
 
         void LCClusteringToolUI_VisibleChanged(object sender, EventArgs e)

@@ -1,13 +1,4 @@
 using System;
-using Agilent.LabDeviceToolkit.Automation;
-using Agilent.LabDeviceToolkit.Automation.ComponentModel;
-using Agilent.LabDeviceToolkit.Automation.Design;
-using Agilent.LabDeviceToolkit.Common.DataRepresentation;
-using Agilent.LabDeviceToolkit.Common.Modules;
-using Agilent.LabDeviceToolkit.Common.ModuleTypes;
-using Agilent.LabDeviceToolkit.LabDevices;
-using Agilent.LabDeviceToolkit.LC.Common;
-using Agilent.LabDeviceToolkit.LC.NoGUIModules;
 using Agilent.LabDeviceToolkit.IO;
 
 namespace Agilent.LabDeviceToolkit.LC.UniversalTools.ControlScreen

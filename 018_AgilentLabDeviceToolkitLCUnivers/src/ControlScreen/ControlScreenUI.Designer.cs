@@ -1,4 +1,3 @@
-using Agilent.LabDeviceToolkit.UITools;
 using Agilent.LabDeviceToolkit.Windows.Forms;
 
 namespace Agilent.LabDeviceToolkit.LC.UniversalTools.ControlScreen
@@ -155,7 +154,7 @@ namespace Agilent.LabDeviceToolkit.LC.UniversalTools.ControlScreen
             this.mModuleGrid.SelectedModuleIndex = -1;
             this.mModuleGrid.SelectionBackColor = System.Drawing.SystemColors.Highlight;
             this.mModuleGrid.SelectionForeColor = System.Drawing.SystemColors.HighlightText;
-            this.mModuleGrid.SelectionStyle = SelectionStyle.None;
+            this.mModuleGrid.SelectionStyle = SelectionStyle.Default;
             this.mModuleGrid.Size = new System.Drawing.Size(323, 616);
             this.mModuleGrid.TabIndex = 1;
             // 
@@ -448,10 +447,10 @@ namespace Agilent.LabDeviceToolkit.LC.UniversalTools.ControlScreen
             this.xyGraph1.Size = new System.Drawing.Size(596, 286);
             this.xyGraph1.TabIndex = 0;
             this.xyGraph1.XAxisCaption = "";
-            this.xyGraph1.XAxisScaleMode = Agilent.LabDeviceToolkit.Windows.Forms.GraphScaleMode.Auto;
+            this.xyGraph1.XAxisScaleMode = Agilent.LabDeviceToolkit.Windows.Forms.GraphScaleMode.AutoScale;
             this.xyGraph1.XAxisVisible = true;
             this.xyGraph1.YAxisCaption = "";
-            this.xyGraph1.YAxisScaleMode = Agilent.LabDeviceToolkit.Windows.Forms.GraphScaleMode.Auto;
+            this.xyGraph1.YAxisScaleMode = Agilent.LabDeviceToolkit.Windows.Forms.GraphScaleMode.AutoScale;
             this.xyGraph1.YAxisVisible = true;
             // 
             // panel5

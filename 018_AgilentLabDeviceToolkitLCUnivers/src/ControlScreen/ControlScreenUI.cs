@@ -5,7 +5,6 @@ using System.Drawing;
 using System.Globalization;
 using System.Windows.Forms;
 using Agilent.LabDeviceToolkit.IO;
-using Agilent.LabDeviceToolkit.UITools;
 using Agilent.LabDeviceToolkit.Windows.Forms;
 using Agilent.LabDeviceToolkit.Xml;
 using System.Xml;
@@ -152,7 +151,7 @@ namespace Agilent.LabDeviceToolkit.LC.UniversalTools.ControlScreen
             mModuleGrid.SelectionChanged += mModuleGrid_OnSelectionChanged;
 
             // Set the current module selection
-            mModuleGrid_OnSelectionChanged(mModuleGrid, new ModuleGrid.SelectionChangedEventArgs(mModuleGrid.SelectedModule, mModuleGrid.SelectedModuleIndex));
+            mModuleGrid_OnSelectionChanged(mModuleGrid, new ModuleGrid.SelectionChangedEventArgs(mModuleGrid.SelectedModule));
 
             // Order matters here. The selection handler above already ran once, with no
             // configuration loaded and no observed lists, so it built no command group and listed
@@ -177,7 +176,7 @@ namespace Agilent.LabDeviceToolkit.LC.UniversalTools.ControlScreen
 
         private void ControlScreenUI_UIReleased(object sender, EventArgs e)
         {
-            myResult.SET_TESTSTATUS = TESTSTATUS.FINISHED_OK;
+            myResult.SET_TESTSTATUS = TESTSTATUS.Done;
             // Monitoring stops and the handlers detach before the collected data is saved.
             StopMonitoring();
             Test.OnEvent -= Test_OnEvent;
@@ -275,7 +274,7 @@ namespace Agilent.LabDeviceToolkit.LC.UniversalTools.ControlScreen
         {
             // Priority: an error state gives red before any not-ready, analyzing or run state is
             // considered.
-            if (LC1100ErrorSTM.SystemOrInstrumentError == instrument.GetCommonStateMachines(module).ErrorSTM)
+            if (LC1100ErrorSTM.Error == instrument.GetCommonStateMachines(module).ErrorSTM)
             {
                 return Color.Red;
             }
@@ -284,7 +283,7 @@ namespace Agilent.LabDeviceToolkit.LC.UniversalTools.ControlScreen
                 return Color.Yellow;
             }
 
-            if (LC1100AnalysisSTM.Analyzing == instrument.GetCommonStateMachines(module).AnalysisSTM)
+            if (LC1100AnalysisSTM.Analysis == instrument.GetCommonStateMachines(module).AnalysisSTM)
             {
                 return Color.Yellow;
             }
@@ -294,19 +293,19 @@ namespace Agilent.LabDeviceToolkit.LC.UniversalTools.ControlScreen
             switch (instrument.GetCommonStateMachines(module).RunSTM)
             {
 
-                case LC1100RunSTM.RunReq:
+                case LC1100RunSTM.PreRun:
                     ledColor = Color.Yellow;
                     break;
-                case LC1100RunSTM.Stopped:
+                case LC1100RunSTM.PostRun:
                     ledColor = Color.Gray;
                     break;
-                case LC1100RunSTM.Running:
+                case LC1100RunSTM.Run:
                     ledColor = Color.Yellow;
                     break;
                 // A not-ready run state is shown yellow only when the ready state machine reports
                 // an error.
-                case LC1100RunSTM.NotReady:
-                    if (instrument.GetCommonStateMachines(module).ReadySTM == LC1100ReadySTM.Error)
+                case LC1100RunSTM.Unknown:
+                    if (instrument.GetCommonStateMachines(module).ReadySTM == LC1100ReadySTM.NotReady)
                     {
                         ledColor = Color.Yellow;
                     }
@@ -473,7 +472,7 @@ namespace Agilent.LabDeviceToolkit.LC.UniversalTools.ControlScreen
         #region Methods and Children copied from LC5 DriverTool5Form
         private void ConfigureModuleGrid()
         {
-            mModuleGrid.SelectionStyle = SelectionStyle.Row;
+            mModuleGrid.SelectionStyle = SelectionStyle.Filled;
 
             if (!IsToolRunningInLDTApplication())
             {
@@ -655,7 +654,7 @@ namespace Agilent.LabDeviceToolkit.LC.UniversalTools.ControlScreen
             string[] options = mod.ModuleOptions.Split(new Char[] { ',' });
             for (int i = 1; i < options.Length; i++)
             {
-                var optionDescriptionString = Instrument.LookupDescription(IxteVexDevDrv.LookupTypes.ModuleAccessory, options[i].Trim(), "");
+                var optionDescriptionString = Instrument.LookupDescription(IxteVexDevDrv.LookupTypes.Options, options[i].Trim(), "");
                 if (!string.IsNullOrEmpty(optionString))
                 {
                     if (!string.IsNullOrEmpty(optionDescriptionString))

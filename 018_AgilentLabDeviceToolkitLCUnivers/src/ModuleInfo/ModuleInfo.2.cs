@@ -5,16 +5,8 @@ using System.Reflection;
 using System.Resources;
 using System.Globalization;
 using System.Text.RegularExpressions;
-using Agilent.LabDeviceToolkit.Automation;
-using Agilent.LabDeviceToolkit.Automation.ComponentModel;
-using Agilent.LabDeviceToolkit.Automation.Design;
-using Agilent.LabDeviceToolkit.Common.DataRepresentation;
-using Agilent.LabDeviceToolkit.Common.Modules;
 using Agilent.LabDeviceToolkit.Data;
 using Agilent.LabDeviceToolkit.IO;
-using Agilent.LabDeviceToolkit.LabDevices;
-using Agilent.LabDeviceToolkit.LC.Automation;
-using Agilent.LabDeviceToolkit.LC.Common;
 using Agilent.LabDeviceToolkit.LC.Data;
 using Agilent.LabDeviceToolkit.Xml;
 
@@ -108,7 +100,7 @@ namespace Agilent.LabDeviceToolkit.LC.UniversalTools.ModuleInfo
 				}
 
 				//inverse if necessary
-				if (Convert.ToBoolean(inverse))
+				if (System.Convert.ToBoolean(inverse))
 				{
 					// Inversion happens before the resident-system check, so an active resident
 					// system yields false even when inverse is "true".
@@ -313,7 +305,7 @@ namespace Agilent.LabDeviceToolkit.LC.UniversalTools.ModuleInfo
 					{
 						error = this.PluginData.Tables["DiagERR"].TestXmlItem.ROWS[i].CELL[1].CELLVAL;
 						subsystem = this.PluginData.Tables["DiagERR"].TestXmlItem.ROWS[i].CELL[2].CELLVAL;
-						description = this.Instrument.LookupDescription(IxteVexDevDrv.LookupTypes.UvFwError, error, subsystem);
+						description = this.Instrument.LookupDescription(IxteVexDevDrv.LookupTypes.Events, error, subsystem);
 						if (string.IsNullOrEmpty(description))
 							description = Strings.ModuleInfoNoDescription;
 						this.PluginData.Tables["DiagERR"].TestXmlItem.ROWS[i].CELL[3].SET_VALUE(description);
@@ -354,7 +346,7 @@ namespace Agilent.LabDeviceToolkit.LC.UniversalTools.ModuleInfo
 				value.Value = 1;
 				// Value is fixed at 1. Validity only says whether the named table exists and has
 				// rows.
-				value.IsValid = this.PluginData.Tables.Count > 0 && this.PluginData.Tables[strBuffername] != null && ((Table)this.PluginData.Tables[strBuffername]).TestXmlItem.ROWS != null;
+				value.IsValid = this.PluginData.Tables.Count > 0 && this.PluginData.Tables[strBuffername] != null && this.PluginData.Tables[strBuffername].TestXmlItem.ROWS != null;
 			}
 
 			#endregion

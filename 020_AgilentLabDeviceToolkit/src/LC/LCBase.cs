@@ -1956,7 +1956,7 @@ namespace Agilent.LabDeviceToolkit.LC
 
         protected virtual void OnApplyProductLevel(int productLevel, string productLevelName) { }
 
-        protected string GetCurrentLMDProductLevel()
+        public string GetCurrentLMDProductLevel()
         {
             if (TestXML != null && TestXML.PRIVATEDATA != null && TestXML.PRIVATEDATA.Any != null && TestXML.PRIVATEDATA.Any.Length > 0)
             {

@@ -80,6 +80,8 @@ namespace Agilent.LabDeviceToolkit.LC
 
         public ColumnVisibility VisibleColumns { get; }
 
+        public DataGridView Grid => grid;
+
         public bool HeaderVisible
         {
             get { return grid.ColumnHeadersVisible; }
