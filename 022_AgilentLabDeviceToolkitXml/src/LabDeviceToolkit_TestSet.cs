@@ -888,7 +888,8 @@ namespace Agilent.LabDeviceToolkit.Xml {
 
         public RESULT_LOG_NAME RESULT_LOG_FILENAME;
 
-        public string RESULT_LOG_EXTENSION;
+        [DefaultValueAttribute("lrs")]
+        public string RESULT_LOG_EXTENSION = "lrs";
 
         public RESULT_LOG_SAVEMODE RESULT_LOG_SAVEMODE;
 
@@ -1156,6 +1157,7 @@ namespace Agilent.LabDeviceToolkit.Xml {
         Failed,
         AbortedbySystem,
         AbortedbyUser,
+        Warning, Overload,
     }
 
     /// <remarks/>
