@@ -88,7 +88,7 @@ namespace Agilent.LabDeviceToolkit.LC.DeviceRemoteService
 		}
 
 		/// <summary>Reads the clusters from the instrument's modules again.</summary>
-		public void RefreshTree()
+		private void RefreshTree()
 		{
 			tree.BeginUpdate();
 			tree.Nodes.Clear();
