@@ -32,6 +32,8 @@ namespace LicopModuleStandIn
         private string mCellPassed = "0", mLampPassed = "0,0";
         private double mScanFrom = 190, mScanTo = 950, mScanStep = 2;
         private bool mBlankScanTaken, mLampWasOn;
+        /// <summary>Signal A's bandwidth, reference wavelength and reference bandwidth (nm).</summary>
+        private string mSignalReference = "4,360,100";
 
         /// <summary>The detector family, from the module type.</summary>
         public bool IsVwd => Regex.IsMatch(Type, "^[GK](1314|4284|7114)");
@@ -122,8 +124,15 @@ namespace LicopModuleStandIn
                     // UV lamp: total hours, minutes since ignition; visible lamp the same.
                     return string.Format(Invariant, "{0:0.0},{1:0.0},{2:0.0},{3:0.0}", Counters["D_TI"] / 3600.0, UvLampOnMinutes,
                         Counters["D_TI"] / 7200.0, VisLampOn ? (DateTime.UtcNow - mVisIgnited).TotalMinutes : 0);
-                case "SIG1?": return Wavelength.ToString(Invariant);
-                case "SIG1": return Execute("WAVE", argument);
+                // Signal A: the VWD's wavelength; the others' wavelength, bandwidth, reference wavelength and bandwidth.
+                case "SIG1?": return IsVwd ? Wavelength.ToString(Invariant) : string.Format(Invariant, "{0},{1}", Wavelength, mSignalReference);
+                case "SIG1":
+                    {
+                        int comma = argument.IndexOf(',');
+                        if (comma >= 0 && !IsVwd)
+                            mSignalReference = argument.Substring(comma + 1).Replace(" ", "");
+                        return Execute("WAVE", comma < 0 ? argument : argument.Substring(0, comma));
+                    }
 
                 // Flow cell and lamp with their tags (RFID).
                 case "CELL?": return CellTransmission > 0 ? "1" : "0";

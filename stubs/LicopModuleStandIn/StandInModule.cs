@@ -373,7 +373,7 @@ namespace LicopModuleStandIn
                 yield return (i == chunks.Count - 1 ? lines[0] : i == 0 ? "DIE" + lines[0].Substring(3) : string.Format(Invariant, "DIC {0:0000} {1}:", i, name)) + "\n" + chunks[i];
         }
 
-        /// <summary>The DI message of a diagnosis buffer: counters ("ID,0,value,limit"), a test's rows, ERR or ERR2.</summary>
+        /// <summary>The DI message of a diagnosis buffer: counters ("ID,0,value,limit"), a test's rows, ERR or ERR2; LS names the buffers.</summary>
         private string Diagnosis(string name)
         {
             DiagBuffer buffer = TestRows(name);
@@ -389,6 +389,8 @@ namespace LicopModuleStandIn
                 foreach (string row in buffer.Rows)
                     text.Append(row).Append('\n');
             }
+            else if (name == "LS")
+                text.Append("CNT\nERR\nERR2\n");
             else if (name == "ERR" && mErrors.Count > 0)
                 text.Append(mErrors[0]).Append('\n');
             else if (name == "ERR2")
