@@ -84,6 +84,66 @@ namespace EpcSample
             Assert.Equal("120.0", result.NAMEDVALUES.Single(v => v.NAME == "Pump pressure").NAMEDVALUE_VALUE);
         }
 
+        private const string AbortingEpc = @"<?xml version=""1.0"" encoding=""utf-8""?>
+<LC_EnhancedProcedure>
+  <Data>
+    <ResultValues>
+      <ResultValue ID=""Pressure"" Name=""Pump pressure""><Value DataType=""Default"" /></ResultValue>
+    </ResultValues>
+  </Data>
+  <Steps>
+    <Step ID=""Init"">
+      <Script>
+        <Command><CommandString>INIT</CommandString></Command>
+        <WaitFor><Events><Timeout Time=""10"" /><Event No=""600"" /></Events></WaitFor>
+        <Command><CommandString>FLOW 1.2</CommandString></Command>
+        <Command>
+          <CommandString>PRES?</CommandString>
+          <Parameter Position=""0""><Output Type=""ResultXML"" ID=""Pressure"" /></Parameter>
+        </Command>
+        <Command>
+          <Condition><AreEqual><ResultValue ID=""Pressure"" /><Value>999.0</Value></AreEqual></Condition>
+          <CommandString>FLOW 2.0</CommandString>
+        </Command>
+        <Abort>
+          <Condition><AreEqual><ResultValue ID=""Pressure"" /><Value>120.0</Value></AreEqual></Condition>
+          <DialogInfo>Pressure reached</DialogInfo>
+        </Abort>
+      </Script>
+    </Step>
+    <Step ID=""After"">
+      <Script>
+        <Command><CommandString>FLOW 3.0</CommandString></Command>
+      </Script>
+    </Step>
+  </Steps>
+</LC_EnhancedProcedure>";
+
+        [Fact]
+        public void WaitsForTheModulesEventSkipsACommandWhoseConditionFailsAndAbortsWhenItsConditionHolds()
+        {
+            string folder = PlugInBuilder.NewFolder();
+            string lib = PlugInBuilder.Build(folder, "EpcSample.dll", Procedures);
+            string epcFile = Path.Combine(folder, "PumpProcedure.xml");
+            File.WriteAllText(epcFile, AbortingEpc);
+            string xml = LCTestRunTests.TestSetXml(lib, "PumpProcedure", folder,
+                "<MODULE_UID>" + Pump + "</MODULE_UID><SUPPORTED_MODULES>G1311</SUPPORTED_MODULES><ENHANCED_PROCEDURE><EPC_RESOURCE>" + epcFile + "</EPC_RESOURCE></ENHANCED_PROCEDURE>")
+                .Replace("</TEST_SPECIFIC>", "</TEST_SPECIFIC><PROCEDURE><STEP><STEPNAME>Init</STEPNAME><STEPINTERACTION>NoInteraction</STEPINTERACTION></STEP>"
+                    + "<STEP><STEPNAME>After</STEPNAME><STEPINTERACTION>NoInteraction</STEPINTERACTION></STEP></PROCEDURE>");
+            string xmlFile = Path.Combine(folder, "Epc.xml");
+            File.WriteAllText(xmlFile, xml);
+            PumpModule pump = standIn.Module<PumpModule>();
+
+            RESULT result = LCTestRunTests.Run(TESTSET.DeSerializeTestsetXML(xmlFile), driver, folder);
+
+            // INIT's event 600 came within the wait (a timeout ends the test with another comment);
+            // FLOW 2.0 (its condition false) and the step after the abort were not sent.
+            Assert.Equal(0, pump.NotReadyBits);
+            Assert.Equal(1.2, pump.Flow);
+            Assert.Equal(TESTSTATUS.Failed, result.TESTSTATUS);
+            Assert.Equal("Pressure reached", result.COMMENT);
+        }
+
         [Fact]
         public void DebuggerWindowOfADebugTestSetOpensOnTheProcedure()
         {
