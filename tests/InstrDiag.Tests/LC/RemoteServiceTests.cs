@@ -1,0 +1,74 @@
+using System;
+using System.Linq;
+using System.Net;
+using System.Windows.Forms;
+using Agilent.LabDeviceToolkit.IO;
+using Agilent.LabDeviceToolkit.LC.DeviceRemoteService;
+using LicopModuleStandIn;
+using Xunit;
+
+namespace InstrDiag.Tests.LC
+{
+    /// <summary>The remote-service (cluster) configuration dialog (020) on a column compartment of the LC module stand-in, under Xvfb.</summary>
+    public class RemoteServiceTests : IDisposable
+    {
+        private const string Compartment = "G1316C:DEAAD00004";
+        private const string Pump = "G1311C:DEAAB00001";
+
+        private readonly StandInServer standIn = new StandInServer(IPAddress.Loopback, 0, 0);
+        private readonly ColumnCompartmentModule compartment;
+        private readonly IxteVexDevDrv driver;
+
+        public RemoteServiceTests()
+        {
+            compartment = new ColumnCompartmentModule(standIn, "G1316C", "DEAAD00004");
+            standIn.Modules.Add(compartment);
+            standIn.Start();
+            driver = new IxteVexDevDrv { Connection = new AgilentNETLICOPConnector { Address = "127.0.0.1:" + standIn.Port } };
+            Assert.True(driver.Connection.Connect());
+        }
+
+        public void Dispose()
+        {
+            driver.Connection.Disconnect();
+            standIn.Dispose();
+        }
+
+        [Fact]
+        public void DialogOffersTheOtherModulesAndStoresTheChosenPartnerInTheModule()
+        {
+            LC1100Module module = driver.Modules.Single(m => m.ModuleUniqueIdentifier == Compartment);
+            using (var dialog = new LCRemoteServiceConfigurationDialog())
+            {
+                dialog.DataSource = new LCRemoteService(driver, module);
+                dialog.Show();
+                Application.DoEvents();
+
+                // The compartment's services; the first one's cluster: the compartment, the other modules to choose from.
+                ComboBox services = ControlScreenTests.Find<ComboBox>(dialog).Single();
+                Assert.Equal(3, services.Items.Count);
+                LCClusteringControl cluster = ControlScreenTests.Find<LCClusteringControl>(dialog).Single();
+                Assert.Equal(Compartment, cluster.ClusterMaster.ModuleUniqueIdentifier);
+                foreach (LC1100Module other in driver.Modules.Where(m => m != module))
+                    Assert.NotNull(cluster.FindClusterItem(other.ModuleUniqueIdentifier));
+                Assert.Empty(cluster.ClusteredItems);
+
+                // The pump joins the cluster and the configuration is saved in the module.
+                ListView available = ControlScreenTests.Find<ListView>(cluster).Single();
+                available.Items.Cast<ListViewItem>().Single(i => ((LCClusteringControl.ClusterItem)i.GetType().GetProperty("ClusterItem").GetValue(i)).ModuleUniqueIdentifier == Pump).Selected = true;
+                ControlScreenTests.Find<Button>(cluster).Single(b => b.Name == "button1").PerformClick();
+                Button save = ControlScreenTests.Find<Button>(dialog).Single(b => b.Name == "button2" && b.Parent != cluster && !cluster.Contains(b));
+                Assert.True(save.Enabled);
+                save.PerformClick();
+                Assert.Equal(new[] { Pump }, compartment.Partners("PLP"));
+            }
+
+            // Opened again, the dialog shows the stored partner in the cluster.
+            using (var dialog = new LCRemoteServiceConfigurationDialog())
+            {
+                dialog.DataSource = new LCRemoteService(driver, module);
+                Assert.Equal(Pump, ControlScreenTests.Find<LCClusteringControl>(dialog).Single().ClusteredItems.Single().ModuleUniqueIdentifier);
+            }
+        }
+    }
+}
