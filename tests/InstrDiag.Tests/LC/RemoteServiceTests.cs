@@ -35,6 +35,31 @@ namespace InstrDiag.Tests.LC
         }
 
         [Fact]
+        public void TreeShowsEachModuleWithItsConfiguredPartnerBelowItAndTheSelectedModulesRow()
+        {
+            LC1100Module module = driver.Modules.Single(m => m.ModuleUniqueIdentifier == Compartment);
+            Assert.True(driver.Send(module, "DPLP \"" + Pump + "\"").IsAcceptedCommand);
+            using (var form = new Form())
+            using (var tree = new LCRemoteServiceTreeControl { Dock = DockStyle.Fill, ShowDeviceSpecificClusteringTasks = true })
+            {
+                form.Controls.Add(tree);
+                form.Show();
+                tree.Instrument = driver;
+
+                TreeView view = ControlScreenTests.Find<TreeView>(tree).Single();
+                var roots = view.Nodes.Cast<RemoteServiceTreeNode>().ToList();
+                Assert.Equal(driver.Modules.Select(m => m.ModuleUniqueIdentifier).OrderBy(id => id), roots.Select(n => n.RemoteClientItem.UniqueIdentifier).OrderBy(id => id));
+                RemoteServiceTreeNode compartmentNode = roots.Single(n => n.RemoteClientItem.UniqueIdentifier == Compartment);
+                Assert.Equal(Pump, compartmentNode.Nodes.Cast<RemoteServiceTreeNode>().Single().RemoteClientItem.UniqueIdentifier);
+
+                tree.SelectedUniqueIdentifier = Compartment;
+                LcRemoteServiceModuleRow row = ControlScreenTests.Find<LcRemoteServiceModuleRow>(tree).Single();
+                Assert.True(row.Visible);
+                Assert.Equal(Compartment, row.LCRemoteService.UniqueIdentifier);
+            }
+        }
+
+        [Fact]
         public void DialogOffersTheOtherModulesAndStoresTheChosenPartnerInTheModule()
         {
             LC1100Module module = driver.Modules.Single(m => m.ModuleUniqueIdentifier == Compartment);
