@@ -144,6 +144,48 @@ namespace EpcSample
             Assert.Equal("Pressure reached", result.COMMENT);
         }
 
+        private const string MonitoringEpc = @"<?xml version=""1.0"" encoding=""utf-8""?>
+<LC_EnhancedProcedure>
+  <Data>
+    <ResultValues>
+      <ResultValue ID=""Pressure"" Name=""Monitored pressure""><Value DataType=""Default"" /></ResultValue>
+    </ResultValues>
+  </Data>
+  <Steps>
+    <Step ID=""Monitor"">
+      <Script>
+        <Command><CommandString>FLOW 1.5</CommandString></Command>
+        <DataAcquisition>
+          <Monitor>
+            <MonitorParameter Actual=""ACT:PRES"" Position=""0""><Output Type=""ResultXML"" ID=""Pressure"" /></MonitorParameter>
+          </Monitor>
+        </DataAcquisition>
+        <WaitFor><Timer Time=""2"" /></WaitFor>
+      </Script>
+    </Step>
+  </Steps>
+</LC_EnhancedProcedure>";
+
+        [Fact]
+        public void DataAcquisitionMonitorsTheActualValueIntoItsResultValue()
+        {
+            string folder = PlugInBuilder.NewFolder();
+            string lib = PlugInBuilder.Build(folder, "EpcSample.dll", Procedures);
+            string epcFile = Path.Combine(folder, "PumpProcedure.xml");
+            File.WriteAllText(epcFile, MonitoringEpc);
+            string xml = LCTestRunTests.TestSetXml(lib, "PumpProcedure", folder,
+                "<MODULE_UID>" + Pump + "</MODULE_UID><SUPPORTED_MODULES>G1311</SUPPORTED_MODULES><ENHANCED_PROCEDURE><EPC_RESOURCE>" + epcFile + "</EPC_RESOURCE></ENHANCED_PROCEDURE>")
+                .Replace("</TEST_SPECIFIC>", "</TEST_SPECIFIC><PROCEDURE><STEP><STEPNAME>Monitor</STEPNAME><STEPINTERACTION>NoInteraction</STEPINTERACTION></STEP></PROCEDURE>");
+            string xmlFile = Path.Combine(folder, "Epc.xml");
+            File.WriteAllText(xmlFile, xml);
+
+            RESULT result = LCTestRunTests.Run(TESTSET.DeSerializeTestsetXML(xmlFile), driver, folder);
+
+            // The module was asked for its pressure (MONI:STRT) and its actual value, sent on MO, is the result.
+            Assert.Equal(TESTSTATUS.Done, result.TESTSTATUS);
+            Assert.Equal(150.0, double.Parse(result.NAMEDVALUES.Single(v => v.NAME == "Monitored pressure").NAMEDVALUE_VALUE, System.Globalization.CultureInfo.InvariantCulture));
+        }
+
         [Fact]
         public void DebuggerWindowOfADebugTestSetOpensOnTheProcedure()
         {
