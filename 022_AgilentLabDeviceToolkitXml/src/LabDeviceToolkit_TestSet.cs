@@ -838,6 +838,7 @@ namespace Agilent.LabDeviceToolkit.Xml {
 
         [XmlAnyElementAttribute()]
         public System.Xml.XmlElement[] Any;
+        public string XMLElementString(string name) { System.Xml.XmlElement element = Any == null ? null : Array.Find(Any, e => e.Name == name); return element == null ? null : element.OuterXml; }
     }
 
     /// <remarks/>
@@ -887,7 +888,8 @@ namespace Agilent.LabDeviceToolkit.Xml {
 
         public RESULT_LOG_NAME RESULT_LOG_FILENAME;
 
-        public string RESULT_LOG_EXTENSION;
+        [DefaultValueAttribute("lrs")]
+        public string RESULT_LOG_EXTENSION = "lrs";
 
         public RESULT_LOG_SAVEMODE RESULT_LOG_SAVEMODE;
 
@@ -1155,6 +1157,7 @@ namespace Agilent.LabDeviceToolkit.Xml {
         Failed,
         AbortedbySystem,
         AbortedbyUser,
+        Warning, Overload,
     }
 
     /// <remarks/>

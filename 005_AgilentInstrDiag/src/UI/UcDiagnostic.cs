@@ -6,14 +6,13 @@ using System.Linq;
 using System.Windows.Forms;
 using Agilent.InstrDiag.Common;
 using Agilent.InstrDiag.Common.Interfaces;
-using Agilent.InstrDiag.Control;
 using Agilent.InstrDiag.Controller;
 using Agilent.InstrDiag.Ctrl;
 using Agilent.InstrDiag.Resources;
 using Agilent.InstrDiag.UI;
 using Agilent.InstrDiag.UIControls;
 using S = Agilent.InstrDiag.Resources.Strings;
-using D = Agilent.InstrDiag.Common.Definitions;
+using D = Agilent.InstrDiag.Ctrl.Definitions;
 using Agilent.LabDeviceToolkit.UI.LC;
 using Agilent.LabDeviceToolkit.Windows.Forms;
 
@@ -97,8 +96,9 @@ namespace Agilent.InstrDiag.UI
       {
         selectedSystem = AppController.Instance.Data.GetSelectedSystem();
 
-        // Any status at or above LaaG leaves this screen for UcLaaG, and the tree is not rebuilt.
-        if (selectedSystem.SysStatus >= Status.LaaG)
+        // Any status at or above LaaG, or no system (an empty group chosen on the overview),
+        // leaves this screen for UcLaaG, and the tree is not rebuilt.
+        if (selectedSystem == null || selectedSystem.SysStatus >= Status.Offline)
         {
           mApp.ShowScreen(typeof(UcLaaG));
           return;
@@ -218,7 +218,12 @@ namespace Agilent.InstrDiag.UI
           displayedPlugins.Add(plugin.Id, plugin);
           // The Id goes in the colName column. PluginGrid_SelectionChanged and Start_Click read it
           // back from there to look the plugin up.
-          dgvPlugins.Rows.Add(new object[] { plugin.Name, plugin.Id });
+          // The row gets its values before it is added: Mono's grid selects a row added with
+          // Rows.Add(values) before it fills the cells.
+          DataGridViewRow filled = new DataGridViewRow();
+          filled.Cells.Add(new DataGridViewTextBoxCell { Value = plugin.Name });
+          filled.Cells.Add(new DataGridViewTextBoxCell { Value = plugin.Id });
+          dgvPlugins.Rows.Add(filled);
 
           // see if there is a reason to show this plug-in as greyed-out and unavailable to the user
           if (!string.IsNullOrEmpty(plugin.GrayOutReason))
@@ -283,7 +288,7 @@ namespace Agilent.InstrDiag.UI
           InstrParentNode.FullRowSelect = false;
           InstrParentNode.DisplayControl = instrHeader;
           InstrParentNode.SeperatorColor = Color.Transparent;
-          InstrParentNode.Enabled = !(instr.InstrStatus == Status.LaaG);
+          InstrParentNode.Enabled = !(instr.InstrStatus == Status.Offline);
           InstrParentNode.Tag = instr;
           if (parentNode == null)
           {
@@ -294,7 +299,7 @@ namespace Agilent.InstrDiag.UI
             parentNode.AddNode(InstrParentNode);
           }
         }
-        if (instr.InstrStatus != Status.LaaG)
+        if (instr.InstrStatus != Status.Offline)
         {
           this.AddDeviceNodes(instr);
         }
@@ -371,7 +376,10 @@ namespace Agilent.InstrDiag.UI
       {
         // Only a change of the selected system rebuilds the screen.
         case "SelectedSystem":
-          this.UpdateScreen(ChangeType.ShowDevice);
+          // A screen that is not shown (the main window holds only the current one) is rebuilt
+          // when it is shown again.
+          if (this.Parent != null && this.Visible)
+            this.UpdateScreen(ChangeType.ShowDevice);
           break;
       }
     }
@@ -383,14 +391,14 @@ namespace Agilent.InstrDiag.UI
         // if system status is changed, check if it's laag and we are still in UCScreen. Break connection if yes. 
         case "SysStatus":
           var sys = sender as ILabSystem;
-          if (sys.SysStatus == Status.LaaG)
+          if (sys.SysStatus == Status.Offline)
           {
             mApp.ShowScreen(typeof(UcLaaG));
             mApp.SetNavigation(true);
             // runningLDTTestName holds the last started procedure. It is null if none was started
             // on this screen.
             UIController.Instance.ShowStatusMsg(string.Format(S.DiagnosticAbortedDueConnectionLoss, runningLDTTestName, sys.SysName),
-             NotificationSeverity.Error,
+             NotificationSeverity.ERROR,
              0,
              "diagnosticAborted");
           }
@@ -416,6 +424,9 @@ namespace Agilent.InstrDiag.UI
 
     private void DeviceTree_SelectionChanged(object sender, EventArgs e)
     {
+      // The tree also reports a change when its nodes are cleared for a rebuild.
+      if (this.ctSystems.SelectedNode == null)
+        return;
       // The node's Tag type decides the scope: a system clears both selections, and an instrument
       // clears the device.
       if (this.ctSystems.SelectedNode.Tag is ILabSystem)
@@ -468,7 +479,7 @@ namespace Agilent.InstrDiag.UI
         if (dgvPlugins.SelectedRows[0].DefaultCellStyle.ForeColor == SystemColors.GrayText)
         {
           UIController.Instance.ShowStatusMsg(string.Format(Properties.Resources.DiagnosticProcedureCantBeStarted, dgvPlugins.SelectedRows[0].Cells[0].ToolTipText)
-              , NotificationSeverity.Warning
+              , NotificationSeverity.WARNING
               , 0, "testStartWarning");
           btnStart.Enabled = false;
         }
