@@ -8,6 +8,7 @@ using Agilent.JALTERIX.Utilities.UI;
 using Agilent.LabDeviceToolkit;
 using Agilent.LabDeviceToolkit.LC.EPC_Debugging;
 using Agilent.LabDeviceToolkit.IO;
+using Agilent.LabDeviceToolkit.Windows.Forms;
 using Agilent.LabDeviceToolkit.Xml;
 using InstrDiag.Tests.TestSet;
 using LicopModuleStandIn;
@@ -184,6 +185,64 @@ namespace EpcSample
             // The module was asked for its pressure (MONI:STRT) and its actual value, sent on MO, is the result.
             Assert.Equal(TESTSTATUS.Done, result.TESTSTATUS);
             Assert.Equal(150.0, double.Parse(result.NAMEDVALUES.Single(v => v.NAME == "Monitored pressure").NAMEDVALUE_VALUE, System.Globalization.CultureInfo.InvariantCulture));
+        }
+
+        private const string AskingEpc = @"<?xml version=""1.0"" encoding=""utf-8""?>
+<LC_EnhancedProcedure>
+  <Data>
+    <ResultValues>
+      <ResultValue ID=""Answer"" Name=""Capillary connected""><Value DataType=""Default"" /></ResultValue>
+    </ResultValues>
+  </Data>
+  <Steps>
+    <Step ID=""Ask"">
+      <Script>
+        <UserInteraction>
+          <Prompt><Text>Is the capillary connected?</Text></Prompt>
+          <Buttons><Yes Value=""connected"" /><No Value=""open"" /></Buttons>
+          <Parameter Position=""0""><Output Type=""ResultXML"" ID=""Answer"" /></Parameter>
+        </UserInteraction>
+      </Script>
+    </Step>
+  </Steps>
+</LC_EnhancedProcedure>";
+
+        [Fact]
+        public void UserInteractionAsksTheOperatorAndStoresTheValueOfTheButtonPressed()
+        {
+            string folder = PlugInBuilder.NewFolder();
+            string lib = PlugInBuilder.Build(folder, "EpcSample.dll", Procedures);
+            string epcFile = Path.Combine(folder, "PumpProcedure.xml");
+            File.WriteAllText(epcFile, AskingEpc);
+            string xml = LCTestRunTests.TestSetXml(lib, "PumpProcedure", folder,
+                "<MODULE_UID>" + Pump + "</MODULE_UID><SUPPORTED_MODULES>G1311</SUPPORTED_MODULES><ENHANCED_PROCEDURE><EPC_RESOURCE>" + epcFile + "</EPC_RESOURCE></ENHANCED_PROCEDURE>")
+                .Replace("</TEST_SPECIFIC>", "</TEST_SPECIFIC><PROCEDURE><STEP><STEPNAME>Ask</STEPNAME><STEPINTERACTION>NoInteraction</STEPINTERACTION></STEP></PROCEDURE>");
+            string xmlFile = Path.Combine(folder, "Epc.xml");
+            File.WriteAllText(xmlFile, xml);
+
+            // The operator answers No to the question the dialog shows.
+            string asked = null;
+            bool answering = true;
+            var answer = new System.Threading.Thread(() =>
+            {
+                while (answering)
+                {
+                    Form dialog = null;
+                    try { dialog = Application.OpenForms.OfType<UIMessageDialog>().FirstOrDefault(f => f.Visible && f.IsHandleCreated); } catch (InvalidOperationException) { }
+                    if (dialog != null && asked == null)
+                    {
+                        asked = string.Join("|", ControlScreenTests.Find<Control>(dialog).Select(c => c.Text));
+                        dialog.BeginInvoke(new MethodInvoker(() => { dialog.DialogResult = DialogResult.No; dialog.Close(); }));
+                    }
+                    System.Threading.Thread.Sleep(100);
+                }
+            }) { IsBackground = true };
+            answer.Start();
+            RESULT result = LCTestRunTests.Run(TESTSET.DeSerializeTestsetXML(xmlFile), driver, folder);
+            answering = false;
+
+            Assert.Contains("Is the capillary connected?", asked);
+            Assert.Equal("open", result.NAMEDVALUES.Single(v => v.NAME == "Capillary connected").NAMEDVALUE_VALUE);
         }
 
         [Fact]
