@@ -92,13 +92,13 @@ namespace Agilent.InstrDiag
                         GetImage("Agilent.InstrDiag.EmbeddedFiles.ldt_check.png");
                     break;
                 // Warnings count as passed and get the check image.
-                case TESTSTATUS.Warning:
+                case TESTSTATUS.Done:
                     Image = GetImage("Agilent.InstrDiag.EmbeddedFiles.ldt_check.png");
                     break;
-                case TESTSTATUS.Failed:
+                case TESTSTATUS.AbortedbySystem:
                     Image = GetImage("Agilent.InstrDiag.EmbeddedFiles.ldt_x.png");
                     break;
-                case TESTSTATUS.Overload:
+                case TESTSTATUS.Failed:
                     Image = GetImage("Agilent.InstrDiag.EmbeddedFiles.ldt_x.png");
                     break;
                 case TESTSTATUS.AbortedbyUser:

@@ -134,7 +134,7 @@ namespace Agilent.LabDeviceToolkit.Tests.LC.Detector
             // frequency above the data frequency gives 0 and an empty array each tick.
             itemsPerTick = (int)(dataFrequency / tickFrequency);
 
-            AddLogLine("Started", Xml.LOG_CATEGORY.Status);
+            AddLogLine("Started", Xml.LOG_CATEGORY.LogMessage);
         }
 
 

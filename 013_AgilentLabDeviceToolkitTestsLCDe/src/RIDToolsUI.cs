@@ -250,14 +250,14 @@ namespace Agilent.LabDeviceToolkit.Tests.LC.Detector
 
             if (r.IsAcceptedCommand)
             {
-                Test.AddLogLine(r.ToString(), LOG_CATEGORY.INFO);
+                Test.AddLogLine(r.ToString(), LOG_CATEGORY.LogMessage);
                 // A first parameter of "1" means recycle; any other reply, or a rejected command,
                 // counts as waste.
                 valveIsRecycle = r.GetStringParam(0).Equals("1");
             }
             else
             {
-                Test.AddLogLine(r.ToString(), LOG_CATEGORY.ERROR);
+                Test.AddLogLine(r.ToString(), LOG_CATEGORY.LogError);
             }
 
             return valveIsRecycle;
@@ -276,11 +276,11 @@ namespace Agilent.LabDeviceToolkit.Tests.LC.Detector
 
                 if (r.IsAcceptedCommand)
                 {
-                    Test.AddLogLine(r.ToString(), LOG_CATEGORY.INFO);
+                    Test.AddLogLine(r.ToString(), LOG_CATEGORY.LogMessage);
                 }
                 else
                 {
-                    Test.AddLogLine(r.ToString(), LOG_CATEGORY.ERROR);
+                    Test.AddLogLine(r.ToString(), LOG_CATEGORY.LogError);
                 }
             }
         }
@@ -315,20 +315,20 @@ namespace Agilent.LabDeviceToolkit.Tests.LC.Detector
                     {
                         m_currentStatus = RIDToolsStatus.TooManyPumpsAvailable;
                         m_activePump = null;
-                        Test.AddLogLine( module.ToString(), LOG_CATEGORY.ERROR );
+                        Test.AddLogLine( module.ToString(), LOG_CATEGORY.LogError );
                         break;
                     }
 
                     m_activePump = module;
                     
                     m_currentStatus = GetPumpClass(m_activePump);
-                    Test.AddLogLine(m_activePump.ToString(), LOG_CATEGORY.INFO);
+                    Test.AddLogLine(m_activePump.ToString(), LOG_CATEGORY.LogMessage);
 
                     if (m_currentStatus != RIDToolsStatus.UnknownPump)
                     {             
                         bool isClustered = false;
                         LCReplyData r = Instrument.SendCommand(m_activePump, "CCFG?");
-                        Test.AddLogLine(r.ToString(), LOG_CATEGORY.INFO);
+                        Test.AddLogLine(r.ToString(), LOG_CATEGORY.LogMessage);
                         if (true == r.IsAcceptedCommand)
                         {
                             // An empty first parameter of CCFG? means the pump is not clustered; a
@@ -340,7 +340,7 @@ namespace Agilent.LabDeviceToolkit.Tests.LC.Detector
                         {
                             m_currentStatus = RIDToolsStatus.ClusteredPumpNotSupported;
                             m_activePump = null;
-                            Test.AddLogLine("Pump is clustered. Not applicable.", LOG_CATEGORY.ERROR );
+                            Test.AddLogLine("Pump is clustered. Not applicable.", LOG_CATEGORY.LogError );
                         }
                     }
                 }
@@ -364,7 +364,7 @@ namespace Agilent.LabDeviceToolkit.Tests.LC.Detector
                 // module type must be stored upper-case to be found; it is a substring match.
                 if (tmpValue != null && tmpValue.VALUEVAL.ToUpper().Contains(activePump.ModuleType))
                 {
-                    Test.AddLogLine("pumpClass:Std " + activePump.ModuleType.ToString(), LOG_CATEGORY.INFO);
+                    Test.AddLogLine("pumpClass:Std " + activePump.ModuleType.ToString(), LOG_CATEGORY.LogMessage);
                     pumpClass = RIDToolsStatus.ReadyStdPump;
                 }
                 else
@@ -372,7 +372,7 @@ namespace Agilent.LabDeviceToolkit.Tests.LC.Detector
                     tmpValue = Test.Values["ClassLowFlowPumps"];
                     if (tmpValue != null && tmpValue.VALUEVAL.ToUpper().Contains(activePump.ModuleType))
                     {
-                        Test.AddLogLine("pumpClass:Low " + activePump.ModuleType.ToString(), LOG_CATEGORY.INFO);
+                        Test.AddLogLine("pumpClass:Low " + activePump.ModuleType.ToString(), LOG_CATEGORY.LogMessage);
                         pumpClass = RIDToolsStatus.ReadyLowFlowPump;
                     }
                     else
@@ -380,7 +380,7 @@ namespace Agilent.LabDeviceToolkit.Tests.LC.Detector
                         tmpValue = Test.Values["ClassHighFlowPumps"];
                         if (tmpValue != null && tmpValue.VALUEVAL.ToUpper().Contains(activePump.ModuleType))
                         {
-                            Test.AddLogLine("pumpClass:High " + activePump.ModuleType.ToString(), LOG_CATEGORY.INFO);
+                            Test.AddLogLine("pumpClass:High " + activePump.ModuleType.ToString(), LOG_CATEGORY.LogMessage);
                             pumpClass = RIDToolsStatus.ReadyHighFlowPump;
                         }
                     }
@@ -398,7 +398,7 @@ namespace Agilent.LabDeviceToolkit.Tests.LC.Detector
             if ( r.IsAcceptedCommand && r.AdditionalLabDeviceData != null
                 && (r.AdditionalLabDeviceData as LCDiagData) != null )
             {
-                Test.AddLogLine(r.ToString(), LOG_CATEGORY.INFO);
+                Test.AddLogLine(r.ToString(), LOG_CATEGORY.LogMessage);
 
                 LCDiagData diagData = r.AdditionalLabDeviceData as LCDiagData;
                 // Takes the first record only; a list with no records is not guarded against here.
@@ -413,7 +413,7 @@ namespace Agilent.LabDeviceToolkit.Tests.LC.Detector
             }
             else
             {
-                Test.AddLogLine(r.ToString(), LOG_CATEGORY.ERROR);
+                Test.AddLogLine(r.ToString(), LOG_CATEGORY.LogError);
             }
         }
   
@@ -493,7 +493,7 @@ namespace Agilent.LabDeviceToolkit.Tests.LC.Detector
             }
             else
             {
-                Test.AddLogLine("Checking pump state failed", LOG_CATEGORY.ERROR);
+                Test.AddLogLine("Checking pump state failed", LOG_CATEGORY.LogError);
             }
 
             return bPumpIsOn;
@@ -549,7 +549,7 @@ namespace Agilent.LabDeviceToolkit.Tests.LC.Detector
                 if (!CheckPumpOnState(pump))
                 {
                     //switch pump on
-                    Test.AddLogLine("switch pump on: PUMP 1", LOG_CATEGORY.INFO);
+                    Test.AddLogLine("switch pump on: PUMP 1", LOG_CATEGORY.LogMessage);
                     LCReplyData r = Instrument.SendCommand(pump, "PUMP 1");
 
                     if (r.IsAcceptedCommand)
@@ -561,7 +561,7 @@ namespace Agilent.LabDeviceToolkit.Tests.LC.Detector
                             //the pump module is in Initialization mode but does not support events that show this,
                             //so a time out is necessary
                             m_pendingPumpOnEvent = GetPumpOnEvent();
-                            Test.AddLogLine("Start timeout for PumpInit", LOG_CATEGORY.INFO);
+                            Test.AddLogLine("Start timeout for PumpInit", LOG_CATEGORY.LogMessage);
                             // Ticks once per second, so PUMP_INIT_TIMEOUT gives 60 seconds before
                             // the purge is ended.
                             m_initTimeoutCounter = PUMP_INIT_TIMEOUT;
@@ -571,7 +571,7 @@ namespace Agilent.LabDeviceToolkit.Tests.LC.Detector
                     }
                     else
                     {
-                        Test.AddLogLine(r.ToString(), LOG_CATEGORY.ERROR);
+                        Test.AddLogLine(r.ToString(), LOG_CATEGORY.LogError);
                         validSetting = false;
                     }
                 }
@@ -590,22 +590,22 @@ namespace Agilent.LabDeviceToolkit.Tests.LC.Detector
             LCReplyData r = Instrument.SendCommand(pump, "FLOW?");
             if (r.IsAcceptedCommand)
             {
-                Test.AddLogLine(r.ToString(), LOG_CATEGORY.INFO);
+                Test.AddLogLine(r.ToString(), LOG_CATEGORY.LogMessage);
                 if (r.GetDoubleParam(0).Equals(flow))
                 {
                     string receivedString = String.Format("'FLOW?': 'FLOW {0}' expected and received", flow.ToString());
-                    Test.AddLogLine(receivedString, LOG_CATEGORY.INFO);
+                    Test.AddLogLine(receivedString, LOG_CATEGORY.LogMessage);
                     doubleSet = true;
                 }
                 else
                 {
                     string receivedString = String.Format("''FLOW?': FLOW {0}' expected, but 'FLOW {1}' received", flow.ToString(), r.GetStringParam(0));
-                    Test.AddLogLine(receivedString, LOG_CATEGORY.ERROR);
+                    Test.AddLogLine(receivedString, LOG_CATEGORY.LogError);
                 }
             }
             else
             {
-                Test.AddLogLine(r.ToString(), LOG_CATEGORY.ERROR);
+                Test.AddLogLine(r.ToString(), LOG_CATEGORY.LogError);
             }
 
             return doubleSet;
@@ -622,11 +622,11 @@ namespace Agilent.LabDeviceToolkit.Tests.LC.Detector
                 switch (ev.CodeNumber)
                 {
                     case EV_PURGE_ON:       //purge is already running, no further action required
-                        Test.AddLogLine("Purge already running!", LOG_CATEGORY.INFO);
+                        Test.AddLogLine("Purge already running!", LOG_CATEGORY.LogMessage);
                         break;
 
                     case EV_PURGE_OFF:      //no purge is running, start one
-                        Test.AddLogLine("Begin Purge", LOG_CATEGORY.INFO);
+                        Test.AddLogLine("Begin Purge", LOG_CATEGORY.LogMessage);
 
                         //show the UI we are busy
                         m_purgeRunning = true;
@@ -636,7 +636,7 @@ namespace Agilent.LabDeviceToolkit.Tests.LC.Detector
 
                         //read the purge time setting from the numeric up/down control
                         m_purgeTime = (Double)m_nudPurgeTime.Value;
-                        Test.AddLogLine("PurgeTime: " + m_purgeTime.ToString(), LOG_CATEGORY.INFO);
+                        Test.AddLogLine("PurgeTime: " + m_purgeTime.ToString(), LOG_CATEGORY.LogMessage);
 
                         //read the purge flow setting from the combobox 
                         Double purgeFlow = 0.0;
@@ -644,7 +644,7 @@ namespace Agilent.LabDeviceToolkit.Tests.LC.Detector
                         {
                             purgeFlow = StringConvert.ToDouble(m_dupPurgeFlow.Text);
                         }
-                        Test.AddLogLine("PurgeFlow: " + purgeFlow.ToString(), LOG_CATEGORY.INFO);
+                        Test.AddLogLine("PurgeFlow: " + purgeFlow.ToString(), LOG_CATEGORY.LogMessage);
 
                         //value is Double.Not a Number if convertion not successful
                         if ( !Double.IsNaN( purgeFlow ) )
@@ -697,7 +697,7 @@ namespace Agilent.LabDeviceToolkit.Tests.LC.Detector
 
         private void EndPurge()
         {
-            Test.AddLogLine("Purge ended by user.", LOG_CATEGORY.INFO);
+            Test.AddLogLine("Purge ended by user.", LOG_CATEGORY.LogMessage);
 
             //show the UI for enabled valve switch - reset progress bar, reenable the valve switch settings
             EnablePurgeValueControls();
@@ -724,11 +724,11 @@ namespace Agilent.LabDeviceToolkit.Tests.LC.Detector
 
                 if (r.IsAcceptedCommand)
                 {
-                    Test.AddLogLine(r.ToString(), LOG_CATEGORY.INFO);
+                    Test.AddLogLine(r.ToString(), LOG_CATEGORY.LogMessage);
                 }
                 else
                 {
-                    Test.AddLogLine(r.ToString(), LOG_CATEGORY.ERROR);
+                    Test.AddLogLine(r.ToString(), LOG_CATEGORY.LogError);
                 }
 	        }
 
@@ -747,7 +747,7 @@ namespace Agilent.LabDeviceToolkit.Tests.LC.Detector
         private void SwitchPurgeValve()
         {
 
-            Test.AddLogLine("Start Purge for " + m_purgeTime.ToString() + "min", LOG_CATEGORY.INFO);
+            Test.AddLogLine("Start Purge for " + m_purgeTime.ToString() + "min", LOG_CATEGORY.LogMessage);
             // The device receives the purge time in minutes as the second argument, formatted by
             // double.ToString in the current culture.
             string commandVREF = "VREF 1," + m_purgeTime.ToString();
@@ -756,7 +756,7 @@ namespace Agilent.LabDeviceToolkit.Tests.LC.Detector
             //this will result in success even if the valve is already switched
             if ( r.IsAcceptedCommand )
             {
-                Test.AddLogLine(r.ToString(), LOG_CATEGORY.INFO);
+                Test.AddLogLine(r.ToString(), LOG_CATEGORY.LogMessage);
 	            
                 //so we are waiting for an event if we want to know that we can stop
                 //by that we use a timer shown as progress bar that times out
@@ -772,7 +772,7 @@ namespace Agilent.LabDeviceToolkit.Tests.LC.Detector
             }
             else
             {
-                Test.AddLogLine(r.ToString(), LOG_CATEGORY.ERROR);
+                Test.AddLogLine(r.ToString(), LOG_CATEGORY.LogError);
 
                 m_btnPurgeCell.Text = Strings.RIDToolsPurgeButton;
                 m_nextNormalText = Strings.RIDToolsPurgeAbortedVREF;
@@ -838,14 +838,14 @@ namespace Agilent.LabDeviceToolkit.Tests.LC.Detector
             if ( e.EventType == "EE" )
             {
                 //error event
-                Test.AddLogLine(e.ToString(), LOG_CATEGORY.ERROR);
+                Test.AddLogLine(e.ToString(), LOG_CATEGORY.LogError);
                 m_activeError = e;
                 UpdateUI();
             }
             else
             {
                 //standard event, analyse status
-                Test.AddLogLine(e.ToString(), LOG_CATEGORY.INFO);
+                Test.AddLogLine(e.ToString(), LOG_CATEGORY.LogMessage);
 	            
                 switch(e.CodeNumber)
                 {
@@ -876,9 +876,9 @@ namespace Agilent.LabDeviceToolkit.Tests.LC.Detector
                             // ZOUT is sent after every purge this control finished, before the
                             // pump settings are restored.
                             r = Instrument.SendCommand( this.ModuleUnderTest, "ZOUT" );
-                            Test.AddLogLine(r.ToString(), LOG_CATEGORY.INFO);
+                            Test.AddLogLine(r.ToString(), LOG_CATEGORY.LogMessage);
 
-                            Test.AddLogLine("Purge finished", LOG_CATEGORY.INFO);
+                            Test.AddLogLine("Purge finished", LOG_CATEGORY.LogMessage);
 
                             m_purgeRunning = false;
 
@@ -910,7 +910,7 @@ namespace Agilent.LabDeviceToolkit.Tests.LC.Detector
                         if ( m_pendingPumpOnEvent == e.CodeNumber )
                         {
                             //stop timeout for pump init
-                            Test.AddLogLine("Stop timeout for PumpInit", LOG_CATEGORY.INFO);
+                            Test.AddLogLine("Stop timeout for PumpInit", LOG_CATEGORY.LogMessage);
                             timerPumpInitTimeout.Enabled = false;
                             m_initTimeoutCounter = PUMP_INIT_TIMEOUT;
                             // The valve is switched only after the timeout has stopped, so the
@@ -951,13 +951,13 @@ namespace Agilent.LabDeviceToolkit.Tests.LC.Detector
 				m_OpticalBalanceSlider.Visible = true;
                 // Polled at once so the slider shows a value before the first tick.
                 UpdateOpticalBalanceSlider();
-                Test.AddLogLine("Optical Balance On", LOG_CATEGORY.INFO);
+                Test.AddLogLine("Optical Balance On", LOG_CATEGORY.LogMessage);
 			}
 			else
 			{
 				m_ActDiodValue.Text = "";
                 m_OpticalBalanceSlider.Visible = false;
-                Test.AddLogLine("Optical Balance Off", LOG_CATEGORY.INFO);
+                Test.AddLogLine("Optical Balance Off", LOG_CATEGORY.LogMessage);
 			}
 		}
 
@@ -981,7 +981,7 @@ namespace Agilent.LabDeviceToolkit.Tests.LC.Detector
             if (0 == m_initTimeoutCounter)
             {
                 m_nextNormalText = Strings.RIDToolsPumpInitFailed;
-                Test.AddLogLine("Timeout for PumpInit", LOG_CATEGORY.INFO);
+                Test.AddLogLine("Timeout for PumpInit", LOG_CATEGORY.LogMessage);
                 // m_nextNormalText is set first so that EndPurge shows the init failure message.
                 EndPurge();
             }
@@ -1022,7 +1022,7 @@ namespace Agilent.LabDeviceToolkit.Tests.LC.Detector
                     m_DoRecycleValveRestore = 0;
                 }
 
-                Test.AddLogLine("Recycle Valve Switch", LOG_CATEGORY.INFO);
+                Test.AddLogLine("Recycle Valve Switch", LOG_CATEGORY.LogMessage);
             }
         }
 

@@ -3578,5 +3578,563 @@ namespace Agilent.LabDeviceToolkit.Tests.LC.Detector {
                 return ResourceManager.GetString("WLVerification9_StepName", resourceCulture);
             }
         }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Time [min].
+        /// </summary>
+        internal static string AxisLabel_Time_min {
+            get {
+                return ResourceManager.GetString("AxisLabel_Time_min", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Cell type.
+        /// </summary>
+        internal static string CellType_ResultValueName {
+            get {
+                return ResourceManager.GetString("CellType_ResultValueName", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The gratings of the detector will be reset to their home positions. Continue?.
+        /// </summary>
+        internal static string FLDGratingResetCaution {
+            get {
+                return ResourceManager.GetString("FLDGratingResetCaution", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The gratings have been reset.
+        /// </summary>
+        internal static string FLDGratingResetDone {
+            get {
+                return ResourceManager.GetString("FLDGratingResetDone", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to HgXe lamp total burn time.
+        /// </summary>
+        internal static string HgXeLamp_TotalBurnTime {
+            get {
+                return ResourceManager.GetString("HgXeLamp_TotalBurnTime", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The holmium oxide filter test did not finish in time.
+        /// </summary>
+        internal static string HolmiumOxideTest_FilterTesTimedOut {
+            get {
+                return ResourceManager.GetString("HolmiumOxideTest_FilterTesTimedOut", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to A filter test is already active. Please wait until the filters have been tested.
+        /// </summary>
+        internal static string HolmiumOxide_FilterTestAlreadyActive {
+            get {
+                return ResourceManager.GetString("HolmiumOxide_FilterTestAlreadyActive", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The filter test failed in the module.
+        /// </summary>
+        internal static string HolmiumOxide_FilterTestFailedInFirmware {
+            get {
+                return ResourceManager.GetString("HolmiumOxide_FilterTestFailedInFirmware", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The filter test could not be started.
+        /// </summary>
+        internal static string HolmiumOxide_FilterTestStartFail {
+            get {
+                return ResourceManager.GetString("HolmiumOxide_FilterTestStartFail", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The filter test cannot start while a leak is detected.
+        /// </summary>
+        internal static string HolmiumOxide_NoFilterTestWhileLeak {
+            get {
+                return ResourceManager.GetString("HolmiumOxide_NoFilterTestWhileLeak", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The filter test cannot start while a shutdown is active.
+        /// </summary>
+        internal static string HolmiumOxide_NoFilterTestWhileShutdown {
+            get {
+                return ResourceManager.GetString("HolmiumOxide_NoFilterTestWhileShutdown", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The lamp is being turned on. This takes some time.
+        /// </summary>
+        internal static string LampTurnOnTakesTime {
+            get {
+                return ResourceManager.GetString("LampTurnOnTakesTime", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The lamp was turned off while waiting for it to be ready.
+        /// </summary>
+        internal static string LampTurnedOffDuringWait {
+            get {
+                return ResourceManager.GetString("LampTurnedOffDuringWait", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The module is not ready to continue: {0}.
+        /// </summary>
+        internal static string ModuleNotReadyToContinue {
+            get {
+                return ResourceManager.GetString("ModuleNotReadyToContinue", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Noise test signals.
+        /// </summary>
+        internal static string NoiseTest_SignalCollectionName {
+            get {
+                return ResourceManager.GetString("NoiseTest_SignalCollectionName", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Closed shutter.
+        /// </summary>
+        internal static string NoiseTest_SignalName_Closed {
+            get {
+                return ResourceManager.GetString("NoiseTest_SignalName_Closed", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Dark.
+        /// </summary>
+        internal static string NoiseTest_SignalName_Dark {
+            get {
+                return ResourceManager.GetString("NoiseTest_SignalName_Dark", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Raman.
+        /// </summary>
+        internal static string NoiseTest_SignalName_Raman {
+            get {
+                return ResourceManager.GetString("NoiseTest_SignalName_Raman", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Rayleigh.
+        /// </summary>
+        internal static string NoiseTest_SignalName_Rayleigh {
+            get {
+                return ResourceManager.GetString("NoiseTest_SignalName_Rayleigh", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to High.
+        /// </summary>
+        internal static string PmtGainHigh {
+            get {
+                return ResourceManager.GetString("PmtGainHigh", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Low.
+        /// </summary>
+        internal static string PmtGainLow {
+            get {
+                return ResourceManager.GetString("PmtGainLow", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Standard.
+        /// </summary>
+        internal static string PmtGainStandard {
+            get {
+                return ResourceManager.GetString("PmtGainStandard", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Counts.
+        /// </summary>
+        internal static string SCUnitCounts {
+            get {
+                return ResourceManager.GetString("SCUnitCounts", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Raman dark signal-to-noise.
+        /// </summary>
+        internal static string SolarisNoiseTest_ResultValueName_RamanDarkSNR {
+            get {
+                return ResourceManager.GetString("SolarisNoiseTest_ResultValueName_RamanDarkSNR", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Raman dark signal-to-noise limit.
+        /// </summary>
+        internal static string SolarisNoiseTest_ResultValueName_RamanDarkSNR_Limit {
+            get {
+                return ResourceManager.GetString("SolarisNoiseTest_ResultValueName_RamanDarkSNR_Limit", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Raman signal-to-noise.
+        /// </summary>
+        internal static string SolarisNoiseTest_ResultValueName_RamanSNR {
+            get {
+                return ResourceManager.GetString("SolarisNoiseTest_ResultValueName_RamanSNR", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Raman signal-to-noise limit.
+        /// </summary>
+        internal static string SolarisNoiseTest_ResultValueName_RamanSNR_Limit {
+            get {
+                return ResourceManager.GetString("SolarisNoiseTest_ResultValueName_RamanSNR_Limit", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to 3D data.
+        /// </summary>
+        internal static string SpectralScanFLD3DData {
+            get {
+                return ResourceManager.GetString("SpectralScanFLD3DData", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to 3D scan.
+        /// </summary>
+        internal static string SpectralScanFLD3DScan {
+            get {
+                return ResourceManager.GetString("SpectralScanFLD3DScan", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Abort scan.
+        /// </summary>
+        internal static string SpectralScanFLDAbortScan {
+            get {
+                return ResourceManager.GetString("SpectralScanFLDAbortScan", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Emission scan.
+        /// </summary>
+        internal static string SpectralScanFLDEmissionScanTitle {
+            get {
+                return ResourceManager.GetString("SpectralScanFLDEmissionScanTitle", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Emission spectrum.
+        /// </summary>
+        internal static string SpectralScanFLDEmissionSpectrum {
+            get {
+                return ResourceManager.GetString("SpectralScanFLDEmissionSpectrum", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Emission wavelength [nm].
+        /// </summary>
+        internal static string SpectralScanFLDEmissionWLWithUnit {
+            get {
+                return ResourceManager.GetString("SpectralScanFLDEmissionWLWithUnit", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Emission wavelength.
+        /// </summary>
+        internal static string SpectralScanFLDEmissionWavelength {
+            get {
+                return ResourceManager.GetString("SpectralScanFLDEmissionWavelength", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Excitation grating.
+        /// </summary>
+        internal static string SpectralScanFLDExcitationGrating {
+            get {
+                return ResourceManager.GetString("SpectralScanFLDExcitationGrating", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Excitation scan.
+        /// </summary>
+        internal static string SpectralScanFLDExcitationScanTitle {
+            get {
+                return ResourceManager.GetString("SpectralScanFLDExcitationScanTitle", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Excitation spectrum.
+        /// </summary>
+        internal static string SpectralScanFLDExcitationSpectrum {
+            get {
+                return ResourceManager.GetString("SpectralScanFLDExcitationSpectrum", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Excitation wavelength [nm].
+        /// </summary>
+        internal static string SpectralScanFLDExcitationWLWithUnit {
+            get {
+                return ResourceManager.GetString("SpectralScanFLDExcitationWLWithUnit", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Excitation wavelength.
+        /// </summary>
+        internal static string SpectralScanFLDExcitationWavelength {
+            get {
+                return ResourceManager.GetString("SpectralScanFLDExcitationWavelength", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to 3D scan (PMT gain {0}).
+        /// </summary>
+        internal static string SpectralScanFLDIsoPlotTitle {
+            get {
+                return ResourceManager.GetString("SpectralScanFLDIsoPlotTitle", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Lamp spectrum.
+        /// </summary>
+        internal static string SpectralScanFLDLampSpectrum {
+            get {
+                return ResourceManager.GetString("SpectralScanFLDLampSpectrum", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Number of samples.
+        /// </summary>
+        internal static string SpectralScanFLDNumberOfSamples {
+            get {
+                return ResourceManager.GetString("SpectralScanFLDNumberOfSamples", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to PMT gain.
+        /// </summary>
+        internal static string SpectralScanFLDPMT {
+            get {
+                return ResourceManager.GetString("SpectralScanFLDPMT", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Perform scan.
+        /// </summary>
+        internal static string SpectralScanFLDPerformScan {
+            get {
+                return ResourceManager.GetString("SpectralScanFLDPerformScan", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Wavelength settings.
+        /// </summary>
+        internal static string SpectralScanFLDWavelengthSettings {
+            get {
+                return ResourceManager.GetString("SpectralScanFLDWavelengthSettings", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Wavelength [nm].
+        /// </summary>
+        internal static string SpectralScanFLDWavelengthXAxisWithUnit {
+            get {
+                return ResourceManager.GetString("SpectralScanFLDWavelengthXAxisWithUnit", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to There is no scan data yet. Please perform a scan first.
+        /// </summary>
+        internal static string SpectralScanNeedData {
+            get {
+                return ResourceManager.GetString("SpectralScanNeedData", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Peak analyzer start wavelength.
+        /// </summary>
+        internal static string SpectralScanPeakAnalyzerStartWL {
+            get {
+                return ResourceManager.GetString("SpectralScanPeakAnalyzerStartWL", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Peak analyzer stop wavelength.
+        /// </summary>
+        internal static string SpectralScanPeakAnalyzerStopWL {
+            get {
+                return ResourceManager.GetString("SpectralScanPeakAnalyzerStopWL", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Peak.
+        /// </summary>
+        internal static string SpectralScanPeakCurveLabel {
+            get {
+                return ResourceManager.GetString("SpectralScanPeakCurveLabel", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Peaks can only be detected in scans with a step size of 1 nm.
+        /// </summary>
+        internal static string SpectralScanPeakDetectOnlyPossibleForOneNmStepsize {
+            get {
+                return ResourceManager.GetString("SpectralScanPeakDetectOnlyPossibleForOneNmStepsize", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The stop wavelength of the peak window must be larger than its start wavelength.
+        /// </summary>
+        internal static string SpectralScanPeakStopMustBeLargerThanStart {
+            get {
+                return ResourceManager.GetString("SpectralScanPeakStopMustBeLargerThanStart", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The peak window must lie within the spectrum.
+        /// </summary>
+        internal static string SpectralScanPeakWindowMustBeInSpectrum {
+            get {
+                return ResourceManager.GetString("SpectralScanPeakWindowMustBeInSpectrum", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Spectrum.
+        /// </summary>
+        internal static string SpectralScanSpectrumCurveLabel {
+            get {
+                return ResourceManager.GetString("SpectralScanSpectrumCurveLabel", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Spectrum [counts].
+        /// </summary>
+        internal static string SpectralScanSpectrumCurveLabelCnts {
+            get {
+                return ResourceManager.GetString("SpectralScanSpectrumCurveLabelCnts", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Peak height.
+        /// </summary>
+        internal static string SpectralScanSpectrumPeakHeight {
+            get {
+                return ResourceManager.GetString("SpectralScanSpectrumPeakHeight", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Peak wavelength.
+        /// </summary>
+        internal static string SpectralScanSpectrumPeakWL {
+            get {
+                return ResourceManager.GetString("SpectralScanSpectrumPeakWL", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The scan result has been saved to the test result.
+        /// </summary>
+        internal static string SpectralScanSpectrumResultSaved {
+            get {
+                return ResourceManager.GetString("SpectralScanSpectrumResultSaved", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to hours.
+        /// </summary>
+        internal static string Unit_Hours {
+            get {
+                return ResourceManager.GetString("Unit_Hours", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The wavelength accuracy is out of its limits. Please run a wavelength calibration.
+        /// </summary>
+        internal static string WLAccuracy_FailureRecommendation {
+            get {
+                return ResourceManager.GetString("WLAccuracy_FailureRecommendation", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Waiting until the lamp has been on for at least {0} minutes.
+        /// </summary>
+        internal static string WaitLampReadyWithMinTime {
+            get {
+                return ResourceManager.GetString("WaitLampReadyWithMinTime", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Was the flow cell flushed with water?.
+        /// </summary>
+        internal static string WasCellFlushed {
+            get {
+                return ResourceManager.GetString("WasCellFlushed", resourceCulture);
+            }
+        }
     }
 }

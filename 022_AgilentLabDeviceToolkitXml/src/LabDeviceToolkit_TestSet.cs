@@ -329,6 +329,24 @@ namespace Agilent.LabDeviceToolkit.Xml {
             return Add(namedValue);
         }
 
+        public NAMEDVALUE Add(string name, string value, string unit, DISPLAYLEVEL displayLevel, bool showToUser) {
+            NAMEDVALUE namedValue = Add(name, value, unit, displayLevel);
+            namedValue.SHOWTOUSER = showToUser;
+            return namedValue;
+        }
+
+        /// <summary>
+        /// Puts a value with these names and texts in place of the one with the same NAME, or adds it.
+        /// </summary>
+        public NAMEDVALUE Replace(string name, string nameLocalized, string value, string valueLocalized) {
+            NAMEDVALUE namedValue = new NAMEDVALUE();
+            namedValue.NAME = name;
+            namedValue.NAME_LOCALIZED = nameLocalized;
+            namedValue.NAMEDVALUE_VALUE = value;
+            namedValue.NAMEDVALUE_VALUE_LOCALIZED = valueLocalized;
+            return Replace(namedValue);
+        }
+
         private NAMEDVALUE Add(NAMEDVALUE namedValue) {
             if (this.NAMEDVALUE == null) {
                 this.NAMEDVALUE = new NAMEDVALUE[1];
@@ -839,6 +857,12 @@ namespace Agilent.LabDeviceToolkit.Xml {
 
         [XmlAnyElementAttribute()]
         public System.Xml.XmlElement[] Any;
+
+        /// <summary>The private data element of this name, null if there is none.</summary>
+        public System.Xml.XmlElement this[string name] {
+            get { return Any == null ? null : System.Array.Find(Any, e => e.Name == name); }
+        }
+        public string XMLElementString(string name) { System.Xml.XmlElement element = Any == null ? null : Array.Find(Any, e => e.Name == name); return element == null ? null : element.OuterXml; }
     }
 
     /// <remarks/>
@@ -888,7 +912,8 @@ namespace Agilent.LabDeviceToolkit.Xml {
 
         public RESULT_LOG_NAME RESULT_LOG_FILENAME;
 
-        public string RESULT_LOG_EXTENSION;
+        [DefaultValueAttribute("lrs")]
+        public string RESULT_LOG_EXTENSION = "lrs";
 
         public RESULT_LOG_SAVEMODE RESULT_LOG_SAVEMODE;
 

@@ -775,6 +775,7 @@ namespace Agilent.InstrDiag.Ctrl
                         test.AUTOMATION.UI_TO_USE = UI_TO_USE.StandardUI2;
                         break;
                 }
+                test.AUTOMATION.UI_TO_USESpecified = true;
 
                 // Items holds exactly one test, so the run takes the single-test auto-start path.
                 testSet.Items = new object[] { test };

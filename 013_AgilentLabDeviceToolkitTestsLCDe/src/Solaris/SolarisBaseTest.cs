@@ -62,7 +62,7 @@ namespace Agilent.LabDeviceToolkit.Tests.LC.Detector.Solaris
             // Records the active not-ready texts and marks the test failed, but does not throw, so
             // callers keep running.
             TestResult.SET_COMMENT = string.Format(Strings.ModuleNotReadyToContinue, string.Join(",", activeNotReadies));
-            TestStatus = TESTSTATUS.FAILED;
+            TestStatus = TESTSTATUS.Failed;
         }
 
 		
@@ -79,11 +79,11 @@ namespace Agilent.LabDeviceToolkit.Tests.LC.Detector.Solaris
             // skipped and the cell counts as flushed.
             if (CurrentProductLevel < 50 && ShowMessageBox(
                 Strings.WasCellFlushed,
-                UIMessageDialog.Icons.Question,
+                UIMessageDialog.Icons.NoticeIcon,
                 UIMessageDialog.Buttons.YesNo) == DialogResult.No)
             {
                 // Answering No aborts the test, and callers must stop when false is returned.
-                TestStatus = TESTSTATUS.ABORTED;
+                TestStatus = TESTSTATUS.AbortedbyUser;
                 return false;
             }
 
@@ -105,7 +105,7 @@ namespace Agilent.LabDeviceToolkit.Tests.LC.Detector.Solaris
                 .GetAwaiter();
             // The comment warns about the delay only when the lamp is not already Ready; the
             // switch-on command is sent either way.
-            if (lampState != SolarisLampState.Ready)
+            if (lampState != SolarisLampState.ON)
             {
                 TestResult.SET_COMMENT = Strings.LampTurnOnTakesTime;
             }
@@ -134,7 +134,7 @@ namespace Agilent.LabDeviceToolkit.Tests.LC.Detector.Solaris
             using (IDisposable lampStateSubscription = Sol.Lamp_State.Subscribe(state =>
             {
                 // if lamp shut off during wait set the flag
-                if (state == SolarisLampState.Off || state == SolarisLampState.OffByUpperTemp)
+                if (state == SolarisLampState.OFF || state == SolarisLampState.UNAVAILABLE)
                     lampTurnedOff = true;
             }))
             {

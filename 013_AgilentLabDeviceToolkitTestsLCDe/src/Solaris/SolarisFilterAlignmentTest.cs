@@ -63,11 +63,11 @@ namespace Agilent.LabDeviceToolkit.Tests.LC.Detector.Solaris
                     }
                 }
                 string bufferValuesJson = JsonConvert.SerializeObject(bufferValues);
-                var nv = TestResult.NAMEDVALUES.Add("OpticalFilterAlignmentBuffers", bufferValuesJson, "json", DISPLAYLEVEL.BASIC_DIAG, false);
+                var nv = TestResult.NAMEDVALUES.Add("OpticalFilterAlignmentBuffers", bufferValuesJson, "json", DISPLAYLEVEL.Advanced, false);
                 nv.MIN_VISIBILITY_LEVEL = 50;
                 // Status is set to done whether or not the alignment succeeded; the buffer JSON is
                 // the record of the outcome.
-                TestStatus = TESTSTATUS.LTS_STATUS_DONE;
+                TestStatus = TESTSTATUS.Done;
             }
         }
     }

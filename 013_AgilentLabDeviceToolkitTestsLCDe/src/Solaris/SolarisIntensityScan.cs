@@ -78,7 +78,7 @@ namespace Agilent.LabDeviceToolkit.Tests.LC.Detector.Solaris
                 offset: 175,
                 cancellationToken);
 
-            TestStatus = foundPeak ? TESTSTATUS.SUCCESS : TESTSTATUS.FAILED;
+            TestStatus = foundPeak ? TESTSTATUS.Passed : TESTSTATUS.Failed;
         }
 
         private async Task<bool> IntensityScanVelo(
@@ -92,16 +92,16 @@ namespace Agilent.LabDeviceToolkit.Tests.LC.Detector.Solaris
             try
             {
                 await Sol.OpticalFilter_Tilde_SwitchPosAsync(
-                     OpticalFilterPosition.OpticalFilterAccepant,
-                     nominaldelay: null,
+                     OpticalFilterPosition.Open,
+                     timeout: null,
                      cancellationToken: cancellationToken);
                 // Scan limits are shifted down by the offset: 200 to 1200 with offset 175 scans 25
                 // to 1025 in steps of 1.
-                velo = await Sol.Scan_Velo(Grating.NotSet, start - offset, end - offset, 1, false, cancellationToken, true);
+                velo = await Sol.Scan_Velo(Grating.Ex, start - offset, end - offset, 1, false, cancellationToken, true);
             }
             catch (Exception ex)
             {
-                AddLogLine(ex.Message, LOG_CATEGORY.ERROR);
+                AddLogLine(ex.Message, LOG_CATEGORY.LogError);
                 // After cancellation, the error is only logged and false is returned, which marks
                 // the test failed instead of throwing.
                 if (cancellationToken.IsCancellationRequested)

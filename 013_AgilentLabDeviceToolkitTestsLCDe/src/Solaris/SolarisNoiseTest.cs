@@ -42,18 +42,18 @@ namespace Agilent.LabDeviceToolkit.Tests.LC.Detector.Solaris
 
         private readonly Dictionary<ICL_Det_Solaris_RamanNoiseTest.Phase, Color> phaseColorMappings = new Dictionary<ICL_Det_Solaris_RamanNoiseTest.Phase, Color>()
         {
-            { ICL_Det_Solaris_RamanNoiseTest.Phase.RecordingRaman, Color.Red },
-            { ICL_Det_Solaris_RamanNoiseTest.Phase.RecordingDark, Color.Black },
-            { ICL_Det_Solaris_RamanNoiseTest.Phase.RecordingRayleigh, Color.Green },
-            { ICL_Det_Solaris_RamanNoiseTest.Phase.RecordingClosed, Color.Blue }
+            { ICL_Det_Solaris_RamanNoiseTest.Phase.Raman, Color.Red },
+            { ICL_Det_Solaris_RamanNoiseTest.Phase.Dark, Color.Black },
+            { ICL_Det_Solaris_RamanNoiseTest.Phase.Rayleigh, Color.Green },
+            { ICL_Det_Solaris_RamanNoiseTest.Phase.Closed, Color.Blue }
         };
 
         private readonly Dictionary<ICL_Det_Solaris_RamanNoiseTest.Phase, string> phaseSignalNameMappings = new Dictionary<ICL_Det_Solaris_RamanNoiseTest.Phase, string>()
         {
-            { ICL_Det_Solaris_RamanNoiseTest.Phase.RecordingRaman, Strings.NoiseTest_SignalName_Raman },
-            { ICL_Det_Solaris_RamanNoiseTest.Phase.RecordingDark, Strings.NoiseTest_SignalName_Dark },
-            { ICL_Det_Solaris_RamanNoiseTest.Phase.RecordingRayleigh, Strings.NoiseTest_SignalName_Rayleigh },
-            { ICL_Det_Solaris_RamanNoiseTest.Phase.RecordingClosed, Strings.NoiseTest_SignalName_Closed }
+            { ICL_Det_Solaris_RamanNoiseTest.Phase.Raman, Strings.NoiseTest_SignalName_Raman },
+            { ICL_Det_Solaris_RamanNoiseTest.Phase.Dark, Strings.NoiseTest_SignalName_Dark },
+            { ICL_Det_Solaris_RamanNoiseTest.Phase.Rayleigh, Strings.NoiseTest_SignalName_Rayleigh },
+            { ICL_Det_Solaris_RamanNoiseTest.Phase.Closed, Strings.NoiseTest_SignalName_Closed }
         };
 
         private ICL_Det_Solaris_RamanNoiseTest NoiseTest
@@ -83,10 +83,10 @@ namespace Agilent.LabDeviceToolkit.Tests.LC.Detector.Solaris
             // Sends ABRT only when the module is not already in Analysis, then waits up to 30
             // seconds for that state.
             await Sol.SendCommandIfNotInStateAndThenWaitForState(
-                desiredState: "Analysis",
-                expiredTimeoutMs: 111,
-                transitionCommandMnemonic: "ABRT",
-                waitStateTimeout: TimeSpan.FromSeconds(30),
+                stateMachineName: "Analysis",
+                stateCode: 111,
+                command: "ABRT",
+                timeout: TimeSpan.FromSeconds(30),
                 cancellationToken: cancellationToken);
 
             // The lamp must burn 30 minutes before readiness is checked and recording starts.
@@ -99,8 +99,8 @@ namespace Agilent.LabDeviceToolkit.Tests.LC.Detector.Solaris
             // below are never reached by this test.
             noiseTest.Config.ActivePhases = new[]
             {
-                ICL_Det_Solaris_RamanNoiseTest.Phase.RecordingRaman,
-                ICL_Det_Solaris_RamanNoiseTest.Phase.RecordingDark
+                ICL_Det_Solaris_RamanNoiseTest.Phase.Raman,
+                ICL_Det_Solaris_RamanNoiseTest.Phase.Dark
             };
             noiseTest.Config.WarmupTime = TimeSpan.FromMinutes(1);
             phaseSubscription = noiseTest.OnPhaseStarted.Subscribe(phase =>
@@ -109,10 +109,10 @@ namespace Agilent.LabDeviceToolkit.Tests.LC.Detector.Solaris
                 // the run ends.
                 TestResult.SET_COMMENT = phase switch
                 {
-                    ICL_Det_Solaris_RamanNoiseTest.Phase.RecordingRaman => "Recording Raman",
-                    ICL_Det_Solaris_RamanNoiseTest.Phase.RecordingDark => "Recording Dark Wavelength",
-                    ICL_Det_Solaris_RamanNoiseTest.Phase.RecordingRayleigh => "Recording Rayleigh",
-                    ICL_Det_Solaris_RamanNoiseTest.Phase.RecordingClosed => "Recording Closed Shutter",
+                    ICL_Det_Solaris_RamanNoiseTest.Phase.Raman => "Recording Raman",
+                    ICL_Det_Solaris_RamanNoiseTest.Phase.Dark => "Recording Dark Wavelength",
+                    ICL_Det_Solaris_RamanNoiseTest.Phase.Rayleigh => "Recording Rayleigh",
+                    ICL_Det_Solaris_RamanNoiseTest.Phase.Closed => "Recording Closed Shutter",
                     _ => throw new InvalidOperationException()
                 };
             });
@@ -193,7 +193,7 @@ namespace Agilent.LabDeviceToolkit.Tests.LC.Detector.Solaris
         private void AddPlotSignalData(ICL_Det_Solaris_RamanNoiseTest.Phase phase, ICL_Det_Solaris_RamanNoiseTest.SignalType signalType, double frequency, double value)
         {
             // Only the Rayleigh signal type is plotted; all other types are dropped here.
-            if (signalType != ICL_Det_Solaris_RamanNoiseTest.SignalType.Rayleigh) return;
+            if (signalType != ICL_Det_Solaris_RamanNoiseTest.SignalType.SampleFiltered) return;
             // get sure that plotted data is consumed in UI thread in order to avoid concurrency issues
             MethodInvoker.Invoke(new Action(() =>
             {
@@ -206,7 +206,7 @@ namespace Agilent.LabDeviceToolkit.Tests.LC.Detector.Solaris
                 }
                 catch (Exception ex)
                 {
-                    AddLogLine($"Error adding signal data point: {ex}", LOG_CATEGORY.ERROR);
+                    AddLogLine($"Error adding signal data point: {ex}", LOG_CATEGORY.LogError);
                 }
             }));
         }
@@ -218,7 +218,7 @@ namespace Agilent.LabDeviceToolkit.Tests.LC.Detector.Solaris
         /// </summary>
         public async Task AbortInternal(CancellationToken cancellationToken)
         {
-            AddLogLine("Abort requested", LOG_CATEGORY.INFO);
+            AddLogLine("Abort requested", LOG_CATEGORY.LogMessage);
             phaseSubscription?.Dispose();
             signalSubscription?.Dispose();
         }
@@ -238,10 +238,10 @@ namespace Agilent.LabDeviceToolkit.Tests.LC.Detector.Solaris
             // save whole data in JSON form to ease post-processing
             string resultJson = JsonConvert.SerializeObject(NoiseTest.Result);
             // Full result is kept as diagnostic JSON, visible only from visibility level 50.
-            var nvResultJson = TestResult.NAMEDVALUES.Add("NoiseTestResult", resultJson, "json", DISPLAYLEVEL.BASIC_DIAG, false);
+            var nvResultJson = TestResult.NAMEDVALUES.Add("NoiseTestResult", resultJson, "json", DISPLAYLEVEL.Advanced, false);
             nvResultJson.MIN_VISIBILITY_LEVEL = 50;
 
-            var ramanDarkSnrNV = TestResult.NAMEDVALUES.Add("RamanDarkSNR", NoiseTest.Result.RamanDarkFiltered.SnrP2P.Value.ToString(CultureInfo.InvariantCulture), "", DISPLAYLEVEL.BASIC);
+            var ramanDarkSnrNV = TestResult.NAMEDVALUES.Add("RamanDarkSNR", NoiseTest.Result.RamanDarkFiltered.SnrP2P.Value.ToString(CultureInfo.InvariantCulture), "", DISPLAYLEVEL.Standard);
             ramanDarkSnrNV.Replace_Limit(ramanDarkSnrLimit);
             ramanDarkSnrNV.NAME_LOCALIZED = Strings.SolarisNoiseTest_ResultValueName_RamanDarkSNR;
             // Pass/fail uses the value rounded to an integer, so 23999.5 rounds to 24000 and
@@ -250,25 +250,25 @@ namespace Agilent.LabDeviceToolkit.Tests.LC.Detector.Solaris
             ramanDarkSnrNV.NAMEDVALUE_VALUE_LOCALIZED = ramanDarkValueRounded.ToString("N0");
             // 24000 repeats ramanDarkSnrLimit.LIMITVAL; change both together.
             ramanDarkSnrNV.ValidState = ramanDarkValueRounded >= 24000
-                ? NAMEDVALUES.NAMEDVALUE_VALIDSTATE.VALID
-                : NAMEDVALUES.NAMEDVALUE_VALIDSTATE.INVALID;
+                ? NAMEDVALUES.NAMEDVALUE_VALIDSTATE.Valid
+                : NAMEDVALUES.NAMEDVALUE_VALIDSTATE.Invalid;
             ramanDarkSnrNV.Show();
 
-            var ramanNoiseNV = TestResult.NAMEDVALUES.Add("RamanSNR", NoiseTest.Result.RamanFiltered.SnrP2P.Value.ToString(CultureInfo.InvariantCulture), "", DISPLAYLEVEL.BASIC);
+            var ramanNoiseNV = TestResult.NAMEDVALUES.Add("RamanSNR", NoiseTest.Result.RamanFiltered.SnrP2P.Value.ToString(CultureInfo.InvariantCulture), "", DISPLAYLEVEL.Standard);
             ramanNoiseNV.Replace_Limit(snrLimit);
             int ramanNoiseValueRounded = (int)Math.Round(NoiseTest.Result.RamanFiltered.SnrP2P.Value);
             ramanNoiseNV.NAMEDVALUE_VALUE_LOCALIZED = ramanNoiseValueRounded.ToString("N0"); 
             ramanNoiseNV.NAME_LOCALIZED = Strings.SolarisNoiseTest_ResultValueName_RamanSNR;
             // 2000 repeats snrLimit.LIMITVAL; change both together.
             ramanNoiseNV.ValidState = ramanNoiseValueRounded >= 2000
-                ? NAMEDVALUES.NAMEDVALUE_VALIDSTATE.VALID
-                : NAMEDVALUES.NAMEDVALUE_VALIDSTATE.INVALID;
+                ? NAMEDVALUES.NAMEDVALUE_VALIDSTATE.Valid
+                : NAMEDVALUES.NAMEDVALUE_VALIDSTATE.Invalid;
             ramanNoiseNV.Show();
 
-            bool allValid = ramanNoiseNV.ValidState == NAMEDVALUES.NAMEDVALUE_VALIDSTATE.VALID
-                && ramanDarkSnrNV.ValidState == NAMEDVALUES.NAMEDVALUE_VALIDSTATE.VALID;
+            bool allValid = ramanNoiseNV.ValidState == NAMEDVALUES.NAMEDVALUE_VALIDSTATE.Valid
+                && ramanDarkSnrNV.ValidState == NAMEDVALUES.NAMEDVALUE_VALIDSTATE.Valid;
             // Test passes only if both the Raman and the Raman-dark SNR meet their limits.
-            TestStatus = allValid ? TESTSTATUS.LTS_STATUS_PASSED : TESTSTATUS.LTS_STATUS_FAILED;
+            TestStatus = allValid ? TESTSTATUS.Passed : TESTSTATUS.Failed;
         }
 
         public override void Dispose()

@@ -8,6 +8,7 @@ using Agilent.LabDeviceToolkit.LC.Data;
 using Agilent.LabDeviceToolkit.LC.InstrumentControl;
 using Agilent.LabDeviceToolkit.LC.InstrumentControl.Detector;
 using Agilent.LabDeviceToolkit.LC.InstrumentControl.Detector.TypeSpecific.ProjectSpecific.Solaris.DataObjects;
+using Agilent.LabDeviceToolkit.LC.InstrumentControl.Detector.instance.TypeSpecific.ProjectSpecific.Solaris.DataObjects;
 using Agilent.LabDeviceToolkit.LC.InstrumentControl.Detectors;
 using Agilent.LabDeviceToolkit.LC.InstrumentControl.Detectors.Solaris;
 using Agilent.LabDeviceToolkit.Xml;
@@ -80,12 +81,12 @@ namespace Agilent.LabDeviceToolkit.Tests.LC.Detector.Solaris
             coarseCalibrationResult = await Sol.Calibration_CoarseAsync(cancellationToken);
 
             // For reporting (MDQ badness visible in Ace) store a few of the values somewhere where they can be fetched easily
-            TestResult.NAMEDVALUES.Add("HadToReducePmtToLow", coarseCalibrationResult.HadToReducePmtToLow.ToString(), "", DISPLAYLEVEL.ADVANCED, false);
+            TestResult.NAMEDVALUES.Add("HadToReducePmtToLow", coarseCalibrationResult.HadToReducePmtToLow.ToString(), "", DISPLAYLEVEL.Advanced, false);
             // Max throws on an empty scan. That fails this step before lamp and cell info are
             // stored.
-            TestResult.NAMEDVALUES.Add("MaxIntensityReferenceEx", coarseCalibrationResult.ExZeroOrderFineScan.Max(p => p.Reference).ToString(CultureInfo.InvariantCulture), "counts", DISPLAYLEVEL.ADVANCED, false);
-            TestResult.NAMEDVALUES.Add("MaxIntensitySampleEx", coarseCalibrationResult.ExZeroOrderOnCellRefineScan.Max(p => p.Sample).ToString(CultureInfo.InvariantCulture), "counts", DISPLAYLEVEL.ADVANCED, false);
-            TestResult.NAMEDVALUES.Add("MaxIntensitySampleEm", coarseCalibrationResult.EmZeroOrderOnCellRefineScan.Max(p => p.Sample).ToString(CultureInfo.InvariantCulture), "counts", DISPLAYLEVEL.ADVANCED, false);
+            TestResult.NAMEDVALUES.Add("MaxIntensityReferenceEx", coarseCalibrationResult.ExZeroOrderFineScan.Max(p => p.Reference).ToString(CultureInfo.InvariantCulture), "counts", DISPLAYLEVEL.Advanced, false);
+            TestResult.NAMEDVALUES.Add("MaxIntensitySampleEx", coarseCalibrationResult.ExZeroOrderOnCellRefineScan.Max(p => p.Sample).ToString(CultureInfo.InvariantCulture), "counts", DISPLAYLEVEL.Advanced, false);
+            TestResult.NAMEDVALUES.Add("MaxIntensitySampleEm", coarseCalibrationResult.EmZeroOrderOnCellRefineScan.Max(p => p.Sample).ToString(CultureInfo.InvariantCulture), "counts", DISPLAYLEVEL.Advanced, false);
             // Both store calls swallow their own errors, so missing lamp or cell data never fails
             // the calibration.
             await StoreLampInfo();
@@ -184,7 +185,7 @@ namespace Agilent.LabDeviceToolkit.Tests.LC.Detector.Solaris
             // Needs both coarse and fine steps to have run on this instance.
             calibrationResultDto = WavelengthCalibrationResultDto.FromSolarisAndResults(Sol, coarseCalibrationResult, fineCalibrationResult);
             var calibrationResultJson = JsonConvert.SerializeObject(calibrationResultDto);
-            TestResult.NAMEDVALUES.Add("WavelengthCalibrationResultJson", calibrationResultJson, "json", DISPLAYLEVEL.ADVANCED, false);
+            TestResult.NAMEDVALUES.Add("WavelengthCalibrationResultJson", calibrationResultJson, "json", DISPLAYLEVEL.Advanced, false);
 
             try
             {
@@ -210,7 +211,7 @@ namespace Agilent.LabDeviceToolkit.Tests.LC.Detector.Solaris
             var gratingCalibration = fineCalibrationResult.ToGratingCalibration();
             await Sol.Grating_SetCalibrationAsync(gratingCalibration, false);
             // Reached only if the write to the detector did not throw.
-            TestStatus = TESTSTATUS.TS_DONE;
+            TestStatus = TESTSTATUS.Done;
         }
 
         private double CalculateDeviation(double measuredNm, double expectedNm)
@@ -238,7 +239,7 @@ namespace Agilent.LabDeviceToolkit.Tests.LC.Detector.Solaris
             PluginData.ResultValues["PointBEm"].Value = CalculateDeviation(result.ScanBFitResult.Mux, result.PointBExpectedNmEm);
 
             var resultJson = JsonConvert.SerializeObject(result);
-            TestResult.NAMEDVALUES.Add("WavelengthAccuracyResultJson", resultJson, "json", DISPLAYLEVEL.ADVANCED, false);
+            TestResult.NAMEDVALUES.Add("WavelengthAccuracyResultJson", resultJson, "json", DISPLAYLEVEL.Advanced, false);
 
             // A fixed name in the temp folder, so each run overwrites the previous file.
             string outputFileCsv = Path.Combine(Path.GetTempPath(), "WavelengthAccuracyResult.csv");
@@ -273,22 +274,22 @@ namespace Agilent.LabDeviceToolkit.Tests.LC.Detector.Solaris
                     await writer.FlushAsync();
                 }
 
-                AddLogLine("Wrote ACE CSV Wavelength Accuracy Result to " + outputFileCsv, LOG_CATEGORY.INFO);
+                AddLogLine("Wrote ACE CSV Wavelength Accuracy Result to " + outputFileCsv, LOG_CATEGORY.LogMessage);
             }
             catch (Exception ex)
             {
-                AddLogLine($"Failed to write ACE CSV Result to {outputFileCsv}: {ex}", LOG_CATEGORY.ERROR);
+                AddLogLine($"Failed to write ACE CSV Result to {outputFileCsv}: {ex}", LOG_CATEGORY.LogError);
             }
 
             string outputFileJson = Path.Combine(Path.GetTempPath(), "WavelengthAccuracyResult.json");
             try
             {
                 File.WriteAllText(outputFileJson, resultJson);
-                AddLogLine("Wrote ACE JSON Wavelength Accuracy Result to " + outputFileJson, LOG_CATEGORY.INFO);
+                AddLogLine("Wrote ACE JSON Wavelength Accuracy Result to " + outputFileJson, LOG_CATEGORY.LogMessage);
             }
             catch (Exception ex)
             {
-                AddLogLine($"Failed to write ACE JSON Result to {outputFileJson}: {ex}", LOG_CATEGORY.ERROR);
+                AddLogLine($"Failed to write ACE JSON Result to {outputFileJson}: {ex}", LOG_CATEGORY.LogError);
             }
 
             // Values without a validity flag set do not count. On success the status is left as it
@@ -296,7 +297,7 @@ namespace Agilent.LabDeviceToolkit.Tests.LC.Detector.Solaris
             if (PluginData.ResultValues.Values.Any(r => r.TestXmlItem.ISVALIDSpecified && !r.TestXmlItem.ISVALID)) //Fail if there is any failed parameter.
             {
                 TestResult.SET_COMMENT = Strings.WLAccuracy_FailureRecommendation;
-                TestStatus = TESTSTATUS.TS_FAIL;
+                TestStatus = TESTSTATUS.Failed;
             }
         }
     }

@@ -418,6 +418,23 @@ namespace Agilent.LabDeviceToolkit.LC
 			}
 		}
 
+		/// <summary>Makes the limit the one the result value is checked against and shows it with the value.</summary>
+		protected void SetResultValueLimit(DataResultValue resultValue, DataLimit limit)
+		{
+			resultValue.LimitId = limit.DefId;
+			if (limit.TestXmlItem != null)
+				resultValue.TestXmlItem.Replace_Limit(limit.TestXmlItem);
+		}
+
+		/// <summary>Waits up to the given time for the module under test to be ready; false when it is not.</summary>
+		protected bool WaitForReadyStateByTimeSpan(TimeSpan timeout)
+		{
+			Agilent.LabDeviceToolkit.IO.LCReplyData notReady = Instrument.SendCommand(ModuleUnderTest, "ACT:NRDY?");
+			if (notReady != null && notReady.IsAcceptedCommand && notReady.GetIntParam(0) == 0)
+				return true;
+			return Instrument.WaitForEvent(ModuleUnderTest, (int)timeout.TotalMilliseconds, false, new string[] { "00109" }) != null;
+		}
+
 		void CurrentScript_BeforeScriptItemRun(object sender, EventArgs e)
 		{
 			// Script item events are forwarded only while the debug UI is active.
