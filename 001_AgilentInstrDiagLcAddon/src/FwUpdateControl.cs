@@ -52,7 +52,7 @@ namespace Agilent.InstrDiag.LcAddon
             // Set generic GUI properties 
             AutoSizeMode = AutoSizeMode.GrowAndShrink;
             this.statusMessage = string.Empty;
-            this.state = FwUpdateState.FwUpdateIdle;
+            this.state = FwUpdateState.Offline;
             this.helpName = string.Empty;
             this.helpId = string.Empty;
 
@@ -67,7 +67,7 @@ namespace Agilent.InstrDiag.LcAddon
             licopFirmwareUpdate.Dock = DockStyle.Fill;
             // After a successful update the inner control disconnects by itself, and
             // ConnectionState follows through its PropertyChanged event.
-            licopFirmwareUpdate.AutoDisconnectMode = AutoDisconnectType.WhenSuccessfulFirmwareUpdateComplete;
+            licopFirmwareUpdate.AutoDisconnectMode = AutoDisconnectType.AfterSuccessfulUpdate;
             // Connection states are shown to the user as locking and unlocking the instrument.
             licopFirmwareUpdate.StringLookups.Connected = Strings.FWUpdateLocked;
             licopFirmwareUpdate.StringLookups.Connecting = Strings.FWUpdateLocking;
@@ -336,7 +336,7 @@ namespace Agilent.InstrDiag.LcAddon
             // The update only starts from the Ready state; in any other state nothing happens and
             // false is returned. True means the update was started, not that it finished.
             // Completion and progress arrive through the inner control's events.
-            if (State != FwUpdateState.FwUpdateReady)
+            if (State != FwUpdateState.ReadyForUpdate)
                 return false;
             licopFirmwareUpdate.DoFirmwareUpdate();
             return true;
@@ -420,23 +420,23 @@ namespace Agilent.InstrDiag.LcAddon
         private void SetCurrentState()
         {
             // Disable the bottom panel during an update to make visually clear that it was disabled.
-            bottomPanel.Enabled = !(licopFirmwareUpdate.State == LicopFirmwareUpdateState.FwUpdateInProgress);
+            bottomPanel.Enabled = !(licopFirmwareUpdate.State == LicopFirmwareUpdateState.Busy);
 
             // A state not listed here leaves State unchanged. SetConnectionState does the same for
             // connection states.
             switch (licopFirmwareUpdate.State)
             {
-                case LicopFirmwareUpdateState.FwUpdateIdle:
-                    State = FwUpdateState.FwUpdateIdle;
+                case LicopFirmwareUpdateState.Offline:
+                    State = FwUpdateState.Offline;
                     break;
-                case LicopFirmwareUpdateState.FwUpdateChecking:
-                    State = FwUpdateState.FwUpdateChecking;
+                case LicopFirmwareUpdateState.Idle:
+                    State = FwUpdateState.Idle;
                     break;
-                case LicopFirmwareUpdateState.FwUpdateFirmwareReady:
-                    State = FwUpdateState.FwUpdateReady;
+                case LicopFirmwareUpdateState.ReadyForUpdate:
+                    State = FwUpdateState.ReadyForUpdate;
                     break;
-                case LicopFirmwareUpdateState.FwUpdateInProgress:
-                    State = FwUpdateState.FwUpdateInProgress;
+                case LicopFirmwareUpdateState.Busy:
+                    State = FwUpdateState.Busy;
                     break;
             }
         }
@@ -457,7 +457,7 @@ namespace Agilent.InstrDiag.LcAddon
                 case LicopFirmwareUpdateConnectionState.Disconnecting:
                     ConnectionState = InstrumentConnectionState.Disconnecting;
                     break;
-                case LicopFirmwareUpdateConnectionState.ConnectionError:
+                case LicopFirmwareUpdateConnectionState.ConnectionFailed:
                     ConnectionState = InstrumentConnectionState.ConnectionFailed;
                     break;
             }

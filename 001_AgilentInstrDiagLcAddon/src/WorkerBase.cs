@@ -1,4 +1,5 @@
 using Agilent.InstrDiag.Common;
+using Agilent.InstrDiag.Ctrl;
 using System;
 using System.Collections;
 using System.Threading;

@@ -380,7 +380,7 @@ namespace Agilent.Licop.FWUpdate
             {
                 replyData = FirmwareDownloadUtilities.SendCommand(licopConnector, moduleUniqueIdentifier, wirevisionMain, channel);
                 // One retry on a communication error only. Rejected commands are not retried.
-                if ((null != replyData) && LCReplyData.ReplyType.CommunicationError == replyData.Type)
+                if ((null != replyData) && LCReplyData.ReplyType.ReplyImpossible == replyData.Type)
                 {
                     replyData = FirmwareDownloadUtilities.SendCommand(licopConnector, moduleUniqueIdentifier, wirevisionMain, channel);
                 }
@@ -429,7 +429,7 @@ namespace Agilent.Licop.FWUpdate
             if (!String.IsNullOrEmpty(wirevisionResident))
             {
                 replyData = FirmwareDownloadUtilities.SendCommand(licopConnector, moduleUniqueIdentifier, wirevisionResident, channel);
-                if ((null != replyData) && LCReplyData.ReplyType.CommunicationError == replyData.Type)
+                if ((null != replyData) && LCReplyData.ReplyType.ReplyImpossible == replyData.Type)
                 {
                     replyData = FirmwareDownloadUtilities.SendCommand(licopConnector, moduleUniqueIdentifier, wirevisionResident, channel);
                 }
@@ -509,7 +509,7 @@ namespace Agilent.Licop.FWUpdate
                 if (!firmwareVersionWeb.IsNotDeterminable)
                 {
                     replyData = FirmwareDownloadUtilities.SendCommand(licopConnector, moduleUniqueIdentifier, wirevisionWeb, channel);
-                    if ((null != replyData) && LCReplyData.ReplyType.CommunicationError == replyData.Type)
+                    if ((null != replyData) && LCReplyData.ReplyType.ReplyImpossible == replyData.Type)
                     {
                         replyData = FirmwareDownloadUtilities.SendCommand(licopConnector, moduleUniqueIdentifier, wirevisionWeb, channel);
                     }
@@ -599,7 +599,7 @@ namespace Agilent.Licop.FWUpdate
             if (!String.IsNullOrEmpty(wirevisionCompanion))
             {
                 replyData = FirmwareDownloadUtilities.SendCommand(licopConnector, moduleUniqueIdentifier, wirevisionCompanion, channel);
-                if ((null != replyData) && LCReplyData.ReplyType.CommunicationError == replyData.Type)
+                if ((null != replyData) && LCReplyData.ReplyType.ReplyImpossible == replyData.Type)
                 {
                     replyData = FirmwareDownloadUtilities.SendCommand(licopConnector, moduleUniqueIdentifier, wirevisionCompanion, channel);
                 }
@@ -829,7 +829,7 @@ namespace Agilent.Licop.FWUpdate
             if (null == licopConnector || String.IsNullOrEmpty(moduleUniqueIdentifier) || String.IsNullOrEmpty(command) || String.IsNullOrEmpty(channelName))
             {
                 replyData = new LCReplyData();
-                replyData.Type = LCReplyData.ReplyType.CommunicationError;
+                replyData.Type = LCReplyData.ReplyType.ReplyImpossible;
 
                 return replyData;
             }
@@ -850,9 +850,9 @@ namespace Agilent.Licop.FWUpdate
                 }
                 if (null != replyData)
                 {
-                    replyData.CodeDescription = dummyLcDeviceDriver.LookupDescription(IxteVexDevDrv.LookupTypes.ErrorCode,
+                    replyData.CodeDescription = dummyLcDeviceDriver.LookupDescription(IxteVexDevDrv.LookupTypes.Replies,
                                                                                       replyData.CodeNumber.ToString(), string.Empty);
-                    replyData.CodeDescriptionLocalized = dummyLcDeviceDriver.LookupDescriptionLocalized(IxteVexDevDrv.LookupTypes.ErrorCode,
+                    replyData.CodeDescriptionLocalized = dummyLcDeviceDriver.LookupDescriptionLocalized(IxteVexDevDrv.LookupTypes.Replies,
                                                                                                         replyData.CodeNumber.ToString(), string.Empty);
                     if (null != replyData.AdditionalLabDeviceData)
                     {
@@ -862,9 +862,9 @@ namespace Agilent.Licop.FWUpdate
                             LCDiagData diagData = (LCDiagData)replyData.AdditionalLabDeviceData;
                             foreach (LCDiagDataRecord diagDataRecord in diagData.Data)
                             {
-                                diagDataRecord.ItemDescription = dummyLcDeviceDriver.LookupDescription(IxteVexDevDrv.LookupTypes.DiagnosticsItemDescription,
+                                diagDataRecord.ItemDescription = dummyLcDeviceDriver.LookupDescription(IxteVexDevDrv.LookupTypes.DiagBuffers,
                                                                                                         diagDataRecord.Item, string.Empty);
-                                diagDataRecord.ItemDescriptionLocalized = dummyLcDeviceDriver.LookupDescriptionLocalized(IxteVexDevDrv.LookupTypes.DiagnosticsItemDescription,
+                                diagDataRecord.ItemDescriptionLocalized = dummyLcDeviceDriver.LookupDescriptionLocalized(IxteVexDevDrv.LookupTypes.DiagBuffers,
                                                                                                                           diagDataRecord.Item, string.Empty);
                             }
                         }
@@ -874,9 +874,9 @@ namespace Agilent.Licop.FWUpdate
                             LCListData listData = (LCListData)replyData.AdditionalLabDeviceData;
                             foreach (LCListDataRecord listDataRecord in listData.Data)
                             {
-                                listDataRecord.ItemDescription = dummyLcDeviceDriver.LookupDescription(IxteVexDevDrv.LookupTypes.ListItemDescription,
+                                listDataRecord.ItemDescription = dummyLcDeviceDriver.LookupDescription(IxteVexDevDrv.LookupTypes.ListBuffers,
                                                                                                         listDataRecord.Item, string.Empty);
-                                listDataRecord.ItemDescriptionLocalized = dummyLcDeviceDriver.LookupDescriptionLocalized(IxteVexDevDrv.LookupTypes.ListItemDescription,
+                                listDataRecord.ItemDescriptionLocalized = dummyLcDeviceDriver.LookupDescriptionLocalized(IxteVexDevDrv.LookupTypes.ListBuffers,
                                                                                                                           listDataRecord.Item, string.Empty);
                             }
                         }
@@ -2648,7 +2648,7 @@ namespace Agilent.Licop.FWUpdate
         {
             if (null == licopConnector)
             {
-                return new LCReplyData { Type = LCReplyData.ReplyType.CommunicationError };
+                return new LCReplyData { Type = LCReplyData.ReplyType.ReplyImpossible };
             }
 
             if (string.IsNullOrEmpty(licopConnector.GetSendChannelID(moduleUniqueIdentifier, "")))
@@ -2712,7 +2712,7 @@ namespace Agilent.Licop.FWUpdate
 
             // Wait only if the command was accepted as a normal response, or if no command was
             // sent. Otherwise return the error reply at once, without waiting.
-            if (null != replyData && (command.Length == 0 || replyData.Type == LCReplyData.ReplyType.NormalResponse))
+            if (null != replyData && (command.Length == 0 || replyData.Type == LCReplyData.ReplyType.ReplyAccepted))
             {
                 // On timeout AdditionalLabDeviceData stays unset, which WaitForEvent turns into a
                 // null result.
@@ -2797,13 +2797,13 @@ namespace Agilent.Licop.FWUpdate
             if (e.Data is LCEventData)
             {
                 LCEventData Data = (LCEventData)e.Data;
-                Data.CodeDescription = dummyLcDeviceDriver.LookupDescription(IxteVexDevDrv.LookupTypes.EventCode,
+                Data.CodeDescription = dummyLcDeviceDriver.LookupDescription(IxteVexDevDrv.LookupTypes.Events,
                                                                              Data.CodeNumber.ToString(), Data.Param);
-                Data.StateMachine = dummyLcDeviceDriver.LookupDescription(IxteVexDevDrv.LookupTypes.StateMachineID,
+                Data.StateMachine = dummyLcDeviceDriver.LookupDescription(IxteVexDevDrv.LookupTypes.StateMachines,
                                                                           Data.CodeNumber.ToString(), "");
-                Data.CodeDescriptionLocalized = dummyLcDeviceDriver.LookupDescriptionLocalized(IxteVexDevDrv.LookupTypes.EventCode,
+                Data.CodeDescriptionLocalized = dummyLcDeviceDriver.LookupDescriptionLocalized(IxteVexDevDrv.LookupTypes.Events,
                                                                                                Data.CodeNumber.ToString(), Data.Param);
-                Data.StateMachineLocalized = dummyLcDeviceDriver.LookupDescriptionLocalized(IxteVexDevDrv.LookupTypes.StateMachineID,
+                Data.StateMachineLocalized = dummyLcDeviceDriver.LookupDescriptionLocalized(IxteVexDevDrv.LookupTypes.StateMachines,
                                                                                             Data.CodeNumber.ToString(), "");
 
                 FirmwareDownloadUtilities.CheckWaitForEventList(Data);

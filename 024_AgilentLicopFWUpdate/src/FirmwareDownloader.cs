@@ -2,10 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Threading;
-using Agilent.LabDeviceToolkit.ModuleTypes.FlashableController;
 using System.Reflection;
 using Agilent.LabDeviceToolkit.IO;
-using Agilent.Licop.FirmwareUpdate;
 
 namespace Agilent.Licop.FWUpdate
 {

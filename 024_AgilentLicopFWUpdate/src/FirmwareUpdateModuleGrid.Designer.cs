@@ -10,7 +10,6 @@ using System.Xml.Serialization;
 
 using Agilent.LabDeviceToolkit.Common;
 using Agilent.LabDeviceToolkit.IO;
-using Agilent.Licop.FirmwareUpdate;
 
 namespace Agilent.Licop.FWUpdate {
 	public class FirmwareUpdateModuleGrid : NotifyPropertyChangedUserControl {
@@ -41,6 +40,8 @@ namespace Agilent.Licop.FWUpdate {
 		public FirmwareUpdateModuleGrid() {
 			// This call is required by the Windows.Forms Designer.
 			InitializeComponent();
+			// The header's four columns (their widths follow the module viewers in DoResize).
+			while (headerTableLayoutPanel.ColumnStyles.Count < 4) headerTableLayoutPanel.ColumnStyles.Add(new ColumnStyle(SizeType.Absolute, 100F));
 
 			GraphicUtilities.SetAutoScaleModeDPI(this);
 
@@ -662,7 +663,7 @@ namespace Agilent.Licop.FWUpdate {
 			isUpdating = true;
 
 			var updated = false;
-			var isConnected = supervisor != null && supervisor.LicopConnector != null && supervisor.LicopConnector.State == ConnectionState.e_Connected;
+			var isConnected = supervisor != null && supervisor.LicopConnector != null && supervisor.LicopConnector.State == ConnectionState.Connected;
 
 			List<FirmwareModuleInformation> moduleInformations = null;
 			RunAsynchronous(() => {

@@ -1,4 +1,3 @@
-using Agilent.LabDeviceToolkit.ModuleTypes.FlashableController;
 using System;
 
 namespace Agilent.Licop.FWUpdate

@@ -41,7 +41,7 @@ namespace Agilent.Licop.FWUpdate
             catch
             {
                 licopReply = new LCReplyData();
-                licopReply.Type = LCReplyData.ReplyType.Error;
+                licopReply.Type = LCReplyData.ReplyType.ReplyError;
             }
 
             // Zero or negative skips the pause. A positive value delays the event so the module

@@ -105,6 +105,19 @@ namespace Agilent.Licop.FWUpdate
         /// <summary>
         /// Returns dot separated string
         /// </summary>
+        /// <summary>
+        /// False for the pseudo-versions that stand for a failed query ("-503.0.0", "-1.0.0").
+        /// </summary>
+        public bool IsValid
+        {
+            get { return Major >= 0; }
+        }
+
+        public bool IsEqual(WebAPIVersion other)
+        {
+            return other != null && other.Major == Major && other.Minor == Minor && other.Build == Build;
+        }
+
         public override string ToString()
         {
             return string.Format("{0}.{1}.{2}", Major, Minor, Build);

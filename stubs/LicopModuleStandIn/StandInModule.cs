@@ -163,7 +163,7 @@ namespace LicopModuleStandIn
                 lock (Sync)
                     value = Common(header, argument, followUps) ?? Execute(header, argument);
                 if (value == null)
-                    return "RE 0001 " + echo;
+                    return "RE 0503 " + echo;
                 return value.Length == 0 ? "RA 0000 " + echo : "RA 0000 " + echo + " " + value;
             }
             catch (ArgumentException)
@@ -289,7 +289,7 @@ namespace LicopModuleStandIn
 
         private string SetLan(string key, string value)
         {
-            Server.SetLanSetting(key, value.Trim('"'));
+            Server.SetLanSetting(key, value.Trim('"', '\''));
             return "";
         }
 

@@ -43,7 +43,7 @@ namespace Agilent.InstrDiag.LcAddon.IPConfigurationApp
 
             // The title says stored and active for read-only settings, stored otherwise.
             var detailsCurrent = string.Format(IPConfigStrings.DetailsCurrent, networkInfo.ReadOnly ? IPConfigStrings.DetailsStoredActive : IPConfigStrings.DetailsStored, friendlyName);
-            this.SettingsCurrent = new CModuleConfiguration( detailsCurrent, readOnly: true, networkDetails: networkInfo.NetworkDetails, preFill: true, showHostname: showHostname);
+            this.SettingsCurrent = new CModuleConfiguration( detailsCurrent, readOnly: true, networkDetails: networkInfo.NetworkDetails, showDipSwitches: true, showHostName: showHostname);
             if ( networkInfo.ReadOnly )
             {
                 // In read-only mode the second row shows the info text, and SettingsModified stays

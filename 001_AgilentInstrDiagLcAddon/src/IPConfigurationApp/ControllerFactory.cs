@@ -170,14 +170,14 @@ namespace Agilent.InstrDiag.LcAddon.IPConfigurationApp
                 // it is not possible to configure the IP settings via the correct LC driver, so the LAN would need to be separately digged out.
                 // We check if the Intialization Mode is Metioprt and if the type of the LAN port has a LC card attached.
                 // For this we send the LM lan info command
-                var lcLanInfo = new LCLanInfo(lcdriver, module, retryLM: false );
+                var lcLanInfo = new LCLanInfo(lcdriver, module, doDNSLookup: false );
                 // retryLM is false, so a failed LM query is not retried here and ends with the
                 // "cannot identify LAN" message.
                 if (lcLanInfo.QueryLCLanInfo())
                 {
                     info.LanInfo = lcLanInfo;
                     info.InitMode = DipMode.GetDipMode(lcLanInfo.InitMode);
-                    if (lcLanInfo.LanType == LCLanInfo.LCLanType.LanJda || lcLanInfo.LanType == LCLanInfo.LCLanType.LanDirect)
+                    if (lcLanInfo.LanType == LCLanInfo.LCLanType.TalkToLabAB || lcLanInfo.LanType == LCLanInfo.LCLanType.TalkToLabC)
                     {
                         info.DipPlatform = DipMode.DipPlatforms.LanCards;
                         // A cluster access point is reached by telnet on its driver address. Any
@@ -199,7 +199,7 @@ namespace Agilent.InstrDiag.LcAddon.IPConfigurationApp
                             info.InfoMessage = msg.ToString();
                         }
                     }
-                    else if (lcLanInfo.LanType == LCLanInfo.LCLanType.Jda)
+                    else if (lcLanInfo.LanType == LCLanInfo.LCLanType.JetDirect)
                     {
                         info.InfoMessage = IPConfigStrings.FactoryJetDirectNotSupported;
                     }
@@ -311,7 +311,7 @@ namespace Agilent.InstrDiag.LcAddon.IPConfigurationApp
         {
             // Protected devices carry a "-R" suffix on the type, e.g. "G1311B-R:DE123" versus
             // "G1311B:DE123" for the same module.
-            var id = labDevice.Type + (labDevice.Status == Status.Protected ? "-R" : "") + ":" + labDevice.Serial;
+            var id = labDevice.Type + (labDevice.Status == Status.Resident ? "-R" : "") + ":" + labDevice.Serial;
             return driver.Modules.Find( tmp => tmp.ModuleUniqueIdentifier.Equals(id));
         }
 

@@ -113,6 +113,13 @@ namespace Agilent.InstrDiag.LcAddon.Properties {
             }
         }
         
+        internal static System.Drawing.Bitmap ServiceAndDiagnostics_32 {
+            get {
+                object obj = ResourceManager.GetObject("ServiceAndDiagnostics_32", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
+            }
+        }
+        
         internal static System.Drawing.Bitmap InstrumentControl_32 {
             get {
                 object obj = ResourceManager.GetObject("InstrumentControl_32", resourceCulture);

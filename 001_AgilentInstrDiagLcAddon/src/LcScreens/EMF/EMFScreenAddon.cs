@@ -25,7 +25,7 @@ namespace Agilent.InstrDiag.LcAddon.LcScreens.EMF
 		public string HelpID { get { return "LCTools_EMF2_Descr.htm"; } }
 		public string HelpName { get { return "LabAdvisorLCInstrument"; } }
 		public Image Icon { get { return LcResources.EMF_navigation_tree_white; } }
-		public AddonMode Mode { get { return AddonMode.Online | AddonMode.Offline; } }
+		public AddonMode Mode { get { return AddonMode.Online | AddonMode.Review; } }
 		public bool NeedsConnection { get { return false; } }
 		public int Priority { get { return 19; } }
 		public ILabSynchronize Synchronizer { get { return null; } }
