@@ -114,5 +114,31 @@ namespace InstrDiag.Tests.LcAddon
                 }
             });
         }
+
+        [Fact]
+        public void TraceFilesOfAnInstrumentRotateKeepingFiveOlderOnes()
+        {
+            const string address = "lc-trace-rotation";
+            string file = Path.Combine(AppSet.Settings.DumpPath, "AgInstrDiag_FWUpdate_" + address + ".log");
+            for (int run = 0; run < 7; run++)
+            {
+                using (FwUpdateControl control = new FwUpdateControl { InstrumentAddress = address })
+                {
+                    FirmwareDownloadUtilities.TraceDispatcher.SendTraceMessage(address, "run " + run, System.Diagnostics.TraceEventType.Information, System.Diagnostics.TraceLevel.Info);
+                    FirmwareDownloadUtilities.TraceDispatcher.SendTraceMessage("another instrument", "not for this file", System.Diagnostics.TraceEventType.Information, System.Diagnostics.TraceLevel.Info);
+                }
+                Thread.Sleep(1100);
+            }
+
+            string current = File.ReadAllText(file);
+            Assert.Contains("run 6", current);
+            Assert.DoesNotContain("not for this file", current);
+            Assert.Contains("TRACE END", current);
+            string[] older = Enumerable.Range(0, 6).Select(i => Path.ChangeExtension(file, i + ".log")).Where(File.Exists).ToArray();
+            Assert.Equal(5, older.Length);
+            // The oldest (run 0) was overwritten by the sixth.
+            Assert.Equal(new[] { "run 1", "run 2", "run 3", "run 4", "run 5" },
+                         older.Select(f => File.ReadAllLines(f).Select(l => l.Split(';').Last().Trim()).Single(m => m.StartsWith("run "))).OrderBy(m => m));
+        }
     }
 }
