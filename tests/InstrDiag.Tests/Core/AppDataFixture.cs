@@ -26,8 +26,9 @@ namespace InstrDiag.Tests.Core
         public AppDataFixture()
         {
             Folder = Path.Combine(Path.GetTempPath(), "instrdiag-data-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(Folder);
+            Directory.CreateDirectory(Path.Combine(Folder, "Internal")); // as an installed data folder has it
             AppSet.CommandlineDataFolder = Folder;
+            AppSet.Settings.AppVersion = "2.19.1"; // as the program's start gives it
 
             ContactStore contacts = new ContactStore(Path.Combine(Folder, "ContactStore.xml"));
             contacts.Contacts.Add(new Contact { Name = Operator, Password = OperatorPassword, Mail = "op@lab.example", Active = true });
@@ -35,7 +36,7 @@ namespace InstrDiag.Tests.Core
         }
     }
 
-    [CollectionDefinition(Name)]
+    [CollectionDefinition(Name, DisableParallelization = true)]
     public class AppDataCollection : ICollectionFixture<AppDataFixture>
     {
         public const string Name = "program data";
@@ -105,7 +106,7 @@ namespace InstrDiag.Tests.Core
             {
                 foreach (Form form in new List<Form>(Application.OpenForms.Cast()))
                 {
-                    if (!known.Contains(form) && form.Modal)
+                    if (!known.Contains(form) && form.Modal && !form.InvokeRequired)
                     {
                         Texts.Add(AllText(form));
                         form.Close();
