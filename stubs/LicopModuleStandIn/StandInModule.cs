@@ -165,7 +165,7 @@ namespace LicopModuleStandIn
                 lock (Sync)
                     value = Common(header, argument, followUps) ?? Execute(header, argument);
                 if (value == null)
-                    return "RE 0503 " + echo;
+                    return "RE 0001 " + echo;
                 return value.Length == 0 ? "RA 0000 " + echo : "RA 0000 " + echo + " " + value;
             }
             catch (ArgumentException)
@@ -205,13 +205,13 @@ namespace LicopModuleStandIn
                 case "ACT:NRDY?": return NotReadyBits.ToString(Invariant);
                 case "ACT:LRDY?": return "0,0,0," + NotReadyBits.ToString(Invariant);
                 case "OCPY":
-                    Occupied = (int)Number(argument, 0, 0xFFFF);
+                    Occupied = (int)Number(argument, 0, int.MaxValue);
                     return "";
                 case "OCPY?":
                 case "AOCP?":
                     return Occupied.ToString(Invariant);
                 case "RLSE":
-                    Occupied &= ~(int)Number(argument, 0, 0xFFFF);
+                    Occupied &= ~(int)Number(argument, 0, int.MaxValue);
                     return "";
                 case "CLER":
                     InError = false;

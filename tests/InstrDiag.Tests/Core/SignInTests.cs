@@ -61,7 +61,7 @@ namespace InstrDiag.Tests.Core
 
             var entries = AuditLogController.Instance.Entries.Skip(auditedBefore).ToList();
             Assert.Equal(new[] { "failedLogin", "failedLogin", "loginSuccess" }, entries.Select(e => e.MessageId));
-            Assert.All(entries.Take(2), e => Assert.Equal(Severity.WARNING, e.Severity));
+            Assert.All(entries.Take(2), e => Assert.Equal((int)Severity.WARNING, e.Severity));
             Assert.Null(entries[0].UserIdentifier);
             Assert.Equal(AppDataFixture.Operator, entries[2].UserIdentifier);
 
@@ -78,11 +78,13 @@ namespace InstrDiag.Tests.Core
             var provider = Provider("ntAuth");
             int auditedBefore = AuditLogController.Instance.Entries.Count;
             using (var answerer = new MessageBoxAnswerer())
+            using (var form = new Form())
             using (var control = provider.GetLoginControl(box))
             {
-                control.CreateControl();
+                form.Controls.Add(control);
+                form.Show();
                 Assert.False(box.Enabled);
-                for (int i = 0; i < 200 && answerer.Texts.Count == 0; i++)
+                for (int i = 0; i < 1200 && answerer.Texts.Count == 0; i++)
                 {
                     Application.DoEvents();
                     Thread.Sleep(25);

@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Net;
+using System.Runtime.CompilerServices;
 using System.Text;
 using System.Threading;
 using System.Windows.Forms;
@@ -23,6 +24,12 @@ namespace InstrDiag.Tests.LcAddon
 
         public FirmwareUpdateTests(AppDataFixture data)
         {
+            // The firmware library's trace dispatcher is one for the process and sends its messages
+            // to the context of the thread that first used it. The screen threads of these tests
+            // end, so it is made on a thread without one (its handlers then run on the sender).
+            Thread first = new Thread(() => RuntimeHelpers.RunClassConstructor(typeof(FirmwareDownloadUtilities).TypeHandle));
+            first.Start();
+            first.Join();
             standIn.Start();
             Directory.CreateDirectory(firmwareFolder);
             Directory.CreateDirectory(AppSet.Settings.DumpPath);
@@ -120,15 +127,18 @@ namespace InstrDiag.Tests.LcAddon
         {
             const string address = "lc-trace-rotation";
             string file = Path.Combine(AppSet.Settings.DumpPath, "AgInstrDiag_FWUpdate_" + address + ".log");
-            for (int run = 0; run < 7; run++)
+            Ui.Run(() =>
             {
-                using (FwUpdateControl control = new FwUpdateControl { InstrumentAddress = address })
+                for (int run = 0; run < 7; run++)
                 {
-                    FirmwareDownloadUtilities.TraceDispatcher.SendTraceMessage(address, "run " + run, System.Diagnostics.TraceEventType.Information, System.Diagnostics.TraceLevel.Info);
-                    FirmwareDownloadUtilities.TraceDispatcher.SendTraceMessage("another instrument", "not for this file", System.Diagnostics.TraceEventType.Information, System.Diagnostics.TraceLevel.Info);
+                    using (FwUpdateControl control = new FwUpdateControl { InstrumentAddress = address })
+                    {
+                        FirmwareDownloadUtilities.TraceDispatcher.SendTraceMessage(address, "run " + run, System.Diagnostics.TraceEventType.Information, System.Diagnostics.TraceLevel.Info);
+                        FirmwareDownloadUtilities.TraceDispatcher.SendTraceMessage("another instrument", "not for this file", System.Diagnostics.TraceEventType.Information, System.Diagnostics.TraceLevel.Info);
+                    }
+                    Thread.Sleep(1100);
                 }
-                Thread.Sleep(1100);
-            }
+            });
 
             string current = File.ReadAllText(file);
             Assert.Contains("run 6", current);

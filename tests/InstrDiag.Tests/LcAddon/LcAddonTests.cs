@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -34,6 +35,7 @@ namespace InstrDiag.Tests.LcAddon
 
         public void Dispose()
         {
+            RemoveLcAddon();
             standIn.Dispose();
         }
 
@@ -57,10 +59,21 @@ namespace InstrDiag.Tests.LcAddon
         /// </summary>
         internal static InstrumentType AddLcInstrument(IAddonInstrument addon, int port)
         {
-            typeof(LabAddons).GetMethod("AddAddon", BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, new object[] { "Data", addon });
+            typeof(LabAddons).GetMethod("AddAddon", BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, new object[] { AddonFolder, addon });
             InstrumentType instrument = new InstrumentType("LC " + port) { InstrType = addon.AddonName, InstrAddress = "127.0.0.1:" + port };
             LabAddons.CreateControl(instrument);
             return instrument;
+        }
+
+        /// <summary>
+        /// Takes the add-on out of the program's list again: the list is one for the process, and
+        /// other tests add an add-on of their own.
+        /// </summary>
+        internal static void RemoveLcAddon()
+        {
+            var addons = (ConcurrentDictionary<string, IAddonInstrument>)typeof(LabAddons).GetField("typeAddons", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
+            IAddonInstrument removed;
+            addons.TryRemove(AddonFolder, out removed);
         }
 
         [Fact]

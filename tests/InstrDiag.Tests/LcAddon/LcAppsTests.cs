@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net;
+using System.Reflection;
 using System.Windows.Forms;
 using Agilent.InstrDiag;
 using Agilent.InstrDiag.Common;
@@ -20,6 +21,7 @@ namespace InstrDiag.Tests.LcAddon
     public class LcAppsTests : IDisposable
     {
         private readonly StandInServer standIn = new StandInServer(IPAddress.Loopback, 0, 0);
+        private string addedSystem;
         private readonly string folder = Path.Combine(Path.GetTempPath(), "lc-apps-" + Guid.NewGuid().ToString("N"));
 
         public LcAppsTests(AppDataFixture data)
@@ -31,6 +33,12 @@ namespace InstrDiag.Tests.LcAddon
 
         public void Dispose()
         {
+            // What a test added leaves the program's data, which the tests share.
+            if (addedSystem != null)
+            {
+                AppController.Instance.RemoveSystem(addedSystem);
+            }
+            LcAddonTests.RemoveLcAddon();
             standIn.Dispose();
             Directory.Delete(folder, true);
         }
@@ -77,10 +85,47 @@ namespace InstrDiag.Tests.LcAddon
         }
 
         [Fact]
+        public void TheDiagnosticCatalogExportsEveryModulesItemsOfTheChosenLevelAsCsv()
+        {
+            // The export writes to the desktop, which Mono takes from XDG_DESKTOP_DIR.
+            string desktop = Environment.GetEnvironmentVariable("XDG_DESKTOP_DIR");
+            Environment.SetEnvironmentVariable("XDG_DESKTOP_DIR", folder);
+            try
+            {
+                Ui.Run(() =>
+                {
+                    using (Form form = new Form())
+                    using (DiagInfo app = new DiagInfo { DataStoragePath = folder })
+                    {
+                        form.Controls.Add(app);
+                        form.Show();
+                        app.Init();
+                        Ui.Find<ComboBox>(app).Single(c => c.Name == "cmbProductLevel").SelectedIndex = 0;
+                        // The button is shown at the factory level only; its job is called as its click calls it.
+                        typeof(DiagInfo).GetMethod("btnExport_Click", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(app, new object[] { null, EventArgs.Empty });
+                        Assert.Equal(string.Empty, Ui.Find<TextBox>(app).Single(t => t.Name == "txtDetails").Text);
+                        app.Release();
+                    }
+                });
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("XDG_DESKTOP_DIR", desktop);
+            }
+
+            string[] lines = File.ReadAllLines(Directory.GetFiles(folder, "DiagnosticCatalogComplete-*.csv").Single());
+            Assert.Contains("Type, Group, Diag Item", lines);
+            Assert.Contains(lines, l => l.StartsWith("G1315D") && l.EndsWith(", Instrument Control"));
+            Assert.Contains(lines, l => l.StartsWith("G1311C") && l.EndsWith(", Instrument Control"));
+            Assert.DoesNotContain(lines, l => l.EndsWith(", Detector Tests"));
+        }
+
+        [Fact]
         public void IpConfigurationReadsAndWritesTheModulesNetworkSettingsAndRefusesAnInvalidAddress()
         {
             string name = "LC " + standIn.Port;
             LcAddonTests.AddLcInstrument(new LcInstrumentAddon(), standIn.Port);
+            addedSystem = "IP " + name;
             Assert.Equal(string.Empty, AppController.Instance.AddSystem("IP " + name, new List<string> { name }, new List<string> { "127.0.0.1:" + standIn.Port }, new List<string> { LcInstrumentAddon.Name }));
             ILabInstrument instrument = AppController.Instance.Data.GetInstrList().Single(i => i.InstrName == name);
             instrument.Control.ConnectSync();

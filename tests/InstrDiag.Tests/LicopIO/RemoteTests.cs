@@ -1,9 +1,11 @@
 using System.Collections;
 using System.Linq;
+using System.Net.Sockets;
 using System.Runtime.Remoting;
 using System.Runtime.Remoting.Channels;
 using System.Runtime.Remoting.Channels.Http;
 using System.Runtime.Serialization.Formatters;
+using System.Threading;
 using Agilent.LabDeviceToolkit.IO;
 using Xunit;
 
@@ -23,14 +25,26 @@ namespace InstrDiag.Tests.LicopIO
         [Fact]
         public void RemoteConnectorReachesTheHostOverRemoting()
         {
+            // Under Mono each HTTP remoting call keeps its connection open, and the server side
+            // keeps a pool thread on each: room for both, so calls do not wait for new threads.
+            System.Net.ServicePointManager.DefaultConnectionLimit = 200;
+            System.Threading.ThreadPool.SetMinThreads(200, 200);
             // The remote host object, published where the connector looks for it (port 65101 on
             // the remote host, here this machine).
-            // Mono's HTTP remoting client keeps its connections and waits on pool threads.
-            System.Net.ServicePointManager.DefaultConnectionLimit = 64;
-            System.Threading.ThreadPool.SetMinThreads(16, 16);
+            // The port is the code's own; another test run on this machine may hold it for a while.
             IDictionary properties = new Hashtable { { "port", "65101" }, { "name", "standInRemoteHost" }, { "bindTo", "127.0.0.1" } };
-            hostChannel = new HttpChannel(properties, new BinaryClientFormatterSinkProvider(),
-                                          new BinaryServerFormatterSinkProvider { TypeFilterLevel = TypeFilterLevel.Full });
+            for (int attempt = 1; hostChannel == null; attempt++)
+            {
+                try
+                {
+                    hostChannel = new HttpChannel(properties, new BinaryClientFormatterSinkProvider(),
+                                                  new BinaryServerFormatterSinkProvider { TypeFilterLevel = TypeFilterLevel.Full });
+                }
+                catch (SocketException) when (attempt < 120)
+                {
+                    Thread.Sleep(1000);
+                }
+            }
             ChannelServices.RegisterChannel(hostChannel, false);
             AgilentNETRemoteLICOPHost host = new AgilentNETRemoteLICOPHost();
             RemotingServices.Marshal(host, "theRemoteLICOPHostEndPoint");
