@@ -206,13 +206,13 @@ namespace LicopModuleStandIn
                 case "ACT:NRDY?": return NotReadyBits.ToString(Invariant);
                 case "ACT:LRDY?": return "0,0,0," + NotReadyBits.ToString(Invariant);
                 case "OCPY":
-                    Occupied = (int)Number(argument, 0, 0xFFFF);
+                    Occupied = (int)Number(argument, 0, int.MaxValue);
                     return "";
                 case "OCPY?":
                 case "AOCP?":
                     return Occupied.ToString(Invariant);
                 case "RLSE":
-                    Occupied &= ~(int)Number(argument, 0, 0xFFFF);
+                    Occupied &= ~(int)Number(argument, 0, int.MaxValue);
                     return "";
                 case "CLER":
                     InError = false;
@@ -317,7 +317,7 @@ namespace LicopModuleStandIn
 
         private string SetLan(string key, string value)
         {
-            Server.SetLanSetting(key, value.Trim('"'));
+            Server.SetLanSetting(key, value.Trim('"', '\''));
             return "";
         }
 
