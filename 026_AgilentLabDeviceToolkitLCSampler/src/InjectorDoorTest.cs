@@ -58,7 +58,8 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers {
                     case 4030: //door open
                         this.CloseCurrentVisibleMessageBox();
                         this.mSawDoorOpen = true; //door must be open first trigger is the DoorOpen Event
-                        this.Procedure.PerformNextStep();
+                        // The next step shows its box until the door closes; off this thread, which must deliver that event.
+                        ThreadPool.QueueUserWorkItem(state => this.Procedure.PerformNextStep());
                         break;
                     case 4031: //door closed
                         this.CloseCurrentVisibleMessageBox();
@@ -185,17 +186,14 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers {
             // The reply must parse as an integer. Only 1 starts the procedure; any other value is
             // handled as door open.
             int returnVal = int.Parse(repData.Reply);
-            if (returnVal == 1) {
-                this.Procedure.StartProcedure();
-            } else {
+            // The test automation starts the procedure once this returns with the test still running.
+            if (returnVal != 1) {
                 // The answer is not checked. After OK or Cancel, the door is queried exactly once
                 // more before the test gives up.
                 this.ShowMessageBox("Door is open please close Frontdoor !", UIMessageDialog.Icons.NoticeIcon, UIMessageDialog.Buttons.OkCancel);
                 repData = this.Instrument.SendCommand(this.ModuleUnderTest, "MONA:DOOR?");
                 returnVal = int.Parse(repData.Reply);
-                if (returnVal == 1) {
-                    this.Procedure.StartProcedure();
-                } else {
+                if (returnVal != 1) {
                     this.TestResult.SET_PROGRESS(1, 1);
                     this.TestResult.SET_COMMENT = "Front Door Sensor shows door is open." + System.Environment.NewLine + "Close the Door or Check Door Sensor and Mainboard Sensor.";
                     this.TestAutomation.Abort(TESTSTATUS.AbortedbyUser);

@@ -159,8 +159,8 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             // the error flag is not shown
             mGrid.Columns[3].Visible = false;
             // Column 3 is IsError. It stays in the grid only so that the error flag can be read
-            // back.
-            mGrid.Columns[3].Width = 1;
+            // back. A column is never narrower than its minimum width.
+            mGrid.Columns[3].Width = mGrid.Columns[3].MinimumWidth;
             mGrid.AutoSizeRowsMode = DataGridViewAutoSizeRowsMode.DisplayedCells;
 
             for( int i = 0; i < mGrid.Columns.Count; i++ ) {

@@ -9,12 +9,14 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
     /// </summary>
     public class TrayHandler
     {
+        private readonly LCBase test;
         private readonly IxteVexDevDrv deviceDriver;
         private readonly LC1100Module module;
 
+        /// <summary>For a test: its instrument and module under test, as they are when the trays are read.</summary>
         public TrayHandler(LCBase test)
-            : this(test.Instrument != null ? test.Instrument.DeviceDriver : null, test.ModuleUnderTest)
         {
+            this.test = test;
         }
 
         public TrayHandler(IxteVexDevDrv deviceDriver, LC1100Module module)
@@ -25,7 +27,12 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
 
         private SamplerDevice Sampler
         {
-            get { return deviceDriver != null && module != null ? new SamplerDevice(deviceDriver, module) : null; }
+            get
+            {
+                IxteVexDevDrv driver = test == null ? deviceDriver : test.Instrument != null ? test.Instrument.DeviceDriver : null;
+                LC1100Module sampler = test == null ? module : test.ModuleUnderTest;
+                return driver != null && sampler != null ? new SamplerDevice(driver, sampler) : null;
+            }
         }
 
         /// <summary>The two tray codes; false (and 0, 0) when the sampler does not tell them.</summary>

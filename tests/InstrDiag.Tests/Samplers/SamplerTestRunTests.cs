@@ -1,0 +1,223 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Windows.Forms;
+using Agilent.LabDeviceToolkit;
+using Agilent.LabDeviceToolkit.IO;
+using Agilent.LabDeviceToolkit.Windows.Forms;
+using Agilent.LabDeviceToolkit.Xml;
+using InstrDiag.Tests.TestSet;
+using LicopModuleStandIn;
+using Xunit;
+
+namespace InstrDiag.Tests.Samplers
+{
+    /// <summary>
+    /// The sampler plug-in's tests (026), as its test set defines them, run by the test-set engine
+    /// against an autosampler of the LC module stand-in.
+    /// </summary>
+    public class SamplerTestRunTests : IDisposable
+    {
+        private const string Sampler = "G1329B:DEAAC00002";
+        private const string Pump = "G1311C:DEAAB00001";
+
+        private readonly StandInServer standIn = new StandInServer(IPAddress.Loopback, 0, 0);
+        private readonly AutosamplerModule sampler;
+        private readonly IxteVexDevDrv driver;
+
+        public SamplerTestRunTests()
+        {
+            sampler = new AutosamplerModule(standIn, "G1329B", "DEAAC00002");
+            standIn.Modules[1] = sampler;
+            standIn.Start();
+            driver = new IxteVexDevDrv { Connection = new AgilentNETLICOPConnector { Address = "127.0.0.1:" + standIn.Port } };
+            Assert.True(driver.Connection.Connect());
+        }
+
+        public void Dispose()
+        {
+            driver.Connection.Disconnect();
+            standIn.Dispose();
+        }
+
+        /// <summary>
+        /// The plug-in's test set with only the test of the given class, for the given module, its
+        /// library and procedure definition taken from the plug-in's folder.
+        /// </summary>
+        private static TESTSET SamplerTest(string objectName, string moduleUid, string folder)
+        {
+            string pluginFolder = Path.GetDirectoryName(typeof(Agilent.LabDeviceToolkit.LC.Samplers.TrayHandler).Assembly.Location);
+            TESTSET testSet = TESTSET.DeSerializeTestsetXML(Path.Combine(pluginFolder, "SamplerTests.xml"));
+            TEST test = testSet.Items.OfType<TEST>().Single(t => t.LIB.OBJECTNAME == objectName);
+            test.ID = "_1";
+            test.LIB.LIBNAME = Path.Combine(pluginFolder, test.LIB.LIBNAME);
+            test.TEST_SPECIFIC.GENERAL.MODULE_UID = moduleUid;
+            if (test.TEST_SPECIFIC.GENERAL.ENHANCED_PROCEDURE != null)
+                test.TEST_SPECIFIC.GENERAL.ENHANCED_PROCEDURE[0].Items[0] = Path.Combine(pluginFolder, test.TEST_SPECIFIC.GENERAL.ENHANCED_PROCEDURE[0].Items[0]);
+            testSet.Items = new object[] { test };
+            testSet.RESULT_LOG_CONFIGURATION = new RESULT_LOG_CONFIGURATION { RESULT_LOG_PATH = folder, RESULT_LOG_EXTENSION = "lrs", RESULT_LOG_SAVEMODE = RESULT_LOG_SAVEMODE.RESULT_SAVEMODE_RUN };
+            return testSet;
+        }
+
+        /// <summary>Answers each message box of the run: the given action for the first one whose text holds the key, else OK.</summary>
+        private static Timer Operator(params Tuple<string, Action>[] actions)
+        {
+            var done = new System.Collections.Generic.HashSet<string>();
+            var timer = new Timer { Interval = 100 };
+            timer.Tick += (s, e) =>
+            {
+                foreach (UIMessageDialog dialog in Application.OpenForms.OfType<UIMessageDialog>().Where(d => d.Visible).ToList())
+                {
+                    string text = string.Join(" ", All(dialog).Select(c => c.Text));
+                    Tuple<string, Action> action = actions.FirstOrDefault(a => text.Contains(a.Item1));
+                    if (action == null)
+                        All(dialog).OfType<Button>().First(b => b.Visible && b.Text == "Ok").PerformClick();
+                    else if (done.Add(action.Item1))
+                        action.Item2();
+                }
+            };
+            timer.Start();
+            return timer;
+        }
+
+        private static System.Collections.Generic.IEnumerable<Control> All(Control parent)
+        {
+            foreach (Control child in parent.Controls)
+            {
+                yield return child;
+                foreach (Control inner in All(child))
+                    yield return inner;
+            }
+        }
+
+        /// <summary>
+        /// Runs the test set's test on a UI thread as the program does, with the stand-in as the
+        /// instrument. The operator answers the message boxes (see Operator) and, for a tool, works
+        /// on its screen once that shows and then stops the run. Returns the test's result.
+        /// </summary>
+        private RESULT Run(TESTSET testSet, string folder, Action<Form> operate, params Tuple<string, Action>[] answers)
+        {
+            UIThread.Run(() =>
+            {
+                Globals.gAppConf = new AppConfiguration();
+                INSTRUMENT lc = new INSTRUMENT { INSTRUMENT_NAME = "LC", INSTRUMENT_TYPE = "IxteVex", INSTRUMENT_PROTOCOL = "NETLICOP", CONNECTION_STRING = driver.Connection.Address };
+                LabDeviceMgr devices = new LabDeviceMgr(folder);
+                devices.AddLabDevice(driver, new[] { lc });
+                using (Operator(answers))
+                using (var form = new Form())
+                using (var app = new UIApplication { Dock = DockStyle.Fill })
+                {
+                    form.Controls.Add(app);
+                    form.Show();
+                    bool initDone = false, runDone = false;
+                    app.InitDone += (s, e) => initDone = true;
+                    app.TestRunDone += (s, e) => runDone = true;
+                    app.InitApplication(testSet, new[] { lc }, new object[] { devices });
+                    TestSetRunTests.WaitFor(() => initDone, 30);
+                    app.StartTestRun(new System.Collections.Generic.List<int> { 1 });
+                    if (operate != null)
+                    {
+                        operate(form);
+                        app.StopTestRun();
+                    }
+                    TestSetRunTests.WaitFor(() => runDone, 60);
+                    app.ExitApplication();
+                }
+            });
+            return testSet.Tests[0].RESULTS.Last();
+        }
+
+        /// <summary>The first visible control of the type in the form, once it shows.</summary>
+        private static T Screen<T>(Form form) where T : Control
+        {
+            T screen = null;
+            TestSetRunTests.WaitFor(() => (screen = All(form).OfType<T>().FirstOrDefault(c => c.Visible)) != null, 30);
+            return screen;
+        }
+
+        /// <summary>Clicks the button and waits until its step is done (the screen enables its buttons again).</summary>
+        private static void Click(Control screen, string buttonName)
+        {
+            Button button = All(screen).OfType<Button>().Single(b => b.Name == buttonName);
+            TestSetRunTests.WaitFor(() => button.Enabled, 10);
+            button.PerformClick();
+            TestSetRunTests.WaitFor(() => !button.Enabled, 10);
+            TestSetRunTests.WaitFor(() => button.Enabled, 20);
+        }
+
+        [Fact]
+        public void InjectorDoorTestFollowsTheDoorAndSwitchesTheLight()
+        {
+            string folder = PlugInBuilder.NewFolder();
+            RESULT result = Run(SamplerTest("InjectorDoorTest", Sampler, folder), folder, null,
+                Tuple.Create<string, Action>("Open the front door", sampler.OpenDoor),
+                Tuple.Create<string, Action>("Close the front door", sampler.CloseDoor));
+
+            Assert.Equal(TESTSTATUS.Done, result.TESTSTATUS);
+            Assert.Equal("Successfully monitored Door sensor change.", result.COMMENT);
+            Assert.Equal(new[] { "MONA:DOOR?", "LGHT 0", "LGHT 1", "LGHT 0" }, sampler.Received.ToArray());
+            Assert.Equal("0", result.NAMEDVALUES.Single(v => v.NAME == "Diode board").NAMEDVALUE_VALUE);
+        }
+
+        [Fact]
+        public void InjectorDoorTestGivesUpWhenTheDoorStaysOpen()
+        {
+            sampler.OpenDoor();
+            string folder = PlugInBuilder.NewFolder();
+            RESULT result = Run(SamplerTest("InjectorDoorTest", Sampler, folder), folder, null);
+
+            Assert.Equal(TESTSTATUS.AbortedbyUser, result.TESTSTATUS);
+            Assert.StartsWith("Front Door Sensor shows door is open.", result.COMMENT);
+            Assert.Equal(new[] { "MONA:DOOR?", "MONA:DOOR?" }, sampler.Received.ToArray());
+        }
+
+        [Fact]
+        public void TorqueTestMovesEachAxisAndRecordsItsTorque()
+        {
+            string folder = PlugInBuilder.NewFolder();
+            RESULT result = Run(SamplerTest("AlsTorque", Sampler, folder), folder, null);
+
+            Assert.Equal(TESTSTATUS.Passed, result.TESTSTATUS);
+            // The stand-in's torque grows with the distance moved: Z 29 mm, X 27.9 mm.
+            Assert.Equal("54", result.NAMEDVALUES.Single(v => v.NAME == "Z axis down, average torque").NAMEDVALUE_VALUE);
+            Assert.Equal("47", result.NAMEDVALUES.Single(v => v.NAME == "X axis right, average torque").NAMEDVALUE_VALUE);
+            Assert.Equal(8, result.TABLES.Single().ROWS.Length);
+            Assert.Equal(0, sampler.Position("X"));
+        }
+
+        [Fact]
+        public void TorqueTestRefusesAModuleThatIsNoAutosampler()
+        {
+            string folder = PlugInBuilder.NewFolder();
+            TESTSET testSet = SamplerTest("AlsTorque", Pump, folder);
+            // listed for every module, the test itself checks the module's type
+            testSet.Tests[0].TEST_SPECIFIC.GENERAL.SUPPORTED_MODULES = ".*";
+            RESULT result = Run(testSet, folder, null);
+
+            Assert.NotEqual(TESTSTATUS.Passed, result.TESTSTATUS);
+            Assert.Contains("G1311C", result.COMMENT);
+            Assert.Empty(sampler.Received);
+        }
+
+        [Fact]
+        public void InjectorStepsToolShowsTheSamplerScreenAndCarriesOutItsSteps()
+        {
+            string folder = PlugInBuilder.NewFolder();
+            RESULT result = Run(SamplerTest("InjectorSteps", Sampler, folder), folder, form =>
+            {
+                var screen = Screen<Agilent.LabDeviceToolkit.LC.Samplers.ALSInjectorStepsUI>(form);
+                Click(screen, "mBypassButton");
+                Assert.True(sampler.Bypassed);
+                Click(screen, "mNeedleUpButton");
+                Click(screen, "mMainpassButton");
+            });
+
+            Assert.False(sampler.Bypassed);
+            // the screen first puts the needle into the seat and the valve to mainpass
+            Assert.Equal(new[] { "NDLE 1,0,0", "VLVE 0,0,1", "VLVE 2,0,1", "NDLE 0,0,2,1", "VLVE 0,0,1" }, sampler.Received.Where(c => c.StartsWith("VLVE") || c.StartsWith("NDLE")).ToArray());
+            TABLE log = result.TABLES.Single(t => t.TABLETITLE == "Log");
+            Assert.Equal(3, log.ROWS.Length);
+        }
+    }
+}
