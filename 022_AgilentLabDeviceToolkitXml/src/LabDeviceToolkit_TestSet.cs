@@ -952,6 +952,7 @@ namespace Agilent.LabDeviceToolkit.Xml {
         SINGLE,
         MULTI,
         ANY,
+        SELECTIVE,
     }
 
     /// <remarks/>
