@@ -132,12 +132,12 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers.CustomControls
             // If the MOVE 1 wait returns no reply or code 503, the run switches to the AFC command
             // set and moves the needle to the delay sensor instead; moveNeedle then chooses the
             // AFC commands for the valve and the return path.
-            replyData = this._deviceDriver.SendAndWaitForEvent(this._module, "MOVE 1", 15000, doSendOPC: true, "4260");
+            replyData = this._deviceDriver.SendAndWaitForEvent(this._module, "MOVE 1", 15000, true, "4260");
             if ((replyData is null) || (replyData.CodeNumber == 503) )
             {
                 moveNeedle = true;
                 this._deviceDriver.Send(this._module, "AFC:SERVICEMODE 0");
-                replyData = this._deviceDriver.SendAndWaitForEvent(this._module, "AFC:MOVENEEDLE:DELAYSENSOR", 5000, doSendOPC: false, "37703");
+                replyData = this._deviceDriver.SendAndWaitForEvent(this._module, "AFC:MOVENEEDLE:DELAYSENSOR", 5000, false, "37703");
             }
 
             if (replyData != null && replyData.IsAcceptedCommand)
@@ -174,12 +174,12 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers.CustomControls
             if (moveNeedle)
             {
                 this._deviceDriver.Send(this._module, "AFC:SERVICEMODE 0");
-                replyData = this._deviceDriver.SendAndWaitForEvent(this._module, "AFC:MOVENEEDLE:HOME", 5000, doSendOPC: false, "37703");
+                replyData = this._deviceDriver.SendAndWaitForEvent(this._module, "AFC:MOVENEEDLE:HOME", 5000, false, "37703");
                 this._deviceDriver.Send(this._module, "AFC:SERVICEMODE 0");
             }
             else
             {
-                replyData = this._deviceDriver.SendAndWaitForEvent(this._module, "MOVE 4", 15000, doSendOPC: true, "4260");
+                replyData = this._deviceDriver.SendAndWaitForEvent(this._module, "MOVE 4", 15000, true, "4260");
             }
 
             // A null reply takes the else branch, so it clears the status text rather than showing
