@@ -222,8 +222,8 @@ namespace LicopModuleStandIn
                     ScheduleInitialized();
                     return "";
                 case "LIST":
-                    followUps.AddRange(Lists(argument.Trim('"', '\'')).Select(l => new KeyValuePair<string, byte[]>("LI", Encoding.ASCII.GetBytes(l))));
-                    return "";
+                    followUps.AddRange(Lists(argument.Trim('"', '\'').Trim()).Select(l => new KeyValuePair<string, byte[]>("LI", Encoding.ASCII.GetBytes(l))));
+                    return argument;
                 case "DIAG:LIST":
                     followUps.Add(new KeyValuePair<string, byte[]>("DI", Encoding.ASCII.GetBytes(Diagnosis(argument.Trim('"', '\'')))));
                     return "";
@@ -334,7 +334,7 @@ namespace LicopModuleStandIn
                 else if (name == "SYS")
                     tables.Add(new KeyValuePair<string, string[]>(name, new[] { "SER " + Quote(Serial), "REV " + Quote(Firmware) }));
                 else
-                    tables.Add(new KeyValuePair<string, string[]>(name, new string[0]));
+                    tables.Add(new KeyValuePair<string, string[]>(name, (ListValues(name) ?? new string[0]).ToArray()));
             }
             for (int i = 0; i < tables.Count; i++)
                 yield return (i + 1 == tables.Count ? "LIX " : "LIC ") + tables[i].Key + "\n" + string.Concat(tables[i].Value.Select(v => v + ";"));

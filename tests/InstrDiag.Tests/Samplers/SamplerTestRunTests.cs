@@ -96,7 +96,7 @@ namespace InstrDiag.Tests.Samplers
         /// instrument. The operator answers the message boxes (see Operator) and, for a tool, works
         /// on its screen once that shows and then stops the run. Returns the test's result.
         /// </summary>
-        private RESULT Run(TESTSET testSet, string folder, Action<Form> operate, params Tuple<string, Action>[] answers)
+        private static RESULT Run(IxteVexDevDrv driver, TESTSET testSet, string folder, Action<Form> operate, params Tuple<string, Action>[] answers)
         {
             UIThread.Run(() =>
             {
@@ -150,7 +150,7 @@ namespace InstrDiag.Tests.Samplers
         public void InjectorDoorTestFollowsTheDoorAndSwitchesTheLight()
         {
             string folder = PlugInBuilder.NewFolder();
-            RESULT result = Run(SamplerTest("InjectorDoorTest", Sampler, folder), folder, null,
+            RESULT result = Run(driver, SamplerTest("InjectorDoorTest", Sampler, folder), folder, null,
                 Tuple.Create<string, Action>("Open the front door", sampler.OpenDoor),
                 Tuple.Create<string, Action>("Close the front door", sampler.CloseDoor));
 
@@ -165,7 +165,7 @@ namespace InstrDiag.Tests.Samplers
         {
             sampler.OpenDoor();
             string folder = PlugInBuilder.NewFolder();
-            RESULT result = Run(SamplerTest("InjectorDoorTest", Sampler, folder), folder, null);
+            RESULT result = Run(driver, SamplerTest("InjectorDoorTest", Sampler, folder), folder, null);
 
             Assert.Equal(TESTSTATUS.AbortedbyUser, result.TESTSTATUS);
             Assert.StartsWith("Front Door Sensor shows door is open.", result.COMMENT);
@@ -176,7 +176,7 @@ namespace InstrDiag.Tests.Samplers
         public void TorqueTestMovesEachAxisAndRecordsItsTorque()
         {
             string folder = PlugInBuilder.NewFolder();
-            RESULT result = Run(SamplerTest("AlsTorque", Sampler, folder), folder, null);
+            RESULT result = Run(driver, SamplerTest("AlsTorque", Sampler, folder), folder, null);
 
             Assert.Equal(TESTSTATUS.Passed, result.TESTSTATUS);
             // The stand-in's torque grows with the distance moved: Z 29 mm, X 27.9 mm.
@@ -193,7 +193,7 @@ namespace InstrDiag.Tests.Samplers
             TESTSET testSet = SamplerTest("AlsTorque", Pump, folder);
             // listed for every module, the test itself checks the module's type
             testSet.Tests[0].TEST_SPECIFIC.GENERAL.SUPPORTED_MODULES = ".*";
-            RESULT result = Run(testSet, folder, null);
+            RESULT result = Run(driver, testSet, folder, null);
 
             Assert.NotEqual(TESTSTATUS.Passed, result.TESTSTATUS);
             Assert.Contains("G1311C", result.COMMENT);
@@ -204,7 +204,7 @@ namespace InstrDiag.Tests.Samplers
         public void InjectorStepsToolShowsTheSamplerScreenAndCarriesOutItsSteps()
         {
             string folder = PlugInBuilder.NewFolder();
-            RESULT result = Run(SamplerTest("InjectorSteps", Sampler, folder), folder, form =>
+            RESULT result = Run(driver, SamplerTest("InjectorSteps", Sampler, folder), folder, form =>
             {
                 var screen = Screen<Agilent.LabDeviceToolkit.LC.Samplers.ALSInjectorStepsUI>(form);
                 Click(screen, "mBypassButton");
@@ -218,6 +218,50 @@ namespace InstrDiag.Tests.Samplers
             Assert.Equal(new[] { "NDLE 1,0,0", "VLVE 0,0,1", "VLVE 2,0,1", "NDLE 0,0,2,1", "VLVE 0,0,1" }, sampler.Received.Where(c => c.StartsWith("VLVE") || c.StartsWith("NDLE")).ToArray());
             TABLE log = result.TABLES.Single(t => t.TABLETITLE == "Log");
             Assert.Equal(3, log.ROWS.Length);
+        }
+
+        [Fact]
+        public void BarcodeReaderImageDownloadFetchesTheImageOverTelnetAndFtp()
+        {
+            // A multisampler with a barcode reader; the LAN card's telnet and FTP services on their own ports.
+            using (var standIn = new StandInServer(IPAddress.Loopback, 0, 23))
+            using (var ftp = new FtpService(standIn, IPAddress.Loopback, 21))
+            {
+                var multisampler = new MultisamplerModule(standIn, "G7167B", "DEAAC00007");
+                byte[] image = Enumerable.Range(0, 2500).Select(i => (byte)(i * 7)).ToArray();
+                multisampler.Images["/tmp/diag/hotel/floor_1/room_2/bottom/scan_1.png"] = image;
+                standIn.Modules[1] = multisampler;
+                standIn.Start();
+                ftp.Start();
+                var bcrDriver = new IxteVexDevDrv { Connection = new AgilentNETLICOPConnector { Address = "127.0.0.1:" + standIn.Port } };
+                Assert.True(bcrDriver.Connection.Connect());
+                string folder = PlugInBuilder.NewFolder();
+                string target = PlugInBuilder.NewFolder();
+                try
+                {
+                    Run(bcrDriver, SamplerTest("BCRImageDownloadTool", "G7167B:DEAAC00007", folder), folder, form =>
+                    {
+                        var screen = Screen<Agilent.LabDeviceToolkit.LC.Samplers.BCRImageDownloadToolUI>(form);
+                        All(screen).OfType<TextBox>().Single(t => t.Name == "targetFolderTextBox").Text = target;
+                        ListView locations = All(screen).OfType<ListView>().Single(l => l.Name == "locationsListView");
+                        TestSetRunTests.WaitFor(() => locations.CheckedItems.Count == 1, 10);
+                        Button start = All(screen).OfType<Button>().Single(b => b.Name == "startButton");
+                        start.PerformClick();
+                        // The first chunk's wait runs on the UI thread while the reader's events log there: it ends by its timeout (60 s).
+                        TestSetRunTests.WaitFor(() => start.Visible && Directory.GetFiles(target, "scan_1.png", SearchOption.AllDirectories).Length == 1, 90);
+                    });
+                }
+                finally
+                {
+                    bcrDriver.Connection.Disconnect();
+                }
+
+                // saved under the run's folder as the reader's path below its hotel folder
+                string saved = Directory.GetFiles(target, "scan_1.png", SearchOption.AllDirectories).Single();
+                Assert.EndsWith(Path.Combine("floor_1", "room_2", "bottom", "scan_1.png"), saved);
+                Assert.Equal(image, File.ReadAllBytes(saved));
+                Assert.Equal(3, multisampler.Received.Count(c => c.StartsWith("~BCR:IMG:LOAD:FS \"")));
+            }
         }
     }
 }

@@ -539,6 +539,9 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers.Houdini_GALS.BCR.BCRImageDownload
                 var endIndex = instrumentConnectString.IndexOf(";", StringComparison.InvariantCultureIgnoreCase);
                 instrumentHostName = instrumentConnectString.Substring(startIndex, endIndex - startIndex);
             }
+            // The host alone: telnet and FTP have their own ports ("host:port" names the LICOP port).
+            if (instrumentHostName.Count(c => c == ':') == 1)
+                instrumentHostName = instrumentHostName.Substring(0, instrumentHostName.IndexOf(':'));
 
             return instrumentHostName;
         }

@@ -1,0 +1,130 @@
+// Stand-in for an LC instrument (see Program.cs): a multisampler with a barcode reader. The reader's
+// images are kept in the module (Images); the image download loads an image chunk by chunk into
+// the module's local folder, from where the LAN card's FTP service (FtpService) serves it. Not a
+// model of real hardware.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace LicopModuleStandIn
+{
+    public abstract partial class StandInModule
+    {
+        /// <summary>The items of a list of the module's own (LIST name), null if it has none.</summary>
+        protected virtual IEnumerable<string> ListValues(string name)
+        {
+            return null;
+        }
+
+        /// <summary>A copy of the files the module holds.</summary>
+        internal Dictionary<string, byte[]> FilesNow()
+        {
+            lock (Sync)
+                return new Dictionary<string, byte[]>(Files);
+        }
+    }
+
+    /// <summary>
+    /// Multisampler with a barcode reader (option BARCODEREADER): LIST "~BCR_IMG_FS" lists the
+    /// images ("path,size"); ~BCR:IMG:LOAD:CHUNKSIZE?; ~BCR:IMG:LOAD:FS? "path" starts a load and
+    /// gives "chunk size,chunk count"; ~BCR:IMG:LOAD:FS "path",n loads chunk n into the local
+    /// folder (events 31450 started, 31451 complete);
+    /// ~BCR:IMG:LOAD:LOCALFILE? names the file of the last chunk; ~BCR:IMG:LOAD:ABRT;
+    /// ACT:BCR:POWER? (31040 in operation).
+    /// </summary>
+    public sealed class MultisamplerModule : StandInModule
+    {
+        /// <summary>The folder of the loaded chunks, as the FTP service shows it.</summary>
+        public const string LocalFolder = "/ram/G7167A_Local/";
+        private int mLoaded;
+
+        public MultisamplerModule(StandInServer server, string type, string serial) : base(server, type, serial)
+        {
+            Options = "BARCODEREADER";
+            ChunkSize = 1024;
+            Images = new Dictionary<string, byte[]>();
+            // the upload channel of the firmware that downloads images
+            Channels.Add(new ChannelDef("UP", 1, 1024, 1, 256));
+        }
+
+        /// <summary>The images the reader took, by their path on the reader.</summary>
+        public Dictionary<string, byte[]> Images { get; private set; }
+
+        public int ChunkSize { get; set; }
+
+        /// <summary>The commands the sampler accepted, in their order.</summary>
+        public List<string> Received { get; } = new List<string>();
+
+        protected override string Execute(string header, string argument)
+        {
+            string value = Answer(header, argument);
+            if (value != null)
+                Received.Add((header + " " + argument).Trim());
+            return value;
+        }
+
+        private string Answer(string header, string argument)
+        {
+            switch (header)
+            {
+                case "ACT:BCR:POWER?": return "31040";
+                case "~BCR:IMG:LOAD:CHUNKSIZE?": return ChunkSize.ToString(Invariant);
+                case "~BCR:IMG:LOAD:FS?":
+                    {
+                        byte[] image = Image(argument);
+                        return image == null ? null : string.Format(Invariant, "{0},{1}", ChunkSize, (image.Length + ChunkSize - 1) / ChunkSize);
+                    }
+                case "~BCR:IMG:LOAD:FS":
+                    {
+                        int comma = argument.LastIndexOf(',');
+                        byte[] image = comma < 0 ? null : Image(argument.Substring(0, comma));
+                        if (image == null)
+                            return null;
+                        int chunk = (int)Number(argument.Substring(comma + 1), 0, (image.Length - 1) / ChunkSize);
+                        byte[] data = image.Skip(chunk * ChunkSize).Take(ChunkSize).ToArray();
+                        mLoaded++;
+                        Files[LocalFolder + LocalFile] = data;
+                        // loading a chunk takes the reader a while
+                        After(500, () =>
+                        {
+                            Raise("EF", 31450, 0);
+                            Raise("EF", 31451, 0);
+                        });
+                        return "";
+                    }
+                case "~BCR:IMG:LOAD:LOCALFILE?": return mLoaded == 0 ? Quote("") : Quote(LocalFile);
+                case "~BCR:IMG:LOAD:ABRT": return "";
+                default: return null;
+            }
+        }
+
+        private string LocalFile { get { return "LocalFile" + mLoaded.ToString(Invariant) + ".chunk"; } }
+
+        private byte[] Image(string quotedPath)
+        {
+            byte[] image;
+            return Images.TryGetValue(quotedPath.Trim().Trim('"'), out image) ? image : null;
+        }
+
+        protected override IEnumerable<string> ListValues(string name)
+        {
+            if (name != "~BCR_IMG_FS")
+                return null;
+            return Images.Select(image => string.Format(Invariant, "{0},{1}", image.Key, image.Value.Length)).ToList();
+        }
+
+        private void After(int milliseconds, Action action)
+        {
+            System.Threading.Tasks.Task.Delay(milliseconds).ContinueWith(_ =>
+            {
+                lock (Sync)
+                    action();
+            });
+        }
+
+        protected override IEnumerable<string> HomeValues()
+        {
+            yield break;
+        }
+    }
+}
