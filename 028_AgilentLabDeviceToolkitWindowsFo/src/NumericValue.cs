@@ -71,7 +71,7 @@ namespace Agilent.LabDeviceToolkit.Windows.Forms
 
         public bool Valid
         {
-            get { return mValid; }
+            get { return ValidationDisabled ? !double.IsNaN(ToDouble()) : mValid; }
         }
 
         public bool ValidationDisabled { get; set; }
@@ -143,6 +143,10 @@ namespace Agilent.LabDeviceToolkit.Windows.Forms
         /// </summary>
         public double ToDouble()
         {
+            // While validation waits (until the box is left), the number is that of the text as it stands.
+            double number;
+            if (ValidationDisabled)
+                return FindReplacement(mOriginalText, out number) != null || (double.TryParse(mOriginalText, NumberStyles, Culture, out number) && mRanges.Contains(number)) ? number : double.NaN;
             return mValid ? mNumber : double.NaN;
         }
 

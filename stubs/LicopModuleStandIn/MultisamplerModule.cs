@@ -30,7 +30,8 @@ namespace LicopModuleStandIn
     /// gives "chunk size,chunk count"; ~BCR:IMG:LOAD:FS "path",n loads chunk n into the local
     /// folder (events 31450 started, 31451 complete);
     /// ~BCR:IMG:LOAD:LOCALFILE? names the file of the last chunk; ~BCR:IMG:LOAD:ABRT;
-    /// ACT:BCR:POWER? (31040 in operation).
+    /// ACT:BCR:POWER? (31040 in operation). Prime solvents: PRIME:SOLV channel,time (three of them),
+    /// PRIME:SOLV?.
     /// </summary>
     public sealed class MultisamplerModule : StandInModule
     {
@@ -52,6 +53,9 @@ namespace LicopModuleStandIn
 
         public int ChunkSize { get; set; }
 
+        /// <summary>The prime solvents: channel and time (s) of each of the three.</summary>
+        public int[] Prime { get; } = { 1, 30, 0, 0, 0, 0 };
+
         /// <summary>The commands the sampler accepted, in their order.</summary>
         public List<string> Received { get; } = new List<string>();
 
@@ -68,6 +72,16 @@ namespace LicopModuleStandIn
             switch (header)
             {
                 case "ACT:BCR:POWER?": return "31040";
+                case "PRIME:SOLV?": return string.Join(",", Prime.Select(v => v.ToString(Invariant)));
+                case "PRIME:SOLV":
+                    {
+                        string[] values = argument.Split(',');
+                        if (values.Length != 6)
+                            throw new ArgumentException(argument);
+                        int[] prime = values.Select((v, i) => (int)Number(v, 0, i % 2 == 0 ? 3 : 999)).ToArray();
+                        prime.CopyTo(Prime, 0);
+                        return "";
+                    }
                 case "~BCR:IMG:LOAD:CHUNKSIZE?": return ChunkSize.ToString(Invariant);
                 case "~BCR:IMG:LOAD:FS?":
                     {

@@ -263,5 +263,50 @@ namespace InstrDiag.Tests.Samplers
                 Assert.Equal(3, multisampler.Received.Count(c => c.StartsWith("~BCR:IMG:LOAD:FS \"")));
             }
         }
+    
+        [Fact]
+        public void MultisamplerPrimeControlShowsAndSetsTheSamplersPrimeSolvents()
+        {
+            var multisampler = new MultisamplerModule(standIn, "G7167B", "DEAAC00007");
+            standIn.Modules.Add(multisampler);
+            var primeDriver = new IxteVexDevDrv { Connection = new AgilentNETLICOPConnector { Address = "127.0.0.1:" + standIn.Port } };
+            Assert.True(primeDriver.Connection.Connect());
+            try
+            {
+                UIThread.Run(() =>
+                {
+                    using (var form = new Form())
+                    using (var control = new Agilent.LabDeviceToolkit.LC.Samplers.ControlScreenHoudiniPrimeConfig())
+                    {
+                        form.Controls.Add(control);
+                        form.Show();
+                        // as a control screen hosts a custom control: driver, module, setpoints sent to the module
+                        var custom = (Agilent.LabDeviceToolkit.LC.InstrumentControlScreen.IControlScreenCustomControl)control;
+                        LC1100Module module = primeDriver.Modules.Single(m => m.ModuleType == "G7167B");
+                        custom.Instrument = primeDriver;
+                        custom.Item = module;
+                        custom.SendSetpoint += (s, e) => { e.ReplyData = primeDriver.Send(module, e.Instruction); };
+                        custom.PerformQuerySetpoint();
+
+                        var solvents = All(control).OfType<Agilent.LabDeviceToolkit.LC.Samplers.ControlScreenHoudiniPrimeConfigSolvent>().OrderBy(c => c.Name).ToList();
+                        Assert.Equal(new[] { 1, 30, 0, 0, 0, 0 }, solvents.SelectMany(c => new[] { c.Solvent, c.Time }).ToArray());
+                        Button send = All(control).OfType<Button>().Single(b => b.Name == "sendButton");
+                        Assert.False(send.Enabled);
+
+                        solvents[2].Solvent = 2;
+                        solvents[2].Time = 45;
+                        Assert.True(send.Enabled);
+                        send.PerformClick();
+                        Assert.False(send.Enabled);
+                    }
+                });
+            }
+            finally
+            {
+                primeDriver.Connection.Disconnect();
+            }
+            Assert.Equal(new[] { 1, 30, 0, 0, 2, 45 }, multisampler.Prime);
+            Assert.Equal("PRIME:SOLV 1,30,0,0,2,45", multisampler.Received.Single(c => c.StartsWith("PRIME:SOLV ")));
+        }
     }
 }
