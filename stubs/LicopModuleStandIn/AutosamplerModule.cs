@@ -16,11 +16,14 @@ namespace LicopModuleStandIn
     /// TRAY:MOVX/MOVZ/MOVT/MOVG steps, TRAY:HOME, NDLE position, SRNG) and of the injection valve
     /// (VLVE 0 mainpass, 2 bypass) that end with event 4016; MONA:NMV? (needle, valve); IVOL; TRAY:ENC?;
     /// MONA:TRQ axis,1 watches the torque of an axis, MONA:TRQ? gives "min,max,average" of its
-    /// last move; RSET resets the transport (ready event 109).
+    /// last move; RSET resets the transport (ready event 109). For an automation interface
+    /// (AutomationInterfaceSerial): MAMI:SER?, plate MAMI:PLTE 0/1 and side door MAMI:DOOR 0/1
+    /// (event 4260 when done), MAMI:PLTE?, MAMI:DOOR?.
     /// </summary>
     public sealed class AutosamplerModule : StandInModule
     {
         private const int MoveDone = 4016;
+        private const int MechanicsDone = 4260;
         private const int DoorOpened = 4030;
         private const int DoorClosed = 4031;
         private static readonly string[] AxisNames = { "X", "Z", "T", "G" };
@@ -43,6 +46,12 @@ namespace LicopModuleStandIn
         public bool Bypassed { get; private set; }
         public double InjectionVolume { get; private set; }
         public int LeftTray { get; set; }
+        /// <summary>The serial number of the automation interface the sampler serves (OPT? then holds AI), null for none.</summary>
+        public string AutomationInterfaceSerial { get; set; }
+        /// <summary>Automation interface: the plate is moved in (MAMI:PLTE 1), else ejected.</summary>
+        public bool PlateIn { get; private set; }
+        /// <summary>Automation interface: the side door is open (MAMI:DOOR 1).</summary>
+        public bool SideDoorOpen { get; private set; }
         public int RightTray { get; set; }
         /// <summary>The commands the sampler accepted, in their order.</summary>
         public List<string> Received { get; } = new List<string>();
@@ -125,6 +134,17 @@ namespace LicopModuleStandIn
                         Move(axis, 0);
                     After(200, () => Raise("ES", 109, 0));
                     return "";
+                case "MAMI:SER?": return AutomationInterfaceSerial == null ? null : Quote(AutomationInterfaceSerial);
+                case "MAMI:PLTE":
+                    PlateIn = Number(argument, 0, 1) == 1;
+                    After(100, () => Raise("EF", MechanicsDone, 0));
+                    return "";
+                case "MAMI:PLTE?": return PlateIn ? "1" : "0";
+                case "MAMI:DOOR":
+                    SideDoorOpen = Number(argument, 0, 1) == 1;
+                    After(100, () => Raise("EF", MechanicsDone, 0));
+                    return "";
+                case "MAMI:DOOR?": return SideDoorOpen ? "1" : "0";
                 case "ACT:APOS?":
                     return string.Format(Invariant, "1,1,{0},{1}", 1 + Math.Abs(mPositions["X"]) / 1000, 1);
                 default:
@@ -163,6 +183,23 @@ namespace LicopModuleStandIn
         protected override IEnumerable<string> HomeValues()
         {
             yield return "LGHT " + (LightOn ? "1" : "0");
+        }
+    }
+    /// <summary>An automation interface that hands plates to a sampler; the sampler answers for it.</summary>
+    public sealed class AutomationInterfaceModule : StandInModule
+    {
+        public AutomationInterfaceModule(StandInServer server, string type, string serial) : base(server, type, serial)
+        {
+        }
+
+        protected override string Execute(string header, string argument)
+        {
+            return null;
+        }
+
+        protected override IEnumerable<string> HomeValues()
+        {
+            yield break;
         }
     }
 }

@@ -94,7 +94,7 @@ namespace InstrDiag.Tests.Samplers
         /// <summary>
         /// Runs the test set's test on a UI thread as the program does, with the stand-in as the
         /// instrument. The operator answers the message boxes (see Operator) and, for a tool, works
-        /// on its screen once that shows and then stops the run. Returns the test's result.
+        /// on its screen once that shows and then stops the run. Returns the test's result (null for a tool that writes none).
         /// </summary>
         private static RESULT Run(IxteVexDevDrv driver, TESTSET testSet, string folder, Action<Form> operate, params Tuple<string, Action>[] answers)
         {
@@ -125,7 +125,7 @@ namespace InstrDiag.Tests.Samplers
                     app.ExitApplication();
                 }
             });
-            return testSet.Tests[0].RESULTS.Last();
+            return testSet.Tests[0].RESULTS == null ? null : testSet.Tests[0].RESULTS.Last();
         }
 
         /// <summary>The first visible control of the type in the form, once it shows.</summary>
@@ -307,6 +307,44 @@ namespace InstrDiag.Tests.Samplers
             }
             Assert.Equal(new[] { 1, 30, 0, 0, 2, 45 }, multisampler.Prime);
             Assert.Equal("PRIME:SOLV 1,30,0,0,2,45", multisampler.Received.Single(c => c.StartsWith("PRIME:SOLV ")));
+        }
+    
+        [Fact]
+        public void AutomationInterfaceToolMovesThePlateAndTheSideDoorOfItsSampler()
+        {
+            using (var aiStandIn = new StandInServer(IPAddress.Loopback, 0, 0))
+            {
+                var aiSampler = new AutosamplerModule(aiStandIn, "G1329B", "DEAAC00002") { Options = "AI", AutomationInterfaceSerial = "DEAAE00005" };
+                aiStandIn.Modules[1] = aiSampler;
+                aiStandIn.Modules.Add(new AutomationInterfaceModule(aiStandIn, "G2254A", "DEAAE00005"));
+                aiStandIn.Start();
+                var aiDriver = new IxteVexDevDrv { Connection = new AgilentNETLICOPConnector { Address = "127.0.0.1:" + aiStandIn.Port } };
+                Assert.True(aiDriver.Connection.Connect());
+                string folder = PlugInBuilder.NewFolder();
+                try
+                {
+                    Run(aiDriver, SamplerTest("AutomationInterfaceTest", "G2254A:DEAAE00005", folder), folder, form =>
+                    {
+                        var screen = Screen<Agilent.LabDeviceToolkit.LC.Samplers.AutomationInterfaceTestUI>(form);
+                        Func<string, Button> button = name => All(screen).OfType<Button>().Single(b => b.Name == name);
+                        // the plate is out and the side door closed: only moving in and opening are offered
+                        Assert.True(button("MovePlateInButton").Enabled && button("OpenSidedoorButton").Enabled);
+                        Assert.False(button("EjectPlateButton").Enabled || button("CloseSidedoorButton").Enabled);
+                        button("MovePlateInButton").PerformClick();
+                        Assert.True(aiSampler.PlateIn);
+                        Assert.True(button("EjectPlateButton").Enabled);
+                        button("OpenSidedoorButton").PerformClick();
+                        Assert.True(aiSampler.SideDoorOpen);
+                        Assert.True(button("CloseSidedoorButton").Enabled);
+                        Assert.Equal("Status Ready", All(screen).OfType<TextBox>().Single(t => t.Name == "mStatusTextBox").Text);
+                    });
+                }
+                finally
+                {
+                    aiDriver.Connection.Disconnect();
+                }
+                Assert.Equal(new[] { "MAMI:PLTE 1", "MAMI:DOOR 1" }, aiSampler.Received.Where(c => c.StartsWith("MAMI:") && !c.Contains("?")).ToArray());
+            }
         }
     }
 }
