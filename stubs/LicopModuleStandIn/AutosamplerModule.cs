@@ -82,8 +82,13 @@ namespace LicopModuleStandIn
                 return mPositions[axis];
         }
 
+        /// <summary>Commands the sampler refuses (RE 0003), as a sampler in a state that does not allow them.</summary>
+        public HashSet<string> Refused { get; } = new HashSet<string>();
+
         protected override string Execute(string header, string argument)
         {
+            if (Refused.Contains(header))
+                throw new InvalidOperationException(header);
             string value = Answer(header, argument);
             if (value != null)
                 Received.Add((header + " " + argument).Trim());

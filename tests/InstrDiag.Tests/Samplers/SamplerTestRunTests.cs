@@ -201,6 +201,19 @@ namespace InstrDiag.Tests.Samplers
         }
 
         [Fact]
+        public void TorqueTestFailsWhenTheSamplerRefusesItsTorqueReadout()
+        {
+            sampler.Refused.Add("MONA:TRQ?");
+            string folder = PlugInBuilder.NewFolder();
+            RESULT result = Run(driver, SamplerTest("AlsTorque", Sampler, folder), folder, null);
+
+            Assert.NotEqual(TESTSTATUS.Passed, result.TESTSTATUS);
+            Assert.Contains("RE 0003 MONA:TRQ", result.COMMENT);
+            // the test stops at the first refused readout: no other axis is watched
+            Assert.Equal(1, sampler.Received.Count(c => c.StartsWith("MONA:TRQ ")));
+        }
+
+        [Fact]
         public void InjectorStepsToolShowsTheSamplerScreenAndCarriesOutItsSteps()
         {
             string folder = PlugInBuilder.NewFolder();
