@@ -14,7 +14,7 @@ using Agilent.LabDeviceToolkit.Windows.Forms;
 using Agilent.LabDeviceToolkit.Windows.Forms.VisualStyles;
 using static Agilent.LabDeviceToolkit.Windows.Forms.NumericValue;
 using LCDeviceBase = Agilent.LabDeviceToolkit.LC.LCDeviceBase;
-using LCStatusBoxBase = Agilent.LabDeviceToolkit.LC.LCStatusBoxBase;
+using LCStatusBoxBase = Agilent.LabDeviceToolkit.LC.LCStatusBox;
 using Agilent.LabDeviceToolkit.IO;
 using Convert = Agilent.LabDeviceToolkit.LC.Data.Convert;
 
