@@ -31,7 +31,9 @@ namespace LicopModuleStandIn
     /// folder (events 31450 started, 31451 complete);
     /// ~BCR:IMG:LOAD:LOCALFILE? names the file of the last chunk; ~BCR:IMG:LOAD:ABRT;
     /// ACT:BCR:POWER? (31040 in operation). Prime solvents: PRIME:SOLV channel,time (three of them),
-    /// PRIME:SOLV?.
+    /// PRIME:SOLV?. Multi-mode needle wash: WASH:MULTI with its 18 fields (channel, time, seat back
+    /// flush, needle wash at the flush port and quoted name of three solvents, then the start
+    /// condition's channel, seat back flush and needle wash), WASH:MULTI?.
     /// </summary>
     public sealed class MultisamplerModule : StandInModule
     {
@@ -53,6 +55,9 @@ namespace LicopModuleStandIn
 
         public int ChunkSize { get; set; }
 
+        /// <summary>The multi-mode needle wash as WASH:MULTI sets it.</summary>
+        public string MultiWash { get; set; } = "1,10,1,0,\"Water\",2,20,0,1,\"ACN\",0,0,0,0,\"\",1,1,0";
+
         /// <summary>The prime solvents: channel and time (s) of each of the three.</summary>
         public int[] Prime { get; } = { 1, 30, 0, 0, 0, 0 };
 
@@ -72,6 +77,12 @@ namespace LicopModuleStandIn
             switch (header)
             {
                 case "ACT:BCR:POWER?": return "31040";
+                case "WASH:MULTI?": return MultiWash;
+                case "WASH:MULTI":
+                    if (argument.Split(',').Length != 18)
+                        throw new ArgumentException(argument);
+                    MultiWash = argument;
+                    return "";
                 case "PRIME:SOLV?": return string.Join(",", Prime.Select(v => v.ToString(Invariant)));
                 case "PRIME:SOLV":
                     {

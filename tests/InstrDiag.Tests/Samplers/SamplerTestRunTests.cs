@@ -359,5 +359,45 @@ namespace InstrDiag.Tests.Samplers
                 Assert.Equal(new[] { "MAMI:PLTE 1", "MAMI:DOOR 1" }, aiSampler.Received.Where(c => c.StartsWith("MAMI:") && !c.Contains("?")).ToArray());
             }
         }
+    
+        [Fact]
+        public void MultisamplerMultiWashControlShowsAndSetsTheSamplersNeedleWash()
+        {
+            var multisampler = new MultisamplerModule(standIn, "G7167B", "DEAAC00007");
+            standIn.Modules.Add(multisampler);
+            var washDriver = new IxteVexDevDrv { Connection = new AgilentNETLICOPConnector { Address = "127.0.0.1:" + standIn.Port } };
+            Assert.True(washDriver.Connection.Connect());
+            try
+            {
+                UIThread.Run(() =>
+                {
+                    using (var form = new Form())
+                    using (var control = new Agilent.LabDeviceToolkit.LC.Samplers.ControlScreenHoudiniMultiWashConfig())
+                    {
+                        form.Controls.Add(control);
+                        form.Show();
+                        var custom = (Agilent.LabDeviceToolkit.LC.InstrumentControlScreen.IControlScreenCustomControl)control;
+                        LC1100Module module = washDriver.Modules.Single(m => m.ModuleType == "G7167B");
+                        custom.Instrument = washDriver;
+                        custom.Item = module;
+                        custom.SendSetpoint += (s, e) => { e.ReplyData = washDriver.Send(module, e.Instruction); };
+                        custom.PerformQuerySetpoint();
+
+                        var solvent2 = All(control).OfType<Agilent.LabDeviceToolkit.LC.Samplers.ControlScreenHoudiniMultiWashConfigSolvent>().Single(c => c.Name == "controlScreenHoudiniMultiWashConfigSolvent2");
+                        Assert.Equal(new object[] { 2, 20, 0, 1, "ACN" }, new object[] { solvent2.Channel, solvent2.Time, solvent2.SeatBackFlush, solvent2.NeedleWashAtFlushPort, solvent2.SolventName });
+                        solvent2.Time = 35;
+                        solvent2.SolventName = "MeOH";
+                        Button send = All(control).OfType<Button>().Single(b => b.Name == "sendButton");
+                        Assert.True(send.Enabled);
+                        send.PerformClick();
+                    }
+                });
+            }
+            finally
+            {
+                washDriver.Connection.Disconnect();
+            }
+            Assert.Equal("1,10,1,0,\"Water\",2,35,0,1,\"MeOH\",0,0,0,0,\"\",1,1,0", multisampler.MultiWash);
+        }
     }
 }
