@@ -48,7 +48,7 @@ namespace InstrDiag.Tests.Samplers
         private static TESTSET SamplerTest(string objectName, string moduleUid, string folder)
         {
             string pluginFolder = Path.GetDirectoryName(typeof(Agilent.LabDeviceToolkit.LC.Samplers.TrayHandler).Assembly.Location);
-            TESTSET testSet = TESTSET.DeSerializeTestsetXML(Path.Combine(pluginFolder, "SamplerTests.xml"));
+            TESTSET testSet = TESTSET.DeSerializeTestsetXML(Path.Combine(pluginFolder, "Samplers.testset.xml"));
             TEST test = testSet.Items.OfType<TEST>().Single(t => t.LIB.OBJECTNAME == objectName);
             test.ID = "_1";
             test.LIB.LIBNAME = Path.Combine(pluginFolder, test.LIB.LIBNAME);
