@@ -308,8 +308,9 @@ namespace Agilent.LabDeviceToolkit.Xml {
             return Add(namedValue);
         }
 
-        public NAMEDVALUE Add(string name, string value, string unit, bool isValid) {
+        public NAMEDVALUE Add(string name, string value, string unit, bool isValid, bool completeToShow = true) {
             NAMEDVALUE namedValue = new NAMEDVALUE();
+            namedValue.COMPLETETOSHOW = completeToShow;
             namedValue.NAME = name;
             namedValue.NAMEDVALUE_VALUE = value;
             namedValue.NAMEDVALUE_UNIT = unit;

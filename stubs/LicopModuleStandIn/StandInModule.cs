@@ -32,7 +32,7 @@ namespace LicopModuleStandIn
         }
     }
 
-    public abstract class StandInModule
+    public abstract partial class StandInModule
     {
         protected const int NotInitialized = 1;
         protected static readonly CultureInfo Invariant = CultureInfo.InvariantCulture;
@@ -143,10 +143,11 @@ namespace LicopModuleStandIn
                     LoadState = 3;
             }
             TickModule(now);
+            TickRawData(now);
             if (now >= mNextActuals)
             {
                 mNextActuals = now.AddMilliseconds(500);
-                string actuals = Actuals();
+                string actuals = Monitored(Actuals());
                 if (actuals != null)
                     Server.SendToAll(this, "MO", Encoding.ASCII.GetBytes(actuals));
             }
@@ -221,8 +222,8 @@ namespace LicopModuleStandIn
                     ScheduleInitialized();
                     return "";
                 case "LIST":
-                    followUps.AddRange(Lists(argument.Trim('"', '\'')).Select(l => new KeyValuePair<string, byte[]>("LI", Encoding.ASCII.GetBytes(l))));
-                    return "";
+                    followUps.AddRange(Lists(argument.Trim('"', '\'').Trim()).Select(l => new KeyValuePair<string, byte[]>("LI", Encoding.ASCII.GetBytes(l))));
+                    return argument;
                 case "DIAG:LIST":
                     followUps.Add(new KeyValuePair<string, byte[]>("DI", Encoding.ASCII.GetBytes(Diagnosis(argument.Trim('"', '\'')))));
                     return "";
@@ -233,7 +234,7 @@ namespace LicopModuleStandIn
                 case "LOAD:STAT?":
                     return LoadState + ",0";
                 default:
-                    return null;
+                    return Monitor(header, argument, followUps);
             }
         }
 
@@ -333,7 +334,7 @@ namespace LicopModuleStandIn
                 else if (name == "SYS")
                     tables.Add(new KeyValuePair<string, string[]>(name, new[] { "SER " + Quote(Serial), "REV " + Quote(Firmware) }));
                 else
-                    tables.Add(new KeyValuePair<string, string[]>(name, new string[0]));
+                    tables.Add(new KeyValuePair<string, string[]>(name, (ListValues(name) ?? new string[0]).ToArray()));
             }
             for (int i = 0; i < tables.Count; i++)
                 yield return (i + 1 == tables.Count ? "LIX " : "LIC ") + tables[i].Key + "\n" + string.Concat(tables[i].Value.Select(v => v + ";"));
