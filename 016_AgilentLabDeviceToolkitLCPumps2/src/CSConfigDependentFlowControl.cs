@@ -142,7 +142,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2
                 RangeList range = new RangeList();
                 range.Add(new Range(0, CurrentMaxFlow, Range.RangeType.WhiteList));
 
-                base.SetBoxConfig(range, new TextReplacementList());
+                base.SetBoxConfig(range, new Windows.Forms.TextReplacementList());
             }
         }
 
@@ -181,7 +181,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2
 
         private void RegisterEventHandler()
         {
-            Pump.RegisterRecvHandler<InstrumentControl.RecvData>(EV_Handler);
+            Pump.RegisterRecvHandler(new InstrumentControl.RecvData(EV_Handler));
         }
 
         private void EV_Handler(object sender, ComponentDataEventArgs e)

@@ -9,6 +9,10 @@ using Agilent.LabDeviceToolkit.LC.InstrumentControlScreen;
 using Agilent.LabDeviceToolkit.Windows.Forms;
 using static Agilent.LabDeviceToolkit.Windows.Forms.NumericValue;
 using Agilent.LabDeviceToolkit.Windows.Forms.VisualStyles;
+using CmdSimpleCtrl = Agilent.LabDeviceToolkit.LC.InstrumentControlScreen.CmdSimpleCtrl;
+using IControlScreenCustomControl = Agilent.LabDeviceToolkit.LC.InstrumentControlScreen.IControlScreenCustomControl;
+using IControlScreenControl = Agilent.LabDeviceToolkit.LC.InstrumentControlScreen.IControlScreenControl;
+using SetpointEventArgs = Agilent.LabDeviceToolkit.LC.InstrumentControlScreen.SetpointEventArgs;
 
 namespace Agilent.LabDeviceToolkit.LC.Pumps2
 {
@@ -254,7 +258,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2
             _InstructionUserFriendlyName = _Title;
             // Off sends IPRC with no argument. Every other value, including the keep-current
             // entry, sends IPRC followed by the Setpoints text.
-            if (_IPRCOffReplacement.Matches(numberBox.Value.ToDouble()))
+            if (_IPRCOffReplacement.MatchesNumber(numberBox.Value.ToDouble()))
             {
                 _Instruction = "IPRC";
             }

@@ -5442,5 +5442,23 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2 {
                 return ResourceManager.GetString("ErrPumpNotReady", resourceCulture);
             }
         }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Sets the flow. The largest flow allowed follows the pump's flow mode (capillary or nano)..
+        /// </summary>
+        internal static string CSSetFlowHintCapNano {
+            get {
+                return ResourceManager.GetString("CSSetFlowHintCapNano", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Sets the flow. The largest flow allowed follows the pump's upper pressure limit..
+        /// </summary>
+        internal static string CSSetFlowHintHIPR {
+            get {
+                return ResourceManager.GetString("CSSetFlowHintHIPR", resourceCulture);
+            }
+        }
     }
 }

@@ -150,6 +150,12 @@ namespace Agilent.LabDeviceToolkit.Windows.Forms
             return mValid ? mNumber : double.NaN;
         }
 
+        /// <summary>The number in the value's culture (what a command sends).</summary>
+        public override string ToString()
+        {
+            return ToDouble().ToString(Culture);
+        }
+
         private TextOrNumberReplacement FindReplacement(string text, out double number)
         {
             foreach (var replacement in mNumberReplacements)

@@ -42,6 +42,10 @@ namespace LicopModuleStandIn
         public string[] ClosedLoop { get; private set; }
         public int[] SelectionValve { get; private set; }
         public double Pressure { get { return PumpOn ? Flow * BarPerFlow : 0; } }
+        /// <summary>The valve mode of a capillary pump: 0 normal, 1 micro, 2 test (events 2116..2118).</summary>
+        public int Mode { get; private set; }
+        /// <summary>The constant pressure (IPRC) in bar; null while it is off.</summary>
+        public double? ConstantPressure { get; private set; }
 
         /// <summary>The compressibility table of a channel ('A' or 'B').</summary>
         public SolventTable Table(char channel)
@@ -114,6 +118,22 @@ namespace LicopModuleStandIn
                 case "SSVB": SelectionValve[1] = (int)Number(argument, 0, 1); return "";
                 case "SSVA?": return SelectionValve[0].ToString(Invariant);
                 case "SSVB?": return SelectionValve[1].ToString(Invariant);
+                case "MODE":
+                    Mode = (int)Number(argument, 0, 2);
+                    Raise("ES", 2116 + Mode, 0);
+                    return "";
+                case "MODE?": return Mode.ToString(Invariant);
+                case "IPRC":
+                    if (argument.Length == 0)
+                        ConstantPressure = null;
+                    else
+                    {
+                        // -1 keeps the pressure the pump has now.
+                        double pressure = Number(argument, -1, 400);
+                        ConstantPressure = pressure == -1 ? Pressure : pressure;
+                    }
+                    return "";
+                case "IPRC?": return ConstantPressure.HasValue ? ConstantPressure.Value.ToString("0.0", Invariant) : "";
                 default: return null;
             }
         }

@@ -285,7 +285,7 @@ namespace LicopModuleStandIn
         protected static double Number(string argument, double min, double max)
         {
             double value;
-            if (!double.TryParse(argument, NumberStyles.Float, Invariant, out value) || value < min || value > max)
+            if (!double.TryParse(argument, NumberStyles.Float, Invariant, out value) || double.IsNaN(value) || value < min || value > max)
                 throw new ArgumentException(argument);
             return value;
         }

@@ -1,0 +1,127 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Net;
+using System.Reflection;
+using System.Windows.Forms;
+using Agilent.LabDeviceToolkit.IO;
+using Agilent.LabDeviceToolkit.LC.InstrumentControlScreen;
+using Agilent.LabDeviceToolkit.LC.Pumps2;
+using InstrDiag.Tests.TestSet;
+using LicopModuleStandIn;
+using Xunit;
+
+namespace InstrDiag.Tests.Pumps
+{
+    /// <summary>
+    /// The pump plug-in's control-screen controls as a control screen hosts a custom control
+    /// (driver, module, setpoints and queries sent to the module), against pumps of the stand-in.
+    /// </summary>
+    public class PumpControlScreenTests : IDisposable
+    {
+        private readonly StandInServer standIn = new StandInServer(IPAddress.Loopback, 0, 0);
+        private readonly BinaryPumpModule binaryPump, capillaryPump;
+        private readonly IxteVexDevDrv driver;
+
+        public PumpControlScreenTests()
+        {
+            binaryPump = new BinaryPumpModule(standIn, "G1312B", "DEAAF00005");
+            capillaryPump = new BinaryPumpModule(standIn, "G1376A", "DEAAF00008");
+            standIn.Modules.Add(binaryPump);
+            standIn.Modules.Add(capillaryPump);
+            standIn.Start();
+            driver = new IxteVexDevDrv { Connection = new AgilentNETLICOPConnector { Address = "127.0.0.1:" + standIn.Port } };
+            Assert.True(driver.Connection.Connect());
+        }
+
+        public void Dispose()
+        {
+            driver.Connection.Disconnect();
+            standIn.Dispose();
+        }
+
+        private LC1100Module Module(string type)
+        {
+            return driver.Modules.Single(m => m.ModuleType == type);
+        }
+
+        /// <summary>Hosts the control in a shown form with the module's driver, as the control screen does.</summary>
+        private void Host(CmdSimpleCtrl control, LC1100Module module, Action<NumberBox, Button> body)
+        {
+            UIThread.Run(() =>
+            {
+                using (var form = new Form())
+                using (control)
+                {
+                    form.Controls.Add(control);
+                    form.Show();
+                    var custom = (IControlScreenCustomControl)control;
+                    EventHandler<SetpointEventArgs> send = (s, e) =>
+                    {
+                        LCReplyData reply = driver.Send(module, e.Instruction);
+                        e.ReplyData = reply;
+                        e.Reply = reply.Reply;
+                    };
+                    custom.SendSetpoint += send;
+                    control.QuerySetpoint += send;
+                    custom.Instrument = driver;
+                    custom.Item = module;
+                    custom.PerformQuerySetpoint();
+                    var box = (NumberBox)typeof(CmdSimpleCtrl).GetField("numberBox", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(control);
+                    var button = (Button)typeof(CmdSimpleCtrl).GetField("btnSend", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(control);
+                    body(box, button);
+                }
+            });
+        }
+
+        /// <summary>Types the text into the box and leaves it, as the operator does before sending.</summary>
+        private static void Enter(NumberBox box, string text)
+        {
+            Control input = box.InputControl;
+            box.Text = text;
+            // leaving the box validates it (Mono raises no focus events without a message loop here)
+            typeof(Control).GetMethod("OnValidating", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(input, new object[] { new System.ComponentModel.CancelEventArgs() });
+        }
+
+        [Fact]
+        public void FlowControlShowsThePumpsFlowAndSetsAFlowUpToThePumpsLargestPurgeFlow()
+        {
+            driver.Send(Module("G1312B"), "FLOW 1.2");
+            Host(new CSConfigDependentFlowControl(), Module("G1312B"), (box, send) =>
+            {
+                Assert.Equal("1.20", box.Text);
+                // the binary pump purges at 5 ml/min at most: a larger flow is refused by the box
+                box.Text = "6";
+                Assert.False(box.IsValidNumber);
+                box.Text = "2.5";
+                Assert.True(box.IsValidNumber && send.Enabled);
+                send.PerformClick();
+                Assert.Equal(2.5, binaryPump.Flow);
+                Assert.Equal("2.50", box.Text);
+            });
+        }
+
+        [Fact]
+        public void ConstantPressureControlSetsAndSwitchesOffThePressureOnlyInMicroMode()
+        {
+            LC1100Module module = Module("G1376A");
+            driver.Send(module, "MODE 1");
+            Host(new ControlScreenIRPCControl(), module, (box, send) =>
+            {
+                Assert.True(box.Enabled);
+                Enter(box, "250");
+                Assert.True(send.Enabled);
+                send.PerformClick();
+                Assert.Equal(250.0, capillaryPump.ConstantPressure);
+                Enter(box, "Off");
+                send.PerformClick();
+                Assert.Null(capillaryPump.ConstantPressure);
+
+                // back in normal mode the pump takes no constant pressure: the box is disabled
+                driver.Send(module, "MODE 0");
+                ((IControlScreenCustomControl)box.Parent).PerformQuerySetpoint();
+                Assert.False(box.Enabled);
+            });
+        }
+    }
+}
