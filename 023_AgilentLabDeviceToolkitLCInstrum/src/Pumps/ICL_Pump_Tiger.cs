@@ -605,7 +605,8 @@ namespace Agilent.LabDeviceToolkit.LC.InstrumentControl.Pumps
             AL = 0x01,
             AR = 0x02,
             BL = 0x04,
-            BR = 0x08
+            BR = 0x08,
+            None = 0, AHeads = AL | AR, BHeads = BL | BR, All = AHeads | BHeads
         }
         #endregion
 

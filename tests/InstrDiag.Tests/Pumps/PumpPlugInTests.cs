@@ -27,6 +27,7 @@ namespace InstrDiag.Tests.Pumps
     {
         private const string FlexCubeId = "G4227A:DEAAE00004";
         private const string BinaryPumpId = "G1312B:DEAAF00005";
+        private const string PrepPumpId = "G7161A:DEAAG00009";
         private static readonly string Bin = AppDomain.CurrentDomain.BaseDirectory;
 
         private readonly StandInServer standIn = new StandInServer(IPAddress.Loopback, 0, 0);
@@ -44,6 +45,7 @@ namespace InstrDiag.Tests.Pumps
             binaryPump = new BinaryPumpModule(standIn, "G1312B", "DEAAF00005");
             standIn.Modules.Add(flexCube);
             standIn.Modules.Add(binaryPump);
+            standIn.Modules.Add(new BinaryPumpModule(standIn, "G7161A", "DEAAG00009"));
             standIn.Start();
             driver = new IxteVexDevDrv { Connection = new AgilentNETLICOPConnector { Address = "127.0.0.1:" + standIn.Port } };
             Assert.True(driver.Connection.Connect());
@@ -305,6 +307,28 @@ namespace InstrDiag.Tests.Pumps
                 Assert.Equal(pump.Channels.Count, dialog.Channels.Length);
                 Assert.Equal(200, dialog.TestPressure);
             }
+        }
+
+        [Fact]
+        public void PrepPumpPrepareDialogOffersTheChannelsOfTheSelectedHeads()
+        {
+            ICL_Pump pump = new ICL_Instrument(driver).GetModule<ICL_BaseDevice>(PrepPumpId) as ICL_Pump;
+            Assert.IsType<ICL_Pump_Cetus>(pump);
+            UIThread.Run(() =>
+            {
+                using (var dialog = new PrepPumpPrepareDlg(pump, PrepHeadSelection.SelectionRule.AllPossible, true, true, "Select the heads"))
+                {
+                    dialog.Show();
+                    // all heads of both channels, and the pump's four solvent channels (A1, A2, B1, B2)
+                    Assert.Equal(ICL_Pump_Cetus.Heads.All, dialog.SelectedHeads);
+                    Assert.Equal(4, dialog.Channels.Length);
+
+                    foreach (string name in new[] { "cb_BL", "cb_BR" })
+                        ((CheckBox)AllControls(dialog).Single(c => c.Name == name)).Checked = false;
+                    Assert.Equal(ICL_Pump_Cetus.Heads.AHeads, dialog.SelectedHeads);
+                    Assert.Equal(2, dialog.Channels.Length);
+                }
+            });
         }
     }
 }

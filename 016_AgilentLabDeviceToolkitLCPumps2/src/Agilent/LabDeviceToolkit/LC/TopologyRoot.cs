@@ -148,14 +148,14 @@ namespace Agilent.LabDeviceToolkit.LC
                 // Each read is joined with &&, so after the first failure the later reads are
                 // skipped and their properties take the out value left from the earlier call, or
                 // the initial zero or empty value.
-                InitializationSucceeded = InitializationSucceeded && CheckAndGetValueFromToken<Int64>(odfObject, "LOOP_COUNT_DECK_A", out value, 0);
+                InitializationSucceeded = InitializationSucceeded && GetValueFromToken<Int64>(odfObject, "LOOP_COUNT_DECK_A", out value, 0);
                 LoopCountDeckA = value;
-                InitializationSucceeded = InitializationSucceeded && CheckAndGetValueFromToken<Int64>(odfObject, "LOOP_COUNT_DECK_B", out value, 0);
+                InitializationSucceeded = InitializationSucceeded && GetValueFromToken<Int64>(odfObject, "LOOP_COUNT_DECK_B", out value, 0);
                 LoopCountDeckB = value;
                 string strVal = string.Empty;
-                InitializationSucceeded = InitializationSucceeded && CheckAndGetValueFromToken<string>(odfObject, "SW_VERSION", out strVal, string.Empty);
+                InitializationSucceeded = InitializationSucceeded && GetValueFromToken<string>(odfObject, "SW_VERSION", out strVal, string.Empty);
                 SoftwareVersion = strVal;
-                InitializationSucceeded = InitializationSucceeded && CheckAndGetValueFromToken<string>(odfObject, "VERSION", out strVal, string.Empty);
+                InitializationSucceeded = InitializationSucceeded && GetValueFromToken<string>(odfObject, "VERSION", out strVal, string.Empty);
                 Version = strVal;
                 // Only the first element of DETECTORS is read; any further detectors are ignored.
                 JToken detector = odfObject?.SelectToken("DETECTORS");
@@ -167,9 +167,9 @@ namespace Agilent.LabDeviceToolkit.LC
                     return this.InitializationSucceeded;
                 }
                 double val = 0;
-                InitializationSucceeded = InitializationSucceeded && CheckAndGetValueFromToken<double>(detector.First, "DELAYVOL", out val, double.NaN);
+                InitializationSucceeded = InitializationSucceeded && GetValueFromToken<double>(detector.First, "DELAYVOL", out val, double.NaN);
                 DetectorDelayVolume = val;
-                InitializationSucceeded = InitializationSucceeded && CheckAndGetValueFromToken<string>(detector.First, "DETECTORID", out strVal, string.Empty);
+                InitializationSucceeded = InitializationSucceeded && GetValueFromToken<string>(detector.First, "DETECTORID", out strVal, string.Empty);
                 DetectorId = strVal;
 
                 JToken asmToken = odfObject?.SelectToken("ASM_CONFIG");
@@ -183,7 +183,7 @@ namespace Agilent.LabDeviceToolkit.LC
                 // added as a new entry.
                 foreach (var capChild in asmToken.Children())
                 {
-                    InitializationSucceeded = InitializationSucceeded && CheckAndGetValueFromToken<string>(capChild, "FUNCTIONSTRING", out strVal, string.Empty);
+                    InitializationSucceeded = InitializationSucceeded && GetValueFromToken<string>(capChild, "FUNCTIONSTRING", out strVal, string.Empty);
                     if (InitializationSucceeded)
                     {
                         // ToOdfJson writes only the three fixed keys, so any extra entry added
@@ -196,9 +196,9 @@ namespace Agilent.LabDeviceToolkit.LC
                         asm.FunctionString = strVal;
                         // strVal is reused, so the function string has to be stored before this
                         // call overwrites it.
-                        InitializationSucceeded = InitializationSucceeded && CheckAndGetValueFromToken<string>(capChild, "TYPE", out strVal, string.Empty);
+                        InitializationSucceeded = InitializationSucceeded && GetValueFromToken<string>(capChild, "TYPE", out strVal, string.Empty);
                         asm.Type = strVal;
-                        InitializationSucceeded = InitializationSucceeded && CheckAndGetValueFromToken<string>(capChild, "USERSTRING", out strVal, string.Empty);
+                        InitializationSucceeded = InitializationSucceeded && GetValueFromToken<string>(capChild, "USERSTRING", out strVal, string.Empty);
                         asm.UserString = strVal;
                     }
                 }
