@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.ComponentModel;
+using System.Windows.Forms;
 
 namespace Agilent.InstrDiag
 {
@@ -10,6 +11,7 @@ namespace Agilent.InstrDiag
     public class DataBinder
     {
         private readonly List<KeyValuePair<INotifyPropertyChanged, PropertyChangedEventHandler>> bindings = new List<KeyValuePair<INotifyPropertyChanged, PropertyChangedEventHandler>>();
+        private readonly List<Binding> controlBindings = new List<Binding>();
 
         /// <summary>
         /// Subscribes the handler to the source; a null source is ignored.
@@ -24,8 +26,22 @@ namespace Agilent.InstrDiag
             bindings.Add(new KeyValuePair<INotifyPropertyChanged, PropertyChangedEventHandler>(source, handler));
         }
 
+        /// <summary>
+        /// Binds the control's property to the source's member (a control of a screen shows a
+        /// value of the lab data and follows its changes).
+        /// </summary>
+        public void AddBinding(Control control, string propertyName, object source, string dataMember)
+        {
+            controlBindings.Add(control.DataBindings.Add(propertyName, source, dataMember));
+        }
+
         public void ClearBindings()
         {
+            foreach (Binding binding in controlBindings)
+            {
+                binding.Control.DataBindings.Remove(binding);
+            }
+            controlBindings.Clear();
             foreach (KeyValuePair<INotifyPropertyChanged, PropertyChangedEventHandler> binding in bindings)
             {
                 binding.Key.PropertyChanged -= binding.Value;
