@@ -767,7 +767,7 @@ namespace Agilent.InstrDiag.UI
                     zip.ExtractAll(this.tempDirectory);
                 }
 
-                string fileName = "EvlaLin.Data2.xml";
+                string fileName = "AgiInstrDiag.Data2.xml";
 
                 if (!System.IO.File.Exists(System.IO.Path.Combine(this.tempDirectory, fileName)))
                 {

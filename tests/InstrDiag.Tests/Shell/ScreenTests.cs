@@ -176,6 +176,37 @@ namespace InstrDiag.Tests.Shell
         }
 
         [Fact]
+        public void LogsAreExportedToAZipThatLoadsForReview()
+        {
+            DaidalosMainForm form = ShellKit.Open();
+            string zipPath = Path.Combine(Path.GetTempPath(), "logs-" + Guid.NewGuid().ToString("N") + ".zip");
+            try
+            {
+                ILabSystem system = AddConnectedSystem("Export LC");
+                ILabDevice module = system.SysInstruments.Single().InstrDevList.Single();
+                module.AddResult(new LogResult { Title = "Leak Test", LogType = "Result", Result = "Passed", TimeStamp = DateTime.Now, DeviceType = module.Type, DeviceSerial = module.Serial });
+                ShellKit.Navigate(form, typeof(UcLogsResults));
+                UcLogsResults logs = (UcLogsResults)form.CurrentScreen;
+                LogGridView grid = ShellKit.Field<LogGridView>(logs, "mLogView");
+                ShellKit.Pump(() => grid.Data.Any(r => r.Title == "Leak Test"));
+
+                using (ShellKit.OnWindowThread(form))
+                    ShellKit.WithFileDialog(() => ShellKit.Field<Button>(logs, "btnExport").PerformClick(), zipPath);
+                using (ZipFile zip = ZipFile.Read(zipPath))
+                    Assert.Contains(AppController.DATA_FILE_NAME, zip.EntryFileNames);
+
+                // The exported file loads as outside data: its system is offered as a filter.
+                ShellKit.WithFileDialog(() => ShellKit.Field<Button>(logs, "btnLoad").PerformClick(), zipPath);
+                Assert.Contains("Export LC stack", ShellKit.Field<ListBox>(logs, "lbInstr").Items.Cast<object>().Select(Convert.ToString));
+            }
+            finally
+            {
+                ShellKit.Close(form);
+                File.Delete(zipPath);
+            }
+        }
+
+        [Fact]
         public void FirmwareScreenListsTheInstrumentsOfTheSystemGroup()
         {
             DaidalosMainForm form = ShellKit.Open();

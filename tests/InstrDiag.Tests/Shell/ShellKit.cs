@@ -211,6 +211,75 @@ namespace InstrDiag.Tests.Shell
                 throw new InvalidOperationException("A window stayed open: " + string.Join(" | ", stuck));
         }
 
+        /// <summary>
+        /// Runs the action (which asks for a file with Mono's open or save dialog) and answers
+        /// the dialog with the path.
+        /// </summary>
+        public static void WithFileDialog(Action open, string path)
+        {
+            var timer = new System.Windows.Forms.Timer { Interval = 50 };
+            timer.Tick += (s, e) =>
+            {
+                Form dialog = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Visible && f.GetType().Name == "DialogForm");
+                if (dialog == null)
+                    return;
+                timer.Stop();
+                dialog.Controls.OfType<ComboBox>().Single(c => c.DropDownStyle == ComboBoxStyle.DropDown).Text = path;
+                dialog.Controls.OfType<Button>().Single(b => b.Text.Replace("&", string.Empty) == "Save" || b.Text.Replace("&", string.Empty) == "Open").PerformClick();
+            };
+            timer.Start();
+            try
+            {
+                open();
+            }
+            finally
+            {
+                timer.Dispose();
+            }
+        }
+
+        /// <summary>
+        /// While the result lives, the program's workers send their progress and their end to the
+        /// window's thread, as in the program, which has one UI thread (under the test host, Mono
+        /// sends them to the host's post loop).
+        /// </summary>
+        public static IDisposable OnWindowThread(Control window)
+        {
+            return new WindowThreadContext(window);
+        }
+
+        private sealed class WindowThreadContext : SynchronizationContext, IDisposable
+        {
+            private readonly Control window;
+            private readonly SynchronizationContext previous = SynchronizationContext.Current;
+
+            public WindowThreadContext(Control window)
+            {
+                this.window = window;
+                // The message loops of the dialogs keep this context rather than installing their own.
+                WindowsFormsSynchronizationContext.AutoInstall = false;
+                SetSynchronizationContext(this);
+            }
+
+            public override void Send(SendOrPostCallback d, object state)
+            {
+                if (window.InvokeRequired)
+                    window.Invoke(d, state);
+                else
+                    d(state);
+            }
+
+            public override void Post(SendOrPostCallback d, object state) => window.BeginInvoke(d, state);
+
+            public override SynchronizationContext CreateCopy() => this;
+
+            public void Dispose()
+            {
+                WindowsFormsSynchronizationContext.AutoInstall = true;
+                SetSynchronizationContext(previous);
+            }
+        }
+
         public static string AllText(Control control)
         {
             string text = control.Text;

@@ -1,8 +1,12 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Resources;
+using System.Threading;
 using System.Windows.Forms;
 using Agilent.InstrDiag;
 using Agilent.InstrDiag.Common;
@@ -21,6 +25,40 @@ namespace InstrDiag.Tests.Shell
     [Collection(AppDataCollection.Name)]
     public class ShellTests
     {
+        [Fact]
+        public void ExeOpensTheMainWindowWithItsVersionOnTheGivenDataFolder()
+        {
+            // The program runs as the user starts it, in its own process; its windows are read
+            // from the X server.
+            string exe = typeof(Exec.Program).Assembly.Location;
+            string data = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "exe-data-" + Guid.NewGuid().ToString("N"))).FullName;
+            var strings = new ResourceManager("Agilent.InstrDiag.Resources.Strings", typeof(Exec.Program).Assembly);
+            var en = new CultureInfo("en-US");
+            string title = "\"" + string.Format(strings.GetString("AppFormVersionString", en), strings.GetString("MajorVersion", en), strings.GetString("MinorVersion", en), strings.GetString("BuildNumber", en)) + "\"";
+            using (Process program = Process.Start(new ProcessStartInfo("mono", "\"" + exe + "\" -data \"" + data + "\"") { UseShellExecute = false }))
+            {
+                try
+                {
+                    string windows = string.Empty;
+                    for (int i = 0; i < 300 && !program.HasExited && !(windows.Contains(title) && windows.Contains("\"System Overview\"")); i++)
+                    {
+                        Thread.Sleep(100);
+                        using (Process list = Process.Start(new ProcessStartInfo("xwininfo", "-root -tree") { UseShellExecute = false, RedirectStandardOutput = true }))
+                            windows = list.StandardOutput.ReadToEnd();
+                    }
+                    Assert.False(program.HasExited);
+                    Assert.Contains(title, windows);
+                    Assert.Contains("\"System Overview\"", windows);
+                    Assert.True(Directory.Exists(Path.Combine(data, "Data")));
+                }
+                finally
+                {
+                    if (!program.HasExited)
+                        program.Kill();
+                }
+            }
+        }
+
         [Fact]
         public void ProgramStartsShowsItsVersionNavigatesAndCloses()
         {
