@@ -207,14 +207,22 @@ namespace InstrDiag.Tests.Shell
         }
 
         [Fact]
-        public void FirmwareScreenListsTheInstrumentsOfTheSystemGroup()
+        public void FirmwareScreenConnectsTheAddOnsUpdatePanelForAnInstrumentOfTheGroup()
         {
             DaidalosMainForm form = ShellKit.Open();
             try
             {
                 ILabSystem system = AddConnectedSystem("Firmware LC");
                 ShellKit.Navigate(form, typeof(UcFWUpdate));
-                Assert.Contains(ShellKit.All<FWUHeader>(form.CurrentScreen), h => h.HeaderName == "Firmware LC stack");
+                FWUHeader header = ShellKit.All<FWUHeader>(form.CurrentScreen).Single(h => h.HeaderName == "Firmware LC stack");
+
+                // Connecting for the update frees the instrument from the program's own connection
+                // and connects the add-on's update panel, which gets the firmware folder.
+                ShellKit.Find<Button>(header, "btnConnect").PerformClick();
+                ShellKit.FwUpdate panel = ShellKit.All<ShellKit.FwUpdate>(form.CurrentScreen).Single(p => (string)p.Tag == "Firmware LC stack");
+                Assert.True(panel.IsConnected);
+                Assert.Equal(AppSet.Settings.FWUpdatePath, panel.FirmwarePath);
+                ShellKit.Pump(() => system.SysInstruments.Single().InstrStatus == Status.Offline);
             }
             finally
             {
@@ -256,14 +264,16 @@ namespace InstrDiag.Tests.Shell
         }
 
         [Fact]
-        public void AppsScreenListsNoAppThatTheLicencesDoNotCover()
+        public void AppsScreenLoadsTheAppsOfItsPlugInsAndListsNoneThatTheLicencesDoNotCover()
         {
             DaidalosMainForm form = ShellKit.Open();
             var app = new PluginInfo("ShellApps") { DllPath = new List<string> { typeof(ShellKit).Assembly.Location } };
             ShellKit.Plugins().Plugins.Add(app);
             try
             {
+                int created = ShellKit.LicensedApp.Created;
                 ShellKit.Navigate(form, typeof(UcApps));
+                Assert.True(ShellKit.LicensedApp.Created > created);
                 Assert.Empty(ShellKit.All<AppPanel>(form.CurrentScreen));
             }
             finally

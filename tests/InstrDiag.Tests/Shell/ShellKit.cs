@@ -368,7 +368,7 @@ namespace InstrDiag.Tests.Shell
         }
 
         /// <summary>
-        /// The firmware update panel of the instrument; it connects and updates nothing.
+        /// The firmware update panel of the instrument; it notes that it is connected and updates nothing.
         /// </summary>
         internal class FwUpdate : UserControl, IFwUpdate
         {
@@ -382,11 +382,41 @@ namespace InstrDiag.Tests.Shell
             public event EventHandler<IntEventArgs> PreferredHeightChanged { add { } remove { } }
             public event EventHandler ReadyForUpdate { add { } remove { } }
             public event EventHandler NotReadyForUpdate { add { } remove { } }
-            public void Connect() { }
-            public void Disconnect() { }
+            public bool IsConnected { get; private set; }
+            public void Connect() => IsConnected = true;
+            public void Disconnect() => IsConnected = false;
             public void FirmwareUpdate() { }
             public string InstrumentAddress { get; set; }
             public string FirmwarePath { get; set; }
+        }
+
+        /// <summary>
+        /// An app of the Apps screen (found in this assembly when it is listed as a plug-in) that
+        /// a licence key of product 4711 unlocks.
+        /// </summary>
+        internal class LicensedApp : UserControl, IAppScreen
+        {
+            public static int Created;
+
+            public LicensedApp()
+            {
+                Created++;
+            }
+
+            public event EventHandler<AppCallEventArgs> CallbackEvent { add { } remove { } }
+            public string AppName => "Pressure Log";
+            public string Description => "Logs the pump pressure";
+            public Image Icon => null;
+            public int Priority => 1;
+            public string HelpName => string.Empty;
+            public string HelpID => string.Empty;
+            public string DataStoragePath { get; set; }
+            public ProductLevel ValidForLevel => ProductLevel.Basic;
+            public List<int> ValidForProductNumbers => new List<int> { 4711 };
+            public bool ShowBuyHint => false;
+            public bool CheckPrerequisites(List<IAddonInstrument> availableAddons) => true;
+            public void Init() { }
+            public void Release() { }
         }
 
         internal class Procedure : ILDTPlugin
