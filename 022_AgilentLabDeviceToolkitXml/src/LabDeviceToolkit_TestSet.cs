@@ -442,6 +442,8 @@ namespace Agilent.LabDeviceToolkit.Xml {
         /// <summary>
         /// The LIMITVALUE with this NAME; KeyNotFoundException when there is none.
         /// </summary>
+        public object this[string name] { get { return (object)Array.Find(LIMITVALUE ?? new LIMITVALUE[0], l => l.NAME == name) ?? (object)Array.Find(LIMITRANGE ?? new LIMITRANGE[0], l => l.NAME == name) ?? Array.Find(LIMITRELATIVE ?? new LIMITRELATIVE[0], l => l.NAME == name); } }
+
         public LIMITVALUE GetLimitValue(string name) {
             return Find(LIMITVALUE, l => l.NAME == name, name);
         }
@@ -836,6 +838,7 @@ namespace Agilent.LabDeviceToolkit.Xml {
 
         [XmlAnyElementAttribute()]
         public System.Xml.XmlElement[] Any;
+        public string XMLElementString(string name) { System.Xml.XmlElement element = Any == null ? null : Array.Find(Any, e => e.Name == name); return element == null ? null : element.OuterXml; }
     }
 
     /// <remarks/>
@@ -859,6 +862,8 @@ namespace Agilent.LabDeviceToolkit.Xml {
 
         [XmlElementAttribute("VALUE")]
         public VALUE[] VALUE;
+
+        public VALUE this[string name] { get { return VALUE == null ? null : Array.Find(VALUE, v => v.NAME == name); } }
     }
 
     /// <remarks/>
@@ -883,7 +888,8 @@ namespace Agilent.LabDeviceToolkit.Xml {
 
         public RESULT_LOG_NAME RESULT_LOG_FILENAME;
 
-        public string RESULT_LOG_EXTENSION;
+        [DefaultValueAttribute("lrs")]
+        public string RESULT_LOG_EXTENSION = "lrs";
 
         public RESULT_LOG_SAVEMODE RESULT_LOG_SAVEMODE;
 
