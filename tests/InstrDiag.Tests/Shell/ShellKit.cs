@@ -211,6 +211,75 @@ namespace InstrDiag.Tests.Shell
                 throw new InvalidOperationException("A window stayed open: " + string.Join(" | ", stuck));
         }
 
+        /// <summary>
+        /// Runs the action (which asks for a file with Mono's open or save dialog) and answers
+        /// the dialog with the path.
+        /// </summary>
+        public static void WithFileDialog(Action open, string path)
+        {
+            var timer = new System.Windows.Forms.Timer { Interval = 50 };
+            timer.Tick += (s, e) =>
+            {
+                Form dialog = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Visible && f.GetType().Name == "DialogForm");
+                if (dialog == null)
+                    return;
+                timer.Stop();
+                dialog.Controls.OfType<ComboBox>().Single(c => c.DropDownStyle == ComboBoxStyle.DropDown).Text = path;
+                dialog.Controls.OfType<Button>().Single(b => b.Text.Replace("&", string.Empty) == "Save" || b.Text.Replace("&", string.Empty) == "Open").PerformClick();
+            };
+            timer.Start();
+            try
+            {
+                open();
+            }
+            finally
+            {
+                timer.Dispose();
+            }
+        }
+
+        /// <summary>
+        /// While the result lives, the program's workers send their progress and their end to the
+        /// window's thread, as in the program, which has one UI thread (under the test host, Mono
+        /// sends them to the host's post loop).
+        /// </summary>
+        public static IDisposable OnWindowThread(Control window)
+        {
+            return new WindowThreadContext(window);
+        }
+
+        private sealed class WindowThreadContext : SynchronizationContext, IDisposable
+        {
+            private readonly Control window;
+            private readonly SynchronizationContext previous = SynchronizationContext.Current;
+
+            public WindowThreadContext(Control window)
+            {
+                this.window = window;
+                // The message loops of the dialogs keep this context rather than installing their own.
+                WindowsFormsSynchronizationContext.AutoInstall = false;
+                SetSynchronizationContext(this);
+            }
+
+            public override void Send(SendOrPostCallback d, object state)
+            {
+                if (window.InvokeRequired)
+                    window.Invoke(d, state);
+                else
+                    d(state);
+            }
+
+            public override void Post(SendOrPostCallback d, object state) => window.BeginInvoke(d, state);
+
+            public override SynchronizationContext CreateCopy() => this;
+
+            public void Dispose()
+            {
+                WindowsFormsSynchronizationContext.AutoInstall = true;
+                SetSynchronizationContext(previous);
+            }
+        }
+
         public static string AllText(Control control)
         {
             string text = control.Text;
@@ -299,7 +368,7 @@ namespace InstrDiag.Tests.Shell
         }
 
         /// <summary>
-        /// The firmware update panel of the instrument; it connects and updates nothing.
+        /// The firmware update panel of the instrument; it notes that it is connected and updates nothing.
         /// </summary>
         internal class FwUpdate : UserControl, IFwUpdate
         {
@@ -313,11 +382,41 @@ namespace InstrDiag.Tests.Shell
             public event EventHandler<IntEventArgs> PreferredHeightChanged { add { } remove { } }
             public event EventHandler ReadyForUpdate { add { } remove { } }
             public event EventHandler NotReadyForUpdate { add { } remove { } }
-            public void Connect() { }
-            public void Disconnect() { }
+            public bool IsConnected { get; private set; }
+            public void Connect() => IsConnected = true;
+            public void Disconnect() => IsConnected = false;
             public void FirmwareUpdate() { }
             public string InstrumentAddress { get; set; }
             public string FirmwarePath { get; set; }
+        }
+
+        /// <summary>
+        /// An app of the Apps screen (found in this assembly when it is listed as a plug-in) that
+        /// a licence key of product 4711 unlocks.
+        /// </summary>
+        internal class LicensedApp : UserControl, IAppScreen
+        {
+            public static int Created;
+
+            public LicensedApp()
+            {
+                Created++;
+            }
+
+            public event EventHandler<AppCallEventArgs> CallbackEvent { add { } remove { } }
+            public string AppName => "Pressure Log";
+            public string Description => "Logs the pump pressure";
+            public Image Icon => null;
+            public int Priority => 1;
+            public string HelpName => string.Empty;
+            public string HelpID => string.Empty;
+            public string DataStoragePath { get; set; }
+            public ProductLevel ValidForLevel => ProductLevel.Basic;
+            public List<int> ValidForProductNumbers => new List<int> { 4711 };
+            public bool ShowBuyHint => false;
+            public bool CheckPrerequisites(List<IAddonInstrument> availableAddons) => true;
+            public void Init() { }
+            public void Release() { }
         }
 
         internal class Procedure : ILDTPlugin
