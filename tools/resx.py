@@ -170,12 +170,19 @@ def main():
             if m:
                 cls = m.group(2)
                 resources[os.path.join(folder, cls + '.resx')] = (m.group(1), designer_entries(src))
-            for cls in set(re.findall(r'ComponentResourceManager\(\s*typeof\s*\(\s*(\w+)\s*\)\s*\)', src)):
+            for cls in set(re.findall(r'ComponentResourceManager\(\s*typeof\s*\(\s*(?:global::)?(?:[\w\.]+\.)?(\w+)\s*\)\s*\)', src)):
                 ns = namespace_of(src, cls)
                 name = (ns + '.' if ns else '') + cls
                 path = os.path.join(folder, cls + '.resx')
                 old = resources.get(path, (name, []))[1]
                 resources[path] = (name, old + form_entries(src))
+        for f in files:
+            # the other parts of a partial resource class (Strings.2.Designer.cs ...) hold more keys
+            src = open(f, encoding='utf-8-sig', errors='replace').read()
+            m = re.search(r'partial\s+class\s+(\w+)', src)
+            path = m and os.path.join(os.path.dirname(f), m.group(1) + '.resx')
+            if m and path in resources and 'ResourceManager.GetString(' in src and not re.search(r'new\s+(?:global::)?(?:System\.Resources\.)?ResourceManager\(', src):
+                resources[path] = (resources[path][0], resources[path][1] + designer_entries(src))
         for path, (name, entries) in resources.items():
             old = open(path, encoding='utf-8').read() if os.path.exists(path) else HEAD + '</root>\n'
             seen, body = set(html.unescape(n) for n in re.findall(r'<data name="([^"]*)"', old)), []

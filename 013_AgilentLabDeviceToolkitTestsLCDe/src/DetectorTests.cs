@@ -426,7 +426,7 @@ namespace Agilent.LabDeviceToolkit.Tests.LC.Detector
 				// regardless of the user's locale.
 				if (!double.TryParse(timeout, NumberStyles.Number, CultureInfo.InvariantCulture, out timeoutMs))
 				{
-					this.TestStatus = TESTSTATUS.ERROR;
+					this.TestStatus = TESTSTATUS.Failed;
 					return;
 				}
 
@@ -441,12 +441,12 @@ namespace Agilent.LabDeviceToolkit.Tests.LC.Detector
 			catch (EnhancedLCPluginException lcpe)
 			{
 				lcpe.UpdateTestStatus(this);
-				this.TestStatus = TESTSTATUS.ERROR;
+				this.TestStatus = TESTSTATUS.Failed;
 			}
 			catch (Exception ex)
 			{
 				EPTrace.Error(ex.Message);
-				this.TestStatus = TESTSTATUS.ERROR;
+				this.TestStatus = TESTSTATUS.Failed;
 			}
 		}
 
@@ -473,7 +473,7 @@ namespace Agilent.LabDeviceToolkit.Tests.LC.Detector
 				// and subscribe the handler twice.
 				m_monitoringCellTags = true;
 				LCReplyData readyState = Instrument.SendCommand(ModuleUnderTest, CellTagCommand);
-				if (readyState != null && readyState.Type == LCReplyData.ReplyType.Normal)
+				if (readyState != null && readyState.Type == LCReplyData.ReplyType.ReplyAccepted)
 				{
 					// Reply code 0 means a tag is attached. Any other code, an error reply or no
 					// reply counts as no tag.
@@ -506,7 +506,7 @@ namespace Agilent.LabDeviceToolkit.Tests.LC.Detector
 				// LampTagAvailable setter calls back into this method.
 				m_monitoringLampTags = true;
 				LCReplyData readyState = Instrument.SendCommand(ModuleUnderTest, LampTagCommand);
-				if (readyState != null && readyState.Type == LCReplyData.ReplyType.Normal)
+				if (readyState != null && readyState.Type == LCReplyData.ReplyType.ReplyAccepted)
 				{
 					LampTagAvailable = (readyState.CodeNumber == 0) ? true : false;
 				}
@@ -755,20 +755,20 @@ namespace Agilent.LabDeviceToolkit.Tests.LC.Detector
 						data.ResultValues.WLGap0, data.ResultValues.WLGap6, data.ResultValues.WLGapMax));
 				// Only a normal reply counts as success. A null reply throws, and the generic
 				// catch marks the test as an error.
-				if (replyData.Type != LCReplyData.ReplyType.Normal)
+				if (replyData.Type != LCReplyData.ReplyType.ReplyAccepted)
 				{
-					this.TestStatus = TESTSTATUS.ERROR;
+					this.TestStatus = TESTSTATUS.Failed;
 				}
 			}
 			catch (EnhancedLCPluginException lcpe)
 			{
 				lcpe.UpdateTestStatus(this);
-				this.TestStatus = TESTSTATUS.ERROR;
+				this.TestStatus = TESTSTATUS.Failed;
 			}
 			catch (Exception ex)
 			{
 				EPTrace.Error(ex.Message);
-				this.TestStatus = TESTSTATUS.ERROR;
+				this.TestStatus = TESTSTATUS.Failed;
 			}
 		}
 		#endregion WLCalibrationG1314AProcedure
@@ -792,20 +792,20 @@ namespace Agilent.LabDeviceToolkit.Tests.LC.Detector
 					String.Format(System.Globalization.CultureInfo.InvariantCulture,
 						"WCAL {0:g}, {1:g}", iAlphaDev, iBetaDev));
 				
-				if (replyData.Type != LCReplyData.ReplyType.Normal)
+				if (replyData.Type != LCReplyData.ReplyType.ReplyAccepted)
 				{
-					this.TestStatus = TESTSTATUS.ERROR;
+					this.TestStatus = TESTSTATUS.Failed;
 				}
 			}
 			catch (EnhancedLCPluginException lcpe)
 			{
 				lcpe.UpdateTestStatus(this);
-				this.TestStatus = TESTSTATUS.ERROR;
+				this.TestStatus = TESTSTATUS.Failed;
 			}
 			catch (Exception ex)
 			{
 				EPTrace.Error(ex.Message);
-				this.TestStatus = TESTSTATUS.ERROR;
+				this.TestStatus = TESTSTATUS.Failed;
 			}
 		}
 		#endregion WLCalibrationG1315AProcedure
@@ -828,25 +828,25 @@ namespace Agilent.LabDeviceToolkit.Tests.LC.Detector
 						LCReplyData replyVrecData = Instrument.SendCommand(ModuleUnderTest, "VREC 0");
 						if (!replyVrecData.IsAcceptedCommand)
 						{
-							this.TestStatus = TESTSTATUS.ABORT;
+							this.TestStatus = TESTSTATUS.AbortedbySystem;
 							return;
 						}
 					}
 				}
 				else
 				{
-					this.TestStatus = TESTSTATUS.ABORT;
+					this.TestStatus = TESTSTATUS.AbortedbySystem;
 				}
 			}
 			catch (EnhancedLCPluginException lcpe)
 			{
 				lcpe.UpdateTestStatus(this);
-				this.TestStatus = TESTSTATUS.ERROR;
+				this.TestStatus = TESTSTATUS.Failed;
 			}
 			catch (Exception ex)
 			{
 				EPTrace.Error(ex.Message);
-				this.TestStatus = TESTSTATUS.ERROR;
+				this.TestStatus = TESTSTATUS.Failed;
 			}
 		}
 
@@ -895,18 +895,18 @@ namespace Agilent.LabDeviceToolkit.Tests.LC.Detector
 							String.Format(System.Globalization.CultureInfo.InvariantCulture,
 								"NRIU {0:g}", nRUI));
 
-						if (replyData.Type == LCReplyData.ReplyType.Normal)
+						if (replyData.Type == LCReplyData.ReplyType.ReplyAccepted)
 						{
-							this.TestStatus = TESTSTATUS.PASSED;
+							this.TestStatus = TESTSTATUS.Passed;
 						}
 						else
 						{
-							this.TestStatus = TESTSTATUS.ERROR;
+							this.TestStatus = TESTSTATUS.Failed;
 						}
 					}
 					else
 					{
-						this.TestStatus = TESTSTATUS.ERROR;
+						this.TestStatus = TESTSTATUS.Failed;
 					}
 				}
 				else
@@ -918,12 +918,12 @@ namespace Agilent.LabDeviceToolkit.Tests.LC.Detector
 			catch (EnhancedLCPluginException lcpe)
 			{
 				lcpe.UpdateTestStatus(this);
-				this.TestStatus = TESTSTATUS.ERROR;
+				this.TestStatus = TESTSTATUS.Failed;
 			}
 			catch (Exception ex)
 			{
 				EPTrace.Error(ex.Message);
-				this.TestStatus = TESTSTATUS.ERROR;
+				this.TestStatus = TESTSTATUS.Failed;
 			}
 		}
 		#endregion WLCalibrationG1362AProcedure
@@ -945,12 +945,12 @@ namespace Agilent.LabDeviceToolkit.Tests.LC.Detector
 			catch (EnhancedLCPluginException lcpe)
 			{
 				lcpe.UpdateTestStatus(this);
-				this.TestStatus = TESTSTATUS.ERROR;
+				this.TestStatus = TESTSTATUS.Failed;
 			}
 			catch (Exception ex)
 			{
 				EPTrace.Error(ex.Message);
-				this.TestStatus = TESTSTATUS.ERROR;
+				this.TestStatus = TESTSTATUS.Failed;
 			}
 		}
 		#endregion WLCalibrationG1315AProcedure
@@ -973,12 +973,12 @@ namespace Agilent.LabDeviceToolkit.Tests.LC.Detector
 			catch (EnhancedLCPluginException lcpe)
 			{
 				lcpe.UpdateTestStatus(this);
-				this.TestStatus = TESTSTATUS.ERROR;
+				this.TestStatus = TESTSTATUS.Failed;
 			}
 			catch (Exception ex)
 			{
 				EPTrace.Error(ex.Message);
-				this.TestStatus = TESTSTATUS.ERROR;
+				this.TestStatus = TESTSTATUS.Failed;
 			}
 		}
 		#endregion CellTestG1314A
@@ -1009,12 +1009,12 @@ namespace Agilent.LabDeviceToolkit.Tests.LC.Detector
 			catch (EnhancedLCPluginException lcpe)
 			{
 				lcpe.UpdateTestStatus(this);
-				this.TestStatus = TESTSTATUS.ERROR;
+				this.TestStatus = TESTSTATUS.Failed;
 			}
 			catch (Exception ex)
 			{
 				EPTrace.Error(ex.Message);
-				this.TestStatus = TESTSTATUS.ERROR;
+				this.TestStatus = TESTSTATUS.Failed;
 			}
 		}
 		#endregion CellTestG1315A
@@ -1055,12 +1055,12 @@ namespace Agilent.LabDeviceToolkit.Tests.LC.Detector
 			catch (EnhancedLCPluginException lcpe)
 			{
 				lcpe.UpdateTestStatus(this);
-				this.TestStatus = TESTSTATUS.ERROR;
+				this.TestStatus = TESTSTATUS.Failed;
 			}
 			catch (Exception ex)
 			{
 				EPTrace.Error(ex.Message);
-				this.TestStatus = TESTSTATUS.ERROR;
+				this.TestStatus = TESTSTATUS.Failed;
 			}
 		}
 		#endregion CellTestG4212A
@@ -1100,12 +1100,12 @@ namespace Agilent.LabDeviceToolkit.Tests.LC.Detector
 			catch (EnhancedLCPluginException lcpe)
 			{
 				lcpe.UpdateTestStatus(this);
-				this.TestStatus = TESTSTATUS.ERROR;
+				this.TestStatus = TESTSTATUS.Failed;
 			}
 			catch (Exception ex)
 			{
 				EPTrace.Error(ex.Message);
-				this.TestStatus = TESTSTATUS.ERROR;
+				this.TestStatus = TESTSTATUS.Failed;
 			}
 		}
 		#endregion DarkCurrentTestG1315A
@@ -1127,12 +1127,12 @@ namespace Agilent.LabDeviceToolkit.Tests.LC.Detector
 			catch (EnhancedLCPluginException lcpe)
 			{
 				lcpe.UpdateTestStatus(this);
-				this.TestStatus = TESTSTATUS.ERROR;
+				this.TestStatus = TESTSTATUS.Failed;
 			}
 			catch (Exception ex)
 			{
 				EPTrace.Error(ex.Message);
-				this.TestStatus = TESTSTATUS.ERROR;
+				this.TestStatus = TESTSTATUS.Failed;
 			}
 		}
 		#endregion FilterTestG1315A
@@ -1170,12 +1170,12 @@ namespace Agilent.LabDeviceToolkit.Tests.LC.Detector
 			catch (EnhancedLCPluginException lcpe)
 			{
 				lcpe.UpdateTestStatus(this);
-				this.TestStatus = TESTSTATUS.ERROR;
+				this.TestStatus = TESTSTATUS.Failed;
 			}
 			catch (Exception ex)
 			{
 				EPTrace.Error(ex.Message);
-				this.TestStatus = TESTSTATUS.ERROR;
+				this.TestStatus = TESTSTATUS.Failed;
 			}
 		}
 		#endregion HolmiumOxideTestG1315A
@@ -1199,12 +1199,12 @@ namespace Agilent.LabDeviceToolkit.Tests.LC.Detector
 			catch (EnhancedLCPluginException lcpe)
 			{
 				lcpe.UpdateTestStatus(this);
-				this.TestStatus = TESTSTATUS.ERROR;
+				this.TestStatus = TESTSTATUS.Failed;
 			}
 			catch (Exception ex)
 			{
 				EPTrace.Error(ex.Message);
-				this.TestStatus = TESTSTATUS.ERROR;
+				this.TestStatus = TESTSTATUS.Failed;
 			}
 		}
 		#endregion IntensityTestG1314A
@@ -1236,12 +1236,12 @@ namespace Agilent.LabDeviceToolkit.Tests.LC.Detector
 			catch (EnhancedLCPluginException lcpe)
 			{
 				lcpe.UpdateTestStatus(this);
-				this.TestStatus = TESTSTATUS.ERROR;
+				this.TestStatus = TESTSTATUS.Failed;
 			}
 			catch (Exception ex)
 			{
 				EPTrace.Error(ex.Message);
-				this.TestStatus = TESTSTATUS.ERROR;
+				this.TestStatus = TESTSTATUS.Failed;
 			}
 		}
 		#endregion IntensityTestG1315A
@@ -1275,12 +1275,12 @@ namespace Agilent.LabDeviceToolkit.Tests.LC.Detector
 			catch (EnhancedLCPluginException lcpe)
 			{
 				lcpe.UpdateTestStatus(this);
-				this.TestStatus = TESTSTATUS.ERROR;
+				this.TestStatus = TESTSTATUS.Failed;
 			}
 			catch (Exception ex)
 			{
 				EPTrace.Error(ex.Message);
-				this.TestStatus = TESTSTATUS.ERROR;
+				this.TestStatus = TESTSTATUS.Failed;
 			}
 		}
 		#endregion IntensityTestG4212A
@@ -1316,12 +1316,12 @@ namespace Agilent.LabDeviceToolkit.Tests.LC.Detector
 			catch (EnhancedLCPluginException lcpe)
 			{
 				lcpe.UpdateTestStatus(this);
-				this.TestStatus = TESTSTATUS.ERROR;
+				this.TestStatus = TESTSTATUS.Failed;
 			}
 			catch (Exception ex)
 			{
 				EPTrace.Error(ex.Message);
-				this.TestStatus = TESTSTATUS.ERROR;
+				this.TestStatus = TESTSTATUS.Failed;
 			}
 		}
 		#endregion IntensityTestG7151A
@@ -1385,12 +1385,12 @@ namespace Agilent.LabDeviceToolkit.Tests.LC.Detector
 			catch (EnhancedLCPluginException lcpe)
 			{
 				lcpe.UpdateTestStatus(this);
-				this.TestStatus = TESTSTATUS.ERROR;
+				this.TestStatus = TESTSTATUS.Failed;
 			}
 			catch (Exception ex)
 			{
 				EPTrace.Error(ex.Message);
-				this.TestStatus = TESTSTATUS.ERROR;
+				this.TestStatus = TESTSTATUS.Failed;
 			}
 		}
 
@@ -1462,12 +1462,12 @@ namespace Agilent.LabDeviceToolkit.Tests.LC.Detector
 			catch (EnhancedLCPluginException lcpe)
 			{
 				lcpe.UpdateTestStatus(this);
-				this.TestStatus = TESTSTATUS.ERROR;
+				this.TestStatus = TESTSTATUS.Failed;
 			}
 			catch (Exception ex)
 			{
 				EPTrace.Error(ex.Message);
-				this.TestStatus = TESTSTATUS.ERROR;
+				this.TestStatus = TESTSTATUS.Failed;
 			}
 		}
 		#endregion SpectralFlatnessTestG1315A
@@ -1505,18 +1505,18 @@ namespace Agilent.LabDeviceToolkit.Tests.LC.Detector
 			catch (EnhancedLCPluginException lcpe)
 			{
 				lcpe.UpdateTestStatus(this);
-				this.TestStatus = TESTSTATUS.ERROR;
+				this.TestStatus = TESTSTATUS.Failed;
 			}
 			catch (NullReferenceException)
 			{
 				// no signal available
 				this.TestResult.SET_COMMENT = Strings.WLAccuracyTest_NoSignalAvailable;
-				this.TestStatus = TESTSTATUS.ERROR;
+				this.TestStatus = TESTSTATUS.Failed;
 			}
 			catch (Exception ex)
 			{
 				EPTrace.Error(ex.Message);
-				this.TestStatus = TESTSTATUS.ERROR;
+				this.TestStatus = TESTSTATUS.Failed;
 			}
 		}
 		#endregion WLAccuracyTestG1321A
@@ -1555,12 +1555,12 @@ namespace Agilent.LabDeviceToolkit.Tests.LC.Detector
 			catch (EnhancedLCPluginException lcpe)
 			{
 				lcpe.UpdateTestStatus(this);
-				this.TestStatus = TESTSTATUS.ERROR;
+				this.TestStatus = TESTSTATUS.Failed;
 			}
 			catch (Exception ex)
 			{
 				EPTrace.Error(ex.Message);
-				this.TestStatus = TESTSTATUS.ERROR;
+				this.TestStatus = TESTSTATUS.Failed;
 			}
 		}
 
@@ -1693,7 +1693,7 @@ namespace Agilent.LabDeviceToolkit.Tests.LC.Detector
 			if (this.ModuleUnderTest == null)
 			{
 				this.TestResult.SET_COMMENT = Strings.InternalErrorModuleUnderTestIsNull;
-				this.TestStatus = TESTSTATUS.ERROR;
+				this.TestStatus = TESTSTATUS.Failed;
 				return;
 			}
 
@@ -1701,7 +1701,7 @@ namespace Agilent.LabDeviceToolkit.Tests.LC.Detector
 			// The timeout must be a whole number of seconds. Text such as "1.5" fails the test.
 			if (!int.TryParse(timeout, out toMax))
 			{
-				this.TestStatus = TESTSTATUS.ERROR;
+				this.TestStatus = TESTSTATUS.Failed;
 				return;
 			}
 
@@ -1742,7 +1742,7 @@ namespace Agilent.LabDeviceToolkit.Tests.LC.Detector
 						if (lcEventData == null)
 						{
 							this.TestResult.SET_COMMENT = Strings.DetectorDidNotBecomeReadyInTime;
-							this.TestStatus = TESTSTATUS.ERROR;
+							this.TestStatus = TESTSTATUS.Failed;
 						}
 					}
 				}
@@ -1750,7 +1750,7 @@ namespace Agilent.LabDeviceToolkit.Tests.LC.Detector
 			catch (Exception ex)
 			{
 				EPTrace.TraceLine(ex.Message, EPTraceLevels.Error);
-				this.TestStatus = TESTSTATUS.ERROR;
+				this.TestStatus = TESTSTATUS.Failed;
 			}
 		}
 
@@ -1861,11 +1861,11 @@ namespace Agilent.LabDeviceToolkit.Tests.LC.Detector
 							// property rereads the tag only if availability actually changes.
 							case 1178:
 							case 1179:
-								this.EPTrace.TraceLine("Valid cell tag: triggering read", EPTraceLevels.Information);
+								this.EPTrace.TraceLine("Valid cell tag: triggering read", EPTraceLevels.Info);
 								CellTagAvailable = true;
 								break;
 							case 1180:
-								this.EPTrace.TraceLine("Lost cell tag: resetting", EPTraceLevels.Information);
+								this.EPTrace.TraceLine("Lost cell tag: resetting", EPTraceLevels.Info);
 								CellTagAvailable = false;
 								break;
 						}
@@ -1895,11 +1895,11 @@ namespace Agilent.LabDeviceToolkit.Tests.LC.Detector
 							// property rereads the tag only if availability actually changes.
 							case 1181:
 							case 1182:
-								this.EPTrace.TraceLine("Valid lamp tag: triggering read", EPTraceLevels.Information);
+								this.EPTrace.TraceLine("Valid lamp tag: triggering read", EPTraceLevels.Info);
 								LampTagAvailable = true;
 								break;
 							case 1183:
-								this.EPTrace.TraceLine("Lost lamp tag: resetting", EPTraceLevels.Information);
+								this.EPTrace.TraceLine("Lost lamp tag: resetting", EPTraceLevels.Info);
 								LampTagAvailable = false;
 								break;
 						}
@@ -2078,7 +2078,7 @@ namespace Agilent.LabDeviceToolkit.Tests.LC.Detector
 		{
 			// read the tag
 			LCReplyData reply = Instrument.SendCommand(ModuleUnderTest, tagCommand);
-			if (reply != null && reply.Type == LCReplyData.ReplyType.Normal)
+			if (reply != null && reply.Type == LCReplyData.ReplyType.ReplyAccepted)
 			{
 				if (!string.IsNullOrEmpty(reply.Reply))
 				{
@@ -2119,7 +2119,7 @@ namespace Agilent.LabDeviceToolkit.Tests.LC.Detector
 		{
 			string tagCommand = "CELL:NAME?";
 			LCReplyData reply = Instrument.SendCommand(ModuleUnderTest, tagCommand);
-			if (reply != null && reply.Type == LCReplyData.ReplyType.Normal)
+			if (reply != null && reply.Type == LCReplyData.ReplyType.ReplyAccepted)
 			{
 				if (!string.IsNullOrEmpty(reply.Reply))
 				{

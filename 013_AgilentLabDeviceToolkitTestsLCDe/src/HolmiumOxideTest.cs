@@ -43,14 +43,14 @@ namespace Agilent.LabDeviceToolkit.Tests.LC.Detector
             }
             catch (Exception e)
             {
-                AddLogLine($"Failed to collect HOSCNS Buffer: {e}", LOG_CATEGORY.ERROR);
+                AddLogLine($"Failed to collect HOSCNS Buffer: {e}", LOG_CATEGORY.LogError);
             }
 
             // Only ERROR and TIMEOUT end here; any other result falls through to the event check
             // below.
             switch (result.Result)
             {
-                case ICL_Reply.MethodResult.ERROR:
+                case ICL_Reply.MethodResult.Error:
                     switch (result.ErrorCode)
                     {
                         case 6063:
@@ -78,13 +78,13 @@ namespace Agilent.LabDeviceToolkit.Tests.LC.Detector
                             TestResult.SET_COMMENT = Strings.HolmiumOxide_FilterTestStartFail + " " + result.LCReply.CodeDescriptionLocalized;
                             break;
                     }
-                    TestStatus = TESTSTATUS.ERROR;
+                    TestStatus = TESTSTATUS.Failed;
 
                     return;
 
-                case ICL_Reply.MethodResult.TIMEOUT:
+                case ICL_Reply.MethodResult.Timeout:
                     TestResult.SET_COMMENT = Strings.HolmiumOxideTest_FilterTesTimedOut;
-                    TestStatus = TESTSTATUS.ERROR;
+                    TestStatus = TESTSTATUS.Failed;
                     return;
             }
 
@@ -95,7 +95,7 @@ namespace Agilent.LabDeviceToolkit.Tests.LC.Detector
             if (data?.CodeNumber != EV_HOLMIUM_FILTER_TEST_FINISHED)
             {
                 TestResult.SET_COMMENT = Strings.HolmiumOxide_FilterTestFailedInFirmware + "! (" + data?.EventType + " " + data?.CodeNumber + " - " + data?.CodeDescriptionLocalized;
-                TestStatus = TESTSTATUS.ERROR;
+                TestStatus = TESTSTATUS.Failed;
             }
 
 
@@ -103,7 +103,7 @@ namespace Agilent.LabDeviceToolkit.Tests.LC.Detector
 
         private void CollectHOSCNSBuffer()
         {
-            AddLogLine("Collecting HOSCNS buffer", LOG_CATEGORY.INFO);
+            AddLogLine("Collecting HOSCNS buffer", LOG_CATEGORY.LogMessage);
             var bufferData = ICLModule.ReadBuffer("HOSCNS");
 
             var firstRecord = bufferData?.Data.FirstOrDefault();
@@ -140,11 +140,11 @@ namespace Agilent.LabDeviceToolkit.Tests.LC.Detector
                     i++;
                 }
                 
-                AddLogLine("Stored HOSCNS Buffer to Signals for Debugging", LOG_CATEGORY.INFO);
+                AddLogLine("Stored HOSCNS Buffer to Signals for Debugging", LOG_CATEGORY.LogMessage);
             }
             else
             {
-                AddLogLine("Firmware has no HOSCNS buffer", LOG_CATEGORY.ERROR);
+                AddLogLine("Firmware has no HOSCNS buffer", LOG_CATEGORY.LogError);
             }
         }
     }

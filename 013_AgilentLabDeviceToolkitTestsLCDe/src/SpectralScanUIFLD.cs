@@ -15,6 +15,7 @@ using Agilent.LabDeviceToolkit.Windows.Forms;
 using Agilent.JALTERIX.GUI.ZedGraphWrapper;
 using MathNet.Numerics;
 using ZedGraph;
+using ProgressBar = System.Windows.Forms.ProgressBar;
 
 namespace Agilent.LabDeviceToolkit.Tests.LC.Detector
 {
@@ -181,21 +182,21 @@ namespace Agilent.LabDeviceToolkit.Tests.LC.Detector
 			scanGraph.SetGracePercentage(5.0);
 
 			List<ScanMode> scans = new List<ScanMode>();
-			scans.Add(new ScanMode() { ICLType = ICL_Det_FLD.ScanType.EmissionSpectrum, BeautyName = Strings.SpectralScanFLDEmissionSpectrum, EXWavelengthSettingsBoxName=Strings.SpectralScanFLDWavelengthSettings, WavelengthSettingCounterName=Strings.SpectralScanFLDExcitationWavelength  });
-			scans.Add(new ScanMode() { ICLType = ICL_Det_FLD.ScanType.ExcitationSpectrum, EXWavelengthSettingsBoxName = Strings.SpectralScanFLDWavelengthSettings, BeautyName = Strings.SpectralScanFLDExcitationSpectrum, WavelengthSettingCounterName=Strings.SpectralScanFLDEmissionWavelength });
-			scans.Add(new ScanMode() { ICLType = ICL_Det_FLD.ScanType.LampSpectrum, EXWavelengthSettingsBoxName = null, BeautyName = Strings.SpectralScanFLDLampSpectrum, WavelengthSettingCounterName=null });
+			scans.Add(new ScanMode() { ICLType = ICL_Det_FLD.ScanType.EMISSION, BeautyName = Strings.SpectralScanFLDEmissionSpectrum, EXWavelengthSettingsBoxName=Strings.SpectralScanFLDWavelengthSettings, WavelengthSettingCounterName=Strings.SpectralScanFLDExcitationWavelength  });
+			scans.Add(new ScanMode() { ICLType = ICL_Det_FLD.ScanType.EXCITATION, EXWavelengthSettingsBoxName = Strings.SpectralScanFLDWavelengthSettings, BeautyName = Strings.SpectralScanFLDExcitationSpectrum, WavelengthSettingCounterName=Strings.SpectralScanFLDEmissionWavelength });
+			scans.Add(new ScanMode() { ICLType = ICL_Det_FLD.ScanType.LAMP_CHARACTERISTIC, EXWavelengthSettingsBoxName = null, BeautyName = Strings.SpectralScanFLDLampSpectrum, WavelengthSettingCounterName=null });
 			// Level 30 and above adds the 3D scan and shows the live-update checkbox.
 			if(laProductLevelNumeric >= 30) {
 				updateGraph.Visible = true;
-				scans.Add(new ScanMode() {ICLType = ICL_Det_FLD.ScanType.IsometricPlot, EXWavelengthSettingsBoxName = Strings.SpectralScanFLDExcitationGrating, BeautyName=Strings.SpectralScanFLD3DScan, WavelengthSettingCounterName = null});
+				scans.Add(new ScanMode() {ICLType = ICL_Det_FLD.ScanType.SCAN_3D, EXWavelengthSettingsBoxName = Strings.SpectralScanFLDExcitationGrating, BeautyName=Strings.SpectralScanFLD3DScan, WavelengthSettingCounterName = null});
 			}
 			scanType.Items.AddRange(scans.ToArray());
 			scanType.SelectedIndex = 0;
 
 			List<AcquisitionMode> dmode = new List<AcquisitionMode>();
-			dmode.Add(new AcquisitionMode() { ICLType = ICL_Det_FLD.AcquisitionDelayMode.Fluorescence, BeautyName="Fluorescence"});
-			dmode.Add(new AcquisitionMode() { ICLType = ICL_Det_FLD.AcquisitionDelayMode.Phosphorescence, BeautyName = "Phosphorescence" });
-			dmode.Add(new AcquisitionMode() { ICLType = ICL_Det_FLD.AcquisitionDelayMode.Chemiluminescence, BeautyName = "Chemiluminescence" });
+			dmode.Add(new AcquisitionMode() { ICLType = ICL_Det_FLD.AcquisitionDelayMode.FLUORESCENCE, BeautyName="Fluorescence"});
+			dmode.Add(new AcquisitionMode() { ICLType = ICL_Det_FLD.AcquisitionDelayMode.PHOSPHORESCENCE, BeautyName = "Phosphorescence" });
+			dmode.Add(new AcquisitionMode() { ICLType = ICL_Det_FLD.AcquisitionDelayMode.CHEMOLUMINESCENCE, BeautyName = "Chemiluminescence" });
 			acquisitionMode.Items.AddRange(dmode.ToArray());
 			acquisitionMode.SelectedIndex = 0;
 		}
@@ -305,14 +306,14 @@ namespace Agilent.LabDeviceToolkit.Tests.LC.Detector
 			{
 				// Warmup and Ignition share one radio, which has no Click handler, so the user
 				// cannot request either state. Any other state leaves the radios unchanged.
-				case LampState.Warmup:
-				case LampState.Ignition:
+				case LampState.WARMUP:
+				case LampState.IGNITION:
 					lampWarmupRadio.Checked = true;
 					break;
-				case LampState.LampOn:
+				case LampState.ON:
 					lampOnRadio.Checked = true;
 					break;
-				case LampState.LampOff:
+				case LampState.OFF:
 					lampOffRadio.Checked = true;
 					break;
 			}
@@ -368,10 +369,10 @@ namespace Agilent.LabDeviceToolkit.Tests.LC.Detector
 				ScanMode currMode = scanType.SelectedItem as ScanMode;
 				switch (currMode.ICLType)
 				{
-					case ICL_Det_FLD.ScanType.IsometricPlot:
+					case ICL_Det_FLD.ScanType.SCAN_3D:
 						scanparams = new ICL_Det_FLD.ScanParameters3D()
 						{
-							ScanType = ICL_Det_FLD.ScanType.IsometricPlot,
+							ScanType = ICL_Det_FLD.ScanType.SCAN_3D,
 							EmissionStartWavelengthNm = (int)wlStartEm.Value,
 							EmissionStopWavelengthNm = (int)wlStopEm.Value,
 							EmissionStepSizeNm = (int)wlStepEm.Value,
@@ -381,9 +382,9 @@ namespace Agilent.LabDeviceToolkit.Tests.LC.Detector
 							PhotomultiplierGain = (int)pmtGainUpDwn.Value
 						};
 						break;
-					case ICL_Det_FLD.ScanType.EmissionSpectrum:
-					case ICL_Det_FLD.ScanType.ExcitationSpectrum:
-					case ICL_Det_FLD.ScanType.LampSpectrum:
+					case ICL_Det_FLD.ScanType.EMISSION:
+					case ICL_Det_FLD.ScanType.EXCITATION:
+					case ICL_Det_FLD.ScanType.LAMP_CHARACTERISTIC:
 						scanparams = new ICL_Det_FLD.ScanParameters2D()
 						{
 							ScanType = currMode.ICLType,
@@ -495,13 +496,13 @@ namespace Agilent.LabDeviceToolkit.Tests.LC.Detector
 						plot3D(result3d);
 				}
 
-				if (scanHandle.State == ICL_Det_FLD.ScanState.Aborted)
+				if (scanHandle.State == ICL_Det_FLD.ScanState.ABORTED)
 				{
 					// set scan active false, but make sure to be still able to see results
 					scanActive = false;
 
 				}
-				if (scanHandle.State == ICL_Det_FLD.ScanState.Ready)
+				if (scanHandle.State == ICL_Det_FLD.ScanState.FINISHED)
 				{
 					scanActive = false;
 					progressBar.Visible = false;
@@ -531,7 +532,7 @@ namespace Agilent.LabDeviceToolkit.Tests.LC.Detector
 
 						switch (result2d.ScanParameters.ScanType)
 						{
-							case ICL_Det_FLD.ScanType.EmissionSpectrum:
+							case ICL_Det_FLD.ScanType.EMISSION:
 								pane.Title.Text = string.Format(
 									Strings.SpectralScanFLDEmissionScanTitle,
 									result2d.ScanParameters.ComplementaryStaticWavelengthNm.ToString(),
@@ -539,7 +540,7 @@ namespace Agilent.LabDeviceToolkit.Tests.LC.Detector
 									result2d.ScanParameters.StepSizeNm.ToString());
 								pane.XAxis.Title.Text = Strings.SpectralScanFLDEmissionWLWithUnit;
 								break;
-							case ICL_Det_FLD.ScanType.ExcitationSpectrum:
+							case ICL_Det_FLD.ScanType.EXCITATION:
 								pane.Title.Text = string.Format(
 									Strings.SpectralScanFLDExcitationScanTitle,
 									result2d.ScanParameters.ComplementaryStaticWavelengthNm.ToString(),
@@ -547,7 +548,7 @@ namespace Agilent.LabDeviceToolkit.Tests.LC.Detector
 									result2d.ScanParameters.StepSizeNm.ToString());
 								pane.XAxis.Title.Text = Strings.SpectralScanFLDExcitationWLWithUnit;
 								break;
-							case ICL_Det_FLD.ScanType.LampSpectrum:
+							case ICL_Det_FLD.ScanType.LAMP_CHARACTERISTIC:
 								pane.Title.Text = Strings.SpectralScanFLDLampSpectrum;
 								pane.XAxis.Title.Text = Strings.SpectralScanFLDWavelengthXAxisWithUnit;
 								break;
@@ -582,7 +583,7 @@ namespace Agilent.LabDeviceToolkit.Tests.LC.Detector
 
 				switch (sm.ICLType)
 				{
-					case ICL_Det_FLD.ScanType.IsometricPlot:
+					case ICL_Det_FLD.ScanType.SCAN_3D:
 						// 3D Plot
 						excitationSettings.Visible = true;
 						emissionSettings.Visible = true;
@@ -592,8 +593,8 @@ namespace Agilent.LabDeviceToolkit.Tests.LC.Detector
 						// A 3D scan starts with live plotting off; the 2D modes turn it back on.
 						updateGraph.Checked = false;
 						break;
-					case ICL_Det_FLD.ScanType.EmissionSpectrum:
-					case ICL_Det_FLD.ScanType.ExcitationSpectrum:
+					case ICL_Det_FLD.ScanType.EMISSION:
+					case ICL_Det_FLD.ScanType.EXCITATION:
 						//2D Scan
 						excitationSettings.Visible = true;
 						emissionSettings.Visible = false;
@@ -604,7 +605,7 @@ namespace Agilent.LabDeviceToolkit.Tests.LC.Detector
 						samplesGrpBox.Visible = laProductLevelNumeric >= 30;
 						updateGraph.Checked = true;
 						break;
-					case ICL_Det_FLD.ScanType.LampSpectrum:
+					case ICL_Det_FLD.ScanType.LAMP_CHARACTERISTIC:
 						excitationSettings.Visible = false;
 						emissionSettings.Visible = false;
 						samplesGrpBox.Visible = laProductLevelNumeric >= 30;
@@ -622,13 +623,13 @@ namespace Agilent.LabDeviceToolkit.Tests.LC.Detector
 		private void lampOnRadio_Click(object sender, EventArgs e)
 		{
 			if(!ignoreLampRadioChange)
-				iclDetector.Lamp = LampState.LampOn;
+				iclDetector.Lamp = LampState.ON;
 		}
 
 		private void lampOffRadio_Click(object sender, EventArgs e)
 		{
 			if(!ignoreLampRadioChange)
-				iclDetector.Lamp = LampState.LampOff;
+				iclDetector.Lamp = LampState.OFF;
 		}
 
 		private void scanGraph_ZoomEventAgilent(object sender, ZedGraph.ZoomState oldState, ZedGraph.ZoomState newState)
@@ -683,7 +684,7 @@ namespace Agilent.LabDeviceToolkit.Tests.LC.Detector
 			if (result2d == null && result3d == null)
 			{
 				Test.ShowMessageBox(Strings.SpectralScanNeedData,
-					Windows.Forms.UIMessageDialog.Icons.Warning, Windows.Forms.UIMessageDialog.Buttons.OK);
+					Windows.Forms.UIMessageDialog.Icons.WarningIcon, Windows.Forms.UIMessageDialog.Buttons.Ok);
 				return;
 			}
 			DateTime now = DateTime.Now;
@@ -733,7 +734,7 @@ namespace Agilent.LabDeviceToolkit.Tests.LC.Detector
 				
 				exportFile.Close();
 				Test.ShowMessageBox(string.Format(Strings.SCExportInfo, sfd.FileName, ModuleUnderTest.ModuleLabelNameOriginal),
-					Windows.Forms.UIMessageDialog.Icons.Info, Windows.Forms.UIMessageDialog.Buttons.OK);
+					Windows.Forms.UIMessageDialog.Icons.NoticeIcon, Windows.Forms.UIMessageDialog.Buttons.Ok);
 			}
 		}
 
@@ -741,13 +742,13 @@ namespace Agilent.LabDeviceToolkit.Tests.LC.Detector
 		{
 			if (result2d == null && result3d != null)
 			{
-				Test.ShowMessageBox("Can´t find peaks in 3D Scans yet!", Windows.Forms.UIMessageDialog.Icons.Error, Windows.Forms.UIMessageDialog.Buttons.OK);
+				Test.ShowMessageBox("Can´t find peaks in 3D Scans yet!", Windows.Forms.UIMessageDialog.Icons.ErrorIcon, Windows.Forms.UIMessageDialog.Buttons.Ok);
 				return;
 			}
 			if (result2d == null)
 			{
 				Test.ShowMessageBox(Strings.SpectralScanNeedData,
-					Windows.Forms.UIMessageDialog.Icons.Warning, Windows.Forms.UIMessageDialog.Buttons.OK);
+					Windows.Forms.UIMessageDialog.Icons.WarningIcon, Windows.Forms.UIMessageDialog.Buttons.Ok);
 				return;
 			}
 
@@ -755,20 +756,20 @@ namespace Agilent.LabDeviceToolkit.Tests.LC.Detector
 			// the wrong samples.
 			if (result2d.ScanParameters.StepSizeNm != 1)
 			{
-				Test.ShowMessageBox(Strings.SpectralScanPeakDetectOnlyPossibleForOneNmStepsize, Windows.Forms.UIMessageDialog.Icons.Warning, Windows.Forms.UIMessageDialog.Buttons.OK);
+				Test.ShowMessageBox(Strings.SpectralScanPeakDetectOnlyPossibleForOneNmStepsize, Windows.Forms.UIMessageDialog.Icons.WarningIcon, Windows.Forms.UIMessageDialog.Buttons.Ok);
 				return;
 			}
 
 			if ((double)wlStartPeak.Value < result2d.ScanParameters.StartWavelengthNm ||
 				(double)wlStopPeak.Value > result2d.ScanParameters.StopWavelengthNm)
 			{
-				Test.ShowMessageBox(Strings.SpectralScanPeakWindowMustBeInSpectrum, Windows.Forms.UIMessageDialog.Icons.Warning, Windows.Forms.UIMessageDialog.Buttons.OK);
+				Test.ShowMessageBox(Strings.SpectralScanPeakWindowMustBeInSpectrum, Windows.Forms.UIMessageDialog.Icons.WarningIcon, Windows.Forms.UIMessageDialog.Buttons.Ok);
 				return;
 			}
 
 			if (wlStartPeak.Value >= wlStopPeak.Value)
 			{
-				Test.ShowMessageBox(Strings.SpectralScanPeakStopMustBeLargerThanStart, Windows.Forms.UIMessageDialog.Icons.Warning, Windows.Forms.UIMessageDialog.Buttons.OK);
+				Test.ShowMessageBox(Strings.SpectralScanPeakStopMustBeLargerThanStart, Windows.Forms.UIMessageDialog.Icons.WarningIcon, Windows.Forms.UIMessageDialog.Buttons.Ok);
 				return;
 			}
 			peakAnalyzed = true;
@@ -836,7 +837,7 @@ namespace Agilent.LabDeviceToolkit.Tests.LC.Detector
 			if (result2d == null)
 			{
 				Test.ShowMessageBox(Strings.SpectralScanNeedData,
-					Windows.Forms.UIMessageDialog.Icons.Warning, Windows.Forms.UIMessageDialog.Buttons.OK);
+					Windows.Forms.UIMessageDialog.Icons.WarningIcon, Windows.Forms.UIMessageDialog.Buttons.Ok);
 			}
 			else
 			{
@@ -847,13 +848,13 @@ namespace Agilent.LabDeviceToolkit.Tests.LC.Detector
 				// instead of appending to them.
 				Test.TestResult.SIGNALCOLLECTIONS.SIGNALCOLLECTION = new Xml.SIGNALCOLLECTION[0];
 				Test.TestResult.NAMEDVALUES.NAMEDVALUE = new Xml.NAMEDVALUE[0];
-				Test.TestResult.SET_TESTSTATUS = Xml.TESTSTATUS.PASSED;
+				Test.TestResult.SET_TESTSTATUS = Xml.TESTSTATUS.Passed;
 
 				// build result file data
 				Xml.SIGNALCOLLECTION sc = null;
 				switch (result2d.ScanParameters.ScanType)
 				{
-					case ICL_Det_FLD.ScanType.EmissionSpectrum:
+					case ICL_Det_FLD.ScanType.EMISSION:
 						sc = Test.TestResult.SIGNALCOLLECTIONS.Add(Strings.SpectralScanFLDEmissionSpectrum);
 						Test.TestResult.NAMEDVALUES.Add(Strings.SpectralScanFLDExcitationWavelength, result2d.ScanParameters.ComplementaryStaticWavelengthNm.ToString(), "nm");
 						Test.TestResult.NAMEDVALUES.Add(Strings.SpectralScanFLDPMT, result2d.ScanParameters.PhotomultiplierGain.ToString(), "");
@@ -861,13 +862,13 @@ namespace Agilent.LabDeviceToolkit.Tests.LC.Detector
 						// the sample count on screen.
 						Test.TestResult.NAMEDVALUES.Add(Strings.SpectralScanFLDNumberOfSamples, result2d.ScanParameters.Samples.ToString(), "").SET_MIN_VISIBILITY_LEVEL = 30;
 						break;
-					case ICL_Det_FLD.ScanType.ExcitationSpectrum:
+					case ICL_Det_FLD.ScanType.EXCITATION:
 						sc = Test.TestResult.SIGNALCOLLECTIONS.Add(Strings.SpectralScanFLDExcitationSpectrum);
 						Test.TestResult.NAMEDVALUES.Add(Strings.SpectralScanFLDEmissionWavelength, result2d.ScanParameters.ComplementaryStaticWavelengthNm.ToString(), "nm");
 						Test.TestResult.NAMEDVALUES.Add(Strings.SpectralScanFLDPMT, result2d.ScanParameters.PhotomultiplierGain.ToString(), "");
 						Test.TestResult.NAMEDVALUES.Add(Strings.SpectralScanFLDNumberOfSamples, result2d.ScanParameters.Samples.ToString(), "").SET_MIN_VISIBILITY_LEVEL = 30;
 						break;
-					case ICL_Det_FLD.ScanType.LampSpectrum:
+					case ICL_Det_FLD.ScanType.LAMP_CHARACTERISTIC:
 						sc = Test.TestResult.SIGNALCOLLECTIONS.Add(Strings.SpectralScanFLDLampSpectrum);
 						break;
 				}
@@ -900,7 +901,7 @@ namespace Agilent.LabDeviceToolkit.Tests.LC.Detector
 
 				UpdateLRSFile();
 				Test.ShowMessageBox(Strings.SpectralScanSpectrumResultSaved,
-					Windows.Forms.UIMessageDialog.Icons.Info, Windows.Forms.UIMessageDialog.Buttons.OK);
+					Windows.Forms.UIMessageDialog.Icons.NoticeIcon, Windows.Forms.UIMessageDialog.Buttons.Ok);
 				saveResultBtn.Enabled = false;
 				// UpdateUIToScanState checks this flag and keeps saveResultBtn disabled after
 				// later scans too.

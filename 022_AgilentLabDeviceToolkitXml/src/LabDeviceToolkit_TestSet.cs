@@ -308,8 +308,9 @@ namespace Agilent.LabDeviceToolkit.Xml {
             return Add(namedValue);
         }
 
-        public NAMEDVALUE Add(string name, string value, string unit, bool isValid) {
+        public NAMEDVALUE Add(string name, string value, string unit, bool isValid, bool completeToShow = true) {
             NAMEDVALUE namedValue = new NAMEDVALUE();
+            namedValue.COMPLETETOSHOW = completeToShow;
             namedValue.NAME = name;
             namedValue.NAMEDVALUE_VALUE = value;
             namedValue.NAMEDVALUE_UNIT = unit;
@@ -326,6 +327,24 @@ namespace Agilent.LabDeviceToolkit.Xml {
             namedValue.DISPLAYLEVEL = displayLevel;
             namedValue.DISPLAYLEVELSpecified = true;
             return Add(namedValue);
+        }
+
+        public NAMEDVALUE Add(string name, string value, string unit, DISPLAYLEVEL displayLevel, bool showToUser) {
+            NAMEDVALUE namedValue = Add(name, value, unit, displayLevel);
+            namedValue.SHOWTOUSER = showToUser;
+            return namedValue;
+        }
+
+        /// <summary>
+        /// Puts a value with these names and texts in place of the one with the same NAME, or adds it.
+        /// </summary>
+        public NAMEDVALUE Replace(string name, string nameLocalized, string value, string valueLocalized) {
+            NAMEDVALUE namedValue = new NAMEDVALUE();
+            namedValue.NAME = name;
+            namedValue.NAME_LOCALIZED = nameLocalized;
+            namedValue.NAMEDVALUE_VALUE = value;
+            namedValue.NAMEDVALUE_VALUE_LOCALIZED = valueLocalized;
+            return Replace(namedValue);
         }
 
         private NAMEDVALUE Add(NAMEDVALUE namedValue) {
@@ -838,6 +857,12 @@ namespace Agilent.LabDeviceToolkit.Xml {
 
         [XmlAnyElementAttribute()]
         public System.Xml.XmlElement[] Any;
+
+        /// <summary>The private data element of this name, null if there is none.</summary>
+        public System.Xml.XmlElement this[string name] {
+            get { return Any == null ? null : System.Array.Find(Any, e => e.Name == name); }
+        }
+        public string XMLElementString(string name) { System.Xml.XmlElement element = Any == null ? null : Array.Find(Any, e => e.Name == name); return element == null ? null : element.OuterXml; }
     }
 
     /// <remarks/>

@@ -1,6 +1,6 @@
 // Stand-in for an LC instrument (see Program.cs): a capillary-electrophoresis (CE) module and its
-// detector, for the CE final tests (part 032). They are not part of the default stack; a caller
-// adds them to StandInServer.Modules before the program connects. Each keeps its state (valves,
+// detector (G7150A, G7151A), for the CE plug-in (009) and the CE final tests (part 032). They are
+// not part of the default stack; a caller adds them to StandInServer.Modules before the program connects. Each keeps its state (valves,
 // pressure, vials, cassette temperature, lamp) and answers from it; the values are simple
 // physics, not a model of real hardware.
 using System;
@@ -15,7 +15,8 @@ namespace LicopModuleStandIn
     /// What both CE modules share: command sequences (COSY:NEW, ISEQ, EVNT, WAIT, STRT/STRS, STOP,
     /// DEL, RSET) that run their commands in order and report event 300 with the EVNT parameter,
     /// the analysis state (STAT?, ABRT/STOP report event 129) and "~ev" (an event of the caller's
-    /// choice: ~ev "V",99999,42 sends event EV 99999 with parameter 42).
+    /// choice: ~ev "V",99999,42 sends event EV 99999 with parameter 42), and the signal monitor
+    /// (RAWD:CSIGMON:SET/REM chooses the signals, RAWD:SIGMON 0/1; channel RDSIGMON).
     /// </summary>
     public abstract class CEModuleBase : StandInModule
     {
@@ -25,10 +26,14 @@ namespace LicopModuleStandIn
         protected CEModuleBase(StandInServer server, string type, string serial) : base(server, type, serial)
         {
             NotReadyBits = 0;
+            MonitoredSignals = new int[0];
+            Channels.Add(new ChannelDef("RDSIGMON", 4, 2048, 0, 0));
         }
 
         /// <summary>True while a sequence runs (an analysis).</summary>
         public bool Running { get; private set; }
+        public int[] MonitoredSignals { get; private set; }
+        public bool SignalMonitorOn { get; private set; }
 
         protected override string Execute(string header, string argument)
         {
@@ -40,6 +45,11 @@ namespace LicopModuleStandIn
                     Raise("E" + ev[0].Trim('"', ' '), (int)Number(ev[1], 0, 99999), (long)Number(ev[2], long.MinValue, long.MaxValue));
                     return "";
                 case "STAT?": return Quote(Running ? "RUN" : "NO_ANALYSIS");
+                case "RAWD:CSIGMON:SET":
+                    MonitoredSignals = argument.Split(',').Select(v => (int)Number(v.Trim(), 0, 999)).ToArray();
+                    return "";
+                case "RAWD:CSIGMON:REM": MonitoredSignals = new int[0]; return "";
+                case "RAWD:SIGMON": SignalMonitorOn = Number(argument, 0, 1) == 1; return "";
                 case "ABRT":
                 case "STOP":
                     lock (mSequences)
@@ -146,19 +156,23 @@ namespace LicopModuleStandIn
     /// <summary>
     /// CE module: valves 1..12 (VALVE:SWITCH n,s reports event 15048 + 2n + s), pressure control
     /// (PRSC 1 builds the system pressure and vacuum, not-ready bits 14 and 15 while they build,
-    /// event 15020 once reached; PRSC 0 and 2 release them, event 15561), a tray of 50 vial
+    /// event 15020 once reached; PRSC 0 and 2 release them, event 15561; 3 forced ready and 4 hold
+    /// keep them), the cassette temperature analysis flag, a tray of 50 vial
     /// positions and three lifters (inlet 1, outlet 2, replenish 3: VIALHANDLER:LOADVIAL
     /// lifter,mode,position and RINL/ROUT/RRPL report event 15550, TRAY:MOVEVIAL event 15510),
     /// the cassette temperature (moves towards its setpoint while controlled) and the ambient
     /// temperature of the leak sensor (ACT:LEAK?). POFS calibrates the pressure sensors' zero
-    /// (event 15560) while the pressure control is off. The top cover (not-ready bit 20, events
+    /// (event 15560). The top cover (not-ready bit 20, events
     /// 15100 open, 15101 closed) and the tray door (bit 9, events 15110 open, 15111 closed) are
-    /// opened and closed by the operator (TopCoverOpen, TrayDoorOpen).
+    /// opened and closed by the operator (TopCoverOpen, TrayDoorOpen), or simulated
+    /// (VIALHANDLER:SIMULATEDOOR, HIGHVOLTAGE:SIMULATETOPCOVER). RSET resets the valves; the vial
+    /// handler then initializes (not-ready bit 2) and reports ready (event 15091).
     /// </summary>
     public sealed class CEModule : CEModuleBase
     {
         public const double OperatingPressure = 950, OperatingVacuum = -850;
-        private const int PressureBuilding = 1 << 14, VacuumBuilding = 1 << 15, TrayDoor = 1 << 9, TopCover = 1 << 20;
+        public const int VialHandlerReady = 15091;
+        private const int VialHandlerInitializing = 1 << 2, PressureBuilding = 1 << 14, VacuumBuilding = 1 << 15, TrayDoor = 1 << 9, TopCover = 1 << 20;
         private double mPressureOffset = 3.5, mVacuumOffset = -2.5;
 
         public CEModule(StandInServer server, string type, string serial) : base(server, type, serial)
@@ -172,12 +186,19 @@ namespace LicopModuleStandIn
                 Tray[position] = 1;
             Lifters = new int[4];
             MarkerWidth = 42;
+            PressureControl = 1;
+            Pressure = OperatingPressure;
+            Vacuum = OperatingVacuum;
         }
 
         public double Ambient { get; set; }
         public int[] Valves { get; private set; }
-        /// <summary>The pressure control mode of PRSC: 0 off, 1 on, 2 released for cleaning.</summary>
+        /// <summary>The pressure control mode of PRSC: 0 off, 1 on, 2 released for cleaning, 3 forced ready, 4 hold.</summary>
         public int PressureControl { get; private set; }
+        public int CassetteTemperatureAnalysis { get; set; }
+        public bool DoorSimulated { get; private set; }
+        public bool TopCoverSimulated { get; private set; }
+        public int Resets { get; private set; }
         public double Pressure { get; private set; }
         public double Vacuum { get; private set; }
         public bool CassetteControl { get; private set; }
@@ -214,7 +235,8 @@ namespace LicopModuleStandIn
             {
                 case "CASSETTETEMPERATURECONTROL": CassetteControl = Number(argument, 0, 1) == 1; return "";
                 case "CASSETTETEMPERATURE": CassetteSetpoint = Number(argument, 4, 60); return "";
-                case "CASSETTETEMPERATUREENABLEANALYSIS": Number(argument, 0, 1); return "";
+                case "CASSETTETEMPERATUREENABLEANALYSIS": CassetteTemperatureAnalysis = (int)Number(argument, 0, 1); return "";
+                case "CASSETTETEMPERATUREENABLEANALYSIS?": return CassetteTemperatureAnalysis.ToString(Invariant);
                 case "ACT:CASSETTETEMPERATURE?": return CassetteTemperature.ToString("0.00", Invariant);
                 case "ACT:PELTIERTEMPERATURE?": return string.Format(Invariant, "{0:0.00},{1:0.00}", CassetteTemperature - 2, Ambient + 5);
                 case "ACT:LEAK?": return Ambient.ToString("0.00", Invariant);
@@ -232,15 +254,14 @@ namespace LicopModuleStandIn
                         return valve + "," + Valves[valve];
                     }
                 case "PRSC":
-                    PressureControl = (int)Number(argument, 0, 2);
-                    if (PressureControl == 1)
+                    PressureControl = (int)Number(argument, 0, 4);
+                    if (PressureControl == 1 && !AtOperatingPressure)
                         SetNotReady(PressureBuilding | VacuumBuilding, true);
                     return "";
+                case "PRSC?":
                 case "ACT:PRSC?": return PressureControl.ToString(Invariant);
                 case "POFS":
-                    if (PressureControl == 1)
-                        throw new InvalidOperationException();
-                    // Zeroing takes half a second once the pressure is gone.
+                    // Zeroing takes half a second.
                     Later(500, () =>
                     {
                         mPressureOffset = 0;
@@ -253,7 +274,8 @@ namespace LicopModuleStandIn
                         int sensor = (int)Number(args[0], 1, 2);
                         return sensor + "," + (sensor == 1 ? Pressure + mPressureOffset : Vacuum + mVacuumOffset).ToString("0.0", Invariant);
                     }
-                case "VIALHANDLER:SIMULATEDOOR":
+                case "VIALHANDLER:SIMULATEDOOR": DoorSimulated = Number(argument, 0, 1) == 1; return "";
+                case "HIGHVOLTAGE:SIMULATETOPCOVER": TopCoverSimulated = Number(argument, 0, 1) == 1; return "";
                 case "VIALHANDLER:OVERRIDEDOOR":
                     Number(argument, 0, 1);
                     return "";
@@ -299,6 +321,13 @@ namespace LicopModuleStandIn
         {
             for (int valve = 0; valve < Valves.Length; valve++)
                 Valves[valve] = 0;
+            Resets++;
+            SetNotReady(VialHandlerInitializing, true);
+            Later(500, () =>
+            {
+                SetNotReady(VialHandlerInitializing, false);
+                Raise("ES", VialHandlerReady, 0);
+            });
             return "";
         }
 
@@ -319,22 +348,27 @@ namespace LicopModuleStandIn
             lock (Sync)
             {
                 // Pressure and vacuum move a tenth of the way to their target each 100 ms tick.
-                double pressureTarget = PressureControl == 1 ? OperatingPressure : 0, vacuumTarget = PressureControl == 1 ? OperatingVacuum : 0;
+                double pressureTarget = PressureOn ? OperatingPressure : 0, vacuumTarget = PressureOn ? OperatingVacuum : 0;
                 bool wasReleased = Math.Abs(Pressure) < 5 && Math.Abs(Vacuum) < 5;
                 Pressure += (pressureTarget - Pressure) / 5;
                 Vacuum += (vacuumTarget - Vacuum) / 5;
                 if (PressureControl == 1 && (NotReadyBits & (PressureBuilding | VacuumBuilding)) != 0
-                    && Pressure > 0.98 * OperatingPressure && Vacuum < 0.98 * OperatingVacuum)
+                    && AtOperatingPressure)
                 {
                     SetNotReady(PressureBuilding | VacuumBuilding, false);
                     Raise("EF", 15020, 0);
                 }
-                if (PressureControl != 1 && !wasReleased && Math.Abs(Pressure) < 5 && Math.Abs(Vacuum) < 5)
+                if (!PressureOn && !wasReleased && Math.Abs(Pressure) < 5 && Math.Abs(Vacuum) < 5)
                     Raise("EF", 15561, 0);
                 double target = CassetteControl ? CassetteSetpoint : Ambient;
                 CassetteTemperature += (target - CassetteTemperature) / 50;
             }
         }
+
+        /// <summary>Pressure and vacuum are held (PRSC 1, 3 or 4), not released (0, 2).</summary>
+        private bool PressureOn { get { return PressureControl == 1 || PressureControl > 2; } }
+
+        private bool AtOperatingPressure { get { return Pressure > 0.98 * OperatingPressure && Vacuum < 0.98 * OperatingVacuum; } }
 
         private string Unload(int lifter)
         {
@@ -351,13 +385,11 @@ namespace LicopModuleStandIn
     /// <summary>
     /// The CE module's detector: its deuterium lamp (LAMP 1 ignites it, event 7404 once it is on
     /// a second later; ACT:LAMP? 0 off, 2 igniting, 1 on), the lamp's on-time counter D_ON in
-    /// seconds (ACT:CNT? "D_ON": name,0,value,limit), peak width (PKWD), PREP (event 109) and monitoring of
-    /// actuals on MO (MONI:STRT interval,"query;query...", MONI:STOP).
+    /// seconds (ACT:CNT? "D_ON": name,0,value,limit), peak width (PKWD), PREP (event 109); its
+    /// actual values (ACT:LAMP, ACT:CNT "D_ON") go on MO as MONI:STRT chooses them.
     /// </summary>
     public sealed class CEDetectorModule : CEModuleBase
     {
-        private string[] mMonitored = new string[0];
-
         public CEDetectorModule(StandInServer server, string type, string serial) : base(server, type, serial)
         {
             Counters["D_ON"] = 0;
@@ -382,25 +414,13 @@ namespace LicopModuleStandIn
                     }
                     return "";
                 case "ACT:LAMP?": return Lamp.ToString(Invariant);
+                case "LAMP?": return Lamp == 0 ? "0" : "1";
                 case "ACT:CNT?":
                     return Counter(argument.Trim('"'));
                 case "PKWD": PeakWidth = (int)Number(argument, 0, 10); return "";
                 case "PKWD?": return PeakWidth.ToString(Invariant);
                 case "PREP":
                     Raise("ES", 109, 0);
-                    return "";
-                case "MONI:STRT":
-                    {
-                        int comma = argument.IndexOf(',');
-                        Number(argument.Substring(0, comma), 0, 3600);
-                        string queries = argument.Substring(comma + 1).Trim();
-                        // The queries stand in quotes, each one's own quotes doubled or not.
-                        queries = queries.Substring(1, queries.Length - 2).Replace("\"\"", "\"");
-                        mMonitored = queries.Split(';').Select(q => q.Trim()).Where(q => q.Length > 0).ToArray();
-                        return "";
-                    }
-                case "MONI:STOP":
-                    mMonitored = new string[0];
                     return "";
                 default:
                     return base.Execute(header, argument);
@@ -409,32 +429,19 @@ namespace LicopModuleStandIn
 
         protected override string Reset()
         {
-            mMonitored = new string[0];
             return "";
         }
 
         protected override IEnumerable<string> HomeValues()
         {
+            yield return "LAMP " + (Lamp == 0 ? "0" : "1");
             yield return "PKWD " + PeakWidth.ToString(Invariant);
         }
 
         protected override string Actuals()
         {
             lock (Sync)
-            {
-                // Each monitored query's answer under the query's name (without its '?'), e.g. ACT:CNT "D_ON",0,12,1000000.
-                List<string> values = new List<string>();
-                foreach (string query in mMonitored)
-                {
-                    int space = query.IndexOf(' ');
-                    string name = (space < 0 ? query : query.Substring(0, space)).ToUpperInvariant();
-                    string argument = space < 0 ? "" : query.Substring(space + 1).Trim();
-                    string value = Execute(name, argument);
-                    if (value != null)
-                        values.Add(name.TrimEnd('?') + " " + value);
-                }
-                return values.Count == 0 ? null : string.Join(";", values);
-            }
+                return "ACT:LAMP " + Lamp.ToString(Invariant) + ";ACT:CNT " + Counter("D_ON");
         }
 
         protected override void TickModule(DateTime now)

@@ -99,12 +99,24 @@ namespace InstrDiag.Tests.CE
                 bool initDone = false, runDone = false;
                 app.InitDone += (s, e) => initDone = true;
                 app.TestRunDone += (s, e) => runDone = true;
-                app.InitApplication(testSet, new[] { lc }, new object[] { devices });
-                TestSetRunTests.WaitFor(() => initDone, 30);
-                app.StartTestRun(Enumerable.Range(1, testSet.Tests.Length).ToList());
-                TestSetRunTests.WaitFor(() => runDone, seconds);
-                answering = false;
-                app.ExitApplication();
+                try
+                {
+                    app.InitApplication(testSet, new[] { lc }, new object[] { devices });
+                    TestSetRunTests.WaitFor(() => initDone, 30);
+                    app.StartTestRun(Enumerable.Range(1, testSet.Tests.Length).ToList());
+                    TestSetRunTests.WaitFor(() => runDone, seconds);
+                }
+                finally
+                {
+                    // A run that did not end is stopped, so that no test of it runs on into the next one.
+                    if (initDone && !runDone)
+                    {
+                        app.StopTestRun();
+                        try { TestSetRunTests.WaitFor(() => runDone, 30); } catch (TimeoutException) { }
+                    }
+                    answering = false;
+                    app.ExitApplication();
+                }
             }
             return testSet.Tests.Select(t => t.RESULTS?.Last()).ToArray();
         }

@@ -176,14 +176,53 @@ namespace InstrDiag.Tests.Shell
         }
 
         [Fact]
-        public void FirmwareScreenListsTheInstrumentsOfTheSystemGroup()
+        public void LogsAreExportedToAZipThatLoadsForReview()
+        {
+            DaidalosMainForm form = ShellKit.Open();
+            string zipPath = Path.Combine(Path.GetTempPath(), "logs-" + Guid.NewGuid().ToString("N") + ".zip");
+            try
+            {
+                ILabSystem system = AddConnectedSystem("Export LC");
+                ILabDevice module = system.SysInstruments.Single().InstrDevList.Single();
+                module.AddResult(new LogResult { Title = "Leak Test", LogType = "Result", Result = "Passed", TimeStamp = DateTime.Now, DeviceType = module.Type, DeviceSerial = module.Serial });
+                ShellKit.Navigate(form, typeof(UcLogsResults));
+                UcLogsResults logs = (UcLogsResults)form.CurrentScreen;
+                LogGridView grid = ShellKit.Field<LogGridView>(logs, "mLogView");
+                ShellKit.Pump(() => grid.Data.Any(r => r.Title == "Leak Test"));
+
+                using (ShellKit.OnWindowThread(form))
+                    ShellKit.WithFileDialog(() => ShellKit.Field<Button>(logs, "btnExport").PerformClick(), zipPath);
+                using (ZipFile zip = ZipFile.Read(zipPath))
+                    Assert.Contains(AppController.DATA_FILE_NAME, zip.EntryFileNames);
+
+                // The exported file loads as outside data: its system is offered as a filter.
+                ShellKit.WithFileDialog(() => ShellKit.Field<Button>(logs, "btnLoad").PerformClick(), zipPath);
+                Assert.Contains("Export LC stack", ShellKit.Field<ListBox>(logs, "lbInstr").Items.Cast<object>().Select(Convert.ToString));
+            }
+            finally
+            {
+                ShellKit.Close(form);
+                File.Delete(zipPath);
+            }
+        }
+
+        [Fact]
+        public void FirmwareScreenConnectsTheAddOnsUpdatePanelForAnInstrumentOfTheGroup()
         {
             DaidalosMainForm form = ShellKit.Open();
             try
             {
                 ILabSystem system = AddConnectedSystem("Firmware LC");
                 ShellKit.Navigate(form, typeof(UcFWUpdate));
-                Assert.Contains(ShellKit.All<FWUHeader>(form.CurrentScreen), h => h.HeaderName == "Firmware LC stack");
+                FWUHeader header = ShellKit.All<FWUHeader>(form.CurrentScreen).Single(h => h.HeaderName == "Firmware LC stack");
+
+                // Connecting for the update frees the instrument from the program's own connection
+                // and connects the add-on's update panel, which gets the firmware folder.
+                ShellKit.Find<Button>(header, "btnConnect").PerformClick();
+                ShellKit.FwUpdate panel = ShellKit.All<ShellKit.FwUpdate>(form.CurrentScreen).Single(p => (string)p.Tag == "Firmware LC stack");
+                Assert.True(panel.IsConnected);
+                Assert.Equal(AppSet.Settings.FWUpdatePath, panel.FirmwarePath);
+                ShellKit.Pump(() => system.SysInstruments.Single().InstrStatus == Status.Offline);
             }
             finally
             {
@@ -225,14 +264,16 @@ namespace InstrDiag.Tests.Shell
         }
 
         [Fact]
-        public void AppsScreenListsNoAppThatTheLicencesDoNotCover()
+        public void AppsScreenLoadsTheAppsOfItsPlugInsAndListsNoneThatTheLicencesDoNotCover()
         {
             DaidalosMainForm form = ShellKit.Open();
             var app = new PluginInfo("ShellApps") { DllPath = new List<string> { typeof(ShellKit).Assembly.Location } };
             ShellKit.Plugins().Plugins.Add(app);
             try
             {
+                int created = ShellKit.LicensedApp.Created;
                 ShellKit.Navigate(form, typeof(UcApps));
+                Assert.True(ShellKit.LicensedApp.Created > created);
                 Assert.Empty(ShellKit.All<AppPanel>(form.CurrentScreen));
             }
             finally

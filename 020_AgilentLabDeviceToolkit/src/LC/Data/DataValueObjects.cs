@@ -126,6 +126,10 @@ namespace Agilent.LabDeviceToolkit.LC.Data
             {
                 TestXmlItem.SET_VALUE = value;
                 TestXmlItem.NAMEDVALUE_VALUE_LOCALIZED = Test.GetResourceString(value);
+                // A number checked against a limit is valid when it keeps it.
+                double number;
+                if (!string.IsNullOrEmpty(_LimitId) && Parent.Limits.ContainsKey(_LimitId) && double.TryParse(value, NumberStyles.Float, CultureInfo.InvariantCulture, out number))
+                    IsValid = Parent.Limits[_LimitId].CompareTo(number);
                 if (ItemDef.ShowToUserWhen == ShowToUserWhen.Assigned || ItemDef.ShowToUserWhen == ShowToUserWhen.Always)
                     TestXmlItem.Show();
             }
@@ -172,6 +176,9 @@ namespace Agilent.LabDeviceToolkit.LC.Data
             get { return _LimitId; }
             set { _LimitId = value; }
         }
+
+        /// <summary>The value as text (callers format result values into commands).</summary>
+        public override string ToString() => ValueStr;
 
         /// <summary>True when there is no limit or the value keeps it.</summary>
         public bool IsInLimitRange =>

@@ -1,0 +1,191 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Windows.Forms;
+using System.Xml.Linq;
+using Agilent.LabDeviceToolkit;
+using Agilent.LabDeviceToolkit.IO;
+using Agilent.LabDeviceToolkit.Xml;
+using InstrDiag.Tests.TestSet;
+using LicopModuleStandIn;
+using Xunit;
+
+namespace InstrDiag.Tests.Modules
+{
+    /// <summary>
+    /// Runs a module plug-in's test from its shipped test set through the test-set engine against
+    /// the LC module stand-in (with the modules a test class adds); every dialog that opens is
+    /// noted and answered OK, unless Answers names another answer for its type.
+    /// </summary>
+    public abstract class ModulePlugInKit : IDisposable
+    {
+        protected static readonly string Bin = AppDomain.CurrentDomain.BaseDirectory;
+        protected readonly StandInServer StandIn = new StandInServer(IPAddress.Loopback, 0, 0);
+        protected readonly List<string> Dialogs = new List<string>();
+        protected readonly Dictionary<string, DialogResult> Answers = new Dictionary<string, DialogResult>();
+        /// <summary>The text typed into the text boxes of a dialog of this type name before it is answered.</summary>
+        protected readonly Dictionary<string, string> Inputs = new Dictionary<string, string>();
+        private readonly HashSet<Form> answered = new HashSet<Form>();
+        private IxteVexDevDrv driver;
+
+        protected IxteVexDevDrv Driver
+        {
+            get
+            {
+                if (driver == null)
+                {
+                    StandIn.Start();
+                    driver = new IxteVexDevDrv { Connection = new AgilentNETLICOPConnector { Address = "127.0.0.1:" + StandIn.Port } };
+                    Assert.True(driver.Connection.Connect());
+                }
+                return driver;
+            }
+        }
+
+        public void Dispose()
+        {
+            driver?.Connection.Disconnect();
+            StandIn.Dispose();
+        }
+
+        /// <summary>The shipped test set with only the test of this ID, run on the module, its library from the test folder.</summary>
+        protected static TESTSET TestSetOf(string file, string testId, string moduleUid)
+        {
+            string folder = PlugInBuilder.NewFolder();
+            XElement test = XDocument.Load(Path.Combine(Bin, file)).Descendants("TEST").Single(t => (string)t.Attribute("ID") == testId);
+            test.SetAttributeValue("ID", "_1");
+            XElement lib = test.Element("LIB").Element("LIBNAME");
+            lib.Value = Path.Combine(Bin, lib.Value);
+            test.Element("TEST_SPECIFIC").Element("GENERAL").AddFirst(new XElement("MODULE_UID", moduleUid));
+            XElement testSet = new XElement("TESTSET", new XAttribute("NAME", "Plug-in"),
+                new XElement("RESULT_LOG_CONFIGURATION",
+                    new XElement("RESULT_LOG_PATH", folder),
+                    new XElement("RESULT_LOG_FILENAME", new XElement("FIXEDSTRING", "Run")),
+                    new XElement("RESULT_LOG_EXTENSION", "lrs"),
+                    new XElement("RESULT_LOG_SAVEMODE", "RESULT_SAVEMODE_RUN")),
+                test);
+            string xmlFile = Path.Combine(folder, "TestSet.xml");
+            testSet.Save(xmlFile);
+            return TESTSET.DeSerializeTestsetXML(xmlFile);
+        }
+
+        /// <summary>
+        /// Runs the test set's test (a tool is only selected, as by the operator, until its screen
+        /// shows; whileShown then sees the window) and returns its last result.
+        /// </summary>
+        protected RESULT Run(TESTSET testSet, int seconds = 60, string toolScreen = null, Action<Form> whileShown = null)
+        {
+            string folder = testSet.RESULT_LOG_CONFIGURATION.RESULT_LOG_PATH;
+            Globals.gAppConf = new AppConfiguration();
+            INSTRUMENT lc = new INSTRUMENT { INSTRUMENT_NAME = "LC", INSTRUMENT_TYPE = "IxteVex", INSTRUMENT_PROTOCOL = "NETLICOP", CONNECTION_STRING = Driver.Connection.Address };
+            LabDeviceMgr devices = new LabDeviceMgr(folder);
+            devices.AddLabDevice(Driver, new[] { lc });
+            using (var form = new Form())
+            using (var app = new UIApplication { Dock = DockStyle.Fill })
+            {
+                bool answering = true;
+                var answer = new System.Threading.Thread(() => { while (answering) { AnswerDialogs(form); System.Threading.Thread.Sleep(100); } }) { IsBackground = true };
+                answer.Start();
+                form.Controls.Add(app);
+                form.Show();
+                bool initDone = false, runDone = false;
+                app.InitDone += (s, e) => initDone = true;
+                app.TestRunDone += (s, e) => runDone = true;
+                try
+                {
+                    app.InitApplication(testSet, new[] { lc }, new object[] { devices });
+                    TestSetRunTests.WaitFor(() => initDone, 30);
+                    if (toolScreen == null)
+                    {
+                        app.StartTestRun(new List<int> { 1 });
+                        TestSetRunTests.WaitFor(() => runDone, seconds);
+                    }
+                    else
+                    {
+                        // The test-set tree (a tool screen may hold trees of its own).
+                        TreeView tree = AllControls(form).OfType<TreeView>().FirstOrDefault(t => AllNodes(t.Nodes).Any(n => n.Tag is int));
+                        TreeNode node = tree == null ? null : AllNodes(tree.Nodes).FirstOrDefault(n => n.Tag is int && (int)n.Tag == 1);
+                        if (node == null)
+                            throw new InvalidOperationException("the test set lists no test; dialogs: " + string.Join(" / ", Dialogs) + "; nodes: " + (tree == null ? "no tree" : string.Join(",", AllNodes(tree.Nodes).Select(n => n.Text + "=" + n.Tag))));
+                        tree.SelectedNode = null;
+                        tree.SelectedNode = node;
+                        try { TestSetRunTests.WaitFor(() => AllControls(form).Any(c => c.GetType().Name == toolScreen), 30); }
+                        catch (TimeoutException) { throw new TimeoutException(toolScreen + " did not show; dialogs: " + string.Join(" / ", Dialogs)); }
+                    }
+                    whileShown?.Invoke(form);
+                }
+                finally
+                {
+                    // A run that did not end is stopped, so that no test of it runs on into the next one.
+                    if (initDone && toolScreen == null && !runDone)
+                    {
+                        app.StopTestRun();
+                        try { TestSetRunTests.WaitFor(() => runDone, 30); } catch (TimeoutException) { }
+                    }
+                    answering = false;
+                    app.ExitApplication();
+                }
+            }
+            return testSet.Tests[0].RESULTS?.Last();
+        }
+
+        private void AnswerDialogs(Form main)
+        {
+            Form[] open;
+            try { open = Application.OpenForms.Cast<Form>().ToArray(); } catch (InvalidOperationException) { return; }
+            foreach (Form dialog in open.Where(f => f != main && f.Visible && f.IsHandleCreated && !answered.Contains(f)))
+            {
+                answered.Add(dialog);
+                // A message box draws its text; it is kept in a field of Mono's message box form.
+                object boxText = dialog.GetType().GetField("msgbox_text", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)?.GetValue(dialog);
+                lock (Dialogs)
+                    Dialogs.Add(dialog.GetType().Name + "|" + dialog.Text + "|" + boxText + "|" + string.Join("|", AllControls(dialog).OfType<Label>().Select(l => l.Text)));
+                DialogResult answer;
+                if (!Answers.TryGetValue(dialog.GetType().Name, out answer))
+                    answer = DialogResult.OK;
+                string input;
+                Inputs.TryGetValue(dialog.GetType().Name, out input);
+                dialog.BeginInvoke(new MethodInvoker(() =>
+                {
+                    if (input != null)
+                        foreach (TextBox box in AllControls(dialog).OfType<TextBox>())
+                            box.Text = input;
+                    dialog.DialogResult = answer;
+                    dialog.Close();
+                }));
+            }
+        }
+
+        protected static IEnumerable<Control> AllControls(Control parent)
+        {
+            foreach (Control child in parent.Controls)
+            {
+                yield return child;
+                foreach (Control grandChild in AllControls(child))
+                    yield return grandChild;
+            }
+        }
+
+        private static IEnumerable<TreeNode> AllNodes(TreeNodeCollection nodes)
+        {
+            foreach (TreeNode node in nodes)
+            {
+                yield return node;
+                foreach (TreeNode child in AllNodes(node.Nodes))
+                    yield return child;
+            }
+        }
+
+        protected static Control FindByTypeName(Control parent, string typeName)
+        {
+            return AllControls(parent).First(c => c.GetType().Name == typeName);
+        }
+
+        protected static string Value(RESULT result, string name)
+        {
+            return result.NAMEDVALUES.Single(v => v.NAME == name).NAMEDVALUE_VALUE;
+        }
+    }
+}

@@ -1,0 +1,403 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Windows.Forms;
+using Agilent.LabDeviceToolkit;
+using Agilent.LabDeviceToolkit.IO;
+using Agilent.LabDeviceToolkit.Windows.Forms;
+using Agilent.LabDeviceToolkit.Xml;
+using InstrDiag.Tests.TestSet;
+using LicopModuleStandIn;
+using Xunit;
+
+namespace InstrDiag.Tests.Samplers
+{
+    /// <summary>
+    /// The sampler plug-in's tests (026), as its test set defines them, run by the test-set engine
+    /// against an autosampler of the LC module stand-in.
+    /// </summary>
+    public class SamplerTestRunTests : IDisposable
+    {
+        private const string Sampler = "G1329B:DEAAC00002";
+        private const string Pump = "G1311C:DEAAB00001";
+
+        private readonly StandInServer standIn = new StandInServer(IPAddress.Loopback, 0, 0);
+        private readonly AutosamplerModule sampler;
+        private readonly IxteVexDevDrv driver;
+
+        public SamplerTestRunTests()
+        {
+            sampler = new AutosamplerModule(standIn, "G1329B", "DEAAC00002");
+            standIn.Modules[1] = sampler;
+            standIn.Start();
+            driver = new IxteVexDevDrv { Connection = new AgilentNETLICOPConnector { Address = "127.0.0.1:" + standIn.Port } };
+            Assert.True(driver.Connection.Connect());
+        }
+
+        public void Dispose()
+        {
+            driver.Connection.Disconnect();
+            standIn.Dispose();
+        }
+
+        /// <summary>
+        /// The plug-in's test set with only the test of the given class, for the given module, its
+        /// library and procedure definition taken from the plug-in's folder.
+        /// </summary>
+        private static TESTSET SamplerTest(string objectName, string moduleUid, string folder)
+        {
+            string pluginFolder = Path.GetDirectoryName(typeof(Agilent.LabDeviceToolkit.LC.Samplers.TrayHandler).Assembly.Location);
+            TESTSET testSet = TESTSET.DeSerializeTestsetXML(Path.Combine(pluginFolder, "Samplers.testset.xml"));
+            TEST test = testSet.Items.OfType<TEST>().Single(t => t.LIB.OBJECTNAME == objectName);
+            test.ID = "_1";
+            test.LIB.LIBNAME = Path.Combine(pluginFolder, test.LIB.LIBNAME);
+            test.TEST_SPECIFIC.GENERAL.MODULE_UID = moduleUid;
+            if (test.TEST_SPECIFIC.GENERAL.ENHANCED_PROCEDURE != null)
+                test.TEST_SPECIFIC.GENERAL.ENHANCED_PROCEDURE[0].Items[0] = Path.Combine(pluginFolder, test.TEST_SPECIFIC.GENERAL.ENHANCED_PROCEDURE[0].Items[0]);
+            testSet.Items = new object[] { test };
+            testSet.RESULT_LOG_CONFIGURATION = new RESULT_LOG_CONFIGURATION { RESULT_LOG_PATH = folder, RESULT_LOG_EXTENSION = "lrs", RESULT_LOG_SAVEMODE = RESULT_LOG_SAVEMODE.RESULT_SAVEMODE_RUN };
+            return testSet;
+        }
+
+        /// <summary>Answers each message box of the run: the given action for the first one whose text holds the key, else OK.</summary>
+        private static Timer Operator(params Tuple<string, Action>[] actions)
+        {
+            var done = new System.Collections.Generic.HashSet<string>();
+            var timer = new Timer { Interval = 100 };
+            timer.Tick += (s, e) =>
+            {
+                foreach (UIMessageDialog dialog in Application.OpenForms.OfType<UIMessageDialog>().Where(d => d.Visible).ToList())
+                {
+                    string text = string.Join(" ", All(dialog).Select(c => c.Text));
+                    Tuple<string, Action> action = actions.FirstOrDefault(a => text.Contains(a.Item1));
+                    if (action == null)
+                        All(dialog).OfType<Button>().First(b => b.Visible && b.Text == "Ok").PerformClick();
+                    else if (done.Add(action.Item1))
+                        action.Item2();
+                }
+            };
+            timer.Start();
+            return timer;
+        }
+
+        private static System.Collections.Generic.IEnumerable<Control> All(Control parent)
+        {
+            foreach (Control child in parent.Controls)
+            {
+                yield return child;
+                foreach (Control inner in All(child))
+                    yield return inner;
+            }
+        }
+
+        /// <summary>
+        /// Runs the test set's test on a UI thread as the program does, with the stand-in as the
+        /// instrument. The operator answers the message boxes (see Operator) and, for a tool, works
+        /// on its screen once that shows and then stops the run. Returns the test's result (null for a tool that writes none).
+        /// </summary>
+        private static RESULT Run(IxteVexDevDrv driver, TESTSET testSet, string folder, Action<Form> operate, params Tuple<string, Action>[] answers)
+        {
+            UIThread.Run(() =>
+            {
+                Globals.gAppConf = new AppConfiguration();
+                INSTRUMENT lc = new INSTRUMENT { INSTRUMENT_NAME = "LC", INSTRUMENT_TYPE = "IxteVex", INSTRUMENT_PROTOCOL = "NETLICOP", CONNECTION_STRING = driver.Connection.Address };
+                LabDeviceMgr devices = new LabDeviceMgr(folder);
+                devices.AddLabDevice(driver, new[] { lc });
+                using (Operator(answers))
+                using (var form = new Form())
+                using (var app = new UIApplication { Dock = DockStyle.Fill })
+                {
+                    form.Controls.Add(app);
+                    form.Show();
+                    bool initDone = false, runDone = false;
+                    app.InitDone += (s, e) => initDone = true;
+                    app.TestRunDone += (s, e) => runDone = true;
+                    app.InitApplication(testSet, new[] { lc }, new object[] { devices });
+                    TestSetRunTests.WaitFor(() => initDone, 30);
+                    app.StartTestRun(new System.Collections.Generic.List<int> { 1 });
+                    if (operate != null)
+                    {
+                        operate(form);
+                        app.StopTestRun();
+                    }
+                    TestSetRunTests.WaitFor(() => runDone, 60);
+                    app.ExitApplication();
+                }
+            });
+            return testSet.Tests[0].RESULTS == null ? null : testSet.Tests[0].RESULTS.Last();
+        }
+
+        /// <summary>The first visible control of the type in the form, once it shows.</summary>
+        private static T Screen<T>(Form form) where T : Control
+        {
+            T screen = null;
+            TestSetRunTests.WaitFor(() => (screen = All(form).OfType<T>().FirstOrDefault(c => c.Visible)) != null, 30);
+            return screen;
+        }
+
+        /// <summary>Clicks the button and waits until its step is done (the screen enables its buttons again).</summary>
+        private static void Click(Control screen, string buttonName)
+        {
+            Button button = All(screen).OfType<Button>().Single(b => b.Name == buttonName);
+            TestSetRunTests.WaitFor(() => button.Enabled, 10);
+            button.PerformClick();
+            TestSetRunTests.WaitFor(() => !button.Enabled, 10);
+            TestSetRunTests.WaitFor(() => button.Enabled, 20);
+        }
+
+        [Fact]
+        public void InjectorDoorTestFollowsTheDoorAndSwitchesTheLight()
+        {
+            string folder = PlugInBuilder.NewFolder();
+            RESULT result = Run(driver, SamplerTest("InjectorDoorTest", Sampler, folder), folder, null,
+                Tuple.Create<string, Action>("Open the front door", sampler.OpenDoor),
+                Tuple.Create<string, Action>("Close the front door", sampler.CloseDoor));
+
+            Assert.Equal(TESTSTATUS.Done, result.TESTSTATUS);
+            Assert.Equal("Successfully monitored Door sensor change.", result.COMMENT);
+            Assert.Equal(new[] { "MONA:DOOR?", "LGHT 0", "LGHT 1", "LGHT 0" }, sampler.Received.ToArray());
+            Assert.Equal("0", result.NAMEDVALUES.Single(v => v.NAME == "Diode board").NAMEDVALUE_VALUE);
+        }
+
+        [Fact]
+        public void InjectorDoorTestGivesUpWhenTheDoorStaysOpen()
+        {
+            sampler.OpenDoor();
+            string folder = PlugInBuilder.NewFolder();
+            RESULT result = Run(driver, SamplerTest("InjectorDoorTest", Sampler, folder), folder, null);
+
+            Assert.Equal(TESTSTATUS.AbortedbyUser, result.TESTSTATUS);
+            Assert.StartsWith("Front Door Sensor shows door is open.", result.COMMENT);
+            Assert.Equal(new[] { "MONA:DOOR?", "MONA:DOOR?" }, sampler.Received.ToArray());
+        }
+
+        [Fact]
+        public void TorqueTestMovesEachAxisAndRecordsItsTorque()
+        {
+            string folder = PlugInBuilder.NewFolder();
+            RESULT result = Run(driver, SamplerTest("AlsTorque", Sampler, folder), folder, null);
+
+            Assert.Equal(TESTSTATUS.Passed, result.TESTSTATUS);
+            // The stand-in's torque grows with the distance moved: Z 29 mm, X 27.9 mm.
+            Assert.Equal("54", result.NAMEDVALUES.Single(v => v.NAME == "Z axis down, average torque").NAMEDVALUE_VALUE);
+            Assert.Equal("47", result.NAMEDVALUES.Single(v => v.NAME == "X axis right, average torque").NAMEDVALUE_VALUE);
+            Assert.Equal(8, result.TABLES.Single().ROWS.Length);
+            Assert.Equal(0, sampler.Position("X"));
+        }
+
+        [Fact]
+        public void TorqueTestRefusesAModuleThatIsNoAutosampler()
+        {
+            string folder = PlugInBuilder.NewFolder();
+            TESTSET testSet = SamplerTest("AlsTorque", Pump, folder);
+            // listed for every module, the test itself checks the module's type
+            testSet.Tests[0].TEST_SPECIFIC.GENERAL.SUPPORTED_MODULES = ".*";
+            RESULT result = Run(driver, testSet, folder, null);
+
+            Assert.NotEqual(TESTSTATUS.Passed, result.TESTSTATUS);
+            Assert.Contains("G1311C", result.COMMENT);
+            Assert.Empty(sampler.Received);
+        }
+
+        [Fact]
+        public void TorqueTestFailsWhenTheSamplerRefusesItsTorqueReadout()
+        {
+            sampler.Refused.Add("MONA:TRQ?");
+            string folder = PlugInBuilder.NewFolder();
+            RESULT result = Run(driver, SamplerTest("AlsTorque", Sampler, folder), folder, null);
+
+            Assert.NotEqual(TESTSTATUS.Passed, result.TESTSTATUS);
+            Assert.Contains("RE 0003 MONA:TRQ", result.COMMENT);
+            // the test stops at the first refused readout: no other axis is watched
+            Assert.Equal(1, sampler.Received.Count(c => c.StartsWith("MONA:TRQ ")));
+        }
+
+        [Fact]
+        public void InjectorStepsToolShowsTheSamplerScreenAndCarriesOutItsSteps()
+        {
+            string folder = PlugInBuilder.NewFolder();
+            RESULT result = Run(driver, SamplerTest("InjectorSteps", Sampler, folder), folder, form =>
+            {
+                var screen = Screen<Agilent.LabDeviceToolkit.LC.Samplers.ALSInjectorStepsUI>(form);
+                Click(screen, "mBypassButton");
+                Assert.True(sampler.Bypassed);
+                Click(screen, "mNeedleUpButton");
+                Click(screen, "mMainpassButton");
+            });
+
+            Assert.False(sampler.Bypassed);
+            // the screen first puts the needle into the seat and the valve to mainpass
+            Assert.Equal(new[] { "NDLE 1,0,0", "VLVE 0,0,1", "VLVE 2,0,1", "NDLE 0,0,2,1", "VLVE 0,0,1" }, sampler.Received.Where(c => c.StartsWith("VLVE") || c.StartsWith("NDLE")).ToArray());
+            TABLE log = result.TABLES.Single(t => t.TABLETITLE == "Log");
+            Assert.Equal(3, log.ROWS.Length);
+        }
+
+        [Fact]
+        public void BarcodeReaderImageDownloadFetchesTheImageOverTelnetAndFtp()
+        {
+            // A multisampler with a barcode reader; the LAN card's telnet and FTP services on their own ports.
+            using (var standIn = new StandInServer(IPAddress.Loopback, 0, 23))
+            using (var ftp = new FtpService(standIn, IPAddress.Loopback, 21))
+            {
+                var multisampler = new MultisamplerModule(standIn, "G7167B", "DEAAC00007");
+                byte[] image = Enumerable.Range(0, 2500).Select(i => (byte)(i * 7)).ToArray();
+                multisampler.Images["/tmp/diag/hotel/floor_1/room_2/bottom/scan_1.png"] = image;
+                standIn.Modules[1] = multisampler;
+                standIn.Start();
+                ftp.Start();
+                var bcrDriver = new IxteVexDevDrv { Connection = new AgilentNETLICOPConnector { Address = "127.0.0.1:" + standIn.Port } };
+                Assert.True(bcrDriver.Connection.Connect());
+                string folder = PlugInBuilder.NewFolder();
+                string target = PlugInBuilder.NewFolder();
+                try
+                {
+                    Run(bcrDriver, SamplerTest("BCRImageDownloadTool", "G7167B:DEAAC00007", folder), folder, form =>
+                    {
+                        var screen = Screen<Agilent.LabDeviceToolkit.LC.Samplers.BCRImageDownloadToolUI>(form);
+                        All(screen).OfType<TextBox>().Single(t => t.Name == "targetFolderTextBox").Text = target;
+                        ListView locations = All(screen).OfType<ListView>().Single(l => l.Name == "locationsListView");
+                        TestSetRunTests.WaitFor(() => locations.CheckedItems.Count == 1, 10);
+                        Button start = All(screen).OfType<Button>().Single(b => b.Name == "startButton");
+                        start.PerformClick();
+                        // The first chunk's wait runs on the UI thread while the reader's events log there: it ends by its timeout (60 s).
+                        TestSetRunTests.WaitFor(() => start.Visible && Directory.GetFiles(target, "scan_1.png", SearchOption.AllDirectories).Length == 1, 90);
+                    });
+                }
+                finally
+                {
+                    bcrDriver.Connection.Disconnect();
+                }
+
+                // saved under the run's folder as the reader's path below its hotel folder
+                string saved = Directory.GetFiles(target, "scan_1.png", SearchOption.AllDirectories).Single();
+                Assert.EndsWith(Path.Combine("floor_1", "room_2", "bottom", "scan_1.png"), saved);
+                Assert.Equal(image, File.ReadAllBytes(saved));
+                Assert.Equal(3, multisampler.Received.Count(c => c.StartsWith("~BCR:IMG:LOAD:FS \"")));
+            }
+        }
+    
+        [Fact]
+        public void MultisamplerPrimeControlShowsAndSetsTheSamplersPrimeSolvents()
+        {
+            var multisampler = new MultisamplerModule(standIn, "G7167B", "DEAAC00007");
+            standIn.Modules.Add(multisampler);
+            var primeDriver = new IxteVexDevDrv { Connection = new AgilentNETLICOPConnector { Address = "127.0.0.1:" + standIn.Port } };
+            Assert.True(primeDriver.Connection.Connect());
+            try
+            {
+                UIThread.Run(() =>
+                {
+                    using (var form = new Form())
+                    using (var control = new Agilent.LabDeviceToolkit.LC.Samplers.ControlScreenHoudiniPrimeConfig())
+                    {
+                        form.Controls.Add(control);
+                        form.Show();
+                        // as a control screen hosts a custom control: driver, module, setpoints sent to the module
+                        var custom = (Agilent.LabDeviceToolkit.LC.InstrumentControlScreen.IControlScreenCustomControl)control;
+                        LC1100Module module = primeDriver.Modules.Single(m => m.ModuleType == "G7167B");
+                        custom.Instrument = primeDriver;
+                        custom.Item = module;
+                        custom.SendSetpoint += (s, e) => { e.ReplyData = primeDriver.Send(module, e.Instruction); };
+                        custom.PerformQuerySetpoint();
+
+                        var solvents = All(control).OfType<Agilent.LabDeviceToolkit.LC.Samplers.ControlScreenHoudiniPrimeConfigSolvent>().OrderBy(c => c.Name).ToList();
+                        Assert.Equal(new[] { 1, 30, 0, 0, 0, 0 }, solvents.SelectMany(c => new[] { c.Solvent, c.Time }).ToArray());
+                        Button send = All(control).OfType<Button>().Single(b => b.Name == "sendButton");
+                        Assert.False(send.Enabled);
+
+                        solvents[2].Solvent = 2;
+                        solvents[2].Time = 45;
+                        Assert.True(send.Enabled);
+                        send.PerformClick();
+                        Assert.False(send.Enabled);
+                    }
+                });
+            }
+            finally
+            {
+                primeDriver.Connection.Disconnect();
+            }
+            Assert.Equal(new[] { 1, 30, 0, 0, 2, 45 }, multisampler.Prime);
+            Assert.Equal("PRIME:SOLV 1,30,0,0,2,45", multisampler.Received.Single(c => c.StartsWith("PRIME:SOLV ")));
+        }
+    
+        [Fact]
+        public void AutomationInterfaceToolMovesThePlateAndTheSideDoorOfItsSampler()
+        {
+            using (var aiStandIn = new StandInServer(IPAddress.Loopback, 0, 0))
+            {
+                var aiSampler = new AutosamplerModule(aiStandIn, "G1329B", "DEAAC00002") { Options = "AI", AutomationInterfaceSerial = "DEAAE00005" };
+                aiStandIn.Modules[1] = aiSampler;
+                aiStandIn.Modules.Add(new AutomationInterfaceModule(aiStandIn, "G2254A", "DEAAE00005"));
+                aiStandIn.Start();
+                var aiDriver = new IxteVexDevDrv { Connection = new AgilentNETLICOPConnector { Address = "127.0.0.1:" + aiStandIn.Port } };
+                Assert.True(aiDriver.Connection.Connect());
+                string folder = PlugInBuilder.NewFolder();
+                try
+                {
+                    Run(aiDriver, SamplerTest("AutomationInterfaceTest", "G2254A:DEAAE00005", folder), folder, form =>
+                    {
+                        var screen = Screen<Agilent.LabDeviceToolkit.LC.Samplers.AutomationInterfaceTestUI>(form);
+                        Func<string, Button> button = name => All(screen).OfType<Button>().Single(b => b.Name == name);
+                        // the plate is out and the side door closed: only moving in and opening are offered
+                        Assert.True(button("MovePlateInButton").Enabled && button("OpenSidedoorButton").Enabled);
+                        Assert.False(button("EjectPlateButton").Enabled || button("CloseSidedoorButton").Enabled);
+                        button("MovePlateInButton").PerformClick();
+                        Assert.True(aiSampler.PlateIn);
+                        Assert.True(button("EjectPlateButton").Enabled);
+                        button("OpenSidedoorButton").PerformClick();
+                        Assert.True(aiSampler.SideDoorOpen);
+                        Assert.True(button("CloseSidedoorButton").Enabled);
+                        Assert.Equal("Status Ready", All(screen).OfType<TextBox>().Single(t => t.Name == "mStatusTextBox").Text);
+                    });
+                }
+                finally
+                {
+                    aiDriver.Connection.Disconnect();
+                }
+                Assert.Equal(new[] { "MAMI:PLTE 1", "MAMI:DOOR 1" }, aiSampler.Received.Where(c => c.StartsWith("MAMI:") && !c.Contains("?")).ToArray());
+            }
+        }
+    
+        [Fact]
+        public void MultisamplerMultiWashControlShowsAndSetsTheSamplersNeedleWash()
+        {
+            var multisampler = new MultisamplerModule(standIn, "G7167B", "DEAAC00007");
+            standIn.Modules.Add(multisampler);
+            var washDriver = new IxteVexDevDrv { Connection = new AgilentNETLICOPConnector { Address = "127.0.0.1:" + standIn.Port } };
+            Assert.True(washDriver.Connection.Connect());
+            try
+            {
+                UIThread.Run(() =>
+                {
+                    using (var form = new Form())
+                    using (var control = new Agilent.LabDeviceToolkit.LC.Samplers.ControlScreenHoudiniMultiWashConfig())
+                    {
+                        form.Controls.Add(control);
+                        form.Show();
+                        var custom = (Agilent.LabDeviceToolkit.LC.InstrumentControlScreen.IControlScreenCustomControl)control;
+                        LC1100Module module = washDriver.Modules.Single(m => m.ModuleType == "G7167B");
+                        custom.Instrument = washDriver;
+                        custom.Item = module;
+                        custom.SendSetpoint += (s, e) => { e.ReplyData = washDriver.Send(module, e.Instruction); };
+                        custom.PerformQuerySetpoint();
+
+                        var solvent2 = All(control).OfType<Agilent.LabDeviceToolkit.LC.Samplers.ControlScreenHoudiniMultiWashConfigSolvent>().Single(c => c.Name == "controlScreenHoudiniMultiWashConfigSolvent2");
+                        Assert.Equal(new object[] { 2, 20, 0, 1, "ACN" }, new object[] { solvent2.Channel, solvent2.Time, solvent2.SeatBackFlush, solvent2.NeedleWashAtFlushPort, solvent2.SolventName });
+                        solvent2.Time = 35;
+                        solvent2.SolventName = "MeOH";
+                        Button send = All(control).OfType<Button>().Single(b => b.Name == "sendButton");
+                        Assert.True(send.Enabled);
+                        send.PerformClick();
+                    }
+                });
+            }
+            finally
+            {
+                washDriver.Connection.Disconnect();
+            }
+            Assert.Equal("1,10,1,0,\"Water\",2,35,0,1,\"MeOH\",0,0,0,0,\"\",1,1,0", multisampler.MultiWash);
+        }
+    }
+}
