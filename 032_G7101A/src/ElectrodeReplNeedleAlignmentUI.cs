@@ -3,6 +3,7 @@ using System.ComponentModel;
 using System.Windows.Forms;
 using Agilent.LabDeviceToolkit.IO;
 using Agilent.LabDeviceToolkit.Xml;
+using InstrumentControl = Agilent.LabDeviceToolkit.LC.LCBase.InstrumentControl;
 
 namespace G7101A
 {
@@ -286,7 +287,7 @@ namespace G7101A
             LCReplyData rd = Instrument.SendCommand(_CE, "lifter:occupied? " + lifter.ToString());
             int vial = -1;
 
-            if (rd.Type == LCReplyData.ReplyType.Success)
+            if (rd.Type == LCReplyData.ReplyType.ReplyAccepted)
                 vial = int.Parse(rd.Reply.Split(',')[1]);
 
             return vial;

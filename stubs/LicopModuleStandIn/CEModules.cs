@@ -18,7 +18,7 @@ namespace LicopModuleStandIn
     /// choice: ~ev "V",99999,42 sends event EV 99999 with parameter 42), and the signal monitor
     /// (RAWD:CSIGMON:SET/REM chooses the signals, RAWD:SIGMON 0/1; channel RDSIGMON).
     /// </summary>
-    public abstract class CEModuleBase : StandInModule
+    public abstract partial class CEModuleBase : StandInModule
     {
         private readonly Dictionary<int, List<string>> mSequences = new Dictionary<int, List<string>>();
         private readonly HashSet<int> mStopped = new HashSet<int>();
@@ -49,7 +49,8 @@ namespace LicopModuleStandIn
                     MonitoredSignals = argument.Split(',').Select(v => (int)Number(v.Trim(), 0, 999)).ToArray();
                     return "";
                 case "RAWD:CSIGMON:REM": MonitoredSignals = new int[0]; return "";
-                case "RAWD:SIGMON": SignalMonitorOn = Number(argument, 0, 1) == 1; return "";
+                case "RAWD:SIGMON": SignalMonitorOn = Number(argument, 0, 1) == 1; StartSignalMonitor(); return "";
+                case "RAWD:SIGMON:TIME": SampleMilliseconds = (int)Number(argument, 1, 1000); return "";
                 case "ABRT":
                 case "STOP":
                     lock (mSequences)
@@ -154,7 +155,7 @@ namespace LicopModuleStandIn
     }
 
     /// <summary>
-    /// CE module: valves 1..12 (VALVE:SWITCH n,s reports event 15048 + 2n + s), pressure control
+    /// CE module: valves 1..12 (VALVE:SWITCH n,s reports state event 15048 + 2n + s), pressure control
     /// (PRSC 1 builds the system pressure and vacuum, not-ready bits 14 and 15 while they build,
     /// event 15020 once reached; PRSC 0 and 2 release them, event 15561; 3 forced ready and 4 hold
     /// keep them), the cassette temperature analysis flag, a tray of 50 vial
@@ -165,7 +166,9 @@ namespace LicopModuleStandIn
     /// (event 15560). The top cover (not-ready bit 20, events
     /// 15100 open, 15101 closed) and the tray door (bit 9, events 15110 open, 15111 closed) are
     /// opened and closed by the operator (TopCoverOpen, TrayDoorOpen), or simulated
-    /// (VIALHANDLER:SIMULATEDOOR, HIGHVOLTAGE:SIMULATETOPCOVER). RSET resets the valves; the vial
+    /// (VIALHANDLER:SIMULATEDOOR, HIGHVOLTAGE:SIMULATETOPCOVER); with the door open,
+    /// VIALHANDLER:OVERRIDEDOOR lets the vial handler move (event 15112, then 15091). The door and vial
+    /// handler states go out when the EV channel opens. RSET resets the valves; the vial
     /// handler then initializes (not-ready bit 2) and reports ready (event 15091).
     /// </summary>
     public sealed class CEModule : CEModuleBase
@@ -245,7 +248,7 @@ namespace LicopModuleStandIn
                     {
                         int valve = (int)Number(args[0], 1, 12), state = (int)Number(args[1], 0, 1);
                         Valves[valve] = state;
-                        Raise("EF", 15048 + 2 * valve + state, 0);
+                        Raise("ES", 15048 + 2 * valve + state, 0);
                         return "";
                     }
                 case "VALVE:GETACTUALSTATE?":
@@ -277,12 +280,17 @@ namespace LicopModuleStandIn
                 case "VIALHANDLER:SIMULATEDOOR": DoorSimulated = Number(argument, 0, 1) == 1; return "";
                 case "HIGHVOLTAGE:SIMULATETOPCOVER": TopCoverSimulated = Number(argument, 0, 1) == 1; return "";
                 case "VIALHANDLER:OVERRIDEDOOR":
-                    Number(argument, 0, 1);
+                    // The vial handler may move with the tray door open: door state 15112, then ready again.
+                    if (!TrayDoorOpen)
+                        throw new InvalidOperationException();
+                    Raise("ES", 15112, 0);
+                    Later(200, () => Raise("ES", VialHandlerReady, 0));
                     return "";
                 case "VIALHANDLER:LOADVIAL":
                     {
                         int lifter = (int)Number(args[0], 1, 3), position = (int)Number(args[2], 1, 50);
-                        if (Lifters[lifter] != 0 || Tray[position] != 1)
+                        // A lifter takes a vial from the tray, or moves the vial it holds (to another lifter position).
+                        if (Lifters[lifter] != position && (Lifters[lifter] != 0 || Tray[position] != 1))
                             throw new InvalidOperationException();
                         Lifters[lifter] = position;
                         Tray[position] = lifter + 1;
@@ -337,6 +345,25 @@ namespace LicopModuleStandIn
             yield return "CASSETTETEMPERATURE " + CassetteSetpoint.ToString("0.0", Invariant);
         }
 
+        protected override IEnumerable<int> StateEvents()
+        {
+            yield return TrayDoorOpen ? 15110 : 15111;
+            yield return (NotReadyBits & VialHandlerInitializing) != 0 ? 15090 : VialHandlerReady;
+        }
+
+        /// <summary>The signals: 11 system pressure, 12 system vacuum, 14 injection and 15 external pressure (mbar, as the sensors read them).</summary>
+        protected override double? SignalValue(int signal)
+        {
+            switch (signal)
+            {
+                case 11: return Pressure + mPressureOffset;
+                case 12: return Vacuum + mVacuumOffset;
+                case 14:
+                case 15: return Pressure;
+                default: return null;
+            }
+        }
+
         protected override string TestText(string name)
         {
             // The vial sensor's reference pin: "position, width".
@@ -347,11 +374,41 @@ namespace LicopModuleStandIn
         {
             lock (Sync)
             {
-                // Pressure and vacuum move a tenth of the way to their target each 100 ms tick.
-                double pressureTarget = PressureOn ? OperatingPressure : 0, vacuumTarget = PressureOn ? OperatingVacuum : 0;
                 bool wasReleased = Math.Abs(Pressure) < 5 && Math.Abs(Vacuum) < 5;
-                Pressure += (pressureTarget - Pressure) / 5;
-                Vacuum += (vacuumTarget - Vacuum) / 5;
+                if (PressureOn)
+                {
+                    // The pumps drive pressure and vacuum a fifth of the way to their operating
+                    // values each 100 ms tick; the vacuum valve (2) stays open until the vacuum is there.
+                    Pressure += (OperatingPressure - Pressure) / 5;
+                    Vacuum += (OperatingVacuum - Vacuum) / 5;
+                    int vacuumValve = Math.Abs(Vacuum - OperatingVacuum) > 5 ? 1 : 0;
+                    if (PressureControl == 1 && Valves[2] != vacuumValve)
+                    {
+                        Valves[2] = vacuumValve;
+                        Raise("ES", 15052 + vacuumValve, 0);
+                    }
+                }
+                else if (PressureControl == 0)
+                {
+                    // Released: both vent to ambient.
+                    Pressure -= Pressure / 5;
+                    Vacuum -= Vacuum / 5;
+                }
+                else
+                {
+                    // Control off with the system sealed (PRSC 2): both leak slowly to ambient
+                    // (0.1 mbar/s), the pressure release valve (8) vents the pressure, the vent
+                    // valve (3) and, slower, the empty valve (4) the vacuum.
+                    Pressure -= Math.Sign(Pressure) * Math.Min(Math.Abs(Pressure), 0.01);
+                    Vacuum -= Math.Sign(Vacuum) * Math.Min(Math.Abs(Vacuum), 0.01);
+                    if (Valves[8] == 1)
+                        Pressure -= Pressure / 10;
+                }
+                if (!PressureOn && Valves[3] == 1)
+                    Vacuum -= Vacuum / 5;
+                else if (!PressureOn && Valves[4] == 1)
+                    Vacuum -= Vacuum / 40;
+                TickSignalMonitor(now);
                 if (PressureControl == 1 && (NotReadyBits & (PressureBuilding | VacuumBuilding)) != 0
                     && AtOperatingPressure)
                 {

@@ -101,6 +101,8 @@ namespace LicopModuleStandIn
                 session.Send(socket, Event("ES", 113, 0));
                 session.Send(socket, Event("ES", 111, 0));
                 session.Send(socket, Event("EC", 10, 0));
+                foreach (int state in StateEvents())
+                    session.Send(socket, Event("ES", state, 0));
             }
         }
 
@@ -264,6 +266,12 @@ namespace LicopModuleStandIn
         {
             IList<double> values = TestBuffer(name);
             return values == null ? null : new DiagBuffer(values.Select(v => v.ToString("0.000", Invariant)), 0, 0);
+        }
+
+        /// <summary>The module's own state events (ES codes) a controller gets when it opens the EV channel.</summary>
+        protected virtual IEnumerable<int> StateEvents()
+        {
+            yield break;
         }
 
         protected virtual string Actuals()

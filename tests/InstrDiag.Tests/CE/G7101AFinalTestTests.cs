@@ -81,7 +81,7 @@ namespace InstrDiag.Tests.CE
         }
 
         /// <summary>Runs every test of the test set in order with the stand-in as the instrument; returns the last result of each.</summary>
-        private RESULT[] Run(TESTSET testSet, int seconds = 60)
+        private RESULT[] Run(TESTSET testSet, int seconds = 60, Action<Form> whileRunning = null)
         {
             string folder = testSet.RESULT_LOG_CONFIGURATION.RESULT_LOG_PATH;
             Globals.gAppConf = new AppConfiguration();
@@ -104,6 +104,7 @@ namespace InstrDiag.Tests.CE
                     app.InitApplication(testSet, new[] { lc }, new object[] { devices });
                     TestSetRunTests.WaitFor(() => initDone, 30);
                     app.StartTestRun(Enumerable.Range(1, testSet.Tests.Length).ToList());
+                    whileRunning?.Invoke(form);
                     TestSetRunTests.WaitFor(() => runDone, seconds);
                 }
                 finally
@@ -295,6 +296,49 @@ namespace InstrDiag.Tests.CE
             Assert.True(result.TESTSTATUS == TESTSTATUS.Passed, result.TESTSTATUS + ": " + result.COMMENT);
             Assert.Equal(0, ce.Valves[3]);
             Assert.Equal(1, ce.PressureControl);
+        }
+   
+        [Fact]
+        public void NeedleAlignmentMovesTheLifterWithTheTrayDoorOpenAndEndsOnceTheDoorIsClosedAgain()
+        {
+            operatorAction = text =>
+            {
+                if (text.Contains(Text("MakeSureTheTrayDoorIsClosed")))
+                    ce.TrayDoorOpen = false;
+            };
+            int lifted = -1;
+
+            RESULT result = Run(TestSetOf("_ElectrodeReplNeedleAlignment"), whileRunning: form =>
+            {
+                Control ui = null;
+                TestSetRunTests.WaitFor(() => (ui = AllControls(form).FirstOrDefault(c => c.GetType().Name == "ElectrodeReplNeedleAlignmentUI")) != null, 30);
+                Button align = AllControls(ui).OfType<Button>().Single(b => b.Name == "btnAlignPos");
+                // The buttons wait for the operator to open the tray door.
+                ce.TrayDoorOpen = true;
+                TestSetRunTests.WaitFor(() => align.Enabled, 30);
+                align.PerformClick();
+                TestSetRunTests.WaitFor(() => ce.Lifters[1] != 0, 30);
+                lifted = ce.Lifters[1];
+                AllControls(ui).OfType<Button>().Single(b => b.Name == "btnDone").PerformClick();
+            })[1];
+
+            Assert.True(result.TESTSTATUS == TESTSTATUS.Passed, result.TESTSTATUS + ": " + result.COMMENT);
+            Assert.Equal(48, lifted);
+            Assert.Equal(0, ce.Lifters[1]);
+            Assert.False(ce.TrayDoorOpen);
+        }
+   
+        [Fact]
+        public void VacuumSystemIsReleasedBuiltHeldAndDroppedThroughTheEmptyValveAsItsMonitoredSignalShows()
+        {
+            RESULT result = Run(TestSetOf("_IRPVacuumSystem", "TimeForTightnessTest", "3"))[1];
+
+            Assert.True(result.TESTSTATUS == TESTSTATUS.Passed, result.TESTSTATUS + ": " + result.COMMENT);
+            // The vacuum leaks 0.1 mbar/s while the system is sealed; the empty valve lets it rise by 2.5 % of it each 100 ms.
+            Assert.InRange(double.Parse(NamedValue(result, Text("VacuumLeakRate")), System.Globalization.CultureInfo.InvariantCulture), 0.05, 0.2);
+            Assert.InRange(double.Parse(NamedValue(result, Text("VacuumDropRate")), System.Globalization.CultureInfo.InvariantCulture), 50, 110);
+            // The end stops the monitor.
+            Assert.False(ce.SignalMonitorOn);
         }
     }
 }

@@ -1,0 +1,108 @@
+// Stand-in for an LC instrument (see Program.cs): the signal monitor of the CE modules. Once
+// RAWD:SIGMON 1 switches it on, the module sends on RDSIGMON, for each chosen signal it has
+// (RAWD:CSIGMON:SET), a complete monitor info record (record type 11: the time base, the sample
+// interval that RAWD:SIGMON:TIME sets in milliseconds, values as 32-bit integers in hundredths of
+// the signal's unit), then data records (type 14) with the samples taken since the last one,
+// sent with the module's 100 ms tick. Numbers are big-endian, as the controller reads them.
+using System;
+using System.Collections.Generic;
+using System.Text;
+
+namespace LicopModuleStandIn
+{
+    public abstract partial class CEModuleBase
+    {
+        private const int InfoRecord = 11, DataRecord = 14, Int32Data = 6, ScaleInfo = 3;
+        private readonly Dictionary<int, List<int>> mSamples = new Dictionary<int, List<int>>();
+        private int mRecordNumber;
+        private long mSampleTicks;
+        private DateTime mNextSample;
+
+        /// <summary>Milliseconds between two samples of a monitored signal (RAWD:SIGMON:TIME).</summary>
+        public int SampleMilliseconds { get; private set; } = 100;
+
+        /// <summary>A signal's value now, null if the module has no such signal.</summary>
+        protected virtual double? SignalValue(int signal)
+        {
+            return null;
+        }
+
+        private void StartSignalMonitor()
+        {
+            mSamples.Clear();
+            if (!SignalMonitorOn)
+                return;
+            mNextSample = DateTime.UtcNow;
+            foreach (int signal in MonitoredSignals)
+                if (SignalValue(signal) != null)
+                {
+                    mSamples[signal] = new List<int>();
+                    Server.SendToAll(this, "RDSIGMON", Info(signal));
+                }
+        }
+
+        /// <summary>Takes the samples due by now and sends them (call under the module's lock).</summary>
+        protected void TickSignalMonitor(DateTime now)
+        {
+            if (!SignalMonitorOn || mSamples.Count == 0)
+                return;
+            int count = 0;
+            for (; mNextSample <= now; mNextSample = mNextSample.AddMilliseconds(SampleMilliseconds), count++)
+                foreach (KeyValuePair<int, List<int>> signal in mSamples)
+                    signal.Value.Add((int)Math.Round(SignalValue(signal.Key).Value * 100));
+            foreach (KeyValuePair<int, List<int>> signal in mSamples)
+            {
+                if (signal.Value.Count > 0)
+                    Server.SendToAll(this, "RDSIGMON", Data(signal.Key, signal.Value));
+                signal.Value.Clear();
+            }
+            mSampleTicks += count * SampleMilliseconds;
+        }
+
+        private byte[] Info(int signal)
+        {
+            byte[] record = Header(InfoRecord, 65 + 8);
+            Put(record, 10, 1, 4);       // one tick is 1000 * 1 / 1000 ms
+            Put(record, 14, 1000, 4);
+            Put(record, 24, mSampleTicks, 8);
+            Put(record, 32, signal, 2);
+            Put(record, 36, ScaleInfo, 2);
+            record[38] = 1;              // equidistant
+            Put(record, 39, SampleMilliseconds, 4);   // interval 1000 * n / 1000 ms
+            Put(record, 43, 1000, 4);
+            Put(record, 51, 1, 4);       // no delay (0 / 1)
+            Put(record, 55, Int32Data, 2);
+            Put(record, 57, 100, 4);     // divider and multiplier: a hundredth
+            Put(record, 61, 1, 4);
+            Encoding.ASCII.GetBytes("mbar").CopyTo(record, 65);
+            return record;
+        }
+
+        private byte[] Data(int signal, List<int> values)
+        {
+            byte[] record = Header(DataRecord, 30 + 4 * values.Count);
+            Put(record, 10, signal, 2);
+            Put(record, 16, mRecordNumber, 4);
+            Put(record, 20, values.Count, 2);
+            Put(record, 22, mSampleTicks, 8);
+            for (int i = 0; i < values.Count; i++)
+                Put(record, 30 + 4 * i, values[i], 4);
+            return record;
+        }
+
+        private byte[] Header(int type, int length)
+        {
+            byte[] record = new byte[length];
+            Put(record, 0, ++mRecordNumber, 4);
+            record[4] = 1;
+            record[5] = (byte)type;
+            return record;
+        }
+
+        private static void Put(byte[] record, int offset, long value, int length)
+        {
+            for (int i = length - 1; i >= 0; i--, value >>= 8)
+                record[offset + i] = (byte)value;
+        }
+    }
+}
