@@ -30,11 +30,12 @@ namespace G7101A
     }
 
     /// <summary>
-    /// Where a tray position's vial is (TRAY:GETVIALSTATE?).
+    /// Where a tray position's vial is (TRAY:GETVIALSTATE?): in the tray, on a lifter, or none
+    /// (the module's numbers, as the CE plug-in's VialState has them).
     /// </summary>
     public enum TrayVialState
     {
-        Tv_Empty, Tv_InTray, Tv_InInlet, Tv_InOutlet, Tv_InReplenish
+        Tv_InTray, Tv_InInlet, Tv_InOutlet, Tv_InReplenish, Tv_Empty
     }
 
     /// <summary>

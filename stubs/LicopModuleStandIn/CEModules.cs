@@ -106,6 +106,13 @@ namespace LicopModuleStandIn
             new Thread(() => { Thread.Sleep(milliseconds); lock (Sync) action(); }) { IsBackground = true }.Start();
         }
 
+        /// <summary>Stops the running command sequences before their next line.</summary>
+        protected void StopSequences()
+        {
+            lock (mSequences)
+                mStopped.UnionWith(mSequences.Keys);
+        }
+
         /// <summary>RSET: the module's own state back to its start.</summary>
         protected abstract string Reset();
 
@@ -189,6 +196,8 @@ namespace LicopModuleStandIn
                 Tray[position] = 1;
             Lifters = new int[4];
             MarkerWidth = 42;
+            LiftFingerDeviation = new[] { 0, 12, 20, 8 };
+            LiftFingerClearance = new[] { 0, 30, 36, 33 };
             PressureControl = 1;
             Pressure = OperatingPressure;
             Vacuum = OperatingVacuum;
@@ -230,6 +239,15 @@ namespace LicopModuleStandIn
 
         /// <summary>The width of the reference pin as the vial sensor sees it (encoder steps).</summary>
         public double MarkerWidth { get; set; }
+
+        /// <summary>How far each lifter's finger (1..3) stands off the centre of its position, in encoder steps.</summary>
+        public int[] LiftFingerDeviation { get; private set; }
+
+        /// <summary>The clearance between each lifter's finger (1..3) and the tray, in encoder steps; it grows as the tray belt slackens.</summary>
+        public int[] LiftFingerClearance { get; private set; }
+
+        /// <summary>The seconds the capillary has been flushed (FLSH).</summary>
+        public double FlushedSeconds { get; private set; }
 
         protected override string Execute(string header, string argument)
         {
@@ -297,6 +315,21 @@ namespace LicopModuleStandIn
                         Later(300, () => Raise("EF", 15550, lifter));
                         return "";
                     }
+                case "FLSH":
+                    {
+                        // Flushes the capillary from the inlet to the outlet vial; a vial that is
+                        // not in the tray stops it with error 15969 (inlet) or 15970 (outlet).
+                        double seconds = Number(args[0], 0, 10000);
+                        int inlet = (int)Number(args[1], 1, 50), outlet = (int)Number(args[2], 1, 50);
+                        if (Tray[inlet] == 0 || Tray[outlet] == 0)
+                        {
+                            Raise("EE", Tray[inlet] == 0 ? 15969 : 15970, 0);
+                            StopSequences();
+                            return "";
+                        }
+                        FlushedSeconds += seconds;
+                        return "";
+                    }
                 case "RINL": return Unload(1);
                 case "ROUT": return Unload(2);
                 case "RRPL": return Unload(3);
@@ -307,8 +340,9 @@ namespace LicopModuleStandIn
                     }
                 case "TRAY:GETVIALSTATE?":
                     {
+                        // 0 in the tray, 1..3 on the inlet, outlet or replenish lifter, 4 none.
                         int position = (int)Number(argument, 1, 50);
-                        return position + "," + Tray[position];
+                        return position + "," + (Tray[position] == 0 ? 4 : Tray[position] - 1);
                     }
                 case "TRAY:MOVEVIAL":
                     {
@@ -367,7 +401,11 @@ namespace LicopModuleStandIn
         protected override string TestText(string name)
         {
             // The vial sensor's reference pin: "position, width".
-            return name == "MarkerWidth" ? string.Format(Invariant, "0, {0:0}\n", MarkerWidth) : null;
+            if (name == "MarkerWidth")
+                return string.Format(Invariant, "0, {0:0}\n", MarkerWidth);
+            // The lift fingers' deviation from the centre and clearance to the tray: "lifter, steps, steps".
+            int lifter = Array.IndexOf(new[] { "", "OffsetInlt", "OffsetOutl", "OffsetRepl" }, name);
+            return lifter > 0 ? string.Format(Invariant, "{0}, {1}, {2}\n", lifter, LiftFingerDeviation[lifter], LiftFingerClearance[lifter]) : null;
         }
 
         protected override void TickModule(DateTime now)

@@ -136,10 +136,26 @@ namespace InstrDiag.Tests.CE
                     dialogs.Add(text);
                 // The operator does what the dialog asks, then confirms it (unless the program closed it first).
                 operatorAction?.Invoke(text);
-                try { dialog.BeginInvoke(new MethodInvoker(() => { if (!dialog.IsDisposed) { dialog.DialogResult = DialogResult.OK; dialog.Close(); } })); }
+                string input = typed;
+                try
+                {
+                    dialog.BeginInvoke(new MethodInvoker(() =>
+                    {
+                        if (dialog.IsDisposed)
+                            return;
+                        if (input != null)
+                            foreach (TextBox box in AllControls(dialog).OfType<TextBox>())
+                                box.Text = input;
+                        dialog.DialogResult = DialogResult.OK;
+                        dialog.Close();
+                    }));
+                }
                 catch (InvalidOperationException) { }
             }
         }
+
+        /// <summary>What the operator types into a dialog's text boxes before confirming it.</summary>
+        private string typed;
 
         /// <summary>What the operator does when a dialog with this text shows.</summary>
         private Action<string> operatorAction;
@@ -339,6 +355,83 @@ namespace InstrDiag.Tests.CE
             Assert.InRange(double.Parse(NamedValue(result, Text("VacuumDropRate")), System.Globalization.CultureInfo.InvariantCulture), 50, 110);
             // The end stops the monitor.
             Assert.False(ce.SignalMonitorOn);
+        }
+   
+        [Fact]
+        public void CapillaryIsFlushedForTheTimeTheOperatorEntersAndAMissingVialAbortsTheFlush()
+        {
+            typed = "5";
+            RESULT flushed = Run(TestSetOf("_ReproFlushCapillary"))[1];
+            ce.Tray[2] = 0;
+            RESULT noVial = Run(TestSetOf("_ReproFlushCapillary"))[1];
+
+            Assert.True(flushed.TESTSTATUS == TESTSTATUS.Passed, flushed.TESTSTATUS + ": " + flushed.COMMENT);
+            Assert.Equal(5, ce.FlushedSeconds);
+            Assert.True(noVial.TESTSTATUS == TESTSTATUS.AbortedbySystem, noVial.TESTSTATUS + ": " + noVial.COMMENT);
+        }
+   
+        [Fact]
+        public void LifterInstallationAccuracyReadsEachLiftFingersDeviationAndStopsAtOneOutOfItsLimit()
+        {
+            RESULT passed = Run(TestSetOf("_LifterInstallationAccuracy"))[1];
+            ce.LiftFingerDeviation[2] = 140;
+            RESULT outlet = Run(TestSetOf("_LifterInstallationAccuracy"))[1];
+
+            // The procedure's end finishes the test.
+            Assert.True(passed.TESTSTATUS == TESTSTATUS.Done, passed.TESTSTATUS + ": " + passed.COMMENT);
+            Assert.Equal(new[] { "12.00", "20.00", "8.00" }, passed.NAMEDVALUES.Where(v => v.NAME == Text("LiftFingerDeviation")).Select(v => v.NAMEDVALUE_VALUE));
+            Assert.True(outlet.TESTSTATUS == TESTSTATUS.AbortedbySystem, outlet.TESTSTATUS + ": " + outlet.COMMENT);
+            Assert.Equal(new[] { "12.00", "140.00" }, outlet.NAMEDVALUES.Where(v => v.NAME == Text("LiftFingerDeviation")).Select(v => v.NAMEDVALUE_VALUE));
+        }
+   
+        [Fact]
+        public void LabAdvisorCleanUpPutsTheVialsOnTheLiftersBackFirst()
+        {
+            ce.Lifters[1] = 5;
+            ce.Tray[5] = 2;
+            ce.Lifters[3] = 7;
+            ce.Tray[7] = 4;
+
+            RESULT result = Run(TestSetOf("_CleanUpSystemLabAdvisor"))[1];
+
+            Assert.True(result.TESTSTATUS == TESTSTATUS.Passed, result.TESTSTATUS + ": " + result.COMMENT);
+            Assert.Equal(new[] { 0, 0, 0 }, ce.Lifters.Skip(1));
+            Assert.Equal(1, ce.Tray[5]);
+            Assert.Equal(1, ce.Tray[7]);
+            Assert.Equal(1, ce.PressureControl);
+        }
+   
+        [Fact]
+        public void TrayBeltTensionIsJudgedByTheLiftFingersMeanClearanceToTheTray()
+        {
+            RESULT tight = Run(TestSetOf("_TrayBeltTension"))[1];
+            ce.LiftFingerClearance[1] = 240;
+            RESULT slack = Run(TestSetOf("_TrayBeltTension"))[1];
+
+            Assert.True(tight.TESTSTATUS == TESTSTATUS.Done, tight.TESTSTATUS + ": " + tight.COMMENT);
+            Assert.Equal("33.00", NamedValue(tight, Text("LiftFingerClearance")));
+            Assert.True(slack.TESTSTATUS == TESTSTATUS.AbortedbySystem, slack.TESTSTATUS + ": " + slack.COMMENT);
+            Assert.Equal("103.00", NamedValue(slack, Text("LiftFingerClearance")));
+        }
+   
+        [Fact]
+        public void FillTrayAsksUntilEveryNeededVialStandsInTheTray()
+        {
+            ce.Tray[47] = 0;
+            int asked = 0;
+            operatorAction = text =>
+            {
+                if (text.Contains(Text("FillTrayAccToTable")))
+                {
+                    asked++;
+                    ce.Tray[47] = 1;
+                }
+            };
+
+            RESULT result = Run(TestSetOf("_FillTray"))[1];
+
+            Assert.True(result.TESTSTATUS == TESTSTATUS.Passed, result.TESTSTATUS + ": " + result.COMMENT);
+            Assert.Equal(1, asked);
         }
     }
 }
