@@ -7,6 +7,7 @@ using System.Windows.Forms;
 using System.Xml.Linq;
 using Agilent.LabDeviceToolkit;
 using Agilent.LabDeviceToolkit.IO;
+using Agilent.LabDeviceToolkit.LC.UniversalTools.ControlScreen.CustomControls;
 using Agilent.LabDeviceToolkit.Xml;
 using InstrDiag.Tests.LC;
 using InstrDiag.Tests.TestSet;
@@ -317,6 +318,41 @@ namespace InstrDiag.Tests.UniversalTools
             });
 
             Assert.Equal(driver.Modules.Select(m => m.ModuleUniqueIdentifier), nodes);
+        }
+
+        [Fact]
+        public void LicenceControlListsTheModulesLicencesAndFindsNoDongleWhereTheModuleRefusesTheQueries()
+        {
+            // firmware 7.25 asks for dongles and trials (the stand-in refuses both); the detector's 6.42 asks for none
+            standIn.Module<PumpModule>().Firmware = "B.07.25";
+            standIn.Module<PumpModule>().Options = "AB8,HDR,2DLC";
+            var reconnected = new IxteVexDevDrv { Connection = new AgilentNETLICOPConnector { Address = "127.0.0.1:" + standIn.Port } };
+            Assert.True(reconnected.Connection.Connect());
+            var shown = new Dictionary<string, string[]>();
+            try
+            {
+                UIThread.Run(() =>
+                {
+                    foreach (LC1100Module module in reconnected.Modules.Where(m => m.ModuleType != "G1329B"))
+                        using (var form = new Form())
+                        using (var control = new LicenseDongleInfoControl())
+                        {
+                            form.Controls.Add(control);
+                            form.Show();
+                            control.Instrument = reconnected;
+                            control.Item = module;
+                            shown[module.ModuleType] = new[] { "lblConnectedDongleInfo", "lblInstalledLicenses", "btnRefresh" }
+                                .Select(name => All(control).Single(c => c.Name == name)).Select(c => c is Button ? c.Enabled.ToString() : c.Text).ToArray();
+                        }
+                });
+            }
+            finally
+            {
+                reconnected.Connection.Disconnect();
+            }
+
+            Assert.Equal(new[] { "No dongle connected", "HDR, 2D-LC", "True" }, shown["G1311C"]);
+            Assert.Equal(new[] { "Needs module firmware 7.20 or later", "None installed", "False" }, shown["G1315D"]);
         }
     }
 }
