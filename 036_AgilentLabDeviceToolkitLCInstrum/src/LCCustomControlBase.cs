@@ -5,6 +5,7 @@ using System.Windows.Forms;
 
 using Agilent.LabDeviceToolkit.IO;
 using Agilent.LabDeviceToolkit.Windows.Forms.VisualStyles;
+using WF = Agilent.LabDeviceToolkit.Windows.Forms;
 
 namespace Agilent.LabDeviceToolkit.LC.InstrumentControlScreen
 {
@@ -19,7 +20,10 @@ namespace Agilent.LabDeviceToolkit.LC.InstrumentControlScreen
         IControlScreenCustomControl,
         IControlScreenControl,
         INotifyCommandSent,
-        IControlScreenControlLicensing
+        IControlScreenControlLicensing,
+        WF.IControlScreenCustomControl,
+        WF.INotifyCommandSent,
+        WF.IControlScreenControlLicensing
     {
         protected IxteVexDevDrv _deviceDriver = null;
         protected LC1100Module _module;
@@ -37,6 +41,15 @@ namespace Agilent.LabDeviceToolkit.LC.InstrumentControlScreen
             // The control starts licensed, with an empty product level.
             isLicensed = true;
             currentProductLevel = String.Empty;
+            SendSetpoint += (s, e) => Relay(hostSendSetpoint, s, e);
+            QuerySetpoint += (s, e) => Relay(hostQuerySetpoint, s, e);
+            CommandSent += (s, e) => Relay(hostCommandSent, s, e);
+            QueryProductLevel += (s, e) =>
+            {
+                WF.ProductLevelEventArgs args = new WF.ProductLevelEventArgs(e.ProductLevel) { IsApplicable = true };
+                hostQueryProductLevel?.Invoke(s, args);
+                e.IsApplicable = args.IsApplicable;
+            };
         }
 
         #endregion
@@ -197,6 +210,29 @@ namespace Agilent.LabDeviceToolkit.LC.InstrumentControlScreen
             return eventArgs.IsApplicable;
         }
         #endregion IControlScreenControlLicensing
+
+        #region Windows.Forms control screen interfaces
+        // The LC control screen (ButtonPanel) hosts custom controls through the Windows.Forms
+        // interfaces: their setpoint, command-sent and product-level events reach it through these.
+        private EventHandler<WF.SetpointEventArgs> hostSendSetpoint, hostQuerySetpoint, hostCommandSent;
+        private EventHandler<WF.ProductLevelEventArgs> hostQueryProductLevel;
+
+        event EventHandler<WF.SetpointEventArgs> WF.IControlScreenControl.SendSetpoint { add { hostSendSetpoint += value; } remove { hostSendSetpoint -= value; } }
+        event EventHandler<WF.SetpointEventArgs> WF.IControlScreenControl.QuerySetpoint { add { hostQuerySetpoint += value; } remove { hostQuerySetpoint -= value; } }
+        event EventHandler<WF.SetpointEventArgs> WF.INotifyCommandSent.CommandSent { add { hostCommandSent += value; } remove { hostCommandSent -= value; } }
+        event EventHandler<WF.ProductLevelEventArgs> WF.IControlScreenControlLicensing.QueryProductLevel { add { hostQueryProductLevel += value; } remove { hostQueryProductLevel -= value; } }
+
+        /// <summary>Hands a setpoint event to the host and its reply back to the control.</summary>
+        private static void Relay(EventHandler<WF.SetpointEventArgs> host, object sender, SetpointEventArgs e)
+        {
+            if (host == null)
+                return;
+            WF.SetpointEventArgs args = new WF.SetpointEventArgs(e.Instruction, e.InstructionUserFriendlyName) { Reply = e.Reply, ReplyData = e.ReplyData };
+            host(sender, args);
+            e.Reply = args.Reply;
+            e.ReplyData = args.ReplyData;
+        }
+        #endregion
 
         protected override void Dispose(bool disposing)
         {

@@ -6,6 +6,7 @@ using System.Net;
 using System.Windows.Forms;
 using System.Xml;
 using Agilent.LabDeviceToolkit.IO;
+using Agilent.LabDeviceToolkit.LC;
 using Agilent.LabDeviceToolkit.UI.LC;
 using Agilent.LabDeviceToolkit.Windows.Forms;
 using InstrDiag.Tests.TestSet;
@@ -96,6 +97,57 @@ namespace InstrDiag.Tests.LC
                 Assert.InRange(y, 966, 1066);
                 plotPressure.Signal.GetRawPointAt(0, out x, out y);
                 Assert.Equal(150.0, y);
+            }
+        }
+
+        [Fact]
+        public void ScreenShowsAPlugInsCustomControlAndSendsItsSetpointsToTheModule()
+        {
+            // The configuration names the sampler plug-in's prime control (on 036's custom control
+            // base) for a multisampler.
+            var multisampler = new MultisamplerModule(standIn, "G7167B", "DEAAC00007");
+            standIn.Modules.Add(multisampler);
+            var samplerDriver = new IxteVexDevDrv { Connection = new AgilentNETLICOPConnector { Address = "127.0.0.1:" + standIn.Port } };
+            Assert.True(samplerDriver.Connection.Connect());
+            var config = new XmlDocument();
+            config.LoadXml("<ControlScreenConfigs><ControlScreenConfig Title=\"Samplers\"><Groups><Group ID=\"1\" Title=\"Sampler\" /></Groups>"
+                + "<Modules><Module Pattern=\"G7167B\"><CommandCustomControl GroupID=\"1\" Title=\"Prime\" LibName=\"Agilent.LabDeviceToolkit.LC.Samplers.dll\" ObjectName=\"ControlScreenHoudiniPrimeConfig\" /></Module></Modules>"
+                + "</ControlScreenConfig></ControlScreenConfigs>");
+            try
+            {
+                UIThread.Run(() =>
+                {
+                    using (var form = new Form { Size = new Size(1200, 800) })
+                    using (var screen = new ControlScreen { Dock = DockStyle.Fill })
+                    {
+                        form.Controls.Add(screen);
+                        form.Show();
+                        screen.SetUserConfig(config);
+                        screen.SetDataSource("LC", samplerDriver);
+                        Assert.True(screen.Activate());
+                        Application.DoEvents();
+                        Assert.Empty(Find<Agilent.LabDeviceToolkit.LC.Samplers.ControlScreenHoudiniPrimeConfig>(screen));
+
+                        // The user selects the multisampler: its control is shown with the prime
+                        // solvents it queried.
+                        Find<ModuleGrid>(screen).Single().SelectedModule = samplerDriver.Modules.Single(m => m.ModuleType == "G7167B");
+                        Application.DoEvents();
+                        var prime = Find<Agilent.LabDeviceToolkit.LC.Samplers.ControlScreenHoudiniPrimeConfig>(screen).Single();
+                        var solvents = Find<Agilent.LabDeviceToolkit.LC.Samplers.ControlScreenHoudiniPrimeConfigSolvent>(prime).OrderBy(c => c.Name).ToList();
+                        Assert.Equal(new[] { 1, 30, 0, 0, 0, 0 }, solvents.SelectMany(c => new[] { c.Solvent, c.Time }).ToArray());
+
+                        // Its setpoint goes through the screen to the module; the screen shows the reply.
+                        solvents[1].Solvent = 3;
+                        solvents[1].Time = 20;
+                        Find<Button>(prime).Single(b => b.Name == "sendButton").PerformClick();
+                        Assert.Equal(new[] { 1, 30, 3, 20, 0, 0 }, multisampler.Prime);
+                        Assert.StartsWith("RA 0000 PRIME:SOLV", Find<ReplyPanel>(screen).Single().ListItems.Cast<ListViewItem>().Last().Text);
+                    }
+                });
+            }
+            finally
+            {
+                samplerDriver.Connection.Disconnect();
             }
         }
     }
