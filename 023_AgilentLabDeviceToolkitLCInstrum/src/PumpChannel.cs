@@ -12,5 +12,6 @@ namespace Agilent.LabDeviceToolkit.LC.InstrumentControl
         C = 7,
         D = 8,
         A3 = 9, B3 = 10,
+        E = 11,
     }
 }

@@ -7,7 +7,7 @@ namespace Agilent.LabDeviceToolkit.LC.InstrumentControl.Slaves
     /// valve commands (VLVn instead of VLVn:POS), which is found out once by asking ACT:VLV1:POS?.
     /// </summary>
     [ReflectionModule2ClassMapping("[GK]4227A")]
-    public class ICL_Flexcube : ICL_SlaveBase
+    public partial class ICL_Flexcube : ICL_SlaveBase
     {
         private bool? _OldCommandSet;
 
