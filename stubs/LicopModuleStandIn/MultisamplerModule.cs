@@ -33,7 +33,10 @@ namespace LicopModuleStandIn
     /// ACT:BCR:POWER? (31040 in operation). Prime solvents: PRIME:SOLV channel,time (three of them),
     /// PRIME:SOLV?. Multi-mode needle wash: WASH:MULTI with its 18 fields (channel, time, seat back
     /// flush, needle wash at the flush port and quoted name of three solvents, then the start
-    /// condition's channel, seat back flush and needle wash), WASH:MULTI?.
+    /// condition's channel, seat back flush and needle wash), WASH:MULTI?. Transport alignment:
+    /// TRAY:TYPE? (left and right tray code), TRAY:ALIG? ("x,theta" of the stored alignment),
+    /// TRAY:SATR? n (tray n's dimensions, the second its y), NDLE:ALIG measures where the tray sits
+    /// (TrayPosition), stores it and reports event 4260 after AlignmentTime.
     /// </summary>
     public sealed class MultisamplerModule : StandInModule
     {
@@ -63,6 +66,18 @@ namespace LicopModuleStandIn
 
         /// <summary>The commands the sampler accepted, in their order.</summary>
         public List<string> Received { get; } = new List<string>();
+
+        /// <summary>Code of the left and the right tray (4: two well plates of 10 by 10 wells).</summary>
+        public int[] Trays { get; } = { 4, 0 };
+
+        /// <summary>Where the tray really sits: x (mm), y (mm), theta (degree).</summary>
+        public double[] TrayPosition { get; } = { 0.25, 78.5, -0.1 };
+
+        /// <summary>The stored alignment of the transport to the tray: x, y, theta.</summary>
+        public double[] Alignment { get; } = { 0, 78, 0 };
+
+        /// <summary>How long the transport alignment (NDLE:ALIG) takes.</summary>
+        public TimeSpan AlignmentTime { get; set; } = TimeSpan.FromSeconds(2);
 
         protected override string Execute(string header, string argument)
         {
@@ -119,6 +134,18 @@ namespace LicopModuleStandIn
                     }
                 case "~BCR:IMG:LOAD:LOCALFILE?": return mLoaded == 0 ? Quote("") : Quote(LocalFile);
                 case "~BCR:IMG:LOAD:ABRT": return "";
+                case "TRAY:TYPE?": return string.Format(Invariant, "{0},{1}", Trays[0], Trays[1]);
+                case "TRAY:ALIG?": return string.Format(Invariant, "{0:0.000000},{1:0.000000}", Alignment[0], Alignment[2]);
+                case "TRAY:SATR?":
+                    Number(argument.TrimEnd('!'), 1, 9);
+                    return string.Format(Invariant, "0.000000,{0:0.000000},91.000000,0.000000,0.000000,0.000000,0.000000,0.000000,0.000000", Alignment[1]);
+                case "NDLE:ALIG":
+                    After((int)AlignmentTime.TotalMilliseconds, () =>
+                    {
+                        TrayPosition.CopyTo(Alignment, 0);
+                        Raise("EF", 4260, 0);
+                    });
+                    return "";
                 default: return null;
             }
         }

@@ -121,7 +121,7 @@ namespace InstrDiag.Tests.Samplers
                         operate(form);
                         app.StopTestRun();
                     }
-                    TestSetRunTests.WaitFor(() => runDone, 60);
+                    TestSetRunTests.WaitFor(() => runDone, 120);
                     app.ExitApplication();
                 }
             });
@@ -214,6 +214,35 @@ namespace InstrDiag.Tests.Samplers
         }
 
         [Fact]
+        public void TransportAlignmentAlignsTheTransportToTheTrayAndShowsOldAndNewAlignment()
+        {
+            // a real alignment takes over a minute: one that ends sooner means the tray holds a plate
+            var multisampler = new MultisamplerModule(standIn, "G7167B", "DEAAC00007") { AlignmentTime = TimeSpan.FromSeconds(61) };
+            standIn.Modules.Add(multisampler);
+            var alignDriver = new IxteVexDevDrv { Connection = new AgilentNETLICOPConnector { Address = "127.0.0.1:" + standIn.Port } };
+            Assert.True(alignDriver.Connection.Connect());
+            string folder = PlugInBuilder.NewFolder();
+            TESTSET testSet = SamplerTest("WPSTransportAlignment", "G7167B:DEAAC00007", folder);
+            testSet.Tests[0].VALUES = new[] { new VALUE { NAME = "ShowAlignmentValues", VALUEVAL = "True" } };
+            RESULT result;
+            try
+            {
+                result = Run(alignDriver, testSet, folder, null);
+            }
+            finally
+            {
+                alignDriver.Connection.Disconnect();
+            }
+
+            Assert.Equal(TESTSTATUS.Passed, result.TESTSTATUS);
+            Assert.Equal(new[] { 0.25, 78.5, -0.1 }, multisampler.Alignment);
+            Func<string, string> value = name => result.NAMEDVALUES.Single(v => v.NAME == name).NAMEDVALUE_VALUE;
+            Assert.Equal(new[] { "0", "78", "0" }, new[] { value("Previous alignment X"), value("Previous alignment Y"), value("Previous alignment theta") }.Select(v => v.Split(' ')[0]).ToArray());
+            Assert.Equal(new[] { "0.25", "78.5", "-0.1" }, new[] { value("Current alignment X"), value("Current alignment Y"), value("Current alignment theta") }.Select(v => v.Split(' ')[0]).ToArray());
+            Assert.Equal(1, multisampler.Received.Count(c => c == "NDLE:ALIG"));
+        }
+
+        [Fact]
         public void InjectorStepsToolShowsTheSamplerScreenAndCarriesOutItsSteps()
         {
             string folder = PlugInBuilder.NewFolder();
@@ -236,9 +265,12 @@ namespace InstrDiag.Tests.Samplers
         [Fact]
         public void BarcodeReaderImageDownloadFetchesTheImageOverTelnetAndFtp()
         {
-            // A multisampler with a barcode reader; the LAN card's telnet and FTP services on their own ports.
-            using (var standIn = new StandInServer(IPAddress.Loopback, 0, 23))
-            using (var ftp = new FtpService(standIn, IPAddress.Loopback, 21))
+            // A multisampler with a barcode reader; the LAN card's telnet and FTP services on their own
+            // (fixed) ports, on a loopback address of this run's own, as other runs may serve them at once.
+            var random = new Random();
+            var address = new IPAddress(new byte[] { 127, (byte)random.Next(1, 255), (byte)random.Next(0, 256), (byte)random.Next(2, 255) });
+            using (var standIn = new StandInServer(address, 0, 23))
+            using (var ftp = new FtpService(standIn, address, 21))
             {
                 var multisampler = new MultisamplerModule(standIn, "G7167B", "DEAAC00007");
                 byte[] image = Enumerable.Range(0, 2500).Select(i => (byte)(i * 7)).ToArray();
@@ -246,7 +278,7 @@ namespace InstrDiag.Tests.Samplers
                 standIn.Modules[1] = multisampler;
                 standIn.Start();
                 ftp.Start();
-                var bcrDriver = new IxteVexDevDrv { Connection = new AgilentNETLICOPConnector { Address = "127.0.0.1:" + standIn.Port } };
+                var bcrDriver = new IxteVexDevDrv { Connection = new AgilentNETLICOPConnector { Address = address + ":" + standIn.Port } };
                 Assert.True(bcrDriver.Connection.Connect());
                 string folder = PlugInBuilder.NewFolder();
                 string target = PlugInBuilder.NewFolder();
