@@ -297,10 +297,12 @@ namespace Agilent.InstrDiag.Controller
             PluginInfo.PluginType retMask = 0;
             try
             {
-                // LoadFrom keeps the assembly loaded in this AppDomain; load or type errors are
-                // logged and give an empty mask.
+                // LoadFrom keeps the assembly loaded in this AppDomain; load errors are logged and
+                // give an empty mask, types that fail to load leave out only themselves.
                 Assembly assy = Assembly.LoadFrom(dllPath);
-                Type[] types = assy.GetTypes();
+                Type[] types;
+                try { types = assy.GetTypes(); }
+                catch (ReflectionTypeLoadException ex) { types = ex.Types; }
 
                 foreach (Type candidate in types)
                 {

@@ -365,7 +365,7 @@ namespace Agilent.InstrDiag.Ctrl
             {
                 // remember this incident for statistical purposes
                 FileLogger.Write(LogCategory.Application, LogLevel.Warning, Definitions.TRACE_NAME, "Error Load Plugin from file '" + dllFileInfo.Name + "'", ex);
-                return lst;
+                types = ex.Types;
             }
 
             foreach (Type type in types)
@@ -387,7 +387,7 @@ namespace Agilent.InstrDiag.Ctrl
                     FileLogger.Write(LogCategory.Application, LogLevel.Warning, Definitions.TRACE_NAME, "Error Load Plugin from file '" + dllFileInfo.Name + "'", ex);
                     continue;
                 }
-                catch (ReflectionTypeLoadException ex)
+                catch (TypeLoadException ex)
                 {
                     // remember this incident for statistical purposes
                     FileLogger.Write(LogCategory.Application, LogLevel.Warning, Definitions.TRACE_NAME, "Error Load Plugin from file '" + dllFileInfo.Name + "'", ex);

@@ -36,7 +36,9 @@ namespace InstrDiag.Tests.CommonApps
         [Fact]
         public void AddOnOffersItsAppsToTheProgramsTypeScan()
         {
-            // The add-on's folder as the program finds it: Addons/CommonApps/*Main.dll.
+            // The add-on's folder as the program finds it: Addons/CommonApps/*Main.dll. Its audit-log
+            // app needs WPF: under Mono its WPF list type does not load and the app cannot be created,
+            // which leaves out that app alone, neither the others nor the add-on.
             string folder = Path.Combine(DataFolder(), "CommonApps");
             Directory.CreateDirectory(folder);
             foreach (string dll in Directory.GetFiles(Path.GetDirectoryName(typeof(Relax).Assembly.Location), "Agilent.InstrDiag.CommonApps*.dll"))
