@@ -40,7 +40,7 @@ namespace LicopModuleStandIn
                     if (comma < 0)
                         throw new ArgumentException(argument);
                     mMonitored = argument.Substring(comma + 1).Trim().Trim('"')
-                        .Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries).Select(q => q.Trim()).ToList();
+                        .Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries).Select(q => q.Trim().ToUpperInvariant()).ToList();
                     return "";
                 case "MONI:STAT?":
                     return mMonitored == null ? "0,\"\"" : "1,\"" + string.Join(",", mMonitored) + "\"";

@@ -225,8 +225,13 @@ namespace LicopModuleStandIn
                     followUps.AddRange(Lists(argument.Trim('"', '\'').Trim()).Select(l => new KeyValuePair<string, byte[]>("LI", Encoding.ASCII.GetBytes(l))));
                     return argument;
                 case "DIAG:LIST":
-                    followUps.AddRange(DiagnosisMessages(argument.Trim('"', '\'')).Select(m => new KeyValuePair<string, byte[]>("DI", Encoding.ASCII.GetBytes(m))));
-                    return "";
+                    {
+                        // Several buffers ("A, B"): each but the last ends on DIE, the last on DIX.
+                        string[] names = argument.Trim('"', '\'').Split(',').Select(n => n.Trim()).ToArray();
+                        for (int i = 0; i < names.Length; i++)
+                            followUps.AddRange(DiagnosisMessages(names[i]).Select(m => new KeyValuePair<string, byte[]>("DI", Encoding.ASCII.GetBytes(i < names.Length - 1 && m.StartsWith("DIX") ? "DIE" + m.Substring(3) : m))));
+                        return "";
+                    }
                 case "LOAD:RSET":
                     LoadState = 1;
                     mFirmwareImage.Clear();

@@ -17,7 +17,8 @@ namespace InstrDiag.Tests.Modules
     /// <summary>
     /// Runs a module plug-in's test from its shipped test set through the test-set engine against
     /// the LC module stand-in (with the modules a test class adds); every dialog that opens is
-    /// noted and answered OK, unless Answers names another answer for its type.
+    /// noted and answered OK, unless Answers names another answer for a text the noted dialog
+    /// holds (its type name, a label's, check box's or text box's text).
     /// </summary>
     public abstract class ModulePlugInKit : IDisposable
     {
@@ -25,7 +26,7 @@ namespace InstrDiag.Tests.Modules
         protected readonly StandInServer StandIn = new StandInServer(IPAddress.Loopback, 0, 0);
         protected readonly List<string> Dialogs = new List<string>();
         protected readonly Dictionary<string, DialogResult> Answers = new Dictionary<string, DialogResult>();
-        /// <summary>The text typed into the text boxes of a dialog of this type name before it is answered.</summary>
+        /// <summary>The text typed into the text boxes of a dialog before it is answered, by a text the noted dialog holds.</summary>
         protected readonly Dictionary<string, string> Inputs = new Dictionary<string, string>();
         private readonly HashSet<Form> answered = new HashSet<Form>();
         private IxteVexDevDrv driver;
@@ -90,11 +91,15 @@ namespace InstrDiag.Tests.Modules
                 answer.Start();
                 form.Controls.Add(app);
                 form.Show();
-                bool initDone = false, runDone = false;
+                bool initDone = false, initFailed = false, runDone = false;
                 app.InitDone += (s, e) => initDone = true;
+                app.InitFailed += (s, e) => initFailed = true;
                 app.TestRunDone += (s, e) => runDone = true;
+                app.LogOccured += (s, e) => { lock (Dialogs) Dialogs.Add("Log|" + e.Exception); };
                 app.InitApplication(testSet, new[] { lc }, new object[] { devices });
-                TestSetRunTests.WaitFor(() => initDone, 30);
+                TestSetRunTests.WaitFor(() => initDone || initFailed, 30);
+                if (initFailed)
+                    throw new InvalidOperationException("the test set did not start; " + string.Join(" / ", Dialogs));
                 if (toolScreen == null)
                 {
                     app.StartTestRun(new List<int> { 1 });
@@ -128,13 +133,11 @@ namespace InstrDiag.Tests.Modules
                 answered.Add(dialog);
                 // A message box draws its text; it is kept in a field of Mono's message box form.
                 object boxText = dialog.GetType().GetField("msgbox_text", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)?.GetValue(dialog);
+                string note = dialog.GetType().Name + "|" + dialog.Text + "|" + boxText + "|" + string.Join("|", AllControls(dialog).Where(c => c is Label || c is CheckBox || c is TextBox).Select(l => l.Text));
                 lock (Dialogs)
-                    Dialogs.Add(dialog.GetType().Name + "|" + dialog.Text + "|" + boxText + "|" + string.Join("|", AllControls(dialog).OfType<Label>().Select(l => l.Text)));
-                DialogResult answer;
-                if (!Answers.TryGetValue(dialog.GetType().Name, out answer))
-                    answer = DialogResult.OK;
-                string input;
-                Inputs.TryGetValue(dialog.GetType().Name, out input);
+                    Dialogs.Add(note);
+                DialogResult answer = Answers.Where(a => note.Contains(a.Key)).Select(a => a.Value).DefaultIfEmpty(DialogResult.OK).First();
+                string input = Inputs.Where(i => note.Contains(i.Key)).Select(i => i.Value).FirstOrDefault();
                 dialog.BeginInvoke(new MethodInvoker(() =>
                 {
                     if (input != null)
