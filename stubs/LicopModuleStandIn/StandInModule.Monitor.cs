@@ -44,7 +44,7 @@ namespace LicopModuleStandIn
                     if (queries.Length > 1 && queries[0] == '"' && queries[queries.Length - 1] == '"')
                         queries = queries.Substring(1, queries.Length - 2).Replace("\"\"", "\"");
                     mMonitored = queries
-                        .Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries).Select(q => q.Trim()).ToList();
+                        .Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries).Select(q => q.Trim().ToUpperInvariant()).ToList();
                     return "";
                 case "MONI:STAT?":
                     return mMonitored == null ? "0,\"\"" : "1,\"" + string.Join(",", mMonitored) + "\"";
