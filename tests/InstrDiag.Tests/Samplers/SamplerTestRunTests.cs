@@ -355,6 +355,52 @@ namespace InstrDiag.Tests.Samplers
         }
     
         [Fact]
+        public void VialSamplerLoopCheckShowsAndSetsItsCapillariesAndRestoresThemOnClose()
+        {
+            var vialSampler = new VialSamplerModule(standIn, "G7129B", "DEAAC00009");
+            standIn.Modules.Add(vialSampler);
+            var loopDriver = new IxteVexDevDrv { Connection = new AgilentNETLICOPConnector { Address = "127.0.0.1:" + standIn.Port } };
+            Assert.True(loopDriver.Connection.Connect());
+            string[] chosen = null;
+            try
+            {
+                UIThread.Run(() =>
+                {
+                    LC1100Module module = loopDriver.Modules.Single(m => m.ModuleType == "G7129B");
+                    // the maintenance screen's check of the loop: the dialog with the sampler's capillary configuration
+                    using (var dialog = new Agilent.LabDeviceToolkit.LC.Samplers.MosquitoCheckLoopConfigDialog(loopDriver, module))
+                    using (var okBox = new Timer { Interval = 100 })
+                    {
+                        dialog.Show();
+                        Func<string, ComboBox> comboBox = name => All(dialog).OfType<ComboBox>().Single(c => c.Name == name);
+                        Assert.StartsWith("Seat capillary 0.12 mm", comboBox("seatCapillaryComboBox").Text);
+                        Assert.StartsWith("Sample loop 20 ul", comboBox("loopCapillaryComboBox").Text);
+                        Button send = All(dialog).OfType<Button>().Single(b => b.Name == "sendButton");
+                        Assert.False(send.Enabled);
+
+                        comboBox("loopCapillaryComboBox").SelectedIndex = 1;
+                        send.PerformClick();
+                        chosen = vialSampler.Installed.ToArray();
+                        Assert.False(dialog.IsErrorOccured);
+                        Assert.Single(dialog.Messages);
+
+                        // closing puts the capillaries found first back and says so
+                        okBox.Tick += (s, e) => Application.OpenForms.Cast<Form>().Where(f => f != dialog && f.Modal).ToList().ForEach(f => f.Close());
+                        okBox.Start();
+                        All(dialog).OfType<Button>().Single(b => b.Name == "closeButton").PerformClick();
+                    }
+                });
+            }
+            finally
+            {
+                loopDriver.Connection.Disconnect();
+            }
+            Assert.Equal(new[] { "G7129-87017", "G7129-60600" }, chosen);
+            Assert.Equal(new[] { "G7129-87017", "G7129-60500" }, vialSampler.Installed);
+            Assert.Equal(new[] { "METER:CAP \"G7129-87017\",\"G7129-60600\"", "METER:CAP \"G7129-87017\",\"G7129-60500\"" }, vialSampler.Received.Where(c => c.StartsWith("METER:CAP ")).ToArray());
+        }
+
+        [Fact]
         public void AutomationInterfaceToolMovesThePlateAndTheSideDoorOfItsSampler()
         {
             using (var aiStandIn = new StandInServer(IPAddress.Loopback, 0, 0))
