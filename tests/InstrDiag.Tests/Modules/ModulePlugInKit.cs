@@ -73,9 +73,10 @@ namespace InstrDiag.Tests.Modules
 
         /// <summary>
         /// Runs the test set's test (a tool is only selected, as by the operator, until its screen
-        /// shows; whileShown then sees the window) and returns its last result.
+        /// shows; whileShown then sees the window) and returns its last result. A tool of another
+        /// number than 1 in a fuller test set is selected by toolNumber.
         /// </summary>
-        protected RESULT Run(TESTSET testSet, int seconds = 60, string toolScreen = null, Action<Form> whileShown = null)
+        protected RESULT Run(TESTSET testSet, int seconds = 60, string toolScreen = null, Action<Form> whileShown = null, int toolNumber = 1)
         {
             string folder = testSet.RESULT_LOG_CONFIGURATION.RESULT_LOG_PATH;
             Globals.gAppConf = new AppConfiguration();
@@ -104,7 +105,7 @@ namespace InstrDiag.Tests.Modules
                 {
                     // The test-set tree (a tool screen may hold trees of its own).
                     TreeView tree = AllControls(form).OfType<TreeView>().FirstOrDefault(t => AllNodes(t.Nodes).Any(n => n.Tag is int));
-                    TreeNode node = tree == null ? null : AllNodes(tree.Nodes).FirstOrDefault(n => n.Tag is int && (int)n.Tag == 1);
+                    TreeNode node = tree == null ? null : AllNodes(tree.Nodes).FirstOrDefault(n => n.Tag is int && (int)n.Tag == toolNumber);
                     if (node == null)
                         throw new InvalidOperationException("the test set lists no test; dialogs: " + string.Join(" / ", Dialogs) + "; nodes: " + (tree == null ? "no tree" : string.Join(",", AllNodes(tree.Nodes).Select(n => n.Text + "=" + n.Tag))));
                     tree.SelectedNode = null;
