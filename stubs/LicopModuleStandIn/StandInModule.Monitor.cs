@@ -39,8 +39,12 @@ namespace LicopModuleStandIn
                     int comma = argument.IndexOf(',');
                     if (comma < 0)
                         throw new ArgumentException(argument);
-                    mMonitored = argument.Substring(comma + 1).Trim().Trim('"')
-                        .Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries).Select(q => q.Trim()).ToList();
+                    // The list stands in quotes; a query's own quotes (ACT:CNT? "D_ON") stand in it as they are or doubled.
+                    string queries = argument.Substring(comma + 1).Trim();
+                    if (queries.Length > 1 && queries[0] == '"' && queries[queries.Length - 1] == '"')
+                        queries = queries.Substring(1, queries.Length - 2).Replace("\"\"", "\"");
+                    mMonitored = queries
+                        .Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries).Select(q => q.Trim().ToUpperInvariant()).ToList();
                     return "";
                 case "MONI:STAT?":
                     return mMonitored == null ? "0,\"\"" : "1,\"" + string.Join(",", mMonitored) + "\"";
@@ -86,7 +90,7 @@ namespace LicopModuleStandIn
             {
                 if (actuals == null || mMonitored == null)
                     return actuals;
-                string[] chosen = actuals.Split(';').Where(a => mMonitored.Contains(a.Split(' ')[0] + "?")).ToArray();
+                string[] chosen = actuals.Split(';').Where(a => mMonitored.Any(q => q.Split(' ')[0] == a.Split(' ')[0] + "?")).ToArray();
                 return chosen.Length == 0 ? null : string.Join(";", chosen);
             }
         }
