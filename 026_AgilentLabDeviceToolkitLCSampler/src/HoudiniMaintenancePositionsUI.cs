@@ -1045,7 +1045,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                                     switch (dialog.State)
                                     {
                                         case AutoReferencingExecutionState.NotStarted:
-                                            e.StepData.State = ProcedureView.ViewState.NotExecuted;
+                                            e.StepData.State = ProcedureView.ViewState.None;
                                             break;
 
                                         case AutoReferencingExecutionState.Aborted:
@@ -1054,11 +1054,11 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                                             break;
 
                                         case AutoReferencingExecutionState.Executing:
-                                            e.StepData.State = ProcedureView.ViewState.Busy;
+                                            e.StepData.State = ProcedureView.ViewState.Processing;
                                             break;
 
                                         case AutoReferencingExecutionState.Done:
-                                            e.StepData.State = ProcedureView.ViewState.Finished;
+                                            e.StepData.State = ProcedureView.ViewState.OK;
                                             break;
                                     }
                                 }

@@ -65,7 +65,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                 // them arrives. They are then checked separately below.
                 finishedEvents = finishedEvents.Union(abortedEvents).ToArray();
             }
-            LCReplyData reply = ICLSampler.SendAndWaitForEvent(command, waitForAllEvents, finishedEvents, timeoutInMS);
+            LCReplyData reply = ICLSampler.SendAndWaitForEvent(command, waitForAllEvents, finishedEvents, timeoutInMS).LCReply;
             if(!CheckReplyError(reply))
             {
                 return false;
@@ -348,8 +348,8 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             // requested.
             dialog.AutoReferencingControl.DoAutoReferencingWriteToDevice = isARNeeded || isStoreAutoreferencingData;
             dialog.AutoReferencingControl.AutoReferencingKind = isIncludeWashportInAutoreferencing
-                                                                    ? HoudiniDevice.AutoReferencingKind.WashportHotelNeedleShelfPosition
-                                                                    : HoudiniDevice.AutoReferencingKind.HotelNeedleShelfPosition;
+                                                                    ? HoudiniDevice.AutoReferencingKind.Complete
+                                                                    : HoudiniDevice.AutoReferencingKind.CompleteWithoutWashport;
 
             dialogResult = DialogResult.None;
             // The dialog must be shown on the UI thread of the first open form. EndInvoke blocks
@@ -373,11 +373,11 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
 
                 if(TestStatus == TESTSTATUS.Passed)
                 {
-                    // NotStarted, Running and Error all count as failure. Only the remaining
+                    // NotStarted, Executing and Error all count as failure. Only the remaining
                     // states let the evaluation continue.
                     switch (dialog.State) {
                             case AutoReferencingExecutionState.NotStarted:
-                            case AutoReferencingExecutionState.Running:
+                            case AutoReferencingExecutionState.Executing:
                             case AutoReferencingExecutionState.Error: {
                                     TestResult.SET_COMMENT = Strings.FrictionTestCommentAutoRefFailed;
                                     TestAutomation.Abort(TESTSTATUS.Failed);
@@ -439,7 +439,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
 
                     ProcedureData.ResultValues.EvaluationResultDriveEncoders.ValueStr = String.Format(Strings.FrictionTestCommentDriveEncoderResetError, ConvertToDriveName(driveNo));
                     ProcedureData.ResultValues.EvaluationResultDriveEncoders.TestXmlItem.SET_MIN_VISIBILITY_LEVEL = 0;
-                    ProcSteps[CurrentProcStepIndex].STEPSTATUS = STEPSTATUS.ERROR;
+                    ProcSteps[CurrentProcStepIndex].STEPSTATUS = STEPSTATUS.Failed;
                 }
             }
         }
@@ -511,7 +511,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                         ProcedureData.ResultValues.EvaluationResultDriveEncoders.ValueStr = Strings.StatusInternalError;
                         ProcedureData.ResultValues.EvaluationResultDriveEncoders.IsValid = false;
                         ProcedureData.ResultValues.EvaluationResultDriveEncoders.TestXmlItem.SET_MIN_VISIBILITY_LEVEL = 0;
-                        ProcSteps[CurrentProcStepIndex].STEPSTATUS = STEPSTATUS.ERROR;
+                        ProcSteps[CurrentProcStepIndex].STEPSTATUS = STEPSTATUS.Failed;
                     }
                     return;
                 }

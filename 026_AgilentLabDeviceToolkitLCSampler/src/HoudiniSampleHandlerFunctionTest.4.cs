@@ -25,7 +25,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             // A null resource manager means the samplers' own string resources.
             if (resourceManager == null)
             {
-                resourceManager = LC.Samplers.Properties.Strings.ResourceManager;
+                resourceManager = LC.Samplers.Strings.ResourceManager;
             }
             string driveName = string.Empty;
             // For drive 3 the key is SampleHandlerTestMotor3.
@@ -46,7 +46,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             }
             else
             {
-                driveName = string.Format(LC.Samplers.Properties.Strings.SampleHandlerTestDriveFormat, resourceKey);
+                driveName = string.Format(LC.Samplers.Strings.SampleHandlerTestDriveFormat, resourceKey);
             }
             return driveName;
         }
@@ -163,12 +163,12 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                     PositionNames.REF_PIN, 0, "Ref_pin_{0}"));
 
             ICL_Houdini houdiniSampler = this.ICLSampler as ICL_Houdini;
-            // Left needle parking exists only on an ICL_Houdini with the xBricks option; any other
+            // Left needle parking exists only on an ICL_Houdini with the dual needle option; any other
             // sampler object leaves NEEDLE_1 out.
             if (houdiniSampler != null &&
-                houdiniSampler.OptionType == HoudiniOption.xBricks)
+                houdiniSampler.OptionType == HoudiniOption.DualNeedle)
             {
-                // only available with xBricks
+                // only available with the dual needle
                 offsets.Add(PositionNames.NEEDLE_1,
                     OffsetPosition.CreateOffsetPosition(this.PluginData,
                         PositionNames.NEEDLE_1, 1, "Needle_park_offset_{0}_Left"));
@@ -263,9 +263,9 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
 
             ICL_Houdini houdiniSampler = this.ICLSampler as ICL_Houdini;
             if (houdiniSampler != null &&
-                houdiniSampler.OptionType == HoudiniOption.xBricks)
+                houdiniSampler.OptionType == HoudiniOption.DualNeedle)
             {
-                // only available with xBricks
+                // only available with the dual needle
                 offsets.Add(PositionNames.NEEDLE_1,
                     OffsetPosition.CreateOffsetPosition(this, this.PluginData, string.Empty, suffix,
                         PositionNames.NEEDLE_1, 1, "Needle_park_offset_{0}_Left"));

@@ -133,6 +133,11 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
     {
       private event EventHandler<StringEventArgs> ConvertToUserValue;
 
+      public UserResultOrLimitData(string key, string userName, string userUnit)
+        : this(key, userName, userUnit, string.Empty, null)
+      {
+      }
+
       public UserResultOrLimitData(string key, string userName, string userUnit, string userDescription, EventHandler<StringEventArgs> convertToUserValue)
       {
         Key = key;
@@ -438,6 +443,19 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                                                    GetOrCreateResultValue(test, pluginData, prefix, postfix, string.Format(resultValueReplaceString, "Z")),
                                                    AutoReferencingStuff.OffsetPositionCommands[name], param);
 
+      }
+
+      /// <summary>The result value prefix + name + postfix, added to the test's data when the procedure does not define it.</summary>
+      private static DataResultValue GetOrCreateResultValue(LCEnhanced test, TestXmlData pluginData, string prefix, string postfix, string name)
+      {
+        string id = prefix + name + postfix;
+        DataResultValue value;
+        if (!pluginData.ResultValues.TryGetValue(id, out value))
+        {
+          value = new DataResultValue(pluginData, new ResultValue { ID = id, Name = id }, test);
+          pluginData.ResultValues.Add(id, value);
+        }
+        return value;
       }
     }
     #region nestedClasses

@@ -157,9 +157,9 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                 //Calc Signal and add it to signal list[z].
                 int lenght = 5;
                 DataSignal sigFilter;
-                if (!PluginData.Signals.TryGetValue(sigCur.TestXmlItem.DefId + "_Filtered", out sigFilter))
+                if (!PluginData.Signals.TryGetValue(sigCur.DefId + "_Filtered", out sigFilter))
                 {
-                    throw new Exception(string.Format(Strings.FrictionTestSignalNotFound, sigCur.TestXmlItem.DefId + "_Filtered"));
+                    throw new Exception(string.Format(Strings.FrictionTestSignalNotFound, sigCur.DefId + "_Filtered"));
                 }
                 // The filtered signal is only computed when it is still empty, so a signal filled
                 // earlier is reused as is.
@@ -170,7 +170,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                     // continues into the padding below.
                     if (!BarlettFilter(sigCur.YValues, lenght, out sigvalues))
                     {
-                        SetFrictionEvaluationErrorResult(string.Format(Strings.TestCommentSignalFilteringFailed, sigCur.TestXmlItem.DefId), TESTSTATUS.AbortedbySystem);
+                        SetFrictionEvaluationErrorResult(string.Format(Strings.TestCommentSignalFilteringFailed, sigCur.DefId), TESTSTATUS.AbortedbySystem);
                     }
 
                     sigFilter.TestXmlItem.SET_XSTEP(0, sigCur.TestXmlItem.X_STEP);

@@ -28,6 +28,12 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             set { m_PlayMelodyOnError = value; }
         }
 
+        /// <summary>The steps of the running procedure, null when none is loaded.</summary>
+        protected internal STEP[] ProcSteps
+        {
+            get { return this.Procedure != null ? this.Procedure.Steps : null; }
+        }
+
         private ICL_Instrument ICLInstrument { get; set; }
         protected ICL_Houdini ICLSampler { get; set; }
 

@@ -263,6 +263,23 @@ namespace InstrDiag.Tests.Samplers
         }
 
         [Fact]
+        public void MaintenancePositionsToolShowsTheSamplersScreenAndResetsTheSampler()
+        {
+            string folder = PlugInBuilder.NewFolder();
+            Run(driver, SamplerTest("MaintenancePositions", Sampler, folder), folder, form =>
+            {
+                var screen = Screen<Agilent.LabDeviceToolkit.LC.Samplers.ALSMaintenancePositionsUI>(form);
+                // the reset is sent on the screen's thread: the buttons are enabled again when the click returns
+                Button reset = All(screen).OfType<Button>().Single(b => b.Name == "mResetButton");
+                TestSetRunTests.WaitFor(() => reset.Enabled, 10);
+                reset.PerformClick();
+                Assert.Equal("Status Ready", All(screen).Single(t => t.Name == "mStatusTextBox").Text);
+            });
+
+            Assert.Contains("RSET", sampler.Received);
+        }
+
+        [Fact]
         public void BarcodeReaderImageDownloadFetchesTheImageOverTelnetAndFtp()
         {
             // A multisampler with a barcode reader; the LAN card's telnet and FTP services on their own
