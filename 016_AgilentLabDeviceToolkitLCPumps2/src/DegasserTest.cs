@@ -138,7 +138,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2
                 if (count > 6)
                 {
                     evacuationSlope = (this.Data.Signals.Pressure.YValues.ElementAt(count) - this.Data.Signals.Pressure.YValues.ElementAt(count - STEADY_SLOPE_WINDOW_SIZE_IN_SECONDS)) / STEADY_SLOPE_WINDOW_SIZE_IN_SECONDS;
-                    this.Data.ResultValues.EvacuationEvalSlope.Value = Math.Abs(evacuationSlope) * 60;
+                    this.Data.ResultValues.EvacuationEvalSlope.Value = System.Math.Abs(evacuationSlope) * 60;
                 }
             }
             TestResult.SET_COMMENT = "Evaluating average pressure...";

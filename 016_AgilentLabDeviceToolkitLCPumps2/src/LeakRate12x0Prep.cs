@@ -214,9 +214,9 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2
          var headinfo = ( mICLPump as ICL_Pump_Cetus ).InstalledHeadInfo;
          // Head details are only stored when a head type is reported. Otherwise the existing
          // values stay.
-         if (headinfo.HeadType != HeadTypes.None)
+         if (headinfo.HeadType != HeadTypes.Unknown)
          {
-            PluginData.ResultValues["HeadInfo"].ValueStr = headinfo.HeadType == HeadTypes.SG ? Strings.RVHeadTypeValueAtop : Strings.RVHeadTypeValuePrep;
+            PluginData.ResultValues["HeadInfo"].ValueStr = headinfo.HeadType == HeadTypes.AtP ? Strings.RVHeadTypeValueAtop : Strings.RVHeadTypeValuePrep;
             PluginData.ResultValues["HeadType"].ValueStr = string.Format(Strings.RVHeadTypeInfoValue, headinfo.PartNumber, headinfo.MaximumPressure, headinfo.MaximumFlow);
          }
       }
@@ -564,7 +564,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2
                         leak.ErrorMessage));
                }
             }
-            PluginData.ResultValues[resultValueName].TestXmlItem.ValidState = NAMEDVALUES.NAMEDVALUE_VALIDSTATE.NAMEDVALUE_VALIDSTATE_INVALID_RESULT;
+            PluginData.ResultValues[resultValueName].TestXmlItem.ValidState = NAMEDVALUES.NAMEDVALUE_VALIDSTATE.Invalid;
             // This returns false after ErrorAction runs, so MeasureHead stops before CheckLimits
             // and before the head is removed from HeadsToTest.
             if (!ContinueOnLeakFail)

@@ -100,7 +100,7 @@ namespace Agilent.LabDeviceToolkit.LC
         #region Error and check helpers
 
         /// <summary>Ends the test with the status and keeps the message as the result's comment.</summary>
-        public static void ErrorAction(LCBase test, TESTSTATUS status, string message)
+        public static void ErrorAction(LCBase test, TESTSTATUS status, string message = null)
         {
             if (!string.IsNullOrEmpty(message))
                 test.TestResult.SET_COMMENT = message;
@@ -110,6 +110,36 @@ namespace Agilent.LabDeviceToolkit.LC
         protected void ErrorAction(TESTSTATUS status, string message)
         {
             ErrorAction(this, status, message);
+        }
+
+        /// <summary>
+        /// Checks a reply that waited for an event: a time-out ends the test with the time-out
+        /// message, another error with the error message, and throws.
+        /// </summary>
+        protected void HandleReply(ICL_Reply reply, string errorMessage, string timeoutMessage)
+        {
+            if (!reply)
+            {
+                string message = reply.Result == ICL_Reply.MethodResult.Timeout ? timeoutMessage : errorMessage;
+                ErrorAction(TESTSTATUS.AbortedbySystem, message);
+                throw new Exception(message);
+            }
+        }
+
+        /// <summary>The straight line through values taken at xStart, xStart + xStep, ...: its slope and offset.</summary>
+        protected void CalculateLinFit(double[] values, double xStep, double xStart, ref double slope, ref double offset)
+        {
+            double[] x = new double[values.Length];
+            for (int i = 0; i < x.Length; i++)
+                x[i] = xStart + i * xStep;
+            double deviation;
+            Agilent.LabDeviceToolkit.Analysis.Math.LinFit(x, values, out slope, out offset, out deviation);
+        }
+
+        /// <summary>Shows a message with the icon and an OK button.</summary>
+        protected DialogResult ShowMessageBox(string prompt, UIMessageDialog.Icons icon)
+        {
+            return ShowMessageBox(prompt, icon, UIMessageDialog.Buttons.Ok);
         }
 
         /// <summary>Sends a command to a module; a rejected command ends the test.</summary>

@@ -43,5 +43,32 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2 {
                 resourceCulture = value;
             }
         }
+        /// <summary>The picture of the hydraulic path the leak hint is about.</summary>
+        internal static global::System.Drawing.Bitmap _7167CD_InjectionPath {
+            get {
+                return (global::System.Drawing.Bitmap)ResourceManager.GetObject("_7167CD_InjectionPath", resourceCulture);
+            }
+        }
+
+        /// <summary>The picture of the hydraulic path the leak hint is about.</summary>
+        internal static global::System.Drawing.Bitmap _3167_InjectionPath {
+            get {
+                return (global::System.Drawing.Bitmap)ResourceManager.GetObject("_3167_InjectionPath", resourceCulture);
+            }
+        }
+
+        /// <summary>The picture of the hydraulic path the leak hint is about.</summary>
+        internal static global::System.Drawing.Bitmap _3167_SamplingTight_InjectionLeaky {
+            get {
+                return (global::System.Drawing.Bitmap)ResourceManager.GetObject("_3167_SamplingTight_InjectionLeaky", resourceCulture);
+            }
+        }
+
+        /// <summary>The picture of the hydraulic path the leak hint is about.</summary>
+        internal static global::System.Drawing.Bitmap _3167_SamplingPath {
+            get {
+                return (global::System.Drawing.Bitmap)ResourceManager.GetObject("_3167_SamplingPath", resourceCulture);
+            }
+        }
     }
 }

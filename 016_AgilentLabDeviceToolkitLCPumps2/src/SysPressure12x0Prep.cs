@@ -68,8 +68,8 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2
                         continue;
 
                     PluginData.ResultValues["Channel"].ValueStr = channel.ID.ToString();
-                    ChannelBSelected = channel.ID == PumpChannel.CHANNEL_B || channel.ID == PumpChannel.CHANNEL_C ||
-                                       channel.ID == PumpChannel.CHANNEL_D;
+                    ChannelBSelected = channel.ID == PumpChannel.B || channel.ID == PumpChannel.C ||
+                                       channel.ID == PumpChannel.D;
                 }
             }
         }
@@ -151,10 +151,10 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2
             var installedHeadInfo = (mICLPump as ICL_Pump_Cetus).InstalledHeadInfo;
             // Without a head, the head results stay unset. Any head other than ATOP is reported as
             // prep.
-            if (installedHeadInfo.HeadType != ICL_Pump_Cetus.HeadTypes.NO_HEAD)
+            if (installedHeadInfo.HeadType != ICL_Pump_Cetus.HeadTypes.Unknown)
             {
                 PluginData.ResultValues["HeadInfo"].ValueStr =
-                    installedHeadInfo.HeadType == ICL_Pump_Cetus.HeadTypes.ATOP ? Strings.RVHeadTypeValueAtop : Strings.RVHeadTypeValuePrep;
+                    installedHeadInfo.HeadType == ICL_Pump_Cetus.HeadTypes.AtP ? Strings.RVHeadTypeValueAtop : Strings.RVHeadTypeValuePrep;
                 PluginData.ResultValues["HeadType"].ValueStr = string.Format(Strings.RVHeadTypeInfoValue,
                     installedHeadInfo.PartNumber,
                     installedHeadInfo.MaximumPressure,

@@ -347,6 +347,26 @@ namespace Agilent.LabDeviceToolkit.Xml {
             return Replace(namedValue);
         }
 
+        /// <summary>
+        /// As Replace with name and value, and the unit, the valid state, the display level, whether
+        /// the value is shown and its minimum visibility level.
+        /// </summary>
+        public NAMEDVALUE Replace(string name, string nameLocalized, string value, string valueLocalized, string unit, string unitLocalized,
+            NAMEDVALUE_VALIDSTATE validState, DISPLAYLEVEL displayLevel, bool showToUser, int minVisibilityLevel) {
+            NAMEDVALUE namedValue = new NAMEDVALUE();
+            namedValue.NAME = name;
+            namedValue.NAME_LOCALIZED = nameLocalized;
+            namedValue.NAMEDVALUE_VALUE = value;
+            namedValue.NAMEDVALUE_VALUE_LOCALIZED = valueLocalized;
+            namedValue.NAMEDVALUE_UNIT = unit;
+            namedValue.NAMEDVALUE_UNIT_LOCALIZED = unitLocalized;
+            namedValue.ValidState = validState;
+            namedValue.SET_DISPLAYLEVEL = displayLevel;
+            namedValue.SHOWTOUSER = showToUser;
+            namedValue.SET_MIN_VISIBILITY_LEVEL = minVisibilityLevel;
+            return Replace(namedValue);
+        }
+
         private NAMEDVALUE Add(NAMEDVALUE namedValue) {
             if (this.NAMEDVALUE == null) {
                 this.NAMEDVALUE = new NAMEDVALUE[1];
@@ -427,19 +447,20 @@ namespace Agilent.LabDeviceToolkit.Xml {
         public event LimitAddedEventHandler LimitAdded;
 
         /// <summary>
-        /// Adds a LIMITVALUE, LIMITRANGE or LIMITRELATIVE and tells the observers.
+        /// Adds a LIMITVALUE, LIMITRANGE or LIMITRELATIVE and tells the observers; returns the limit.
         /// </summary>
-        public void Add(object limit) {
+        public T Add<T>(T limit) {
             if (limit is LIMITVALUE)
-                LIMITVALUE = Append(LIMITVALUE, (LIMITVALUE)limit);
+                LIMITVALUE = Append(LIMITVALUE, (LIMITVALUE)(object)limit);
             else if (limit is LIMITRANGE)
-                LIMITRANGE = Append(LIMITRANGE, (LIMITRANGE)limit);
+                LIMITRANGE = Append(LIMITRANGE, (LIMITRANGE)(object)limit);
             else if (limit is LIMITRELATIVE)
-                LIMITRELATIVE = Append(LIMITRELATIVE, (LIMITRELATIVE)limit);
+                LIMITRELATIVE = Append(LIMITRELATIVE, (LIMITRELATIVE)(object)limit);
             else
                 throw new ArgumentException(limit == null ? "null" : limit.GetType().Name, "limit");
 
             LimitAdded?.Invoke(limit);
+            return limit;
         }
 
         internal void Remove(object limit) {

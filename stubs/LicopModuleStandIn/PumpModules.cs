@@ -16,7 +16,7 @@ namespace LicopModuleStandIn
     /// expansion (CTHx FRO,FDEL,FDR) and the solvent's name (CTxN). PUMP 1 switches it on (state
     /// event 2104), PUMP 0 off (2100). Several commands may come in one message, separated by ';'.
     /// </summary>
-    public sealed class BinaryPumpModule : StandInModule
+    public sealed partial class BinaryPumpModule : StandInModule
     {
         private const double BarPerFlow = 100.0;
         private readonly Dictionary<char, SolventTable> mTables = new Dictionary<char, SolventTable>
@@ -32,6 +32,7 @@ namespace LicopModuleStandIn
             ClosedLoop = new[] { "0", "0" };
             SelectionValve = new[] { 0, 0 };
             NotReadyBits = 0;
+            Channels.Add(new ChannelDef("RD", 8, 2048, 0, 0));
         }
 
         public bool PumpOn { get; private set; }
@@ -41,7 +42,7 @@ namespace LicopModuleStandIn
         public double LowPressureLimit { get; private set; }
         public string[] ClosedLoop { get; private set; }
         public int[] SelectionValve { get; private set; }
-        public double Pressure { get { return PumpOn ? Flow * BarPerFlow : 0; } }
+        public double Pressure { get { return PumpOn ? KeptPressure ?? (Blocked ? mBuiltPressure : Flow * BarPerFlow) : 0; } }
         /// <summary>The valve mode of a capillary pump: 0 normal, 1 micro, 2 test (events 2116..2118).</summary>
         public int Mode { get; private set; }
         /// <summary>The constant pressure (IPRC) in bar; null while it is off.</summary>
@@ -134,7 +135,7 @@ namespace LicopModuleStandIn
                     }
                     return "";
                 case "IPRC?": return ConstantPressure.HasValue ? ConstantPressure.Value.ToString("0.0", Invariant) : "";
-                default: return null;
+                default: return Script(header, argument);
             }
         }
 

@@ -101,7 +101,15 @@ namespace LicopModuleStandIn
                 session.Send(socket, Event("ES", 113, 0));
                 session.Send(socket, Event("ES", 111, 0));
                 session.Send(socket, Event("EC", 10, 0));
+                foreach (int state in States())
+                    session.Send(socket, Event("ES", state, 0));
             }
+        }
+
+        /// <summary>The module's own state events (a state machine each), sent when a controller opens EV.</summary>
+        protected virtual IEnumerable<int> States()
+        {
+            yield break;
         }
 
         internal void Receive(LicopSession session, string channel, ushort socket, byte[] data)

@@ -28,11 +28,13 @@ namespace InstrDiag.Tests.Pumps
         private const string FlexCubeId = "G4227A:DEAAE00004";
         private const string BinaryPumpId = "G1312B:DEAAF00005";
         private const string PrepPumpId = "G7161A:DEAAG00009";
+        private const string IsoPumpId = "G1311B:DEAAH00010";
         private static readonly string Bin = AppDomain.CurrentDomain.BaseDirectory;
 
         private readonly StandInServer standIn = new StandInServer(IPAddress.Loopback, 0, 0);
         private readonly FlexCubeModule flexCube;
         private readonly BinaryPumpModule binaryPump;
+        private readonly BinaryPumpModule isoPump;
         private readonly IxteVexDevDrv driver;
         private readonly List<string> dialogs = new List<string>();
         /// <summary>The answer given to dialogs of this type name (others are answered OK).</summary>
@@ -46,6 +48,8 @@ namespace InstrDiag.Tests.Pumps
             standIn.Modules.Add(flexCube);
             standIn.Modules.Add(binaryPump);
             standIn.Modules.Add(new BinaryPumpModule(standIn, "G7161A", "DEAAG00009"));
+            isoPump = new BinaryPumpModule(standIn, "G1311B", "DEAAH00010");
+            standIn.Modules.Add(isoPump);
             standIn.Start();
             driver = new IxteVexDevDrv { Connection = new AgilentNETLICOPConnector { Address = "127.0.0.1:" + standIn.Port } };
             Assert.True(driver.Connection.Connect());
@@ -290,6 +294,25 @@ namespace InstrDiag.Tests.Pumps
 
             Assert.Equal(TESTSTATUS.AbortedbySystem, result.TESTSTATUS);
             Assert.Contains("G1312B", result.COMMENT);
+        }
+
+        [Theory]
+        [InlineData(0.0012, "1.2", TESTSTATUS.Done)]
+        [InlineData(0.005, "5", TESTSTATUS.Failed)]
+        public void SystemPressureTestMeasuresTheLeakOfTheSystemClosedByTheBlankNutAgainstItsLimit(double leak, string shown, TESTSTATUS status)
+        {
+            // The blank nut the operator is asked to insert closes the pump's outlet.
+            isoPump.Blocked = true;
+            isoPump.LeakFlow = leak;
+            TESTSET testSet = TestSetOf("Pumps.testset.xml", "_SystemPressureTest", IsoPumpId, PlugInBuilder.NewFolder());
+
+            RESULT result = Run(testSet);
+
+            Assert.Equal(status, result.TESTSTATUS);
+            Assert.Equal(shown, result.NAMEDVALUES.Single(v => v.NAME == "System leak").NAMEDVALUE_VALUE);
+            // The operator was asked to prepare the test (insert the blank nut).
+            string prepare = new System.Resources.ResourceManager("Agilent.LabDeviceToolkit.LC.Pumps2.Strings", typeof(PrepareDialogStandard).Assembly).GetString("MessagePreparePressureTest");
+            Assert.Contains(dialogs, d => d.StartsWith("MessageDlg|" + prepare + "|"));
         }
 
         [Fact]

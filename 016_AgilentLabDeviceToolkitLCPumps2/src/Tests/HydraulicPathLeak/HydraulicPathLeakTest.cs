@@ -115,7 +115,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2.Tests.HydraulicPathLeak
             
             // Prime mode and signal activation must happen before the measurement steps. The
             // handlers depend on the _signals entries and the event subscription.
-            Sampler.SetSamplerMode(SamplerMode.SMM_PRIME);
+            Sampler.SetSamplerMode(SamplerMode.Feed);
 
             ActivateSignals();
 
@@ -155,7 +155,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2.Tests.HydraulicPathLeak
                 {
                     // Records that the external valve rating, not the sampler, limits the test
                     // pressure.
-                    TestResult.NAMEDVALUES.Replace(Strings.RVPressureLimitationReason, Strings.RVPressureLimitationReason, string.Format(Strings.HydraulicPathLeakTest_DetermineMaxPressure_External_valve_max_pressure, maxPressureExternalValve), string.Format(Strings.HydraulicPathLeakTest_DetermineMaxPressure_External_valve_max_pressure, maxPressureExternalValve), String.Empty, string.Empty, NAMEDVALUES.NAMEDVALUE_VALIDSTATE.RESULT_IS_VALID, DISPLAYLEVEL.Standard, true, 0);
+                    TestResult.NAMEDVALUES.Replace(Strings.RVPressureLimitationReason, Strings.RVPressureLimitationReason, string.Format(Strings.HydraulicPathLeakTest_DetermineMaxPressure_External_valve_max_pressure, maxPressureExternalValve), string.Format(Strings.HydraulicPathLeakTest_DetermineMaxPressure_External_valve_max_pressure, maxPressureExternalValve), String.Empty, string.Empty, NAMEDVALUES.NAMEDVALUE_VALIDSTATE.Valid, DISPLAYLEVEL.Standard, true, 0);
 
                     maxPressure = maxPressureExternalValve;
                 }
@@ -491,10 +491,10 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2.Tests.HydraulicPathLeak
         {
             switch (reply.Result)
             {
-                case LC_Reply.MethodResult.CospLCModuleErr:
+                case LC_Reply.MethodResult.Error:
                     this.ErrorAction(TESTSTATUS.AbortedbySystem, String.Format(Strings.HydraulicPathLeakTest_Start_of_leak_measurement_failed, GetLocalizedPath(PathInUse)));
                     break;
-                case LC_Reply.MethodResult.CospLCModuleTimeOut:
+                case LC_Reply.MethodResult.Timeout:
                     this.ErrorAction(TESTSTATUS.AbortedbySystem, String.Format(Strings.HydraulicPathLeakTest_StepLeakMeasurementInjectionPath_Leak_measurement_of__0__timed_out, GetLocalizedPath(PathInUse)));
                     break;
                 default: // all others are fine with the COSY list
@@ -518,7 +518,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2.Tests.HydraulicPathLeak
                                 measurmentValue.TestXmlItem.LIMITS = null; // Do not compare it as this value can and should vary over a large range of values
                                 measurmentValue.TestXmlItem.NAMEDVALUE_UNIT = String.Empty;
                                 measurmentValue.TestXmlItem.SET_VALUE = PathInUseData.Result == PathResult.TargetPressureNotReached ? Strings.HydraulicPathLeakTest_Target_pressure_not_reached : Strings.HydraulicPathLeakTest_Target_pressure_not_reached_after_repressurize;
-                                measurmentValue.TestXmlItem.ValidState = NAMEDVALUES.NAMEDVALUE_VALIDSTATE.RESULT_IS_NOT_VALID;
+                                measurmentValue.TestXmlItem.ValidState = NAMEDVALUES.NAMEDVALUE_VALIDSTATE.Invalid;
                                 measurmentValue.TestXmlItem.Show();
                                 break;
                             // Any other Result, including the initial one, means no final compress

@@ -203,8 +203,8 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2.Tests.SealWearInProcedure
 
             // Binary pumps allow a single channel, the other pumps several.
             prepareDialog.SetSelectionRule(this.mICLPump is ICL_Pump_Binary
-                ? SelectionRule.Single
-                : SelectionRule.Multiple);
+                ? SelectionRule.CHANNEL_SINGLE
+                : SelectionRule.CHANNEL_MAX_TWO);
 
             prepareDialog.SetChannels(this.mICLPump, this.mICLPump.Channels.ConvertAll(channel => channel.ToString()).ToArray(), new List<string>() { "5" }, new List<string>() { this.mICLPump.LcModule.IsSimulator ? "1" : "2" });
             prepareDialog.IsPurgingEnforced = false;

@@ -1,0 +1,221 @@
+// Stand-in (see Program.cs): the command scripts of the binary pump, which the pump tests load and
+// start, its keep-pressure mode and its leak measurement against a closed outlet. Each script step
+// runs on the module's tick.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace LicopModuleStandIn
+{
+    /// <summary>
+    /// Scripts: COSY:NEW n makes script n, COSY:ISEQ n,'command' adds a command, COSY:EVNT n,code an
+    /// event (300 with the code), COSY:WAIT n,s a pause of s seconds; COSY:CLR n empties it,
+    /// COSY:DEL n deletes it, COSY:RSET deletes all. STRS n runs it: event 110 at its start, 111 at
+    /// its end (both with the script's number); deleting a running script ends it.
+    /// BKPR:STRT p,f,t keeps the pump at pressure p and flow f for t seconds, BKPR:STOP ends it.
+    /// With the outlet closed (Blocked, as by a blank nut) the flow builds pressure (BarPerMilliliter)
+    /// up to the upper limit and the leak (LeakFlow, ml/min) takes it down. Script steps: WPRS p,m
+    /// waits until the pressure reaches p (at most m minutes), WSUC n,c goes on; LKM n measures the
+    /// leak for a second: event 2245 and the leak in nl/min (LKML?), or 2246 when the outlet is
+    /// open (a script waits for it). A script runs a step a tick. STRK,
+    /// CSTR and FRMP set the stroke volumes and the flow ramp.
+    /// </summary>
+    public sealed partial class BinaryPumpModule
+    {
+        private readonly Dictionary<int, List<string>> mScripts = new Dictionary<int, List<string>>();
+        private int mRunning = -1;
+        private int mStep;
+        private DateTime mWaitUntil;
+        private DateTime mKeepUntil;
+
+        private const double BarPerMilliliter = 60000;
+        private double mBuiltPressure;
+        private DateTime mLastTick = DateTime.UtcNow;
+        private string mWaitPressure;
+        private DateTime? mLeakDue;
+
+        /// <summary>The outlet is closed: the pump's flow builds pressure.</summary>
+        public bool Blocked { get; set; }
+
+        /// <summary>The leak of the closed system in ml/min.</summary>
+        public double LeakFlow { get; set; }
+
+        /// <summary>The last leak measured (LKM), in nl/min.</summary>
+        public double MeasuredLeak { get; private set; }
+
+        public double Stroke { get; private set; }
+
+        /// <summary>The pressure the keep-pressure mode holds; null while it is off.</summary>
+        public double? KeptPressure { get; private set; }
+
+        /// <summary>The commands of the scripts the pump holds, by number.</summary>
+        public IDictionary<int, List<string>> Scripts { get { return mScripts; } }
+
+        private string Script(string header, string argument)
+        {
+            switch (header)
+            {
+                case "COSY:RSET":
+                    mScripts.Clear();
+                    mRunning = -1;
+                    mWaitPressure = null;
+                    return "";
+                case "COSY:NEW":
+                    mScripts[ScriptNumber(argument)] = new List<string>();
+                    return "";
+                case "COSY:CLR":
+                    ScriptOf(argument).Clear();
+                    return "";
+                case "COSY:DEL":
+                    int deleted = ScriptNumber(argument);
+                    if (!mScripts.Remove(deleted))
+                        throw new ArgumentException(argument);
+                    if (deleted == mRunning)
+                        EndScript();
+                    return "";
+                case "COSY:ISEQ":
+                    ScriptOf(argument).Add(argument.Substring(argument.IndexOf(',') + 1).Trim().Trim('\''));
+                    return "";
+                case "COSY:EVNT":
+                case "COSY:WAIT":
+                    ScriptOf(argument).Add(header.Substring(5) + " " + Number(argument.Substring(argument.IndexOf(',') + 1), 0, 100000).ToString(Invariant));
+                    return "";
+                case "STRS":
+                    int number = ScriptNumber(argument);
+                    if (!mScripts.ContainsKey(number) || mRunning != -1)
+                        throw new ArgumentException(argument);
+                    mRunning = number;
+                    mStep = 0;
+                    mWaitUntil = DateTime.MinValue;
+                    Raise("ES", 110, number);
+                    return "";
+                case "BKPR:STRT":
+                    double[] values = argument.Split(',').Select(v => Number(v.Trim(), 0, 100000)).ToArray();
+                    if (values.Length != 3 || values[0] > HighPressureLimit)
+                        throw new ArgumentException(argument);
+                    KeptPressure = values[0];
+                    Flow = values[1];
+                    PumpOn = true;
+                    mKeepUntil = DateTime.UtcNow.AddSeconds(values[2]);
+                    return "";
+                case "BKPR:STOP":
+                    KeptPressure = null;
+                    return "";
+                case "STRK":
+                case "CSTR":
+                    Stroke = Number(argument, 20, 100);
+                    return "";
+                case "FRMP": Number(argument, 0, 1000); return "";
+                case "WSUC": return "";
+                case "LKM":
+                    Number(argument, 0, 100);
+                    mLeakDue = DateTime.UtcNow.AddSeconds(1);
+                    return "";
+                case "LKML?": return MeasuredLeak.ToString("0.0", Invariant);
+                default: return null;
+            }
+        }
+
+        protected override IEnumerable<int> States()
+        {
+            yield return PumpOn ? 2104 : 2100;
+        }
+
+        private static int ScriptNumber(string argument)
+        {
+            return (int)Number(argument.Split(',')[0].Trim(), 0, 99);
+        }
+
+        private List<string> ScriptOf(string argument)
+        {
+            List<string> script;
+            if (!mScripts.TryGetValue(ScriptNumber(argument), out script))
+                throw new ArgumentException(argument);
+            return script;
+        }
+
+        private void EndScript()
+        {
+            Raise("ES", 111, mRunning);
+            mRunning = -1;
+        }
+
+        /// <summary>Runs a step of the running script (unless it waits), ends the keep-pressure time and a leak measurement.</summary>
+        protected override void TickModule(DateTime now)
+        {
+            lock (Sync)
+            {
+                if (KeptPressure.HasValue && now >= mKeepUntil)
+                    KeptPressure = null;
+                double seconds = (now - mLastTick).TotalSeconds;
+                mLastTick = now;
+                if (!Blocked || !PumpOn)
+                    mBuiltPressure = 0;
+                else
+                    mBuiltPressure = Math.Max(0, Math.Min(HighPressureLimit, mBuiltPressure + (Flow - LeakFlow) / 60 * seconds * BarPerMilliliter));
+                if (mWaitPressure != null)
+                {
+                    string[] wait = mWaitPressure.Split(',');
+                    if (Pressure >= Number(wait[0], 0, 100000))
+                    {
+                        mWaitPressure = null;
+                        mWaitUntil = DateTime.MinValue;
+                    }
+                    else if (now >= mWaitUntil)
+                    {
+                        mWaitPressure = null;
+                        RaiseError(1, mStep);
+                        EndScript();
+                    }
+                }
+                if (mLeakDue.HasValue && now >= mLeakDue.Value)
+                {
+                    mLeakDue = null;
+                    if (!Blocked || Pressure < 10)
+                        Raise("ES", 2246, 0);
+                    else
+                    {
+                        MeasuredLeak = LeakFlow * 1000000;
+                        Raise("ES", 2245, 0);
+                    }
+                }
+                if (mRunning != -1 && mWaitPressure == null && !mLeakDue.HasValue && now >= mWaitUntil)
+                {
+                    List<string> script = mScripts[mRunning];
+                    if (mStep >= script.Count)
+                    {
+                        EndScript();
+                        return;
+                    }
+                    string step = script[mStep++];
+                    int space = step.IndexOf(' ');
+                    string header = (space < 0 ? step : step.Substring(0, space)).ToUpperInvariant();
+                    string argument = space < 0 ? "" : step.Substring(space + 1).Trim();
+                    if (header == "EVNT")
+                        Raise("ES", 300, (long)Number(argument, 0, 100000));
+                    else if (header == "WAIT")
+                        mWaitUntil = now.AddSeconds(Number(argument, 0, 100000));
+                    else if (header == "WPRS")
+                    {
+                        mWaitPressure = argument;
+                        string[] wait = argument.Split(',');
+                        mWaitUntil = now.AddMinutes(wait.Length > 1 ? Number(wait[1], 0, 1000) : 1);
+                    }
+                    else
+                    {
+                        string reply;
+                        try { reply = Execute(header, argument); }
+                        catch (ArgumentException) { reply = null; }
+                        // A step the pump refuses ends the script with an error.
+                        if (reply == null)
+                        {
+                            RaiseError(1, mStep);
+                            if (mRunning != -1)
+                                EndScript();
+                        }
+                    }
+                }
+            }
+        }
+    }
+}
