@@ -101,7 +101,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2.Tests.HydraulicPathLeak
 		{
 			// Skipping is offered only at product level 40 or above. A skipped step leaves the
 			// lines unprimed.
-			if (CurrentProductLevel >= 40 && ShowMessageBox("Skip Priming?", UIMessageDialog.Icons.NoticeIcon, UIMessageDialog.Buttons.NO) == DialogResult.Yes)
+			if (CurrentProductLevel >= 40 && ShowMessageBox("Skip Priming?", UIMessageDialog.Icons.NoticeIcon, UIMessageDialog.Buttons.YesNo) == DialogResult.Yes)
 			{
 				base.Procedure.CurrentStep.STEPSTATUS = STEPSTATUS.Skipped;
 				return;
@@ -267,7 +267,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2.Tests.HydraulicPathLeak
 		{
 			// A failed reply to the list upload is handed to HandleReply with the prepare message,
 			// before the start is tried.
-			DataReply dataReply = Sampler.SendCommand(list, isMultiCommand: true);
+			LCReplyData dataReply = Sampler.SendCommand(list, sendAsMultiLine: true);
 			HandleReply(dataReply, cosyPrepareError);
 
 			bool cosyStarted = false;
