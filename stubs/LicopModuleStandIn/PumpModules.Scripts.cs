@@ -17,7 +17,7 @@ namespace LicopModuleStandIn
     /// up to the upper limit and the leak (LeakFlow, ml/min) takes it down. Script steps: WPRS p,m
     /// waits until the pressure reaches p (at most m minutes), WSUC n,c goes on; LKM n measures the
     /// leak for a second: event 2245 and the leak in nl/min (LKML?), or 2246 when the outlet is
-    /// open (a script waits for it). A script runs a step a tick. STRK,
+    /// open (a script waits for it). A script step takes half a second. STRK,
     /// CSTR and FRMP set the stroke volumes and the flow ramp.
     /// </summary>
     public sealed partial class BinaryPumpModule
@@ -29,6 +29,7 @@ namespace LicopModuleStandIn
         private DateTime mKeepUntil;
 
         private const double BarPerMilliliter = 60000;
+        private const int StepMilliseconds = 500;
         private double mBuiltPressure;
         private DateTime mLastTick = DateTime.UtcNow;
         private string mWaitPressure;
@@ -116,7 +117,7 @@ namespace LicopModuleStandIn
             }
         }
 
-        protected override IEnumerable<int> States()
+        protected override IEnumerable<int> StateEvents()
         {
             yield return PumpOn ? 2104 : 2100;
         }
@@ -159,7 +160,7 @@ namespace LicopModuleStandIn
                     if (Pressure >= Number(wait[0], 0, 100000))
                     {
                         mWaitPressure = null;
-                        mWaitUntil = DateTime.MinValue;
+                        mWaitUntil = now.AddMilliseconds(StepMilliseconds);
                     }
                     else if (now >= mWaitUntil)
                     {
@@ -171,6 +172,7 @@ namespace LicopModuleStandIn
                 if (mLeakDue.HasValue && now >= mLeakDue.Value)
                 {
                     mLeakDue = null;
+                    mWaitUntil = now.AddMilliseconds(StepMilliseconds);
                     if (!Blocked || Pressure < 10)
                         Raise("ES", 2246, 0);
                     else
@@ -188,6 +190,7 @@ namespace LicopModuleStandIn
                         return;
                     }
                     string step = script[mStep++];
+                    mWaitUntil = now.AddMilliseconds(StepMilliseconds);
                     int space = step.IndexOf(' ');
                     string header = (space < 0 ? step : step.Substring(0, space)).ToUpperInvariant();
                     string argument = space < 0 ? "" : step.Substring(space + 1).Trim();

@@ -17,7 +17,8 @@ namespace InstrDiag.Tests.Modules
     /// <summary>
     /// Runs a module plug-in's test from its shipped test set through the test-set engine against
     /// the LC module stand-in (with the modules a test class adds); every dialog that opens is
-    /// noted and answered OK, unless Answers names another answer for its type.
+    /// noted and answered OK, unless Answers names another answer for a text the noted dialog
+    /// holds (its type name, a label's, check box's or text box's text).
     /// </summary>
     public abstract class ModulePlugInKit : IDisposable
     {
@@ -25,7 +26,7 @@ namespace InstrDiag.Tests.Modules
         protected readonly StandInServer StandIn = new StandInServer(IPAddress.Loopback, 0, 0);
         protected readonly List<string> Dialogs = new List<string>();
         protected readonly Dictionary<string, DialogResult> Answers = new Dictionary<string, DialogResult>();
-        /// <summary>The text typed into the text boxes of a dialog of this type name before it is answered.</summary>
+        /// <summary>The text typed into the text boxes of a dialog before it is answered, by a text the noted dialog holds.</summary>
         protected readonly Dictionary<string, string> Inputs = new Dictionary<string, string>();
         private readonly HashSet<Form> answered = new HashSet<Form>();
         private IxteVexDevDrv driver;
@@ -90,31 +91,47 @@ namespace InstrDiag.Tests.Modules
                 answer.Start();
                 form.Controls.Add(app);
                 form.Show();
-                bool initDone = false, runDone = false;
+                bool initDone = false, initFailed = false, runDone = false;
                 app.InitDone += (s, e) => initDone = true;
+                app.InitFailed += (s, e) => initFailed = true;
                 app.TestRunDone += (s, e) => runDone = true;
-                app.InitApplication(testSet, new[] { lc }, new object[] { devices });
-                TestSetRunTests.WaitFor(() => initDone, 30);
-                if (toolScreen == null)
+                app.LogOccured += (s, e) => { lock (Dialogs) Dialogs.Add("Log|" + e.Exception); };
+                try
                 {
-                    app.StartTestRun(new List<int> { 1 });
-                    TestSetRunTests.WaitFor(() => runDone, seconds);
+                    app.InitApplication(testSet, new[] { lc }, new object[] { devices });
+                    TestSetRunTests.WaitFor(() => initDone || initFailed, 30);
+                    if (initFailed)
+                        throw new InvalidOperationException("the test set did not start; " + string.Join(" / ", Dialogs));
+                    if (toolScreen == null)
+                    {
+                        app.StartTestRun(new List<int> { 1 });
+                        TestSetRunTests.WaitFor(() => runDone, seconds);
+                    }
+                    else
+                    {
+                        // The test-set tree (a tool screen may hold trees of its own).
+                        TreeView tree = AllControls(form).OfType<TreeView>().FirstOrDefault(t => AllNodes(t.Nodes).Any(n => n.Tag is int));
+                        TreeNode node = tree == null ? null : AllNodes(tree.Nodes).FirstOrDefault(n => n.Tag is int && (int)n.Tag == 1);
+                        if (node == null)
+                            throw new InvalidOperationException("the test set lists no test; dialogs: " + string.Join(" / ", Dialogs) + "; nodes: " + (tree == null ? "no tree" : string.Join(",", AllNodes(tree.Nodes).Select(n => n.Text + "=" + n.Tag))));
+                        tree.SelectedNode = null;
+                        tree.SelectedNode = node;
+                        try { TestSetRunTests.WaitFor(() => AllControls(form).Any(c => c.GetType().Name == toolScreen), 30); }
+                        catch (TimeoutException) { throw new TimeoutException(toolScreen + " did not show; dialogs: " + string.Join(" / ", Dialogs)); }
+                    }
+                    whileShown?.Invoke(form);
                 }
-                else
+                finally
                 {
-                    // The test-set tree (a tool screen may hold trees of its own).
-                    TreeView tree = AllControls(form).OfType<TreeView>().FirstOrDefault(t => AllNodes(t.Nodes).Any(n => n.Tag is int));
-                    TreeNode node = tree == null ? null : AllNodes(tree.Nodes).FirstOrDefault(n => n.Tag is int && (int)n.Tag == 1);
-                    if (node == null)
-                        throw new InvalidOperationException("the test set lists no test; dialogs: " + string.Join(" / ", Dialogs) + "; nodes: " + (tree == null ? "no tree" : string.Join(",", AllNodes(tree.Nodes).Select(n => n.Text + "=" + n.Tag))));
-                    tree.SelectedNode = null;
-                    tree.SelectedNode = node;
-                    try { TestSetRunTests.WaitFor(() => AllControls(form).Any(c => c.GetType().Name == toolScreen), 30); }
-                    catch (TimeoutException) { throw new TimeoutException(toolScreen + " did not show; dialogs: " + string.Join(" / ", Dialogs)); }
+                    // A run that did not end is stopped, so that no test of it runs on into the next one.
+                    if (initDone && toolScreen == null && !runDone)
+                    {
+                        app.StopTestRun();
+                        try { TestSetRunTests.WaitFor(() => runDone, 30); } catch (TimeoutException) { }
+                    }
+                    answering = false;
+                    app.ExitApplication();
                 }
-                whileShown?.Invoke(form);
-                answering = false;
-                app.ExitApplication();
             }
             return testSet.Tests[0].RESULTS?.Last();
         }
@@ -128,13 +145,11 @@ namespace InstrDiag.Tests.Modules
                 answered.Add(dialog);
                 // A message box draws its text; it is kept in a field of Mono's message box form.
                 object boxText = dialog.GetType().GetField("msgbox_text", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)?.GetValue(dialog);
+                string note = dialog.GetType().Name + "|" + dialog.Text + "|" + boxText + "|" + string.Join("|", AllControls(dialog).Where(c => c is Label || c is CheckBox || c is TextBox).Select(l => l.Text));
                 lock (Dialogs)
-                    Dialogs.Add(dialog.GetType().Name + "|" + dialog.Text + "|" + boxText + "|" + string.Join("|", AllControls(dialog).OfType<Label>().Select(l => l.Text)));
-                DialogResult answer;
-                if (!Answers.TryGetValue(dialog.GetType().Name, out answer))
-                    answer = DialogResult.OK;
-                string input;
-                Inputs.TryGetValue(dialog.GetType().Name, out input);
+                    Dialogs.Add(note);
+                DialogResult answer = Answers.Where(a => note.Contains(a.Key)).Select(a => a.Value).DefaultIfEmpty(DialogResult.OK).First();
+                string input = Inputs.Where(i => note.Contains(i.Key)).Select(i => i.Value).FirstOrDefault();
                 dialog.BeginInvoke(new MethodInvoker(() =>
                 {
                     if (input != null)
