@@ -32,6 +32,12 @@ namespace LicopModuleStandIn
         private string mCellPassed = "0", mLampPassed = "0,0";
         private double mScanFrom = 190, mScanTo = 950, mScanStep = 2;
         private bool mBlankScanTaken, mLampWasOn;
+        /// <summary>Fluorescence detector: its multi-wavelength acquisition (ACQM: excitation, emission, spectra; 0,0,0 is off).</summary>
+        private string mAcquisitionMode = "1,1,0";
+        /// <summary>Fluorescence detector: its emission wavelength (EM1), and the phase of its Raman test (EV 300 4001..4008; 0 if none runs).</summary>
+        public double Emission { get; private set; } = 440;
+        private int mRamanPhase;
+        private System.Threading.Timer mRamanTimer;
         /// <summary>Signal A's bandwidth, reference wavelength and reference bandwidth (nm).</summary>
         private string mSignalReference = "4,360,100";
 
@@ -40,14 +46,15 @@ namespace LicopModuleStandIn
         public bool IsDad => Regex.IsMatch(Type, "^[GK](1315|1365|4212|7115|7117|7151)");
         public bool IsFld => Regex.IsMatch(Type, "^[GK](1321|7121)");
         public bool IsRid => Regex.IsMatch(Type, "^[GK](1362|7162)");
-        /// <summary>The diode array detectors of the first generation (and the CE detector) reach 950 nm.</summary>
-        private bool IsWideDad => Regex.IsMatch(Type, "^[GK](1315[AB]|1365[AB]|7151)");
+        /// <summary>The diode arrays that reach 950 nm (the spectral scan's range for them); the others end at 640 or 600 nm.</summary>
+        private bool IsWideDad => Regex.IsMatch(Type, "^[GK](1315|1365|7115|7151)");
 
         /// <summary>The visible (tungsten) lamp of a diode array detector.</summary>
         public bool VisLampOn { get; private set; }
         /// <summary>Wavelength errors at the deuterium alpha (656.1 nm) and beta (486.0 nm) lines, in nm; WCAL corrects them.</summary>
-        public double AlphaError { get; set; } = 0.35;
-        public double BetaError { get; set; } = 0.25;
+        public double AlphaError { get; set; } = FactoryAlphaError;
+        public double BetaError { get; set; } = FactoryBetaError;
+        private const double FactoryAlphaError = 0.35, FactoryBetaError = 0.25;
         /// <summary>Share of the light the flow cell lets through (a dirty cell lets less).</summary>
         public double CellTransmission { get; set; } = 0.8;
         public bool CellTagAttached { get; set; } = true;
@@ -167,6 +174,22 @@ namespace LicopModuleStandIn
                 case "NRIU": if (!IsRid) return null; RefractiveIndexUnit = Number(argument, 0.5, 2); return "";
                 case "ACT:DIOD?": return IsRid ? string.Format(Invariant, "{0:0.000},{1:0.000}", 1.25 * RefractiveIndexUnit, 1.25) : null;
                 case "ZOUT": return IsRid ? "" : null;
+                case "ACQM?": return IsFld ? mAcquisitionMode : null;
+                case "ACQM":
+                    if (!IsFld)
+                        return null;
+                    mAcquisitionMode = string.Join(",", argument.Split(',').Select(v => ((int)Number(v.Trim(), 0, 1)).ToString(Invariant)));
+                    return "";
+                case "ASSY":
+                    // The gratings are homed again and take their factory calibration back; not
+                    // while the detector acquires on several wavelengths.
+                    if (!IsFld)
+                        return null;
+                    if (mAcquisitionMode != "0,0,0")
+                        throw new InvalidOperationException();
+                    AlphaError = FactoryAlphaError;
+                    BetaError = FactoryBetaError;
+                    return "";
 
                 // Wavelength calibration: the deviations are thousandths of a nanometer.
                 case "WCAL?":
@@ -255,6 +278,23 @@ namespace LicopModuleStandIn
                         // Relative and absolute deviation at the alpha and beta lines, found from the lamp's lines.
                         RunTest("WCAL", new[] { string.Format(Invariant, "0,{0:0.000},{1:0.000},{2:0.000},{3:0.000}",
                             LinePosition(AlphaLine) - AlphaLine, LinePosition(BetaLine) - BetaLine, LinePosition(AlphaLine) - AlphaLine, LinePosition(BetaLine) - BetaLine) });
+                    return "";
+                case "EM1?": return IsFld ? string.Format(Invariant, "1,{0:0}", Emission) : null;
+                case "EM1":
+                    if (!IsFld)
+                        return null;
+                    Emission = Number(argument.Split(',').Last().Trim(), 200, 900);
+                    return "";
+                case "TEST:RAMN":
+                    // Raman test of water (excitation 350 nm, emission on its Raman line, 397 nm):
+                    // phases of 1.5 s, each begun with EV 300 4001..4008, the signal A stream
+                    // following them; then the test's end.
+                    if (!IsFld || !LampOn || CellTransmission <= 0 || mRamanPhase != 0)
+                        throw new InvalidOperationException();
+                    Raise("ES", TestStarted, 0);
+                    Emission = 397;
+                    mRamanPhase = 4000;
+                    mRamanTimer = new System.Threading.Timer(_ => NextRamanPhase(), null, 100, 1500);
                     return "";
                 case "TEST:WLAC":
                     // Fluorescence detector: excitation scan (emission at 397 nm) and emission scan
@@ -419,6 +459,36 @@ namespace LicopModuleStandIn
         private double Baseline(double nm)
         {
             return (0.3 + Counters["D_TI"] / 20000.0) * Math.Sin(nm / 7.0);
+        }
+
+        private void NextRamanPhase()
+        {
+            lock (Sync)
+            {
+                if (mRamanPhase == 0)
+                    return;
+                if (mRamanPhase == 4008)
+                {
+                    mRamanPhase = 0;
+                    mRamanTimer.Dispose();
+                    Raise("ES", TestFinished, 0);
+                    return;
+                }
+                Raise("EV", 300, ++mRamanPhase);
+            }
+        }
+
+        /// <summary>
+        /// Signal A during the Raman test in counts (100 / 2^24 a count): the Raman line of water
+        /// through the cell, the dark signal (4005..4006) and the stray light at the excitation
+        /// wavelength (4007..4008), with a noise that grows as the lamp ages.
+        /// </summary>
+        private int RamanCounts(int point)
+        {
+            double ageing = 1.0 + Counters["D_TI"] / 2000.0;
+            double level = mRamanPhase >= 4007 ? 2.5 : mRamanPhase >= 4005 ? 2.0 : 2.0 + 10.0 * CellTransmission / 0.8 / ageing;
+            double noise = 0.005 * ageing * (Math.Sin(point * 2.1) + 0.5 * Math.Sin(point * 5.3));
+            return (int)((level + noise) * (1 << 24) / 100);
         }
 
         private double RamanPeak(double nm, double center)

@@ -144,7 +144,7 @@ namespace LicopModuleStandIn
                     return "";
                 case "LAMP?": return LampOn ? "1" : "0";
                 case "TEST:INT":
-                    // Lamp intensity test: needs the lamp; measures the spectrum 190..600 nm and
+                    // Lamp intensity test: needs the lamp; measures the spectrum from 190 nm over its diode array and
                     // reports the test's start, steps and end; not while a run or another module test goes on.
                     if (!LampOn || Running || DarkCurrentMode)
                         throw new InvalidOperationException();

@@ -67,13 +67,17 @@ namespace LicopModuleStandIn
             }
         }
 
-        /// <summary>Runs each command of a line such as "RAWD:STOP;RAWD:RSET;RAWD:STRT"; null if one is unknown.</summary>
+        /// <summary>Runs each command of a line such as "RAWS 1;RAWD:STOP;RAWD:RSET;RAWD:STRT"; null if one is unknown.</summary>
         private string Commands(string line, List<KeyValuePair<string, byte[]>> followUps)
         {
             foreach (string command in line.Split(';'))
             {
-                string header = command.Trim().ToUpperInvariant();
-                if (header.Length > 0 && (Common(header, "", followUps) ?? Execute(header, "")) == null)
+                // A command may end in '!' (RAWD:STRT!): it runs as the command.
+                string text = command.Trim().TrimEnd('!');
+                int space = text.IndexOf(' ');
+                string header = space < 0 ? text : text.Substring(0, space);
+                string argument = space < 0 ? "" : text.Substring(space + 1).Trim();
+                if (header.Length > 0 && (Common(header, argument, followUps) ?? Execute(header, argument)) == null)
                     return null;
             }
             return "";
@@ -118,7 +122,7 @@ namespace LicopModuleStandIn
         /// <summary>Raw signal A: the absorbance at the wavelength set.</summary>
         protected override int? RawValue(int signal, int point)
         {
-            return signal == 0 ? int.Parse(Absorbance(point), CultureInfo.InvariantCulture) : (int?)null;
+            return signal == 0 ? (mRamanPhase != 0 ? RamanCounts(point) : int.Parse(Absorbance(point), CultureInfo.InvariantCulture)) : (int?)null;
         }
     }
 }

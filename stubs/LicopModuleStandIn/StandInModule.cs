@@ -156,7 +156,8 @@ namespace LicopModuleStandIn
         /// <summary>Handles one command and returns the reply line; list data goes to the follow-ups.</summary>
         private string Command(string command, List<KeyValuePair<string, byte[]>> followUps)
         {
-            int space = command.IndexOf(' ');
+            // A command line of several commands joined by ';' (none quoted) runs command by command (Monitor's Commands).
+            int space = command.Contains(";") && !command.Contains("\"") ? -1 : command.IndexOf(' ');
             string header = (space < 0 ? command : command.Substring(0, space)).ToUpperInvariant();
             string argument = space < 0 ? "" : command.Substring(space + 1).Trim();
             string echo = header.TrimEnd('?');

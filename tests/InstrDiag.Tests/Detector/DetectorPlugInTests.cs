@@ -26,6 +26,8 @@ namespace InstrDiag.Tests.Detector
         private readonly DetectorModule vwd, dad, wideDad, fld, rid;
         private readonly IxteVexDevDrv driver;
         private readonly List<string> dialogs = new List<string>();
+        /// <summary>What the operator types into the text boxes of a dialog before OK (none: the given texts stay).</summary>
+        private string typedInput;
 
         public DetectorPlugInTests()
         {
@@ -137,7 +139,14 @@ namespace InstrDiag.Tests.Detector
                 object boxText = dialog.GetType().GetField("msgbox_text", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)?.GetValue(dialog);
                 lock (dialogs)
                     dialogs.Add(dialog.GetType().Name + "|" + dialog.Text + "|" + boxText);
-                dialog.BeginInvoke(new MethodInvoker(() => { dialog.DialogResult = DialogResult.OK; dialog.Close(); }));
+                dialog.BeginInvoke(new MethodInvoker(() =>
+                {
+                    if (typedInput != null)
+                        foreach (TextBox box in AllControls(dialog).OfType<TextBox>())
+                            box.Text = typedInput;
+                    dialog.DialogResult = DialogResult.OK;
+                    dialog.Close();
+                }));
             }
         }
 
@@ -203,6 +212,17 @@ namespace InstrDiag.Tests.Detector
         }
 
         [Fact]
+        public void SelfTestMeasuresTheWholeDiodeArrayAndPasses()
+        {
+            RESULT result = Run("_SelfTestG1315C", dad);
+
+            Assert.Equal(TESTSTATUS.Passed, result.TESTSTATUS);
+            // The last window of the intensity evaluation (to 640 nm) lies inside the measured spectrum.
+            Assert.True(Number(result, "Intensity Test Min4") > 1000);
+            Assert.InRange(Number(result, "Holmium Dev1"), -1, 1);
+        }
+
+        [Fact]
         public void VwdWavelengthCalibrationSendsTheMeasuredGaps()
         {
             RESULT result = Run("_WLCalibrationG1314A", vwd);
@@ -210,6 +230,17 @@ namespace InstrDiag.Tests.Detector
             Assert.Equal(TESTSTATUS.Done, result.TESTSTATUS);
             Assert.Equal(3.5, Number(result, "WLGap6"));
             Assert.InRange(vwd.AlphaError, -0.001, 0.001);
+        }
+
+        [Fact]
+        public void RefractiveIndexCalibrationSendsTheEnteredSetting()
+        {
+            typedInput = "1.25";
+            RESULT result = Run("_WLCalibrationG1362A", rid);
+
+            Assert.Equal(TESTSTATUS.Passed, result.TESTSTATUS);
+            Assert.False(rid.AutoRecalibration);
+            Assert.Equal(1.25, rid.RefractiveIndexUnit);
         }
 
         [Fact]
@@ -268,6 +299,18 @@ namespace InstrDiag.Tests.Detector
             // The deviations of the found maxima from 350 and 397 nm.
             Assert.InRange(Number(result, "WCALEx"), 0.3, 0.4);
             Assert.InRange(Number(result, "WCALEm"), 0.2, 0.3);
+        }
+
+        [Fact]
+        public void RamanTestFollowsTheDetectorsPhasesAndRestoresTheEmission()
+        {
+            RESULT result = Run("_RamanASTMSignalNoiseTestG1321A", fld);
+
+            Assert.Equal(TESTSTATUS.Passed, result.TESTSTATUS);
+            // Raman signal over dark (10) against the noise of the Raman phases.
+            Assert.InRange(Number(result, "Raman ASTM"), 400, 2000);
+            Assert.InRange(Number(result, "Rayleigh Raman Ratio"), 0.15, 0.25);
+            Assert.Equal(440, fld.Emission);
         }
 
         [Fact]
@@ -348,6 +391,36 @@ namespace InstrDiag.Tests.Detector
 
             Assert.Equal("1.250", balance);
             Assert.False(rid.AutoRecalibration);
+        }
+
+        [Fact]
+        public void FluorescenceGratingResetStopsTheAcquisitionAndRestoresTheFactoryCalibration()
+        {
+            fld.AlphaError = 1.0;
+            using (var form = new Form())
+            using (var control = new Agilent.LabDeviceToolkit.Tests.LC.Detector.ICSCustomControls.ControlScreenFldResetGrating())
+            {
+                form.Controls.Add(control);
+                form.Show();
+                bool answering = true;
+                var answer = new System.Threading.Thread(() => { while (answering) { AnswerDialogs(form); System.Threading.Thread.Sleep(100); } }) { IsBackground = true };
+                answer.Start();
+                try
+                {
+                    // As the control screen hands them on: the module first, then the driver.
+                    control.Item = driver.Modules.First(m => m.ModuleUniqueIdentifier == Uid(fld));
+                    control.Instrument = driver;
+                    Click(control, "btnResetGrating_Click");
+                    // The caution is confirmed; the reset ends with its message.
+                    TestSetRunTests.WaitFor(() => { lock (dialogs) return dialogs.Count == 2; }, 30);
+                }
+                finally
+                {
+                    answering = false;
+                }
+            }
+
+            Assert.Equal(0.35, fld.AlphaError);
         }
     }
 }

@@ -54,7 +54,7 @@ namespace InstrDiag.Tests.LC
 
             Assert.True(result.Succeeded, result.ErrorMessage);
             Assert.Equal(190, result.ReturnValue.Start);
-            Assert.Equal(411, result.ReturnValue.Data.Length);
+            Assert.Equal(761, result.ReturnValue.Data.Length);
             int peak = Array.IndexOf(result.ReturnValue.Data, result.ReturnValue.Data.Max());
             Assert.Equal(230, 190 + peak);
         }
