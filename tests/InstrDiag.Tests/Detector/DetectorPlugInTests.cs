@@ -24,6 +24,7 @@ namespace InstrDiag.Tests.Detector
 
         private readonly StandInServer standIn = new StandInServer(IPAddress.Loopback, 0, 0);
         private readonly DetectorModule vwd, dad, wideDad, fld, rid;
+        private readonly SolarisDetectorModule solaris;
         private readonly IxteVexDevDrv driver;
         private readonly List<string> dialogs = new List<string>();
         /// <summary>What the operator types into the text boxes of a dialog before OK (none: the given texts stay).</summary>
@@ -36,6 +37,7 @@ namespace InstrDiag.Tests.Detector
             standIn.Modules.Add(wideDad = new DetectorModule(standIn, "G1315B", "DEAAJ00008"));
             standIn.Modules.Add(fld = new DetectorModule(standIn, "G1321A", "DEAAK00009"));
             standIn.Modules.Add(rid = new DetectorModule(standIn, "G1362A", "DEAAL00010"));
+            standIn.Modules.Add(solaris = new SolarisDetectorModule(standIn, "G7123B", "DEAAM00011"));
             standIn.Start();
             driver = new IxteVexDevDrv { Connection = new AgilentNETLICOPConnector { Address = "127.0.0.1:" + standIn.Port } };
             Assert.True(driver.Connection.Connect());
@@ -47,7 +49,7 @@ namespace InstrDiag.Tests.Detector
             standIn.Dispose();
         }
 
-        private static string Uid(DetectorModule module)
+        private static string Uid(StandInModule module)
         {
             return module.Type + ":" + module.Serial;
         }
@@ -76,7 +78,7 @@ namespace InstrDiag.Tests.Detector
         /// Runs the test set's test with the stand-in as the instrument (a tool is only activated,
         /// as when the operator selects it, until its screen shows; whileShown then works it).
         /// </summary>
-        private RESULT Run(string testId, DetectorModule module, Action<Form> whileShown = null, string toolScreen = null)
+        private RESULT Run(string testId, StandInModule module, Action<Form> whileShown = null, string toolScreen = null)
         {
             return Run(testId, Uid(module), whileShown, toolScreen);
         }
@@ -421,6 +423,36 @@ namespace InstrDiag.Tests.Detector
             }
 
             Assert.Equal(0.35, fld.AlphaError);
+        }
+
+        [Fact]
+        public void LampReplacementSwitchesTheOldLampOffWritesTheNewLampsDataAndSwitchesItOn()
+        {
+            string oldLamp = null;
+            Run("_ReplaceHgXeLampTool", solaris, form =>
+            {
+                var ui = AllControls(form).OfType<Agilent.LabDeviceToolkit.Tests.LC.Detector.Solaris.ReplaceHgXeLamp.ReplaceHgXeLampUI>().Single();
+                oldLamp = Field<Label>(ui, "lblOldLamp").Text;
+                // The operator's clicks on the buttons of each page (only the shown page's buttons can be reached).
+                Action<string> press = name => typeof(Button).GetMethod("OnClick", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                    .Invoke(Field<Button>(ui, name), new object[] { EventArgs.Empty });
+                press("btnSwitchOff");
+                TestSetRunTests.WaitFor(() => ui.CurrentPage == 1, 10);
+                press("btnReplaced");
+                Field<TextBox>(ui, "txtSerialNumber").Text = "HGXE-0815";
+                Field<NumericUpDown>(ui, "numBurnTime").Value = 0;
+                Field<NumericUpDown>(ui, "numIgnitions").Value = 0;
+                press("btnWriteLampData");
+                TestSetRunTests.WaitFor(() => ui.CurrentPage == 3, 10);
+                press("btnSwitchOn");
+                TestSetRunTests.WaitFor(() => ui.Status == "The lamp is on.", 30);
+            }, "ReplaceHgXeLampUI");
+
+            Assert.StartsWith("Installed lamp: HGXE-0001, 1800.0 h, 412 ignitions", oldLamp);
+            Assert.True(solaris.LampOn);
+            Assert.Equal("HGXE-0815", solaris.LampSerial);
+            Assert.Equal(1u, solaris.Ignitions);
+            Assert.True(solaris.BurnTime < TimeSpan.FromMinutes(1));
         }
     }
 }
