@@ -101,6 +101,8 @@ namespace LicopModuleStandIn
                 session.Send(socket, Event("ES", 113, 0));
                 session.Send(socket, Event("ES", 111, 0));
                 session.Send(socket, Event("EC", 10, 0));
+                foreach (int state in StateEvents())
+                    session.Send(socket, Event("ES", state, 0));
             }
         }
 
@@ -226,8 +228,13 @@ namespace LicopModuleStandIn
                     followUps.AddRange(Lists(argument.Trim('"', '\'').Trim()).Select(l => new KeyValuePair<string, byte[]>("LI", Encoding.ASCII.GetBytes(l))));
                     return argument;
                 case "DIAG:LIST":
-                    followUps.AddRange(DiagnosisMessages(argument.Trim('"', '\'')).Select(m => new KeyValuePair<string, byte[]>("DI", Encoding.ASCII.GetBytes(m))));
-                    return "";
+                    {
+                        // Several buffers ("A, B"): each but the last ends on DIE, the last on DIX.
+                        string[] names = argument.Trim('"', '\'').Split(',').Select(n => n.Trim()).ToArray();
+                        for (int i = 0; i < names.Length; i++)
+                            followUps.AddRange(DiagnosisMessages(names[i]).Select(m => new KeyValuePair<string, byte[]>("DI", Encoding.ASCII.GetBytes(i < names.Length - 1 && m.StartsWith("DIX") ? "DIE" + m.Substring(3) : m))));
+                        return "";
+                    }
                 case "LOAD:RSET":
                     LoadState = 1;
                     mFirmwareImage.Clear();
@@ -251,6 +258,12 @@ namespace LicopModuleStandIn
             return null;
         }
 
+        /// <summary>The text of a diagnosis buffer (DIAG:LIST name) that holds lines of its own, null if there is none.</summary>
+        protected virtual string TestText(string name)
+        {
+            return null;
+        }
+
         /// <summary>
         /// A module test's result buffer (DIAG:LIST name) as rows ("v1,v2,..."), with the x axis
         /// its header gives (start, spacing); null if there is none. By default the TestBuffer values.
@@ -259,6 +272,12 @@ namespace LicopModuleStandIn
         {
             IList<double> values = TestBuffer(name);
             return values == null ? null : new DiagBuffer(values.Select(v => v.ToString("0.000", Invariant)), 0, 0);
+        }
+
+        /// <summary>The module's own state events (ES codes) a controller gets when it opens the EV channel.</summary>
+        protected virtual IEnumerable<int> StateEvents()
+        {
+            yield break;
         }
 
         protected virtual string Actuals()
@@ -385,6 +404,8 @@ namespace LicopModuleStandIn
                 foreach (KeyValuePair<string, double> counter in Counters)
                     text.AppendFormat(Invariant, "{0},0,{1:0},{2}\n", counter.Key, counter.Value, 1000000);
             }
+            else if (TestText(name) != null)
+                text.Append(TestText(name));
             else if (buffer != null)
             {
                 foreach (string row in buffer.Rows)
