@@ -255,6 +255,12 @@ namespace LicopModuleStandIn
             return null;
         }
 
+        /// <summary>The text of a diagnosis buffer (DIAG:LIST name) that holds lines of its own, null if there is none.</summary>
+        protected virtual string TestText(string name)
+        {
+            return null;
+        }
+
         /// <summary>
         /// A module test's result buffer (DIAG:LIST name) as rows ("v1,v2,..."), with the x axis
         /// its header gives (start, spacing); null if there is none. By default the TestBuffer values.
@@ -389,6 +395,8 @@ namespace LicopModuleStandIn
                 foreach (KeyValuePair<string, double> counter in Counters)
                     text.AppendFormat(Invariant, "{0},0,{1:0},{2}\n", counter.Key, counter.Value, 1000000);
             }
+            else if (TestText(name) != null)
+                text.Append(TestText(name));
             else if (buffer != null)
             {
                 foreach (string row in buffer.Rows)

@@ -76,5 +76,23 @@ namespace InstrDiag.Tests.Modules
             Assert.Equal(0, ce.NotReadyBits);
             Assert.Contains(Dialogs, d => d.Contains("0:0"));
         }
+
+        [Fact]
+        public void PressureOffsetReleasesThePressureZeroesTheSensorsWhileTheBottlesAreOpenAndRebuildsIt()
+        {
+            Run(TestSetOf("CECommon.testset.xml", "_CEControlScreen", CEId), toolScreen: "IRPSystemUI", whileShown: form =>
+            {
+                Control ui = FindByTypeName(form, "IRPSystemUI");
+                Click(ui, "btnPerformPressureOffset");
+                TestSetRunTests.WaitFor(() => ce.SensorsCalibrated && ce.PressureControl == 1 && ce.NotReadyBits == 0, 60);
+                // The action reports its end in a message box after the two about the bottles.
+                TestSetRunTests.WaitFor(() => { lock (Dialogs) return Dialogs.Count >= 3; }, 30);
+            });
+
+            Assert.True(ce.SensorsCalibrated);
+            Assert.Equal(1, ce.PressureControl);
+            Assert.Contains(Dialogs, d => d.Contains("Pressure Offset Open Bottles"));
+            Assert.Contains(Dialogs, d => d.Contains("Pressure Offset Close Bottles"));
+        }
     }
 }

@@ -96,30 +96,42 @@ namespace InstrDiag.Tests.Modules
                 app.InitFailed += (s, e) => initFailed = true;
                 app.TestRunDone += (s, e) => runDone = true;
                 app.LogOccured += (s, e) => { lock (Dialogs) Dialogs.Add("Log|" + e.Exception); };
-                app.InitApplication(testSet, new[] { lc }, new object[] { devices });
-                TestSetRunTests.WaitFor(() => initDone || initFailed, 30);
-                if (initFailed)
-                    throw new InvalidOperationException("the test set did not start; " + string.Join(" / ", Dialogs));
-                if (toolScreen == null)
+                try
                 {
-                    app.StartTestRun(new List<int> { 1 });
-                    TestSetRunTests.WaitFor(() => runDone, seconds);
+                    app.InitApplication(testSet, new[] { lc }, new object[] { devices });
+                    TestSetRunTests.WaitFor(() => initDone || initFailed, 30);
+                    if (initFailed)
+                        throw new InvalidOperationException("the test set did not start; " + string.Join(" / ", Dialogs));
+                    if (toolScreen == null)
+                    {
+                        app.StartTestRun(new List<int> { 1 });
+                        TestSetRunTests.WaitFor(() => runDone, seconds);
+                    }
+                    else
+                    {
+                        // The test-set tree (a tool screen may hold trees of its own).
+                        TreeView tree = AllControls(form).OfType<TreeView>().FirstOrDefault(t => AllNodes(t.Nodes).Any(n => n.Tag is int));
+                        TreeNode node = tree == null ? null : AllNodes(tree.Nodes).FirstOrDefault(n => n.Tag is int && (int)n.Tag == 1);
+                        if (node == null)
+                            throw new InvalidOperationException("the test set lists no test; dialogs: " + string.Join(" / ", Dialogs) + "; nodes: " + (tree == null ? "no tree" : string.Join(",", AllNodes(tree.Nodes).Select(n => n.Text + "=" + n.Tag))));
+                        tree.SelectedNode = null;
+                        tree.SelectedNode = node;
+                        try { TestSetRunTests.WaitFor(() => AllControls(form).Any(c => c.GetType().Name == toolScreen), 30); }
+                        catch (TimeoutException) { throw new TimeoutException(toolScreen + " did not show; dialogs: " + string.Join(" / ", Dialogs)); }
+                    }
+                    whileShown?.Invoke(form);
                 }
-                else
+                finally
                 {
-                    // The test-set tree (a tool screen may hold trees of its own).
-                    TreeView tree = AllControls(form).OfType<TreeView>().FirstOrDefault(t => AllNodes(t.Nodes).Any(n => n.Tag is int));
-                    TreeNode node = tree == null ? null : AllNodes(tree.Nodes).FirstOrDefault(n => n.Tag is int && (int)n.Tag == 1);
-                    if (node == null)
-                        throw new InvalidOperationException("the test set lists no test; dialogs: " + string.Join(" / ", Dialogs) + "; nodes: " + (tree == null ? "no tree" : string.Join(",", AllNodes(tree.Nodes).Select(n => n.Text + "=" + n.Tag))));
-                    tree.SelectedNode = null;
-                    tree.SelectedNode = node;
-                    try { TestSetRunTests.WaitFor(() => AllControls(form).Any(c => c.GetType().Name == toolScreen), 30); }
-                    catch (TimeoutException) { throw new TimeoutException(toolScreen + " did not show; dialogs: " + string.Join(" / ", Dialogs)); }
+                    // A run that did not end is stopped, so that no test of it runs on into the next one.
+                    if (initDone && toolScreen == null && !runDone)
+                    {
+                        app.StopTestRun();
+                        try { TestSetRunTests.WaitFor(() => runDone, 30); } catch (TimeoutException) { }
+                    }
+                    answering = false;
+                    app.ExitApplication();
                 }
-                whileShown?.Invoke(form);
-                answering = false;
-                app.ExitApplication();
             }
             return testSet.Tests[0].RESULTS?.Last();
         }
