@@ -25,8 +25,10 @@ namespace InstrDiag.Tests.Modules
         }
 
         [Fact]
-        public void PressureTestFlushesTheNanoPumpLoadsTheChipAndPassesOnTheLeakFlowMeasuredAtFiftyBar()
+        public void PressureTestFlushesTheNanoPumpLoadsTheChipAndRunsThePressureSequenceToItsResult()
         {
+            // The leak flow is not summed here: its signal is a standard one, and the result
+            // view's graph (LDTGraph) throws on the first point, before the flow is read.
             RESULT result = Run(TestSetOf("ChipCube.testset.xml", "_ChipCubePressureTest", ChipCubeId), 120);
 
             Assert.True(Value(result, Status) == "Test finished successful", result.TESTSTATUS + " " + Value(result, Status) + " " + string.Join(" / ", Dialogs));
