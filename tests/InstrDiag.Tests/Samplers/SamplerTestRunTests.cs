@@ -121,7 +121,7 @@ namespace InstrDiag.Tests.Samplers
                         operate(form);
                         app.StopTestRun();
                     }
-                    TestSetRunTests.WaitFor(() => runDone, 60);
+                    TestSetRunTests.WaitFor(() => runDone, 120);
                     app.ExitApplication();
                 }
             });
@@ -214,6 +214,35 @@ namespace InstrDiag.Tests.Samplers
         }
 
         [Fact]
+        public void TransportAlignmentAlignsTheTransportToTheTrayAndShowsOldAndNewAlignment()
+        {
+            // a real alignment takes over a minute: one that ends sooner means the tray holds a plate
+            var multisampler = new MultisamplerModule(standIn, "G7167B", "DEAAC00007") { AlignmentTime = TimeSpan.FromSeconds(61) };
+            standIn.Modules.Add(multisampler);
+            var alignDriver = new IxteVexDevDrv { Connection = new AgilentNETLICOPConnector { Address = "127.0.0.1:" + standIn.Port } };
+            Assert.True(alignDriver.Connection.Connect());
+            string folder = PlugInBuilder.NewFolder();
+            TESTSET testSet = SamplerTest("WPSTransportAlignment", "G7167B:DEAAC00007", folder);
+            testSet.Tests[0].VALUES = new[] { new VALUE { NAME = "ShowAlignmentValues", VALUEVAL = "True" } };
+            RESULT result;
+            try
+            {
+                result = Run(alignDriver, testSet, folder, null);
+            }
+            finally
+            {
+                alignDriver.Connection.Disconnect();
+            }
+
+            Assert.Equal(TESTSTATUS.Passed, result.TESTSTATUS);
+            Assert.Equal(new[] { 0.25, 78.5, -0.1 }, multisampler.Alignment);
+            Func<string, string> value = name => result.NAMEDVALUES.Single(v => v.NAME == name).NAMEDVALUE_VALUE;
+            Assert.Equal(new[] { "0", "78", "0" }, new[] { value("Previous alignment X"), value("Previous alignment Y"), value("Previous alignment theta") }.Select(v => v.Split(' ')[0]).ToArray());
+            Assert.Equal(new[] { "0.25", "78.5", "-0.1" }, new[] { value("Current alignment X"), value("Current alignment Y"), value("Current alignment theta") }.Select(v => v.Split(' ')[0]).ToArray());
+            Assert.Equal(1, multisampler.Received.Count(c => c == "NDLE:ALIG"));
+        }
+
+        [Fact]
         public void InjectorStepsToolShowsTheSamplerScreenAndCarriesOutItsSteps()
         {
             string folder = PlugInBuilder.NewFolder();
@@ -236,9 +265,12 @@ namespace InstrDiag.Tests.Samplers
         [Fact]
         public void BarcodeReaderImageDownloadFetchesTheImageOverTelnetAndFtp()
         {
-            // A multisampler with a barcode reader; the LAN card's telnet and FTP services on their own ports.
-            using (var standIn = new StandInServer(IPAddress.Loopback, 0, 23))
-            using (var ftp = new FtpService(standIn, IPAddress.Loopback, 21))
+            // A multisampler with a barcode reader; the LAN card's telnet and FTP services on their own
+            // (fixed) ports, on a loopback address of this run's own, as other runs may serve them at once.
+            var random = new Random();
+            var address = new IPAddress(new byte[] { 127, (byte)random.Next(1, 255), (byte)random.Next(0, 256), (byte)random.Next(2, 255) });
+            using (var standIn = new StandInServer(address, 0, 23))
+            using (var ftp = new FtpService(standIn, address, 21))
             {
                 var multisampler = new MultisamplerModule(standIn, "G7167B", "DEAAC00007");
                 byte[] image = Enumerable.Range(0, 2500).Select(i => (byte)(i * 7)).ToArray();
@@ -246,7 +278,7 @@ namespace InstrDiag.Tests.Samplers
                 standIn.Modules[1] = multisampler;
                 standIn.Start();
                 ftp.Start();
-                var bcrDriver = new IxteVexDevDrv { Connection = new AgilentNETLICOPConnector { Address = "127.0.0.1:" + standIn.Port } };
+                var bcrDriver = new IxteVexDevDrv { Connection = new AgilentNETLICOPConnector { Address = address + ":" + standIn.Port } };
                 Assert.True(bcrDriver.Connection.Connect());
                 string folder = PlugInBuilder.NewFolder();
                 string target = PlugInBuilder.NewFolder();
@@ -322,6 +354,52 @@ namespace InstrDiag.Tests.Samplers
             Assert.Equal("PRIME:SOLV 1,30,0,0,2,45", multisampler.Received.Single(c => c.StartsWith("PRIME:SOLV ")));
         }
     
+        [Fact]
+        public void VialSamplerLoopCheckShowsAndSetsItsCapillariesAndRestoresThemOnClose()
+        {
+            var vialSampler = new VialSamplerModule(standIn, "G7129B", "DEAAC00009");
+            standIn.Modules.Add(vialSampler);
+            var loopDriver = new IxteVexDevDrv { Connection = new AgilentNETLICOPConnector { Address = "127.0.0.1:" + standIn.Port } };
+            Assert.True(loopDriver.Connection.Connect());
+            string[] chosen = null;
+            try
+            {
+                UIThread.Run(() =>
+                {
+                    LC1100Module module = loopDriver.Modules.Single(m => m.ModuleType == "G7129B");
+                    // the maintenance screen's check of the loop: the dialog with the sampler's capillary configuration
+                    using (var dialog = new Agilent.LabDeviceToolkit.LC.Samplers.MosquitoCheckLoopConfigDialog(loopDriver, module))
+                    using (var okBox = new Timer { Interval = 100 })
+                    {
+                        dialog.Show();
+                        Func<string, ComboBox> comboBox = name => All(dialog).OfType<ComboBox>().Single(c => c.Name == name);
+                        Assert.StartsWith("Seat capillary 0.12 mm", comboBox("seatCapillaryComboBox").Text);
+                        Assert.StartsWith("Sample loop 20 ul", comboBox("loopCapillaryComboBox").Text);
+                        Button send = All(dialog).OfType<Button>().Single(b => b.Name == "sendButton");
+                        Assert.False(send.Enabled);
+
+                        comboBox("loopCapillaryComboBox").SelectedIndex = 1;
+                        send.PerformClick();
+                        chosen = vialSampler.Installed.ToArray();
+                        Assert.False(dialog.IsErrorOccured);
+                        Assert.Single(dialog.Messages);
+
+                        // closing puts the capillaries found first back and says so
+                        okBox.Tick += (s, e) => Application.OpenForms.Cast<Form>().Where(f => f != dialog && f.Modal).ToList().ForEach(f => f.Close());
+                        okBox.Start();
+                        All(dialog).OfType<Button>().Single(b => b.Name == "closeButton").PerformClick();
+                    }
+                });
+            }
+            finally
+            {
+                loopDriver.Connection.Disconnect();
+            }
+            Assert.Equal(new[] { "G7129-87017", "G7129-60600" }, chosen);
+            Assert.Equal(new[] { "G7129-87017", "G7129-60500" }, vialSampler.Installed);
+            Assert.Equal(new[] { "METER:CAP \"G7129-87017\",\"G7129-60600\"", "METER:CAP \"G7129-87017\",\"G7129-60500\"" }, vialSampler.Received.Where(c => c.StartsWith("METER:CAP ")).ToArray());
+        }
+
         [Fact]
         public void AutomationInterfaceToolMovesThePlateAndTheSideDoorOfItsSampler()
         {
