@@ -1,3 +1,4 @@
+using System;
 using Agilent.LabDeviceToolkit.Xml;
 using LicopModuleStandIn;
 using Xunit;
@@ -51,6 +52,16 @@ namespace InstrDiag.Tests.Modules
             Assert.NotEqual(TESTSTATUS.Done, result.TESTSTATUS);
             Assert.Equal("Error Pump Firmware", result.COMMENT);
             Assert.False(pump.DegasserConnected);
+        }
+
+        [Fact]
+        public void MonitorToolForThePumpBuildsItsScreenWhoseGraphsAreGone()
+        {
+            // The screen's graphs (LDTGraph) throw since their graph library was removed, so the
+            // screen cannot be built; the tool reports that instead of showing it.
+            TimeoutException notShown = Assert.Throws<TimeoutException>(() => Run(TestSetOf("Degassers.testset.xml", "_DegasserMonitor", PumpId), toolScreen: "MonitorToolUI"));
+
+            Assert.Contains("National Instruments has been removed", notShown.Message);
         }
     }
 }
