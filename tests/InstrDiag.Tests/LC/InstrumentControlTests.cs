@@ -60,6 +60,53 @@ namespace InstrDiag.Tests.LC
         }
 
         [Fact]
+        public void FluorescenceDetectorScansAnEmissionSpectrumAndRestoresItsTimeTableWhenAborted()
+        {
+            var fldModule = new FluorescenceDetectorModule(standIn, "G1321B", "DEAAF00006");
+            standIn.Modules.Add(fldModule);
+            var fldDriver = new IxteVexDevDrv { Connection = new AgilentNETLICOPConnector { Address = "127.0.0.1:" + standIn.Port } };
+            Assert.True(fldDriver.Connection.Connect());
+            try
+            {
+                ICL_Det_Highlight fld = new ICL_Instrument(fldDriver).GetModules<ICL_Det_Highlight>().Single();
+                Assert.True(fld.SendCommand("AT:EX1 1.50,1,300").IsAcceptedCommand);
+                ICL_Det_FLD.ScanState? ended = null;
+                var done = new System.Threading.ManualResetEvent(false);
+                fld.ScanFailed += (sender, state, ex) => { ended = state; done.Set(); };
+                var emission = new ICL_Det_FLD.ScanParameters2D
+                {
+                    ScanType = ICL_Det_FLD.ScanType.EMISSION, StartWavelengthNm = 300, StopWavelengthNm = 400, StepSizeNm = 2,
+                    ComplementaryStaticWavelengthNm = 280, PhotomultiplierGain = 12,
+                };
+
+                ICL_Det_FLD.ScanHandle handle = fld.StartScanAsync(emission);
+                // One scan at a time.
+                Assert.Throws<InvalidOperationException>(() => fld.StartScanAsync(emission));
+                InstrDiag.Tests.TestSet.TestSetRunTests.WaitFor(() => handle.ProgressPercent == 100.0, 20);
+
+                // The spectrum of the sample (emitting at 350 nm) over the range the detector scanned.
+                var spectrum = Assert.IsType<ICL_Det_FLD.ScanResult2D>(handle.Result);
+                Assert.Equal(51, spectrum.Data.Count);
+                Assert.Equal(350, 300 + 2 * spectrum.Data.IndexOf(spectrum.Data.Max()));
+                Assert.Equal(new[] { 300.0, 400.0, 2.0 }, new[] { spectrum.ScanParameters.StartWavelengthNm, spectrum.ScanParameters.StopWavelengthNm, spectrum.ScanParameters.StepSizeNm });
+                // The detector was set up for it.
+                Assert.Equal(new[] { "-18" }, fldModule.Scans);
+                Assert.Equal(new[] { "12", "1,280", "300,400,2" }, new[] { fldModule.Setting("PMT"), fldModule.Setting("EX1"), fldModule.Setting("EMSC") });
+
+                // Aborted, the scan ends as such and the detector's time table is put back.
+                fld.AbortScan(handle);
+                Assert.True(done.WaitOne(TimeSpan.FromSeconds(20)));
+                Assert.Equal(ICL_Det_FLD.ScanState.ABORTED, ended);
+                Assert.Equal(ICL_Det_FLD.ScanState.ABORTED, handle.State);
+                Assert.Equal(new[] { "AT:EX1 1.50,1,300" }, fldModule.TimeTable);
+            }
+            finally
+            {
+                fldDriver.Connection.Disconnect();
+            }
+        }
+
+        [Fact]
         public void FirmwareRevisionsCompareByMajorMinorAndBuild()
         {
             Assert.True(new ICL_FWRevision("B.07.28 [0004]") < new ICL_FWRevision(7, 37, null, 4));
