@@ -26,6 +26,12 @@ namespace InstrDiag.Tests.UniversalTools
 
         private readonly string folder = PlugInBuilder.NewFolder();
 
+        public UniversalToolsTests()
+        {
+            // connected before the test-set host starts, as the program's instrument is
+            Assert.NotEmpty(Driver.Modules);
+        }
+
         /// <summary>The shipped test set, its library taken from the test folder; change may edit it first.</summary>
         private TESTSET ShippedTestSet(Action<XDocument> change = null)
         {
@@ -227,22 +233,30 @@ namespace InstrDiag.Tests.UniversalTools
             // firmware 7.25 asks for dongles and trials (the stand-in refuses both); the detector's 6.42 asks for none
             StandIn.Module<PumpModule>().Firmware = "B.07.25";
             StandIn.Module<PumpModule>().Options = "AB8,HDR,2DLC";
+            var reconnected = new IxteVexDevDrv { Connection = new AgilentNETLICOPConnector { Address = Driver.Connection.Address } };
+            Assert.True(reconnected.Connection.Connect());
             var shown = new Dictionary<string, string[]>();
-            IxteVexDevDrv driver = Driver;
-            UIThread.Run(() =>
+            try
             {
-                foreach (LC1100Module module in driver.Modules.Where(m => m.ModuleType != "G1329B"))
-                    using (var form = new Form())
-                    using (var control = new LicenseDongleInfoControl())
-                    {
-                        form.Controls.Add(control);
-                        form.Show();
-                        control.Instrument = driver;
-                        control.Item = module;
-                        shown[module.ModuleType] = new[] { "lblConnectedDongleInfo", "lblInstalledLicenses", "btnRefresh" }
-                            .Select(name => AllControls(control).Single(c => c.Name == name)).Select(c => c is Button ? c.Enabled.ToString() : c.Text).ToArray();
-                    }
-            });
+                UIThread.Run(() =>
+                {
+                    foreach (LC1100Module module in reconnected.Modules.Where(m => m.ModuleType != "G1329B"))
+                        using (var form = new Form())
+                        using (var control = new LicenseDongleInfoControl())
+                        {
+                            form.Controls.Add(control);
+                            form.Show();
+                            control.Instrument = reconnected;
+                            control.Item = module;
+                            shown[module.ModuleType] = new[] { "lblConnectedDongleInfo", "lblInstalledLicenses", "btnRefresh" }
+                                .Select(name => AllControls(control).Single(c => c.Name == name)).Select(c => c is Button ? c.Enabled.ToString() : c.Text).ToArray();
+                        }
+                });
+            }
+            finally
+            {
+                reconnected.Connection.Disconnect();
+            }
 
             Assert.Equal(new[] { "No dongle connected", "HDR, 2D-LC", "True" }, shown["G1311C"]);
             Assert.Equal(new[] { "Needs module firmware 7.20 or later", "None installed", "False" }, shown["G1315D"]);
