@@ -112,14 +112,17 @@ namespace Agilent.InstrDiag.LcAddon
             {
                 if (deviceImage == null && !string.IsNullOrEmpty(Type))
                 {
+                    LC1100Module module = null;
                     try
                     {
-                        LC1100Module module = IxteVexModuleFactory.CreateModule(CultureInfo.CurrentUICulture, Type, Serial, string.Empty);
-                        deviceImage = module.ModuleImage ?? module.ModuleImageGeneric;
+                        module = IxteVexModuleFactory.CreateModule(CultureInfo.CurrentUICulture, Type, Serial, string.Empty);
+                        deviceImage = module.ModuleImage ?? module.ModuleImageGeneric ?? module.ModuleImageUnknown;
                     }
                     catch (Exception)
                     {
-                        // A type the lookups do not know has no picture.
+                        // A type the lookups do not know has no picture; one whose picture the
+                        // toolkit does not hold shows the unknown module's.
+                        deviceImage = module == null ? null : module.ModuleImageUnknown;
                     }
                 }
                 return deviceImage;

@@ -67,11 +67,13 @@ namespace Agilent.Licop.FWUpdate
                 if (licopConnector != null)
                 {
                     licopConnector.ConnectionTimeout -= LicopConnector_ConnectionTimeout;
+                    licopConnector.StateChanged -= LicopConnector_StateChanged;
                 }
                 licopConnector = value;
                 if (licopConnector != null)
                 {
                     licopConnector.ConnectionTimeout += LicopConnector_ConnectionTimeout;
+                    licopConnector.StateChanged += LicopConnector_StateChanged;
                 }
                 RaisePropertyChanged("LicopConnector");
             }
@@ -661,6 +663,17 @@ namespace Agilent.Licop.FWUpdate
         private void LicopConnector_ConnectionTimeout(object sender, ConnectEventArgs e)
         {
             IsConnectionLost = true;
+        }
+
+        /// <summary>
+        /// A closed connection leaves no modules to show: the grid then shows the offline modules.
+        /// </summary>
+        private void LicopConnector_StateChanged(object sender, ConnectStateEventArgs e)
+        {
+            if (licopConnector != null && licopConnector.State == ConnectionState.Disconnected)
+            {
+                RaisePropertyChanged("ModulesInformation");
+            }
         }
 
         private void SendTraceMessage(string message, TraceEventType eventType, TraceLevel level)

@@ -87,11 +87,13 @@ namespace InstrDiag.Tests.LcAddon
                     pump.PreselectLatest(false, true);
                     Ui.WaitFor(() => control.State == FwUpdateState.ReadyForUpdate, 10);
                     Assert.True(control.DoFirmwareUpdate());
+                    FirmwareDownloadTaskData task = pump.TaskDataMain;
 
-                    // After a successful update the control gives the instrument free again.
+                    // After a successful update the control gives the instrument free again (its
+                    // grid then shows the modules offline).
                     Ui.WaitFor(() => control.ConnectionState == InstrumentConnectionState.Disconnected, 120);
-                    Assert.Equal(FirmwareUpdateStepType.Finished, pump.TaskDataMain.CurrentUpdateStep);
-                    Assert.Equal(FirmwareDownloadTaskDataState.Done, pump.TaskDataMain.State);
+                    Assert.Equal(FirmwareUpdateStepType.Finished, task.CurrentUpdateStep);
+                    Assert.Equal(FirmwareDownloadTaskDataState.Done, task.State);
                     Assert.Equal(100, lastProgress);
                 }
             });

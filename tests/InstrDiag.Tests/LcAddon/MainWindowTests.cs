@@ -1,0 +1,122 @@
+using System;
+using System.Collections.Concurrent;
+using System.Linq;
+using System.Net;
+using System.Reflection;
+using System.Runtime.CompilerServices;
+using System.Threading;
+using System.Windows.Forms;
+using Agilent.InstrDiag;
+using Agilent.InstrDiag.Common;
+using Agilent.InstrDiag.Controller;
+using Agilent.InstrDiag.Ctrl;
+using Agilent.InstrDiag.LcAddon;
+using Agilent.InstrDiag.UI;
+using Agilent.InstrDiag.UIControls;
+using Agilent.LabDeviceToolkit.Windows.Forms;
+using Agilent.Licop.FWUpdate;
+using InstrDiag.Tests.Core;
+using InstrDiag.Tests.Shell;
+using LicopModuleStandIn;
+using Xunit;
+
+namespace InstrDiag.Tests.LcAddon
+{
+    /// <summary>
+    /// The LC add-on as a user reaches it: loaded by the program from its folder, an LC system
+    /// added and connected in the main window, its procedures and its firmware update there.
+    /// </summary>
+    [Collection(AppDataCollection.Name)]
+    public class MainWindowTests : IDisposable
+    {
+        private const string SystemName = "LC bench";
+        private readonly StandInServer standIn = new StandInServer(IPAddress.Loopback, 0, 0);
+        private readonly PluginInfo plugin = new PluginInfo("IxteVex-CE");
+
+        public MainWindowTests(AppDataFixture data)
+        {
+            // The firmware library's trace dispatcher, made on a thread without a context (see FirmwareUpdateTests).
+            Thread first = new Thread(() => RuntimeHelpers.RunClassConstructor(typeof(FirmwareDownloadUtilities).TypeHandle));
+            first.Start();
+            first.Join();
+            standIn.Start();
+            plugin.DllPath.Add(System.IO.Directory.GetFiles(LcAddonTests.AddonFolder, "*Main.dll").Single());
+        }
+
+        public void Dispose()
+        {
+            if (AppController.Instance.Data.GetSystemList().Any(s => s.SysName == SystemName))
+                AppController.Instance.RemoveSystem(SystemName);
+            // The program keeps the LC add-on under "Data" (its data folder); other tests add their own.
+            var addons = (ConcurrentDictionary<string, IAddonInstrument>)typeof(LabAddons).GetField("typeAddons", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
+            IAddonInstrument removed;
+            addons.TryRemove("Data", out removed);
+            ShellKit.Plugins().Plugins.Remove(plugin);
+            standIn.Dispose();
+        }
+
+        [Fact]
+        public void AnLcSystemIsAddedConnectedTestedAndOffersItsFirmwareUpdateInTheMainWindow()
+        {
+            DaidalosMainForm form = ShellKit.Open();
+            try
+            {
+                using (ShellKit.OnWindowThread(form))
+                {
+                    ShellKit.Plugins().Plugins.Add(plugin);
+                    typeof(FileController).GetMethod("LoadTypeAddon", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(FileController.Instance, new object[] { LcAddonTests.AddonFolder });
+
+                    UcLaaG overview = (UcLaaG)form.CurrentScreen;
+                    ShellKit.WithDialog<AddSystem>(() => ShellKit.Field<Button>(overview, "btnAdd").PerformClick(), dialog =>
+                    {
+                        InstrumentProperties properties = ShellKit.All<InstrumentProperties>(dialog).Single();
+                        ShellKit.Find<ComboBox>(properties, "cbType").SelectedItem = LcInstrumentAddon.Name;
+                        properties.InstrumentName = SystemName;
+                        properties.InstrumentAddress = "127.0.0.1:" + standIn.Port;
+                        ShellKit.Field<Button>(dialog, "btnOk").PerformClick();
+                    });
+                    ILabSystem system = form.Data.GetSystemList().Single(s => s.SysName == SystemName);
+                    ILabInstrument instrument = system.SysInstruments.Single();
+                    Assert.IsType<LcController>(instrument.Control);
+
+                    InstrController.Instance.ConnectSystem(SystemName);
+                    AppController.Instance.SelectSystem(SystemName);
+                    ShellKit.Pump(() => instrument.InstrStatus == Status.Online, 60000);
+                    Assert.Equal(3, instrument.InstrDevList.Count);
+
+                    // Firmware: the add-on's update panel takes the instrument over and lists its
+                    // modules; freed again, the system connects again.
+                    ShellKit.Navigate(form, typeof(UcFWUpdate));
+                    FWUHeader header = ShellKit.All<FWUHeader>(form.CurrentScreen).Single(h => h.HeaderName == SystemName);
+                    ShellKit.Find<Button>(header, "btnConnect").PerformClick();
+                    FwUpdateControl panel = ShellKit.All<FwUpdateControl>(form.CurrentScreen).Single();
+                    Assert.Equal(AppSet.Settings.FWUpdatePath, panel.FirmwarePath);
+                    ShellKit.Pump(() => panel.ConnectionState == InstrumentConnectionState.Connected && ShellKit.All<FirmwareUpdateModuleViewer>(panel).Count() == 3, 60000);
+                    Assert.Equal("B.06.42 [0042]", ShellKit.All<FirmwareUpdateModuleViewer>(panel).Single(v => v.ModuleInformation.ModuleType == "G1311C").ModuleInformation.FirmwareVersionMain.FormattedValue);
+                    ShellKit.Find<Button>(header, "btnConnect").PerformClick();
+                    ShellKit.Pump(() => panel.ConnectionState == InstrumentConnectionState.Disconnected && instrument.InstrStatus == Status.Online, 60000);
+
+                    // Diagnostics: the module's procedures come from the add-on; one above the product
+                    // level (no licence) cannot be started.
+                    ShellKit.Navigate(form, typeof(UcDiagnostic));
+                    UcDiagnostic diagnostics = (UcDiagnostic)form.CurrentScreen;
+                    ShellKit.Field<CheckBox>(diagnostics, "cbTools").Checked = true;
+                    ShellKit.Field<CheckBox>(diagnostics, "cbTests").Checked = true;
+                    ShellKit.Field<CustomUCTree>(diagnostics, "ctSystems").Find("G1315D:DEAAD00003").SelectNode();
+                    DataGridView procedures = ShellKit.Field<DataGridView>(diagnostics, "dgvPlugins");
+                    ShellKit.Pump(() => procedures.Rows.Cast<DataGridViewRow>().Any(r => (string)r.Cells[0].Value == "Detector Tests"));
+                    Assert.Contains(procedures.Rows.Cast<DataGridViewRow>(), r => (string)r.Cells[0].Value == "Instrument Control");
+                    Button start = ShellKit.Field<Button>(diagnostics, "btnStart");
+                    procedures.Rows.Cast<DataGridViewRow>().Single(r => (string)r.Cells[0].Value == "Instrument Control").Selected = true;
+                    ShellKit.Pump(() => start.Enabled);
+                    procedures.Rows.Cast<DataGridViewRow>().Single(r => (string)r.Cells[0].Value == "Detector Tests").Selected = true;
+                    ShellKit.Pump(() => !start.Enabled);
+                }
+            }
+            finally
+            {
+                ShellKit.Close(form);
+            }
+        }
+    }
+}
