@@ -83,6 +83,18 @@ namespace Agilent.LabDeviceToolkit.Windows.Forms
 
         }
 
+        // The timers are no components of this panel, so they are stopped with it; a tick after
+        // disposal would read the handle of the disposed panel.
+        protected override void Dispose( bool disposing )
+        {
+            if ( disposing )
+            {
+                mCloseTimer?.Dispose();
+                mTweenTimer?.Dispose();
+            }
+            base.Dispose( disposing );
+        }
+
         #endregion
 
         #region Interfaces

@@ -80,7 +80,7 @@ namespace InstrDiag.Tests.LC
                 Assert.Contains("ACT:PRES?", standIn.Module<PumpModule>().MonitoredActuals);
                 ListView actuals = Find<ListView>(Find<ActualsListView>(screen).Single()).Single();
                 TestSetRunTests.WaitFor(() => actuals.Items.Cast<ListViewItem>().Any(
-                    i => i.Text == pump.ModuleUniqueIdentifier && i.SubItems[1].Text == "ACT:PRES" && i.SubItems[2].Text == "150.0"), 10);
+                    i => i.Text == pump.ModuleUniqueIdentifier && i.SubItems.Count > 2 && i.SubItems[1].Text == "ACT:PRES" && i.SubItems[2].Text == "150.0"), 10);
 
                 // The detector's raw signal and the pump's pressure are plotted once observed.
                 SignalPanel signals = Find<SignalPanel>(screen).Single();

@@ -89,6 +89,9 @@ namespace InstrDiag.Tests.Modules
             {
                 bool answering = true;
                 var answer = new System.Threading.Thread(() => { while (answering) { AnswerDialogs(form); System.Threading.Thread.Sleep(100); } }) { IsBackground = true };
+                // Windows left open by earlier tests are not this run's dialogs.
+                foreach (Form open in Application.OpenForms)
+                    answered.Add(open);
                 answer.Start();
                 form.Controls.Add(app);
                 form.Show();
@@ -100,7 +103,8 @@ namespace InstrDiag.Tests.Modules
                 try
                 {
                     app.InitApplication(testSet, new[] { lc }, new object[] { devices });
-                    TestSetRunTests.WaitFor(() => initDone || initFailed, 30);
+                    try { TestSetRunTests.WaitFor(() => initDone || initFailed, 30); }
+                    catch (TimeoutException) { throw new TimeoutException("the test set host did not start; dialogs: " + string.Join(" / ", Dialogs) + "; threads: " + ThreadDump()); }
                     if (initFailed)
                         throw new InvalidOperationException("the test set did not start; " + string.Join(" / ", Dialogs));
                     if (toolScreen == null)
@@ -135,6 +139,33 @@ namespace InstrDiag.Tests.Modules
                 }
             }
             return testSet.Tests[0].RESULTS?.Last();
+        }
+
+        [System.Runtime.InteropServices.DllImport("libc")] private static extern int open(string path, int flags, int mode);
+        [System.Runtime.InteropServices.DllImport("libc")] private static extern int dup(int fd);
+        [System.Runtime.InteropServices.DllImport("libc")] private static extern int dup2(int fd, int fd2);
+        [System.Runtime.InteropServices.DllImport("libc")] private static extern int close(int fd);
+        [System.Runtime.InteropServices.DllImport("libc")] private static extern int getpid();
+        [System.Runtime.InteropServices.DllImport("libc")] private static extern int kill(int pid, int signal);
+
+        /// <summary>
+        /// The project's frames of every thread, from Mono's thread dump (SIGQUIT, written to
+        /// standard output, which is led into a file meanwhile), to tell where a start stands.
+        /// </summary>
+        private static string ThreadDump()
+        {
+            string file = Path.Combine(PlugInBuilder.NewFolder(), "threads.txt");
+            int fd = open(file, 0x241, 420), saved = dup(1);
+            dup2(fd, 1);
+            kill(getpid(), 3);
+            System.Threading.Thread.Sleep(2000);
+            dup2(saved, 1);
+            close(fd);
+            close(saved);
+            return string.Join(" | ", File.ReadAllText(file).Split(new[] { "\n\"" }, StringSplitOptions.None)
+                .Select(t => t.Split('\n'))
+                .Where(t => t.Any(f => f.Contains(" Agilent.") || f.Contains(" InstrDiag.") || f.Contains(" LicopModuleStandIn.")))
+                .Select(t => t[0] + ": " + string.Join(" < ", t.Skip(1).Select(f => f.Trim()).Where(f => f.StartsWith("at ") && !f.StartsWith("at <unknown>")).Take(12).Select(f => f.Substring(3).Split(new[] { " [0x", " <0x" }, StringSplitOptions.None)[0]))));
         }
 
         private void AnswerDialogs(Form main)
