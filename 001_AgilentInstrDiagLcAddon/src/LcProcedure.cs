@@ -24,7 +24,8 @@ namespace Agilent.InstrDiag.LcAddon
         public string Description { get { return procedure.Description; } }
         public string ApproximateTime { get { return procedure.ApproximateTime; } }
         public ProcedureUI PluginUI { get { return ProcedureUI.Standard; } }
-        public string AssemblyName { get { return procedure.AssemblyName; } }
+        /// <summary>The plug-in's file, which the add-on brings in its own folder.</summary>
+        public string AssemblyName { get { return System.IO.Path.Combine(System.IO.Path.GetDirectoryName(typeof(LcProcedure).Assembly.Location), procedure.AssemblyName); } }
         public string ClassName { get { return procedure.ClassName; } }
         public string HelpFilePath { get { return procedure.HelpFile; } }
         public string HelpId { get { return procedure.HelpId; } }

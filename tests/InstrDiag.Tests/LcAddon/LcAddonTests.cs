@@ -136,7 +136,7 @@ namespace InstrDiag.Tests.LcAddon
 
             Assert.Contains(detectorProcedures, p => p.Name == "Spectral Scan");
             Assert.DoesNotContain(pumpTests, p => p.Name == "Detector Tests");
-            Assert.Equal("Agilent.LabDeviceToolkit.Tests.LC.Detector.DetectorTests", detectorTests.ClassName);
+            Assert.Equal("DetectorTests", detectorTests.ClassName);
             Assert.Equal(string.Empty, control.GrayOutReason);
             Assert.True(instrument.Control.LDTRunTest(null, instrument, detector, control));
             Assert.Null(message);

@@ -13,6 +13,7 @@ using Agilent.InstrDiag.Ctrl;
 using Agilent.InstrDiag.LcAddon;
 using Agilent.InstrDiag.UI;
 using Agilent.InstrDiag.UIControls;
+using Agilent.LabDeviceToolkit.LC.UniversalTools.ControlScreen;
 using Agilent.LabDeviceToolkit.Windows.Forms;
 using Agilent.Licop.FWUpdate;
 using InstrDiag.Tests.Core;
@@ -53,6 +54,9 @@ namespace InstrDiag.Tests.LcAddon
             addons.TryRemove("Data", out removed);
             ShellKit.Plugins().Plugins.Remove(plugin);
             standIn.Dispose();
+            // The run's in-memory trace listeners (TRACING.InitializeTracing) stay registered.
+            while (System.Diagnostics.Trace.Listeners["LabDeviceToolkit_CommunicationTraceListener"] != null)
+                System.Diagnostics.Trace.Listeners.Remove("LabDeviceToolkit_CommunicationTraceListener");
         }
 
         [Fact]
@@ -107,10 +111,25 @@ namespace InstrDiag.Tests.LcAddon
                     ShellKit.Pump(() => procedures.Rows.Cast<DataGridViewRow>().Any(r => (string)r.Cells[0].Value == "Detector Tests"));
                     Assert.Contains(procedures.Rows.Cast<DataGridViewRow>(), r => (string)r.Cells[0].Value == "Instrument Control");
                     Button start = ShellKit.Field<Button>(diagnostics, "btnStart");
-                    procedures.Rows.Cast<DataGridViewRow>().Single(r => (string)r.Cells[0].Value == "Instrument Control").Selected = true;
+                    procedures.CurrentCell = procedures.Rows.Cast<DataGridViewRow>().Single(r => (string)r.Cells[0].Value == "Instrument Control").Cells[0];
                     ShellKit.Pump(() => start.Enabled);
-                    procedures.Rows.Cast<DataGridViewRow>().Single(r => (string)r.Cells[0].Value == "Detector Tests").Selected = true;
+                    procedures.CurrentCell = procedures.Rows.Cast<DataGridViewRow>().Single(r => (string)r.Cells[0].Value == "Detector Tests").Cells[0];
                     ShellKit.Pump(() => !start.Enabled);
+                    procedures.CurrentCell = procedures.Rows.Cast<DataGridViewRow>().Single(r => (string)r.Cells[0].Value == "Instrument Control").Cells[0];
+                    ShellKit.Pump(() => start.Enabled);
+
+                    // The allowed one runs: the test runner loads the tool from the plug-in that
+                    // the add-on brings and hands it the system's LC driver. The run ends (the tool's
+                    // graph, 029's LDTGraph, is not made in this version); Back leads to the
+                    // diagnostics again.
+                    start.PerformClick();
+                    UcLDTExecution execution = (UcLDTExecution)form.CurrentScreen;
+                    Button stop = ShellKit.Field<Button>(execution, "btnAbort");
+                    string stopText = stop.Text;
+                    ShellKit.Pump(() => ControlScreen.mLCDevDriver == instrument.Control.InstrumentDriver, 30000);
+                    ShellKit.Pump(() => stop.Enabled && stop.Text != stopText, 30000);
+                    stop.PerformClick();
+                    Assert.Same(diagnostics, form.CurrentScreen);
                 }
             }
             finally
