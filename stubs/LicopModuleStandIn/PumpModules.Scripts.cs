@@ -9,15 +9,17 @@ namespace LicopModuleStandIn
 {
     /// <summary>
     /// Scripts: COSY:NEW n makes script n, COSY:ISEQ n,'command' adds a command, COSY:EVNT n,code an
-    /// event (300 with the code), COSY:WAIT n,s a pause of s seconds; COSY:CLR n empties it,
+    /// event (300 with the code), COSY:SYNC n,code
+    /// waits until that event was raised, COSY:WAIT n,s a pause of s seconds; COSY:CLR n empties it,
     /// COSY:DEL n deletes it, COSY:RSET deletes all. STRS n runs it: event 110 at its start, 111 at
     /// its end (both with the script's number); deleting a running script ends it.
-    /// BKPR:STRT p,f,t keeps the pump at pressure p and flow f for t seconds, BKPR:STOP ends it.
+    /// BKPR:STRT p,f,t keeps the pump at pressure p and flow f for t seconds, BKPR:STOP ends it; STOP ends
+    /// it and the running script.
     /// With the outlet closed (Blocked, as by a blank nut) the flow builds pressure (BarPerMilliliter)
     /// up to the upper limit and the leak (LeakFlow, ml/min) takes it down. Script steps: WPRS p,m
-    /// waits until the pressure reaches p (at most m minutes), WSUC n,c goes on; LKM n measures the
-    /// leak for a second: event 2245 and the leak in nl/min (LKML?), or 2246 when the outlet is
-    /// open (a script waits for it). A script step takes half a second. STRK,
+    /// waits until the pressure reaches p (at most m minutes), WSUC and WDEL go on; LKM n measures the
+    /// leak for a second: event 2245 and the leak in nl/min (LKML?: leak,1), or 2246 when the outlet is
+    /// open (LKML?: leak,0; a script waits for it). A script step takes a tenth of a second. STRK,
     /// CSTR and FRMP set the stroke volumes and the flow ramp.
     /// </summary>
     public sealed partial class BinaryPumpModule
@@ -29,11 +31,13 @@ namespace LicopModuleStandIn
         private DateTime mKeepUntil;
 
         private const double BarPerMilliliter = 60000;
-        private const int StepMilliseconds = 500;
+        private const int StepMilliseconds = 100;
         private double mBuiltPressure;
         private DateTime mLastTick = DateTime.UtcNow;
         private string mWaitPressure;
         private DateTime? mLeakDue;
+        private bool mLeakValid;
+        private readonly HashSet<long> mSynced = new HashSet<long>();
 
         /// <summary>The outlet is closed: the pump's flow builds pressure.</summary>
         public bool Blocked { get; set; }
@@ -78,6 +82,7 @@ namespace LicopModuleStandIn
                     ScriptOf(argument).Add(argument.Substring(argument.IndexOf(',') + 1).Trim().Trim('\''));
                     return "";
                 case "COSY:EVNT":
+                case "COSY:SYNC":
                 case "COSY:WAIT":
                     ScriptOf(argument).Add(header.Substring(5) + " " + Number(argument.Substring(argument.IndexOf(',') + 1), 0, 100000).ToString(Invariant));
                     return "";
@@ -87,6 +92,7 @@ namespace LicopModuleStandIn
                         throw new ArgumentException(argument);
                     mRunning = number;
                     mStep = 0;
+                    mSynced.Clear();
                     mWaitUntil = DateTime.MinValue;
                     Raise("ES", 110, number);
                     return "";
@@ -102,17 +108,23 @@ namespace LicopModuleStandIn
                 case "BKPR:STOP":
                     KeptPressure = null;
                     return "";
+                case "STOP":
+                    KeptPressure = null;
+                    if (mRunning != -1)
+                        EndScript();
+                    return "";
                 case "STRK":
                 case "CSTR":
                     Stroke = Number(argument, 20, 100);
                     return "";
                 case "FRMP": Number(argument, 0, 1000); return "";
-                case "WSUC": return "";
+                case "WSUC":
+                case "WDEL": return "";
                 case "LKM":
                     Number(argument, 0, 100);
                     mLeakDue = DateTime.UtcNow.AddSeconds(1);
                     return "";
-                case "LKML?": return MeasuredLeak.ToString("0.0", Invariant);
+                case "LKML?": return MeasuredLeak.ToString("0.0", Invariant) + (mLeakValid ? ",1" : ",0");
                 default: return null;
             }
         }
@@ -173,7 +185,8 @@ namespace LicopModuleStandIn
                 {
                     mLeakDue = null;
                     mWaitUntil = now.AddMilliseconds(StepMilliseconds);
-                    if (!Blocked || Pressure < 10)
+                    mLeakValid = Blocked && Pressure >= 10;
+                    if (!mLeakValid)
                         Raise("ES", 2246, 0);
                     else
                     {
@@ -195,7 +208,15 @@ namespace LicopModuleStandIn
                     string header = (space < 0 ? step : step.Substring(0, space)).ToUpperInvariant();
                     string argument = space < 0 ? "" : step.Substring(space + 1).Trim();
                     if (header == "EVNT")
+                    {
+                        mSynced.Add((long)Number(argument, 0, 100000));
                         Raise("ES", 300, (long)Number(argument, 0, 100000));
+                    }
+                    else if (header == "SYNC")
+                    {
+                        if (!mSynced.Contains((long)Number(argument, 0, 100000)))
+                            mStep--;
+                    }
                     else if (header == "WAIT")
                         mWaitUntil = now.AddSeconds(Number(argument, 0, 100000));
                     else if (header == "WPRS")

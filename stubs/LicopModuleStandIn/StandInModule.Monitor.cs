@@ -39,9 +39,9 @@ namespace LicopModuleStandIn
                     int comma = argument.IndexOf(',');
                     if (comma < 0)
                         throw new ArgumentException(argument);
-                    // The list stands in quotes; a query's own quotes (ACT:CNT? "D_ON") stand in it as they are or doubled.
+                    // The list stands in quotes (double or single); a query's own quotes (ACT:CNT? "D_ON") stand in it as they are or doubled.
                     string queries = argument.Substring(comma + 1).Trim();
-                    if (queries.Length > 1 && queries[0] == '"' && queries[queries.Length - 1] == '"')
+                    if (queries.Length > 1 && (queries[0] == '"' || queries[0] == '\'') && queries[queries.Length - 1] == queries[0])
                         queries = queries.Substring(1, queries.Length - 2).Replace("\"\"", "\"");
                     mMonitored = queries
                         .Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries).Select(q => q.Trim().ToUpperInvariant()).ToList();

@@ -159,7 +159,7 @@ namespace LicopModuleStandIn
         private string Command(string command, List<KeyValuePair<string, byte[]>> followUps)
         {
             // A command line of several commands joined by ';' (none quoted) runs command by command (Monitor's Commands).
-            int space = command.Contains(";") && !command.Contains("\"") ? -1 : command.IndexOf(' ');
+            int space = command.Contains(";") && !command.Contains("\"") && !command.Contains("'") ? -1 : command.IndexOf(' ');
             string header = (space < 0 ? command : command.Substring(0, space)).ToUpperInvariant();
             string argument = space < 0 ? "" : command.Substring(space + 1).Trim();
             string echo = header.TrimEnd('?');

@@ -316,6 +316,22 @@ namespace InstrDiag.Tests.Pumps
         }
 
         [Fact]
+        public void LeakRateTestMeasuresThePumpsLeakInItsDeliveryAndIntakePhases()
+        {
+            isoPump.Blocked = true;
+            isoPump.LeakFlow = 0.0012;
+            TESTSET testSet = TestSetOf("Pumps.testset.xml", "_LeakRateTest", IsoPumpId, PlugInBuilder.NewFolder());
+
+            RESULT result = Run(testSet);
+
+            Assert.Equal(TESTSTATUS.Done, result.TESTSTATUS);
+            Assert.Equal("1.2", result.NAMEDVALUES.Single(v => v.NAME == "Leak rate delivery phase").NAMEDVALUE_VALUE);
+            Assert.Equal("1.2", result.NAMEDVALUES.Single(v => v.NAME == "Leak rate intake phase").NAMEDVALUE_VALUE);
+            // The pump's script (its leak measurements between the sync events) was loaded and run to its end.
+            Assert.Contains("LKM 27", isoPump.Scripts[7]);
+        }
+
+        [Fact]
         public void PrepareDialogOffersThePumpsChannelsAndItsPressureRange()
         {
             ICL_Pump pump = new ICL_Instrument(driver).GetModule<ICL_BaseDevice>(BinaryPumpId) as ICL_Pump;

@@ -37,14 +37,14 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2.Calibrations.LevelSensing
 			LsModule = mICLInstr.GetModule<ICL_SlaveBase>(ModuleUnderTest.ModuleUniqueIdentifier);
 
 			// get 50g weight
-			var resultState = new Windows.Forms.InputValueDescription($"{Strings.LSCalibration_RV_CalibrationWeight} ({LocalizedStrings.Units.Gram})",
+			var resultState = new Windows.Forms.InputValueDescription($"{Strings.LSCalibration_RV_CalibrationWeight} ({LC.LocalizedStrings.Units.Gram})",
 				new Regex(@"^\d+$"),
 				CalibrationWeightInGram.ToString(CultureInfo.InvariantCulture));
 
 			int inputValue;
 			do
 			{
-				var inputResult = ShowMessageBoxValueInput(Strings.LSCalibration_StepPrepare_PrepareMessage, MessageBoxIcon.Information, MessageBoxButtons.OkCancel, resultState);
+				var inputResult = ShowMessageBoxValueInput(Strings.LSCalibration_StepPrepare_PrepareMessage, MessageBoxIcon.NoticeIcon, MessageBoxButtons.OkCancel, resultState);
 				// A null result means the user cancelled the input dialog, which aborts the whole
 				// test.
 				if (inputResult == null)
@@ -62,7 +62,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2.Calibrations.LevelSensing
 				// check input range
 				if (inputValue < 50)
 				{
-					ShowMessageBox("Weight must be between 50 and 2000 g!", MessageBoxIcon.Warning);
+					ShowMessageBox("Weight must be between 50 and 2000 g!", MessageBoxIcon.WarningIcon);
 				}
 
 			} while (inputValue < 50);
@@ -161,10 +161,10 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2.Calibrations.LevelSensing
 			var initialAdc = result.GetAdc();
 
 			// Show weight move dialog
-			var moveDialogResult = ShowMessageBox(string.Format(Strings.LSCalibration_MoveWeight, lc), MessageBoxIcon.Information, MessageBoxButtons.AbortRetryIgnore);
+			var moveDialogResult = ShowMessageBox(string.Format(Strings.LSCalibration_MoveWeight, lc), MessageBoxIcon.NoticeIcon, MessageBoxButtons.OkCancelSkip);
 			switch (moveDialogResult)
 			{
-				// Cancel aborts the test; Retry falls through and calibrates the same as OK.
+				// Cancel aborts the test; Skip (Ignore) skips the plate; OK calibrates.
 				case DialogResult.Cancel:
 					PumpTests.ErrorAction(this, TESTSTATUS.AbortedbyUser);
 					return false;
