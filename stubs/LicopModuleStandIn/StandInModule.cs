@@ -364,7 +364,7 @@ namespace LicopModuleStandIn
                 else if (name == "SYS")
                     tables.Add(new KeyValuePair<string, string[]>(name, new[] { "SER " + Quote(Serial), "REV " + Quote(Firmware) }));
                 else
-                    tables.Add(new KeyValuePair<string, string[]>(name, (ListValues(name) ?? new string[0]).ToArray()));
+                    tables.Add(new KeyValuePair<string, string[]>(name, (OdfValues(name) ?? ListValues(name) ?? new string[0]).ToArray()));
             }
             for (int i = 0; i < tables.Count; i++)
                 yield return (i + 1 == tables.Count ? "LIX " : "LIC ") + tables[i].Key + "\n" + string.Concat(tables[i].Value.Select(v => v + ";"));

@@ -123,5 +123,51 @@ namespace InstrDiag.Tests.Pumps
                 Assert.False(box.Enabled);
             });
         }
+
+        [Fact]
+        public void GenericCapillaryControlShowsTheModulesCapillariesAndWritesThemBack()
+        {
+            binaryPump.AddOdfObject("user", "{\".KEYS\":{\"NAMEKEY\":\"Generic Sample Loop\",\"TYPENAME\":\"topo_capillary\",\"dbvolume\":\"user\",\"objectid\":3,\"usercookie\":\"\"},"
+                + "\"ID\":0.12,\"LENGTH\":340,\"PHYVOLUME\":3.85,\"POSSIBLEFUNCTION\":\"\",\"TYPE\":\"capillary\",\"USERSTRING\":\"0.12x340 (3.85 uL)\"}");
+            UIThread.Run(() =>
+            {
+                using (var form = new Form())
+                using (var control = new ControlScreenGenericCapillaryControl())
+                {
+                    form.Controls.Add(control);
+                    form.Show();
+                    var custom = (IControlScreenCustomControl)control;
+                    custom.Instrument = driver;
+                    custom.Item = Module("G1312B");
+                    // Diameter and length of the sample loop, the transfer and the ASM capillary.
+                    NumericUpDown[] boxes = AllControls(control).OfType<NumericUpDown>().ToArray();
+                    Button send = AllControls(control).OfType<Button>().Single();
+                    Assert.Equal(new[] { 0.12M, 340M, 0M, 0M, 0M, 0M }, boxes.Select(b => b.Value));
+                    // the module holds no transfer and ASM capillary yet: nothing to send
+                    Assert.False(send.Enabled);
+
+                    boxes[1].Value = 500;
+                    boxes[2].Value = 0.17M;
+                    boxes[3].Value = 200;
+                    boxes[4].Value = 0.12M;
+                    boxes[5].Value = 100;
+                    Assert.True(send.Enabled);
+                    send.PerformClick();
+                }
+            });
+            Assert.Contains("\"LENGTH\":500,", binaryPump.OdfObject("user", "Generic Sample Loop"));
+            Assert.Contains("\"ID\":0.17,\"LENGTH\":200,", binaryPump.OdfObject("user", "Generic Transfer Capillary"));
+            Assert.Contains("\"USERSTRING\":\"0.12x100 (", binaryPump.OdfObject("user", "Generic ASM Capillary"));
+        }
+
+        private static IEnumerable<Control> AllControls(Control parent)
+        {
+            foreach (Control child in parent.Controls)
+            {
+                yield return child;
+                foreach (Control grandChild in AllControls(child))
+                    yield return grandChild;
+            }
+        }
     }
 }
