@@ -17,6 +17,7 @@ using System.Windows.Forms;
 using ICL_Reply = Agilent.LabDeviceToolkit.LC.InstrumentControl.ICL_Reply;
 using Agilent.LabDeviceToolkit.LC.InstrumentControl.Pumps;
 using Agilent.LabDeviceToolkit.Common;
+using Agilent.LabDeviceToolkit.Windows.Forms;
 
 
 namespace Agilent.LabDeviceToolkit.LC.Pumps2.Calibrations.HoudiniSteadyInjectCalibration
@@ -392,8 +393,8 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2.Calibrations.HoudiniSteadyInjectCal
         private MeterMovementResult MoveMetering(string command, int succeededEvent = MeteringMovementSuccess, int failedEvent = MeteringMovementFailed)
         {
             ICL_Reply meteringPositionReply = Sampler.SendAndWaitForEvent(command, false, new[] { succeededEvent.ToString(), failedEvent.ToString() }, (int)TimeSpan.FromSeconds(20).TotalMilliseconds);
-            // A reply that is not accepted maps to Timeout or NotAccepted. Neither counts as Done.
-            if (!meteringPositionReply) return meteringPositionReply.Result == ICL_Reply.MethodResult.Timeout ? MeterMovementResult.Timeout : MeterMovementResult.NotAccepted;
+            // A reply that is not accepted maps to Timeout or Error. Neither counts as Done.
+            if (!meteringPositionReply) return meteringPositionReply.Result == ICL_Reply.MethodResult.Timeout ? MeterMovementResult.Timeout : MeterMovementResult.Error;
             LCEventData receivedEvent = meteringPositionReply.LCReply?.AdditionalLabDeviceData as LCEventData;
 
             // Any event other than the failure code, or no event, counts as Done.
@@ -589,7 +590,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2.Calibrations.HoudiniSteadyInjectCal
             // ms interval gives 0.00833 min, so 4 s covers 8 samples.
             int signalRange = (int)(signalWindow.TotalMinutes / _signals[PumpPressure].X_STEP);
             // The peak of the newest samples in the window is used, not their mean.
-            double pressure = _signals[PumpPressure].GetSignalDataY().Reverse().Take(signalRange).Max();
+            double pressure = Enumerable.Reverse(_signals[PumpPressure].GetSignalDataY()).Take(signalRange).Max();
             return new MeasurementStep()
             {
                 MeterCurrent = meterCurrent,
@@ -655,8 +656,8 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2.Calibrations.HoudiniSteadyInjectCal
                 MeterPosition.Device.SubscribeSignal(MeterPosition, NewSignalData);
             }
 
-            mICLPump.ActivateSignal(PumpPressure, silent: false);
-            Sampler.ActivateSignal(MeterPosition, silent: false);
+            mICLPump.ActivateSignal(PumpPressure, false);
+            Sampler.ActivateSignal(MeterPosition, false);
             Thread.Sleep(TimeSpan.FromSeconds(1));
         }
 
@@ -673,7 +674,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2.Calibrations.HoudiniSteadyInjectCal
         private void IdentifyModulesUnderTest()
         {
             Sampler = mICLInstr.GetModule<ICL_Houdini>(ModuleUnderTest.ModuleUniqueIdentifier);
-            if (Sampler.OptionType != HoudiniOption.MULTI_WASH)
+            if (Sampler.OptionType != HoudiniOption.Multiwash)
             {
                 PumpTests.ErrorAction(this, TESTSTATUS.Failed, "Only MultiSamplers with MULTI_WASH hydraulic box supported!");
                 return;
