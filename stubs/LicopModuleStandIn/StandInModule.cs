@@ -159,7 +159,7 @@ namespace LicopModuleStandIn
         private string Command(string command, List<KeyValuePair<string, byte[]>> followUps)
         {
             // A command line of several commands joined by ';' (none quoted) runs command by command (Monitor's Commands).
-            int space = command.Contains(";") && !command.Contains("\"") ? -1 : command.IndexOf(' ');
+            int space = command.Contains(";") && !command.Contains("\"") && !command.Contains("'") ? -1 : command.IndexOf(' ');
             string header = (space < 0 ? command : command.Substring(0, space)).ToUpperInvariant();
             string argument = space < 0 ? "" : command.Substring(space + 1).Trim();
             string echo = header.TrimEnd('?');
@@ -364,7 +364,7 @@ namespace LicopModuleStandIn
                 else if (name == "SYS")
                     tables.Add(new KeyValuePair<string, string[]>(name, new[] { "SER " + Quote(Serial), "REV " + Quote(Firmware) }));
                 else
-                    tables.Add(new KeyValuePair<string, string[]>(name, (ListValues(name) ?? new string[0]).ToArray()));
+                    tables.Add(new KeyValuePair<string, string[]>(name, (OdfValues(name) ?? ListValues(name) ?? new string[0]).ToArray()));
             }
             for (int i = 0; i < tables.Count; i++)
                 yield return (i + 1 == tables.Count ? "LIX " : "LIC ") + tables[i].Key + "\n" + string.Concat(tables[i].Value.Select(v => v + ";"));
