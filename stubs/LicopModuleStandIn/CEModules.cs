@@ -26,14 +26,11 @@ namespace LicopModuleStandIn
         protected CEModuleBase(StandInServer server, string type, string serial) : base(server, type, serial)
         {
             NotReadyBits = 0;
-            MonitoredSignals = new int[0];
             Channels.Add(new ChannelDef("RDSIGMON", 4, 2048, 0, 0));
         }
 
         /// <summary>True while a sequence runs (an analysis).</summary>
         public bool Running { get; private set; }
-        public int[] MonitoredSignals { get; private set; }
-        public bool SignalMonitorOn { get; private set; }
 
         protected override string Execute(string header, string argument)
         {
@@ -45,12 +42,6 @@ namespace LicopModuleStandIn
                     Raise("E" + ev[0].Trim('"', ' '), (int)Number(ev[1], 0, 99999), (long)Number(ev[2], long.MinValue, long.MaxValue));
                     return "";
                 case "STAT?": return Quote(Running ? "RUN" : "NO_ANALYSIS");
-                case "RAWD:CSIGMON:SET":
-                    MonitoredSignals = argument.Split(',').Select(v => (int)Number(v.Trim(), 0, 999)).ToArray();
-                    return "";
-                case "RAWD:CSIGMON:REM": MonitoredSignals = new int[0]; return "";
-                case "RAWD:SIGMON": SignalMonitorOn = Number(argument, 0, 1) == 1; StartSignalMonitor(); return "";
-                case "RAWD:SIGMON:TIME": SampleMilliseconds = (int)Number(argument, 1, 1000); return "";
                 case "ABRT":
                 case "STOP":
                     lock (mSequences)
@@ -446,7 +437,6 @@ namespace LicopModuleStandIn
                     Vacuum -= Vacuum / 5;
                 else if (!PressureOn && Valves[4] == 1)
                     Vacuum -= Vacuum / 40;
-                TickSignalMonitor(now);
                 if (PressureControl == 1 && (NotReadyBits & (PressureBuilding | VacuumBuilding)) != 0
                     && AtOperatingPressure)
                 {

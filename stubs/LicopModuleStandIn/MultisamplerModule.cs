@@ -38,7 +38,7 @@ namespace LicopModuleStandIn
     /// TRAY:SATR? n (tray n's dimensions, the second its y), NDLE:ALIG measures where the tray sits
     /// (TrayPosition), stores it and reports event 4260 after AlignmentTime.
     /// </summary>
-    public sealed class MultisamplerModule : StandInModule
+    public sealed partial class MultisamplerModule : StandInModule
     {
         /// <summary>The folder of the loaded chunks, as the FTP service shows it.</summary>
         public const string LocalFolder = "/ram/G7167A_Local/";
@@ -51,6 +51,8 @@ namespace LicopModuleStandIn
             Images = new Dictionary<string, byte[]>();
             // the upload channel of the firmware that downloads images
             Channels.Add(new ChannelDef("UP", 1, 1024, 1, 256));
+            // the signal monitor of its sample cooler
+            Channels.Add(new ChannelDef("RDSIGMON", 4, 2048, 0, 0));
         }
 
         /// <summary>The images the reader took, by their path on the reader.</summary>
@@ -146,7 +148,7 @@ namespace LicopModuleStandIn
                         Raise("EF", 4260, 0);
                     });
                     return "";
-                default: return null;
+                default: return Cooler(header, argument);
             }
         }
 

@@ -67,6 +67,14 @@ namespace InstrDiag.Tests.Samplers
             var timer = new Timer { Interval = 100 };
             timer.Tick += (s, e) =>
             {
+                // a message box with the test's settings: only the given action answers it
+                foreach (Form dialog in Application.OpenForms.OfType<UICustomMessageBox>().Where(d => d.Visible).ToList())
+                {
+                    string text = dialog.Text + " " + string.Join(" ", All(dialog).Select(c => c.Text));
+                    Tuple<string, Action> action = actions.FirstOrDefault(a => text.Contains(a.Item1));
+                    if (action != null && done.Add(action.Item1))
+                        action.Item2();
+                }
                 foreach (UIMessageDialog dialog in Application.OpenForms.OfType<UIMessageDialog>().Where(d => d.Visible).ToList())
                 {
                     string text = string.Join(" ", All(dialog).Select(c => c.Text));
@@ -240,6 +248,61 @@ namespace InstrDiag.Tests.Samplers
             Assert.Equal(new[] { "0", "78", "0" }, new[] { value("Previous alignment X"), value("Previous alignment Y"), value("Previous alignment theta") }.Select(v => v.Split(' ')[0]).ToArray());
             Assert.Equal(new[] { "0.25", "78.5", "-0.1" }, new[] { value("Current alignment X"), value("Current alignment Y"), value("Current alignment theta") }.Select(v => v.Split(' ')[0]).ToArray());
             Assert.Equal(1, multisampler.Received.Count(c => c == "NDLE:ALIG"));
+        }
+
+        [Fact]
+        public void ChillerCooldownTestFollowsTheCoolerOnItsSignalMonitor()
+        {
+            var multisampler = new MultisamplerModule(standIn, "G7167B", "DEAAC00007") { Options = "BARCODEREADER,THERMOSTAT", Firmware = "D.07.20" };
+            standIn.Modules.Add(multisampler);
+            var coolerDriver = new IxteVexDevDrv { Connection = new AgilentNETLICOPConnector { Address = "127.0.0.1:" + standIn.Port } };
+            Assert.True(coolerDriver.Connection.Connect());
+            // The test's settings beside the plug-in: 10 s of cool-down (times 1.5 for this cooler), too
+            // short for the cooler to settle in its target window, which the test wants for 90 s.
+            string settings = Path.Combine(Path.GetDirectoryName(typeof(Agilent.LabDeviceToolkit.LC.Samplers.TrayHandler).Assembly.Location), "ChillerSimpleCooldownTest.settings.xml");
+            File.WriteAllText(settings, "<Settings><Setting Name=\"MaximumTestDuration\" Value=\"10\" /></Settings>");
+            string folder = PlugInBuilder.NewFolder();
+            RESULT result;
+            try
+            {
+                result = Run(coolerDriver, SamplerTest("ChillerSimpleCooldownTest", "G7167B:DEAAC00007", folder), folder, null);
+            }
+            finally
+            {
+                File.Delete(settings);
+                coolerDriver.Connection.Disconnect();
+            }
+
+            Assert.Equal(TESTSTATUS.Done, result.TESTSTATUS);
+            Assert.Equal("Target temperature is not reached", result.COMMENT);
+            Assert.Equal("G7167-60005", result.NAMEDVALUES.Single(v => v.NAME == "Cooler part number").NAMEDVALUE_VALUE);
+            // equilibrated at the ambient 22 °C, then cooled below the first mark (16.3 °C) in the 15 s
+            SIGNAL pt1000 = result.SIGNALS.Single(s => s.NAME == "PT1000 temperature");
+            Assert.Equal(new[] { "Mark 1 reached." }, pt1000.SIGNAL_MARKER_X.Select(m => m.NAME).Where(n => n.StartsWith("Mark")).ToArray());
+            Assert.InRange(multisampler.EvaporatorTemperature, 4, 16.3);
+            // switched on once, to 4 °C, and off again at the end
+            Assert.Equal("THRM:TEMP 4.00", multisampler.Received.Last(c => c.StartsWith("THRM:TEMP")));
+            Assert.Single(multisampler.Received.Where(c => c == "THRM:PWR 1"));
+            Assert.False(multisampler.CoolerOn);
+            Assert.False(multisampler.SignalMonitorOn);
+        }
+
+        [Fact]
+        public void DelayVolumeCalibrationAsksForItsSettingsAndEndsWhenTheOperatorClosesThem()
+        {
+            string folder = PlugInBuilder.NewFolder();
+            TESTSET testSet = SamplerTest("DelayVolumeCalibration", Sampler, folder);
+            // listed for the fraction collectors; the stand-in has none, its autosampler takes the place
+            Assert.Matches(testSet.Tests[0].TEST_SPECIFIC.GENERAL.SUPPORTED_MODULES, "G1364F");
+            testSet.Tests[0].TEST_SPECIFIC.GENERAL.SUPPORTED_MODULES = ".*";
+            // a pump and a detector in the instrument: the calibration asks for its settings
+            RESULT result = Run(driver, testSet, folder, null, Tuple.Create<string, Action>("purge the sampler with a manual flow",
+                () => Application.OpenForms.OfType<UICustomMessageBox>().Single().Close()));
+
+            Assert.Equal(TESTSTATUS.AbortedbyUser, result.TESTSTATUS);
+            // nothing was started; on its end the test switches the collector's light off again
+            Assert.DoesNotContain(sampler.Received, c => c.StartsWith("INJ") || c.StartsWith("STPT"));
+            Assert.Equal("LGHT 0", sampler.Received.Last());
         }
 
         [Fact]

@@ -1,16 +1,18 @@
-// Stand-in for an LC instrument (see Program.cs): the signal monitor of the CE modules. Once
-// RAWD:SIGMON 1 switches it on, the module sends on RDSIGMON, for each chosen signal it has
-// (RAWD:CSIGMON:SET), a complete monitor info record (record type 11: the time base, the sample
-// interval that RAWD:SIGMON:TIME sets in milliseconds, values as 32-bit integers in hundredths of
-// the signal's unit), then data records (type 14) with the samples taken since the last one,
-// sent with the module's 100 ms tick. Numbers are big-endian, as the controller reads them.
+// Stand-in for an LC instrument (see Program.cs): the signal monitor of a module that offers the
+// RDSIGMON channel (the CE modules, the multisampler's sample cooler). Once RAWD:SIGMON 1 switches
+// it on, the module sends on RDSIGMON, for each chosen signal it has (RAWD:CSIGMON:SET), a complete
+// monitor info record (record type 11: the time base, the sample interval that RAWD:SIGMON:TIME
+// sets in milliseconds, values as 32-bit integers in the signal's counts per unit), then data
+// records (type 14) with the samples taken since the last one, sent with the module's 100 ms tick.
+// Numbers are big-endian, as the controller reads them.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Text;
 
 namespace LicopModuleStandIn
 {
-    public abstract partial class CEModuleBase
+    public abstract partial class StandInModule
     {
         private const int InfoRecord = 11, DataRecord = 14, Int32Data = 6, ScaleInfo = 3;
         private readonly Dictionary<int, List<int>> mSamples = new Dictionary<int, List<int>>();
@@ -20,11 +22,37 @@ namespace LicopModuleStandIn
 
         /// <summary>Milliseconds between two samples of a monitored signal (RAWD:SIGMON:TIME).</summary>
         public int SampleMilliseconds { get; private set; } = 100;
+        public int[] MonitoredSignals { get; private set; } = new int[0];
+        public bool SignalMonitorOn { get; private set; }
 
         /// <summary>A signal's value now, null if the module has no such signal.</summary>
         protected virtual double? SignalValue(int signal)
         {
             return null;
+        }
+
+        /// <summary>A signal's counts per unit (its values go out in these counts) and its unit.</summary>
+        protected virtual int SignalCounts(int signal, out string unit)
+        {
+            unit = "mbar";
+            return 100;
+        }
+
+        /// <summary>The signal monitor's commands, for a module with the RDSIGMON channel; null for others.</summary>
+        private string SignalMonitor(string header, string argument)
+        {
+            if (!Channels.Any(c => c.Name == "RDSIGMON"))
+                return null;
+            switch (header)
+            {
+                case "RAWD:CSIGMON:SET":
+                    MonitoredSignals = argument.Split(',').Select(v => (int)Number(v.Trim(), 0, 99999)).ToArray();
+                    return "";
+                case "RAWD:CSIGMON:REM": MonitoredSignals = new int[0]; return "";
+                case "RAWD:SIGMON": SignalMonitorOn = Number(argument, 0, 1) == 1; StartSignalMonitor(); return "";
+                case "RAWD:SIGMON:TIME": SampleMilliseconds = (int)Number(argument, 1, 1000); return "";
+                default: return null;
+            }
         }
 
         private void StartSignalMonitor()
@@ -49,7 +77,10 @@ namespace LicopModuleStandIn
             int count = 0;
             for (; mNextSample <= now; mNextSample = mNextSample.AddMilliseconds(SampleMilliseconds), count++)
                 foreach (KeyValuePair<int, List<int>> signal in mSamples)
-                    signal.Value.Add((int)Math.Round(SignalValue(signal.Key).Value * 100));
+                {
+                    string unit;
+                    signal.Value.Add((int)Math.Round(SignalValue(signal.Key).Value * SignalCounts(signal.Key, out unit)));
+                }
             foreach (KeyValuePair<int, List<int>> signal in mSamples)
             {
                 if (signal.Value.Count > 0)
@@ -61,6 +92,8 @@ namespace LicopModuleStandIn
 
         private byte[] Info(int signal)
         {
+            string unit;
+            int counts = SignalCounts(signal, out unit);
             byte[] record = Header(InfoRecord, 65 + 8);
             Put(record, 10, 1, 4);       // one tick is 1000 * 1 / 1000 ms
             Put(record, 14, 1000, 4);
@@ -72,9 +105,9 @@ namespace LicopModuleStandIn
             Put(record, 43, 1000, 4);
             Put(record, 51, 1, 4);       // no delay (0 / 1)
             Put(record, 55, Int32Data, 2);
-            Put(record, 57, 100, 4);     // divider and multiplier: a hundredth
+            Put(record, 57, counts, 4);  // divider and multiplier: one count
             Put(record, 61, 1, 4);
-            Encoding.ASCII.GetBytes("mbar").CopyTo(record, 65);
+            Encoding.ASCII.GetBytes(unit).CopyTo(record, 65);
             return record;
         }
 
