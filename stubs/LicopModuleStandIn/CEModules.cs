@@ -16,7 +16,7 @@ namespace LicopModuleStandIn
     /// DEL, RSET) that run their commands in order and report event 300 with the EVNT parameter,
     /// the analysis state (STAT?, ABRT/STOP report event 129) and "~ev" (an event of the caller's
     /// choice: ~ev "V",99999,42 sends event EV 99999 with parameter 42), and the signal monitor
-    /// (RAWD:CSIGMON:SET/REM chooses the signals, RAWD:SIGMON 0/1; channel RDSIGMON).
+    /// (channel RDSIGMON, see CESignalMonitor.cs).
     /// </summary>
     public abstract partial class CEModuleBase : StandInModule
     {
@@ -26,14 +26,11 @@ namespace LicopModuleStandIn
         protected CEModuleBase(StandInServer server, string type, string serial) : base(server, type, serial)
         {
             NotReadyBits = 0;
-            MonitoredSignals = new int[0];
             Channels.Add(new ChannelDef("RDSIGMON", 4, 2048, 0, 0));
         }
 
         /// <summary>True while a sequence runs (an analysis).</summary>
         public bool Running { get; private set; }
-        public int[] MonitoredSignals { get; private set; }
-        public bool SignalMonitorOn { get; private set; }
 
         protected override string Execute(string header, string argument)
         {
@@ -45,12 +42,6 @@ namespace LicopModuleStandIn
                     Raise("E" + ev[0].Trim('"', ' '), (int)Number(ev[1], 0, 99999), (long)Number(ev[2], long.MinValue, long.MaxValue));
                     return "";
                 case "STAT?": return Quote(Running ? "RUN" : "NO_ANALYSIS");
-                case "RAWD:CSIGMON:SET":
-                    MonitoredSignals = argument.Split(',').Select(v => (int)Number(v.Trim(), 0, 999)).ToArray();
-                    return "";
-                case "RAWD:CSIGMON:REM": MonitoredSignals = new int[0]; return "";
-                case "RAWD:SIGMON": SignalMonitorOn = Number(argument, 0, 1) == 1; StartSignalMonitor(); return "";
-                case "RAWD:SIGMON:TIME": SampleMilliseconds = (int)Number(argument, 1, 1000); return "";
                 case "ABRT":
                 case "STOP":
                     lock (mSequences)

@@ -1,16 +1,19 @@
-// Stand-in for an LC instrument (see Program.cs): the signal monitor of the CE modules. Once
-// RAWD:SIGMON 1 switches it on, the module sends on RDSIGMON, for each chosen signal it has
-// (RAWD:CSIGMON:SET), a complete monitor info record (record type 11: the time base, the sample
-// interval that RAWD:SIGMON:TIME sets in milliseconds, values as 32-bit integers in hundredths of
-// the signal's unit), then data records (type 14) with the samples taken since the last one,
-// sent with the module's 100 ms tick. Numbers are big-endian, as the controller reads them.
+// Stand-in for an LC instrument (see Program.cs): the signal monitor of the modules that offer the
+// RDSIGMON channel (the CE modules, the Compact LC column heater). RAWD:CSIGMON:SET (ADD adds,
+// REM clears) chooses the signals; once RAWD:SIGMON 1 switches it on, the module sends on
+// RDSIGMON, for each chosen signal it has, a complete monitor info record (record type 11: the time
+// base, the sample interval that RAWD:SIGMON:TIME sets in the module's steps, milliseconds unless
+// it says otherwise, values as 32-bit integers in hundredths of the signal's unit), then data
+// records (type 14) with the samples taken since the last one, sent with the module's tick
+// (TickSignalMonitor, which a module may also call at its own point of its tick). Numbers are big-endian, as the controller reads them.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Text;
 
 namespace LicopModuleStandIn
 {
-    public abstract partial class CEModuleBase
+    public abstract partial class StandInModule
     {
         private const int InfoRecord = 11, DataRecord = 14, Int32Data = 6, ScaleInfo = 3;
         private readonly Dictionary<int, List<int>> mSamples = new Dictionary<int, List<int>>();
@@ -20,11 +23,35 @@ namespace LicopModuleStandIn
 
         /// <summary>Milliseconds between two samples of a monitored signal (RAWD:SIGMON:TIME).</summary>
         public int SampleMilliseconds { get; private set; } = 100;
+        public int[] MonitoredSignals { get; private set; } = new int[0];
+        public bool SignalMonitorOn { get; private set; }
+
+        /// <summary>Milliseconds of one step of RAWD:SIGMON:TIME.</summary>
+        protected virtual int SampleTimeStep { get { return 1; } }
 
         /// <summary>A signal's value now, null if the module has no such signal.</summary>
         protected virtual double? SignalValue(int signal)
         {
             return null;
+        }
+
+        /// <summary>The signal monitor's commands, on a module that offers RDSIGMON; null if none of them.</summary>
+        private string SignalMonitor(string header, string argument)
+        {
+            if (!Channels.Any(c => c.Name == "RDSIGMON"))
+                return null;
+            switch (header)
+            {
+                case "RAWD:CSIGMON:SET":
+                case "RAWD:CSIGMON:ADD":
+                    int[] signals = argument.Split(',').Select(v => (int)Number(v.Trim(), 0, 999)).ToArray();
+                    MonitoredSignals = header.EndsWith("ADD") ? MonitoredSignals.Union(signals).ToArray() : signals;
+                    return "";
+                case "RAWD:CSIGMON:REM": MonitoredSignals = new int[0]; return "";
+                case "RAWD:SIGMON": SignalMonitorOn = Number(argument, 0, 1) == 1; StartSignalMonitor(); return "";
+                case "RAWD:SIGMON:TIME": SampleMilliseconds = (int)Number(argument, 1, 1000) * SampleTimeStep; return "";
+                default: return null;
+            }
         }
 
         private void StartSignalMonitor()

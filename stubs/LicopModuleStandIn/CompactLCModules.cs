@@ -10,7 +10,12 @@ namespace LicopModuleStandIn
 {
     /// <summary>
     /// Compact LC pump: FLOW and PUMP 0/1 (state events 2104/2100), and the setup of its built-in
-    /// degasser, DGAS:SETUP a,b,c (three whole numbers, a the calibration value times 100).
+    /// degasser, DGAS:SETUP a,b,c (three whole numbers, a the calibration value times 100). While it
+    /// pumps, its pressure is the flow times Resistance (bar per ml/min), its piston moves through a
+    /// stroke (STRK, µl) each Stroke / (flow * 1000) minutes and the pressure ripples by 1 %; the
+    /// degasser holds DegasserVacuum (psi). CBLT sets the solvent compressibility, COMP b,c,d the share of channel B (and C, D) in
+    /// per cent. Actual values
+    /// ACT:FLOW, PRES, RIPL, STRK, PUMP, PIST, VACM go on MO as MONI:STRT chooses them.
     /// </summary>
     public sealed class CompactLCPumpModule : StandInModule
     {
@@ -18,11 +23,36 @@ namespace LicopModuleStandIn
         {
             NotReadyBits = 0;
             DegasserSetup = new[] { 100, 100, 100 };
+            Resistance = 40;
+            Stroke = 20;
+            Compressibility = 100;
+            DegasserVacuum = 12.5;
         }
 
         public bool PumpOn { get; private set; }
         public double Flow { get; private set; }
         public int[] DegasserSetup { get; private set; }
+        public double Resistance { get; set; }
+        public double Stroke { get; private set; }
+        public int Compressibility { get; private set; }
+        public double DegasserVacuum { get; set; }
+        /// <summary>The share of channel B in the flow, per cent (COMP).</summary>
+        public double CompositionB { get; private set; }
+        private readonly DateTime mStart = DateTime.UtcNow;
+
+        private double Pressure { get { return PumpOn ? Flow * Resistance : 0; } }
+
+        /// <summary>The piston's place in its stroke, 0 (bottom) to 1 (top) and back, while the pump pumps.</summary>
+        private double Piston
+        {
+            get
+            {
+                if (!PumpOn || Flow <= 0)
+                    return 0;
+                double strokes = (DateTime.UtcNow - mStart).TotalMinutes * Flow * 1000 / Stroke;
+                return 1 - Math.Abs(1 - 2 * (strokes - Math.Floor(strokes)));
+            }
+        }
 
         protected override string Execute(string header, string argument)
         {
@@ -32,7 +62,8 @@ namespace LicopModuleStandIn
                     PumpOn = Number(argument, 0, 1) == 1;
                     Raise("ES", PumpOn ? 2104 : 2100, 0);
                     return "";
-                case "PUMP?": return PumpOn ? "1" : "0";
+                case "PUMP?":
+                case "ACT:PUMP?": return PumpOn ? "1" : "0";
                 case "FLOW": Flow = Number(argument, 0, 10); return "";
                 case "FLOW?": return Flow.ToString("0.000", Invariant);
                 case "DGAS:SETUP":
@@ -44,13 +75,34 @@ namespace LicopModuleStandIn
                         return "";
                     }
                 case "DGAS:SETUP?": return string.Join(",", DegasserSetup.Select(v => v.ToString(Invariant)));
+                case "STRK": Stroke = Number(argument, 20, 100); return "";
+                case "STRK?": return Stroke.ToString("0", Invariant);
+                case "CBLT": Compressibility = (int)Number(argument, 0, 150); return "";
+                case "CBLT?": return Compressibility.ToString(Invariant);
+                case "COMP":
+                    CompositionB = Number(argument.Split(',')[0].Trim(), 0, 100);
+                    return "";
+                case "COMP?": return CompositionB.ToString("0.0", Invariant) + ",0,0";
                 default: return null;
             }
+        }
+
+        protected override IEnumerable<int> StateEvents()
+        {
+            yield return PumpOn ? 2104 : 2100;
+        }
+
+        protected override string Actuals()
+        {
+            lock (Sync)
+                return string.Format(Invariant, "ACT:FLOW {0:0.000};ACT:PRES {1:0.00};ACT:RIPL {2:0.00};ACT:STRK {3:0};ACT:PUMP {4};ACT:PIST {5:0.000};ACT:VACM {6:0.00}",
+                    PumpOn ? Flow : 0, Pressure, PumpOn ? 1.0 : 0, Stroke, PumpOn ? 1 : 0, Piston, DegasserVacuum);
         }
 
         protected override IEnumerable<string> HomeValues()
         {
             yield return "FLOW " + Flow.ToString("0.000", Invariant);
+            yield return "STRK " + Stroke.ToString("0", Invariant);
         }
     }
 
@@ -58,7 +110,9 @@ namespace LicopModuleStandIn
     /// Compact LC column heater (G4283A): THRM 0/1 switches it (on: state event 2800; off, the
     /// module is not ready), TEMP the set point; its left (ACT:TEMP) and right (ACT:~RTMP) heat
     /// exchangers move towards the set point (off: towards Ambient) by Rate °C a second. The
-    /// two-point calibrations of both sides, L2PC / R2PC "set1,measured1,set2,measured2", are kept.
+    /// two-point calibrations of both sides, L2PC / R2PC "set1,measured1,set2,measured2", are kept,
+    /// and so is LRDD, the difference of the two sides it allows. Its signal monitor (RDSIGMON)
+    /// has signal 0, the left, and 1, the right temperature; a step of RAWD:SIGMON:TIME is 500 ms.
     /// </summary>
     public sealed class CompactLCHeaterModule : StandInModule
     {
@@ -73,6 +127,7 @@ namespace LicopModuleStandIn
             SetPoint = 40;
             Temperatures = new[] { Ambient, Ambient };
             Calibrations = new string[2];
+            Channels.Add(new ChannelDef("RDSIGMON", 4, 2048, 0, 0));
         }
 
         public bool HeaterOn { get; private set; }
@@ -81,6 +136,14 @@ namespace LicopModuleStandIn
         public double Rate { get; set; }
         public double[] Temperatures { get; private set; }
         public string[] Calibrations { get; private set; }
+        public double SideDifference { get; private set; }
+
+        protected override int SampleTimeStep { get { return 500; } }
+
+        protected override double? SignalValue(int signal)
+        {
+            return signal == 0 || signal == 1 ? Temperatures[signal] : (double?)null;
+        }
 
         protected override string Execute(string header, string argument)
         {
@@ -100,6 +163,8 @@ namespace LicopModuleStandIn
                 case "ACT:~RTMP?": return Temperatures[1].ToString("0.00", Invariant);
                 case "L2PC": Calibrations[0] = TwoPoints(argument); return "";
                 case "R2PC": Calibrations[1] = TwoPoints(argument); return "";
+                case "LRDD": SideDifference = Number(argument, 0, 10); return "";
+                case "LRDD?": return SideDifference.ToString("0.00", Invariant);
                 case "L2PC?": return Calibrations[0] ?? "";
                 case "R2PC?": return Calibrations[1] ?? "";
                 default: return null;

@@ -370,7 +370,7 @@ namespace LicopModuleStandIn
                         Raise("ES", VwdScanFinished, 0);
                         return "";
                     }
-                default: return null;
+                default: return ActualValue(header);
             }
         }
 

@@ -121,6 +121,8 @@ namespace LicopModuleStandIn
         {
             Wavelength = 254;
             Channels.Add(new ChannelDef("RD", 8, 2048, 0, 0));
+            if (IsCompactLC)
+                Channels.Add(new ChannelDef("RDSIGMON", 4, 2048, 0, 0));
             Counters["D_TI"] = 0;
             Counters["D_SW"] = 0;
             SetNotReady(LampOff, true);

@@ -67,7 +67,7 @@ namespace LicopModuleStandIn
                     mRawRunning = false;
                     return "";
                 default:
-                    return header.Contains(";") && argument.Length == 0 ? Commands(header, followUps) : null;
+                    return header.Contains(";") && argument.Length == 0 ? Commands(header, followUps) : SignalMonitor(header, argument);
             }
         }
 

@@ -145,6 +145,8 @@ namespace LicopModuleStandIn
                     LoadState = 3;
             }
             TickModule(now);
+            lock (Sync)
+                TickSignalMonitor(now);
             TickRawData(now);
             if (now >= mNextActuals)
             {

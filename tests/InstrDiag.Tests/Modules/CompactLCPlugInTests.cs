@@ -1,3 +1,6 @@
+using System.IO;
+using System.Linq;
+using System.Xml.Linq;
 using Agilent.LabDeviceToolkit.Xml;
 using LicopModuleStandIn;
 using Xunit;
@@ -11,6 +14,7 @@ namespace InstrDiag.Tests.Modules
         private const string HeaterId = "G4283A:DEAAL00013";
         private readonly CompactLCPumpModule pump;
         private readonly CompactLCHeaterModule heater;
+        private readonly DetectorModule detector;
 
         public CompactLCPlugInTests()
         {
@@ -18,6 +22,22 @@ namespace InstrDiag.Tests.Modules
             StandIn.Modules.Add(pump);
             heater = new CompactLCHeaterModule(StandIn, "G4283A", "DEAAL00013") { Rate = 10 };
             StandIn.Modules.Add(heater);
+            detector = new DetectorModule(StandIn, "G4284A", "DEAAL00014");
+            StandIn.Modules.Add(detector);
+        }
+
+        [Fact]
+        public void StateInfoSwitchesTheStackOnAndShowsEachModulesStateAndValues()
+        {
+            RESULT result = Run(TestSetOf("CompactLC.testset.xml", "_CompactLCStateInfo", PumpId));
+
+            Assert.True(pump.PumpOn && heater.HeaterOn && detector.LampOn, result.TESTSTATUS + " " + result.COMMENT + " " + string.Join(" / ", Dialogs));
+            Assert.Equal("30.00", heater.SetPoint.ToString("0.00", System.Globalization.CultureInfo.InvariantCulture));
+            Assert.Equal("254", Value(result, "Wavelength"));
+            Assert.Equal("100", Value(result, "Compressibility"));
+            Assert.Equal("1", Value(result, "Ripple"));
+            Assert.Equal("On", Value(result, "Heater state"));
+            Assert.NotEqual("*", Value(result, "Lamp state"));
         }
 
         [Fact]
@@ -42,6 +62,57 @@ namespace InstrDiag.Tests.Modules
             Assert.Equal(new[] { 100, 100, 100 }, pump.DegasserSetup);
         }
     
+        [Fact]
+        public void HeaterFunctionTestMeasuresTheHeatingRateOfBothSidesFromTheSignalMonitor()
+        {
+            // The operator has switched the heater on (ready); it heats by a degree a second.
+            heater.Rate = 1;
+            Driver.Send(Driver.Modules.Single(m => m.ModuleUniqueIdentifier == HeaterId), "THRM 1");
+
+            RESULT result = Run(TestSetOf("CompactLC.testset.xml", "_CompactLCHeaterFunctionTest", HeaterId), 40);
+
+            // All steps done: the engine ends the run Done (the test's own verdict, TestPassed, is not taken over).
+            Assert.True(result.TESTSTATUS == TESTSTATUS.Passed || result.TESTSTATUS == TESTSTATUS.Done, result.TESTSTATUS + " " + result.COMMENT + " " + string.Join(" / ", Dialogs));
+            Assert.Equal("40", Value(result, "Start temperature"));
+            Assert.Equal("45", Value(result, "End temperature"));
+            // One sample a second (RAWD:SIGMON:TIME 2): a degree a second is 60 °C/min.
+            Assert.InRange(double.Parse(Value(result, "Heating rate left"), System.Globalization.CultureInfo.InvariantCulture), 30, 90);
+            Assert.InRange(double.Parse(Value(result, "Heating rate right"), System.Globalization.CultureInfo.InvariantCulture), 30, 90);
+            Assert.Equal(0.2, heater.SideDifference);
+            Assert.Equal(new[] { 0, 1 }, heater.MonitoredSignals);
+        }
+
+        [Fact]
+        public void CompositionGradientMeasuresEachStepsCompositionFromTheDetectorsSignalMonitor()
+        {
+            StandIn.Modules.Add(new AutosamplerModule(StandIn, "G4282B", "DEAAL00015"));
+            // The shipped procedure with its lead and measuring times cut to 0.6 s, from a file the test names.
+            var resources = new System.Resources.ResourceManager("Agilent.LabDeviceToolkit.LC.CompactLC.Resources", System.Reflection.Assembly.LoadFrom(Path.Combine(Bin, "Agilent.LabDeviceToolkit.LC.CompactLC.dll")));
+            XDocument procedure = XDocument.Parse(resources.GetString("CompositionGradient"));
+            foreach (XElement call in procedure.Descendants("MethodCall").Where(c => (string)c.Attribute("Name") != "ShowMessageBoxConditional"))
+                foreach (XElement time in call.Descendants("Input").Where((input, i) => call.Attribute("Name").Value == "MeasureScale" ? i % 3 != 1 : i == 1 || i == 2))
+                    time.SetAttributeValue("Value", "0.01");
+            procedure.Descendants("TestValue").Single(v => (string)v.Attribute("ID") == "PumpOnLeadTime").Element("Value").Value = "0";
+            string file = Path.Combine(InstrDiag.Tests.TestSet.PlugInBuilder.NewFolder(), "CompositionGradient.xml");
+            procedure.Save(file);
+            TESTSET testSet = TestSetOf("CompactLC.testset.xml", "_CompactLCCompositionGradient", PumpId);
+            testSet.Tests[0].TEST_SPECIFIC.GENERAL.ENHANCED_PROCEDURE[0].Items[0] = file;
+
+            RESULT result = Run(testSet, 40);
+
+            Assert.True(result.TESTSTATUS == TESTSTATUS.Passed || result.TESTSTATUS == TESTSTATUS.Done, result.TESTSTATUS + " " + result.COMMENT + " " + string.Join(" / ", Dialogs));
+            Assert.Contains(Dialogs, d => d.Contains("restriction capillary"));
+            // The marker absorbs 0.5 AU at 100 %B: 0 and 500 mAU at the ends of the scale; each step's composition as set.
+            Assert.Equal("0", Value(result, "Signal at 0 %B"));
+            Assert.Equal(500, double.Parse(Value(result, "Signal at 100 %B"), System.Globalization.CultureInfo.InvariantCulture), 1);
+            foreach (int step in new[] { 5, 10, 20, 50, 80, 90, 95 })
+                Assert.Equal(0, double.Parse(Value(result, "Accuracy " + step + " %B"), System.Globalization.CultureInfo.InvariantCulture), 1);
+            Assert.Equal(95, pump.CompositionB);
+            // Pump and lamp were off before the test and are switched off again.
+            Assert.False(pump.PumpOn, "pump");
+            Assert.False(detector.LampOn, "lamp");
+        }
+
         [Fact]
         public void HeaterCalibrationHeatsToBothPointsAndSendsTheMeasuredTemperaturesForBothSides()
         {
