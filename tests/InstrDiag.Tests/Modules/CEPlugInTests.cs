@@ -78,6 +78,29 @@ namespace InstrDiag.Tests.Modules
         }
 
         [Fact]
+        public void ChangeBottlesReleasesThePressureWhileTheOperatorChangesThemAndRebuildsIt()
+        {
+            int controlWhileChanging = -1;
+            double pressureWhileChanging = -1;
+            Run(TestSetOf("CECommon.testset.xml", "_CEControlScreen", CEId), toolScreen: "IRPSystemUI", whileShown: form =>
+            {
+                Control ui = FindByTypeName(form, "IRPSystemUI");
+                Click(ui, "btnChangeBottles");
+                TestSetRunTests.WaitFor(() => { lock (Dialogs) return Dialogs.Any(d => d.Contains("Change Bottles Change Bottles")); }, 60);
+                controlWhileChanging = ce.PressureControl;
+                pressureWhileChanging = ce.Pressure;
+                TestSetRunTests.WaitFor(() => ce.PressureControl == 1 && ce.NotReadyBits == 0, 60);
+                // The action has ended once its button is offered again.
+                TestSetRunTests.WaitFor(() => AllControls(ui).OfType<Button>().First(b => b.Name == "btnChangeBottles").Enabled, 60);
+            });
+
+            Assert.Equal(0, controlWhileChanging);
+            Assert.InRange(pressureWhileChanging, -5, 5);
+            Assert.Equal(1, ce.PressureControl);
+            Assert.Equal(0, ce.NotReadyBits);
+        }
+
+        [Fact]
         public void PressureOffsetReleasesThePressureZeroesTheSensorsWhileTheBottlesAreOpenAndRebuildsIt()
         {
             Run(TestSetOf("CECommon.testset.xml", "_CEControlScreen", CEId), toolScreen: "IRPSystemUI", whileShown: form =>
