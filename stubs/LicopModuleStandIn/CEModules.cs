@@ -16,7 +16,7 @@ namespace LicopModuleStandIn
     /// DEL, RSET) that run their commands in order and report event 300 with the EVNT parameter,
     /// the analysis state (STAT?, ABRT/STOP report event 129) and "~ev" (an event of the caller's
     /// choice: ~ev "V",99999,42 sends event EV 99999 with parameter 42), and the signal monitor
-    /// (RAWD:CSIGMON:SET/REM chooses the signals, RAWD:SIGMON 0/1; channel RDSIGMON).
+    /// (channel RDSIGMON, see CESignalMonitor.cs).
     /// </summary>
     public abstract partial class CEModuleBase : StandInModule
     {
