@@ -1,5 +1,6 @@
 // Stand-in for an LC instrument (see Program.cs): a fluorescence detector with an HgXe lamp
-// (G7123A/B), for the detector plug-in's lamp replacement. It is not part of the default stack; a
+// (G7123A/B), for the detector plug-in's lamp replacement and Solaris tests (its optics:
+// SolarisDetectorModule.Optics.cs). It is not part of the default stack; a
 // caller adds it to StandInServer.Modules before the program connects. It keeps its lamp and the
 // lamp's data and answers from them; not a model of real hardware.
 using System;
@@ -13,7 +14,7 @@ namespace LicopModuleStandIn
     /// which the operator writes for a new lamp. The burn time grows while the lamp is on; each
     /// switch-on is an ignition.
     /// </summary>
-    public sealed class SolarisDetectorModule : StandInModule
+    public sealed partial class SolarisDetectorModule : StandInModule
     {
         private const int LampStateOff = 30100, LampStateOn = 30101;
         private DateTime mLampOnSince;
@@ -68,13 +69,14 @@ namespace LicopModuleStandIn
                     mLampOnSince = DateTime.UtcNow;
                     Ignitions = ignitions;
                     return "";
-                default: return null;
+                default: return Optics(header, argument);
             }
         }
 
         protected override IEnumerable<string> HomeValues()
         {
             yield return "LAMP " + (LampOn ? "1" : "0");
+            yield return "ACQM " + mMasterMode.ToString(Invariant);
         }
     }
 }

@@ -26,11 +26,11 @@ namespace Agilent.LabDeviceToolkit.Tests.LC.Detector.ICSCustomControls
 
         /// <summary>
         /// The detector is resolved once, on the first Instrument change that has both driver and
-        /// module. Events before the handle exists are ignored.
+        /// module, whether or not the control has a window yet.
         /// </summary>
         private void ControlScreenFldResetGrating_PropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
         {
-            if (IsDisposed || !IsHandleCreated)
+            if (IsDisposed)
             {
                 return;
             }

@@ -55,7 +55,7 @@ namespace Agilent.LabDeviceToolkit.Tests.LC.Detector.Solaris
         {
             await ((ICL_BaseDevice)Sol).WaitForDefinedStateAsync(109, TimeSpan.FromSeconds(30), cancellationToken);
 
-            var activeNotReadies = Instrument.DeviceDriver.GetModuleNotReadyData(((ICL_BaseDevice)Sol).LcModule, CULTURE.CurrentUICulture);
+            var activeNotReadies = Instrument.DeviceDriver.GetModuleNotReadyList(((ICL_BaseDevice)Sol).LcModule, CULTURE.CurrentUICulture).Values.ToArray();
             // An empty not-ready list means the module is ready and the status is left unchanged.
             if (activeNotReadies.Length < 1) return;
 

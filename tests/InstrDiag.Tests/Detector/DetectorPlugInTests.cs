@@ -402,6 +402,9 @@ namespace InstrDiag.Tests.Detector
             using (var form = new Form())
             using (var control = new Agilent.LabDeviceToolkit.Tests.LC.Detector.ICSCustomControls.ControlScreenFldResetGrating())
             {
+                // As the control screen's button panel hands them on: the module, then the driver, before the control has a window.
+                control.Item = driver.Modules.First(m => m.ModuleUniqueIdentifier == Uid(fld));
+                control.Instrument = driver;
                 form.Controls.Add(control);
                 form.Show();
                 bool answering = true;
@@ -409,9 +412,6 @@ namespace InstrDiag.Tests.Detector
                 answer.Start();
                 try
                 {
-                    // As the control screen hands them on: the module first, then the driver.
-                    control.Item = driver.Modules.First(m => m.ModuleUniqueIdentifier == Uid(fld));
-                    control.Instrument = driver;
                     Click(control, "btnResetGrating_Click");
                     // The caution is confirmed; the reset ends with its message.
                     TestSetRunTests.WaitFor(() => { lock (dialogs) return dialogs.Count == 2; }, 30);
@@ -453,6 +453,50 @@ namespace InstrDiag.Tests.Detector
             Assert.Equal("HGXE-0815", solaris.LampSerial);
             Assert.Equal(1u, solaris.Ignitions);
             Assert.True(solaris.BurnTime < TimeSpan.FromMinutes(1));
+        }
+
+        [Fact]
+        public void SolarisIntensityScanOpensTheFilterSwitchesTheLampOnAndRecordsTheLampSpectrum()
+        {
+            RESULT result = Run("_SolarisIntensityScan", solaris);
+
+            Assert.Equal(TESTSTATUS.Passed, result.TESTSTATUS);
+            Assert.True(solaris.LampOn);
+            Assert.Equal("HGXE-0001", Value(result, "Lamp Tag Serial No"));
+            // The scan's wavelengths are the requested 200..1200 nm (by grating position); the strongest line of the HgXe lamp is mercury's 253.7 nm.
+            double[,] spectrum = result.SIGNALS.Single(s => s.NAME == "Intensity Spectrum").GetSignalDataXY();
+            Assert.Equal(1001, spectrum.GetLength(1));
+            Assert.InRange(Math.Min(spectrum[0, 0], spectrum[0, 1000]), 199.5, 200.5);
+            Assert.InRange(Math.Max(spectrum[0, 0], spectrum[0, 1000]), 1199.5, 1200.5);
+            // The test scans the module's 25..1025 nm and stores them 175 nm up, as 200..1200.
+            int peak = Enumerable.Range(0, spectrum.GetLength(1)).OrderByDescending(i => spectrum[1, i]).First();
+            Assert.InRange(spectrum[0, peak] - 175, 252.5, 255);
+        }
+
+        [Fact]
+        public void SolarisFilterAlignmentTurnsABlockingFilterAQuarterTurnFindsTheZeroOrderAndAlignsTheFilter()
+        {
+            solaris.FilterOffsetSteps = 2400;
+
+            RESULT result = Run("_SolarisFilterAlignmentTest", solaris);
+
+            Assert.Equal(TESTSTATUS.Done, result.TESTSTATUS);
+            Assert.Equal(0, solaris.FilterOffsetSteps);
+            Assert.True(solaris.FilterAligned);
+            Assert.False(solaris.EvalMode);
+            // The alignment's buffers are kept: the wheel's angle and the Ex grating's distance from its zero order.
+            var buffers = Newtonsoft.Json.JsonConvert.DeserializeObject<Dictionary<string, string[]>>(Value(result, "OpticalFilterAlignmentBuffers"));
+            Assert.Equal("0", buffers["OFIL_ALIGN_OFFSETS"][0]);
+            Assert.InRange(Math.Abs(int.Parse(buffers["OFIL_ALIGN_OFFSETS"][1])), 0, 200);
+        }
+
+        [Fact]
+        public void SolarisTestOnAModuleOfAnotherTypeFailsInItsFirstStep()
+        {
+            RESULT result = Run("_SolarisIntensityScan", dad);
+
+            Assert.Equal(TESTSTATUS.Failed, result.TESTSTATUS);
+            Assert.Equal(new[] { STEPSTATUS.Failed, STEPSTATUS.Open, STEPSTATUS.Open }, result.PROCEDURE.Select(s => s.STEPSTATUS).ToArray());
         }
     }
 }
