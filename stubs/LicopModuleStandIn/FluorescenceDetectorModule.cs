@@ -199,7 +199,7 @@ namespace LicopModuleStandIn
         }
 
         /// <summary>Writes a number big-endian.</summary>
-        private static void Put(byte[] record, int offset, long value, int length)
+        internal static void Put(byte[] record, int offset, long value, int length)
         {
             for (int i = length - 1; i >= 0; i--, value >>= 8)
                 record[offset + i] = (byte)value;

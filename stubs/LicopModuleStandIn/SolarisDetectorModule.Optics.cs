@@ -17,7 +17,10 @@ namespace LicopModuleStandIn
     /// EXEC_SCN_REF and EXEC_SCN_EX|EM (newest first) and end with event 30004; the filter wheel
     /// ~OFIL:POS[?], ~OFIL:STEPS (event 30035 with the position), ~OFIL:SECORDWL and its alignment
     /// OFIL:ALIGN 1 (event 30039: 1 valid, 0 not; buffers OFIL_ALIGN, OFIL_ALIGN_OFFSETS); ACQM,
-    /// ACQM:EVAL, PMT, REF:GAIN, ABRT; the lamp's counter ACT:CNT? "LAMP_ON" (seconds).
+    /// ACQM:EVAL, PMT, REF:GAIN; the lamp's counter ACT:CNT? "LAMP_ON" (seconds); the 3D scan: STRS -1
+    /// starts the analysis and run (states 110, 104), ~SCAN:SELECT takes it (the sample and reference
+    /// of every Em by Ex point on RAWD as scan signals 5 and 6, between the analysis, run and scan
+    /// start and stop records), ABRT ends it (states 103, 129 ready to start a scan, and 111 last).
     /// The reference diode sees the Ex grating's light behind the filter wheel; the wheel blocks the
     /// light while it stands off its aligned angle (FilterOffsetSteps not a multiple of 3200).
     /// </summary>
@@ -25,6 +28,7 @@ namespace LicopModuleStandIn
     {
         private const int StepsPerTurn = 1843200, FilterStepsPerTurn = 3200;
         private const double SlitsAngle = 0.40142572795869574;
+        private const int AnalysisStartRecord = 1, AnalysisStopRecord = 2, RunStartRecord = 3, RunStopRecord = 4, ScanStartRecord = 7, ScanStopRecord = 8, ScanDataRecord = 16;
         private const int GratingMoved = 30003, VeloScanDone = 30004, FilterMoved = 30035, FilterAlignValid = 30039;
         private static readonly int[] GroovesPerM = { 1125000, 1500000 };
         private static readonly int[] DiffractionOrder = { -1, 1 };
@@ -34,6 +38,7 @@ namespace LicopModuleStandIn
         private readonly int[] mPosition = { 285311, 240000 };
         private double[] mCalibration = { 285311, 0, 0, 0, 240000, 0, 0, 0 };
         private readonly Dictionary<string, List<string>> mBuffers = new Dictionary<string, List<string>>();
+        private int mRecordNumber;
         private int mMasterMode, mPmtGain = 1, mRefGain = 1, mFilterPosition = 1;
         private string mSecondOrderAutomatic = "1,340";
 
@@ -53,7 +58,46 @@ namespace LicopModuleStandIn
                 case "ACQM:EVAL": EvalMode = Number(argument, 0, 1) == 1; return "";
                 case "PMT": mPmtGain = (int)Number(argument, 0, 2); return "";
                 case "REF:GAIN": mRefGain = (int)Number(argument, 0, 1); return "";
-                case "ABRT": Raise("ES", 111, 0); return "";
+                case "ABRT":
+                    Raise("ES", 103, 0);
+                    Raise("ES", 129, 0);
+                    Raise("ES", 111, 0);
+                    return "";
+                case "RAWD:SCANSTOR:SET":
+                case "RESULT:SCAN:SET":
+                case "STPT":
+                    return "";
+                case "STRS":
+                    if (!LampOn)
+                        throw new InvalidOperationException();
+                    Raise("ES", 110, 0);
+                    Raise("ES", 104, 0);
+                    return "";
+                case "~SCAN:SELECT":
+                    {
+                        double[] scan = values.Select(v => Number(v, 0, 100000)).ToArray();
+                        if (scan.Length < 9 || scan[2] <= 0 || scan[7] <= 0)
+                            throw new ArgumentException(argument);
+                        List<int> sample = new List<int>(), reference = new List<int>();
+                        for (double em = scan[0]; em <= scan[1]; em += scan[2])
+                            for (double ex = scan[3]; ex <= scan[4]; ex += scan[7])
+                            {
+                                mPosition[0] = Steps(0, ex);
+                                mPosition[1] = Steps(1, em);
+                                sample.Add((int)Sample(mPosition[0], mPosition[1]));
+                                reference.Add((int)Math.Min(Reference(mPosition[0]), int.MaxValue));
+                            }
+                        After(50, () =>
+                        {
+                            // The points go an Em row a record.
+                            int row = (int)((scan[4] - scan[3]) / scan[7]) + 1;
+                            IEnumerable<byte[]> rows = Enumerable.Range(0, sample.Count / row).SelectMany(i => new[] { ScanData(5, sample.Skip(i * row).Take(row).ToList()), ScanData(6, reference.Skip(i * row).Take(row).ToList()) });
+                            foreach (byte[] record in new[] { Record(AnalysisStartRecord, 44, 10, 1, 14, 1000), Record(RunStartRecord, 30, 18, 1), ScanStart(5), ScanStart(6) }.Concat(rows)
+                                .Concat(new[] { ScanStop(5), ScanStop(6), Record(RunStopRecord, 30, 18, 1), Record(AnalysisStopRecord, 30, 18, 1) }))
+                                Server.SendToAll(this, "RAWD", record);
+                        });
+                        return "";
+                    }
                 case "ACT:CNT?":
                     if (argument.Trim('"', '\'') != "LAMP_ON")
                         throw new ArgumentException(argument);
@@ -142,14 +186,14 @@ namespace LicopModuleStandIn
             return light + 0.02 * Math.Exp(-Math.Pow((nm - 480) / 250, 2) / 2);
         }
 
-        /// <summary>What the filter wheel lets through at a wavelength: open, the second-order filter (above 340 nm and the zero order), shutter.</summary>
+        /// <summary>What the filter wheel lets through at a wavelength: open, the second-order filter (above 280 nm and the zero order), shutter.</summary>
         private double FilterTransmission(double nm)
         {
             if (FilterOffsetSteps % FilterStepsPerTurn != 0)
                 return 0;
             switch (mFilterPosition)
             {
-                case 2: return nm < 1 ? 0.5 : nm >= 340 ? 0.9 : 0.001;
+                case 2: return nm < 1 ? 0.5 : nm >= 280 ? 0.9 : 0.001;
                 case 3: return 0;
                 default: return 1;
             }
@@ -169,7 +213,7 @@ namespace LicopModuleStandIn
         {
             double ex = Wavelength(0, exPosition), em = Wavelength(1, emPosition);
             double raman = ex < 1 ? 0 : 1e7 / (1e7 / ex - 3400);
-            double scattered = Math.Exp(-Math.Pow((em - ex) / 4, 2) / 2) + 0.02 * Math.Exp(-Math.Pow((em - raman) / 5, 2) / 2);
+            double scattered = Math.Exp(-Math.Pow((em - ex) / 2, 2) / 2) + 0.2 * Math.Exp(-Math.Pow((em - raman) / 5, 2) / 2);
             return Math.Min(200 + ExLight(exPosition) * FilterTransmission(ex) * scattered * new[] { 4000, 30000, 300000 }[mPmtGain], 47144);
         }
 
@@ -221,6 +265,51 @@ namespace LicopModuleStandIn
         protected override IEnumerable<int> StateEvents()
         {
             yield return LampOn ? LampStateOn : LampStateOff;
+            yield return 103;
+            yield return 129;
+        }
+
+        /// <summary>A RAWD record of a type: its number, format revision 1, and 4-byte numbers at the given offsets (offset, value, ...).</summary>
+        private byte[] Record(int type, int length, params int[] numbers)
+        {
+            byte[] record = new byte[length];
+            FluorescenceDetectorModule.Put(record, 0, ++mRecordNumber, 4);
+            record[4] = 1;
+            record[5] = (byte)type;
+            for (int i = 0; i + 1 < numbers.Length; i += 2)
+                FluorescenceDetectorModule.Put(record, numbers[i], numbers[i + 1], 4);
+            return record;
+        }
+
+        /// <summary>A scan signal's start: run 1, the signal, standard scan parameters (30001).</summary>
+        private byte[] ScanStart(int signal)
+        {
+            byte[] record = Record(ScanStartRecord, 40, 10, 1);
+            FluorescenceDetectorModule.Put(record, 14, signal, 2);
+            record[20] = 1;
+            FluorescenceDetectorModule.Put(record, 37, 30001, 2);
+            return record;
+        }
+
+        /// <summary>A scan signal's stop: run 1, the signal, stopped normally.</summary>
+        private byte[] ScanStop(int signal)
+        {
+            byte[] record = Record(ScanStopRecord, 18, 10, 1);
+            FluorescenceDetectorModule.Put(record, 14, signal, 2);
+            return record;
+        }
+
+        /// <summary>A scan signal's points as Int32 counts, scale 1.</summary>
+        private byte[] ScanData(int signal, IList<int> counts)
+        {
+            byte[] record = Record(ScanDataRecord, 58 + 4 * counts.Count, 12, 1, 16, mRecordNumber + 1, 38, 1, 46, 1, 50, 1, 54, 1);
+            FluorescenceDetectorModule.Put(record, 10, signal, 2);
+            FluorescenceDetectorModule.Put(record, 28, 30, 2);
+            FluorescenceDetectorModule.Put(record, 30, 6, 2);
+            FluorescenceDetectorModule.Put(record, 32, counts.Count, 2);
+            for (int i = 0; i < counts.Count; i++)
+                FluorescenceDetectorModule.Put(record, 58 + 4 * i, counts[i], 4);
+            return record;
         }
 
         /// <summary>Does an action under the module's lock a little later (an event after the command's reply).</summary>

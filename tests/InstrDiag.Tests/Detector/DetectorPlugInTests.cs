@@ -491,6 +491,17 @@ namespace InstrDiag.Tests.Detector
         }
 
         [Fact]
+        public void SolarisWavelengthAccuracyTestFindsTheRamanPeaksOfTheMercuryLinesInTwo3DScans()
+        {
+            RESULT result = Run("_SolarisWavelengthAccuracyTest", solaris);
+
+            Assert.Equal(TESTSTATUS.Done, result.TESTSTATUS);
+            // The peaks lie at the mercury lines (313.2, 435.8 nm) and water's Raman band 3400 1/cm further, within a nanometre of the expected wavelengths.
+            foreach (string point in new[] { "Point AEx", "Point AEm", "Point BEx", "Point BEm" })
+                Assert.InRange(Number(result, point), -1, 1);
+        }
+
+        [Fact]
         public void SolarisTestOnAModuleOfAnotherTypeFailsInItsFirstStep()
         {
             RESULT result = Run("_SolarisIntensityScan", dad);
