@@ -115,6 +115,8 @@ namespace Agilent.LabDeviceToolkit.IO
                         return LCSignalData.RecordTypes.NonEquidistantData;
                     case 16:
                         return LCSignalData.RecordTypes.ScanData;
+                    case 30:
+                        return LCSignalData.RecordTypes.SCAN_READY;
                 }
             }
             return LCSignalData.RecordTypes.Unknown;

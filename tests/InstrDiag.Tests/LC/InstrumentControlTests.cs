@@ -60,7 +60,7 @@ namespace InstrDiag.Tests.LC
         }
 
         [Fact]
-        public void FluorescenceDetectorScansAnEmissionSpectrumAndRestoresItsTimeTableWhenAborted()
+        public void FluorescenceDetectorScansAnEmissionSpectrumToItsEndAndRestoresItsTimeTableWhenAborted()
         {
             var fldModule = new FluorescenceDetectorModule(standIn, "G1321B", "DEAAF00006");
             standIn.Modules.Add(fldModule);
@@ -70,8 +70,10 @@ namespace InstrDiag.Tests.LC
             {
                 ICL_Det_Highlight fld = new ICL_Instrument(fldDriver).GetModules<ICL_Det_Highlight>().Single();
                 Assert.True(fld.SendCommand("AT:EX1 1.50,1,300").IsAcceptedCommand);
+                ICL_Det_FLD.ScanResult completed = null;
                 ICL_Det_FLD.ScanState? ended = null;
-                var done = new System.Threading.ManualResetEvent(false);
+                var done = new System.Threading.AutoResetEvent(false);
+                fld.ScanComplete += (sender, result) => { completed = result; done.Set(); };
                 fld.ScanFailed += (sender, state, ex) => { ended = state; done.Set(); };
                 var emission = new ICL_Det_FLD.ScanParameters2D
                 {
@@ -82,18 +84,27 @@ namespace InstrDiag.Tests.LC
                 ICL_Det_FLD.ScanHandle handle = fld.StartScanAsync(emission);
                 // One scan at a time.
                 Assert.Throws<InvalidOperationException>(() => fld.StartScanAsync(emission));
-                InstrDiag.Tests.TestSet.TestSetRunTests.WaitFor(() => handle.ProgressPercent == 100.0, 20);
-
-                // The spectrum of the sample (emitting at 350 nm) over the range the detector scanned.
-                var spectrum = Assert.IsType<ICL_Det_FLD.ScanResult2D>(handle.Result);
-                Assert.Equal(51, spectrum.Data.Count);
-                Assert.Equal(350, 300 + 2 * spectrum.Data.IndexOf(spectrum.Data.Max()));
-                Assert.Equal(new[] { 300.0, 400.0, 2.0 }, new[] { spectrum.ScanParameters.StartWavelengthNm, spectrum.ScanParameters.StopWavelengthNm, spectrum.ScanParameters.StepSizeNm });
                 // The detector was set up for it.
+                InstrDiag.Tests.TestSet.TestSetRunTests.WaitFor(() => fldModule.Scans.Count == 1, 20);
                 Assert.Equal(new[] { "-18" }, fldModule.Scans);
                 Assert.Equal(new[] { "12", "1,280", "300,400,2" }, new[] { fldModule.Setting("PMT"), fldModule.Setting("EX1"), fldModule.Setting("EMSC") });
 
-                // Aborted, the scan ends as such and the detector's time table is put back.
+                // The scan-ready record ends it with the spectrum of the sample (emitting at 350 nm) over
+                // the range the detector scanned; the scan storage is freed and the time table put back.
+                Assert.True(done.WaitOne(TimeSpan.FromSeconds(20)));
+                Assert.Null(ended);
+                Assert.Equal(ICL_Det_FLD.ScanState.FINISHED, handle.State);
+                var spectrum = Assert.IsType<ICL_Det_FLD.ScanResult2D>(completed);
+                Assert.Same(handle.Result, spectrum);
+                Assert.Equal(100.0, handle.ProgressPercent);
+                Assert.Equal(51, spectrum.Data.Count);
+                Assert.Equal(350, 300 + 2 * spectrum.Data.IndexOf(spectrum.Data.Max()));
+                Assert.Equal(new[] { 300.0, 400.0, 2.0 }, new[] { spectrum.ScanParameters.StartWavelengthNm, spectrum.ScanParameters.StopWavelengthNm, spectrum.ScanParameters.StepSizeNm });
+                Assert.False(fldModule.ScanStorage);
+                Assert.Equal(new[] { "AT:EX1 1.50,1,300" }, fldModule.TimeTable);
+
+                // Aborted, the next scan ends as such and the detector's time table is put back.
+                handle = fld.StartScanAsync(emission);
                 fld.AbortScan(handle);
                 Assert.True(done.WaitOne(TimeSpan.FromSeconds(20)));
                 Assert.Equal(ICL_Det_FLD.ScanState.ABORTED, ended);
