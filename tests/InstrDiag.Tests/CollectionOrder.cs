@@ -37,7 +37,10 @@ namespace InstrDiag.Tests
                     // and stall the windows of the tests.
                     while (true)
                     {
-                        Application.DoEvents();
+                        // A callback that throws (the program would show it) must not end this
+                        // loop: the test host lets such a thread die, and every later post waits.
+                        try { Application.DoEvents(); }
+                        catch (System.Exception) { }
                         Thread.Sleep(20);
                     }
                 }) { IsBackground = true, Name = "WinForms post loop" };
