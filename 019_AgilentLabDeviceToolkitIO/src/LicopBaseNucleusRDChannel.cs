@@ -136,6 +136,7 @@ namespace Agilent.LabDeviceToolkit.IO
                         return GetNumberFrom2ByteStream(bytesTemp, 14);
                     case LCSignalData.RecordTypes.CompleteMonitorInfo:
                         return GetNumberFrom2ByteStream(bytesTemp, 32);
+                    case LCSignalData.RecordTypes.SampleMonitorData:
                     case LCSignalData.RecordTypes.Data:
                         return GetNumberFrom2ByteStream(bytesTemp, 10);
                     case LCSignalData.RecordTypes.NonEquidistantData:
@@ -295,7 +296,6 @@ namespace Agilent.LabDeviceToolkit.IO
                     case LCSignalData.RecordTypes.SampleMonitorInfo:
                         break;
                     case LCSignalData.RecordTypes.SampleMonitorData:
-                        break;
                     case LCSignalData.RecordTypes.Data:
                         Data.SignalID = (int)GetNumberFrom2ByteStream(bytesTemp, 10);
                         Data.RunID = (int)GetNumberFrom4ByteStream(bytesTemp, 12);

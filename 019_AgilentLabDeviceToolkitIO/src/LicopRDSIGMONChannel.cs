@@ -38,6 +38,7 @@ namespace Agilent.LabDeviceToolkit.IO
                StoreDataStartSignalParams(signalData);
                break;
 
+            case LCSignalDataBase.RecordTypes.SampleMonitorData:
             case LCSignalDataBase.RecordTypes.Data:
             case LCSignalDataBase.RecordTypes.DataDNMMonitorInfo:
             case LCSignalDataBase.RecordTypes.DataIPGMonitorInfo:

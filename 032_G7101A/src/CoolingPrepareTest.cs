@@ -167,8 +167,7 @@ namespace G7101A
                     else
                     {
                         Instrument.SendCommand(CEModule, "RAWD:SIGMON 0");
-                        // This set is 24, 26 and 27.
-                        Instrument.SendCommand(CEModule, "RAWD:CSIGMON:SET 24,26,27");
+                        Instrument.SendCommand(CEModule, "RAWD:CSIGMON:SET 25,26,27");
                         Instrument.SendCommand(CEModule, "RAWD:SIGMON:TIME 10");
                         Instrument.SendCommand(CEModule, "RAWD:SIGMON 1");
                         Procedure.PerformNextStep();

@@ -246,6 +246,9 @@ namespace LicopModuleStandIn
         /// <summary>The clearance between each lifter's finger (1..3) and the tray, in encoder steps; it grows as the tray belt slackens.</summary>
         public int[] LiftFingerClearance { get; private set; }
 
+        /// <summary>False once the tray temperature sensor is unplugged.</summary>
+        public bool TraySensorConnected { get; set; } = true;
+
         /// <summary>The seconds the capillary has been flushed (FLSH).</summary>
         public double FlushedSeconds { get; private set; }
 
@@ -330,6 +333,12 @@ namespace LicopModuleStandIn
                         FlushedSeconds += seconds;
                         return "";
                     }
+                case "VIALHANDLER:UNLOADVIAL":
+                    {
+                        // The vial of this tray position goes back from the lifter that holds it.
+                        int lifter = Array.IndexOf(Lifters, (int)Number(argument, 1, 50), 1);
+                        return lifter > 0 ? Unload(lifter) : "";
+                    }
                 case "RINL": return Unload(1);
                 case "ROUT": return Unload(2);
                 case "RRPL": return Unload(3);
@@ -385,7 +394,12 @@ namespace LicopModuleStandIn
             yield return (NotReadyBits & VialHandlerInitializing) != 0 ? 15090 : VialHandlerReady;
         }
 
-        /// <summary>The signals: 11 system pressure, 12 system vacuum, 14 injection and 15 external pressure (mbar, as the sensors read them).</summary>
+        /// <summary>
+        /// The signals: 11 system pressure, 12 system vacuum, 14 injection and 15 external pressure
+        /// (mbar, as the sensors read them); 22 the tray temperature (a disconnected sensor reads
+        /// 62.57), 25 the cassette temperature, 26 and 27 the Peltier element's cold and hot side
+        /// (°C, as ACT:PELTIERTEMPERATURE? reads them).
+        /// </summary>
         protected override double? SignalValue(int signal)
         {
             switch (signal)
@@ -394,9 +408,16 @@ namespace LicopModuleStandIn
                 case 12: return Vacuum + mVacuumOffset;
                 case 14:
                 case 15: return Pressure;
+                case 22: return TraySensorConnected ? Ambient : 62.57;
+                case 25: return CassetteTemperature;
+                case 26: return CassetteTemperature - 2;
+                case 27: return Ambient + 5;
                 default: return null;
             }
         }
+
+        /// <summary>The CE module's signal monitor sends sample monitor data records.</summary>
+        protected override int DataRecordType { get { return 13; } }
 
         protected override string TestText(string name)
         {
@@ -539,11 +560,26 @@ namespace LicopModuleStandIn
                 return "ACT:LAMP " + Lamp.ToString(Invariant) + ";ACT:CNT " + Counter("D_ON");
         }
 
+        /// <summary>Ready for a start (129).</summary>
+        protected override IEnumerable<int> StateEvents()
+        {
+            yield return 129;
+        }
+
+        /// <summary>Signal 0: the absorbance (mAU), a steady baseline.</summary>
+        protected override double? SignalValue(int signal)
+        {
+            return signal == 0 ? 0 : (double?)null;
+        }
+
         protected override void TickModule(DateTime now)
         {
             lock (Sync)
+            {
                 if (Lamp == 1)
                     Counters["D_ON"] += 0.1;
+                TickSignalMonitor(now);
+            }
         }
 
         private string Counter(string name)

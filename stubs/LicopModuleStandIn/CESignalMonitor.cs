@@ -2,7 +2,8 @@
 // RAWD:SIGMON 1 switches it on, the module sends on RDSIGMON, for each chosen signal it has
 // (RAWD:CSIGMON:SET), a complete monitor info record (record type 11: the time base, the sample
 // interval that RAWD:SIGMON:TIME sets in milliseconds, values as 32-bit integers in hundredths of
-// the signal's unit), then data records (type 14) with the samples taken since the last one,
+// the signal's unit), then data records (type 14; the CE module's are sample monitor data, type
+// 13, laid out alike) with the samples taken since the last one,
 // sent with the module's 100 ms tick. Numbers are big-endian, as the controller reads them.
 using System;
 using System.Collections.Generic;
@@ -20,6 +21,9 @@ namespace LicopModuleStandIn
 
         /// <summary>Milliseconds between two samples of a monitored signal (RAWD:SIGMON:TIME).</summary>
         public int SampleMilliseconds { get; private set; } = 100;
+
+        /// <summary>The record type of the monitor's data records: data (14), unless a module sends sample monitor data (13).</summary>
+        protected virtual int DataRecordType { get { return DataRecord; } }
 
         /// <summary>A signal's value now, null if the module has no such signal.</summary>
         protected virtual double? SignalValue(int signal)
@@ -80,7 +84,7 @@ namespace LicopModuleStandIn
 
         private byte[] Data(int signal, List<int> values)
         {
-            byte[] record = Header(DataRecord, 30 + 4 * values.Count);
+            byte[] record = Header(DataRecordType, 30 + 4 * values.Count);
             Put(record, 10, signal, 2);
             Put(record, 16, mRecordNumber, 4);
             Put(record, 20, values.Count, 2);

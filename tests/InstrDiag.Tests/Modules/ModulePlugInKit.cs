@@ -18,7 +18,8 @@ namespace InstrDiag.Tests.Modules
     /// Runs a module plug-in's test from its shipped test set through the test-set engine against
     /// the LC module stand-in (with the modules a test class adds); every dialog that opens is
     /// noted and answered OK, unless Answers names another answer for a text the noted dialog
-    /// holds (its type name, a label's, check box's or text box's text).
+    /// holds (its type name, a label's, check box's or text box's text); OperatorAction first does
+    /// what the dialog asks.
     /// </summary>
     public abstract class ModulePlugInKit : IDisposable
     {
@@ -28,6 +29,8 @@ namespace InstrDiag.Tests.Modules
         protected readonly Dictionary<string, DialogResult> Answers = new Dictionary<string, DialogResult>();
         /// <summary>The text typed into the text boxes of a dialog before it is answered, by a text the noted dialog holds.</summary>
         protected readonly Dictionary<string, string> Inputs = new Dictionary<string, string>();
+        /// <summary>What the operator does when a dialog shows, given its note, before it is answered (unless the program closed it first).</summary>
+        protected Action<string> OperatorAction;
         private readonly HashSet<Form> answered = new HashSet<Form>();
         private IxteVexDevDrv driver;
 
@@ -45,7 +48,7 @@ namespace InstrDiag.Tests.Modules
             }
         }
 
-        public void Dispose()
+        public virtual void Dispose()
         {
             driver?.Connection.Disconnect();
             StandIn.Dispose();
@@ -54,28 +57,41 @@ namespace InstrDiag.Tests.Modules
         /// <summary>The shipped test set with only the test of this ID, run on the module, its library from the test folder.</summary>
         protected static TESTSET TestSetOf(string file, string testId, string moduleUid)
         {
+            return TestSetOf(file, moduleUid, new[] { testId });
+        }
+
+        /// <summary>The shipped test set with the tests of these IDs (as _1, _2, ... in the file's order), run on the module, values changed as given (name, value, ...).</summary>
+        protected static TESTSET TestSetOf(string file, string moduleUid, string[] testIds, params string[] values)
+        {
             string folder = PlugInBuilder.NewFolder();
-            XElement test = XDocument.Load(Path.Combine(Bin, file)).Descendants("TEST").Single(t => (string)t.Attribute("ID") == testId);
-            test.SetAttributeValue("ID", "_1");
-            XElement lib = test.Element("LIB").Element("LIBNAME");
-            lib.Value = Path.Combine(Bin, lib.Value);
-            test.Element("TEST_SPECIFIC").Element("GENERAL").AddFirst(new XElement("MODULE_UID", moduleUid));
+            XElement[] tests = XDocument.Load(Path.Combine(Bin, file)).Descendants("TEST").Where(t => testIds.Contains((string)t.Attribute("ID"))).ToArray();
+            for (int i = 0; i < tests.Length; i++)
+            {
+                tests[i].SetAttributeValue("ID", "_" + (i + 1));
+                XElement lib = tests[i].Element("LIB").Element("LIBNAME");
+                lib.Value = Path.Combine(Bin, lib.Value);
+                tests[i].Element("TEST_SPECIFIC").Element("GENERAL").AddFirst(new XElement("MODULE_UID", moduleUid));
+                for (int v = 0; v + 1 < values.Length; v += 2)
+                    foreach (XElement value in tests[i].Descendants("VALUE").Where(e => (string)e.Element("NAME") == values[v]))
+                        value.Element("VALUEVAL").Value = values[v + 1];
+            }
             XElement testSet = new XElement("TESTSET", new XAttribute("NAME", "Plug-in"),
                 new XElement("RESULT_LOG_CONFIGURATION",
                     new XElement("RESULT_LOG_PATH", folder),
                     new XElement("RESULT_LOG_FILENAME", new XElement("FIXEDSTRING", "Run")),
                     new XElement("RESULT_LOG_EXTENSION", "lrs"),
                     new XElement("RESULT_LOG_SAVEMODE", "RESULT_SAVEMODE_RUN")),
-                test);
+                tests);
             string xmlFile = Path.Combine(folder, "TestSet.xml");
             testSet.Save(xmlFile);
             return TESTSET.DeSerializeTestsetXML(xmlFile);
         }
 
         /// <summary>
-        /// Runs the test set's test (a tool is only selected, as by the operator, until its screen
-        /// shows; whileShown then sees the window) and returns its last result. A tool of another
-        /// number than 1 in a fuller test set is selected by toolNumber.
+        /// Runs the test set's tests in order (whileShown sees the window while they run; a tool is
+        /// only selected, as by the operator, until its screen shows, and whileShown then sees it)
+        /// and returns the last test's last result. A tool of another number than 1 in a fuller
+        /// test set is selected by toolNumber.
         /// </summary>
         protected RESULT Run(TESTSET testSet, int seconds = 60, string toolScreen = null, Action<Form> whileShown = null, int toolNumber = 1)
         {
@@ -105,7 +121,8 @@ namespace InstrDiag.Tests.Modules
                         throw new InvalidOperationException("the test set did not start; " + string.Join(" / ", Dialogs));
                     if (toolScreen == null)
                     {
-                        app.StartTestRun(new List<int> { 1 });
+                        app.StartTestRun(Enumerable.Range(1, testSet.Tests.Length).ToList());
+                        whileShown?.Invoke(form);
                         TestSetRunTests.WaitFor(() => runDone, seconds);
                     }
                     else
@@ -119,8 +136,8 @@ namespace InstrDiag.Tests.Modules
                         tree.SelectedNode = node;
                         try { TestSetRunTests.WaitFor(() => AllControls(form).Any(c => c.GetType().Name == toolScreen), 30); }
                         catch (TimeoutException) { throw new TimeoutException(toolScreen + " did not show; dialogs: " + string.Join(" / ", Dialogs)); }
+                        whileShown?.Invoke(form);
                     }
-                    whileShown?.Invoke(form);
                 }
                 finally
                 {
@@ -134,7 +151,7 @@ namespace InstrDiag.Tests.Modules
                     app.ExitApplication();
                 }
             }
-            return testSet.Tests[0].RESULTS?.Last();
+            return testSet.Tests.Last().RESULTS?.Last();
         }
 
         private void AnswerDialogs(Form main)
@@ -151,14 +168,21 @@ namespace InstrDiag.Tests.Modules
                     Dialogs.Add(note);
                 DialogResult answer = Answers.Where(a => note.Contains(a.Key)).Select(a => a.Value).DefaultIfEmpty(DialogResult.OK).First();
                 string input = Inputs.Where(i => note.Contains(i.Key)).Select(i => i.Value).FirstOrDefault();
-                dialog.BeginInvoke(new MethodInvoker(() =>
+                OperatorAction?.Invoke(note);
+                try
                 {
-                    if (input != null)
-                        foreach (TextBox box in AllControls(dialog).OfType<TextBox>())
-                            box.Text = input;
-                    dialog.DialogResult = answer;
-                    dialog.Close();
-                }));
+                    dialog.BeginInvoke(new MethodInvoker(() =>
+                    {
+                        if (dialog.IsDisposed)
+                            return;
+                        if (input != null)
+                            foreach (TextBox box in AllControls(dialog).OfType<TextBox>())
+                                box.Text = input;
+                        dialog.DialogResult = answer;
+                        dialog.Close();
+                    }));
+                }
+                catch (InvalidOperationException) { }
             }
         }
 
