@@ -4,7 +4,8 @@
 // the module sends on RDSIGMON, for each chosen signal it has, a complete monitor info record
 // (record type 11: the time base, the sample interval that RAWD:SIGMON:TIME sets in the module's
 // steps, milliseconds unless it says otherwise, values as 32-bit integers in the signal's counts
-// per unit), then data records (type 14) with the samples taken since the last one, sent with the
+// per unit), then data records (type 14; the CE module's are sample monitor data, type 13, laid
+// out alike) with the samples taken since the last one, sent with the
 // module's tick (TickSignalMonitor, which a module may also call at its own point of its tick).
 // Numbers are big-endian, as the controller reads them.
 using System;
@@ -29,6 +30,9 @@ namespace LicopModuleStandIn
 
         /// <summary>Milliseconds of one step of RAWD:SIGMON:TIME.</summary>
         protected virtual int SampleTimeStep { get { return 1; } }
+
+        /// <summary>The record type of the monitor's data records: data (14), unless a module sends sample monitor data (13).</summary>
+        protected virtual int DataRecordType { get { return DataRecord; } }
 
         /// <summary>A signal's value now, null if the module has no such signal.</summary>
         protected virtual double? SignalValue(int signal)
@@ -120,7 +124,7 @@ namespace LicopModuleStandIn
 
         private byte[] Data(int signal, List<int> values)
         {
-            byte[] record = Header(DataRecord, 30 + 4 * values.Count);
+            byte[] record = Header(DataRecordType, 30 + 4 * values.Count);
             Put(record, 10, signal, 2);
             Put(record, 16, mRecordNumber, 4);
             Put(record, 20, values.Count, 2);
