@@ -16,7 +16,7 @@ namespace LicopModuleStandIn
     /// DEL, RSET) that run their commands in order and report event 300 with the EVNT parameter,
     /// the analysis state (STAT?, ABRT/STOP report event 129) and "~ev" (an event of the caller's
     /// choice: ~ev "V",99999,42 sends event EV 99999 with parameter 42), and the signal monitor
-    /// (channel RDSIGMON, see CESignalMonitor.cs).
+    /// (channel RDSIGMON, see StandInModule.SignalMonitor.cs).
     /// </summary>
     public abstract partial class CEModuleBase : StandInModule
     {
@@ -568,7 +568,6 @@ namespace LicopModuleStandIn
             {
                 if (Lamp == 1)
                     Counters["D_ON"] += 0.1;
-                TickSignalMonitor(now);
             }
         }
 

@@ -3,7 +3,7 @@
 // Compact LC plug-in reads from it: the wavelength of signal A (ACT:SIG1?) and the detector's
 // output (ACT:OUT?, signal A in mAU; 0 while the lamp is off), and its lamp's state (UV lamp on 7404 or
 // off 7403) for a controller that opens the EV channel. Its signal monitor (RDSIGMON, see
-// CESignalMonitor.cs) has signal 0, the absorbance of the flow in counts of 2^-24 AU: the
+// StandInModule.SignalMonitor.cs) has signal 0, the absorbance of the flow in counts of 2^-24 AU: the
 // Compact LC pump's channel B carries a marker that absorbs MarkerAbsorbance AU at 100 % B.
 // Not a model of real hardware.
 using System.Collections.Generic;

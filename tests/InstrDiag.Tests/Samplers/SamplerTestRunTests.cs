@@ -65,8 +65,13 @@ namespace InstrDiag.Tests.Samplers
         {
             var done = new System.Collections.Generic.HashSet<string>();
             var timer = new Timer { Interval = 100 };
+            System.Threading.Thread owner = System.Threading.Thread.CurrentThread;
             timer.Tick += (s, e) =>
             {
+                // Mono fires a timer on whichever thread pumps messages (a test's worker may): the
+                // operator acts on the test's own window thread only.
+                if (System.Threading.Thread.CurrentThread != owner)
+                    return;
                 // a message box with the test's settings: only the given action answers it
                 foreach (Form dialog in Application.OpenForms.OfType<UICustomMessageBox>().Where(d => d.Visible).ToList())
                 {
