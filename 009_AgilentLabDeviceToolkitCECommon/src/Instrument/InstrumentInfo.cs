@@ -128,6 +128,13 @@ namespace Agilent.LabDeviceToolkit.CE.Common.Instrument
         /// <summary>Whether an action can start now; the base needs the modules and the connection.</summary>
         public virtual bool IsReadyToRun(out string localizedMessage)
         {
+            return IsReadyToStart(out localizedMessage);
+        }
+
+        // The vial checks start from this one, not from IsReadyToRun, which vial actions (MoveTray,
+        // VialAction) override to call the vial checks: that recursion overflowed the stack.
+        private bool IsReadyToStart(out string localizedMessage)
+        {
             localizedMessage = string.Empty;
             if (!IsInitialized())
             {
@@ -148,7 +155,7 @@ namespace Agilent.LabDeviceToolkit.CE.Common.Instrument
         /// </summary>
         public virtual bool IsReadyToRunVialHandler(bool checkTrayDoor, out string localizedMessage)
         {
-            if (!IsReadyToRun(out localizedMessage))
+            if (!IsReadyToStart(out localizedMessage))
                 return false;
             LCEventData handler = m_Instrument.LookupStateMachine(m_CEModule, "VialHandler");
             if (handler == null || handler.CodeNumber != (int)VialHandlerState.Ready)

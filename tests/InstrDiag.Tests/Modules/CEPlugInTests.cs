@@ -117,5 +117,28 @@ namespace InstrDiag.Tests.Modules
             Assert.Contains(Dialogs, d => d.Contains("Pressure Offset Open Bottles"));
             Assert.Contains(Dialogs, d => d.Contains("Pressure Offset Close Bottles"));
         }
+
+        [Fact]
+        public void MoveTrayTurnsTheTrayToTheVialAndEndsWhenTheTrayHasHadItsTime()
+        {
+            bool doneAtOnce = true;
+            Run(TestSetOf("CECommon.testset.xml", "_CEControlScreen", CEId), toolScreen: "IRPSystemUI", whileShown: form =>
+            {
+                Control ui = FindByTypeName(form, "IRPSystemUI");
+                TabPage core = AllControls(ui).OfType<TabPage>().First(t => t.Name == "tabPage_CoreSystem");
+                ((TabControl)core.Parent).SelectedTab = core;
+                AllControls(ui).OfType<NumericUpDown>().First(n => n.Name == "numVialTray").Value = 17;
+                Click(ui, "btnMoveTray");
+                Button move = AllControls(ui).OfType<Button>().First(b => b.Name == "btnMoveTray");
+                doneAtOnce = move.Enabled;
+                TestSetRunTests.WaitFor(() => ce.TrayPosition == 17, 30);
+                // The action gives the tray its time (2 s) before it offers the button again.
+                TestSetRunTests.WaitFor(() => move.Enabled, 60);
+            });
+
+            Assert.False(doneAtOnce);
+            Assert.Equal(17, ce.TrayPosition);
+            Assert.Empty(Dialogs);
+        }
     }
 }
