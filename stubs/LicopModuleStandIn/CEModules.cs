@@ -158,7 +158,9 @@ namespace LicopModuleStandIn
     /// event 15020 once reached; PRSC 0 and 2 release them, event 15561; 3 forced ready and 4 hold
     /// keep them), the cassette temperature analysis flag, a tray of 50 vial
     /// positions and three lifters (inlet 1, outlet 2, replenish 3: VIALHANDLER:LOADVIAL
-    /// lifter,mode,position and RINL/ROUT/RRPL report event 15550, TRAY:MOVEVIAL event 15510),
+    /// lifter,mode,position and RINL/ROUT/RRPL report event 15550 and the vial handler ready again
+    /// (15091); LIFTER:MOVETOINDEX lifter,steps and LIFTER:GETINDEX? set and read a lifter's height
+    /// in motor steps, LOFS? the load offset (mm); TRAY:MOVEVIAL event 15510),
     /// the cassette temperature (moves towards its setpoint while controlled) and the ambient
     /// temperature of the leak sensor (ACT:LEAK?). POFS calibrates the pressure sensors' zero
     /// (event 15560). The top cover (not-ready bit 20, events
@@ -186,6 +188,8 @@ namespace LicopModuleStandIn
             for (int position = 1; position <= 50; position++)
                 Tray[position] = 1;
             Lifters = new int[4];
+            LifterSteps = new int[4];
+            LoadOffset = 3;
             MarkerWidth = 42;
             LiftFingerDeviation = new[] { 0, 12, 20, 8 };
             LiftFingerClearance = new[] { 0, 30, 36, 33 };
@@ -211,6 +215,10 @@ namespace LicopModuleStandIn
         public int[] Tray { get; private set; }
         /// <summary>The tray position of the vial on each lifter (1..3), 0 for none.</summary>
         public int[] Lifters { get; private set; }
+        /// <summary>Each lifter's (1..3) height in motor steps (0 at the bottom, negative upwards).</summary>
+        public int[] LifterSteps { get; private set; }
+        /// <summary>The load offset the Loaded lifter height is lowered by (mm).</summary>
+        public int LoadOffset { get; set; }
         /// <summary>The tray position in front of the vial sensor.</summary>
         public int TrayPosition { get; private set; }
         /// <summary>True once POFS has zeroed the pressure sensors (they read a few mbar off before).</summary>
@@ -306,7 +314,7 @@ namespace LicopModuleStandIn
                             throw new InvalidOperationException();
                         Lifters[lifter] = position;
                         Tray[position] = lifter + 1;
-                        Later(300, () => Raise("EF", 15550, lifter));
+                        Later(300, () => { Raise("EF", 15550, lifter); Raise("ES", VialHandlerReady, 0); });
                         return "";
                     }
                 case "FLSH":
@@ -337,6 +345,15 @@ namespace LicopModuleStandIn
                     {
                         int lifter = (int)Number(argument, 1, 3);
                         return lifter + "," + Lifters[lifter];
+                    }
+                case "LOFS?": return LoadOffset.ToString(Invariant);
+                case "LIFTER:MOVETOINDEX":
+                    LifterSteps[(int)Number(args[0], 1, 3)] = (int)Number(args[1], -60000, 0);
+                    return "";
+                case "LIFTER:GETINDEX?":
+                    {
+                        int lifter = (int)Number(argument, 1, 3);
+                        return lifter + "," + LifterSteps[lifter];
                     }
                 case "TRAY:GETVIALSTATE?":
                     {
@@ -482,7 +499,7 @@ namespace LicopModuleStandIn
             if (position != 0)
                 Tray[position] = 1;
             Lifters[lifter] = 0;
-            Later(300, () => Raise("EF", 15550, lifter));
+            Later(300, () => { Raise("EF", 15550, lifter); Raise("ES", VialHandlerReady, 0); });
             return "";
         }
 

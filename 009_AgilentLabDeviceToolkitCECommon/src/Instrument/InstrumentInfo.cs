@@ -132,7 +132,7 @@ namespace Agilent.LabDeviceToolkit.CE.Common.Instrument
         }
 
         // The vial checks start from this one, not from IsReadyToRun, which vial actions (MoveTray,
-        // VialAction) override to call the vial checks: that recursion overflowed the stack.
+        // VialAction, MoveLifter) override to call the vial checks: that recursion overflowed the stack.
         private bool IsReadyToStart(out string localizedMessage)
         {
             localizedMessage = string.Empty;
@@ -180,7 +180,7 @@ namespace Agilent.LabDeviceToolkit.CE.Common.Instrument
         /// <summary>The vial is a tray vial (1..50) that stands in the tray (TRAY:GETVIALSTATE?).</summary>
         public virtual bool IsReadyToRunVial(int vial, out string localizedMessage)
         {
-            if (!IsReadyToRun(out localizedMessage))
+            if (!IsReadyToStart(out localizedMessage))
                 return false;
             if (vial < 1 || vial > 50)
             {

@@ -140,5 +140,40 @@ namespace InstrDiag.Tests.Modules
             Assert.Equal(17, ce.TrayPosition);
             Assert.Empty(Dialogs);
         }
+
+        [Fact]
+        public void InletLifterLoadsTheVialAtTheLoadOffsetAndMovesToACustomHeight()
+        {
+            ce.LoadOffset = 3;
+            string[] positions = null;
+            Run(TestSetOf("CECommon.testset.xml", "_CEControlScreen", CEId), toolScreen: "IRPSystemUI", whileShown: form =>
+            {
+                Control ui = FindByTypeName(form, "IRPSystemUI");
+                TabPage core = AllControls(ui).OfType<TabPage>().First(t => t.Name == "tabPage_CoreSystem");
+                ((TabControl)core.Parent).SelectedTab = core;
+                Control inlet = AllControls(ui).First(c => c.Name == "lifterMoveInlet");
+                ComboBox position = AllControls(inlet).OfType<ComboBox>().Single();
+                NumericUpDown value = AllControls(inlet).OfType<NumericUpDown>().Single();
+                Button move = AllControls(inlet).OfType<Button>().Single();
+                TestSetRunTests.WaitFor(() => position.Items.Count > 0 && move.Enabled, 30);
+                positions = position.Items.Cast<string>().ToArray();
+                // Without a vial on it the lifter offers Loaded; the move waits for the vial handler's ready event.
+                value.Value = 5;
+                move.PerformClick();
+                TestSetRunTests.WaitFor(() => ce.Lifters[1] == 5, 30);
+                TestSetRunTests.WaitFor(() => move.Enabled, 60);
+                position.SelectedIndex = position.Items.Count - 1;
+                value.Value = 10;
+                move.PerformClick();
+                TestSetRunTests.WaitFor(() => ce.LifterSteps[1] != 0 && move.Enabled, 60);
+            });
+
+            // The Loaded height is the sealed height less the module's load offset (80.5 - 3 mm).
+            Assert.Contains(positions, p => p.Contains("77.5") || p.Contains("77,5"));
+            Assert.Equal(5, ce.Lifters[1]);
+            Assert.Equal(2, ce.Tray[5]);
+            Assert.Equal(-6826, ce.LifterSteps[1]);
+            Assert.Empty(Dialogs);
+        }
     }
 }
