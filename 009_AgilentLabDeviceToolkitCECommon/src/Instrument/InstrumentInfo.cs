@@ -128,6 +128,13 @@ namespace Agilent.LabDeviceToolkit.CE.Common.Instrument
         /// <summary>Whether an action can start now; the base needs the modules and the connection.</summary>
         public virtual bool IsReadyToRun(out string localizedMessage)
         {
+            return IsReadyToStart(out localizedMessage);
+        }
+
+        // The vial checks start from this one, not from IsReadyToRun, which vial actions (MoveTray,
+        // VialAction, MoveLifter) override to call the vial checks: that recursion overflowed the stack.
+        private bool IsReadyToStart(out string localizedMessage)
+        {
             localizedMessage = string.Empty;
             if (!IsInitialized())
             {
@@ -148,7 +155,7 @@ namespace Agilent.LabDeviceToolkit.CE.Common.Instrument
         /// </summary>
         public virtual bool IsReadyToRunVialHandler(bool checkTrayDoor, out string localizedMessage)
         {
-            if (!IsReadyToRun(out localizedMessage))
+            if (!IsReadyToStart(out localizedMessage))
                 return false;
             LCEventData handler = m_Instrument.LookupStateMachine(m_CEModule, "VialHandler");
             if (handler == null || handler.CodeNumber != (int)VialHandlerState.Ready)
@@ -173,7 +180,7 @@ namespace Agilent.LabDeviceToolkit.CE.Common.Instrument
         /// <summary>The vial is a tray vial (1..50) that stands in the tray (TRAY:GETVIALSTATE?).</summary>
         public virtual bool IsReadyToRunVial(int vial, out string localizedMessage)
         {
-            if (!IsReadyToRun(out localizedMessage))
+            if (!IsReadyToStart(out localizedMessage))
                 return false;
             if (vial < 1 || vial > 50)
             {
