@@ -65,22 +65,19 @@ namespace InstrDiag.Tests.Samplers
         {
             var done = new System.Collections.Generic.HashSet<string>();
             var timer = new Timer { Interval = 100 };
-            System.Threading.Thread owner = System.Threading.Thread.CurrentThread;
             timer.Tick += (s, e) =>
             {
-                // Mono fires a timer on whichever thread pumps messages (a test's worker may): the
-                // operator acts on the test's own window thread only.
-                if (System.Threading.Thread.CurrentThread != owner)
-                    return;
+                // Mono fires a timer on whichever thread pumps messages: the operator acts on a
+                // window from that window's own thread only.
                 // a message box with the test's settings: only the given action answers it
-                foreach (Form dialog in Application.OpenForms.OfType<UICustomMessageBox>().Where(d => d.Visible).ToList())
+                foreach (Form dialog in Application.OpenForms.OfType<UICustomMessageBox>().Where(d => d.Visible && !d.InvokeRequired).ToList())
                 {
                     string text = dialog.Text + " " + string.Join(" ", All(dialog).Select(c => c.Text));
                     Tuple<string, Action> action = actions.FirstOrDefault(a => text.Contains(a.Item1));
                     if (action != null && done.Add(action.Item1))
                         action.Item2();
                 }
-                foreach (UIMessageDialog dialog in Application.OpenForms.OfType<UIMessageDialog>().Where(d => d.Visible).ToList())
+                foreach (UIMessageDialog dialog in Application.OpenForms.OfType<UIMessageDialog>().Where(d => d.Visible && !d.InvokeRequired).ToList())
                 {
                     string text = string.Join(" ", All(dialog).Select(c => c.Text));
                     Tuple<string, Action> action = actions.FirstOrDefault(a => text.Contains(a.Item1));
@@ -90,7 +87,7 @@ namespace InstrDiag.Tests.Samplers
                         action.Item2();
                 }
                 // a list of prerequisites: all of them are met
-                foreach (var form in Application.OpenForms.OfType<Agilent.LabDeviceToolkit.LC.Samplers.ChangePartPrerequisitesForm>().Where(f => f.Visible).ToList())
+                foreach (var form in Application.OpenForms.OfType<Agilent.LabDeviceToolkit.LC.Samplers.ChangePartPrerequisitesForm>().Where(f => f.Visible && !f.InvokeRequired).ToList())
                 {
                     CheckedListBox prerequisites = All(form).OfType<CheckedListBox>().Single();
                     for (int i = 0; i < prerequisites.Items.Count; i++)
@@ -266,7 +263,7 @@ namespace InstrDiag.Tests.Samplers
         [Fact]
         public void ChillerCooldownTestFollowsTheCoolerOnItsSignalMonitor()
         {
-            var multisampler = new MultisamplerModule(standIn, "G7167B", "DEAAC00007") { Options = "BARCODEREADER,THERMOSTAT", Firmware = "D.07.20" };
+            var multisampler = new MultisamplerModule(standIn, "G7167B", "DEAAC00007") { Options = "BARCODEREADER,THERMOSTAT", Firmware = "D.07.20", CoolingTimeConstant = 10 };
             standIn.Modules.Add(multisampler);
             var coolerDriver = new IxteVexDevDrv { Connection = new AgilentNETLICOPConnector { Address = "127.0.0.1:" + standIn.Port } };
             Assert.True(coolerDriver.Connection.Connect());
