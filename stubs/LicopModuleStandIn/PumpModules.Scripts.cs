@@ -20,7 +20,10 @@ namespace LicopModuleStandIn
     /// waits until the pressure reaches p (at most m minutes), WSUC and WDEL go on; LKM n measures the
     /// leak for a second: event 2245 and the leak in nl/min (LKML?: leak,1), or 2246 when the outlet is
     /// open (LKML?: leak,0; a script waits for it). A script step takes a tenth of a second. STRK,
-    /// CSTR and FRMP set the stroke volumes and the flow ramp.
+    /// CSTR and FRMP set the stroke volumes and the flow ramp. KPRS:STRT p,f,t controls the pressure:
+    /// the pump delivers up to f ml/min until the pressure reaches p and then only what holds it there (against
+    /// the closed outlet, the leak), for t seconds; KPRS:STOP ends it. Its signal monitor (a pump that
+    /// offers RDSIGMON) has the pressure (signal 0, bar) and the flow delivered (1, ml/min).
     /// </summary>
     public sealed partial class BinaryPumpModule
     {
@@ -38,6 +41,8 @@ namespace LicopModuleStandIn
         private DateTime? mLeakDue;
         private bool mLeakValid;
         private readonly HashSet<long> mSynced = new HashSet<long>();
+        private double? mControlPressure;
+        private DateTime mControlUntil;
 
         /// <summary>The outlet is closed: the pump's flow builds pressure.</summary>
         public bool Blocked { get; set; }
@@ -105,6 +110,20 @@ namespace LicopModuleStandIn
                     PumpOn = true;
                     mKeepUntil = DateTime.UtcNow.AddSeconds(values[2]);
                     return "";
+                case "KPRS:STRT":
+                    double[] control = argument.Split(',').Select(v => Number(v.Trim(), -10, 100000)).ToArray();
+                    if (control.Length != 3 || control[0] > HighPressureLimit)
+                        throw new ArgumentException(argument);
+                    mControlPressure = control[0];
+                    Flow = Math.Abs(control[1]);
+                    PumpOn = true;
+                    mControlUntil = DateTime.UtcNow.AddSeconds(control[2]);
+                    return "";
+                case "KPRS:STOP":
+                    if (mControlPressure.HasValue)
+                        Flow = 0;
+                    mControlPressure = null;
+                    return "";
                 case "BKPR:STOP":
                     KeptPressure = null;
                     return "";
@@ -127,6 +146,28 @@ namespace LicopModuleStandIn
                 case "LKML?": return MeasuredLeak.ToString("0.0", Invariant) + (mLeakValid ? ",1" : ",0");
                 default: return null;
             }
+        }
+
+        /// <summary>The pressure control has reached its pressure (within the last step's overshoot) against the closed outlet and holds it there.</summary>
+        private bool Holding { get { return mControlPressure.HasValue && Blocked && PumpOn && mBuiltPressure >= mControlPressure.Value; } }
+
+        /// <summary>The flow the pump delivers: while its pressure control holds the closed outlet, the leak.</summary>
+        private double DeliveredFlow { get { return !PumpOn ? 0 : Holding ? Math.Min(Flow, LeakFlow) : Flow; } }
+
+        protected override double? SignalValue(int signal)
+        {
+            switch (signal)
+            {
+                case 0: return Pressure;
+                case 1: return DeliveredFlow;
+                default: return null;
+            }
+        }
+
+        protected override int SignalCounts(int signal, out string unit)
+        {
+            unit = signal == 1 ? "ml/min" : "bar";
+            return signal == 1 ? 1000000 : 100;
         }
 
         protected override IEnumerable<int> StateEvents()
@@ -162,9 +203,11 @@ namespace LicopModuleStandIn
                     KeptPressure = null;
                 double seconds = (now - mLastTick).TotalSeconds;
                 mLastTick = now;
+                if (mControlPressure.HasValue && now >= mControlUntil)
+                    mControlPressure = null;
                 if (!Blocked || !PumpOn)
                     mBuiltPressure = 0;
-                else
+                else if (!Holding)
                     mBuiltPressure = Math.Max(0, Math.Min(HighPressureLimit, mBuiltPressure + (Flow - LeakFlow) / 60 * seconds * BarPerMilliliter));
                 if (mWaitPressure != null)
                 {

@@ -33,6 +33,9 @@ namespace LicopModuleStandIn
             SelectionValve = new[] { 0, 0 };
             NotReadyBits = 0;
             Channels.Add(new ChannelDef("RD", 8, 2048, 0, 0));
+            // A Compact LC (1220) pump offers the signal monitor (pressure 0, flow 1; see PumpModules.Scripts.cs).
+            if (System.Text.RegularExpressions.Regex.IsMatch(type, "^[GK]428[01]"))
+                Channels.Add(new ChannelDef("RDSIGMON", 4, 2048, 0, 0));
         }
 
         public bool PumpOn { get; private set; }

@@ -29,12 +29,14 @@ namespace InstrDiag.Tests.Pumps
         private const string BinaryPumpId = "G1312B:DEAAF00005";
         private const string PrepPumpId = "G7161A:DEAAG00009";
         private const string IsoPumpId = "G1311B:DEAAH00010";
+        private const string CompactPumpId = "G4281B:DEAAK00011";
         private static readonly string Bin = AppDomain.CurrentDomain.BaseDirectory;
 
         private readonly StandInServer standIn = new StandInServer(IPAddress.Loopback, 0, 0);
         private readonly FlexCubeModule flexCube;
         private readonly BinaryPumpModule binaryPump;
         private readonly BinaryPumpModule isoPump;
+        private readonly BinaryPumpModule compactPump;
         private readonly IxteVexDevDrv driver;
         private readonly List<string> dialogs = new List<string>();
         /// <summary>The answer given to dialogs of this type name (others are answered OK).</summary>
@@ -50,6 +52,8 @@ namespace InstrDiag.Tests.Pumps
             standIn.Modules.Add(new BinaryPumpModule(standIn, "G7161A", "DEAAG00009"));
             isoPump = new BinaryPumpModule(standIn, "G1311B", "DEAAH00010");
             standIn.Modules.Add(isoPump);
+            compactPump = new BinaryPumpModule(standIn, "G4281B", "DEAAK00011");
+            standIn.Modules.Add(compactPump);
             standIn.Start();
             driver = new IxteVexDevDrv { Connection = new AgilentNETLICOPConnector { Address = "127.0.0.1:" + standIn.Port } };
             Assert.True(driver.Connection.Connect());
@@ -113,7 +117,7 @@ namespace InstrDiag.Tests.Pumps
                 if (toolScreen == null)
                 {
                     app.StartTestRun(new List<int> { 1 });
-                    TestSetRunTests.WaitFor(() => runDone, 60);
+                    TestSetRunTests.WaitFor(() => runDone, 180);
                 }
                 else
                 {
@@ -313,6 +317,22 @@ namespace InstrDiag.Tests.Pumps
             // The operator was asked to prepare the test (insert the blank nut).
             string prepare = new System.Resources.ResourceManager("Agilent.LabDeviceToolkit.LC.Pumps2.Strings", typeof(PrepareDialogStandard).Assembly).GetString("MessagePreparePressureTest");
             Assert.Contains(dialogs, d => d.StartsWith("MessageDlg|" + prepare + "|"));
+        }
+
+        [Fact]
+        public void CompactLCSystemPressureTestHoldsTheClosedSystemAtPressureAndMeasuresTheFlowOnTheSignalMonitor()
+        {
+            // The 1220 pump's own measurement: pressure control against the blank nut, the flow it then delivers is the leak.
+            compactPump.Blocked = true;
+            compactPump.LeakFlow = 0.0012;
+            TESTSET testSet = TestSetOf("Pumps.testset.xml", "_SystemPressureTest1220", CompactPumpId, PlugInBuilder.NewFolder());
+
+            RESULT result = Run(testSet);
+
+            Assert.Equal(TESTSTATUS.Done, result.TESTSTATUS);
+            Assert.Equal(1.2, double.Parse(result.NAMEDVALUES.Single(v => v.NAME == "System leak").NAMEDVALUE_VALUE, System.Globalization.CultureInfo.InvariantCulture), 6);
+            // The pressure control was stopped at the end.
+            Assert.Equal(0, compactPump.Flow);
         }
 
         [Fact]
