@@ -23,7 +23,10 @@ namespace LicopModuleStandIn
     /// CSTR and FRMP set the stroke volumes and the flow ramp. KPRS:STRT p,f,t controls the pressure:
     /// the pump delivers up to f ml/min until the pressure reaches p and then only what holds it there (against
     /// the closed outlet, the leak), for t seconds; KPRS:STOP ends it. Its signal monitor (a pump that
-    /// offers RDSIGMON) has the pressure (signal 0, bar) and the flow delivered (1, ml/min).
+    /// offers RDSIGMON) has the pressure (signal 0, bar) and the flow delivered (1, ml/min); a 1290 pump's are
+    /// 2 and 4. Keeping the pressure (BKPR) against the closed outlet also delivers only the leak.
+    /// PURG 1 purges at the purge flow (PFLW) for the purge time (PTME, minutes) through the opened purge
+    /// valve, which releases the pressure; event 22131 ends it.
     /// </summary>
     public sealed partial class BinaryPumpModule
     {
@@ -43,6 +46,8 @@ namespace LicopModuleStandIn
         private readonly HashSet<long> mSynced = new HashSet<long>();
         private double? mControlPressure;
         private DateTime mControlUntil;
+        private DateTime? mPurgeUntil;
+        private double mPurgeMinutes;
 
         /// <summary>The outlet is closed: the pump's flow builds pressure.</summary>
         public bool Blocked { get; set; }
@@ -137,6 +142,17 @@ namespace LicopModuleStandIn
                     Stroke = Number(argument, 20, 100);
                     return "";
                 case "FRMP": Number(argument, 0, 1000); return "";
+                case "PFLW": Number(argument, 0, 10); return "";
+                case "PTME": mPurgeMinutes = Number(argument, 0, 100); return "";
+                case "PURG":
+                    if (Number(argument, 0, 1) == 1)
+                    {
+                        KeptPressure = null;
+                        mControlPressure = null;
+                        mBuiltPressure = 0;
+                        mPurgeUntil = DateTime.UtcNow.AddMinutes(mPurgeMinutes);
+                    }
+                    return "";
                 case "WSUC":
                 case "WDEL": return "";
                 case "LKM":
@@ -149,25 +165,25 @@ namespace LicopModuleStandIn
         }
 
         /// <summary>The pressure control has reached its pressure (within the last step's overshoot) against the closed outlet and holds it there.</summary>
-        private bool Holding { get { return mControlPressure.HasValue && Blocked && PumpOn && mBuiltPressure >= mControlPressure.Value; } }
+        private bool Holding { get { return Blocked && PumpOn && (KeptPressure.HasValue || mControlPressure.HasValue && mBuiltPressure >= mControlPressure.Value); } }
 
         /// <summary>The flow the pump delivers: while its pressure control holds the closed outlet, the leak.</summary>
         private double DeliveredFlow { get { return !PumpOn ? 0 : Holding ? Math.Min(Flow, LeakFlow) : Flow; } }
 
         protected override double? SignalValue(int signal)
         {
-            switch (signal)
-            {
-                case 0: return Pressure;
-                case 1: return DeliveredFlow;
-                default: return null;
-            }
+            if (signal == PressureSignal)
+                return Pressure;
+            return signal == FlowSignal ? DeliveredFlow : (double?)null;
         }
+
+        private int PressureSignal { get { return Type.Contains("4220") ? 2 : 0; } }
+        private int FlowSignal { get { return Type.Contains("4220") ? 4 : 1; } }
 
         protected override int SignalCounts(int signal, out string unit)
         {
-            unit = signal == 1 ? "ml/min" : "bar";
-            return signal == 1 ? 1000000 : 100;
+            unit = signal == FlowSignal ? "ml/min" : "bar";
+            return signal == FlowSignal ? 1000000 : 100;
         }
 
         protected override IEnumerable<int> StateEvents()
@@ -205,7 +221,12 @@ namespace LicopModuleStandIn
                 mLastTick = now;
                 if (mControlPressure.HasValue && now >= mControlUntil)
                     mControlPressure = null;
-                if (!Blocked || !PumpOn)
+                if (mPurgeUntil.HasValue && now >= mPurgeUntil.Value)
+                {
+                    mPurgeUntil = null;
+                    Raise("ES", 22131, 0);
+                }
+                if (!Blocked || !PumpOn || mPurgeUntil.HasValue)
                     mBuiltPressure = 0;
                 else if (!Holding)
                     mBuiltPressure = Math.Max(0, Math.Min(HighPressureLimit, mBuiltPressure + (Flow - LeakFlow) / 60 * seconds * BarPerMilliliter));

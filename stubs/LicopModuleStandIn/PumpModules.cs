@@ -33,8 +33,8 @@ namespace LicopModuleStandIn
             SelectionValve = new[] { 0, 0 };
             NotReadyBits = 0;
             Channels.Add(new ChannelDef("RD", 8, 2048, 0, 0));
-            // A Compact LC (1220) pump offers the signal monitor (pressure 0, flow 1; see PumpModules.Scripts.cs).
-            if (System.Text.RegularExpressions.Regex.IsMatch(type, "^[GK]428[01]"))
+            // A Compact LC (1220) and a 1290 pump offer the signal monitor (see PumpModules.Scripts.cs); a 1290 pump goes up to 1200 bar.
+            if (System.Text.RegularExpressions.Regex.IsMatch(type, "^[GK](428[01]|4220)"))
                 Channels.Add(new ChannelDef("RDSIGMON", 4, 2048, 0, 0));
         }
 
@@ -100,7 +100,7 @@ namespace LicopModuleStandIn
                 case "FLOW?": return Flow.ToString("0.000", Invariant);
                 case "COMP": Composition = Number(argument.Split(',')[0], 0, 100); return "";
                 case "COMP?": return Composition.ToString("0.0", Invariant);
-                case "HIPR": HighPressureLimit = Number(argument, 0, 600); return "";
+                case "HIPR": HighPressureLimit = Number(argument, 0, Type.Contains("4220") ? 1200 : 600); return "";
                 case "HIPR?": return HighPressureLimit.ToString("0.0", Invariant);
                 case "LOPR": LowPressureLimit = Number(argument, 0, 600); return "";
                 case "LOPR?": return LowPressureLimit.ToString("0.0", Invariant);

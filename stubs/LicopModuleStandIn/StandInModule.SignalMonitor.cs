@@ -1,6 +1,6 @@
 // Stand-in for an LC instrument (see Program.cs): the signal monitor of a module that offers the
 // RDSIGMON channel (the CE modules, the multisampler's sample cooler, the Compact LC column heater).
-// RAWD:CSIGMON:SET (ADD adds, REM clears) chooses the signals; once RAWD:SIGMON 1 switches it on,
+// RAWD:CSIGMON:SET (ADD adds, REM clears) chooses the signals (GET lists them); once RAWD:SIGMON 1 switches it on,
 // the module sends on RDSIGMON, for each chosen signal it has, a complete monitor info record
 // (record type 11: the time base, the sample interval that RAWD:SIGMON:TIME sets in the module's
 // steps, milliseconds unless it says otherwise, values as 32-bit integers in the signal's counts
@@ -60,6 +60,7 @@ namespace LicopModuleStandIn
                     MonitoredSignals = header.EndsWith("ADD") ? MonitoredSignals.Union(signals).ToArray() : signals;
                     return "";
                 case "RAWD:CSIGMON:REM": MonitoredSignals = new int[0]; return "";
+                case "RAWD:CSIGMON:GET": return string.Join(",", MonitoredSignals);
                 case "RAWD:SIGMON": SignalMonitorOn = Number(argument, 0, 1) == 1; StartSignalMonitor(); return "";
                 case "RAWD:SIGMON:TIME": SampleMilliseconds = (int)Number(argument, 1, 1000) * SampleTimeStep; return "";
                 default: return null;

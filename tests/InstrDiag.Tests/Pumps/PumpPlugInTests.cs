@@ -30,6 +30,7 @@ namespace InstrDiag.Tests.Pumps
         private const string PrepPumpId = "G7161A:DEAAG00009";
         private const string IsoPumpId = "G1311B:DEAAH00010";
         private const string CompactPumpId = "G4281B:DEAAK00011";
+        private const string HighPressurePumpId = "G4220A:DEAAM00013";
         private static readonly string Bin = AppDomain.CurrentDomain.BaseDirectory;
 
         private readonly StandInServer standIn = new StandInServer(IPAddress.Loopback, 0, 0);
@@ -37,6 +38,7 @@ namespace InstrDiag.Tests.Pumps
         private readonly BinaryPumpModule binaryPump;
         private readonly BinaryPumpModule isoPump;
         private readonly BinaryPumpModule compactPump;
+        private readonly BinaryPumpModule highPressurePump;
         private readonly IxteVexDevDrv driver;
         private readonly List<string> dialogs = new List<string>();
         /// <summary>The answer given to dialogs of this type name (others are answered OK).</summary>
@@ -54,6 +56,8 @@ namespace InstrDiag.Tests.Pumps
             standIn.Modules.Add(isoPump);
             compactPump = new BinaryPumpModule(standIn, "G4281B", "DEAAK00011");
             standIn.Modules.Add(compactPump);
+            highPressurePump = new BinaryPumpModule(standIn, "G4220A", "DEAAM00013");
+            standIn.Modules.Add(highPressurePump);
             standIn.Start();
             driver = new IxteVexDevDrv { Connection = new AgilentNETLICOPConnector { Address = "127.0.0.1:" + standIn.Port } };
             Assert.True(driver.Connection.Connect());
@@ -333,6 +337,20 @@ namespace InstrDiag.Tests.Pumps
             Assert.Equal(1.2, double.Parse(result.NAMEDVALUES.Single(v => v.NAME == "System leak").NAMEDVALUE_VALUE, System.Globalization.CultureInfo.InvariantCulture), 6);
             // The pressure control was stopped at the end.
             Assert.Equal(0, compactPump.Flow);
+        }
+
+        [Fact]
+        public void HighPressureSystemPressureTestKeepsTheClosedSystemAtTheTestPressureAndMeasuresTheFlowOnTheSignalMonitor()
+        {
+            // The 1290 pump's measurement: it keeps the pressure against the blank nut, the flow it then delivers is the leak.
+            highPressurePump.Blocked = true;
+            highPressurePump.LeakFlow = 0.0012;
+            TESTSET testSet = TestSetOf("Pumps.testset.xml", "_SystemPressureTest1290", HighPressurePumpId, PlugInBuilder.NewFolder());
+
+            RESULT result = Run(testSet);
+
+            Assert.Equal(TESTSTATUS.Done, result.TESTSTATUS);
+            Assert.Equal(1.2, double.Parse(result.NAMEDVALUES.Single(v => v.NAME == "System leak").NAMEDVALUE_VALUE, System.Globalization.CultureInfo.InvariantCulture), 6);
         }
 
         [Fact]
