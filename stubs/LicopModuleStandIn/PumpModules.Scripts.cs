@@ -20,7 +20,13 @@ namespace LicopModuleStandIn
     /// waits until the pressure reaches p (at most m minutes), WSUC and WDEL go on; LKM n measures the
     /// leak for a second: event 2245 and the leak in nl/min (LKML?: leak,1), or 2246 when the outlet is
     /// open (LKML?: leak,0; a script waits for it). A script step takes a tenth of a second. STRK,
-    /// CSTR and FRMP set the stroke volumes and the flow ramp.
+    /// CSTR and FRMP set the stroke volumes and the flow ramp. KPRS:STRT p,f,t controls the pressure:
+    /// the pump delivers up to f ml/min until the pressure reaches p and then only what holds it there (against
+    /// the closed outlet, the leak), for t seconds; KPRS:STOP ends it. Its signal monitor (a pump that
+    /// offers RDSIGMON) has the pressure (signal 0, bar) and the flow delivered (1, ml/min); a 1290 pump's are
+    /// 2 and 4. Keeping the pressure (BKPR) against the closed outlet also delivers only the leak.
+    /// PURG 1 purges at the purge flow (PFLW) for the purge time (PTME, minutes) through the opened purge
+    /// valve, which releases the pressure; event 22131 ends it.
     /// </summary>
     public sealed partial class BinaryPumpModule
     {
@@ -38,6 +44,10 @@ namespace LicopModuleStandIn
         private DateTime? mLeakDue;
         private bool mLeakValid;
         private readonly HashSet<long> mSynced = new HashSet<long>();
+        private double? mControlPressure;
+        private DateTime mControlUntil;
+        private DateTime? mPurgeUntil;
+        private double mPurgeMinutes;
 
         /// <summary>The outlet is closed: the pump's flow builds pressure.</summary>
         public bool Blocked { get; set; }
@@ -105,6 +115,20 @@ namespace LicopModuleStandIn
                     PumpOn = true;
                     mKeepUntil = DateTime.UtcNow.AddSeconds(values[2]);
                     return "";
+                case "KPRS:STRT":
+                    double[] control = argument.Split(',').Select(v => Number(v.Trim(), -10, 100000)).ToArray();
+                    if (control.Length != 3 || control[0] > HighPressureLimit)
+                        throw new ArgumentException(argument);
+                    mControlPressure = control[0];
+                    Flow = Math.Abs(control[1]);
+                    PumpOn = true;
+                    mControlUntil = DateTime.UtcNow.AddSeconds(control[2]);
+                    return "";
+                case "KPRS:STOP":
+                    if (mControlPressure.HasValue)
+                        Flow = 0;
+                    mControlPressure = null;
+                    return "";
                 case "BKPR:STOP":
                     KeptPressure = null;
                     return "";
@@ -118,6 +142,17 @@ namespace LicopModuleStandIn
                     Stroke = Number(argument, 20, 100);
                     return "";
                 case "FRMP": Number(argument, 0, 1000); return "";
+                case "PFLW": Number(argument, 0, 10); return "";
+                case "PTME": mPurgeMinutes = Number(argument, 0, 100); return "";
+                case "PURG":
+                    if (Number(argument, 0, 1) == 1)
+                    {
+                        KeptPressure = null;
+                        mControlPressure = null;
+                        mBuiltPressure = 0;
+                        mPurgeUntil = DateTime.UtcNow.AddMinutes(mPurgeMinutes);
+                    }
+                    return "";
                 case "WSUC":
                 case "WDEL": return "";
                 case "LKM":
@@ -127,6 +162,28 @@ namespace LicopModuleStandIn
                 case "LKML?": return MeasuredLeak.ToString("0.0", Invariant) + (mLeakValid ? ",1" : ",0");
                 default: return null;
             }
+        }
+
+        /// <summary>The pressure control has reached its pressure (within the last step's overshoot) against the closed outlet and holds it there.</summary>
+        private bool Holding { get { return Blocked && PumpOn && (KeptPressure.HasValue || mControlPressure.HasValue && mBuiltPressure >= mControlPressure.Value); } }
+
+        /// <summary>The flow the pump delivers: while its pressure control holds the closed outlet, the leak.</summary>
+        private double DeliveredFlow { get { return !PumpOn ? 0 : Holding ? Math.Min(Flow, LeakFlow) : Flow; } }
+
+        protected override double? SignalValue(int signal)
+        {
+            if (signal == PressureSignal)
+                return Pressure;
+            return signal == FlowSignal ? DeliveredFlow : (double?)null;
+        }
+
+        private int PressureSignal { get { return Type.Contains("4220") ? 2 : 0; } }
+        private int FlowSignal { get { return Type.Contains("4220") ? 4 : 1; } }
+
+        protected override int SignalCounts(int signal, out string unit)
+        {
+            unit = signal == FlowSignal ? "ml/min" : "bar";
+            return signal == FlowSignal ? 1000000 : 100;
         }
 
         protected override IEnumerable<int> StateEvents()
@@ -162,9 +219,16 @@ namespace LicopModuleStandIn
                     KeptPressure = null;
                 double seconds = (now - mLastTick).TotalSeconds;
                 mLastTick = now;
-                if (!Blocked || !PumpOn)
+                if (mControlPressure.HasValue && now >= mControlUntil)
+                    mControlPressure = null;
+                if (mPurgeUntil.HasValue && now >= mPurgeUntil.Value)
+                {
+                    mPurgeUntil = null;
+                    Raise("ES", 22131, 0);
+                }
+                if (!Blocked || !PumpOn || mPurgeUntil.HasValue)
                     mBuiltPressure = 0;
-                else
+                else if (!Holding)
                     mBuiltPressure = Math.Max(0, Math.Min(HighPressureLimit, mBuiltPressure + (Flow - LeakFlow) / 60 * seconds * BarPerMilliliter));
                 if (mWaitPressure != null)
                 {
