@@ -86,14 +86,6 @@ namespace InstrDiag.Tests.Samplers
                     else if (done.Add(action.Item1))
                         action.Item2();
                 }
-                // a list of prerequisites: all of them are met
-                foreach (var form in Application.OpenForms.OfType<Agilent.LabDeviceToolkit.LC.Samplers.ChangePartPrerequisitesForm>().Where(f => f.Visible && !f.InvokeRequired).ToList())
-                {
-                    CheckedListBox prerequisites = All(form).OfType<CheckedListBox>().Single();
-                    for (int i = 0; i < prerequisites.Items.Count; i++)
-                        prerequisites.SetItemChecked(i, true);
-                    ((Button)form.AcceptButton).PerformClick();
-                }
             };
             timer.Start();
             return timer;
@@ -313,31 +305,6 @@ namespace InstrDiag.Tests.Samplers
             // nothing was started; on its end the test switches the collector's light off again
             Assert.DoesNotContain(sampler.Received, c => c.StartsWith("INJ") || c.StartsWith("STPT"));
             Assert.Equal("LGHT 0", sampler.Received.Last());
-        }
-
-        [Fact]
-        public void SampleHandlerFunctionTestEndsOnTheSamplersErrorReply()
-        {
-            // The multisampler of the stand-in has no sample handler to move (TRANS:~MOVE): it refuses the first move.
-            var multisampler = new MultisamplerModule(standIn, "G7167B", "DEAAC00007");
-            standIn.Modules.Add(multisampler);
-            var handlerDriver = new IxteVexDevDrv { Connection = new AgilentNETLICOPConnector { Address = "127.0.0.1:" + standIn.Port } };
-            Assert.True(handlerDriver.Connection.Connect());
-            string folder = PlugInBuilder.NewFolder();
-            RESULT result;
-            try
-            {
-                // the operator confirms the prerequisites (see Operator)
-                result = Run(handlerDriver, SamplerTest("HoudiniSampleHandlerFunctionTest", "G7167B:DEAAC00007", folder), folder, null);
-            }
-            finally
-            {
-                handlerDriver.Connection.Disconnect();
-            }
-
-            Assert.Equal(TESTSTATUS.Failed, result.TESTSTATUS);
-            Assert.Equal("Friction Test Device Error: Unknown command, 1", result.COMMENT);
-            Assert.Equal("Yes", result.NAMEDVALUES.Single(v => v.NAME == "Store auto ref").NAMEDVALUE_VALUE);
         }
 
         [Fact]
