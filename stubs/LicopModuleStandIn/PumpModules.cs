@@ -51,6 +51,18 @@ namespace LicopModuleStandIn
         /// <summary>The constant pressure (IPRC) in bar; null while it is off.</summary>
         public double? ConstantPressure { get; private set; }
 
+        /// <summary>
+        /// The operator parks the pump head at the module to exchange it (nothing the program sends
+        /// does it): only with the pump off; event 22440 tells it. False while the pump runs.
+        /// </summary>
+        public bool ParkHead()
+        {
+            if (PumpOn)
+                return false;
+            Raise("ES", 22440, 0);
+            return true;
+        }
+
         /// <summary>The compressibility table of a channel ('A' or 'B').</summary>
         public SolventTable Table(char channel)
         {

@@ -206,13 +206,13 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2.Tools
                             case "SN":
                                 switch (Head)
                                 {
-                                    case Heads.A1:
+                                    case Heads.AL:
                                         return "DEA0001000";
-                                    case Heads.A2:
+                                    case Heads.AR:
                                         return "DEA0001001";
-                                    case Heads.B1:
+                                    case Heads.BL:
                                         return "DEA0001002";
-                                    case Heads.B2:
+                                    case Heads.BR:
                                         return "DEA0001003";
                                 }
                                 break;
@@ -223,13 +223,13 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2.Tools
                             case "TI":
                                 switch (Head)
                                 {
-                                    case Heads.A1:
+                                    case Heads.AL:
                                         return "1492507472";
-                                    case Heads.A2:
+                                    case Heads.AR:
                                         return "1492507481";
-                                    case Heads.B1:
+                                    case Heads.BL:
                                         return "1492507490";
-                                    case Heads.B2:
+                                    case Heads.BR:
                                         return "1492507499";
                                 }
                                 break;

@@ -65,7 +65,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2.Tools
 
             // All four heads start selected. SetMode then builds the first step list from this
             // selection, so it must be set first.
-            SelectedHeads = Heads.A1 | Heads.A2 | Heads.B1 | Heads.B2;
+            SelectedHeads = Heads.AL | Heads.AR | Heads.BL | Heads.BR;
             SetMode(ToolMode.Service, true);
             InitializeProcedureSteps();
 
@@ -159,7 +159,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2.Tools
             string error;
             if(ShowResetEMFCounterDialog(out error))
             {
-                FinalizeProcedureStep(e.StepData, true, allowedRepetitions: true);
+                FinalizeProcedureStep(e.StepData, true);
             }
             else
             {
@@ -256,15 +256,15 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2.Tools
             // UIInitialized already loaded the pump.
             LoadICLPump();
 
-            e.StepData.State = ProcedureView.ViewState.Attention;
+            e.StepData.State = ProcedureView.ViewState.UserInteraction;
             SetHintBoxProperties(e.StepData.Hint, MessageBoxIcon.Information, helpContent);
 
             Pump.SwitchOff();
 
-            e.StepData.State = ProcedureView.ViewState.Attention;
+            e.StepData.State = ProcedureView.ViewState.UserInteraction;
             WaitForNextButtonPressed((a, b) =>
             {
-                FinalizeProcedureStep(e.StepData, true, allowedRepetitions: true);
+                FinalizeProcedureStep(e.StepData, true);
             });
         }
 
@@ -277,13 +277,13 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2.Tools
         {
             SetHintBoxProperties(e.StepData.Hint, MessageBoxIcon.Information, helpContent);
 
-            e.StepData.State = ProcedureView.ViewState.Attention;
+            e.StepData.State = ProcedureView.ViewState.UserInteraction;
             WaitForNextButtonPressed((a, b) =>
             {
                 // Each confirmation sends "CLER" before finalizing; the same command follows each
                 // park and the first pump load.
                 Pump.SendCommand("CLER");
-                FinalizeProcedureStep(e.StepData, true, allowedRepetitions: true);
+                FinalizeProcedureStep(e.StepData, true);
             });
         }
 
@@ -296,7 +296,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2.Tools
         {
             SetHintBoxProperties(e.StepData.Hint, MessageBoxIcon.Information, helpContent);
 
-            e.StepData.State = ProcedureView.ViewState.Running;
+            e.StepData.State = ProcedureView.ViewState.Processing;
             // The list always holds four entries in the order A1, A2, B1, B2, and the loops below
             // index 0 to 3 on that basis.
             List<PumpHeadTagData> pumpHeadData = DoReadTagData();
@@ -385,7 +385,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2.Tools
                     SetHintBoxProperties(string.Empty, MessageBoxIcon.Information, helpContent);
                 }
 
-                FinalizeProcedureStep(e.StepData, true, allowedRepetitions: true);
+                FinalizeProcedureStep(e.StepData, true);
             }
         }
 
@@ -399,7 +399,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2.Tools
             // The & operators bind tighter than |, so this is (SelectedHeads & A1) |
             // (SelectedHeads & B1), the selected heads among A1 and B1. With A1, A2 and B2
             // selected, CurrentHeads becomes A1 alone.
-            CurrentHeads = SelectedHeads & Heads.A1 | SelectedHeads & Heads.B1;
+            CurrentHeads = SelectedHeads & Heads.AL | SelectedHeads & Heads.BL;
             
             PerformParkHeads(e);
         }
@@ -413,7 +413,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2.Tools
         {
             // Same precedence as the left case, keeping only the selected heads among A2 and B2.
             // With A1, A2 and B2 selected, CurrentHeads becomes A2 | B2.
-            CurrentHeads = SelectedHeads & Heads.A2 | SelectedHeads & Heads.B2;
+            CurrentHeads = SelectedHeads & Heads.AR | SelectedHeads & Heads.BR;
             
             PerformParkHeads(e);
         }
@@ -427,10 +427,10 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2.Tools
         {
             SetHintBoxProperties(e.StepData.Hint, MessageBoxIcon.Information, helpContent);
 
-            e.StepData.State = ProcedureView.ViewState.Running;
-            ParkHeads(e, Heads.A1, Heads.A2, () => {
-                ParkHeads(e, Heads.B1, Heads.B2, () => {
-                    FinalizeProcedureStep(e.StepData, true, allowedRepetitions: true);
+            e.StepData.State = ProcedureView.ViewState.Processing;
+            ParkHeads(e, Heads.AL, Heads.AR, () => {
+                ParkHeads(e, Heads.BL, Heads.BR, () => {
+                    FinalizeProcedureStep(e.StepData, true);
                 });
             });
         }
@@ -588,10 +588,10 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2.Tools
         {
             List<PumpHeadTagData> allTagData = new List<PumpHeadTagData>
             {
-                new PumpHeadTagData(Heads.A1),
-                new PumpHeadTagData(Heads.A2),
-                new PumpHeadTagData(Heads.B1),
-                new PumpHeadTagData(Heads.B2)
+                new PumpHeadTagData(Heads.AL),
+                new PumpHeadTagData(Heads.AR),
+                new PumpHeadTagData(Heads.BL),
+                new PumpHeadTagData(Heads.BR)
             };
 
             foreach (PumpHeadTagData tagData in allTagData)

@@ -1480,6 +1480,12 @@ namespace Agilent.LabDeviceToolkit.LC {
             }
         }
         
+        internal static string Unit_g {
+            get {
+                return ResourceManager.GetString("Unit_g", resourceCulture);
+            }
+        }
+        
         internal static string Unit_h {
             get {
                 return ResourceManager.GetString("Unit_h", resourceCulture);

@@ -31,6 +31,11 @@ namespace Agilent.LabDeviceToolkit.LC.LocalizedStrings
             get { return Strings.Unit_Counts; }
         }
 
+        public static string Gram
+        {
+            get { return Strings.Unit_g; }
+        }
+
         /// <summary>
         /// Hours reads Unit_h, and the metric ones read abbreviated keys such as Unit_ul and
         /// Unit_ml_per_min.
