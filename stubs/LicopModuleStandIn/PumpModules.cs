@@ -14,7 +14,7 @@ namespace LicopModuleStandIn
     /// closed-loop bandwidth of each channel (CCBL), a solvent selection valve (SSVA/SSVB, 0 or 1)
     /// and a solvent compressibility table for each: seven values (CTx1..CTx3), the thermal
     /// expansion (CTHx FRO,FDEL,FDR) and the solvent's name (CTxN). PUMP 1 switches it on (state
-    /// event 2104), PUMP 0 off (2100). Several commands may come in one message, separated by ';'.
+    /// event 2104; a prep pump 28003), PUMP 0 off (2100; 28001). Several commands may come in one message, separated by ';'.
     /// </summary>
     public sealed partial class BinaryPumpModule : StandInModule
     {
@@ -63,6 +63,9 @@ namespace LicopModuleStandIn
             return true;
         }
 
+        /// <summary>The heads a prep pump parked (PARK), in order: AL, AR, BL, BR.</summary>
+        public List<string> ParkedHeads { get; } = new List<string>();
+
         /// <summary>The compressibility table of a channel ('A' or 'B').</summary>
         public SolventTable Table(char channel)
         {
@@ -97,9 +100,17 @@ namespace LicopModuleStandIn
             {
                 case "PUMP":
                     PumpOn = Number(argument, 0, 1) == 1;
-                    Raise("ES", PumpOn ? 2104 : 2100, 0);
+                    // A prep pump (G7161) tells its states as 28003 (on) and 28001 (off).
+                    Raise("ES", Type.Contains("7161") ? (PumpOn ? 28003 : 28001) : PumpOn ? 2104 : 2100, 0);
                     return "";
                 case "PUMP?": return PumpOn ? "1" : "0";
+                case "SSV": Number(argument, 0, 1); return "";
+                case "PARK":
+                    // A prep pump parks a head (PARK 'HeadAL') only while it is off: event 28228, else 28229.
+                    if (!PumpOn)
+                        ParkedHeads.Add(argument.Trim('\'', '"').Substring(4));
+                    Raise("ES", PumpOn ? 28229 : 28228, 0);
+                    return "";
                 case "FLOW":
                     Flow = Number(argument, 0, 10);
                     if (Pressure > HighPressureLimit)

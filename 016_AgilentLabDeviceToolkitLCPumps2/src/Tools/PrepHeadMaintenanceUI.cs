@@ -141,7 +141,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2.Tools
         private string GetPumpHeadString(Heads input)
         {
             int count = 0;
-            foreach (Heads suffix in Enum.GetValues(typeof(Heads)))
+            foreach (Heads suffix in new[] { Heads.AL, Heads.AR, Heads.BL, Heads.BR })
             {
                 if (PrepHeadSelection.IsHeadSelected(input, suffix))
                     count++;
@@ -483,7 +483,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2.Tools
                 }
 
                 ICL_Reply reply = new ICL_Reply();
-                foreach (Heads head in Enum.GetValues(typeof(Heads)))
+                foreach (Heads head in new[] { Heads.AL, Heads.AR, Heads.BL, Heads.BR })
                 {
                     if (PrepHeadSelection.IsHeadSelected(headsToPark, head))
                     {
@@ -641,7 +641,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2.Tools
 
             MultiCheckBoxDialog dialog = new MultiCheckBoxDialog();
             Dictionary<string, List<CheckBoxDialogItem>> options = new Dictionary<string, List<CheckBoxDialogItem>>();
-            foreach (Heads head in Enum.GetValues(typeof(Heads)))
+            foreach (Heads head in new[] { Heads.AL, Heads.AR, Heads.BL, Heads.BR })
             {
                 if (PrepHeadSelection.IsHeadSelected(this.SelectedHeads, head))
                 {

@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Resources;
+using System.Windows.Forms;
 using Agilent.LabDeviceToolkit.LC.Pumps2;
 using Agilent.LabDeviceToolkit.Xml;
 using InstrDiag.Tests.Modules;
@@ -15,12 +16,16 @@ namespace InstrDiag.Tests.Pumps
     public class PumpProcedureTests : ModulePlugInKit
     {
         private const string HighPressurePumpId = "G4220A:DEAAM00013";
+        private const string PrepPumpId = "G7161A:DEAAG00009";
         private readonly BinaryPumpModule highPressurePump;
+        private readonly BinaryPumpModule prepPump;
 
         public PumpProcedureTests()
         {
             highPressurePump = new BinaryPumpModule(StandIn, "G4220A", "DEAAM00013");
             StandIn.Modules.Add(highPressurePump);
+            prepPump = new BinaryPumpModule(StandIn, "G7161A", "DEAAG00009");
+            StandIn.Modules.Add(prepPump);
         }
 
         private static TESTSET PumpTest(string testId, string moduleUid)
@@ -47,6 +52,58 @@ namespace InstrDiag.Tests.Pumps
             Assert.True(result.TESTSTATUS == TESTSTATUS.Done, result.TESTSTATUS + " " + result.COMMENT + " " + string.Join(" / ", Dialogs));
             Assert.Equal(new[] { remove, install }, Dialogs.Select(d => d.Contains(remove) ? remove : d.Contains(install) ? install : null).Where(d => d != null));
             Assert.True(highPressurePump.PumpOn);
+        }
+
+        [Fact]
+        public void PrepHeadMaintenanceSwitchesThePumpOffAndParksTheLeftHeadsThenTheRightOnesAsTheOperatorGoesOn()
+        {
+            Run(PumpTest("_PrepHeadMaintenance", PrepPumpId), toolScreen: "PrepHeadMaintenanceUI", whileShown: form =>
+            {
+                Control ui = FindByTypeName(form, "PrepHeadMaintenanceUI");
+                Button next = (Button)AllControls(ui).Single(c => c.Name == "startButton");
+                Action<Func<bool>> until = condition =>
+                {
+                    try { TestSetRunTests.WaitFor(condition, 30); }
+                    catch (TimeoutException) { throw new TimeoutException("parked " + string.Join(",", prepPump.ParkedHeads) + "; button " + next.Text + " " + next.Enabled + "; screen " + string.Join("|", AllControls(ui).Where(c => c is Label || c is TextBox).Select(c => c.Text)) + "; dialogs " + string.Join(" / ", Dialogs)); }
+                };
+                Action press = () =>
+                {
+                    until(() => next.Enabled);
+                    next.PerformClick();
+                };
+                // start, the purge valves are open, the left heads are out
+                press();
+                press();
+                until(() => prepPump.ParkedHeads.Count == 2);
+                press();
+                until(() => prepPump.ParkedHeads.Count == 4);
+            });
+
+            Assert.Equal(new[] { "AL", "BL", "AR", "BR" }, prepPump.ParkedHeads);
+            Assert.False(prepPump.PumpOn);
+        }
+
+        [Fact]
+        public void LevelSensingCalibrationCalibratesThePlateWithTheWeightTheOperatorPutsOnIt()
+        {
+            var levelSensing = new LevelSensingModule(StandIn, "G7170B", "DEAAP00014");
+            StandIn.Modules.Add(levelSensing);
+            // The operator calibrates plate L1 with the 50 g weight and skips the others.
+            string move = Text("Agilent.LabDeviceToolkit.LC.Pumps2.Strings", "LSCalibration_MoveWeight");
+            foreach (string plate in new[] { "L2", "L3", "R1", "R2", "R3" })
+                Answers[string.Format(move, plate)] = DialogResult.Ignore;
+            OperatorAction = note =>
+            {
+                if (note.Contains(string.Format(move, "L1")))
+                    levelSensing.PutWeight(1, 50);
+            };
+
+            RESULT result = Run(PumpTest("_LsPlateCalibration", "G7170B:DEAAP00014"), 120);
+
+            Assert.True(result.TESTSTATUS == TESTSTATUS.Passed, result.TESTSTATUS + " " + result.COMMENT + " " + string.Join(" / ", Dialogs));
+            Assert.Equal(levelSensing.Sensitivity, levelSensing.Calibration(1), 2);
+            Assert.Equal(2.0, levelSensing.Calibration(2));
+            Assert.True(Enumerable.Range(1, 6).All(levelSensing.Filtered));
         }
     }
 }
