@@ -19,6 +19,7 @@ namespace InstrDiag.Tests.Pumps
         private const string PrepPumpId = "G7161A:DEAAG00009";
         private readonly BinaryPumpModule highPressurePump;
         private readonly BinaryPumpModule prepPump;
+        private readonly BinaryPumpModule binaryPump;
 
         public PumpProcedureTests()
         {
@@ -26,6 +27,8 @@ namespace InstrDiag.Tests.Pumps
             StandIn.Modules.Add(highPressurePump);
             prepPump = new BinaryPumpModule(StandIn, "G7161A", "DEAAG00009");
             StandIn.Modules.Add(prepPump);
+            binaryPump = new BinaryPumpModule(StandIn, "G1312B", "DEAAF00005");
+            StandIn.Modules.Add(binaryPump);
         }
 
         private static TESTSET PumpTest(string testId, string moduleUid)
@@ -104,6 +107,22 @@ namespace InstrDiag.Tests.Pumps
             Assert.Equal(levelSensing.Sensitivity, levelSensing.Calibration(1), 2);
             Assert.Equal(2.0, levelSensing.Calibration(2));
             Assert.True(Enumerable.Range(1, 6).All(levelSensing.Filtered));
+        }
+
+        [Theory]
+        [InlineData("_ElasticityCalibration", "Open the purge valve.")]
+        [InlineData("_SolventCalibration", "Enter the name of the solvent.")]
+        public void CalibrationCancelledAtItsFirstQuestionEndsAbortedByTheUserWithThePumpsSettingsBack(string testId, string question)
+        {
+            Answers[question] = DialogResult.Cancel;
+
+            RESULT result = Run(PumpTest(testId, "G1312B:DEAAF00005"));
+
+            Assert.True(result.TESTSTATUS == TESTSTATUS.AbortedbyUser, result.TESTSTATUS + " " + result.COMMENT + " " + string.Join(" / ", Dialogs));
+            Assert.Contains(question, Dialogs.Last());
+            Assert.Equal(400, binaryPump.HighPressureLimit);
+            Assert.Equal("0,0", string.Join(",", binaryPump.ClosedLoop));
+            Assert.Equal(0, binaryPump.Flow);
         }
     }
 }
