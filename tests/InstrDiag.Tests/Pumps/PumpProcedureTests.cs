@@ -124,5 +124,18 @@ namespace InstrDiag.Tests.Pumps
             Assert.Equal("0,0", string.Join(",", binaryPump.ClosedLoop));
             Assert.Equal(0, binaryPump.Flow);
         }
+
+        [Fact]
+        public void SteadyInjectCalibrationOnAMultisamplerWithoutTheMultiWashBoxFailsAtItsStart()
+        {
+            var multisampler = new MultisamplerModule(StandIn, "G7167B", "DEAAC00007");
+            StandIn.Modules.Add(multisampler);
+
+            RESULT result = Run(PumpTest("_SteadyInjectCalibration", "G7167B:DEAAC00007"));
+
+            Assert.True(result.TESTSTATUS == TESTSTATUS.Failed, result.TESTSTATUS + " " + result.COMMENT + " " + string.Join(" / ", Dialogs));
+            Assert.Equal("Only MultiSamplers with MULTI_WASH hydraulic box supported!", result.COMMENT);
+            Assert.False(highPressurePump.PumpOn);
+        }
     }
 }
