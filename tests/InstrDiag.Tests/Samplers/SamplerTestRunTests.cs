@@ -275,8 +275,8 @@ namespace InstrDiag.Tests.Samplers
                 coolerDriver.Connection.Disconnect();
             }
 
-            Assert.Equal(TESTSTATUS.Done, result.TESTSTATUS);
             Assert.Equal("Target temperature is not reached", result.COMMENT);
+            Assert.Equal(TESTSTATUS.Done, result.TESTSTATUS);
             Assert.Equal("G7167-60005", result.NAMEDVALUES.Single(v => v.NAME == "Cooler part number").NAMEDVALUE_VALUE);
             // equilibrated at the ambient 22 °C, then cooled below the first mark (16.3 °C) in the 15 s
             SIGNAL pt1000 = result.SIGNALS.Single(s => s.NAME == "PT1000 temperature");
