@@ -23,35 +23,6 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
         }
     }
 
-    /// <summary>A message box that asks for one or more values, each in a numeric text box.</summary>
-    public class UICustomInputBox : UICustomMessageBox
-    {
-        private readonly List<NumericTextBox> textBoxes = new List<NumericTextBox>();
-
-        public UICustomInputBox()
-        {
-            AcceptButton = OkButton;
-        }
-
-        /// <summary>The text boxes in the order they were added.</summary>
-        public List<NumericTextBox> TextBoxes { get { return textBoxes; } }
-
-        /// <summary>The texts of the text boxes.</summary>
-        public List<string> Values { get { return textBoxes.Select(box => box.Text).ToList(); } }
-
-        /// <summary>Adds a row with a label, a text box holding text and a unit.</summary>
-        public NumericTextBox AddTextBox(string label, string text, string unit)
-        {
-            int row = textBoxes.Count;
-            NumericTextBox box = new NumericTextBox { Text = text, Width = 120 };
-            AddControl(row, 0, new Label { Text = label, AutoSize = true, Anchor = AnchorStyles.Left });
-            AddControl(row, 1, box);
-            AddControl(row, 2, new Label { Text = unit, AutoSize = true, Anchor = AnchorStyles.Left });
-            textBoxes.Add(box);
-            return box;
-        }
-    }
-
     /// <summary>A dialog that shows one control with OK (and Cancel) below it.</summary>
     public class ConfigUIForm : Form
     {
