@@ -9,6 +9,7 @@ using Agilent.LabDeviceToolkit.IO;
 using Agilent.LabDeviceToolkit.LC;
 using Agilent.LabDeviceToolkit.UI.LC;
 using Agilent.LabDeviceToolkit.Windows.Forms;
+using InstrDiag.Tests.LicopIO;
 using InstrDiag.Tests.TestSet;
 using LicopModuleStandIn;
 using Xunit;
@@ -16,22 +17,13 @@ using Xunit;
 namespace InstrDiag.Tests.LC
 {
     /// <summary>The LC control screen (020 with 036's parser) on the modules of the LC module stand-in, under Xvfb.</summary>
-    public class ControlScreenTests : IDisposable
+    public class ControlScreenTests : StandInTest
     {
-        private readonly StandInServer standIn = new StandInServer(IPAddress.Loopback, 0, 0);
         private readonly IxteVexDevDrv driver;
 
         public ControlScreenTests()
         {
-            standIn.Start();
-            driver = new IxteVexDevDrv { Connection = new AgilentNETLICOPConnector { Address = "127.0.0.1:" + standIn.Port } };
-            Assert.True(driver.Connection.Connect());
-        }
-
-        public void Dispose()
-        {
-            driver.Connection.Disconnect();
-            standIn.Dispose();
+            driver = Connect(new AgilentNETLICOPConnector { Address = Address });
         }
 
         internal static IEnumerable<T> Find<T>(Control parent) where T : Control
@@ -77,7 +69,7 @@ namespace InstrDiag.Tests.LC
                 Assert.Equal("RA 0000 PMAX 400.0", replies.ListItems.Cast<ListViewItem>().Last().Text);
 
                 // The actual values of the configuration are monitored and listed per module.
-                Assert.Contains("ACT:PRES?", standIn.Module<PumpModule>().MonitoredActuals);
+                Assert.Contains("ACT:PRES?", StandIn.Module<PumpModule>().MonitoredActuals);
                 ListView actuals = Find<ListView>(Find<ActualsListView>(screen).Single()).Single();
                 TestSetRunTests.WaitFor(() => actuals.Items.Cast<ListViewItem>().Any(
                     i => i.Text == pump.ModuleUniqueIdentifier && i.SubItems.Count > 2 && i.SubItems[1].Text == "ACT:PRES" && i.SubItems[2].Text == "150.0"), 10);
@@ -88,7 +80,7 @@ namespace InstrDiag.Tests.LC
                 List<string> failed;
                 signals.SetObservedPlots(new List<string> { signalA, pressure }, out failed);
                 Assert.Empty(failed);
-                Assert.True(standIn.Module<DetectorModule>().RawDataRunning);
+                Assert.True(StandIn.Module<DetectorModule>().RawDataRunning);
                 CSSignal plotA = signals.Signals.Single(s => s.ModuleID + "-" + s.Title == signalA);
                 CSSignal plotPressure = signals.Signals.Single(s => s.ModuleID + "-" + s.Title == pressure);
                 TestSetRunTests.WaitFor(() => plotA.Signal.NumRawPoints >= 4 && plotPressure.Signal.NumRawPoints >= 2, 10);
@@ -105,9 +97,9 @@ namespace InstrDiag.Tests.LC
         {
             // The configuration names the sampler plug-in's prime control (on 036's custom control
             // base) for a multisampler.
-            var multisampler = new MultisamplerModule(standIn, "G7167B", "DEAAC00007");
-            standIn.Modules.Add(multisampler);
-            var samplerDriver = new IxteVexDevDrv { Connection = new AgilentNETLICOPConnector { Address = "127.0.0.1:" + standIn.Port } };
+            var multisampler = new MultisamplerModule(StandIn, "G7167B", "DEAAC00007");
+            StandIn.Modules.Add(multisampler);
+            var samplerDriver = new IxteVexDevDrv { Connection = new AgilentNETLICOPConnector { Address = Address } };
             Assert.True(samplerDriver.Connection.Connect());
             var config = new XmlDocument();
             config.LoadXml("<ControlScreenConfigs><ControlScreenConfig Title=\"Samplers\"><Groups><Group ID=\"1\" Title=\"Sampler\" /></Groups>"

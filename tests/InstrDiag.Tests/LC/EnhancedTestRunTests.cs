@@ -10,6 +10,7 @@ using Agilent.LabDeviceToolkit.LC.EPC_Debugging;
 using Agilent.LabDeviceToolkit.IO;
 using Agilent.LabDeviceToolkit.Windows.Forms;
 using Agilent.LabDeviceToolkit.Xml;
+using InstrDiag.Tests.LicopIO;
 using InstrDiag.Tests.TestSet;
 using LicopModuleStandIn;
 using Xunit;
@@ -17,7 +18,7 @@ using Xunit;
 namespace InstrDiag.Tests.LC
 {
     /// <summary>An XML-scripted (enhanced) LC test (020) run by the test-set engine against the stand-in.</summary>
-    public class EnhancedTestRunTests : IDisposable
+    public class EnhancedTestRunTests : StandInTest
     {
         private const string Pump = "G1311C:DEAAB00001";
 
@@ -48,20 +49,11 @@ namespace EpcSample
   </Steps>
 </LC_EnhancedProcedure>";
 
-        private readonly StandInServer standIn = new StandInServer(IPAddress.Loopback, 0, 0);
         private readonly IxteVexDevDrv driver;
 
         public EnhancedTestRunTests()
         {
-            standIn.Start();
-            driver = new IxteVexDevDrv { Connection = new AgilentNETLICOPConnector { Address = "127.0.0.1:" + standIn.Port } };
-            Assert.True(driver.Connection.Connect());
-        }
-
-        public void Dispose()
-        {
-            driver.Connection.Disconnect();
-            standIn.Dispose();
+            driver = Connect(new AgilentNETLICOPConnector { Address = Address });
         }
 
         [Fact]
@@ -81,7 +73,7 @@ namespace EpcSample
 
             // All steps completed and no step sets a verdict: the engine finishes the test as Done.
             Assert.Equal(TESTSTATUS.Done, result.TESTSTATUS);
-            Assert.Equal(1.2, standIn.Module<PumpModule>().Flow);
+            Assert.Equal(1.2, StandIn.Module<PumpModule>().Flow);
             Assert.Equal("120.0", result.NAMEDVALUES.Single(v => v.NAME == "Pump pressure").NAMEDVALUE_VALUE);
         }
 
@@ -133,7 +125,7 @@ namespace EpcSample
                     + "<STEP><STEPNAME>After</STEPNAME><STEPINTERACTION>NoInteraction</STEPINTERACTION></STEP></PROCEDURE>");
             string xmlFile = Path.Combine(folder, "Epc.xml");
             File.WriteAllText(xmlFile, xml);
-            PumpModule pump = standIn.Module<PumpModule>();
+            PumpModule pump = StandIn.Module<PumpModule>();
 
             RESULT result = LCTestRunTests.Run(TESTSET.DeSerializeTestsetXML(xmlFile), driver, folder);
 

@@ -6,28 +6,20 @@ using Agilent.LabDeviceToolkit.LC.InstrumentControl;
 using Agilent.LabDeviceToolkit.LC.InstrumentControl.Detectors;
 using Agilent.LabDeviceToolkit.LC.InstrumentControl.Pumps;
 using Agilent.LabDeviceToolkit.LC.InstrumentControl.Sampler;
+using InstrDiag.Tests.LicopIO;
 using LicopModuleStandIn;
 using Xunit;
 
 namespace InstrDiag.Tests.LC
 {
     /// <summary>Instrument control (023) against the LC module stand-in.</summary>
-    public class InstrumentControlTests : IDisposable
+    public class InstrumentControlTests : StandInTest
     {
-        private readonly StandInServer standIn = new StandInServer(IPAddress.Loopback, 0, 0);
         private readonly IxteVexDevDrv driver;
 
         public InstrumentControlTests()
         {
-            standIn.Start();
-            driver = new IxteVexDevDrv { Connection = new AgilentNETLICOPConnector { Address = "127.0.0.1:" + standIn.Port } };
-            Assert.True(driver.Connection.Connect());
-        }
-
-        public void Dispose()
-        {
-            driver.Connection.Disconnect();
-            standIn.Dispose();
+            driver = Connect(new AgilentNETLICOPConnector { Address = Address });
         }
 
         [Fact]
@@ -62,9 +54,9 @@ namespace InstrDiag.Tests.LC
         [Fact]
         public void FluorescenceDetectorScansAnEmissionSpectrumToItsEndAndRestoresItsTimeTableWhenAborted()
         {
-            var fldModule = new FluorescenceDetectorModule(standIn, "G1321B", "DEAAF00006");
-            standIn.Modules.Add(fldModule);
-            var fldDriver = new IxteVexDevDrv { Connection = new AgilentNETLICOPConnector { Address = "127.0.0.1:" + standIn.Port } };
+            var fldModule = new FluorescenceDetectorModule(StandIn, "G1321B", "DEAAF00006");
+            StandIn.Modules.Add(fldModule);
+            var fldDriver = new IxteVexDevDrv { Connection = new AgilentNETLICOPConnector { Address = Address } };
             Assert.True(fldDriver.Connection.Connect());
             try
             {

@@ -7,6 +7,7 @@ using System.Windows.Forms;
 using Agilent.LabDeviceToolkit;
 using Agilent.LabDeviceToolkit.IO;
 using Agilent.LabDeviceToolkit.Xml;
+using InstrDiag.Tests.LicopIO;
 using InstrDiag.Tests.TestSet;
 using LicopModuleStandIn;
 using Xunit;
@@ -14,7 +15,7 @@ using Xunit;
 namespace InstrDiag.Tests.LC
 {
     /// <summary>LC test plug-ins (020) run by the test-set engine against the LC module stand-in.</summary>
-    public class LCTestRunTests : IDisposable
+    public class LCTestRunTests : StandInTest
     {
         private const string Pump = "G1311C:DEAAB00001";
 
@@ -40,20 +41,11 @@ namespace LcSample
     }
 }";
 
-        private readonly StandInServer standIn = new StandInServer(IPAddress.Loopback, 0, 0);
         private readonly IxteVexDevDrv driver;
 
         public LCTestRunTests()
         {
-            standIn.Start();
-            driver = new IxteVexDevDrv { Connection = new AgilentNETLICOPConnector { Address = "127.0.0.1:" + standIn.Port } };
-            Assert.True(driver.Connection.Connect());
-        }
-
-        public void Dispose()
-        {
-            driver.Connection.Disconnect();
-            standIn.Dispose();
+            driver = Connect(new AgilentNETLICOPConnector { Address = Address });
         }
 
         internal static string TestSetXml(string libName, string objectName, string logFolder, string testSpecific)
@@ -100,7 +92,7 @@ namespace LcSample
         [Fact]
         public void LcTestClearsTheModuleLocksItSendsCommandsAndRecordsResults()
         {
-            PumpModule pump = standIn.Module<PumpModule>();
+            PumpModule pump = StandIn.Module<PumpModule>();
             Assert.True(driver.Send(driver.Modules.First(m => m.ModuleUniqueIdentifier == Pump), "FLOW 9").IsAcceptedCommand);
             Assert.True(pump.InError);
 

@@ -4,6 +4,7 @@ using System.Net;
 using System.Windows.Forms;
 using Agilent.LabDeviceToolkit.IO;
 using Agilent.LabDeviceToolkit.LC;
+using InstrDiag.Tests.LicopIO;
 using InstrDiag.Tests.TestSet;
 using LicopModuleStandIn;
 using Xunit;
@@ -11,22 +12,13 @@ using Xunit;
 namespace InstrDiag.Tests.LC
 {
     /// <summary>The module-state grid (020) on the modules of the LC module stand-in, under Xvfb.</summary>
-    public class ModuleGridTests : IDisposable
+    public class ModuleGridTests : StandInTest
     {
-        private readonly StandInServer standIn = new StandInServer(IPAddress.Loopback, 0, 0);
         private readonly IxteVexDevDrv driver;
 
         public ModuleGridTests()
         {
-            standIn.Start();
-            driver = new IxteVexDevDrv { Connection = new AgilentNETLICOPConnector { Address = "127.0.0.1:" + standIn.Port } };
-            Assert.True(driver.Connection.Connect());
-        }
-
-        public void Dispose()
-        {
-            driver.Connection.Disconnect();
-            standIn.Dispose();
+            driver = Connect(new AgilentNETLICOPConnector { Address = Address });
         }
 
         [Fact]

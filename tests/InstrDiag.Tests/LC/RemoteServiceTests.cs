@@ -4,34 +4,26 @@ using System.Net;
 using System.Windows.Forms;
 using Agilent.LabDeviceToolkit.IO;
 using Agilent.LabDeviceToolkit.LC.DeviceRemoteService;
+using InstrDiag.Tests.LicopIO;
 using LicopModuleStandIn;
 using Xunit;
 
 namespace InstrDiag.Tests.LC
 {
     /// <summary>The remote-service (cluster) configuration dialog (020) on a column compartment of the LC module stand-in, under Xvfb.</summary>
-    public class RemoteServiceTests : IDisposable
+    public class RemoteServiceTests : StandInTest
     {
         private const string Compartment = "G1316C:DEAAD00004";
         private const string Pump = "G1311C:DEAAB00001";
 
-        private readonly StandInServer standIn = new StandInServer(IPAddress.Loopback, 0, 0);
         private readonly ColumnCompartmentModule compartment;
         private readonly IxteVexDevDrv driver;
 
         public RemoteServiceTests()
         {
-            compartment = new ColumnCompartmentModule(standIn, "G1316C", "DEAAD00004");
-            standIn.Modules.Add(compartment);
-            standIn.Start();
-            driver = new IxteVexDevDrv { Connection = new AgilentNETLICOPConnector { Address = "127.0.0.1:" + standIn.Port } };
-            Assert.True(driver.Connection.Connect());
-        }
-
-        public void Dispose()
-        {
-            driver.Connection.Disconnect();
-            standIn.Dispose();
+            compartment = new ColumnCompartmentModule(StandIn, "G1316C", "DEAAD00004");
+            StandIn.Modules.Add(compartment);
+            driver = Connect(new AgilentNETLICOPConnector { Address = Address });
         }
 
         [Fact]

@@ -9,6 +9,7 @@ using Agilent.LabDeviceToolkit.IO;
 using Agilent.LabDeviceToolkit.LC;
 using Agilent.LabDeviceToolkit.LC.TaskList;
 using Agilent.LabDeviceToolkit.Xml;
+using InstrDiag.Tests.LicopIO;
 using InstrDiag.Tests.TestSet;
 using LicopModuleStandIn;
 using Xunit;
@@ -16,7 +17,7 @@ using Xunit;
 namespace InstrDiag.Tests.LC
 {
     /// <summary>A task-list tool screen (020) of an LC tool plug-in, run by the test-set engine against the LC module stand-in.</summary>
-    public class TaskListTests : IDisposable
+    public class TaskListTests : StandInTest
     {
         private const string Pump = "G1311C:DEAAB00001";
 
@@ -54,20 +55,11 @@ namespace TaskSample
     }
 }";
 
-        private readonly StandInServer standIn = new StandInServer(IPAddress.Loopback, 0, 0);
         private readonly IxteVexDevDrv driver;
 
         public TaskListTests()
         {
-            standIn.Start();
-            driver = new IxteVexDevDrv { Connection = new AgilentNETLICOPConnector { Address = "127.0.0.1:" + standIn.Port } };
-            Assert.True(driver.Connection.Connect());
-        }
-
-        public void Dispose()
-        {
-            driver.Connection.Disconnect();
-            standIn.Dispose();
+            driver = Connect(new AgilentNETLICOPConnector { Address = Address });
         }
 
         [Fact]
