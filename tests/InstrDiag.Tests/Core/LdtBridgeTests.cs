@@ -9,6 +9,8 @@ using Agilent.InstrDiag.Common;
 using Agilent.InstrDiag.Ctrl;
 using Agilent.LabDeviceToolkit.IO;
 using Agilent.LabDeviceToolkit.Xml;
+using InstrDiag.Tests.LicopIO;
+using InstrDiag.Tests.Shell;
 using InstrDiag.Tests.TestSet;
 using LicopModuleStandIn;
 using Xunit;
@@ -20,7 +22,7 @@ namespace InstrDiag.Tests.Core
     /// runner on a driver connected to the LC module stand-in, and the review shows its result file.
     /// </summary>
     [Collection("LICOP stand-in")]
-    public class LdtBridgeTests : IDisposable
+    public class LdtBridgeTests : StandInTest
     {
         private const string Procedures = @"
 using Agilent.LabDeviceToolkit;
@@ -75,19 +77,9 @@ namespace Procedures
             public object Testset { get { return null; } }
         }
 
-        private readonly StandInServer standIn = new StandInServer(IPAddress.Loopback, 0, 0);
-        private IxteVexDevDrv driver;
-
-        public LdtBridgeTests()
+        public override void Dispose()
         {
-            standIn.Start();
-        }
-
-        public void Dispose()
-        {
-            if (driver != null && driver.Connection != null)
-                driver.Connection.Disconnect();
-            standIn.Dispose();
+            base.Dispose();
             // The test set's in-memory trace listeners (TRACING.InitializeTracing) stay registered
             // after the run; they are taken out so that later tests see the process's own.
             while (System.Diagnostics.Trace.Listeners["LabDeviceToolkit_CommunicationTraceListener"] != null)
@@ -108,7 +100,7 @@ namespace Procedures
         {
             string folder = PlugInBuilder.NewFolder();
             var procedure = new Procedure { AssemblyName = PlugInBuilder.Build(folder, "Procedures.dll", Procedures), ClassName = className, Name = name, PluginUI = ui };
-            driver = new IxteVexDevDrv { Identifier = "LC1", Connection = new AgilentNETLICOPConnector { Address = "Device=127.0.0.1:" + standIn.Port + ";Timeout=10" } };
+            Driver = new IxteVexDevDrv { Identifier = "LC1", Connection = new AgilentNETLICOPConnector { Address = "Device=" + Address + ";Timeout=10" } };
             var written = new List<string[]>();
             var errors = new List<string>();
             bool started = false, done = false;
@@ -122,7 +114,7 @@ namespace Procedures
                 controller.ErrorOccured += (s, msg) => errors.Add(msg);
                 controller.LRSWritten += (s, lrs, status, module, result) => written.Add(new[] { lrs, status, module, result });
 
-                controller.StartTestrun("G1311C:DEAAB00001", procedure, new IInstrument[] { driver }, host, PrintDetails());
+                controller.StartTestrun("G1311C:DEAAB00001", procedure, new IInstrument[] { Driver }, host, PrintDetails());
                 TestSetRunTests.WaitFor(() => done && controller.LrsFileName != string.Empty, 60);
                 whenDone(host);
                 controller.Release();
@@ -130,8 +122,8 @@ namespace Procedures
                 Assert.Empty(errors);
                 Assert.Empty(boxes.Texts);
                 Assert.True(started);
-                Assert.True(driver.Connection.Connected);
-                Assert.Contains(driver.Modules, m => m.ModuleUniqueIdentifier == "G1311C:DEAAB00001");
+                Assert.True(Driver.Connection.Connected);
+                Assert.Contains(Driver.Modules, m => m.ModuleUniqueIdentifier == "G1311C:DEAAB00001");
                 Assert.Equal(controller.LrsFileName, Assert.Single(written)[0]);
                 Assert.False(host.Controls.OfType<Agilent.LabDeviceToolkit.UIApplication>().Any());
             }
@@ -162,8 +154,8 @@ namespace Procedures
                     Assert.Same(test, review.SelectedTest);
                     Assert.Equal(test.RESULTS.Length - 1, review.SelectedResultIndex);
                     Assert.Contains("Leak test", review.Text);
-                    Assert.True(Descendants(review).OfType<UIXMLResultView>().Single().Visible);
-                    Assert.Contains("Leak rate", Descendants(review).OfType<DataGridView>().SelectMany(g => g.Rows.Cast<DataGridViewRow>()).SelectMany(r => r.Cells.Cast<DataGridViewCell>()).Select(c => Convert.ToString(c.Value)));
+                    Assert.True(ShellKit.All<UIXMLResultView>(review).Single().Visible);
+                    Assert.Contains("Leak rate", ShellKit.All<DataGridView>(review).SelectMany(g => g.Rows.Cast<DataGridViewRow>()).SelectMany(r => r.Cells.Cast<DataGridViewCell>()).Select(c => Convert.ToString(c.Value)));
                 }
             });
         }
@@ -174,7 +166,7 @@ namespace Procedures
             UIThread.Run(() =>
             {
                 string[] written = Run("GuidedTool", "Guided tool", ProcedureUI.Custom,
-                    host => Assert.Contains(Descendants(host), c => c.Name == "GuidedToolPanel"));
+                    host => Assert.Contains(ShellKit.All<Control>(host), c => c.Name == "GuidedToolPanel"));
                 Assert.Equal(new[] { "Done", "G1311C:DEAAB00001", "Guided tool" }, written.Skip(1));
                 Assert.Equal(UI_TO_USE.CustomUI, TESTSET.DeSerializeTestsetXML(written[0]).Tests.Single().AUTOMATION.UI_TO_USE);
             });
@@ -205,16 +197,6 @@ namespace Procedures
                     Assert.Equal("G1311C:DEAAB00001", controller.Testset.Tests[0].TEST_SPECIFIC.GENERAL.MODULE_UID);
                 }
             });
-        }
-
-        private static IEnumerable<Control> Descendants(Control parent)
-        {
-            foreach (Control child in parent.Controls)
-            {
-                yield return child;
-                foreach (Control grandChild in Descendants(child))
-                    yield return grandChild;
-            }
         }
     }
 }

@@ -5,22 +5,13 @@ using System.Linq;
 using System.Windows.Forms;
 using Agilent.LabDeviceToolkit;
 using Agilent.LabDeviceToolkit.Xml;
+using InstrDiag.Tests.Shell;
 using Xunit;
 
 namespace InstrDiag.Tests.TestSet
 {
     public class HostScreensTests
     {
-        private static IEnumerable<Control> All(Control control)
-        {
-            foreach (Control child in control.Controls)
-            {
-                yield return child;
-                foreach (Control grandChild in All(child))
-                    yield return grandChild;
-            }
-        }
-
         private static IEnumerable<TreeNode> Nodes(TreeNodeCollection nodes)
         {
             foreach (TreeNode node in nodes)
@@ -60,7 +51,7 @@ namespace InstrDiag.Tests.TestSet
                     screen.InitConfFileList(app);
                     Application.DoEvents();
 
-                    DataGridView[] grids = All(screen).OfType<DataGridView>().ToArray();
+                    DataGridView[] grids = ShellKit.All<DataGridView>(screen).ToArray();
                     DataGridView testSets = grids.First(g => g.Columns.Contains("TestSet"));
                     Assert.Equal("Sample.xml", testSets.Rows[0].Cells["TestSet"].Value);
                     Assert.Equal("Sample", testSets.Rows[0].Cells["Title"].Value);
@@ -70,7 +61,7 @@ namespace InstrDiag.Tests.TestSet
                     ConfigurationEventArgs chosen = null;
                     screen.ConfigurationSet += (s, e) => chosen = e;
                     testSets.Rows[0].Selected = true;
-                    Button go = All(screen).OfType<Button>().First(b => b.Name == "uxConfigurationStartButton");
+                    Button go = ShellKit.All<Button>(screen).First(b => b.Name == "uxConfigurationStartButton");
                     go.Enabled = true;
                     go.PerformClick();
 
@@ -101,7 +92,7 @@ namespace InstrDiag.Tests.TestSet
                     viewer.Initialize(Path.Combine(folder, "Sample.lrs"));
                     Application.DoEvents();
 
-                    string[] shown = All(viewer).OfType<TreeView>().SelectMany(t => Nodes(t.Nodes)).Select(n => n.Text).ToArray();
+                    string[] shown = ShellKit.All<TreeView>(viewer).SelectMany(t => Nodes(t.Nodes)).Select(n => n.Text).ToArray();
                     Assert.Contains("Leak test", shown);
                     Assert.Contains("Pump", shown);
                     Assert.Contains("Flow test", shown);
