@@ -34,8 +34,8 @@ namespace Agilent.LabDeviceToolkit.Tests.LC.Detector.Solaris
         protected ICL_Det_Solaris Sol
             => ICLInstrument.BaseModules
             .OfType<ICL_Det_Solaris>().FirstOrDefault(
-                mod => ((ICL_BaseDevice)mod).ModuleID == ModuleUnderTest.ModuleUniqueIdentifier)
-            ?? throw new Exception($"{ModuleUnderTest.ModuleUniqueIdentifier} not found in connected Instrument");
+                mod => ((ICL_BaseDevice)mod).ModuleID == ModuleUnderTest?.ModuleUniqueIdentifier)
+            ?? throw new Exception($"{ModuleUnderTest?.ModuleUniqueIdentifier ?? ModuleUID} not found in connected Instrument");
 
         /// <summary>
         /// Abort the procedure execution.

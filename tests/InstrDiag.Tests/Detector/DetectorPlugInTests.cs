@@ -500,14 +500,5 @@ namespace InstrDiag.Tests.Detector
             foreach (string point in new[] { "Point AEx", "Point AEm", "Point BEx", "Point BEm" })
                 Assert.InRange(Number(result, point), -1, 1);
         }
-
-        [Fact]
-        public void SolarisTestOnAModuleOfAnotherTypeFailsInItsFirstStep()
-        {
-            RESULT result = Run("_SolarisIntensityScan", dad);
-
-            Assert.Equal(TESTSTATUS.Failed, result.TESTSTATUS);
-            Assert.Equal(new[] { STEPSTATUS.Failed, STEPSTATUS.Open, STEPSTATUS.Open }, result.PROCEDURE.Select(s => s.STEPSTATUS).ToArray());
-        }
     }
 }

@@ -1,0 +1,31 @@
+using System.Linq;
+using Agilent.LabDeviceToolkit.Xml;
+using InstrDiag.Tests.Modules;
+using LicopModuleStandIn;
+using Xunit;
+
+namespace InstrDiag.Tests.Detector
+{
+    /// <summary>The detector tests plug-in (013) run from its shipped test set on the stand-in's detectors through the module plug-in kit.</summary>
+    public class DetectorTestSetTests : ModulePlugInKit
+    {
+        private const string DadId = "G1315D:DEAAD00003", SolarisId = "G7123B:DEAAM00011";
+        private readonly SolarisDetectorModule solaris;
+
+        public DetectorTestSetTests()
+        {
+            StandIn.Modules.Add(solaris = new SolarisDetectorModule(StandIn, "G7123B", "DEAAM00011"));
+        }
+
+        [Fact]
+        public void SolarisTestOnADiodeArrayDetectorFailsInItsFirstStepNotFindingTheModule()
+        {
+            RESULT result = Run(TestSetOf("DetectorTests.testset.xml", "_SolarisIntensityScan", DadId));
+
+            Assert.Equal(TESTSTATUS.Failed, result.TESTSTATUS);
+            Assert.EndsWith(DadId + " not found in connected Instrument", result.COMMENT);
+            Assert.Equal(new[] { STEPSTATUS.Failed, STEPSTATUS.Open, STEPSTATUS.Open }, result.PROCEDURE.Select(s => s.STEPSTATUS).ToArray());
+            Assert.False(solaris.LampOn);
+        }
+    }
+}
