@@ -18,16 +18,19 @@ namespace LicopModuleStandIn
     /// ~OFIL:POS[?], ~OFIL:STEPS (event 30035 with the position), ~OFIL:SECORDWL and its alignment
     /// OFIL:ALIGN 1 (event 30039: 1 valid, 0 not; buffers OFIL_ALIGN, OFIL_ALIGN_OFFSETS); ACQM,
     /// ACQM:EVAL, PMT, REF:GAIN; the lamp's counter ACT:CNT? "LAMP_ON" (seconds); the 3D scan: STRS -1
-    /// starts the analysis and run (states 110, 104), ~SCAN:SELECT takes it (the sample and reference
+    /// (or COSY:STRT -21 while uncalibrated) starts the analysis and run (states 110, 104), ~SCAN:SELECT takes it (the sample and reference
     /// of every Em by Ex point on RAWD as scan signals 5 and 6, between the analysis, run and scan
     /// start and stop records), ABRT ends it (states 103, 129 ready to start a scan, and 111 last).
-    /// The reference diode sees the Ex grating's light behind the filter wheel; the wheel blocks the
-    /// light while it stands off its aligned angle (FilterOffsetSteps not a multiple of 3200).
+    /// The reference diode sees the Ex grating's light behind the filter wheel, its zero order a
+    /// quarter of the slits' angle further on than the cell; the wheel blocks the light while it
+    /// stands off its aligned angle (FilterOffsetSteps not a multiple of 3200). The flow cell (CELL:INFO?,
+    /// the registry LIST 'CELL:REG' of the cells calibrated) keeps the stored calibration, which
+    /// ~GRAT:CAL:ERASE takes away; a GRAT:CAL with a last 0 is only temporary.
     /// </summary>
     public sealed partial class SolarisDetectorModule
     {
         private const int StepsPerTurn = 1843200, FilterStepsPerTurn = 3200;
-        private const double SlitsAngle = 0.40142572795869574;
+        private const double SlitsAngle = 0.40142572795869574, ReferenceZeroOrderShift = SlitsAngle * StepsPerTurn / (8 * Math.PI);
         private const int AnalysisStartRecord = 1, AnalysisStopRecord = 2, RunStartRecord = 3, RunStopRecord = 4, ScanStartRecord = 7, ScanStopRecord = 8, ScanDataRecord = 16;
         private const int GratingMoved = 30003, VeloScanDone = 30004, FilterMoved = 30035, FilterAlignValid = 30039;
         private static readonly int[] GroovesPerM = { 1125000, 1500000 };
@@ -47,6 +50,10 @@ namespace LicopModuleStandIn
         public bool EvalMode { get; private set; }
         /// <summary>The last filter alignment's outcome (null: none ran).</summary>
         public bool? FilterAligned { get; private set; }
+        /// <summary>The grating calibration: Ex zero offset, its a, b, c, then Em's; and whether it is stored (not only temporary).</summary>
+        public IList<double> Calibration { get { return mCalibration; } }
+        public bool CalibrationStored { get; private set; } = true;
+        public string CellSerial { get; set; } = "FC-0008";
 
         private string Optics(string header, string argument)
         {
@@ -68,6 +75,7 @@ namespace LicopModuleStandIn
                 case "STPT":
                     return "";
                 case "STRS":
+                case "COSY:STRT":
                     if (!LampOn)
                         throw new InvalidOperationException();
                     Raise("ES", 110, 0);
@@ -114,7 +122,16 @@ namespace LicopModuleStandIn
                     if (values.Length < 9)
                         throw new ArgumentException(argument);
                     mCalibration = values.Take(8).Select(v => Number(v, -StepsPerTurn, StepsPerTurn)).ToArray();
+                    CalibrationStored = values.Length == 9 || Number(values[9], 0, 1) == 1;
                     return "";
+                case "~GRAT:CAL:ERASE":
+                    if (Number(argument, -3, 2) != -1 && Number(argument, -3, 2) != 1)
+                        return "";
+                    mCalibration = new double[8];
+                    CalibrationStored = false;
+                    return "";
+                case "CELL:INFO?":
+                    return "'{\"productNumber\":\"FC-8UL\",\"serialNumber\":\"" + CellSerial + "\",\"cellVolume\":8,\"pressureLimit\":20,\"temperatureControlled\":0}'";
                 case "~GRAT:CAL:JSON?":
                     {
                         int grating = Grating(values[0]);
@@ -172,11 +189,11 @@ namespace LicopModuleStandIn
         }
 
         /// <summary>The light leaving the Ex grating at a position, 1 at its zero order: the zero order, the lamp's lines and its continuum.</summary>
-        private double ExLight(int position)
+        private double ExLight(int position, double zeroOrderShift = 0)
         {
             if (!LampOn)
                 return 0;
-            double fromZero = (position - mZeroOrder[0]) / 1500.0;
+            double fromZero = (position - mZeroOrder[0] - zeroOrderShift) / 1500.0;
             double nm = Wavelength(0, position);
             double light = Math.Exp(-fromZero * fromZero / 2);
             if (nm < 200 || nm > 1200)
@@ -202,18 +219,19 @@ namespace LicopModuleStandIn
         /// <summary>The reference diode's counts: dark plus the filtered Ex light at its gain.</summary>
         private double Reference(int exPosition)
         {
-            return 10000 + ExLight(exPosition) * FilterTransmission(Wavelength(0, exPosition)) * (mRefGain == 0 ? 2e6 : 1.6e7);
+            return 10000 + ExLight(exPosition, ReferenceZeroOrderShift) * FilterTransmission(Wavelength(0, exPosition)) * (mRefGain == 0 ? 2e6 : 1.6e7);
         }
 
         /// <summary>
         /// The photomultiplier's counts: the Ex light scattered in the cell (Rayleigh at its own
-        /// wavelength, water Raman at 3400 1/cm less) that passes the Em grating; the ADC ends at 47144.
+        /// wavelength, water Raman at 3400 1/cm less) that passes the Em grating, all of it near the Em
+        /// grating's zero order (a mirror); the ADC ends at 47144.
         /// </summary>
         private double Sample(int exPosition, int emPosition)
         {
             double ex = Wavelength(0, exPosition), em = Wavelength(1, emPosition);
             double raman = ex < 1 ? 0 : 1e7 / (1e7 / ex - 3400);
-            double scattered = Math.Exp(-Math.Pow((em - ex) / 2, 2) / 2) + 0.2 * Math.Exp(-Math.Pow((em - raman) / 5, 2) / 2);
+            double scattered = Math.Exp(-Math.Pow((em - ex) / 2, 2) / 2) + 0.2 * Math.Exp(-Math.Pow((em - raman) / 5, 2) / 2) + 0.3 * Math.Exp(-Math.Pow((emPosition - mZeroOrder[1]) / 1500.0, 2) / 2);
             return Math.Min(200 + ExLight(exPosition) * FilterTransmission(ex) * scattered * new[] { 4000, 30000, 300000 }[mPmtGain], 47144);
         }
 
@@ -249,11 +267,17 @@ namespace LicopModuleStandIn
                 angles.Add(string.Format(Invariant, "{0},{1:0}", FilterOffsetSteps, Reference(mPosition[0])));
             }
             FilterOffsetSteps = offset;
-            FilterAligned = LampOn && offset % FilterStepsPerTurn == 0 && Math.Abs(mPosition[0] - mZeroOrder[0]) <= 200;
+            int fromZeroOrder = (int)(mPosition[0] - mZeroOrder[0] - ReferenceZeroOrderShift);
+            FilterAligned = LampOn && offset % FilterStepsPerTurn == 0 && Math.Abs(fromZeroOrder) <= 200;
             mBuffers["OFIL_ALIGN"] = angles;
-            mBuffers["OFIL_ALIGN_OFFSETS"] = new List<string> { offset.ToString(Invariant), (mPosition[0] - mZeroOrder[0]).ToString(Invariant) };
+            mBuffers["OFIL_ALIGN_OFFSETS"] = new List<string> { offset.ToString(Invariant), fromZeroOrder.ToString(Invariant) };
             bool valid = FilterAligned.Value;
             After(50, () => Raise("EF", FilterAlignValid, valid ? 1 : 0));
+        }
+
+        protected override IEnumerable<string> ListValues(string name)
+        {
+            return name == "CELL:REG" ? new[] { "cell type,serial number", "1," + CellSerial } : null;
         }
 
         protected override DiagBuffer TestRows(string name)

@@ -27,5 +27,22 @@ namespace InstrDiag.Tests.Detector
             Assert.Equal(new[] { STEPSTATUS.Failed, STEPSTATUS.Open, STEPSTATUS.Open }, result.PROCEDURE.Select(s => s.STEPSTATUS).ToArray());
             Assert.False(solaris.LampOn);
         }
+
+        [Fact]
+        public void WavelengthCalibrationFindsTheZeroOrdersAndStoresTheCalibrationForTheCell()
+        {
+            // A calibration that is off by thousands of steps on both gratings.
+            solaris.Calibration[0] = 280000;
+            solaris.Calibration[4] = 245000;
+
+            RESULT result = Run(TestSetOf("DetectorTests.testset.xml", "_SolarisWavelengthCalibration", SolarisId), 90);
+
+            Assert.Equal(TESTSTATUS.Done, result.TESTSTATUS);
+            // The cell's zero orders of the gratings (285311, 240000 steps), stored for good.
+            Assert.True(solaris.CalibrationStored);
+            Assert.InRange(solaris.Calibration[0], 285311 - 30, 285311 + 30);
+            Assert.InRange(solaris.Calibration[4], 240000 - 30, 240000 + 30);
+            Assert.Equal("FC-0008", Value(result, "CellSerial"));
+        }
     }
 }
