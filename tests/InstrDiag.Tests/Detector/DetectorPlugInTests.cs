@@ -1,13 +1,9 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
-using System.Net;
 using System.Windows.Forms;
-using System.Xml.Linq;
-using Agilent.LabDeviceToolkit;
-using Agilent.LabDeviceToolkit.IO;
 using Agilent.LabDeviceToolkit.Xml;
+using InstrDiag.Tests.Modules;
 using InstrDiag.Tests.TestSet;
 using LicopModuleStandIn;
 using Xunit;
@@ -16,37 +12,21 @@ namespace InstrDiag.Tests.Detector
 {
     /// <summary>
     /// The detector tests plug-in (013) run by the test-set engine from its shipped test set against
-    /// detectors of the LC module stand-in; dialogs that open are answered OK.
+    /// detectors of the LC module stand-in, through the module plug-in kit; dialogs that open are answered OK.
     /// </summary>
-    public class DetectorPlugInTests : IDisposable
+    public class DetectorPlugInTests : ModulePlugInKit
     {
-        private static readonly string Bin = AppDomain.CurrentDomain.BaseDirectory;
-
-        private readonly StandInServer standIn = new StandInServer(IPAddress.Loopback, 0, 0);
         private readonly DetectorModule vwd, dad, wideDad, fld, rid;
         private readonly SolarisDetectorModule solaris;
-        private readonly IxteVexDevDrv driver;
-        private readonly List<string> dialogs = new List<string>();
-        /// <summary>What the operator types into the text boxes of a dialog before OK (none: the given texts stay).</summary>
-        private string typedInput;
 
         public DetectorPlugInTests()
         {
-            dad = standIn.Module<DetectorModule>();
-            standIn.Modules.Add(vwd = new DetectorModule(standIn, "G1314B", "DEAAH00007"));
-            standIn.Modules.Add(wideDad = new DetectorModule(standIn, "G1315B", "DEAAJ00008"));
-            standIn.Modules.Add(fld = new DetectorModule(standIn, "G1321A", "DEAAK00009"));
-            standIn.Modules.Add(rid = new DetectorModule(standIn, "G1362A", "DEAAL00010"));
-            standIn.Modules.Add(solaris = new SolarisDetectorModule(standIn, "G7123B", "DEAAM00011"));
-            standIn.Start();
-            driver = new IxteVexDevDrv { Connection = new AgilentNETLICOPConnector { Address = "127.0.0.1:" + standIn.Port } };
-            Assert.True(driver.Connection.Connect());
-        }
-
-        public void Dispose()
-        {
-            driver.Connection.Disconnect();
-            standIn.Dispose();
+            dad = StandIn.Module<DetectorModule>();
+            StandIn.Modules.Add(vwd = new DetectorModule(StandIn, "G1314B", "DEAAH00007"));
+            StandIn.Modules.Add(wideDad = new DetectorModule(StandIn, "G1315B", "DEAAJ00008"));
+            StandIn.Modules.Add(fld = new DetectorModule(StandIn, "G1321A", "DEAAK00009"));
+            StandIn.Modules.Add(rid = new DetectorModule(StandIn, "G1362A", "DEAAL00010"));
+            StandIn.Modules.Add(solaris = new SolarisDetectorModule(StandIn, "G7123B", "DEAAM00011"));
         }
 
         private static string Uid(StandInModule module)
@@ -54,28 +34,8 @@ namespace InstrDiag.Tests.Detector
             return module.Type + ":" + module.Serial;
         }
 
-        /// <summary>The shipped test set with only the test of this ID, run on the module, its library from the test folder.</summary>
-        private static TESTSET TestSetOf(string testId, string moduleUid, string folder)
-        {
-            XElement test = XDocument.Load(Path.Combine(Bin, "DetectorTests.testset.xml")).Descendants("TEST").Single(t => (string)t.Attribute("ID") == testId);
-            test.SetAttributeValue("ID", "_1");
-            XElement lib = test.Element("LIB").Element("LIBNAME");
-            lib.Value = Path.Combine(Bin, lib.Value);
-            test.Element("TEST_SPECIFIC").Element("GENERAL").AddFirst(new XElement("MODULE_UID", moduleUid));
-            XElement testSet = new XElement("TESTSET", new XAttribute("NAME", "Detector"),
-                new XElement("RESULT_LOG_CONFIGURATION",
-                    new XElement("RESULT_LOG_PATH", folder),
-                    new XElement("RESULT_LOG_FILENAME", new XElement("FIXEDSTRING", "Run")),
-                    new XElement("RESULT_LOG_EXTENSION", "lrs"),
-                    new XElement("RESULT_LOG_SAVEMODE", "RESULT_SAVEMODE_RUN")),
-                test);
-            string xmlFile = Path.Combine(folder, "TestSet.xml");
-            testSet.Save(xmlFile);
-            return TESTSET.DeSerializeTestsetXML(xmlFile);
-        }
-
         /// <summary>
-        /// Runs the test set's test with the stand-in as the instrument (a tool is only activated,
+        /// Runs the shipped test set's test with the stand-in as the instrument (a tool is only activated,
         /// as when the operator selects it, until its screen shows; whileShown then works it).
         /// </summary>
         private RESULT Run(string testId, StandInModule module, Action<Form> whileShown = null, string toolScreen = null)
@@ -85,101 +45,12 @@ namespace InstrDiag.Tests.Detector
 
         private RESULT Run(string testId, string moduleUid, Action<Form> whileShown = null, string toolScreen = null)
         {
-            string folder = PlugInBuilder.NewFolder();
-            TESTSET testSet = TestSetOf(testId, moduleUid, folder);
-            Globals.gAppConf = new AppConfiguration();
-            INSTRUMENT lc = new INSTRUMENT { INSTRUMENT_NAME = "LC", INSTRUMENT_TYPE = "IxteVex", INSTRUMENT_PROTOCOL = "NETLICOP", CONNECTION_STRING = driver.Connection.Address };
-            LabDeviceMgr devices = new LabDeviceMgr(folder);
-            devices.AddLabDevice(driver, new[] { lc });
-            using (var form = new Form())
-            using (var app = new UIApplication { Dock = DockStyle.Fill })
-            {
-                bool answering = true;
-                var answer = new System.Threading.Thread(() => { while (answering) { AnswerDialogs(form); System.Threading.Thread.Sleep(100); } }) { IsBackground = true };
-                answer.Start();
-                form.Controls.Add(app);
-                form.Show();
-                try
-                {
-                    bool initDone = false, runDone = false;
-                    app.InitDone += (s, e) => initDone = true;
-                    app.TestRunDone += (s, e) => runDone = true;
-                    app.InitApplication(testSet, new[] { lc }, new object[] { devices });
-                    TestSetRunTests.WaitFor(() => initDone, 60);
-                    if (toolScreen == null)
-                    {
-                        app.StartTestRun(new List<int> { 1 });
-                        TestSetRunTests.WaitFor(() => runDone, 90);
-                    }
-                    else
-                    {
-                        TreeView tree = AllControls(form).OfType<TreeView>().First();
-                        tree.SelectedNode = null;
-                        tree.SelectedNode = AllNodes(tree.Nodes).First(n => n.Tag is int && (int)n.Tag == 1);
-                        TestSetRunTests.WaitFor(() => AllControls(form).Any(c => c.GetType().Name == toolScreen), 30);
-                    }
-                    whileShown?.Invoke(form);
-                }
-                finally
-                {
-                    answering = false;
-                    app.ExitApplication();
-                }
-            }
-            return testSet.Tests[0].RESULTS?.Last();
-        }
-
-        private readonly HashSet<Form> answered = new HashSet<Form>();
-
-        private void AnswerDialogs(Form main)
-        {
-            Form[] open;
-            try { open = Application.OpenForms.Cast<Form>().ToArray(); } catch (InvalidOperationException) { return; }
-            foreach (Form dialog in open.Where(f => f != main && f.Visible && f.IsHandleCreated && !answered.Contains(f)))
-            {
-                answered.Add(dialog);
-                object boxText = dialog.GetType().GetField("msgbox_text", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)?.GetValue(dialog);
-                lock (dialogs)
-                    dialogs.Add(dialog.GetType().Name + "|" + dialog.Text + "|" + boxText);
-                dialog.BeginInvoke(new MethodInvoker(() =>
-                {
-                    if (typedInput != null)
-                        foreach (TextBox box in AllControls(dialog).OfType<TextBox>())
-                            box.Text = typedInput;
-                    dialog.DialogResult = DialogResult.OK;
-                    dialog.Close();
-                }));
-            }
-        }
-
-        internal static IEnumerable<Control> AllControls(Control parent)
-        {
-            foreach (Control child in parent.Controls)
-            {
-                yield return child;
-                foreach (Control grandChild in AllControls(child))
-                    yield return grandChild;
-            }
-        }
-
-        private static IEnumerable<TreeNode> AllNodes(TreeNodeCollection nodes)
-        {
-            foreach (TreeNode node in nodes)
-            {
-                yield return node;
-                foreach (TreeNode child in AllNodes(node.Nodes))
-                    yield return child;
-            }
+            return Run(TestSetOf("DetectorTests.testset.xml", testId, moduleUid), 90, toolScreen, whileShown);
         }
 
         private void Send(DetectorModule module, string command)
         {
-            Assert.True(driver.Send(driver.Modules.First(m => m.ModuleUniqueIdentifier == Uid(module)), command).IsAcceptedCommand);
-        }
-
-        private static string Value(RESULT result, string name)
-        {
-            return result.NAMEDVALUES.Single(v => v.NAME == name).NAMEDVALUE_VALUE;
+            Assert.True(Driver.Send(Driver.Modules.First(m => m.ModuleUniqueIdentifier == Uid(module)), command).IsAcceptedCommand);
         }
 
         private static double Number(RESULT result, string name)
@@ -237,7 +108,7 @@ namespace InstrDiag.Tests.Detector
         [Fact]
         public void RefractiveIndexCalibrationSendsTheEnteredSetting()
         {
-            typedInput = "1.25";
+            Inputs[""] = "1.25";
             RESULT result = Run("_WLCalibrationG1362A", rid);
 
             Assert.Equal(TESTSTATUS.Passed, result.TESTSTATUS);
@@ -403,8 +274,8 @@ namespace InstrDiag.Tests.Detector
             using (var control = new Agilent.LabDeviceToolkit.Tests.LC.Detector.ICSCustomControls.ControlScreenFldResetGrating())
             {
                 // As the control screen's button panel hands them on: the module, then the driver, before the control has a window.
-                control.Item = driver.Modules.First(m => m.ModuleUniqueIdentifier == Uid(fld));
-                control.Instrument = driver;
+                control.Item = Driver.Modules.First(m => m.ModuleUniqueIdentifier == Uid(fld));
+                control.Instrument = Driver;
                 form.Controls.Add(control);
                 form.Show();
                 bool answering = true;
@@ -414,7 +285,7 @@ namespace InstrDiag.Tests.Detector
                 {
                     Click(control, "btnResetGrating_Click");
                     // The caution is confirmed; the reset ends with its message.
-                    TestSetRunTests.WaitFor(() => { lock (dialogs) return dialogs.Count == 2; }, 30);
+                    TestSetRunTests.WaitFor(() => { lock (Dialogs) return Dialogs.Count == 2; }, 30);
                 }
                 finally
                 {

@@ -185,7 +185,7 @@ namespace InstrDiag.Tests.Modules
                 .Select(t => t[0] + ": " + string.Join(" < ", t.Skip(1).Select(f => f.Trim()).Where(f => f.StartsWith("at ") && !f.StartsWith("at <unknown>")).Take(12).Select(f => f.Substring(3).Split(new[] { " [0x", " <0x" }, StringSplitOptions.None)[0]))));
         }
 
-        private void AnswerDialogs(Form main)
+        protected void AnswerDialogs(Form main)
         {
             Form[] open;
             try { open = Application.OpenForms.Cast<Form>().ToArray(); } catch (InvalidOperationException) { return; }
