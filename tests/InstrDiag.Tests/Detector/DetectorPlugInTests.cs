@@ -371,5 +371,33 @@ namespace InstrDiag.Tests.Detector
             foreach (string point in new[] { "Point AEx", "Point AEm", "Point BEx", "Point BEm" })
                 Assert.InRange(Number(result, point), -1, 1);
         }
+
+        [Fact]
+        public void SolarisTestOnADiodeArrayDetectorFailsInItsFirstStepNotFindingTheModule()
+        {
+            RESULT result = Run("_SolarisIntensityScan", dad);
+
+            Assert.Equal(TESTSTATUS.Failed, result.TESTSTATUS);
+            Assert.EndsWith(Uid(dad) + " not found in connected Instrument", result.COMMENT);
+            Assert.Equal(new[] { STEPSTATUS.Failed, STEPSTATUS.Open, STEPSTATUS.Open }, result.PROCEDURE.Select(s => s.STEPSTATUS).ToArray());
+            Assert.False(solaris.LampOn);
+        }
+
+        [Fact]
+        public void SolarisWavelengthCalibrationFindsTheZeroOrdersAndStoresTheCalibrationForTheCell()
+        {
+            // A calibration that is off by thousands of steps on both gratings.
+            solaris.Calibration[0] = 280000;
+            solaris.Calibration[4] = 245000;
+
+            RESULT result = Run("_SolarisWavelengthCalibration", solaris);
+
+            Assert.Equal(TESTSTATUS.Done, result.TESTSTATUS);
+            // The cell's zero orders of the gratings (285311, 240000 steps), stored for good.
+            Assert.True(solaris.CalibrationStored);
+            Assert.InRange(solaris.Calibration[0], 285311 - 30, 285311 + 30);
+            Assert.InRange(solaris.Calibration[4], 240000 - 30, 240000 + 30);
+            Assert.Equal("FC-0008", Value(result, "CellSerial"));
+        }
     }
 }
