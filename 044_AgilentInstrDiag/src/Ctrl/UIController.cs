@@ -83,9 +83,6 @@ namespace Agilent.InstrDiag.Ctrl
         }
 
         /// <summary>
-        /// True if a valid licence key is held for one of the product numbers.
-        /// </summary>
-        /// <summary>
         /// The signed-in user as a contact (name, e-mail and phone where the sign-in knows them), or null.
         /// </summary>
         public Contact CurrentContact
@@ -103,9 +100,13 @@ namespace Agilent.InstrDiag.Ctrl
         /// </summary>
         public SecurityLevel SecurityLevel => CurrentContact == null || CurrentContact.Admin ? SecurityLevel.Full : SecurityLevel.None;
 
+        /// <summary>
+        /// True if a valid licence key is held for one of the product numbers; an app that names
+        /// none (null) is bound to no key, and its licence level alone decides.
+        /// </summary>
         public bool ContainsValidKey(List<int> productNumbers)
         {
-            return productNumbers != null && LicenseController.Instance.Licenses.OfType<LicenseKey>()
+            return productNumbers == null || LicenseController.Instance.Licenses.OfType<LicenseKey>()
                 .Any(key => key.KeyIsValid && productNumbers.Contains((int)key.KeyProdNumber));
         }
 

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.IO;
 using System.IO.Compression;
 using System.Text;
@@ -61,6 +62,8 @@ namespace InstrDiag.Tests.Lax
                 { "LabAdvisorVersion", programVersion },
                 { "Subject", subject }
             };
+            if (subject == null)
+                parameters.Remove("Subject");
             Thread ui = new Thread(() =>
             {
                 InstallerMainForm form = new InstallerMainForm(parameters);
@@ -77,21 +80,53 @@ namespace InstrDiag.Tests.Lax
             return Environment.ExitCode;
         }
 
+        /// <summary>
+        /// The installer program in a process of its own, started with the arguments the program
+        /// gives it (InstallerActions.StartLAXInstaller: folders, version, the program's process
+        /// id to wait for, the subject); Silent=true stands for the user's click on its button.
+        /// </summary>
+        private int RunProgram(string subject)
+        {
+            using (Process program = Process.Start(new ProcessStartInfo("sleep", "0.5") { UseShellExecute = false }))
+            using (Process installer = Process.Start(new ProcessStartInfo("mono", string.Join(" ",
+                "\"" + typeof(InstallerMainForm).Assembly.Location + "\"",
+                "InstallationDirectory=\"" + Path.Combine(root, "ext") + "\"",
+                "DataDirectory=\"" + Path.Combine(root, "data") + "\"",
+                "LabAdvisorVersion=\"2.0\"",
+                "WaitForPid=" + program.Id,
+                "Subject=\"" + subject + "\"",
+                "Silent=true")) { UseShellExecute = false }))
+            {
+                if (!installer.WaitForExit(60000))
+                {
+                    installer.Kill();
+                    throw new TimeoutException("The installer did not end");
+                }
+                return installer.ExitCode;
+            }
+        }
+
         [Fact]
-        public void InstallerWindow_InstallsUpdatesAndRemovesAPackage()
+        public void InstallerProgram_InstallsUpdatesAndRemovesAPackage()
         {
             string installed = Path.Combine(root, "ext", "Demo");
 
-            Assert.Equal((int)ExitCodes.Installed, RunInstaller(Package("demo.lax", "1.0.0.0", "9.99.999", "readme.txt")));
+            Assert.Equal((int)ExitCodes.Installed, RunProgram(Package("demo.lax", "1.0.0.0", "9.99.999", "readme.txt")));
             Assert.True(File.Exists(Path.Combine(installed, "readme.txt")));
             Assert.True(File.Exists(Path.Combine(installed, "Demo.lxg")));
 
-            Assert.Equal((int)ExitCodes.Updated, RunInstaller(Package("demo11.lax", "1.1.0.0", "9.99.999", "readme.txt", "new.txt")));
+            Assert.Equal((int)ExitCodes.Updated, RunProgram(Package("demo11.lax", "1.1.0.0", "9.99.999", "readme.txt", "new.txt")));
             Assert.True(File.Exists(Path.Combine(installed, "new.txt")));
             Assert.Equal(new Version(1, 1, 0, 0), PackageInstaller.GetPackageInfo(installed).ExtensionVersion);
 
-            Assert.Equal((int)ExitCodes.Deinstalled, RunInstaller(installed));
+            Assert.Equal((int)ExitCodes.Deinstalled, RunProgram(installed));
             Assert.False(Directory.Exists(installed));
+        }
+
+        [Fact]
+        public void InstallerWindow_WithoutItsSubjectTellsToInstallFromTheProgram()
+        {
+            Assert.Equal((int)ExitCodes.ParameterError, RunInstaller(null));
         }
 
         [Fact]
@@ -114,6 +149,40 @@ namespace InstrDiag.Tests.Lax
             PackageInfo reserved = PackageInstaller.GetPackageInfo(Package("reserved.lax", "1.0.0.0", "9.99.999", "Other.lxg"));
             Assert.False(reserved.IsValid);
             Assert.Contains("Other.lxg", reserved.PackageInvalidReason);
+        }
+
+        [Fact]
+        public void LockedPackage_IsRefusedWithAWrongPasswordAndInstallsWithItsIconWithTheRightOne()
+        {
+            // The package again, locked with a password, its manifest naming an icon inside it.
+            string locked = Path.Combine(root, "locked.lax");
+            using (Ionic.Zip.ZipFile source = Ionic.Zip.ZipFile.Read(Package("plain.lax", "1.0.0.0", "9.99.999", "readme.txt")))
+            using (Ionic.Zip.ZipFile target = new Ionic.Zip.ZipFile { Password = "secret" })
+            {
+                foreach (Ionic.Zip.ZipEntry entry in source.Entries)
+                {
+                    MemoryStream content = new MemoryStream();
+                    entry.Extract(content);
+                    string text = Encoding.UTF8.GetString(content.ToArray());
+                    target.AddEntry(entry.FileName, entry.FileName == "Install.xml" ? Encoding.UTF8.GetBytes(text.Replace("</Title>", "</Title>\n  <ImageFile>icon.png</ImageFile>")) : content.ToArray());
+                }
+                MemoryStream icon = new MemoryStream();
+                using (System.Drawing.Bitmap bitmap = new System.Drawing.Bitmap(16, 16))
+                    bitmap.Save(icon, System.Drawing.Imaging.ImageFormat.Png);
+                target.AddEntry("icon.png", icon.ToArray());
+                target.Save(locked);
+            }
+            Assert.True(PackageInstaller.IsPasswordRequired(locked));
+            Assert.False(PackageInstaller.GetPackageInfo(locked, "wrong").IsValid);
+
+            PackageInstaller installer = new PackageInstaller(Path.Combine(root, "ext"), Path.Combine(root, "data")) { Password = "wrong" };
+            Assert.ThrowsAny<Exception>(() => installer.DoInstall(locked, false, false));
+            Assert.False(File.Exists(Path.Combine(root, "ext", "Demo", "readme.txt")));
+
+            installer.Password = "secret";
+            installer.DoInstall(locked, false, false);
+            Assert.True(File.Exists(Path.Combine(root, "ext", "Demo", "readme.txt")));
+            Assert.Equal(16, PackageInstaller.GetPackageInfo(Path.Combine(root, "ext", "Demo")).Image.Width);
         }
 
         [Fact]

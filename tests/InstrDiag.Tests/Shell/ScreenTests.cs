@@ -233,6 +233,10 @@ namespace InstrDiag.Tests.Shell
         [Fact]
         public void ConfigurationShowsItsPagesAndRefusesAKeyThatIsNotValid()
         {
+            // The workgroup settings and data sharing pages are listed when the settings ask for them.
+            IUserSettings global = UserSettings.GetGlobalInstance();
+            global.Set("labs.workgroupSettingsInConfig", true);
+            global.Set("labs.dataSharingInConfig", true);
             DaidalosMainForm form = ShellKit.Open();
             try
             {
@@ -249,6 +253,12 @@ namespace InstrDiag.Tests.Shell
                 Assert.Equal(typeof(ConfigSW), shown["Software"]);
                 Assert.Equal(typeof(ConfigAppsAddons), shown["Extensions"]);
                 Assert.Equal(typeof(ConfigAbout), shown["About"]);
+                Assert.Equal(typeof(PictureBox), shown["DataSharing"]);
+                Assert.Equal(typeof(ConfigGlobalSettings), shown["GlobalSettings"]);
+                pages.SetSelectedItem(pages.Items.Single(i => i.DisplayControl.Name == "GlobalSettings").DisplayControl);
+                Assert.Contains(ShellKit.All<DataGridView>(page).Single().Rows.Cast<DataGridViewRow>(), r => (string)r.Cells[0].Value == "labs.dataSharingInConfig");
+                // The contacts (traceability) page needs a level above CE, which no key gives here.
+                Assert.DoesNotContain("Trace", shown.Keys);
 
                 pages.SetSelectedItem(pages.Items.Single(i => i.DisplayControl.Name == "License").DisplayControl);
                 ConfigLicenses licenses = (ConfigLicenses)page.Controls[0];
@@ -259,26 +269,52 @@ namespace InstrDiag.Tests.Shell
             }
             finally
             {
+                global.Set("labs.workgroupSettingsInConfig", false);
+                global.Set("labs.dataSharingInConfig", false);
                 ShellKit.Close(form);
             }
         }
 
         [Fact]
-        public void AppsScreenLoadsTheAppsOfItsPlugInsAndListsNoneThatTheLicencesDoNotCover()
+        public void AppsScreenListsTheAppsThatNeedNoMissingKeyAndRunsNoneAboveTheLicenceLevel()
         {
             DaidalosMainForm form = ShellKit.Open();
-            var app = new PluginInfo("ShellApps") { DllPath = new List<string> { typeof(ShellKit).Assembly.Location } };
-            ShellKit.Plugins().Plugins.Add(app);
+            // The built-in apps' add-on as the program finds it (Addons/CommonApps), and this
+            // assembly with an app that only a key of product 4711 unlocks.
+            string folder = Path.Combine(Path.GetTempPath(), "apps-" + Guid.NewGuid().ToString("N"), "CommonApps");
+            Directory.CreateDirectory(folder);
+            foreach (string dll in Directory.GetFiles(Path.GetDirectoryName(typeof(Agilent.InstrDiag.CommonApps.Relax).Assembly.Location), "Agilent.InstrDiag.CommonApps*.dll"))
+                File.Copy(dll, Path.Combine(folder, Path.GetFileName(dll)));
+            var plugins = new[]
+            {
+                new PluginInfo("ShellApps") { DllPath = new List<string> { typeof(ShellKit).Assembly.Location } },
+                new PluginInfo("CommonApps") { DllPath = new List<string> { Path.Combine(folder, "Agilent.InstrDiag.CommonAppsMain.dll") } }
+            };
+            ShellKit.Plugins().Plugins.AddRange(plugins);
             try
             {
                 int created = ShellKit.LicensedApp.Created;
                 ShellKit.Navigate(form, typeof(UcApps));
                 Assert.True(ShellKit.LicensedApp.Created > created);
-                Assert.Empty(ShellKit.All<AppPanel>(form.CurrentScreen));
+                // No key is valid, so the level is the lowest; the apps bound to no product key
+                // are listed (not the telnet console, which needs the LC add-on, nor the audit-log
+                // app, which needs WPF).
+                Assert.Equal(ProductLevel.Basic, AppSet.Settings.ProductLevel);
+                UcApps apps = (UcApps)form.CurrentScreen;
+                List<AppPanel> tiles = ShellKit.All<AppPanel>(apps).ToList();
+                Assert.Equal(new[] { "Relax", "ShareClient", "SimulationStarter" }, tiles.Select(t => t.AppType.Name).OrderBy(n => n));
+
+                // Each asks for a licensed level: started, it shows disabled beside the licence
+                // note and is not run.
+                tiles.Single(t => t.AppType.Name == "Relax").PerformClick();
+                Assert.False(ShellKit.All<UserControl>(ShellKit.Field<Panel>(apps, "pCalcDisplay")).Single(c => c.GetType().Name == "Relax").Enabled);
+                Assert.True(ShellKit.Field<Label>(apps, "lblLicense").Visible);
+                Assert.Null(ShellKit.Field<IAppScreen>(apps, "mActiveApp"));
             }
             finally
             {
-                ShellKit.Plugins().Plugins.Remove(app);
+                foreach (PluginInfo plugin in plugins)
+                    ShellKit.Plugins().Plugins.Remove(plugin);
                 ShellKit.Close(form);
             }
         }
