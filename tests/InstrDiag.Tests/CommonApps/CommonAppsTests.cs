@@ -127,6 +127,7 @@ namespace InstrDiag.Tests.CommonApps
                 form.Controls.Add(app);
                 app.Init();
                 ShellKit.Pump(() => form.CurrentScreen is UcConfig);
+                Assert.IsType<PictureBox>(ShellKit.Field<Panel>(form.CurrentScreen, "panelConfig").Controls.Cast<Control>().Single());
             }
             finally
             {
