@@ -81,15 +81,15 @@ namespace InstrDiag.Tests.Lax
         }
 
         /// <summary>
-        /// The installer program in a process of its own, started with the arguments the program
-        /// gives it (InstallerActions.StartLAXInstaller: folders, version, the program's process
+        /// The installer program beside the program, in a process of its own, started with the
+        /// arguments the program gives it (InstallerActions.StartLAXInstaller: folders, version, the program's process
         /// id to wait for, the subject); Silent=true stands for the user's click on its button.
         /// </summary>
         private int RunProgram(string subject)
         {
             using (Process program = Process.Start(new ProcessStartInfo("sleep", "0.5") { UseShellExecute = false }))
             using (Process installer = Process.Start(new ProcessStartInfo("mono", string.Join(" ",
-                "\"" + typeof(InstallerMainForm).Assembly.Location + "\"",
+                "\"" + Path.Combine(Path.GetDirectoryName(typeof(Exec.Program).Assembly.Location), Agilent.InstrDiag.UI.InstallerActions.InstallerFileName) + "\"",
                 "InstallationDirectory=\"" + Path.Combine(root, "ext") + "\"",
                 "DataDirectory=\"" + Path.Combine(root, "data") + "\"",
                 "LabAdvisorVersion=\"2.0\"",
