@@ -137,7 +137,7 @@ namespace InstrDiag.Tests.Lax
         }
 
         [Fact]
-        public void GetPackageInfo_RejectsPackagesWithoutManifestOrWithReservedFiles()
+        public void GetPackageInfo_RejectsPackagesWithoutManifestWithABadOneOrWithReservedFiles()
         {
             string noManifest = Path.Combine(root, "bare.lax");
             using (ZipArchive zip = ZipFile.Open(noManifest, ZipArchiveMode.Create))
@@ -145,6 +145,12 @@ namespace InstrDiag.Tests.Lax
                 zip.CreateEntry("readme.txt");
             }
             Assert.False(PackageInstaller.IsValidPackage(noManifest));
+
+            string badManifest = Path.Combine(root, "bad.lax");
+            using (ZipArchive zip = ZipFile.Open(badManifest, ZipArchiveMode.Create))
+            using (StreamWriter w = new StreamWriter(zip.CreateEntry("Install.xml").Open()))
+                w.Write("<LabAdvisorExtension><Title>Demo</LabAdvisorExtension>");
+            Assert.False(PackageInstaller.IsValidPackage(badManifest));
 
             PackageInfo reserved = PackageInstaller.GetPackageInfo(Package("reserved.lax", "1.0.0.0", "9.99.999", "Other.lxg"));
             Assert.False(reserved.IsValid);
