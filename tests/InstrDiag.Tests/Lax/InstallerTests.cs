@@ -87,6 +87,7 @@ namespace InstrDiag.Tests.Lax
         /// </summary>
         private int RunProgram(string subject)
         {
+            for (int attempt = 1; ; attempt++)
             using (Process program = Process.Start(new ProcessStartInfo("sleep", "0.5") { UseShellExecute = false }))
             using (Process installer = Process.Start(new ProcessStartInfo("mono", string.Join(" ",
                 "\"" + Path.Combine(Path.GetDirectoryName(typeof(Exec.Program).Assembly.Location), Agilent.InstrDiag.UI.InstallerActions.InstallerFileName) + "\"",
@@ -95,12 +96,19 @@ namespace InstrDiag.Tests.Lax
                 "LabAdvisorVersion=\"2.0\"",
                 "WaitForPid=" + program.Id,
                 "Subject=\"" + subject + "\"",
-                "Silent=true")) { UseShellExecute = false }))
+                "Silent=true")) { UseShellExecute = false, RedirectStandardError = true }))
             {
+                var errors = installer.StandardError.ReadToEndAsync();
                 if (!installer.WaitForExit(60000))
                 {
                     installer.Kill();
                     throw new TimeoutException("The installer did not end");
+                }
+                // Mono itself can crash in libgdiplus's text layout while the window builds (a
+                // native SIGSEGV, exit code 1): that is not the installer's answer, so it runs again.
+                if (attempt == 1 && installer.ExitCode == 1 && errors.Result.Contains("SIGSEGV"))
+                {
+                    continue;
                 }
                 return installer.ExitCode;
             }
