@@ -155,8 +155,12 @@ namespace LicopModuleStandIn
     /// <summary>
     /// CE module: valves 1..12 (VALVE:SWITCH n,s reports state event 15048 + 2n + s), pressure control
     /// (PRSC 1 builds the system pressure and vacuum, not-ready bits 14 and 15 while they build,
-    /// event 15020 once reached; PRSC 0 and 2 release them, event 15561; 3 forced ready and 4 hold
-    /// keep them), the cassette temperature analysis flag, a tray of 50 vial
+    /// event 15020 once reached; PRSC 0 and 2 release them; 3 forced ready keeps them; 4 lowers the
+    /// pressure, the vacuum stays sealed; event 15561 once the system holds what the last PRSC asked;
+    /// with the pressure lowered, valves 3 and 4 open let the solvent flush the tubes
+    /// (TubesFlushedSeconds); REPL:CLEANTUBES vial,cycles cleans them from that vial on the replenish
+    /// lifter, a cycle each half second (ACT:REPLREMAININGTIME? the seconds left), event 15620 at the
+    /// end), the cassette temperature analysis flag, a tray of 50 vial
     /// positions and three lifters (inlet 1, outlet 2, replenish 3: VIALHANDLER:LOADVIAL
     /// lifter,mode,position and RINL/ROUT/RRPL report event 15550 and the vial handler ready again
     /// (15091); LIFTER:MOVETOINDEX lifter,steps and LIFTER:GETINDEX? set and read a lifter's height
@@ -177,6 +181,8 @@ namespace LicopModuleStandIn
         public const int VialHandlerReady = 15091;
         private const int VialHandlerInitializing = 1 << 2, PressureBuilding = 1 << 14, VacuumBuilding = 1 << 15, TrayDoor = 1 << 9, TopCover = 1 << 20;
         private double mPressureOffset = 3.5, mVacuumOffset = -2.5;
+        private bool mPressureCommandPending;
+        private int mCleanTicksLeft;
 
         public CEModule(StandInServer server, string type, string serial) : base(server, type, serial)
         {
@@ -200,7 +206,7 @@ namespace LicopModuleStandIn
 
         public double Ambient { get; set; }
         public int[] Valves { get; private set; }
-        /// <summary>The pressure control mode of PRSC: 0 off, 1 on, 2 released for cleaning, 3 forced ready, 4 hold.</summary>
+        /// <summary>The pressure control mode of PRSC: 0 off, 1 on, 2 released for cleaning, 3 forced ready, 4 pressure lowered.</summary>
         public int PressureControl { get; private set; }
         public int CassetteTemperatureAnalysis { get; set; }
         public bool DoorSimulated { get; private set; }
@@ -251,6 +257,12 @@ namespace LicopModuleStandIn
         /// <summary>The seconds the capillary has been flushed (FLSH).</summary>
         public double FlushedSeconds { get; private set; }
 
+        /// <summary>The seconds the solvent has flushed the tubes (valves 3 and 4 open, pressure lowered).</summary>
+        public double TubesFlushedSeconds { get; private set; }
+
+        /// <summary>The cleaning cycles the tubes have had (REPL:CLEANTUBES).</summary>
+        public int TubeCleaningCycles { get; private set; }
+
         protected override string Execute(string header, string argument)
         {
             string[] args = argument.Split(',').Select(a => a.Trim()).ToArray();
@@ -278,6 +290,7 @@ namespace LicopModuleStandIn
                     }
                 case "PRSC":
                     PressureControl = (int)Number(argument, 0, 4);
+                    mPressureCommandPending = true;
                     if (PressureControl == 1 && !AtOperatingPressure)
                         SetNotReady(PressureBuilding | VacuumBuilding, true);
                     return "";
@@ -332,6 +345,19 @@ namespace LicopModuleStandIn
                         FlushedSeconds += seconds;
                         return "";
                     }
+                case "REPL:CLEANTUBES":
+                    {
+                        // The replenish lifter takes the vial (a vial it cannot take: no cleaning).
+                        int position = (int)Number(args[0], 1, 50);
+                        if (Lifters[3] == position || (Lifters[3] == 0 && Tray[position] == 1))
+                        {
+                            Lifters[3] = position;
+                            Tray[position] = 4;
+                            mCleanTicksLeft = 5 * (int)Number(args[1], 1, 100);
+                        }
+                        return "";
+                    }
+                case "ACT:REPLREMAININGTIME?": return (mCleanTicksLeft / 10.0).ToString("0.0", Invariant);
                 case "VIALHANDLER:UNLOADVIAL":
                     {
                         // The vial of this tray position goes back from the lifter that holds it.
@@ -441,7 +467,6 @@ namespace LicopModuleStandIn
         {
             lock (Sync)
             {
-                bool wasReleased = Math.Abs(Pressure) < 5 && Math.Abs(Vacuum) < 5;
                 if (PressureOn)
                 {
                     // The pumps drive pressure and vacuum a fifth of the way to their operating
@@ -463,12 +488,12 @@ namespace LicopModuleStandIn
                 }
                 else
                 {
-                    // Control off with the system sealed (PRSC 2): both leak slowly to ambient
-                    // (0.1 mbar/s), the pressure release valve (8) vents the pressure, the vent
+                    // Control off with the system sealed (PRSC 2, 4): both leak slowly to ambient
+                    // (0.1 mbar/s), the pressure release valve (8) or a lowering (4) vents the pressure, the vent
                     // valve (3) and, slower, the empty valve (4) the vacuum.
                     Pressure -= Math.Sign(Pressure) * Math.Min(Math.Abs(Pressure), 0.01);
                     Vacuum -= Math.Sign(Vacuum) * Math.Min(Math.Abs(Vacuum), 0.01);
-                    if (Valves[8] == 1)
+                    if (Valves[8] == 1 || PressureControl == 4)
                         Pressure -= Pressure / 10;
                 }
                 if (!PressureOn && Valves[3] == 1)
@@ -481,15 +506,27 @@ namespace LicopModuleStandIn
                     SetNotReady(PressureBuilding | VacuumBuilding, false);
                     Raise("EF", 15020, 0);
                 }
-                if (!PressureOn && !wasReleased && Math.Abs(Pressure) < 5 && Math.Abs(Vacuum) < 5)
+                if (mPressureCommandPending && (PressureControl == 1 ? AtOperatingPressure
+                    : PressureControl == 4 ? Math.Abs(Pressure) < 5 : !PressureOn && Math.Abs(Pressure) < 5 && Math.Abs(Vacuum) < 5))
+                {
+                    mPressureCommandPending = false;
                     Raise("EF", 15561, 0);
+                }
+                if (PressureControl == 4 && Math.Abs(Pressure) < 5 && Valves[3] == 1 && Valves[4] == 1)
+                    TubesFlushedSeconds += 0.1;
+                if (mCleanTicksLeft > 0 && --mCleanTicksLeft % 5 == 0)
+                {
+                    TubeCleaningCycles++;
+                    if (mCleanTicksLeft == 0)
+                        Raise("EF", 15620, 0);
+                }
                 double target = CassetteControl ? CassetteSetpoint : Ambient;
                 CassetteTemperature += (target - CassetteTemperature) / 50;
             }
         }
 
-        /// <summary>Pressure and vacuum are held (PRSC 1, 3 or 4), not released (0, 2).</summary>
-        private bool PressureOn { get { return PressureControl == 1 || PressureControl > 2; } }
+        /// <summary>Pressure and vacuum are held (PRSC 1 or 3), not released (0, 2) or lowered (4).</summary>
+        private bool PressureOn { get { return PressureControl == 1 || PressureControl == 3; } }
 
         private bool AtOperatingPressure { get { return Pressure > 0.98 * OperatingPressure && Vacuum < 0.98 * OperatingVacuum; } }
 

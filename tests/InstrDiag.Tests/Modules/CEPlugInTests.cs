@@ -175,5 +175,65 @@ namespace InstrDiag.Tests.Modules
             Assert.Equal(-6826, ce.LifterSteps[1]);
             Assert.Empty(Dialogs);
         }
+
+        /// <summary>The operator sets number boxes of the dialog of this type (name, value, ...) on the dialog's thread before it is answered.</summary>
+        private void OperatorSets(string dialogType, params object[] boxValues)
+        {
+            OperatorAction = note =>
+            {
+                if (!note.StartsWith(dialogType + "|"))
+                    return;
+                Form dialog = Application.OpenForms.Cast<Form>().Last(f => f.GetType().Name == dialogType);
+                dialog.BeginInvoke(new MethodInvoker(() =>
+                {
+                    for (int i = 0; i < boxValues.Length; i += 2)
+                        AllControls(dialog).OfType<NumericUpDown>().First(n => n.Name == (string)boxValues[i]).Value = (int)boxValues[i + 1];
+                }));
+            };
+        }
+
+        [Fact]
+        public void FlushTubesLowersThePressureOpensTheTubeValvesForTheChosenTimeAndRebuildsThePressure()
+        {
+            // The replenish lifter holds the solvent vial.
+            ce.Lifters[3] = 48;
+            ce.Tray[48] = 4;
+            OperatorSets("SelectFlushDuration", "numTimeSeconds", 2);
+            int controlWhileFlushing = -1;
+            Run(TestSetOf("CECommon.testset.xml", "_CEControlScreen", CEId), toolScreen: "IRPSystemUI", whileShown: form =>
+            {
+                Control ui = FindByTypeName(form, "IRPSystemUI");
+                Click(ui, "btnFlushTubes");
+                TestSetRunTests.WaitFor(() => ce.Valves[3] == 1 && ce.Valves[4] == 1, 60);
+                controlWhileFlushing = ce.PressureControl;
+                TestSetRunTests.WaitFor(() => ce.Valves[3] == 0 && ce.Valves[4] == 0 && ce.PressureControl == 1, 60);
+                TestSetRunTests.WaitFor(() => AllControls(ui).OfType<Button>().First(b => b.Name == "btnFlushTubes").Enabled, 60);
+            });
+
+            Assert.Equal(4, controlWhileFlushing);
+            Assert.InRange(ce.TubesFlushedSeconds, 1.5, 3);
+            Assert.Contains(Dialogs, d => d.StartsWith("SelectFlushDuration|"));
+        }
+
+        [Fact]
+        public void CleanTubesCleansFromTheChosenVialOnTheReplenishLifterForTheChosenCyclesAndReturnsTheVial()
+        {
+            OperatorSets("SelectFlushVial", "numVialNumber", 12, "numFlushCycles", 3);
+            Run(TestSetOf("CECommon.testset.xml", "_CEControlScreen", CEId), toolScreen: "IRPSystemUI", whileShown: form =>
+            {
+                Control ui = FindByTypeName(form, "IRPSystemUI");
+                Click(ui, "btnCleanTubes");
+                TestSetRunTests.WaitFor(() => ce.TubeCleaningCycles == 3, 60);
+                // The action ends on the module's end event (15620) and reports the vial's return.
+                TestSetRunTests.WaitFor(() => { lock (Dialogs) return Dialogs.Any(d => d.Contains("returning vial 12")); }, 30);
+                TestSetRunTests.WaitFor(() => AllControls(ui).OfType<Button>().First(b => b.Name == "btnCleanTubes").Enabled, 30);
+            });
+
+            Assert.Equal(3, ce.TubeCleaningCycles);
+            Assert.Equal(0, ce.Lifters[3]);
+            Assert.Equal(1, ce.Tray[12]);
+            Assert.Equal(12, ce.TrayPosition);
+            Assert.Contains(Dialogs, d => d.StartsWith("SelectFlushVial|"));
+        }
     }
 }
