@@ -235,5 +235,45 @@ namespace InstrDiag.Tests.Modules
             Assert.Equal(12, ce.TrayPosition);
             Assert.Contains(Dialogs, d => d.StartsWith("SelectFlushVial|"));
         }
+
+        [Fact]
+        public void OutletLifterLoadsTheChosenVialAndTheReplenishLifterGivesItsVialBack()
+        {
+            // The replenish lifter holds the solvent vial.
+            ce.Lifters[3] = 48;
+            ce.Tray[48] = 4;
+            string[] outletPositions = null, replenishPositions = null;
+            string replenishChoice = null;
+            Run(TestSetOf("CECommon.testset.xml", "_CEControlScreen", CEId), toolScreen: "IRPSystemUI", whileShown: form =>
+            {
+                Control ui = FindByTypeName(form, "IRPSystemUI");
+                TabPage core = AllControls(ui).OfType<TabPage>().First(t => t.Name == "tabPage_CoreSystem");
+                ((TabControl)core.Parent).SelectedTab = core;
+                Control outlet = AllControls(ui).First(c => c.Name == "lifterMoveOutlet"), replenish = AllControls(ui).First(c => c.Name == "lifterMoveReplenish");
+                ComboBox outletPosition = AllControls(outlet).OfType<ComboBox>().Single(), replenishPosition = AllControls(replenish).OfType<ComboBox>().Single();
+                Button outletMove = AllControls(outlet).OfType<Button>().Single(), replenishMove = AllControls(replenish).OfType<Button>().Single();
+                TestSetRunTests.WaitFor(() => outletPosition.Items.Count > 0 && replenishPosition.Items.Count > 0 && outletMove.Enabled && replenishMove.Enabled, 30);
+                outletPositions = outletPosition.Items.Cast<string>().ToArray();
+                replenishPositions = replenishPosition.Items.Cast<string>().ToArray();
+                // The replenish lifter holds a vial: its move is preset to give it back.
+                replenishChoice = (string)replenishPosition.SelectedItem;
+                replenishMove.PerformClick();
+                TestSetRunTests.WaitFor(() => ce.Lifters[3] == 0, 30);
+                TestSetRunTests.WaitFor(() => outletMove.Enabled, 60);
+                outletPosition.SelectedIndex = 2;
+                AllControls(outlet).OfType<NumericUpDown>().Single().Value = 7;
+                outletMove.PerformClick();
+                TestSetRunTests.WaitFor(() => ce.Lifters[2] == 7, 30);
+                TestSetRunTests.WaitFor(() => outletMove.Enabled && replenishMove.Enabled, 60);
+            });
+
+            Assert.Equal(replenishPositions[0], replenishChoice);
+            // The replenish lifter has one pair of alignment heights, the others a long and a short pair.
+            Assert.Equal(8, replenishPositions.Length);
+            Assert.Equal(10, outletPositions.Length);
+            Assert.Equal(1, ce.Tray[48]);
+            Assert.Equal(3, ce.Tray[7]);
+            Assert.Empty(Dialogs);
+        }
     }
 }
