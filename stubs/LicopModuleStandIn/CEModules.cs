@@ -42,6 +42,7 @@ namespace LicopModuleStandIn
                     Raise("E" + ev[0].Trim('"', ' '), (int)Number(ev[1], 0, 99999), (long)Number(ev[2], long.MinValue, long.MaxValue));
                     return "";
                 case "STAT?": return Quote(Running ? "RUN" : "NO_ANALYSIS");
+                case "COSY:STAT?": return Running ? "1" : "0";
                 case "ABRT":
                 case "STOP":
                     lock (mSequences)
@@ -104,6 +105,9 @@ namespace LicopModuleStandIn
                 mStopped.UnionWith(mSequences.Keys);
         }
 
+        /// <summary>True while the last command of a sequence still takes its time (the sequence waits for it).</summary>
+        protected virtual bool Busy { get { return false; } }
+
         /// <summary>RSET: the module's own state back to its start.</summary>
         protected abstract string Reset();
 
@@ -145,6 +149,13 @@ namespace LicopModuleStandIn
                         int blank = value.IndexOf(' ');
                         lock (Sync)
                             Execute((blank < 0 ? value : value.Substring(0, blank)).ToUpperInvariant(), blank < 0 ? "" : value.Substring(blank + 1).Trim());
+                        while (Busy)
+                        {
+                            lock (mSequences)
+                                if (mStopped.Contains(number))
+                                    break;
+                            Thread.Sleep(50);
+                        }
                     }
                 }
                 Running = false;
@@ -165,6 +176,11 @@ namespace LicopModuleStandIn
     /// lifter,mode,position and RINL/ROUT/RRPL report event 15550 and the vial handler ready again
     /// (15091); LIFTER:MOVETOINDEX lifter,steps and LIFTER:GETINDEX? set and read a lifter's height
     /// in motor steps, LOFS? the load offset (mm); TRAY:MOVEVIAL event 15510),
+    /// the high voltage (ENGY 1 enables it; COND:ELECTRICITY kV,uA,W,s,inlet,outlet applies the
+    /// voltage for that time, as far as the current and power limits let it through the
+    /// capillary's resistance, while the top cover is closed; current flows while the inlet and
+    /// outlet lifters hold those vials; a sequence waits for it; ENGY 0 ends it; signals 0 V, 1 and
+    /// 6 the current and leak current, 2 the power),
     /// the cassette temperature (moves towards its setpoint while controlled) and the ambient
     /// temperature of the leak sensor (ACT:LEAK?). POFS calibrates the pressure sensors' zero
     /// (event 15560). The top cover (not-ready bit 20, events
@@ -183,6 +199,9 @@ namespace LicopModuleStandIn
         private double mPressureOffset = 3.5, mVacuumOffset = -2.5;
         private bool mPressureCommandPending;
         private int mCleanTicksLeft;
+        private DateTime mHighVoltageUntil;
+        private double mVoltage, mCurrentLimit, mPowerLimit;
+        private int mInletVial, mOutletVial;
 
         public CEModule(StandInServer server, string type, string serial) : base(server, type, serial)
         {
@@ -259,6 +278,15 @@ namespace LicopModuleStandIn
 
         /// <summary>The seconds the solvent has flushed the tubes (valves 3 and 4 open, pressure lowered).</summary>
         public double TubesFlushedSeconds { get; private set; }
+
+        /// <summary>True while ENGY 1 lets the high voltage be applied.</summary>
+        public bool HighVoltageEnabled { get; private set; }
+
+        /// <summary>The seconds high voltage has been applied.</summary>
+        public double HighVoltageSeconds { get; private set; }
+
+        /// <summary>The resistance of the filled capillary (MOhm).</summary>
+        public double CapillaryResistance { get; set; } = 400;
 
         /// <summary>The cleaning cycles the tubes have had (REPL:CLEANTUBES).</summary>
         public int TubeCleaningCycles { get; private set; }
@@ -357,6 +385,20 @@ namespace LicopModuleStandIn
                         }
                         return "";
                     }
+                case "ENGY":
+                    HighVoltageEnabled = Number(argument, 0, 1) == 1;
+                    if (!HighVoltageEnabled)
+                        mHighVoltageUntil = DateTime.MinValue;
+                    return "";
+                case "COND:ELECTRICITY":
+                    mVoltage = Number(args[0], -30, 30);
+                    mCurrentLimit = Number(args[1], 0, 300);
+                    mPowerLimit = Number(args[2], 0, 300);
+                    mInletVial = (int)Number(args[4], 1, 50);
+                    mOutletVial = (int)Number(args[5], 1, 50);
+                    if (HighVoltageEnabled)
+                        mHighVoltageUntil = DateTime.UtcNow.AddSeconds(Number(args[3], 0, 10000));
+                    return "";
                 case "ACT:REPLREMAININGTIME?": return (mCleanTicksLeft / 10.0).ToString("0.0", Invariant);
                 case "VIALHANDLER:UNLOADVIAL":
                     {
@@ -402,6 +444,8 @@ namespace LicopModuleStandIn
             }
         }
 
+        protected override bool Busy { get { return HighVoltageOn; } }
+
         protected override string Reset()
         {
             for (int valve = 0; valve < Valves.Length; valve++)
@@ -436,8 +480,14 @@ namespace LicopModuleStandIn
         /// </summary>
         protected override double? SignalValue(int signal)
         {
+            double voltage = HighVoltage(), current = CircuitClosed ? 1000 * voltage / CapillaryResistance : 0;
             switch (signal)
             {
+                case 0: return 1000 * voltage;
+                case 1: return current;
+                case 2: return voltage * current / 1000;
+                // The leak current through the insulation (100 GOhm).
+                case 6: return voltage / 100;
                 case 11: return Pressure + mPressureOffset;
                 case 12: return Vacuum + mVacuumOffset;
                 case 14:
@@ -447,6 +497,19 @@ namespace LicopModuleStandIn
                 case 26: return CassetteTemperature - 2;
                 case 27: return Ambient + 5;
                 default: return null;
+            }
+        }
+
+        /// <summary>The high voltage signals go out in V, 0.1 uA and mW; the others as the base sends them.</summary>
+        protected override int SignalCounts(int signal, out string unit)
+        {
+            switch (signal)
+            {
+                case 0: unit = "V"; return 1;
+                case 1:
+                case 6: unit = "uA"; return 10;
+                case 2: unit = "W"; return 1000;
+                default: return base.SignalCounts(signal, out unit);
             }
         }
 
@@ -514,6 +577,8 @@ namespace LicopModuleStandIn
                 }
                 if (PressureControl == 4 && Math.Abs(Pressure) < 5 && Valves[3] == 1 && Valves[4] == 1)
                     TubesFlushedSeconds += 0.1;
+                if (HighVoltageOn)
+                    HighVoltageSeconds += 0.1;
                 if (mCleanTicksLeft > 0 && --mCleanTicksLeft % 5 == 0)
                 {
                     TubeCleaningCycles++;
@@ -527,6 +592,22 @@ namespace LicopModuleStandIn
 
         /// <summary>Pressure and vacuum are held (PRSC 1 or 3), not released (0, 2) or lowered (4).</summary>
         private bool PressureOn { get { return PressureControl == 1 || PressureControl == 3; } }
+
+        private bool HighVoltageOn { get { return HighVoltageEnabled && DateTime.UtcNow < mHighVoltageUntil && (!TopCoverOpen || TopCoverSimulated); } }
+
+        /// <summary>The current flows through the capillary while both its ends stand in the vials.</summary>
+        private bool CircuitClosed { get { return Lifters[1] == mInletVial && Lifters[2] == mOutletVial; } }
+
+        /// <summary>The voltage applied (kV): the setpoint, lowered as far as the current and power limits ask.</summary>
+        private double HighVoltage()
+        {
+            if (!HighVoltageOn)
+                return 0;
+            double voltage = Math.Abs(mVoltage);
+            if (CircuitClosed)
+                voltage = Math.Min(voltage, Math.Min(mCurrentLimit * CapillaryResistance / 1000, Math.Sqrt(mPowerLimit * CapillaryResistance)));
+            return Math.Sign(mVoltage) * voltage;
+        }
 
         private bool AtOperatingPressure { get { return Pressure > 0.98 * OperatingPressure && Vacuum < 0.98 * OperatingVacuum; } }
 

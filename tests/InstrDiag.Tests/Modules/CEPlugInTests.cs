@@ -1,3 +1,4 @@
+using System;
 using System.Linq;
 using System.Windows.Forms;
 using InstrDiag.Tests.TestSet;
@@ -273,6 +274,41 @@ namespace InstrDiag.Tests.Modules
             Assert.Equal(10, outletPositions.Length);
             Assert.Equal(1, ce.Tray[48]);
             Assert.Equal(3, ce.Tray[7]);
+            Assert.Empty(Dialogs);
+        }
+
+        [Fact]
+        public void HighVoltageIsAppliedForTheChosenTimeWithinTheCurrentLimitAndShown()
+        {
+            // The capillary's ends stand in the vials of the inlet and outlet lifters.
+            ce.Lifters[1] = 1;
+            ce.Tray[1] = 2;
+            ce.Lifters[2] = 2;
+            ce.Tray[2] = 3;
+            string voltage = null, current = null;
+            Run(TestSetOf("CECommon.testset.xml", "_CEControlScreen", CEId), toolScreen: "IRPSystemUI", whileShown: form =>
+            {
+                Control ui = FindByTypeName(form, "IRPSystemUI");
+                TabPage core = AllControls(ui).OfType<TabPage>().First(t => t.Name == "tabPage_CoreSystem");
+                ((TabControl)core.Parent).SelectedTab = core;
+                Control hv = AllControls(ui).First(c => c.Name == "m_HighVoltageControl");
+                Func<string, NumericUpDown> box = name => AllControls(hv).OfType<NumericUpDown>().First(n => n.Name == name);
+                box("numVoltage").Value = 20;
+                box("numCurrent").Value = 25;
+                box("numTime").Value = 2;
+                Click(hv, "btnApply");
+                // 20 kV would drive 50 uA through the capillary (400 MOhm): the 25 uA limit holds it at 10 kV.
+                Label voltageLabel = AllControls(hv).OfType<Label>().First(l => l.Name == "label_Voltage_Value");
+                TestSetRunTests.WaitFor(() => voltageLabel.Text.StartsWith("10"), 30);
+                voltage = voltageLabel.Text;
+                current = AllControls(hv).OfType<Label>().First(l => l.Name == "label_Current_Value").Text;
+                TestSetRunTests.WaitFor(() => AllControls(hv).OfType<Button>().First(b => b.Name == "btnApply").Enabled, 30);
+            });
+
+            Assert.Matches("^10[.,]0 ", voltage);
+            Assert.Matches("^25[.,]0 ", current);
+            Assert.InRange(ce.HighVoltageSeconds, 1.5, 3);
+            Assert.False(ce.HighVoltageEnabled);
             Assert.Empty(Dialogs);
         }
     }
