@@ -214,6 +214,7 @@ namespace LicopModuleStandIn
                 Tray[position] = 1;
             Lifters = new int[4];
             LifterSteps = new int[4];
+            LifterLoads = new int[4];
             LoadOffset = 3;
             MarkerWidth = 42;
             LiftFingerDeviation = new[] { 0, 12, 20, 8 };
@@ -242,6 +243,8 @@ namespace LicopModuleStandIn
         public int[] Lifters { get; private set; }
         /// <summary>Each lifter's (1..3) height in motor steps (0 at the bottom, negative upwards).</summary>
         public int[] LifterSteps { get; private set; }
+        /// <summary>How often each lifter (1..3) has moved a vial to a position (VIALHANDLER:LOADVIAL).</summary>
+        public int[] LifterLoads { get; private set; }
         /// <summary>The load offset the Loaded lifter height is lowered by (mm).</summary>
         public int LoadOffset { get; set; }
         /// <summary>The tray position in front of the vial sensor.</summary>
@@ -355,6 +358,7 @@ namespace LicopModuleStandIn
                             throw new InvalidOperationException();
                         Lifters[lifter] = position;
                         Tray[position] = lifter + 1;
+                        LifterLoads[lifter]++;
                         Later(300, () => { Raise("EF", 15550, lifter); Raise("ES", VialHandlerReady, 0); });
                         return "";
                     }

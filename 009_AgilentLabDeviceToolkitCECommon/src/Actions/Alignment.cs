@@ -55,12 +55,14 @@ namespace Agilent.LabDeviceToolkit.CE.Common.Actions
 				AlignmentCenterStart caDialog = new AlignmentCenterStart();
 				caDialog.Instrument = this;
 				DialogResult result = this.SendShowUserDialog( caDialog );
+				caDialog.Instrument = null;	// a closed dialog stops following the door events
 				if( result == DialogResult.Cancel ) return;
 
 				m_AlignmentOperationMode = caDialog.AlignmentOperationMode;
 				AlignmentCenter dlg = new AlignmentCenter( caDialog.AlignmentOperationMode );
 				dlg.Instrument = this;
 				this.SendShowUserDialog( dlg );
+				dlg.Instrument = null;
 				// Only when a dialog left a vial in a lifter is progress shown and that vial
 				// released.
 				if( IsVialStateLifter( m_LastLifter ) )
@@ -287,7 +289,7 @@ namespace Agilent.LabDeviceToolkit.CE.Common.Actions
 	/// Loads the selected vial into the chosen lifter at its lower alignment position and leaves it
 	/// there.
 	/// </summary>
-	public class AlignmentPrepare : Alignment
+	public class AlignmentPrepare : Alignment, IAction
 	{
 		public AlignmentPrepare()
 			: base()
@@ -358,7 +360,7 @@ namespace Agilent.LabDeviceToolkit.CE.Common.Actions
 	/// Moves the vial between its lower and upper alignment positions NumberBouncing times, then
 	/// leaves it at the lower one.
 	/// </summary>
-	public class AlignmentCheck : Alignment
+	public class AlignmentCheck : Alignment, IAction
 	{
 		public AlignmentCheck()
 			: base()

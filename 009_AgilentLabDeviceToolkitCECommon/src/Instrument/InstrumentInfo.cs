@@ -177,7 +177,7 @@ namespace Agilent.LabDeviceToolkit.CE.Common.Instrument
             return true;
         }
 
-        /// <summary>The vial is a tray vial (1..50) that stands in the tray (TRAY:GETVIALSTATE?).</summary>
+        /// <summary>The vial is a tray vial (1..50) that stands in the tray or on a lifter (TRAY:GETVIALSTATE?).</summary>
         public virtual bool IsReadyToRunVial(int vial, out string localizedMessage)
         {
             if (!IsReadyToStart(out localizedMessage))
@@ -189,7 +189,7 @@ namespace Agilent.LabDeviceToolkit.CE.Common.Instrument
             }
             int state;
             string reply = SendCommandWithReplyParam(m_CEModule, string.Format(CultureInfo.InvariantCulture, "TRAY:GETVIALSTATE? {0}", vial), 1, false);
-            if (!int.TryParse(reply, out state) || state != (int)VialState.Tray)
+            if (!int.TryParse(reply, out state) || !IsVialStateValid(state))
             {
                 localizedMessage = string.Format(CultureInfo.CurrentCulture, Resources.Vial_Unknown, vial);
                 return false;

@@ -311,5 +311,53 @@ namespace InstrDiag.Tests.Modules
             Assert.False(ce.HighVoltageEnabled);
             Assert.Empty(Dialogs);
         }
+
+        /// <summary>Waits on the dialog answering thread, which must not pump messages.</summary>
+        private static void Until(Func<bool> condition, int seconds)
+        {
+            DateTime end = DateTime.Now.AddSeconds(seconds);
+            while (!condition() && DateTime.Now < end)
+                System.Threading.Thread.Sleep(50);
+        }
+
+        [Fact]
+        public void AlignmentPreparesTheVialOnTheLifterBouncesItInTheCheckAndReturnsItOnExit()
+        {
+            int loadsPrepared = -1, loadsChecked = -1;
+            OperatorAction = note =>
+            {
+                Form dialog = Application.OpenForms.Cast<Form>().LastOrDefault(f => note.StartsWith(f.GetType().Name + "|"));
+                Func<string, Button> button = name => AllControls(dialog).OfType<Button>().First(b => b.Name == name);
+                if (note.StartsWith("AlignmentCenterStart|"))
+                    // The door stays closed: the operator confirms and goes on.
+                    dialog.BeginInvoke(new MethodInvoker(() =>
+                    {
+                        AllControls(dialog).OfType<CheckBox>().Single().Checked = true;
+                        button("btnContinue").PerformClick();
+                    }));
+                else if (note.StartsWith("AlignmentCenter|"))
+                {
+                    dialog.BeginInvoke(new MethodInvoker(() => button("btnPrepare").PerformClick()));
+                    Until(() => ce.Lifters[1] == 48 && button("btnCheck").Enabled, 30);
+                    loadsPrepared = ce.LifterLoads[1];
+                    dialog.BeginInvoke(new MethodInvoker(() => button("btnCheck").PerformClick()));
+                    Until(() => ce.LifterLoads[1] > loadsPrepared + 20 && button("btnCheck").Enabled, 60);
+                    loadsChecked = ce.LifterLoads[1];
+                }
+            };
+            Run(TestSetOf("CECommon.testset.xml", "_CEControlScreen", CEId), toolScreen: "IRPSystemUI", whileShown: form =>
+            {
+                Control ui = FindByTypeName(form, "IRPSystemUI");
+                Click(ui, "btnAlignmentCenter");
+                TestSetRunTests.WaitFor(() => loadsChecked >= 0 && ce.Lifters[1] == 0, 120);
+                TestSetRunTests.WaitFor(() => AllControls(ui).OfType<Button>().First(b => b.Name == "btnAlignmentCenter").Enabled, 30);
+            });
+
+            // Prepare loads the vial once; the check moves it down and up ten times and down again.
+            Assert.Equal(1, loadsPrepared);
+            Assert.Equal(22, loadsChecked);
+            Assert.Equal(1, ce.Tray[48]);
+            Assert.Equal(2, Dialogs.Count);
+        }
     }
 }
