@@ -42,6 +42,7 @@ namespace LicopModuleStandIn
                     Raise("E" + ev[0].Trim('"', ' '), (int)Number(ev[1], 0, 99999), (long)Number(ev[2], long.MinValue, long.MaxValue));
                     return "";
                 case "STAT?": return Quote(Running ? "RUN" : "NO_ANALYSIS");
+                case "COSY:STAT?": return Running ? "1" : "0";
                 case "ABRT":
                 case "STOP":
                     lock (mSequences)
@@ -104,6 +105,9 @@ namespace LicopModuleStandIn
                 mStopped.UnionWith(mSequences.Keys);
         }
 
+        /// <summary>True while the last command of a sequence still takes its time (the sequence waits for it).</summary>
+        protected virtual bool Busy { get { return false; } }
+
         /// <summary>RSET: the module's own state back to its start.</summary>
         protected abstract string Reset();
 
@@ -145,6 +149,13 @@ namespace LicopModuleStandIn
                         int blank = value.IndexOf(' ');
                         lock (Sync)
                             Execute((blank < 0 ? value : value.Substring(0, blank)).ToUpperInvariant(), blank < 0 ? "" : value.Substring(blank + 1).Trim());
+                        while (Busy)
+                        {
+                            lock (mSequences)
+                                if (mStopped.Contains(number))
+                                    break;
+                            Thread.Sleep(50);
+                        }
                     }
                 }
                 Running = false;
@@ -155,12 +166,21 @@ namespace LicopModuleStandIn
     /// <summary>
     /// CE module: valves 1..12 (VALVE:SWITCH n,s reports state event 15048 + 2n + s), pressure control
     /// (PRSC 1 builds the system pressure and vacuum, not-ready bits 14 and 15 while they build,
-    /// event 15020 once reached; PRSC 0 and 2 release them, event 15561; 3 forced ready and 4 hold
-    /// keep them), the cassette temperature analysis flag, a tray of 50 vial
+    /// event 15020 once reached; PRSC 0 and 2 release them; 3 forced ready keeps them; 4 lowers the
+    /// pressure, the vacuum stays sealed; event 15561 once the system holds what the last PRSC asked;
+    /// with the pressure lowered, valves 3 and 4 open let the solvent flush the tubes
+    /// (TubesFlushedSeconds); REPL:CLEANTUBES vial,cycles cleans them from that vial on the replenish
+    /// lifter, a cycle each half second (ACT:REPLREMAININGTIME? the seconds left), event 15620 at the
+    /// end), the cassette temperature analysis flag, a tray of 50 vial
     /// positions and three lifters (inlet 1, outlet 2, replenish 3: VIALHANDLER:LOADVIAL
     /// lifter,mode,position and RINL/ROUT/RRPL report event 15550 and the vial handler ready again
     /// (15091); LIFTER:MOVETOINDEX lifter,steps and LIFTER:GETINDEX? set and read a lifter's height
     /// in motor steps, LOFS? the load offset (mm); TRAY:MOVEVIAL event 15510),
+    /// the high voltage (ENGY 1 enables it; COND:ELECTRICITY kV,uA,W,s,inlet,outlet applies the
+    /// voltage for that time, as far as the current and power limits let it through the
+    /// capillary's resistance, while the top cover is closed; current flows while the inlet and
+    /// outlet lifters hold those vials; a sequence waits for it; ENGY 0 ends it; signals 0 V, 1 and
+    /// 6 the current and leak current, 2 the power),
     /// the cassette temperature (moves towards its setpoint while controlled) and the ambient
     /// temperature of the leak sensor (ACT:LEAK?). POFS calibrates the pressure sensors' zero
     /// (event 15560). The top cover (not-ready bit 20, events
@@ -177,6 +197,11 @@ namespace LicopModuleStandIn
         public const int VialHandlerReady = 15091;
         private const int VialHandlerInitializing = 1 << 2, PressureBuilding = 1 << 14, VacuumBuilding = 1 << 15, TrayDoor = 1 << 9, TopCover = 1 << 20;
         private double mPressureOffset = 3.5, mVacuumOffset = -2.5;
+        private bool mPressureCommandPending;
+        private int mCleanTicksLeft;
+        private DateTime mHighVoltageUntil;
+        private double mVoltage, mCurrentLimit, mPowerLimit;
+        private int mInletVial, mOutletVial;
 
         public CEModule(StandInServer server, string type, string serial) : base(server, type, serial)
         {
@@ -189,6 +214,7 @@ namespace LicopModuleStandIn
                 Tray[position] = 1;
             Lifters = new int[4];
             LifterSteps = new int[4];
+            LifterLoads = new int[4];
             LoadOffset = 3;
             MarkerWidth = 42;
             LiftFingerDeviation = new[] { 0, 12, 20, 8 };
@@ -200,7 +226,7 @@ namespace LicopModuleStandIn
 
         public double Ambient { get; set; }
         public int[] Valves { get; private set; }
-        /// <summary>The pressure control mode of PRSC: 0 off, 1 on, 2 released for cleaning, 3 forced ready, 4 hold.</summary>
+        /// <summary>The pressure control mode of PRSC: 0 off, 1 on, 2 released for cleaning, 3 forced ready, 4 pressure lowered.</summary>
         public int PressureControl { get; private set; }
         public int CassetteTemperatureAnalysis { get; set; }
         public bool DoorSimulated { get; private set; }
@@ -217,6 +243,8 @@ namespace LicopModuleStandIn
         public int[] Lifters { get; private set; }
         /// <summary>Each lifter's (1..3) height in motor steps (0 at the bottom, negative upwards).</summary>
         public int[] LifterSteps { get; private set; }
+        /// <summary>How often each lifter (1..3) has moved a vial to a position (VIALHANDLER:LOADVIAL).</summary>
+        public int[] LifterLoads { get; private set; }
         /// <summary>The load offset the Loaded lifter height is lowered by (mm).</summary>
         public int LoadOffset { get; set; }
         /// <summary>The tray position in front of the vial sensor.</summary>
@@ -251,6 +279,21 @@ namespace LicopModuleStandIn
         /// <summary>The seconds the capillary has been flushed (FLSH).</summary>
         public double FlushedSeconds { get; private set; }
 
+        /// <summary>The seconds the solvent has flushed the tubes (valves 3 and 4 open, pressure lowered).</summary>
+        public double TubesFlushedSeconds { get; private set; }
+
+        /// <summary>True while ENGY 1 lets the high voltage be applied.</summary>
+        public bool HighVoltageEnabled { get; private set; }
+
+        /// <summary>The seconds high voltage has been applied.</summary>
+        public double HighVoltageSeconds { get; private set; }
+
+        /// <summary>The resistance of the filled capillary (MOhm).</summary>
+        public double CapillaryResistance { get; set; } = 400;
+
+        /// <summary>The cleaning cycles the tubes have had (REPL:CLEANTUBES).</summary>
+        public int TubeCleaningCycles { get; private set; }
+
         protected override string Execute(string header, string argument)
         {
             string[] args = argument.Split(',').Select(a => a.Trim()).ToArray();
@@ -278,6 +321,7 @@ namespace LicopModuleStandIn
                     }
                 case "PRSC":
                     PressureControl = (int)Number(argument, 0, 4);
+                    mPressureCommandPending = true;
                     if (PressureControl == 1 && !AtOperatingPressure)
                         SetNotReady(PressureBuilding | VacuumBuilding, true);
                     return "";
@@ -314,6 +358,7 @@ namespace LicopModuleStandIn
                             throw new InvalidOperationException();
                         Lifters[lifter] = position;
                         Tray[position] = lifter + 1;
+                        LifterLoads[lifter]++;
                         Later(300, () => { Raise("EF", 15550, lifter); Raise("ES", VialHandlerReady, 0); });
                         return "";
                     }
@@ -332,6 +377,33 @@ namespace LicopModuleStandIn
                         FlushedSeconds += seconds;
                         return "";
                     }
+                case "REPL:CLEANTUBES":
+                    {
+                        // The replenish lifter takes the vial (a vial it cannot take: no cleaning).
+                        int position = (int)Number(args[0], 1, 50);
+                        if (Lifters[3] == position || (Lifters[3] == 0 && Tray[position] == 1))
+                        {
+                            Lifters[3] = position;
+                            Tray[position] = 4;
+                            mCleanTicksLeft = 5 * (int)Number(args[1], 1, 100);
+                        }
+                        return "";
+                    }
+                case "ENGY":
+                    HighVoltageEnabled = Number(argument, 0, 1) == 1;
+                    if (!HighVoltageEnabled)
+                        mHighVoltageUntil = DateTime.MinValue;
+                    return "";
+                case "COND:ELECTRICITY":
+                    mVoltage = Number(args[0], -30, 30);
+                    mCurrentLimit = Number(args[1], 0, 300);
+                    mPowerLimit = Number(args[2], 0, 300);
+                    mInletVial = (int)Number(args[4], 1, 50);
+                    mOutletVial = (int)Number(args[5], 1, 50);
+                    if (HighVoltageEnabled)
+                        mHighVoltageUntil = DateTime.UtcNow.AddSeconds(Number(args[3], 0, 10000));
+                    return "";
+                case "ACT:REPLREMAININGTIME?": return (mCleanTicksLeft / 10.0).ToString("0.0", Invariant);
                 case "VIALHANDLER:UNLOADVIAL":
                     {
                         // The vial of this tray position goes back from the lifter that holds it.
@@ -376,6 +448,8 @@ namespace LicopModuleStandIn
             }
         }
 
+        protected override bool Busy { get { return HighVoltageOn; } }
+
         protected override string Reset()
         {
             for (int valve = 0; valve < Valves.Length; valve++)
@@ -410,8 +484,14 @@ namespace LicopModuleStandIn
         /// </summary>
         protected override double? SignalValue(int signal)
         {
+            double voltage = HighVoltage(), current = CircuitClosed ? 1000 * voltage / CapillaryResistance : 0;
             switch (signal)
             {
+                case 0: return 1000 * voltage;
+                case 1: return current;
+                case 2: return voltage * current / 1000;
+                // The leak current through the insulation (100 GOhm).
+                case 6: return voltage / 100;
                 case 11: return Pressure + mPressureOffset;
                 case 12: return Vacuum + mVacuumOffset;
                 case 14:
@@ -421,6 +501,19 @@ namespace LicopModuleStandIn
                 case 26: return CassetteTemperature - 2;
                 case 27: return Ambient + 5;
                 default: return null;
+            }
+        }
+
+        /// <summary>The high voltage signals go out in V, 0.1 uA and mW; the others as the base sends them.</summary>
+        protected override int SignalCounts(int signal, out string unit)
+        {
+            switch (signal)
+            {
+                case 0: unit = "V"; return 1;
+                case 1:
+                case 6: unit = "uA"; return 10;
+                case 2: unit = "W"; return 1000;
+                default: return base.SignalCounts(signal, out unit);
             }
         }
 
@@ -441,7 +534,6 @@ namespace LicopModuleStandIn
         {
             lock (Sync)
             {
-                bool wasReleased = Math.Abs(Pressure) < 5 && Math.Abs(Vacuum) < 5;
                 if (PressureOn)
                 {
                     // The pumps drive pressure and vacuum a fifth of the way to their operating
@@ -463,12 +555,12 @@ namespace LicopModuleStandIn
                 }
                 else
                 {
-                    // Control off with the system sealed (PRSC 2): both leak slowly to ambient
-                    // (0.1 mbar/s), the pressure release valve (8) vents the pressure, the vent
+                    // Control off with the system sealed (PRSC 2, 4): both leak slowly to ambient
+                    // (0.1 mbar/s), the pressure release valve (8) or a lowering (4) vents the pressure, the vent
                     // valve (3) and, slower, the empty valve (4) the vacuum.
                     Pressure -= Math.Sign(Pressure) * Math.Min(Math.Abs(Pressure), 0.01);
                     Vacuum -= Math.Sign(Vacuum) * Math.Min(Math.Abs(Vacuum), 0.01);
-                    if (Valves[8] == 1)
+                    if (Valves[8] == 1 || PressureControl == 4)
                         Pressure -= Pressure / 10;
                 }
                 if (!PressureOn && Valves[3] == 1)
@@ -481,15 +573,45 @@ namespace LicopModuleStandIn
                     SetNotReady(PressureBuilding | VacuumBuilding, false);
                     Raise("EF", 15020, 0);
                 }
-                if (!PressureOn && !wasReleased && Math.Abs(Pressure) < 5 && Math.Abs(Vacuum) < 5)
+                if (mPressureCommandPending && (PressureControl == 1 ? AtOperatingPressure
+                    : PressureControl == 4 ? Math.Abs(Pressure) < 5 : !PressureOn && Math.Abs(Pressure) < 5 && Math.Abs(Vacuum) < 5))
+                {
+                    mPressureCommandPending = false;
                     Raise("EF", 15561, 0);
+                }
+                if (PressureControl == 4 && Math.Abs(Pressure) < 5 && Valves[3] == 1 && Valves[4] == 1)
+                    TubesFlushedSeconds += 0.1;
+                if (HighVoltageOn)
+                    HighVoltageSeconds += 0.1;
+                if (mCleanTicksLeft > 0 && --mCleanTicksLeft % 5 == 0)
+                {
+                    TubeCleaningCycles++;
+                    if (mCleanTicksLeft == 0)
+                        Raise("EF", 15620, 0);
+                }
                 double target = CassetteControl ? CassetteSetpoint : Ambient;
                 CassetteTemperature += (target - CassetteTemperature) / 50;
             }
         }
 
-        /// <summary>Pressure and vacuum are held (PRSC 1, 3 or 4), not released (0, 2).</summary>
-        private bool PressureOn { get { return PressureControl == 1 || PressureControl > 2; } }
+        /// <summary>Pressure and vacuum are held (PRSC 1 or 3), not released (0, 2) or lowered (4).</summary>
+        private bool PressureOn { get { return PressureControl == 1 || PressureControl == 3; } }
+
+        private bool HighVoltageOn { get { return HighVoltageEnabled && DateTime.UtcNow < mHighVoltageUntil && (!TopCoverOpen || TopCoverSimulated); } }
+
+        /// <summary>The current flows through the capillary while both its ends stand in the vials.</summary>
+        private bool CircuitClosed { get { return Lifters[1] == mInletVial && Lifters[2] == mOutletVial; } }
+
+        /// <summary>The voltage applied (kV): the setpoint, lowered as far as the current and power limits ask.</summary>
+        private double HighVoltage()
+        {
+            if (!HighVoltageOn)
+                return 0;
+            double voltage = Math.Abs(mVoltage);
+            if (CircuitClosed)
+                voltage = Math.Min(voltage, Math.Min(mCurrentLimit * CapillaryResistance / 1000, Math.Sqrt(mPowerLimit * CapillaryResistance)));
+            return Math.Sign(mVoltage) * voltage;
+        }
 
         private bool AtOperatingPressure { get { return Pressure > 0.98 * OperatingPressure && Vacuum < 0.98 * OperatingVacuum; } }
 
