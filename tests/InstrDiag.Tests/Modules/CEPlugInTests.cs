@@ -1,3 +1,4 @@
+using System;
 using System.Linq;
 using System.Windows.Forms;
 using InstrDiag.Tests.TestSet;
@@ -174,6 +175,189 @@ namespace InstrDiag.Tests.Modules
             Assert.Equal(2, ce.Tray[5]);
             Assert.Equal(-6826, ce.LifterSteps[1]);
             Assert.Empty(Dialogs);
+        }
+
+        /// <summary>The operator sets number boxes of the dialog of this type (name, value, ...) on the dialog's thread before it is answered.</summary>
+        private void OperatorSets(string dialogType, params object[] boxValues)
+        {
+            OperatorAction = note =>
+            {
+                if (!note.StartsWith(dialogType + "|"))
+                    return;
+                Form dialog = Application.OpenForms.Cast<Form>().Last(f => f.GetType().Name == dialogType);
+                dialog.BeginInvoke(new MethodInvoker(() =>
+                {
+                    for (int i = 0; i < boxValues.Length; i += 2)
+                        AllControls(dialog).OfType<NumericUpDown>().First(n => n.Name == (string)boxValues[i]).Value = (int)boxValues[i + 1];
+                }));
+            };
+        }
+
+        [Fact]
+        public void FlushTubesLowersThePressureOpensTheTubeValvesForTheChosenTimeAndRebuildsThePressure()
+        {
+            // The replenish lifter holds the solvent vial.
+            ce.Lifters[3] = 48;
+            ce.Tray[48] = 4;
+            OperatorSets("SelectFlushDuration", "numTimeSeconds", 2);
+            int controlWhileFlushing = -1;
+            Run(TestSetOf("CECommon.testset.xml", "_CEControlScreen", CEId), toolScreen: "IRPSystemUI", whileShown: form =>
+            {
+                Control ui = FindByTypeName(form, "IRPSystemUI");
+                Click(ui, "btnFlushTubes");
+                TestSetRunTests.WaitFor(() => ce.Valves[3] == 1 && ce.Valves[4] == 1, 60);
+                controlWhileFlushing = ce.PressureControl;
+                TestSetRunTests.WaitFor(() => ce.Valves[3] == 0 && ce.Valves[4] == 0 && ce.PressureControl == 1, 60);
+                TestSetRunTests.WaitFor(() => AllControls(ui).OfType<Button>().First(b => b.Name == "btnFlushTubes").Enabled, 60);
+            });
+
+            Assert.Equal(4, controlWhileFlushing);
+            Assert.InRange(ce.TubesFlushedSeconds, 1.5, 3);
+            Assert.Contains(Dialogs, d => d.StartsWith("SelectFlushDuration|"));
+        }
+
+        [Fact]
+        public void CleanTubesCleansFromTheChosenVialOnTheReplenishLifterForTheChosenCyclesAndReturnsTheVial()
+        {
+            OperatorSets("SelectFlushVial", "numVialNumber", 12, "numFlushCycles", 3);
+            Run(TestSetOf("CECommon.testset.xml", "_CEControlScreen", CEId), toolScreen: "IRPSystemUI", whileShown: form =>
+            {
+                Control ui = FindByTypeName(form, "IRPSystemUI");
+                Click(ui, "btnCleanTubes");
+                TestSetRunTests.WaitFor(() => ce.TubeCleaningCycles == 3, 60);
+                // The action ends on the module's end event (15620) and reports the vial's return.
+                TestSetRunTests.WaitFor(() => { lock (Dialogs) return Dialogs.Any(d => d.Contains("returning vial 12")); }, 30);
+                TestSetRunTests.WaitFor(() => AllControls(ui).OfType<Button>().First(b => b.Name == "btnCleanTubes").Enabled, 30);
+            });
+
+            Assert.Equal(3, ce.TubeCleaningCycles);
+            Assert.Equal(0, ce.Lifters[3]);
+            Assert.Equal(1, ce.Tray[12]);
+            Assert.Equal(12, ce.TrayPosition);
+            Assert.Contains(Dialogs, d => d.StartsWith("SelectFlushVial|"));
+        }
+
+        [Fact]
+        public void OutletLifterLoadsTheChosenVialAndTheReplenishLifterGivesItsVialBack()
+        {
+            // The replenish lifter holds the solvent vial.
+            ce.Lifters[3] = 48;
+            ce.Tray[48] = 4;
+            string[] outletPositions = null, replenishPositions = null;
+            string replenishChoice = null;
+            Run(TestSetOf("CECommon.testset.xml", "_CEControlScreen", CEId), toolScreen: "IRPSystemUI", whileShown: form =>
+            {
+                Control ui = FindByTypeName(form, "IRPSystemUI");
+                TabPage core = AllControls(ui).OfType<TabPage>().First(t => t.Name == "tabPage_CoreSystem");
+                ((TabControl)core.Parent).SelectedTab = core;
+                Control outlet = AllControls(ui).First(c => c.Name == "lifterMoveOutlet"), replenish = AllControls(ui).First(c => c.Name == "lifterMoveReplenish");
+                ComboBox outletPosition = AllControls(outlet).OfType<ComboBox>().Single(), replenishPosition = AllControls(replenish).OfType<ComboBox>().Single();
+                Button outletMove = AllControls(outlet).OfType<Button>().Single(), replenishMove = AllControls(replenish).OfType<Button>().Single();
+                TestSetRunTests.WaitFor(() => outletPosition.Items.Count > 0 && replenishPosition.Items.Count > 0 && outletMove.Enabled && replenishMove.Enabled, 30);
+                outletPositions = outletPosition.Items.Cast<string>().ToArray();
+                replenishPositions = replenishPosition.Items.Cast<string>().ToArray();
+                // The replenish lifter holds a vial: its move is preset to give it back.
+                replenishChoice = (string)replenishPosition.SelectedItem;
+                replenishMove.PerformClick();
+                TestSetRunTests.WaitFor(() => ce.Lifters[3] == 0, 30);
+                TestSetRunTests.WaitFor(() => outletMove.Enabled, 60);
+                outletPosition.SelectedIndex = 2;
+                AllControls(outlet).OfType<NumericUpDown>().Single().Value = 7;
+                outletMove.PerformClick();
+                TestSetRunTests.WaitFor(() => ce.Lifters[2] == 7, 30);
+                TestSetRunTests.WaitFor(() => outletMove.Enabled && replenishMove.Enabled, 60);
+            });
+
+            Assert.Equal(replenishPositions[0], replenishChoice);
+            // The replenish lifter has one pair of alignment heights, the others a long and a short pair.
+            Assert.Equal(8, replenishPositions.Length);
+            Assert.Equal(10, outletPositions.Length);
+            Assert.Equal(1, ce.Tray[48]);
+            Assert.Equal(3, ce.Tray[7]);
+            Assert.Empty(Dialogs);
+        }
+
+        [Fact]
+        public void HighVoltageIsAppliedForTheChosenTimeWithinTheCurrentLimitAndShown()
+        {
+            // The capillary's ends stand in the vials of the inlet and outlet lifters.
+            ce.Lifters[1] = 1;
+            ce.Tray[1] = 2;
+            ce.Lifters[2] = 2;
+            ce.Tray[2] = 3;
+            string voltage = null, current = null;
+            Run(TestSetOf("CECommon.testset.xml", "_CEControlScreen", CEId), toolScreen: "IRPSystemUI", whileShown: form =>
+            {
+                Control ui = FindByTypeName(form, "IRPSystemUI");
+                TabPage core = AllControls(ui).OfType<TabPage>().First(t => t.Name == "tabPage_CoreSystem");
+                ((TabControl)core.Parent).SelectedTab = core;
+                Control hv = AllControls(ui).First(c => c.Name == "m_HighVoltageControl");
+                Func<string, NumericUpDown> box = name => AllControls(hv).OfType<NumericUpDown>().First(n => n.Name == name);
+                box("numVoltage").Value = 20;
+                box("numCurrent").Value = 25;
+                box("numTime").Value = 2;
+                Click(hv, "btnApply");
+                // 20 kV would drive 50 uA through the capillary (400 MOhm): the 25 uA limit holds it at 10 kV.
+                Label voltageLabel = AllControls(hv).OfType<Label>().First(l => l.Name == "label_Voltage_Value");
+                TestSetRunTests.WaitFor(() => voltageLabel.Text.StartsWith("10"), 30);
+                voltage = voltageLabel.Text;
+                current = AllControls(hv).OfType<Label>().First(l => l.Name == "label_Current_Value").Text;
+                TestSetRunTests.WaitFor(() => AllControls(hv).OfType<Button>().First(b => b.Name == "btnApply").Enabled, 30);
+            });
+
+            Assert.Matches("^10[.,]0 ", voltage);
+            Assert.Matches("^25[.,]0 ", current);
+            Assert.InRange(ce.HighVoltageSeconds, 1.5, 3);
+            Assert.False(ce.HighVoltageEnabled);
+            Assert.Empty(Dialogs);
+        }
+
+        /// <summary>Waits on the dialog answering thread, which must not pump messages.</summary>
+        private static void Until(Func<bool> condition, int seconds)
+        {
+            DateTime end = DateTime.Now.AddSeconds(seconds);
+            while (!condition() && DateTime.Now < end)
+                System.Threading.Thread.Sleep(50);
+        }
+
+        [Fact]
+        public void AlignmentPreparesTheVialOnTheLifterBouncesItInTheCheckAndReturnsItOnExit()
+        {
+            int loadsPrepared = -1, loadsChecked = -1;
+            OperatorAction = note =>
+            {
+                Form dialog = Application.OpenForms.Cast<Form>().LastOrDefault(f => note.StartsWith(f.GetType().Name + "|"));
+                Func<string, Button> button = name => AllControls(dialog).OfType<Button>().First(b => b.Name == name);
+                if (note.StartsWith("AlignmentCenterStart|"))
+                    // The door stays closed: the operator confirms and goes on.
+                    dialog.BeginInvoke(new MethodInvoker(() =>
+                    {
+                        AllControls(dialog).OfType<CheckBox>().Single().Checked = true;
+                        button("btnContinue").PerformClick();
+                    }));
+                else if (note.StartsWith("AlignmentCenter|"))
+                {
+                    dialog.BeginInvoke(new MethodInvoker(() => button("btnPrepare").PerformClick()));
+                    Until(() => ce.Lifters[1] == 48 && button("btnCheck").Enabled, 30);
+                    loadsPrepared = ce.LifterLoads[1];
+                    dialog.BeginInvoke(new MethodInvoker(() => button("btnCheck").PerformClick()));
+                    Until(() => ce.LifterLoads[1] > loadsPrepared + 20 && button("btnCheck").Enabled, 60);
+                    loadsChecked = ce.LifterLoads[1];
+                }
+            };
+            Run(TestSetOf("CECommon.testset.xml", "_CEControlScreen", CEId), toolScreen: "IRPSystemUI", whileShown: form =>
+            {
+                Control ui = FindByTypeName(form, "IRPSystemUI");
+                Click(ui, "btnAlignmentCenter");
+                TestSetRunTests.WaitFor(() => loadsChecked >= 0 && ce.Lifters[1] == 0, 120);
+                TestSetRunTests.WaitFor(() => AllControls(ui).OfType<Button>().First(b => b.Name == "btnAlignmentCenter").Enabled, 30);
+            });
+
+            // Prepare loads the vial once; the check moves it down and up ten times and down again.
+            Assert.Equal(1, loadsPrepared);
+            Assert.Equal(22, loadsChecked);
+            Assert.Equal(1, ce.Tray[48]);
+            Assert.Equal(2, Dialogs.Count);
         }
     }
 }
