@@ -25,7 +25,7 @@ namespace LicopModuleStandIn
     /// the closed outlet, the leak), for t seconds; KPRS:STOP ends it. Its signal monitor (a pump that
     /// offers RDSIGMON) has the pressure (signal 0, bar) and the flow delivered (1, ml/min); a 1290 pump's are
     /// 2 and 4. Keeping the pressure (BKPR) against the closed outlet also delivers only the leak.
-    /// PURG 1 purges at the purge flow (PFLW) for the purge time (PTME, minutes) through the opened purge
+    /// PURG 1 purges at the purge flow (PFLW) and composition (PCMP, %B) for the purge time (PTME, minutes) through the opened purge
     /// valve, which releases the pressure; event 22131 ends it.
     /// </summary>
     public sealed partial class BinaryPumpModule
@@ -142,6 +142,7 @@ namespace LicopModuleStandIn
                     Stroke = Number(argument, 20, 100);
                     return "";
                 case "FRMP": Number(argument, 0, 1000); return "";
+                case "PCMP":
                 case "PFLW": Number(argument, 0, 10); return "";
                 case "PTME": mPurgeMinutes = Number(argument, 0, 100); return "";
                 case "PURG":

@@ -86,6 +86,14 @@ namespace InstrDiag.Tests.Samplers
                     else if (done.Add(action.Item1))
                         action.Item2();
                 }
+                // a list of prerequisites: all of them are met
+                foreach (var form in Application.OpenForms.OfType<Agilent.LabDeviceToolkit.LC.Samplers.ChangePartPrerequisitesForm>().Where(f => f.Visible && !f.InvokeRequired).ToList())
+                {
+                    CheckedListBox prerequisites = All(form).OfType<CheckedListBox>().Single();
+                    for (int i = 0; i < prerequisites.Items.Count; i++)
+                        prerequisites.SetItemChecked(i, true);
+                    ((Button)form.AcceptButton).PerformClick();
+                }
             };
             timer.Start();
             return timer;
@@ -114,25 +122,41 @@ namespace InstrDiag.Tests.Samplers
                 INSTRUMENT lc = new INSTRUMENT { INSTRUMENT_NAME = "LC", INSTRUMENT_TYPE = "IxteVex", INSTRUMENT_PROTOCOL = "NETLICOP", CONNECTION_STRING = driver.Connection.Address };
                 LabDeviceMgr devices = new LabDeviceMgr(folder);
                 devices.AddLabDevice(driver, new[] { lc });
-                using (Operator(answers))
-                using (var form = new Form())
-                using (var app = new UIApplication { Dock = DockStyle.Fill })
+                // The plug-in shows its dialogs over the first open window, in the program its main
+                // window: windows that earlier tests left open are taken out of the list meanwhile.
+                Form[] leftOpen = Application.OpenForms.Cast<Form>().ToArray();
+                System.Reflection.MethodInfo remove = typeof(FormCollection).GetMethod("Remove", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+                System.Reflection.MethodInfo add = typeof(FormCollection).GetMethod("Add", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+                foreach (Form open in leftOpen)
+                    remove.Invoke(Application.OpenForms, new object[] { open });
+                try
                 {
-                    form.Controls.Add(app);
-                    form.Show();
-                    bool initDone = false, runDone = false;
-                    app.InitDone += (s, e) => initDone = true;
-                    app.TestRunDone += (s, e) => runDone = true;
-                    app.InitApplication(testSet, new[] { lc }, new object[] { devices });
-                    TestSetRunTests.WaitFor(() => initDone, 30);
-                    app.StartTestRun(new System.Collections.Generic.List<int> { 1 });
-                    if (operate != null)
+                    using (Operator(answers))
+                    using (var form = new Form())
+                    using (var app = new UIApplication { Dock = DockStyle.Fill })
                     {
-                        operate(form);
-                        app.StopTestRun();
+                        form.Controls.Add(app);
+                        form.Show();
+                        Assert.Same(form, Application.OpenForms[0]);
+                        bool initDone = false, runDone = false;
+                        app.InitDone += (s, e) => initDone = true;
+                        app.TestRunDone += (s, e) => runDone = true;
+                        app.InitApplication(testSet, new[] { lc }, new object[] { devices });
+                        TestSetRunTests.WaitFor(() => initDone, 30);
+                        app.StartTestRun(new System.Collections.Generic.List<int> { 1 });
+                        if (operate != null)
+                        {
+                            operate(form);
+                            app.StopTestRun();
+                        }
+                        TestSetRunTests.WaitFor(() => runDone, 120);
+                        app.ExitApplication();
                     }
-                    TestSetRunTests.WaitFor(() => runDone, 120);
-                    app.ExitApplication();
+                }
+                finally
+                {
+                    foreach (Form open in leftOpen.Where(f => !f.IsDisposed))
+                        add.Invoke(Application.OpenForms, new object[] { open });
                 }
             });
             return testSet.Tests[0].RESULTS == null ? null : testSet.Tests[0].RESULTS.Last();
@@ -305,6 +329,99 @@ namespace InstrDiag.Tests.Samplers
             // nothing was started; on its end the test switches the collector's light off again
             Assert.DoesNotContain(sampler.Received, c => c.StartsWith("INJ") || c.StartsWith("STPT"));
             Assert.Equal("LGHT 0", sampler.Received.Last());
+        }
+
+        [Fact]
+        public void SampleHandlerFunctionTestEndsOnTheSamplersErrorReply()
+        {
+            // The multisampler of the stand-in has no sample handler to move (TRANS:~MOVE): it refuses the first move.
+            var multisampler = new MultisamplerModule(standIn, "G7167B", "DEAAC00007");
+            standIn.Modules.Add(multisampler);
+            var handlerDriver = new IxteVexDevDrv { Connection = new AgilentNETLICOPConnector { Address = "127.0.0.1:" + standIn.Port } };
+            Assert.True(handlerDriver.Connection.Connect());
+            string folder = PlugInBuilder.NewFolder();
+            RESULT result;
+            try
+            {
+                // the operator confirms the prerequisites (see Operator)
+                result = Run(handlerDriver, SamplerTest("HoudiniSampleHandlerFunctionTest", "G7167B:DEAAC00007", folder), folder, null);
+            }
+            finally
+            {
+                handlerDriver.Connection.Disconnect();
+            }
+
+            Assert.Equal(TESTSTATUS.Failed, result.TESTSTATUS);
+            Assert.Equal("Friction Test Device Error: Unknown command, 1", result.COMMENT);
+            Assert.Equal("Yes", result.NAMEDVALUES.Single(v => v.NAME == "Store auto ref").NAMEDVALUE_VALUE);
+        }
+
+        [Fact]
+        public void SeatBackflushPurgesThePumpAndBackflushesTheSeatInServiceMode()
+        {
+            var multisampler = new MultisamplerModule(standIn, "G7167B", "DEAAC00007");
+            var pump = new BinaryPumpModule(standIn, "G4220A", "DEAAB00004");
+            standIn.Modules.Add(multisampler);
+            standIn.Modules.Add(pump);
+            var flushDriver = new IxteVexDevDrv { Connection = new AgilentNETLICOPConnector { Address = "127.0.0.1:" + standIn.Port } };
+            Assert.True(flushDriver.Connection.Connect());
+            string folder = PlugInBuilder.NewFolder();
+            RESULT result;
+            try
+            {
+                result = Run(flushDriver, SamplerTest("MultiSamplerSeatBackflush", "G7167B:DEAAC00007", folder), folder, form =>
+                {
+                    var screen = Screen<Agilent.LabDeviceToolkit.LC.Samplers.MultiSamplerSeatBackflushUI>(form);
+                    // The operator answers each dialog of the tool on its own thread: the pump for
+                    // the flush (its purge and the backflush shortened to no time; the re-equilibration
+                    // keeps its minute), OK to the rest.
+                    using (var timer = new Timer { Interval = 100 })
+                    {
+                        var done = new System.Collections.Generic.HashSet<Form>();
+                        timer.Tick += (s, e) =>
+                        {
+                            foreach (Form dialog in Application.OpenForms.Cast<Form>().Where(f => f.Visible && f.Modal && !f.InvokeRequired && !done.Contains(f)).ToList())
+                            {
+                                done.Add(dialog);
+                                var preparation = dialog as Agilent.LabDeviceToolkit.LC.Samplers.MultiSamplerSeatBackflushPreparation;
+                                if (preparation != null)
+                                {
+                                    ComboBox pumps = All(preparation).OfType<ComboBox>().Single(c => c.Name == "pumpComboBox");
+                                    pumps.SelectedItem = pumps.Items.Cast<object>().Single(p => p.ToString().Contains("G4220A"));
+                                    foreach (var channel in preparation.PurgeChannelSelection.Channels)
+                                        channel.GetType().GetField("Time", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(channel, 0);
+                                    preparation.Settings.BackflushDurationMin = 0;
+                                }
+                                Button ok = dialog.AcceptButton as Button ?? All(dialog).OfType<Button>().First(b => b.Name == "okButton" || b.Text == "OK" || b.Text == "Ok");
+                                ok.PerformClick();
+                            }
+                        };
+                        timer.Start();
+                        Button start = All(screen).OfType<Button>().Single(b => b.Name == "startButton");
+                        TestSetRunTests.WaitFor(() => start.Enabled, 20);
+                        start.PerformClick();
+                        // until its last step is done (the re-equilibration pumps for its minute)
+                        var steps = (Agilent.LabDeviceToolkit.LC.TaskList.TaskListProcedureSteps)typeof(Agilent.LabDeviceToolkit.LC.TaskList.TaskListUI).GetField("procedureSteps", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(screen);
+                        TestSetRunTests.WaitFor(() => steps.Count == 4 && steps[3].State.ToString() == "OK", 120);
+                        // each step done, none skipped: the purge ran too
+                        Assert.Equal(new[] { "OK", "OK", "OK", "OK" }, Enumerable.Range(0, 4).Select(i => steps[i].State.ToString()).ToArray());
+                        // the operator closes the tool: the program first asks it whether it can stop
+                        Assert.True(form.Controls.OfType<UIApplication>().Single().CanStopTestRun());
+                    }
+                });
+            }
+            finally
+            {
+                flushDriver.Connection.Disconnect();
+            }
+
+            // the tool's steps as the program shows them: preparation, purge, backflush, return to normal operation
+            Assert.Equal(4, result.TABLES[0].ROWS.Length);
+            // in service mode with needle 2 out, the valve to bypass (the left needle in use: right), then out of it again
+            Assert.Equal(new[] { "SAMPLER:SERVICE:ON 2", "VALVE:RIGHT", "SAMPLER:SERVICE:OFF 0" }, multisampler.Received.Where(c => c.StartsWith("SAMPLER:SERVICE") || c.StartsWith("VALVE:")).ToArray());
+            Assert.Equal(0, multisampler.ServiceNeedle);
+            Assert.Equal(2, multisampler.Valve);
+            Assert.False(pump.PumpOn);
         }
 
         [Fact]
