@@ -165,6 +165,43 @@ namespace InstrDiag.Tests.Lax
             Assert.Contains("Other.lxg", reserved.PackageInvalidReason);
         }
 
+        /// <summary>The shipped resources, with a blacklist naming the demo package's versions 1.0 to 1.0.9.</summary>
+        private class BlackListResources : System.Resources.ResourceManager
+        {
+            private readonly System.Resources.ResourceManager shipped;
+
+            public BlackListResources(System.Resources.ResourceManager shipped) { this.shipped = shipped; }
+
+            public override string GetString(string name, System.Globalization.CultureInfo culture)
+            {
+                return name != "BlackList" ? shipped.GetString(name, culture) :
+                    "<AddonBlacklist><Addon><GUID>{6F9619FF-8B86-D011-B42D-00CF4FC964FF}</GUID><AddonVersionMin>1.0</AddonVersionMin>" +
+                    "<AddonVersionMax>1.0.9</AddonVersionMax><Message>Demo 1.0 stops the program</Message></Addon></AddonBlacklist>";
+            }
+        }
+
+        [Fact]
+        public void BlackListedPackage_IsRefusedWithItsMessageOnlyInItsVersions()
+        {
+            var resources = typeof(PackageInfo).Assembly.GetType("Agilent.InstrDiag.Lax.Services.Resources")
+                .GetField("resourceMan", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static);
+            string demo = Package("demo.lax", "1.0.0.0", "9.99.999");
+            Assert.False(PackageInstaller.GetPackageInfo(demo).IsBlackListed);
+            object shipped = resources.GetValue(null);
+            resources.SetValue(null, new BlackListResources((System.Resources.ResourceManager)shipped));
+            try
+            {
+                PackageInfo listed = PackageInstaller.GetPackageInfo(demo);
+                Assert.True(listed.IsBlackListed);
+                Assert.Equal("Demo 1.0 stops the program", listed.BlackListMessage);
+                Assert.False(PackageInstaller.GetPackageInfo(Package("demo11.lax", "1.1.0.0", "9.99.999")).IsBlackListed);
+            }
+            finally
+            {
+                resources.SetValue(null, shipped);
+            }
+        }
+
         [Fact]
         public void LockedPackage_IsRefusedWithAWrongPasswordAndInstallsWithItsIconWithTheRightOne()
         {
