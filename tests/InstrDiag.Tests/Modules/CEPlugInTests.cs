@@ -357,7 +357,7 @@ namespace InstrDiag.Tests.Modules
             Assert.Equal(1, loadsPrepared);
             Assert.Equal(22, loadsChecked);
             Assert.Equal(1, ce.Tray[48]);
-            Assert.Equal(2, Dialogs.Count);
+            Assert.True(Dialogs.Count == 2, string.Join(" / ", Dialogs));
         }
     }
 }
