@@ -1,7 +1,8 @@
 // Stand-in for the LAN digital multimeter of the CE final tests (part 032), a device this machine
 // lacks. It speaks SCPI lines: *RST, *IDN?, SYSTEM:ERROR? (its error queue: unknown commands),
 // CONF:VOLT:DC, VOLT:NPLCYCLES, SAMPLE:COUNT and READ? (SAMPLE:COUNT readings of its input
-// voltage, comma-separated, in the form -000.900000E+00).
+// voltage, comma-separated, in the form -000.900000E+00, each integrated over VOLT:NPLCYCLES
+// cycles of a 50 Hz line, so the answer takes as long as a meter takes for them).
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -14,6 +15,7 @@ namespace LabEquipmentStandIn
     {
         private readonly Queue<string> mErrors = new Queue<string>();
         private int mSamples = 1;
+        private double mCycles = 10;
         private int mRead;
 
         public Multimeter(string model)
@@ -45,6 +47,7 @@ namespace LabEquipmentStandIn
                 {
                     case "*RST":
                         mSamples = 1;
+                        mCycles = 10;
                         mErrors.Clear();
                         break;
                     case "*IDN?":
@@ -56,13 +59,15 @@ namespace LabEquipmentStandIn
                         break;
                     case "SYSTEM:REMOTE":
                     case "CONF:VOLT:DC":
+                        break;
                     case "VOLT:NPLCYCLES":
+                        mCycles = double.Parse(argument, CultureInfo.InvariantCulture);
                         break;
                     case "SAMPLE:COUNT":
                         mSamples = int.Parse(argument, CultureInfo.InvariantCulture);
                         break;
                     case "READ?":
-                        writer.WriteLine(string.Join(",", Enumerable.Range(0, mSamples).Select(_ => Reading())));
+                        writer.WriteLine(string.Join(",", Enumerable.Range(0, mSamples).Select(_ => Reading()).ToArray()));
                         break;
                     default:
                         mErrors.Enqueue("-113,\"Undefined header\"");
@@ -73,6 +78,7 @@ namespace LabEquipmentStandIn
 
         private string Reading()
         {
+            System.Threading.Thread.Sleep((int)(mCycles * 20));
             double volts = Input == null ? 0 : Input(mRead++);
             return volts.ToString("000.000000E+00", CultureInfo.InvariantCulture);
         }

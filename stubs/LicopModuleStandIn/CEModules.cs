@@ -13,7 +13,8 @@ namespace LicopModuleStandIn
 {
     /// <summary>
     /// What both CE modules share: command sequences (COSY:NEW, ISEQ, EVNT, WAIT, STRT/STRS, STOP,
-    /// DEL, RSET) that run their commands in order and report event 300 with the EVNT parameter,
+    /// DEL, RSET) that run their commands in order (analysis state 110 while one runs, 111 after)
+    /// and report event 300 with the EVNT parameter,
     /// the analysis state (STAT?, ABRT/STOP report event 129) and "~ev" (an event of the caller's
     /// choice: ~ev "V",99999,42 sends event EV 99999 with parameter 42), and the signal monitor
     /// (channel RDSIGMON, see StandInModule.SignalMonitor.cs).
@@ -94,8 +95,12 @@ namespace LicopModuleStandIn
         /// <summary>Does an action of the module (under its lock) after a time, as a movement or an ignition takes.</summary>
         protected void Later(int milliseconds, Action action)
         {
-            new Thread(() => { Thread.Sleep(milliseconds); lock (Sync) action(); }) { IsBackground = true }.Start();
+            Interlocked.Increment(ref mPending);
+            new Thread(() => { Thread.Sleep(milliseconds); lock (Sync) action(); Interlocked.Decrement(ref mPending); }) { IsBackground = true }.Start();
         }
+
+        /// <summary>The actions (movements, ignitions) that are under way.</summary>
+        private int mPending;
 
         /// <summary>Stops the running command sequences before their next line.</summary>
         protected void StopSequences()
@@ -113,7 +118,7 @@ namespace LicopModuleStandIn
             return number;
         }
 
-        /// <summary>Runs the sequence's lines in order on a thread of its own; a WAIT line waits its seconds.</summary>
+        /// <summary>Runs the sequence's lines in order on a thread of its own; a WAIT line waits its seconds, a command its movement.</summary>
         private void RunSequence(int number)
         {
             List<string> lines;
@@ -127,6 +132,7 @@ namespace LicopModuleStandIn
                 mStopped.Remove(number);
             }
             Running = true;
+            Raise("ES", 110, 0);
             new Thread(() =>
             {
                 foreach (string line in lines)
@@ -145,9 +151,13 @@ namespace LicopModuleStandIn
                         int blank = value.IndexOf(' ');
                         lock (Sync)
                             Execute((blank < 0 ? value : value.Substring(0, blank)).ToUpperInvariant(), blank < 0 ? "" : value.Substring(blank + 1).Trim());
+                        // A line runs until what it set under way (a lifter's movement) has ended.
+                        while (mPending > 0)
+                            Thread.Sleep(10);
                     }
                 }
                 Running = false;
+                Raise("ES", 111, 0);
             }) { IsBackground = true }.Start();
         }
     }
@@ -251,11 +261,19 @@ namespace LicopModuleStandIn
         /// <summary>The seconds the capillary has been flushed (FLSH).</summary>
         public double FlushedSeconds { get; private set; }
 
+        /// <summary>The time (ms) a lifter takes to take up a vial or put it back.</summary>
+        public int LifterMoveTime { get; set; } = 300;
+
+        /// <summary>The high voltage supply's current setpoint (HV, µA) and the current it drives now.</summary>
+        public double HighVoltageSetpoint { get; private set; }
+        public double HighVoltageCurrent { get; private set; }
+
         protected override string Execute(string header, string argument)
         {
             string[] args = argument.Split(',').Select(a => a.Trim()).ToArray();
             switch (header)
             {
+                case "HV": HighVoltageSetpoint = Number(argument, 0, 300); return "";
                 case "CASSETTETEMPERATURECONTROL": CassetteControl = Number(argument, 0, 1) == 1; return "";
                 case "CASSETTETEMPERATURE": CassetteSetpoint = Number(argument, 4, 60); return "";
                 case "CASSETTETEMPERATUREENABLEANALYSIS": CassetteTemperatureAnalysis = (int)Number(argument, 0, 1); return "";
@@ -314,7 +332,7 @@ namespace LicopModuleStandIn
                             throw new InvalidOperationException();
                         Lifters[lifter] = position;
                         Tray[position] = lifter + 1;
-                        Later(300, () => { Raise("EF", 15550, lifter); Raise("ES", VialHandlerReady, 0); });
+                        Later(LifterMoveTime, () => { Raise("EF", 15550, lifter); Raise("ES", VialHandlerReady, 0); });
                         return "";
                     }
                 case "FLSH":
@@ -403,7 +421,8 @@ namespace LicopModuleStandIn
         }
 
         /// <summary>
-        /// The signals: 11 system pressure, 12 system vacuum, 14 injection and 15 external pressure
+        /// The signals: 1 the high voltage supply's current and 6 its leak current (µA, a leak of 0.2 %
+        /// of the current); 11 system pressure, 12 system vacuum, 14 injection and 15 external pressure
         /// (mbar, as the sensors read them); 22 the tray temperature (a disconnected sensor reads
         /// 62.57), 25 the cassette temperature, 26 and 27 the Peltier element's cold and hot side
         /// (°C, as ACT:PELTIERTEMPERATURE? reads them).
@@ -412,6 +431,8 @@ namespace LicopModuleStandIn
         {
             switch (signal)
             {
+                case 1: return HighVoltageCurrent;
+                case 6: return HighVoltageCurrent * 0.002;
                 case 11: return Pressure + mPressureOffset;
                 case 12: return Vacuum + mVacuumOffset;
                 case 14:
@@ -485,6 +506,8 @@ namespace LicopModuleStandIn
                     Raise("EF", 15561, 0);
                 double target = CassetteControl ? CassetteSetpoint : Ambient;
                 CassetteTemperature += (target - CassetteTemperature) / 50;
+                // The supply drives its current a third of the way to the setpoint each tick.
+                HighVoltageCurrent += (HighVoltageSetpoint - HighVoltageCurrent) / 3;
             }
         }
 
@@ -499,7 +522,7 @@ namespace LicopModuleStandIn
             if (position != 0)
                 Tray[position] = 1;
             Lifters[lifter] = 0;
-            Later(300, () => { Raise("EF", 15550, lifter); Raise("ES", VialHandlerReady, 0); });
+            Later(LifterMoveTime, () => { Raise("EF", 15550, lifter); Raise("ES", VialHandlerReady, 0); });
             return "";
         }
 

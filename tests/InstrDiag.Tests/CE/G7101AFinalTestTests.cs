@@ -349,5 +349,29 @@ namespace InstrDiag.Tests.CE
             Assert.Equal(0, ce.Lifters[1]);
             Assert.Equal(1, ce.Tray[47]);
         }
+
+        [Fact]
+        public void HighVoltageSupplyCurrentIsMeasuredByTheExternalMultimeterOverTheRunOfItsSequence()
+        {
+            // The vials the fill-tray step leaves for the inlet and outlet lifters.
+            G7101A.G7101AFinalTestBaseClass.UsedVialsList vials = G7101A.G7101AFinalTestBaseClass.UsedVialsList.getInstance();
+            vials["VialN"] = new G7101A.G7101AFinalTestBaseClass.Vial("VialN", 47, "inlet");
+            vials["VialO"] = new G7101A.G7101AFinalTestBaseClass.Vial("VialO", 48, "outlet");
+            // The lifters' movements after the supply is off (the run's end) outlast the multimeter's last block of readings.
+            ce.LifterMoveTime = 2500;
+            Multimeter meter = new Multimeter("34410A");
+            equipment.Add(meter);
+            // The probe (1 GOhm over 1 MOhm) beside the 100 MOhm cassette reads the voltage the current drives over both.
+            double parallel = 1 / (1 / 1e8 + 1 / 1.001e9);
+            meter.Input = n => ce.HighVoltageCurrent * 1e-6 * parallel * 1e6 / 1.001e9;
+
+            RESULT result = Run(TestSetOf("_HVSupplyCurrent", "MultimeterPort", "127.0.0.1:" + meter.Port, "TimeToTest", "8"));
+
+            Assert.True(result.TESTSTATUS == TESTSTATUS.Passed, result.TESTSTATUS + ": " + result.COMMENT);
+            Assert.InRange(double.Parse(Value(result, Text("MeasuredMeanCurrent")), System.Globalization.CultureInfo.InvariantCulture), 99, 101);
+            Assert.Equal("0.20", Value(result, Text("MeasuredMaximumLeakCurrent")));
+            Assert.Equal(0, ce.HighVoltageSetpoint);
+            Assert.Equal(new[] { 0, 0, 0 }, ce.Lifters.Skip(1));
+        }
     }
 }
