@@ -220,7 +220,16 @@ namespace LicopModuleStandIn
         public double Vacuum { get; private set; }
         public bool CassetteControl { get; private set; }
         public double CassetteSetpoint { get; private set; }
-        public double CassetteTemperature { get; private set; }
+        public double CassetteTemperature { get; set; }
+
+        /// <summary>
+        /// The Peltier element's cassette (cold) and heat sink (hot) side: at rest the cassette's and the
+        /// ambient temperature; the cassette control drives them apart by the way to its setpoint.
+        /// </summary>
+        public double PeltierCold { get { return CassetteTemperature + PeltierDrive / 2; } }
+        public double PeltierHot { get { return Ambient - PeltierDrive / 2; } }
+        private double PeltierDrive { get { return CassetteControl ? CassetteSetpoint - CassetteTemperature : 0; } }
+        private bool mSetpointReached;
         /// <summary>Tray position by position (1..50): 0 empty, 1 a vial in the tray, 2..4 the vial on the inlet, outlet or replenish lifter.</summary>
         public int[] Tray { get; private set; }
         /// <summary>The tray position of the vial on each lifter (1..3), 0 for none.</summary>
@@ -264,22 +273,35 @@ namespace LicopModuleStandIn
         /// <summary>The time (ms) a lifter takes to take up a vial or put it back.</summary>
         public int LifterMoveTime { get; set; } = 300;
 
-        /// <summary>The high voltage supply's current setpoint (HV, µA) and the current it drives now.</summary>
-        public double HighVoltageSetpoint { get; private set; }
-        public double HighVoltageCurrent { get; private set; }
+        /// <summary>
+        /// The high voltage supply: on (COND:ELECTRICITY kV,µA,W,s,inlet,outlet for its seconds), it
+        /// drives the voltage (kV) over its load (Ω, the cassette's) up to the first of its voltage,
+        /// current and power limits.
+        /// </summary>
+        public bool HighVoltageOn { get; private set; }
+        public double HighVoltage { get; private set; }
+        public double HighVoltageLoad { get; set; } = 100e6;
+        public double HighVoltageCurrent { get { return HighVoltage * 1e3 / HighVoltageLoad * 1e6; } }
+        public double HighVoltagePower { get { return HighVoltage * 1e3 * HighVoltage * 1e3 / HighVoltageLoad; } }
+        private double[] mHighVoltageLimits = new double[3];
 
         protected override string Execute(string header, string argument)
         {
             string[] args = argument.Split(',').Select(a => a.Trim()).ToArray();
             switch (header)
             {
-                case "HV": HighVoltageSetpoint = Number(argument, 0, 300); return "";
-                case "CASSETTETEMPERATURECONTROL": CassetteControl = Number(argument, 0, 1) == 1; return "";
-                case "CASSETTETEMPERATURE": CassetteSetpoint = Number(argument, 4, 60); return "";
+                case "COND:ELECTRICITY":
+                    mHighVoltageLimits = new[] { Math.Abs(Number(args[0], -30, 30)), Number(args[1], 0, 300), Number(args[2], 0, 300) };
+                    HighVoltageOn = true;
+                    Later((int)(Number(args[3], 0, 10000) * 1000), () => HighVoltageOn = false);
+                    return "";
+                case "CASSETTETEMPERATURECONTROL": CassetteControl = Number(argument, 0, 1) == 1; mSetpointReached = false; return "";
+                case "~CASSETTETEMPERATURE":
+                case "CASSETTETEMPERATURE": CassetteSetpoint = Number(argument, 4, 60); mSetpointReached = false; return "";
                 case "CASSETTETEMPERATUREENABLEANALYSIS": CassetteTemperatureAnalysis = (int)Number(argument, 0, 1); return "";
                 case "CASSETTETEMPERATUREENABLEANALYSIS?": return CassetteTemperatureAnalysis.ToString(Invariant);
                 case "ACT:CASSETTETEMPERATURE?": return CassetteTemperature.ToString("0.00", Invariant);
-                case "ACT:PELTIERTEMPERATURE?": return string.Format(Invariant, "{0:0.00},{1:0.00}", CassetteTemperature - 2, Ambient + 5);
+                case "ACT:PELTIERTEMPERATURE?": return string.Format(Invariant, "{0:0.00},{1:0.00}", PeltierCold, PeltierHot);
                 case "ACT:LEAK?": return Ambient.ToString("0.00", Invariant);
                 case "~RDY?": return Quote(NotReadyBits == 0 ? "READY" : "NOT READY " + NotReadyBits.ToString(Invariant));
                 case "VALVE:SWITCH":
@@ -421,8 +443,8 @@ namespace LicopModuleStandIn
         }
 
         /// <summary>
-        /// The signals: 1 the high voltage supply's current and 6 its leak current (µA, a leak of 0.2 %
-        /// of the current); 11 system pressure, 12 system vacuum, 14 injection and 15 external pressure
+        /// The signals: 0 the high voltage (kV), 1 the supply's current and 6 its leak current (µA, a
+        /// leak of 0.2 % of the current), 2 its power (W); 11 system pressure, 12 system vacuum, 14 injection and 15 external pressure
         /// (mbar, as the sensors read them); 22 the tray temperature (a disconnected sensor reads
         /// 62.57), 25 the cassette temperature, 26 and 27 the Peltier element's cold and hot side
         /// (°C, as ACT:PELTIERTEMPERATURE? reads them).
@@ -431,7 +453,9 @@ namespace LicopModuleStandIn
         {
             switch (signal)
             {
+                case 0: return HighVoltage;
                 case 1: return HighVoltageCurrent;
+                case 2: return HighVoltagePower;
                 case 6: return HighVoltageCurrent * 0.002;
                 case 11: return Pressure + mPressureOffset;
                 case 12: return Vacuum + mVacuumOffset;
@@ -439,8 +463,8 @@ namespace LicopModuleStandIn
                 case 15: return Pressure;
                 case 22: return TraySensorConnected ? Ambient : 62.57;
                 case 25: return CassetteTemperature;
-                case 26: return CassetteTemperature - 2;
-                case 27: return Ambient + 5;
+                case 26: return PeltierCold;
+                case 27: return PeltierHot;
                 default: return null;
             }
         }
@@ -506,8 +530,16 @@ namespace LicopModuleStandIn
                     Raise("EF", 15561, 0);
                 double target = CassetteControl ? CassetteSetpoint : Ambient;
                 CassetteTemperature += (target - CassetteTemperature) / 50;
-                // The supply drives its current a third of the way to the setpoint each tick.
-                HighVoltageCurrent += (HighVoltageSetpoint - HighVoltageCurrent) / 3;
+                // The cassette at its setpoint: ready for a start (129), once a setpoint.
+                if (CassetteControl && !mSetpointReached && Math.Abs(CassetteSetpoint - CassetteTemperature) < 0.1)
+                {
+                    mSetpointReached = true;
+                    Raise("ES", 129, 0);
+                }
+                // The supply drives its voltage a third of the way to its first limit each tick.
+                double[] limits = mHighVoltageLimits;
+                double voltage = HighVoltageOn ? Math.Min(limits[0], Math.Min(limits[1] * 1e-6 * HighVoltageLoad, Math.Sqrt(limits[2] * HighVoltageLoad)) / 1e3) : 0;
+                HighVoltage += (voltage - HighVoltage) / 3;
             }
         }
 

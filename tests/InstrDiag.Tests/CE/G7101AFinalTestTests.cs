@@ -77,6 +77,27 @@ namespace InstrDiag.Tests.CE
         }
 
         [Fact]
+        public void CoolingBringsTheCassetteToItsStartTemperatureAndThenCoolsItDownFromThere()
+        {
+            AmbientSensor sensor = new AmbientSensor(24);
+            equipment.Add(sensor);
+            ce.Ambient = 24;
+            // Still warm from the steps before.
+            ce.CassetteTemperature = 27;
+            TESTSET testSet = TestSetOf("G7101A.testset.xml", CEId, new[] { "_InitializeTestset", "_CheckAmbientTemp", "_CoolingBringToAmbientLabAdvisor", "_CoolingCoolDownLabAdvisor" },
+                "ExtTempSensorPort", sensor.Port.ToString());
+
+            RESULT coolDown = Run(testSet);
+
+            RESULT toAmbient = testSet.Tests[2].RESULTS.Last();
+            Assert.True(toAmbient.TESTSTATUS == TESTSTATUS.Passed, toAmbient.TESTSTATUS + ": " + toAmbient.COMMENT);
+            Assert.True(coolDown.TESTSTATUS == TESTSTATUS.Passed, coolDown.TESTSTATUS + ": " + coolDown.COMMENT);
+            // Halfway between the Peltier element's sides at rest: the cassette (cooling from 27 meanwhile) and the ambient 24.
+            Assert.InRange(double.Parse(Value(coolDown, Text("StartTemperature")), System.Globalization.CultureInfo.InvariantCulture), 24, 25.5);
+            Assert.InRange(double.Parse(Value(coolDown, Text("CassetteTemperatureDrop")), System.Globalization.CultureInfo.InvariantCulture), 5, 6);
+        }
+
+        [Fact]
         public void AmbientTemperatureStepAbortsWhenTheSensorDoesNotAnswer()
         {
             TcpListener closed = new TcpListener(IPAddress.Loopback, 0);
@@ -244,6 +265,19 @@ namespace InstrDiag.Tests.CE
         }
    
         [Fact]
+        public void CapillaryConditioningFlushesItsThreeSolutionsInOneSequenceRun()
+        {
+            // The vials the fill-tray step leaves: sodium hydroxide, water and buffer, and the outlet vial.
+            G7101A.G7101AFinalTestBaseClass.UsedVialsList vials = G7101A.G7101AFinalTestBaseClass.UsedVialsList.getInstance();
+            foreach (var vial in new[] { Tuple.Create("VialK", 20), Tuple.Create("VialL", 21), Tuple.Create("VialD", 6), Tuple.Create("VialA", 3) })
+                vials[vial.Item1] = new G7101A.G7101AFinalTestBaseClass.Vial(vial.Item1, vial.Item2, "");
+            RESULT result = Run(TestSetOf("_ReproCapillaryConditioning"));
+
+            Assert.True(result.TESTSTATUS == TESTSTATUS.Passed, result.TESTSTATUS + ": " + result.COMMENT);
+            Assert.Equal(3, ce.FlushedSeconds);
+        }
+
+        [Fact]
         public void LifterInstallationAccuracyReadsEachLiftFingersDeviationAndStopsAtOneOutOfItsLimit()
         {
             RESULT passed = Run(TestSetOf("_LifterInstallationAccuracy"));
@@ -350,28 +384,50 @@ namespace InstrDiag.Tests.CE
             Assert.Equal(1, ce.Tray[47]);
         }
 
-        [Fact]
-        public void HighVoltageSupplyCurrentIsMeasuredByTheExternalMultimeterOverTheRunOfItsSequence()
+        /// <summary>
+        /// The high voltage test cassette with the LAN multimeter's probe (1 GOhm over 1 MOhm) beside it, and
+        /// the vials the fill-tray step leaves for the inlet and outlet lifters.
+        /// </summary>
+        private Multimeter HighVoltageProbe()
         {
-            // The vials the fill-tray step leaves for the inlet and outlet lifters.
             G7101A.G7101AFinalTestBaseClass.UsedVialsList vials = G7101A.G7101AFinalTestBaseClass.UsedVialsList.getInstance();
             vials["VialN"] = new G7101A.G7101AFinalTestBaseClass.Vial("VialN", 47, "inlet");
             vials["VialO"] = new G7101A.G7101AFinalTestBaseClass.Vial("VialO", 48, "outlet");
             // The lifters' movements after the supply is off (the run's end) outlast the multimeter's last block of readings.
             ce.LifterMoveTime = 2500;
+            ce.HighVoltageLoad = 1 / (1 / 1e8 + 1 / 1.001e9);
             Multimeter meter = new Multimeter("34410A");
             equipment.Add(meter);
-            // The probe (1 GOhm over 1 MOhm) beside the 100 MOhm cassette reads the voltage the current drives over both.
-            double parallel = 1 / (1 / 1e8 + 1 / 1.001e9);
-            meter.Input = n => ce.HighVoltageCurrent * 1e-6 * parallel * 1e6 / 1.001e9;
+            meter.Input = n => ce.HighVoltage * 1e3 * 1e6 / 1.001e9;
+            return meter;
+        }
+
+        [Fact]
+        public void HighVoltageSupplyCurrentIsMeasuredByTheExternalMultimeterOverTheRunOfItsSequence()
+        {
+            Multimeter meter = HighVoltageProbe();
 
             RESULT result = Run(TestSetOf("_HVSupplyCurrent", "MultimeterPort", "127.0.0.1:" + meter.Port, "TimeToTest", "8"));
 
             Assert.True(result.TESTSTATUS == TESTSTATUS.Passed, result.TESTSTATUS + ": " + result.COMMENT);
             Assert.InRange(double.Parse(Value(result, Text("MeasuredMeanCurrent")), System.Globalization.CultureInfo.InvariantCulture), 99, 101);
             Assert.Equal("0.20", Value(result, Text("MeasuredMaximumLeakCurrent")));
-            Assert.Equal(0, ce.HighVoltageSetpoint);
+            Assert.False(ce.HighVoltageOn);
             Assert.Equal(new[] { 0, 0, 0 }, ce.Lifters.Skip(1));
+        }
+
+        [Fact]
+        public void HighVoltageSupplyPowerIsMeasuredByTheExternalMultimeterWhileTheSupplyHoldsItsPower()
+        {
+            Multimeter meter = HighVoltageProbe();
+
+            RESULT result = Run(TestSetOf("_HVSupplyPower", "MultimeterPort", "127.0.0.1:" + meter.Port, "TimeToTest", "8"));
+
+            Assert.True(result.TESTSTATUS == TESTSTATUS.Passed, result.TESTSTATUS + ": " + result.COMMENT);
+            Assert.InRange(double.Parse(Value(result, Text("MeasuredMeanPower")), System.Globalization.CultureInfo.InvariantCulture), 5.9, 6.1);
+            // 6 W over the load drive 257 µA, of which 0.2 % leak.
+            Assert.Equal("0.51", Value(result, Text("MeasuredMaximumLeakCurrent")));
+            Assert.False(ce.HighVoltageOn);
         }
     }
 }
