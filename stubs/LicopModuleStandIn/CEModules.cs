@@ -7,6 +7,7 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
+using System.Text;
 using System.Threading;
 
 namespace LicopModuleStandIn
@@ -190,6 +191,7 @@ namespace LicopModuleStandIn
 
         public CEModule(StandInServer server, string type, string serial) : base(server, type, serial)
         {
+            Channels.Add(new ChannelDef("TR", 4, 2048, 1, 512));
             Ambient = 23.5;
             CassetteTemperature = Ambient;
             CassetteSetpoint = 20;
@@ -240,6 +242,35 @@ namespace LicopModuleStandIn
         public int LoadOffset { get; set; }
         /// <summary>The tray position in front of the vial sensor.</summary>
         public int TrayPosition { get; private set; }
+
+        /// <summary>
+        /// The tray's encoder position and the motor current (%) below which its drive does not move
+        /// it; on the trace channel (TR) "call ClosedLoopMove("Tray",steps,..,..,..,current,..)" moves
+        /// it and, once "set ClosedLoopEndOfMove stream" was sent, traces "EndOfMove Enc:position, Flags: 0".
+        /// </summary>
+        public int TrayEncoder { get; set; }
+        public int TrayFrictionCurrent { get; set; } = 40;
+        private bool mEndOfMoveStream;
+
+        protected override void Trace(string command)
+        {
+            if (command == "set ClosedLoopEndOfMove stream")
+                mEndOfMoveStream = true;
+            else if (command == "clear * all")
+                mEndOfMoveStream = false;
+            else if (command.StartsWith("call ClosedLoopMove(\"Tray\","))
+            {
+                string[] args = command.Substring(command.IndexOf(',') + 1).TrimEnd(')').Split(',');
+                int steps = (int)Number(args[0], -100000, 100000);
+                if (Number(args[4], 0, 100) >= TrayFrictionCurrent)
+                    TrayEncoder += steps;
+                Later(100 + Math.Abs(steps) / 10, () =>
+                {
+                    if (mEndOfMoveStream)
+                        Server.SendToAll(this, "TR", Encoding.ASCII.GetBytes(string.Format(Invariant, "EndOfMove Enc:{0}, Flags: 0\n", TrayEncoder)));
+                });
+            }
+        }
         /// <summary>True once POFS has zeroed the pressure sensors (they read a few mbar off before).</summary>
         public bool SensorsCalibrated { get { return mPressureOffset == 0 && mVacuumOffset == 0; } }
 

@@ -131,7 +131,16 @@ namespace LicopModuleStandIn
                         }
                     }
                     break;
+                case "TR":
+                    lock (Sync)
+                        Trace(Encoding.UTF8.GetString(data).Trim());
+                    break;
             }
+        }
+
+        /// <summary>A command on the trace channel (TR) of a module that offers it; what it traces goes out on TR.</summary>
+        protected virtual void Trace(string command)
+        {
         }
 
         internal void Tick(DateTime now)

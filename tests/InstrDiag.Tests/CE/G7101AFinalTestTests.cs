@@ -278,6 +278,24 @@ namespace InstrDiag.Tests.CE
         }
 
         [Fact]
+        public void TrayEaseOfMoveMovesTheTrayBothWaysWithLowAndHighCurrentAndAStiffTrayFails()
+        {
+            ce.TrayEncoder = 500;
+            RESULT moved = Run(TestSetOf("_TrayEaseOfMove"));
+            ce.TrayFrictionCurrent = 70;
+            RESULT stiff = Run(TestSetOf("_TrayEaseOfMove"));
+
+            Assert.True(moved.TESTSTATUS == TESTSTATUS.Done, moved.TESTSTATUS + ": " + moved.COMMENT);
+            // Low current: the tray stays; high current: it reaches its 1200 steps (there and back).
+            Assert.Equal(new[] { "0.00", "0.00" }, moved.NAMEDVALUES.Where(v => v.NAME == Text("MovedEncoderSteps")).Select(v => v.NAMEDVALUE_VALUE));
+            Assert.Equal(new[] { "0.00", "0.00" }, moved.NAMEDVALUES.Where(v => v.NAME == Text("EncoderStepDeviation")).Select(v => v.NAMEDVALUE_VALUE));
+            Assert.Equal(500, ce.TrayEncoder);
+            Assert.True(stiff.TESTSTATUS == TESTSTATUS.AbortedbySystem, stiff.TESTSTATUS + ": " + stiff.COMMENT);
+            Assert.Equal(Text("HighCurrentMoveNotOK"), stiff.COMMENT);
+            Assert.Equal("1200.00", Value(stiff, Text("EncoderStepDeviation")));
+        }
+
+        [Fact]
         public void LifterInstallationAccuracyReadsEachLiftFingersDeviationAndStopsAtOneOutOfItsLimit()
         {
             RESULT passed = Run(TestSetOf("_LifterInstallationAccuracy"));
