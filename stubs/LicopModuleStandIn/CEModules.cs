@@ -245,32 +245,54 @@ namespace LicopModuleStandIn
 
         /// <summary>
         /// The tray's encoder position and the motor current (%) below which its drive does not move
-        /// it; on the trace channel (TR) "call ClosedLoopMove("Tray",steps,..,..,..,current,..)" moves
-        /// it and, once "set ClosedLoopEndOfMove stream" was sent, traces "EndOfMove Enc:position, Flags: 0".
+        /// it; the lifters' encoders (1 inlet, 2 outlet, 3 replenish; 0 at the top) and their lower
+        /// end stop, which gives by its play every second time. On the trace channel (TR)
+        /// "call ClosedLoopMove("Tray|Inlet|Outlet|Replenish",steps,..,..,..,current,..)" moves one,
+        /// "call ClosedLoopSetSigOut("lifter")" puts its encoder on signal 4001 and, once "set
+        /// ClosedLoopEndOfMove stream" was sent, a move traces "EndOfMove Enc:position, Flags: 0".
         /// </summary>
         public int TrayEncoder { get; set; }
         public int TrayFrictionCurrent { get; set; } = 40;
+        public int[] LifterEncoders { get; } = new int[4];
+        public int LifterEndStop { get; set; } = 25000;
+        public int[] LifterEndStopPlay { get; } = new int[4];
+        private static readonly string[] LifterMotors = { "", "Inlet", "Outlet", "Replenish" };
         private bool mEndOfMoveStream;
+        private int mSignalOutLifter, mEndStopHits;
 
         protected override void Trace(string command)
         {
+            string motor = command.Contains("\"") ? command.Split('"')[1] : "";
+            int lifter = Array.IndexOf(LifterMotors, motor, 1);
             if (command == "set ClosedLoopEndOfMove stream")
                 mEndOfMoveStream = true;
             else if (command == "clear * all")
                 mEndOfMoveStream = false;
-            else if (command.StartsWith("call ClosedLoopMove(\"Tray\","))
+            else if (command.StartsWith("call ClosedLoopSetSigOut(") && lifter > 0)
+                mSignalOutLifter = lifter;
+            else if (command.StartsWith("call ClosedLoopMove(") && (motor == "Tray" || lifter > 0))
             {
                 string[] args = command.Substring(command.IndexOf(',') + 1).TrimEnd(')').Split(',');
-                int steps = (int)Number(args[0], -100000, 100000);
-                if (Number(args[4], 0, 100) >= TrayFrictionCurrent)
-                    TrayEncoder += steps;
-                Later(100 + Math.Abs(steps) / 10, () =>
+                int steps = (int)Number(args[0], -100000, 100000), position;
+                if (lifter > 0)
+                {
+                    int bottom = LifterEndStop + (steps > 0 && mEndStopHits++ % 2 == 1 ? LifterEndStopPlay[lifter] : 0);
+                    position = LifterEncoders[lifter] = Math.Max(0, Math.Min(bottom, LifterEncoders[lifter] + steps));
+                }
+                else
+                {
+                    if (Number(args[4], 0, 100) >= TrayFrictionCurrent)
+                        TrayEncoder += steps;
+                    position = TrayEncoder;
+                }
+                Later(200, () =>
                 {
                     if (mEndOfMoveStream)
-                        Server.SendToAll(this, "TR", Encoding.ASCII.GetBytes(string.Format(Invariant, "EndOfMove Enc:{0}, Flags: 0\n", TrayEncoder)));
+                        Server.SendToAll(this, "TR", Encoding.ASCII.GetBytes(string.Format(Invariant, "EndOfMove Enc:{0}, Flags: 0\n", position)));
                 });
             }
         }
+
         /// <summary>True once POFS has zeroed the pressure sensors (they read a few mbar off before).</summary>
         public bool SensorsCalibrated { get { return mPressureOffset == 0 && mVacuumOffset == 0; } }
 
@@ -478,7 +500,7 @@ namespace LicopModuleStandIn
         /// leak of 0.2 % of the current), 2 its power (W); 11 system pressure, 12 system vacuum, 14 injection and 15 external pressure
         /// (mbar, as the sensors read them); 22 the tray temperature (a disconnected sensor reads
         /// 62.57), 25 the cassette temperature, 26 and 27 the Peltier element's cold and hot side
-        /// (°C, as ACT:PELTIERTEMPERATURE? reads them).
+        /// (°C, as ACT:PELTIERTEMPERATURE? reads them); 4001 the encoder ClosedLoopSetSigOut chose.
         /// </summary>
         protected override double? SignalValue(int signal)
         {
@@ -496,6 +518,7 @@ namespace LicopModuleStandIn
                 case 25: return CassetteTemperature;
                 case 26: return PeltierCold;
                 case 27: return PeltierHot;
+                case 4001: return LifterEncoders[mSignalOutLifter];
                 default: return null;
             }
         }

@@ -296,6 +296,19 @@ namespace InstrDiag.Tests.CE
         }
 
         [Fact]
+        public void LifterEndStopDeviationIsTheSpreadOfEachLiftersLowerEndStopAndTooLargeASpreadFails()
+        {
+            ce.LifterEndStopPlay[1] = 30;
+            ce.LifterEndStopPlay[2] = 150;
+
+            RESULT result = Run(TestSetOf("_LifterEndstopDeviation", "NoOfEndStopMoves", "2"), 120);
+
+            Assert.True(result.TESTSTATUS == TESTSTATUS.Failed, result.TESTSTATUS + ": " + result.COMMENT);
+            Assert.Equal(Text("EncoderDevNotWithinLimit"), result.COMMENT);
+            Assert.Equal(new[] { "30.00", "150.00" }, result.NAMEDVALUES.Where(v => v.NAME == Text("EncoderEndStopDeviation")).Select(v => v.NAMEDVALUE_VALUE));
+        }
+
+        [Fact]
         public void LifterInstallationAccuracyReadsEachLiftFingersDeviationAndStopsAtOneOutOfItsLimit()
         {
             RESULT passed = Run(TestSetOf("_LifterInstallationAccuracy"));
