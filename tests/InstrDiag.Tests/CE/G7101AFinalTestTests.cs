@@ -426,10 +426,10 @@ namespace InstrDiag.Tests.CE
             vials["VialO"] = new G7101A.G7101AFinalTestBaseClass.Vial("VialO", 48, "outlet");
             // The lifters' movements after the supply is off (the run's end) outlast the multimeter's last block of readings.
             ce.LifterMoveTime = 2500;
-            ce.HighVoltageLoad = 1 / (1 / 1e8 + 1 / 1.001e9);
+            ce.CapillaryResistance = 1 / (1 / 100.0 + 1 / 1001.0);
             Multimeter meter = new Multimeter("34410A");
             equipment.Add(meter);
-            meter.Input = n => ce.HighVoltage * 1e3 * 1e6 / 1.001e9;
+            meter.Input = n => ce.AppliedVoltage * 1e3 * 1e6 / 1.001e9;
             return meter;
         }
 
@@ -442,8 +442,9 @@ namespace InstrDiag.Tests.CE
 
             Assert.True(result.TESTSTATUS == TESTSTATUS.Passed, result.TESTSTATUS + ": " + result.COMMENT);
             Assert.InRange(double.Parse(Value(result, Text("MeasuredMeanCurrent")), System.Globalization.CultureInfo.InvariantCulture), 99, 101);
-            Assert.Equal("0.20", Value(result, Text("MeasuredMaximumLeakCurrent")));
-            Assert.False(ce.HighVoltageOn);
+            // 9.1 kV over the insulation, read in 0.1 µA.
+            Assert.Equal("0.10", Value(result, Text("MeasuredMaximumLeakCurrent")));
+            Assert.False(ce.HighVoltageEnabled);
             Assert.Equal(new[] { 0, 0, 0 }, ce.Lifters.Skip(1));
         }
 
@@ -456,9 +457,9 @@ namespace InstrDiag.Tests.CE
 
             Assert.True(result.TESTSTATUS == TESTSTATUS.Passed, result.TESTSTATUS + ": " + result.COMMENT);
             Assert.InRange(double.Parse(Value(result, Text("MeasuredMeanPower")), System.Globalization.CultureInfo.InvariantCulture), 5.9, 6.1);
-            // 6 W over the load drive 257 µA, of which 0.2 % leak.
-            Assert.Equal("0.51", Value(result, Text("MeasuredMaximumLeakCurrent")));
-            Assert.False(ce.HighVoltageOn);
+            // 6 W over the load take 23.4 kV; the insulation leaks 0.2 µA of it.
+            Assert.Equal("0.20", Value(result, Text("MeasuredMaximumLeakCurrent")));
+            Assert.False(ce.HighVoltageEnabled);
         }
     }
 }
