@@ -401,6 +401,15 @@ namespace InstrDiag.Tests.CE
         }
    
         [Fact]
+        public void SuitableCassetteStepAsksForNoCassetteWhenNoDetectorTestFollows()
+        {
+            RESULT result = Run(TestSetOf("_DetectorInsertSuitableCassette"));
+
+            Assert.Equal(Text("TestCommentNoCassetteRequired"), result.COMMENT);
+            Assert.DoesNotContain(Dialogs, d => d.Contains(Text("PleaseInstallNoiseDriftCassetteGreen")));
+        }
+
+        [Fact]
         public void CassetteInsertionWatchesTheDetectorBaselineWhileTheInletLifterMovesItsVial()
         {
             G7101A.G7101AFinalTestBaseClass.UsedVialsList.getInstance()["VialN"] = new G7101A.G7101AFinalTestBaseClass.Vial("VialN", 47, "inlet");
