@@ -7,13 +7,15 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
+using System.Text;
 using System.Threading;
 
 namespace LicopModuleStandIn
 {
     /// <summary>
     /// What both CE modules share: command sequences (COSY:NEW, ISEQ, EVNT, WAIT, STRT/STRS, STOP,
-    /// DEL, RSET) that run their commands in order and report event 300 with the EVNT parameter,
+    /// DEL, RSET) that run their commands in order (analysis state 110 while one runs, 111 after)
+    /// and report event 300 with the EVNT parameter,
     /// the analysis state (STAT?, ABRT/STOP report event 129) and "~ev" (an event of the caller's
     /// choice: ~ev "V",99999,42 sends event EV 99999 with parameter 42), and the signal monitor
     /// (channel RDSIGMON, see StandInModule.SignalMonitor.cs).
@@ -95,8 +97,12 @@ namespace LicopModuleStandIn
         /// <summary>Does an action of the module (under its lock) after a time, as a movement or an ignition takes.</summary>
         protected void Later(int milliseconds, Action action)
         {
-            new Thread(() => { Thread.Sleep(milliseconds); lock (Sync) action(); }) { IsBackground = true }.Start();
+            Interlocked.Increment(ref mPending);
+            new Thread(() => { Thread.Sleep(milliseconds); lock (Sync) action(); Interlocked.Decrement(ref mPending); }) { IsBackground = true }.Start();
         }
+
+        /// <summary>The actions (movements, ignitions) that are under way.</summary>
+        private int mPending;
 
         /// <summary>Stops the running command sequences before their next line.</summary>
         protected void StopSequences()
@@ -117,7 +123,7 @@ namespace LicopModuleStandIn
             return number;
         }
 
-        /// <summary>Runs the sequence's lines in order on a thread of its own; a WAIT line waits its seconds.</summary>
+        /// <summary>Runs the sequence's lines in order on a thread of its own; a WAIT line waits its seconds, a command its movement.</summary>
         private void RunSequence(int number)
         {
             List<string> lines;
@@ -131,6 +137,7 @@ namespace LicopModuleStandIn
                 mStopped.Remove(number);
             }
             Running = true;
+            Raise("ES", 110, 0);
             new Thread(() =>
             {
                 foreach (string line in lines)
@@ -149,16 +156,18 @@ namespace LicopModuleStandIn
                         int blank = value.IndexOf(' ');
                         lock (Sync)
                             Execute((blank < 0 ? value : value.Substring(0, blank)).ToUpperInvariant(), blank < 0 ? "" : value.Substring(blank + 1).Trim());
-                        while (Busy)
+                        // A line runs until what it set under way (a lifter's movement, the high voltage) has ended.
+                        while (Busy || mPending > 0)
                         {
                             lock (mSequences)
                                 if (mStopped.Contains(number))
                                     break;
-                            Thread.Sleep(50);
+                            Thread.Sleep(10);
                         }
                     }
                 }
                 Running = false;
+                Raise("ES", 111, 0);
             }) { IsBackground = true }.Start();
         }
     }
@@ -205,6 +214,7 @@ namespace LicopModuleStandIn
 
         public CEModule(StandInServer server, string type, string serial) : base(server, type, serial)
         {
+            Channels.Add(new ChannelDef("TR", 4, 2048, 1, 512));
             Ambient = 23.5;
             CassetteTemperature = Ambient;
             CassetteSetpoint = 20;
@@ -236,7 +246,16 @@ namespace LicopModuleStandIn
         public double Vacuum { get; private set; }
         public bool CassetteControl { get; private set; }
         public double CassetteSetpoint { get; private set; }
-        public double CassetteTemperature { get; private set; }
+        public double CassetteTemperature { get; set; }
+
+        /// <summary>
+        /// The Peltier element's cassette (cold) and heat sink (hot) side: at rest the cassette's and the
+        /// ambient temperature; the cassette control drives them apart by the way to its setpoint.
+        /// </summary>
+        public double PeltierCold { get { return CassetteTemperature + PeltierDrive / 2; } }
+        public double PeltierHot { get { return Ambient - PeltierDrive / 2; } }
+        private double PeltierDrive { get { return CassetteControl ? CassetteSetpoint - CassetteTemperature : 0; } }
+        private bool mSetpointReached;
         /// <summary>Tray position by position (1..50): 0 empty, 1 a vial in the tray, 2..4 the vial on the inlet, outlet or replenish lifter.</summary>
         public int[] Tray { get; private set; }
         /// <summary>The tray position of the vial on each lifter (1..3), 0 for none.</summary>
@@ -249,6 +268,57 @@ namespace LicopModuleStandIn
         public int LoadOffset { get; set; }
         /// <summary>The tray position in front of the vial sensor.</summary>
         public int TrayPosition { get; private set; }
+
+        /// <summary>
+        /// The tray's encoder position and the motor current (%) below which its drive does not move
+        /// it; the lifters' encoders (1 inlet, 2 outlet, 3 replenish; 0 at the top) and their lower
+        /// end stop, which gives by its play every second time. On the trace channel (TR)
+        /// "call ClosedLoopMove("Tray|Inlet|Outlet|Replenish",steps,..,..,..,current,..)" moves one,
+        /// "call ClosedLoopSetSigOut("lifter")" puts its encoder on signal 4001 and, once "set
+        /// ClosedLoopEndOfMove stream" was sent, a move traces "EndOfMove Enc:position, Flags: 0".
+        /// </summary>
+        public int TrayEncoder { get; set; }
+        public int TrayFrictionCurrent { get; set; } = 40;
+        public int[] LifterEncoders { get; } = new int[4];
+        public int LifterEndStop { get; set; } = 25000;
+        public int[] LifterEndStopPlay { get; } = new int[4];
+        private static readonly string[] LifterMotors = { "", "Inlet", "Outlet", "Replenish" };
+        private bool mEndOfMoveStream;
+        private int mSignalOutLifter, mEndStopHits;
+
+        protected override void Trace(string command)
+        {
+            string motor = command.Contains("\"") ? command.Split('"')[1] : "";
+            int lifter = Array.IndexOf(LifterMotors, motor, 1);
+            if (command == "set ClosedLoopEndOfMove stream")
+                mEndOfMoveStream = true;
+            else if (command == "clear * all")
+                mEndOfMoveStream = false;
+            else if (command.StartsWith("call ClosedLoopSetSigOut(") && lifter > 0)
+                mSignalOutLifter = lifter;
+            else if (command.StartsWith("call ClosedLoopMove(") && (motor == "Tray" || lifter > 0))
+            {
+                string[] args = command.Substring(command.IndexOf(',') + 1).TrimEnd(')').Split(',');
+                int steps = (int)Number(args[0], -100000, 100000), position;
+                if (lifter > 0)
+                {
+                    int bottom = LifterEndStop + (steps > 0 && mEndStopHits++ % 2 == 1 ? LifterEndStopPlay[lifter] : 0);
+                    position = LifterEncoders[lifter] = Math.Max(0, Math.Min(bottom, LifterEncoders[lifter] + steps));
+                }
+                else
+                {
+                    if (Number(args[4], 0, 100) >= TrayFrictionCurrent)
+                        TrayEncoder += steps;
+                    position = TrayEncoder;
+                }
+                Later(200, () =>
+                {
+                    if (mEndOfMoveStream)
+                        Server.SendToAll(this, "TR", Encoding.ASCII.GetBytes(string.Format(Invariant, "EndOfMove Enc:{0}, Flags: 0\n", position)));
+                });
+            }
+        }
+
         /// <summary>True once POFS has zeroed the pressure sensors (they read a few mbar off before).</summary>
         public bool SensorsCalibrated { get { return mPressureOffset == 0 && mVacuumOffset == 0; } }
 
@@ -279,6 +349,9 @@ namespace LicopModuleStandIn
         /// <summary>The seconds the capillary has been flushed (FLSH).</summary>
         public double FlushedSeconds { get; private set; }
 
+        /// <summary>The time (ms) a lifter takes to take up a vial or put it back.</summary>
+        public int LifterMoveTime { get; set; } = 300;
+
         /// <summary>The seconds the solvent has flushed the tubes (valves 3 and 4 open, pressure lowered).</summary>
         public double TubesFlushedSeconds { get; private set; }
 
@@ -299,12 +372,13 @@ namespace LicopModuleStandIn
             string[] args = argument.Split(',').Select(a => a.Trim()).ToArray();
             switch (header)
             {
-                case "CASSETTETEMPERATURECONTROL": CassetteControl = Number(argument, 0, 1) == 1; return "";
-                case "CASSETTETEMPERATURE": CassetteSetpoint = Number(argument, 4, 60); return "";
+                case "CASSETTETEMPERATURECONTROL": CassetteControl = Number(argument, 0, 1) == 1; mSetpointReached = false; return "";
+                case "~CASSETTETEMPERATURE":
+                case "CASSETTETEMPERATURE": CassetteSetpoint = Number(argument, 4, 60); mSetpointReached = false; return "";
                 case "CASSETTETEMPERATUREENABLEANALYSIS": CassetteTemperatureAnalysis = (int)Number(argument, 0, 1); return "";
                 case "CASSETTETEMPERATUREENABLEANALYSIS?": return CassetteTemperatureAnalysis.ToString(Invariant);
                 case "ACT:CASSETTETEMPERATURE?": return CassetteTemperature.ToString("0.00", Invariant);
-                case "ACT:PELTIERTEMPERATURE?": return string.Format(Invariant, "{0:0.00},{1:0.00}", CassetteTemperature - 2, Ambient + 5);
+                case "ACT:PELTIERTEMPERATURE?": return string.Format(Invariant, "{0:0.00},{1:0.00}", PeltierCold, PeltierHot);
                 case "ACT:LEAK?": return Ambient.ToString("0.00", Invariant);
                 case "~RDY?": return Quote(NotReadyBits == 0 ? "READY" : "NOT READY " + NotReadyBits.ToString(Invariant));
                 case "VALVE:SWITCH":
@@ -359,7 +433,7 @@ namespace LicopModuleStandIn
                         Lifters[lifter] = position;
                         Tray[position] = lifter + 1;
                         LifterLoads[lifter]++;
-                        Later(300, () => { Raise("EF", 15550, lifter); Raise("ES", VialHandlerReady, 0); });
+                        Later(LifterMoveTime, () => { Raise("EF", 15550, lifter); Raise("ES", VialHandlerReady, 0); });
                         return "";
                     }
                 case "FLSH":
@@ -477,10 +551,10 @@ namespace LicopModuleStandIn
         }
 
         /// <summary>
-        /// The signals: 11 system pressure, 12 system vacuum, 14 injection and 15 external pressure
+        /// The signals: 0 the high voltage, 1 its current, 2 its power, 6 its leak current; 11 system pressure, 12 system vacuum, 14 injection and 15 external pressure
         /// (mbar, as the sensors read them); 22 the tray temperature (a disconnected sensor reads
         /// 62.57), 25 the cassette temperature, 26 and 27 the Peltier element's cold and hot side
-        /// (°C, as ACT:PELTIERTEMPERATURE? reads them).
+        /// (°C, as ACT:PELTIERTEMPERATURE? reads them); 4001 the encoder ClosedLoopSetSigOut chose.
         /// </summary>
         protected override double? SignalValue(int signal)
         {
@@ -498,8 +572,9 @@ namespace LicopModuleStandIn
                 case 15: return Pressure;
                 case 22: return TraySensorConnected ? Ambient : 62.57;
                 case 25: return CassetteTemperature;
-                case 26: return CassetteTemperature - 2;
-                case 27: return Ambient + 5;
+                case 26: return PeltierCold;
+                case 27: return PeltierHot;
+                case 4001: return LifterEncoders[mSignalOutLifter];
                 default: return null;
             }
         }
@@ -591,6 +666,12 @@ namespace LicopModuleStandIn
                 }
                 double target = CassetteControl ? CassetteSetpoint : Ambient;
                 CassetteTemperature += (target - CassetteTemperature) / 50;
+                // The cassette at its setpoint: ready for a start (129), once a setpoint.
+                if (CassetteControl && !mSetpointReached && Math.Abs(CassetteSetpoint - CassetteTemperature) < 0.1)
+                {
+                    mSetpointReached = true;
+                    Raise("ES", 129, 0);
+                }
             }
         }
 
@@ -601,6 +682,9 @@ namespace LicopModuleStandIn
 
         /// <summary>The current flows through the capillary while both its ends stand in the vials.</summary>
         private bool CircuitClosed { get { return Lifters[1] == mInletVial && Lifters[2] == mOutletVial; } }
+
+        /// <summary>The voltage applied (kV) now.</summary>
+        public double AppliedVoltage { get { return HighVoltage(); } }
 
         /// <summary>The voltage applied (kV): the setpoint, lowered as far as the current and power limits ask.</summary>
         private double HighVoltage()
@@ -621,7 +705,7 @@ namespace LicopModuleStandIn
             if (position != 0)
                 Tray[position] = 1;
             Lifters[lifter] = 0;
-            Later(300, () => { Raise("EF", 15550, lifter); Raise("ES", VialHandlerReady, 0); });
+            Later(LifterMoveTime, () => { Raise("EF", 15550, lifter); Raise("ES", VialHandlerReady, 0); });
             return "";
         }
 

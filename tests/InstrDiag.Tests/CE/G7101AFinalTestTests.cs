@@ -77,6 +77,27 @@ namespace InstrDiag.Tests.CE
         }
 
         [Fact]
+        public void CoolingBringsTheCassetteToItsStartTemperatureAndThenCoolsItDownFromThere()
+        {
+            AmbientSensor sensor = new AmbientSensor(24);
+            equipment.Add(sensor);
+            ce.Ambient = 24;
+            // Still warm from the steps before.
+            ce.CassetteTemperature = 27;
+            TESTSET testSet = TestSetOf("G7101A.testset.xml", CEId, new[] { "_InitializeTestset", "_CheckAmbientTemp", "_CoolingBringToAmbientLabAdvisor", "_CoolingCoolDownLabAdvisor" },
+                "ExtTempSensorPort", sensor.Port.ToString());
+
+            RESULT coolDown = Run(testSet);
+
+            RESULT toAmbient = testSet.Tests[2].RESULTS.Last();
+            Assert.True(toAmbient.TESTSTATUS == TESTSTATUS.Passed, toAmbient.TESTSTATUS + ": " + toAmbient.COMMENT);
+            Assert.True(coolDown.TESTSTATUS == TESTSTATUS.Passed, coolDown.TESTSTATUS + ": " + coolDown.COMMENT);
+            // Halfway between the Peltier element's sides at rest: the cassette (cooling from 27 meanwhile) and the ambient 24.
+            Assert.InRange(double.Parse(Value(coolDown, Text("StartTemperature")), System.Globalization.CultureInfo.InvariantCulture), 24, 25.5);
+            Assert.InRange(double.Parse(Value(coolDown, Text("CassetteTemperatureDrop")), System.Globalization.CultureInfo.InvariantCulture), 5, 6);
+        }
+
+        [Fact]
         public void AmbientTemperatureStepAbortsWhenTheSensorDoesNotAnswer()
         {
             TcpListener closed = new TcpListener(IPAddress.Loopback, 0);
@@ -244,6 +265,50 @@ namespace InstrDiag.Tests.CE
         }
    
         [Fact]
+        public void CapillaryConditioningFlushesItsThreeSolutionsInOneSequenceRun()
+        {
+            // The vials the fill-tray step leaves: sodium hydroxide, water and buffer, and the outlet vial.
+            G7101A.G7101AFinalTestBaseClass.UsedVialsList vials = G7101A.G7101AFinalTestBaseClass.UsedVialsList.getInstance();
+            foreach (var vial in new[] { Tuple.Create("VialK", 20), Tuple.Create("VialL", 21), Tuple.Create("VialD", 6), Tuple.Create("VialA", 3) })
+                vials[vial.Item1] = new G7101A.G7101AFinalTestBaseClass.Vial(vial.Item1, vial.Item2, "");
+            RESULT result = Run(TestSetOf("_ReproCapillaryConditioning"));
+
+            Assert.True(result.TESTSTATUS == TESTSTATUS.Passed, result.TESTSTATUS + ": " + result.COMMENT);
+            Assert.Equal(3, ce.FlushedSeconds);
+        }
+
+        [Fact]
+        public void TrayEaseOfMoveMovesTheTrayBothWaysWithLowAndHighCurrentAndAStiffTrayFails()
+        {
+            ce.TrayEncoder = 500;
+            RESULT moved = Run(TestSetOf("_TrayEaseOfMove"));
+            ce.TrayFrictionCurrent = 70;
+            RESULT stiff = Run(TestSetOf("_TrayEaseOfMove"));
+
+            Assert.True(moved.TESTSTATUS == TESTSTATUS.Done, moved.TESTSTATUS + ": " + moved.COMMENT);
+            // Low current: the tray stays; high current: it reaches its 1200 steps (there and back).
+            Assert.Equal(new[] { "0.00", "0.00" }, moved.NAMEDVALUES.Where(v => v.NAME == Text("MovedEncoderSteps")).Select(v => v.NAMEDVALUE_VALUE));
+            Assert.Equal(new[] { "0.00", "0.00" }, moved.NAMEDVALUES.Where(v => v.NAME == Text("EncoderStepDeviation")).Select(v => v.NAMEDVALUE_VALUE));
+            Assert.Equal(500, ce.TrayEncoder);
+            Assert.True(stiff.TESTSTATUS == TESTSTATUS.AbortedbySystem, stiff.TESTSTATUS + ": " + stiff.COMMENT);
+            Assert.Equal(Text("HighCurrentMoveNotOK"), stiff.COMMENT);
+            Assert.Equal("1200.00", Value(stiff, Text("EncoderStepDeviation")));
+        }
+
+        [Fact]
+        public void LifterEndStopDeviationIsTheSpreadOfEachLiftersLowerEndStopAndTooLargeASpreadFails()
+        {
+            ce.LifterEndStopPlay[1] = 30;
+            ce.LifterEndStopPlay[2] = 150;
+
+            RESULT result = Run(TestSetOf("_LifterEndstopDeviation", "NoOfEndStopMoves", "2"), 120);
+
+            Assert.True(result.TESTSTATUS == TESTSTATUS.Failed, result.TESTSTATUS + ": " + result.COMMENT);
+            Assert.Equal(Text("EncoderDevNotWithinLimit"), result.COMMENT);
+            Assert.Equal(new[] { "30.00", "150.00" }, result.NAMEDVALUES.Where(v => v.NAME == Text("EncoderEndStopDeviation")).Select(v => v.NAMEDVALUE_VALUE));
+        }
+
+        [Fact]
         public void LifterInstallationAccuracyReadsEachLiftFingersDeviationAndStopsAtOneOutOfItsLimit()
         {
             RESULT passed = Run(TestSetOf("_LifterInstallationAccuracy"));
@@ -336,6 +401,15 @@ namespace InstrDiag.Tests.CE
         }
    
         [Fact]
+        public void SuitableCassetteStepAsksForNoCassetteWhenNoDetectorTestFollows()
+        {
+            RESULT result = Run(TestSetOf("_DetectorInsertSuitableCassette"));
+
+            Assert.Equal(Text("TestCommentNoCassetteRequired"), result.COMMENT);
+            Assert.DoesNotContain(Dialogs, d => d.Contains(Text("PleaseInstallNoiseDriftCassetteGreen")));
+        }
+
+        [Fact]
         public void CassetteInsertionWatchesTheDetectorBaselineWhileTheInletLifterMovesItsVial()
         {
             G7101A.G7101AFinalTestBaseClass.UsedVialsList.getInstance()["VialN"] = new G7101A.G7101AFinalTestBaseClass.Vial("VialN", 47, "inlet");
@@ -348,6 +422,53 @@ namespace InstrDiag.Tests.CE
             Assert.Equal("0.00", Value(result, Text("MeasuredBaselineDeflection")));
             Assert.Equal(0, ce.Lifters[1]);
             Assert.Equal(1, ce.Tray[47]);
+        }
+
+        /// <summary>
+        /// The high voltage test cassette with the LAN multimeter's probe (1 GOhm over 1 MOhm) beside it, and
+        /// the vials the fill-tray step leaves for the inlet and outlet lifters.
+        /// </summary>
+        private Multimeter HighVoltageProbe()
+        {
+            G7101A.G7101AFinalTestBaseClass.UsedVialsList vials = G7101A.G7101AFinalTestBaseClass.UsedVialsList.getInstance();
+            vials["VialN"] = new G7101A.G7101AFinalTestBaseClass.Vial("VialN", 47, "inlet");
+            vials["VialO"] = new G7101A.G7101AFinalTestBaseClass.Vial("VialO", 48, "outlet");
+            // The lifters' movements after the supply is off (the run's end) outlast the multimeter's last block of readings.
+            ce.LifterMoveTime = 2500;
+            ce.CapillaryResistance = 1 / (1 / 100.0 + 1 / 1001.0);
+            Multimeter meter = new Multimeter("34410A");
+            equipment.Add(meter);
+            meter.Input = n => ce.AppliedVoltage * 1e3 * 1e6 / 1.001e9;
+            return meter;
+        }
+
+        [Fact]
+        public void HighVoltageSupplyCurrentIsMeasuredByTheExternalMultimeterOverTheRunOfItsSequence()
+        {
+            Multimeter meter = HighVoltageProbe();
+
+            RESULT result = Run(TestSetOf("_HVSupplyCurrent", "MultimeterPort", "127.0.0.1:" + meter.Port, "TimeToTest", "8"));
+
+            Assert.True(result.TESTSTATUS == TESTSTATUS.Passed, result.TESTSTATUS + ": " + result.COMMENT);
+            Assert.InRange(double.Parse(Value(result, Text("MeasuredMeanCurrent")), System.Globalization.CultureInfo.InvariantCulture), 99, 101);
+            // 9.1 kV over the insulation, read in 0.1 µA.
+            Assert.Equal("0.10", Value(result, Text("MeasuredMaximumLeakCurrent")));
+            Assert.False(ce.HighVoltageEnabled);
+            Assert.Equal(new[] { 0, 0, 0 }, ce.Lifters.Skip(1));
+        }
+
+        [Fact]
+        public void HighVoltageSupplyPowerIsMeasuredByTheExternalMultimeterWhileTheSupplyHoldsItsPower()
+        {
+            Multimeter meter = HighVoltageProbe();
+
+            RESULT result = Run(TestSetOf("_HVSupplyPower", "MultimeterPort", "127.0.0.1:" + meter.Port, "TimeToTest", "8"));
+
+            Assert.True(result.TESTSTATUS == TESTSTATUS.Passed, result.TESTSTATUS + ": " + result.COMMENT);
+            Assert.InRange(double.Parse(Value(result, Text("MeasuredMeanPower")), System.Globalization.CultureInfo.InvariantCulture), 5.9, 6.1);
+            // 6 W over the load take 23.4 kV; the insulation leaks 0.2 µA of it.
+            Assert.Equal("0.20", Value(result, Text("MeasuredMaximumLeakCurrent")));
+            Assert.False(ce.HighVoltageEnabled);
         }
     }
 }
