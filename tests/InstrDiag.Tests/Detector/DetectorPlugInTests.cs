@@ -204,6 +204,8 @@ namespace InstrDiag.Tests.Detector
             RESULT result = Run("_IntensityTestG1315A", "G1311C:DEAAB00001");
 
             Assert.Equal(TESTSTATUS.Failed, result.TESTSTATUS);
+            Assert.Equal("Required module G1311C:DEAAB00001 missing", result.COMMENT);
+            Assert.Equal(STEPSTATUS.Failed, result.PROCEDURE[0].STEPSTATUS);
             Assert.False(dad.LampOn);
         }
         private static T Field<T>(object owner, string name)

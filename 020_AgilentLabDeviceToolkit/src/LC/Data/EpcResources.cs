@@ -288,7 +288,7 @@ namespace Agilent.LabDeviceToolkit.LC.Data
 				else
 					throw EnhancedLCPluginException.New(Strings.ResourceManager, "ErrRequiredModuleMissing", new object[] { moduleToUse });
 			}
-			return retModule;
+			return retModule ?? throw EnhancedLCPluginException.New(Strings.ResourceManager, "ErrRequiredModuleMissing", new object[] { EpcTest.ModuleUID });
 		}
 
 		internal LC1100Module FindModule(IxteVexDevDrv inst, string moduleRegEx)
