@@ -25,7 +25,8 @@ namespace LicopModuleStandIn
     /// quarter of the slits' angle further on than the cell; the wheel blocks the light while it
     /// stands off its aligned angle (FilterOffsetSteps not a multiple of 3200). The flow cell (CELL:INFO?,
     /// the registry LIST 'CELL:REG' of the cells calibrated) keeps the stored calibration, which
-    /// ~GRAT:CAL:ERASE takes away; a GRAT:CAL with a last 0 is only temporary.
+    /// ~GRAT:CAL:ERASE takes away; a GRAT:CAL with a last 0 is only temporary. SWL:SIGA Ex,Em (nm) sets the
+    /// gratings for the signal monitor's signals (LIST 'RAWD:SIG'), SWL:PKWD their filter.
     /// </summary>
     public sealed partial class SolarisDetectorModule
     {
@@ -44,6 +45,10 @@ namespace LicopModuleStandIn
         private int mRecordNumber;
         private int mMasterMode, mPmtGain = 1, mRefGain = 1, mFilterPosition = 1;
         private string mSecondOrderAutomatic = "1,340";
+        private static readonly Dictionary<int, string> SignalNames = new Dictionary<int, string> { { 0, "Sample" }, { 1, "Reference" }, { 56, "Sample filtered" }, { 57, "Reference filtered" } };
+        private readonly Dictionary<int, double> mFiltered = new Dictionary<int, double>();
+        private readonly Random mRandom = new Random();
+        private int mPeakWidth = 6;
 
         /// <summary>The filter wheel's angle off its aligned angle, in wheel steps (3200 a turn).</summary>
         public int FilterOffsetSteps { get; set; }
@@ -166,6 +171,11 @@ namespace LicopModuleStandIn
                 case "OFIL:ALIGN":
                     AlignFilter();
                     return "";
+                case "SWL:PKWD": mPeakWidth = (int)Number(argument, 0, 12); return "";
+                case "SWL:SIGA":
+                    mPosition[0] = Steps(0, Number(values[0], 200, 1200));
+                    mPosition[1] = Steps(1, Number(values[1], 200, 1200));
+                    return "";
                 default: return null;
             }
         }
@@ -277,7 +287,36 @@ namespace LicopModuleStandIn
 
         protected override IEnumerable<string> ListValues(string name)
         {
+            if (name == "RAWD:SIG")
+                return new[] { "id,name,unit,frequency,hidden" }.Concat(SignalNames.Select(n => string.Format(Invariant, "{0},{1},counts,{2},{3}", n.Key, Quote(n.Value), 1000.0 / SampleMilliseconds, n.Key > 1 ? 1 : 0)));
             return name == "CELL:REG" ? new[] { "cell type,serial number", "1," + CellSerial } : null;
+        }
+
+        /// <summary>
+        /// The monitor's signals at the gratings' positions: the photomultiplier (0) and the reference
+        /// diode (1) with the shot noise of their light (ten thousand photoelectrons a count) and an
+        /// electronic noise of a twentieth of a count, and both through the peak-width filter (56, 57: an
+        /// average over 2^PKWD samples).
+        /// </summary>
+        protected override double? SignalValue(int signal)
+        {
+            if (!SignalNames.ContainsKey(signal))
+                return null;
+            double counts = signal % 56 == 0 ? Sample(mPosition[0], mPosition[1]) : Reference(mPosition[0]);
+            double light = counts - (signal % 56 == 0 ? 200 : 10000);
+            double raw = counts + Math.Sqrt(light / 10000 + 0.0025) * Math.Sqrt(-2 * Math.Log(1 - mRandom.NextDouble())) * Math.Cos(2 * Math.PI * mRandom.NextDouble());
+            if (signal < 56)
+                return raw;
+            double filtered;
+            mFiltered[signal] = filtered = mFiltered.TryGetValue(signal, out filtered) ? filtered + (raw - filtered) / (1 << mPeakWidth) : raw;
+            return filtered;
+        }
+
+        /// <summary>The photomultiplier's signals go out in ten-thousandths of a count, the reference diode's in counts.</summary>
+        protected override int SignalCounts(int signal, out string unit)
+        {
+            unit = "counts";
+            return signal % 56 == 0 ? 10000 : 1;
         }
 
         protected override DiagBuffer TestRows(string name)

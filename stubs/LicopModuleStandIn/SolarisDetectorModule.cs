@@ -23,6 +23,7 @@ namespace LicopModuleStandIn
         public SolarisDetectorModule(StandInServer server, string type, string serial) : base(server, type, serial)
         {
             NotReadyBits = 0;
+            Channels.Add(new ChannelDef("RDSIGMON", 4, 2048, 0, 0));
             Channels.Add(new ChannelDef("RAWD", 4, 8192, 0, 0));
             LampSerial = "HGXE-0001";
             Ignitions = 412;

@@ -131,6 +131,7 @@ namespace Agilent.LabDeviceToolkit.LC.InstrumentControl.Detectors
                 {
                     fy.Signals.EnableHiddenSignal(sigId);
                 }
+                fy.ActivateSignal(SignalIdMap.Values.ToArray());
 
                 // The sample raw signal's frequency is used for all four signals and all phases.
                 Data.DataFrequencyHz = fy.Signals.FirstOrDefault(s => s.Id == SignalIdSampleRaw).Frequency;

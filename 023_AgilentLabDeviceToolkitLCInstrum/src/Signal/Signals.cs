@@ -27,9 +27,9 @@ namespace Agilent.LabDeviceToolkit.LC.InstrumentControl.Signal
         {
             List<ISignalInfo> signals = new List<ISignalInfo>();
             LCListData list = _Device.SendCommand("LIST \"RAWD:SIG\"").AdditionalLabDeviceData as LCListData;
-            foreach (LCListDataRecord row in list?.Data ?? new List<LCListDataRecord>())
+            foreach (string row in list?.Data.SelectMany(r => r.Values) ?? new List<string>())
             {
-                string[] v = row.Values.Select(s => s.Trim().Trim('"')).ToArray();
+                string[] v = row.Split(',').Select(s => s.Trim().Trim('"')).ToArray();
                 if (v.Length < 2 || !int.TryParse(v[0], NumberStyles.Integer, CultureInfo.InvariantCulture, out int id))
                     continue;
                 if (v.Length > 4 && v[4] == "1" && !_Hidden.Contains(id))
