@@ -12,7 +12,7 @@ namespace LicopModuleStandIn
     /// Level sensing: six bottle plates (load cells 1..6: L1..L3, R1..R3). A plate's ADC reads the
     /// empty plate's counts plus the load (g * 1000 / its sensitivity in mg a count); LOF n takes
     /// the reading now as the plate's zero. Its signal list (LIST "RAWD:SIG") has for each plate
-    /// the weight LoadCell_n (signal n, a table RAWD:SIG:n of its own, g: the counts above zero times the plate's calibration
+    /// the weight LoadCell_n (signal n, g: the counts above zero times the plate's calibration
     /// LC:CALIB n,mg per count, LC:CALIB? n) and the counts above zero ADC_LC_n (signal 10 + n), on
     /// the signal monitor (RDSIGMON), which RAWD:SIGSTOR and RESULT:SIG also store and send;
     /// LC:USE:FILTER n,0|1 switches a plate's filter.
@@ -76,14 +76,14 @@ namespace LicopModuleStandIn
             return signal <= Plates ? 1000 : 1;
         }
 
-        /// <summary>LIST "RAWD:SIG": a table for each signal (RAWD:SIG:id), its id, name, unit, frequency (Hz) and 0 (not hidden).</summary>
-        protected override IEnumerable<KeyValuePair<string, string[]>> ListTables(string name)
+        /// <summary>LIST "RAWD:SIG": a row for each signal, its id, name, unit, frequency (Hz) and 0 (not hidden).</summary>
+        protected override IEnumerable<string> ListValues(string name)
         {
             if (name != "RAWD:SIG")
                 return null;
-            return Enumerable.Range(1, Plates).Select(n => new[] { n.ToString(Invariant), "\"LoadCell_" + n + "\"", "g", "10", "0" })
-                .Concat(Enumerable.Range(1, Plates).Select(n => new[] { (10 + n).ToString(Invariant), "\"ADC_LC_" + n + "\"", "counts", "10", "0" }))
-                .Select(row => new KeyValuePair<string, string[]>(name + ":" + row[0], row));
+            return new[] { "id,name,unit,frequency,hidden" }
+                .Concat(Enumerable.Range(1, Plates).Select(n => n.ToString(Invariant) + ",\"LoadCell_" + n + "\",g,10,0"))
+                .Concat(Enumerable.Range(1, Plates).Select(n => (10 + n).ToString(Invariant) + ",\"ADC_LC_" + n + "\",counts,10,0"));
         }
 
         protected override string Execute(string header, string argument)

@@ -365,12 +365,6 @@ namespace LicopModuleStandIn
         }
 
         /// <summary>LI messages: one a table, "LIC" while more follow, "LIX" for the last; each item ends in ";".</summary>
-        /// <summary>A list of the module's own that comes as several tables (name, items), null if it has none.</summary>
-        protected virtual IEnumerable<KeyValuePair<string, string[]>> ListTables(string name)
-        {
-            return null;
-        }
-
         private IEnumerable<string> Lists(string names)
         {
             List<KeyValuePair<string, string[]>> tables = new List<KeyValuePair<string, string[]>>();
@@ -380,8 +374,6 @@ namespace LicopModuleStandIn
                     tables.Add(new KeyValuePair<string, string[]>(name, HomeValues().ToArray()));
                 else if (name == "SYS")
                     tables.Add(new KeyValuePair<string, string[]>(name, new[] { "SER " + Quote(Serial), "REV " + Quote(Firmware) }));
-                else if (ListTables(name) != null)
-                    tables.AddRange(ListTables(name));
                 else
                     tables.Add(new KeyValuePair<string, string[]>(name, (OdfValues(name) ?? ListValues(name) ?? new string[0]).ToArray()));
             }
