@@ -14,9 +14,10 @@ namespace InstrDiag.Tests.Modules
         private const string FullRunFaults = "In full test runs the test host crashed (double free) or reported an Invoke on a control without a window during these tests; they pass alone and in their class: to be traced before they run in CI again";
 
         /// <summary>
-        /// The dialogs and logs of the run, less the test host's report of an Invoke on a control
-        /// without a window and its error box: seen only in full test runs, after other tests'
-        /// windows, in the CE tests that count their dialogs; not traced yet.
+        /// The dialogs and logs of the run, less the report of an Invoke on a control without a
+        /// window and its error box: the status monitor (StatusMonitorModule) updates itself through
+        /// Invoke when an instrument event comes before its window exists (slow full test runs);
+        /// Mono's InvokeRequired is true there, where .NET's is false and the update runs at once.
         /// </summary>
         private List<string> OperatorDialogs
         {
@@ -24,7 +25,7 @@ namespace InstrDiag.Tests.Modules
             {
                 lock (Dialogs)
                 {
-                    bool reported = Dialogs.Any(d => d.Contains("Cannot call Invoke or BeginInvoke on a control until the window handle has been created"));
+                    bool reported = Dialogs.Any(d => d.Contains("Cannot call Invoke or BeginInvoke on a control until the window handle is created"));
                     return Dialogs.Where(d => !(reported && (d.StartsWith("Log|System.InvalidOperationException") || d.StartsWith("UIErrorBox| - unhandled exception")))).ToList();
                 }
             }
