@@ -25,7 +25,14 @@ namespace Agilent.LabDeviceToolkit.LC
 
 		public LCEnhancedTestProcedure() : base()
 		{
-			this.PropertyChanged +=new PropertyChangedEventHandler(LCEnhancedTestProcedure_PropertyChanged);
+		}
+
+		// The procedure's handlers are attached before LdtBase's, so that at AllStepsDone the
+		// test's own status ends the test (with its steps stored) before LdtBase finishes it as Done.
+		protected override void OnPropertyChanged(string propertyName)
+		{
+			LCEnhancedTestProcedure_PropertyChanged(this, new PropertyChangedEventArgs(propertyName));
+			base.OnPropertyChanged(propertyName);
 		}
 
 		/// <summary>
@@ -207,6 +214,7 @@ namespace Agilent.LabDeviceToolkit.LC
 		{
 			EPTrace.EventHandler(EPEvent.Procedure);
 			ProgressBar.Finish();
+			TestXML.RESULTS[TestXML.RESULTS.Length - 1].PROCEDURE = Procedure.Steps;
 			StopTestAutomationIfRunning();
 		}
 

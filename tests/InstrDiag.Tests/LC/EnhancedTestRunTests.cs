@@ -72,7 +72,7 @@ namespace EpcSample
             RESULT result = LCTestRunTests.Run(TESTSET.DeSerializeTestsetXML(xmlFile), driver, folder);
 
             // All steps completed and no step sets a verdict: the engine finishes the test as Done.
-            Assert.Equal(TESTSTATUS.Done, result.TESTSTATUS);
+            Assert.Equal(TESTSTATUS.Passed, result.TESTSTATUS);
             Assert.Equal(1.2, StandIn.Module<PumpModule>().Flow);
             Assert.Equal("120.0", result.NAMEDVALUES.Single(v => v.NAME == "Pump pressure").NAMEDVALUE_VALUE);
         }
@@ -175,7 +175,7 @@ namespace EpcSample
             RESULT result = LCTestRunTests.Run(TESTSET.DeSerializeTestsetXML(xmlFile), driver, folder);
 
             // The module was asked for its pressure (MONI:STRT) and its actual value, sent on MO, is the result.
-            Assert.Equal(TESTSTATUS.Done, result.TESTSTATUS);
+            Assert.Equal(TESTSTATUS.Passed, result.TESTSTATUS);
             Assert.Equal(150.0, double.Parse(result.NAMEDVALUES.Single(v => v.NAME == "Monitored pressure").NAMEDVALUE_VALUE, System.Globalization.CultureInfo.InvariantCulture));
         }
 

@@ -71,8 +71,8 @@ namespace InstrDiag.Tests.Modules
 
             RESULT result = Run(TestSetOf("CompactLC.testset.xml", "_CompactLCHeaterFunctionTest", HeaterId), 40);
 
-            // All steps done: the engine ends the run Done (the test's own verdict, TestPassed, is not taken over).
-            Assert.True(result.TESTSTATUS == TESTSTATUS.Passed || result.TESTSTATUS == TESTSTATUS.Done, result.TESTSTATUS + " " + result.COMMENT + " " + string.Join(" / ", Dialogs));
+            // All steps done: the test's own verdict (TestPassed) ends it.
+            Assert.True(result.TESTSTATUS == TESTSTATUS.Passed, result.TESTSTATUS + " " + result.COMMENT + " " + string.Join(" / ", Dialogs));
             Assert.Equal("40", Value(result, "Start temperature"));
             Assert.Equal("45", Value(result, "End temperature"));
             // One sample a second (RAWD:SIGMON:TIME 2): a degree a second is 60 °C/min.
@@ -80,6 +80,23 @@ namespace InstrDiag.Tests.Modules
             Assert.InRange(double.Parse(Value(result, "Heating rate right"), System.Globalization.CultureInfo.InvariantCulture), 30, 90);
             Assert.Equal(0.2, heater.SideDifference);
             Assert.Equal(new[] { 0, 1 }, heater.MonitoredSignals);
+        }
+
+        [Fact]
+        public void HeaterFunctionTestFailsWhenAHeatingRateIsBelowItsLimit()
+        {
+            heater.Rate = 1;
+            Driver.Send(Driver.Modules.Single(m => m.ModuleUniqueIdentifier == HeaterId), "THRM 1");
+            TESTSET testSet = TestSetOf("CompactLC.testset.xml", "_CompactLCHeaterFunctionTest", HeaterId);
+            // 60 °C/min is measured; the limit asks for more.
+            testSet.Tests[0].LIMITS.LIMITVALUE.Single(l => l.NAME == "Minimum heating rate").LIMITVAL = 100;
+
+            RESULT result = Run(testSet, 40);
+
+            // All steps ran, but the test's verdict (TestPassed false) ends it, not the engine's Done.
+            Assert.True(result.TESTSTATUS == TESTSTATUS.Failed, result.TESTSTATUS + " " + result.COMMENT + " " + string.Join(" / ", Dialogs));
+            Assert.InRange(double.Parse(Value(result, "Heating rate left"), System.Globalization.CultureInfo.InvariantCulture), 30, 90);
+            Assert.Contains(result.PROCEDURE, step => step.STEPNAME == "Evaluate" && step.STEPSTATUS == STEPSTATUS.Done);
         }
 
         [Fact]

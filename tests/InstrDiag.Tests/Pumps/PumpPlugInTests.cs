@@ -333,7 +333,7 @@ namespace InstrDiag.Tests.Pumps
 
             RESULT result = Run(testSet);
 
-            Assert.Equal(TESTSTATUS.Done, result.TESTSTATUS);
+            Assert.Equal(TESTSTATUS.Passed, result.TESTSTATUS);
             Assert.Equal(1.2, double.Parse(result.NAMEDVALUES.Single(v => v.NAME == "System leak").NAMEDVALUE_VALUE, System.Globalization.CultureInfo.InvariantCulture), 6);
             // The pressure control was stopped at the end.
             Assert.Equal(0, compactPump.Flow);
@@ -349,7 +349,7 @@ namespace InstrDiag.Tests.Pumps
 
             RESULT result = Run(testSet);
 
-            Assert.Equal(TESTSTATUS.Done, result.TESTSTATUS);
+            Assert.Equal(TESTSTATUS.Passed, result.TESTSTATUS);
             Assert.Equal(1.2, double.Parse(result.NAMEDVALUES.Single(v => v.NAME == "System leak").NAMEDVALUE_VALUE, System.Globalization.CultureInfo.InvariantCulture), 6);
         }
 
@@ -362,7 +362,7 @@ namespace InstrDiag.Tests.Pumps
 
             RESULT result = Run(testSet);
 
-            Assert.Equal(TESTSTATUS.Done, result.TESTSTATUS);
+            Assert.Equal(TESTSTATUS.Passed, result.TESTSTATUS);
             Assert.Equal("1.2", result.NAMEDVALUES.Single(v => v.NAME == "Leak rate delivery phase").NAMEDVALUE_VALUE);
             Assert.Equal("1.2", result.NAMEDVALUES.Single(v => v.NAME == "Leak rate intake phase").NAMEDVALUE_VALUE);
             // The pump's script (its leak measurements between the sync events) was loaded and run to its end.

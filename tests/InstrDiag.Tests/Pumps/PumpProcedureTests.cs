@@ -52,7 +52,7 @@ namespace InstrDiag.Tests.Pumps
 
             string remove = Text("Agilent.LabDeviceToolkit.LC.Pumps.Strings", "PumpHeadRemoveDialogPrompt");
             string install = Text("Agilent.LabDeviceToolkit.LC.Pumps.Strings", "PumpHeadInstallDialogPrompt");
-            Assert.True(result.TESTSTATUS == TESTSTATUS.Done, result.TESTSTATUS + " " + result.COMMENT + " " + string.Join(" / ", Dialogs));
+            Assert.True(result.TESTSTATUS == TESTSTATUS.Passed, result.TESTSTATUS + " " + result.COMMENT + " " + string.Join(" / ", Dialogs));
             Assert.Equal(new[] { remove, install }, Dialogs.Select(d => d.Contains(remove) ? remove : d.Contains(install) ? install : null).Where(d => d != null));
             Assert.True(highPressurePump.PumpOn);
         }

@@ -110,7 +110,7 @@ namespace InstrDiag.Tests.UniversalTools
 
             RESULT result = Run(TestSetOf("UniversalTools.testset.xml", "_6", PumpId));
 
-            Assert.Equal(TESTSTATUS.Done, result.TESTSTATUS);
+            Assert.Equal(TESTSTATUS.Passed, result.TESTSTATUS);
             Assert.Contains("A.06.50", Value(result, "Firmware revision"));
             Assert.Equal(StandIn.Module<PumpModule>().Options, Value(result, "Product options"));
         }
