@@ -46,10 +46,12 @@ namespace LicopModuleStandIn
         private int mMasterMode, mPmtGain = 1, mRefGain = 1, mFilterPosition = 1;
         private string mSecondOrderAutomatic = "1,340";
         private static readonly Dictionary<int, string> SignalNames = new Dictionary<int, string> { { 0, "Sample" }, { 1, "Reference" }, { 56, "Sample filtered" }, { 57, "Reference filtered" } };
-        private readonly Dictionary<int, double> mFiltered = new Dictionary<int, double>();
+        private readonly Dictionary<int, Queue<double>> mFiltered = new Dictionary<int, Queue<double>>();
         private readonly Random mRandom = new Random();
         private int mPeakWidth = 6;
 
+        /// <summary>The photomultiplier's and reference diode's electronic noise (counts, one sigma): a twentieth of a count.</summary>
+        public double ElectronicNoise { get; set; } = 0.05;
         /// <summary>The filter wheel's angle off its aligned angle, in wheel steps (3200 a turn).</summary>
         public int FilterOffsetSteps { get; set; }
         public bool EvalMode { get; private set; }
@@ -294,9 +296,9 @@ namespace LicopModuleStandIn
 
         /// <summary>
         /// The monitor's signals at the gratings' positions: the photomultiplier (0) and the reference
-        /// diode (1) with the shot noise of their light (ten thousand photoelectrons a count) and an
-        /// electronic noise of a twentieth of a count, and both through the peak-width filter (56, 57: an
-        /// average over 2^PKWD samples).
+        /// diode (1) with the shot noise of their light (three thousand photoelectrons a count) and the
+        /// electronic noise, and both through the peak-width filter (56, 57: an average over the last
+        /// 2^PKWD samples).
         /// </summary>
         protected override double? SignalValue(int signal)
         {
@@ -304,12 +306,15 @@ namespace LicopModuleStandIn
                 return null;
             double counts = signal % 56 == 0 ? Sample(mPosition[0], mPosition[1]) : Reference(mPosition[0]);
             double light = counts - (signal % 56 == 0 ? 200 : 10000);
-            double raw = counts + Math.Sqrt(light / 10000 + 0.0025) * Math.Sqrt(-2 * Math.Log(1 - mRandom.NextDouble())) * Math.Cos(2 * Math.PI * mRandom.NextDouble());
+            double raw = counts + Math.Sqrt(light / 3000 + ElectronicNoise * ElectronicNoise) * Math.Sqrt(-2 * Math.Log(1 - mRandom.NextDouble())) * Math.Cos(2 * Math.PI * mRandom.NextDouble());
             if (signal < 56)
                 return raw;
-            double filtered;
-            mFiltered[signal] = filtered = mFiltered.TryGetValue(signal, out filtered) ? filtered + (raw - filtered) / (1 << mPeakWidth) : raw;
-            return filtered;
+            Queue<double> window;
+            if (!mFiltered.TryGetValue(signal, out window))
+                mFiltered[signal] = window = new Queue<double>();
+            for (window.Enqueue(raw); window.Count > 1 << mPeakWidth; )
+                window.Dequeue();
+            return window.Average();
         }
 
         /// <summary>The photomultiplier's signals go out in ten-thousandths of a count, the reference diode's in counts.</summary>

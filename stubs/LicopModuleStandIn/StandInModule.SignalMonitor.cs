@@ -25,6 +25,8 @@ namespace LicopModuleStandIn
 
         /// <summary>Milliseconds between two samples of a monitored signal (RAWD:SIGMON:TIME).</summary>
         public int SampleMilliseconds { get; private set; } = 100;
+        /// <summary>How many times faster than the wall clock the module's sample clock runs (1; a test may speed it up).</summary>
+        public double SamplePace { get; set; } = 1;
         public int[] MonitoredSignals { get; private set; } = new int[0];
         public bool SignalMonitorOn { get; private set; }
 
@@ -87,7 +89,7 @@ namespace LicopModuleStandIn
             if (!SignalMonitorOn || mSamples.Count == 0)
                 return;
             int count = 0;
-            for (; mNextSample <= now; mNextSample = mNextSample.AddMilliseconds(SampleMilliseconds), count++)
+            for (; mNextSample <= now; mNextSample = mNextSample.AddMilliseconds(SampleMilliseconds / SamplePace), count++)
                 foreach (KeyValuePair<int, List<int>> signal in mSamples)
                 {
                     string unit;

@@ -374,6 +374,50 @@ namespace InstrDiag.Tests.Detector
                 Assert.InRange(Number(result, point), -1, 1);
         }
 
+        /// <summary>
+        /// The Raman noise test records the filtered photomultiplier at water's Raman band and beside it
+        /// (dark) and compares both signal-to-noise ratios with their limits: a healthy detector passes;
+        /// one whose photomultiplier has six times the electronic noise fails on the dark ratio alone.
+        /// The test's warm-up and recording times are set short once it made its run (its module's
+        /// sample clock runs ten times fast, for the minute of samples the evaluation takes).
+        /// </summary>
+        [Theory]
+        [InlineData(0.05, TESTSTATUS.Passed, true)]
+        [InlineData(0.3, TESTSTATUS.Failed, false)]
+        public void SolarisRamanNoiseTestComparesTheRamanAndDarkSignalToNoiseWithTheirLimits(double electronicNoise, TESTSTATUS status, bool darkValid)
+        {
+            solaris.ElectronicNoise = electronicNoise;
+            solaris.SamplePace = 10;
+            var times = new TimeSpan[2];
+
+            RESULT result = Run("_SolarisNoiseTest", solaris, form =>
+            {
+                var invoker = AllControls(form).OfType<Agilent.LabDeviceToolkit.UIMethodInvoker>().Single();
+                new System.Threading.Thread(() =>
+                {
+                    for (DateTime end = DateTime.Now.AddSeconds(30); DateTime.Now < end; System.Threading.Thread.Sleep(1))
+                    {
+                        object test = Field<object>(invoker, "m_currentTest");
+                        var run = test == null ? null : Field<Agilent.LabDeviceToolkit.LC.InstrumentControl.Detectors.ICL_Det_Solaris_RamanNoiseTest>(test, "noiseTest");
+                        if (run == null)
+                            continue;
+                        times[0] = run.Config.WarmupTime;
+                        times[1] = run.Config.TimeAnalysisRaman;
+                        run.Config.WarmupTime = TimeSpan.FromSeconds(2);
+                        run.Config.TimeAnalysisRaman = run.Config.TimeAnalysisDark = TimeSpan.FromSeconds(7);
+                        return;
+                    }
+                }) { IsBackground = true }.Start();
+            });
+
+            Assert.Equal(new[] { TimeSpan.FromMinutes(1), TimeSpan.FromMinutes(3) }, times);
+            Assert.Equal(status, result.TESTSTATUS);
+            var ramanSnr = result.NAMEDVALUES.Single(v => v.NAME == "RamanSNR");
+            var darkSnr = result.NAMEDVALUES.Single(v => v.NAME == "RamanDarkSNR");
+            Assert.Equal(NAMEDVALUES.NAMEDVALUE_VALIDSTATE.Valid, ramanSnr.ValidState);
+            Assert.Equal(darkValid ? NAMEDVALUES.NAMEDVALUE_VALIDSTATE.Valid : NAMEDVALUES.NAMEDVALUE_VALIDSTATE.Invalid, darkSnr.ValidState);
+        }
+
         [Fact]
         public void SolarisTestOnADiodeArrayDetectorFailsInItsFirstStepNotFindingTheModule()
         {
