@@ -159,7 +159,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2.Tools
             string error;
             if(ShowResetEMFCounterDialog(out error))
             {
-                FinalizeProcedureStep(e.StepData, true);
+                FinalizeProcedureStep(e.StepData, true, allowedRepetitions: true);
             }
             else
             {
@@ -264,7 +264,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2.Tools
             e.StepData.State = ProcedureView.ViewState.UserInteraction;
             WaitForNextButtonPressed((a, b) =>
             {
-                FinalizeProcedureStep(e.StepData, true);
+                FinalizeProcedureStep(e.StepData, true, allowedRepetitions: true);
             });
         }
 
@@ -283,7 +283,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2.Tools
                 // Each confirmation sends "CLER" before finalizing; the same command follows each
                 // park and the first pump load.
                 Pump.SendCommand("CLER");
-                FinalizeProcedureStep(e.StepData, true);
+                FinalizeProcedureStep(e.StepData, true, allowedRepetitions: true);
             });
         }
 
@@ -385,7 +385,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2.Tools
                     SetHintBoxProperties(string.Empty, MessageBoxIcon.Information, helpContent);
                 }
 
-                FinalizeProcedureStep(e.StepData, true);
+                FinalizeProcedureStep(e.StepData, true, allowedRepetitions: true);
             }
         }
 
@@ -430,7 +430,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2.Tools
             e.StepData.State = ProcedureView.ViewState.Processing;
             ParkHeads(e, Heads.AL, Heads.AR, () => {
                 ParkHeads(e, Heads.BL, Heads.BR, () => {
-                    FinalizeProcedureStep(e.StepData, true);
+                    FinalizeProcedureStep(e.StepData, true, allowedRepetitions: true);
                 });
             });
         }
@@ -723,10 +723,10 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2.Tools
                 error = sb.ToString();
                 // A rejected command records the error text under the same result key in place of
                 // Yes or No.
-                resultValues.Add(string.Format(Strings.PrepMaintClearedEMFData, dataString, GetHeadString(head)), error);
+                resultValues[string.Format(Strings.PrepMaintClearedEMFData, dataString, GetHeadString(head))] = error;
                 return false;
             }
-            resultValues.Add(string.Format(Strings.PrepMaintClearedEMFData, dataString, GetHeadString(head)), item.Value ? Strings.Yes : Strings.No);
+            resultValues[string.Format(Strings.PrepMaintClearedEMFData, dataString, GetHeadString(head))] = item.Value ? Strings.Yes : Strings.No;
             return true;
             
         }

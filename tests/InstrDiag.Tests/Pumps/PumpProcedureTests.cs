@@ -58,7 +58,7 @@ namespace InstrDiag.Tests.Pumps
         }
 
         [Fact]
-        public void PrepHeadMaintenanceSwitchesThePumpOffAndParksTheLeftHeadsThenTheRightOnesAsTheOperatorGoesOn()
+        public void PrepHeadMaintenanceSwitchesThePumpOffAndParksTheLeftHeadsAgainWhenAskedThenTheRightOnesAsTheOperatorGoesOn()
         {
             Run(PumpTest("_PrepHeadMaintenance", PrepPumpId), toolScreen: "PrepHeadMaintenanceUI", whileShown: form =>
             {
@@ -78,11 +78,18 @@ namespace InstrDiag.Tests.Pumps
                 press();
                 press();
                 until(() => prepPump.ParkedHeads.Count == 2);
+                // before taking them out, the operator double-clicks the park step to park them again
+                until(() => next.Enabled);
+                ListView steps = AllControls(ui).OfType<ListView>().Single(c => c.Parent.GetType().Name == "ProcedureView");
+                steps.Items[1].Focused = true;
+                typeof(ListView).GetMethod("OnItemActivate", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(steps, new object[] { EventArgs.Empty });
+                // and the removal step waits for them again
+                until(() => prepPump.ParkedHeads.Count == 4 && steps.Items[2].SubItems[1].Text == "UserInteraction");
                 press();
-                until(() => prepPump.ParkedHeads.Count == 4);
+                until(() => prepPump.ParkedHeads.Count == 6);
             });
 
-            Assert.Equal(new[] { "AL", "BL", "AR", "BR" }, prepPump.ParkedHeads);
+            Assert.Equal(new[] { "AL", "BL", "AL", "BL", "AR", "BR" }, prepPump.ParkedHeads);
             Assert.False(prepPump.PumpOn);
         }
 

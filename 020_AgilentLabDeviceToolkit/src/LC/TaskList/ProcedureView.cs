@@ -1,3 +1,4 @@
+using System;
 using System.Drawing;
 using System.Windows.Forms;
 
@@ -23,6 +24,9 @@ namespace Agilent.LabDeviceToolkit.LC.TaskList
 
         private readonly ListView list;
 
+        /// <summary>Raised with the row of the step the user double-clicks.</summary>
+        public event EventHandler<int> StepActivated;
+
         public ProcedureView()
         {
             list = new ListView
@@ -36,6 +40,11 @@ namespace Agilent.LabDeviceToolkit.LC.TaskList
             list.Columns.Add(string.Empty, 260);
             list.Columns.Add(string.Empty, 110);
             Controls.Add(list);
+            list.ItemActivate += (s, e) =>
+            {
+                if (list.FocusedItem != null)
+                    StepActivated?.Invoke(this, list.FocusedItem.Index);
+            };
         }
 
         /// <summary>Adds a step and returns its row.</summary>

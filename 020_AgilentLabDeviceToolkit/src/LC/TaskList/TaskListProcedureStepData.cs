@@ -44,6 +44,9 @@ namespace Agilent.LabDeviceToolkit.LC.TaskList
 
         public List<string> Labels { get; } = new List<string>();
 
+        /// <summary>Set when the step finished such that the user may run it again.</summary>
+        public bool AllowedRepetitions { get; set; }
+
         public ProcedureView.ViewState State
         {
             get { return state; }

@@ -424,6 +424,7 @@ namespace Agilent.LabDeviceToolkit.LC.TaskList
 
             procedureSteps = new TaskListProcedureSteps(procedureView);
             procedureSteps.PropertyChanged += new PropertyChangedEventHandler(procedureSteps_PropertyChanged);
+            procedureView.StepActivated += new EventHandler<int>(procedureView_StepActivated);
 
             this.startButton.Click += new EventHandler(startButton_Click);
         }
@@ -1408,10 +1409,11 @@ namespace Agilent.LabDeviceToolkit.LC.TaskList
             FinalizeProcedureStep(procedureStepData, isSucceeded, isSucceeded);
         }
 
-        protected void FinalizeProcedureStep(TaskListProcedureStepData procedureStepData, bool isSucceeded, bool doPerformStartButtonClick)
+        protected void FinalizeProcedureStep(TaskListProcedureStepData procedureStepData, bool isSucceeded, bool doPerformStartButtonClick = true, bool allowedRepetitions = false)
         {
             DoInvokeMethod(delegate
             {
+                procedureStepData.AllowedRepetitions = allowedRepetitions;
                 if (isSucceeded)
                 {
                     procedureStepData.State = ProcedureView.ViewState.OK;
@@ -1421,6 +1423,12 @@ namespace Agilent.LabDeviceToolkit.LC.TaskList
                     procedureStepData.State = ProcedureView.ViewState.Error;
                 }
                 SetHintBoxProperties(string.Empty, MessageBoxIcon.None);
+                if (allowedRepetitions && procedureStepData != procedureSteps.CurrentStep)
+                {
+                    // A step run again from the view hands back to the step the procedure stands at.
+                    procedureSteps.CurrentStep.InvokeProcedure();
+                    return;
+                }
                 // Start stays disabled after a failure, so the procedure cannot continue past an
                 // error step.
                 startButton.Enabled = procedureSteps.IsAnyStepPending && isSucceeded && CanEnableStartButton();
@@ -1433,6 +1441,30 @@ namespace Agilent.LabDeviceToolkit.LC.TaskList
                     });
                 }
             });
+        }
+
+        /// <summary>
+        /// While a step waits for the user, a double click on the step before it, when that step
+        /// finished with allowedRepetitions, runs that step again; the waiting step then starts over.
+        /// </summary>
+        private void procedureView_StepActivated(object sender, int index)
+        {
+            TaskListProcedureStepData step = procedureSteps[index];
+            if (step == null || !step.AllowedRepetitions || step.State != ProcedureView.ViewState.OK ||
+                index != procedureSteps.CurrentStepIndex - 1 || procedureSteps.CurrentStep.State != ProcedureView.ViewState.UserInteraction)
+            {
+                return;
+            }
+            if (pendingClickEventHandlers.Count > 0)
+            {
+                // The waiting step's Next is dropped and Start gets its own handler back.
+                pendingClickEventHandlers.Clear();
+                startButton.Click -= new EventHandler(startButton_ClickWhileExternalHandlerAssigned);
+                startButton.Click += new EventHandler(startButton_Click);
+            }
+            startButton.Enabled = false;
+            procedureSteps.CurrentStep.State = ProcedureView.ViewState.None;
+            step.InvokeProcedure();
         }
         #endregion
 
