@@ -14,11 +14,13 @@ namespace LicopModuleStandIn
     /// closed-loop bandwidth of each channel (CCBL), a solvent selection valve (SSVA/SSVB, 0 or 1)
     /// and a solvent compressibility table for each: seven values (CTx1..CTx3), the thermal
     /// expansion (CTHx FRO,FDEL,FDR) and the solvent's name (CTxN). PUMP 1 switches it on (state
-    /// event 2104; a prep pump 28003), PUMP 0 off (2100; 28001). Several commands may come in one message, separated by ';'.
+    /// event 2104; a prep pump 28003), PUMP 0 off (2100; 28001). A wet leak sensor (Leak) keeps it in
+    /// error (64) through CLER. Several commands may come in one message, separated by ';'.
     /// </summary>
     public sealed partial class BinaryPumpModule : StandInModule
     {
         private const double BarPerFlow = 100.0;
+        private const int LeakError = 64;
         private readonly Dictionary<char, SolventTable> mTables = new Dictionary<char, SolventTable>
         {
             { 'A', new SolventTable("Water") },
@@ -39,6 +41,23 @@ namespace LicopModuleStandIn
         }
 
         public bool PumpOn { get; private set; }
+
+        /// <summary>The leak sensor is wet (Leak): the pump is in error, which CLER cannot clear.</summary>
+        public bool Leaking { get; private set; }
+
+        protected override bool Faulted { get { return Leaking; } }
+
+        /// <summary>Solvent reaches the leak sensor: the pump stops and reports the leak (error 64).</summary>
+        public void Leak()
+        {
+            lock (Sync)
+            {
+                Leaking = true;
+                PumpOn = false;
+                RaiseError(LeakError, 0);
+            }
+        }
+
         public double Flow { get; private set; }
         public double Composition { get; private set; }
         public double HighPressureLimit { get; private set; }

@@ -229,8 +229,8 @@ namespace LicopModuleStandIn
                     Occupied &= ~(int)Number(argument, 0, int.MaxValue);
                     return "";
                 case "CLER":
-                    InError = false;
-                    Raise("ES", 107, 0);
+                    InError = Faulted;
+                    Raise("ES", InError ? 102 : 107, 0);
                     return "";
                 case "INIT":
                     ScheduleInitialized();
@@ -299,6 +299,9 @@ namespace LicopModuleStandIn
         protected virtual void TickModule(DateTime now)
         {
         }
+
+        /// <summary>A fault persists that keeps the module in error through CLER.</summary>
+        protected virtual bool Faulted { get { return false; } }
 
         /// <summary>Reports an error: error event, error state, entry in the error log.</summary>
         protected void RaiseError(int code, long parameter)

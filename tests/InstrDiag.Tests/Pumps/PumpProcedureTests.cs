@@ -132,6 +132,23 @@ namespace InstrDiag.Tests.Pumps
             Assert.Equal(0, binaryPump.Flow);
         }
 
+        [Theory]
+        [InlineData("_ElasticityCalibration", "Open the purge valve.", TESTSTATUS.AbortedbySystem)]
+        [InlineData("_SolventCalibration", "Enter the name of the solvent.", TESTSTATUS.AbortedbyUser)]
+        public void CalibrationOfAPumpThatALeakKeepsInErrorStopsAtItsStartWithoutAQuestion(string testId, string question, TESTSTATUS status)
+        {
+            binaryPump.Leak();
+            // were the error not seen, the calibration's first question would end the run
+            Answers[question] = DialogResult.Cancel;
+
+            RESULT result = Run(PumpTest(testId, "G1312B:DEAAF00005"));
+
+            Assert.True(result.TESTSTATUS == status, result.TESTSTATUS + " " + result.COMMENT + " " + string.Join(" / ", Dialogs));
+            Assert.Equal(Text("Agilent.LabDeviceToolkit.LC.Pumps2.Strings", "ErrorState"), result.COMMENT);
+            Assert.Empty(Dialogs);
+            Assert.False(binaryPump.PumpOn);
+        }
+
         [Fact]
         public void SteadyInjectCalibrationOnAMultisamplerWithoutTheMultiWashBoxFailsAtItsStart()
         {
