@@ -58,7 +58,7 @@ namespace InstrDiag.Tests.Pumps
         }
 
         [Fact]
-        public void PrepHeadMaintenanceSwitchesThePumpOffAndParksTheLeftHeadsThenTheRightOnesAsTheOperatorGoesOn()
+        public void PrepHeadMaintenanceSwitchesThePumpOffAndParksTheLeftHeadsAgainWhenAskedThenTheRightOnesAsTheOperatorGoesOn()
         {
             Run(PumpTest("_PrepHeadMaintenance", PrepPumpId), toolScreen: "PrepHeadMaintenanceUI", whileShown: form =>
             {
@@ -78,11 +78,18 @@ namespace InstrDiag.Tests.Pumps
                 press();
                 press();
                 until(() => prepPump.ParkedHeads.Count == 2);
+                // before taking them out, the operator double-clicks the park step to park them again
+                until(() => next.Enabled);
+                ListView steps = AllControls(ui).OfType<ListView>().Single(c => c.Parent.GetType().Name == "ProcedureView");
+                steps.Items[1].Focused = true;
+                typeof(ListView).GetMethod("OnItemActivate", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(steps, new object[] { EventArgs.Empty });
+                // and the removal step waits for them again
+                until(() => prepPump.ParkedHeads.Count == 4 && steps.Items[2].SubItems[1].Text == "UserInteraction");
                 press();
-                until(() => prepPump.ParkedHeads.Count == 4);
+                until(() => prepPump.ParkedHeads.Count == 6);
             });
 
-            Assert.Equal(new[] { "AL", "BL", "AR", "BR" }, prepPump.ParkedHeads);
+            Assert.Equal(new[] { "AL", "BL", "AL", "BL", "AR", "BR" }, prepPump.ParkedHeads);
             Assert.False(prepPump.PumpOn);
         }
 
@@ -123,6 +130,23 @@ namespace InstrDiag.Tests.Pumps
             Assert.Equal(400, binaryPump.HighPressureLimit);
             Assert.Equal("0,0", string.Join(",", binaryPump.ClosedLoop));
             Assert.Equal(0, binaryPump.Flow);
+        }
+
+        [Theory]
+        [InlineData("_ElasticityCalibration", "Open the purge valve.", TESTSTATUS.AbortedbySystem)]
+        [InlineData("_SolventCalibration", "Enter the name of the solvent.", TESTSTATUS.AbortedbyUser)]
+        public void CalibrationOfAPumpThatALeakKeepsInErrorStopsAtItsStartWithoutAQuestion(string testId, string question, TESTSTATUS status)
+        {
+            binaryPump.Leak();
+            // were the error not seen, the calibration's first question would end the run
+            Answers[question] = DialogResult.Cancel;
+
+            RESULT result = Run(PumpTest(testId, "G1312B:DEAAF00005"));
+
+            Assert.True(result.TESTSTATUS == status, result.TESTSTATUS + " " + result.COMMENT + " " + string.Join(" / ", Dialogs));
+            Assert.Equal(Text("Agilent.LabDeviceToolkit.LC.Pumps2.Strings", "ErrorState"), result.COMMENT);
+            Assert.Empty(Dialogs);
+            Assert.False(binaryPump.PumpOn);
         }
 
         [Fact]
