@@ -305,7 +305,7 @@ namespace InstrDiag.Tests.Pumps
         }
 
         [Theory]
-        [InlineData(0.0012, "1.2", TESTSTATUS.Done)]
+        [InlineData(0.0012, "1.2", TESTSTATUS.Passed)]
         [InlineData(0.005, "5", TESTSTATUS.Failed)]
         public void SystemPressureTestMeasuresTheLeakOfTheSystemClosedByTheBlankNutAgainstItsLimit(double leak, string shown, TESTSTATUS status)
         {
