@@ -104,13 +104,20 @@ namespace InstrDiag.Tests.Modules
         {
             int controlWhileChanging = -1;
             double pressureWhileChanging = -1;
+            // Read while the operator's dialog shows, before it is answered.
+            OperatorAction = note =>
+            {
+                if (note.Contains("Change Bottles Change Bottles"))
+                {
+                    controlWhileChanging = ce.PressureControl;
+                    pressureWhileChanging = ce.Pressure;
+                }
+            };
             Run(TestSetOf("CECommon.testset.xml", "_CEControlScreen", CEId), toolScreen: "IRPSystemUI", whileShown: form =>
             {
                 Control ui = FindByTypeName(form, "IRPSystemUI");
                 Click(ui, "btnChangeBottles");
                 TestSetRunTests.WaitFor(() => { lock (Dialogs) return Dialogs.Any(d => d.Contains("Change Bottles Change Bottles")); }, 60);
-                controlWhileChanging = ce.PressureControl;
-                pressureWhileChanging = ce.Pressure;
                 TestSetRunTests.WaitFor(() => ce.PressureControl == 1 && ce.NotReadyBits == 0, 60);
                 // The action has ended once its button is offered again.
                 TestSetRunTests.WaitFor(() => AllControls(ui).OfType<Button>().First(b => b.Name == "btnChangeBottles").Enabled, 60);
