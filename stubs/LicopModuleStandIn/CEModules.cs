@@ -204,7 +204,7 @@ namespace LicopModuleStandIn
     {
         public const double OperatingPressure = 950, OperatingVacuum = -850;
         public const int VialHandlerReady = 15091;
-        private const int VialHandlerInitializing = 1 << 2, PressureBuilding = 1 << 14, VacuumBuilding = 1 << 15, TrayDoor = 1 << 9, TopCover = 1 << 20;
+        private const int VialHandlerInitializing = 1 << 2, VialHandlerRunning = 1 << 8, PressureBuilding = 1 << 14, VacuumBuilding = 1 << 15, TrayDoor = 1 << 9, TopCover = 1 << 20;
         private double mPressureOffset = 3.5, mVacuumOffset = -2.5;
         private bool mPressureCommandPending;
         private int mCleanTicksLeft;
@@ -283,8 +283,69 @@ namespace LicopModuleStandIn
         public int LifterEndStop { get; set; } = 25000;
         public int[] LifterEndStopPlay { get; } = new int[4];
         private static readonly string[] LifterMotors = { "", "Inlet", "Outlet", "Replenish" };
-        private bool mEndOfMoveStream;
+        private bool mEndOfMoveStream, mTrayObjectStream;
+
+        /// <summary>
+        /// The percentage of a tray move's steps that its belt slips: the encoder on the drive counts
+        /// them all, the tray turns the rest. The vial sensor sees the tray's position marks (MarkerWidth
+        /// wide, one a position, TrayPitch steps apart) and, once "set TrayClosedLoopStepper stream"
+        /// was sent, traces each mark's leading edge a move passes: "Tray object detected at:
+        /// encoder width: w mod: 0 offset: 0".
+        /// </summary>
+        public double TrayBeltSlip { get; set; }
+        public const int TrayPitch = 1200;
+        private double mTrayTurned;
+
+        /// <summary>Moves the tray; returns the vial sensor's traces of the move, in their order.</summary>
+        private List<string> MoveTray(int steps)
+        {
+            List<string> traces = new List<string>();
+            double turned = steps * (1 - TrayBeltSlip / 100);
+            int direction = Math.Sign(steps);
+            for (int mark = (int)Math.Floor(Math.Min(mTrayTurned, mTrayTurned + turned) / TrayPitch) - 1; mark <= Math.Max(mTrayTurned, mTrayTurned + turned) / TrayPitch + 1; mark++)
+            {
+                double edge = mark * TrayPitch + TrayPitch / 2 - direction * MarkerWidth / 2;
+                if (mTrayObjectStream && direction * (edge - mTrayTurned) > 0 && direction * (mTrayTurned + turned - edge) >= 0)
+                {
+                    int at = (int)Math.Round(TrayEncoder + (edge - mTrayTurned) / (1 - TrayBeltSlip / 100));
+                    traces.Add(string.Format(Invariant, "Tray object detected at: {0} width: {1:0} mod: 0 offset: 0\n", at, MarkerWidth));
+                }
+            }
+            mTrayTurned += turned;
+            TrayEncoder += steps;
+            if (direction < 0)
+                traces.Reverse();
+            return traces;
+        }
         private int mSignalOutLifter, mEndStopHits;
+
+        /// <summary>
+        /// The lifters' motor current (mA) while they move up and down; a lifter moves 70000 encoder
+        /// steps a second, and ClosedLoopSetSigOut puts its current on signal 4005.
+        /// </summary>
+        public int[] LifterCurrentUp { get; } = { 0, 300, 300, 250 };
+        public int[] LifterCurrentDown { get; } = { 0, 200, 200, 150 };
+        private const int LifterSpeed = 70000;
+        private readonly int[] mMoveFrom = new int[4];
+        private readonly DateTime[] mMoveStart = new DateTime[4], mMoveEnd = new DateTime[4];
+
+        /// <summary>A lifter's encoder at a time (on its way during a movement).</summary>
+        private double LifterEncoder(int lifter, DateTime time)
+        {
+            if (time >= mMoveEnd[lifter])
+                return LifterEncoders[lifter];
+            if (time <= mMoveStart[lifter])
+                return mMoveFrom[lifter];
+            return mMoveFrom[lifter] + (LifterEncoders[lifter] - mMoveFrom[lifter]) * (time - mMoveStart[lifter]).TotalMilliseconds / (mMoveEnd[lifter] - mMoveStart[lifter]).TotalMilliseconds;
+        }
+
+        /// <summary>A lifter's motor current (mA) at a time: its current up or down while it moves.</summary>
+        private double LifterCurrent(int lifter, DateTime time)
+        {
+            if (time <= mMoveStart[lifter] || time >= mMoveEnd[lifter])
+                return 0;
+            return LifterEncoders[lifter] < mMoveFrom[lifter] ? LifterCurrentUp[lifter] : LifterCurrentDown[lifter];
+        }
 
         protected override void Trace(string command)
         {
@@ -292,27 +353,48 @@ namespace LicopModuleStandIn
             int lifter = Array.IndexOf(LifterMotors, motor, 1);
             if (command == "set ClosedLoopEndOfMove stream")
                 mEndOfMoveStream = true;
+            else if (command == "set TrayClosedLoopStepper stream")
+                mTrayObjectStream = true;
             else if (command == "clear * all")
-                mEndOfMoveStream = false;
+                mEndOfMoveStream = mTrayObjectStream = false;
+            else if (command == "call DeviceVialHandlerInit")
+            {
+                // Off while its initialization runs (not-ready bit 8), then ready.
+                SetNotReady(VialHandlerRunning, true);
+                Raise("ES", 15090, 0);
+                Later(500, () =>
+                {
+                    SetNotReady(VialHandlerRunning, false);
+                    Raise("ES", VialHandlerReady, 0);
+                });
+            }
             else if (command.StartsWith("call ClosedLoopSetSigOut(") && lifter > 0)
                 mSignalOutLifter = lifter;
             else if (command.StartsWith("call ClosedLoopMove(") && (motor == "Tray" || lifter > 0))
             {
                 string[] args = command.Substring(command.IndexOf(',') + 1).TrimEnd(')').Split(',');
-                int steps = (int)Number(args[0], -100000, 100000), position;
+                int steps = (int)Number(args[0], -100000, 100000), position, time = 200;
+                List<string> traces = new List<string>();
                 if (lifter > 0)
                 {
                     int bottom = LifterEndStop + (steps > 0 && mEndStopHits++ % 2 == 1 ? LifterEndStopPlay[lifter] : 0);
+                    mMoveFrom[lifter] = (int)LifterEncoder(lifter, DateTime.UtcNow);
                     position = LifterEncoders[lifter] = Math.Max(0, Math.Min(bottom, LifterEncoders[lifter] + steps));
+                    time = Math.Max(time, Math.Abs(position - mMoveFrom[lifter]) * 1000 / LifterSpeed);
+                    mMoveStart[lifter] = DateTime.UtcNow;
+                    mMoveEnd[lifter] = mMoveStart[lifter].AddMilliseconds(time);
                 }
                 else
                 {
-                    if (Number(args[4], 0, 100) >= TrayFrictionCurrent)
-                        TrayEncoder += steps;
+                    // A last argument above 0 raises the current by it until the tray moves.
+                    if (Number(args[4], 0, 100) >= TrayFrictionCurrent || Number(args[5], 0, 100) > 0)
+                        traces = MoveTray(steps);
                     position = TrayEncoder;
                 }
-                Later(200, () =>
+                Later(time, () =>
                 {
+                    foreach (string trace in traces)
+                        Server.SendToAll(this, "TR", Encoding.ASCII.GetBytes(trace));
                     if (mEndOfMoveStream)
                         Server.SendToAll(this, "TR", Encoding.ASCII.GetBytes(string.Format(Invariant, "EndOfMove Enc:{0}, Flags: 0\n", position)));
                 });
@@ -547,14 +629,15 @@ namespace LicopModuleStandIn
         protected override IEnumerable<int> StateEvents()
         {
             yield return TrayDoorOpen ? 15110 : 15111;
-            yield return (NotReadyBits & VialHandlerInitializing) != 0 ? 15090 : VialHandlerReady;
+            yield return (NotReadyBits & (VialHandlerInitializing | VialHandlerRunning)) != 0 ? 15090 : VialHandlerReady;
         }
 
         /// <summary>
         /// The signals: 0 the high voltage, 1 its current, 2 its power, 6 its leak current; 11 system pressure, 12 system vacuum, 14 injection and 15 external pressure
         /// (mbar, as the sensors read them); 22 the tray temperature (a disconnected sensor reads
         /// 62.57), 25 the cassette temperature, 26 and 27 the Peltier element's cold and hot side
-        /// (°C, as ACT:PELTIERTEMPERATURE? reads them); 4001 the encoder ClosedLoopSetSigOut chose.
+        /// (°C, as ACT:PELTIERTEMPERATURE? reads them); 4001 the encoder and 4005 the motor current of
+        /// the lifter ClosedLoopSetSigOut chose.
         /// </summary>
         protected override double? SignalValue(int signal)
         {
@@ -574,7 +657,8 @@ namespace LicopModuleStandIn
                 case 25: return CassetteTemperature;
                 case 26: return PeltierCold;
                 case 27: return PeltierHot;
-                case 4001: return LifterEncoders[mSignalOutLifter];
+                case 4001: return LifterEncoder(mSignalOutLifter, SampleTime);
+                case 4005: return LifterCurrent(mSignalOutLifter, SampleTime);
                 default: return null;
             }
         }
@@ -588,6 +672,8 @@ namespace LicopModuleStandIn
                 case 1:
                 case 6: unit = "uA"; return 10;
                 case 2: unit = "W"; return 1000;
+                case 4001: unit = "steps"; return 1;
+                case 4005: unit = "mA"; return 1;
                 default: return base.SignalCounts(signal, out unit);
             }
         }

@@ -28,6 +28,9 @@ namespace LicopModuleStandIn
         public int[] MonitoredSignals { get; private set; } = new int[0];
         public bool SignalMonitorOn { get; private set; }
 
+        /// <summary>The time of the sample the monitor takes (SignalValue may tell the value of that moment).</summary>
+        protected DateTime SampleTime { get { return mNextSample; } }
+
         /// <summary>Milliseconds of one step of RAWD:SIGMON:TIME.</summary>
         protected virtual int SampleTimeStep { get { return 1; } }
 

@@ -296,6 +296,24 @@ namespace InstrDiag.Tests.CE
         }
 
         [Fact]
+        public void TrayBeltSlipIsTheDistanceOfTwoPositionMarksBeyondTheStepsMovedBetweenThemEachWayAndTooMuchSlipFails()
+        {
+            foreach (int position in new[] { 1, 2, 49, 50 })
+                ce.Tray[position] = 0;
+            // The belt slips 1 % of the steps: one position's 1200 steps of the tray read as 1212 on the drive's encoder.
+            ce.TrayBeltSlip = 1;
+            RESULT slight = Run(TestSetOf("_TrayBeltSlip"));
+            ce.TrayBeltSlip = 2;
+            RESULT slipping = Run(TestSetOf("_TrayBeltSlip"));
+
+            Assert.True(slight.TESTSTATUS == TESTSTATUS.Done, slight.TESTSTATUS + ": " + slight.COMMENT);
+            Assert.Equal(new[] { "12.00", "12.00" }, slight.NAMEDVALUES.Where(v => v.NAME == Text("ReferencePinPositionDeviation")).Select(v => v.NAMEDVALUE_VALUE));
+            Assert.True(slipping.TESTSTATUS == TESTSTATUS.AbortedbySystem, slipping.TESTSTATUS + ": " + slipping.COMMENT);
+            Assert.Equal(Text("RefPinPosDevClockwNotOK"), slipping.COMMENT);
+            Assert.Equal("24.00", Value(slipping, Text("ReferencePinPositionDeviation")));
+        }
+
+        [Fact]
         public void LifterEndStopDeviationIsTheSpreadOfEachLiftersLowerEndStopAndTooLargeASpreadFails()
         {
             ce.LifterEndStopPlay[1] = 30;
@@ -306,6 +324,26 @@ namespace InstrDiag.Tests.CE
             Assert.True(result.TESTSTATUS == TESTSTATUS.Failed, result.TESTSTATUS + ": " + result.COMMENT);
             Assert.Equal(Text("EncoderDevNotWithinLimit"), result.COMMENT);
             Assert.Equal(new[] { "30.00", "150.00" }, result.NAMEDVALUES.Where(v => v.NAME == Text("EncoderEndStopDeviation")).Select(v => v.NAMEDVALUE_VALUE));
+        }
+
+        [Fact]
+        public void LifterMovementMeasuresEachLiftersRangeAndItsMotorCurrentUpAndDownAndAWeakOutletMotorFails()
+        {
+            ce.LifterEndStop = 70000;
+            RESULT passed = Run(TestSetOf("_LifterMovementAndPositioning", "NoOfLifterMoves", "1"));
+            ce.LifterCurrentDown[2] = 50;
+            RESULT weak = Run(TestSetOf("_LifterMovementAndPositioning", "NoOfLifterMoves", "1"));
+
+            // The procedure's end finishes the test.
+            Assert.True(passed.TESTSTATUS == TESTSTATUS.Done, passed.TESTSTATUS + ": " + passed.COMMENT);
+            Assert.Equal(new[] { "70000.00", "70000.00", "70000.00" }, passed.NAMEDVALUES.Where(v => v.NAME == Text("LifterMovingRange")).Select(v => v.NAMEDVALUE_VALUE));
+            Assert.Equal(new[] { "300.00", "300.00", "250.00" }, passed.NAMEDVALUES.Where(v => v.NAME == Text("LifterCurrentMeanValUpMove")).Select(v => v.NAMEDVALUE_VALUE));
+            Assert.Equal(new[] { "200.00", "200.00", "150.00" }, passed.NAMEDVALUES.Where(v => v.NAME == Text("LifterCurrentMeanValDownMove")).Select(v => v.NAMEDVALUE_VALUE));
+            // The run's end lowers every lifter again.
+            Assert.Equal(new[] { 70000, 70000, 70000 }, ce.LifterEncoders.Skip(1));
+            Assert.True(weak.TESTSTATUS == TESTSTATUS.Failed, weak.TESTSTATUS + ": " + weak.COMMENT);
+            Assert.Equal(Text("DownMoveCurrentNotOK"), weak.COMMENT);
+            Assert.Equal("50.00", weak.NAMEDVALUES.Last(v => v.NAME == Text("LifterCurrentMeanValDownMove")).NAMEDVALUE_VALUE);
         }
 
         [Fact]
