@@ -428,6 +428,10 @@ namespace LicopModuleStandIn
         /// <summary>False once the tray temperature sensor is unplugged.</summary>
         public bool TraySensorConnected { get; set; } = true;
 
+        /// <summary>The flow of the air valve block's rise (6) and fall (7) valves, in mbar/s of the pressure side.</summary>
+        public double RiseValveRate { get; set; } = 30;
+        public double FallValveRate { get; set; } = 20;
+
         /// <summary>The seconds the capillary has been flushed (FLSH).</summary>
         public double FlushedSeconds { get; private set; }
 
@@ -710,9 +714,19 @@ namespace LicopModuleStandIn
                 }
                 else if (PressureControl == 0)
                 {
-                    // Released: both vent to ambient.
-                    Pressure -= Pressure / 5;
+                    // Released: both vent to ambient, the pressure side unless the supply valve (9)
+                    // closes it off: then the pump valve (1) fills it through valve 8 (a fifth of the
+                    // way each tick) or through the rise (6) and fall (7) valves at their rates
+                    // (mbar/s); with the pump valve closed it is sealed and leaks slowly.
                     Vacuum -= Vacuum / 5;
+                    if (Valves[9] == 0)
+                        Pressure -= Pressure / 5;
+                    else if (Valves[1] == 1 && Valves[8] == 1)
+                        Pressure += (OperatingPressure - Pressure) / 5;
+                    else if (Valves[1] == 1)
+                        Pressure = Math.Min(OperatingPressure, Pressure + (Valves[6] * RiseValveRate + Valves[7] * FallValveRate) / 10);
+                    else
+                        Pressure -= Math.Sign(Pressure) * Math.Min(Math.Abs(Pressure), 0.01);
                 }
                 else
                 {

@@ -163,6 +163,39 @@ namespace InstrDiag.Tests.CE
         }
 
         [Fact]
+        public void PrepareSystemReleasesThePressureForTheBottlesAndCleansTheTubesFromTheBufferVialOnTheReplenishLifter()
+        {
+            G7101A.G7101AFinalTestBaseClass.UsedVialsList.getInstance()["VialM"] = new G7101A.G7101AFinalTestBaseClass.Vial("VialM", 46, "replenish");
+
+            RESULT result = Run(TestSetOf("_IRPPrepareSystem"));
+
+            Assert.True(result.TESTSTATUS == TESTSTATUS.Passed, result.TESTSTATUS + ": " + result.COMMENT);
+            Assert.Contains(Dialogs, d => d.Contains(Text("PleaseEmptyWasteAndElectrolyteBottle")));
+            Assert.Equal(1, ce.LifterLoads[3]);
+            Assert.Equal(new[] { 0, 0, 0 }, ce.Lifters.Skip(1));
+            Assert.Equal(1, ce.Tray[46]);
+            // Released for unplugging the tubing.
+            Assert.Equal(0, ce.PressureControl);
+            Assert.False(ce.SignalMonitorOn);
+        }
+
+        [Fact]
+        public void AirValveBlockHoldsItsPressureAndFillsThroughTheFallAndRiseValvesAtTheirRates()
+        {
+            RESULT result = Run(TestSetOf("_IRPAirValveBlock", "TimeForStablePressure", "1", "TimeForTightnessTest", "1"));
+
+            Assert.True(result.TESTSTATUS == TESTSTATUS.Done, result.TESTSTATUS + ": " + result.COMMENT + " " + string.Join("; ", result.NAMEDVALUES.Select(v => v.NAME + " " + v.NAMEDVALUE_VALUE)));
+            // The sealed block leaks 0.1 mbar/s; the chamber behind the closed valve 8 holds the rest of the vented pressure.
+            Assert.InRange(double.Parse(Value(result, "Block tightness leak rate"), System.Globalization.CultureInfo.InvariantCulture), 0, 0.5);
+            Assert.InRange(double.Parse(Value(result, "Valve to chamber leak rate"), System.Globalization.CultureInfo.InvariantCulture), 0, 0.5);
+            // A ramp's ten seconds of samples start before its valves are switched (a second each, while the
+            // samples wait): the fall (20 mbar/s) or rise valve (30 mbar/s) is open for the most of them.
+            Assert.InRange(double.Parse(Value(result, "Fall valve pressure ramp"), System.Globalization.CultureInfo.InvariantCulture), 11, 20);
+            Assert.InRange(double.Parse(Value(result, "Rise valve pressure ramp"), System.Globalization.CultureInfo.InvariantCulture), 17, 30);
+            Assert.Equal(0, ce.Valves[1]);
+        }
+
+        [Fact]
         public void SensorCalibrationZeroesThePressureSensorsWithTheBottlesOpen()
         {
             RESULT result = Run(TestSetOf("_IRPSensorCalibration"));
