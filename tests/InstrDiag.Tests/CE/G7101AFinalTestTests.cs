@@ -163,6 +163,39 @@ namespace InstrDiag.Tests.CE
         }
 
         [Fact]
+        public void PrepareSystemReleasesThePressureForTheBottlesAndCleansTheTubesFromTheBufferVialOnTheReplenishLifter()
+        {
+            G7101A.G7101AFinalTestBaseClass.UsedVialsList.getInstance()["VialM"] = new G7101A.G7101AFinalTestBaseClass.Vial("VialM", 46, "replenish");
+
+            RESULT result = Run(TestSetOf("_IRPPrepareSystem"));
+
+            Assert.True(result.TESTSTATUS == TESTSTATUS.Passed, result.TESTSTATUS + ": " + result.COMMENT);
+            Assert.Contains(Dialogs, d => d.Contains(Text("PleaseEmptyWasteAndElectrolyteBottle")));
+            Assert.Equal(1, ce.LifterLoads[3]);
+            Assert.Equal(new[] { 0, 0, 0 }, ce.Lifters.Skip(1));
+            Assert.Equal(1, ce.Tray[46]);
+            // Released for unplugging the tubing.
+            Assert.Equal(0, ce.PressureControl);
+            Assert.False(ce.SignalMonitorOn);
+        }
+
+        [Fact]
+        public void AirValveBlockHoldsItsPressureAndFillsThroughTheFallAndRiseValvesAtTheirRates()
+        {
+            RESULT result = Run(TestSetOf("_IRPAirValveBlock", "TimeForStablePressure", "1", "TimeForTightnessTest", "1"));
+
+            Assert.True(result.TESTSTATUS == TESTSTATUS.Done, result.TESTSTATUS + ": " + result.COMMENT + " " + string.Join("; ", result.NAMEDVALUES.Select(v => v.NAME + " " + v.NAMEDVALUE_VALUE)));
+            // The sealed block leaks 0.1 mbar/s; the chamber behind the closed valve 8 holds the rest of the vented pressure.
+            Assert.InRange(double.Parse(Value(result, "Block tightness leak rate"), System.Globalization.CultureInfo.InvariantCulture), 0, 0.5);
+            Assert.InRange(double.Parse(Value(result, "Valve to chamber leak rate"), System.Globalization.CultureInfo.InvariantCulture), 0, 0.5);
+            // A ramp's ten seconds of samples start before its valves are switched (a second each, while the
+            // samples wait): the fall (20 mbar/s) or rise valve (30 mbar/s) is open for the most of them.
+            Assert.InRange(double.Parse(Value(result, "Fall valve pressure ramp"), System.Globalization.CultureInfo.InvariantCulture), 11, 20);
+            Assert.InRange(double.Parse(Value(result, "Rise valve pressure ramp"), System.Globalization.CultureInfo.InvariantCulture), 17, 30);
+            Assert.Equal(0, ce.Valves[1]);
+        }
+
+        [Fact]
         public void SensorCalibrationZeroesThePressureSensorsWithTheBottlesOpen()
         {
             RESULT result = Run(TestSetOf("_IRPSensorCalibration"));
@@ -296,6 +329,24 @@ namespace InstrDiag.Tests.CE
         }
 
         [Fact]
+        public void TrayBeltSlipIsTheDistanceOfTwoPositionMarksBeyondTheStepsMovedBetweenThemEachWayAndTooMuchSlipFails()
+        {
+            foreach (int position in new[] { 1, 2, 49, 50 })
+                ce.Tray[position] = 0;
+            // The belt slips 1 % of the steps: one position's 1200 steps of the tray read as 1212 on the drive's encoder.
+            ce.TrayBeltSlip = 1;
+            RESULT slight = Run(TestSetOf("_TrayBeltSlip"));
+            ce.TrayBeltSlip = 2;
+            RESULT slipping = Run(TestSetOf("_TrayBeltSlip"));
+
+            Assert.True(slight.TESTSTATUS == TESTSTATUS.Done, slight.TESTSTATUS + ": " + slight.COMMENT);
+            Assert.Equal(new[] { "12.00", "12.00" }, slight.NAMEDVALUES.Where(v => v.NAME == Text("ReferencePinPositionDeviation")).Select(v => v.NAMEDVALUE_VALUE));
+            Assert.True(slipping.TESTSTATUS == TESTSTATUS.AbortedbySystem, slipping.TESTSTATUS + ": " + slipping.COMMENT);
+            Assert.Equal(Text("RefPinPosDevClockwNotOK"), slipping.COMMENT);
+            Assert.Equal("24.00", Value(slipping, Text("ReferencePinPositionDeviation")));
+        }
+
+        [Fact]
         public void LifterEndStopDeviationIsTheSpreadOfEachLiftersLowerEndStopAndTooLargeASpreadFails()
         {
             ce.LifterEndStopPlay[1] = 30;
@@ -306,6 +357,26 @@ namespace InstrDiag.Tests.CE
             Assert.True(result.TESTSTATUS == TESTSTATUS.Failed, result.TESTSTATUS + ": " + result.COMMENT);
             Assert.Equal(Text("EncoderDevNotWithinLimit"), result.COMMENT);
             Assert.Equal(new[] { "30.00", "150.00" }, result.NAMEDVALUES.Where(v => v.NAME == Text("EncoderEndStopDeviation")).Select(v => v.NAMEDVALUE_VALUE));
+        }
+
+        [Fact]
+        public void LifterMovementMeasuresEachLiftersRangeAndItsMotorCurrentUpAndDownAndAWeakOutletMotorFails()
+        {
+            ce.LifterEndStop = 70000;
+            RESULT passed = Run(TestSetOf("_LifterMovementAndPositioning", "NoOfLifterMoves", "1"));
+            ce.LifterCurrentDown[2] = 50;
+            RESULT weak = Run(TestSetOf("_LifterMovementAndPositioning", "NoOfLifterMoves", "1"));
+
+            // The procedure's end finishes the test.
+            Assert.True(passed.TESTSTATUS == TESTSTATUS.Done, passed.TESTSTATUS + ": " + passed.COMMENT);
+            Assert.Equal(new[] { "70000.00", "70000.00", "70000.00" }, passed.NAMEDVALUES.Where(v => v.NAME == Text("LifterMovingRange")).Select(v => v.NAMEDVALUE_VALUE));
+            Assert.Equal(new[] { "300.00", "300.00", "250.00" }, passed.NAMEDVALUES.Where(v => v.NAME == Text("LifterCurrentMeanValUpMove")).Select(v => v.NAMEDVALUE_VALUE));
+            Assert.Equal(new[] { "200.00", "200.00", "150.00" }, passed.NAMEDVALUES.Where(v => v.NAME == Text("LifterCurrentMeanValDownMove")).Select(v => v.NAMEDVALUE_VALUE));
+            // The run's end lowers every lifter again.
+            Assert.Equal(new[] { 70000, 70000, 70000 }, ce.LifterEncoders.Skip(1));
+            Assert.True(weak.TESTSTATUS == TESTSTATUS.Failed, weak.TESTSTATUS + ": " + weak.COMMENT);
+            Assert.Equal(Text("DownMoveCurrentNotOK"), weak.COMMENT);
+            Assert.Equal("50.00", weak.NAMEDVALUES.Last(v => v.NAME == Text("LifterCurrentMeanValDownMove")).NAMEDVALUE_VALUE);
         }
 
         [Fact]
