@@ -332,6 +332,46 @@ namespace InstrDiag.Tests.Samplers
         }
 
         [Fact]
+        public void DelayVolumeCalibrationPreparesTheFractionCollectorAndFailsOnThePumpsRefusedMethod()
+        {
+            // pump, sampler, detector and a fraction collector (its needle reported OK, a well-plate tray in);
+            // the stand-in pump knows no method setpoints (PARA:MOD, FRMP, STRK, ...): it refuses them
+            var pump = new BinaryPumpModule(standIn, "G1312B", "DEAAB00001");
+            standIn.Modules[0] = pump;
+            var collector = new FractionCollectorModule(standIn, "G1364C", "DEAAF00005") { Pump = pump, Sampler = sampler };
+            standIn.Modules.Add(collector);
+            string folder = PlugInBuilder.NewFolder();
+            TESTSET testSet = SamplerTest("DelayVolumeCalibration", collector.Identifier, folder);
+            var collectorDriver = new IxteVexDevDrv { Connection = new AgilentNETLICOPConnector { Address = "127.0.0.1:" + standIn.Port } };
+            Assert.True(collectorDriver.Connection.Connect());
+            RESULT result;
+            try
+            {
+                // the operator takes the settings (pump, detector and sampler of the instrument) with the shortest stop time
+                result = Run(collectorDriver, testSet, folder, null, Tuple.Create<string, Action>("purge the sampler with a manual flow", () =>
+                {
+                    var box = Application.OpenForms.OfType<UICustomMessageBox>().Single();
+                    var settings = All(box).OfType<Agilent.LabDeviceToolkit.LC.Samplers.DelayVolCalibConfigUI>().Single();
+                    settings.Stoptime = 0.1;
+                    settings.OkButton.PerformClick();
+                }));
+            }
+            finally
+            {
+                collectorDriver.Connection.Disconnect();
+            }
+
+            Assert.Equal(TESTSTATUS.Failed, result.TESTSTATUS);
+            Assert.Equal("The pump reports an error: Unknown command (1)", result.COMMENT);
+            // the collector's stored delay volume for the chosen detector was read, its light switched on for
+            // the run and off again at its end; no calibration was started
+            Assert.Equal(new[] { "PDDL? \"G1315D:DEAAD00003\"", "LGHT 1" }, collector.Received.Where(c => !c.StartsWith("TRAY")).Take(2).ToArray());
+            Assert.Equal("LGHT 0", collector.Received.Last());
+            Assert.False(collector.Calibrating);
+            Assert.DoesNotContain("CAL:STRT", collector.Received);
+        }
+
+        [Fact]
         public void SampleHandlerFunctionTestEndsOnTheSamplersErrorReply()
         {
             // The multisampler of the stand-in has no sample handler to move (TRANS:~MOVE): it refuses the first move.
