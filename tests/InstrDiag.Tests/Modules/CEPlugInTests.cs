@@ -11,8 +11,6 @@ namespace InstrDiag.Tests.Modules
     /// <summary>The CE plug-in (009) from its test set: the control screen of a G7150A with its G7151A detector of the stand-in.</summary>
     public class CEPlugInTests : ModulePlugInKit
     {
-        private const string FullRunFaults = "In full test runs the test host crashed (double free) or reported an Invoke on a control without a window during these tests; they pass alone and in their class: to be traced before they run in CI again";
-
         /// <summary>
         /// The dialogs and logs of the run, less the report of an Invoke on a control without a
         /// window and its error box: the status monitor (StatusMonitorModule) updates itself through
@@ -221,7 +219,7 @@ namespace InstrDiag.Tests.Modules
             };
         }
 
-        [Fact(Skip = FullRunFaults)]
+        [Fact]
         public void FlushTubesLowersThePressureOpensTheTubeValvesForTheChosenTimeAndRebuildsThePressure()
         {
             // The replenish lifter holds the solvent vial.
@@ -244,7 +242,7 @@ namespace InstrDiag.Tests.Modules
             Assert.Contains(Dialogs, d => d.StartsWith("SelectFlushDuration|"));
         }
 
-        [Fact(Skip = FullRunFaults)]
+        [Fact]
         public void CleanTubesCleansFromTheChosenVialOnTheReplenishLifterForTheChosenCyclesAndReturnsTheVial()
         {
             OperatorSets("SelectFlushVial", "numVialNumber", 12, "numFlushCycles", 3);
@@ -265,7 +263,7 @@ namespace InstrDiag.Tests.Modules
             Assert.Contains(Dialogs, d => d.StartsWith("SelectFlushVial|"));
         }
 
-        [Fact(Skip = FullRunFaults)]
+        [Fact]
         public void OutletLifterLoadsTheChosenVialAndTheReplenishLifterGivesItsVialBack()
         {
             // The replenish lifter holds the solvent vial.
@@ -305,7 +303,7 @@ namespace InstrDiag.Tests.Modules
             Assert.True(OperatorDialogs.Count == 0, string.Join(" / ", Dialogs));
         }
 
-        [Fact(Skip = FullRunFaults)]
+        [Fact]
         public void HighVoltageIsAppliedForTheChosenTimeWithinTheCurrentLimitAndShown()
         {
             // The capillary's ends stand in the vials of the inlet and outlet lifters.
@@ -348,7 +346,7 @@ namespace InstrDiag.Tests.Modules
                 System.Threading.Thread.Sleep(50);
         }
 
-        [Fact(Skip = FullRunFaults)]
+        [Fact]
         public void AlignmentPreparesTheVialOnTheLifterBouncesItInTheCheckAndReturnsItOnExit()
         {
             int loadsPrepared = -1, loadsChecked = -1;

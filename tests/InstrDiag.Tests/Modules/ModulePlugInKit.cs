@@ -111,6 +111,12 @@ namespace InstrDiag.Tests.Modules
                 answer.Start();
                 form.Controls.Add(app);
                 form.Show();
+                // The program's one window thread runs every post (BackgroundWorker, AsyncOperation,
+                // the dialogs they open); Mono posts to the control of the process's first window
+                // thread: for this run, that is the run's own window.
+                System.Reflection.FieldInfo postsTo = typeof(WindowsFormsSynchronizationContext).GetField("invoke_control", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static);
+                object postLoop = postsTo.GetValue(null);
+                postsTo.SetValue(null, form);
                 bool initDone = false, initFailed = false, runDone = false;
                 app.InitDone += (s, e) => initDone = true;
                 app.InitFailed += (s, e) => initFailed = true;
@@ -153,6 +159,7 @@ namespace InstrDiag.Tests.Modules
                     }
                     answering = false;
                     app.ExitApplication();
+                    postsTo.SetValue(null, postLoop);
                 }
             }
             return testSet.Tests.Last().RESULTS?.Last();
