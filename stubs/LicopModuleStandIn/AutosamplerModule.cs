@@ -20,7 +20,7 @@ namespace LicopModuleStandIn
     /// (AutomationInterfaceSerial): MAMI:SER?, plate MAMI:PLTE 0/1 and side door MAMI:DOOR 0/1
     /// (event 4260 when done), MAMI:PLTE?, MAMI:DOOR?.
     /// </summary>
-    public sealed class AutosamplerModule : StandInModule
+    public sealed partial class AutosamplerModule : StandInModule
     {
         private const int MoveDone = 4016;
         private const int MechanicsDone = 4260;
@@ -153,7 +153,7 @@ namespace LicopModuleStandIn
                 case "ACT:APOS?":
                     return string.Format(Invariant, "1,1,{0},{1}", 1 + Math.Abs(mPositions["X"]) / 1000, 1);
                 default:
-                    return null;
+                    return ListCommand(header, argument);
             }
         }
 

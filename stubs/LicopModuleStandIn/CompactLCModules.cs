@@ -16,6 +16,10 @@ namespace LicopModuleStandIn
     /// degasser holds DegasserVacuum (psi). CBLT sets the solvent compressibility, COMP b,c,d the share of channel B (and C, D) in
     /// per cent. Actual values
     /// ACT:FLOW, PRES, RIPL, STRK, PUMP, PIST, VACM go on MO as MONI:STRT chooses them.
+    /// KPRS:STRT bar,... holds that pressure (the flow follows it) until KPRS:STOP; the flow meets
+    /// the column (Resistance) and a 4282 sampler's path (its FlowResistance). FRMP sets the flow
+    /// ramp, HIPR the upper pressure limit; command lists as StandInModule.CommandLists.cs. Its
+    /// signal monitor (RDSIGMON) has signal 0, the pressure (bar), and 1, the piston position (µl).
     /// </summary>
     public sealed class CompactLCPumpModule : StandInModule
     {
@@ -27,6 +31,26 @@ namespace LicopModuleStandIn
             Stroke = 20;
             Compressibility = 100;
             DegasserVacuum = 12.5;
+            FlowRamp = 100;
+            PressureLimit = 400;
+            Channels.Add(new ChannelDef("RDSIGMON", 4, 2048, 0, 0));
+        }
+
+        /// <summary>The pressure KPRS:STRT holds, null while the pump keeps its flow.</summary>
+        public double? HeldPressure { get; private set; }
+        public double FlowRamp { get; private set; }
+        public double PressureLimit { get; private set; }
+
+        /// <summary>What the flow meets: the column and the path of each 4282 sampler (bar per ml/min).</summary>
+        private double FlowResistance
+        {
+            get { return Resistance + Server.Modules.OfType<AutosamplerModule>().Where(m => m.Type.Contains("4282")).Sum(m => m.FlowResistance); }
+        }
+
+        /// <summary>The flow the pump delivers: the set flow, or while it holds a pressure the flow that gives it.</summary>
+        private double ActualFlow
+        {
+            get { return !PumpOn ? 0 : HeldPressure != null ? Math.Min(10, HeldPressure.Value / FlowResistance) : Flow; }
         }
 
         public bool PumpOn { get; private set; }
@@ -40,16 +64,16 @@ namespace LicopModuleStandIn
         public double CompositionB { get; private set; }
         private readonly DateTime mStart = DateTime.UtcNow;
 
-        private double Pressure { get { return PumpOn ? Flow * Resistance : 0; } }
+        private double Pressure { get { return ActualFlow * FlowResistance; } }
 
         /// <summary>The piston's place in its stroke, 0 (bottom) to 1 (top) and back, while the pump pumps.</summary>
         private double Piston
         {
             get
             {
-                if (!PumpOn || Flow <= 0)
+                if (ActualFlow <= 0)
                     return 0;
-                double strokes = (DateTime.UtcNow - mStart).TotalMinutes * Flow * 1000 / Stroke;
+                double strokes = (DateTime.UtcNow - mStart).TotalMinutes * ActualFlow * 1000 / Stroke;
                 return 1 - Math.Abs(1 - 2 * (strokes - Math.Floor(strokes)));
             }
         }
@@ -83,7 +107,13 @@ namespace LicopModuleStandIn
                     CompositionB = Number(argument.Split(',')[0].Trim(), 0, 100);
                     return "";
                 case "COMP?": return CompositionB.ToString("0.0", Invariant) + ",0,0";
-                default: return null;
+                case "KPRS:STRT": HeldPressure = Number(argument.Split(',')[0].Trim(), 0, PressureLimit); return "";
+                case "KPRS:STOP": HeldPressure = null; return "";
+                case "FRMP": FlowRamp = Number(argument, 0, 100); return "";
+                case "FRMP?": return FlowRamp.ToString("0.00", Invariant);
+                case "HIPR": PressureLimit = Number(argument, 0, 600); return "";
+                case "HIPR?": return PressureLimit.ToString("0", Invariant);
+                default: return CommandList(header, argument);
             }
         }
 
@@ -92,11 +122,16 @@ namespace LicopModuleStandIn
             yield return PumpOn ? 2104 : 2100;
         }
 
+        protected override double? SignalValue(int signal)
+        {
+            return signal == 0 ? Pressure : signal == 1 ? Piston * Stroke : (double?)null;
+        }
+
         protected override string Actuals()
         {
             lock (Sync)
                 return string.Format(Invariant, "ACT:FLOW {0:0.000};ACT:PRES {1:0.00};ACT:RIPL {2:0.00};ACT:STRK {3:0};ACT:PUMP {4};ACT:PIST {5:0.000};ACT:VACM {6:0.00}",
-                    PumpOn ? Flow : 0, Pressure, PumpOn ? 1.0 : 0, Stroke, PumpOn ? 1 : 0, Piston, DegasserVacuum);
+                    ActualFlow, Pressure, PumpOn ? 1.0 : 0, Stroke, PumpOn ? 1 : 0, Piston, DegasserVacuum);
         }
 
         protected override IEnumerable<string> HomeValues()

@@ -215,6 +215,10 @@ namespace Agilent.LabDeviceToolkit.LC
 			EPTrace.EventHandler(EPEvent.Procedure);
 			ProgressBar.Finish();
 			TestXML.RESULTS[TestXML.RESULTS.Length - 1].PROCEDURE = Procedure.Steps;
+			// The steps are over: their data acquisition ends here, also when a failed verdict
+			// finishes the test as aborted (which skips the stop of a normal finish).
+			if (PluginDef != null)
+				PluginDef.AbortScript();
 			StopTestAutomationIfRunning();
 		}
 

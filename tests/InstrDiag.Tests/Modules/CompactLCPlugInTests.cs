@@ -97,6 +97,11 @@ namespace InstrDiag.Tests.Modules
             Assert.True(result.TESTSTATUS == TESTSTATUS.Failed, result.TESTSTATUS + " " + result.COMMENT + " " + string.Join(" / ", Dialogs));
             Assert.InRange(double.Parse(Value(result, "Heating rate left"), System.Globalization.CultureInfo.InvariantCulture), 30, 90);
             Assert.Contains(result.PROCEDURE, step => step.STEPNAME == "Evaluate" && step.STEPSTATUS == STEPSTATUS.Done);
+
+            // The failed test ended its data acquisition: the next test records the heater's signals again.
+            Driver.Send(Driver.Modules.Single(m => m.ModuleUniqueIdentifier == HeaterId), "THRM 1");
+            RESULT next = Run(TestSetOf("CompactLC.testset.xml", "_CompactLCHeaterFunctionTest", HeaterId), 40);
+            Assert.True(next.TESTSTATUS == TESTSTATUS.Passed, next.TESTSTATUS + " " + next.COMMENT + " " + string.Join(" / ", Dialogs));
         }
 
         [Fact]
@@ -144,6 +149,41 @@ namespace InstrDiag.Tests.Modules
             Assert.Equal("50", Value(result, "Actual temperature at the upper point"));
             // The heater is switched back off, as it was before the test.
             Assert.False(heater.HeaterOn);
+        }
+
+        [Fact]
+        public void ALSWrongPressureCheckHoldsThePressureThenSwitchesTheSamplerToBypassAtItsFlowAndNamesTheColumn()
+        {
+            // A healthy sampler: its path adds 2 bar per ml/min in mainpass; a second of the list's waits lasts 0.1 s.
+            var sampler = new AutosamplerModule(StandIn, "G4282B", "DEAAL00015") { CommandListSecond = System.TimeSpan.FromSeconds(0.1) };
+            StandIn.Modules.Add(sampler);
+
+            RESULT result = Run(TestSetOf("CompactLC.testset.xml", "_CompactLCALSWrongPressureCheck", "G4282B:DEAAL00015"), 60);
+
+            Assert.True(result.TESTSTATUS == TESTSTATUS.Passed, result.TESTSTATUS + " " + result.COMMENT + " " + string.Join(" / ", Dialogs));
+            Assert.Contains(Dialogs, d => d.Contains("The column is blocked."));
+            // 100 bar on the column (40) and the sampler (2): 2.381 ml/min, kept once the pump stopped holding the pressure.
+            Assert.Equal("2.381", Value(result, "Constant flow"));
+            Assert.Contains("VLVE 2,0,1", sampler.Received);
+            Assert.Contains("NDLE 1,0,0", sampler.Received);
+            // Bypass takes the sampler's 4.8 bar off the pressure: within the limit of 10 bar.
+            Assert.InRange(double.Parse(Value(result, "Pressure difference mainpass to bypass"), System.Globalization.CultureInfo.InvariantCulture), 2, 10);
+            Assert.False(pump.PumpOn, "pump");
+            Assert.Null(pump.HeldPressure);
+        }
+
+        [Fact]
+        public void ALSWrongPressureCheckFailsAndNamesTheNeedleWhenBypassTakesMoreThanTheLimitOffThePressure()
+        {
+            // A blocked needle: the sampler's path adds 20 bar per ml/min in mainpass.
+            var sampler = new AutosamplerModule(StandIn, "G4282B", "DEAAL00015") { CommandListSecond = System.TimeSpan.FromSeconds(0.1), Restriction = 20 };
+            StandIn.Modules.Add(sampler);
+
+            RESULT result = Run(TestSetOf("CompactLC.testset.xml", "_CompactLCALSWrongPressureCheck", "G4282B:DEAAL00015"), 60);
+
+            Assert.True(result.TESTSTATUS == TESTSTATUS.Failed, result.TESTSTATUS + " " + result.COMMENT + " " + string.Join(" / ", Dialogs));
+            Assert.Contains(Dialogs, d => d.Contains("The needle is blocked."));
+            Assert.True(double.Parse(Value(result, "Pressure difference mainpass to bypass"), System.Globalization.CultureInfo.InvariantCulture) > 10);
         }
     }
 }

@@ -1,0 +1,27 @@
+// Stand-in for an LC instrument (see Program.cs): what the 4282 autosampler adds for the Compact
+// LC plug-in's ALS wrong-pressure check: command lists (StandInModule.CommandLists.cs), the
+// injection position (IPOS) and vial (VIAL), and the restriction its flow path adds to the pump's
+// pressure in mainpass (none in bypass, VLVE 2). Not a model of real hardware.
+namespace LicopModuleStandIn
+{
+    public sealed partial class AutosamplerModule
+    {
+        /// <summary>The pressure the sampler's flow path adds in mainpass, bar per ml/min (a blocked needle or seat adds much).</summary>
+        public double Restriction { get; set; } = 2;
+        public int InjectionPosition { get; private set; }
+        public int Vial { get; private set; }
+
+        /// <summary>The restriction the pump's flow meets in the sampler now (bar per ml/min).</summary>
+        public double FlowResistance { get { return Bypassed ? 0 : Restriction; } }
+
+        private string ListCommand(string header, string argument)
+        {
+            switch (header)
+            {
+                case "IPOS": InjectionPosition = (int)Number(argument, 0, 100); return "";
+                case "VIAL": Vial = (int)Number(argument, 0, 10000); return "";
+                default: return CommandList(header, argument);
+            }
+        }
+    }
+}
