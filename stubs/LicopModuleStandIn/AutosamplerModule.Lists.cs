@@ -14,6 +14,9 @@ namespace LicopModuleStandIn
         /// <summary>The restriction the pump's flow meets in the sampler now (bar per ml/min).</summary>
         public double FlowResistance { get { return Bypassed ? 0 : Restriction; } }
 
+        /// <summary>A list comes in one command line.</summary>
+        protected override ushort InputSize { get { return 1024; } }
+
         private string ListCommand(string header, string argument)
         {
             switch (header)

@@ -36,6 +36,9 @@ namespace LicopModuleStandIn
             Channels.Add(new ChannelDef("RDSIGMON", 4, 2048, 0, 0));
         }
 
+        /// <summary>A list comes in one command line.</summary>
+        protected override ushort InputSize { get { return 1024; } }
+
         /// <summary>The pressure KPRS:STRT holds, null while the pump keeps its flow.</summary>
         public double? HeldPressure { get; private set; }
         public double FlowRamp { get; private set; }

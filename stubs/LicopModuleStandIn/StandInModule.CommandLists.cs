@@ -20,6 +20,9 @@ namespace LicopModuleStandIn
         private readonly Dictionary<int, List<string>> mCommandLists = new Dictionary<int, List<string>>();
         private int mCommandListRun;
 
+        /// <summary>The longest command line the module takes (IN); a module that takes a list in one line takes 1024 bytes.</summary>
+        protected virtual ushort InputSize { get { return 256; } }
+
         /// <summary>How long one second of a list's COSY:WAIT lasts.</summary>
         public TimeSpan CommandListSecond { get; set; } = TimeSpan.FromSeconds(1);
         /// <summary>True while a command list runs.</summary>

@@ -60,7 +60,7 @@ namespace LicopModuleStandIn
             Counters = new Dictionary<string, double>();
             Channels = new List<ChannelDef>
             {
-                new ChannelDef("IN", 1, 512, 1, 1024),
+                new ChannelDef("IN", 1, 512, 1, InputSize),
                 new ChannelDef("EV", 4, 256, 0, 0),
                 new ChannelDef("MO", 2, 512, 0, 0),
                 new ChannelDef("LI", 4, 2048, 0, 0),
