@@ -735,8 +735,6 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                                     // IsTemperatureInTargetWindow and EvaluateTemperatureSignal
                                     // count from here, and -1 means not started yet.
                                     this.measurementStartIndex = this.warmUpPhaseEndIndex + this.equilibrationValues.Count;
-
-                                    this.waitForEndOfEquilibrationPhase.Set();
                                 }
                             }
                         }
@@ -761,7 +759,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                                     {
                                         this.TestResult.SET_COMMENT = Strings.ChillerSCTErrorTemperatureTooLowToStartTheTest;
                                         this.TestStatus = TESTSTATUS.Failed;
-                                        return;
+                                        break;
                                     }
                                     
                                     // Only the first value of that first packet is used, because
@@ -777,6 +775,9 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                                     this.waitForTemperatureReached = true;
                                 }
                             }
+                            // The wait for the end of equilibration ends only once the first checkpoint
+                            // is set (or the start failed), so DoStartCooler sees it.
+                            this.waitForEndOfEquilibrationPhase.Set();
 
                         }
 

@@ -40,12 +40,13 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2.Data
         }
 
         /// <summary>
-        /// Data for any other signal is ignored. Call this only while the signal is active, because
-        /// Info is null after Deactivate.
+        /// Data for any other signal is ignored, and so is data that arrives after Deactivate
+        /// (the device may hand on a block it received before the subscription ended).
         /// </summary>
         internal void AddSignalData(ISignalInfo signal, LCSignalData signalData)
         {
-            if (signal.UniqueId != Info.UniqueId) return;
+            var info = Info;
+            if (info == null || signal.UniqueId != info.UniqueId) return;
 
             if (SignalEpc.X_STEPSpecified == false)
             {
