@@ -1,10 +1,13 @@
 // Stand-in for an LC instrument (see Program.cs): the command lists (COSY) of a module that calls
-// CommandList from its Execute (the Compact LC pump and the 4282 sampler). COSY:NEW n starts list
-// n empty, COSY:ISEQ n,'command', COSY:WAIT n,seconds, COSY:EVNT n,parameter and COSY:REM
-// n,'text' (a remark, it does nothing) add its lines, COSY:RSET drops all lists; STRS n runs list
-// n on a thread of its own: a command runs on the module (one it refuses is passed over), a wait
-// waits its seconds (one second lasts CommandListSecond), an EVNT line sends event EV 300 with its
-// parameter; analysis state 110 while it runs, 111 after. COSY:STOP stops it before its next line.
+// CommandList from its Execute (the Compact LC pump, the 4282 sampler, the binary pump). COSY:NEW n
+// starts list n empty, COSY:ISEQ n,'command', COSY:WAIT n,seconds, COSY:EVNT n,parameter,
+// COSY:SYNC n,parameter and COSY:REM n,'text' (a remark, it does nothing) add its lines; COSY:CLR n
+// empties list n (COSY:CLR n,parameter clears that parameter's event, which each run starts
+// without), COSY:DEL n drops it, COSY:RSET drops all lists; STRS n runs list n on a thread of its
+// own: a command runs on the module (one it refuses is passed over; one that goes on, while
+// CommandListWaits, holds the list), a wait waits its seconds (one second lasts CommandListSecond),
+// an EVNT line sends event EV 300 with its parameter, a SYNC line waits until the list sent that
+// event; analysis state 110 while it runs, 111 after. COSY:STOP stops it before its next line.
 // A line of several list commands ("COSY:NEW 7; COSY:EVNT 7,5000; COSY:ISEQ 7,'vlve 2,0,1'")
 // runs command by command (the command lines of quoted commands are not split by the module).
 using System;
@@ -19,6 +22,7 @@ namespace LicopModuleStandIn
     {
         private readonly Dictionary<int, List<string>> mCommandLists = new Dictionary<int, List<string>>();
         private int mCommandListRun;
+        private int mCommandListNumber;
 
         /// <summary>The longest command line the module takes (IN); a module that takes a list in one line takes 1024 bytes.</summary>
         protected virtual ushort InputSize { get { return 256; } }
@@ -27,6 +31,11 @@ namespace LicopModuleStandIn
         public TimeSpan CommandListSecond { get; set; } = TimeSpan.FromSeconds(1);
         /// <summary>True while a command list runs.</summary>
         public bool CommandListRunning { get; private set; }
+        /// <summary>The lines of the command lists ("ISEQ command", "WAIT seconds", ...), by number.</summary>
+        public IDictionary<int, List<string>> CommandLists { get { return mCommandLists; } }
+
+        /// <summary>A command the running list ran still goes on: the list waits for it.</summary>
+        protected virtual bool CommandListWaits { get { return false; } }
 
         /// <summary>The command list commands (call under the module's lock); null if the header is none of them.</summary>
         protected string CommandList(string header, string argument)
@@ -54,12 +63,28 @@ namespace LicopModuleStandIn
                 case "COSY:ISEQ":
                 case "COSY:WAIT":
                 case "COSY:EVNT":
+                case "COSY:SYNC":
                     List<string> lines;
                     if (args.Length < 2 || !mCommandLists.TryGetValue(ListNumber(args[0]), out lines))
                         throw new ArgumentException(argument);
                     lines.Add(header.Substring(5) + " " + args[1].Trim().Trim('\'', '"'));
                     return "";
                 case "COSY:REM":
+                    return "";
+                case "COSY:CLR":
+                    if (!mCommandLists.TryGetValue(ListNumber(args[0]), out lines))
+                        throw new ArgumentException(argument);
+                    if (args.Length < 2)
+                        lines.Clear();
+                    return "";
+                case "COSY:DEL":
+                    if (!mCommandLists.Remove(ListNumber(args[0])))
+                        throw new ArgumentException(argument);
+                    if (CommandListRunning && ListNumber(args[0]) == mCommandListNumber)
+                    {
+                        mCommandListRun++;
+                        EndCommandList();
+                    }
                     return "";
                 case "COSY:STOP":
                     mCommandListRun++;
@@ -106,6 +131,7 @@ namespace LicopModuleStandIn
             if (CommandListRunning || !mCommandLists.TryGetValue(number, out lines))
                 throw new InvalidOperationException("no list " + number);
             CommandListRunning = true;
+            mCommandListNumber = number;
             int run = ++mCommandListRun;
             Raise("ES", 110, 0);
             List<string> copy = lines.ToList();
@@ -114,17 +140,23 @@ namespace LicopModuleStandIn
 
         private void RunCommandList(int run, List<string> lines)
         {
+            HashSet<long> sent = new HashSet<long>();
             foreach (string line in lines)
             {
                 string kind = line.Substring(0, 4), value = line.Substring(5).Trim();
                 if (kind == "WAIT")
                     Thread.Sleep(TimeSpan.FromTicks((long)(CommandListSecond.Ticks * Number(value, 0, 100000))));
+                while (kind == "SYNC" && !sent.Contains((long)Number(value, 0, 99999)) && run == mCommandListRun)
+                    Thread.Sleep(20);
                 lock (Sync)
                 {
                     if (run != mCommandListRun)
                         return;
                     if (kind == "EVNT")
+                    {
+                        sent.Add((long)Number(value, 0, 99999));
                         Raise("EV", 300, (long)Number(value, 0, 99999));
+                    }
                     else if (kind == "ISEQ")
                     {
                         int space = value.IndexOf(' ');
@@ -140,6 +172,8 @@ namespace LicopModuleStandIn
                         }
                     }
                 }
+                while (kind == "ISEQ" && CommandListWaits && run == mCommandListRun)
+                    Thread.Sleep(20);
             }
             lock (Sync)
                 if (run == mCommandListRun)
