@@ -163,24 +163,46 @@ namespace InstrDiag.Tests.Pumps
             Assert.False(highPressurePump.PumpOn);
         }
 
-        [Fact]
-        public void SteadyInjectCalibrationWritesTheLineOfTheMetersStallPressuresOverItsCurrentToTheSampler()
+        /// <summary>The steady inject calibration of the multisampler (option MULTI_WASH), at the developers' product level, where the operator skips the purge.</summary>
+        private TESTSET SteadyInjectCalibration(MultisamplerModule multisampler)
         {
-            var multisampler = new MultisamplerModule(StandIn, "G7167B", "DEAAC00007") { Options = "MULTI_WASH" };
             StandIn.Modules.Add(multisampler);
             TESTSET testSet = PumpTest("_SteadyInjectCalibration", "G7167B:DEAAC00007");
-            // at the developers' product level the operator may skip the purge
             var level = new System.Xml.XmlDocument().CreateElement("LEVEL");
             level.AppendChild(level.OwnerDocument.CreateElement("CURRENT_PRODUCTLEVEL")).InnerText = "DEV";
             testSet.Tests[0].PRIVATEDATA = new PRIVATEDATA { Any = new[] { level } };
             Answers["Do 1min (5ml/min) purge"] = DialogResult.No;
+            return testSet;
+        }
 
-            RESULT result = Run(testSet, 120);
+        [Fact]
+        public void SteadyInjectCalibrationWritesTheLineOfTheMetersStallPressuresOverItsCurrentToTheSampler()
+        {
+            var multisampler = new MultisamplerModule(StandIn, "G7167B", "DEAAC00007") { Options = "MULTI_WASH" };
+
+            RESULT result = Run(SteadyInjectCalibration(multisampler), 120);
 
             Assert.True(result.TESTSTATUS == TESTSTATUS.Passed, result.TESTSTATUS + " " + result.COMMENT + " " + string.Join(" / ", Dialogs));
             // 200 bar a count above one count: 200000 mbar a count from -200000 mbar
             Assert.Equal(new[] { 200000, -200000 }, multisampler.SteadyInjectCalibration);
             Assert.Equal(new[] { 40, 0 }, multisampler.PrecompressSpeed);
+            Assert.Equal(0, multisampler.MeterPosition);
+            Assert.Equal(0, highPressurePump.OutletValve);
+        }
+
+        [Fact]
+        public void SteadyInjectCalibrationWhoseMeterRunsToItsEndWithoutPressureFailsAndRestoresTheModules()
+        {
+            // the valve closes the meter's path at another angle than the one its type gives the calibration
+            var multisampler = new MultisamplerModule(StandIn, "G7167B", "DEAAC00007") { Options = "MULTI_WASH", BlockingAngle = 210 };
+
+            RESULT result = Run(SteadyInjectCalibration(multisampler), 120);
+
+            Assert.True(result.TESTSTATUS == TESTSTATUS.Failed, result.TESTSTATUS + " " + result.COMMENT + " " + string.Join(" / ", Dialogs));
+            Assert.Equal(Text("Agilent.LabDeviceToolkit.LC.Pumps2.Strings", "MultiSamplerSteadyInject_FailedToPressurize"), result.COMMENT);
+            Assert.Null(multisampler.SteadyInjectCalibration);
+            Assert.Equal(new[] { 40, 0 }, multisampler.PrecompressSpeed);
+            Assert.Null(multisampler.ValveAngle);
             Assert.Equal(0, multisampler.MeterPosition);
             Assert.Equal(0, highPressurePump.OutletValve);
         }
