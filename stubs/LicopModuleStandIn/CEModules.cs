@@ -13,84 +13,39 @@ using System.Threading;
 namespace LicopModuleStandIn
 {
     /// <summary>
-    /// What both CE modules share: command sequences (COSY:NEW, ISEQ, EVNT, WAIT, STRT/STRS, STOP,
-    /// DEL, RSET) that run their commands in order (analysis state 110 while one runs, 111 after)
-    /// and report event 300 with the EVNT parameter,
-    /// the analysis state (STAT?, ABRT/STOP report event 129) and "~ev" (an event of the caller's
-    /// choice: ~ev "V",99999,42 sends event EV 99999 with parameter 42), and the signal monitor
-    /// (channel RDSIGMON, see StandInModule.SignalMonitor.cs).
+    /// What both CE modules share: command sequences (StandInModule.CommandLists.cs; a line runs
+    /// until what it set under way, a lifter's movement or the high voltage, has ended),
+    /// the analysis state (STAT?, ABRT/STOP report event 129 and stop the sequence) and "~ev" (an
+    /// event of the caller's choice: ~ev "V",99999,42 sends event EV 99999 with parameter 42), and
+    /// the signal monitor (channel RDSIGMON, see StandInModule.SignalMonitor.cs).
     /// </summary>
     public abstract partial class CEModuleBase : StandInModule
     {
-        private readonly Dictionary<int, List<string>> mSequences = new Dictionary<int, List<string>>();
-        private readonly HashSet<int> mStopped = new HashSet<int>();
-
         protected CEModuleBase(StandInServer server, string type, string serial) : base(server, type, serial)
         {
             NotReadyBits = 0;
             Channels.Add(new ChannelDef("RDSIGMON", 4, 2048, 0, 0));
         }
 
-        /// <summary>True while a sequence runs (an analysis).</summary>
-        public bool Running { get; private set; }
-
         protected override string Execute(string header, string argument)
         {
-            string[] args = argument.Split(new[] { ',' }, 2);
             switch (header)
             {
                 case "~EV":
                     string[] ev = argument.Split(',');
                     Raise("E" + ev[0].Trim('"', ' '), (int)Number(ev[1], 0, 99999), (long)Number(ev[2], long.MinValue, long.MaxValue));
                     return "";
-                case "STAT?": return Quote(Running ? "RUN" : "NO_ANALYSIS");
-                case "COSY:STAT?": return Running ? "1" : "0";
+                case "STAT?": return Quote(CommandListRunning ? "RUN" : "NO_ANALYSIS");
                 case "ABRT":
                 case "STOP":
-                    lock (mSequences)
-                        mStopped.UnionWith(mSequences.Keys);
                     Raise("ES", 129, 0);
+                    StopCommandList();
                     return "";
                 case "RSET":
-                case "COSY:RSET":
-                    lock (mSequences)
-                    {
-                        mStopped.UnionWith(mSequences.Keys);
-                        mSequences.Clear();
-                    }
-                    return header == "RSET" ? Reset() : "";
-                case "COSY:NEW":
-                    lock (mSequences)
-                        mSequences[Sequence(args[0])] = new List<string>();
-                    return "";
-                case "COSY:DEL":
-                    lock (mSequences)
-                        mSequences.Remove(Sequence(args[0]));
-                    return "";
-                case "COSY:ISEQ":
-                case "COSY:EVNT":
-                case "COSY:WAIT":
-                    lock (mSequences)
-                    {
-                        int number = Sequence(args[0]);
-                        if (!mSequences.ContainsKey(number))
-                            mSequences[number] = new List<string>();
-                        mSequences[number].Add(header + " " + (args.Length > 1 ? args[1].Trim().Trim('"') : ""));
-                    }
-                    return "";
-                case "COSY:REPT":
-                case "COSY:ERPT":
-                    return "";
-                case "COSY:STRT":
-                case "STRS":
-                    RunSequence(Sequence(args[0]));
-                    return "";
-                case "COSY:STOP":
-                    lock (mSequences)
-                        mStopped.Add(Sequence(args[0]));
-                    return "";
+                    CommandList("COSY:RSET", "");
+                    return Reset();
                 default:
-                    return null;
+                    return CommandList(header, argument);
             }
         }
 
@@ -104,72 +59,13 @@ namespace LicopModuleStandIn
         /// <summary>The actions (movements, ignitions) that are under way.</summary>
         private int mPending;
 
-        /// <summary>Stops the running command sequences before their next line.</summary>
-        protected void StopSequences()
-        {
-            lock (mSequences)
-                mStopped.UnionWith(mSequences.Keys);
-        }
-
         /// <summary>True while the last command of a sequence still takes its time (the sequence waits for it).</summary>
         protected virtual bool Busy { get { return false; } }
 
+        protected override bool CommandLineBusy { get { return Busy || mPending > 0; } }
+
         /// <summary>RSET: the module's own state back to its start.</summary>
         protected abstract string Reset();
-
-        private int Sequence(string argument)
-        {
-            int number = (int)Number(argument.Trim(), 1, 99999);
-            return number;
-        }
-
-        /// <summary>Runs the sequence's lines in order on a thread of its own; a WAIT line waits its seconds, a command its movement.</summary>
-        private void RunSequence(int number)
-        {
-            List<string> lines;
-            if (Running)
-                throw new InvalidOperationException();
-            lock (mSequences)
-            {
-                if (!mSequences.TryGetValue(number, out lines))
-                    throw new InvalidOperationException();
-                lines = lines.ToList();
-                mStopped.Remove(number);
-            }
-            Running = true;
-            Raise("ES", 110, 0);
-            new Thread(() =>
-            {
-                foreach (string line in lines)
-                {
-                    lock (mSequences)
-                        if (mStopped.Contains(number))
-                            break;
-                    int space = line.IndexOf(' ');
-                    string kind = line.Substring(0, space), value = line.Substring(space + 1);
-                    if (kind == "COSY:WAIT")
-                        Thread.Sleep((int)(Number(value, 0, 100000) * 1000));
-                    else if (kind == "COSY:EVNT")
-                        Raise("EV", 300, (long)Number(value, 0, 99999));
-                    else
-                    {
-                        int blank = value.IndexOf(' ');
-                        lock (Sync)
-                            Execute((blank < 0 ? value : value.Substring(0, blank)).ToUpperInvariant(), blank < 0 ? "" : value.Substring(blank + 1).Trim());
-                        // A line runs until what it set under way (a lifter's movement, the high voltage) has ended.
-                        while (Busy || mPending > 0)
-                        {
-                            lock (mSequences)
-                                if (mStopped.Contains(number))
-                                    break;
-                            Thread.Sleep(10);
-                        }
-                    }
-                }
-                Running = false;
-                Raise("ES", 111, 0);
-            }) { IsBackground = true }.Start();
-        }
     }
 
     /// <summary>
@@ -531,7 +427,7 @@ namespace LicopModuleStandIn
                         if (Tray[inlet] == 0 || Tray[outlet] == 0)
                         {
                             Raise("EE", Tray[inlet] == 0 ? 15969 : 15970, 0);
-                            StopSequences();
+                            StopCommandList();
                             return "";
                         }
                         FlushedSeconds += seconds;

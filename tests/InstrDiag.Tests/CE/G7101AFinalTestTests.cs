@@ -137,7 +137,7 @@ namespace InstrDiag.Tests.CE
             Assert.True(result.TESTSTATUS == TESTSTATUS.Passed, result.TESTSTATUS + ": " + result.COMMENT);
             Assert.Equal("The instrument is ready for shipment", result.COMMENT);
             Assert.Equal(0, ce.PressureControl);
-            Assert.False(ce.Running);
+            Assert.False(ce.CommandListRunning);
         }
 
         [Fact]
