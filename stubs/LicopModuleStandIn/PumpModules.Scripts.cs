@@ -157,7 +157,7 @@ namespace LicopModuleStandIn
             yield return PumpOn ? 2104 : 2100;
         }
 
-        protected override bool CommandListWaits { get { lock (Sync) return mWaitPressure != null || mLeakDue.HasValue; } }
+        protected override bool CommandLineBusy { get { lock (Sync) return mWaitPressure != null || mLeakDue.HasValue; } }
 
         /// <summary>Ends the keep-pressure time, a wait for the pressure and a leak measurement.</summary>
         protected override void TickModule(DateTime now)
