@@ -60,6 +60,9 @@ namespace InstrDiag.Tests.Samplers
             return testSet;
         }
 
+        /// <summary>Whether the operator skips the auto referencing that a list of prerequisites offers.</summary>
+        private static bool skipAutoReferencing;
+
         /// <summary>Answers each message box of the run: the given action for the first one whose text holds the key, else OK.</summary>
         private static Timer Operator(params Tuple<string, Action>[] actions)
         {
@@ -92,6 +95,8 @@ namespace InstrDiag.Tests.Samplers
                     CheckedListBox prerequisites = All(form).OfType<CheckedListBox>().Single();
                     for (int i = 0; i < prerequisites.Items.Count; i++)
                         prerequisites.SetItemChecked(i, true);
+                    if (skipAutoReferencing)
+                        All(form).OfType<CheckBox>().Single(c => c.Text == "Skip the auto referencing").Checked = true;
                     ((Button)form.AcceptButton).PerformClick();
                 }
             };
@@ -372,28 +377,56 @@ namespace InstrDiag.Tests.Samplers
         }
 
         [Fact]
-        public void SampleHandlerFunctionTestEndsOnTheSamplersErrorReply()
+        public void SampleHandlerFunctionTestMeasuresTheTransportsBlocksAndChecksTheDriveEncoders()
         {
-            // The multisampler of the stand-in has no sample handler to move (TRANS:~MOVE): it refuses the first move.
-            var multisampler = new MultisamplerModule(standIn, "G7167B", "DEAAC00007");
+            // The sample handler needs firmware 07.23 or later; the operator skips the auto referencing.
+            var multisampler = new MultisamplerModule(standIn, "G7167B", "DEAAC00007") { Firmware = "D.07.38" };
             standIn.Modules.Add(multisampler);
+            RESULT result = RunSampleHandlerFunctionTest();
+
+            Assert.Equal(TESTSTATUS.Passed, result.TESTSTATUS);
+            Func<string, string> value = name => result.NAMEDVALUES.Single(v => v.NAME == name).NAMEDVALUE_VALUE;
+            // zero points: where X and Y stall beyond home; Y beside the reference vial space (x 0) and over it (x -100)
+            Assert.Equal(1.15, double.Parse(value("X home pos"), System.Globalization.CultureInfo.InvariantCulture), 3);
+            Assert.Equal(0.85, double.Parse(value("Y home pos"), System.Globalization.CultureInfo.InvariantCulture), 3);
+            Assert.Equal(-220.85, double.Parse(value("Y x minus150"), System.Globalization.CultureInfo.InvariantCulture), 3);
+            Assert.Equal(-195.5, double.Parse(value("Y x minus100"), System.Globalization.CultureInfo.InvariantCulture), 3);
+            Assert.Equal("RA00001234", value("Robot assy serial"));
+            Assert.Equal(23.5, double.Parse(value("Temp sensor1"), System.Globalization.CultureInfo.InvariantCulture), 3);
+            Assert.Contains("SERVICE:TRANS:INIT", multisampler.Received);
+            Assert.Equal(new double[4], multisampler.Axes);
+        }
+
+        [Fact]
+        public void SampleHandlerFunctionTestEndsOnADriveWhoseEncoderMissesSteps()
+        {
+            var multisampler = new MultisamplerModule(standIn, "G7167B", "DEAAC00007") { Firmware = "D.07.38" };
+            multisampler.EncoderFaults[0] = true;
+            standIn.Modules.Add(multisampler);
+            RESULT result = RunSampleHandlerFunctionTest();
+
+            Assert.Equal(TESTSTATUS.Done, result.TESTSTATUS);
+            Assert.Equal("Friction Test Comment Evaluation Failed", result.COMMENT);
+            Assert.StartsWith("Friction Test Comment Drive Encoder Errorneous: ", result.NAMEDVALUES.Single(v => v.NAME == "Evaluation result drive encoders").NAMEDVALUE_VALUE);
+            Assert.Contains("DRIVE:~ENCE:RSET 0", multisampler.Received);
+        }
+
+        private RESULT RunSampleHandlerFunctionTest()
+        {
             var handlerDriver = new IxteVexDevDrv { Connection = new AgilentNETLICOPConnector { Address = "127.0.0.1:" + standIn.Port } };
             Assert.True(handlerDriver.Connection.Connect());
             string folder = PlugInBuilder.NewFolder();
-            RESULT result;
+            skipAutoReferencing = true;
             try
             {
                 // the operator confirms the prerequisites (see Operator)
-                result = Run(handlerDriver, SamplerTest("HoudiniSampleHandlerFunctionTest", "G7167B:DEAAC00007", folder), folder, null);
+                return Run(handlerDriver, SamplerTest("HoudiniSampleHandlerFunctionTest", "G7167B:DEAAC00007", folder), folder, null);
             }
             finally
             {
+                skipAutoReferencing = false;
                 handlerDriver.Connection.Disconnect();
             }
-
-            Assert.Equal(TESTSTATUS.Failed, result.TESTSTATUS);
-            Assert.Equal("Friction Test Device Error: Unknown command, 1", result.COMMENT);
-            Assert.Equal("Yes", result.NAMEDVALUES.Single(v => v.NAME == "Store auto ref").NAMEDVALUE_VALUE);
         }
 
         [Fact]
