@@ -33,6 +33,17 @@ namespace LicopModuleStandIn
     /// temperature, humidity, temperature, humidity; "n,value*100"), ACT:BTMP? the board
     /// temperature; TIME? the module's clock; HPS:~AMPS:DFLT, ~HPS:TONE, ~HPS:AR:CHECK, ~HPS:HALL
     /// and LGHT are taken.
+    /// Auto referencing: SAMPLER:AUTOREF w (w 1: with the wash port) touches the reference pin,
+    /// each needle's park station (needle 2 always, needle 1 with option DUAL_NEEDLE:
+    /// NEEDLE:~EXIST? n "n,0|1") and the hotel's 8 floors by 2 rooms, finds how far each sits from
+    /// its CAD place (its Deviation) and stores that as its offset (events 25090 pin, 25093 each
+    /// needle, 25096 hotel, 25032 done; clears the not-ready "auto referencing required"). The
+    /// stored offsets: HPS:GEO:OFFSET:LOBBY? (pin) "x,y,z", :NEEDLE? n "n,x,y,z", :HOTEL? f,r
+    /// "f,r,x,y,z", :WASH?; CAD places HPS:GEO:~ABS:POS? 'name' "name,x,y,z". Diagnosis buffers
+    /// AR_NDLE_REPO (per needle: time, 0, needle, offset x, y, z, then the park station's heights
+    /// and motor currents), TPPIN (time, touch position, RP_POS_X_LEFT|RIGHT, RP_POS_Y_FRONT|BACK)
+    /// and AR_WASH_VALIDATE. ACT:CNT? "name" the counters: the distance (m) each axis and motor
+    /// moved (ADISX|Y|Z1|Z2|A|B), hotel accesses (HPAC), needle homes (NCNT1|2), seat contacts (SCNT1|2).
     /// </summary>
     public sealed partial class MultisamplerModule
     {
@@ -72,6 +83,107 @@ namespace LicopModuleStandIn
 
         /// <summary>A fault of a motor's encoder: each move of the motor counts a missed step (the encoder diagnosis' sixth field).</summary>
         public bool[] EncoderFaults { get; } = new bool[4];
+
+        /// <summary>The CAD places of the reference pin, the needle park station and the hotel.</summary>
+        public Dictionary<string, double[]> CadPlaces { get; } = new Dictionary<string, double[]>
+        {
+            { "REF_BASE_PIN_VIRT", new[] { -150.0, -180.0, -60.0 } },
+            { "REF_NEEDLE_HOLDER_PARK_LEFT", new[] { -280.0, -10.0, -45.0 } },
+            { "REF_HOTEL", new[] { -20.0, -40.0, -30.0 } },
+        };
+
+        /// <summary>How far each part sits from its CAD place (x, y, z mm): "LOBBY" (pin), "NEEDLE n", "HOTEL f,r", "WASH".</summary>
+        public Dictionary<string, double[]> Deviation { get; } = new Dictionary<string, double[]>
+        {
+            { "LOBBY", new[] { 0.12, -0.08, 0.05 } },
+            { "NEEDLE 1", new[] { 0.21, 0.04, -0.11 } },
+            { "NEEDLE 2", new[] { -0.06, 0.15, 0.09 } },
+            { "WASH", new[] { 0.3, -0.2, 0.1 } },
+        };
+
+        /// <summary>The offsets auto referencing stored, by the same names as Deviation.</summary>
+        public Dictionary<string, double[]> StoredOffsets { get; } = new Dictionary<string, double[]>();
+
+        private readonly List<string> mNeedleRepo = new List<string>();
+        private readonly List<string> mPinTouches = new List<string>();
+
+        private bool NeedleExists(int needle)
+        {
+            return needle == 2 || (Options ?? "").Contains("DUAL_NEEDLE");
+        }
+
+        private double[] DeviationOf(string part)
+        {
+            double[] deviation;
+            if (Deviation.TryGetValue(part, out deviation))
+                return deviation;
+            // a hotel room: the hotel's frame tilts a little from floor to floor
+            string[] place = part.Substring(6).Split(',');
+            int floor = int.Parse(place[0], Invariant), room = int.Parse(place[1], Invariant);
+            return new[] { 0.02 * floor, -0.01 * room, 0.015 * floor };
+        }
+
+        private string Offset(string part)
+        {
+            double[] offset;
+            if (!StoredOffsets.TryGetValue(part, out offset))
+                offset = new double[3];
+            return string.Join(",", offset.Select(v => v.ToString("0.000", Invariant)));
+        }
+
+        private void AutoReference(bool washPort)
+        {
+            long now = (long)(DateTime.UtcNow - new DateTime(1970, 1, 1)).TotalSeconds;
+            double[] pin = DeviationOf("LOBBY");
+            double[] cadPin = CadPlaces["REF_BASE_PIN_VIRT"];
+            StoredOffsets["LOBBY"] = pin.ToArray();
+            // the pin (2 mm across) touched from each side
+            mPinTouches.Clear();
+            mPinTouches.Add(string.Format(Invariant, "{0},{1:0.000},RP_POS_X_LEFT", now, cadPin[0] + pin[0] - 1));
+            mPinTouches.Add(string.Format(Invariant, "{0},{1:0.000},RP_POS_X_RIGHT", now, cadPin[0] + pin[0] + 1));
+            mPinTouches.Add(string.Format(Invariant, "{0},{1:0.000},RP_POS_Y_FRONT", now, cadPin[1] + pin[1] - 1));
+            mPinTouches.Add(string.Format(Invariant, "{0},{1:0.000},RP_POS_Y_BACK", now, cadPin[1] + pin[1] + 1));
+            Raise("EF", 25090, 0);
+            double[] park = CadPlaces["REF_NEEDLE_HOLDER_PARK_LEFT"];
+            foreach (int needle in new[] { 1, 2 }.Where(NeedleExists))
+            {
+                double[] deviation = DeviationOf("NEEDLE " + needle);
+                StoredOffsets["NEEDLE " + needle] = deviation.ToArray();
+                double z = park[2] + deviation[2];
+                // heights (mm) where Z1 stalls on the park station, the blocks of Z2, where the needle is fetched
+                // and touches the seat, and the spring; the motor currents (mA) there
+                mNeedleRepo.Add(string.Join(",", new object[] { now, 0, needle, deviation[0], deviation[1], deviation[2],
+                    z - 2, z - 12.5, z + 12.5, z - 1, z - 11, z - 3.5, 310, z - 4, 180, 420, z - 2.1, 510 }
+                    .Select(v => string.Format(Invariant, v is double ? "{0:0.000}" : "{0}", v))));
+                Raise("EF", 25093, needle);
+            }
+            for (int floor = 1; floor <= 8; floor++)
+                for (int room = 1; room <= 2; room++)
+                    StoredOffsets[string.Format(Invariant, "HOTEL {0},{1}", floor, room)] = DeviationOf(string.Format(Invariant, "HOTEL {0},{1}", floor, room)).ToArray();
+            Raise("EF", 25096, 0);
+            if (washPort)
+                StoredOffsets["WASH"] = DeviationOf("WASH").ToArray();
+            SetNotReady(AutoReferencingBit, false);
+            Raise("EF", 25032, 0);
+        }
+
+        protected override DiagBuffer TestRows(string name)
+        {
+            switch (name)
+            {
+                case "AR_NDLE_REPO": return new DiagBuffer(mNeedleRepo, 0, 0);
+                case "TPPIN": return new DiagBuffer(mPinTouches, 0, 0);
+                case "AR_WASH_VALIDATE": return StoredOffsets.ContainsKey("WASH") ? new DiagBuffer(new[] { "WASH," + Offset("WASH") }, 0, 0) : null;
+                default: return null;
+            }
+        }
+
+        private void Count(string counter, double amount)
+        {
+            double value;
+            Counters.TryGetValue(counter, out value);
+            Counters[counter] = value + amount;
+        }
 
         protected override string UnitCommand(string header, string argument)
         {
@@ -163,8 +275,48 @@ namespace LicopModuleStandIn
                     }
                 case "ACT:AXIS?": return string.Join(",", Axes.Select(a => a.ToString("0.000", Invariant)));
                 case "NEEDLE:TO:HOME":
+                    Count("NCNT" + NeedleUse.ToString(Invariant), 1);
                     After(200, () => Raise("EF", 25020, 0));
                     return "";
+                case "NEEDLE:~EXIST?":
+                    {
+                        int needle = (int)Number(argument, 1, 2);
+                        return string.Format(Invariant, "{0},{1}", needle, NeedleExists(needle) ? 1 : 0);
+                    }
+                case "SAMPLER:AUTOREF":
+                    {
+                        bool washPort = Number(argument, 0, 1) == 1;
+                        // touching every part takes the robot a while
+                        After(1500, () => AutoReference(washPort));
+                        return "";
+                    }
+                case "HPS:GEO:OFFSET:LOBBY?": return Offset("LOBBY");
+                case "HPS:GEO:OFFSET:WASH?": return Offset("WASH");
+                case "HPS:GEO:OFFSET:NEEDLE?":
+                    {
+                        int needle = (int)Number(argument, 1, 2);
+                        return needle.ToString(Invariant) + "," + Offset("NEEDLE " + needle);
+                    }
+                case "HPS:GEO:OFFSET:HOTEL?":
+                    {
+                        if (values.Length != 2)
+                            throw new ArgumentException(argument);
+                        int floor = (int)Number(values[0], 1, 8), room = (int)Number(values[1], 1, 2);
+                        return string.Format(Invariant, "{0},{1},{2}", floor, room, Offset(string.Format(Invariant, "HOTEL {0},{1}", floor, room)));
+                    }
+                case "HPS:GEO:~ABS:POS?":
+                    {
+                        double[] place;
+                        if (!CadPlaces.TryGetValue(values[0], out place))
+                            throw new ArgumentException(argument);
+                        return Quote(values[0]) + "," + string.Join(",", place.Select(v => v.ToString("0.000", Invariant)));
+                    }
+                case "ACT:CNT?":
+                    {
+                        double count;
+                        Counters.TryGetValue(values[0], out count);
+                        return Quote(values[0]) + "," + count.ToString(count % 1 == 0 ? "0" : "0.000", Invariant);
+                    }
                 case "PALETTE:HOME":
                     After(200, () => Raise("EF", 25023, 0));
                     return "";
@@ -213,6 +365,13 @@ namespace LicopModuleStandIn
             double way = target.Select((t, i) => Math.Abs(t - from[i])).Max();
             After(50 + (int)(way / TransportSpeed * 1000), () =>
             {
+                string[] axisNames = { "X", "Y", "Z1", "Z2" }, motorNames = { "A", "B", "Z1", "Z2" };
+                for (int i = 0; i < 4; i++)
+                {
+                    Count("ADIS" + axisNames[i], Math.Abs(target[i] - from[i]) / 1000);
+                    if (i < 2)
+                        Count("ADIS" + motorNames[i], Math.Abs(DrivePosition(i, target) - DrivePosition(i, from)) / 1000);
+                }
                 foreach (int drive in Enumerable.Range(0, 4).Where(d => DrivePosition(d, from) != DrivePosition(d, target)))
                 {
                     mIndexPulses[drive]++;

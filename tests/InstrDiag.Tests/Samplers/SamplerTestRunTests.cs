@@ -379,10 +379,10 @@ namespace InstrDiag.Tests.Samplers
         [Fact]
         public void SampleHandlerFunctionTestMeasuresTheTransportsBlocksAndChecksTheDriveEncoders()
         {
-            // The sample handler needs firmware 07.23 or later; the operator skips the auto referencing.
+            // The sample handler needs firmware 07.23 or later.
             var multisampler = new MultisamplerModule(standIn, "G7167B", "DEAAC00007") { Firmware = "D.07.38" };
             standIn.Modules.Add(multisampler);
-            RESULT result = RunSampleHandlerFunctionTest();
+            RESULT result = RunSampleHandlerFunctionTest(false);
 
             Assert.Equal(TESTSTATUS.Passed, result.TESTSTATUS);
             Func<string, string> value = name => result.NAMEDVALUES.Single(v => v.NAME == name).NAMEDVALUE_VALUE;
@@ -395,6 +395,13 @@ namespace InstrDiag.Tests.Samplers
             Assert.Equal(23.5, double.Parse(value("Temp sensor1"), System.Globalization.CultureInfo.InvariantCulture), 3);
             Assert.Contains("SERVICE:TRANS:INIT", multisampler.Received);
             Assert.Equal(new double[4], multisampler.Axes);
+            // auto referencing (with the wash port): the offsets it stored, read back from the sampler
+            Assert.Contains("SAMPLER:AUTOREF 1", multisampler.Received);
+            Assert.Equal("Friction Test Evaluation Passed", value("Evaluation state auto ref"));
+            Assert.Equal(0.12, double.Parse(value("Ref pin x"), System.Globalization.CultureInfo.InvariantCulture), 3);
+            Assert.Equal(0.15, double.Parse(value("Needle park offset y right"), System.Globalization.CultureInfo.InvariantCulture), 3);
+            Assert.Equal(-150.88, double.Parse(value("Rphp x left"), System.Globalization.CultureInfo.InvariantCulture), 3);
+            Assert.Equal("1", value("Info hotel ar written"));
         }
 
         [Fact]
@@ -403,7 +410,8 @@ namespace InstrDiag.Tests.Samplers
             var multisampler = new MultisamplerModule(standIn, "G7167B", "DEAAC00007") { Firmware = "D.07.38" };
             multisampler.EncoderFaults[0] = true;
             standIn.Modules.Add(multisampler);
-            RESULT result = RunSampleHandlerFunctionTest();
+            // the operator skips the auto referencing
+            RESULT result = RunSampleHandlerFunctionTest(true);
 
             Assert.Equal(TESTSTATUS.Done, result.TESTSTATUS);
             Assert.Equal("Friction Test Comment Evaluation Failed", result.COMMENT);
@@ -411,12 +419,12 @@ namespace InstrDiag.Tests.Samplers
             Assert.Contains("DRIVE:~ENCE:RSET 0", multisampler.Received);
         }
 
-        private RESULT RunSampleHandlerFunctionTest()
+        private RESULT RunSampleHandlerFunctionTest(bool skipAutoReferencing)
         {
             var handlerDriver = new IxteVexDevDrv { Connection = new AgilentNETLICOPConnector { Address = "127.0.0.1:" + standIn.Port } };
             Assert.True(handlerDriver.Connection.Connect());
             string folder = PlugInBuilder.NewFolder();
-            skipAutoReferencing = true;
+            SamplerTestRunTests.skipAutoReferencing = skipAutoReferencing;
             try
             {
                 // the operator confirms the prerequisites (see Operator)
