@@ -44,6 +44,7 @@ namespace LicopModuleStandIn
     /// and motor currents), TPPIN (time, touch position, RP_POS_X_LEFT|RIGHT, RP_POS_Y_FRONT|BACK)
     /// and AR_WASH_VALIDATE. ACT:CNT? "name" the counters: the distance (m) each axis and motor
     /// moved (ADISX|Y|Z1|Z2|A|B), hotel accesses (HPAC), needle homes (NCNT1|2), seat contacts (SCNT1|2).
+    /// HOTEL:SENSE senses the hotel's drawers; then auto referencing is required (not ready bit 21).
     /// </summary>
     public sealed partial class MultisamplerModule
     {
@@ -100,6 +101,9 @@ namespace LicopModuleStandIn
             { "NEEDLE 2", new[] { -0.06, 0.15, 0.09 } },
             { "WASH", new[] { 0.3, -0.2, 0.1 } },
         };
+
+        /// <summary>Whether the sampler sensed the drawers of its hotel (HOTEL:SENSE).</summary>
+        public bool HotelSensed { get; private set; }
 
         /// <summary>The offsets auto referencing stored, by the same names as Deviation.</summary>
         public Dictionary<string, double[]> StoredOffsets { get; } = new Dictionary<string, double[]>();
@@ -283,6 +287,11 @@ namespace LicopModuleStandIn
                         int needle = (int)Number(argument, 1, 2);
                         return string.Format(Invariant, "{0},{1}", needle, NeedleExists(needle) ? 1 : 0);
                     }
+                case "HOTEL:SENSE":
+                    // the drawers found in the hotel are the drawers installed; the auto referencing must follow
+                    HotelSensed = true;
+                    SetNotReady(AutoReferencingBit, true);
+                    return "";
                 case "SAMPLER:AUTOREF":
                     {
                         bool washPort = Number(argument, 0, 1) == 1;

@@ -526,6 +526,36 @@ namespace InstrDiag.Tests.Samplers
         }
 
         [Fact]
+        public void InjectorStepsToolShowsTheOpenBedSamplersScreenAndCarriesOutItsSteps()
+        {
+            var hathi = new HathiSamplerModule(standIn, "G7169A", "DEAAC00009") { ArmPosition = "2,1" };
+            standIn.Modules.Add(hathi);
+            var hathiDriver = new IxteVexDevDrv { Connection = new AgilentNETLICOPConnector { Address = "127.0.0.1:" + standIn.Port } };
+            Assert.True(hathiDriver.Connection.Connect());
+            string folder = PlugInBuilder.NewFolder();
+            try
+            {
+                Run(hathiDriver, SamplerTest("InjectorSteps", "G7169A:DEAAC00009", folder), folder, form =>
+                {
+                    var screen = Screen<Agilent.LabDeviceToolkit.LC.Samplers.HathiSingleAndInjectorStepsUI>(form);
+                    // the injection valve to bypass, then the arm home
+                    RadioButton bypass = All(screen).OfType<RadioButton>().Single(b => b.Name == "fcValveWasteBypassRadioButton");
+                    TestSetRunTests.WaitFor(() => bypass.Enabled, 10);
+                    bypass.PerformClick();
+                    TestSetRunTests.WaitFor(() => hathi.FlowPath == 2, 10);
+                    All(screen).OfType<Button>().Single(b => b.Name == "mHomeButton").PerformClick();
+                });
+            }
+            finally
+            {
+                hathiDriver.Connection.Disconnect();
+            }
+
+            Assert.Equal("0,1", hathi.ArmPosition);
+            Assert.Equal(new[] { "VALVE:BYPASS", "SERVICE:NEEDLE:TO:HOME" }, hathi.Received.Where(c => !c.EndsWith("?")).ToArray());
+        }
+
+        [Fact]
         public void MaintenancePositionsToolShowsTheSamplersScreenAndResetsTheSampler()
         {
             string folder = PlugInBuilder.NewFolder();
@@ -634,6 +664,43 @@ namespace InstrDiag.Tests.Samplers
             Assert.Equal("PRIME:SOLV 1,30,0,0,2,45", multisampler.Received.Single(c => c.StartsWith("PRIME:SOLV ")));
         }
     
+        [Fact]
+        public void MultisamplerPlateAndNeedleControlDetectsTheHotelAndAutoReferencesIt()
+        {
+            var multisampler = new MultisamplerModule(standIn, "G7167B", "DEAAC00007") { Firmware = "D.07.38" };
+            standIn.Modules.Add(multisampler);
+            var hotelDriver = new IxteVexDevDrv { Connection = new AgilentNETLICOPConnector { Address = "127.0.0.1:" + standIn.Port } };
+            Assert.True(hotelDriver.Connection.Connect());
+            try
+            {
+                UIThread.Run(() =>
+                {
+                    using (var form = new Form())
+                    using (var control = new Agilent.LabDeviceToolkit.LC.Samplers.ControlScreenHoudiniPlateAndNeedleConfig())
+                    {
+                        form.Controls.Add(control);
+                        form.Show();
+                        var custom = (Agilent.LabDeviceToolkit.LC.InstrumentControlScreen.IControlScreenCustomControl)control;
+                        LC1100Module module = hotelDriver.Modules.Single(m => m.ModuleType == "G7167B");
+                        custom.Instrument = hotelDriver;
+                        custom.Item = module;
+                        custom.SendSetpoint += (s, e) => { e.ReplyData = hotelDriver.Send(module, e.Instruction); };
+                        custom.PerformQuerySetpoint();
+                        // the dialog senses the hotel, auto references and closes itself
+                        All(control).OfType<Button>().Single(b => b.Name == "detectHotelDrawerConfigurationButton").PerformClick();
+                    }
+                });
+            }
+            finally
+            {
+                hotelDriver.Connection.Disconnect();
+            }
+            Assert.True(multisampler.HotelSensed);
+            Assert.Equal(new[] { "HOTEL:SENSE", "SAMPLER:AUTOREF 1" }, multisampler.Received.Where(c => c.StartsWith("HOTEL") || c.StartsWith("SAMPLER:AUTOREF")).ToArray());
+            Assert.Equal(0.12, multisampler.StoredOffsets["LOBBY"][0], 3);
+            Assert.Equal(0, multisampler.NotReadyBits & (1 << 21));
+        }
+
         [Fact]
         public void VialSamplerLoopCheckShowsAndSetsItsCapillariesAndRestoresThemOnClose()
         {
