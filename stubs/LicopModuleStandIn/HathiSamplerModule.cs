@@ -9,8 +9,9 @@ namespace LicopModuleStandIn
     /// <summary>
     /// Open-bed sampler: LIST "BED_UNITS" lists the units on its bed (drawer, rack, unit type and
     /// its geometry); ACT:ROBOT:POS? where the arm is ("0,1" home, "2,1" waste, "1,1,drawer,rack,
-    /// unit,row,column" over the bed); SERVICE:NEEDLE:TO:HOME and SERVICE:NEEDLE:TO:WASTE move the
-    /// arm (event 33197 once there); VALVE:BYPASS and VALVE:MAINPASS switch the injection valve
+    /// unit,row,column" over the bed, "10,1" where the needle is changed); SERVICE:NEEDLE:TO:HOME,
+    /// :TO:WASTE and :TO:SERVICE move the arm (event 33197 once there); SERVICE:TUBING 0|1 closes
+    /// and opens the needle's tubing (NeedleTubingOpen); VALVE:BYPASS and VALVE:MAINPASS switch the injection valve
     /// (events 33005 bypass, 33006 mainpass once switched), ACT:FLOWPATH:STATE? (1 mainpass, 2 bypass).
     /// </summary>
     public sealed class HathiSamplerModule : StandInModule
@@ -28,6 +29,9 @@ namespace LicopModuleStandIn
 
         /// <summary>Where the arm is: "0,1" home, "2,1" waste.</summary>
         public string ArmPosition { get; set; } = "0,1";
+
+        /// <summary>Whether the needle's tubing is open (SERVICE:TUBING 1) or closed for a needle change (0).</summary>
+        public bool NeedleTubingOpen { get; private set; } = true;
 
         /// <summary>The injection valve's flow path: 1 mainpass, 2 bypass.</summary>
         public int FlowPath { get; private set; } = 1;
@@ -48,10 +52,14 @@ namespace LicopModuleStandIn
             switch (header)
             {
                 case "ACT:ROBOT:POS?": return ArmPosition;
+                case "SERVICE:TUBING":
+                    NeedleTubingOpen = Number(argument, 0, 1) == 1;
+                    return "";
                 case "SERVICE:NEEDLE:TO:HOME":
                 case "SERVICE:NEEDLE:TO:WASTE":
+                case "SERVICE:NEEDLE:TO:SERVICE":
                     {
-                        string position = header.EndsWith("HOME") ? "0,1" : "2,1";
+                        string position = header.EndsWith("HOME") ? "0,1" : header.EndsWith("WASTE") ? "2,1" : "10,1";
                         After(500, () =>
                         {
                             ArmPosition = position;

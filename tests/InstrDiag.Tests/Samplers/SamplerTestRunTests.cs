@@ -556,6 +556,49 @@ namespace InstrDiag.Tests.Samplers
         }
 
         [Fact]
+        public void MaintenancePositionsToolChangesTheNeedleOfAnOpenBedSampler()
+        {
+            var hathi = new HathiSamplerModule(standIn, "G7169A", "DEAAC00009");
+            standIn.Modules.Add(hathi);
+            var hathiDriver = new IxteVexDevDrv { Connection = new AgilentNETLICOPConnector { Address = "127.0.0.1:" + standIn.Port } };
+            Assert.True(hathiDriver.Connection.Connect());
+            string folder = PlugInBuilder.NewFolder();
+            try
+            {
+                Run(hathiDriver, SamplerTest("MaintenancePositions", "G7169A:DEAAC00009", folder), folder, form =>
+                {
+                    var screen = Screen<Agilent.LabDeviceToolkit.LC.Samplers.HathiMaintenancePositionsUI>(form);
+                    All(screen).OfType<ComboBox>().Single(c => c.Name == "changeNeedleComboBox").SelectedIndex = 1;
+                    Button start = All(screen).OfType<Button>().Single(b => b.Name == "startButton");
+                    CheckBox confirmation = All(screen).OfType<CheckBox>().Single(c => c.Name == "confirmationCheckBox");
+                    // start: the arm to waste; next: to where the needle is changed (tubing closed); next: home (tubing open)
+                    foreach (string position in new[] { "2,1", "10,1", "0,1" })
+                    {
+                        // the operator confirms what the hint asks for (the needle's tubing is empty)
+                        TestSetRunTests.WaitFor(() => start.Enabled || (confirmation.Visible && !confirmation.Checked), 20);
+                        if (!start.Enabled)
+                            confirmation.Checked = true;
+                        TestSetRunTests.WaitFor(() => start.Enabled, 20);
+                        start.PerformClick();
+                        TestSetRunTests.WaitFor(() => hathi.ArmPosition == position, 20);
+                        Assert.Equal(position != "10,1", hathi.NeedleTubingOpen);
+                    }
+                    // the change of the needle, the only step, is done
+                    var steps = (Agilent.LabDeviceToolkit.LC.TaskList.TaskListProcedureSteps)typeof(Agilent.LabDeviceToolkit.LC.TaskList.TaskListUI)
+                        .GetField("procedureSteps", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(screen);
+                    TestSetRunTests.WaitFor(() => steps[0].State == Agilent.LabDeviceToolkit.LC.TaskList.ProcedureView.ViewState.OK, 20);
+                    Assert.False(steps.IsAnyStepPending);
+                });
+            }
+            finally
+            {
+                hathiDriver.Connection.Disconnect();
+            }
+
+            Assert.Equal(new[] { "SERVICE:NEEDLE:TO:WASTE", "SERVICE:TUBING 0", "SERVICE:NEEDLE:TO:SERVICE", "SERVICE:TUBING 1", "SERVICE:NEEDLE:TO:HOME" }, hathi.Received.Where(c => c.StartsWith("SERVICE:")).ToArray());
+        }
+
+        [Fact]
         public void MaintenancePositionsToolShowsTheSamplersScreenAndResetsTheSampler()
         {
             string folder = PlugInBuilder.NewFolder();
