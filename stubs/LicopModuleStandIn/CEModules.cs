@@ -175,7 +175,8 @@ namespace LicopModuleStandIn
     /// <summary>
     /// CE module: valves 1..12 (VALVE:SWITCH n,s reports state event 15048 + 2n + s), pressure control
     /// (PRSC 1 builds the system pressure and vacuum, not-ready bits 14 and 15 while they build,
-    /// event 15020 once reached; PRSC 0 and 2 release them; 3 forced ready keeps them; 4 lowers the
+    /// pump state 15021 while it runs, 15020 once reached; the pump valve 1 is open while the pressure builds; PRSC 0 and 2 release them, 0 through
+    /// the release valve 8; 3 forced ready keeps them; 4 lowers the
     /// pressure, the vacuum stays sealed; event 15561 once the system holds what the last PRSC asked;
     /// with the pressure lowered, valves 3 and 4 open let the solvent flush the tubes
     /// (TubesFlushedSeconds); REPL:CLEANTUBES vial,cycles cleans them from that vial on the replenish
@@ -207,6 +208,7 @@ namespace LicopModuleStandIn
         private const int VialHandlerInitializing = 1 << 2, VialHandlerRunning = 1 << 8, PressureBuilding = 1 << 14, VacuumBuilding = 1 << 15, TrayDoor = 1 << 9, TopCover = 1 << 20;
         private double mPressureOffset = 3.5, mVacuumOffset = -2.5;
         private bool mPressureCommandPending;
+        private DateTime mPumpStarted;
         private int mCleanTicksLeft;
         private DateTime mHighVoltageUntil;
         private double mVoltage, mCurrentLimit, mPowerLimit;
@@ -244,6 +246,10 @@ namespace LicopModuleStandIn
         public int Resets { get; private set; }
         public double Pressure { get; private set; }
         public double Vacuum { get; private set; }
+        /// <summary>The replenish level sensing vacuum (mbar, signal 13).</summary>
+        public double LevelVacuum { get; private set; }
+        /// <summary>The injection chamber's pressure (mbar, signal 14).</summary>
+        public double Injection { get; private set; }
         public bool CassetteControl { get; private set; }
         public double CassetteSetpoint { get; private set; }
         public double CassetteTemperature { get; set; }
@@ -428,7 +434,7 @@ namespace LicopModuleStandIn
         /// <summary>False once the tray temperature sensor is unplugged.</summary>
         public bool TraySensorConnected { get; set; } = true;
 
-        /// <summary>The flow of the air valve block's rise (6) and fall (7) valves, in mbar/s of the pressure side.</summary>
+        /// <summary>The flow of the air valve block's rise (6) and fall (7) valves, in mbar/s of the pressure side or the injection chamber.</summary>
         public double RiseValveRate { get; set; } = 30;
         public double FallValveRate { get; set; } = 20;
 
@@ -480,10 +486,21 @@ namespace LicopModuleStandIn
                         return valve + "," + Valves[valve];
                     }
                 case "PRSC":
+                    bool wasOn = PressureOn;
                     PressureControl = (int)Number(argument, 0, 4);
                     mPressureCommandPending = true;
-                    if (PressureControl == 1 && !AtOperatingPressure)
+                    // The control pumps through valve 1 and releases through valve 8: off, it closes the pump valve and opens 8; on, it closes 8.
+                    if (!PressureOn)
+                        SwitchValve(1, 0);
+                    if (PressureControl == 0 || PressureControl == 1)
+                        SwitchValve(8, PressureControl == 0 ? 1 : 0);
+                    // Switched on from released (or short of its pressure), the pump runs (state 15021) until it is there (15020).
+                    if (PressureControl == 1 && (!AtOperatingPressure || !wasOn))
+                    {
                         SetNotReady(PressureBuilding | VacuumBuilding, true);
+                        Raise("ES", 15021, 0);
+                        mPumpStarted = DateTime.UtcNow;
+                    }
                     return "";
                 case "PRSC?":
                 case "ACT:PRSC?": return PressureControl.ToString(Invariant);
@@ -637,7 +654,7 @@ namespace LicopModuleStandIn
         }
 
         /// <summary>
-        /// The signals: 0 the high voltage, 1 its current, 2 its power, 6 its leak current; 11 system pressure, 12 system vacuum, 14 injection and 15 external pressure
+        /// The signals: 0 the high voltage, 1 its current, 2 its power, 6 its leak current; 11 system pressure, 12 system vacuum, 13 replenish level sensing, 14 injection chamber and 15 external pressure
         /// (mbar, as the sensors read them); 22 the tray temperature (a disconnected sensor reads
         /// 62.57), 25 the cassette temperature, 26 and 27 the Peltier element's cold and hot side
         /// (°C, as ACT:PELTIERTEMPERATURE? reads them); 4001 the encoder and 4005 the motor current of
@@ -655,7 +672,8 @@ namespace LicopModuleStandIn
                 case 6: return voltage / 100;
                 case 11: return Pressure + mPressureOffset;
                 case 12: return Vacuum + mVacuumOffset;
-                case 14:
+                case 13: return LevelVacuum;
+                case 14: return Injection;
                 case 15: return Pressure;
                 case 22: return TraySensorConnected ? Ambient : 62.57;
                 case 25: return CassetteTemperature;
@@ -682,6 +700,9 @@ namespace LicopModuleStandIn
             }
         }
 
+        /// <summary>Signals chosen while the monitor runs are sent from then on.</summary>
+        protected override bool RechoosesRunningSignals { get { return true; } }
+
         /// <summary>The CE module's signal monitor sends sample monitor data records.</summary>
         protected override int DataRecordType { get { return 13; } }
 
@@ -702,9 +723,11 @@ namespace LicopModuleStandIn
                 if (PressureOn)
                 {
                     // The pumps drive pressure and vacuum a fifth of the way to their operating
-                    // values each 100 ms tick; the vacuum valve (2) stays open until the vacuum is there.
+                    // values each 100 ms tick; the pump (1) and vacuum valve (2) stay open until they are there.
                     Pressure += (OperatingPressure - Pressure) / 5;
                     Vacuum += (OperatingVacuum - Vacuum) / 5;
+                    if (PressureControl == 1)
+                        SwitchValve(1, Math.Abs(Pressure - OperatingPressure) > 5 ? 1 : 0);
                     int vacuumValve = Math.Abs(Vacuum - OperatingVacuum) > 5 ? 1 : 0;
                     if (PressureControl == 1 && Valves[2] != vacuumValve)
                     {
@@ -731,22 +754,41 @@ namespace LicopModuleStandIn
                 else
                 {
                     // Control off with the system sealed (PRSC 2, 4): both leak slowly to ambient
-                    // (0.1 mbar/s), the pressure release valve (8) or a lowering (4) vents the pressure, the vent
+                    // (0.1 mbar/s), a lowering (4) vents the pressure, the release valve (8) by 2.5 % a tick
+                    // while valve 9 does not close it off, the vent
                     // valve (3) and, slower, the empty valve (4) the vacuum.
                     Pressure -= Math.Sign(Pressure) * Math.Min(Math.Abs(Pressure), 0.01);
                     Vacuum -= Math.Sign(Vacuum) * Math.Min(Math.Abs(Vacuum), 0.01);
-                    if (Valves[8] == 1 || PressureControl == 4)
+                    if (PressureControl == 4)
                         Pressure -= Pressure / 10;
+                    else if (Valves[8] == 1 && Valves[9] == 0)
+                        Pressure -= Pressure / 40;
                 }
+                // The injection chamber vents with valve 9 off; on, with the system held, the rise (6) and fall (7) valves drive it
+                // towards the system pressure and vacuum at their rates; closed, it leaks 0.1 mbar/s.
+                if (Valves[9] == 0)
+                    Injection -= Injection / 5;
+                else if (PressureOn && Valves[6] + Valves[7] > 0)
+                    Injection = Math.Max(Vacuum, Math.Min(Pressure, Injection + (Valves[6] * RiseValveRate - Valves[7] * FallValveRate) / 10));
+                else
+                    Injection -= Math.Sign(Injection) * Math.Min(Math.Abs(Injection), 0.01);
+                // The replenish vial's level sensing line: with a vial on the replenish lifter, valve 5 puts it on the
+                // system vacuum; off, it is open to ambient; it follows by a fifth a tick.
+                LevelVacuum += ((Valves[5] == 1 && Lifters[3] != 0 ? Vacuum : 0) - LevelVacuum) / 5;
+                // The fill valve (3) lets the pressure through to the vacuum side.
                 if (!PressureOn && Valves[3] == 1)
+                {
                     Vacuum -= Vacuum / 5;
+                    Pressure -= Pressure / 20;
+                }
                 else if (!PressureOn && Valves[4] == 1)
                     Vacuum -= Vacuum / 40;
+                // The pump runs a second at least (its start-up).
                 if (PressureControl == 1 && (NotReadyBits & (PressureBuilding | VacuumBuilding)) != 0
-                    && AtOperatingPressure)
+                    && AtOperatingPressure && now - mPumpStarted >= TimeSpan.FromSeconds(1))
                 {
                     SetNotReady(PressureBuilding | VacuumBuilding, false);
-                    Raise("EF", 15020, 0);
+                    Raise("ES", 15020, 0);
                 }
                 if (mPressureCommandPending && (PressureControl == 1 ? AtOperatingPressure
                     : PressureControl == 4 ? Math.Abs(Pressure) < 5 : !PressureOn && Math.Abs(Pressure) < 5 && Math.Abs(Vacuum) < 5))
@@ -798,6 +840,16 @@ namespace LicopModuleStandIn
         }
 
         private bool AtOperatingPressure { get { return Pressure > 0.98 * OperatingPressure && Vacuum < 0.98 * OperatingVacuum; } }
+
+        /// <summary>Switches a valve the module itself drives, with its state event if it changes.</summary>
+        private void SwitchValve(int valve, int state)
+        {
+            if (Valves[valve] != state)
+            {
+                Valves[valve] = state;
+                Raise("ES", 15048 + 2 * valve + state, 0);
+            }
+        }
 
         private string Unload(int lifter)
         {
