@@ -173,7 +173,7 @@ namespace LicopModuleStandIn
     }
 
     /// <summary>
-    /// CE module: valves 1..12 (VALVE:SWITCH n,s reports state event 15048 + 2n + s), pressure control
+    /// CE module: valves 1..13 (VALVE:SWITCH n,s reports state event 15048 + 2n + s), pressure control
     /// (PRSC 1 builds the system pressure and vacuum, not-ready bits 14 and 15 while they build,
     /// pump state 15021 while it runs, 15020 once reached; the pump valve 1 is open while the pressure builds; PRSC 0 and 2 release them, 0 through
     /// the release valve 8; 3 forced ready keeps them; 4 lowers the
@@ -220,7 +220,7 @@ namespace LicopModuleStandIn
             Ambient = 23.5;
             CassetteTemperature = Ambient;
             CassetteSetpoint = 20;
-            Valves = new int[13];
+            Valves = new int[14];
             Tray = new int[51];
             for (int position = 1; position <= 50; position++)
                 Tray[position] = 1;
@@ -248,6 +248,18 @@ namespace LicopModuleStandIn
         public double Vacuum { get; private set; }
         /// <summary>The replenish level sensing vacuum (mbar, signal 13).</summary>
         public double LevelVacuum { get; private set; }
+        /// <summary>
+        /// The pressure the operator's external supply gives and the line's pressure it feeds (mbar, signal 15): fed
+        /// (HPRS_PRESSURE), the line is at once at the supply's pressure, or at Restriction of it through the outlet's
+        /// restriction while valve 12 is open with no vial on the outlet lifter; cut off, it leaks 0.1 mbar/s, and
+        /// loses 10 % each 100 ms through valve 11 (junction valve 10 closed) with no vial on the inlet lifter or
+        /// through valve 12 with none on the outlet lifter.
+        /// </summary>
+        public double ExternalSupply { get; set; } = 950;
+        public double Restriction { get; set; } = 0.66;
+        public double ExternalPressure { get; private set; }
+        private double mSupplyLimit;
+        private bool mSupplyOn;
         /// <summary>The injection chamber's pressure (mbar, signal 14).</summary>
         public double Injection { get; private set; }
         public bool CassetteControl { get; private set; }
@@ -464,6 +476,16 @@ namespace LicopModuleStandIn
             string[] args = argument.Split(',').Select(a => a.Trim()).ToArray();
             switch (header)
             {
+                case "HPRS_PRESSURE":
+                    {
+                        // Above 0 the external supply feeds the line up to that pressure, -1 up to the last one, 0 and -2 cut it off.
+                        int pressure = (int)Number(argument, -2, 10000);
+                        if (pressure > 0)
+                            mSupplyLimit = pressure;
+                        mSupplyOn = pressure > 0 || pressure == -1;
+                        return "";
+                    }
+                case "HPRS_LIFTER": Number(argument, 0, 1); return "";
                 case "CASSETTETEMPERATURECONTROL": CassetteControl = Number(argument, 0, 1) == 1; mSetpointReached = false; return "";
                 case "~CASSETTETEMPERATURE":
                 case "CASSETTETEMPERATURE": CassetteSetpoint = Number(argument, 4, 60); mSetpointReached = false; return "";
@@ -475,14 +497,14 @@ namespace LicopModuleStandIn
                 case "~RDY?": return Quote(NotReadyBits == 0 ? "READY" : "NOT READY " + NotReadyBits.ToString(Invariant));
                 case "VALVE:SWITCH":
                     {
-                        int valve = (int)Number(args[0], 1, 12), state = (int)Number(args[1], 0, 1);
+                        int valve = (int)Number(args[0], 1, 13), state = (int)Number(args[1], 0, 1);
                         Valves[valve] = state;
                         Raise("ES", 15048 + 2 * valve + state, 0);
                         return "";
                     }
                 case "VALVE:GETACTUALSTATE?":
                     {
-                        int valve = (int)Number(args[0], 1, 12);
+                        int valve = (int)Number(args[0], 1, 13);
                         return valve + "," + Valves[valve];
                     }
                 case "PRSC":
@@ -674,7 +696,7 @@ namespace LicopModuleStandIn
                 case 12: return Vacuum + mVacuumOffset;
                 case 13: return LevelVacuum;
                 case 14: return Injection;
-                case 15: return Pressure;
+                case 15: return ExternalPressure;
                 case 22: return TraySensorConnected ? Ambient : 62.57;
                 case 25: return CassetteTemperature;
                 case 26: return PeltierCold;
@@ -772,6 +794,13 @@ namespace LicopModuleStandIn
                     Injection = Math.Max(Vacuum, Math.Min(Pressure, Injection + (Valves[6] * RiseValveRate - Valves[7] * FallValveRate) / 10));
                 else
                     Injection -= Math.Sign(Injection) * Math.Min(Math.Abs(Injection), 0.01);
+                bool inletOpen = Valves[11] == 1 && Valves[10] == 0 && Lifters[1] == 0, outletOpen = Valves[12] == 1 && Lifters[2] == 0;
+                if (mSupplyOn)
+                    ExternalPressure = Math.Min(ExternalSupply, mSupplyLimit) * (inletOpen ? 0 : outletOpen ? Restriction : 1);
+                else if (inletOpen || outletOpen)
+                    ExternalPressure -= ExternalPressure / 10;
+                else
+                    ExternalPressure -= Math.Sign(ExternalPressure) * Math.Min(Math.Abs(ExternalPressure), 0.01);
                 // The replenish vial's level sensing line: with a vial on the replenish lifter, valve 5 puts it on the
                 // system vacuum; off, it is open to ambient; it follows by a fifth a tick.
                 LevelVacuum += ((Valves[5] == 1 && Lifters[3] != 0 ? Vacuum : 0) - LevelVacuum) / 5;

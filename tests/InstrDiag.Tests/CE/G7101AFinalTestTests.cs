@@ -231,6 +231,26 @@ namespace InstrDiag.Tests.CE
         }
 
         [Fact]
+        public void HighPressureHoldsTheExternalSupplysPressureUpToEachValveAndLifterReleasesItThroughTheLiftersAndTheRestrictionDividesIt()
+        {
+            G7101A.G7101AFinalTestBaseClass.UsedVialsList vials = G7101A.G7101AFinalTestBaseClass.UsedVialsList.getInstance();
+            vials["VialN"] = new G7101A.G7101AFinalTestBaseClass.Vial("VialN", 47, "inlet");
+            vials["VialO"] = new G7101A.G7101AFinalTestBaseClass.Vial("VialO", 48, "outlet");
+
+            RESULT result = Run(TestSetOf("_IRPHighPressure", "TimeForTightnessTest", "1"));
+
+            Assert.True(result.TESTSTATUS == TESTSTATUS.Passed, result.TESTSTATUS + ": " + result.COMMENT);
+            // The supply (950 mbar) is below 1000 mbar: the operator is asked to make sure it is applied.
+            Assert.Contains(Dialogs, d => d.Contains(Text("PleaseMakeSureExternalPressure")));
+            Assert.Equal(5, result.NAMEDVALUES.Count(v => v.NAME == Text("ActualExternalPressure") && v.NAMEDVALUE_VALUE == "950.00"));
+            // Released through a lifter, the line loses 10 % each 100 ms: 950 to 100 mbar in 2.2 s.
+            Assert.All(result.NAMEDVALUES.Where(v => v.NAME == Text("ExternalPressureDropRate")), v => Assert.InRange(double.Parse(v.NAMEDVALUE_VALUE, System.Globalization.CultureInfo.InvariantCulture), 300, 450));
+            // The outlet's restriction lets 0.66 of the supply through; the step expects 0.6625 of it.
+            Assert.Equal("2.38", Value(result, Text("DevMeasureCalculatePress")));
+            Assert.Equal(new[] { 0, 0, 0 }, ce.Lifters.Skip(1));
+        }
+
+        [Fact]
         public void AirValveBlockHoldsItsPressureAndFillsThroughTheFallAndRiseValvesAtTheirRates()
         {
             RESULT result = Run(TestSetOf("_IRPAirValveBlock", "TimeForStablePressure", "1", "TimeForTightnessTest", "1"));
