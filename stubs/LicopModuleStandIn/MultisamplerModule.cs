@@ -183,11 +183,10 @@ namespace LicopModuleStandIn
             yield break;
         }
 
-        /// <summary>Its front door is closed (state 25048), and its sample handler's state (SampleHandler.cs).</summary>
+        /// <summary>Its front door is closed (state 25048).</summary>
         protected override IEnumerable<int> StateEvents()
         {
             yield return 25048;
-            yield return mSamplerState;
         }
     }
 }

@@ -197,6 +197,11 @@ namespace LicopModuleStandIn
             return value;
         }
 
+        protected override IEnumerable<int> StateEvents()
+        {
+            yield return mSamplerState;
+        }
+
         private string SampleHandler(string header, string argument)
         {
             string[] values = argument.Split(',').Select(v => v.Trim().Trim('"', '\'')).ToArray();
