@@ -28,7 +28,7 @@ namespace Agilent.LabDeviceToolkit.LC.InstrumentControl
         public string Deactivate { get; }
         public string Unlock { get; }
 
-        public string TagReady => "Ready";
+        public string TagReady => "READY";
         public string TagError => "ERROR";
         public string TagInactive => "INACTIVE";
     }

@@ -81,7 +81,7 @@ namespace LicopModuleStandIn
                 int space = text.IndexOf(' ');
                 string header = space < 0 ? text : text.Substring(0, space);
                 string argument = space < 0 ? "" : text.Substring(space + 1).Trim();
-                if (header.Length > 0 && (Common(header, argument, followUps) ?? Execute(header, argument) ?? UnitCommand(header, argument)) == null)
+                if (header.Length > 0 && (Common(header, argument, followUps) ?? Execute(header, argument)) == null)
                     return null;
             }
             return "";

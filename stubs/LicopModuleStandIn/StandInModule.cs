@@ -169,16 +169,16 @@ namespace LicopModuleStandIn
         /// <summary>Handles one command and returns the reply line; list data goes to the follow-ups.</summary>
         private string Command(string command, List<KeyValuePair<string, byte[]>> followUps)
         {
-            // A command line of several commands joined by ';' (none quoted) runs command by command (Monitor's Commands); a command may end in '!' (cler!).
+            // A command line of several commands joined by ';' (none quoted) runs command by command (Monitor's Commands).
             int space = command.Contains(";") && !command.Contains("\"") && !command.Contains("'") ? -1 : command.IndexOf(' ');
-            string header = (space < 0 ? command : command.Substring(0, space)).ToUpperInvariant().TrimEnd('!');
+            string header = (space < 0 ? command : command.Substring(0, space)).ToUpperInvariant();
             string argument = space < 0 ? "" : command.Substring(space + 1).Trim();
             string echo = header.TrimEnd('?');
             try
             {
                 string value;
                 lock (Sync)
-                    value = Common(header, argument, followUps) ?? Execute(header, argument) ?? UnitCommand(header, argument);
+                    value = Common(header, argument, followUps) ?? Execute(header, argument);
                 if (value == null)
                     return "RE 0001 " + echo;
                 return value.Length == 0 ? "RA 0000 " + echo : "RA 0000 " + echo + " " + value;

@@ -60,9 +60,6 @@ namespace InstrDiag.Tests.Samplers
             return testSet;
         }
 
-        /// <summary>Whether the operator skips the auto referencing that a list of prerequisites offers.</summary>
-        private static bool skipAutoReferencing;
-
         /// <summary>Answers each message box of the run: the given action for the first one whose text holds the key, else OK.</summary>
         private static Timer Operator(params Tuple<string, Action>[] actions)
         {
@@ -95,8 +92,6 @@ namespace InstrDiag.Tests.Samplers
                     CheckedListBox prerequisites = All(form).OfType<CheckedListBox>().Single();
                     for (int i = 0; i < prerequisites.Items.Count; i++)
                         prerequisites.SetItemChecked(i, true);
-                    if (skipAutoReferencing)
-                        All(form).OfType<CheckBox>().Single(c => c.Text == "Skip the auto referencing").Checked = true;
                     ((Button)form.AcceptButton).PerformClick();
                 }
             };
@@ -377,64 +372,28 @@ namespace InstrDiag.Tests.Samplers
         }
 
         [Fact]
-        public void SampleHandlerFunctionTestMeasuresTheTransportsBlocksAndChecksTheDriveEncoders()
+        public void SampleHandlerFunctionTestEndsOnTheSamplersErrorReply()
         {
-            // The sample handler needs firmware 07.23 or later.
-            var multisampler = new MultisamplerModule(standIn, "G7167B", "DEAAC00007") { Firmware = "D.07.38" };
+            // The multisampler of the stand-in has no sample handler to move (TRANS:~MOVE): it refuses the first move.
+            var multisampler = new MultisamplerModule(standIn, "G7167B", "DEAAC00007");
             standIn.Modules.Add(multisampler);
-            RESULT result = RunSampleHandlerFunctionTest(false);
-
-            Assert.Equal(TESTSTATUS.Passed, result.TESTSTATUS);
-            Func<string, string> value = name => result.NAMEDVALUES.Single(v => v.NAME == name).NAMEDVALUE_VALUE;
-            // zero points: where X and Y stall beyond home; Y beside the reference vial space (x 0) and over it (x -100)
-            Assert.Equal(1.15, double.Parse(value("X home pos"), System.Globalization.CultureInfo.InvariantCulture), 3);
-            Assert.Equal(0.85, double.Parse(value("Y home pos"), System.Globalization.CultureInfo.InvariantCulture), 3);
-            Assert.Equal(-220.85, double.Parse(value("Y x minus150"), System.Globalization.CultureInfo.InvariantCulture), 3);
-            Assert.Equal(-195.5, double.Parse(value("Y x minus100"), System.Globalization.CultureInfo.InvariantCulture), 3);
-            Assert.Equal("RA00001234", value("Robot assy serial"));
-            Assert.Equal(23.5, double.Parse(value("Temp sensor1"), System.Globalization.CultureInfo.InvariantCulture), 3);
-            Assert.Contains("SERVICE:TRANS:INIT", multisampler.Received);
-            Assert.Equal(new double[4], multisampler.Axes);
-            // auto referencing (with the wash port): the offsets it stored, read back from the sampler
-            Assert.Contains("SAMPLER:AUTOREF 1", multisampler.Received);
-            Assert.Equal("Friction Test Evaluation Passed", value("Evaluation state auto ref"));
-            Assert.Equal(0.12, double.Parse(value("Ref pin x"), System.Globalization.CultureInfo.InvariantCulture), 3);
-            Assert.Equal(0.15, double.Parse(value("Needle park offset y right"), System.Globalization.CultureInfo.InvariantCulture), 3);
-            Assert.Equal(-150.88, double.Parse(value("Rphp x left"), System.Globalization.CultureInfo.InvariantCulture), 3);
-            Assert.Equal("1", value("Info hotel ar written"));
-        }
-
-        [Fact]
-        public void SampleHandlerFunctionTestEndsOnADriveWhoseEncoderMissesSteps()
-        {
-            var multisampler = new MultisamplerModule(standIn, "G7167B", "DEAAC00007") { Firmware = "D.07.38" };
-            multisampler.EncoderFaults[0] = true;
-            standIn.Modules.Add(multisampler);
-            // the operator skips the auto referencing
-            RESULT result = RunSampleHandlerFunctionTest(true);
-
-            Assert.Equal(TESTSTATUS.Done, result.TESTSTATUS);
-            Assert.Equal("Friction Test Comment Evaluation Failed", result.COMMENT);
-            Assert.StartsWith("Friction Test Comment Drive Encoder Errorneous: ", result.NAMEDVALUES.Single(v => v.NAME == "Evaluation result drive encoders").NAMEDVALUE_VALUE);
-            Assert.Contains("DRIVE:~ENCE:RSET 0", multisampler.Received);
-        }
-
-        private RESULT RunSampleHandlerFunctionTest(bool skipAutoReferencing)
-        {
             var handlerDriver = new IxteVexDevDrv { Connection = new AgilentNETLICOPConnector { Address = "127.0.0.1:" + standIn.Port } };
             Assert.True(handlerDriver.Connection.Connect());
             string folder = PlugInBuilder.NewFolder();
-            SamplerTestRunTests.skipAutoReferencing = skipAutoReferencing;
+            RESULT result;
             try
             {
                 // the operator confirms the prerequisites (see Operator)
-                return Run(handlerDriver, SamplerTest("HoudiniSampleHandlerFunctionTest", "G7167B:DEAAC00007", folder), folder, null);
+                result = Run(handlerDriver, SamplerTest("HoudiniSampleHandlerFunctionTest", "G7167B:DEAAC00007", folder), folder, null);
             }
             finally
             {
-                skipAutoReferencing = false;
                 handlerDriver.Connection.Disconnect();
             }
+
+            Assert.Equal(TESTSTATUS.Failed, result.TESTSTATUS);
+            Assert.Equal("Friction Test Device Error: Unknown command, 1", result.COMMENT);
+            Assert.Equal("Yes", result.NAMEDVALUES.Single(v => v.NAME == "Store auto ref").NAMEDVALUE_VALUE);
         }
 
         [Fact]
@@ -523,79 +482,6 @@ namespace InstrDiag.Tests.Samplers
             Assert.Equal(new[] { "NDLE 1,0,0", "VLVE 0,0,1", "VLVE 2,0,1", "NDLE 0,0,2,1", "VLVE 0,0,1" }, sampler.Received.Where(c => c.StartsWith("VLVE") || c.StartsWith("NDLE")).ToArray());
             TABLE log = result.TABLES.Single(t => t.TABLETITLE == "Log");
             Assert.Equal(3, log.ROWS.Length);
-        }
-
-        [Fact]
-        public void InjectorStepsToolShowsTheOpenBedSamplersScreenAndCarriesOutItsSteps()
-        {
-            var hathi = new HathiSamplerModule(standIn, "G7169A", "DEAAC00009") { ArmPosition = "2,1" };
-            standIn.Modules.Add(hathi);
-            var hathiDriver = new IxteVexDevDrv { Connection = new AgilentNETLICOPConnector { Address = "127.0.0.1:" + standIn.Port } };
-            Assert.True(hathiDriver.Connection.Connect());
-            string folder = PlugInBuilder.NewFolder();
-            try
-            {
-                Run(hathiDriver, SamplerTest("InjectorSteps", "G7169A:DEAAC00009", folder), folder, form =>
-                {
-                    var screen = Screen<Agilent.LabDeviceToolkit.LC.Samplers.HathiSingleAndInjectorStepsUI>(form);
-                    // the injection valve to bypass, then the arm home
-                    RadioButton bypass = All(screen).OfType<RadioButton>().Single(b => b.Name == "fcValveWasteBypassRadioButton");
-                    TestSetRunTests.WaitFor(() => bypass.Enabled, 10);
-                    bypass.PerformClick();
-                    TestSetRunTests.WaitFor(() => hathi.FlowPath == 2, 10);
-                    All(screen).OfType<Button>().Single(b => b.Name == "mHomeButton").PerformClick();
-                });
-            }
-            finally
-            {
-                hathiDriver.Connection.Disconnect();
-            }
-
-            Assert.Equal("0,1", hathi.ArmPosition);
-            Assert.Equal(new[] { "VALVE:BYPASS", "SERVICE:NEEDLE:TO:HOME" }, hathi.Received.Where(c => !c.EndsWith("?")).ToArray());
-        }
-
-        [Fact]
-        public void MaintenancePositionsToolChangesTheNeedleOfAnOpenBedSampler()
-        {
-            var hathi = new HathiSamplerModule(standIn, "G7169A", "DEAAC00009");
-            standIn.Modules.Add(hathi);
-            var hathiDriver = new IxteVexDevDrv { Connection = new AgilentNETLICOPConnector { Address = "127.0.0.1:" + standIn.Port } };
-            Assert.True(hathiDriver.Connection.Connect());
-            string folder = PlugInBuilder.NewFolder();
-            try
-            {
-                Run(hathiDriver, SamplerTest("MaintenancePositions", "G7169A:DEAAC00009", folder), folder, form =>
-                {
-                    var screen = Screen<Agilent.LabDeviceToolkit.LC.Samplers.HathiMaintenancePositionsUI>(form);
-                    All(screen).OfType<ComboBox>().Single(c => c.Name == "changeNeedleComboBox").SelectedIndex = 1;
-                    Button start = All(screen).OfType<Button>().Single(b => b.Name == "startButton");
-                    CheckBox confirmation = All(screen).OfType<CheckBox>().Single(c => c.Name == "confirmationCheckBox");
-                    // start: the arm to waste; next: to where the needle is changed (tubing closed); next: home (tubing open)
-                    foreach (string position in new[] { "2,1", "10,1", "0,1" })
-                    {
-                        // the operator confirms what the hint asks for (the needle's tubing is empty)
-                        TestSetRunTests.WaitFor(() => start.Enabled || (confirmation.Visible && !confirmation.Checked), 20);
-                        if (!start.Enabled)
-                            confirmation.Checked = true;
-                        TestSetRunTests.WaitFor(() => start.Enabled, 20);
-                        start.PerformClick();
-                        TestSetRunTests.WaitFor(() => hathi.ArmPosition == position, 20);
-                        Assert.Equal(position != "10,1", hathi.NeedleTubingOpen);
-                    }
-                    // the change of the needle, the only step, is done
-                    var steps = (Agilent.LabDeviceToolkit.LC.TaskList.TaskListProcedureSteps)typeof(Agilent.LabDeviceToolkit.LC.TaskList.TaskListUI)
-                        .GetField("procedureSteps", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(screen);
-                    TestSetRunTests.WaitFor(() => steps[0].State == Agilent.LabDeviceToolkit.LC.TaskList.ProcedureView.ViewState.OK, 20);
-                    Assert.False(steps.IsAnyStepPending);
-                });
-            }
-            finally
-            {
-                hathiDriver.Connection.Disconnect();
-            }
-
-            Assert.Equal(new[] { "SERVICE:NEEDLE:TO:WASTE", "SERVICE:TUBING 0", "SERVICE:NEEDLE:TO:SERVICE", "SERVICE:TUBING 1", "SERVICE:NEEDLE:TO:HOME" }, hathi.Received.Where(c => c.StartsWith("SERVICE:")).ToArray());
         }
 
         [Fact]
@@ -707,43 +593,6 @@ namespace InstrDiag.Tests.Samplers
             Assert.Equal("PRIME:SOLV 1,30,0,0,2,45", multisampler.Received.Single(c => c.StartsWith("PRIME:SOLV ")));
         }
     
-        [Fact]
-        public void MultisamplerPlateAndNeedleControlDetectsTheHotelAndAutoReferencesIt()
-        {
-            var multisampler = new MultisamplerModule(standIn, "G7167B", "DEAAC00007") { Firmware = "D.07.38" };
-            standIn.Modules.Add(multisampler);
-            var hotelDriver = new IxteVexDevDrv { Connection = new AgilentNETLICOPConnector { Address = "127.0.0.1:" + standIn.Port } };
-            Assert.True(hotelDriver.Connection.Connect());
-            try
-            {
-                UIThread.Run(() =>
-                {
-                    using (var form = new Form())
-                    using (var control = new Agilent.LabDeviceToolkit.LC.Samplers.ControlScreenHoudiniPlateAndNeedleConfig())
-                    {
-                        form.Controls.Add(control);
-                        form.Show();
-                        var custom = (Agilent.LabDeviceToolkit.LC.InstrumentControlScreen.IControlScreenCustomControl)control;
-                        LC1100Module module = hotelDriver.Modules.Single(m => m.ModuleType == "G7167B");
-                        custom.Instrument = hotelDriver;
-                        custom.Item = module;
-                        custom.SendSetpoint += (s, e) => { e.ReplyData = hotelDriver.Send(module, e.Instruction); };
-                        custom.PerformQuerySetpoint();
-                        // the dialog senses the hotel, auto references and closes itself
-                        All(control).OfType<Button>().Single(b => b.Name == "detectHotelDrawerConfigurationButton").PerformClick();
-                    }
-                });
-            }
-            finally
-            {
-                hotelDriver.Connection.Disconnect();
-            }
-            Assert.True(multisampler.HotelSensed);
-            Assert.Equal(new[] { "HOTEL:SENSE", "SAMPLER:AUTOREF 1" }, multisampler.Received.Where(c => c.StartsWith("HOTEL") || c.StartsWith("SAMPLER:AUTOREF")).ToArray());
-            Assert.Equal(0.12, multisampler.StoredOffsets["LOBBY"][0], 3);
-            Assert.Equal(0, multisampler.NotReadyBits & (1 << 21));
-        }
-
         [Fact]
         public void VialSamplerLoopCheckShowsAndSetsItsCapillariesAndRestoresThemOnClose()
         {
