@@ -682,9 +682,9 @@ namespace G7101A
                     // Valve 9 is switched on here, and the release step switches it off once
                     // pressure is stable.
                     Instrument.SendCommand(CEModule, "Valve:Switch 9,1");
-                    // The collection can still be null here, because it is created only by the
-                    // first signal packet.
-                    if (_SigColRiseAndFall == null)
+                    // The collection can still be null or without data here, because it is created
+                    // only by the first signal packet and filled from the next.
+                    if (_SigColRiseAndFall?.SIGNALS?[0].GetSignalDataY() == null)
                     {
                         _LowerBoundIndex = 0;
                     }

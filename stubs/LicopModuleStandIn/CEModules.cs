@@ -13,84 +13,39 @@ using System.Threading;
 namespace LicopModuleStandIn
 {
     /// <summary>
-    /// What both CE modules share: command sequences (COSY:NEW, ISEQ, EVNT, WAIT, STRT/STRS, STOP,
-    /// DEL, RSET) that run their commands in order (analysis state 110 while one runs, 111 after)
-    /// and report event 300 with the EVNT parameter,
-    /// the analysis state (STAT?, ABRT/STOP report event 129) and "~ev" (an event of the caller's
-    /// choice: ~ev "V",99999,42 sends event EV 99999 with parameter 42), and the signal monitor
-    /// (channel RDSIGMON, see StandInModule.SignalMonitor.cs).
+    /// What both CE modules share: command sequences (StandInModule.CommandLists.cs; a line runs
+    /// until what it set under way, a lifter's movement or the high voltage, has ended),
+    /// the analysis state (STAT?, ABRT/STOP report event 129 and stop the sequence) and "~ev" (an
+    /// event of the caller's choice: ~ev "V",99999,42 sends event EV 99999 with parameter 42), and
+    /// the signal monitor (channel RDSIGMON, see StandInModule.SignalMonitor.cs).
     /// </summary>
     public abstract partial class CEModuleBase : StandInModule
     {
-        private readonly Dictionary<int, List<string>> mSequences = new Dictionary<int, List<string>>();
-        private readonly HashSet<int> mStopped = new HashSet<int>();
-
         protected CEModuleBase(StandInServer server, string type, string serial) : base(server, type, serial)
         {
             NotReadyBits = 0;
             Channels.Add(new ChannelDef("RDSIGMON", 4, 2048, 0, 0));
         }
 
-        /// <summary>True while a sequence runs (an analysis).</summary>
-        public bool Running { get; private set; }
-
         protected override string Execute(string header, string argument)
         {
-            string[] args = argument.Split(new[] { ',' }, 2);
             switch (header)
             {
                 case "~EV":
                     string[] ev = argument.Split(',');
                     Raise("E" + ev[0].Trim('"', ' '), (int)Number(ev[1], 0, 99999), (long)Number(ev[2], long.MinValue, long.MaxValue));
                     return "";
-                case "STAT?": return Quote(Running ? "RUN" : "NO_ANALYSIS");
-                case "COSY:STAT?": return Running ? "1" : "0";
+                case "STAT?": return Quote(CommandListRunning ? "RUN" : "NO_ANALYSIS");
                 case "ABRT":
                 case "STOP":
-                    lock (mSequences)
-                        mStopped.UnionWith(mSequences.Keys);
                     Raise("ES", 129, 0);
+                    StopCommandList();
                     return "";
                 case "RSET":
-                case "COSY:RSET":
-                    lock (mSequences)
-                    {
-                        mStopped.UnionWith(mSequences.Keys);
-                        mSequences.Clear();
-                    }
-                    return header == "RSET" ? Reset() : "";
-                case "COSY:NEW":
-                    lock (mSequences)
-                        mSequences[Sequence(args[0])] = new List<string>();
-                    return "";
-                case "COSY:DEL":
-                    lock (mSequences)
-                        mSequences.Remove(Sequence(args[0]));
-                    return "";
-                case "COSY:ISEQ":
-                case "COSY:EVNT":
-                case "COSY:WAIT":
-                    lock (mSequences)
-                    {
-                        int number = Sequence(args[0]);
-                        if (!mSequences.ContainsKey(number))
-                            mSequences[number] = new List<string>();
-                        mSequences[number].Add(header + " " + (args.Length > 1 ? args[1].Trim().Trim('"') : ""));
-                    }
-                    return "";
-                case "COSY:REPT":
-                case "COSY:ERPT":
-                    return "";
-                case "COSY:STRT":
-                case "STRS":
-                    RunSequence(Sequence(args[0]));
-                    return "";
-                case "COSY:STOP":
-                    lock (mSequences)
-                        mStopped.Add(Sequence(args[0]));
-                    return "";
+                    CommandList("COSY:RSET", "");
+                    return Reset();
                 default:
-                    return null;
+                    return CommandList(header, argument);
             }
         }
 
@@ -104,78 +59,20 @@ namespace LicopModuleStandIn
         /// <summary>The actions (movements, ignitions) that are under way.</summary>
         private int mPending;
 
-        /// <summary>Stops the running command sequences before their next line.</summary>
-        protected void StopSequences()
-        {
-            lock (mSequences)
-                mStopped.UnionWith(mSequences.Keys);
-        }
-
         /// <summary>True while the last command of a sequence still takes its time (the sequence waits for it).</summary>
         protected virtual bool Busy { get { return false; } }
 
+        protected override bool CommandLineBusy { get { return Busy || mPending > 0; } }
+
         /// <summary>RSET: the module's own state back to its start.</summary>
         protected abstract string Reset();
-
-        private int Sequence(string argument)
-        {
-            int number = (int)Number(argument.Trim(), 1, 99999);
-            return number;
-        }
-
-        /// <summary>Runs the sequence's lines in order on a thread of its own; a WAIT line waits its seconds, a command its movement.</summary>
-        private void RunSequence(int number)
-        {
-            List<string> lines;
-            if (Running)
-                throw new InvalidOperationException();
-            lock (mSequences)
-            {
-                if (!mSequences.TryGetValue(number, out lines))
-                    throw new InvalidOperationException();
-                lines = lines.ToList();
-                mStopped.Remove(number);
-            }
-            Running = true;
-            Raise("ES", 110, 0);
-            new Thread(() =>
-            {
-                foreach (string line in lines)
-                {
-                    lock (mSequences)
-                        if (mStopped.Contains(number))
-                            break;
-                    int space = line.IndexOf(' ');
-                    string kind = line.Substring(0, space), value = line.Substring(space + 1);
-                    if (kind == "COSY:WAIT")
-                        Thread.Sleep((int)(Number(value, 0, 100000) * 1000));
-                    else if (kind == "COSY:EVNT")
-                        Raise("EV", 300, (long)Number(value, 0, 99999));
-                    else
-                    {
-                        int blank = value.IndexOf(' ');
-                        lock (Sync)
-                            Execute((blank < 0 ? value : value.Substring(0, blank)).ToUpperInvariant(), blank < 0 ? "" : value.Substring(blank + 1).Trim());
-                        // A line runs until what it set under way (a lifter's movement, the high voltage) has ended.
-                        while (Busy || mPending > 0)
-                        {
-                            lock (mSequences)
-                                if (mStopped.Contains(number))
-                                    break;
-                            Thread.Sleep(10);
-                        }
-                    }
-                }
-                Running = false;
-                Raise("ES", 111, 0);
-            }) { IsBackground = true }.Start();
-        }
     }
 
     /// <summary>
-    /// CE module: valves 1..12 (VALVE:SWITCH n,s reports state event 15048 + 2n + s), pressure control
+    /// CE module: valves 1..13 (VALVE:SWITCH n,s reports state event 15048 + 2n + s), pressure control
     /// (PRSC 1 builds the system pressure and vacuum, not-ready bits 14 and 15 while they build,
-    /// event 15020 once reached; PRSC 0 and 2 release them; 3 forced ready keeps them; 4 lowers the
+    /// pump state 15021 while it runs, 15020 once reached; the pump valve 1 is open while the pressure builds; PRSC 0 and 2 release them, 0 through
+    /// the release valve 8; 3 forced ready keeps them; 4 lowers the
     /// pressure, the vacuum stays sealed; event 15561 once the system holds what the last PRSC asked;
     /// with the pressure lowered, valves 3 and 4 open let the solvent flush the tubes
     /// (TubesFlushedSeconds); REPL:CLEANTUBES vial,cycles cleans them from that vial on the replenish
@@ -207,6 +104,7 @@ namespace LicopModuleStandIn
         private const int VialHandlerInitializing = 1 << 2, VialHandlerRunning = 1 << 8, PressureBuilding = 1 << 14, VacuumBuilding = 1 << 15, TrayDoor = 1 << 9, TopCover = 1 << 20;
         private double mPressureOffset = 3.5, mVacuumOffset = -2.5;
         private bool mPressureCommandPending;
+        private DateTime mPumpStarted;
         private int mCleanTicksLeft;
         private DateTime mHighVoltageUntil;
         private double mVoltage, mCurrentLimit, mPowerLimit;
@@ -218,7 +116,7 @@ namespace LicopModuleStandIn
             Ambient = 23.5;
             CassetteTemperature = Ambient;
             CassetteSetpoint = 20;
-            Valves = new int[13];
+            Valves = new int[14];
             Tray = new int[51];
             for (int position = 1; position <= 50; position++)
                 Tray[position] = 1;
@@ -244,6 +142,22 @@ namespace LicopModuleStandIn
         public int Resets { get; private set; }
         public double Pressure { get; private set; }
         public double Vacuum { get; private set; }
+        /// <summary>The replenish level sensing vacuum (mbar, signal 13).</summary>
+        public double LevelVacuum { get; private set; }
+        /// <summary>
+        /// The pressure the operator's external supply gives and the line's pressure it feeds (mbar, signal 15): fed
+        /// (HPRS_PRESSURE), the line is at once at the supply's pressure, or at Restriction of it through the outlet's
+        /// restriction while valve 12 is open with no vial on the outlet lifter; cut off, it leaks 0.1 mbar/s, and
+        /// loses 10 % each 100 ms through valve 11 (junction valve 10 closed) with no vial on the inlet lifter or
+        /// through valve 12 with none on the outlet lifter.
+        /// </summary>
+        public double ExternalSupply { get; set; } = 950;
+        public double Restriction { get; set; } = 0.66;
+        public double ExternalPressure { get; private set; }
+        private double mSupplyLimit;
+        private bool mSupplyOn;
+        /// <summary>The injection chamber's pressure (mbar, signal 14).</summary>
+        public double Injection { get; private set; }
         public bool CassetteControl { get; private set; }
         public double CassetteSetpoint { get; private set; }
         public double CassetteTemperature { get; set; }
@@ -428,7 +342,7 @@ namespace LicopModuleStandIn
         /// <summary>False once the tray temperature sensor is unplugged.</summary>
         public bool TraySensorConnected { get; set; } = true;
 
-        /// <summary>The flow of the air valve block's rise (6) and fall (7) valves, in mbar/s of the pressure side.</summary>
+        /// <summary>The flow of the air valve block's rise (6) and fall (7) valves, in mbar/s of the pressure side or the injection chamber.</summary>
         public double RiseValveRate { get; set; } = 30;
         public double FallValveRate { get; set; } = 20;
 
@@ -458,6 +372,16 @@ namespace LicopModuleStandIn
             string[] args = argument.Split(',').Select(a => a.Trim()).ToArray();
             switch (header)
             {
+                case "HPRS_PRESSURE":
+                    {
+                        // Above 0 the external supply feeds the line up to that pressure, -1 up to the last one, 0 and -2 cut it off.
+                        int pressure = (int)Number(argument, -2, 10000);
+                        if (pressure > 0)
+                            mSupplyLimit = pressure;
+                        mSupplyOn = pressure > 0 || pressure == -1;
+                        return "";
+                    }
+                case "HPRS_LIFTER": Number(argument, 0, 1); return "";
                 case "CASSETTETEMPERATURECONTROL": CassetteControl = Number(argument, 0, 1) == 1; mSetpointReached = false; return "";
                 case "~CASSETTETEMPERATURE":
                 case "CASSETTETEMPERATURE": CassetteSetpoint = Number(argument, 4, 60); mSetpointReached = false; return "";
@@ -469,21 +393,32 @@ namespace LicopModuleStandIn
                 case "~RDY?": return Quote(NotReadyBits == 0 ? "READY" : "NOT READY " + NotReadyBits.ToString(Invariant));
                 case "VALVE:SWITCH":
                     {
-                        int valve = (int)Number(args[0], 1, 12), state = (int)Number(args[1], 0, 1);
+                        int valve = (int)Number(args[0], 1, 13), state = (int)Number(args[1], 0, 1);
                         Valves[valve] = state;
                         Raise("ES", 15048 + 2 * valve + state, 0);
                         return "";
                     }
                 case "VALVE:GETACTUALSTATE?":
                     {
-                        int valve = (int)Number(args[0], 1, 12);
+                        int valve = (int)Number(args[0], 1, 13);
                         return valve + "," + Valves[valve];
                     }
                 case "PRSC":
+                    bool wasOn = PressureOn;
                     PressureControl = (int)Number(argument, 0, 4);
                     mPressureCommandPending = true;
-                    if (PressureControl == 1 && !AtOperatingPressure)
+                    // The control pumps through valve 1 and releases through valve 8: off, it closes the pump valve and opens 8; on, it closes 8.
+                    if (!PressureOn)
+                        SwitchValve(1, 0);
+                    if (PressureControl == 0 || PressureControl == 1)
+                        SwitchValve(8, PressureControl == 0 ? 1 : 0);
+                    // Switched on from released (or short of its pressure), the pump runs (state 15021) until it is there (15020).
+                    if (PressureControl == 1 && (!AtOperatingPressure || !wasOn))
+                    {
                         SetNotReady(PressureBuilding | VacuumBuilding, true);
+                        Raise("ES", 15021, 0);
+                        mPumpStarted = DateTime.UtcNow;
+                    }
                     return "";
                 case "PRSC?":
                 case "ACT:PRSC?": return PressureControl.ToString(Invariant);
@@ -531,7 +466,7 @@ namespace LicopModuleStandIn
                         if (Tray[inlet] == 0 || Tray[outlet] == 0)
                         {
                             Raise("EE", Tray[inlet] == 0 ? 15969 : 15970, 0);
-                            StopSequences();
+                            StopCommandList();
                             return "";
                         }
                         FlushedSeconds += seconds;
@@ -637,7 +572,7 @@ namespace LicopModuleStandIn
         }
 
         /// <summary>
-        /// The signals: 0 the high voltage, 1 its current, 2 its power, 6 its leak current; 11 system pressure, 12 system vacuum, 14 injection and 15 external pressure
+        /// The signals: 0 the high voltage, 1 its current, 2 its power, 6 its leak current; 11 system pressure, 12 system vacuum, 13 replenish level sensing, 14 injection chamber and 15 external pressure
         /// (mbar, as the sensors read them); 22 the tray temperature (a disconnected sensor reads
         /// 62.57), 25 the cassette temperature, 26 and 27 the Peltier element's cold and hot side
         /// (°C, as ACT:PELTIERTEMPERATURE? reads them); 4001 the encoder and 4005 the motor current of
@@ -655,8 +590,9 @@ namespace LicopModuleStandIn
                 case 6: return voltage / 100;
                 case 11: return Pressure + mPressureOffset;
                 case 12: return Vacuum + mVacuumOffset;
-                case 14:
-                case 15: return Pressure;
+                case 13: return LevelVacuum;
+                case 14: return Injection;
+                case 15: return ExternalPressure;
                 case 22: return TraySensorConnected ? Ambient : 62.57;
                 case 25: return CassetteTemperature;
                 case 26: return PeltierCold;
@@ -682,6 +618,9 @@ namespace LicopModuleStandIn
             }
         }
 
+        /// <summary>Signals chosen while the monitor runs are sent from then on.</summary>
+        protected override bool RechoosesRunningSignals { get { return true; } }
+
         /// <summary>The CE module's signal monitor sends sample monitor data records.</summary>
         protected override int DataRecordType { get { return 13; } }
 
@@ -702,9 +641,11 @@ namespace LicopModuleStandIn
                 if (PressureOn)
                 {
                     // The pumps drive pressure and vacuum a fifth of the way to their operating
-                    // values each 100 ms tick; the vacuum valve (2) stays open until the vacuum is there.
+                    // values each 100 ms tick; the pump (1) and vacuum valve (2) stay open until they are there.
                     Pressure += (OperatingPressure - Pressure) / 5;
                     Vacuum += (OperatingVacuum - Vacuum) / 5;
+                    if (PressureControl == 1)
+                        SwitchValve(1, Math.Abs(Pressure - OperatingPressure) > 5 ? 1 : 0);
                     int vacuumValve = Math.Abs(Vacuum - OperatingVacuum) > 5 ? 1 : 0;
                     if (PressureControl == 1 && Valves[2] != vacuumValve)
                     {
@@ -731,22 +672,48 @@ namespace LicopModuleStandIn
                 else
                 {
                     // Control off with the system sealed (PRSC 2, 4): both leak slowly to ambient
-                    // (0.1 mbar/s), the pressure release valve (8) or a lowering (4) vents the pressure, the vent
+                    // (0.1 mbar/s), a lowering (4) vents the pressure, the release valve (8) by 2.5 % a tick
+                    // while valve 9 does not close it off, the vent
                     // valve (3) and, slower, the empty valve (4) the vacuum.
                     Pressure -= Math.Sign(Pressure) * Math.Min(Math.Abs(Pressure), 0.01);
                     Vacuum -= Math.Sign(Vacuum) * Math.Min(Math.Abs(Vacuum), 0.01);
-                    if (Valves[8] == 1 || PressureControl == 4)
+                    if (PressureControl == 4)
                         Pressure -= Pressure / 10;
+                    else if (Valves[8] == 1 && Valves[9] == 0)
+                        Pressure -= Pressure / 40;
                 }
+                // The injection chamber vents with valve 9 off; on, with the system held, the rise (6) and fall (7) valves drive it
+                // towards the system pressure and vacuum at their rates; closed, it leaks 0.1 mbar/s.
+                if (Valves[9] == 0)
+                    Injection -= Injection / 5;
+                else if (PressureOn && Valves[6] + Valves[7] > 0)
+                    Injection = Math.Max(Vacuum, Math.Min(Pressure, Injection + (Valves[6] * RiseValveRate - Valves[7] * FallValveRate) / 10));
+                else
+                    Injection -= Math.Sign(Injection) * Math.Min(Math.Abs(Injection), 0.01);
+                bool inletOpen = Valves[11] == 1 && Valves[10] == 0 && Lifters[1] == 0, outletOpen = Valves[12] == 1 && Lifters[2] == 0;
+                if (mSupplyOn)
+                    ExternalPressure = Math.Min(ExternalSupply, mSupplyLimit) * (inletOpen ? 0 : outletOpen ? Restriction : 1);
+                else if (inletOpen || outletOpen)
+                    ExternalPressure -= ExternalPressure / 10;
+                else
+                    ExternalPressure -= Math.Sign(ExternalPressure) * Math.Min(Math.Abs(ExternalPressure), 0.01);
+                // The replenish vial's level sensing line: with a vial on the replenish lifter, valve 5 puts it on the
+                // system vacuum; off, it is open to ambient; it follows by a fifth a tick.
+                LevelVacuum += ((Valves[5] == 1 && Lifters[3] != 0 ? Vacuum : 0) - LevelVacuum) / 5;
+                // The fill valve (3) lets the pressure through to the vacuum side.
                 if (!PressureOn && Valves[3] == 1)
+                {
                     Vacuum -= Vacuum / 5;
+                    Pressure -= Pressure / 20;
+                }
                 else if (!PressureOn && Valves[4] == 1)
                     Vacuum -= Vacuum / 40;
+                // The pump runs a second at least (its start-up).
                 if (PressureControl == 1 && (NotReadyBits & (PressureBuilding | VacuumBuilding)) != 0
-                    && AtOperatingPressure)
+                    && AtOperatingPressure && now - mPumpStarted >= TimeSpan.FromSeconds(1))
                 {
                     SetNotReady(PressureBuilding | VacuumBuilding, false);
-                    Raise("EF", 15020, 0);
+                    Raise("ES", 15020, 0);
                 }
                 if (mPressureCommandPending && (PressureControl == 1 ? AtOperatingPressure
                     : PressureControl == 4 ? Math.Abs(Pressure) < 5 : !PressureOn && Math.Abs(Pressure) < 5 && Math.Abs(Vacuum) < 5))
@@ -798,6 +765,16 @@ namespace LicopModuleStandIn
         }
 
         private bool AtOperatingPressure { get { return Pressure > 0.98 * OperatingPressure && Vacuum < 0.98 * OperatingVacuum; } }
+
+        /// <summary>Switches a valve the module itself drives, with its state event if it changes.</summary>
+        private void SwitchValve(int valve, int state)
+        {
+            if (Valves[valve] != state)
+            {
+                Valves[valve] = state;
+                Raise("ES", 15048 + 2 * valve + state, 0);
+            }
+        }
 
         private string Unload(int lifter)
         {

@@ -104,23 +104,19 @@ namespace LicopModuleStandIn
     /// <summary>
     /// Nano pump: PUMP 0/1 (state events 2104/2100), MODE, FLOW, MFLO, HIPR, its pressure valve
     /// TEST:PVLV 0/1 (open, the pressure falls off), the pressure test TEST:TYPE 1 with TEST:PRES
-    /// (the pump holds the pressure, the flow is what leaks: Leak), and command sequences:
-    /// COSY:NEW n, COSY:ISEQ n,'command', COSY:WAIT n,minutes, COSY:EVNT n,code (event EV 300 with
-    /// the code), COSY:IPAR; MAIN n chooses the sequence STRS runs (STRS n names it). A run starts
-    /// with state event 110 and ends with 111; its first commands take effect before the event. A
-    /// purge (PGA1 flow,minutes, then PRGD) pumps at its flow for its time. A sequence's minute
-    /// lasts SequenceMinute. Actual values ACT:FLOW (µl/min) and ACT:PRES (bar).
+    /// (the pump holds the pressure, the flow is what leaks: Leak), and command sequences
+    /// (StandInModule.CommandLists.cs; COSY:WAIT n,minutes, a minute lasts 60 CommandListSecond);
+    /// MAIN n chooses the sequence STRS runs (STRS n names it). A run's first commands, up to its
+    /// first purge, take effect before its state event 110. A purge (PGA1 flow,minutes, then PRGD)
+    /// pumps at its flow for its time (a sequence waits for it). Actual values ACT:FLOW (µl/min) and
+    /// ACT:PRES (bar).
     /// </summary>
     public sealed class NanoPumpModule : StandInModule
     {
-        private readonly Dictionary<int, List<string>> mSequences = new Dictionary<int, List<string>>();
-        private int mRun;
-
         public NanoPumpModule(StandInServer server, string type, string serial) : base(server, type, serial)
         {
             NotReadyBits = 0;
             Leak = 0.02;
-            SequenceMinute = TimeSpan.FromMinutes(1);
         }
 
         public bool PumpOn { get; private set; }
@@ -131,13 +127,12 @@ namespace LicopModuleStandIn
         public int TestType { get; private set; }
         public double TestPressure { get; private set; }
         public double Leak { get; set; }
-        public TimeSpan SequenceMinute { get; set; }
-        public bool Running { get; private set; }
         public int Main { get; private set; }
         public int Runs { get; private set; }
         /// <summary>The purge flow while a purge runs, else 0.</summary>
-        public double Purging { get; private set; }
+        public double Purging { get { return DateTime.UtcNow < mPurgeEnd ? mPurgeFlow : 0; } }
         private double mPurgeFlow, mPurgeMinutes;
+        private DateTime mPurgeEnd;
 
         public double ActualFlow
         {
@@ -176,8 +171,10 @@ namespace LicopModuleStandIn
                         mPurgeMinutes = Number(values.Length > 1 ? values[1].Trim() : "", 0, 100);
                         return "";
                     }
-                case "PRGE":
                 case "PRGD":
+                    mPurgeEnd = DateTime.UtcNow + TimeSpan.FromTicks((long)(CommandListSecond.Ticks * CommandListWaitSeconds * mPurgeMinutes));
+                    return "";
+                case "PRGE":
                 case "COMP":
                 case "SSVA":
                 case "SSVB":
@@ -189,115 +186,44 @@ namespace LicopModuleStandIn
                 case "AT:DEL":
                     return "";
                 case "MAIN": Main = (int)Number(argument, -2, 99); return "";
-                case "COSY:RSET": mSequences.Clear(); return "";
-                case "COSY:NEW": mSequences[Sequence(argument)] = new List<string>(); return "";
-                case "COSY:ISEQ": return Add(argument, "ISEQ");
-                case "COSY:WAIT": return Add(argument, "WAIT");
-                case "COSY:EVNT": return Add(argument, "EVNT");
-                case "COSY:IPAR": return Add(argument, "IPAR");
-                case "COSY:STOP":
                 case "STOP":
-                    Stop();
+                    mPurgeEnd = DateTime.MinValue;
+                    StopCommandList();
                     return "";
-                case "STRS": return Start(argument.Length == 0 ? Main : Sequence(argument));
-                default: return null;
+                case "STRS":
+                    CommandList(header, argument.Length == 0 ? Main.ToString(Invariant) : argument);
+                    Runs++;
+                    return "";
+                case "COSY:STOP":
+                    mPurgeEnd = DateTime.MinValue;
+                    return CommandList(header, argument);
+                default: return CommandList(header, argument);
             }
         }
 
-        private static int Sequence(string argument)
-        {
-            return (int)Number(argument.Split(',')[0].Trim(), 0, 99);
-        }
+        protected override double CommandListWaitSeconds { get { return 60; } }
 
-        /// <summary>Adds "KIND value" to the sequence that the argument "n, value" names.</summary>
-        private string Add(string argument, string kind)
-        {
-            int comma = argument.IndexOf(',');
-            List<string> items;
-            if (comma < 0 || !mSequences.TryGetValue(Sequence(argument), out items))
-                throw new ArgumentException(argument);
-            items.Add(kind + " " + argument.Substring(comma + 1).Trim().Trim('\''));
-            return "";
-        }
+        protected override bool CommandLineBusy { get { return Purging > 0; } }
 
-        private string Start(int sequence)
+        /// <summary>The sequence's first commands, up to and with its first purge, take effect at once.</summary>
+        protected override int StartOfCommandList(List<string> lines)
         {
-            List<string> items;
-            if (Running || !mSequences.TryGetValue(sequence, out items))
-                throw new InvalidOperationException("no sequence " + sequence);
-            Running = true;
-            Runs++;
-            int run = ++mRun;
             int first = 0;
-            while (first < items.Count && items[first].StartsWith("ISEQ ", StringComparison.Ordinal) && !IsPurgeOrStop(items[first]))
-                Step(items[first++]);
-            if (first < items.Count && IsPurgeOrStop(items[first]) && items[first].ToUpperInvariant().Contains("PRGD"))
-                Purging = mPurgeFlow;
-            Raise("ES", 110, 0);
-            List<string> rest = items.Skip(first).ToList();
-            new Thread(() => RunSequence(run, rest)) { IsBackground = true }.Start();
-            return "";
-        }
-
-        private static bool IsPurgeOrStop(string item)
-        {
-            string command = item.Substring(5).Trim().ToUpperInvariant();
-            return command.StartsWith("PRGD", StringComparison.Ordinal) || command == "STOP";
-        }
-
-        private void RunSequence(int run, List<string> items)
-        {
-            foreach (string item in items)
+            while (first < lines.Count && lines[first].StartsWith("ISEQ ", StringComparison.Ordinal) && lines[first].Substring(5).Trim().ToUpperInvariant() != "STOP")
             {
-                lock (Sync)
-                    if (run != mRun || !Running)
-                        return;
-                string kind = item.Substring(0, 4), value = item.Substring(5).Trim();
-                if (kind == "WAIT")
-                    Thread.Sleep(TimeSpan.FromTicks((long)(SequenceMinute.Ticks * double.Parse(value, Invariant))));
-                else if (kind == "EVNT")
-                    lock (Sync)
-                        Raise("EV", 300, long.Parse(value, Invariant));
-                else if (kind == "ISEQ" && value.ToUpperInvariant().StartsWith("PRGD", StringComparison.Ordinal))
+                string command = lines[first++].Substring(5).Trim();
+                int space = command.IndexOf(' ');
+                try
                 {
-                    lock (Sync)
-                        Purging = mPurgeFlow;
-                    Thread.Sleep(TimeSpan.FromTicks((long)(SequenceMinute.Ticks * mPurgeMinutes)));
-                    lock (Sync)
-                        Purging = 0;
+                    Execute((space < 0 ? command : command.Substring(0, space)).ToUpperInvariant(), space < 0 ? "" : command.Substring(space + 1).Trim());
                 }
-                else if (kind == "ISEQ" && value.ToUpperInvariant() == "STOP")
+                catch (ArgumentException)
+                {
+                }
+                if (Purging > 0)
                     break;
-                else if (kind == "ISEQ")
-                    lock (Sync)
-                        Step(item);
             }
-            lock (Sync)
-                if (run == mRun && Running)
-                    Stop();
-        }
-
-        /// <summary>Runs a sequence's command on the module; a command it refuses ends nothing.</summary>
-        private void Step(string item)
-        {
-            string command = item.Substring(5).Trim();
-            int space = command.IndexOf(' ');
-            try
-            {
-                Execute((space < 0 ? command : command.Substring(0, space)).ToUpperInvariant(), space < 0 ? "" : command.Substring(space + 1).Trim());
-            }
-            catch (ArgumentException)
-            {
-            }
-        }
-
-        private void Stop()
-        {
-            Purging = 0;
-            if (!Running)
-                return;
-            Running = false;
-            Raise("ES", 111, 0);
+            return first;
         }
 
         protected override string Actuals()

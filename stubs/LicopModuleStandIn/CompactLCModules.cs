@@ -17,7 +17,8 @@ namespace LicopModuleStandIn
     /// per cent. Actual values
     /// ACT:FLOW, PRES, RIPL, STRK, PUMP, PIST, VACM go on MO as MONI:STRT chooses them.
     /// KPRS:STRT bar,... holds that pressure (the flow follows it) until KPRS:STOP; the flow meets
-    /// the column (Resistance) and a 4282 sampler's path (its FlowResistance). FRMP sets the flow
+    /// the column (Resistance) and a 4282 sampler's path (its FlowResistance; a leak there loses its
+    /// FlowShare's rest before the column). FRMP sets the flow
     /// ramp, HIPR the upper pressure limit; command lists as StandInModule.CommandLists.cs. Its
     /// signal monitor (RDSIGMON) has signal 0, the pressure (bar), and 1, the piston position (µl).
     /// </summary>
@@ -44,10 +45,14 @@ namespace LicopModuleStandIn
         public double FlowRamp { get; private set; }
         public double PressureLimit { get; private set; }
 
-        /// <summary>What the flow meets: the column and the path of each 4282 sampler (bar per ml/min).</summary>
+        /// <summary>What the flow meets: the column and the path of each 4282 sampler (bar per ml/min), less the share a sampler's leak loses.</summary>
         private double FlowResistance
         {
-            get { return Resistance + Server.Modules.OfType<AutosamplerModule>().Where(m => m.Type.Contains("4282")).Sum(m => m.FlowResistance); }
+            get
+            {
+                List<AutosamplerModule> samplers = Server.Modules.OfType<AutosamplerModule>().Where(m => m.Type.Contains("4282")).ToList();
+                return (Resistance + samplers.Sum(m => m.FlowResistance)) * samplers.Aggregate(1.0, (share, m) => share * m.FlowShare);
+            }
         }
 
         /// <summary>The flow the pump delivers: the set flow, or while it holds a pressure the flow that gives it.</summary>

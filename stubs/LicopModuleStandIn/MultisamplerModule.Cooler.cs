@@ -97,6 +97,9 @@ namespace LicopModuleStandIn
             {
                 double seconds = mLastCoolerTick == DateTime.MinValue ? 0 : (now - mLastCoolerTick).TotalSeconds;
                 mLastCoolerTick = now;
+                // the open path releases the meter's pressure
+                if (!MeterPathClosed)
+                    mMeterPressure = 0;
                 if (!HasCooler)
                     return;
                 StartCooler();
@@ -111,6 +114,8 @@ namespace LicopModuleStandIn
 
         protected override double? SignalValue(int signal)
         {
+            if (signal == MeterPositionSignal)
+                return MeterPosition;
             if (!HasCooler)
                 return null;
             StartCooler();
@@ -130,7 +135,7 @@ namespace LicopModuleStandIn
 
         protected override int SignalCounts(int signal, out string unit)
         {
-            unit = signal == 5103 || signal == 5104 ? "rpm" : signal == 5106 || signal == 5127 ? "A" : signal == 5128 ? "V" : "C";
+            unit = signal == 5103 || signal == 5104 ? "rpm" : signal == 5106 || signal == 5127 ? "A" : signal == 5128 ? "V" : signal == MeterPositionSignal ? "ul" : "C";
             return signal == 5103 || signal == 5104 ? 1 : 1000;
         }
     }

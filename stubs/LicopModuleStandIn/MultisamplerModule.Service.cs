@@ -74,6 +74,7 @@ namespace LicopModuleStandIn
                         After(300, () =>
                         {
                             Valve = valve;
+                            ValveAngle = null;
                             Raise("EF", valve == 1 ? 25067 : 25068, 0);
                         });
                         return "";

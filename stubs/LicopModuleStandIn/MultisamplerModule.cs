@@ -148,7 +148,7 @@ namespace LicopModuleStandIn
                         Raise("EF", 4260, 0);
                     });
                     return "";
-                default: return Cooler(header, argument) ?? Service(header, argument);
+                default: return Cooler(header, argument) ?? Service(header, argument) ?? Metering(header, argument);
             }
         }
 
@@ -162,6 +162,8 @@ namespace LicopModuleStandIn
 
         protected override IEnumerable<string> ListValues(string name)
         {
+            if (name == "RAWD:SIG")
+                return MeterSignals();
             if (name != "~BCR_IMG_FS")
                 return null;
             return Images.Select(image => string.Format(Invariant, "{0},{1}", image.Key, image.Value.Length)).ToList();
@@ -179,6 +181,12 @@ namespace LicopModuleStandIn
         protected override IEnumerable<string> HomeValues()
         {
             yield break;
+        }
+
+        /// <summary>Its front door is closed (state 25048).</summary>
+        protected override IEnumerable<int> StateEvents()
+        {
+            yield return 25048;
         }
     }
 }

@@ -1,6 +1,6 @@
-// Stand-in (see Program.cs): the command scripts of the binary pump, which the pump tests load and
-// start, its keep-pressure mode and its leak measurement against a closed outlet. Each script step
-// runs on the module's tick.
+// Stand-in (see Program.cs): the binary pump's keep-pressure mode, its leak measurement against a
+// closed outlet and the steps its command lists (the shared ones, StandInModule.CommandLists.cs,
+// which the pump tests load and start) wait for.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -8,18 +8,13 @@ using System.Linq;
 namespace LicopModuleStandIn
 {
     /// <summary>
-    /// Scripts: COSY:NEW n makes script n, COSY:ISEQ n,'command' adds a command, COSY:EVNT n,code an
-    /// event (300 with the code), COSY:SYNC n,code
-    /// waits until that event was raised, COSY:WAIT n,s a pause of s seconds; COSY:CLR n empties it,
-    /// COSY:DEL n deletes it, COSY:RSET deletes all. STRS n runs it: event 110 at its start, 111 at
-    /// its end (both with the script's number); deleting a running script ends it.
-    /// BKPR:STRT p,f,t keeps the pump at pressure p and flow f for t seconds, BKPR:STOP ends it; STOP ends
-    /// it and the running script.
+    /// Command lists (COSY, STRS): the shared ones. BKPR:STRT p,f,t keeps the pump at pressure p and
+    /// flow f for t seconds, BKPR:STOP ends it; STOP ends it and the running list.
     /// With the outlet closed (Blocked, as by a blank nut) the flow builds pressure (BarPerMilliliter)
-    /// up to the upper limit and the leak (LeakFlow, ml/min) takes it down. Script steps: WPRS p,m
-    /// waits until the pressure reaches p (at most m minutes), WSUC and WDEL go on; LKM n measures the
+    /// up to the upper limit and the leak (LeakFlow, ml/min) takes it down. In a list: WPRS p,m
+    /// waits until the pressure reaches p (at most m minutes; else error 1 ends the list), WSUC and WDEL go on; LKM n measures the
     /// leak for a second: event 2245 and the leak in nl/min (LKML?: leak,1), or 2246 when the outlet is
-    /// open (LKML?: leak,0; a script waits for it). A script step takes a tenth of a second. STRK,
+    /// open (LKML?: leak,0); a list waits for both. STRK,
     /// CSTR and FRMP set the stroke volumes and the flow ramp. KPRS:STRT p,f,t controls the pressure:
     /// the pump delivers up to f ml/min until the pressure reaches p and then only what holds it there (against
     /// the closed outlet, the leak), for t seconds; KPRS:STOP ends it. Its signal monitor (a pump that
@@ -30,20 +25,15 @@ namespace LicopModuleStandIn
     /// </summary>
     public sealed partial class BinaryPumpModule
     {
-        private readonly Dictionary<int, List<string>> mScripts = new Dictionary<int, List<string>>();
-        private int mRunning = -1;
-        private int mStep;
         private DateTime mWaitUntil;
         private DateTime mKeepUntil;
 
         private const double BarPerMilliliter = 60000;
-        private const int StepMilliseconds = 100;
         private double mBuiltPressure;
         private DateTime mLastTick = DateTime.UtcNow;
         private string mWaitPressure;
         private DateTime? mLeakDue;
         private bool mLeakValid;
-        private readonly HashSet<long> mSynced = new HashSet<long>();
         private double? mControlPressure;
         private DateTime mControlUntil;
         private DateTime? mPurgeUntil;
@@ -63,49 +53,18 @@ namespace LicopModuleStandIn
         /// <summary>The pressure the keep-pressure mode holds; null while it is off.</summary>
         public double? KeptPressure { get; private set; }
 
-        /// <summary>The commands of the scripts the pump holds, by number.</summary>
-        public IDictionary<int, List<string>> Scripts { get { return mScripts; } }
-
         private string Script(string header, string argument)
         {
             switch (header)
             {
-                case "COSY:RSET":
-                    mScripts.Clear();
-                    mRunning = -1;
-                    mWaitPressure = null;
-                    return "";
-                case "COSY:NEW":
-                    mScripts[ScriptNumber(argument)] = new List<string>();
-                    return "";
-                case "COSY:CLR":
-                    ScriptOf(argument).Clear();
-                    return "";
-                case "COSY:DEL":
-                    int deleted = ScriptNumber(argument);
-                    if (!mScripts.Remove(deleted))
-                        throw new ArgumentException(argument);
-                    if (deleted == mRunning)
-                        EndScript();
-                    return "";
-                case "COSY:ISEQ":
-                    ScriptOf(argument).Add(argument.Substring(argument.IndexOf(',') + 1).Trim().Trim('\''));
-                    return "";
-                case "COSY:EVNT":
-                case "COSY:SYNC":
-                case "COSY:WAIT":
-                    ScriptOf(argument).Add(header.Substring(5) + " " + Number(argument.Substring(argument.IndexOf(',') + 1), 0, 100000).ToString(Invariant));
-                    return "";
-                case "STRS":
-                    int number = ScriptNumber(argument);
-                    if (!mScripts.ContainsKey(number) || mRunning != -1)
-                        throw new ArgumentException(argument);
-                    mRunning = number;
-                    mStep = 0;
-                    mSynced.Clear();
-                    mWaitUntil = DateTime.MinValue;
-                    Raise("ES", 110, number);
-                    return "";
+                case "WPRS":
+                    {
+                        string[] wait = argument.Split(',');
+                        Number(wait[0], 0, 100000);
+                        mWaitPressure = argument;
+                        mWaitUntil = DateTime.UtcNow.AddMinutes(wait.Length > 1 ? Number(wait[1], 0, 1000) : 1);
+                        return "";
+                    }
                 case "BKPR:STRT":
                     double[] values = argument.Split(',').Select(v => Number(v.Trim(), 0, 100000)).ToArray();
                     if (values.Length != 3 || values[0] > HighPressureLimit)
@@ -134,9 +93,7 @@ namespace LicopModuleStandIn
                     return "";
                 case "STOP":
                     KeptPressure = null;
-                    if (mRunning != -1)
-                        EndScript();
-                    return "";
+                    return CommandList("COSY:STOP", "");
                 case "STRK":
                 case "CSTR":
                     Stroke = Number(argument, 20, 100);
@@ -161,7 +118,7 @@ namespace LicopModuleStandIn
                     mLeakDue = DateTime.UtcNow.AddSeconds(1);
                     return "";
                 case "LKML?": return MeasuredLeak.ToString("0.0", Invariant) + (mLeakValid ? ",1" : ",0");
-                default: return null;
+                default: return CommandList(header, argument);
             }
         }
 
@@ -178,6 +135,14 @@ namespace LicopModuleStandIn
             return signal == FlowSignal ? DeliveredFlow : (double?)null;
         }
 
+        /// <summary>Its signal list (LIST "RAWD:SIG"), on a pump that offers the signal monitor: its pressure and flow.</summary>
+        protected override IEnumerable<string> ListValues(string name)
+        {
+            if (name != "RAWD:SIG" || !Channels.Any(c => c.Name == "RDSIGMON"))
+                return null;
+            return new[] { "id,name,unit,frequency,hidden", PressureSignal + ",\"Pressure\",bar,10,0", FlowSignal + ",\"Flow\",ml/min,10,0" };
+        }
+
         private int PressureSignal { get { return Type.Contains("4220") ? 2 : 0; } }
         private int FlowSignal { get { return Type.Contains("4220") ? 4 : 1; } }
 
@@ -192,26 +157,9 @@ namespace LicopModuleStandIn
             yield return PumpOn ? 2104 : 2100;
         }
 
-        private static int ScriptNumber(string argument)
-        {
-            return (int)Number(argument.Split(',')[0].Trim(), 0, 99);
-        }
+        protected override bool CommandLineBusy { get { lock (Sync) return mWaitPressure != null || mLeakDue.HasValue; } }
 
-        private List<string> ScriptOf(string argument)
-        {
-            List<string> script;
-            if (!mScripts.TryGetValue(ScriptNumber(argument), out script))
-                throw new ArgumentException(argument);
-            return script;
-        }
-
-        private void EndScript()
-        {
-            Raise("ES", 111, mRunning);
-            mRunning = -1;
-        }
-
-        /// <summary>Runs a step of the running script (unless it waits), ends the keep-pressure time and a leak measurement.</summary>
+        /// <summary>Ends the keep-pressure time, a wait for the pressure and a leak measurement.</summary>
         protected override void TickModule(DateTime now)
         {
             lock (Sync)
@@ -235,21 +183,17 @@ namespace LicopModuleStandIn
                 {
                     string[] wait = mWaitPressure.Split(',');
                     if (Pressure >= Number(wait[0], 0, 100000))
-                    {
                         mWaitPressure = null;
-                        mWaitUntil = now.AddMilliseconds(StepMilliseconds);
-                    }
                     else if (now >= mWaitUntil)
                     {
                         mWaitPressure = null;
-                        RaiseError(1, mStep);
-                        EndScript();
+                        RaiseError(1, 0);
+                        CommandList("COSY:STOP", "");
                     }
                 }
                 if (mLeakDue.HasValue && now >= mLeakDue.Value)
                 {
                     mLeakDue = null;
-                    mWaitUntil = now.AddMilliseconds(StepMilliseconds);
                     mLeakValid = Blocked && Pressure >= 10;
                     if (!mLeakValid)
                         Raise("ES", 2246, 0);
@@ -257,51 +201,6 @@ namespace LicopModuleStandIn
                     {
                         MeasuredLeak = LeakFlow * 1000000;
                         Raise("ES", 2245, 0);
-                    }
-                }
-                if (mRunning != -1 && mWaitPressure == null && !mLeakDue.HasValue && now >= mWaitUntil)
-                {
-                    List<string> script = mScripts[mRunning];
-                    if (mStep >= script.Count)
-                    {
-                        EndScript();
-                        return;
-                    }
-                    string step = script[mStep++];
-                    mWaitUntil = now.AddMilliseconds(StepMilliseconds);
-                    int space = step.IndexOf(' ');
-                    string header = (space < 0 ? step : step.Substring(0, space)).ToUpperInvariant();
-                    string argument = space < 0 ? "" : step.Substring(space + 1).Trim();
-                    if (header == "EVNT")
-                    {
-                        mSynced.Add((long)Number(argument, 0, 100000));
-                        Raise("ES", 300, (long)Number(argument, 0, 100000));
-                    }
-                    else if (header == "SYNC")
-                    {
-                        if (!mSynced.Contains((long)Number(argument, 0, 100000)))
-                            mStep--;
-                    }
-                    else if (header == "WAIT")
-                        mWaitUntil = now.AddSeconds(Number(argument, 0, 100000));
-                    else if (header == "WPRS")
-                    {
-                        mWaitPressure = argument;
-                        string[] wait = argument.Split(',');
-                        mWaitUntil = now.AddMinutes(wait.Length > 1 ? Number(wait[1], 0, 1000) : 1);
-                    }
-                    else
-                    {
-                        string reply;
-                        try { reply = Execute(header, argument); }
-                        catch (ArgumentException) { reply = null; }
-                        // A step the pump refuses ends the script with an error.
-                        if (reply == null)
-                        {
-                            RaiseError(1, mStep);
-                            if (mRunning != -1)
-                                EndScript();
-                        }
                     }
                 }
             }

@@ -64,7 +64,12 @@ namespace LicopModuleStandIn
         public double LowPressureLimit { get; private set; }
         public string[] ClosedLoop { get; private set; }
         public int[] SelectionValve { get; private set; }
-        public double Pressure { get { return PumpOn ? KeptPressure ?? (Blocked ? mBuiltPressure : Flow * BarPerFlow) : 0; } }
+        /// <summary>
+        /// The outlet valve (~OV): 0 to the column, 2 closed, which leaves the pump the path to a
+        /// multisampler's meter: it then reads the meter's pressure.
+        /// </summary>
+        public int OutletValve { get; private set; }
+        public double Pressure { get { return OutletValve == 2 ? Server.Modules.OfType<MultisamplerModule>().Select(m => m.MeterPressure).DefaultIfEmpty(0).Max() : PumpOn ? KeptPressure ?? (Blocked ? mBuiltPressure : Flow * BarPerFlow) : 0; } }
         /// <summary>The valve mode of a capillary pump: 0 normal, 1 micro, 2 test (events 2116..2118).</summary>
         public int Mode { get; private set; }
         /// <summary>The constant pressure (IPRC) in bar; null while it is off.</summary>
@@ -123,6 +128,7 @@ namespace LicopModuleStandIn
                     Raise("ES", Type.Contains("7161") ? (PumpOn ? 28003 : 28001) : PumpOn ? 2104 : 2100, 0);
                     return "";
                 case "PUMP?": return PumpOn ? "1" : "0";
+                case "~OV": OutletValve = (int)Number(argument, 0, 2); return "";
                 case "SSV": Number(argument, 0, 1); return "";
                 case "PARK":
                     // A prep pump parks a head (PARK 'HeadAL') only while it is off: event 28228, else 28229.

@@ -39,6 +39,9 @@ namespace LicopModuleStandIn
         /// <summary>The record type of the monitor's data records: data (14), unless a module sends sample monitor data (13).</summary>
         protected virtual int DataRecordType { get { return DataRecord; } }
 
+        /// <summary>True if a module's monitor, running, goes on at once with the signals chosen (CSIGMON:SET, ADD).</summary>
+        protected virtual bool RechoosesRunningSignals { get { return false; } }
+
         /// <summary>A signal's value now, null if the module has no such signal.</summary>
         protected virtual double? SignalValue(int signal)
         {
@@ -63,6 +66,8 @@ namespace LicopModuleStandIn
                 case "RAWD:CSIGMON:ADD":
                     int[] signals = argument.Split(',').Select(v => (int)Number(v.Trim(), 0, 99999)).ToArray();
                     MonitoredSignals = header.EndsWith("ADD") ? MonitoredSignals.Union(signals).ToArray() : signals;
+                    if (RechoosesRunningSignals)
+                        StartSignalMonitor();
                     return "";
                 case "RAWD:CSIGMON:REM": MonitoredSignals = new int[0]; return "";
                 case "RAWD:CSIGMON:GET": return string.Join(",", MonitoredSignals);

@@ -137,7 +137,7 @@ namespace InstrDiag.Tests.CE
             Assert.True(result.TESTSTATUS == TESTSTATUS.Passed, result.TESTSTATUS + ": " + result.COMMENT);
             Assert.Equal("The instrument is ready for shipment", result.COMMENT);
             Assert.Equal(0, ce.PressureControl);
-            Assert.False(ce.Running);
+            Assert.False(ce.CommandListRunning);
         }
 
         [Fact]
@@ -177,6 +177,77 @@ namespace InstrDiag.Tests.CE
             // Released for unplugging the tubing.
             Assert.Equal(0, ce.PressureControl);
             Assert.False(ce.SignalMonitorOn);
+        }
+
+        [Fact]
+        public void PressureSystemIsVentedBuiltHeldAndDroppedThroughTheFlushAndAmbientValvesWithTheInletLifterSealed()
+        {
+            G7101A.G7101AFinalTestBaseClass.UsedVialsList.getInstance()["VialN"] = new G7101A.G7101AFinalTestBaseClass.Vial("VialN", 47, "inlet");
+
+            RESULT result = Run(TestSetOf("_IRPPressureSystem", "TimeForTightnessTest", "1"));
+
+            Assert.True(result.TESTSTATUS == TESTSTATUS.Passed, result.TESTSTATUS + ": " + result.COMMENT);
+            // Sealed, the system leaks 0.1 mbar/s; the release valve vents 2.5 % of the pressure each 100 ms (900 to 100 mbar in 8.6 s).
+            Assert.All(result.NAMEDVALUES.Where(v => v.NAME == Text("PressureLeakRate")), v => Assert.InRange(double.Parse(v.NAMEDVALUE_VALUE, System.Globalization.CultureInfo.InvariantCulture), 0, 0.2));
+            Assert.Equal(2, result.NAMEDVALUES.Count(v => v.NAME == Text("PressureLeakRate")));
+            Assert.All(result.NAMEDVALUES.Where(v => v.NAME == Text("PressureDropRate")), v => Assert.InRange(double.Parse(v.NAMEDVALUE_VALUE, System.Globalization.CultureInfo.InvariantCulture), 80, 100));
+            Assert.Equal(2, result.NAMEDVALUES.Count(v => v.NAME == Text("PressureDropRate")));
+            Assert.Equal(1, ce.LifterLoads[1]);
+            Assert.Equal(0, ce.Lifters[1]);
+            Assert.False(ce.SignalMonitorOn);
+        }
+
+        [Fact]
+        public void RiseAndFallValvesDriveTheInjectionChamberToItsVacuumAndPressureAtTheirRatesAndItHoldsAndVents()
+        {
+            RESULT result = Run(TestSetOf("_IRPRiseAndFall", "TimeForTightnessTest", "1"));
+
+            Assert.True(result.TESTSTATUS == TESTSTATUS.Passed, result.TESTSTATUS + ": " + result.COMMENT);
+            // From 0 to -45 mbar at the fall valve's 20 mbar/s and on to +45 at the rise valve's 30 mbar/s (the windows
+            // start a little before the valves open); vented, the chamber loses a fifth each 100 ms.
+            Assert.InRange(double.Parse(Value(result, Text("VacuumSlopeRate")), System.Globalization.CultureInfo.InvariantCulture), 15, 20.5);
+            Assert.InRange(double.Parse(Value(result, Text("InjPressureSlopeRate")), System.Globalization.CultureInfo.InvariantCulture), 22, 30.5);
+            Assert.InRange(double.Parse(Value(result, Text("InjectionPressureLeakRate")), System.Globalization.CultureInfo.InvariantCulture), 0, 0.2);
+            Assert.InRange(double.Parse(Value(result, Text("InjectionPressureDropRate")), System.Globalization.CultureInfo.InvariantCulture), 25, 45);
+            Assert.Equal(0, ce.Valves[9]);
+        }
+
+        [Fact]
+        public void LevelSensingReadsAmbientAndThenTheSystemVacuumOnTheReplenishVialAndTheFillValveDropsThePressure()
+        {
+            G7101A.G7101AFinalTestBaseClass.UsedVialsList.getInstance()["VialM"] = new G7101A.G7101AFinalTestBaseClass.Vial("VialM", 46, "replenish");
+
+            RESULT result = Run(TestSetOf("_IRPLevelSensing"));
+
+            Assert.True(result.TESTSTATUS == TESTSTATUS.Passed, result.TESTSTATUS + ": " + result.COMMENT);
+            string[] levels = result.NAMEDVALUES.Where(v => v.NAME == Text("MeasuredIntensityLevelVacuum")).Select(v => v.NAMEDVALUE_VALUE).ToArray();
+            Assert.Equal("0.00", levels[0]);
+            Assert.InRange(double.Parse(levels[1], System.Globalization.CultureInfo.InvariantCulture), -851, -849);
+            // The open fill valve lets 5 % of the pressure through each 100 ms: 950 to 100 mbar in 4.5 s.
+            Assert.InRange(double.Parse(Value(result, Text("PressureDropRate")), System.Globalization.CultureInfo.InvariantCulture), 150, 230);
+            Assert.Equal(1, ce.LifterLoads[3]);
+            Assert.Equal(0, ce.Lifters[3]);
+            Assert.Equal(0, ce.Valves[3]);
+        }
+
+        [Fact]
+        public void HighPressureHoldsTheExternalSupplysPressureUpToEachValveAndLifterReleasesItThroughTheLiftersAndTheRestrictionDividesIt()
+        {
+            G7101A.G7101AFinalTestBaseClass.UsedVialsList vials = G7101A.G7101AFinalTestBaseClass.UsedVialsList.getInstance();
+            vials["VialN"] = new G7101A.G7101AFinalTestBaseClass.Vial("VialN", 47, "inlet");
+            vials["VialO"] = new G7101A.G7101AFinalTestBaseClass.Vial("VialO", 48, "outlet");
+
+            RESULT result = Run(TestSetOf("_IRPHighPressure", "TimeForTightnessTest", "1"));
+
+            Assert.True(result.TESTSTATUS == TESTSTATUS.Passed, result.TESTSTATUS + ": " + result.COMMENT);
+            // The supply (950 mbar) is below 1000 mbar: the operator is asked to make sure it is applied.
+            Assert.Contains(Dialogs, d => d.Contains(Text("PleaseMakeSureExternalPressure")));
+            Assert.Equal(5, result.NAMEDVALUES.Count(v => v.NAME == Text("ActualExternalPressure") && v.NAMEDVALUE_VALUE == "950.00"));
+            // Released through a lifter, the line loses 10 % each 100 ms: 950 to 100 mbar in 2.2 s.
+            Assert.All(result.NAMEDVALUES.Where(v => v.NAME == Text("ExternalPressureDropRate")), v => Assert.InRange(double.Parse(v.NAMEDVALUE_VALUE, System.Globalization.CultureInfo.InvariantCulture), 300, 450));
+            // The outlet's restriction lets 0.66 of the supply through; the step expects 0.6625 of it.
+            Assert.Equal("2.38", Value(result, Text("DevMeasureCalculatePress")));
+            Assert.Equal(new[] { 0, 0, 0 }, ce.Lifters.Skip(1));
         }
 
         [Fact]

@@ -346,16 +346,12 @@ namespace InstrDiag.Tests.Modules
                 System.Threading.Thread.Sleep(50);
         }
 
-        /// <remarks>
-        /// Skipped in the suite: in slow full runs an instrument event reaches the closed alignment
-        /// dialog, whose Invoke throws under Mono (its InvokeRequired is true without a window, where
-        /// .NET's is false), the event's other handlers are skipped and the lifter's wait times out.
-        /// It passes alone and in its class.
-        /// </remarks>
-        [Fact(Skip = "Mono: Invoke on the closed alignment dialog in slow full runs (see remarks)")]
+        [Fact]
         public void AlignmentPreparesTheVialOnTheLifterBouncesItInTheCheckAndReturnsItOnExit()
         {
             int loadsPrepared = -1, loadsChecked = -1;
+            DateTime lastEvent = DateTime.Now;
+            Driver.DataReceived += (sender, e) => { if (e.Data is Agilent.LabDeviceToolkit.IO.LCEventData) lastEvent = DateTime.Now; };
             OperatorAction = note =>
             {
                 Form dialog = Application.OpenForms.Cast<Form>().LastOrDefault(f => note.StartsWith(f.GetType().Name + "|"));
@@ -375,6 +371,9 @@ namespace InstrDiag.Tests.Modules
                     dialog.BeginInvoke(new MethodInvoker(() => button("btnCheck").PerformClick()));
                     Until(() => ce.LifterLoads[1] > loadsPrepared + 20 && button("btnCheck").Enabled, 60);
                     loadsChecked = ce.LifterLoads[1];
+                    // The operator exits once the check's last events have reached the dialog: one that
+                    // came after it closed would find no window to invoke on (Mono).
+                    Until(() => DateTime.Now - lastEvent > TimeSpan.FromSeconds(1), 30);
                 }
             };
             Run(TestSetOf("CECommon.testset.xml", "_CEControlScreen", CEId), toolScreen: "IRPSystemUI", whileShown: form =>

@@ -17,7 +17,7 @@ namespace InstrDiag.Tests.Modules
         public ChipCubePlugInTests()
         {
             chipCube = new ChipCubeModule(StandIn, "G4240A", "DEAAX00013");
-            pump = new NanoPumpModule(StandIn, "G2226A", "DEAAX00014") { SequenceMinute = TimeSpan.FromSeconds(4) };
+            pump = new NanoPumpModule(StandIn, "G2226A", "DEAAX00014") { CommandListSecond = TimeSpan.FromTicks(TimeSpan.FromSeconds(4).Ticks / 60) };
             StandIn.Modules.Add(chipCube);
             StandIn.Modules.Add(pump);
             // The operator skips the flushes of three minutes each.

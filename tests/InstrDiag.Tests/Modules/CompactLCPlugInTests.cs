@@ -185,5 +185,24 @@ namespace InstrDiag.Tests.Modules
             Assert.Contains(Dialogs, d => d.Contains("The needle is blocked."));
             Assert.True(double.Parse(Value(result, "Pressure difference mainpass to bypass"), System.Globalization.CultureInfo.InvariantCulture) > 10);
         }
+
+        [Fact]
+        public void ALSWrongPressureCheckForTooLowAPressureFailsAndNamesTheSamplersLeakWhenBypassRaisesThePressure()
+        {
+            // A fifth of the flow leaks out of the sampler's path in mainpass, none in bypass.
+            var sampler = new AutosamplerModule(StandIn, "G4282B", "DEAAL00015") { CommandListSecond = System.TimeSpan.FromSeconds(0.1), Leak = 0.2 };
+            StandIn.Modules.Add(sampler);
+            pump.CommandListSecond = System.TimeSpan.FromSeconds(0.1);
+
+            RESULT result = Run(TestSetOf("CompactLC.testset.xml", "_CompactLCALSWrongPressureCheckPressureTooLow", "G4282B:DEAAL00015"), 60);
+
+            Assert.True(result.TESTSTATUS == TESTSTATUS.Failed, result.TESTSTATUS + " " + result.COMMENT + " " + string.Join(" / ", Dialogs));
+            Assert.Contains(Dialogs, d => d.Contains("The autosampler has a leak."));
+            // 100 bar held in mainpass (42 bar per ml/min, a fifth of the flow lost) is 119 bar in bypass.
+            Assert.True(double.Parse(Value(result, "Pressure difference mainpass to bypass"), System.Globalization.CultureInfo.InvariantCulture) > 10);
+            // The pump's own list ran after the sampler's.
+            Assert.Contains(result.PROCEDURE, step => step.STEPNAME == "RunPumpList" && step.STEPSTATUS == STEPSTATUS.Done);
+            Assert.False(pump.PumpOn, "pump");
+        }
     }
 }

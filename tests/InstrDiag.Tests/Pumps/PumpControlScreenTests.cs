@@ -1,12 +1,12 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Net;
 using System.Reflection;
 using System.Windows.Forms;
 using Agilent.LabDeviceToolkit.IO;
 using Agilent.LabDeviceToolkit.LC.InstrumentControlScreen;
 using Agilent.LabDeviceToolkit.LC.Pumps2;
+using InstrDiag.Tests.Modules;
 using InstrDiag.Tests.TestSet;
 using LicopModuleStandIn;
 using Xunit;
@@ -15,37 +15,26 @@ namespace InstrDiag.Tests.Pumps
 {
     /// <summary>
     /// The pump plug-in's control-screen controls as a control screen hosts a custom control
-    /// (driver, module, setpoints and queries sent to the module), against pumps of the stand-in.
+    /// (Driver, module, setpoints and queries sent to the module), against pumps of the stand-in.
     /// </summary>
-    public class PumpControlScreenTests : IDisposable
+    public class PumpControlScreenTests : ModulePlugInKit
     {
-        private readonly StandInServer standIn = new StandInServer(IPAddress.Loopback, 0, 0);
         private readonly BinaryPumpModule binaryPump, capillaryPump;
-        private readonly IxteVexDevDrv driver;
 
         public PumpControlScreenTests()
         {
-            binaryPump = new BinaryPumpModule(standIn, "G1312B", "DEAAF00005");
-            capillaryPump = new BinaryPumpModule(standIn, "G1376A", "DEAAF00008");
-            standIn.Modules.Add(binaryPump);
-            standIn.Modules.Add(capillaryPump);
-            standIn.Start();
-            driver = new IxteVexDevDrv { Connection = new AgilentNETLICOPConnector { Address = "127.0.0.1:" + standIn.Port } };
-            Assert.True(driver.Connection.Connect());
-        }
-
-        public void Dispose()
-        {
-            driver.Connection.Disconnect();
-            standIn.Dispose();
+            binaryPump = new BinaryPumpModule(StandIn, "G1312B", "DEAAF00005");
+            capillaryPump = new BinaryPumpModule(StandIn, "G1376A", "DEAAF00008");
+            StandIn.Modules.Add(binaryPump);
+            StandIn.Modules.Add(capillaryPump);
         }
 
         private LC1100Module Module(string type)
         {
-            return driver.Modules.Single(m => m.ModuleType == type);
+            return Driver.Modules.Single(m => m.ModuleType == type);
         }
 
-        /// <summary>Hosts the control in a shown form with the module's driver, as the control screen does.</summary>
+        /// <summary>Hosts the control in a shown form with the module's Driver, as the control screen does.</summary>
         private void Host(CmdSimpleCtrl control, LC1100Module module, Action<NumberBox, Button> body)
         {
             UIThread.Run(() =>
@@ -58,13 +47,13 @@ namespace InstrDiag.Tests.Pumps
                     var custom = (IControlScreenCustomControl)control;
                     EventHandler<SetpointEventArgs> send = (s, e) =>
                     {
-                        LCReplyData reply = driver.Send(module, e.Instruction);
+                        LCReplyData reply = Driver.Send(module, e.Instruction);
                         e.ReplyData = reply;
                         e.Reply = reply.Reply;
                     };
                     custom.SendSetpoint += send;
                     control.QuerySetpoint += send;
-                    custom.Instrument = driver;
+                    custom.Instrument = Driver;
                     custom.Item = module;
                     custom.PerformQuerySetpoint();
                     var box = (NumberBox)typeof(CmdSimpleCtrl).GetField("numberBox", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(control);
@@ -86,7 +75,7 @@ namespace InstrDiag.Tests.Pumps
         [Fact]
         public void FlowControlShowsThePumpsFlowAndSetsAFlowUpToThePumpsLargestPurgeFlow()
         {
-            driver.Send(Module("G1312B"), "FLOW 1.2");
+            Driver.Send(Module("G1312B"), "FLOW 1.2");
             Host(new CSConfigDependentFlowControl(), Module("G1312B"), (box, send) =>
             {
                 Assert.Equal("1.20", box.Text);
@@ -105,7 +94,7 @@ namespace InstrDiag.Tests.Pumps
         public void ConstantPressureControlSetsAndSwitchesOffThePressureOnlyInMicroMode()
         {
             LC1100Module module = Module("G1376A");
-            driver.Send(module, "MODE 1");
+            Driver.Send(module, "MODE 1");
             Host(new ControlScreenIRPCControl(), module, (box, send) =>
             {
                 Assert.True(box.Enabled);
@@ -118,7 +107,7 @@ namespace InstrDiag.Tests.Pumps
                 Assert.Null(capillaryPump.ConstantPressure);
 
                 // back in normal mode the pump takes no constant pressure: the box is disabled
-                driver.Send(module, "MODE 0");
+                Driver.Send(module, "MODE 0");
                 ((IControlScreenCustomControl)box.Parent).PerformQuerySetpoint();
                 Assert.False(box.Enabled);
             });
@@ -137,7 +126,7 @@ namespace InstrDiag.Tests.Pumps
                     form.Controls.Add(control);
                     form.Show();
                     var custom = (IControlScreenCustomControl)control;
-                    custom.Instrument = driver;
+                    custom.Instrument = Driver;
                     custom.Item = Module("G1312B");
                     // Diameter and length of the sample loop, the transfer and the ASM capillary.
                     NumericUpDown[] boxes = AllControls(control).OfType<NumericUpDown>().ToArray();
@@ -158,16 +147,6 @@ namespace InstrDiag.Tests.Pumps
             Assert.Contains("\"LENGTH\":500,", binaryPump.OdfObject("user", "Generic Sample Loop"));
             Assert.Contains("\"ID\":0.17,\"LENGTH\":200,", binaryPump.OdfObject("user", "Generic Transfer Capillary"));
             Assert.Contains("\"USERSTRING\":\"0.12x100 (", binaryPump.OdfObject("user", "Generic ASM Capillary"));
-        }
-
-        private static IEnumerable<Control> AllControls(Control parent)
-        {
-            foreach (Control child in parent.Controls)
-            {
-                yield return child;
-                foreach (Control grandChild in AllControls(child))
-                    yield return grandChild;
-            }
         }
     }
 }

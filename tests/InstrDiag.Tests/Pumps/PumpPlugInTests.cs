@@ -2,9 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Net;
 using System.Windows.Forms;
-using System.Xml.Linq;
 using System.Xml.Serialization;
 using Agilent.LabDeviceToolkit;
 using Agilent.LabDeviceToolkit.IO;
@@ -13,6 +11,7 @@ using Agilent.LabDeviceToolkit.LC.InstrumentControl.Pumps;
 using Agilent.LabDeviceToolkit.LC.Pumps.Data;
 using Agilent.LabDeviceToolkit.LC.Pumps2;
 using Agilent.LabDeviceToolkit.Xml;
+using InstrDiag.Tests.Modules;
 using InstrDiag.Tests.TestSet;
 using LicopModuleStandIn;
 using Xunit;
@@ -23,7 +22,7 @@ namespace InstrDiag.Tests.Pumps
     /// The pump and FlexCube plug-ins run by the test-set engine from their shipped test sets
     /// against a binary pump and a FlexCube of the LC module stand-in; dialogs are answered OK unless a test names another answer.
     /// </summary>
-    public class PumpPlugInTests : IDisposable
+    public class PumpPlugInTests : ModulePlugInKit
     {
         private const string FlexCubeId = "G4227A:DEAAE00004";
         private const string BinaryPumpId = "G1312B:DEAAF00005";
@@ -31,151 +30,27 @@ namespace InstrDiag.Tests.Pumps
         private const string IsoPumpId = "G1311B:DEAAH00010";
         private const string CompactPumpId = "G4281B:DEAAK00011";
         private const string HighPressurePumpId = "G4220A:DEAAM00013";
-        private static readonly string Bin = AppDomain.CurrentDomain.BaseDirectory;
 
-        private readonly StandInServer standIn = new StandInServer(IPAddress.Loopback, 0, 0);
         private readonly FlexCubeModule flexCube;
         private readonly BinaryPumpModule binaryPump;
         private readonly BinaryPumpModule isoPump;
         private readonly BinaryPumpModule compactPump;
         private readonly BinaryPumpModule highPressurePump;
-        private readonly IxteVexDevDrv driver;
-        private readonly List<string> dialogs = new List<string>();
-        /// <summary>The answer given to dialogs of this type name (others are answered OK).</summary>
-        private readonly Dictionary<string, DialogResult> answers = new Dictionary<string, DialogResult>();
 
         public PumpPlugInTests()
         {
-            flexCube = new FlexCubeModule(standIn, "G4227A", "DEAAE00004");
-            standIn.Modules.Add(new PumpModule(standIn, "G1361A", "DEAAG00006"));
-            binaryPump = new BinaryPumpModule(standIn, "G1312B", "DEAAF00005");
-            standIn.Modules.Add(flexCube);
-            standIn.Modules.Add(binaryPump);
-            standIn.Modules.Add(new BinaryPumpModule(standIn, "G7161A", "DEAAG00009"));
-            isoPump = new BinaryPumpModule(standIn, "G1311B", "DEAAH00010");
-            standIn.Modules.Add(isoPump);
-            compactPump = new BinaryPumpModule(standIn, "G4281B", "DEAAK00011");
-            standIn.Modules.Add(compactPump);
-            highPressurePump = new BinaryPumpModule(standIn, "G4220A", "DEAAM00013");
-            standIn.Modules.Add(highPressurePump);
-            standIn.Start();
-            driver = new IxteVexDevDrv { Connection = new AgilentNETLICOPConnector { Address = "127.0.0.1:" + standIn.Port } };
-            Assert.True(driver.Connection.Connect());
-        }
-
-        public void Dispose()
-        {
-            driver.Connection.Disconnect();
-            standIn.Dispose();
-        }
-
-        /// <summary>The shipped test set with only the test of this ID, run on the module, its library from the test folder.</summary>
-        private static TESTSET TestSetOf(string file, string testId, string moduleUid, string folder)
-        {
-            XElement test = XDocument.Load(Path.Combine(Bin, file)).Descendants("TEST").Single(t => (string)t.Attribute("ID") == testId);
-            test.SetAttributeValue("ID", "_1");
-            XElement lib = test.Element("LIB").Element("LIBNAME");
-            lib.Value = Path.Combine(Bin, lib.Value);
-            XElement general = test.Element("TEST_SPECIFIC").Element("GENERAL");
-            general.AddFirst(new XElement("MODULE_UID", moduleUid));
-            XElement epc = general.Descendants("EPC_RESOURCE").SingleOrDefault();
-            if (epc != null && epc.Value.EndsWith(".epc"))
-                epc.Value = Path.Combine(Bin, epc.Value);
-            XElement testSet = new XElement("TESTSET", new XAttribute("NAME", "Plug-in"),
-                new XElement("RESULT_LOG_CONFIGURATION",
-                    new XElement("RESULT_LOG_PATH", folder),
-                    new XElement("RESULT_LOG_FILENAME", new XElement("FIXEDSTRING", "Run")),
-                    new XElement("RESULT_LOG_EXTENSION", "lrs"),
-                    new XElement("RESULT_LOG_SAVEMODE", "RESULT_SAVEMODE_RUN")),
-                test);
-            string xmlFile = Path.Combine(folder, "TestSet.xml");
-            testSet.Save(xmlFile);
-            return TESTSET.DeSerializeTestsetXML(xmlFile);
-        }
-
-        /// <summary>
-        /// Runs the test set's test with the stand-in as the instrument (a tool is only activated,
-        /// as when the operator selects it, until its screen shows); every dialog that opens is
-        /// noted and answered (OK, unless answers names another answer for its type); whileShown sees the window before the application ends.
-        /// </summary>
-        private RESULT Run(TESTSET testSet, Action<Form> whileShown = null, string toolScreen = null)
-        {
-            string folder = testSet.RESULT_LOG_CONFIGURATION.RESULT_LOG_PATH;
-            Globals.gAppConf = new AppConfiguration();
-            INSTRUMENT lc = new INSTRUMENT { INSTRUMENT_NAME = "LC", INSTRUMENT_TYPE = "IxteVex", INSTRUMENT_PROTOCOL = "NETLICOP", CONNECTION_STRING = driver.Connection.Address };
-            LabDeviceMgr devices = new LabDeviceMgr(folder);
-            devices.AddLabDevice(driver, new[] { lc });
-            using (var form = new Form())
-            using (var app = new UIApplication { Dock = DockStyle.Fill })
-            {
-                bool answering = true;
-                var answer = new System.Threading.Thread(() => { while (answering) { AnswerDialogs(form); System.Threading.Thread.Sleep(100); } }) { IsBackground = true };
-                answer.Start();
-                form.Controls.Add(app);
-                form.Show();
-                bool initDone = false, runDone = false;
-                app.InitDone += (s, e) => initDone = true;
-                app.TestRunDone += (s, e) => runDone = true;
-                app.InitApplication(testSet, new[] { lc }, new object[] { devices });
-                TestSetRunTests.WaitFor(() => initDone, 30);
-                if (toolScreen == null)
-                {
-                    app.StartTestRun(new List<int> { 1 });
-                    TestSetRunTests.WaitFor(() => runDone, 180);
-                }
-                else
-                {
-                    TreeView tree = Find<TreeView>(form);
-                    TreeNode node = AllNodes(tree.Nodes).First(n => n.Tag is int && (int)n.Tag == 1);
-                    tree.SelectedNode = null;
-                    tree.SelectedNode = node;
-                    TestSetRunTests.WaitFor(() => AllControls(form).Any(c => c.GetType().Name == toolScreen), 30);
-                }
-                whileShown?.Invoke(form);
-                answering = false;
-                app.ExitApplication();
-            }
-            return testSet.Tests[0].RESULTS?.Last();
-        }
-
-        private readonly HashSet<Form> answered = new HashSet<Form>();
-
-        private void AnswerDialogs(Form main)
-        {
-            Form[] open;
-            try { open = Application.OpenForms.Cast<Form>().ToArray(); } catch (InvalidOperationException) { return; }
-            foreach (Form dialog in open.Where(f => f != main && f.Visible && f.IsHandleCreated && !answered.Contains(f)))
-            {
-                answered.Add(dialog);
-                // A message box draws its text; it is kept in a field of Mono's message box form.
-                object boxText = dialog.GetType().GetField("msgbox_text", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)?.GetValue(dialog);
-                lock (dialogs)
-                    dialogs.Add(dialog.GetType().Name + "|" + dialog.Text + "|" + boxText + "|" + string.Join("|", AllControls(dialog).OfType<Label>().Select(l => l.Text)));
-                DialogResult answer;
-                if (!answers.TryGetValue(dialog.GetType().Name, out answer))
-                    answer = DialogResult.OK;
-                dialog.BeginInvoke(new MethodInvoker(() => { dialog.DialogResult = answer; dialog.Close(); }));
-            }
-        }
-
-        private static IEnumerable<Control> AllControls(Control parent)
-        {
-            foreach (Control child in parent.Controls)
-            {
-                yield return child;
-                foreach (Control grandChild in AllControls(child))
-                    yield return grandChild;
-            }
-        }
-
-        private static IEnumerable<TreeNode> AllNodes(TreeNodeCollection nodes)
-        {
-            foreach (TreeNode node in nodes)
-            {
-                yield return node;
-                foreach (TreeNode child in AllNodes(node.Nodes))
-                    yield return child;
-            }
+            flexCube = new FlexCubeModule(StandIn, "G4227A", "DEAAE00004");
+            StandIn.Modules.Add(new PumpModule(StandIn, "G1361A", "DEAAG00006"));
+            binaryPump = new BinaryPumpModule(StandIn, "G1312B", "DEAAF00005");
+            StandIn.Modules.Add(flexCube);
+            StandIn.Modules.Add(binaryPump);
+            StandIn.Modules.Add(new BinaryPumpModule(StandIn, "G7161A", "DEAAG00009"));
+            isoPump = new BinaryPumpModule(StandIn, "G1311B", "DEAAH00010");
+            StandIn.Modules.Add(isoPump);
+            compactPump = new BinaryPumpModule(StandIn, "G4281B", "DEAAK00011");
+            StandIn.Modules.Add(compactPump);
+            highPressurePump = new BinaryPumpModule(StandIn, "G4220A", "DEAAM00013");
+            StandIn.Modules.Add(highPressurePump);
         }
 
         private static T Find<T>(Control parent) where T : Control
@@ -183,19 +58,14 @@ namespace InstrDiag.Tests.Pumps
             return AllControls(parent).OfType<T>().First();
         }
 
-        private static Control FindByTypeName(Control parent, string typeName)
-        {
-            return AllControls(parent).First(c => c.GetType().Name == typeName);
-        }
-
         [Fact]
         public void FlexCubeToolShowsTheModulesValvesAndPurgePumpAndSetsThem()
         {
-            Assert.True(driver.Send(driver.Modules.First(m => m.ModuleUniqueIdentifier == FlexCubeId), "VLV2:POS 4").IsAcceptedCommand);
-            TESTSET testSet = TestSetOf("FlexCube.testset.xml", "_FlexCubeTool", FlexCubeId, PlugInBuilder.NewFolder());
+            Assert.True(Driver.Send(Driver.Modules.First(m => m.ModuleUniqueIdentifier == FlexCubeId), "VLV2:POS 4").IsAcceptedCommand);
+            TESTSET testSet = PumpProcedureTests.PumpTest("_FlexCubeTool", FlexCubeId, "FlexCube.testset.xml");
             decimal shownValve1 = 0, shownValve2 = 0;
 
-            Run(testSet, form =>
+            Run(testSet, toolScreen: "FlexCubeUI", whileShown: form =>
             {
                 Control ui = FindByTypeName(form, "FlexCubeUI");
                 NumericUpDown[] numbers = AllControls(ui).OfType<NumericUpDown>().ToArray();
@@ -205,7 +75,7 @@ namespace InstrDiag.Tests.Pumps
                 numbers[2].Value = 2.5M;
                 Find<CheckBox>(ui).Checked = true;
                 AllControls(ui).OfType<Button>().First(b => b.Text == "Apply").PerformClick();
-            }, "FlexCubeUI");
+            });
 
             Assert.Equal(1, shownValve1);
             Assert.Equal(4, shownValve2);
@@ -217,14 +87,14 @@ namespace InstrDiag.Tests.Pumps
         [Fact]
         public void FlexCubeHeaterCalibrationSwitchesTheHeaterOnAndRestoresItWhenTheOperatorCancels()
         {
-            TESTSET testSet = TestSetOf("FlexCube.testset.xml", "_FlexCubeHeaterCalibration", FlexCubeId, PlugInBuilder.NewFolder());
-            answers["UICustomInputBox"] = DialogResult.Cancel;
+            TESTSET testSet = PumpProcedureTests.PumpTest("_FlexCubeHeaterCalibration", FlexCubeId, "FlexCube.testset.xml");
+            Answers["UICustomInputBox"] = DialogResult.Cancel;
 
-            RESULT result = Run(testSet);
+            RESULT result = Run(testSet, 180);
 
             Assert.Equal(TESTSTATUS.AbortedbyUser, result.TESTSTATUS);
-            Assert.Contains(dialogs, d => d.Contains("Bla Bla"));
-            Assert.Contains(dialogs, d => d.StartsWith("UICustomInputBox|"));
+            Assert.Contains(Dialogs, d => d.Contains("Bla Bla"));
+            Assert.Contains(Dialogs, d => d.StartsWith("UICustomInputBox|"));
             Assert.Equal(new[] { STEPSTATUS.Done, STEPSTATUS.Done }, testSet.Tests[0].PROCEDURE.Take(2).Select(p => p.STEPSTATUS).ToArray());
             Assert.Equal("30", result.NAMEDVALUES.Single(v => v.NAME == "First calibration temperature").NAMEDVALUE_VALUE);
             // The second step switched the heater on; the restore instructions switched it off again.
@@ -237,9 +107,9 @@ namespace InstrDiag.Tests.Pumps
         [Fact]
         public void FixedLoopLeakTestAbortsAsNotYetImplemented()
         {
-            TESTSET testSet = TestSetOf("FlexCube.testset.xml", "_FlexCubeFixedLoopLeak", FlexCubeId, PlugInBuilder.NewFolder());
+            TESTSET testSet = PumpProcedureTests.PumpTest("_FlexCubeFixedLoopLeak", FlexCubeId, "FlexCube.testset.xml");
 
-            RESULT result = Run(testSet);
+            RESULT result = Run(testSet, 180);
 
             Assert.Equal(TESTSTATUS.AbortedbySystem, result.TESTSTATUS);
             Assert.Contains("NOT YET IMPLEMENTED", result.COMMENT);
@@ -262,12 +132,12 @@ namespace InstrDiag.Tests.Pumps
         [Fact]
         public void SolventToolSetsAChannelToACalibratedSolventAndShowsARefusal()
         {
-            TESTSET testSet = TestSetOf("Pumps.testset.xml", "_SolventTool", BinaryPumpId, PlugInBuilder.NewFolder());
+            TESTSET testSet = PumpProcedureTests.PumpTest("_SolventTool", BinaryPumpId);
             string methanol = SolventFile("Methanol", 100), broken = SolventFile("Broken", 999999);
             object applied = null, refused = null;
             string shownBefore = null, shownAfter = null, refusal = null, firstMessage = null;
 
-            Run(testSet, form =>
+            Run(testSet, toolScreen: "SolventToolUI", whileShown: form =>
             {
                 Control ui = FindByTypeName(form, "SolventToolUI");
                 Func<string, object[], object> call = (name, args) => ui.GetType().GetMethod(name).Invoke(ui, args);
@@ -279,7 +149,7 @@ namespace InstrDiag.Tests.Pumps
                 call("AddCalibrationFile", new object[] { 1, broken });
                 refused = call("Apply", new object[] { 1 });
                 refusal = AllControls(ui).OfType<Label>().Last().Text;
-            }, "SolventToolUI");
+            });
 
             Assert.Equal("Water", shownBefore);
             Assert.True((bool)applied, firstMessage);
@@ -294,11 +164,11 @@ namespace InstrDiag.Tests.Pumps
         [Fact]
         public void HealthCheckOnAPumpOfAnotherTypeEndsWithItsWrongTypeComment()
         {
-            TESTSET testSet = TestSetOf("Pumps.testset.xml", "_HealthCheck", BinaryPumpId, PlugInBuilder.NewFolder());
+            TESTSET testSet = PumpProcedureTests.PumpTest("_HealthCheck", BinaryPumpId);
             // Run on the module chosen, whatever its type.
             testSet.Tests[0].TEST_SPECIFIC.GENERAL.SUPPORTED_MODULES = ".*";
 
-            RESULT result = Run(testSet);
+            RESULT result = Run(testSet, 180);
 
             Assert.Equal(TESTSTATUS.AbortedbySystem, result.TESTSTATUS);
             Assert.Contains("G1312B", result.COMMENT);
@@ -312,15 +182,15 @@ namespace InstrDiag.Tests.Pumps
             // The blank nut the operator is asked to insert closes the pump's outlet.
             isoPump.Blocked = true;
             isoPump.LeakFlow = leak;
-            TESTSET testSet = TestSetOf("Pumps.testset.xml", "_SystemPressureTest", IsoPumpId, PlugInBuilder.NewFolder());
+            TESTSET testSet = PumpProcedureTests.PumpTest("_SystemPressureTest", IsoPumpId);
 
-            RESULT result = Run(testSet);
+            RESULT result = Run(testSet, 180);
 
             Assert.Equal(status, result.TESTSTATUS);
             Assert.Equal(shown, result.NAMEDVALUES.Single(v => v.NAME == "System leak").NAMEDVALUE_VALUE);
             // The operator was asked to prepare the test (insert the blank nut).
             string prepare = new System.Resources.ResourceManager("Agilent.LabDeviceToolkit.LC.Pumps2.Strings", typeof(PrepareDialogStandard).Assembly).GetString("MessagePreparePressureTest");
-            Assert.Contains(dialogs, d => d.StartsWith("MessageDlg|" + prepare + "|"));
+            Assert.Contains(Dialogs, d => d.StartsWith("MessageDlg|" + prepare + "|"));
         }
 
         [Fact]
@@ -329,9 +199,9 @@ namespace InstrDiag.Tests.Pumps
             // The 1220 pump's own measurement: pressure control against the blank nut, the flow it then delivers is the leak.
             compactPump.Blocked = true;
             compactPump.LeakFlow = 0.0012;
-            TESTSET testSet = TestSetOf("Pumps.testset.xml", "_SystemPressureTest1220", CompactPumpId, PlugInBuilder.NewFolder());
+            TESTSET testSet = PumpProcedureTests.PumpTest("_SystemPressureTest1220", CompactPumpId);
 
-            RESULT result = Run(testSet);
+            RESULT result = Run(testSet, 180);
 
             Assert.Equal(TESTSTATUS.Passed, result.TESTSTATUS);
             Assert.Equal(1.2, double.Parse(result.NAMEDVALUES.Single(v => v.NAME == "System leak").NAMEDVALUE_VALUE, System.Globalization.CultureInfo.InvariantCulture), 6);
@@ -345,9 +215,9 @@ namespace InstrDiag.Tests.Pumps
             // The 1290 pump's measurement: it keeps the pressure against the blank nut, the flow it then delivers is the leak.
             highPressurePump.Blocked = true;
             highPressurePump.LeakFlow = 0.0012;
-            TESTSET testSet = TestSetOf("Pumps.testset.xml", "_SystemPressureTest1290", HighPressurePumpId, PlugInBuilder.NewFolder());
+            TESTSET testSet = PumpProcedureTests.PumpTest("_SystemPressureTest1290", HighPressurePumpId);
 
-            RESULT result = Run(testSet);
+            RESULT result = Run(testSet, 180);
 
             Assert.Equal(TESTSTATUS.Passed, result.TESTSTATUS);
             Assert.Equal(1.2, double.Parse(result.NAMEDVALUES.Single(v => v.NAME == "System leak").NAMEDVALUE_VALUE, System.Globalization.CultureInfo.InvariantCulture), 6);
@@ -358,21 +228,21 @@ namespace InstrDiag.Tests.Pumps
         {
             isoPump.Blocked = true;
             isoPump.LeakFlow = 0.0012;
-            TESTSET testSet = TestSetOf("Pumps.testset.xml", "_LeakRateTest", IsoPumpId, PlugInBuilder.NewFolder());
+            TESTSET testSet = PumpProcedureTests.PumpTest("_LeakRateTest", IsoPumpId);
 
-            RESULT result = Run(testSet);
+            RESULT result = Run(testSet, 180);
 
             Assert.Equal(TESTSTATUS.Passed, result.TESTSTATUS);
             Assert.Equal("1.2", result.NAMEDVALUES.Single(v => v.NAME == "Leak rate delivery phase").NAMEDVALUE_VALUE);
             Assert.Equal("1.2", result.NAMEDVALUES.Single(v => v.NAME == "Leak rate intake phase").NAMEDVALUE_VALUE);
             // The pump's script (its leak measurements between the sync events) was loaded and run to its end.
-            Assert.Contains("LKM 27", isoPump.Scripts[7]);
+            Assert.Contains("ISEQ LKM 27", isoPump.CommandLists[7]);
         }
 
         [Fact]
         public void PrepareDialogOffersThePumpsChannelsAndItsPressureRange()
         {
-            ICL_Pump pump = new ICL_Instrument(driver).GetModule<ICL_BaseDevice>(BinaryPumpId) as ICL_Pump;
+            ICL_Pump pump = new ICL_Instrument(Driver).GetModule<ICL_BaseDevice>(BinaryPumpId) as ICL_Pump;
             using (PrepareDialogStandard dialog = new PrepareDialogStandard())
             {
                 dialog.SetChannels(pump);
@@ -389,7 +259,7 @@ namespace InstrDiag.Tests.Pumps
         [Fact]
         public void PrepPumpPrepareDialogOffersTheChannelsOfTheSelectedHeads()
         {
-            ICL_Pump pump = new ICL_Instrument(driver).GetModule<ICL_BaseDevice>(PrepPumpId) as ICL_Pump;
+            ICL_Pump pump = new ICL_Instrument(Driver).GetModule<ICL_BaseDevice>(PrepPumpId) as ICL_Pump;
             Assert.IsType<ICL_Pump_Cetus>(pump);
             UIThread.Run(() =>
             {

@@ -31,11 +31,12 @@ namespace InstrDiag.Tests.Pumps
             StandIn.Modules.Add(binaryPump);
         }
 
-        private static TESTSET PumpTest(string testId, string moduleUid)
+        /// <summary>The test of the plug-in's test set (the pumps' unless named), its procedure file (.epc) from the test folder.</summary>
+        internal static TESTSET PumpTest(string testId, string moduleUid, string file = "Pumps.testset.xml")
         {
-            TESTSET testSet = TestSetOf("Pumps.testset.xml", testId, moduleUid);
+            TESTSET testSet = TestSetOf(file, testId, moduleUid);
             foreach (ENHANCED_PROCEDURE procedure in testSet.Tests[0].TEST_SPECIFIC.GENERAL.ENHANCED_PROCEDURE ?? new ENHANCED_PROCEDURE[0])
-                procedure.Items = procedure.Items.Select(name => Path.Combine(Bin, name)).ToArray();
+                procedure.Items = procedure.Items.Select(name => name.EndsWith(".epc") ? Path.Combine(Bin, name) : name).ToArray();
             return testSet;
         }
 
@@ -160,6 +161,50 @@ namespace InstrDiag.Tests.Pumps
             Assert.True(result.TESTSTATUS == TESTSTATUS.Failed, result.TESTSTATUS + " " + result.COMMENT + " " + string.Join(" / ", Dialogs));
             Assert.Equal("Only MultiSamplers with MULTI_WASH hydraulic box supported!", result.COMMENT);
             Assert.False(highPressurePump.PumpOn);
+        }
+
+        /// <summary>The steady inject calibration of the multisampler (option MULTI_WASH), at the developers' product level, where the operator skips the purge.</summary>
+        private TESTSET SteadyInjectCalibration(MultisamplerModule multisampler)
+        {
+            StandIn.Modules.Add(multisampler);
+            TESTSET testSet = PumpTest("_SteadyInjectCalibration", "G7167B:DEAAC00007");
+            var level = new System.Xml.XmlDocument().CreateElement("LEVEL");
+            level.AppendChild(level.OwnerDocument.CreateElement("CURRENT_PRODUCTLEVEL")).InnerText = "DEV";
+            testSet.Tests[0].PRIVATEDATA = new PRIVATEDATA { Any = new[] { level } };
+            Answers["Do 1min (5ml/min) purge"] = DialogResult.No;
+            return testSet;
+        }
+
+        [Fact]
+        public void SteadyInjectCalibrationWritesTheLineOfTheMetersStallPressuresOverItsCurrentToTheSampler()
+        {
+            var multisampler = new MultisamplerModule(StandIn, "G7167B", "DEAAC00007") { Options = "MULTI_WASH" };
+
+            RESULT result = Run(SteadyInjectCalibration(multisampler), 120);
+
+            Assert.True(result.TESTSTATUS == TESTSTATUS.Passed, result.TESTSTATUS + " " + result.COMMENT + " " + string.Join(" / ", Dialogs));
+            // 200 bar a count above one count: 200000 mbar a count from -200000 mbar
+            Assert.Equal(new[] { 200000, -200000 }, multisampler.SteadyInjectCalibration);
+            Assert.Equal(new[] { 40, 0 }, multisampler.PrecompressSpeed);
+            Assert.Equal(0, multisampler.MeterPosition);
+            Assert.Equal(0, highPressurePump.OutletValve);
+        }
+
+        [Fact]
+        public void SteadyInjectCalibrationWhoseMeterRunsToItsEndWithoutPressureFailsAndRestoresTheModules()
+        {
+            // the valve closes the meter's path at another angle than the one its type gives the calibration
+            var multisampler = new MultisamplerModule(StandIn, "G7167B", "DEAAC00007") { Options = "MULTI_WASH", BlockingAngle = 210 };
+
+            RESULT result = Run(SteadyInjectCalibration(multisampler), 120);
+
+            Assert.True(result.TESTSTATUS == TESTSTATUS.Failed, result.TESTSTATUS + " " + result.COMMENT + " " + string.Join(" / ", Dialogs));
+            Assert.Equal(Text("Agilent.LabDeviceToolkit.LC.Pumps2.Strings", "MultiSamplerSteadyInject_FailedToPressurize"), result.COMMENT);
+            Assert.Null(multisampler.SteadyInjectCalibration);
+            Assert.Equal(new[] { 40, 0 }, multisampler.PrecompressSpeed);
+            Assert.Null(multisampler.ValveAngle);
+            Assert.Equal(0, multisampler.MeterPosition);
+            Assert.Equal(0, highPressurePump.OutletValve);
         }
     }
 }

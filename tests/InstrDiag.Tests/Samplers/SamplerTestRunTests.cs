@@ -478,8 +478,10 @@ namespace InstrDiag.Tests.Samplers
             });
 
             Assert.False(sampler.Bypassed);
-            // the screen first puts the needle into the seat and the valve to mainpass
-            Assert.Equal(new[] { "NDLE 1,0,0", "VLVE 0,0,1", "VLVE 2,0,1", "NDLE 0,0,2,1", "VLVE 0,0,1" }, sampler.Received.Where(c => c.StartsWith("VLVE") || c.StartsWith("NDLE")).ToArray());
+            // the screen first puts the needle into the seat and the valve to mainpass; on release its
+            // command list 9 does the same on the sampler after the screen is gone
+            System.Threading.SpinWait.SpinUntil(() => sampler.Received.ToArray().Count(c => c != null && c.StartsWith("VLVE")) > 3, 10000);
+            Assert.Equal(new[] { "NDLE 1,0,0", "VLVE 0,0,1", "VLVE 2,0,1", "NDLE 0,0,2,1", "VLVE 0,0,1", "NDLE 1,0,0", "VLVE 0,0,1" }, sampler.Received.Where(c => c.StartsWith("VLVE") || c.StartsWith("NDLE")).ToArray());
             TABLE log = result.TABLES.Single(t => t.TABLETITLE == "Log");
             Assert.Equal(3, log.ROWS.Length);
         }
