@@ -118,7 +118,7 @@ namespace LicopModuleStandIn
                     mLeakDue = DateTime.UtcNow.AddSeconds(1);
                     return "";
                 case "LKML?": return MeasuredLeak.ToString("0.0", Invariant) + (mLeakValid ? ",1" : ",0");
-                default: return CommandList(header, argument);
+                default: return Calibration(header, argument) ?? CommandList(header, argument);
             }
         }
 

@@ -34,6 +34,7 @@ namespace LicopModuleStandIn
             ClosedLoop = new[] { "0", "0" };
             SelectionValve = new[] { 0, 0 };
             NotReadyBits = 0;
+            AddCalibrationLists();
             Channels.Add(new ChannelDef("RD", 8, 2048, 0, 0));
             // A Compact LC (1220) and a 1290 pump offer the signal monitor (see PumpModules.Scripts.cs); a 1290 pump goes up to 1200 bar.
             if (System.Text.RegularExpressions.Regex.IsMatch(type, "^[GK](428[01]|4220)"))

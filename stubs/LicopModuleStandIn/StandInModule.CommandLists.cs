@@ -120,7 +120,7 @@ namespace LicopModuleStandIn
 
         private static int ListNumber(string argument)
         {
-            return (int)Number(argument.Trim(), 0, 99999);
+            return (int)Number(argument.Trim(), -99999, 99999);
         }
 
         /// <summary>The commands of a line, split at each ';' that stands outside quotes.</summary>

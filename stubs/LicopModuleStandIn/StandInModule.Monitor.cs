@@ -1,8 +1,8 @@
 // Stand-in for an LC instrument (see Program.cs): the monitors a controller starts on a module.
 // MONI:STRT n,"ACT:X?;ACT:Y?;" chooses the actual values the module sends on MO (until then it
-// sends all of them) and MONI:STAT? tells the choice; RAWS <mask> chooses the raw signals (bit 0
-// signal A, bit 1 signal B, ...) that RAWD:STRT streams on RD until RAWD:STOP. A command line of
-// several commands joined by ';' runs each of them.
+// sends all of them), MONI:STOP stops them and MONI:STAT? tells the choice; RAWS <mask> chooses
+// the raw signals (bit 0 signal A, bit 1 signal B, ...) that RAWD:STRT streams on RD until
+// RAWD:STOP. A command line of several commands joined by ';' runs each of them.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -45,6 +45,9 @@ namespace LicopModuleStandIn
                         queries = queries.Substring(1, queries.Length - 2).Replace("\"\"", "\"");
                     mMonitored = queries
                         .Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries).Select(q => q.Trim().ToUpperInvariant()).ToList();
+                    return "";
+                case "MONI:STOP":
+                    mMonitored = new List<string>();
                     return "";
                 case "MONI:STAT?":
                     return mMonitored == null ? "0,\"\"" : "1,\"" + string.Join(",", mMonitored) + "\"";

@@ -133,6 +133,93 @@ namespace InstrDiag.Tests.Pumps
             Assert.Equal(0, binaryPump.Flow);
         }
 
+        /// <summary>
+        /// While the calibration runs, fires its 5-minute flush and conditioning timer (field mTimer
+        /// of the test the engine runs) once it waits in one of these steps: a flush step once the
+        /// pump flushes at 5 ml/min, a conditioning step once it has stood a moment.
+        /// </summary>
+        private Action<Form> TimedStepsShortened(params int[] timedSteps)
+        {
+            return form =>
+            {
+                Control invoker = FindByTypeName(form, "UIMethodInvoker");
+                var field = invoker.GetType().GetField("m_currentTest", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+                Agilent.LabDeviceToolkit.LdtBase test = null;
+                TestSetRunTests.WaitFor(() => (test = (Agilent.LabDeviceToolkit.LdtBase)field.GetValue(invoker)) != null && test.TestAutomation.IsRunning, 30);
+                var timer = (System.Threading.Timer)test.GetType().GetField("mTimer", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(test);
+                int step = -1;
+                DateTime since = DateTime.UtcNow, end = DateTime.UtcNow.AddSeconds(40);
+                while (test.TestAutomation.IsRunning && DateTime.UtcNow < end)
+                {
+                    for (int wait = 0; wait < 20; wait++)
+                    {
+                        Application.DoEvents();
+                        System.Threading.Thread.Sleep(10);
+                    }
+                    int now = test.Procedure.CurrentStepIndex;
+                    if (now != step)
+                    {
+                        step = now;
+                        since = DateTime.UtcNow;
+                    }
+                    else if (timedSteps.Contains(step) && DateTime.UtcNow - since > TimeSpan.FromMilliseconds(300) && (test.Procedure.CurrentStep.STEPNAME.StartsWith("Condition") || binaryPump.Flow == 5))
+                        timer.Change(0, -1);
+                }
+                if (test.TestAutomation.IsRunning)
+                    throw new TimeoutException("still in step " + step + "; pump flow " + binaryPump.Flow + ", composition " + binaryPump.Composition + "; dialogs " + string.Join(" / ", Dialogs));
+            };
+        }
+
+        [Fact]
+        public void ElasticityCalibrationWritesTheElasticityBothChannelsShowedFrom100To600BarToThePump()
+        {
+            binaryPump.CommandListSecond = TimeSpan.FromMilliseconds(10);
+
+            // flush A and B, condition A and B
+            RESULT result = Run(PumpTest("_ElasticityCalibration", "G1312B:DEAAF00005"), 120, whileShown: TimedStepsShortened(5, 6, 8, 9));
+
+            Assert.True(result.TESTSTATUS == TESTSTATUS.Done, result.TESTSTATUS + " " + result.COMMENT + " " + string.Join(" / ", Dialogs));
+            Assert.Equal(Text("Agilent.LabDeviceToolkit.LC.Pumps2.Strings", "CalibrationDone"), result.COMMENT);
+            // 2 counts less each 100 bar, from 130 (A) and 124 (B) at 0 bar
+            Assert.Equal(new[] { 128, 126, 124, 122, 120, 118 }, binaryPump.ElasticityTable[0]);
+            Assert.Equal(new[] { 122, 120, 118, 116, 114, 112 }, binaryPump.ElasticityTable[1]);
+            Assert.Equal(400, binaryPump.HighPressureLimit);
+            Assert.Equal("0,0", string.Join(",", binaryPump.ClosedLoop));
+            Assert.Equal(0, binaryPump.Flow);
+        }
+
+        [Fact]
+        public void SolventCalibrationWritesTheSolventsCompressibilityToItsChannelAndToAFileOnTheDesktop()
+        {
+            binaryPump.CommandListSecond = TimeSpan.FromMilliseconds(10);
+            binaryPump.Compressibility[0] = 100;
+            binaryPump.ThermalExpansion[0] = 0.25;
+            Inputs["Enter the name of the solvent."] = "Acetonitrile";
+            Inputs["Enter a comment."] = "new bottle";
+            string desktop = PlugInBuilder.NewFolder();
+            string before = Environment.GetEnvironmentVariable("XDG_DESKTOP_DIR");
+            Environment.SetEnvironmentVariable("XDG_DESKTOP_DIR", desktop);
+            RESULT result;
+            try
+            {
+                result = Run(PumpTest("_SolventCalibration", "G1312B:DEAAF00005"), 120, whileShown: TimedStepsShortened(7));
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("XDG_DESKTOP_DIR", before);
+            }
+
+            Assert.True(result.TESTSTATUS == TESTSTATUS.Done, result.TESTSTATUS + " " + result.COMMENT + " " + string.Join(" / ", Dialogs));
+            BinaryPumpModule.SolventTable table = binaryPump.Table('A');
+            Assert.Equal("Acetonitrile", table.Name);
+            // 2500 less 125 each 100 bar
+            Assert.Equal(new[] { 2500, 2375, 2250, 2125, 2000, 1875, 1750 }, table.Compress);
+            Assert.Equal(new[] { 0.25, 2, 2 }, table.ThermalExpansion);
+            Assert.Equal("-1,0", string.Join(",", binaryPump.ClosedLoop));
+            string file = Directory.GetFiles(desktop, "Solvent_Acetonitrile_*.xml").Single();
+            Assert.Contains("new bottle", File.ReadAllText(file));
+        }
+
         [Theory]
         [InlineData("_ElasticityCalibration", "Open the purge valve.", TESTSTATUS.AbortedbySystem)]
         [InlineData("_SolventCalibration", "Enter the name of the solvent.", TESTSTATUS.AbortedbyUser)]
