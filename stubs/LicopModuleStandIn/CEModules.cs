@@ -791,7 +791,8 @@ namespace LicopModuleStandIn
     /// <summary>
     /// The CE module's detector: its deuterium lamp (LAMP 1 ignites it, event 7404 once it is on
     /// a second later; ACT:LAMP? 0 off, 2 igniting, 1 on), the lamp's on-time counter D_ON in
-    /// seconds (ACT:CNT? "D_ON": name,0,value,limit), peak width (PKWD), PREP (event 109); its
+    /// seconds (ACT:CNT? "D_ON": name,0,value,limit), peak width (PKWD), PREP (event 109), the
+    /// baseline of its signals (BaselineNoise, BaselineDrift); its
     /// actual values (ACT:LAMP, ACT:CNT "D_ON") go on MO as MONI:STRT chooses them.
     /// </summary>
     public sealed class CEDetectorModule : CEModuleBase
@@ -856,10 +857,27 @@ namespace LicopModuleStandIn
             yield return 129;
         }
 
-        /// <summary>Signal 0: the absorbance (mAU), a steady baseline.</summary>
+        /// <summary>The baseline's noise, peak to peak (mAU; 0: a steady baseline).</summary>
+        public double BaselineNoise { get; set; }
+        /// <summary>The baseline's drift (mAU an hour of the sample clock).</summary>
+        public double BaselineDrift { get; set; }
+        private readonly Random mNoise = new Random(7151);
+        private readonly DateTime mSwitchedOn = DateTime.UtcNow;
+
+        /// <summary>Signals 0 and 1 (SIG1, SIG2): the absorbance (AU), its baseline drifting since the detector was switched on, with its noise.</summary>
         protected override double? SignalValue(int signal)
         {
-            return signal == 0 ? 0 : (double?)null;
+            if (signal != 0 && signal != 1)
+                return null;
+            double hours = (SampleTime - mSwitchedOn).TotalHours * SamplePace;
+            return (BaselineDrift * hours + BaselineNoise * (mNoise.NextDouble() - 0.5)) / 1000;
+        }
+
+        /// <summary>The absorbance in 2^21 counts an AU.</summary>
+        protected override int SignalCounts(int signal, out string unit)
+        {
+            unit = "AU";
+            return 1 << 21;
         }
 
         protected override void TickModule(DateTime now)

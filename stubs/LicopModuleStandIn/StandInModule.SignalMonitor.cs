@@ -97,7 +97,7 @@ namespace LicopModuleStandIn
             if (!SignalMonitorOn || mSamples.Count == 0)
                 return;
             int count = 0;
-            for (; mNextSample <= now; mNextSample = mNextSample.AddMilliseconds(SampleMilliseconds / SamplePace), count++)
+            for (; mNextSample <= now; mNextSample = mNextSample.AddTicks((long)(SampleMilliseconds * TimeSpan.TicksPerMillisecond / SamplePace)), count++)
                 foreach (KeyValuePair<int, List<int>> signal in mSamples)
                 {
                     string unit;

@@ -566,6 +566,53 @@ namespace InstrDiag.Tests.CE
             Assert.Equal(1, ce.Tray[47]);
         }
 
+        /// <summary>A detector whose sample clock and command lists run 60 times faster: a minute of its baseline takes a second.</summary>
+        private void DetectorMinutesInSeconds()
+        {
+            detector.SamplePace = 60;
+            detector.CommandListSecond = TimeSpan.FromSeconds(1 / 60.0);
+        }
+
+        [Fact]
+        public void NoiseAndDriftAreMeasuredOverTheTestTimeOnceBothSignalsHaveBeenStableForFourMinutes()
+        {
+            DetectorMinutesInSeconds();
+            detector.BaselineNoise = 0.01;
+            detector.BaselineDrift = 0.2;
+
+            RESULT result = Run(TestSetOf("_DetectorNoiseDriftTemperature", "TimeForNoiseDriftTest", "1"));
+
+            Assert.True(result.TESTSTATUS == TESTSTATUS.Done, result.TESTSTATUS + ": " + result.COMMENT);
+            Assert.Contains(Dialogs, d => d.Contains(Text("PleaseInstallNoiseDriftCassetteGreen")));
+            Assert.Equal("0.01", Value(result, Text("Signal1Noise")));
+            Assert.Equal("0.01", Value(result, Text("Signal2Noise")));
+            Assert.InRange(double.Parse(Value(result, Text("Signal1Drift")), System.Globalization.CultureInfo.InvariantCulture), 0.15, 0.25);
+            Assert.InRange(double.Parse(Value(result, Text("Signal2Drift")), System.Globalization.CultureInfo.InvariantCulture), 0.15, 0.25);
+            Assert.False(detector.CommandListRunning);
+            Assert.False(detector.SignalMonitorOn);
+        }
+
+        [Fact]
+        public void LabAdvisorNoiseAndDriftFailsWhenTheBaselineDriftsAwayDuringTheTestTime()
+        {
+            DetectorMinutesInSeconds();
+            detector.BaselineNoise = 0.01;
+            // Steady until the test run's list is made, after the stable pre-run.
+            var drifting = new System.Threading.Thread(() =>
+            {
+                for (DateTime end = DateTime.Now.AddSeconds(60); DateTime.Now < end && !detector.CommandLists.Keys.ToArray().Contains(2802); )
+                    System.Threading.Thread.Sleep(20);
+                detector.BaselineDrift = 2;
+            }) { IsBackground = true };
+            drifting.Start();
+
+            RESULT result = Run(TestSetOf("_DetectorNoiseDriftTemperatureLabAdvisor", "TimeForNoiseDriftTest", "1"));
+
+            Assert.True(result.TESTSTATUS == TESTSTATUS.Failed, result.TESTSTATUS + ": " + result.COMMENT);
+            Assert.Equal(Text("DriftSig1NotOK"), result.COMMENT);
+            Assert.True(double.Parse(Value(result, Text("Signal1Drift")), System.Globalization.CultureInfo.InvariantCulture) > 0.5);
+        }
+
         /// <summary>
         /// The high voltage test cassette with the LAN multimeter's probe (1 GOhm over 1 MOhm) beside it, and
         /// the vials the fill-tray step leaves for the inlet and outlet lifters.
