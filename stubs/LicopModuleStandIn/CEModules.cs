@@ -15,6 +15,7 @@ namespace LicopModuleStandIn
     /// <summary>
     /// What both CE modules share: command sequences (StandInModule.CommandLists.cs; a line runs
     /// until what it set under way, a lifter's movement or the high voltage, has ended),
+    /// COSY:RSET stops the running sequence and keeps the lists,
     /// the analysis state (STAT?, ABRT/STOP report event 129 and stop the sequence) and "~ev" (an
     /// event of the caller's choice: ~ev "V",99999,42 sends event EV 99999 with parameter 42), and
     /// the signal monitor (channel RDSIGMON, see StandInModule.SignalMonitor.cs).
@@ -44,6 +45,11 @@ namespace LicopModuleStandIn
                 case "RSET":
                     CommandList("COSY:RSET", "");
                     return Reset();
+                case "COSY:RSET":
+                    // A list's download resets first, and lists sent one after another run together
+                    // (a method's 100..400): it stops the running list, the lists stay.
+                    StopCommandList();
+                    return "";
                 default:
                     return CommandList(header, argument);
             }
@@ -95,7 +101,8 @@ namespace LicopModuleStandIn
     /// (VIALHANDLER:SIMULATEDOOR, HIGHVOLTAGE:SIMULATETOPCOVER); with the door open,
     /// VIALHANDLER:OVERRIDEDOOR lets the vial handler move (event 15112, then 15091). The door and vial
     /// handler states go out when the EV channel opens. RSET resets the valves; the vial
-    /// handler then initializes (not-ready bit 2) and reports ready (event 15091).
+    /// handler then initializes (not-ready bit 2) and reports ready (event 15091). STRT runs the
+    /// method: lists 100, 200 and 300, the analysis (AnalysisTime; the detectors start a run), list 400.
     /// </summary>
     public sealed class CEModule : CEModuleBase
     {
@@ -133,6 +140,8 @@ namespace LicopModuleStandIn
         }
 
         public double Ambient { get; set; }
+        /// <summary>The analysis time of the method STRT runs (seconds).</summary>
+        public double AnalysisTime { get; set; } = 600;
         public int[] Valves { get; private set; }
         /// <summary>The pressure control mode of PRSC: 0 off, 1 on, 2 released for cleaning, 3 forced ready, 4 pressure lowered.</summary>
         public int PressureControl { get; private set; }
@@ -499,6 +508,28 @@ namespace LicopModuleStandIn
                         mHighVoltageUntil = DateTime.UtcNow.AddSeconds(Number(args[3], 0, 10000));
                     return "";
                 case "ACT:REPLREMAININGTIME?": return (mCleanTicksLeft / 10.0).ToString("0.0", Invariant);
+                case "STRT":
+                    {
+                        // The method runs as list 0: the replenishment (100), preconditioning (200) and
+                        // injection (300) lists, the analysis (AnalysisTime seconds, the detectors record
+                        // it), the postconditioning list (400).
+                        if (CommandListRunning)
+                            throw new InvalidOperationException();
+                        List<string> method = new List<string>(), lines;
+                        foreach (int number in new[] { 100, 200, 300 })
+                            if (CommandLists.TryGetValue(number, out lines))
+                                method.AddRange(lines);
+                        method.Add("ISEQ ~ANALYSIS");
+                        method.Add("WAIT " + AnalysisTime.ToString(Invariant));
+                        if (CommandLists.TryGetValue(400, out lines))
+                            method.AddRange(lines);
+                        CommandLists[0] = method;
+                        return CommandList("COSY:STRT", "0");
+                    }
+                case "~ANALYSIS":
+                    foreach (CEDetectorModule detector in Server.Modules.OfType<CEDetectorModule>())
+                        detector.StartAnalysis();
+                    return "";
                 case "VIALHANDLER:UNLOADVIAL":
                     {
                         // The vial of this tray position goes back from the lifter that holds it.
@@ -792,7 +823,7 @@ namespace LicopModuleStandIn
     /// The CE module's detector: its deuterium lamp (LAMP 1 ignites it, event 7404 once it is on
     /// a second later; ACT:LAMP? 0 off, 2 igniting, 1 on), the lamp's on-time counter D_ON in
     /// seconds (ACT:CNT? "D_ON": name,0,value,limit), peak width (PKWD), PREP (event 109), the
-    /// baseline of its signals (BaselineNoise, BaselineDrift); its
+    /// baseline of its signals (BaselineNoise, BaselineDrift), a run started by the CE module; its
     /// actual values (ACT:LAMP, ACT:CNT "D_ON") go on MO as MONI:STRT chooses them.
     /// </summary>
     public sealed class CEDetectorModule : CEModuleBase
@@ -888,6 +919,17 @@ namespace LicopModuleStandIn
                     Counters["D_ON"] += 0.1;
             }
         }
+
+        /// <summary>A run starts (the CE module's analysis), RunStartDelay after the start signal: the running monitor marks it with a monitor start record.</summary>
+        public void StartAnalysis()
+        {
+            Later(RunStartDelay, () => SendMonitorStart(++mRuns));
+        }
+
+        /// <summary>How long the detector takes to start a run (ms).</summary>
+        public int RunStartDelay { get; set; } = 200;
+
+        private int mRuns;
 
         private string Counter(string name)
         {

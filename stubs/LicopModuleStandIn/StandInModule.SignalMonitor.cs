@@ -6,7 +6,8 @@
 // steps, milliseconds unless it says otherwise, values as 32-bit integers in the signal's counts
 // per unit), then data records (type 14; the CE module's are sample monitor data, type 13, laid
 // out alike) with the samples taken since the last one, sent with the
-// module's tick (TickSignalMonitor, which a module may also call at its own point of its tick).
+// module's tick (TickSignalMonitor, which a module may also call at its own point of its tick);
+// a run's start is marked by a monitor start record (type 9, SendMonitorStart).
 // Numbers are big-endian, as the controller reads them.
 using System;
 using System.Collections.Generic;
@@ -17,7 +18,7 @@ namespace LicopModuleStandIn
 {
     public abstract partial class StandInModule
     {
-        private const int InfoRecord = 11, DataRecord = 14, Int32Data = 6, ScaleInfo = 3;
+        private const int MonitorStartRecord = 9, InfoRecord = 11, DataRecord = 14, Int32Data = 6, ScaleInfo = 3;
         private readonly Dictionary<int, List<int>> mSamples = new Dictionary<int, List<int>>();
         private int mRecordNumber;
         private long mSampleTicks;
@@ -110,6 +111,17 @@ namespace LicopModuleStandIn
                 signal.Value.Clear();
             }
             mSampleTicks += count * SampleMilliseconds;
+        }
+
+        /// <summary>Marks the start of a run on the running monitor: a monitor start record (type 9: the run's number, the monitor's time) (call under the module's lock).</summary>
+        protected void SendMonitorStart(int run)
+        {
+            if (!SignalMonitorOn || mSamples.Count == 0)
+                return;
+            byte[] record = Header(MonitorStartRecord, 32);
+            Put(record, 14, run, 4);
+            Put(record, 24, mSampleTicks, 8);
+            Server.SendToAll(this, "RDSIGMON", record);
         }
 
         private byte[] Info(int signal)

@@ -613,6 +613,28 @@ namespace InstrDiag.Tests.CE
             Assert.True(double.Parse(Value(result, Text("Signal1Drift")), System.Globalization.CultureInfo.InvariantCulture) > 0.5);
         }
 
+        [Fact]
+        public void PreInjectionPreparesTheInstrumentAndRecordsTheDetectorSignalOfTwoMethodRunsAfterTheirInjection()
+        {
+            G7101A.G7101AFinalTestBaseClass.UsedVialsList vials = G7101A.G7101AFinalTestBaseClass.UsedVialsList.getInstance();
+            foreach (var vial in new[] { "A", "B", "C", "E" })
+                vials["Vial" + vial] = new G7101A.G7101AFinalTestBaseClass.Vial("Vial" + vial, 40 + vial[0] - 'A', "inlet");
+            ce.AnalysisTime = 2;
+
+            RESULT result = Run(TestSetOf("_ReproPreInjection"));
+
+            Assert.True(result.TESTSTATUS == TESTSTATUS.Done, result.TESTSTATUS + ": " + result.COMMENT);
+            // The inlet and outlet vials the preparation list loads.
+            Assert.Equal(new[] { 41, 42 }, ce.Lifters.Skip(1).Take(2));
+            // Each run preconditions (1 s) and injects (2 s).
+            Assert.Equal(6, ce.FlushedSeconds);
+            SIGNALCOLLECTION signals = result.SIGNALCOLLECTIONS.Single();
+            Assert.Equal(2, signals.SIGNALS.Length);
+            // The analysis' 2 s of 10 ms samples after the first 7 records (of 10 samples each).
+            foreach (SIGNAL signal in signals.SIGNALS)
+                Assert.InRange(signal.GetSignalDataY().Length, 100, 140);
+        }
+
         /// <summary>
         /// The high voltage test cassette with the LAN multimeter's probe (1 GOhm over 1 MOhm) beside it, and
         /// the vials the fill-tray step leaves for the inlet and outlet lifters.
