@@ -614,7 +614,7 @@ namespace LicopModuleStandIn
             double voltage = HighVoltage(), current = CircuitClosed ? 1000 * voltage / CapillaryResistance : 0;
             switch (signal)
             {
-                case 0: return 1000 * voltage;
+                case 0: return voltage;
                 case 1: return current;
                 case 2: return voltage * current / 1000;
                 // The leak current through the insulation (100 GOhm).
@@ -634,12 +634,12 @@ namespace LicopModuleStandIn
             }
         }
 
-        /// <summary>The high voltage signals go out in V, 0.1 uA and mW; the others as the base sends them.</summary>
+        /// <summary>The high voltage signals go out in V (1000 counts a kV), 0.1 uA and mW; the others as the base sends them.</summary>
         protected override int SignalCounts(int signal, out string unit)
         {
             switch (signal)
             {
-                case 0: unit = "V"; return 1;
+                case 0: unit = "kV"; return 1000;
                 case 1:
                 case 6: unit = "uA"; return 10;
                 case 2: unit = "W"; return 1000;

@@ -635,6 +635,26 @@ namespace InstrDiag.Tests.CE
                 Assert.InRange(signal.GetSignalDataY().Length, 100, 140);
         }
 
+        [Fact]
+        public void ReplenishmentAndPreconditioningRunAsTheMethodAndItsPositiveAndNegativeVoltageHoldTheirSetpoints()
+        {
+            G7101A.G7101AFinalTestBaseClass.UsedVialsList vials = G7101A.G7101AFinalTestBaseClass.UsedVialsList.getInstance();
+            foreach (var vial in "ABCDFGHIJ")
+                vials["Vial" + vial] = new G7101A.G7101AFinalTestBaseClass.Vial("Vial" + vial, 40 + vial - 'A', "inlet");
+            Answers["electrolyte bottle currently filled"] = DialogResult.Yes;
+
+            RESULT result = Run(TestSetOf("_ReproReplenishAndVoltage"));
+
+            Assert.True(result.TESTSTATUS == TESTSTATUS.Passed, result.TESTSTATUS + ": " + result.COMMENT);
+            // The replenishment list moved the tray to its vials, the last one J.
+            Assert.Equal(49, ce.TrayPosition);
+            // 6 s at +30 kV and 6 s at -30 kV, the voltage recorded from the flush's end on.
+            Assert.InRange(ce.HighVoltageSeconds, 11.5, 12.5);
+            double[] voltage = result.SIGNALCOLLECTIONS.Single(c => c.NAME == Text("HVModuleData")).SIGNALS[0].GetSignalDataY();
+            Assert.Equal(30, voltage.Max(), 3);
+            Assert.Equal(-30, voltage.Min(), 3);
+        }
+
         /// <summary>
         /// The high voltage test cassette with the LAN multimeter's probe (1 GOhm over 1 MOhm) beside it, and
         /// the vials the fill-tray step leaves for the inlet and outlet lifters.
