@@ -15,6 +15,7 @@ namespace LicopModuleStandIn
     /// <summary>
     /// What both CE modules share: command sequences (StandInModule.CommandLists.cs; a line runs
     /// until what it set under way, a lifter's movement or the high voltage, has ended),
+    /// COSY:RSET stops the running sequence and keeps the lists,
     /// the analysis state (STAT?, ABRT/STOP report event 129 and stop the sequence) and "~ev" (an
     /// event of the caller's choice: ~ev "V",99999,42 sends event EV 99999 with parameter 42), and
     /// the signal monitor (channel RDSIGMON, see StandInModule.SignalMonitor.cs).
@@ -44,6 +45,11 @@ namespace LicopModuleStandIn
                 case "RSET":
                     CommandList("COSY:RSET", "");
                     return Reset();
+                case "COSY:RSET":
+                    // A list's download resets first, and lists sent one after another run together
+                    // (a method's 100..400): it stops the running list, the lists stay.
+                    StopCommandList();
+                    return "";
                 default:
                     return CommandList(header, argument);
             }
@@ -95,7 +101,8 @@ namespace LicopModuleStandIn
     /// (VIALHANDLER:SIMULATEDOOR, HIGHVOLTAGE:SIMULATETOPCOVER); with the door open,
     /// VIALHANDLER:OVERRIDEDOOR lets the vial handler move (event 15112, then 15091). The door and vial
     /// handler states go out when the EV channel opens. RSET resets the valves; the vial
-    /// handler then initializes (not-ready bit 2) and reports ready (event 15091).
+    /// handler then initializes (not-ready bit 2) and reports ready (event 15091). STRT runs the
+    /// method: lists 100, 200 and 300, the analysis (AnalysisTime; the detectors start a run), list 400.
     /// </summary>
     public sealed class CEModule : CEModuleBase
     {
@@ -133,6 +140,8 @@ namespace LicopModuleStandIn
         }
 
         public double Ambient { get; set; }
+        /// <summary>The analysis time of the method STRT runs (seconds).</summary>
+        public double AnalysisTime { get; set; } = 600;
         public int[] Valves { get; private set; }
         /// <summary>The pressure control mode of PRSC: 0 off, 1 on, 2 released for cleaning, 3 forced ready, 4 pressure lowered.</summary>
         public int PressureControl { get; private set; }
@@ -499,6 +508,28 @@ namespace LicopModuleStandIn
                         mHighVoltageUntil = DateTime.UtcNow.AddSeconds(Number(args[3], 0, 10000));
                     return "";
                 case "ACT:REPLREMAININGTIME?": return (mCleanTicksLeft / 10.0).ToString("0.0", Invariant);
+                case "STRT":
+                    {
+                        // The method runs as list 0: the replenishment (100), preconditioning (200) and
+                        // injection (300) lists, the analysis (AnalysisTime seconds, the detectors record
+                        // it), the postconditioning list (400).
+                        if (CommandListRunning)
+                            throw new InvalidOperationException();
+                        List<string> method = new List<string>(), lines;
+                        foreach (int number in new[] { 100, 200, 300 })
+                            if (CommandLists.TryGetValue(number, out lines))
+                                method.AddRange(lines);
+                        method.Add("ISEQ ~ANALYSIS");
+                        method.Add("WAIT " + AnalysisTime.ToString(Invariant));
+                        if (CommandLists.TryGetValue(400, out lines))
+                            method.AddRange(lines);
+                        CommandLists[0] = method;
+                        return CommandList("COSY:STRT", "0");
+                    }
+                case "~ANALYSIS":
+                    foreach (CEDetectorModule detector in Server.Modules.OfType<CEDetectorModule>())
+                        detector.StartAnalysis();
+                    return "";
                 case "VIALHANDLER:UNLOADVIAL":
                     {
                         // The vial of this tray position goes back from the lifter that holds it.
@@ -583,7 +614,7 @@ namespace LicopModuleStandIn
             double voltage = HighVoltage(), current = CircuitClosed ? 1000 * voltage / CapillaryResistance : 0;
             switch (signal)
             {
-                case 0: return 1000 * voltage;
+                case 0: return voltage;
                 case 1: return current;
                 case 2: return voltage * current / 1000;
                 // The leak current through the insulation (100 GOhm).
@@ -603,12 +634,12 @@ namespace LicopModuleStandIn
             }
         }
 
-        /// <summary>The high voltage signals go out in V, 0.1 uA and mW; the others as the base sends them.</summary>
+        /// <summary>The high voltage signals go out in V (1000 counts a kV), 0.1 uA and mW; the others as the base sends them.</summary>
         protected override int SignalCounts(int signal, out string unit)
         {
             switch (signal)
             {
-                case 0: unit = "V"; return 1;
+                case 0: unit = "kV"; return 1000;
                 case 1:
                 case 6: unit = "uA"; return 10;
                 case 2: unit = "W"; return 1000;
@@ -791,7 +822,8 @@ namespace LicopModuleStandIn
     /// <summary>
     /// The CE module's detector: its deuterium lamp (LAMP 1 ignites it, event 7404 once it is on
     /// a second later; ACT:LAMP? 0 off, 2 igniting, 1 on), the lamp's on-time counter D_ON in
-    /// seconds (ACT:CNT? "D_ON": name,0,value,limit), peak width (PKWD), PREP (event 109); its
+    /// seconds (ACT:CNT? "D_ON": name,0,value,limit), peak width (PKWD), PREP (event 109), the
+    /// baseline of its signals (BaselineNoise, BaselineDrift), a run started by the CE module; its
     /// actual values (ACT:LAMP, ACT:CNT "D_ON") go on MO as MONI:STRT chooses them.
     /// </summary>
     public sealed class CEDetectorModule : CEModuleBase
@@ -856,10 +888,27 @@ namespace LicopModuleStandIn
             yield return 129;
         }
 
-        /// <summary>Signal 0: the absorbance (mAU), a steady baseline.</summary>
+        /// <summary>The baseline's noise, peak to peak (mAU; 0: a steady baseline).</summary>
+        public double BaselineNoise { get; set; }
+        /// <summary>The baseline's drift (mAU an hour of the sample clock).</summary>
+        public double BaselineDrift { get; set; }
+        private readonly Random mNoise = new Random(7151);
+        private readonly DateTime mSwitchedOn = DateTime.UtcNow;
+
+        /// <summary>Signals 0 and 1 (SIG1, SIG2): the absorbance (AU), its baseline drifting since the detector was switched on, with its noise.</summary>
         protected override double? SignalValue(int signal)
         {
-            return signal == 0 ? 0 : (double?)null;
+            if (signal != 0 && signal != 1)
+                return null;
+            double hours = (SampleTime - mSwitchedOn).TotalHours * SamplePace;
+            return (BaselineDrift * hours + BaselineNoise * (mNoise.NextDouble() - 0.5)) / 1000;
+        }
+
+        /// <summary>The absorbance in 2^21 counts an AU.</summary>
+        protected override int SignalCounts(int signal, out string unit)
+        {
+            unit = "AU";
+            return 1 << 21;
         }
 
         protected override void TickModule(DateTime now)
@@ -870,6 +919,17 @@ namespace LicopModuleStandIn
                     Counters["D_ON"] += 0.1;
             }
         }
+
+        /// <summary>A run starts (the CE module's analysis), RunStartDelay after the start signal: the running monitor marks it with a monitor start record.</summary>
+        public void StartAnalysis()
+        {
+            Later(RunStartDelay, () => SendMonitorStart(++mRuns));
+        }
+
+        /// <summary>How long the detector takes to start a run (ms).</summary>
+        public int RunStartDelay { get; set; } = 200;
+
+        private int mRuns;
 
         private string Counter(string name)
         {

@@ -566,6 +566,95 @@ namespace InstrDiag.Tests.CE
             Assert.Equal(1, ce.Tray[47]);
         }
 
+        /// <summary>A detector whose sample clock and command lists run 60 times faster: a minute of its baseline takes a second.</summary>
+        private void DetectorMinutesInSeconds()
+        {
+            detector.SamplePace = 60;
+            detector.CommandListSecond = TimeSpan.FromSeconds(1 / 60.0);
+        }
+
+        [Fact]
+        public void NoiseAndDriftAreMeasuredOverTheTestTimeOnceBothSignalsHaveBeenStableForFourMinutes()
+        {
+            DetectorMinutesInSeconds();
+            detector.BaselineNoise = 0.01;
+            detector.BaselineDrift = 0.2;
+
+            RESULT result = Run(TestSetOf("_DetectorNoiseDriftTemperature", "TimeForNoiseDriftTest", "1"));
+
+            Assert.True(result.TESTSTATUS == TESTSTATUS.Done, result.TESTSTATUS + ": " + result.COMMENT);
+            Assert.Contains(Dialogs, d => d.Contains(Text("PleaseInstallNoiseDriftCassetteGreen")));
+            Assert.Equal("0.01", Value(result, Text("Signal1Noise")));
+            Assert.Equal("0.01", Value(result, Text("Signal2Noise")));
+            Assert.InRange(double.Parse(Value(result, Text("Signal1Drift")), System.Globalization.CultureInfo.InvariantCulture), 0.15, 0.25);
+            Assert.InRange(double.Parse(Value(result, Text("Signal2Drift")), System.Globalization.CultureInfo.InvariantCulture), 0.15, 0.25);
+            Assert.False(detector.CommandListRunning);
+            Assert.False(detector.SignalMonitorOn);
+        }
+
+        [Fact]
+        public void LabAdvisorNoiseAndDriftFailsWhenTheBaselineDriftsAwayDuringTheTestTime()
+        {
+            DetectorMinutesInSeconds();
+            detector.BaselineNoise = 0.01;
+            // Steady until the test run's list is made, after the stable pre-run.
+            var drifting = new System.Threading.Thread(() =>
+            {
+                for (DateTime end = DateTime.Now.AddSeconds(60); DateTime.Now < end && !detector.CommandLists.Keys.ToArray().Contains(2802); )
+                    System.Threading.Thread.Sleep(20);
+                detector.BaselineDrift = 2;
+            }) { IsBackground = true };
+            drifting.Start();
+
+            RESULT result = Run(TestSetOf("_DetectorNoiseDriftTemperatureLabAdvisor", "TimeForNoiseDriftTest", "1"));
+
+            Assert.True(result.TESTSTATUS == TESTSTATUS.Failed, result.TESTSTATUS + ": " + result.COMMENT);
+            Assert.Equal(Text("DriftSig1NotOK"), result.COMMENT);
+            Assert.True(double.Parse(Value(result, Text("Signal1Drift")), System.Globalization.CultureInfo.InvariantCulture) > 0.5);
+        }
+
+        [Fact]
+        public void PreInjectionPreparesTheInstrumentAndRecordsTheDetectorSignalOfTwoMethodRunsAfterTheirInjection()
+        {
+            G7101A.G7101AFinalTestBaseClass.UsedVialsList vials = G7101A.G7101AFinalTestBaseClass.UsedVialsList.getInstance();
+            foreach (var vial in new[] { "A", "B", "C", "E" })
+                vials["Vial" + vial] = new G7101A.G7101AFinalTestBaseClass.Vial("Vial" + vial, 40 + vial[0] - 'A', "inlet");
+            ce.AnalysisTime = 2;
+
+            RESULT result = Run(TestSetOf("_ReproPreInjection"));
+
+            Assert.True(result.TESTSTATUS == TESTSTATUS.Done, result.TESTSTATUS + ": " + result.COMMENT);
+            // The inlet and outlet vials the preparation list loads.
+            Assert.Equal(new[] { 41, 42 }, ce.Lifters.Skip(1).Take(2));
+            // Each run preconditions (1 s) and injects (2 s).
+            Assert.Equal(6, ce.FlushedSeconds);
+            SIGNALCOLLECTION signals = result.SIGNALCOLLECTIONS.Single();
+            Assert.Equal(2, signals.SIGNALS.Length);
+            // The analysis' 2 s of 10 ms samples after the first 7 records (of 10 samples each).
+            foreach (SIGNAL signal in signals.SIGNALS)
+                Assert.InRange(signal.GetSignalDataY().Length, 100, 140);
+        }
+
+        [Fact]
+        public void ReplenishmentAndPreconditioningRunAsTheMethodAndItsPositiveAndNegativeVoltageHoldTheirSetpoints()
+        {
+            G7101A.G7101AFinalTestBaseClass.UsedVialsList vials = G7101A.G7101AFinalTestBaseClass.UsedVialsList.getInstance();
+            foreach (var vial in "ABCDFGHIJ")
+                vials["Vial" + vial] = new G7101A.G7101AFinalTestBaseClass.Vial("Vial" + vial, 40 + vial - 'A', "inlet");
+            Answers["electrolyte bottle currently filled"] = DialogResult.Yes;
+
+            RESULT result = Run(TestSetOf("_ReproReplenishAndVoltage"));
+
+            Assert.True(result.TESTSTATUS == TESTSTATUS.Passed, result.TESTSTATUS + ": " + result.COMMENT);
+            // The replenishment list moved the tray to its vials, the last one J.
+            Assert.Equal(49, ce.TrayPosition);
+            // 6 s at +30 kV and 6 s at -30 kV, the voltage recorded from the flush's end on.
+            Assert.InRange(ce.HighVoltageSeconds, 11.5, 12.5);
+            double[] voltage = result.SIGNALCOLLECTIONS.Single(c => c.NAME == Text("HVModuleData")).SIGNALS[0].GetSignalDataY();
+            Assert.Equal(30, voltage.Max(), 3);
+            Assert.Equal(-30, voltage.Min(), 3);
+        }
+
         /// <summary>
         /// The high voltage test cassette with the LAN multimeter's probe (1 GOhm over 1 MOhm) beside it, and
         /// the vials the fill-tray step leaves for the inlet and outlet lifters.
