@@ -12,7 +12,8 @@ namespace LicopModuleStandIn
     /// unit,row,column" over the bed, "10,1" where the needle is changed); SERVICE:NEEDLE:TO:HOME,
     /// :TO:WASTE and :TO:SERVICE move the arm (event 33197 once there); SERVICE:TUBING 0|1 closes
     /// and opens the needle's tubing (NeedleTubingOpen); VALVE:BYPASS and VALVE:MAINPASS switch the injection valve
-    /// (events 33005 bypass, 33006 mainpass once switched), ACT:FLOWPATH:STATE? (1 mainpass, 2 bypass).
+    /// (events 33005 bypass, 33006 mainpass once switched), ACT:FLOWPATH:STATE? (the sampler's mode, 1
+    /// analytical, then the flow path: 1 mainpass, 2 bypass).
     /// </summary>
     public sealed class HathiSamplerModule : StandInModule
     {
@@ -67,7 +68,7 @@ namespace LicopModuleStandIn
                         });
                         return "";
                     }
-                case "ACT:FLOWPATH:STATE?": return FlowPath.ToString(Invariant);
+                case "ACT:FLOWPATH:STATE?": return "1," + FlowPath.ToString(Invariant);
                 case "VALVE:BYPASS":
                 case "VALVE:MAINPASS":
                     {

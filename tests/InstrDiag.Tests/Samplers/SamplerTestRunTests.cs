@@ -544,6 +544,10 @@ namespace InstrDiag.Tests.Samplers
                     bypass.PerformClick();
                     TestSetRunTests.WaitFor(() => hathi.FlowPath == 2, 10);
                     All(screen).OfType<Button>().Single(b => b.Name == "mHomeButton").PerformClick();
+                    // the screen logs each success (posted, then invoked on this thread); the run ends once both are
+                    // in, else a late one would wait for ever on this thread, and every post after it
+                    ListView log = All(All(screen).OfType<Agilent.LabDeviceToolkit.LC.Samplers.DeviceLogViewer>().Single()).OfType<ListView>().Single();
+                    TestSetRunTests.WaitFor(() => log.Items.Cast<ListViewItem>().Count(i => i.SubItems[2].Text == "Device Reply Accepted") == 2, 10);
                 });
             }
             finally
