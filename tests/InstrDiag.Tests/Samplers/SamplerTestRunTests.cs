@@ -337,10 +337,11 @@ namespace InstrDiag.Tests.Samplers
         }
 
         [Fact]
-        public void DelayVolumeCalibrationPreparesTheFractionCollectorAndFailsOnThePumpsRefusedMethod()
+        public void DelayVolumeCalibrationPreparesTheFractionCollectorAndFailsOnTheRefusedMethodSetpoints()
         {
             // pump, sampler, detector and a fraction collector (its needle reported OK, a well-plate tray in);
-            // the stand-in pump knows no method setpoints (PARA:MOD, FRMP, STRK, ...): it refuses them
+            // the stand-in pump and sampler know no method setpoints (PARA:MOD, FRMP, STRK, ...; DSPD, MAIN,
+            // IPRG, ...): they refuse them
             var pump = new BinaryPumpModule(standIn, "G1312B", "DEAAB00001");
             standIn.Modules[0] = pump;
             var collector = new FractionCollectorModule(standIn, "G1364C", "DEAAF00005") { Pump = pump, Sampler = sampler };
@@ -367,7 +368,8 @@ namespace InstrDiag.Tests.Samplers
             }
 
             Assert.Equal(TESTSTATUS.Failed, result.TESTSTATUS);
-            Assert.Equal("The pump reports an error: Unknown command (1)", result.COMMENT);
+            // the modules are set up by parallel threads: the comment is that of whichever refusal came last
+            Assert.Matches(@"^The (pump|injector) reports an error: Unknown command \(1\)$", result.COMMENT);
             // the collector's stored delay volume for the chosen detector was read, its light switched on for
             // the run and off again at its end; no calibration was started
             Assert.Equal(new[] { "PDDL? \"G1315D:DEAAD00003\"", "LGHT 1" }, collector.Received.Where(c => !c.StartsWith("TRAY")).Take(2).ToArray());
@@ -519,8 +521,10 @@ namespace InstrDiag.Tests.Samplers
             });
 
             Assert.False(sampler.Bypassed);
-            // the screen first puts the needle into the seat and the valve to mainpass
-            Assert.Equal(new[] { "NDLE 1,0,0", "VLVE 0,0,1", "VLVE 2,0,1", "NDLE 0,0,2,1", "VLVE 0,0,1" }, sampler.Received.Where(c => c.StartsWith("VLVE") || c.StartsWith("NDLE")).ToArray());
+            // the screen first puts the needle into the seat and the valve to mainpass; on release its
+            // command list 9 does the same on the sampler after the screen is gone
+            System.Threading.SpinWait.SpinUntil(() => sampler.Received.ToArray().Count(c => c != null && c.StartsWith("VLVE")) > 3, 10000);
+            Assert.Equal(new[] { "NDLE 1,0,0", "VLVE 0,0,1", "VLVE 2,0,1", "NDLE 0,0,2,1", "VLVE 0,0,1", "NDLE 1,0,0", "VLVE 0,0,1" }, sampler.Received.Where(c => c.StartsWith("VLVE") || c.StartsWith("NDLE")).ToArray());
             TABLE log = result.TABLES.Single(t => t.TABLETITLE == "Log");
             Assert.Equal(3, log.ROWS.Length);
         }
