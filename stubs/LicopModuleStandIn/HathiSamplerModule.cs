@@ -14,7 +14,7 @@ namespace LicopModuleStandIn
     /// and opens the needle's tubing (NeedleTubingOpen); VALVE:BYPASS and VALVE:MAINPASS switch the injection valve
     /// (events 33005 bypass, 33006 mainpass once switched), ACT:FLOWPATH:STATE? (1 mainpass, 2 bypass).
     /// </summary>
-    public sealed class HathiSamplerModule : StandInModule
+    public sealed partial class HathiSamplerModule : StandInModule
     {
         public HathiSamplerModule(StandInServer server, string type, string serial) : base(server, type, serial)
         {
@@ -79,13 +79,13 @@ namespace LicopModuleStandIn
                         });
                         return "";
                     }
-                default: return null;
+                default: return Robot(header, argument);
             }
         }
 
         protected override IEnumerable<string> ListValues(string name)
         {
-            return name == "BED_UNITS" ? BedUnits : null;
+            return name == "BED_UNITS" ? BedUnits : RobotList(name);
         }
 
         private void After(int milliseconds, Action action)

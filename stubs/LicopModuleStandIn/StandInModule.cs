@@ -246,6 +246,16 @@ namespace LicopModuleStandIn
                             followUps.AddRange(DiagnosisMessages(names[i]).Select(m => new KeyValuePair<string, byte[]>("DI", Encoding.ASCII.GetBytes(i < names.Length - 1 && m.StartsWith("DIX") ? "DIE" + m.Substring(3) : m))));
                         return "";
                     }
+                case "DIAG:CRST":
+                    {
+                        // DIAG:CRST "ID", value: sets an early maintenance counter (0 resets it).
+                        string[] parts = argument.Split(',');
+                        string id = parts[0].Trim().Trim('"');
+                        if (parts.Length != 2 || !Counters.ContainsKey(id))
+                            throw new ArgumentException(argument);
+                        Counters[id] = Number(parts[1].Trim(), 0, double.MaxValue);
+                        return "";
+                    }
                 case "LOAD:RSET":
                     LoadState = 1;
                     mFirmwareImage.Clear();

@@ -99,6 +99,14 @@ namespace InstrDiag.Tests.Samplers
                         All(form).OfType<CheckBox>().Single(c => c.Text == "Skip the auto referencing").Checked = true;
                     ((Button)form.AcceptButton).PerformClick();
                 }
+                // any other dialog (a message box's text is kept in a field of Mono's message box form): only the given action answers it
+                foreach (Form dialog in Application.OpenForms.Cast<Form>().Where(f => f.Modal && f.Visible && !f.InvokeRequired && !(f is UICustomMessageBox || f is UIMessageDialog || f is Agilent.LabDeviceToolkit.LC.Samplers.ChangePartPrerequisitesForm)).ToList())
+                {
+                    string text = dialog.GetType().Name + " " + dialog.Text + " " + dialog.GetType().GetField("msgbox_text", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)?.GetValue(dialog);
+                    Tuple<string, Action> action = actions.FirstOrDefault(a => text.Contains(a.Item1));
+                    if (action != null && done.Add(action.Item1))
+                        action.Item2();
+                }
             };
             timer.Start();
             return timer;
@@ -367,7 +375,8 @@ namespace InstrDiag.Tests.Samplers
             }
 
             Assert.Equal(TESTSTATUS.Failed, result.TESTSTATUS);
-            Assert.Equal("The pump reports an error: Unknown command (1)", result.COMMENT);
+            // the pump and the detector are set up on threads of their own and both refuse their method: the comment is the last one's
+            Assert.Matches(@"^The (pump|detector) reports an error: Unknown command \(1\)$", result.COMMENT);
             // the collector's stored delay volume for the chosen detector was read, its light switched on for
             // the run and off again at its end; no calibration was started
             Assert.Equal(new[] { "PDDL? \"G1315D:DEAAD00003\"", "LGHT 1" }, collector.Received.Where(c => !c.StartsWith("TRAY")).Take(2).ToArray());
@@ -596,6 +605,207 @@ namespace InstrDiag.Tests.Samplers
             }
 
             Assert.Equal(new[] { "SERVICE:NEEDLE:TO:WASTE", "SERVICE:TUBING 0", "SERVICE:NEEDLE:TO:SERVICE", "SERVICE:TUBING 1", "SERVICE:NEEDLE:TO:HOME" }, hathi.Received.Where(c => c.StartsWith("SERVICE:")).ToArray());
+        }
+
+        /// <summary>The modal dialog shown on this thread (the last one opened).</summary>
+        private static Form Dialog()
+        {
+            return Application.OpenForms.Cast<Form>().Last(f => f.Modal && f.Visible && !f.InvokeRequired);
+        }
+
+        /// <summary>The steps of a task list screen.</summary>
+        private static Agilent.LabDeviceToolkit.LC.TaskList.TaskListProcedureSteps Steps(Control screen)
+        {
+            return (Agilent.LabDeviceToolkit.LC.TaskList.TaskListProcedureSteps)typeof(Agilent.LabDeviceToolkit.LC.TaskList.TaskListUI)
+                .GetField("procedureSteps", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(screen);
+        }
+
+        [Fact]
+        public void ArmAdjustmentMeasuresTheEndDrawersStoresTheArmsTiltAndShowsTheWashersForEachScrew()
+        {
+            // the arm leans 0.5 degrees about its axis and stands 3.02 mm off across; the sampler holds no calibration yet
+            var hathi = new HathiSamplerModule(standIn, "G7169A", "DEAAC00009") { ArmPhi = -0.5, ArmOffsetY = 3.02 };
+            standIn.Modules.Add(hathi);
+            var hathiDriver = new IxteVexDevDrv { Connection = new AgilentNETLICOPConnector { Address = "127.0.0.1:" + standIn.Port } };
+            Assert.True(hathiDriver.Connection.Connect());
+            string folder = PlugInBuilder.NewFolder();
+            Agilent.LabDeviceToolkit.LC.Samplers.HathiAutoReferencingConfigUI.CalibrationKindType kind = 0;
+            string steps = null, washers = null;
+            RESULT result;
+            try
+            {
+                result = Run(hathiDriver, SamplerTest("HathiArmAdjustment", "G7169A:DEAAC00009", folder), folder, form =>
+                {
+                    var screen = Screen<Agilent.LabDeviceToolkit.LC.Samplers.HathiAutoReferencingUI>(form);
+                    // Start, then Next wherever a step waits for the operator (drawer 1 and 3 prepared, values to store)
+                    steps = RunSteps(screen);
+                },
+                    // the arm adjustment calibrates with tubes only
+                    Tuple.Create<string, Action>("ConfigUIForm", () =>
+                    {
+                        kind = All(Dialog()).OfType<Agilent.LabDeviceToolkit.LC.Samplers.HathiAutoReferencingConfigUI>().Single().CalibrationKind;
+                        ((Button)Dialog().AcceptButton).PerformClick();
+                    }),
+                    Tuple.Create<string, Action>("Auto Ref Hint", () => Dialog().DialogResult = DialogResult.OK),
+                    // the existing washers are removed
+                    Tuple.Create<string, Action>("HathiArmAdjustmentPreparationForm", () => Dialog().DialogResult = DialogResult.Yes),
+                    Tuple.Create<string, Action>("HathiArmAdjustmenDialog", () =>
+                    {
+                        washers = string.Join(" ", All(Dialog()).OfType<Label>().Where(l => l.Visible).Select(l => l.Text));
+                        Dialog().DialogResult = DialogResult.OK;
+                    }),
+                    Tuple.Create<string, Action>("Auto Ref Reminder", () => Dialog().DialogResult = DialogResult.OK));
+            }
+            finally
+            {
+                hathiDriver.Connection.Disconnect();
+            }
+
+            Assert.Equal(Agilent.LabDeviceToolkit.LC.Samplers.HathiAutoReferencingConfigUI.CalibrationKindType.TubesOnly, kind);
+            Assert.Equal("OK,OK,OK,OK,OK,OK,OK,OK,OK", steps);
+            // the washers to put under each screw: the tilt found lifts the north-east and south-east screws
+            // (44 mm * sin 0.5 degrees), the offset the north-east and north-west ones (140 mm * tan asin(3.02 / 302 mm))
+            Assert.Equal(" 9 x Hathi Arm Adjustment Washer: 0.2 7 x Hathi Arm Adjustment Washer: 0.2 2 x Hathi Arm Adjustment Washer: 0.2  --- ", washers);
+            Assert.Equal(1.784, double.Parse(result.NAMEDVALUES.Single(v => v.NAME == "Adjustment Value for NorthEast").NAMEDVALUE_VALUE, System.Globalization.CultureInfo.InvariantCulture), 3);
+            Assert.Equal(0.384, double.Parse(result.NAMEDVALUES.Single(v => v.NAME == "Adjustment Value for SouthEast").NAMEDVALUE_VALUE, System.Globalization.CultureInfo.InvariantCulture), 3);
+            Assert.Equal(-0.5, hathi.StoredPhi);
+            Assert.Equal(3.02, hathi.StoredOffsetY);
+            Assert.False(hathi.RobotServiceMode);
+            Assert.Equal(new[] { "ROBOT:HOME", "ROBOT:SERVICE:ON", "ROBOT:SERVICE:CALIB:ZERO", "ROBOT:SERVICE:MEASURE 1", "ROBOT:SERVICE:MEASURE 3", "ROBOT:SERVICE:CALIB:STORE", "ROBOT:SERVICE:OFF" },
+                hathi.Received.Where(c => c.StartsWith("ROBOT")).ToArray());
+        }
+
+        /// <summary>Clicks Start, then Next wherever a step of the task list screen waits for the operator, until no step is pending; returns the steps' states.</summary>
+        private static string RunSteps(Control screen)
+        {
+            var procedure = Steps(screen);
+            Button start = All(screen).OfType<Button>().Single(b => b.Name == "startButton");
+            TestSetRunTests.WaitFor(() => start.Enabled, 20);
+            start.PerformClick();
+            while (procedure.IsAnyStepPending)
+            {
+                TestSetRunTests.WaitFor(() => !procedure.IsAnyStepPending || (start.Enabled && procedure.CurrentStep.State == Agilent.LabDeviceToolkit.LC.TaskList.ProcedureView.ViewState.UserInteraction), 20);
+                if (procedure.IsAnyStepPending)
+                    start.PerformClick();
+            }
+            var states = new System.Collections.Generic.List<string>();
+            for (int i = 0; procedure[i] != null; i++)
+                states.Add(procedure[i].State.ToString());
+            return string.Join(",", states);
+        }
+
+        [Fact]
+        public void NeedleCalibrationOfAnOpenBedFractionCollectorMeasuresItsThreeDrawersWithTubesAndStoresTheCalibration()
+        {
+            // a fraction collector of the family, without a sampler: it calibrates with tubes only
+            var collector = new HathiSamplerModule(standIn, "G7159B", "DEAAF00011") { ArmPhi = 0.2, ArmOffsetY = -1.5 };
+            collector.Racks[Tuple.Create(2, 1)] = Tuple.Create("TUBES_16MM", "R2001");
+            collector.Racks[Tuple.Create(2, 3)] = Tuple.Create("TUBES_16MM", "R2003");
+            standIn.Modules.Add(collector);
+            var collectorDriver = new IxteVexDevDrv { Connection = new AgilentNETLICOPConnector { Address = "127.0.0.1:" + standIn.Port } };
+            Assert.True(collectorDriver.Connection.Connect());
+            string folder = PlugInBuilder.NewFolder();
+            string steps = null;
+            RESULT result;
+            try
+            {
+                result = Run(collectorDriver, SamplerTest("HathiNeedleCalibration", "G7159B:DEAAF00011", folder), folder,
+                    form => steps = RunSteps(Screen<Agilent.LabDeviceToolkit.LC.Samplers.HathiAutoReferencingUI>(form)),
+                    Tuple.Create<string, Action>("ConfigUIForm", () => ((Button)Dialog().AcceptButton).PerformClick()));
+            }
+            finally
+            {
+                collectorDriver.Connection.Disconnect();
+            }
+
+            // service mode, each drawer prepared and measured, the values stored, service mode left
+            Assert.Equal("OK,OK,OK,OK,OK,OK,OK,OK,OK", steps);
+            Assert.Equal(new[] { "ROBOT:HOME", "ROBOT:SERVICE:ON", "ROBOT:SERVICE:CALIB:ZERO", "ROBOT:SERVICE:MEASURE 1", "ROBOT:SERVICE:MEASURE 2", "ROBOT:SERVICE:MEASURE 3", "ROBOT:SERVICE:CALIB:STORE", "ROBOT:SERVICE:OFF" },
+                collector.Received.Where(c => c.StartsWith("ROBOT")).ToArray());
+            Assert.Equal(0.2, collector.StoredPhi);
+            Assert.Equal(-1.5, collector.StoredOffsetY);
+            Assert.False(collector.RobotServiceMode);
+            // the result tells the calibration's state before (nothing measured) and after
+            Assert.Equal("[DRAWER1,NOT MEASURED]\n[DRAWER2,NOT MEASURED]\n[DRAWER3,NOT MEASURED]", result.NAMEDVALUES.Single(v => v.NAME == "Hathi Auto Ref Res Val Calib State Before").NAMEDVALUE_VALUE);
+            Assert.Equal("[DRAWER1,MEASURED]\n[DRAWER2,MEASURED]\n[DRAWER3,MEASURED]", result.NAMEDVALUES.Single(v => v.NAME == "Hathi Auto Ref Res Val Calib State After").NAMEDVALUE_VALUE);
+        }
+
+        [Fact]
+        public void NeedleCalibrationOfAnOpenBedSamplerIsLeftToServiceEngineers()
+        {
+            var hathi = new HathiSamplerModule(standIn, "G7169A", "DEAAC00009");
+            standIn.Modules.Add(hathi);
+            var hathiDriver = new IxteVexDevDrv { Connection = new AgilentNETLICOPConnector { Address = "127.0.0.1:" + standIn.Port } };
+            Assert.True(hathiDriver.Connection.Connect());
+            string folder = PlugInBuilder.NewFolder();
+            bool warned = false, shown = true;
+            try
+            {
+                // the program runs at no product level: the screen warns and hides itself
+                Run(hathiDriver, SamplerTest("HathiNeedleCalibration", "G7169A:DEAAC00009", folder), folder, form =>
+                {
+                    TestSetRunTests.WaitFor(() => warned, 30);
+                    TestSetRunTests.WaitFor(() => !(shown = All(form).OfType<Agilent.LabDeviceToolkit.LC.Samplers.HathiAutoReferencingUI>().Single().Visible), 10);
+                },
+                    Tuple.Create<string, Action>("FSEOnly Warning", () =>
+                    {
+                        warned = true;
+                        Dialog().DialogResult = DialogResult.OK;
+                    }));
+            }
+            finally
+            {
+                hathiDriver.Connection.Disconnect();
+            }
+
+            Assert.False(shown);
+            Assert.DoesNotContain(hathi.Received, c => c.StartsWith("ROBOT"));
+        }
+
+        [Fact]
+        public void MaintenancePositionsToolReplacesTheMeteringPumpOfAnOpenBedSamplerAndResetsItsCounter()
+        {
+            var hathi = new HathiSamplerModule(standIn, "G7169A", "DEAAC00009");
+            hathi.Counters["METERINGPUMP"] = 1234;
+            standIn.Modules.Add(hathi);
+            var hathiDriver = new IxteVexDevDrv { Connection = new AgilentNETLICOPConnector { Address = "127.0.0.1:" + standIn.Port } };
+            Assert.True(hathiDriver.Connection.Connect());
+            string folder = PlugInBuilder.NewFolder();
+            string offered = null, steps = null;
+            RESULT result;
+            try
+            {
+                result = Run(hathiDriver, SamplerTest("MaintenancePositions", "G7169A:DEAAC00009", folder), folder, form =>
+                {
+                    var screen = Screen<Agilent.LabDeviceToolkit.LC.Samplers.HathiMaintenancePositionsUI>(form);
+                    var procedure = Steps(screen);
+                    All(screen).OfType<ComboBox>().Single(c => c.Name == "dienerPumpComboBox").SelectedIndex = 1;
+                    Button start = All(screen).OfType<Button>().Single(b => b.Name == "startButton");
+                    // start: the hint to replace the pump; next: it is replaced, its counter is reset
+                    TestSetRunTests.WaitFor(() => start.Enabled, 20);
+                    start.PerformClick();
+                    TestSetRunTests.WaitFor(() => start.Enabled, 20);
+                    start.PerformClick();
+                    TestSetRunTests.WaitFor(() => !procedure.IsAnyStepPending, 20);
+                    steps = procedure[0].State + "," + procedure[1].State;
+                },
+                    // the counter of the replaced pump is offered for reset
+                    Tuple.Create<string, Action>("EMFCounterDialog", () =>
+                    {
+                        offered = string.Join(",", All(Dialog()).OfType<CheckedListBox>().Single().CheckedItems.Cast<object>());
+                        All(Dialog()).OfType<Button>().Single(b => b.Name == "resetButton").PerformClick();
+                    }));
+            }
+            finally
+            {
+                hathiDriver.Connection.Disconnect();
+            }
+
+            Assert.Equal("OK,OK", steps);
+            Assert.Equal("METERINGPUMP", offered);
+            Assert.Equal(0, hathi.Counters["METERINGPUMP"]);
+            // the result tells the counter's value before the reset
+            Assert.Equal("Maintenance Emf Value Reset Old Value: 1234", result.NAMEDVALUES.Single(v => v.NAME.StartsWith("Maintenance Emf Value Reset Title")).NAMEDVALUE_VALUE);
         }
 
         [Fact]
