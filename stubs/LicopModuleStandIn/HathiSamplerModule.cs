@@ -15,7 +15,7 @@ namespace LicopModuleStandIn
     /// (events 33005 bypass, 33006 mainpass once switched), ACT:FLOWPATH:STATE? (the sampler's mode, 1
     /// analytical, then the flow path: 1 mainpass, 2 bypass).
     /// </summary>
-    public sealed class HathiSamplerModule : StandInModule
+    public sealed partial class HathiSamplerModule : StandInModule
     {
         public HathiSamplerModule(StandInServer server, string type, string serial) : base(server, type, serial)
         {
@@ -80,13 +80,13 @@ namespace LicopModuleStandIn
                         });
                         return "";
                     }
-                default: return null;
+                default: return Robot(header, argument);
             }
         }
 
         protected override IEnumerable<string> ListValues(string name)
         {
-            return name == "BED_UNITS" ? BedUnits : null;
+            return name == "BED_UNITS" ? BedUnits : RobotList(name);
         }
 
         private void After(int milliseconds, Action action)
