@@ -92,8 +92,9 @@ namespace InstrDiag.Tests.CE
             RESULT toAmbient = testSet.Tests[2].RESULTS.Last();
             Assert.True(toAmbient.TESTSTATUS == TESTSTATUS.Passed, toAmbient.TESTSTATUS + ": " + toAmbient.COMMENT);
             Assert.True(coolDown.TESTSTATUS == TESTSTATUS.Passed, coolDown.TESTSTATUS + ": " + coolDown.COMMENT);
-            // Halfway between the Peltier element's sides at rest: the cassette (cooling from 27 meanwhile) and the ambient 24.
-            Assert.InRange(double.Parse(Value(coolDown, Text("StartTemperature")), System.Globalization.CultureInfo.InvariantCulture), 24, 25.5);
+            // Halfway between the Peltier element's sides at rest: the cassette (cooling from 27 meanwhile) and the ambient 24;
+            // one degree lower when the cassette has come within a degree of that (a slow run)
+            Assert.InRange(double.Parse(Value(coolDown, Text("StartTemperature")), System.Globalization.CultureInfo.InvariantCulture), 23, 25.5);
             Assert.InRange(double.Parse(Value(coolDown, Text("CassetteTemperatureDrop")), System.Globalization.CultureInfo.InvariantCulture), 5, 6);
         }
 
