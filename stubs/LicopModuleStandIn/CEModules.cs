@@ -18,7 +18,7 @@ namespace LicopModuleStandIn
     /// COSY:RSET stops the running sequence and keeps the lists,
     /// the analysis state (STAT?, ABRT/STOP report event 129 and stop the sequence) and "~ev" (an
     /// event of the caller's choice: ~ev "V",99999,42 sends event EV 99999 with parameter 42), and
-    /// the signal monitor (channel RDSIGMON, see StandInModule.SignalMonitor.cs).
+    /// the signal monitor (channel RDSIGMON, see StandInModule.SignalMonitor.cs; sample monitor data records, type 13).
     /// </summary>
     public abstract partial class CEModuleBase : StandInModule
     {
@@ -72,6 +72,9 @@ namespace LicopModuleStandIn
 
         /// <summary>RSET: the module's own state back to its start.</summary>
         protected abstract string Reset();
+
+        /// <summary>The CE modules' signal monitors send sample monitor data records.</summary>
+        protected override int DataRecordType { get { return 13; } }
     }
 
     /// <summary>
@@ -102,7 +105,8 @@ namespace LicopModuleStandIn
     /// VIALHANDLER:OVERRIDEDOOR lets the vial handler move (event 15112, then 15091). The door and vial
     /// handler states go out when the EV channel opens. RSET resets the valves; the vial
     /// handler then initializes (not-ready bit 2) and reports ready (event 15091). STRT runs the
-    /// method: lists 100, 200 and 300, the analysis (AnalysisTime; the detectors start a run), list 400.
+    /// method: lists 100, 200 and 300, the analysis (AnalysisTime; the detectors' run, ABRT and STOP end it), list 400. A
+    /// flush from a vial that holds the sample (Samples) injects it: the next analysis carries it to the detectors.
     /// </summary>
     public sealed class CEModule : CEModuleBase
     {
@@ -116,6 +120,7 @@ namespace LicopModuleStandIn
         private DateTime mHighVoltageUntil;
         private double mVoltage, mCurrentLimit, mPowerLimit;
         private int mInletVial, mOutletVial;
+        private bool mSampleInjected;
 
         public CEModule(StandInServer server, string type, string serial) : base(server, type, serial)
         {
@@ -125,6 +130,7 @@ namespace LicopModuleStandIn
             CassetteSetpoint = 20;
             Valves = new int[14];
             Tray = new int[51];
+            Samples = new bool[51];
             for (int position = 1; position <= 50; position++)
                 Tray[position] = 1;
             Lifters = new int[4];
@@ -179,6 +185,8 @@ namespace LicopModuleStandIn
         public double PeltierHot { get { return Ambient - PeltierDrive / 2; } }
         private double PeltierDrive { get { return CassetteControl ? CassetteSetpoint - CassetteTemperature : 0; } }
         private bool mSetpointReached;
+        /// <summary>The tray positions (1..50) whose vial holds the sample.</summary>
+        public bool[] Samples { get; private set; }
         /// <summary>Tray position by position (1..50): 0 empty, 1 a vial in the tray, 2..4 the vial on the inlet, outlet or replenish lifter.</summary>
         public int[] Tray { get; private set; }
         /// <summary>The tray position of the vial on each lifter (1..3), 0 for none.</summary>
@@ -479,6 +487,7 @@ namespace LicopModuleStandIn
                             return "";
                         }
                         FlushedSeconds += seconds;
+                        mSampleInjected |= Samples[inlet];
                         return "";
                     }
                 case "REPL:CLEANTUBES":
@@ -511,25 +520,37 @@ namespace LicopModuleStandIn
                 case "STRT":
                     {
                         // The method runs as list 0: the replenishment (100), preconditioning (200) and
-                        // injection (300) lists, the analysis (AnalysisTime seconds, the detectors record
-                        // it), the postconditioning list (400).
+                        // injection (300) lists, the analysis (AnalysisTime seconds, the detectors' run
+                        // records it), the postconditioning list (400).
                         if (CommandListRunning)
                             throw new InvalidOperationException();
                         List<string> method = new List<string>(), lines;
                         foreach (int number in new[] { 100, 200, 300 })
                             if (CommandLists.TryGetValue(number, out lines))
                                 method.AddRange(lines);
-                        method.Add("ISEQ ~ANALYSIS");
+                        method.Add("ISEQ ~ANALYSIS 1");
                         method.Add("WAIT " + AnalysisTime.ToString(Invariant));
+                        method.Add("ISEQ ~ANALYSIS 0");
                         if (CommandLists.TryGetValue(400, out lines))
                             method.AddRange(lines);
                         CommandLists[0] = method;
                         return CommandList("COSY:STRT", "0");
                     }
                 case "~ANALYSIS":
+                    // The detectors' run starts, with the sample if one was injected since the last, or ends.
+                    bool start = Number(argument, 0, 1) == 1;
                     foreach (CEDetectorModule detector in Server.Modules.OfType<CEDetectorModule>())
-                        detector.StartAnalysis();
+                        if (start)
+                            detector.StartAnalysis(mSampleInjected);
+                        else
+                            detector.StopAnalysis();
+                    mSampleInjected &= !start;
                     return "";
+                case "ABRT":
+                case "STOP":
+                    foreach (CEDetectorModule detector in Server.Modules.OfType<CEDetectorModule>())
+                        detector.StopAnalysis();
+                    return base.Execute(header, argument);
                 case "VIALHANDLER:UNLOADVIAL":
                     {
                         // The vial of this tray position goes back from the lifter that holds it.
@@ -651,9 +672,6 @@ namespace LicopModuleStandIn
 
         /// <summary>Signals chosen while the monitor runs are sent from then on.</summary>
         protected override bool RechoosesRunningSignals { get { return true; } }
-
-        /// <summary>The CE module's signal monitor sends sample monitor data records.</summary>
-        protected override int DataRecordType { get { return 13; } }
 
         protected override string TestText(string name)
         {
@@ -823,8 +841,8 @@ namespace LicopModuleStandIn
     /// The CE module's detector: its deuterium lamp (LAMP 1 ignites it, event 7404 once it is on
     /// a second later; ACT:LAMP? 0 off, 2 igniting, 1 on), the lamp's on-time counter D_ON in
     /// seconds (ACT:CNT? "D_ON": name,0,value,limit), peak width (PKWD), PREP (event 109), the
-    /// baseline of its signals (BaselineNoise, BaselineDrift), a run started by the CE module; its
-    /// actual values (ACT:LAMP, ACT:CNT "D_ON") go on MO as MONI:STRT chooses them.
+    /// baseline of its signals (BaselineNoise, BaselineDrift), a run started by the CE module (the
+    /// sample's peak in it); its actual values (ACT:LAMP, ACT:CNT "D_ON") go on MO as MONI:STRT chooses them.
     /// </summary>
     public sealed class CEDetectorModule : CEModuleBase
     {
@@ -895,13 +913,25 @@ namespace LicopModuleStandIn
         private readonly Random mNoise = new Random(7151);
         private readonly DateTime mSwitchedOn = DateTime.UtcNow;
 
-        /// <summary>Signals 0 and 1 (SIG1, SIG2): the absorbance (AU), its baseline drifting since the detector was switched on, with its noise.</summary>
+        /// <summary>
+        /// The sample's peak in a run that carries it: its height (mAU), its migration time from the run's start and its
+        /// width (the bell's standard deviation), in seconds of the sample clock.
+        /// </summary>
+        public double PeakHeight { get; set; } = 20;
+        public double MigrationTime { get; set; } = 6;
+        public double PeakSeconds { get; set; } = 0.1;
+        private bool mRunStartDue, mRunSample, mSamplePassing;
+        private DateTime mRunStart;
+
+        /// <summary>Signals 0 and 1 (SIG1, SIG2): the absorbance (AU), its baseline drifting since the detector was switched on, with its noise and the sample's peak.</summary>
         protected override double? SignalValue(int signal)
         {
             if (signal != 0 && signal != 1)
                 return null;
             double hours = (SampleTime - mSwitchedOn).TotalHours * SamplePace;
-            return (BaselineDrift * hours + BaselineNoise * (mNoise.NextDouble() - 0.5)) / 1000;
+            double fromPeak = (SampleTime - mRunStart).TotalSeconds * SamplePace - MigrationTime;
+            double peak = mSamplePassing ? PeakHeight * Math.Exp(-fromPeak * fromPeak / (2 * PeakSeconds * PeakSeconds)) : 0;
+            return (BaselineDrift * hours + BaselineNoise * (mNoise.NextDouble() - 0.5) + peak) / 1000;
         }
 
         /// <summary>The absorbance in 2^21 counts an AU.</summary>
@@ -917,13 +947,37 @@ namespace LicopModuleStandIn
             {
                 if (Lamp == 1)
                     Counters["D_ON"] += 0.1;
+                // The run starts with a tick: the samples before it go out first, its own from the next sample on.
+                if (mRunStartDue)
+                {
+                    TickSignalMonitor(now);
+                    SendMonitorStart(++mRuns);
+                    mRunStart = SampleTime;
+                    mSamplePassing = mRunSample;
+                    mRunStartDue = false;
+                    SendsRunData = true;
+                }
             }
         }
 
-        /// <summary>A run starts (the CE module's analysis), RunStartDelay after the start signal: the running monitor marks it with a monitor start record.</summary>
-        public void StartAnalysis()
+        /// <summary>
+        /// A run starts (the CE module's analysis, with the sample or without), at the first tick RunStartDelay after the
+        /// start signal: the running monitor marks it with a monitor start record and sends its samples also as run data.
+        /// </summary>
+        public void StartAnalysis(bool sample)
         {
-            Later(RunStartDelay, () => SendMonitorStart(++mRuns));
+            Later(RunStartDelay, () => { mRunStartDue = true; mRunSample = sample; });
+        }
+
+        /// <summary>The run ends: its last samples go out, the monitor's data no longer as run data.</summary>
+        public void StopAnalysis()
+        {
+            lock (Sync)
+            {
+                if (SendsRunData)
+                    TickSignalMonitor(DateTime.UtcNow);
+                SendsRunData = mSamplePassing = mRunStartDue = false;
+            }
         }
 
         /// <summary>How long the detector takes to start a run (ms).</summary>

@@ -4,8 +4,8 @@
 // the module sends on RDSIGMON, for each chosen signal it has, a complete monitor info record
 // (record type 11: the time base, the sample interval that RAWD:SIGMON:TIME sets in the module's
 // steps, milliseconds unless it says otherwise, values as 32-bit integers in the signal's counts
-// per unit), then data records (type 14; the CE module's are sample monitor data, type 13, laid
-// out alike) with the samples taken since the last one, sent with the
+// per unit), then data records (type 14; the CE modules' are sample monitor data, type 13, laid
+// out alike; while SendsRunData is set, a run's, they go also as data, type 14) with the samples taken since the last one, sent with the
 // module's tick (TickSignalMonitor, which a module may also call at its own point of its tick);
 // a run's start is marked by a monitor start record (type 9, SendMonitorStart).
 // Numbers are big-endian, as the controller reads them.
@@ -39,6 +39,9 @@ namespace LicopModuleStandIn
 
         /// <summary>The record type of the monitor's data records: data (14), unless a module sends sample monitor data (13).</summary>
         protected virtual int DataRecordType { get { return DataRecord; } }
+
+        /// <summary>True while a run goes on: a module that sends sample monitor data (13) sends its samples also as data (14).</summary>
+        protected bool SendsRunData { get; set; }
 
         /// <summary>True if a module's monitor, running, goes on at once with the signals chosen (CSIGMON:SET, ADD).</summary>
         protected virtual bool RechoosesRunningSignals { get { return false; } }
@@ -107,7 +110,9 @@ namespace LicopModuleStandIn
             foreach (KeyValuePair<int, List<int>> signal in mSamples)
             {
                 if (signal.Value.Count > 0)
-                    Server.SendToAll(this, "RDSIGMON", Data(signal.Key, signal.Value));
+                    Server.SendToAll(this, "RDSIGMON", Data(signal.Key, signal.Value, DataRecordType));
+                if (signal.Value.Count > 0 && SendsRunData && DataRecordType != DataRecord)
+                    Server.SendToAll(this, "RDSIGMON", Data(signal.Key, signal.Value, DataRecord));
                 signal.Value.Clear();
             }
             mSampleTicks += count * SampleMilliseconds;
@@ -145,9 +150,9 @@ namespace LicopModuleStandIn
             return record;
         }
 
-        private byte[] Data(int signal, List<int> values)
+        private byte[] Data(int signal, List<int> values, int type)
         {
-            byte[] record = Header(DataRecordType, 30 + 4 * values.Count);
+            byte[] record = Header(type, 30 + 4 * values.Count);
             Put(record, 10, signal, 2);
             Put(record, 16, mRecordNumber, 4);
             Put(record, 20, values.Count, 2);

@@ -63,6 +63,18 @@ namespace InstrDiag.Tests.CE
         }
 
         [Fact]
+        public void FirstTestFindsBothModulesAndAbortsTheAnalysisStillRunningOnTheCEModule()
+        {
+            ce.AnalysisTime = 600;
+            Driver.Send(Driver.Modules.Single(m => m.ModuleUniqueIdentifier == CEId), "STRT");
+
+            RESULT result = Run(TestSetOf("_None"));
+
+            Assert.True(result.TESTSTATUS == TESTSTATUS.Passed, result.TESTSTATUS + ": " + result.COMMENT);
+            Assert.False(ce.CommandListRunning);
+        }
+
+        [Fact]
         public void AmbientTemperatureIsReadFromTheNetworkSensorAndComparedWithTheInternalOne()
         {
             AmbientSensor sensor = new AmbientSensor(22.5);
@@ -634,6 +646,32 @@ namespace InstrDiag.Tests.CE
             // The analysis' 2 s of 10 ms samples after the first 7 records (of 10 samples each).
             foreach (SIGNAL signal in signals.SIGNALS)
                 Assert.InRange(signal.GetSignalDataY().Length, 100, 140);
+        }
+
+        [Fact]
+        public void ReproducibilityTestFindsThePeakOfEachOfSixInjectionsAndAnInjectionWithoutSampleAbortsIt()
+        {
+            G7101A.G7101AFinalTestBaseClass.UsedVialsList vials = G7101A.G7101AFinalTestBaseClass.UsedVialsList.getInstance();
+            foreach (var vial in new[] { "A", "B", "C", "E" })
+                vials["Vial" + vial] = new G7101A.G7101AFinalTestBaseClass.Vial("Vial" + vial, 40 + vial[0] - 'A', "inlet");
+            // The injection list flushes from vial E, which holds the sample; its peak comes 6 s after the run's start.
+            ce.Samples[44] = true;
+            ce.AnalysisTime = 7.5;
+            detector.BaselineNoise = 0.01;
+
+            RESULT passed = Run(TestSetOf("_ReproTest"), 150);
+            ce.Samples[44] = false;
+            RESULT noSample = Run(TestSetOf("_ReproTest"));
+
+            Assert.True(passed.TESTSTATUS == TESTSTATUS.Passed, passed.TESTSTATUS + ": " + passed.COMMENT);
+            Assert.Equal(6, passed.SIGNALCOLLECTIONS.Single().SIGNALS.Length);
+            // Timed from the first sample the step keeps, 7 records (0.7 s) after the run's start.
+            for (int run = 1; run <= 6; run++)
+                Assert.InRange(double.Parse(Value(passed, Text("PeakMigrationTime") + " " + run), System.Globalization.CultureInfo.InvariantCulture), 5.2, 5.4);
+            Assert.InRange(double.Parse(Value(passed, Text("RSDOfMigrationTime")), System.Globalization.CultureInfo.InvariantCulture), 0, 1);
+            Assert.True(noSample.TESTSTATUS == TESTSTATUS.AbortedbySystem, noSample.TESTSTATUS + ": " + noSample.COMMENT);
+            Assert.Equal("No valid peak found.", noSample.COMMENT);
+            Assert.False(detector.SignalMonitorOn);
         }
 
         [Fact]
