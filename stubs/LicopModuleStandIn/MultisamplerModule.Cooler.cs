@@ -116,6 +116,8 @@ namespace LicopModuleStandIn
         {
             if (signal == MeterPositionSignal)
                 return MeterPosition;
+            if (signal >= 5160 && signal <= 5167)
+                return HandlerSignal(signal, SampleTime);
             if (!HasCooler)
                 return null;
             StartCooler();
@@ -135,7 +137,8 @@ namespace LicopModuleStandIn
 
         protected override int SignalCounts(int signal, out string unit)
         {
-            unit = signal == 5103 || signal == 5104 ? "rpm" : signal == 5106 || signal == 5127 ? "A" : signal == 5128 ? "V" : signal == MeterPositionSignal ? "ul" : "C";
+            unit = signal == 5103 || signal == 5104 ? "rpm" : signal == 5106 || signal == 5127 ? "A" : signal == 5128 ? "V" : signal == MeterPositionSignal ? "ul"
+                : signal >= 5160 && signal <= 5163 ? "mm" : signal >= 5164 && signal <= 5167 ? "mA" : "C";
             return signal == 5103 || signal == 5104 ? 1 : 1000;
         }
     }

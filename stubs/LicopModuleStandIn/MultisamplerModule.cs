@@ -51,7 +51,7 @@ namespace LicopModuleStandIn
             Images = new Dictionary<string, byte[]>();
             // the upload channel of the firmware that downloads images
             Channels.Add(new ChannelDef("UP", 1, 1024, 1, 256));
-            // the signal monitor of its sample cooler
+            // the signal monitor of its sample cooler and its sample handler
             Channels.Add(new ChannelDef("RDSIGMON", 4, 2048, 0, 0));
         }
 

@@ -45,6 +45,8 @@ namespace LicopModuleStandIn
     /// and AR_WASH_VALIDATE. ACT:CNT? "name" the counters: the distance (m) each axis and motor
     /// moved (ADISX|Y|Z1|Z2|A|B), hotel accesses (HPAC), needle homes (NCNT1|2), seat contacts (SCNT1|2).
     /// HOTEL:SENSE senses the hotel's drawers; then auto referencing is required (not ready bit 21).
+    /// On the signal monitor (RDSIGMON) the axes' positions and the motors' currents while they move
+    /// (HandlerSignal; 1000 counts per mm or mA).
     /// </summary>
     public sealed partial class MultisamplerModule
     {
@@ -81,6 +83,14 @@ namespace LicopModuleStandIn
 
         /// <summary>How fast the transport moves (mm/s).</summary>
         public double TransportSpeed { get; set; } = 1000;
+
+        /// <summary>The current (mA) each motor A, B, Z1, Z2 draws against its friction while it moves.</summary>
+        public double[] MotorFriction { get; } = { 260, 260, 180, 180 };
+
+        // the last move: where it started, where it goes, from when to when the axes travel
+        private readonly double[] mMoveFrom = new double[4];
+        private double[] mMoveTo;
+        private DateTime mMoveStart, mMoveEnd;
 
         /// <summary>A fault of a motor's encoder: each move of the motor counts a missed step (the encoder diagnosis' sixth field).</summary>
         public bool[] EncoderFaults { get; } = new bool[4];
@@ -348,6 +358,28 @@ namespace LicopModuleStandIn
             return AxisMin[axis] - HomeBlock[axis];
         }
 
+        /// <summary>
+        /// The sample handler's signals on the signal monitor at a time (on their way during a
+        /// move): 5160..5163 where the axes X, Y, Z1, Z2 stand (mm), 5164..5167 the current of the
+        /// motors A, B, Z1, Z2 (mA: a moving motor's friction, signed as it turns); null for others.
+        /// </summary>
+        private double? HandlerSignal(int signal, DateTime time)
+        {
+            if (signal < 5160 || signal > 5167)
+                return null;
+            double[] axes = Axes;
+            bool moving = mMoveTo != null && time > mMoveStart && time < mMoveEnd;
+            if (mMoveTo != null)
+            {
+                double part = time <= mMoveStart ? 0 : time >= mMoveEnd ? 1 : (time - mMoveStart).TotalMilliseconds / (mMoveEnd - mMoveStart).TotalMilliseconds;
+                axes = mMoveFrom.Select((f, i) => f + (mMoveTo[i] - f) * part).ToArray();
+            }
+            if (signal < 5164)
+                return axes[signal - 5160];
+            int drive = signal - 5164;
+            return moving ? Math.Sign(DrivePosition(drive, mMoveTo) - DrivePosition(drive, mMoveFrom)) * MotorFriction[drive] : 0;
+        }
+
         /// <summary>Where a motor stands (mm of its belt or spindle): A x+y, B x-y, Z1, Z2.</summary>
         private static double DrivePosition(int drive, double[] axes)
         {
@@ -367,6 +399,10 @@ namespace LicopModuleStandIn
             }
             double[] from = Axes.ToArray();
             double way = target.Select((t, i) => Math.Abs(t - from[i])).Max();
+            from.CopyTo(mMoveFrom, 0);
+            mMoveTo = target.ToArray();
+            mMoveStart = DateTime.UtcNow.AddMilliseconds(50);
+            mMoveEnd = mMoveStart.AddMilliseconds((int)(way / TransportSpeed * 1000));
             After(50 + (int)(way / TransportSpeed * 1000), () =>
             {
                 string[] axisNames = { "X", "Y", "Z1", "Z2" }, motorNames = { "A", "B", "Z1", "Z2" };

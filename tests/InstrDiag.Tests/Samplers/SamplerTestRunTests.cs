@@ -390,8 +390,8 @@ namespace InstrDiag.Tests.Samplers
         [Fact]
         public void SampleHandlerFunctionTestMeasuresTheTransportsBlocksAndChecksTheDriveEncoders()
         {
-            // The sample handler needs firmware 07.23 or later.
-            var multisampler = new MultisamplerModule(standIn, "G7167B", "DEAAC00007") { Firmware = "D.07.38" };
+            // The sample handler needs firmware 07.23 or later; its signal monitor samples a millimetre apart.
+            var multisampler = new MultisamplerModule(standIn, "G7167B", "DEAAC00007") { Firmware = "D.07.38", SamplePace = 100 };
             standIn.Modules.Add(multisampler);
             RESULT result = RunSampleHandlerFunctionTest(false);
 
@@ -413,12 +413,49 @@ namespace InstrDiag.Tests.Samplers
             Assert.Equal(0.15, double.Parse(value("Needle park offset y right"), System.Globalization.CultureInfo.InvariantCulture), 3);
             Assert.Equal(-150.88, double.Parse(value("Rphp x left"), System.Globalization.CultureInfo.InvariantCulture), 3);
             Assert.Equal("1", value("Info hotel ar written"));
+            // friction: each move over the whole travel, the motor's current signed as it turns (Z 180 mA, belts
+            // 260 mA), one table row per 10 mm slice; each axis reached the end of its travel
+            Assert.Contains("TRANS:~MOVE:ABS -300,0,0,0", multisampler.Received);
+            Assert.Equal("Friction Test Evaluation Passed", value("Evaluation state friction"));
+            Assert.Equal("Friction Test Evaluation Passed", value("Evaluation state drive range"));
+            Func<string, double> number = name => double.Parse(value(name), System.Globalization.CultureInfo.InvariantCulture);
+            Assert.Equal(-180, number("Z1_DownBoth"), 1);
+            Assert.Equal(180, number("Z2_UpSingle"), 1);
+            Assert.Equal(-260, number("A_FrontSingle"), 1);
+            Assert.Equal(260, number("B_RightSingle"), 1);
+            Assert.Equal(-300, number("X move range"), 1);
+            Assert.Equal(-90, number("Z2 move range"), 1);
+            Assert.Equal(9, result.TABLES.Single(t => t.TABLETITLE == "Z1_DownBoth").ROWS.Length);
+        }
+
+        [Fact]
+        public void SampleHandlerFunctionTestFailsOnAStiffSpindle()
+        {
+            var multisampler = new MultisamplerModule(standIn, "G7167B", "DEAAC00007") { Firmware = "D.07.38", SamplePace = 100 };
+            // the Z1 spindle takes 700 mA to move, beyond the friction limit of 600 mA
+            multisampler.MotorFriction[2] = 700;
+            standIn.Modules.Add(multisampler);
+            // the operator skips the auto referencing and closes the list of the friction's known reasons
+            RESULT result = RunSampleHandlerFunctionTest(true, Tuple.Create<string, Action>("HoudiniFrictionTestConfirmationForm",
+                () => All(Application.OpenForms.Cast<Form>().Single(f => f.GetType().Name == "HoudiniFrictionTestConfirmationForm")).OfType<Button>().Single(b => b.Name == "OKButton").PerformClick()));
+
+            Assert.Equal(TESTSTATUS.Failed, result.TESTSTATUS);
+            Assert.Equal("Friction Test Comment Evaluation Failed", result.COMMENT);
+            Func<string, NAMEDVALUE> named = name => result.NAMEDVALUES.Single(v => v.NAME == name);
+            Assert.Equal("Friction Test Evaluation Failed", named("Evaluation state friction").NAMEDVALUE_VALUE);
+            Assert.False(named("Z1_DownSingle").ISVALID);
+            Assert.True(named("Z2_DownSingle").ISVALID);
+            Assert.Contains("Friction Test Comment Z1 Evaluation Failed", named("Evaluation result friction").NAMEDVALUE_VALUE);
+            Assert.DoesNotContain("Z2", named("Evaluation result friction").NAMEDVALUE_VALUE);
+            Assert.Contains("Friction Test Well Known Reasons Spindle", named("Well known error hint").NAMEDVALUE_VALUE);
+            // the move ranges keep their limits
+            Assert.Equal("Friction Test Evaluation Passed", named("Evaluation state drive range").NAMEDVALUE_VALUE);
         }
 
         [Fact]
         public void SampleHandlerFunctionTestEndsOnADriveWhoseEncoderMissesSteps()
         {
-            var multisampler = new MultisamplerModule(standIn, "G7167B", "DEAAC00007") { Firmware = "D.07.38" };
+            var multisampler = new MultisamplerModule(standIn, "G7167B", "DEAAC00007") { Firmware = "D.07.38", SamplePace = 100 };
             multisampler.EncoderFaults[0] = true;
             standIn.Modules.Add(multisampler);
             // the operator skips the auto referencing
@@ -430,7 +467,7 @@ namespace InstrDiag.Tests.Samplers
             Assert.Contains("DRIVE:~ENCE:RSET 0", multisampler.Received);
         }
 
-        private RESULT RunSampleHandlerFunctionTest(bool skipAutoReferencing)
+        private RESULT RunSampleHandlerFunctionTest(bool skipAutoReferencing, params Tuple<string, Action>[] answers)
         {
             var handlerDriver = new IxteVexDevDrv { Connection = new AgilentNETLICOPConnector { Address = "127.0.0.1:" + standIn.Port } };
             Assert.True(handlerDriver.Connection.Connect());
@@ -439,7 +476,7 @@ namespace InstrDiag.Tests.Samplers
             try
             {
                 // the operator confirms the prerequisites (see Operator)
-                return Run(handlerDriver, SamplerTest("HoudiniSampleHandlerFunctionTest", "G7167B:DEAAC00007", folder), folder, null);
+                return Run(handlerDriver, SamplerTest("HoudiniSampleHandlerFunctionTest", "G7167B:DEAAC00007", folder), folder, null, answers);
             }
             finally
             {
