@@ -1,7 +1,7 @@
 // Stand-in for an LC instrument (see Program.cs): the multisampler's metering device, which the
 // steady inject calibration drives against the closed path to a pump. The meter's piston presses
 // with a force that its current sets; in the closed path (the injection valve at its blocking angle,
-// the pump's outlet valve closed, ~OV 2) it compresses the solvent until the pressure holds the
+// the pump's outlet valve closed, ~OV 2 or VAPO 4) it compresses the solvent until the pressure holds the
 // force. Not a model of real hardware.
 using System;
 using System.Collections.Generic;
@@ -55,7 +55,7 @@ namespace LicopModuleStandIn
 
         private bool MeterPathClosed
         {
-            get { return ValveAngle == BlockingAngle && Server.Modules.OfType<BinaryPumpModule>().Any(p => p.OutletValve == 2); }
+            get { return ValveAngle == BlockingAngle && Server.Modules.OfType<BinaryPumpModule>().Any(p => p.OutletClosed); }
         }
 
         private string Metering(string header, string argument)

@@ -9,7 +9,8 @@ namespace LicopModuleStandIn
     /// <summary>
     /// Its built-in lists: -49 measures the elasticity of the channel that delivers (COMP 0: A, 100:
     /// B) at 100..600 bar, each step through the restriction capillary (FLOW p/100, 100 bar a ml/min)
-    /// ending in event 300/1201..1206, then 300/1210 (300/1200 when a pressure was not reached);
+    /// ending in event 300/1201..1206, then 300/1210 (300/1200 when a pressure was not reached, as a
+    /// leak keeps it short);
     /// -47 conditions the solvent (flow up and down); -50 measures the solvent's compressibility at
     /// 0..600 bar (300/1221..1227) and its thermal expansion, then 300/1230 (1220 failed). The
     /// results stand in the diagnosis buffers EPTN ("drive,pressure,result,elasticity,error"), SCTN

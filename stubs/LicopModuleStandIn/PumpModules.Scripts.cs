@@ -42,7 +42,7 @@ namespace LicopModuleStandIn
         /// <summary>The outlet is closed: the pump's flow builds pressure.</summary>
         public bool Blocked { get; set; }
 
-        /// <summary>The leak of the closed system in ml/min.</summary>
+        /// <summary>The leak in ml/min: it takes the closed system's pressure down, and in the open path the flow through the restriction.</summary>
         public double LeakFlow { get; set; }
 
         /// <summary>The last leak measured (LKM), in nl/min.</summary>

@@ -36,8 +36,8 @@ namespace LicopModuleStandIn
             NotReadyBits = 0;
             AddCalibrationLists();
             Channels.Add(new ChannelDef("RD", 8, 2048, 0, 0));
-            // A Compact LC (1220) and a 1290 pump offer the signal monitor (see PumpModules.Scripts.cs); a 1290 pump goes up to 1200 bar.
-            if (System.Text.RegularExpressions.Regex.IsMatch(type, "^[GK](428[01]|4220)"))
+            // A Compact LC (1220) and a 1290 pump (binary or quaternary) offer the signal monitor (see PumpModules.Scripts.cs); a 1290 binary pump goes up to 1200 bar.
+            if (System.Text.RegularExpressions.Regex.IsMatch(type, "^[GK](428[01]|4220|4204|7104|7131)"))
                 Channels.Add(new ChannelDef("RDSIGMON", 4, 2048, 0, 0));
         }
 
@@ -70,7 +70,16 @@ namespace LicopModuleStandIn
         /// multisampler's meter: it then reads the meter's pressure.
         /// </summary>
         public int OutletValve { get; private set; }
-        public double Pressure { get { return OutletValve == 2 ? Server.Modules.OfType<MultisamplerModule>().Select(m => m.MeterPressure).DefaultIfEmpty(0).Max() : PumpOn ? KeptPressure ?? (Blocked ? mBuiltPressure : Flow * BarPerFlow) : 0; } }
+        /// <summary>
+        /// The valve of a 1290 quaternary pump (G4204, G7104, G7131): VAPO p,minutes sets position p,
+        /// VAPO:STOP 0; at 4 it closes the outlet as ~OV 2 does.
+        /// </summary>
+        public int VaporValve { get; private set; }
+        private bool IsQuaternary1290 { get { return System.Text.RegularExpressions.Regex.IsMatch(Type, "^[GK](4204|7104|7131)"); } }
+        /// <summary>The outlet to the column is closed (~OV 2 or VAPO 4): the pump reads a multisampler's meter.</summary>
+        public bool OutletClosed { get { return OutletValve == 2 || VaporValve == 4; } }
+        /// <summary>Through the restriction (the outlet open, no blank nut) the flow less the leak (LeakFlow) makes the pressure.</summary>
+        public double Pressure { get { return OutletClosed ? Server.Modules.OfType<MultisamplerModule>().Select(m => m.MeterPressure).DefaultIfEmpty(0).Max() : PumpOn ? KeptPressure ?? (Blocked ? mBuiltPressure : Math.Max(0, Flow - LeakFlow) * BarPerFlow) : 0; } }
         /// <summary>The valve mode of a capillary pump: 0 normal, 1 micro, 2 test (events 2116..2118).</summary>
         public int Mode { get; private set; }
         /// <summary>The constant pressure (IPRC) in bar; null while it is off.</summary>
@@ -130,6 +139,14 @@ namespace LicopModuleStandIn
                     return "";
                 case "PUMP?": return PumpOn ? "1" : "0";
                 case "~OV": OutletValve = (int)Number(argument, 0, 2); return "";
+                case "VAPO":
+                    if (!IsQuaternary1290) return null;
+                    VaporValve = (int)Number(argument.Split(',')[0], 1, 8);
+                    return "";
+                case "VAPO:STOP":
+                    if (!IsQuaternary1290) return null;
+                    VaporValve = 0;
+                    return "";
                 case "SSV": Number(argument, 0, 1); return "";
                 case "PARK":
                     // A prep pump parks a head (PARK 'HeadAL') only while it is off: event 28228, else 28229.

@@ -221,6 +221,26 @@ namespace InstrDiag.Tests.Pumps
         }
 
         [Theory]
+        [InlineData("_ElasticityCalibration", TESTSTATUS.AbortedbySystem, new[] { 5, 6, 8, 9 })]
+        [InlineData("_SolventCalibration", TESTSTATUS.AbortedbyUser, new[] { 7 })]
+        public void CalibrationWhosePressuresALeakKeepsShortEndsOnThePumpsFailureEventWithThePumpsSettingsBack(string testId, TESTSTATUS status, int[] timedSteps)
+        {
+            binaryPump.CommandListSecond = TimeSpan.FromMilliseconds(10);
+            // 10 bar short of each step's pressure: the pump's calibration ends in its failure event (1200, 1220)
+            binaryPump.LeakFlow = 0.1;
+            Inputs["Enter the name of the solvent."] = "Acetonitrile";
+
+            RESULT result = Run(PumpTest(testId, "G1312B:DEAAF00005"), 120, whileShown: TimedStepsShortened(timedSteps));
+
+            Assert.True(result.TESTSTATUS == status, result.TESTSTATUS + " " + result.COMMENT + " " + string.Join(" / ", Dialogs));
+            Assert.Equal(Text("Agilent.LabDeviceToolkit.LC.Pumps2.Strings", "CalibrationFailed"), result.COMMENT);
+            Assert.Null(binaryPump.ElasticityTable[0]);
+            Assert.Equal("Water", binaryPump.Table('A').Name);
+            Assert.Equal(400, binaryPump.HighPressureLimit);
+            Assert.Equal(0, binaryPump.Flow);
+        }
+
+        [Theory]
         [InlineData("_ElasticityCalibration", "Open the purge valve.", TESTSTATUS.AbortedbySystem)]
         [InlineData("_SolventCalibration", "Enter the name of the solvent.", TESTSTATUS.AbortedbyUser)]
         public void CalibrationOfAPumpThatALeakKeepsInErrorStopsAtItsStartWithoutAQuestion(string testId, string question, TESTSTATUS status)
@@ -275,6 +295,21 @@ namespace InstrDiag.Tests.Pumps
             Assert.Equal(new[] { 40, 0 }, multisampler.PrecompressSpeed);
             Assert.Equal(0, multisampler.MeterPosition);
             Assert.Equal(0, highPressurePump.OutletValve);
+        }
+
+        [Fact]
+        public void SteadyInjectCalibrationWithAQuaternaryPumpClosesItsPathToTheMeterThroughThePumpsValveAndOpensItAgain()
+        {
+            StandIn.Modules.Remove(highPressurePump);
+            var quaternaryPump = new BinaryPumpModule(StandIn, "G4204A", "DEAAM00021");
+            StandIn.Modules.Add(quaternaryPump);
+            var multisampler = new MultisamplerModule(StandIn, "G7167B", "DEAAC00007") { Options = "MULTI_WASH" };
+
+            RESULT result = Run(SteadyInjectCalibration(multisampler), 120);
+
+            Assert.True(result.TESTSTATUS == TESTSTATUS.Passed, result.TESTSTATUS + " " + result.COMMENT + " " + string.Join(" / ", Dialogs));
+            Assert.Equal(new[] { 200000, -200000 }, multisampler.SteadyInjectCalibration);
+            Assert.Equal(0, quaternaryPump.VaporValve);
         }
 
         [Fact]
