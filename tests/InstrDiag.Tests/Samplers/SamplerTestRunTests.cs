@@ -390,8 +390,8 @@ namespace InstrDiag.Tests.Samplers
         [Fact]
         public void SampleHandlerFunctionTestMeasuresTheTransportsBlocksAndChecksTheDriveEncoders()
         {
-            // The sample handler needs firmware 07.23 or later; its signal monitor samples a millimetre apart.
-            var multisampler = new MultisamplerModule(standIn, "G7167B", "DEAAC00007") { Firmware = "D.07.38", SamplePace = 100 };
+            // The sample handler needs firmware 07.23 or later; its signal monitor samples a millimetre of a move apart.
+            var multisampler = new MultisamplerModule(standIn, "G7167B", "DEAAC00007") { Firmware = "D.07.38", TransportSpeed = 200, SamplePace = 20 };
             standIn.Modules.Add(multisampler);
             RESULT result = RunSampleHandlerFunctionTest(false);
 
@@ -431,7 +431,7 @@ namespace InstrDiag.Tests.Samplers
         [Fact]
         public void SampleHandlerFunctionTestFailsOnAStiffSpindle()
         {
-            var multisampler = new MultisamplerModule(standIn, "G7167B", "DEAAC00007") { Firmware = "D.07.38", SamplePace = 100 };
+            var multisampler = new MultisamplerModule(standIn, "G7167B", "DEAAC00007") { Firmware = "D.07.38", TransportSpeed = 200, SamplePace = 20 };
             // the Z1 spindle takes 700 mA to move, beyond the friction limit of 600 mA
             multisampler.MotorFriction[2] = 700;
             standIn.Modules.Add(multisampler);
@@ -455,7 +455,7 @@ namespace InstrDiag.Tests.Samplers
         [Fact]
         public void SampleHandlerFunctionTestEndsOnADriveWhoseEncoderMissesSteps()
         {
-            var multisampler = new MultisamplerModule(standIn, "G7167B", "DEAAC00007") { Firmware = "D.07.38", SamplePace = 100 };
+            var multisampler = new MultisamplerModule(standIn, "G7167B", "DEAAC00007") { Firmware = "D.07.38", TransportSpeed = 200, SamplePace = 20 };
             multisampler.EncoderFaults[0] = true;
             standIn.Modules.Add(multisampler);
             // the operator skips the auto referencing
