@@ -699,12 +699,12 @@ namespace Agilent.LabDeviceToolkit.IO
 					sbNRDY.Append("<").Append(nr.Key.ToString()).Append(">");
 				}
 			}
-			// An empty not-ready set is reported with the Ready state machine's text, so the
-			// result is not empty whenever that state is known.
+			// An empty not-ready set of a module that is not ready (its Ready state machine not
+			// in 109) is reported with that state machine's text; a ready module has none.
 			if (dictNR.Count == 0) //no notready reason found -> take the ready state machine to indicate - but this should never happen! it is just to make sure that we do not have empt notready entries
 			{
 				LCEventData Readiness = LookupStateMachine(Module, "Ready");
-				if (Readiness != null)
+				if (Readiness != null && Readiness.CodeNumber != 109)
 				{
 					if (cultureInfo != null && cultureInfo != CultureInfo.InvariantCulture)
 					{

@@ -7,7 +7,13 @@ namespace Agilent.LabDeviceToolkit.IO
 {
    /// <summary>
    /// Decodes one RD record: RUN, OFF, MON and SIM headers set the run timing state, and every
-   /// other record is a data record stamped with that state.
+   /// other record is a data record stamped with that state. A subtract header ("RD SUB", raw
+   /// "RD RSB", high resolution "RD HSB", then the run time of its first point at 8 to 17, in
+   /// microseconds for HSB, else milliseconds, negative before the run's start, and the interval
+   /// at 20 to 25) starts a raw data stream: its "R" records are raw data records until an OFF
+   /// or an error record ("RD ERR  " and the module's error code at 8 to 17). A level record
+   /// ("R" and the signal letter, "LEV", count and values as a DEC data record) gives a signal's
+   /// level.
    /// </summary>
    internal class LicopRDChannel : LicopBaseChannel
    {
@@ -21,6 +27,11 @@ namespace Agilent.LabDeviceToolkit.IO
       /// Counts data records since the last OFF record, and is reset to zero only there.
       /// </summary>
       private int mRecordNumber;
+      /// <summary>
+      /// True from a subtract header to the next OFF or error record: raw records are then
+      /// raw data records.
+      /// </summary>
+      private bool mSubtractStream;
 
       /******************************************************************************
       *                              Constructors
@@ -87,6 +98,7 @@ namespace Agilent.LabDeviceToolkit.IO
                mRunStartTimeOffset = 0;
                mInterval = 0; // unit is [ms]
                mRecordNumber = 0;
+               mSubtractStream = false;
                signalData.RunTimeHighRes = mRunStartTimeOffset;  // HR fix センサ生成時刻補正機能対応
                signalData.Interval = mInterval;                        // HR fix センサ生成時刻補正機能対応
                break;
@@ -105,6 +117,36 @@ namespace Agilent.LabDeviceToolkit.IO
                mInterval = Convert.ToDouble(strRecord.Substring(20, 6)) / 10.0; // unit is [ms]
                signalData.RunTimeHighRes = mRunStartTimeOffset;  // HR fix センサ生成時刻補正機能対応
                signalData.Interval = mInterval; // HR fix センサ生成時刻補正機能対応
+               break;
+
+            case "SUB":
+            case "RSB":
+            case "HSB":
+               signalData.RecordType = strDecodedIdentifier == "SUB" ? LCSignalDataBase.RecordTypes.SubtractSignal :
+                  strDecodedIdentifier == "RSB" ? LCSignalDataBase.RecordTypes.RawSubtractSignal : LCSignalDataBase.RecordTypes.HighResSubtractSignal;
+               signalData.RunTimeHighRes = Convert.ToInt64(strRecord.Substring(8, 10)) / (strDecodedIdentifier == "HSB" ? 1000.0 : 1.0);
+               mRunStartTimeOffset = (long)Math.Round(signalData.RunTimeHighRes);
+               mInterval = Convert.ToDouble(strRecord.Substring(20, 6)) / 10.0; // unit is [ms]
+               mRecordNumber = 0;
+               mSubtractStream = true;
+               signalData.RunTime = mRunStartTimeOffset;
+               signalData.Interval = mInterval;
+               break;
+
+            case "ERR":
+               signalData.RecordType = LCSignalDataBase.RecordTypes.Error;
+               signalData.Count = 1;
+               signalData.AddNewDataPoints(new long[] { Convert.ToInt64(strRecord.Substring(8, 10)) });
+               mSubtractStream = false;
+               break;
+
+            case "LEV":
+               signalData.RecordType = LCSignalDataBase.RecordTypes.LevelData;
+               signalData.SignalID = strRecord[1] - 'A';
+               signalData.RunTime = mRunStartTimeOffset;
+               signalData.Count = Convert.ToInt32(strRecord.Substring(7, 4));
+               signalData.PacketFormatType = LCSignalDataBase.PacketFormatTypes.Dec;
+               AddLeoRawDataPoints(signalData, rawData, strRecord, 12, false);
                break;
 
             default:
@@ -232,6 +274,10 @@ namespace Agilent.LabDeviceToolkit.IO
 
                   // process data
                   AddLeoRawDataPoints(signalData, rawData, strRecord, 12, false);
+                  if (mSubtractStream)
+                  {
+                     signalData.RecordType = LCSignalDataBase.RecordTypes.RawData;
+                  }
                }
                else // scan data
                {

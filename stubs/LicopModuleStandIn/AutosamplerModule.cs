@@ -23,6 +23,8 @@ namespace LicopModuleStandIn
     public sealed partial class AutosamplerModule : StandInModule
     {
         private const int MoveDone = 4016;
+        /// <summary>An injector step (needle, syringe, valve) is done.</summary>
+        private const int StepDone = 129;
         private const int MechanicsDone = 4260;
         private const int DoorOpened = 4030;
         private const int DoorClosed = 4031;
@@ -113,15 +115,19 @@ namespace LicopModuleStandIn
                     Needle = (int)Number(argument.Split(',')[0], 0, 2);
                     foreach (string axis in AxisNames)
                         Move(axis, 0);
+                    After(60, () => Raise("EF", StepDone, 0));
                     return "";
                 case "TRAY:HOME":
                 case "SRNG":
                     foreach (string axis in AxisNames)
                         Move(axis, 0);
+                    if (header == "SRNG")
+                        After(60, () => Raise("EF", StepDone, 0));
                     return "";
                 case "VLVE":
                     Bypassed = Number(argument.Split(',')[0], 0, 2) == 2;
                     After(50, () => Raise("EF", MoveDone, 0));
+                    After(60, () => Raise("EF", StepDone, 0));
                     return "";
                 case "MONA:NMV?":
                     return string.Format(Invariant, "{0},0,{1}", Needle == 2 ? 3 : Needle, Bypassed ? 2 : 1);

@@ -137,6 +137,7 @@ namespace LicopModuleStandIn
             switch (header)
             {
                 case "LAMP":
+                case "UVON":
                     bool on = Number(argument, 0, 1) == 1;
                     if (on && !LampOn)
                         Counters["D_SW"]++;
@@ -144,7 +145,8 @@ namespace LicopModuleStandIn
                     SetNotReady(LampOff, !on);
                     LampSwitched(on);
                     return "";
-                case "LAMP?": return LampOn ? "1" : "0";
+                case "LAMP?":
+                case "UVON?": return LampOn ? "1" : "0";
                 case "TEST:INT":
                     // Lamp intensity test: needs the lamp; measures the spectrum from 190 nm over its diode array and
                     // reports the test's start, steps and end; not while a run or another module test goes on.
@@ -160,6 +162,7 @@ namespace LicopModuleStandIn
                     if (!LampOn || Running)
                         throw new InvalidOperationException();
                     Running = true;
+                    mRunStart = DateTime.UtcNow;
                     mPoint = 0;
                     mNextData = DateTime.UtcNow.AddMilliseconds(200);
                     Server.SendToAll(this, "RD", Ascii("RD RUN  0000000000  001000"));

@@ -1,8 +1,8 @@
 // Stand-in for an LC instrument (see Program.cs): the monitors a controller starts on a module.
 // MONI:STRT n,"ACT:X?;ACT:Y?;" chooses the actual values the module sends on MO (until then it
 // sends all of them), MONI:STOP stops them and MONI:STAT? tells the choice; RAWS <mask> chooses
-// the raw signals (bit 0 signal A, bit 1 signal B, ...) that RAWD:STRT streams on RD until
-// RAWD:STOP. A command line of several commands joined by ';' runs each of them.
+// the raw signals (bit 0 signal A, bit 1 signal B, ...) that RAWD:STRT streams on RD, after a
+// monitor header or a module's subtract header, until RAWD:STOP. A command line of several commands joined by ';' runs each of them.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -19,11 +19,38 @@ namespace LicopModuleStandIn
         private bool mRawRunning;
         private int mRawPoint;
         private DateTime mNextRaw;
+        private DateTime mRawStart;
+        private int mRawStartPoint;
 
         /// <summary>The actual-value queries chosen with MONI:STRT; null while the module sends all its actual values.</summary>
         public IList<string> MonitoredActuals { get { lock (Sync) return mMonitored == null ? null : mMonitored.ToArray(); } }
 
         public bool RawDataRunning { get { return mRawRunning; } }
+
+        /// <summary>
+        /// The header that starts a raw data stream (RAWD:STRT): a monitor header (MON), or a module's
+        /// subtract header (SubtractHeader).
+        /// </summary>
+        protected virtual string RawStreamHeader()
+        {
+            return "RD MON  0000000000  001000";
+        }
+
+        /// <summary>
+        /// A subtract header: SUB, RSB (raw) or HSB (high resolution), the run time of the stream's
+        /// first point (ms, µs for HSB; negative before the run's start) and its interval (0.1 ms).
+        /// </summary>
+        protected static string SubtractHeader(string kind, long runTime)
+        {
+            return string.Format(CultureInfo.InvariantCulture, "RD {0}  {1}  {2:D6}", kind,
+                runTime < 0 ? "-" + (-runTime).ToString("D9", CultureInfo.InvariantCulture) : runTime.ToString("D10", CultureInfo.InvariantCulture), RawDataMilliseconds * 5);
+        }
+
+        /// <summary>When a raw data point of the running stream was taken (points are 100 ms apart).</summary>
+        protected DateTime RawPointTime(int point)
+        {
+            return mRawStart.AddMilliseconds((point - mRawStartPoint) * RawDataMilliseconds / 2);
+        }
 
         /// <summary>The value of a raw signal (0 = A) at a point, null if the module has no such signal.</summary>
         protected virtual int? RawValue(int signal, int point)
@@ -60,11 +87,13 @@ namespace LicopModuleStandIn
                     mRawPoint = 0;
                     return "";
                 case "RAWD:STRT":
-                    if (RawValue(0, 0) == null)
+                    if (Enumerable.Range(0, 26).All(signal => RawValue(signal, 0) == null))
                         return null;
                     mRawRunning = true;
+                    mRawStart = DateTime.UtcNow;
+                    mRawStartPoint = mRawPoint;
                     mNextRaw = DateTime.UtcNow.AddMilliseconds(RawDataMilliseconds);
-                    Server.SendToAll(this, "RD", Encoding.ASCII.GetBytes("RD MON  0000000000  001000"));
+                    Server.SendToAll(this, "RD", Encoding.ASCII.GetBytes(RawStreamHeader()));
                     return "";
                 case "RAWD:STOP":
                     mRawRunning = false;
@@ -84,7 +113,7 @@ namespace LicopModuleStandIn
                 int space = text.IndexOf(' ');
                 string header = space < 0 ? text : text.Substring(0, space);
                 string argument = space < 0 ? "" : text.Substring(space + 1).Trim();
-                if (header.Length > 0 && (Common(header, argument, followUps) ?? Execute(header, argument) ?? UnitCommand(header, argument)) == null)
+                if (header.Length > 0 && (Common(header, argument, followUps) ?? Execute(header, argument) ?? UnitCommand(header, argument) ?? Method(header, argument)) == null)
                     return null;
             }
             return "";
@@ -126,10 +155,30 @@ namespace LicopModuleStandIn
 
     public sealed partial class DetectorModule
     {
-        /// <summary>Raw signal A: the absorbance at the wavelength set.</summary>
+        private DateTime mRunStart;
+
+        /// <summary>Its raw data stream goes as a high-resolution subtract stream (RD HSB), else as a monitor stream.</summary>
+        public bool SubtractStream { get; set; }
+
+        /// <summary>What passes its flow cell at a time: the share (0 to 1) of an injected plug, which absorbs 100 mAU; none if not set.</summary>
+        public Func<DateTime, double> Cell { get; set; }
+
+        /// <summary>Raw signal A: the absorbance at the wavelength set, and the plug in the cell.</summary>
         protected override int? RawValue(int signal, int point)
         {
-            return signal == 0 ? (mRamanPhase != 0 ? RamanCounts(point) : int.Parse(Absorbance(point), CultureInfo.InvariantCulture)) : (int?)null;
+            if (signal != 0)
+                return null;
+            if (mRamanPhase != 0)
+                return RamanCounts(point);
+            return int.Parse(Absorbance(point), CultureInfo.InvariantCulture) + (Cell == null ? 0 : (int)(100000 * Cell(RawPointTime(point))));
+        }
+
+        /// <summary>A subtract stream starts at the run time (µs) of the detector's run, 0 outside a run.</summary>
+        protected override string RawStreamHeader()
+        {
+            if (!SubtractStream)
+                return base.RawStreamHeader();
+            return SubtractHeader("HSB", Running ? (long)(DateTime.UtcNow - mRunStart).TotalMilliseconds * 1000 : 0);
         }
     }
 }

@@ -178,7 +178,7 @@ namespace LicopModuleStandIn
             {
                 string value;
                 lock (Sync)
-                    value = Common(header, argument, followUps) ?? Execute(header, argument) ?? UnitCommand(header, argument);
+                    value = Common(header, argument, followUps) ?? Execute(header, argument) ?? UnitCommand(header, argument) ?? Method(header, argument);
                 if (value == null)
                     return "RE 0001 " + echo;
                 return value.Length == 0 ? "RA 0000 " + echo : "RA 0000 " + echo + " " + value;

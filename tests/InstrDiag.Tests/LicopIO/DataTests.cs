@@ -44,6 +44,34 @@ namespace InstrDiag.Tests.LicopIO
         }
 
         [Fact]
+        public void RawSubtractStreamDeliversRawDataUntilTheModuleReportsAnError()
+        {
+            // a fraction collector's delay sensor (raw signal N) streams as a raw subtract stream
+            var collector = new FractionCollectorModule(StandIn, "G1364C", "DEAAF00005");
+            StandIn.Modules.Add(collector);
+            Connect();
+            LC1100Module module = Module("G1364C");
+            Assert.True(Driver.OpenChannel(module, "RD"));
+            Assert.True(Driver.Send(module, "RAWD:RSET;RAWS 8192;RAWD:STRT").IsAcceptedCommand);
+
+            LCSignalData start = Next<LCSignalData>(s => s.RecordType == LCSignalDataBase.RecordTypes.RawSubtractSignal);
+            Assert.Equal(0, start.RunTime);
+            Assert.Equal(100.0, start.Interval);
+            LCSignalData level = Next<LCSignalData>(s => s.RecordType == LCSignalDataBase.RecordTypes.LevelData);
+            Assert.Equal(13, level.SignalID);
+            Assert.Equal(400, level.DataPoints.Single());
+            LCSignalData data = Next<LCSignalData>(s => s.RecordType == LCSignalDataBase.RecordTypes.RawData);
+            Assert.Equal(13, data.SignalID);
+            Assert.Equal(new long[] { 400, 400 }, data.DataPoints.ToArray());
+
+            // the sensor fails: the stream ends on an error record, later raw records are no raw data of it
+            collector.SensorError = 4870;
+            LCSignalData error = Next<LCSignalData>(s => s.RecordType == LCSignalDataBase.RecordTypes.Error);
+            Assert.Equal(4870, error.DataPoints[0]);
+            Assert.Equal(LCSignalDataBase.RecordTypes.Data, Next<LCSignalData>(s => s.SignalID == 13).RecordType);
+        }
+
+        [Fact]
         public void FilesAreWrittenAndReadOverFI()
         {
             Connect();

@@ -344,47 +344,72 @@ namespace InstrDiag.Tests.Samplers
             Assert.Equal("LGHT 0", sampler.Received.Last());
         }
 
-        [Fact]
-        public void DelayVolumeCalibrationPreparesTheFractionCollectorAndFailsOnTheRefusedMethodSetpoints()
+        /// <summary>
+        /// Runs the delay volume calibration on a fraction collector (its needle reported OK, a well-plate
+        /// tray in) behind a binary pump, the sampler and the detector, whose cell and delay sensor see the
+        /// plug the sampler injects; the operator takes the settings (pump, detector and sampler of the
+        /// instrument) with the given stop time and accepts the peaks found.
+        /// </summary>
+        private RESULT RunDelayVolumeCalibration(FractionCollectorModule collector, double stopTime)
         {
-            // pump, sampler, detector and a fraction collector (its needle reported OK, a well-plate tray in);
-            // the stand-in pump and sampler know no method setpoints (PARA:MOD, FRMP, STRK, ...; DSPD, MAIN,
-            // IPRG, ...): they refuse them
-            var pump = new BinaryPumpModule(standIn, "G1312B", "DEAAB00001");
-            standIn.Modules[0] = pump;
-            var collector = new FractionCollectorModule(standIn, "G1364C", "DEAAF00005") { Pump = pump, Sampler = sampler };
-            standIn.Modules.Add(collector);
             string folder = PlugInBuilder.NewFolder();
             TESTSET testSet = SamplerTest("DelayVolumeCalibration", collector.Identifier, folder);
             var collectorDriver = new IxteVexDevDrv { Connection = new AgilentNETLICOPConnector { Address = "127.0.0.1:" + standIn.Port } };
             Assert.True(collectorDriver.Connection.Connect());
-            RESULT result;
             try
             {
-                // the operator takes the settings (pump, detector and sampler of the instrument) with the shortest stop time
-                result = Run(collectorDriver, testSet, folder, null, Tuple.Create<string, Action>("purge the sampler with a manual flow", () =>
+                // the modules are initialized
+                foreach (LC1100Module module in collectorDriver.Modules.ToArray())
+                    collectorDriver.Send(module, "INIT");
+                TestSetRunTests.WaitFor(() => standIn.Modules.All(m => (m.NotReadyBits & 1) == 0), 10);
+                return Run(collectorDriver, testSet, folder, null, Tuple.Create<string, Action>("purge the sampler with a manual flow", () =>
                 {
                     var box = Application.OpenForms.OfType<UICustomMessageBox>().Single();
                     var settings = All(box).OfType<Agilent.LabDeviceToolkit.LC.Samplers.DelayVolCalibConfigUI>().Single();
-                    settings.Stoptime = 0.1;
+                    settings.Stoptime = stopTime;
                     settings.OkButton.PerformClick();
+                }), Tuple.Create<string, Action>("DelayVolumeCalibrationConfirmationDialog", () =>
+                {
+                    var dialog = Application.OpenForms.OfType<Agilent.LabDeviceToolkit.LC.Samplers.DelayVolumeCalibrationConfirmationDialog>().Single();
+                    All(dialog).OfType<Button>().Single(b => b.DialogResult == DialogResult.OK).PerformClick();
+                    // and switches the detector's lamp off (its question at the test's end waits on a thread the run holds)
+                    collectorDriver.Send(collectorDriver.Modules.Single(m => m.ModuleType == "G1315D"), "LAMP 0");
                 }));
             }
             finally
             {
                 collectorDriver.Connection.Disconnect();
             }
+        }
 
-            Assert.Equal(TESTSTATUS.Failed, result.TESTSTATUS);
-            // the modules are set up by parallel threads (pump, detector, injector, ...), each refusing its method:
-            // the comment is that of whichever refusal came last
-            Assert.Matches(@"^The (pump|injector|detector) reports an error: Unknown command \(1\)$", result.COMMENT);
-            // the collector's stored delay volume for the chosen detector was read, its light switched on for
-            // the run and off again at its end; no calibration was started
-            Assert.Equal(new[] { "PDDL? \"G1315D:DEAAD00003\"", "LGHT 1" }, collector.Received.Where(c => !c.StartsWith("TRAY")).Take(2).ToArray());
-            Assert.Equal("LGHT 0", collector.Received.Last());
+        private FractionCollectorModule AddFractionCollector()
+        {
+            var pump = new BinaryPumpModule(standIn, "G1312B", "DEAAB00001");
+            standIn.Modules[0] = pump;
+            var collector = new FractionCollectorModule(standIn, "G1364C", "DEAAF00005") { Pump = pump, Sampler = sampler };
+            standIn.Modules.Add(collector);
+            DetectorModule detector = standIn.Module<DetectorModule>();
+            detector.Options = "DAD";
+            detector.SubtractStream = true;
+            detector.Cell = time => collector.PlugAt(time, 0);
+            return collector;
+        }
+
+        [Fact]
+        public void DelayVolumeCalibrationMeasuresTheVolumeFromTheDetectorToTheDelaySensor()
+        {
+            FractionCollectorModule collector = AddFractionCollector();
+            RESULT result = RunDelayVolumeCalibration(collector, 0.2);
+
+            Assert.Equal(TESTSTATUS.Passed, result.TESTSTATUS);
+            // the plug passed the detector as the sampler injected it and the delay sensor once the pump had pushed
+            // the collector's tubing (150 µl) through: that volume less the collector's internal volume (32 µl)
+            string delayVolume = result.NAMEDVALUES.Single(v => v.NAME == "Delay volume").NAMEDVALUE_VALUE;
+            Assert.InRange(int.Parse(delayVolume.Split(' ')[0]), 110, 125);
+            // stored in the collector for the detector
+            Assert.Contains("PDDL \"G1315D:DEAAD00003\", 0, " + delayVolume.Split(' ')[0], collector.Received);
             Assert.False(collector.Calibrating);
-            Assert.DoesNotContain("CAL:STRT", collector.Received);
+            Assert.Equal("LGHT 0", collector.Received.Last());
         }
 
         [Fact]
