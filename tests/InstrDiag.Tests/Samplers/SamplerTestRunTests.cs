@@ -372,7 +372,8 @@ namespace InstrDiag.Tests.Samplers
                 {
                     var dialog = Application.OpenForms.OfType<Agilent.LabDeviceToolkit.LC.Samplers.DelayVolumeCalibrationConfirmationDialog>().Single();
                     All(dialog).OfType<Button>().Single(b => b.DialogResult == DialogResult.OK).PerformClick();
-                    // and switches the detector's lamp off (its question at the test's end waits on a thread the run holds)
+                    // and switches the detector's lamp off: the calibration's question at its end whether to switch a lit
+                    // lamp off, asked from its finish handler, does not show while the run holds the window's thread
                     collectorDriver.Send(collectorDriver.Modules.Single(m => m.ModuleType == "G1315D"), "LAMP 0");
                 }));
             }
@@ -410,6 +411,30 @@ namespace InstrDiag.Tests.Samplers
             Assert.Contains("PDDL \"G1315D:DEAAD00003\", 0, " + delayVolume.Split(' ')[0], collector.Received);
             Assert.False(collector.Calibrating);
             Assert.Equal("LGHT 0", collector.Received.Last());
+        }
+
+        [Fact]
+        public void DelayVolumeCalibrationFailsWhenTheDelaySensorReportsAnError()
+        {
+            FractionCollectorModule collector = AddFractionCollector();
+            collector.SensorError = 4870;
+            // the operator switches the detector's lamp off once the calibration mode ended (see above)
+            bool calibrated = false;
+            using (new System.Threading.Timer(_ =>
+            {
+                if (collector.Calibrating)
+                    calibrated = true;
+                else if (calibrated && standIn.Module<DetectorModule>().LampOn)
+                    driver.Send(driver.Modules.Single(m => m.ModuleType == "G1315D"), "LAMP 0");
+            }, null, 0, 100))
+            {
+                RESULT result = RunDelayVolumeCalibration(collector, 0.2);
+
+                // the sensor's records after its error are left out: no peak, nothing stored
+                Assert.Equal(TESTSTATUS.Failed, result.TESTSTATUS);
+                Assert.DoesNotContain(collector.Received, c => c.StartsWith("PDDL \""));
+                Assert.Equal("LGHT 0", collector.Received.Last());
+            }
         }
 
         [Fact]
