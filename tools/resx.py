@@ -267,7 +267,7 @@ def parse_form(src, cls):
     m = re.search(r'ComponentResourceManager\(\s*typeof\s*\(\s*(?:global::)?(?:[\w\.]+\.)?' + cls + r'\s*\)\s*\)', src)
     start = max([d.end() for d in re.finditer(r'void\s+\w+\s*\(\s*\)', src) if d.end() < m.start()] or [m.start()])
     body = method_body(src, start)
-    name = lambda s: '$this' if s.strip() == 'this' else re.sub(r'^this\.', '', s.strip())
+    name = lambda s: '$this' if s.strip() in ('this', '') else re.sub(r'^this\.', '', s.strip())
     types = {}
     for n, t in re.findall(r'(?:this\.)?(\w+)\s*=\s*new\s+(?:global::)?([\w\.]+)\s*\(', body):
         types.setdefault(n, t.split('.')[-1])
@@ -283,19 +283,20 @@ def parse_form(src, cls):
     for c, p, v in re.findall(r'^\s*(this(?:\.\w+)?|\w+)\.(\w+)\s*=\s*(.*?);\s*$', body, re.M):
         sets[(name(c), p)] = v
     children, cells = {}, {}
-    for p, c, rest in re.findall(r'^\s*(this(?:\.\w+)*?)\.(?:Controls|TabPages)\.Add\(\s*([\w\.]+)\s*(,[^)]*)?\)', body, re.M):
+    for p, c, rest in re.findall(r'^\s*(?:((?:this|\w+)(?:\.\w+)*?)\.)?(?:Controls|TabPages)\.Add\(\s*([\w\.]+)\s*(,[^)]*)?\)', body, re.M):
         children.setdefault(name(p), []).append(name(c))
         if rest:
             cells[name(c)] = tuple(int(x) for x in re.findall(r'\d+', rest)[:2])
-    for p, cs in re.findall(r'^\s*(this(?:\.\w+)*?)\.(?:Controls|TabPages|Items|DropDownItems|Columns)\.AddRange\(\s*new\s+[^{]*\{([^}]*)\}', body, re.M):
+    for p, cs in re.findall(r'^\s*(?:((?:this|\w+)(?:\.\w+)*?)\.)?(?:Controls|TabPages|Items|DropDownItems|Columns)\.AddRange\(\s*new\s+[^{]*\{([^}]*)\}', body, re.M):
         children.setdefault(name(p), []).extend(name(c) for c in cs.split(',') if re.fullmatch(r'\s*(this\.)?\w+\s*', c))
-    for p, c in re.findall(r'^\s*(this(?:\.\w+)*?)\.(?:Items|DropDownItems|Columns)\.Add\(\s*(this\.\w+|\w+)\s*\)', body, re.M):
+    for p, c in re.findall(r'^\s*((?:this|\w+)(?:\.\w+)*?)\.(?:Items|DropDownItems|Columns)\.Add\(\s*(this\.\w+|\w+)\s*\)', body, re.M):
         children.setdefault(name(p), []).append(name(c))
+    breaks = {name(c) for c in re.findall(r'\.SetFlowBreak\(\s*([\w\.]+)\s*,\s*true\s*\)', body)}
     for p in list(children):
         if p.endswith('.Panel1') or p.endswith('.Panel2'):
             types[p] = 'SplitterPanel'
             children.setdefault(p.rsplit('.', 1)[0], []).append(p)
-    return types, keys, sets, children, cells
+    return types, keys, sets, children, cells, breaks
 
 
 BASES, FORMS = {}, set()
@@ -325,7 +326,7 @@ class Layout:
         return self.done.get(cls)
 
     def lay(self, cls, depth=0):
-        types, keys, sets, children, cells = self.forms[cls][1]
+        types, keys, sets, children, cells, breaks = self.forms[cls][1]
         out = {}
 
         def text_of(c):
@@ -352,7 +353,8 @@ class Layout:
         def place(c):
             """Lays out c's children; returns the client size they need."""
             t = types.get(c, '')
-            kids = [k for k in reversed(children.get(c, [])) if types.get(k, '') not in NOLAYOUT and not types.get(k, '').startswith('ToolStrip') and not types.get(k, '').startswith('DataGridView')]
+            order = children.get(c, []) if t in ('FlowLayoutPanel', 'TableLayoutPanel') else reversed(children.get(c, []))
+            kids = [k for k in order if types.get(k, '') not in NOLAYOUT and not types.get(k, '').startswith('ToolStrip') and not types.get(k, '').startswith('DataGridView')]
             if t == 'TabControl':
                 sizes = [place(k) for k in kids]
                 for i, k in enumerate(kids):
@@ -392,13 +394,17 @@ class Layout:
                     out[k]['TabIndex'] = i
                 return sum(cols.values()) + left + right, sum(rows.values()) + top + bottom
             if t == 'FlowLayoutPanel':
+                down, wrap = 'TopDown' in sets.get((c, 'FlowDirection'), ''), False
                 for i, k in enumerate(kids):
                     w, h = sizes[k]
-                    if x + w > 600 and x > left:
+                    if down:
+                        x, y = left, height
+                    elif wrap or x + w > 600 and x > left:
                         x, y = left, height
                     out[k]['TabIndex'] = i
                     x += w + GAP
                     width, height = max(width, x), max(height, y + h + GAP)
+                    wrap = k in breaks
                 return width + right, height + bottom
             label = None
             for i, k in enumerate(kids):
