@@ -318,15 +318,19 @@ class Layout:
     def __init__(self, forms):
         self.forms, self.done = forms, {}
 
-    def form_size(self, cls, depth=0):
-        """The size a form or control needs for its children (its own layout, memoized)."""
-        if cls not in self.done and cls in self.forms and depth < 8:
-            self.done[cls] = None
-            self.done[cls] = self.lay(cls, depth)[0]
-        return self.done.get(cls)
+    def form_size(self, cls, depth, near):
+        """The size a form or control needs for its children (its own layout, memoized); of a class
+        that two parts hold, the one nearest to the form that uses it."""
+        if cls not in self.forms or depth >= 8:
+            return None
+        path, parsed = max(self.forms[cls], key=lambda f: len(os.path.commonprefix([f[0], near])))
+        if path not in self.done:
+            self.done[path] = None
+            self.done[path] = self.lay(cls, path, parsed, depth)[0]
+        return self.done[path]
 
-    def lay(self, cls, depth=0):
-        types, keys, sets, children, cells, breaks = self.forms[cls][1]
+    def lay(self, cls, path, parsed, depth=0):
+        types, keys, sets, children, cells, breaks = parsed
         out = {}
 
         def text_of(c):
@@ -338,7 +342,7 @@ class Layout:
                 return point(sets[(c, 'Size')])
             if children.get(c) and t not in SIZES or t in CONTAINERS or t in ('TabControl', 'SplitContainer', 'FlowLayoutPanel', 'TableLayoutPanel'):
                 return container(c)
-            sub = self.form_size(t, depth + 1) if t in self.forms and t != cls else None
+            sub = self.form_size(t, depth + 1, path) if t in self.forms and t != cls else None
             if sub:
                 return sub
             w, h = SIZES.get(t, (300, 150) if t not in ('Label',) else (0, 20))
@@ -382,7 +386,7 @@ class Layout:
                 top, bottom = top + h * ('Top' in dock), bottom + h * ('Bottom' in dock)
                 left, right = left + w * ('Left' in dock), right + w * ('Right' in dock)
             fixed = [k for k in kids if (k, 'Location') in sets and point(sets[(k, 'Location')])]
-            base = self.form_size(BASES.get(cls), depth + 1) if c == '$this' else None
+            base = self.form_size(BASES.get(cls), depth + 1, path) if c == '$this' else None
             y0 = max([point(sets[(k, 'Location')])[1] + sizes[k][1] + GAP for k in fixed] + [top, base[1] if base else 0])
             x, y, colw, width, height = left, y0, 0, max(left, base[0] if base else 0), y0
             if t == 'TableLayoutPanel':
@@ -475,7 +479,7 @@ def layout_entry(key, prop, value):
 
 def layout():
     """Adds texts and a plain layout to the forms' .resx that hold none (no Location/Size/Dock entry yet)."""
-    forms, sources = {}, []
+    found, sources = [], []
     for proj in sorted(glob.glob(os.path.join(ROOT, 'projects', '*', '*.csproj'))):
         sources += compiled_files(proj)[2]
     for f in sorted(set(sources)):
@@ -487,16 +491,19 @@ def layout():
         for cls in sorted(set(re.findall(r'ComponentResourceManager\(\s*typeof\s*\(\s*(?:global::)?(?:[\w\.]+\.)?(\w+)\s*\)\s*\)', src))):
             path = os.path.join(os.path.dirname(f), cls + '.resx')
             if os.path.exists(path):
-                forms[cls] = (path, src)
-    FORMS.update(forms)
-    forms = {cls: (path, parse_form(src, cls)) for cls, (path, src) in forms.items()}
+                found.append((cls, path, src))
+    FORMS.update(cls for cls, _, _ in found)
+    found = [(cls, path, parse_form(src, cls)) for cls, path, src in found]
+    forms = {}
+    for cls, path, parsed in found:
+        forms.setdefault(cls, []).append((path, parsed))
     lay, filled, written, added = Layout(forms), 0, 0, 0
-    for cls, (path, _) in sorted(forms.items()):
+    for cls, path, parsed in sorted(found, key=lambda f: f[1]):
         old = open(path, encoding='utf-8').read()
         names = set(html.unescape(n) for n in re.findall(r'<data name="([^"]*)"', old))
         if any(re.search(r'\.(Location|Size|ClientSize|Dock)$', n) for n in names):
             continue  # laid out by hand
-        body = [layout_entry(k, p, v) for k, p, v in lay.lay(cls)[1] if f'{k}.{p}' not in names]
+        body = [layout_entry(k, p, v) for k, p, v in lay.lay(cls, path, parsed)[1] if f'{k}.{p}' not in names]
         if body:
             at = old.rindex('</root>')
             with open(path, 'w', encoding='utf-8', newline='\n') as fh:
