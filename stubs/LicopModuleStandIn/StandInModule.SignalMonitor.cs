@@ -20,6 +20,7 @@ namespace LicopModuleStandIn
     {
         private const int MonitorStartRecord = 9, InfoRecord = 11, DataRecord = 14, Int32Data = 6, ScaleInfo = 3;
         private readonly Dictionary<int, List<int>> mSamples = new Dictionary<int, List<int>>();
+        private const int MaxRecordSamples = 1000;
         private int mRecordNumber;
         private long mSampleTicks;
         private DateTime mNextSample;
@@ -109,10 +110,15 @@ namespace LicopModuleStandIn
                 }
             foreach (KeyValuePair<int, List<int>> signal in mSamples)
             {
-                if (signal.Value.Count > 0)
-                    Server.SendToAll(this, "RDSIGMON", Data(signal.Key, signal.Value, DataRecordType));
-                if (signal.Value.Count > 0 && SendsRunData && DataRecordType != DataRecord)
-                    Server.SendToAll(this, "RDSIGMON", Data(signal.Key, signal.Value, DataRecord));
+                // A message holds at most 4500 bytes (the protocol's longest): a late tick's samples go out in several records.
+                for (int first = 0; first < signal.Value.Count; first += MaxRecordSamples)
+                {
+                    List<int> part = signal.Value.GetRange(first, Math.Min(MaxRecordSamples, signal.Value.Count - first));
+                    long start = mSampleTicks + first * SampleMilliseconds;
+                    Server.SendToAll(this, "RDSIGMON", Data(signal.Key, part, DataRecordType, start));
+                    if (SendsRunData && DataRecordType != DataRecord)
+                        Server.SendToAll(this, "RDSIGMON", Data(signal.Key, part, DataRecord, start));
+                }
                 signal.Value.Clear();
             }
             mSampleTicks += count * SampleMilliseconds;
@@ -150,13 +156,13 @@ namespace LicopModuleStandIn
             return record;
         }
 
-        private byte[] Data(int signal, List<int> values, int type)
+        private byte[] Data(int signal, List<int> values, int type, long start)
         {
             byte[] record = Header(type, 30 + 4 * values.Count);
             Put(record, 10, signal, 2);
             Put(record, 16, mRecordNumber, 4);
             Put(record, 20, values.Count, 2);
-            Put(record, 22, mSampleTicks, 8);
+            Put(record, 22, start, 8);
             for (int i = 0; i < values.Count; i++)
                 Put(record, 30 + 4 * i, values[i], 4);
             return record;

@@ -50,7 +50,8 @@ namespace InstrDiag.Tests.LicopIO
             RemotingServices.Marshal(host, "theRemoteLICOPHostEndPoint");
             try
             {
-                Connect(new AgilentNETRemoteLICOPConnector { Address = "Device=" + Address + ";Remotehost=127.0.0.1" });
+                var connector = new AgilentNETRemoteLICOPConnector { Address = "Device=" + Address + ";Remotehost=127.0.0.1" };
+                Connect(connector);
                 Assert.Equal(3, Driver.Modules.Count);
                 LC1100Module pump = Module("G1311C");
                 Assert.True(Driver.Send(pump, "FLOW 0.8").IsAcceptedCommand);
@@ -58,6 +59,9 @@ namespace InstrDiag.Tests.LicopIO
                 Assert.Equal(0.8, StandIn.Module<LicopModuleStandIn.PumpModule>().Flow);
                 Driver.Connection.Disconnect();
                 WaitUntil(() => StandIn.SessionCount == 0);
+                // The connector's event poll hands on what it fetched before it stops; the host must still answer the
+                // driver's calls on those events (an unanswered call on that thread ends the process).
+                ((Thread)typeof(AgilentNETRemoteLICOPConnector).GetField("mQueryNewEventsThread", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(connector)).Join(10000);
             }
             finally
             {
