@@ -421,6 +421,8 @@ namespace LicopModuleStandIn
                 target.CopyTo(Axes, 0);
                 if (done != null)
                     done();
+                // the move's last samples go out before its end
+                TickSignalMonitor(DateTime.UtcNow);
                 Raise("EF", 25026, 0);
             });
             return "";

@@ -67,6 +67,7 @@ namespace InstrDiag.Tests.Samplers
         private static Timer Operator(params Tuple<string, Action>[] actions)
         {
             var done = new System.Collections.Generic.HashSet<string>();
+            var unanswered = new System.Collections.Generic.Dictionary<Form, DateTime>();
             var timer = new Timer { Interval = 100 };
             timer.Tick += (s, e) =>
             {
@@ -106,6 +107,11 @@ namespace InstrDiag.Tests.Samplers
                     Tuple<string, Action> action = actions.FirstOrDefault(a => text.Contains(a.Item1));
                     if (action != null && done.Add(action.Item1))
                         action.Item2();
+                    // one that nothing answers is closed after 30 s: the run then ends on its own (its result tells)
+                    else if (!unanswered.ContainsKey(dialog))
+                        unanswered[dialog] = DateTime.Now;
+                    else if (DateTime.Now - unanswered[dialog] > TimeSpan.FromSeconds(30))
+                        dialog.Close();
                 }
             };
             timer.Start();
