@@ -421,9 +421,9 @@ namespace LicopModuleStandIn
                 target.CopyTo(Axes, 0);
                 if (done != null)
                     done();
-                // the move's last samples go out before its end
+                // the move's last samples go out before its end, which it reports once settled (300 ms)
                 TickSignalMonitor(DateTime.UtcNow);
-                Raise("EF", 25026, 0);
+                After(300, () => Raise("EF", 25026, 0));
             });
             return "";
         }

@@ -451,7 +451,7 @@ namespace InstrDiag.Tests.Samplers
             standIn.Modules.Add(multisampler);
             RESULT result = RunSampleHandlerFunctionTest(false);
 
-            Assert.Equal(TESTSTATUS.Passed, result.TESTSTATUS);
+            Assert.True(result.TESTSTATUS == TESTSTATUS.Passed, result.COMMENT + ": " + string.Join(", ", result.NAMEDVALUES.Where(v => !v.ISVALID).Select(v => v.NAME + " " + v.NAMEDVALUE_VALUE)));
             Func<string, string> value = name => result.NAMEDVALUES.Single(v => v.NAME == name).NAMEDVALUE_VALUE;
             // zero points: where X and Y stall beyond home; Y beside the reference vial space (x 0) and over it (x -100)
             Assert.Equal(1.15, double.Parse(value("X home pos"), System.Globalization.CultureInfo.InvariantCulture), 3);
