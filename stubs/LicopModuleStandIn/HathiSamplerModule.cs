@@ -80,13 +80,13 @@ namespace LicopModuleStandIn
                         });
                         return "";
                     }
-                default: return Robot(header, argument);
+                default: return Robot(header, argument) ?? Capillary(header, argument);
             }
         }
 
         protected override IEnumerable<string> ListValues(string name)
         {
-            return name == "BED_UNITS" ? BedUnits : RobotList(name);
+            return name == "BED_UNITS" ? BedUnits : name == "~ODF:OBJECTDATA" ? CapillaryObjects() : RobotList(name);
         }
 
         private void After(int milliseconds, Action action)

@@ -18,8 +18,8 @@ namespace LicopModuleStandIn
     /// its end (25140). ~METER:CWPS:SET speed,flag the precompression speed (without values it tells
     /// it), METER:CWPS:SET slope,intercept the steady inject calibration (mbar per count, mbar).
     /// PARA:DFLT sets the meter's parameters back. VALVE:TYPE?, ~VALVE:POS angle (the valve turns to
-    /// it; VALVE:LEFT/RIGHT turn it back to a side), PRESS:MAX?, METER:HEAD:RIGHT? (head's volume),
-    /// METER:CAP:RIGHT? (side, loop volume). Signal 5150: the meter's position (µl), in its signal
+    /// it; VALVE:LEFT/RIGHT turn it back to a side), PRESS:MAX?, METER:HEAD:RIGHT? (head's volume).
+    /// Signal 5150: the meter's position (µl), in its signal
     /// list (LIST "RAWD:SIG").
     /// </summary>
     public sealed partial class MultisamplerModule
@@ -35,7 +35,6 @@ namespace LicopModuleStandIn
         /// <summary>µl the closed path's solvent gives per bar (its volume times its compressibility).</summary>
         public double PathCompliance { get; set; } = 0.023;
         public double HeadVolume { get; set; } = 100;
-        public double LoopVolume { get; set; } = 20;
         public string ValveType { get; set; } = "5067-4232";
         /// <summary>The angle at which the injection valve closes the meter's path.</summary>
         public int BlockingAngle { get; set; } = 180;
@@ -125,7 +124,6 @@ namespace LicopModuleStandIn
                     return "";
                 case "PRESS:MAX?": return MaxPressure.ToString(Invariant);
                 case "METER:HEAD:RIGHT?": return HeadVolume.ToString("0", Invariant);
-                case "METER:CAP:RIGHT?": return string.Format(Invariant, "2,{0:0}", LoopVolume);
                 default: return null;
             }
         }

@@ -148,7 +148,7 @@ namespace LicopModuleStandIn
                         Raise("EF", 4260, 0);
                     });
                     return "";
-                default: return Cooler(header, argument) ?? Service(header, argument) ?? Metering(header, argument);
+                default: return Cooler(header, argument) ?? Service(header, argument) ?? Metering(header, argument) ?? Capillary(header, argument);
             }
         }
 
@@ -164,6 +164,8 @@ namespace LicopModuleStandIn
         {
             if (name == "RAWD:SIG")
                 return MeterSignals();
+            if (name == "~ODF:OBJECTDATA")
+                return CapillaryObjects();
             if (name != "~BCR_IMG_FS")
                 return null;
             return Images.Select(image => string.Format(Invariant, "{0},{1}", image.Key, image.Value.Length)).ToList();
