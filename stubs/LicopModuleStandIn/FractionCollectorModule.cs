@@ -21,7 +21,7 @@ namespace LicopModuleStandIn
     /// time of its first point in ms, 0 outside a run) and the sensor's level (RN LEV); a SensorError ends the stream on an error
     /// record (RD ERR with the code).
     /// </summary>
-    public sealed class FractionCollectorModule : StandInModule
+    public sealed partial class FractionCollectorModule : StandInModule
     {
         private const int Resting = 400;
         private readonly Dictionary<string, string> mDelayVolumes = new Dictionary<string, string>();

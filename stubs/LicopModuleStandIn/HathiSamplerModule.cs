@@ -68,7 +68,7 @@ namespace LicopModuleStandIn
                         });
                         return "";
                     }
-                case "ACT:FLOWPATH:STATE?": return "1," + FlowPath.ToString(Invariant);
+                case "ACT:FLOWPATH:STATE?": return Mode.ToString(Invariant) + "," + FlowPath.ToString(Invariant);
                 case "VALVE:BYPASS":
                 case "VALVE:MAINPASS":
                     {
