@@ -452,8 +452,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             if (_modified)
             {
                 // Answering No restores the loaded length and marks the test aborted. Answering
-                // Yes keeps the new length and resets the status to not tested, which also clears
-                // the comment.
+                // Yes keeps the new length and marks the calibration passed.
                 if (MessageBox.Show(this, Strings.MessageDoYouWantToKeepChanges, Text,
                     MessageBoxButtons.YesNo, MessageBoxIcon.Warning) == DialogResult.No)
                 {
@@ -462,7 +461,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                 }
                 else
                 {
-                    TestStatus = TESTSTATUS.NotSet;
+                    TestStatus = TESTSTATUS.Passed;
                 }
             }
         }

@@ -21,7 +21,7 @@ namespace LicopModuleStandIn
     /// time of its first point in ms, 0 outside a run) and the sensor's level (RN LEV); a SensorError ends the stream on an error
     /// record (RD ERR with the code).
     /// </summary>
-    public sealed class FractionCollectorModule : StandInModule
+    public sealed partial class FractionCollectorModule : StandInModule
     {
         private const int Resting = 400;
         private readonly Dictionary<string, string> mDelayVolumes = new Dictionary<string, string>();
@@ -99,7 +99,7 @@ namespace LicopModuleStandIn
 
         protected override string Execute(string header, string argument)
         {
-            string value = Answer(header, argument);
+            string value = Answer(header, argument) ?? PlateAnswer(header, argument);
             if (value != null)
                 Received.Add((header + " " + argument).Trim());
             return value;
@@ -128,7 +128,7 @@ namespace LicopModuleStandIn
                     EndRun();
                     return "";
                 case "LGHT?": return LightOn ? "1" : "0";
-                case "TRAY:TYPE?": return "1,0";
+                case "TRAY:TYPE?": return Trays;
                 case "MONA:DOOR?": return "1";
                 case "ACT:FDS?": return DelaySensorCounts.ToString(Invariant);
                 case "PDDL?":
