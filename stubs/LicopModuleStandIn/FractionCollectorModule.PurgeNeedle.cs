@@ -5,7 +5,7 @@ using System;
 namespace LicopModuleStandIn
 {
     /// <summary>
-    /// MOVE n moves the needle to the position n (event 4260 once there; refused while NeedleBlocked);
+    /// MOVE n moves the needle to the position n (4: the arm's home; event 4260 once there; refused while NeedleBlocked);
     /// FSV 1 switches the valve to the needle (open, each opening counted), FSV 0 back.
     /// </summary>
     public sealed partial class FractionCollectorModule
@@ -35,6 +35,8 @@ namespace LicopModuleStandIn
                         int position = (int)Number(argument, 1, 10);
                         if (NeedleBlocked)
                             throw new InvalidOperationException("the needle is blocked");
+                        if (position == 4)
+                            NeedleAt = "HOME";
                         System.Threading.Tasks.Task.Delay(300).ContinueWith(_ =>
                         {
                             lock (Sync)

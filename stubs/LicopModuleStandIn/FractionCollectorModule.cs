@@ -99,7 +99,7 @@ namespace LicopModuleStandIn
 
         protected override string Execute(string header, string argument)
         {
-            string value = Answer(header, argument);
+            string value = Answer(header, argument) ?? PlateAnswer(header, argument);
             if (value != null)
                 Received.Add((header + " " + argument).Trim());
             return value;
@@ -128,7 +128,7 @@ namespace LicopModuleStandIn
                     EndRun();
                     return "";
                 case "LGHT?": return LightOn ? "1" : "0";
-                case "TRAY:TYPE?": return "1,0";
+                case "TRAY:TYPE?": return Trays;
                 case "MONA:DOOR?": return "1";
                 case "ACT:FDS?": return DelaySensorCounts.ToString(Invariant);
                 case "PDDL?":
