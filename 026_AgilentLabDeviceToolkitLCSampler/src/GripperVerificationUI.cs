@@ -411,13 +411,13 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
 			{
 				LC1100ErrorSTM lcErrorSTM = lCStateMachines.ErrorSTM;
 				normalEmpty = lcErrorSTM == LC1100ErrorSTM.NoError;
-				if (normalEmpty && clearError)
+				if (!normalEmpty && clearError)
 				{
 					Instrument.SendCommand(ModuleUnderTest, "CLER");
 					mLastError = null;
 				}
 			}
-			return normalEmpty;
+			return !normalEmpty;
 		}
 		protected bool VerifyTray(bool showMessage)
 		{

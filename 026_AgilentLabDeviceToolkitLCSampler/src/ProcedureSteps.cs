@@ -76,12 +76,16 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
         /// <summary>Ready, Processing while it runs, Error when it failed.</summary>
         public MethodStatus CurrentMethodStatus { get; set; } = MethodStatus.Ready;
 
-        /// <summary>Runs the step's method; a step without one is done at once.</summary>
+        /// <summary>
+        /// Runs the step's method; a step without one is done at once. A method that returns no
+        /// state shows its state in the view itself: None.
+        /// </summary>
         public virtual SamplerProcedureView.ViewState Run()
         {
             if (method == null)
                 return SamplerProcedureView.ViewState.OK;
-            return (SamplerProcedureView.ViewState)method.Invoke(target, null);
+            object state = method.Invoke(target, null);
+            return state == null ? SamplerProcedureView.ViewState.None : (SamplerProcedureView.ViewState)state;
         }
     }
 
@@ -173,21 +177,23 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
 
         /// <summary>
         /// Goes to the next step and runs it; an operator's step is only marked as the one to do.
-        /// Returns the state of the step.
+        /// Returns the state of the step (a step may itself go on to the next one).
         /// </summary>
         public SamplerProcedureView.ViewState InvokeNextStep()
         {
             if (currentStepIndex >= steps.Count - 1)
                 return SamplerProcedureView.ViewState.None;
             currentStepIndex++;
-            ProcedureStep step = steps[currentStepIndex];
+            int index = currentStepIndex;
+            ProcedureStep step = steps[index];
             SetState(SamplerProcedureView.ViewState.Processing);
             if (step is ProcedureInteractiveStep)
                 return SamplerProcedureView.ViewState.Processing;
             step.CurrentMethodStatus = MethodStatus.Processing;
             SamplerProcedureView.ViewState state = step.Run();
             step.CurrentMethodStatus = state == SamplerProcedureView.ViewState.Error ? MethodStatus.Error : MethodStatus.Ready;
-            SetState(state);
+            if (procedureView != null && state != SamplerProcedureView.ViewState.None)
+                procedureView.SetState(index, state);
             return state;
         }
 

@@ -14,7 +14,8 @@ namespace LicopModuleStandIn
     /// and 4031 (closed) when the operator (OpenDoor, CloseDoor) moves the door; LGHT 0/1;
     /// TRAY:TYPE? (left and right tray code), EXTTRAY?; moves of the arm (TRAY:MOVE vial,
     /// TRAY:MOVX/MOVZ/MOVT/MOVG steps, TRAY:HOME, NDLE position, SRNG) and of the injection valve
-    /// (VLVE 0 mainpass, 2 bypass) that end with event 4016; MONA:NMV? (needle, valve); IVOL; TRAY:ENC?;
+    /// (VLVE 0 mainpass, 2 bypass) that end with event 4016 (an arm move also with 4001); MONA:NMV? (needle,
+    /// valve); IVOL; TRAY:ENC? axis (the axis, its encoder count and position, theta's position);
     /// MONA:TRQ axis,1 watches the torque of an axis, MONA:TRQ? gives "min,max,average" of its
     /// last move; RSET resets the transport (ready event 109). For an automation interface
     /// (AutomationInterfaceSerial): MAMI:SER?, plate MAMI:PLTE 0/1 and side door MAMI:DOOR 0/1
@@ -23,6 +24,7 @@ namespace LicopModuleStandIn
     public sealed partial class AutosamplerModule : StandInModule
     {
         private const int MoveDone = 4016;
+        private const int ArmMoveDone = 4001;
         /// <summary>An injector step (needle, syringe, valve) is done.</summary>
         private const int StepDone = 129;
         private const int MechanicsDone = 4260;
@@ -134,7 +136,7 @@ namespace LicopModuleStandIn
                 case "IVOL": InjectionVolume = Number(argument, 0.1, 100); return "";
                 case "IVOL?": return InjectionVolume.ToString("0.00", Invariant);
                 case "TRAY:ENC?":
-                    return string.Format(Invariant, "{0},{1},{2},{3}", argument.Trim(), mPositions["X"], mPositions["Z"], mPositions["T"]);
+                    return string.Format(Invariant, "{0},{1},{1},{2}", argument.Trim(), mPositions[AxisNames[(int)Number(argument, 0, 3)]], mPositions["T"]);
                 case "MONA:TRQ":
                     mWatchedAxis = (int)Number(argument.Split(',')[0], 0, 3);
                     return "";
@@ -159,16 +161,16 @@ namespace LicopModuleStandIn
                 case "ACT:APOS?":
                     return string.Format(Invariant, "1,1,{0},{1}", 1 + Math.Abs(mPositions["X"]) / 1000, 1);
                 default:
-                    return ListCommand(header, argument);
+                    return ListCommand(header, argument) ?? Gripper(header, argument);
             }
         }
 
-        /// <summary>Moves an axis; the move ends 50 ms later with event 4016.</summary>
+        /// <summary>Moves an axis; the move ends 50 ms later with events 4016 and 4001 (the arm's).</summary>
         private string Move(string axis, int target)
         {
             mLastTravel[axis] = Math.Abs(target - mPositions[axis]);
             mPositions[axis] = target;
-            After(50, () => Raise("EF", MoveDone, 0));
+            After(50, () => { Raise("EF", MoveDone, 0); Raise("EF", ArmMoveDone, 0); });
             return "";
         }
 
