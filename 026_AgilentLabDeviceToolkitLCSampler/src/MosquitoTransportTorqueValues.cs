@@ -425,6 +425,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
           {
             reply.Type = LCReplyData.ReplyType.ReplyError;
             reply.Code = eventData.Code;
+            reply.CodeNumber = eventData.CodeNumber;
             reply.CodeDescription = eventData.CodeDescription;
             reply.CodeDescriptionLocalized = eventData.CodeDescriptionLocalized;
           }

@@ -11,7 +11,7 @@ namespace LicopModuleStandIn
     /// with its NAMEKEY, TYPE seat or loop, USERSTRING), METER:CAP? gives the installed seat and
     /// loop capillary ("seat","loop"), METER:CAP "seat","loop" installs known ones.
     /// </summary>
-    public sealed class VialSamplerModule : StandInModule
+    public sealed partial class VialSamplerModule : StandInModule
     {
         public VialSamplerModule(StandInServer server, string type, string serial) : base(server, type, serial)
         {
@@ -53,7 +53,7 @@ namespace LicopModuleStandIn
                         keys.CopyTo(Installed, 0);
                         return "";
                     }
-                default: return null;
+                default: return Transport(header, argument);
             }
         }
 
