@@ -12,7 +12,7 @@ namespace LicopModuleStandIn
     /// acceleration,current end with event 34215, or with 34216 on a drive that stalls (it stays
     /// where it was); MONA:TRQ? drive gives "drive,torque" of its last move. ACT:BTMP? the board
     /// temperature; with the option THERMOSTAT ACT:VTEMP? the vial temperature, THRM:PWR 0/1 and
-    /// THRM:PWR? the cooler.
+    /// THRM:PWR? the cooler. ~RDY? gives its state, "InternalError" while it has an internal error.
     /// </summary>
     public sealed partial class VialSamplerModule
     {
@@ -34,6 +34,8 @@ namespace LicopModuleStandIn
         public bool CoolerOn { get; set; }
         /// <summary>A drive (0..3) that stalls on each move, -1 for none.</summary>
         public int StalledDrive { get; set; } = -1;
+        /// <summary>The sampler has an internal error (~RDY? says so).</summary>
+        public bool InternalError { get; set; }
 
         public int DrivePosition(int drive)
         {
@@ -70,6 +72,7 @@ namespace LicopModuleStandIn
                         int torque = move == 0 ? 0 : Math.Sign(move) * DriveSense[drive] * (Friction + Math.Abs(move) / 1000 + (move < 0 ? LoadDown[drive] : LoadUp[drive]));
                         return string.Format(Invariant, "{0},{1}", drive, torque);
                     }
+                case "~RDY?": return Quote(InternalError ? "InternalError" : NotReadyBits == 0 ? "Ready" : "NotReady");
                 case "ACT:BTMP?": return BoardTemperature.ToString("0.00", Invariant);
                 case "ACT:VTEMP?": return HasThermostat ? VialTemperature.ToString("0.00", Invariant) : null;
                 case "THRM:PWR":

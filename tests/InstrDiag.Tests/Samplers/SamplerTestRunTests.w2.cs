@@ -1,4 +1,5 @@
 using System;
+using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
 using Agilent.LabDeviceToolkit;
@@ -32,8 +33,7 @@ namespace InstrDiag.Tests.Samplers
                     TestSetRunTests.WaitFor(() => start.Enabled, 20);
                     start.PerformClick();
                     // the measurement has ended once the button no longer offers the abort
-                    string abortText = start.Text;
-                    TestSetRunTests.WaitFor(() => start.Text != abortText, 90);
+                    TestSetRunTests.WaitFor(() => start.Text != "Abort", 90);
                     measured(screen);
                     // the program asks the tool before it stops the run
                     Assert.True(form.Controls.OfType<UIApplication>().Single().CanStopTestRun());
@@ -87,6 +87,24 @@ namespace InstrDiag.Tests.Samplers
             Assert.DoesNotContain(vialSampler.Received, c => c.StartsWith("MONA:TRQ? 3"));
             // without a cooler only the board temperature is read
             Assert.Equal("25.00", result.NAMEDVALUES.Single(v => v.NAME == "Autosampler temperature before measurement [°C]").NAMEDVALUE_VALUE);
+        }
+
+        [Fact]
+        public void TorqueVerificationOfASamplerWithAnInternalErrorMovesNoDrive()
+        {
+            var vialSampler = new VialSamplerModule(standIn, "G7129B", "DEAAC00009") { InternalError = true };
+            Color statusBox = Color.Empty;
+            string status = null;
+            RESULT result = RunTorqueVerification(vialSampler, screen =>
+            {
+                statusBox = All(screen).Single(c => c.Name == "statusBox").BackColor;
+                status = All(screen).Single(c => c.Name == "statusLabel").Text;
+            });
+
+            Assert.Equal(Color.Red, statusBox);
+            Assert.NotEmpty(status);
+            Assert.Empty(result.TABLES.Single(t => t.TABLETITLE == "Torque Values Table Name").ROWS);
+            Assert.DoesNotContain(vialSampler.Received, c => c.StartsWith("~ALS") || c == "HOME" || c.StartsWith("MONA"));
         }
     }
 }
