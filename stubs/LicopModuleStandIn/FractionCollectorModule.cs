@@ -14,14 +14,14 @@ namespace LicopModuleStandIn
     /// a method setpoint as the others of MethodSetpoints; states 110, then 111), STOP ends the run;
     /// LGHT 0/1/2 the indoor light (2 on while it collects);
     /// TRAY:TYPE? its two trays (a well-plate tray left); MONA:DOOR? (1 closed); the delay volume it
-    /// keeps for a detector (PDDL? "detector", PDDL "detector",value,unit) in µl; DelaySensorCounts
+    /// keeps for a detector (PDDL "detector",time,volume; PDDL? in FractionCollectorModule.Cluster.cs) in µl; DelaySensorCounts
     /// (ACT:FDS?) the sensor: a resting level, plus a peak while an injected plug passes, TubingVolume
     /// µl (at Pump's flow) after the Sampler injected (its valve to bypass). Its raw signal N (RAWS
     /// bit 13) is the delay sensor: RAWD:STRT streams it as a raw subtract stream (RD RSB, the run
     /// time of its first point in ms, 0 outside a run) and the sensor's level (RN LEV); a SensorError ends the stream on an error
     /// record (RD ERR with the code).
     /// </summary>
-    public sealed class FractionCollectorModule : StandInModule
+    public sealed partial class FractionCollectorModule : StandInModule
     {
         private const int Resting = 400;
         private readonly Dictionary<string, string> mDelayVolumes = new Dictionary<string, string>();
@@ -131,11 +131,6 @@ namespace LicopModuleStandIn
                 case "TRAY:TYPE?": return "1,0";
                 case "MONA:DOOR?": return "1";
                 case "ACT:FDS?": return DelaySensorCounts.ToString(Invariant);
-                case "PDDL?":
-                    {
-                        string volume;
-                        return mDelayVolumes.TryGetValue(argument.Trim('"'), out volume) ? volume : "0,0";
-                    }
                 case "PDDL":
                     {
                         string[] parts = argument.Split(new[] { ',' }, 2);
@@ -143,7 +138,7 @@ namespace LicopModuleStandIn
                         return "";
                     }
                 default:
-                    return null;
+                    return Cluster(header, argument);
             }
         }
 

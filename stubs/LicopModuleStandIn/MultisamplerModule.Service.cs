@@ -61,7 +61,7 @@ namespace LicopModuleStandIn
                     }
                 case "~RDY?":
                     {
-                        string reasons = ((NotReadyBits & ServiceModeBit) != 0 ? "ServiceMode," : "") + ((NotReadyBits & AutoReferencingBit) != 0 ? "AutoReferencingRequired," : "");
+                        string reasons = ((NotReadyBits & ServiceModeBit) != 0 ? "ServiceMode," : "") + ((NotReadyBits & AutoReferencingBit) != 0 ? "AutoReferencingRequired," : "") + (BCRCleaning ? "BCRCleaning," : "");
                         return Quote(reasons.Length == 0 ? "Ready" : reasons.TrimEnd(','));
                     }
                 case "NEEDLE:USEMODE?": return NeedleUse.ToString(Invariant);

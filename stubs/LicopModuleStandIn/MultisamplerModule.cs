@@ -148,7 +148,7 @@ namespace LicopModuleStandIn
                         Raise("EF", 4260, 0);
                     });
                     return "";
-                default: return Cooler(header, argument) ?? Service(header, argument) ?? Metering(header, argument);
+                default: return Cooler(header, argument) ?? Service(header, argument) ?? Metering(header, argument) ?? Cleaning(header, argument);
             }
         }
 

@@ -17,7 +17,7 @@ namespace InstrDiag.Tests.Samplers
     /// The sampler plug-in's tests (026), as its test set defines them, run by the test-set engine
     /// against an autosampler of the LC module stand-in.
     /// </summary>
-    public class SamplerTestRunTests : IDisposable
+    public partial class SamplerTestRunTests : IDisposable
     {
         private const string Sampler = "G1329B:DEAAC00002";
         private const string Pump = "G1311C:DEAAB00001";
