@@ -14,7 +14,8 @@ namespace LicopModuleStandIn
     /// a method setpoint as the others of MethodSetpoints; states 110, then 111), STOP ends the run;
     /// LGHT 0/1/2 the indoor light (2 on while it collects);
     /// TRAY:TYPE? its two trays (a well-plate tray left); MONA:DOOR? (1 closed); the delay volume it
-    /// keeps for a detector (PDDL "detector",time,volume; PDDL? in FractionCollectorModule.Cluster.cs) in µl; DelaySensorCounts
+    /// keeps for a detector (PDDL "detector",time,volume, refused during a run; PDDL? in
+    /// FractionCollectorModule.Cluster.cs) in µl; DelaySensorCounts
     /// (ACT:FDS?) the sensor: a resting level, plus a peak while an injected plug passes, TubingVolume
     /// µl (at Pump's flow) after the Sampler injected (its valve to bypass). Its raw signal N (RAWS
     /// bit 13) is the delay sensor: RAWD:STRT streams it as a raw subtract stream (RD RSB, the run
@@ -133,6 +134,9 @@ namespace LicopModuleStandIn
                 case "ACT:FDS?": return DelaySensorCounts.ToString(Invariant);
                 case "PDDL":
                     {
+                        // not while it collects
+                        if (mRunStart != null)
+                            throw new InvalidOperationException();
                         string[] parts = argument.Split(new[] { ',' }, 2);
                         mDelayVolumes[parts[0].Trim('"')] = parts.Length > 1 ? parts[1] : "0";
                         return "";

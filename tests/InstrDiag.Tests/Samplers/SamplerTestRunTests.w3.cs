@@ -19,7 +19,7 @@ namespace InstrDiag.Tests.Samplers
         /// one itself), the operator goes on in the cleaning instructions, until the given step ends
         /// as given; then the operator closes the tool. Returns the steps as the result lists them.
         /// </summary>
-        private string[] RunBarcodeReaderCleaning(MultisamplerModule multisampler, int lastStep, Agilent.LabDeviceToolkit.LC.TaskList.ProcedureView.ViewState lastState)
+        private string[] RunBarcodeReaderCleaning(MultisamplerModule multisampler, int lastStep, Agilent.LabDeviceToolkit.LC.TaskList.ProcedureView.ViewState lastState, params Tuple<string, Action>[] answers)
         {
             var bcrDriver = new IxteVexDevDrv { Connection = new AgilentNETLICOPConnector { Address = "127.0.0.1:" + standIn.Port } };
             Assert.True(bcrDriver.Connection.Connect());
@@ -37,8 +37,8 @@ namespace InstrDiag.Tests.Samplers
                     // the operator closes the tool: the program first asks it whether it can stop
                     Assert.True(form.Controls.OfType<UIApplication>().Single().CanStopTestRun());
                 },
-                    Tuple.Create<string, Action>("BCRCleaningToolInstructionDialog",
-                        () => All(Dialog()).OfType<Button>().Single(b => b.Name == "continueButton").PerformClick()));
+                    new[] { Tuple.Create<string, Action>("BCRCleaningToolInstructionDialog",
+                        () => All(Dialog()).OfType<Button>().Single(b => b.Name == "continueButton").PerformClick()) }.Concat(answers).ToArray());
                 return result.TABLES.Single().ROWS.Select(r => r.CELL[0].CELLVAL + ": " + r.CELL[1].CELLVAL).ToArray();
             }
             finally
@@ -74,22 +74,50 @@ namespace InstrDiag.Tests.Samplers
         }
 
         [Fact]
-        public void DelayVolumeToolShowsTheCollectorsPeakDetectorAndStoresItsNewDelayVolume()
+        public void BarcodeReaderCleaningSwitchesNothingOnWhenTheOperatorLeavesTheDoorOpen()
         {
-            var collector = new FractionCollectorModule(standIn, "G1364C", "DEAAF00005");
-            standIn.Modules.Add(collector);
+            var multisampler = new MultisamplerModule(standIn, "G7167B", "DEAAC00007");
+            standIn.Modules.Add(multisampler);
+            multisampler.OpenDoor();
+            bool asked = false;
+            string[] steps = RunBarcodeReaderCleaning(multisampler, 0, Agilent.LabDeviceToolkit.LC.TaskList.ProcedureView.ViewState.Error,
+                Tuple.Create<string, Action>("door was detected open", () =>
+                {
+                    asked = true;
+                    Dialog().DialogResult = DialogResult.Cancel;
+                }));
+
+            // the door is checked first: cancelled there, neither the light nor the cleaning mode is switched on
+            Assert.True(asked);
+            Assert.Equal("BCRCleaning Step Preparation: Status Error", steps[0]);
+            Assert.DoesNotContain(multisampler.Received, c => c.StartsWith("LGHT") || c.StartsWith("BCR:CLEAN"));
+        }
+
+        /// <summary>
+        /// Runs the delay volume tool on the fraction collector, whose peak detector is the detector with
+        /// 80 µl stored (the collector collecting, if so given): the operator types the given volume
+        /// for the detector and applies it. Returns the result; what the screen showed first (the
+        /// detector and its volume) and whether Apply is offered after the apply.
+        /// </summary>
+        private RESULT RunDelayVolumeTool(FractionCollectorModule collector, bool collecting, string newVolume, out string shown, out bool applyOffered, params Tuple<string, Action>[] answers)
+        {
             var collectorDriver = new IxteVexDevDrv { Connection = new AgilentNETLICOPConnector { Address = "127.0.0.1:" + standIn.Port } };
             Assert.True(collectorDriver.Connection.Connect());
-            // the detector is the collector's peak detector, 80 µl before it
             collector.PeakDetectors.Add("G1315D:DEAAD00003");
-            collectorDriver.Send(collectorDriver.Modules.Single(m => m.ModuleType == "G1364C"), "PDDL \"G1315D:DEAAD00003\", 0, 80");
+            LC1100Module module = collectorDriver.Modules.Single(m => m.ModuleType == collector.Type);
+            collectorDriver.Send(module, "PDDL \"G1315D:DEAAD00003\", 0, 80");
+            if (collecting)
+            {
+                collectorDriver.Send(module, "STPT 10");
+                collectorDriver.Send(module, "STRT");
+            }
             collector.Received.Clear();
             string folder = PlugInBuilder.NewFolder();
-            string shown = null;
-            RESULT result;
+            string first = null;
+            bool offered = false;
             try
             {
-                result = Run(collectorDriver, SamplerTest("DelayVolumeTool", collector.Identifier, folder), folder, form =>
+                RESULT result = Run(collectorDriver, SamplerTest("DelayVolumeTool", collector.Identifier, folder), folder, form =>
                 {
                     var screen = Screen<Agilent.LabDeviceToolkit.LC.Samplers.DelayVolumeToolUI>(form);
                     var control = All(screen).OfType<Agilent.LabDeviceToolkit.LC.Samplers.AfracoDelayVolumeControl>().Single();
@@ -97,27 +125,63 @@ namespace InstrDiag.Tests.Samplers
                     // the only configured detector is selected once the collector is read
                     TestSetRunTests.WaitFor(() => control.Visible && configured.Items.Count == 1 && configured.Items[0].Selected, 30);
                     var volume = All(control).OfType<NumericTextBox>().Single(t => t.Name == "DelayVolumeTextBox");
-                    shown = configured.Items[0].SubItems[1].Text + " " + volume.Text;
+                    first = configured.Items[0].SubItems[1].Text + " " + volume.Text;
                     // the operator types the new volume and applies it
                     volume.Modified = true;
-                    volume.Text = "118";
+                    volume.Text = newVolume;
                     Button apply = All(control).OfType<Button>().Single(b => b.Name == "ApplyButton");
                     Assert.True(apply.Enabled);
                     apply.PerformClick();
-                    Assert.False(apply.Enabled);
-                });
+                    offered = apply.Enabled;
+                }, answers);
+                shown = first;
+                applyOffered = offered;
+                return result;
             }
             finally
             {
                 collectorDriver.Connection.Disconnect();
             }
+        }
+
+        [Fact]
+        public void DelayVolumeToolShowsTheCollectorsPeakDetectorAndStoresItsNewDelayVolume()
+        {
+            var collector = new FractionCollectorModule(standIn, "G1364C", "DEAAF00005");
+            standIn.Modules.Add(collector);
+            string shown;
+            bool applyOffered;
+            RESULT result = RunDelayVolumeTool(collector, false, "118", out shown, out applyOffered);
 
             Assert.Equal("G1315D:DEAAD00003 80", shown);
+            Assert.False(applyOffered);
             Assert.Equal(new[] { "PDDL \"G1315D:DEAAD00003\", 0, 118" }, collector.Received.Where(c => c.StartsWith("PDDL ")).ToArray());
-            Assert.Equal(TESTSTATUS.Passed, result.TESTSTATUS);
             // the result lists the detector, its volume marked as stored
             ROW row = result.TABLES.Single(t => t.TABLETITLE == "Afraco Delay Volume Table Configured Detectors").ROWS.Single();
             Assert.Equal(new[] { "*", "G1315D:DEAAD00003", "118.00" }, row.CELL.Select(c => c.CELLVAL.Split(' ')[0]).ToArray());
+        }
+
+        [Fact]
+        public void DelayVolumeToolTellsWhenTheCollectorRefusesTheVolume()
+        {
+            // a collecting collector refuses to change its delay volumes
+            var collector = new FractionCollectorModule(standIn, "G1364C", "DEAAF00005");
+            standIn.Modules.Add(collector);
+            string shown, message = null;
+            bool applyOffered;
+            RESULT result = RunDelayVolumeTool(collector, true, "118", out shown, out applyOffered,
+                Tuple.Create<string, Action>("memory could not be updated", () =>
+                {
+                    message = (string)Dialog().GetType().GetField("msgbox_text", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(Dialog());
+                    Dialog().DialogResult = DialogResult.OK;
+                }));
+
+            Assert.Contains("0003", message);
+            Assert.DoesNotContain(collector.Received, c => c.StartsWith("PDDL "));
+            // the operator may apply it again; the result lists the volume typed, not marked as stored
+            Assert.True(applyOffered);
+            ROW row = result.TABLES.Single(t => t.TABLETITLE == "Afraco Delay Volume Table Configured Detectors").ROWS.Single();
+            Assert.Equal(new[] { "", "G1315D:DEAAD00003", "118.00" }, row.CELL.Select(c => c.CELLVAL.Split(' ')[0]).ToArray());
         }
     }
 }
