@@ -413,10 +413,7 @@ namespace Agilent.InstrDiag.Lax.Installer
                 pi = new PackageInstaller(extensionPath, extensionDataPath, helpDirectory);
             }
 
-            if (parameters.ContainsKey("Password"))
-            {
-                pi.Password = parameters["Password"];
-            }
+            pi.Password = password;
 
             // Ensure update is printed through installer's UI
             pi.Progress += new EventHandler<PackageInstaller.ProgressArgs>(packageInstaller_Progress);

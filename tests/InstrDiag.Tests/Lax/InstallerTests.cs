@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.IO.Compression;
+using System.Linq;
 using System.Text;
 using System.Threading;
 using System.Windows.Forms;
@@ -52,7 +53,7 @@ namespace InstrDiag.Tests.Lax
             return path;
         }
 
-        private int RunInstaller(string subject, string programVersion = "2.0")
+        private int RunInstaller(string subject, string programVersion = "2.0", string typedPassword = null)
         {
             Dictionary<string, string> parameters = new Dictionary<string, string>
             {
@@ -67,11 +68,22 @@ namespace InstrDiag.Tests.Lax
             Thread ui = new Thread(() =>
             {
                 InstallerMainForm form = new InstallerMainForm(parameters);
-                // A failed silent run leaves the window open with its error; close it then.
+                // A failed silent run leaves the window open with its error (and message); close them then.
                 System.Windows.Forms.Timer timeout = new System.Windows.Forms.Timer { Interval = 3000 };
-                timeout.Tick += (s, e) => form.Close();
+                timeout.Tick += (s, e) => Application.OpenForms.Cast<Form>().Reverse().ToList().ForEach(open => open.Close());
                 timeout.Start();
+                // The user's answer to the password dialog, when it shows.
+                System.Windows.Forms.Timer typing = new System.Windows.Forms.Timer { Interval = 300, Enabled = typedPassword != null };
+                typing.Tick += (s, e) =>
+                {
+                    foreach (PasswordDlg dialog in Application.OpenForms.OfType<PasswordDlg>().ToList())
+                    {
+                        dialog.Controls.OfType<TextBox>().Single().Text = typedPassword;
+                        dialog.DialogResult = DialogResult.OK;
+                    }
+                };
                 Application.Run(form);
+                typing.Dispose();
                 timeout.Dispose();
             });
             ui.SetApartmentState(ApartmentState.STA);
@@ -234,6 +246,26 @@ namespace InstrDiag.Tests.Lax
             installer.DoInstall(locked, false, false);
             Assert.True(File.Exists(Path.Combine(root, "ext", "Demo", "readme.txt")));
             Assert.Equal(16, PackageInstaller.GetPackageInfo(Path.Combine(root, "ext", "Demo")).Image.Width);
+        }
+
+        [Fact]
+        public void InstallerWindow_InstallsALockedPackageWithThePasswordTypedIntoItsDialog()
+        {
+            string locked = Path.Combine(root, "locked.lax");
+            using (Ionic.Zip.ZipFile source = Ionic.Zip.ZipFile.Read(Package("plain.lax", "1.0.0.0", "9.99.999", "readme.txt")))
+            using (Ionic.Zip.ZipFile target = new Ionic.Zip.ZipFile { Password = "secret" })
+            {
+                foreach (Ionic.Zip.ZipEntry entry in source.Entries)
+                {
+                    MemoryStream content = new MemoryStream();
+                    entry.Extract(content);
+                    target.AddEntry(entry.FileName, content.ToArray());
+                }
+                target.Save(locked);
+            }
+
+            Assert.Equal((int)ExitCodes.Installed, RunInstaller(locked, typedPassword: "secret"));
+            Assert.True(File.Exists(Path.Combine(root, "ext", "Demo", "readme.txt")));
         }
 
         [Fact]
