@@ -4,9 +4,8 @@ using System.Windows.Forms;
 namespace Agilent.InstrDiag.UIControls
 {
     /// <summary>
-    /// Label that draws its own text on top of whatever lies beneath it. The background is never
-    /// erased, so every change that alters the look recreates the handle and the label repaints
-    /// from scratch.
+    /// Label that draws its own text on top of whatever lies beneath it. Every change that alters
+    /// the look recreates the handle and the label repaints from scratch.
     /// </summary>
     public class TransparentLabel : UserControl
     {
@@ -116,9 +115,24 @@ namespace Agilent.InstrDiag.UIControls
             }
         }
 
-        // ignores all paint so that no parent painting happens not even transparency. 
+        // Where the window system shows nothing through (Mono), the parent's colour and the
+        // siblings beneath are painted here, so a new text does not land on the old one.
         protected override void OnPaintBackground(PaintEventArgs e)
         {
+            base.OnPaintBackground(e);
+            if (Parent == null)
+                return;
+            for (int i = Parent.Controls.Count - 1; i > Parent.Controls.GetChildIndex(this); i--)
+            {
+                Control below = Parent.Controls[i];
+                if (!below.Visible || !below.Bounds.IntersectsWith(Bounds))
+                    continue;
+                PaintEventArgs belowArgs = new PaintEventArgs(e.Graphics, new Rectangle(Point.Empty, below.Size));
+                e.Graphics.TranslateTransform(below.Left - Left, below.Top - Top);
+                InvokePaintBackground(below, belowArgs);
+                InvokePaint(below, belowArgs);
+                e.Graphics.ResetTransform();
+            }
         }
 
         /// <summary>

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
@@ -120,6 +121,42 @@ namespace InstrDiag.Tests.Shell
                 start.PerformClick();
                 Assert.Equal("PressureTest", ShellKit.Adapter.Started.Last().Id);
                 Assert.IsType<UcLDTExecution>(form.CurrentScreen);
+            }
+            finally
+            {
+                ShellKit.Close(form);
+            }
+        }
+
+        [Fact]
+        public void TheNavigationShowsARenamedSystemsNewNameAlone()
+        {
+            DaidalosMainForm form = ShellKit.Open();
+            try
+            {
+                AddConnectedSystem("Nav WWWWWWWWWWWW LC");
+                NavBase navSystem = ShellKit.Field<NavBase>(form, "navSystem");
+                ShellKit.Pump(() => navSystem.Visible && navSystem.Headline == "Nav WWWWWWWWWWWW LC");
+                ShellKit.WithDialog<EditSystem>(() => ShellKit.Field<Button>(form.CurrentScreen, "btnEdit").PerformClick(), dialog =>
+                {
+                    ShellKit.Find<TextBox>(dialog, "tbName").Text = "Nav LC";
+                    ShellKit.Find<Button>(dialog, "btnOk").PerformClick();
+                });
+                ShellKit.Pump(() => navSystem.Headline == "Nav LC");
+                TransparentLabel headline = ShellKit.Field<TransparentLabel>(navSystem, "lblHeadline");
+                headline.Refresh();
+
+                // Beyond the new name the headline shows the navigation's background, not the old name.
+                using (Bitmap shot = new Bitmap(headline.Width, headline.Height))
+                using (Graphics screen = Graphics.FromImage(shot))
+                using (Graphics label = headline.CreateGraphics())
+                {
+                    screen.CopyFromScreen(headline.PointToScreen(Point.Empty), Point.Empty, headline.Size);
+                    int nameEnd = (int)label.MeasureString("Nav LC", headline.Font).Width + 2;
+                    for (int x = nameEnd; x < shot.Width; x++)
+                        for (int y = 0; y < shot.Height; y++)
+                            Assert.Equal(navSystem.BackColor.ToArgb(), shot.GetPixel(x, y).ToArgb());
+                }
             }
             finally
             {
