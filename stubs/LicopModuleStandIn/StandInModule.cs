@@ -147,9 +147,13 @@ namespace LicopModuleStandIn
         {
             lock (Sync)
             {
-                // A download is complete once no block came for half a second; verifying takes a tick.
+                // A download is complete once no block came for half a second; verifying takes a tick,
+                // then the module restarts on the main firmware it received.
                 if (LoadState == 3)
+                {
                     LoadState = 0;
+                    RestartOnFirmware();
+                }
                 if (LoadState == 2 && now - mLastFirmwareBlock > TimeSpan.FromMilliseconds(500))
                     LoadState = 3;
             }
@@ -363,6 +367,20 @@ namespace LicopModuleStandIn
         {
             Server.SetLanSetting(key, value.Trim('"', '\''));
             return "";
+        }
+
+        /// <summary>Takes the revision and build that the received file's header (its "Key: Value" lines up to an empty line) names for a main system.</summary>
+        private void RestartOnFirmware()
+        {
+            Dictionary<string, string> header = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+            foreach (string line in Encoding.ASCII.GetString(mFirmwareImage.Take(4096).ToArray()).Split('\n').Select(l => l.TrimEnd('\r')).TakeWhile(l => l.Contains(":")))
+                header[line.Substring(0, line.IndexOf(':')).Trim()] = line.Substring(line.IndexOf(':') + 1).Trim();
+            string system, revision, build;
+            if (!header.TryGetValue("System", out system) || !system.Equals("Main", StringComparison.OrdinalIgnoreCase) || !header.TryGetValue("Revision", out revision))
+                return;
+            Firmware = revision;
+            if (header.TryGetValue("Build", out build))
+                Build = build;
         }
 
         private void ScheduleInitialized()

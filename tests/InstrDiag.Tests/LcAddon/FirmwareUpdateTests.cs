@@ -95,6 +95,8 @@ namespace InstrDiag.Tests.LcAddon
                     Assert.Equal(FirmwareUpdateStepType.Finished, task.CurrentUpdateStep);
                     Assert.Equal(FirmwareDownloadTaskDataState.Done, task.State);
                     Assert.Equal(100, lastProgress);
+                    // The job reads the module's versions back: it runs the firmware it was sent.
+                    Assert.Equal("B.06.50 [0050]", task.ModuleInformation.FirmwareVersionMain.FormattedValue);
                 }
             });
 
