@@ -6,10 +6,12 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using System.Windows.Forms;
 using Agilent.InstrDiag.Common;
+using Agilent.InstrDiag.Ctrl;
 using Agilent.InstrDiag.Data;
 using Agilent.InstrDiag.LcAddon.DiagInfoApp;
 using Agilent.InstrDiag.LcAddon.DiagInfoApp.Resources;
 using Agilent.InstrDiag.LcAddon.Properties;
+using Agilent.InstrDiag.UI;
 using Agilent.LabDeviceToolkit.IO;
 
 namespace Agilent.InstrDiag.LcAddon
@@ -17,9 +19,10 @@ namespace Agilent.InstrDiag.LcAddon
     /// <summary>
     /// The LC add-on's adapter for one instrument (an LC system behind one address): connects it
     /// through the LC driver (LICOP), keeps its modules and their status, offers its diagnostic
-    /// procedures (from the procedure catalog) and its firmware update control.
+    /// procedures (from the procedure catalog), its firmware update control and the log entries
+    /// the user adds to its modules.
     /// </summary>
-    public class LcController : IInstrumentAdapter, IFWUpdateControlProvider
+    public class LcController : IInstrumentAdapter, IFWUpdateControlProvider, ILogProvider
     {
         private readonly IxteVexDevDrv driver;
         private ILabInstrument instrument;
@@ -191,6 +194,46 @@ namespace Agilent.InstrDiag.LcAddon
             }
 
             return DateTime.Now;
+        }
+
+        /// <summary>
+        /// No limit on a log entry.
+        /// </summary>
+        public int MaximumLogSize
+        {
+            get { return 0; }
+        }
+
+        public int MaximumLogLength
+        {
+            get { return 0; }
+        }
+
+        /// <summary>
+        /// The module's recent entries, the latest first.
+        /// </summary>
+        public List<string> MaintenanceLogTemplates(string deviceType, string deviceSerial)
+        {
+            ILabDevice device = instrument == null ? null : instrument.GetDevice(deviceType, deviceSerial);
+            return device == null ? new List<string>() : device.Results.Where(r => r.LogType == ResultType.Maintenance.ToString())
+                .OrderByDescending(r => r.TimeStamp).Select(r => r.Title).Distinct().ToList();
+        }
+
+        /// <summary>
+        /// Keeps the entry as a maintenance result of the module, with its other results.
+        /// </summary>
+        /// <returns>Empty: the entry is written.</returns>
+        public string WriteMaintenanceLog(string deviceType, string deviceSerial, string message)
+        {
+            AppController.Instance.AddResult(DeviceHelper.GetDevId(deviceType, deviceSerial), new LogResult
+            {
+                Title = message,
+                LogType = ResultType.Maintenance.ToString(),
+                TimeStamp = GetCurrentLogTime(deviceType, deviceSerial),
+                DeviceType = deviceType,
+                DeviceSerial = deviceSerial
+            });
+            return string.Empty;
         }
 
         internal LC1100Module FindModule(string deviceType, string deviceSerial)

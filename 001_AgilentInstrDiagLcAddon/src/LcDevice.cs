@@ -4,8 +4,10 @@ using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.Drawing;
 using System.Globalization;
+using System.Linq;
 using System.Xml.Serialization;
 using Agilent.InstrDiag.Common;
+using Agilent.InstrDiag.UI;
 using Agilent.LabDeviceToolkit.IO;
 
 namespace Agilent.InstrDiag.LcAddon
@@ -13,7 +15,7 @@ namespace Agilent.InstrDiag.LcAddon
     /// <summary>
     /// One module of an LC system as the program keeps it: what the module told when connected
     /// (name, type, serial, firmware, configuration) and its status, and the results logged for it.
-    /// The add-on stores it as XML (LcInstrumentAddon.SaveLabDevice/LoadLabDevice).
+    /// The add-on stores it as XML with its results (LcInstrumentAddon.SaveLabDevice/LoadLabDevice).
     /// </summary>
     [Serializable]
     public class LcDevice : ILabDevice
@@ -135,9 +137,22 @@ namespace Agilent.InstrDiag.LcAddon
             get { return (results ?? (results = new List<ILogResult>())).AsReadOnly(); }
         }
 
+        /// <summary>
+        /// The results as the device's file keeps them.
+        /// </summary>
+        [XmlArray("Results")]
+        public LogResult[] StoredResults
+        {
+            get { return Results.OfType<LogResult>().ToArray(); }
+            set { results = new List<ILogResult>(value); }
+        }
+
+        /// <summary>
+        /// Adds the result unless one of the same time, title and file is held already.
+        /// </summary>
         public bool AddResult(ILogResult result)
         {
-            if (result == null)
+            if (result == null || Results.Any(r => r.TimeStamp == result.TimeStamp && r.Title == result.Title && r.FilePath == result.FilePath))
             {
                 return false;
             }
@@ -149,7 +164,7 @@ namespace Agilent.InstrDiag.LcAddon
 
         /// <summary>
         /// Takes over what another description of the same module knows now (a module just read
-        /// from the instrument); the logged results stay.
+        /// from the instrument or from its file) and adds the results it holds that this one lacks.
         /// </summary>
         public void MergeWith(ILabDevice mergeDev)
         {
@@ -172,6 +187,10 @@ namespace Agilent.InstrDiag.LcAddon
                 HwConfiguration = lcDevice.HwConfiguration;
                 OType = lcDevice.OType;
                 IsCap = lcDevice.IsCap;
+            }
+            foreach (ILogResult result in mergeDev.Results)
+            {
+                AddResult(result);
             }
             Status = mergeDev.Status;
         }

@@ -594,6 +594,10 @@ namespace Agilent.LabDeviceToolkit.Windows.Forms
             control.MouseDown += (s, e) => SelectNode();
             control.DoubleClick += (s, e) => mTree?.OnNodeDoubleClicked(this);
             control.ControlAdded += (s, e) => HookSelection(e.Control);
+            foreach (Control child in control.Controls)
+            {
+                HookSelection(child);
+            }
         }
 
         #endregion

@@ -178,13 +178,12 @@ namespace Agilent.InstrDiag {
 						  PropagationFlags.None,
 						  AccessControlType.Allow);
 
-				DirectorySecurity dirSecurity = directoryInfo.GetAccessControl();
-				dirSecurity.SetAccessRule(rule);
-
 				try {
+					DirectorySecurity dirSecurity = directoryInfo.GetAccessControl();
+					dirSecurity.SetAccessRule(rule);
 					Directory.SetAccessControl(directoryInfo.FullName, dirSecurity);
 				}
-				catch (UnauthorizedAccessException ex) {
+				catch (Exception ex) when (ex is UnauthorizedAccessException || ex is PlatformNotSupportedException) {
 					FileLogger.Write(LogCategory.Alarm, LogLevel.Error, Definitions.TRACE_NAME, "Error setting access rights", ex);
 				}
 			}

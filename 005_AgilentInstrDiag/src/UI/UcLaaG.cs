@@ -502,9 +502,10 @@ namespace Agilent.InstrDiag.UI
 					// when only some entries are new.
 					instrNode.AddNode(node, i);
 
-					// A display row is built only for visible nodes; children of collapsed parents
-					// get their rows later through ExpandNode when the parent is opened.
-					if (node.Visible)
+					// A display row is built only for the nodes of an expanded parent (whether or not
+					// the screen is shown yet); children of collapsed parents get their rows later
+					// through ExpandNode when the parent is opened.
+					if (!instrNode.Collapsed)
 					{
 						ILabDevice dev = instr.GetDevice(type, serial);
 						if (dev != null)

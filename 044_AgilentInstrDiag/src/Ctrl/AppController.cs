@@ -327,7 +327,8 @@ namespace Agilent.InstrDiag.Ctrl
         }
 
         /// <summary>
-        /// Adds a result to the device of that id in each instrument that holds it, and saves the device.
+        /// Adds a result to the device of that id in each instrument that holds it, saves the device
+        /// and tells the instrument's listeners (the log screens) of the new result.
         /// </summary>
         public void AddResult(string devId, ILogResult result)
         {
@@ -337,6 +338,7 @@ namespace Agilent.InstrDiag.Ctrl
                 if (dev != null && dev.AddResult(result))
                 {
                     FileController.Instance.SaveDevice(instr, dev);
+                    instr.RaisePropertyChanged("Results");
                 }
             }
         }

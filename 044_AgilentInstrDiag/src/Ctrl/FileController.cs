@@ -823,9 +823,8 @@ namespace Agilent.InstrDiag.Ctrl
         internal void SaveDevice(ILabDevice dev, string directory, string fileName, bool tempFile = false)
         {
             IAddonInstrument instrCS = LabAddons.GetAddonByFullPath(Path.Combine(directory, fileName));
-            // Writing happens only in review mode or for a DeviceMissing, and only when an add-on
-            // owns the path. In every other case this method does nothing.
-            if ((AppSet.Settings.ReviewMode || dev is DeviceMissing) && instrCS != null)
+            // Writing happens only when an add-on owns the path; otherwise this method does nothing.
+            if (instrCS != null)
             {
                 if (!Directory.Exists(directory))
                 {

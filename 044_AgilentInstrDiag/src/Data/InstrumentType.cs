@@ -46,7 +46,7 @@ namespace Agilent.InstrDiag.Data
             this.instrName = instrName;
         }
 
-        protected void RaisePropertyChanged(string propertyName)
+        protected internal void RaisePropertyChanged(string propertyName)
         {
             PropertyChangedEventHandler handler = this.PropertyChanged;
             if (handler != null)
@@ -252,9 +252,10 @@ namespace Agilent.InstrDiag.Data
                 return false;
             }
 
+            bool removed = devices.Count < devicesList.Count;
             devicesList = new List<ILabDevice>(devices);
             devicesRef = ids;
-            RaisePropertyChanged("InstrDevList");
+            RaisePropertyChanged(removed ? "DeviceRemoved" : "DeviceAdded");
             return true;
         }
 
@@ -272,14 +273,14 @@ namespace Agilent.InstrDiag.Data
             {
                 devicesRef.Insert(Math.Max(0, Math.Min(position, devicesRef.Count)), id);
             }
-            RaisePropertyChanged("InstrDevList");
+            RaisePropertyChanged("DeviceAdded");
         }
 
         public void RemoveDevice(string deviceType, string deviceSerial)
         {
             devicesList.RemoveAll(dev => dev.Type == deviceType && dev.Serial == deviceSerial);
             devicesRef.Remove(DeviceHelper.GetDevId(deviceType, deviceSerial));
-            RaisePropertyChanged("InstrDevList");
+            RaisePropertyChanged("DeviceRemoved");
         }
 
         /// <summary>
@@ -300,23 +301,23 @@ namespace Agilent.InstrDiag.Data
         public void FreeDevices()
         {
             devicesList.Clear();
-            RaisePropertyChanged("InstrDevList");
+            RaisePropertyChanged("DeviceRemoved");
         }
 
         /// <summary>
-        /// Loads every referenced device from its file in <see cref="DataPath"/>.
+        /// Loads every referenced device from its file in <see cref="DataPath"/>; the add-on
+        /// creates one that its file does not give.
         /// </summary>
         public void LoadDevices()
         {
             List<ILabDevice> loaded = new List<ILabDevice>();
             foreach (string id in devicesRef)
             {
-                ILabDevice dev = FileController.Instance.LoadDevice(this, DeviceHelper.GetDevType(id), DeviceHelper.GetDevSerial(id))
-                    ?? LabAddons.CreateDevice(instrType, id);
-                loaded.Add(dev);
+                ILabDevice dev = FileController.Instance.LoadDevice(this, DeviceHelper.GetDevType(id), DeviceHelper.GetDevSerial(id));
+                loaded.Add(dev is DeviceMissing ? LabAddons.CreateDevice(instrType, id) : dev);
             }
             devicesList = loaded;
-            RaisePropertyChanged("InstrDevList");
+            RaisePropertyChanged("DeviceAdded");
         }
 
         #endregion

@@ -109,7 +109,8 @@ namespace InstrDiag.Tests.Core
                     {
                         // A box that the code posts is shown on the thread that handles the
                         // process's WinForms posts (see CollectionOrder).
-                        Texts.Add(AllText(form));
+                        // Mono's message box draws its message: it is in a field, not a control.
+                        Texts.Add(AllText(form) + " " + form.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance)?.GetValue(form));
                         form.BeginInvoke(new MethodInvoker(form.Close));
                     }
                 }

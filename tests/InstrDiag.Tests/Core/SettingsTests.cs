@@ -45,6 +45,29 @@ namespace InstrDiag.Tests.Core
         }
 
         [Fact]
+        public void ADataFolderThatIsNotThereIsMadeThoughItsAccessRuleCannotBeSet()
+        {
+            // As on a first start, the data folder is made; Mono cannot give everyone access to it,
+            // so that error is logged and the start goes on.
+            string folder = Path.Combine(Path.GetTempPath(), "instrdiag-first-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            AppSet.CommandlineDataFolder = folder;
+            try
+            {
+                Assert.Equal(DeployMode.CustomDataFolder, AppSet.GetDeployMode());
+                Directory.Delete(folder);
+                Assert.Equal(folder, AppSet.GetAppPath());
+                Assert.True(Directory.Exists(folder));
+            }
+            finally
+            {
+                AppSet.CommandlineDataFolder = data.Folder;
+                AppSet.GetDeployMode();
+                Directory.Delete(folder, true);
+            }
+        }
+
+        [Fact]
         public void UserSettingsPersistUnderTheirRoot()
         {
             UserSettings.GetInstance("core.test").Set("frequency", 7);

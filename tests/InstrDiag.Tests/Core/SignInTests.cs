@@ -70,6 +70,20 @@ namespace InstrDiag.Tests.Core
         }
 
         [Fact]
+        public void AServiceKeyIsCheckedAsALicenceKeyAndAMadeUpOneIsRefusedWithItsText()
+        {
+            var provider = Provider("fseAuth");
+            string invalid = new System.Resources.ResourceManager("Agilent.InstrDiag.Properties.Resources", typeof(AuthController).Assembly).GetString("AuthFSEKeyInvalid");
+            using (var control = provider.GetLoginControl(new LoginBox()))
+            using (var answerer = new MessageBoxAnswerer())
+            {
+                control.Controls.Find("key", true).Single().Text = "ABCD-1234-EFGH-5678";
+                Assert.Null(control.Login());
+                Assert.Contains(invalid, answerer.Texts.Single());
+            }
+        }
+
+        [Fact]
         public void WindowsSignInFailsWhereTheWindowsIdentityCannotBeRead()
         {
             // Under Mono the current Windows identity has no SID and no groups: the NT provider

@@ -5,14 +5,17 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Reflection;
+using System.Windows.Forms;
 using Agilent.InstrDiag;
 using Agilent.InstrDiag.Common;
 using Agilent.InstrDiag.Controller;
 using Agilent.InstrDiag.Ctrl;
 using Agilent.InstrDiag.Data;
 using Agilent.InstrDiag.LcAddon;
+using Agilent.InstrDiag.UI;
 using Agilent.LabDeviceToolkit.IO;
 using InstrDiag.Tests.Core;
+using InstrDiag.Tests.Shell;
 using LicopModuleStandIn;
 using Xunit;
 
@@ -35,8 +38,27 @@ namespace InstrDiag.Tests.LcAddon
 
         public void Dispose()
         {
+            if (AppController.Instance.Data.GetSystemList().Any(s => s.SysName == LogSystem))
+                AppController.Instance.RemoveSystem(LogSystem);
             RemoveLcAddon();
+            foreach (string file in Directory.GetFiles(AppSet.Settings.AppDataPath, "G13*-DEAA*.xml"))
+                File.Delete(file);
             standIn.Dispose();
+        }
+
+        private const string LogSystem = "LC logbook";
+
+        /// <summary>
+        /// An LC system in the program's data, connected; the add-on is kept under "Data" as the
+        /// program keeps it (its modules' files are in the data folder's Data).
+        /// </summary>
+        private InstrumentType AddConnectedLcSystem()
+        {
+            typeof(LabAddons).GetMethod("AddAddon", BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, new object[] { "Data", new LcInstrumentAddon() });
+            Assert.Equal(string.Empty, AppController.Instance.AddSystem(LogSystem, new List<string> { LogSystem }, new List<string> { "127.0.0.1:" + standIn.Port }, new List<string> { LcInstrumentAddon.Name }));
+            InstrumentType instrument = (InstrumentType)AppController.Instance.Data.GetSystemList().Single(s => s.SysName == LogSystem).SysInstruments.Single();
+            instrument.Control.ConnectSync();
+            return instrument;
         }
 
         /// <summary>
@@ -74,6 +96,40 @@ namespace InstrDiag.Tests.LcAddon
             var addons = (ConcurrentDictionary<string, IAddonInstrument>)typeof(LabAddons).GetField("typeAddons", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
             IAddonInstrument removed;
             addons.TryRemove(AddonFolder, out removed);
+            addons.TryRemove("Data", out removed);
+        }
+
+        [Fact]
+        public void AnEntryAddedToAModuleIsKeptWithItsResultsAndOfferedAgain()
+        {
+            InstrumentType instrument = AddConnectedLcSystem();
+            ILabSystem system = AppController.Instance.Data.GetSystemList().Single(s => s.SysName == LogSystem);
+            using (AddLog box = new AddLog(system))
+            {
+                box.Show();
+                ShellKit.Field<ComboBox>(box, "cbDevices").SelectedItem = "G1311C:DEAAB00001";
+                ShellKit.Field<TextBox>(box, "tbLogText").Text = "Seals replaced";
+                ShellKit.Field<Button>(box, "btnOK").PerformClick();
+            }
+
+            Assert.Contains(instrument.GetDevice("G1311C", "DEAAB00001").Results, r => r.Title == "Seals replaced" && r.LogType == "Maintenance");
+            using (AddLog box = new AddLog(system))
+                Assert.Contains("Seals replaced", ShellKit.Field<ListBox>(box, "listBox1").Items.Cast<object>());
+        }
+
+        [Fact]
+        public void ARunsResultIsKeptInItsModulesFileAndThereAfterARestart()
+        {
+            InstrumentType instrument = AddConnectedLcSystem();
+            // as the execution screen adds the result of a finished run
+            AppController.Instance.AddResult("G1329B:DEAAC00002", new LogResult { Title = "Maintenance Positions", LogType = "Result", Result = "Passed", FilePath = "positions.lrs", TimeStamp = DateTime.Now, DeviceType = "G1329B", DeviceSerial = "DEAAC00002" });
+            instrument.Control.DisconnectSync();
+
+            // The next start loads the modules from their files, those without results too.
+            instrument.FreeDevices();
+            instrument.LoadDevices();
+            Assert.All(instrument.InstrDevList, d => Assert.IsType<LcDevice>(d));
+            Assert.Contains(instrument.GetDevice("G1329B", "DEAAC00002").Results, r => r.FilePath == "positions.lrs" && r.Result == "Passed");
         }
 
         [Fact]

@@ -101,6 +101,53 @@ namespace InstrDiag.Tests.Shell
         }
 
         [Fact]
+        public void OverviewListsTheModulesOfASystemAsItConnects()
+        {
+            DaidalosMainForm form = ShellKit.Open();
+            try
+            {
+                Assert.Equal(string.Empty, AppController.Instance.AddSystem("Bench LC", new List<string> { "Bench LC stack" }, new List<string> { "127.0.0.1" }, new List<string> { ShellKit.AddonName }));
+                CustomUCTree tree = ShellKit.Field<CustomUCTree>(form.CurrentScreen, "ctSystems");
+                ShellKit.Pump(() => tree.Find("Bench LC", 0) != null);
+                InstrController.Instance.ConnectSystem("Bench LC");
+                ShellKit.Pump(() => tree.Find("Bench LC", 0).Find("G1311B:DEAB000001") != null);
+            }
+            finally
+            {
+                AppController.Instance.RemoveSystem("Bench LC");
+                ShellKit.Close(form);
+            }
+        }
+
+        [Fact]
+        public void ClickingASystemsNameSelectsItAndRemoveTakesThatOne()
+        {
+            string[] names = { "Left LC", "Right LC" };
+            DaidalosMainForm form = ShellKit.Open();
+            try
+            {
+                foreach (string name in names)
+                    Assert.Equal(string.Empty, AppController.Instance.AddSystem(name, new List<string> { name + " stack" }, new List<string> { "127.0.0.1" }, new List<string> { ShellKit.AddonName }));
+                UcLaaG overview = (UcLaaG)form.CurrentScreen;
+                CustomUCTree tree = ShellKit.Field<CustomUCTree>(overview, "ctSystems");
+                ShellKit.Pump(() => tree.Find("Right LC", 0) != null);
+                tree.Find("Left LC", 0).SelectNode();
+
+                // The user presses the mouse on the name in the other system's row.
+                Label label = ShellKit.All<Label>(tree.Find("Right LC", 0)).Single(l => l.Text == "Right LC");
+                typeof(Control).GetMethod("OnMouseDown", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(label, new object[] { new MouseEventArgs(MouseButtons.Left, 1, 5, 5, 0) });
+                ShellKit.Field<Button>(overview, "btnRemove").PerformClick();
+                Assert.Equal(new[] { "Left LC" }, form.Data.GetSystemList().Select(s => s.SysName).Intersect(names));
+            }
+            finally
+            {
+                foreach (string name in names.Where(n => AppController.Instance.Data.GetSystemList().Any(s => s.SysName == n)))
+                    AppController.Instance.RemoveSystem(name);
+                ShellKit.Close(form);
+            }
+        }
+
+        [Fact]
         public void DiagnosticsListsAModulesProceduresAndStartsOneOnTheExecutionScreen()
         {
             DaidalosMainForm form = ShellKit.Open();

@@ -3,11 +3,11 @@ using Agilent.InstrDiag.Common;
 namespace Agilent.InstrDiag.Controller.AuthProvider.FSE
 {
     /// <summary>
-    /// Sign-in of service engineers with their personal service key. A key is checked as a licence
-    /// key (LicenseKey), and no key can be verified by this program, so this provider knows no
-    /// user: every service key is refused.
+    /// Sign-in of service engineers with their personal service key, entered in its login control.
+    /// A key is checked as a licence key (LicenseKey), and no key can be verified by this program,
+    /// so this provider knows no user: every service key is refused.
     /// </summary>
-    internal class FSEAuthProvider : IAuthProvider
+    internal class FSEAuthProvider : IAuthProvider, IAuthProviderCustomLoginControlProvider
     {
         public string AddonId => "fseAuth";
 
@@ -24,6 +24,11 @@ namespace Agilent.InstrDiag.Controller.AuthProvider.FSE
 
         public void SetAddonEnvironment(IAddonEnvironment environment)
         {
+        }
+
+        public AuthProviderCustomLoginControl GetLoginControl(ILoginBox loginBox)
+        {
+            return new FSELoginControl(this);
         }
     }
 }
