@@ -152,14 +152,16 @@ namespace Agilent.Licop.FWUpdate
         }
 
         /// <summary>
-        /// Back to the start: pending, no error, no progress; files and target stay.
+        /// Back to the start: pending (nothing to do without files, as such a task is not run), no
+        /// error, no progress; files and target stay.
         /// </summary>
         public void Reset()
         {
             SetErrorMessages(string.Empty, string.Empty);
             LastDownloadProgress = null;
             State = FirmwareDownloadTaskDataState.Initialized;
-            CurrentUpdateStep = downloadKind == FirmwareDownloadKind.DeviceNotUpdatable ? FirmwareUpdateStepType.DeviceNotUpdatable : FirmwareUpdateStepType.Pending;
+            CurrentUpdateStep = downloadKind == FirmwareDownloadKind.DeviceNotUpdatable ? FirmwareUpdateStepType.DeviceNotUpdatable :
+                FirmwareFileNames.Count == 0 ? FirmwareUpdateStepType.NothingToDo : FirmwareUpdateStepType.Pending;
         }
 
         /// <summary>

@@ -2214,8 +2214,13 @@ namespace Agilent.LabDeviceToolkit
 
             if (Globals.gAppConf != null && Globals.gAppConf.AutoStartTestset)
             {
-                mSelectedTestSet = allTests;
-                StartTestRun();
+                // Only tests are started (StartTest refuses a tool); a set of tools alone ends its
+                // run at once, its screen shown, and the tool waits for the user.
+                mSelectedTestSet = allTests.FindAll(t => t.IsTest);
+                if (mSelectedTestSet.Count > 0)
+                    StartTestRun();
+                else
+                    OnTestRunDone(new EventArgs());
             }
         }
 

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net;
@@ -88,11 +89,20 @@ namespace InstrDiag.Tests.LcAddon
                     Ui.WaitFor(() => control.State == FwUpdateState.ReadyForUpdate, 10);
                     Assert.True(control.DoFirmwareUpdate());
                     FirmwareDownloadTaskData task = pump.TaskDataMain;
+                    FirmwareDownloadTaskData resident = pump.TaskDataResident;
+                    Label status = Ui.Find<Label>(Ui.Find<DownloadProgressViewer>(pump).Single()).Single(l => l.Name == "MessageText");
+                    var texts = new List<string>();
+                    status.TextChanged += (sender, e) => texts.Add(status.Text);
 
                     // After a successful update the control gives the instrument free again (its
                     // grid then shows the modules offline).
                     Ui.WaitFor(() => control.ConnectionState == InstrumentConnectionState.Disconnected, 120);
                     Assert.Equal(FirmwareUpdateStepType.Finished, task.CurrentUpdateStep);
+                    // No resident file was chosen: that task had nothing to do, and the module shows
+                    // its update finished, not waiting for it.
+                    Assert.Equal(FirmwareUpdateStepType.NothingToDo, resident.CurrentUpdateStep);
+                    Assert.Contains("FWDownload Finished", texts);
+                    Assert.DoesNotContain("FWUpdate Waiting", texts);
                     Assert.Equal(FirmwareDownloadTaskDataState.Done, task.State);
                     Assert.Equal(100, lastProgress);
                 }

@@ -5,6 +5,8 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Reflection;
+using System.Text.RegularExpressions;
+using System.Windows.Forms;
 using Agilent.InstrDiag;
 using Agilent.InstrDiag.Common;
 using Agilent.InstrDiag.Controller;
@@ -12,6 +14,7 @@ using Agilent.InstrDiag.Ctrl;
 using Agilent.InstrDiag.Data;
 using Agilent.InstrDiag.LcAddon;
 using Agilent.LabDeviceToolkit.IO;
+using Agilent.LabDeviceToolkit.Xml;
 using InstrDiag.Tests.Core;
 using LicopModuleStandIn;
 using Xunit;
@@ -120,37 +123,90 @@ namespace InstrDiag.Tests.LcAddon
         }
 
         [Fact]
-        public void TheModulesProceduresComeFromTheAddonAndOnlyAllowedOnesStart()
+        public void AModulesProceduresAreThoseItsPlugInsTestSetsHoldForItsType()
         {
             InstrumentType instrument = AddLcInstrument(new LcInstrumentAddon(), standIn.Port);
             instrument.Control.ConnectSync();
-            ILabDevice detector = instrument.GetDevice("G1315D", "DEAAD00003");
+            ILabDevice sampler = instrument.GetDevice("G1329B", "DEAAC00002");
             ILabDevice pump = instrument.GetDevice("G1311C", "DEAAB00001");
             string message = null;
             instrument.Control.ShowStatusMessage += (sender, e) => message = e.Message;
 
-            List<ILDTPlugin> detectorProcedures = instrument.Control.GetLDTPlugins(null, instrument, detector, ProcedureTypes.Test | ProcedureTypes.Tool);
-            List<ILDTPlugin> pumpTests = instrument.Control.GetLDTPlugins(null, instrument, pump, ProcedureTypes.Test);
-            ILDTPlugin control = detectorProcedures.Single(p => p.Name == "Instrument Control");
-            ILDTPlugin detectorTests = detectorProcedures.Single(p => p.Name == "Detector Tests");
+            // Every entry of the sampler plug-in's test set that names the G1329B, and the
+            // universal tools that are for every module.
+            TESTSET samplers = TESTSET.DeSerializeTestsetXML(Path.Combine(AddonFolder, "Samplers.testset.xml"));
+            List<ILDTPlugin> procedures = instrument.Control.GetLDTPlugins(null, instrument, sampler, ProcedureTypes.Test | ProcedureTypes.Calibration | ProcedureTypes.Tool);
+            Assert.Equal(samplers.Tests.Where(t => Regex.IsMatch("G1329B:DEAAC00002", t.TEST_SPECIFIC.GENERAL.SUPPORTED_MODULES)).Select(t => t.NAME).OrderBy(n => n),
+                         procedures.Where(p => p.AssemblyName.EndsWith("Samplers.dll")).Select(p => p.Name).OrderBy(n => n));
+            Assert.Contains(procedures, p => p.Name == "Module information");
+            ILDTPlugin positions = procedures.Single(p => p.Name == "Maintenance Positions");
+            Assert.Equal(ProcedureUI.Custom, positions.PluginUI);
+            Assert.True(((TESTSET)positions.Testset).Tests.Single().AUTOMATION.ISTOOL);
 
-            Assert.Contains(detectorProcedures, p => p.Name == "Spectral Scan");
-            Assert.DoesNotContain(pumpTests, p => p.Name == "Detector Tests");
-            Assert.Equal("DetectorTests", detectorTests.ClassName);
-            Assert.Equal(string.Empty, control.GrayOutReason);
-            Assert.True(instrument.Control.LDTRunTest(null, instrument, detector, control));
+            // None needs a licence: the add-on's level check lets them start at the program's level.
+            Assert.All(procedures, p => Assert.Equal(string.Empty, p.GrayOutReason));
+            Assert.True(instrument.Control.LDTRunTest(null, instrument, sampler, positions));
             Assert.Null(message);
 
-            // The program runs without a licence here (product level Basic): Full procedures stay shut.
-            Assert.True(AppSet.Settings.ProductLevel < ProductLevel.Full);
-            Assert.NotEqual(string.Empty, detectorTests.GrayOutReason);
-            Assert.False(instrument.Control.LDTRunTest(null, instrument, detector, detectorTests));
-            Assert.Equal(detectorTests.GrayOutReason, message);
-
             // Not for that module, and not while it is not connected.
-            Assert.False(instrument.Control.LDTRunTest(null, instrument, pump, detectorTests));
+            Assert.False(instrument.Control.LDTRunTest(null, instrument, pump, positions));
             instrument.Control.DisconnectSync();
-            Assert.False(instrument.Control.LDTRunTest(null, instrument, detector, control));
+            Assert.False(instrument.Control.LDTRunTest(null, instrument, sampler, positions));
+            Assert.Equal(message, instrument.Control.GetLDTPlugins(null, instrument, sampler, ProcedureTypes.Tool).Single(p => p.Name == positions.Name).GrayOutReason);
+        }
+
+        /// <summary>
+        /// Starts a procedure through the bridge as the execution screen does (the system's driver
+        /// named as the system, in a host) and hands back its start/done events and announced
+        /// results once the run is done and the user went back.
+        /// </summary>
+        private static List<string> RunAsTheScreenDoes(InstrumentType instrument, ILabDevice device, ILDTPlugin procedure, Action<Control> whileShown)
+        {
+            var events = new List<string>();
+            using (var boxes = new MessageBoxAnswerer())
+            using (var host = new Form())
+            using (var controller = new LDT2Controller())
+            {
+                IInstrument driver = (IInstrument)instrument.Control.InstrumentDriver;
+                driver.Identifier = instrument.InstrName;
+                controller.LDTStart += (s, e) => events.Add("start");
+                controller.LDTDone += (s, e) => events.Add("done");
+                controller.LRSWritten += (s, lrs, status, module, name) => events.Add(string.Join(" ", status, module, name, lrs));
+                host.Show();
+
+                controller.StartTestrun(null, instrument, device, procedure, new[] { driver }, host, new LDTPrintDetails { SoftwareRevision = "InstrDiag" });
+                Ui.WaitFor(() => events.Contains("done"), 60);
+                whileShown(host);
+                controller.Release();
+                Assert.Empty(boxes.Texts);
+            }
+            return events;
+        }
+
+        [Fact]
+        public void ATestRunsToItsResultAndAToolShowsItsScreenAndWaitsForTheUser()
+        {
+            InstrumentType instrument = AddLcInstrument(new LcInstrumentAddon(), standIn.Port);
+            Ui.Run(() =>
+            {
+                instrument.Control.ConnectSync();
+                ILabDevice sampler = instrument.GetDevice("G1329B", "DEAAC00002");
+                List<ILDTPlugin> procedures = instrument.Control.GetLDTPlugins(null, instrument, sampler, ProcedureTypes.Test | ProcedureTypes.Tool);
+
+                // The test runs with its entry (the procedure definition that its values come from).
+                List<string> test = RunAsTheScreenDoes(instrument, sampler, procedures.Single(p => p.Name == "Module information"), host => { });
+                Assert.Equal(new[] { "start", "done" }, test.Take(2));
+                Assert.StartsWith("Passed G1329B:DEAAC00002 Module information ", test.Last());
+                Assert.Contains(TESTSET.DeSerializeTestsetXML(test.Last().Split(new[] { ' ' }, 5)[4]).Tests.Single().RESULTS.Last().NAMEDVALUES.Cast<NAMEDVALUE>(), v => v.NAME == "Firmware revision");
+
+                // The tool is not started as a test: its screen stays for the user, who goes back
+                // when done (the tool keeps its own record of the session).
+                List<string> tool = RunAsTheScreenDoes(instrument, sampler, procedures.Single(p => p.Name == "Maintenance Positions"),
+                    host => Assert.True(Assert.Single(Ui.Find<Agilent.LabDeviceToolkit.LC.Samplers.ALSMaintenancePositionsUI>(host)).Visible));
+                Assert.Equal("done", tool.First());
+                Assert.DoesNotContain("start", tool);
+            });
+            instrument.Control.DisconnectSync();
         }
 
         [Fact]

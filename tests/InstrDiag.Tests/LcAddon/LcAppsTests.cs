@@ -67,12 +67,12 @@ namespace InstrDiag.Tests.LcAddon
                     Assert.StartsWith("G1315D", Ui.Find<ComboBox>(app).Single(c => c.Name == "cmbDeviceType").Text);
                     levels.SelectedIndex = 0;
                     string[] lite = GridTexts(app);
-                    Assert.Contains("Instrument Control", lite);
+                    Assert.Contains("Module information", lite);
                     Assert.Contains("INIT (initialize module)", lite);
-                    Assert.DoesNotContain("Detector Tests", lite);
+                    Assert.DoesNotContain("EMF counters", lite);
                     levels.SelectedIndex = 1;
                     string[] full = GridTexts(app);
-                    Assert.Contains("Detector Tests", full);
+                    Assert.Contains("EMF counters", full);
                     Assert.DoesNotContain("Sampler Torque Test", full);
                     // The export button is for the factory level only.
                     Assert.False(Ui.Find<Button>(app).Single(b => b.Name == "btnExport").Parent.Visible);
@@ -115,9 +115,9 @@ namespace InstrDiag.Tests.LcAddon
 
             string[] lines = File.ReadAllLines(Directory.GetFiles(folder, "DiagnosticCatalogComplete-*.csv").Single());
             Assert.Contains("Type, Group, Diag Item", lines);
-            Assert.Contains(lines, l => l.StartsWith("G1315D") && l.EndsWith(", Instrument Control"));
-            Assert.Contains(lines, l => l.StartsWith("G1311C") && l.EndsWith(", Instrument Control"));
-            Assert.DoesNotContain(lines, l => l.EndsWith(", Detector Tests"));
+            Assert.Contains(lines, l => l.StartsWith("G1315D") && l.EndsWith(", Module information"));
+            Assert.Contains(lines, l => l.StartsWith("G1311C") && l.EndsWith(", Module information"));
+            Assert.DoesNotContain(lines, l => l.EndsWith(", EMF counters"));
         }
 
         [Fact]

@@ -13,7 +13,6 @@ using Agilent.InstrDiag.Ctrl;
 using Agilent.InstrDiag.LcAddon;
 using Agilent.InstrDiag.UI;
 using Agilent.InstrDiag.UIControls;
-using Agilent.LabDeviceToolkit.LC.UniversalTools.ControlScreen;
 using Agilent.LabDeviceToolkit.Windows.Forms;
 using Agilent.Licop.FWUpdate;
 using InstrDiag.Tests.Core;
@@ -100,34 +99,29 @@ namespace InstrDiag.Tests.LcAddon
                     ShellKit.Find<Button>(header, "btnConnect").PerformClick();
                     ShellKit.Pump(() => panel.ConnectionState == InstrumentConnectionState.Disconnected && instrument.InstrStatus == Status.Online, 60000);
 
-                    // Diagnostics: the module's procedures come from the add-on; one above the product
-                    // level (no licence) cannot be started.
+                    // Diagnostics: the module's procedures come from the plug-ins' test sets through
+                    // the add-on; the generic control screen is not offered.
                     ShellKit.Navigate(form, typeof(UcDiagnostic));
                     UcDiagnostic diagnostics = (UcDiagnostic)form.CurrentScreen;
                     ShellKit.Field<CheckBox>(diagnostics, "cbTools").Checked = true;
                     ShellKit.Field<CheckBox>(diagnostics, "cbTests").Checked = true;
                     ShellKit.Field<CustomUCTree>(diagnostics, "ctSystems").Find("G1315D:DEAAD00003").SelectNode();
                     DataGridView procedures = ShellKit.Field<DataGridView>(diagnostics, "dgvPlugins");
-                    ShellKit.Pump(() => procedures.Rows.Cast<DataGridViewRow>().Any(r => (string)r.Cells[0].Value == "Detector Tests"));
-                    Assert.Contains(procedures.Rows.Cast<DataGridViewRow>(), r => (string)r.Cells[0].Value == "Instrument Control");
+                    ShellKit.Pump(() => procedures.Rows.Cast<DataGridViewRow>().Any(r => (string)r.Cells[0].Value == "Module information"));
+                    Assert.Contains(procedures.Rows.Cast<DataGridViewRow>(), r => (string)r.Cells[0].Value == "Spectral scan");
+                    Assert.DoesNotContain(procedures.Rows.Cast<DataGridViewRow>(), r => (string)r.Cells[0].Value == "Instrument Control");
                     Button start = ShellKit.Field<Button>(diagnostics, "btnStart");
-                    procedures.CurrentCell = procedures.Rows.Cast<DataGridViewRow>().Single(r => (string)r.Cells[0].Value == "Instrument Control").Cells[0];
-                    ShellKit.Pump(() => start.Enabled);
-                    procedures.CurrentCell = procedures.Rows.Cast<DataGridViewRow>().Single(r => (string)r.Cells[0].Value == "Detector Tests").Cells[0];
-                    ShellKit.Pump(() => !start.Enabled);
-                    procedures.CurrentCell = procedures.Rows.Cast<DataGridViewRow>().Single(r => (string)r.Cells[0].Value == "Instrument Control").Cells[0];
+                    procedures.CurrentCell = procedures.Rows.Cast<DataGridViewRow>().Single(r => (string)r.Cells[0].Value == "Module information").Cells[0];
                     ShellKit.Pump(() => start.Enabled);
 
-                    // The allowed one runs: the test runner loads the tool from the plug-in that
-                    // the add-on brings and hands it the system's LC driver. The run ends (the tool's
-                    // graph, 029's LDTGraph, is not made in this version); Back leads to the
-                    // diagnostics again.
+                    // It runs in the test runner on the system's LC driver to its result; Back leads
+                    // to the diagnostics again.
                     start.PerformClick();
                     UcLDTExecution execution = (UcLDTExecution)form.CurrentScreen;
                     Button stop = ShellKit.Field<Button>(execution, "btnAbort");
                     string stopText = stop.Text;
-                    ShellKit.Pump(() => ControlScreen.mLCDevDriver == instrument.Control.InstrumentDriver, 30000);
                     ShellKit.Pump(() => stop.Enabled && stop.Text != stopText, 30000);
+                    Assert.True(ShellKit.Field<Button>(execution, "btnPrint").Enabled);
                     stop.PerformClick();
                     Assert.Same(diagnostics, form.CurrentScreen);
                 }

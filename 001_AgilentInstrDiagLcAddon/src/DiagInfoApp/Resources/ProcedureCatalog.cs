@@ -25,6 +25,10 @@ namespace Agilent.InstrDiag.LcAddon.DiagInfoApp.Resources
         public string SupportedModules { get; internal set; }
         public string AssemblyName { get; internal set; }
         public string ClassName { get; internal set; }
+        /// <summary>The plug-in's test set (a file beside its assembly) that holds the procedure.</summary>
+        public string TestsetFile { get; internal set; }
+        /// <summary>The ID of the procedure's entry (TEST) in that test set.</summary>
+        public string TestsetEntry { get; internal set; }
         public string ApproximateTime { get; internal set; }
         public string HelpFile { get; internal set; }
         public string HelpId { get; internal set; }
@@ -75,6 +79,8 @@ namespace Agilent.InstrDiag.LcAddon.DiagInfoApp.Resources
                     SupportedModules = (string)item.Attribute("Modules") ?? ".*",
                     AssemblyName = (string)item.Attribute("Assembly") ?? string.Empty,
                     ClassName = (string)item.Attribute("Class") ?? string.Empty,
+                    TestsetFile = (string)item.Attribute("Testset") ?? string.Empty,
+                    TestsetEntry = (string)item.Attribute("Entry") ?? string.Empty,
                     ApproximateTime = (string)item.Attribute("Time") ?? string.Empty,
                     HelpFile = (string)item.Attribute("HelpFile") ?? string.Empty,
                     HelpId = (string)item.Attribute("HelpId") ?? string.Empty,
