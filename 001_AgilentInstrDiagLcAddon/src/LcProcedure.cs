@@ -66,6 +66,8 @@ namespace Agilent.InstrDiag.LcAddon
                     return null;
                 }
 
+                // The runner numbers its tests ("_1"); a test set may name its entries.
+                entry.ID = "_1";
                 entry.LIB.LIBNAME = AssemblyName;
                 // A procedure definition that is a file beside the test set is named by its path.
                 if (entry.TEST_SPECIFIC != null && entry.TEST_SPECIFIC.GENERAL != null && entry.TEST_SPECIFIC.GENERAL.ENHANCED_PROCEDURE != null)

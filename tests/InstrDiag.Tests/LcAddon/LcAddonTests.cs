@@ -200,11 +200,11 @@ namespace InstrDiag.Tests.LcAddon
                 Assert.Contains(TESTSET.DeSerializeTestsetXML(test.Last().Split(new[] { ' ' }, 5)[4]).Tests.Single().RESULTS.Last().NAMEDVALUES.Cast<NAMEDVALUE>(), v => v.NAME == "Firmware revision");
 
                 // The tool is not started as a test: its screen stays for the user, who goes back
-                // when done (the tool keeps its own record of the session).
-                List<string> tool = RunAsTheScreenDoes(instrument, sampler, procedures.Single(p => p.Name == "Maintenance Positions"),
-                    host => Assert.True(Assert.Single(Ui.Find<Agilent.LabDeviceToolkit.LC.Samplers.ALSMaintenancePositionsUI>(host)).Visible));
-                Assert.Equal("done", tool.First());
-                Assert.DoesNotContain("start", tool);
+                // when done.
+                ILabDevice detector = instrument.GetDevice("G1315D", "DEAAD00003");
+                List<string> tool = RunAsTheScreenDoes(instrument, detector, instrument.Control.GetLDTPlugins(null, instrument, detector, ProcedureTypes.Tool).Single(p => p.Name == "Spectral scan"),
+                    host => Assert.True(Assert.Single(Ui.Find<Agilent.LabDeviceToolkit.Tests.LC.Detector.SpectralScanUIG1315A>(host)).Visible));
+                Assert.Equal(new[] { "done" }, tool);
             });
             instrument.Control.DisconnectSync();
         }
