@@ -13,6 +13,7 @@ using Agilent.InstrDiag.Ctrl;
 using Agilent.InstrDiag.LcAddon;
 using Agilent.InstrDiag.UI;
 using Agilent.InstrDiag.UIControls;
+using Agilent.InstrDiag.UIShared.NotificationBar;
 using Agilent.LabDeviceToolkit.LC.UniversalTools.ControlScreen;
 using Agilent.LabDeviceToolkit.Windows.Forms;
 using Agilent.Licop.FWUpdate;
@@ -113,8 +114,11 @@ namespace InstrDiag.Tests.LcAddon
                     Button start = ShellKit.Field<Button>(diagnostics, "btnStart");
                     procedures.CurrentCell = procedures.Rows.Cast<DataGridViewRow>().Single(r => (string)r.Cells[0].Value == "Instrument Control").Cells[0];
                     ShellKit.Pump(() => start.Enabled);
-                    procedures.CurrentCell = procedures.Rows.Cast<DataGridViewRow>().Single(r => (string)r.Cells[0].Value == "Detector Tests").Cells[0];
+                    DataGridViewRow greyed = procedures.Rows.Cast<DataGridViewRow>().Single(r => (string)r.Cells[0].Value == "Detector Tests");
+                    procedures.CurrentCell = greyed.Cells[0];
                     ShellKit.Pump(() => !start.Enabled);
+                    string reason = greyed.Cells[0].ToolTipText;
+                    ShellKit.Pump(() => reason.Length > 0 && ShellKit.Field<NotificationBar>(form, "notificationBar").Messages.Any(m => m.Message.EndsWith(": " + reason)));
                     procedures.CurrentCell = procedures.Rows.Cast<DataGridViewRow>().Single(r => (string)r.Cells[0].Value == "Instrument Control").Cells[0];
                     ShellKit.Pump(() => start.Enabled);
 

@@ -54,7 +54,7 @@ namespace InstrDiag.Tests.Samplers
             standIn.Modules.Add(multisampler);
             string[] steps = RunBarcodeReaderCleaning(multisampler, 2, Agilent.LabDeviceToolkit.LC.TaskList.ProcedureView.ViewState.OK);
 
-            Assert.Equal(new[] { "BCRCleaning Step Preparation: Status Done", "BCRCleaning Step Cleaning: Status Done", "BCRCleaning Step Finalization: Status Done" }, steps);
+            Assert.Equal(new[] { "BCRCleaning Step Preparation: Done", "BCRCleaning Step Cleaning: Done", "BCRCleaning Step Finalization: Done" }, steps);
             // preparation: light on, cleaning mode on; the operator cleans; finalization: mode off, light off
             Assert.Equal(new[] { "LGHT 1", "BCR:CLEAN 1", "BCR:CLEAN 0", "LGHT 0" }, multisampler.Received.Where(c => c.StartsWith("LGHT") || c.StartsWith("BCR:CLEAN")).ToArray());
             Assert.False(multisampler.BCRCleaning);
@@ -69,7 +69,7 @@ namespace InstrDiag.Tests.Samplers
             string[] steps = RunBarcodeReaderCleaning(multisampler, 0, Agilent.LabDeviceToolkit.LC.TaskList.ProcedureView.ViewState.Error);
 
             // the preparation failed, no further step ran: the light it switched on stays on
-            Assert.Equal(new[] { "BCRCleaning Step Preparation: Status Error", "BCRCleaning Step Cleaning: ", "BCRCleaning Step Finalization: " }, steps);
+            Assert.Equal(new[] { "BCRCleaning Step Preparation: Error", "BCRCleaning Step Cleaning: ", "BCRCleaning Step Finalization: " }, steps);
             Assert.Equal(new[] { "LGHT 1" }, multisampler.Received.Where(c => c.StartsWith("LGHT") || c.StartsWith("BCR:CLEAN")).ToArray());
         }
 
@@ -89,7 +89,7 @@ namespace InstrDiag.Tests.Samplers
 
             // the door is checked first: cancelled there, neither the light nor the cleaning mode is switched on
             Assert.True(asked);
-            Assert.Equal("BCRCleaning Step Preparation: Status Error", steps[0]);
+            Assert.Equal("BCRCleaning Step Preparation: Error", steps[0]);
             Assert.DoesNotContain(multisampler.Received, c => c.StartsWith("LGHT") || c.StartsWith("BCR:CLEAN"));
         }
 

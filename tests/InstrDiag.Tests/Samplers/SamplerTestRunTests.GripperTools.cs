@@ -139,7 +139,7 @@ namespace InstrDiag.Tests.Samplers
                 var screen = Screen<GripperAlignment1595>(form);
                 Press(screen, "ContinueButton");
                 // the step failed: no adjusting, no going on, only a restart
-                Assert.StartsWith("Status Error With Message: ", All(screen).OfType<Label>().Single(l => l.Name == "StatusTextBox").Text);
+                Assert.StartsWith("Error: ", All(screen).OfType<Label>().Single(l => l.Name == "StatusTextBox").Text);
                 Assert.False(Enabled(screen, "ContinueButton") || Enabled(screen, "ArmMoveRightButton"));
                 Assert.True(Enabled(screen, "RestartButton"));
             }, KeepTheAlignment());

@@ -81,7 +81,7 @@ namespace InstrDiag.Tests.Samplers
             RESULT result = RunTorqueVerification(vialSampler, screen => status = All(screen).Single(c => c.Name == "statusLabel").Text);
 
             // the gripper's move ends with the drive's exception event: no value is shown and the transport is not homed
-            Assert.Equal("Status Error With Message And Error Code: Transport movement exception, 34216", status);
+            Assert.Equal("Error: Transport movement exception (34216)", status);
             Assert.Empty(result.TABLES.Single(t => t.TABLETITLE == "Torque Values Table Name").ROWS);
             Assert.Equal(50000, vialSampler.DrivePosition(0));
             Assert.DoesNotContain(vialSampler.Received, c => c.StartsWith("MONA:TRQ? 3"));

@@ -519,7 +519,7 @@ namespace InstrDiag.Tests.Samplers
 
             Assert.Equal(TESTSTATUS.Done, result.TESTSTATUS);
             Assert.Equal("Friction Test Comment Evaluation Failed", result.COMMENT);
-            Assert.StartsWith("Friction Test Comment Drive Encoder Errorneous: ", result.NAMEDVALUES.Single(v => v.NAME == "Evaluation result drive encoders").NAMEDVALUE_VALUE);
+            Assert.StartsWith("The encoders of these drives are faulty: ", result.NAMEDVALUES.Single(v => v.NAME == "Evaluation result drive encoders").NAMEDVALUE_VALUE);
             Assert.Contains("DRIVE:~ENCE:RSET 0", multisampler.Received);
         }
 
@@ -766,7 +766,7 @@ namespace InstrDiag.Tests.Samplers
             Assert.Equal("OK,OK,OK,OK,OK,OK,OK,OK,OK", steps);
             // the washers to put under each screw: the tilt found lifts the north-east and south-east screws
             // (44 mm * sin 0.5 degrees), the offset the north-east and north-west ones (140 mm * tan asin(3.02 / 302 mm))
-            Assert.Equal(" 9 x Hathi Arm Adjustment Washer: 0.2 7 x Hathi Arm Adjustment Washer: 0.2 2 x Hathi Arm Adjustment Washer: 0.2  --- ", washers);
+            Assert.Equal(" 9 x Washer 0.2 mm 7 x Washer 0.2 mm 2 x Washer 0.2 mm  --- ", washers);
             Assert.Equal(1.784, double.Parse(result.NAMEDVALUES.Single(v => v.NAME == "Adjustment Value for NorthEast").NAMEDVALUE_VALUE, System.Globalization.CultureInfo.InvariantCulture), 3);
             Assert.Equal(0.384, double.Parse(result.NAMEDVALUES.Single(v => v.NAME == "Adjustment Value for SouthEast").NAMEDVALUE_VALUE, System.Globalization.CultureInfo.InvariantCulture), 3);
             Assert.Equal(-0.5, hathi.StoredPhi);
@@ -906,7 +906,7 @@ namespace InstrDiag.Tests.Samplers
             Assert.Equal("METERINGPUMP", offered);
             Assert.Equal(0, hathi.Counters["METERINGPUMP"]);
             // the result tells the counter's value before the reset
-            Assert.Equal("Maintenance Emf Value Reset Old Value: 1234", result.NAMEDVALUES.Single(v => v.NAME.StartsWith("Maintenance Emf Value Reset Title")).NAMEDVALUE_VALUE);
+            Assert.Equal("Reset (old value 1234)", result.NAMEDVALUES.Single(v => v.NAME.StartsWith("Counter ")).NAMEDVALUE_VALUE);
         }
 
         [Fact]

@@ -1,0 +1,38 @@
+using System;
+using System.Globalization;
+using System.Linq;
+using Agilent.InstrDiag.Reporting;
+using Agilent.LabDeviceToolkit.Xml;
+using InstrDiag.Tests.Shell;
+using InstrDiag.Tests.TestSet;
+using Microsoft.Reporting.WinForms;
+using Xunit;
+
+namespace InstrDiag.Tests.Core
+{
+    [Collection(AppDataCollection.Name)]
+    public class ReviewPrintTests
+    {
+        [Fact]
+        public void AResultPrintedFromTheReviewNamesItsStartTimeAndWhoRanIt()
+        {
+            DateTime start = new DateTime(2026, 3, 2, 9, 30, 0);
+            var testSet = new TESTSET
+            {
+                TESTENVIRONMENTS = new[] { new TESTENVIRONMENT { USERREALNAME = "Ann Operator", HOSTNAME = "LAB-PC", SOFTWAREREVISION = "2.19.1", CONNECTED_INSTRUMENTS = new[] { new CONNECTED_INSTRUMENT { CONNECTED_INSTRUMENT_NAME = "LC1" } } } },
+                Items = new object[] { new TEST { NAME = "Leak test", RESULTS = new[] { new RESULT { TESTSTATUS = TESTSTATUS.Passed, TESTSTARTTIME = start, TESTSTOPTIME = start.AddMinutes(5) } } } }
+            };
+            UIThread.Run(() =>
+            {
+                // as the review's Print hands the result to the report viewer
+                using (var viewer = new LrsReportViewer { ResultId = 0, TestId = -1, TestSet = testSet })
+                {
+                    object report = ShellKit.Field<object>(viewer, "reportDataProvider");
+                    var parameters = (ReportParameter[])report.GetType().GetProperty("ReportParameters").GetValue(report);
+                    Assert.Equal("Started at " + start.ToString(CultureInfo.CurrentCulture) + " by Ann Operator on LAB-PC using software revision 2.19.1",
+                        parameters.Single(p => p.Name == "StartedAtString").Values[0]);
+                }
+            });
+        }
+    }
+}
