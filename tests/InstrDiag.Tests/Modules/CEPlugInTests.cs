@@ -105,7 +105,7 @@ namespace InstrDiag.Tests.Modules
             // Read while the operator's dialog shows, before it is answered.
             OperatorAction = note =>
             {
-                if (note.Contains("Change Bottles Change Bottles"))
+                if (note.Contains("Change the bottles now"))
                 {
                     controlWhileChanging = ce.PressureControl;
                     pressureWhileChanging = ce.Pressure;
@@ -115,7 +115,7 @@ namespace InstrDiag.Tests.Modules
             {
                 Control ui = FindByTypeName(form, "IRPSystemUI");
                 Click(ui, "btnChangeBottles");
-                TestSetRunTests.WaitFor(() => { lock (Dialogs) return Dialogs.Any(d => d.Contains("Change Bottles Change Bottles")); }, 60);
+                TestSetRunTests.WaitFor(() => { lock (Dialogs) return Dialogs.Any(d => d.Contains("Change the bottles now")); }, 60);
                 TestSetRunTests.WaitFor(() => ce.PressureControl == 1 && ce.NotReadyBits == 0, 60);
                 // The action has ended once its button is offered again.
                 TestSetRunTests.WaitFor(() => AllControls(ui).OfType<Button>().First(b => b.Name == "btnChangeBottles").Enabled, 60);
@@ -141,8 +141,8 @@ namespace InstrDiag.Tests.Modules
 
             Assert.True(ce.SensorsCalibrated);
             Assert.Equal(1, ce.PressureControl);
-            Assert.Contains(Dialogs, d => d.Contains("Pressure Offset Open Bottles"));
-            Assert.Contains(Dialogs, d => d.Contains("Pressure Offset Close Bottles"));
+            Assert.Contains(Dialogs, d => d.Contains("Open the bottles and click OK."));
+            Assert.Contains(Dialogs, d => d.Contains("Close the bottles."));
         }
 
         [Fact]
