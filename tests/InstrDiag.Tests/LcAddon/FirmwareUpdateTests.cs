@@ -101,8 +101,8 @@ namespace InstrDiag.Tests.LcAddon
                     // No resident file was chosen: that task had nothing to do, and the module shows
                     // its update finished, not waiting for it.
                     Assert.Equal(FirmwareUpdateStepType.NothingToDo, resident.CurrentUpdateStep);
-                    Assert.Contains("FWDownload Finished", texts);
-                    Assert.DoesNotContain("FWUpdate Waiting", texts);
+                    Assert.Contains("Update finished.", texts);
+                    Assert.DoesNotContain("Waiting...", texts);
                     Assert.Equal(FirmwareDownloadTaskDataState.Done, task.State);
                     Assert.Equal(100, lastProgress);
                     // The job reads the module's versions back: it runs the firmware it was sent.

@@ -23,9 +23,9 @@ namespace InstrDiag.Tests.Modules
             RESULT result = Run(TestSetOf("Degassers.testset.xml", "_DegasserVacuumPumpTest", PumpId), 90);
 
             Assert.True(result.TESTSTATUS == TESTSTATUS.Done, result.TESTSTATUS + " " + result.COMMENT + " " + string.Join(" / ", Dialogs));
-            Assert.Equal("740", Value(result, "Name Ambient Pressure"));
-            Assert.InRange(int.Parse(Value(result, "Name Vacuum Pressure")), 30, 55);
-            Assert.Equal("12", Value(result, "Name Pump Voltage"));
+            Assert.Equal("740", Value(result, "Ambient pressure"));
+            Assert.InRange(int.Parse(Value(result, "Vacuum pressure")), 30, 55);
+            Assert.Equal("12", Value(result, "Pump voltage"));
             Assert.Equal(0, pump.Degasser.PumpVoltage);
             Assert.False(pump.Degasser.Automatic);
             Assert.False(pump.DegasserConnected);
@@ -37,8 +37,8 @@ namespace InstrDiag.Tests.Modules
             RESULT result = Run(TestSetOf("Degassers.testset.xml", "_DegasserProportionalValveTest", PumpId), 120);
 
             Assert.True(result.TESTSTATUS == TESTSTATUS.Done, result.TESTSTATUS + " " + result.COMMENT + " " + string.Join(" / ", Dialogs));
-            Assert.InRange(int.Parse(Value(result, "Name Open Valve Pressure")), 400, 740);
-            Assert.InRange(int.Parse(Value(result, "Name Closed Valve Pressure")), 30, 55);
+            Assert.InRange(int.Parse(Value(result, "Pressure, valve open")), 400, 740);
+            Assert.InRange(int.Parse(Value(result, "Pressure, valve closed")), 30, 55);
             Assert.Equal(0, pump.Degasser.ValveOpening);
         }
 
@@ -50,7 +50,7 @@ namespace InstrDiag.Tests.Modules
             RESULT result = Run(TestSetOf("Degassers.testset.xml", "_DegasserVacuumPumpTest", PumpId));
 
             Assert.NotEqual(TESTSTATUS.Done, result.TESTSTATUS);
-            Assert.Equal("Error Pump Firmware", result.COMMENT);
+            Assert.Equal("The pump firmware is too old: revision A.06.12 or later is needed.", result.COMMENT);
             Assert.False(pump.DegasserConnected);
         }
 
