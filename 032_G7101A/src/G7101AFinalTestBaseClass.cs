@@ -54,9 +54,10 @@ namespace G7101A
             Automation.Releasing += new EventHandler(Automation_Releasing);
 
             // Types whose full name contains CleanUpSystemLabAdvisor get neither the start
-            // preparation, the finish handling nor the instrument error logging.
+            // check and preparation, the finish handling nor the instrument error logging.
             if (!this.GetType().FullName.Contains("CleanUpSystemLabAdvisor"))
             {
+                this.TestAutomation.Starting += new EventHandler<TestStartEventArgs>(TestAutomation_Starting);
                 this.TestAutomation.Started += new EventHandler<TestStartEventArgs>(TestAutomation_Started);
                 this.TestAutomation.Finishing += new EventHandler<TestFinishEventArgs>(TestAutomation_Finishing);
 
@@ -110,11 +111,19 @@ namespace G7101A
             }
         }
 
+        //Gets called before the test starts: only the test set's first test finds the modules, in
+        //its steps; any other test without them (started alone) does not start.
+        void TestAutomation_Starting(object sender, TestStartEventArgs e)
+        {
+            if (!(this is InitializeTestset) && (Automation.GetGlobalInformation("CEModule") == null || Automation.GetGlobalInformation("DetectorModule") == null))
+                throw new BeforeStartFailedException(Resources.Strings.ErrorFindingDevices);
+        }
+
         //Gets called after the test was selected by the user for execution.
         void TestAutomation_Started(object sender, TestStartEventArgs e)
         {
-            // Without both module handles from Activating, Start is never called and the test does
-            // nothing.
+            // Without both module handles from Activating (the first test, which finds them in its
+            // steps), Start is never called.
             if (Automation.GetGlobalInformation("CEModule") == null || Automation.GetGlobalInformation("DetectorModule") == null)
 				return;
 

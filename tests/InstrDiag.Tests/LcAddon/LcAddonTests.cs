@@ -43,7 +43,7 @@ namespace InstrDiag.Tests.LcAddon
             if (AppController.Instance.Data.GetSystemList().Any(s => s.SysName == LogSystem))
                 AppController.Instance.RemoveSystem(LogSystem);
             RemoveLcAddon();
-            foreach (string file in Directory.GetFiles(AppSet.Settings.AppDataPath, "G13*-DEAA*.xml"))
+            foreach (string file in Directory.Exists(AppSet.Settings.AppDataPath) ? Directory.GetFiles(AppSet.Settings.AppDataPath, "G13*-DEAA*.xml") : new string[0])
                 File.Delete(file);
             standIn.Dispose();
         }
@@ -260,6 +260,28 @@ namespace InstrDiag.Tests.LcAddon
                 List<string> tool = RunAsTheScreenDoes(instrument, detector, instrument.Control.GetLDTPlugins(null, instrument, detector, ProcedureTypes.Tool).Single(p => p.Name == "Spectral scan"),
                     host => Assert.True(Assert.Single(Ui.Find<Agilent.LabDeviceToolkit.Tests.LC.Detector.SpectralScanUIG1315A>(host)).Visible));
                 Assert.Equal(new[] { "done" }, tool);
+            });
+            instrument.Control.DisconnectSync();
+        }
+
+        [Fact]
+        public void ACEFinalTestStartedAloneDoesNotStartWithoutTheModulesItsSetsFirstTestFinds()
+        {
+            standIn.Modules.Clear();
+            standIn.Modules.Add(new CEModule(standIn, "G7150A", "DEAAJ00010"));
+            standIn.Modules.Add(new CEDetectorModule(standIn, "G7151A", "DEAAK00011"));
+            InstrumentType instrument = AddLcInstrument(new LcInstrumentAddon(), standIn.Port);
+            Ui.Run(() =>
+            {
+                instrument.Control.ConnectSync();
+                ILabDevice ce = instrument.GetDevice("G7150A", "DEAAJ00010");
+                ILDTPlugin fillTray = instrument.Control.GetLDTPlugins(null, instrument, ce, ProcedureTypes.Test).Single(p => p.Name == "Fill the tray");
+
+                List<string> run = RunAsTheScreenDoes(instrument, ce, fillTray, host => { });
+                // Its steps would run on no module: it ends before it starts, with the text of the set's first test finding none.
+                string ended = "Aborted by system G7150A:DEAAJ00010 Fill the tray ";
+                Assert.StartsWith(ended, run.Last());
+                Assert.Equal("The devices could not be found", TESTSET.DeSerializeTestsetXML(run.Last().Substring(ended.Length)).Tests.Single().RESULTS.Last().COMMENT);
             });
             instrument.Control.DisconnectSync();
         }
