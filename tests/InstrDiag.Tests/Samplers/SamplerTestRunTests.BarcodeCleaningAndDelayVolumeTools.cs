@@ -54,7 +54,7 @@ namespace InstrDiag.Tests.Samplers
             standIn.Modules.Add(multisampler);
             string[] steps = RunBarcodeReaderCleaning(multisampler, 2, Agilent.LabDeviceToolkit.LC.TaskList.ProcedureView.ViewState.OK);
 
-            Assert.Equal(new[] { "BCRCleaning Step Preparation: Done", "BCRCleaning Step Cleaning: Done", "BCRCleaning Step Finalization: Done" }, steps);
+            Assert.Equal(new[] { "Prepare the cleaning: Done", "Clean the barcode reader: Done", "Finish the cleaning: Done" }, steps);
             // preparation: light on, cleaning mode on; the operator cleans; finalization: mode off, light off
             Assert.Equal(new[] { "LGHT 1", "BCR:CLEAN 1", "BCR:CLEAN 0", "LGHT 0" }, multisampler.Received.Where(c => c.StartsWith("LGHT") || c.StartsWith("BCR:CLEAN")).ToArray());
             Assert.False(multisampler.BCRCleaning);
@@ -69,7 +69,7 @@ namespace InstrDiag.Tests.Samplers
             string[] steps = RunBarcodeReaderCleaning(multisampler, 0, Agilent.LabDeviceToolkit.LC.TaskList.ProcedureView.ViewState.Error);
 
             // the preparation failed, no further step ran: the light it switched on stays on
-            Assert.Equal(new[] { "BCRCleaning Step Preparation: Error", "BCRCleaning Step Cleaning: ", "BCRCleaning Step Finalization: " }, steps);
+            Assert.Equal(new[] { "Prepare the cleaning: Error", "Clean the barcode reader: ", "Finish the cleaning: " }, steps);
             Assert.Equal(new[] { "LGHT 1" }, multisampler.Received.Where(c => c.StartsWith("LGHT") || c.StartsWith("BCR:CLEAN")).ToArray());
         }
 
@@ -89,7 +89,7 @@ namespace InstrDiag.Tests.Samplers
 
             // the door is checked first: cancelled there, neither the light nor the cleaning mode is switched on
             Assert.True(asked);
-            Assert.Equal("BCRCleaning Step Preparation: Error", steps[0]);
+            Assert.Equal("Prepare the cleaning: Error", steps[0]);
             Assert.DoesNotContain(multisampler.Received, c => c.StartsWith("LGHT") || c.StartsWith("BCR:CLEAN"));
         }
 
@@ -157,7 +157,7 @@ namespace InstrDiag.Tests.Samplers
             Assert.False(applyOffered);
             Assert.Equal(new[] { "PDDL \"G1315D:DEAAD00003\", 0, 118" }, collector.Received.Where(c => c.StartsWith("PDDL ")).ToArray());
             // the result lists the detector, its volume marked as stored
-            ROW row = result.TABLES.Single(t => t.TABLETITLE == "Afraco Delay Volume Table Configured Detectors").ROWS.Single();
+            ROW row = result.TABLES.Single(t => t.TABLETITLE == "Configured detectors").ROWS.Single();
             Assert.Equal(new[] { "*", "G1315D:DEAAD00003", "118.00" }, row.CELL.Select(c => c.CELLVAL.Split(' ')[0]).ToArray());
         }
 
@@ -180,7 +180,7 @@ namespace InstrDiag.Tests.Samplers
             Assert.DoesNotContain(collector.Received, c => c.StartsWith("PDDL "));
             // the operator may apply it again; the result lists the volume typed, not marked as stored
             Assert.True(applyOffered);
-            ROW row = result.TABLES.Single(t => t.TABLETITLE == "Afraco Delay Volume Table Configured Detectors").ROWS.Single();
+            ROW row = result.TABLES.Single(t => t.TABLETITLE == "Configured detectors").ROWS.Single();
             Assert.Equal(new[] { "", "G1315D:DEAAD00003", "118.00" }, row.CELL.Select(c => c.CELLVAL.Split(' ')[0]).ToArray());
         }
     }

@@ -70,7 +70,7 @@ namespace InstrDiag.Tests.Samplers
             Assert.Equal(new[] { "ALEN 250.100", "ALEN 250.200" }, collector.Received.Where(c => c.StartsWith("ALEN ")).ToArray());
             // kept: the calibration passed with the new length; the arm went home, the light off
             Assert.Equal(TESTSTATUS.Passed, result.TESTSTATUS);
-            Assert.Equal(250.2, double.Parse(result.NAMEDVALUES.Single(v => v.NAME == "Arm Length").NAMEDVALUE_VALUE), 3);
+            Assert.Equal(250.2, double.Parse(result.NAMEDVALUES.Single(v => v.NAME == "Arm length").NAMEDVALUE_VALUE), 3);
             Assert.Equal("HOME", collector.NeedleAt);
             Assert.False(collector.LightOn);
         }
@@ -92,7 +92,7 @@ namespace InstrDiag.Tests.Samplers
             }));
 
             Assert.Equal(TESTSTATUS.Failed, result.TESTSTATUS);
-            Assert.Equal("Test Comment Invalid Tray Configuration", result.COMMENT);
+            Assert.Equal("The tray configuration is invalid.", result.COMMENT);
             Assert.DoesNotContain(collector.Received, c => c.StartsWith("NDLE:CORR") || c.StartsWith("ALEN "));
         }
 

@@ -45,13 +45,13 @@ namespace InstrDiag.Tests.Samplers
                 Press(screen, "mGotoSelPosButton");
                 // the gripper stands over vial 55, down and opened a little
                 Assert.Equal(new[] { 5500, 12000, -10 }, new[] { sampler.Position("X"), sampler.Position("Z"), sampler.Position("G") });
-                Assert.Equal("Status Ready", All(screen).Single(t => t.Name == "mStatusTextBox").Text);
+                Assert.Equal("Ready", All(screen).Single(t => t.Name == "mStatusTextBox").Text);
                 Press(screen, "mPickVialButton");
                 Assert.Equal(55, sampler.HeldVial);
                 Assert.False(Enabled(screen, "mGotoSelPosButton") || Enabled(screen, "mPickVialButton"));
                 Press(screen, "mPutVialButton");
                 Assert.Equal(0, sampler.HeldVial);
-                Assert.Equal("Status Ready", All(screen).Single(t => t.Name == "mStatusTextBox").Text);
+                Assert.Equal("Ready", All(screen).Single(t => t.Name == "mStatusTextBox").Text);
             });
 
             // on its release the screen sends the gripper home
@@ -73,7 +73,7 @@ namespace InstrDiag.Tests.Samplers
                 Press(screen, "mGotoSelPosButton");
                 Press(screen, "mPickVialButton");
                 // the pick can be tried again from where the gripper stands; there is nothing to put back
-                Assert.NotEqual("Status Ready", All(screen).Single(t => t.Name == "mStatusTextBox").Text);
+                Assert.NotEqual("Ready", All(screen).Single(t => t.Name == "mStatusTextBox").Text);
                 Assert.True(Enabled(screen, "mPickVialButton"));
                 Assert.False(Enabled(screen, "mPutVialButton"));
             });
@@ -86,7 +86,7 @@ namespace InstrDiag.Tests.Samplers
         /// <summary>The operator keeps the stored alignment when the tool asks whether to reset it.</summary>
         private static Tuple<string, Action> KeepTheAlignment()
         {
-            return Tuple.Create<string, Action>("GAMessage Shall The Alignment Setting Be Reset",
+            return Tuple.Create<string, Action>("Do you want to reset the alignment to the factory default?",
                 () => All(Application.OpenForms.OfType<UIMessageDialog>().Single()).OfType<Button>().Single(b => b.Name == "btnRight").PerformClick());
         }
 

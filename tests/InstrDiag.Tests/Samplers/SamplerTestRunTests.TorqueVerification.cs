@@ -66,9 +66,9 @@ namespace InstrDiag.Tests.Samplers
             Assert.Equal(new[] { "THRM:PWR?", "THRM:PWR 0", "THRM:PWR 1" }, vialSampler.Received.Where(c => c.StartsWith("THRM:")).ToArray());
             // X right and left, Z down and up, theta clockwise and back, the gripper open and closed:
             // the stand-in's torque grows with the distance moved, Z up and the gripper opening need more
-            TABLE table = result.TABLES.Single(t => t.TABLETITLE == "Torque Values Table Name");
+            TABLE table = result.TABLES.Single(t => t.TABLETITLE == "Torque values");
             Assert.Equal(new[] { "40", "-40", "-40", "52", "26", "-26", "-51", "21" }, table.ROWS.Select(r => r.CELL[2].CELLVAL.Trim()).ToArray());
-            Assert.Equal("4.00", result.NAMEDVALUES.Single(v => v.NAME == "Vial Temperature Before Measurement").NAMEDVALUE_VALUE);
+            Assert.Equal("4.00", result.NAMEDVALUES.Single(v => v.NAME == "Vial temperature before the measurement").NAMEDVALUE_VALUE);
             // a full run homes the transport at its end
             Assert.Equal(0, vialSampler.DrivePosition(0));
         }
@@ -82,7 +82,7 @@ namespace InstrDiag.Tests.Samplers
 
             // the gripper's move ends with the drive's exception event: no value is shown and the transport is not homed
             Assert.Equal("Error: Transport movement exception (34216)", status);
-            Assert.Empty(result.TABLES.Single(t => t.TABLETITLE == "Torque Values Table Name").ROWS);
+            Assert.Empty(result.TABLES.Single(t => t.TABLETITLE == "Torque values").ROWS);
             Assert.Equal(50000, vialSampler.DrivePosition(0));
             Assert.DoesNotContain(vialSampler.Received, c => c.StartsWith("MONA:TRQ? 3"));
             // without a cooler only the board temperature is read
@@ -103,7 +103,7 @@ namespace InstrDiag.Tests.Samplers
 
             Assert.Equal(Color.Red, statusBox);
             Assert.NotEmpty(status);
-            Assert.Empty(result.TABLES.Single(t => t.TABLETITLE == "Torque Values Table Name").ROWS);
+            Assert.Empty(result.TABLES.Single(t => t.TABLETITLE == "Torque values").ROWS);
             Assert.DoesNotContain(vialSampler.Received, c => c.StartsWith("~ALS") || c == "HOME" || c.StartsWith("MONA"));
         }
     }

@@ -464,7 +464,7 @@ namespace InstrDiag.Tests.Samplers
             Assert.Equal(new double[4], multisampler.Axes);
             // auto referencing (with the wash port): the offsets it stored, read back from the sampler
             Assert.Contains("SAMPLER:AUTOREF 1", multisampler.Received);
-            Assert.Equal("Friction Test Evaluation Passed", value("Evaluation state auto ref"));
+            Assert.Equal("Passed", value("Evaluation state auto ref"));
             Assert.Equal(0.12, double.Parse(value("Ref pin x"), System.Globalization.CultureInfo.InvariantCulture), 3);
             Assert.Equal(0.15, double.Parse(value("Needle park offset y right"), System.Globalization.CultureInfo.InvariantCulture), 3);
             Assert.Equal(-150.88, double.Parse(value("Rphp x left"), System.Globalization.CultureInfo.InvariantCulture), 3);
@@ -472,8 +472,8 @@ namespace InstrDiag.Tests.Samplers
             // friction: each move over the whole travel, the motor's current signed as it turns (Z 180 mA, belts
             // 260 mA), one table row per 10 mm slice; each axis reached the end of its travel
             Assert.Contains("TRANS:~MOVE:ABS -300,0,0,0", multisampler.Received);
-            Assert.Equal("Friction Test Evaluation Passed", value("Evaluation state friction"));
-            Assert.Equal("Friction Test Evaluation Passed", value("Evaluation state drive range"));
+            Assert.Equal("Passed", value("Evaluation state friction"));
+            Assert.Equal("Passed", value("Evaluation state drive range"));
             Func<string, double> number = name => double.Parse(value(name), System.Globalization.CultureInfo.InvariantCulture);
             Assert.Equal(-180, number("Z1_DownBoth"), 1);
             Assert.Equal(180, number("Z2_UpSingle"), 1);
@@ -496,16 +496,16 @@ namespace InstrDiag.Tests.Samplers
                 () => All(Application.OpenForms.Cast<Form>().Single(f => f.GetType().Name == "HoudiniFrictionTestConfirmationForm")).OfType<Button>().Single(b => b.Name == "OKButton").PerformClick()));
 
             Assert.Equal(TESTSTATUS.Failed, result.TESTSTATUS);
-            Assert.Equal("Friction Test Comment Evaluation Failed", result.COMMENT);
+            Assert.Equal("The evaluation of the test failed.", result.COMMENT);
             Func<string, NAMEDVALUE> named = name => result.NAMEDVALUES.Single(v => v.NAME == name);
-            Assert.Equal("Friction Test Evaluation Failed", named("Evaluation state friction").NAMEDVALUE_VALUE);
+            Assert.Equal("Failed", named("Evaluation state friction").NAMEDVALUE_VALUE);
             Assert.False(named("Z1_DownSingle").ISVALID);
             Assert.True(named("Z2_DownSingle").ISVALID);
-            Assert.Contains("Friction Test Comment Z1 Evaluation Failed", named("Evaluation result friction").NAMEDVALUE_VALUE);
+            Assert.Contains("The evaluation of the Z1 axis failed.", named("Evaluation result friction").NAMEDVALUE_VALUE);
             Assert.DoesNotContain("Z2", named("Evaluation result friction").NAMEDVALUE_VALUE);
-            Assert.Contains("Friction Test Well Known Reasons Spindle", named("Well known error hint").NAMEDVALUE_VALUE);
+            Assert.Contains("The spindle of the Z axis is stiff or dirty.", named("Well known error hint").NAMEDVALUE_VALUE);
             // the move ranges keep their limits
-            Assert.Equal("Friction Test Evaluation Passed", named("Evaluation state drive range").NAMEDVALUE_VALUE);
+            Assert.Equal("Passed", named("Evaluation state drive range").NAMEDVALUE_VALUE);
         }
 
         [Fact]
@@ -518,7 +518,7 @@ namespace InstrDiag.Tests.Samplers
             RESULT result = RunSampleHandlerFunctionTest(true);
 
             Assert.Equal(TESTSTATUS.Done, result.TESTSTATUS);
-            Assert.Equal("Friction Test Comment Evaluation Failed", result.COMMENT);
+            Assert.Equal("The evaluation of the test failed.", result.COMMENT);
             Assert.StartsWith("The encoders of these drives are faulty: ", result.NAMEDVALUES.Single(v => v.NAME == "Evaluation result drive encoders").NAMEDVALUE_VALUE);
             Assert.Contains("DRIVE:~ENCE:RSET 0", multisampler.Received);
         }
@@ -747,7 +747,7 @@ namespace InstrDiag.Tests.Samplers
                         kind = All(Dialog()).OfType<Agilent.LabDeviceToolkit.LC.Samplers.HathiAutoReferencingConfigUI>().Single().CalibrationKind;
                         ((Button)Dialog().AcceptButton).PerformClick();
                     }),
-                    Tuple.Create<string, Action>("Auto Ref Hint", () => Dialog().DialogResult = DialogResult.OK),
+                    Tuple.Create<string, Action>("The arm adjustment runs an auto referencing", () => Dialog().DialogResult = DialogResult.OK),
                     // the existing washers are removed
                     Tuple.Create<string, Action>("HathiArmAdjustmentPreparationForm", () => Dialog().DialogResult = DialogResult.Yes),
                     Tuple.Create<string, Action>("HathiArmAdjustmenDialog", () =>
@@ -755,7 +755,7 @@ namespace InstrDiag.Tests.Samplers
                         washers = string.Join(" ", All(Dialog()).OfType<Label>().Where(l => l.Visible).Select(l => l.Text));
                         Dialog().DialogResult = DialogResult.OK;
                     }),
-                    Tuple.Create<string, Action>("Auto Ref Reminder", () => Dialog().DialogResult = DialogResult.OK));
+                    Tuple.Create<string, Action>("Run a complete auto referencing after the arm adjustment", () => Dialog().DialogResult = DialogResult.OK));
             }
             finally
             {
@@ -827,8 +827,8 @@ namespace InstrDiag.Tests.Samplers
             Assert.Equal(-1.5, collector.StoredOffsetY);
             Assert.False(collector.RobotServiceMode);
             // the result tells the calibration's state before (nothing measured) and after
-            Assert.Equal("[DRAWER1,NOT MEASURED]\n[DRAWER2,NOT MEASURED]\n[DRAWER3,NOT MEASURED]", result.NAMEDVALUES.Single(v => v.NAME == "Hathi Auto Ref Res Val Calib State Before").NAMEDVALUE_VALUE);
-            Assert.Equal("[DRAWER1,MEASURED]\n[DRAWER2,MEASURED]\n[DRAWER3,MEASURED]", result.NAMEDVALUES.Single(v => v.NAME == "Hathi Auto Ref Res Val Calib State After").NAMEDVALUE_VALUE);
+            Assert.Equal("[DRAWER1,NOT MEASURED]\n[DRAWER2,NOT MEASURED]\n[DRAWER3,NOT MEASURED]", result.NAMEDVALUES.Single(v => v.NAME == "Calibration state before the calibration").NAMEDVALUE_VALUE);
+            Assert.Equal("[DRAWER1,MEASURED]\n[DRAWER2,MEASURED]\n[DRAWER3,MEASURED]", result.NAMEDVALUES.Single(v => v.NAME == "Calibration state after the calibration").NAMEDVALUE_VALUE);
         }
 
         [Fact]
@@ -848,7 +848,7 @@ namespace InstrDiag.Tests.Samplers
                     TestSetRunTests.WaitFor(() => warned, 30);
                     TestSetRunTests.WaitFor(() => !(shown = All(form).OfType<Agilent.LabDeviceToolkit.LC.Samplers.HathiAutoReferencingUI>().Single().Visible), 10);
                 },
-                    Tuple.Create<string, Action>("FSEOnly Warning", () =>
+                    Tuple.Create<string, Action>("Only a service engineer may run this procedure on this module.", () =>
                     {
                         warned = true;
                         Dialog().DialogResult = DialogResult.OK;
@@ -920,7 +920,7 @@ namespace InstrDiag.Tests.Samplers
                 Button reset = All(screen).OfType<Button>().Single(b => b.Name == "mResetButton");
                 TestSetRunTests.WaitFor(() => reset.Enabled, 10);
                 reset.PerformClick();
-                Assert.Equal("Status Ready", All(screen).Single(t => t.Name == "mStatusTextBox").Text);
+                Assert.Equal("Ready", All(screen).Single(t => t.Name == "mStatusTextBox").Text);
             });
 
             Assert.Contains("RSET", sampler.Received);
@@ -1128,7 +1128,7 @@ namespace InstrDiag.Tests.Samplers
                         button("OpenSidedoorButton").PerformClick();
                         Assert.True(aiSampler.SideDoorOpen);
                         Assert.True(button("CloseSidedoorButton").Enabled);
-                        Assert.Equal("Status Ready", All(screen).OfType<TextBox>().Single(t => t.Name == "mStatusTextBox").Text);
+                        Assert.Equal("Ready", All(screen).OfType<TextBox>().Single(t => t.Name == "mStatusTextBox").Text);
                     });
                 }
                 finally
