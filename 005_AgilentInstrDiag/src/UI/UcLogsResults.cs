@@ -786,6 +786,8 @@ namespace Agilent.InstrDiag.UI
 
                 if (data != null)
                 {
+                    // The devices and their results come from the device files beside the data file.
+                    data.Instruments.ForEach(instr => instr.LoadDevices());
                     this.mDataSource = data;
                     this.reviewExternalData = true;
                     this.cbSystemGroup.Visible = false;

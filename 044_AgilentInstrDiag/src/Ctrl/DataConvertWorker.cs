@@ -242,7 +242,14 @@ namespace Agilent.InstrDiag.Ctrl
                 }
             }
 
-            // Write the filtered results into temp folder
+            // Write the filtered results into temp folder: the devices with their results, then the data file
+            foreach (InstrumentType filterInstr in filterAppData.Instruments)
+            {
+                foreach (ILabDevice filterDev in filterInstr.InstrDevList)
+                {
+                    FileController.Instance.SaveDevice(filterInstr, filterDev);
+                }
+            }
             filterAppData.FileWriteTo(filterAppData.DataPath, "AgiInstrDiag.Data2.xml");
 
             // copy the files from temp folder into the zip file

@@ -19,7 +19,8 @@ namespace InstrDiag.Tests.Core
 {
     /// <summary>
     /// The bridge (part 002) runs a diagnostic procedure of an add-on through the toolkit's test
-    /// runner on a driver connected to the LC module stand-in, and the review shows its result file.
+    /// runner on a driver connected to the LC module stand-in, and the review shows its result file
+    /// with its signals.
     /// </summary>
     [Collection("LICOP stand-in")]
     public class LdtBridgeTests : StandInTest
@@ -38,6 +39,7 @@ namespace Procedures
             TestAutomation.Started += (s, e) =>
             {
                 TestResult.NAMEDVALUES.Add(""Leak rate"", ""0.2"", ""ul/min"", true);
+                TestResult.SIGNALCOLLECTIONS.Add(""Pressure"", ""Time [s]"", ""Pressure [bar]"").AddSignal(""Pump pressure"", System.Drawing.Color.Blue).AddDataPointsY(new[] { 400.0, 399.8, 399.7 });
                 AddLogLine(""leak rate within limit"", LOG_CATEGORY.LogMessage);
                 TestAutomation.Finish(TESTSTATUS.Passed);
             };
@@ -156,6 +158,10 @@ namespace Procedures
                     Assert.Contains("Leak test", review.Text);
                     Assert.True(ShellKit.All<UIXMLResultView>(review).Single().Visible);
                     Assert.Contains("Leak rate", ShellKit.All<DataGridView>(review).SelectMany(g => g.Rows.Cast<DataGridViewRow>()).SelectMany(r => r.Cells.Cast<DataGridViewCell>()).Select(c => Convert.ToString(c.Value)));
+                    // The signal tab draws the recorded pressure.
+                    ZedGraph.ZedGraphControl graph = ShellKit.All<ZedGraph.ZedGraphControl>(review).Single();
+                    Assert.Equal("Pressure", graph.GraphPane.Title.Text);
+                    Assert.Equal(new[] { 400.0, 399.8, 399.7 }, Enumerable.Range(0, 3).Select(i => graph.GraphPane.CurveList.Single()[i].Y));
                 }
             });
         }

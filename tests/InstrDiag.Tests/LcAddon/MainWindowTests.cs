@@ -24,7 +24,8 @@ namespace InstrDiag.Tests.LcAddon
 {
     /// <summary>
     /// The LC add-on as a user reaches it: loaded by the program from its folder, an LC system
-    /// added and connected in the main window, its procedures and its firmware update there.
+    /// added and connected in the main window, its procedures and its firmware update there, the
+    /// run's entry in the logs, exported and loaded again.
     /// </summary>
     [Collection(AppDataCollection.Name)]
     public class MainWindowTests : IDisposable
@@ -124,6 +125,16 @@ namespace InstrDiag.Tests.LcAddon
                     Assert.True(ShellKit.Field<Button>(execution, "btnPrint").Enabled);
                     stop.PerformClick();
                     Assert.Same(diagnostics, form.CurrentScreen);
+
+                    // Logs & results: the run's entry, exported with its module into a zip that loads with it.
+                    ShellKit.Navigate(form, typeof(UcLogsResults));
+                    LogGridView grid = ShellKit.Field<LogGridView>(form.CurrentScreen, "mLogView");
+                    ShellKit.Pump(() => grid.Data.Any(r => r.Title == "Module information"));
+                    string zip = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "bench-" + Guid.NewGuid().ToString("N") + ".zip");
+                    ShellKit.WithFileDialog(() => ShellKit.Field<Button>(form.CurrentScreen, "btnExport").PerformClick(), zip);
+                    ShellKit.WithFileDialog(() => ShellKit.Field<Button>(form.CurrentScreen, "btnLoad").PerformClick(), zip);
+                    Assert.Contains(grid.Data, r => r.Title == "Module information" && r.DeviceType == "G1315D");
+                    System.IO.File.Delete(zip);
                 }
             }
             finally

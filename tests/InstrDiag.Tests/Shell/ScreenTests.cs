@@ -223,6 +223,9 @@ namespace InstrDiag.Tests.Shell
                 new Agilent.LabDeviceToolkit.Xml.TESTSET { Items = new object[] { new Agilent.LabDeviceToolkit.Xml.TEST { NAME = "Pressure Test", RESULTS = new[] { new Agilent.LabDeviceToolkit.Xml.RESULT { TESTSTATUS = Agilent.LabDeviceToolkit.Xml.TESTSTATUS.Passed, TESTSTARTTIME = DateTime.Now.AddDays(-3), TESTSTOPTIME = DateTime.Now.AddDays(-3).AddMinutes(5) } } } } }.SerializeToXMLFile(AppSet.Settings.LrsPath, lrs);
                 module.AddResult(new LogResult { Title = "Pressure Test", LogType = "Result", Result = "Passed", FilePath = lrs, TimeStamp = DateTime.Now.AddDays(-3), DeviceType = module.Type, DeviceSerial = module.Serial });
 
+                // The overview's Add button holds the focus, as after the program's start.
+                form.Activate();
+                ShellKit.Field<Control>(form.CurrentScreen, "btnAdd").Focus();
                 ShellKit.Navigate(form, typeof(UcLogsResults));
                 UcLogsResults logs = (UcLogsResults)form.CurrentScreen;
                 LogGridView grid = ShellKit.Field<LogGridView>(logs, "mLogView");
@@ -231,20 +234,10 @@ namespace InstrDiag.Tests.Shell
                 Assert.Empty(grid.Data);
                 ShellKit.Field<ListBox>(logs, "lbTime").SelectedIndex = 0; // all
 
-                ShellKit.WithDialog<AddLog>(() => ShellKit.Field<Button>(logs, "btnAddLog").PerformClick(), dialog =>
-                {
-                    ShellKit.Field<TextBox>(dialog, "tbLogText").Text = "Seals replaced";
-                    ShellKit.Field<Button>(dialog, "btnOK").PerformClick();
-                });
-                Assert.Contains(module.Results, r => r.Title == "Seals replaced");
-
-                // The user clicks the result in the grid (a choice counts while the grid has the focus).
-                DataGridView rows = ShellKit.All<DataGridView>(grid).Single(g => g.Rows.Cast<DataGridViewRow>().Any(r => ((ILogResult)r.Tag).FilePath == lrs));
-                form.Activate();
-                rows.Focus();
-                ShellKit.Pump(() => rows.Focused);
-                rows.ClearSelection();
-                rows.Rows.Cast<DataGridViewRow>().Single(r => ((ILogResult)r.Tag).FilePath == lrs).Selected = true;
+                // The user clicks the result, the list's only row.
+                DataGridView rows = ShellKit.All<DataGridView>(grid).Single();
+                Rectangle row = rows.GetRowDisplayRectangle(0, true);
+                ShellKit.ClickAt(rows, new Point(row.X + row.Width / 2, row.Y + row.Height / 2));
                 Assert.True(ShellKit.Field<Button>(logs, "btnPrint").Enabled);
                 ShellKit.Field<Button>(logs, "btnPrint").PerformClick();
                 Assert.Single(ShellKit.All<Agilent.InstrDiag.Reporting.LrsReportViewer>(form));
@@ -252,6 +245,13 @@ namespace InstrDiag.Tests.Shell
                 Assert.IsType<UcLDTReview>(form.CurrentScreen);
                 form.HideLDT();
                 Assert.IsType<UcLogsResults>(form.CurrentScreen);
+
+                ShellKit.WithDialog<AddLog>(() => ShellKit.Field<Button>(logs, "btnAddLog").PerformClick(), dialog =>
+                {
+                    ShellKit.Field<TextBox>(dialog, "tbLogText").Text = "Seals replaced";
+                    ShellKit.Field<Button>(dialog, "btnOK").PerformClick();
+                });
+                Assert.Contains(module.Results, r => r.Title == "Seals replaced");
             }
             finally
             {

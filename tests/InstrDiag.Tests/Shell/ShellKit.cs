@@ -162,6 +162,18 @@ namespace InstrDiag.Tests.Shell
             Application.DoEvents();
         }
 
+        /// <summary>
+        /// A left mouse click at the point (in the control) as the window system hands it to the control.
+        /// </summary>
+        public static void ClickAt(Control control, Point point)
+        {
+            MethodInfo wndProc = typeof(Control).GetMethod("WndProc", BindingFlags.NonPublic | BindingFlags.Instance);
+            IntPtr position = (IntPtr)((point.Y << 16) | point.X);
+            wndProc.Invoke(control, new object[] { Message.Create(control.Handle, 0x0201, (IntPtr)1, position) }); // WM_LBUTTONDOWN
+            wndProc.Invoke(control, new object[] { Message.Create(control.Handle, 0x0202, IntPtr.Zero, position) }); // WM_LBUTTONUP
+            Application.DoEvents();
+        }
+
         public static void Navigate(DaidalosMainForm form, Type screen)
         {
             Click(All<NavLink>(form).First(l => l.ScreenType == screen));

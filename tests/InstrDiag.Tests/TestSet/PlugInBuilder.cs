@@ -27,7 +27,7 @@ namespace InstrDiag.Tests.TestSet
                 OutputAssembly = Path.Combine(folder, dllName),
                 GenerateInMemory = false,
             };
-            parameters.ReferencedAssemblies.AddRange(new[] { "System.dll", "System.Core.dll", "System.Xml.dll", "System.Windows.Forms.dll", toolkit });
+            parameters.ReferencedAssemblies.AddRange(new[] { "System.dll", "System.Core.dll", "System.Xml.dll", "System.Windows.Forms.dll", "System.Drawing.dll", toolkit });
             CompilerResults results = new CSharpCodeProvider().CompileAssemblyFromSource(parameters, source);
             if (results.Errors.HasErrors)
                 throw new InvalidOperationException(string.Join(Environment.NewLine, results.Errors.Cast<CompilerError>().Select(e => e.ToString())));
