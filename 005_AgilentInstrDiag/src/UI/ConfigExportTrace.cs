@@ -774,6 +774,10 @@ namespace Agilent.InstrDiag.UI
                 errorMessage = uax.Message;
                 return false;
             }
+            catch (PlatformNotSupportedException)
+            {
+                // Mono reads no access lists; the write check below decides.
+            }
             // check write access
             var tmpName = Guid.NewGuid().ToString("D").ToUpper();
             var tmpPath = System.IO.Path.Combine(path, tmpName);

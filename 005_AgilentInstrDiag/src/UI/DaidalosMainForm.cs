@@ -599,7 +599,7 @@ namespace Agilent.InstrDiag.UI
             panelNav.Controls.Add(navLabAdvisor);
 
             panelHeader = new Panel { Dock = DockStyle.Top, Height = 40, BackColor = VisualStyle.InfoPanel.ColBack, ForeColor = VisualStyle.InfoPanel.ColText };
-            lblHeadline = new Label { Dock = DockStyle.Fill, TextAlign = ContentAlignment.MiddleLeft, Font = new Font(Font.FontFamily, 12f, FontStyle.Bold) };
+            lblHeadline = new Label { Dock = DockStyle.Fill, TextAlign = ContentAlignment.MiddleLeft, UseMnemonic = false, Font = new Font(Font.FontFamily, 12f, FontStyle.Bold) };
             btnBack = new Button { Dock = DockStyle.Left, Width = 70, Text = Properties.Resources.btnBack, FlatStyle = FlatStyle.Flat };
             btnBack.Click += BtnBack_Click;
             btnHelp = new Button { Dock = DockStyle.Right, Width = 40, Image = Properties.Resources.Help_24, FlatStyle = FlatStyle.Flat };

@@ -14,10 +14,10 @@ namespace Agilent.InstrDiag.UI
     /// </summary>
     public class InstrumentProperties : UserControl
     {
-        private readonly TextBox tbName = new TextBox { Location = new Point(90, 4), Width = 200, Name = "tbName" };
-        private readonly ComboBox cbType = new ComboBox { Location = new Point(90, 32), Width = 200, DropDownStyle = ComboBoxStyle.DropDownList, Name = "cbType" };
-        private readonly ComboBox cbAddress = new ComboBox { Location = new Point(90, 60), Width = 200, Name = "cbAddress" };
-        private readonly Button btnRemove = new Button { Location = new Point(300, 4), Width = 80, Text = Props.Resources.RemoveInstrument };
+        private readonly TextBox tbName = new TextBox { Location = new Point(120, 4), Width = 200, Name = "tbName" };
+        private readonly ComboBox cbType = new ComboBox { Location = new Point(120, 32), Width = 200, DropDownStyle = ComboBoxStyle.DropDownList, Name = "cbType" };
+        private readonly ComboBox cbAddress = new ComboBox { Location = new Point(120, 60), Width = 200, Name = "cbAddress" };
+        private readonly Button btnRemove = new Button { Location = new Point(330, 4), Width = 80, Text = Props.Resources.RemoveInstrument };
         private readonly ErrorProvider error = new ErrorProvider();
 
         /// <summary>
@@ -29,7 +29,7 @@ namespace Agilent.InstrDiag.UI
 
         public InstrumentProperties()
         {
-            Size = new Size(400, 90);
+            Size = new Size(420, 90);
             Controls.Add(new Label { Text = "Name", Location = new Point(4, 8), AutoSize = true });
             Controls.Add(new Label { Text = "Type", Location = new Point(4, 36), AutoSize = true });
             Controls.Add(new Label { Text = Resources.Strings.ConnectionAddress, Location = new Point(4, 64), AutoSize = true });

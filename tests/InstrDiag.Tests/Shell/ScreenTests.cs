@@ -404,6 +404,26 @@ namespace InstrDiag.Tests.Shell
         }
 
         [Fact]
+        public void ExportTraceKeepsTheSavedTargetFolderThatExists()
+        {
+            DaidalosMainForm form = ShellKit.Open();
+            string folder = Path.Combine(Path.GetTempPath(), "trace-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            try
+            {
+                AddConnectedSystem("Trace LC");
+                new ExportTraceConfiguration { TargetDirectory = folder }.SetUserSettings();
+                ConfigExportTraceDialog dialog = form.ShowExportTrace();
+                Assert.Equal(folder, dialog.Control.Configuration.TargetDirectory);
+            }
+            finally
+            {
+                ShellKit.Close(form);
+                Directory.Delete(folder, true);
+            }
+        }
+
+        [Fact]
         public void ExportTraceWritesTheZipWithTheSystemReportAndSystemInformation()
         {
             DaidalosMainForm form = ShellKit.Open();
