@@ -299,6 +299,9 @@ namespace InstrDiag.Tests.Shell
                 ILabSystem system = AddConnectedSystem("Firmware LC");
                 ShellKit.Navigate(form, typeof(UcFWUpdate));
                 FWUHeader header = ShellKit.All<FWUHeader>(form.CurrentScreen).Single(h => h.HeaderName == "Firmware LC stack");
+                // The screen's header labels lie on its header bar, not over the instruments' rows.
+                Control tree = ShellKit.Field<CustomUCTree>(form.CurrentScreen, "ctInstruments");
+                Assert.All(ShellKit.All<TransparentLabel>(form.CurrentScreen), l => Assert.False(l.RectangleToScreen(l.ClientRectangle).IntersectsWith(tree.RectangleToScreen(tree.ClientRectangle))));
 
                 // Connecting for the update frees the instrument from the program's own connection
                 // and connects the add-on's update panel, which gets the firmware folder.
