@@ -391,7 +391,9 @@ namespace Agilent.InstrDiag.UI
         // if system status is changed, check if it's laag and we are still in UCScreen. Break connection if yes. 
         case "SysStatus":
           var sys = sender as ILabSystem;
-          if (sys.SysStatus == Status.Offline)
+          // The main window keeps this screen while another is shown (the firmware screen takes
+          // the system offline itself): only this screen or the run it started reacts.
+          if (sys.SysStatus == Status.Offline && (mApp.CurrentScreen == this || mApp.CurrentScreen is UcLDTExecution))
           {
             mApp.ShowScreen(typeof(UcLaaG));
             mApp.SetNavigation(true);

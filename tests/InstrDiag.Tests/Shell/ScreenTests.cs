@@ -297,6 +297,8 @@ namespace InstrDiag.Tests.Shell
             try
             {
                 ILabSystem system = AddConnectedSystem("Firmware LC");
+                // The diagnostics screen, seen before, stays with the window.
+                ShellKit.Navigate(form, typeof(UcDiagnostic));
                 ShellKit.Navigate(form, typeof(UcFWUpdate));
                 FWUHeader header = ShellKit.All<FWUHeader>(form.CurrentScreen).Single(h => h.HeaderName == "Firmware LC stack");
 
@@ -307,6 +309,10 @@ namespace InstrDiag.Tests.Shell
                 Assert.True(panel.IsConnected);
                 Assert.Equal(AppSet.Settings.FWUpdatePath, panel.FirmwarePath);
                 ShellKit.Pump(() => system.SysInstruments.Single().InstrStatus == Status.Offline);
+                // That the system went offline for the update neither leaves the firmware screen nor tells of an aborted diagnostic.
+                Application.DoEvents();
+                Assert.IsType<UcFWUpdate>(form.CurrentScreen);
+                Assert.DoesNotContain("aborted", ShellKit.AllText(form));
             }
             finally
             {
