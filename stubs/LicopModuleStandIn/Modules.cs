@@ -69,7 +69,8 @@ namespace LicopModuleStandIn
 
     /// <summary>
     /// Sampler: VOL (µl) is set and read back; INJ injects once it is initialized (INIT), counts
-    /// the injection and reports feedback event 601 with the injection count.
+    /// the injection and reports feedback event 601 with the injection count; MONA:DOOR? (1: its
+    /// front door is closed; nobody opens it here).
     /// </summary>
     public sealed class SamplerModule : StandInModule
     {
@@ -88,6 +89,7 @@ namespace LicopModuleStandIn
             {
                 case "VOL": Volume = Number(argument, 0.1, 100); return "";
                 case "VOL?": return Volume.ToString("0.0", Invariant);
+                case "MONA:DOOR?": return "1";
                 case "INJ":
                     if (NotReadyBits != 0)
                         throw new InvalidOperationException();

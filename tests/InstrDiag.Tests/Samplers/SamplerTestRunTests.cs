@@ -226,6 +226,25 @@ namespace InstrDiag.Tests.Samplers
         }
 
         [Fact]
+        public void InjectorDoorTestOnTheStandInsDefaultSamplerWaitsForTheDoorItsSensorShowsClosed()
+        {
+            // The default stand-in's sampler of the same type, whose door nobody opens: the test
+            // starts, asks for the door and gives up after its wait.
+            using (var defaultStandIn = new StandInServer(IPAddress.Loopback, 0, 0))
+            {
+                defaultStandIn.Start();
+                var defaultDriver = new IxteVexDevDrv { Connection = new AgilentNETLICOPConnector { Address = "127.0.0.1:" + defaultStandIn.Port } };
+                Assert.True(defaultDriver.Connection.Connect());
+                string folder = PlugInBuilder.NewFolder();
+                RESULT result = Run(defaultDriver, SamplerTest("InjectorDoorTest", Sampler, folder), folder, null);
+                defaultDriver.Connection.Disconnect();
+
+                Assert.Equal(TESTSTATUS.AbortedbyUser, result.TESTSTATUS);
+                Assert.StartsWith("Timeout occured.", result.COMMENT);
+            }
+        }
+
+        [Fact]
         public void TorqueTestMovesEachAxisAndRecordsItsTorque()
         {
             string folder = PlugInBuilder.NewFolder();
