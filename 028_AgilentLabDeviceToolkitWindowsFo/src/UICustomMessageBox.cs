@@ -23,8 +23,6 @@ namespace Agilent.LabDeviceToolkit.Windows.Forms
             MaximizeBox = false;
             MinimizeBox = false;
             ShowInTaskbar = false;
-            AutoSize = true;
-            AutoSizeMode = AutoSizeMode.GrowOnly;
             Padding = new Padding(10);
             ClientSize = new Size(420, 200);
 
@@ -62,6 +60,18 @@ namespace Agilent.LabDeviceToolkit.Windows.Forms
             Controls.Add(buttons);
             AcceptButton = mOkButton;
             ResumeLayout(false);
+        }
+
+        /// <summary>
+        /// Grows the box to what its note, area and buttons ask for (a form that sizes itself lays
+        /// out no docked control under Mono).
+        /// </summary>
+        protected override void OnLoad(System.EventArgs e)
+        {
+            Size area = mCustomizableArea.GetPreferredSize(Size.Empty);
+            int height = mNoteLabel.GetPreferredSize(Size.Empty).Height + area.Height + mOkButton.Parent.GetPreferredSize(Size.Empty).Height;
+            ClientSize = new Size(System.Math.Max(ClientSize.Width, area.Width + Padding.Horizontal), System.Math.Max(ClientSize.Height, height + Padding.Vertical));
+            base.OnLoad(e);
         }
 
         /// <summary>

@@ -270,6 +270,30 @@ namespace InstrDiag.Tests.Controls
         }
 
         [Fact]
+        public void UIChecklistMessageBox_ShowsNoteBoxAndOkOneBelowTheOtherInsideTheBox()
+        {
+            var box = UIChecklistMessageBox.CreateInLDTStyle();
+            box.Note = "Error";
+            box.CheckBoxMinWidth = 500;
+            var item = box.AddCheckBox("Insert a pressure test chip and connect the nano pump to the Chip Cube, then confirm.");
+            Rectangle note = Rectangle.Empty, check = Rectangle.Empty, ok = Rectangle.Empty, client = Rectangle.Empty;
+            Func<Control, Rectangle> inBox = c => new Rectangle(box.PointToClient(c.PointToScreen(Point.Empty)), c.Size);
+
+            ShowModal(box, () =>
+            {
+                note = inBox(All<Label>(box).Single(l => l.Text == "Error"));
+                check = inBox(item);
+                ok = inBox(box.OkButton);
+                client = box.ClientRectangle;
+                item.Checked = true;
+                box.OkButton.PerformClick();
+            });
+
+            Assert.True(note.Bottom <= check.Top && check.Bottom <= ok.Top, note + " " + check + " " + ok);
+            Assert.True(client.Contains(check) && client.Contains(ok), client + " " + check + " " + ok);
+        }
+
+        [Fact]
         public void UICustomMessageBox_HoldsCallerControlsAndSkips()
         {
             var box = new UICustomMessageBox { Text = "Module", Note = "Select the module", SkipButtonVisible = true };
