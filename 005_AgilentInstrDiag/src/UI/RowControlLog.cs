@@ -208,6 +208,12 @@ namespace Agilent.InstrDiag.UI
                     cmExport.Show(this.PointToScreen(new System.Drawing.Point(e.X + width, e.Y + e.RowIndex * dgvLogs.RowTemplate.Height)));
                 }
             }
+            else if (e.RowIndex >= 0 && mLogSelected != null)
+            {
+                // A click on a row that the grid shows selected already (Mono's grid selects the
+                // first row once it is shown) changes no selection, so it is passed on here.
+                mLogSelected(this, dgvLogs.Rows[e.RowIndex].Tag as ILogResult);
+            }
         }
 
         private void ExportLog_Click(object sender, EventArgs e)
