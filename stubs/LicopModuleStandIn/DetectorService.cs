@@ -337,7 +337,7 @@ namespace LicopModuleStandIn
                 case "SCAN":
                     if (IsVwd)
                     {
-                        double[] range = argument.Split(',').Select(v => Number(v.Trim(), 0, 950)).ToArray();
+                        double[] range = argument.Split(',').Select(v => Number(v.Trim(), 0, 600)).ToArray();
                         mScanFrom = range[1];
                         mScanTo = range[2];
                         mScanStep = Math.Max(1, range[3]);

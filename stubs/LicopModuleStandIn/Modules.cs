@@ -126,6 +126,9 @@ namespace LicopModuleStandIn
             Counters["D_TI"] = 0;
             Counters["D_SW"] = 0;
             SetNotReady(LampOff, true);
+            // A variable wavelength detector's grating scans 190..600 nm.
+            if (IsVwd)
+                mScanTo = 600;
         }
 
         public bool LampOn { get; private set; }

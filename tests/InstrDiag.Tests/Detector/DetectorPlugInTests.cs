@@ -253,6 +253,17 @@ namespace InstrDiag.Tests.Detector
         }
 
         [Fact]
+        public void SpectralScanOpensTheVariableWavelengthScreenOnItsRange()
+        {
+            decimal to = 0;
+            Run("_SpectralScan", vwd, form =>
+                to = Field<NumericUpDown>(AllControls(form).First(c => c.GetType().Name == "SpectralScanUIG1314A"), "npWLto").Value,
+                "SpectralScanUIG1314A");
+
+            Assert.Equal(600m, to);
+        }
+
+        [Fact]
         public void RidToolsShowTheOpticalBalanceAndSwitchTheRecycleValve()
         {
             string balance = null;
