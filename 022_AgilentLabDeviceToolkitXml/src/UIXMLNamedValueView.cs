@@ -51,15 +51,22 @@ namespace Agilent.LabDeviceToolkit.Xml
             // the tag.
             namedValueDT.Columns.Add(Strings.Value, typeof(CellData));
             namedValueDT.Columns.Add("Tag", typeof(object));
+            // The grid generates its columns anew on each binding (Mono does so again when its
+            // handle is created), so their setup is made after every binding.
+            gridNamedValues.DataBindingComplete += gridNamedValues_DataBindingComplete;
             gridNamedValues.DataSource = namedValueDT;
-            gridNamedValues.Columns[0].MinimumWidth = MinWidthColumn1;
-            gridNamedValues.Columns[1].MinimumWidth = MinWidthColumn2;
 
             gridNamedValues.AutoSizeRowsMode = DataGridViewAutoSizeRowsMode.AllCells;
+            gridNamedValues.CellFormatting += gridNamedValues_CellFormatting;
+        }
+
+        void gridNamedValues_DataBindingComplete(object sender, DataGridViewBindingCompleteEventArgs e)
+        {
+            gridNamedValues.Columns[0].MinimumWidth = MinWidthColumn1;
+            gridNamedValues.Columns[1].MinimumWidth = MinWidthColumn2;
             // The value column takes the remaining width, and the name column keeps at least its
             // minimum width.
             gridNamedValues.Columns[1].AutoSizeMode = DataGridViewAutoSizeColumnMode.Fill;
-            gridNamedValues.CellFormatting += gridNamedValues_CellFormatting;
             // Column 2 holds the owning NAMEDVALUE for limit rows and stays hidden.
             gridNamedValues.Columns[2].Visible = false;
         }

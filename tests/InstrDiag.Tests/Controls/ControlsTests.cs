@@ -283,5 +283,21 @@ namespace InstrDiag.Tests.Controls
             Assert.Equal(DialogResult.Ignore, result);
             Assert.Same(box, info.FindForm());
         }
+
+        [Fact]
+        public void UIXMLNamedValueView_ShownKeepsItsTagColumnHiddenAndItsNamesWide()
+        {
+            var view = new Agilent.LabDeviceToolkit.Xml.UIXMLNamedValueView { Dock = DockStyle.Fill };
+            using (Host(view))
+            {
+                view.NamedValueAdded(new Agilent.LabDeviceToolkit.Xml.NAMEDVALUE { NAME = "Ambient pressure", NAMEDVALUE_VALUE = "740", NAMEDVALUE_UNIT = "Torr" });
+                Application.DoEvents();
+                var grid = All<DataGridView>(view).Single();
+                Assert.Equal(1, grid.Rows.Count);
+                Assert.False(grid.Columns[2].Visible);
+                Assert.True(grid.Columns[0].Width >= 150);
+                Assert.Equal(DataGridViewAutoSizeColumnMode.Fill, grid.Columns[1].AutoSizeMode);
+            }
+        }
     }
 }
