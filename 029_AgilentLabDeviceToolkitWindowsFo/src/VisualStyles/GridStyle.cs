@@ -1,3 +1,4 @@
+using System;
 using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Windows.Forms;
@@ -98,12 +99,13 @@ namespace Agilent.LabDeviceToolkit.Windows.Forms.VisualStyles {
             Rectangle rectBottom = new Rectangle(e.Bounds.X, rectTop.Bottom, e.Bounds.Width, e.Bounds.Height - rectTop.Height - 2);
             DrawHeader(e.Graphics, rectTop, rectBottom);
 
-            // Extend the gradient to any area right to the last column
-            if (e.Header.ListView.Columns.Count > 0) {
+            // Extend the gradient to any area right to the last column. Under Mono the header is no
+            // window of its own (LVM_GETHEADER answers 0) and user32 has no GetDC: the strip stays.
+            var headerHandle = User32.GetHeaderControl(e.Header.ListView);
+            if (e.Header.ListView.Columns.Count > 0 && headerHandle != IntPtr.Zero) {
                 // Paints straight onto the header control's device context so the gradient also
                 // covers the empty strip to the right of the last column, which is not part of any
                 // column's bounds.
-                var headerHandle = User32.GetHeaderControl(e.Header.ListView);
                 var dc = User32.GetDC(headerHandle);
                 var gx = Graphics.FromHdc(dc);
                 int totalWidth = 0;
@@ -148,9 +150,9 @@ namespace Agilent.LabDeviceToolkit.Windows.Forms.VisualStyles {
         /// redraws can leave that strip unpainted. The item itself is still drawn by default.
         /// </summary>
         public void listView_DrawItem(object sender, DrawListViewItemEventArgs e) {
-            // Extend the gradient to any area right to the last column
-            if (e.Item.ListView.Columns.Count > 0) {
-                var headerHandle = User32.GetHeaderControl(e.Item.ListView);
+            // Extend the gradient to any area right to the last column (as above, not under Mono)
+            var headerHandle = User32.GetHeaderControl(e.Item.ListView);
+            if (e.Item.ListView.Columns.Count > 0 && headerHandle != IntPtr.Zero) {
                 var dc = User32.GetDC(headerHandle);
                 var gx = Graphics.FromHdc(dc);
                 int totalWidth = 0;

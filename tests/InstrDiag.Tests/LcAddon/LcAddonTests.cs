@@ -265,6 +265,25 @@ namespace InstrDiag.Tests.LcAddon
         }
 
         [Fact]
+        public void AScreenWithAStyledListPaintsItWithoutAnUnhandledException()
+        {
+            InstrumentType instrument = AddLcInstrument(new LcInstrumentAddon(), standIn.Port);
+            Ui.Run(() =>
+            {
+                instrument.Control.ConnectSync();
+                ILabDevice pump = instrument.GetDevice("G1311C", "DEAAB00001");
+                // The universal tools' "Tests" lists in a list view that the runner styles (its header drawn by the style).
+                RunAsTheScreenDoes(instrument, pump, instrument.Control.GetLDTPlugins(null, instrument, pump, ProcedureTypes.Tool).Single(p => p.Name == "Tests"), host =>
+                {
+                    ListView list = Assert.Single(Ui.Find<ListView>(host), l => l.Visible && l.OwnerDraw);
+                    list.Refresh();
+                    Ui.DoEvents();
+                });
+            });
+            instrument.Control.DisconnectSync();
+        }
+
+        [Fact]
         public void ACEFinalTestStartedAloneDoesNotStartWithoutTheModulesItsSetsFirstTestFinds()
         {
             standIn.Modules.Clear();
