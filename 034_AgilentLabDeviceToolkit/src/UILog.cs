@@ -174,6 +174,9 @@ namespace Agilent.LabDeviceToolkit
 			//style the grid appropriately
 			gridLog.Rows[gridLog.Rows.Count-1].Cells[0].Style.BackColor = color;
 			gridLog.AutoResizeRow(gridLog.Rows.Count-1,DataGridViewAutoSizeRowMode.AllCells);
+			// Mono sizes a row to its text's height alone but draws a cell's text only where its
+			// lines fit in the cell less 4 px, so the visual style's font left the cells empty.
+			gridLog.Rows[gridLog.Rows.Count-1].Height += 4;
 			gridLog.ClearSelection();
 
 			//scroll the grid to the last row
@@ -191,6 +194,9 @@ namespace Agilent.LabDeviceToolkit
 					excep.GetType();
 				}
 			}
+			// Mono sizes the DisplayedCells columns as a bound row is added without taking that row
+			// in, so they kept their headers' widths; they are sized to the shown rows here.
+			gridLog.AutoResizeColumns(DataGridViewAutoSizeColumnsMode.DisplayedCells);
 		}
 
 		/// <summary>
@@ -252,6 +258,7 @@ namespace Agilent.LabDeviceToolkit
 					// This reverses the ToOle conversion done in ViewLogline.
 					gridLog.Rows[i].Cells[0].Style.BackColor = ColorTranslator.FromOle(System.Convert.ToInt32(dataRowView.Row.RowError));
 					gridLog.AutoResizeRow(i, DataGridViewAutoSizeRowMode.AllCells);
+					gridLog.Rows[i].Height += 4;
 				}
 			}
 		}

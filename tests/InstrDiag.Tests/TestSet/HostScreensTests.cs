@@ -73,6 +73,44 @@ namespace InstrDiag.Tests.TestSet
         }
 
         [Fact]
+        public void RunnersLogShowsEachLinesSourceTimeAndMessageInTheProgramsStyle()
+        {
+            UIThread.Run(() =>
+            {
+                string folder = PlugInBuilder.NewFolder();
+                string xmlFile = Path.Combine(folder, "Sample.xml");
+                File.WriteAllText(xmlFile, TestSetRunTests.TestSetXml(PlugInBuilder.Build(folder, "SampleTests.dll", TestSetRunTests.SampleTests), folder));
+                Globals.gAppConf = new AppConfiguration();
+
+                using (var form = new Form { Width = 1000, Height = 800 })
+                using (var app = new UIApplication { Dock = DockStyle.Fill })
+                {
+                    form.Controls.Add(app);
+                    form.Show();
+                    bool initDone = false, runDone = false;
+                    app.InitDone += (s, e) => initDone = true;
+                    app.TestRunDone += (s, e) => runDone = true;
+                    app.InitApplication(TESTSET.DeSerializeTestsetXML(xmlFile), null);
+                    app.ApplyVisualStyle(Agilent.InstrDiag.InstrDiagVisualStyleFactory.Create());
+                    TestSetRunTests.WaitFor(() => initDone, 30);
+                    app.StartTestRun(new List<int> { 1, 2 });
+                    TestSetRunTests.WaitFor(() => runDone, 30);
+
+                    DataGridView grid = ShellKit.All<DataGridView>(ShellKit.All<UILog>(app).Single()).Single();
+                    // Mono draws a cell's text only where its line fits in the cell less 4 px.
+                    var cut = grid.Rows.Cast<DataGridViewRow>().SelectMany(row => Enumerable.Range(1, 3).Select(i => new { row, i,
+                        text = TextRenderer.MeasureText(row.Cells[i].FormattedValue.ToString(), row.Cells[i].InheritedStyle.Font) }))
+                        .Where(c => c.row.Height < c.text.Height + 4 || grid.Columns[c.i].Width < c.text.Width)
+                        .Select(c => grid.Columns[c.i].Name + " " + grid.Columns[c.i].Width + "x" + c.row.Height + " for " + c.text).ToArray();
+                    string[] messages = grid.Rows.Cast<DataGridViewRow>().Select(row => (string)row.Cells[3].Value).ToArray();
+                    app.ExitApplication();
+                    Assert.Empty(cut);
+                    Assert.Equal(new[] { "leak rate within limit", "pressure too low" }, messages);
+                }
+            });
+        }
+
+        [Fact]
         public void LogViewerShowsTheTestsAndResultsOfAResultFile()
         {
             UIThread.Run(() =>
