@@ -838,9 +838,9 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                 lookup = Instrument.LookupStateMachine( ModuleUnderTest, "SamplerInit" );
             }
 
-            // Unlike OnTimer, any event found here counts as initializing, not only the listed
-            // codes.
-            if( lookup != null ) {
+            // As in OnTimer, only these event codes count as initializing; an initialized sampler
+            // (4023) is not.
+            if( lookup != null && ( lookup.CodeNumber == 4022 || lookup.CodeNumber == 4600 || lookup.CodeNumber == 34022 || lookup.CodeNumber == 34392 ) ) {
                 return true;
             }
             else

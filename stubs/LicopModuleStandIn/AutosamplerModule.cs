@@ -19,7 +19,7 @@ namespace LicopModuleStandIn
     /// MONA:TRQ axis,1 watches the torque of an axis, MONA:TRQ? gives "min,max,average" of its
     /// last move; RSET resets the transport (ready event 109). For an automation interface
     /// (AutomationInterfaceSerial): MAMI:SER?, plate MAMI:PLTE 0/1 and side door MAMI:DOOR 0/1
-    /// (event 4260 when done), MAMI:PLTE?, MAMI:DOOR?.
+    /// (event 4260 when done), MAMI:PLTE?, MAMI:DOOR?. It reports itself initialized (state event 4023).
     /// </summary>
     public sealed partial class AutosamplerModule : StandInModule
     {
@@ -196,6 +196,12 @@ namespace LicopModuleStandIn
         protected override IEnumerable<string> HomeValues()
         {
             yield return "LGHT " + (LightOn ? "1" : "0");
+        }
+
+        /// <summary>The sampler is initialized (state 4023 of its SamplerInit state machine).</summary>
+        protected override IEnumerable<int> StateEvents()
+        {
+            yield return 4023;
         }
     }
     /// <summary>An automation interface that hands plates to a sampler; the sampler answers for it.</summary>

@@ -41,6 +41,16 @@ namespace InstrDiag.Tests.Modules
         }
 
         [Fact]
+        public void StateInfoShowsTheSamplersInitState()
+        {
+            StandIn.Modules.Add(new AutosamplerModule(StandIn, "G4282B", "DEAAL00015"));
+
+            RESULT result = Run(TestSetOf("CompactLC.testset.xml", "_CompactLCStateInfo", PumpId));
+
+            Assert.True(Value(result, "Autosampler state") == "Sampler initialized", Value(result, "Autosampler state") + " " + string.Join(" / ", Dialogs));
+        }
+
+        [Fact]
         public void DegasserCalibrationSendsTheEnteredValueTimesHundredToThePump()
         {
             Inputs["UIMessageDialog"] = "1.25";
