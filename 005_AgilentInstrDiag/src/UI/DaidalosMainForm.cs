@@ -383,16 +383,9 @@ namespace Agilent.InstrDiag.UI
         private void Show(AppScreenBase screen)
         {
             panelScreen.SuspendLayout();
-            // Mono leaves the focus with a control taken off the window, and then no control of the
-            // window takes it by a click: it goes to the new screen.
-            bool hadFocus = panelScreen.ContainsFocus;
             panelScreen.Controls.Clear();
             panelScreen.Controls.Add(screen);
             screen.Visible = true;
-            if (hadFocus)
-            {
-                screen.Focus();
-            }
             panelScreen.ResumeLayout();
             currentScreen = screen;
             lblHeadline.Text = screen.Headline;

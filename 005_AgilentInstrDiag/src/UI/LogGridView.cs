@@ -65,9 +65,6 @@ namespace Agilent.InstrDiag.UI
                 };
                 rows.LogDoubleClick += (s, e) => LogDoubleClick?.Invoke(this, e);
                 Controls.Add(rows);
-                // Mono's grid selects its first row when it takes its new parent's binding context, after
-                // the row control's OnLoad cleared the selection: no row is chosen until the user picks one.
-                rows.ClearSelection();
                 Label header = new Label { Text = system.Key, Dock = DockStyle.Top, Height = 24, Font = new Font(Font, FontStyle.Bold), BackColor = VisualStyle.TreeHeader.ColBack, TextAlign = ContentAlignment.MiddleLeft };
                 Controls.Add(header);
             }

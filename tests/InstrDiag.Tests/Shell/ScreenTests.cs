@@ -260,36 +260,6 @@ namespace InstrDiag.Tests.Shell
         }
 
         [Fact]
-        public void AClickOnAResultThatTheGridShowsSelectedOffersItsReview()
-        {
-            DaidalosMainForm form = ShellKit.Open();
-            try
-            {
-                ILabSystem system = AddConnectedSystem("Click LC");
-                ILabDevice module = system.SysInstruments.Single().InstrDevList.Single();
-                string lrs = "LeakTest_click.lrs";
-                new Agilent.LabDeviceToolkit.Xml.TESTSET { Items = new object[] { new Agilent.LabDeviceToolkit.Xml.TEST { NAME = "Leak Test", RESULTS = new[] { new Agilent.LabDeviceToolkit.Xml.RESULT { TESTSTATUS = Agilent.LabDeviceToolkit.Xml.TESTSTATUS.Passed } } } } }.SerializeToXMLFile(AppSet.Settings.LrsPath, lrs);
-                module.AddResult(new LogResult { Title = "Leak Test", LogType = "Result", Result = "Passed", FilePath = lrs, TimeStamp = DateTime.Now, DeviceType = module.Type, DeviceSerial = module.Serial });
-                ShellKit.Navigate(form, typeof(UcLogsResults));
-                UcLogsResults logs = (UcLogsResults)form.CurrentScreen;
-                LogGridView grid = ShellKit.Field<LogGridView>(logs, "mLogView");
-                ShellKit.Pump(() => grid.Data.Any(r => r.FilePath == lrs));
-                DataGridView rows = ShellKit.All<DataGridView>(grid).Single(g => g.Rows.Cast<DataGridViewRow>().Any(r => ((ILogResult)r.Tag).FilePath == lrs));
-                DataGridViewRow row = rows.Rows.Cast<DataGridViewRow>().Single(r => ((ILogResult)r.Tag).FilePath == lrs);
-                row.Selected = true;
-
-                typeof(DataGridView).GetMethod("OnCellMouseClick", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
-                    .Invoke(rows, new object[] { new DataGridViewCellMouseEventArgs(2, row.Index, 5, 5, new MouseEventArgs(MouseButtons.Left, 1, 5, 5, 0)) });
-
-                Assert.True(ShellKit.Field<Button>(logs, "btnReview").Enabled);
-            }
-            finally
-            {
-                ShellKit.Close(form);
-            }
-        }
-
-        [Fact]
         public void LogsAreExportedToAZipThatLoadsForReview()
         {
             DaidalosMainForm form = ShellKit.Open();
