@@ -8,10 +8,15 @@
 // Start: LicopModuleStandIn.exe [--port N] [--telnet-port N] [Class:Type:Serial ...]   (0 or no value: a free port)
 // Each Class:Type:Serial is a module to offer, a module class of this stand-in (e.g. CEModule:G7150A:DEAAH00007);
 // without any, the pump, sampler and detector. It prints the two ports, the address to give the program
-// and the modules, and runs until Enter is pressed.
+// and the modules, and runs until Enter is pressed (or its input ends). A line "<serial> <Member> [value ...]"
+// is the operator at a module: it sets the module's property or calls its method of that name (e.g.
+// "DEAAH00010 Blocked true": the blank nut closes the pump's outlet).
 using System;
 using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
 using System.Net;
+using System.Reflection;
 
 namespace LicopModuleStandIn
 {
@@ -47,9 +52,35 @@ namespace LicopModuleStandIn
                 foreach (StandInModule module in server.Modules)
                     Console.WriteLine("Module: " + module.Identifier + " " + module.Firmware);
                 Console.WriteLine("Press Enter to stop.");
-                Console.ReadLine();
+                string line;
+                while (!string.IsNullOrEmpty(line = Console.ReadLine()))
+                    Console.WriteLine(Operate(server, line.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries)));
             }
             return 0;
+        }
+
+        /// <summary>The operator at a module: words are its serial, a property or method of it and the values.</summary>
+        private static string Operate(StandInServer server, string[] words)
+        {
+            StandInModule module = server.Modules.FirstOrDefault(m => m.Serial == words[0]);
+            if (module == null || words.Length < 2)
+                return "No module " + words[0];
+            try
+            {
+                PropertyInfo property = module.GetType().GetProperty(words[1]);
+                if (property != null && property.GetSetMethod() != null && words.Length == 3)
+                    property.SetValue(module, Convert.ChangeType(words[2], property.PropertyType, CultureInfo.InvariantCulture));
+                else
+                {
+                    MethodInfo method = module.GetType().GetMethods().First(m => m.Name == words[1] && m.GetParameters().Length == words.Length - 2);
+                    method.Invoke(module, method.GetParameters().Select((p, i) => Convert.ChangeType(words[i + 2], p.ParameterType, CultureInfo.InvariantCulture)).ToArray());
+                }
+                return module.Identifier + ": " + string.Join(" ", words.Skip(1));
+            }
+            catch (Exception e)
+            {
+                return module.Identifier + ": " + (e.InnerException ?? e).Message;
+            }
         }
     }
 }

@@ -19,7 +19,7 @@ namespace LicopModuleStandIn
     /// the pump delivers up to f ml/min until the pressure reaches p and then only what holds it there (against
     /// the closed outlet, the leak), for t seconds; KPRS:STOP ends it. Its signal monitor (a pump that
     /// offers RDSIGMON) has the pressure (signal 0, bar) and the flow delivered (1, ml/min); a 1290 pump's are
-    /// 2 and 4. Keeping the pressure (BKPR) against the closed outlet also delivers only the leak.
+    /// 2 and 4, and it has the health of its channels A and B (40, 41, %). Keeping the pressure (BKPR) against the closed outlet also delivers only the leak.
     /// PURG 1 purges at the purge flow (PFLW) and composition (PCMP, %B) for the purge time (PTME, minutes) through the opened purge
     /// valve, which releases the pressure; event 22131 ends it.
     /// </summary>
@@ -132,7 +132,15 @@ namespace LicopModuleStandIn
         {
             if (signal == PressureSignal)
                 return Pressure;
+            if (Type.Contains("4220") && (signal == 40 || signal == 41))
+                return Health(signal == 40 ? 100 - Composition : Composition);
             return signal == FlowSignal ? DeliveredFlow : (double?)null;
+        }
+
+        /// <summary>A 1290 pump's health of a channel (signal 40 A, 41 B) in %: while it delivers its share (%) of the flow, the part of the flow not lost to the leak; else 0.</summary>
+        private double Health(double share)
+        {
+            return PumpOn && Flow > 0 && share > 0 ? Math.Max(0, 100 * (1 - LeakFlow / Flow)) : 0;
         }
 
         /// <summary>Its signal list (LIST "RAWD:SIG"), on a pump that offers the signal monitor: its pressure and flow.</summary>
@@ -148,7 +156,7 @@ namespace LicopModuleStandIn
 
         protected override int SignalCounts(int signal, out string unit)
         {
-            unit = signal == FlowSignal ? "ml/min" : "bar";
+            unit = signal == FlowSignal ? "ml/min" : signal >= 40 ? "%" : "bar";
             return signal == FlowSignal ? 1000000 : 100;
         }
 

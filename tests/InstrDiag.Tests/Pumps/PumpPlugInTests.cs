@@ -174,6 +174,18 @@ namespace InstrDiag.Tests.Pumps
             Assert.Contains("G1312B", result.COMMENT);
         }
 
+        [Fact]
+        public void HealthCheckRunsThePumpAndPassesOnTheSteadyHealthOfBothChannelsFromTheSignalMonitor()
+        {
+            highPressurePump.SamplePace = 10;
+            TESTSET testSet = PumpProcedureTests.PumpTest("_HealthCheck", HighPressurePumpId);
+
+            RESULT result = Run(testSet, 180);
+
+            Assert.Equal(TESTSTATUS.Passed, result.TESTSTATUS);
+            Assert.Equal(0, highPressurePump.Flow);
+        }
+
         [Theory]
         [InlineData(0.0012, "1.2", TESTSTATUS.Passed)]
         [InlineData(0.005, "5", TESTSTATUS.Failed)]
