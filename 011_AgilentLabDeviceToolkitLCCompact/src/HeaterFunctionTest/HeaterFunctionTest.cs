@@ -172,7 +172,7 @@ namespace Agilent.LabDeviceToolkit.LC.CompactLC.HeaterFunctionTest
             LC1100CommonStateMachines machines = Instrument.GetCommonStateMachines(ModuleUnderTest);
 
             // The thermostat is only switched on from IDLE and when ACT:THRM reports below 1.
-            if(machines.ReadySTM == LC1100ReadySTM.Ready)
+            if(machines.ReadySTM == LC1100ReadySTM.NotReady)
             {
                 LCReplyData replyData = Instrument.SendCommand(this.ModuleUnderTest, "ACT:THRM?");
                 if (Convert.ToDouble(replyData.Reply, System.Globalization.CultureInfo.InvariantCulture) < 1)

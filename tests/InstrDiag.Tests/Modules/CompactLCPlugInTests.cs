@@ -75,11 +75,10 @@ namespace InstrDiag.Tests.Modules
         [Fact]
         public void HeaterFunctionTestMeasuresTheHeatingRateOfBothSidesFromTheSignalMonitor()
         {
-            // The operator has switched the heater on (ready); it heats by a degree a second.
+            // The heater is off (not ready): the test switches it on; it heats by a degree a second.
             heater.Rate = 1;
-            Driver.Send(Driver.Modules.Single(m => m.ModuleUniqueIdentifier == HeaterId), "THRM 1");
 
-            RESULT result = Run(TestSetOf("CompactLC.testset.xml", "_CompactLCHeaterFunctionTest", HeaterId), 40);
+            RESULT result = Run(TestSetOf("CompactLC.testset.xml", "_CompactLCHeaterFunctionTest", HeaterId), 60);
 
             // All steps done: the test's own verdict (TestPassed) ends it.
             Assert.True(result.TESTSTATUS == TESTSTATUS.Passed, result.TESTSTATUS + " " + result.COMMENT + " " + string.Join(" / ", Dialogs));
