@@ -840,7 +840,8 @@ namespace LicopModuleStandIn
     /// <summary>
     /// The CE module's detector: its deuterium lamp (LAMP 1 ignites it, event 7404 once it is on
     /// a second later; ACT:LAMP? 0 off, 2 igniting, 1 on), the lamp's on-time counter D_ON in
-    /// seconds (ACT:CNT? "D_ON": name,0,value,limit), peak width (PKWD), PREP (event 109), the
+    /// seconds (ACT:CNT? "D_ON": name,0,value,limit), peak width (PKWD), its eight signals
+    /// (SIG1..SIG8 wavelength,bandwidth,reference,bandwidth; SIGn? gives them), PREP (event 109), the
     /// baseline of its signals (BaselineNoise, BaselineDrift), a run started by the CE module (the
     /// sample's peak in it); its actual values (ACT:LAMP, ACT:CNT "D_ON") go on MO as MONI:STRT chooses them.
     /// </summary>
@@ -855,6 +856,7 @@ namespace LicopModuleStandIn
         /// <summary>0 off, 2 igniting, 1 on.</summary>
         public int Lamp { get; private set; }
         public int PeakWidth { get; private set; }
+        private readonly string[] mSignals = Enumerable.Repeat("254,4,360,100", 8).ToArray();
 
         protected override string Execute(string header, string argument)
         {
@@ -879,6 +881,14 @@ namespace LicopModuleStandIn
                     Raise("ES", 109, 0);
                     return "";
                 default:
+                    int signal = header.Length >= 4 && header.StartsWith("SIG", StringComparison.Ordinal) ? header[3] - '0' : 0;
+                    if (signal >= 1 && signal <= 8 && header.Length == (header.EndsWith("?", StringComparison.Ordinal) ? 5 : 4))
+                    {
+                        if (header.EndsWith("?", StringComparison.Ordinal))
+                            return mSignals[signal - 1];
+                        mSignals[signal - 1] = argument.Trim();
+                        return "";
+                    }
                     return base.Execute(header, argument);
             }
         }
