@@ -13,8 +13,8 @@ namespace Agilent.LabDeviceToolkit.Windows.Forms
     /// </summary>
     public class UICustomInputBox : Form
     {
-        private readonly Label mNote = new Label { AutoSize = true, Dock = DockStyle.Top, Padding = new Padding(0, 0, 0, 8) };
-        private readonly TableLayoutPanel mRows = new TableLayoutPanel { ColumnCount = 3, AutoSize = true, Dock = DockStyle.Top };
+        private readonly Label mNote = new Label { AutoSize = true, Padding = new Padding(0, 0, 0, 8) };
+        private readonly TableLayoutPanel mRows = new TableLayoutPanel { ColumnCount = 3, AutoSize = true };
         private readonly List<NumericTextBox> mTextBoxes = new List<NumericTextBox>();
 
         public UICustomInputBox()
@@ -31,15 +31,19 @@ namespace Agilent.LabDeviceToolkit.Windows.Forms
 
             Button ok = new Button { Text = "OK", DialogResult = DialogResult.OK };
             Button cancel = new Button { Text = "Cancel", DialogResult = DialogResult.Cancel };
-            FlowLayoutPanel buttons = new FlowLayoutPanel { FlowDirection = FlowDirection.RightToLeft, AutoSize = true, Dock = DockStyle.Top };
+            FlowLayoutPanel buttons = new FlowLayoutPanel { FlowDirection = FlowDirection.RightToLeft, AutoSize = true, Anchor = AnchorStyles.Right };
             buttons.Controls.Add(cancel);
             buttons.Controls.Add(ok);
             AcceptButton = ok;
             CancelButton = cancel;
 
-            Controls.Add(buttons);
-            Controls.Add(mRows);
-            Controls.Add(mNote);
+            // Stacked in a column that sizes itself: Mono gives an auto-sized form no width from
+            // children docked to its top.
+            FlowLayoutPanel column = new FlowLayoutPanel { FlowDirection = FlowDirection.TopDown, WrapContents = false, AutoSize = true };
+            column.Controls.Add(mNote);
+            column.Controls.Add(mRows);
+            column.Controls.Add(buttons);
+            Controls.Add(column);
         }
 
         /// <summary>A new input box with the toolkit's dialog look.</summary>

@@ -294,6 +294,28 @@ namespace InstrDiag.Tests.Controls
         }
 
         [Fact]
+        public void UICustomInputBox_ShowsNoteRowsAndButtonsInsideTheBox()
+        {
+            var box = UICustomInputBox.CreateInLDTStyle();
+            box.Note = "Enter the temperatures measured";
+            box.AddTextBox("Left", "\u00b0C", "30");
+            Rectangle note = Rectangle.Empty, row = Rectangle.Empty, ok = Rectangle.Empty, client = Rectangle.Empty;
+            Func<Control, Rectangle> inBox = c => new Rectangle(box.PointToClient(c.PointToScreen(Point.Empty)), c.Size);
+
+            ShowModal(box, () =>
+            {
+                note = inBox(All<Label>(box).Single(l => l.Text == box.Note));
+                row = inBox(box.TextBoxes[0]);
+                ok = inBox(box.AcceptButton as Button);
+                client = box.ClientRectangle;
+                box.DialogResult = DialogResult.OK;
+            });
+
+            Assert.True(note.Bottom <= row.Top && row.Bottom <= ok.Top, note + " " + row + " " + ok);
+            Assert.True(client.Contains(note) && client.Contains(row) && client.Contains(ok), client + " " + note + " " + ok);
+        }
+
+        [Fact]
         public void UICustomMessageBox_HoldsCallerControlsAndSkips()
         {
             var box = new UICustomMessageBox { Text = "Module", Note = "Select the module", SkipButtonVisible = true };
