@@ -167,6 +167,26 @@ namespace Procedures
         }
 
         [Fact]
+        public void ReviewShowsTheCommentOfAResultWithoutValuesWhole()
+        {
+            UIThread.Run(() =>
+            {
+                var test = new TEST { ID = "_1", NAME = "IRP: sensor calibration", RESULTS = new[] { new RESULT { TESTSTATUS = TESTSTATUS.AbortedbySystem, COMMENT = "The devices could not be found" } } };
+                using (var form = new Form { ClientSize = new System.Drawing.Size(1000, 700) })
+                using (var review = new LdtTestReview(new TESTSET { Items = new object[] { test } }, test.ID))
+                {
+                    review.Dock = DockStyle.Fill;
+                    form.Controls.Add(review);
+                    form.Show();
+                    Application.DoEvents();
+
+                    Label comment = ShellKit.All<Label>(review).Single(l => l.Text == test.RESULTS[0].COMMENT);
+                    Assert.True(comment.Visible && comment.Width >= comment.PreferredWidth, comment.Bounds.ToString());
+                }
+            });
+        }
+
+        [Fact]
         public void CustomUIProcedureShowsItsOwnControlInTheHost()
         {
             UIThread.Run(() =>
