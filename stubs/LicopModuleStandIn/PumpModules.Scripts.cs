@@ -81,7 +81,8 @@ namespace LicopModuleStandIn
                     mControlPressure = control[0];
                     Flow = Math.Abs(control[1]);
                     PumpOn = true;
-                    mControlUntil = DateTime.UtcNow.AddSeconds(control[2]);
+                    // A time of 0 holds the pressure until KPRS:STOP.
+                    mControlUntil = control[2] > 0 ? DateTime.UtcNow.AddSeconds(control[2]) : DateTime.MaxValue;
                     return "";
                 case "KPRS:STOP":
                     if (mControlPressure.HasValue)
@@ -98,7 +99,7 @@ namespace LicopModuleStandIn
                 case "CSTR":
                     Stroke = Number(argument, 20, 100);
                     return "";
-                case "FRMP": Number(argument, 0, 1000); return "";
+                case "FRMP": mFlowRamp = Number(argument, 0, 1000); return "";
                 case "PCMP":
                 case "PFLW": Number(argument, 0, 10); return "";
                 case "PTME": mPurgeMinutes = Number(argument, 0, 100); return "";
@@ -118,7 +119,7 @@ namespace LicopModuleStandIn
                     mLeakDue = DateTime.UtcNow.AddSeconds(1);
                     return "";
                 case "LKML?": return MeasuredLeak.ToString("0.0", Invariant) + (mLeakValid ? ",1" : ",0");
-                default: return Calibration(header, argument) ?? CommandList(header, argument);
+                default: return PressureTestCommand(header, argument) ?? Calibration(header, argument) ?? CommandList(header, argument);
             }
         }
 
@@ -176,6 +177,7 @@ namespace LicopModuleStandIn
                     KeptPressure = null;
                 double seconds = (now - mLastTick).TotalSeconds;
                 mLastTick = now;
+                TickPressureTest(seconds);
                 if (mControlPressure.HasValue && now >= mControlUntil)
                     mControlPressure = null;
                 if (mPurgeUntil.HasValue && now >= mPurgeUntil.Value)
@@ -183,7 +185,7 @@ namespace LicopModuleStandIn
                     mPurgeUntil = null;
                     Raise("ES", 22131, 0);
                 }
-                if (!Blocked || !PumpOn || mPurgeUntil.HasValue)
+                if (!Blocked || !PumpOn || mPurgeUntil.HasValue || PurgeValveOpen)
                     mBuiltPressure = 0;
                 else if (!Holding)
                     mBuiltPressure = Math.Max(0, Math.Min(HighPressureLimit, mBuiltPressure + (Flow - LeakFlow) / 60 * seconds * BarPerMilliliter));

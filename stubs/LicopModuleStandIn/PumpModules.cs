@@ -14,7 +14,7 @@ namespace LicopModuleStandIn
     /// closed-loop bandwidth of each channel (CCBL), a solvent selection valve (SSVA/SSVB, 0 or 1)
     /// and a solvent compressibility table for each: seven values (CTx1..CTx3), the thermal
     /// expansion (CTHx FRO,FDEL,FDR) and the solvent's name (CTxN). PUMP 1 switches it on (state
-    /// event 2104; a prep pump 28003), PUMP 0 off (2100; 28001). A wet leak sensor (Leak) keeps it in
+    /// events 2101, 2104; a prep pump 28003), PUMP 0 off (2100; 28001). A wet leak sensor (Leak) keeps it in
     /// error (64) through CLER. Several commands may come in one message, separated by ';'.
     /// </summary>
     public sealed partial class BinaryPumpModule : StandInModule
@@ -78,8 +78,8 @@ namespace LicopModuleStandIn
         private bool IsQuaternary1290 { get { return System.Text.RegularExpressions.Regex.IsMatch(Type, "^[GK](4204|7104|7131)"); } }
         /// <summary>The outlet to the column is closed (~OV 2 or VAPO 4): the pump reads a multisampler's meter.</summary>
         public bool OutletClosed { get { return OutletValve == 2 || VaporValve == 4; } }
-        /// <summary>Through the restriction (the outlet open, no blank nut) the flow less the leak (LeakFlow) makes the pressure.</summary>
-        public double Pressure { get { return OutletClosed ? Server.Modules.OfType<MultisamplerModule>().Select(m => m.MeterPressure).DefaultIfEmpty(0).Max() : PumpOn ? KeptPressure ?? (Blocked ? mBuiltPressure : Math.Max(0, Flow - LeakFlow) * BarPerFlow) : 0; } }
+        /// <summary>Through the restriction (the outlet open, no blank nut) the flow less the leak (LeakFlow) makes the pressure; none while the purge valve is open.</summary>
+        public double Pressure { get { return OutletClosed ? Server.Modules.OfType<MultisamplerModule>().Select(m => m.MeterPressure).DefaultIfEmpty(0).Max() : PumpOn && !PurgeValveOpen ? KeptPressure ?? (Blocked ? mBuiltPressure : Math.Max(0, Flow - LeakFlow) * BarPerFlow) : 0; } }
         /// <summary>The valve mode of a capillary pump: 0 normal, 1 micro, 2 test (events 2116..2118).</summary>
         public int Mode { get; private set; }
         /// <summary>The constant pressure (IPRC) in bar; null while it is off.</summary>
@@ -133,8 +133,11 @@ namespace LicopModuleStandIn
             switch (header)
             {
                 case "PUMP":
+                    bool wasOn = PumpOn;
                     PumpOn = Number(argument, 0, 1) == 1;
-                    // A prep pump (G7161) tells its states as 28003 (on) and 28001 (off).
+                    // Switched on from off, it initializes first (2101); a prep pump (G7161) tells its states as 28003 (on) and 28001 (off).
+                    if (PumpOn && !wasOn && !Type.Contains("7161"))
+                        Raise("ES", 2101, 0);
                     Raise("ES", Type.Contains("7161") ? (PumpOn ? 28003 : 28001) : PumpOn ? 2104 : 2100, 0);
                     return "";
                 case "PUMP?": return PumpOn ? "1" : "0";
@@ -257,12 +260,6 @@ namespace LicopModuleStandIn
             yield return "FLOW " + Flow.ToString("0.000", Invariant);
             yield return "COMP " + Composition.ToString("0.0", Invariant);
             yield return "HIPR " + HighPressureLimit.ToString("0.0", Invariant);
-        }
-
-        protected override string Actuals()
-        {
-            lock (Sync)
-                return string.Format(Invariant, "ACT:FLOW {0:0.000};ACT:PRES {1:0.0}", PumpOn ? Flow : 0, Pressure);
         }
 
         /// <summary>A channel's solvent compressibility table.</summary>

@@ -46,10 +46,13 @@ namespace LicopModuleStandIn
                 runTime < 0 ? "-" + (-runTime).ToString("D9", CultureInfo.InvariantCulture) : runTime.ToString("D10", CultureInfo.InvariantCulture), RawDataMilliseconds * 5);
         }
 
-        /// <summary>When a raw data point of the running stream was taken (points are 100 ms apart).</summary>
+        /// <summary>The points of each raw signal that a record of the stream carries (every 200 ms): 2, 100 ms apart, unless a module samples faster.</summary>
+        protected virtual int RawPointsPerRecord { get { return 2; } }
+
+        /// <summary>When a raw data point of the running stream was taken (RawPointsPerRecord points in 200 ms).</summary>
         protected DateTime RawPointTime(int point)
         {
-            return mRawStart.AddMilliseconds((point - mRawStartPoint) * RawDataMilliseconds / 2);
+            return mRawStart.AddMilliseconds((point - mRawStartPoint) * RawDataMilliseconds / (double)RawPointsPerRecord);
         }
 
         /// <summary>The value of a raw signal (0 = A) at a point, null if the module has no such signal.</summary>
@@ -131,7 +134,7 @@ namespace LicopModuleStandIn
             }
         }
 
-        /// <summary>Sends two points of each chosen raw signal on RD every 200 ms, 100 ms apart.</summary>
+        /// <summary>Sends the points (RawPointsPerRecord) of each chosen raw signal on RD every 200 ms.</summary>
         private void TickRawData(DateTime now)
         {
             lock (Sync)
@@ -139,16 +142,17 @@ namespace LicopModuleStandIn
                 if (!mRawRunning || now < mNextRaw)
                     return;
                 mNextRaw = now.AddMilliseconds(RawDataMilliseconds);
+                int points = RawPointsPerRecord;
                 for (int signal = 0; signal < 26; signal++)
                 {
-                    int? first = RawValue(signal, mRawPoint), second = RawValue(signal, mRawPoint + 1);
-                    if ((mRawSignals & (1 << signal)) != 0 && first != null)
+                    int?[] values = Enumerable.Range(mRawPoint, points).Select(point => RawValue(signal, point)).ToArray();
+                    if ((mRawSignals & (1 << signal)) != 0 && values[0] != null)
                     {
-                        string record = string.Format(CultureInfo.InvariantCulture, "R{0} DEC 0002 {1},{2}", (char)('A' + signal), first, second);
+                        string record = string.Format(CultureInfo.InvariantCulture, "R{0} DEC {1:D4} {2}", (char)('A' + signal), points, string.Join(",", values));
                         Server.SendToAll(this, "RD", Encoding.ASCII.GetBytes(record));
                     }
                 }
-                mRawPoint += 2;
+                mRawPoint += points;
             }
         }
     }

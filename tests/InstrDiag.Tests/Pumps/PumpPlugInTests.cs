@@ -53,9 +53,9 @@ namespace InstrDiag.Tests.Pumps
             StandIn.Modules.Add(highPressurePump);
         }
 
-        private static T Find<T>(Control parent) where T : Control
+        private static T Find<T>(Control parent, string name = null) where T : Control
         {
-            return AllControls(parent).OfType<T>().First();
+            return AllControls(parent).OfType<T>().First(c => name == null || c.Name == name);
         }
 
         [Fact]
@@ -184,6 +184,21 @@ namespace InstrDiag.Tests.Pumps
 
             Assert.Equal(TESTSTATUS.Passed, result.TESTSTATUS);
             Assert.Equal(0, highPressurePump.Flow);
+        }
+
+        [Fact]
+        public void PumpPressureTestHoldsTheClosedPumpAtPressureAndPassesOnTheLeakItsEncoderMeasures()
+        {
+            // The operator chooses the channel with the dialog's OK (its click reads the channels) and has closed the outlet.
+            OperatorAction = note => { foreach (Form dialog in Application.OpenForms.Cast<Form>().Where(f => f is PurgeDlg).ToArray()) dialog.BeginInvoke(new MethodInvoker(() => Find<Button>(dialog, "btnOk").PerformClick())); };
+            binaryPump.Blocked = true;
+            binaryPump.LeakFlow = 0.0005;
+
+            RESULT result = Run(PumpProcedureTests.PumpTest("_PumpPressureTest", BinaryPumpId), 240);
+
+            Assert.Equal(TESTSTATUS.Passed, result.TESTSTATUS);
+            Assert.Equal(0.5, double.Parse(result.NAMEDVALUES.Single(v => v.NAME == "Leak rate").NAMEDVALUE_VALUE, System.Globalization.CultureInfo.InvariantCulture), 1);
+            Assert.Equal(0, binaryPump.Flow);
         }
 
         [Theory]
