@@ -78,8 +78,8 @@ namespace LicopModuleStandIn
         /// <summary>The stored alignment of the transport to the tray: x, y, theta.</summary>
         public double[] Alignment { get; } = { 0, 78, 0 };
 
-        /// <summary>How long the transport alignment (NDLE:ALIG) takes.</summary>
-        public TimeSpan AlignmentTime { get; set; } = TimeSpan.FromSeconds(2);
+        /// <summary>How long the transport alignment (NDLE:ALIG) takes: over a minute, as on a tray without plates.</summary>
+        public TimeSpan AlignmentTime { get; set; } = TimeSpan.FromSeconds(61);
 
         protected override string Execute(string header, string argument)
         {

@@ -103,9 +103,12 @@ namespace LicopModuleStandIn
             }
         }
 
-        /// <summary>Runs each command of a line such as "RAWS 1;RAWD:STOP;RAWD:RSET;RAWD:STRT"; null if one is unknown.</summary>
+        /// <summary>Runs each command of a line such as "RAWS 1;RAWD:STOP;RAWD:RSET;RAWD:STRT"; null if one is unknown.
+        /// A line with queries ("TRAY:ALIG?;TRAY:SATR? 1") answers each command, joined by ';' (its echo and value, or the command as sent).</summary>
         private string Commands(string line, List<KeyValuePair<string, byte[]>> followUps)
         {
+            var replies = new List<string>();
+            bool answered = false;
             foreach (string command in line.Split(';'))
             {
                 // A command may end in '!' (RAWD:STRT!): it runs as the command.
@@ -113,10 +116,13 @@ namespace LicopModuleStandIn
                 int space = text.IndexOf(' ');
                 string header = space < 0 ? text : text.Substring(0, space);
                 string argument = space < 0 ? "" : text.Substring(space + 1).Trim();
-                if (header.Length > 0 && (Common(header, argument, followUps) ?? Execute(header, argument) ?? UnitCommand(header, argument) ?? Method(header, argument)) == null)
+                string value = header.Length == 0 ? "" : Common(header, argument, followUps) ?? Execute(header, argument) ?? UnitCommand(header, argument) ?? Method(header, argument);
+                if (value == null)
                     return null;
+                answered |= value.Length > 0;
+                replies.Add(value.Length == 0 ? text : header.TrimEnd('?') + " " + value);
             }
-            return "";
+            return answered ? string.Join(";", replies) : "";
         }
 
         /// <summary>The module's actual values ("ACT:X v;ACT:Y w") reduced to those chosen with MONI:STRT.</summary>

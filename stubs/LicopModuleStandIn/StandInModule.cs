@@ -185,7 +185,8 @@ namespace LicopModuleStandIn
                     value = Common(header, argument, followUps) ?? Execute(header, argument) ?? UnitCommand(header, argument) ?? Method(header, argument);
                 if (value == null)
                     return "RE 0001 " + echo;
-                return value.Length == 0 ? "RA 0000 " + echo : "RA 0000 " + echo + " " + value;
+                // A line of several commands that answer carries each one's echo itself (Commands).
+                return value.Length == 0 ? "RA 0000 " + echo : space < 0 && header.Contains(";") ? "RA 0000 " + value : "RA 0000 " + echo + " " + value;
             }
             catch (ArgumentException)
             {

@@ -288,8 +288,8 @@ namespace InstrDiag.Tests.Samplers
         [Fact]
         public void TransportAlignmentAlignsTheTransportToTheTrayAndShowsOldAndNewAlignment()
         {
-            // a real alignment takes over a minute: one that ends sooner means the tray holds a plate
-            var multisampler = new MultisamplerModule(standIn, "G7167B", "DEAAC00007") { AlignmentTime = TimeSpan.FromSeconds(61) };
+            // a real alignment takes over a minute (the stand-in's too): one that ends sooner means the tray holds a plate
+            var multisampler = new MultisamplerModule(standIn, "G7167B", "DEAAC00007");
             standIn.Modules.Add(multisampler);
             var alignDriver = new IxteVexDevDrv { Connection = new AgilentNETLICOPConnector { Address = "127.0.0.1:" + standIn.Port } };
             Assert.True(alignDriver.Connection.Connect());
@@ -311,6 +311,9 @@ namespace InstrDiag.Tests.Samplers
             Func<string, string> value = name => result.NAMEDVALUES.Single(v => v.NAME == name).NAMEDVALUE_VALUE;
             Assert.Equal(new[] { "0", "78", "0" }, new[] { value("Previous alignment X"), value("Previous alignment Y"), value("Previous alignment theta") }.Select(v => v.Split(' ')[0]).ToArray());
             Assert.Equal(new[] { "0.25", "78.5", "-0.1" }, new[] { value("Current alignment X"), value("Current alignment Y"), value("Current alignment theta") }.Select(v => v.Split(' ')[0]).ToArray());
+            // the tray values before and after: the replies to the line of queries, not the queries
+            Assert.StartsWith("0.000000,0.000000,0.000000,78.000000,", value("Values before the calibration"));
+            Assert.StartsWith("0.250000,-0.100000,0.000000,78.500000,", value("Values after the calibration"));
             Assert.Equal(1, multisampler.Received.Count(c => c == "NDLE:ALIG"));
         }
 
