@@ -463,7 +463,7 @@ namespace Agilent.InstrDiag.UI
                             {
                                 if (configuration.IsExportDeviceFiles && !string.IsNullOrEmpty(((Data.InstrumentType)instrument).DataPath) && Directory.Exists(((Data.InstrumentType)instrument).DataPath))
                                 {
-                                    foreach (string file in Directory.GetFiles(((Data.InstrumentType)instrument).DataPath, DeviceHelper.GetDevId(device.Type, device.Serial) + "*"))
+                                    foreach (string file in Directory.GetFiles(((Data.InstrumentType)instrument).DataPath, DeviceHelper.GetDevFileName(device.Type, device.Serial) + "*"))
                                     {
                                         AddFile(zip, problems, file, Path.Combine("Devices", Safe(instrument.InstrName)));
                                     }

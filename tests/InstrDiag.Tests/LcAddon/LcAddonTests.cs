@@ -135,6 +135,31 @@ namespace InstrDiag.Tests.LcAddon
         }
 
         [Fact]
+        public void AnExportTraceWithDeviceFilesHoldsTheConnectedModulesFile()
+        {
+            AddConnectedLcSystem();
+            // as the log book adds an entry: the module's file is written
+            AppController.Instance.AddResult("G1329B:DEAAC00002", new LogResult { Title = "Needle seat replaced", LogType = "Maintenance", TimeStamp = DateTime.Now, DeviceType = "G1329B", DeviceSerial = "DEAAC00002" });
+            ExportTraceConfiguration configuration = new ExportTraceConfiguration
+            {
+                SelectedSystem = AppController.Instance.Data.GetSystemList().Single(s => s.SysName == LogSystem),
+                IsExportDeviceFiles = true,
+                IsExportSystemReport = false,
+                IsExportSystemInformation = false,
+                IsExportLabAdvisorLogsAndDumps = false,
+                TargetDirectory = Path.Combine(Path.GetTempPath(), "trace-" + Guid.NewGuid().ToString("N"))
+            };
+            using (var ended = new System.Threading.ManualResetEvent(false))
+            {
+                Assert.True(new ExportTraceController(configuration).CreateZipFile(false, p => { if (p.State == ExportTraceController.CreateZipProgressState.Idle) ended.Set(); }));
+                Assert.True(ended.WaitOne(30000));
+            }
+            using (Ionic.Zip.ZipFile zip = Ionic.Zip.ZipFile.Read(configuration.TargetFileNamePath))
+                Assert.Contains("Devices/" + LogSystem + "/G1329B-DEAAC00002.xml", zip.EntryFileNames);
+            Directory.Delete(configuration.TargetDirectory, true);
+        }
+
+        [Fact]
         public void TheProgramLoadsTheAddonAndConnectsAnLcSystemWithItsModules()
         {
             IAddonInstrument addon = LoadAddon();
