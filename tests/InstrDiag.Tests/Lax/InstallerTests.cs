@@ -53,7 +53,7 @@ namespace InstrDiag.Tests.Lax
             return path;
         }
 
-        private int RunInstaller(string subject, string programVersion = "2.0", string typedPassword = null)
+        private int RunInstaller(string subject, string programVersion = "2.0", string typedPassword = null, bool clickInstall = false)
         {
             Dictionary<string, string> parameters = new Dictionary<string, string>
             {
@@ -82,7 +82,15 @@ namespace InstrDiag.Tests.Lax
                         dialog.DialogResult = DialogResult.OK;
                     }
                 };
+                // The user's click on Install (a disabled button takes no click).
+                System.Windows.Forms.Timer click = new System.Windows.Forms.Timer { Interval = 500, Enabled = clickInstall };
+                click.Tick += (s, e) =>
+                {
+                    click.Stop();
+                    ((Button)form.Controls.Find("okButton", true).Single()).PerformClick();
+                };
                 Application.Run(form);
+                click.Dispose();
                 typing.Dispose();
                 timeout.Dispose();
             });
@@ -146,13 +154,13 @@ namespace InstrDiag.Tests.Lax
         [Fact]
         public void InstallerWindow_WithoutItsSubjectTellsToInstallFromTheProgram()
         {
-            Assert.Equal((int)ExitCodes.ParameterError, RunInstaller(null));
+            Assert.Equal((int)ExitCodes.ParameterError, RunInstaller(null, clickInstall: true));
         }
 
         [Fact]
         public void InstallerWindow_RefusesAPackageForAnotherProgramVersion()
         {
-            Assert.Equal((int)ExitCodes.InstallationFailed, RunInstaller(Package("demo.lax", "1.0.0.0", "1.5"), "2.0"));
+            Assert.Equal((int)ExitCodes.InstallationFailed, RunInstaller(Package("demo.lax", "1.0.0.0", "1.5"), "2.0", clickInstall: true));
             Assert.False(Directory.Exists(Path.Combine(root, "ext", "Demo")));
         }
 
