@@ -42,7 +42,7 @@ namespace Agilent.InstrDiag.UIShared.NotificationBar
             {
                 RemoveNotifications(message.Id);
             }
-            Panel row = new Panel { Dock = DockStyle.Top, Height = 28, BackColor = BackColorOf(message.Severity), Padding = new Padding(4) };
+            Panel row = new Panel { Dock = DockStyle.Top, Height = 32, BackColor = BackColorOf(message.Severity), Padding = new Padding(4) };
             Button close = new Button { Text = "X", Dock = DockStyle.Right, Width = 28, FlatStyle = FlatStyle.Flat };
             close.Click += (s, e) => RemoveNotification(message);
             row.Controls.Add(new Label { Text = message.Message, Dock = DockStyle.Fill, TextAlign = ContentAlignment.MiddleLeft, AutoEllipsis = true });

@@ -11,6 +11,7 @@ using Agilent.InstrDiag.Ctrl;
 using Agilent.InstrDiag.Data;
 using Agilent.InstrDiag.UI;
 using Agilent.InstrDiag.UIControls;
+using Agilent.InstrDiag.UIShared.NotificationBar;
 using Agilent.LabDeviceToolkit.Windows.Forms;
 using InstrDiag.Tests.Core;
 using Ionic.Zip;
@@ -168,6 +169,48 @@ namespace InstrDiag.Tests.Shell
                 start.PerformClick();
                 Assert.Equal("PressureTest", ShellKit.Adapter.Started.Last().Id);
                 Assert.IsType<UcLDTExecution>(form.CurrentScreen);
+            }
+            finally
+            {
+                ShellKit.Close(form);
+            }
+        }
+
+        [Fact]
+        public void TheUpdateNoticeShowsItsButtonsTextsAndNotNowRemovesIt()
+        {
+            DaidalosMainForm form = ShellKit.Open();
+            try
+            {
+                // The notice as the update check raises it.
+                UIController.Instance.ShowNotification(new NotificationMessage
+                {
+                    Id = "updateInfo", Message = "A new update is available.", Severity = MessageSeverity.Warning,
+                    ActionButtons = new[]
+                    {
+                        new ActionButton { Text = "Go to updates" },
+                        new ActionButton { Text = "Not now", Callback = message => UIController.Instance.RemoveNotification(message) },
+                    },
+                });
+                NotificationBar bar = ShellKit.All<NotificationBar>(form).Single();
+                ShellKit.Pump(() => bar.Visible);
+                List<Button> buttons = ShellKit.All<Button>(bar).Where(b => b.Text != "X").ToList();
+                Assert.Equal(new[] { "Go to updates", "Not now" }, buttons.Select(b => b.Text));
+
+                // Within its border each button shows its text: dark pixels on the button's face.
+                foreach (Button button in buttons)
+                {
+                    button.Refresh();
+                    using (Bitmap shot = new Bitmap(button.Width - 8, button.Height - 8))
+                    using (Graphics screen = Graphics.FromImage(shot))
+                    {
+                        screen.CopyFromScreen(button.PointToScreen(new Point(4, 4)), Point.Empty, shot.Size);
+                        Assert.True(Enumerable.Range(0, shot.Width).Any(x => Enumerable.Range(0, shot.Height).Any(y => shot.GetPixel(x, y).GetBrightness() < 0.4)), button.Text + " shows no text");
+                    }
+                }
+
+                ShellKit.ClickAt(buttons[1], new Point(buttons[1].Width / 2, buttons[1].Height / 2));
+                ShellKit.Pump(() => !bar.Visible);
             }
             finally
             {
