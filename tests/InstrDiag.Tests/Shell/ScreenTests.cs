@@ -102,6 +102,37 @@ namespace InstrDiag.Tests.Shell
         }
 
         [Fact]
+        public void WithSystemGroupsTheGroupStripLeavesTheFirstSystemsRowWhole()
+        {
+            AppSet.Settings.ShowSystemGroups = true;
+            DaidalosMainForm form = ShellKit.Open();
+            try
+            {
+                AddConnectedSystem("Grouped LC");
+                AddConnectedSystem("Second grouped LC");
+                foreach (var screen in new[] { Tuple.Create(typeof(UcLaaG), "ctSystems", "pSystemGroups"), Tuple.Create(typeof(UcFWUpdate), "ctInstruments", "pSysGroups") })
+                {
+                    ShellKit.Navigate(form, screen.Item1);
+                    CustomUCTree tree = ShellKit.Field<CustomUCTree>(form.CurrentScreen, screen.Item2);
+                    Panel strip = ShellKit.Field<Panel>(form.CurrentScreen, screen.Item3);
+                    ShellKit.Pump(() => tree.Nodes.Count > 1);
+                    Rectangle row = tree.Nodes[0].RectangleToScreen(tree.Nodes[0].ClientRectangle);
+                    Rectangle tabs = strip.RectangleToScreen(strip.ClientRectangle);
+                    Control buttons = ShellKit.Find<Panel>(form.CurrentScreen, "BottomPanel");
+                    Assert.True(strip.Visible);
+                    Assert.False(tabs.IntersectsWith(buttons.RectangleToScreen(buttons.ClientRectangle)));
+                    Assert.False(row.IntersectsWith(tabs));
+                    Assert.True(tree.RectangleToScreen(tree.ClientRectangle).Contains(row));
+                }
+            }
+            finally
+            {
+                AppSet.Settings.ShowSystemGroups = false;
+                ShellKit.Close(form);
+            }
+        }
+
+        [Fact]
         public void OverviewListsTheModulesOfASystemAsItConnects()
         {
             DaidalosMainForm form = ShellKit.Open();
