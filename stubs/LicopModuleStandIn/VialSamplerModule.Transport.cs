@@ -12,7 +12,8 @@ namespace LicopModuleStandIn
     /// acceleration,current end with event 34215, or with 34216 on a drive that stalls (it stays
     /// where it was); MONA:TRQ? drive gives "drive,torque" of its last move. ACT:BTMP? the board
     /// temperature; with the option THERMOSTAT ACT:VTEMP? the vial temperature, THRM:PWR 0/1 and
-    /// THRM:PWR? the cooler. ~RDY? gives its state, "InternalError" while it has an internal error.
+    /// THRM:PWR? the cooler. ~RDY? gives its state, "InternalError" while it has an internal error,
+    /// "ServiceMode" while a part is out for maintenance (VialSamplerModule.Service.cs).
     /// </summary>
     public sealed partial class VialSamplerModule
     {
@@ -72,7 +73,7 @@ namespace LicopModuleStandIn
                         int torque = move == 0 ? 0 : Math.Sign(move) * DriveSense[drive] * (Friction + Math.Abs(move) / 1000 + (move < 0 ? LoadDown[drive] : LoadUp[drive]));
                         return string.Format(Invariant, "{0},{1}", drive, torque);
                     }
-                case "~RDY?": return Quote(InternalError ? "InternalError" : NotReadyBits == 0 ? "Ready" : "NotReady");
+                case "~RDY?": return Quote(InternalError ? "InternalError" : ServicePosition != "" ? "ServiceMode" : NotReadyBits == 0 ? "Ready" : "NotReady");
                 case "ACT:BTMP?": return BoardTemperature.ToString("0.00", Invariant);
                 case "ACT:VTEMP?": return HasThermostat ? VialTemperature.ToString("0.00", Invariant) : null;
                 case "THRM:PWR":

@@ -15,6 +15,11 @@ namespace LicopModuleStandIn
     {
         public VialSamplerModule(StandInServer server, string type, string serial) : base(server, type, serial)
         {
+            // initialized, as a sampler is once switched on, with the wear of its needle, seat and metering seal
+            NotReadyBits = 0;
+            Counters["NCNT"] = 24000;
+            Counters["SCNT"] = 12000;
+            Counters["METER"] = 800;
         }
 
         /// <summary>The capillaries the sampler knows: name key, type (seat or loop) and text.</summary>
@@ -53,7 +58,7 @@ namespace LicopModuleStandIn
                         keys.CopyTo(Installed, 0);
                         return "";
                     }
-                default: return Transport(header, argument);
+                default: return Service(header, argument);
             }
         }
 
