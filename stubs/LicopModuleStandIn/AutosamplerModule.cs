@@ -13,11 +13,12 @@ namespace LicopModuleStandIn
     /// Autosampler: MONA:DOOR? (1 closed), door events 4030 (opened)
     /// and 4031 (closed) when the operator (OpenDoor, CloseDoor) moves the door; LGHT 0/1;
     /// TRAY:TYPE? (left and right tray code), EXTTRAY?; moves of the arm (TRAY:MOVE vial,
-    /// TRAY:MOVX/MOVZ/MOVT/MOVG steps, TRAY:HOME, NDLE position, SRNG) and of the injection valve
+    /// TRAY:MOVX/MOVZ/MOVT/MOVG steps, TRAY:HOME, TRAY:PARK, NDLE position, SRNG) and of the injection valve
     /// (VLVE 0 mainpass, 2 bypass) that end with event 4016 (an arm move also with 4001); MONA:NMV? (needle,
     /// valve); IVOL; TRAY:ENC? axis (the axis, its encoder count and position, theta's position);
     /// MONA:TRQ axis,1 watches the torque of an axis, MONA:TRQ? gives "min,max,average" of its
-    /// last move; RSET resets the transport (ready event 109). For an automation interface
+    /// last move; RSET resets the transport (ready event 109); CNON takes the needle up for its change,
+    /// CNOF back into the seat (each ending with event 4260). For an automation interface
     /// (AutomationInterfaceSerial): MAMI:SER?, plate MAMI:PLTE 0/1 and side door MAMI:DOOR 0/1
     /// (event 4260 when done), MAMI:PLTE?, MAMI:DOOR?. It reports itself initialized (state event 4023).
     /// </summary>
@@ -34,6 +35,8 @@ namespace LicopModuleStandIn
         private readonly Dictionary<string, int> mPositions = AxisNames.ToDictionary(axis => axis, axis => 0);
         private readonly Dictionary<string, int> mLastTravel = AxisNames.ToDictionary(axis => axis, axis => 0);
         private int mWatchedAxis = -1;
+        /// <summary>Where TRAY:PARK takes the arm: up, at the far end of its X travel.</summary>
+        public const int ParkX = -30000;
 
         public AutosamplerModule(StandInServer server, string type, string serial) : base(server, type, serial)
         {
@@ -46,6 +49,8 @@ namespace LicopModuleStandIn
         public bool LightOn { get; private set; }
         /// <summary>The needle: 0 up, 1 in the seat, 2 in a vial.</summary>
         public int Needle { get; private set; }
+        /// <summary>The needle is out for its change (CNON until CNOF).</summary>
+        public bool NeedleChange { get; private set; }
         /// <summary>The injection valve is in bypass (VLVE 2), else in mainpass (VLVE 0).</summary>
         public bool Bypassed { get; private set; }
         public double InjectionVolume { get; private set; }
@@ -118,6 +123,15 @@ namespace LicopModuleStandIn
                     foreach (string axis in AxisNames)
                         Move(axis, 0);
                     After(60, () => Raise("EF", StepDone, 0));
+                    return "";
+                case "TRAY:PARK":
+                    mPositions["Z"] = 0;
+                    return Move("X", ParkX);
+                case "CNON":
+                case "CNOF":
+                    NeedleChange = header == "CNON";
+                    Needle = NeedleChange ? 0 : 1;
+                    After(100, () => Raise("EF", MechanicsDone, 0));
                     return "";
                 case "TRAY:HOME":
                 case "SRNG":

@@ -948,6 +948,88 @@ namespace InstrDiag.Tests.Samplers
             Assert.Contains("RSET", sampler.Received);
         }
 
+        /// <summary>Park arm, Arm home, Change needle start and end on a maintenance positions screen; returns the status each ends with.</summary>
+        private static string[] MaintenanceMoves(Control screen)
+        {
+            Func<string, Button> button = name => All(screen).OfType<Button>().Single(b => b.Name == name);
+            Control status = All(screen).Single(t => t.Name == "mStatusTextBox");
+            // the end of a needle change is offered only once it has started
+            TestSetRunTests.WaitFor(() => button("mParkArmButton").Enabled, 10);
+            Assert.False(button("mChangeNeedleEndButton").Enabled);
+            return new[] { "mParkArmButton", "mArmHomeButton", "mChangeNeedleStartButton", "mChangeNeedleEndButton" }.Select(name =>
+            {
+                button(name).PerformClick();
+                Assert.Equal(name == "mChangeNeedleStartButton", button("mChangeNeedleEndButton").Enabled && !button("mArmHomeButton").Enabled);
+                return status.Text;
+            }).ToArray();
+        }
+
+        [Fact]
+        public void MaintenancePositionsToolParksAndHomesTheAutosamplersArmAndTakesItsNeedleOutForTheChange()
+        {
+            string folder = PlugInBuilder.NewFolder();
+            string[] shown = null;
+            RESULT result = Run(driver, SamplerTest("MaintenancePositions", Sampler, folder), folder, form =>
+            {
+                shown = MaintenanceMoves(Screen<Agilent.LabDeviceToolkit.LC.Samplers.ALSMaintenancePositionsUI>(form));
+                // the operator closes the tool: the program first asks it whether it can stop
+                Assert.True(form.Controls.OfType<UIApplication>().Single().CanStopTestRun());
+            });
+
+            Assert.Equal(new[] { "Ready", "Ready", "Ready", "Ready" }, shown);
+            Assert.Equal(new[] { "TRAY:PARK", "TRAY:HOME", "NDLE 0,0,2,1", "NDLE 1,0,0" }, sampler.Received.Where(c => c.StartsWith("TRAY:") || c.StartsWith("NDLE")).ToArray());
+            Assert.Equal(1, sampler.Needle);
+            // each move and how it ended is in the tool's log
+            Assert.Equal(string.Concat(new[] { "Park arm", "Arm home", "Change needle start", "Change needle end" }.Select(b => b + " - Ready" + Environment.NewLine)),
+                result.NAMEDVALUES.Single(v => v.NAME == "Log").NAMEDVALUE_VALUE);
+        }
+
+        [Fact]
+        public void MaintenancePositionsToolMovesTheArmAndChangesTheNeedleOfAWellPlateSampler()
+        {
+            var wps = new AutosamplerModule(standIn, "G1367E", "DEAAC00031");
+            standIn.Modules.Add(wps);
+            var wpsDriver = new IxteVexDevDrv { Connection = new AgilentNETLICOPConnector { Address = "127.0.0.1:" + standIn.Port } };
+            Assert.True(wpsDriver.Connection.Connect());
+            string folder = PlugInBuilder.NewFolder();
+            string[] shown = null;
+            try
+            {
+                Run(wpsDriver, SamplerTest("MaintenancePositions", "G1367E:DEAAC00031", folder), folder,
+                    form => shown = MaintenanceMoves(Screen<Agilent.LabDeviceToolkit.LC.Samplers.WPSMaintenancePositionsUI>(form)));
+            }
+            finally
+            {
+                wpsDriver.Connection.Disconnect();
+            }
+
+            Assert.Equal(new[] { "Ready", "Ready", "Ready", "Ready" }, shown);
+            Assert.Equal(new[] { "TRAY:PARK", "TRAY:HOME", "CNON", "CNOF" }, wps.Received.Where(c => c.StartsWith("TRAY:") || c.StartsWith("CN")).ToArray());
+            Assert.False(wps.NeedleChange);
+        }
+
+        [Fact]
+        public void MaintenancePositionsToolMovesNothingWhileTheSamplersDoorIsOpen()
+        {
+            string folder = PlugInBuilder.NewFolder();
+            string shown = null;
+            RESULT result = Run(driver, SamplerTest("MaintenancePositions", Sampler, folder), folder, form =>
+            {
+                var screen = Screen<Agilent.LabDeviceToolkit.LC.Samplers.ALSMaintenancePositionsUI>(form);
+                // the operator opens the door, then asks for the park position
+                sampler.OpenDoor();
+                LC1100Module module = driver.Modules.Single(m => m.ModuleType == "G1329B");
+                TestSetRunTests.WaitFor(() => driver.LookupStateMachine(module, "Door")?.CodeNumber == 4030, 10);
+                All(screen).OfType<Button>().Single(b => b.Name == "mParkArmButton").PerformClick();
+                shown = All(screen).Single(t => t.Name == "mStatusTextBox").Text;
+                Assert.True(form.Controls.OfType<UIApplication>().Single().CanStopTestRun());
+            });
+
+            Assert.Equal("The door is open.", shown);
+            Assert.DoesNotContain("TRAY:PARK", sampler.Received);
+            Assert.Equal("Park arm - The door is open." + Environment.NewLine, result.NAMEDVALUES.Single(v => v.NAME == "Log").NAMEDVALUE_VALUE);
+        }
+
         [Fact]
         public void BarcodeReaderImageDownloadFetchesTheImageOverTelnetAndFtp()
         {
