@@ -256,11 +256,26 @@ namespace InstrDiag.Tests.Detector
         public void SpectralScanOpensTheVariableWavelengthScreenOnItsRange()
         {
             decimal to = 0;
+            bool rangeShown = false;
+            double graphShare = 0;
             Run("_SpectralScan", vwd, form =>
-                to = Field<NumericUpDown>(AllControls(form).First(c => c.GetType().Name == "SpectralScanUIG1314A"), "npWLto").Value,
-                "SpectralScanUIG1314A");
+            {
+                // The room the program gives the test host in its 1024 x 768 window; the screen
+                // lays itself out once its (deferred) size change is handled.
+                form.ClientSize = new System.Drawing.Size(824, 665);
+                Control ui = AllControls(form).First(c => c.GetType().Name == "SpectralScanUIG1314A");
+                Control graph = Field<Control>(ui, "simpleGraph1");
+                TestSetRunTests.WaitFor(() => ui.ClientRectangle.Contains(graph.Bounds), 10);
+                NumericUpDown from = Field<NumericUpDown>(ui, "npWLfrom"), upTo = Field<NumericUpDown>(ui, "npWLto");
+                to = upTo.Value;
+                rangeShown = new[] { from, upTo }.All(n => n.Visible && ui.ClientRectangle.Contains(n.Bounds));
+                graphShare = graph.Width * graph.Height / (double)(ui.ClientSize.Width * ui.ClientSize.Height);
+            }, "SpectralScanUIG1314A");
 
             Assert.Equal(600m, to);
+            // The scan's range inputs lie on the screen, and the spectrum takes the room left.
+            Assert.True(rangeShown);
+            Assert.InRange(graphShare, 0.4, 1);
         }
 
         [Fact]
