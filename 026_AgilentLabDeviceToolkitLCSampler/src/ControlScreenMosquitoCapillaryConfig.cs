@@ -154,7 +154,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             this.sendButton.SetBounds(290, 80, 75, 23);
             this.sendButton.UseVisualStyleBackColor = true;
             this.sendButton.Click += this.sendButton_Click;
-            this.groupBox.Text = Strings.ControlScreenSetCapillaries;
+            this.groupBox.Text = "Capillaries";
             this.groupBox.Dock = DockStyle.Fill;
             this.groupBox.Controls.AddRange(new Control[] { this.seatLabel, this.seatCapillaryComboBox, this.loopLabel, this.loopCapillaryComboBox, this.sendButton });
             this.Controls.Add(this.groupBox);
