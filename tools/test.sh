@@ -10,6 +10,11 @@ cd "$(dirname "$0")/.."
 export MONO_IOMAP=all
 # Mono's crash handler would start gdb (fork) while the crashed thread holds malloc's lock, and wait.
 export MONO_DEBUG=no-gdb-backtrace
+# Mono's file dialog opens in the last folder it kept in ~/.mono, or on a Desktop that may not exist when that
+# folder is gone, and the file-dialog tests then fail: the tests run with a HOME of their own, dotnet keeps the user's.
+export DOTNET_CLI_HOME="${DOTNET_CLI_HOME:-$HOME}" NUGET_PACKAGES="${NUGET_PACKAGES:-$HOME/.nuget/packages}"
+home=$(mktemp -d)
+export HOME=$home
 log=$(mktemp)
 results=$(mktemp -d)
 filter=()
@@ -31,5 +36,5 @@ for attempt in 1 2 3; do
     break
   fi
 done
-rm -rf "$log" "$results"
+rm -rf "$log" "$results" "$home"
 exit $rc
