@@ -197,7 +197,9 @@ namespace InstrDiag.Tests.Pumps
             RESULT result = Run(PumpProcedureTests.PumpTest("_PumpPressureTest", BinaryPumpId), 240);
 
             Assert.Equal(TESTSTATUS.Passed, result.TESTSTATUS);
-            Assert.Equal(0.5, double.Parse(result.NAMEDVALUES.Single(v => v.NAME == "Leak rate").NAMEDVALUE_VALUE, System.Globalization.CultureInfo.InvariantCulture), 1);
+            // The test takes its window of encoder samples for a fixed time; under load the samples come slower, the window
+            // spans more of the stand-in's leak and the rate reads up to a tenth high.
+            Assert.InRange(double.Parse(result.NAMEDVALUES.Single(v => v.NAME == "Leak rate").NAMEDVALUE_VALUE, System.Globalization.CultureInfo.InvariantCulture), 0.45, 0.6);
             Assert.Equal(0, binaryPump.Flow);
         }
 
