@@ -145,7 +145,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
 				{
 					if (valvePositionComboBoxItem.Enabled)
 					{
-						AddLog(DeviceLogEntry.CategoryType.UserInteraction, string.Format(Strings.LogHoudiniChangeValvePosition, valvePositionComboBoxItem.Text));
+						AddLog(DeviceLogEntry.CategoryType.UserInteraction, string.Format(Strings.LogHoudiniChangeValvePosition, this.houdiniDevice.ValveInformation.ValvePosition, valvePositionComboBoxItem.Text));
 
 						this.houdiniDevice.ValveInformation.ValvePosition = valvePositionComboBoxItem.Position;
 

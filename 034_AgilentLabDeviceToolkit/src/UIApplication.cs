@@ -594,8 +594,12 @@ namespace Agilent.LabDeviceToolkit
                 testUI.CreateControl();
             }
 
+            // Added hidden and shown once in place, so that the screen gets its VisibleChanged
+            // (Windows raises it on the add to the visible panel, Mono does not).
+            testUI.Visible = false;
             this.panelTestUI.Controls.Add(testUI);
             testUI.Dock = DockStyle.Fill;
+            testUI.Visible = true;
 
             // Style is applied only after the control is added, and only if a style was set
             // through ApplyVisualStyle.

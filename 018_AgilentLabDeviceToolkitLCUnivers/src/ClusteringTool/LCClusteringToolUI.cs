@@ -37,10 +37,8 @@ namespace Agilent.LabDeviceToolkit.LC.UniversalTools.ClusteringTool
             this.lcRemoteServiceTreeControl.Title = this.Test.TestXML.NameForLocalizedUI;
             // Device-specific clustering tasks are shown only when the product level equals "IS".
             this.lcRemoteServiceTreeControl.ShowDeviceSpecificClusteringTasks = this.Test.GetCurrentLMDProductLevel().Equals("IS");
-            // VisibleChanged is hooked only after initialization, because its handler reads Test;
-            // a view that is visible already (Mono raises no change when it is shown) is attached now.
+            // VisibleChanged is hooked only after initialization, because its handler reads Test.
             this.VisibleChanged += new System.EventHandler(LCClusteringToolUI_VisibleChanged);
-            LCClusteringToolUI_VisibleChanged(this, EventArgs.Empty);
         }
 
         void LCClusteringToolUI_VisibleChanged(object sender, EventArgs e)
