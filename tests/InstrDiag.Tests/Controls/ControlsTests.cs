@@ -345,5 +345,24 @@ namespace InstrDiag.Tests.Controls
                 Assert.Equal(DataGridViewAutoSizeColumnMode.Fill, grid.Columns[1].AutoSizeMode);
             }
         }
+
+        [Fact]
+        public void UIXMLLimitView_StacksItsGridsAndScrollsToTheLastLimit()
+        {
+            var view = new Agilent.LabDeviceToolkit.Xml.UIXMLLimitView { Dock = DockStyle.Fill };
+            using (Host(view))
+            {
+                var test = new Agilent.LabDeviceToolkit.Xml.TEST { LIMITS = new Agilent.LabDeviceToolkit.Xml.LIMITS {
+                    LIMITVALUE = Enumerable.Range(1, 20).Select(i => new Agilent.LabDeviceToolkit.Xml.LIMITVALUE { NAME = "Limit " + i, LIMITVAL = i }).ToArray(),
+                    LIMITRANGE = new[] { new Agilent.LabDeviceToolkit.Xml.LIMITRANGE { NAME = "Range", LOWERLIMIT = -1, UPPERLIMIT = 1 } } } };
+                view.Initialize(test, null, false, null);
+                Application.DoEvents();
+                var grids = All<DataGridView>(view).OrderBy(g => g.Top).ToArray();
+                var spacer = All<Panel>(view).Single();
+                // the spacer lies between the grids, and the view scrolls to the bottom of the second
+                Assert.True(grids[0].Bottom <= spacer.Top && spacer.Bottom <= grids[1].Top, grids[0].Bounds + " " + spacer.Bounds + " " + grids[1].Bounds);
+                Assert.True(view.DisplayRectangle.Bottom >= grids[1].Bottom, view.DisplayRectangle + " " + grids[1].Bounds);
+            }
+        }
     }
 }
