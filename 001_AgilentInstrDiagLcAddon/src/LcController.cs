@@ -302,12 +302,12 @@ namespace Agilent.InstrDiag.LcAddon
             if (instrument != null)
             {
                 // Modules already known keep their object (and the results logged for it) and
-                // take over what was read now.
+                // take over what was read now; a module coming back is loaded from its file, as at start.
                 List<ILabDevice> devices = new List<ILabDevice>();
                 foreach (ILabDevice device in worker.DeviceList)
                 {
-                    ILabDevice known = instrument.GetDevice(device.Type, device.Serial);
-                    if (known != null)
+                    ILabDevice known = instrument.GetDevice(device.Type, device.Serial) ?? FileController.Instance.LoadDevice(instrument, device.Type, device.Serial);
+                    if (known != null && !(known is DeviceMissing))
                     {
                         known.MergeWith(device);
                         devices.Add(known);

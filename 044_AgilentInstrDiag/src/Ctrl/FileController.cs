@@ -632,7 +632,7 @@ namespace Agilent.InstrDiag.Ctrl
             return fileInfos;
         }
 
-        internal ILabDevice LoadDevice(ILabInstrument instr, string devType, string devSerial)
+        public ILabDevice LoadDevice(ILabInstrument instr, string devType, string devSerial)
         {
             string instrDataPath = ((InstrumentType)instr).DataPath;
             string devFileName = DeviceHelper.GetDevFileName(devType, devSerial);

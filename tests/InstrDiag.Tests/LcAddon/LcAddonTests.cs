@@ -84,7 +84,7 @@ namespace InstrDiag.Tests.LcAddon
         internal static InstrumentType AddLcInstrument(IAddonInstrument addon, int port)
         {
             typeof(LabAddons).GetMethod("AddAddon", BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, new object[] { AddonFolder, addon });
-            InstrumentType instrument = new InstrumentType("LC " + port) { InstrType = addon.AddonName, InstrAddress = "127.0.0.1:" + port };
+            InstrumentType instrument = new InstrumentType("LC " + port) { InstrType = addon.AddonName, InstrAddress = "127.0.0.1:" + port, DataPath = AppSet.Settings.AppDataPath };
             LabAddons.CreateControl(instrument);
             return instrument;
         }
@@ -131,6 +131,26 @@ namespace InstrDiag.Tests.LcAddon
             instrument.FreeDevices();
             instrument.LoadDevices();
             Assert.All(instrument.InstrDevList, d => Assert.IsType<LcDevice>(d));
+            Assert.Contains(instrument.GetDevice("G1329B", "DEAAC00002").Results, r => r.FilePath == "positions.lrs" && r.Result == "Passed");
+        }
+
+        [Fact]
+        public void AModuleThatComesBackShowsItsSavedResults()
+        {
+            InstrumentType instrument = AddConnectedLcSystem();
+            AppController.Instance.AddResult("G1329B:DEAAC00002", new LogResult { Title = "Maintenance Positions", LogType = "Result", Result = "Passed", FilePath = "positions.lrs", TimeStamp = DateTime.Now, DeviceType = "G1329B", DeviceSerial = "DEAAC00002" });
+            instrument.Control.DisconnectSync();
+
+            // another set of modules at the address, then the first set again
+            List<StandInModule> first = standIn.Modules.ToList();
+            standIn.Modules.Clear();
+            standIn.Modules.Add(new PumpModule(standIn, "G1311C", "DEAAB00099"));
+            instrument.Control.ConnectSync();
+            instrument.Control.DisconnectSync();
+            standIn.Modules.Clear();
+            first.ForEach(standIn.Modules.Add);
+            instrument.Control.ConnectSync();
+
             Assert.Contains(instrument.GetDevice("G1329B", "DEAAC00002").Results, r => r.FilePath == "positions.lrs" && r.Result == "Passed");
         }
 
