@@ -19,6 +19,7 @@ namespace Agilent.LabDeviceToolkit.Windows.Forms
         private CustomUCTreeNode mSelectedNode;
         private Color mSelectionColor = Color.LightSteelBlue;
         private int mYOffset;
+        private int mRowWidth;
         private bool mDrawSubItemLine;
         private ImageList mImageList;
 
@@ -208,6 +209,10 @@ namespace Agilent.LabDeviceToolkit.Windows.Forms
                 return;
             }
             IsLayingOut = true;
+            // Mono leaves the strip under the vertical scroll bar in ClientSize (Windows takes it
+            // off): rows end at the display rectangle, and OnLayout places them again when the bar
+            // comes or goes
+            mRowWidth = Math.Min(ClientSize.Width, DisplayRectangle.Width);
             int y = mYOffset + AutoScrollPosition.Y;
             foreach (var node in mNodes)
             {
@@ -224,7 +229,7 @@ namespace Agilent.LabDeviceToolkit.Windows.Forms
             if (shown)
             {
                 int x = level * Indent;
-                node.SetBounds(x + AutoScrollPosition.X, y, Math.Max(0, ClientSize.Width - x), node.Height);
+                node.SetBounds(x + AutoScrollPosition.X, y, Math.Max(0, mRowWidth - x), node.Height);
                 y += node.Height;
             }
             foreach (var child in node.Nodes)
@@ -266,6 +271,17 @@ namespace Agilent.LabDeviceToolkit.Windows.Forms
         {
             base.OnClientSizeChanged(e);
             LayoutNodes();
+        }
+
+        protected override void OnLayout(LayoutEventArgs e)
+        {
+            base.OnLayout(e);
+            if (mRowWidth != Math.Min(ClientSize.Width, DisplayRectangle.Width))
+            {
+                LayoutNodes();
+                // the scroll bars again, from the rows as now placed
+                base.OnLayout(e);
+            }
         }
     }
 

@@ -214,6 +214,26 @@ namespace InstrDiag.Tests.Controls
         }
 
         [Fact]
+        public void CustomUCTree_RowsEndAtTheVerticalScrollBar()
+        {
+            var tree = new CustomUCTree { Dock = DockStyle.Fill };
+            using (Host(tree))
+            {
+                tree.SuspendLayout();
+                for (int i = 0; i < 20; i++)
+                {
+                    tree.AddNode(new CustomUCTreeNode { Name = "LC" + i, DisplayControl = new Label { Text = "LC" + i, Height = 40 } });
+                }
+                tree.ResumeLayout();
+
+                // the rows overflow the tree: the bar shows and the rows end where it begins
+                Assert.True(tree.VerticalScroll.Visible);
+                Assert.False(tree.HorizontalScroll.Visible);
+                Assert.All(tree.Nodes, node => Assert.Equal(tree.DisplayRectangle.Width, node.Width));
+            }
+        }
+
+        [Fact]
         public void UIMessageDialog_KeepsItselfOpenUntilTheValueInputIsValid()
         {
             var dialog = new UIMessageDialog();
