@@ -1340,19 +1340,20 @@ namespace Agilent.LabDeviceToolkit
             if (mAutomation != null)
             {
                 // Handlers are detached before ExitAutomation, so events raised during shutdown no
-                // longer reach this control.
+                // longer reach this control; but the file written while the test is released (its
+                // screen's last result) is still reported.
                 mAutomation.InitDone -= automation_InitDone;
                 mAutomation.InitFailed -= automation_InitFailed;
                 mAutomation.InitState -= automation_InitState;
                 mAutomation.TestRunDone -= automation_TestRunDone;
                 mAutomation.ReceivedDataFromTest -= automation_ReceivedDataFromTest;
-                mAutomation.LrsFileWritten -= automation_LrsFileWritten;
                 mAutomation.LdtUIActionAdded -= automation_LdtUIActionAdded;
                 mAutomation.LdtUIActionRemoved -= automation_LdtUIActionRemoved;
                 mAutomation.RequestTestsetReload -= automation_RequestTestsetReload;
                 mAutomation.LogOccured -= mAutomation_LogOccured;
                 
                 mAutomation.ExitAutomation(keepLabDeviceMgr);
+                mAutomation.LrsFileWritten -= automation_LrsFileWritten;
                 mAutomation = null;
             }
         }

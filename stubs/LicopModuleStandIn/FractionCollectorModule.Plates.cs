@@ -17,7 +17,8 @@ namespace LicopModuleStandIn
     /// tray,plate,row,col,type,x,y,z sets one, TRAY:COAC tray,plate stores those of the plate
     /// (StoredCorrections); NDLE:CORR tray,plate,row,col,x,y,z moves the needle over a well with the
     /// offsets given (NeedleAt; event 4260), refused for a well the plate does not have or a move
-    /// listed in RefusedMoves (MOVE: FractionCollectorModule.PurgeNeedle.cs); DLOC 1/0 door sensor off/on.
+    /// listed in RefusedMoves (MOVE: FractionCollectorModule.PurgeNeedle.cs); DLOC 1/0 door sensor off/on;
+    /// DOOR opens the front door (FrontDoorOpen; event 4350 once open), refused while the door sensor is on.
     /// </summary>
     public sealed partial class FractionCollectorModule
     {
@@ -39,6 +40,8 @@ namespace LicopModuleStandIn
         /// <summary>Needle moves ("tray,plate,row,col") that the collector refuses.</summary>
         public List<string> RefusedMoves { get; } = new List<string>();
         public bool DoorSensorOff { get; private set; }
+        /// <summary>The front door is open (the operator closes it).</summary>
+        public bool FrontDoorOpen { get; set; }
 
         private string PlateAnswer(string header, string argument)
         {
@@ -97,6 +100,15 @@ namespace LicopModuleStandIn
                         return "";
                     }
                 case "DLOC": DoorSensorOff = Number(argument, 0, 1) == 1; return "";
+                case "DOOR":
+                    if (!DoorSensorOff)
+                        throw new InvalidOperationException("door sensor on");
+                    PlateLater(300, () =>
+                    {
+                        FrontDoorOpen = true;
+                        Raise("ES", 4350, 0);
+                    });
+                    return "";
                 default:
                     return null;
             }

@@ -10,7 +10,8 @@ namespace LicopModuleStandIn
 {
     /// <summary>
     /// Fraction collector: CAL:STRT puts it into calibration mode (event 4852), CAL:STOP ends it;
-    /// PREP gets it ready for a run (event 129, then ready 109); STRT runs it for its stop time (STPT,
+    /// PREP gets it ready for a run (event 129, then ready 109); RSET resets it, not while it collects:
+    /// it initializes (not ready, bit 2) with its arm going home, then reports 129; STRT runs it for its stop time (STPT,
     /// a method setpoint as the others of MethodSetpoints; states 110, then 111), STOP ends the run;
     /// LGHT 0/1/2 the indoor light (2 on while it collects);
     /// TRAY:TYPE? its two trays (a well-plate tray left); MONA:DOOR? (1 closed); the delay volume it
@@ -25,6 +26,7 @@ namespace LicopModuleStandIn
     public sealed partial class FractionCollectorModule : StandInModule
     {
         private const int Resting = 400;
+        private const int Initializing = 2;
         private readonly Dictionary<string, string> mDelayVolumes = new Dictionary<string, string>();
         private bool mBypassed;
         private DateTime? mInjectedAt;
@@ -119,6 +121,17 @@ namespace LicopModuleStandIn
                     return "";
                 case "PREP":
                     Raise("EF", 129, 0);
+                    return "";
+                case "RSET":
+                    if (mRunStart != null)
+                        throw new InvalidOperationException();
+                    SetNotReady(Initializing, true);
+                    NeedleAt = "HOME";
+                    PlateLater(500, () =>
+                    {
+                        SetNotReady(Initializing, false);
+                        Raise("EF", 129, 0);
+                    });
                     return "";
                 case "LGHT": LightOn = Number(argument, 0, 2) != 0; return "";
                 case "STRT":

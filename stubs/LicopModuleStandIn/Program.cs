@@ -59,7 +59,7 @@ namespace LicopModuleStandIn
             return 0;
         }
 
-        /// <summary>The operator at a module: words are its serial, a property or method of it and the values (a property alone: its value).</summary>
+        /// <summary>The operator at a module: words are its serial, a property or method of it and the values (a property alone: its value, a list's items joined by "; ").</summary>
         private static string Operate(StandInServer server, string[] words)
         {
             StandInModule module = server.Modules.FirstOrDefault(m => m.Serial == words[0]);
@@ -69,7 +69,7 @@ namespace LicopModuleStandIn
             {
                 PropertyInfo property = module.GetType().GetProperty(words[1]);
                 if (property != null && words.Length == 2)
-                    return module.Identifier + ": " + words[1] + " " + Convert.ToString(property.GetValue(module), CultureInfo.InvariantCulture);
+                    return module.Identifier + ": " + words[1] + " " + (property.GetValue(module) is IEnumerable<string> ? string.Join("; ", (IEnumerable<string>)property.GetValue(module)) : Convert.ToString(property.GetValue(module), CultureInfo.InvariantCulture));
                 if (property != null && property.GetSetMethod() != null && words.Length == 3)
                     property.SetValue(module, Convert.ChangeType(words[2], property.PropertyType, CultureInfo.InvariantCulture));
                 else

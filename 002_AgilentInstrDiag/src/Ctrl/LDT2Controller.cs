@@ -581,9 +581,6 @@ namespace Agilent.InstrDiag.Ctrl
         /// </summary>
         public void Release()
         {
-            // Runs before ExitApplication so the result status is read while the testset and its
-            // results are still in hand.
-            this.WriteLog();
             try
             {
                 ldtUiApplication.ExitApplication();
@@ -612,7 +609,9 @@ namespace Agilent.InstrDiag.Ctrl
                 // pass along the error but do not stop the dispose from working
                 this.OnErrorOccured("Disposing of LDT failed" + Environment.NewLine + "  " + e.ToString());
             }
-
+            // Runs after ExitApplication, which releases the test: a tool's screen writes its last
+            // result then (e.g. the arm length kept on leaving), and that file is reported.
+            this.WriteLog();
         }
 
         /// <summary>

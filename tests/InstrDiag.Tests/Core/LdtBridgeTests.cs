@@ -58,6 +58,22 @@ namespace Procedures
 
         public UserControl CustomUI { get { return panel; } }
     }
+
+    public class KeptTool : LdtBase
+    {
+        public KeptTool()
+        {
+            IsTest = true;
+            TestAutomation.Started += (s, e) => TestAutomation.Finish(TESTSTATUS.Done);
+            // as a tool's screen does when it is left: its last result is written then
+            Automation.Releasing += (s, e) =>
+            {
+                TestResult.SET_TESTSTATUS = TESTSTATUS.Passed;
+                TestResult.NAMEDVALUES.Add(""Arm length"", ""249.9"", ""mm"", true);
+                Automation.StoreRunData(true);
+            };
+        }
+    }
 }";
 
         /// <summary>Test helper: a procedure as an add-on lists it (IInstrumentAdapter.GetLDTPlugins).</summary>
@@ -195,6 +211,17 @@ namespace Procedures
                     host => Assert.Contains(ShellKit.All<Control>(host), c => c.Name == "GuidedToolPanel"));
                 Assert.Equal(new[] { "Done", "G1311C:DEAAB00001", "Guided tool" }, written.Skip(1));
                 Assert.Equal(UI_TO_USE.CustomUI, TESTSET.DeSerializeTestsetXML(written[0]).Tests.Single().AUTOMATION.UI_TO_USE);
+            });
+        }
+
+        [Fact]
+        public void TheResultAToolWritesWhenItIsLeftIsTheOneAnnounced()
+        {
+            UIThread.Run(() =>
+            {
+                string[] written = Run("KeptTool", "Kept tool", ProcedureUI.Avdvanced, host => { });
+                Assert.Equal(new[] { "Passed", "G1311C:DEAAB00001", "Kept tool" }, written.Skip(1));
+                Assert.Equal("249.9", TESTSET.DeSerializeTestsetXML(written[0]).Tests.Single().RESULTS.Last().NAMEDVALUES[0].NAMEDVALUE_VALUE);
             });
         }
 

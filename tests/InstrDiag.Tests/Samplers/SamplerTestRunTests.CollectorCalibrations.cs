@@ -65,7 +65,7 @@ namespace InstrDiag.Tests.Samplers
                 TestSetRunTests.WaitFor(() => collector.NeedleAt.StartsWith("1,3,16,24,"), 20);
             }, Tuple.Create<string, Action>("keep the changed values", () => Dialog().DialogResult = DialogResult.Yes));
 
-            Assert.Equal("Current arm length: 250.2 mm", shown);
+            Assert.Equal("250.2 mm", shown);
             Assert.Equal(3, collector.Received.Count(c => c.StartsWith("NDLE:CORR 1,1,16,1,")));
             Assert.Equal(new[] { "ALEN 250.100", "ALEN 250.200" }, collector.Received.Where(c => c.StartsWith("ALEN ")).ToArray());
             // kept: the calibration passed with the new length; the arm went home, the light off
