@@ -95,6 +95,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             this.ConfiguredDevicesListView.HideSelection = false;
             this.ConfiguredDevicesListView.MultiSelect = false;
             this.ConfiguredDevicesListView.Name = "ConfiguredDevicesListView";
+            this.ConfiguredDevicesListView.OwnerDraw = true;
             this.ConfiguredDevicesListView.ShowGroups = false;
             this.ConfiguredDevicesListView.UseCompatibleStateImageBehavior = false;
             this.ConfiguredDevicesListView.View = System.Windows.Forms.View.Details;

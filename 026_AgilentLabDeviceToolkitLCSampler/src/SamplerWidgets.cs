@@ -119,12 +119,33 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
         }
     }
 
-    /// <summary>A list view that draws without flicker while its items change.</summary>
+    /// <summary>
+    /// A list view that draws without flicker while its items change; made owner-drawn (as its
+    /// screens make it), it draws its headers and items itself in the default way.
+    /// </summary>
     public class EnhancedListView : ListView
     {
         public EnhancedListView()
         {
             DoubleBuffered = true;
+        }
+
+        protected override void OnDrawColumnHeader(DrawListViewColumnHeaderEventArgs e)
+        {
+            e.DrawDefault = true;
+            base.OnDrawColumnHeader(e);
+        }
+
+        protected override void OnDrawItem(DrawListViewItemEventArgs e)
+        {
+            e.DrawDefault = true;
+            base.OnDrawItem(e);
+        }
+
+        protected override void OnDrawSubItem(DrawListViewSubItemEventArgs e)
+        {
+            e.DrawDefault = true;
+            base.OnDrawSubItem(e);
         }
     }
 
