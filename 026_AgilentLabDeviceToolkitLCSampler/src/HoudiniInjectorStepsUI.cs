@@ -482,9 +482,10 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
 		{
 			bool isNeedleInHand = this.needleNone.Checked != true;
 			bool isPaletteOnLobby = this.samplerPaletteControl1.IsAnyPaletteOnLobby();
-			// A target value of 2 is treated as the reference vial case. There the row is ignored
-			// and only the column has to be valid.
-			bool isReferenceVialTarget = this.targetComboBox.Value.ToDouble() == 2;
+			// The reference vial target (its item's value is the target type, as in
+			// targetComboBox_SelectedIndexChanged). There the row is ignored and only the column
+			// has to be valid.
+			bool isReferenceVialTarget = this.targetComboBox.Value.ToDouble() == (double)NeedleLocation.TargetType.ReferenceVial;
 
 			bool isValidNeedleLocation = (this.rowTextBox.IsValidNumber && this.columnTextBox.IsValidNumber);
 			if (isReferenceVialTarget)
@@ -820,7 +821,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
 			// the call throws.
 			using (new PreventCanClose(this))
 			{
-				bool isReferenceVialTarget = this.targetComboBox.Value.ToDouble() == 2;
+				bool isReferenceVialTarget = this.targetComboBox.Value.ToDouble() == (double)NeedleLocation.TargetType.ReferenceVial;
 				if (isReferenceVialTarget)
 				{
                     // A reference vial draw uses only the column. A tray draw also needs a palette
@@ -910,7 +911,8 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
 		
 		/// <summary>
 		/// Called before the test closes. While a draw is running, the user is told closing is not
-		/// possible now.
+		/// possible now; else the run, marked Running when the screen opened, ends Done in the
+		/// result file.
 		/// </summary>
 		public bool CanClose()
 		{
@@ -920,6 +922,8 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
 				return false;
 			}
 
+			Test.TestResult.SET_TESTSTATUS = TESTSTATUS.Done;
+			this.UpdateLRSFile();
 			return true;
 		}
 

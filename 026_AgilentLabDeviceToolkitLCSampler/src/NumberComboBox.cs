@@ -319,6 +319,14 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
 		/// Transparent is not set directly. The colour is taken from the nearest ancestor whose
 		/// BackColor is not transparent. If no such ancestor exists, BackColor stays unchanged.
 		/// </summary>
+		protected override void OnSelectedIndexChanged(EventArgs e)
+		{
+			// Windows raises TextChanged with the chosen item's text before SelectedIndexChanged;
+			// Mono raises none for a drop-down list, so the number takes the chosen item here.
+			EnhancedComboBox_TextChanged(this, e);
+			base.OnSelectedIndexChanged(e);
+		}
+
 		private void SetBackColor(Control parent, Color backColor)
 		{
 			if (backColor.Equals(Color.Transparent))

@@ -10,7 +10,7 @@ using System.Linq;
 namespace LicopModuleStandIn
 {
     /// <summary>
-    /// Metering: ACT:METER:POS? (µl drawn), SERVICE:METER:HOME (back to 0), SERVICE:METER:DRAW v,speed
+    /// Metering: ACT:METER:POS? (µl drawn), SERVICE:METER:HOME and METER:HOME (back to 0), SERVICE:METER:DRAW v,speed
     /// (draws v µl; event 25029 once there, 25031 beyond the head's volume); ~METER:SET current,hold,mode
     /// (two more values from firmware 7.43 on; without values it tells them); ~METER:COMP:PRESSURE
     /// speed,bar pushes the piston: in the closed path it stops once the pressure holds the current's
@@ -64,6 +64,7 @@ namespace LicopModuleStandIn
             {
                 case "ACT:METER:POS?": return MeterPosition.ToString("0.000", Invariant);
                 case "SERVICE:METER:HOME":
+                case "METER:HOME":
                     MoveMeter(-MeterPosition);
                     return "";
                 case "SERVICE:METER:DRAW":

@@ -12,7 +12,7 @@ namespace LicopModuleStandIn
     /// ("ServiceMode", "AutoReferencingRequired", else "Ready").
     /// The injection valve (two needles, each with its side): ACT:VALVE? (1 left, 2 right),
     /// VALVE:LEFT and VALVE:RIGHT switch it (events 25067 and 25068 once there); no valve test
-    /// runs (ACT:VALVE:TEST:MAINPASS? 0); NEEDLE:USEMODE? the needle in use.
+    /// runs (ACT:VALVE:TEST:MAINPASS? 0); NEEDLE:USEMODE? the needle in use, NEEDLE:USEMODE n sets it.
     /// </summary>
     public sealed partial class MultisamplerModule
     {
@@ -65,6 +65,9 @@ namespace LicopModuleStandIn
                         return Quote(reasons.Length == 0 ? "Ready" : reasons.TrimEnd(','));
                     }
                 case "NEEDLE:USEMODE?": return NeedleUse.ToString(Invariant);
+                case "NEEDLE:USEMODE":
+                    NeedleUse = (int)Number(argument, 0, 2);
+                    return "";
                 case "ACT:VALVE?": return Valve.ToString(Invariant);
                 case "ACT:VALVE:TEST:MAINPASS?": return "0";
                 case "VALVE:LEFT":

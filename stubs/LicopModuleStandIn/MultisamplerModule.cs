@@ -46,6 +46,8 @@ namespace LicopModuleStandIn
 
         public MultisamplerModule(StandInServer server, string type, string serial) : base(server, type, serial)
         {
+            // initialized, as a sampler is once switched on
+            NotReadyBits = 0;
             Options = "BARCODEREADER";
             ChunkSize = 1024;
             Images = new Dictionary<string, byte[]>();
@@ -53,6 +55,13 @@ namespace LicopModuleStandIn
             Channels.Add(new ChannelDef("UP", 1, 1024, 1, 256));
             // the signal monitor of its sample cooler and its sample handler
             Channels.Add(new ChannelDef("RDSIGMON", 4, 2048, 0, 0));
+        }
+
+        /// <summary>Whether the sampler is initialized; else it is not ready (bit 1), as right after it is switched on.</summary>
+        public bool Initialized
+        {
+            get { return (NotReadyBits & NotInitialized) == 0; }
+            set { lock (Sync) SetNotReady(NotInitialized, !value); }
         }
 
         /// <summary>The images the reader took, by their path on the reader.</summary>
@@ -148,7 +157,7 @@ namespace LicopModuleStandIn
                         Raise("EF", 4260, 0);
                     });
                     return "";
-                default: return Cooler(header, argument) ?? Service(header, argument) ?? Metering(header, argument) ?? Capillary(header, argument) ?? Cleaning(header, argument);
+                default: return Cooler(header, argument) ?? Service(header, argument) ?? Metering(header, argument) ?? Capillary(header, argument) ?? Cleaning(header, argument) ?? Needles(header, argument);
             }
         }
 

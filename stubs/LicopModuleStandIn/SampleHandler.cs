@@ -24,7 +24,8 @@ namespace LicopModuleStandIn
     /// outside the travel); TRANS:~MOVE:BLOCK axis,speed,current drives an axis in the direction of
     /// the speed until it stalls on a block (beyond home: HomeBlock; below: the hotel's wall or,
     /// for Y over the reference vial space, ReferenceVialBlock), 25026; ACT:AXIS? "x,y,z1,z2";
-    /// HOME:ALL; TRANS:~RUNMODE n. NEEDLE:TO:HOME (25020), PALETTE:HOME (25023).
+    /// HOME:ALL; TRANS:~RUNMODE n. NEEDLE:TO:HOME puts the needle into its seat (25020; NeedlePosition,
+    /// MultisamplerModule.Needles.cs), PALETTE:HOME (25023).
     /// Motors 0..3 (A, B, Z1, Z2): DRIVE:SER?, DRIVE:~CALIB?, DRIVE:TYPE? n ("n,value"); their tags
     /// "Motor0".."Motor3" (TAG:UNLOCK, TAG:STAT? "Ready", TAG:GET? name,field: name,field,STR,value);
     /// DRIVE:~ENCE? n the encoder diagnosis (motor, index pulses seen, position corrections, serial
@@ -284,6 +285,7 @@ namespace LicopModuleStandIn
                     }
                 case "ACT:AXIS?": return string.Join(",", Axes.Select(a => a.ToString("0.000", Invariant)));
                 case "NEEDLE:TO:HOME":
+                    new[] { -1, 0, 0, 0, 0 }.CopyTo(NeedlePosition, 0);
                     Count("NCNT" + NeedleUse.ToString(Invariant), 1);
                     After(200, () => Raise("EF", 25020, 0));
                     return "";

@@ -288,8 +288,10 @@ namespace InstrDiag.Tests.Samplers
         [Fact]
         public void TransportAlignmentAlignsTheTransportToTheTrayAndShowsOldAndNewAlignment()
         {
-            // a real alignment takes over a minute (the stand-in's too): one that ends sooner means the tray holds a plate
-            var multisampler = new MultisamplerModule(standIn, "G7167B", "DEAAC00007");
+            // a real alignment takes over a minute (the stand-in's too): one that ends sooner means the tray holds a plate;
+            // the sampler not initialized, as right after it is switched on (a ready one makes the alignment wait for its
+            // ready event after the tray step)
+            var multisampler = new MultisamplerModule(standIn, "G7167B", "DEAAC00007") { Initialized = false };
             standIn.Modules.Add(multisampler);
             var alignDriver = new IxteVexDevDrv { Connection = new AgilentNETLICOPConnector { Address = "127.0.0.1:" + standIn.Port } };
             Assert.True(alignDriver.Connection.Connect());
@@ -685,6 +687,42 @@ namespace InstrDiag.Tests.Samplers
 
             Assert.Equal("0,1", hathi.ArmPosition);
             Assert.Equal(new[] { "VALVE:BYPASS", "SERVICE:NEEDLE:TO:HOME" }, hathi.Received.Where(c => !c.EndsWith("?")).ToArray());
+        }
+
+        [Fact]
+        public void InjectorStepsToolOfAMultisamplerDrawsFromTheReferenceVialAndEndsDone()
+        {
+            var multisampler = new MultisamplerModule(standIn, "G7167B", "DEAAC00007");
+            standIn.Modules.Add(multisampler);
+            var houdiniDriver = new IxteVexDevDrv { Connection = new AgilentNETLICOPConnector { Address = "127.0.0.1:" + standIn.Port } };
+            Assert.True(houdiniDriver.Connection.Connect());
+            string folder = PlugInBuilder.NewFolder();
+            TESTSET testSet = SamplerTest("InjectorSteps", "G7167B:DEAAC00007", folder);
+            try
+            {
+                Run(houdiniDriver, testSet, folder, form =>
+                {
+                    var screen = Screen<Agilent.LabDeviceToolkit.LC.Samplers.HoudiniInjectorStepsUI>(form);
+                    // the size of the program's window (Mono's list view cannot scroll to an entry in a list too small to show one)
+                    form.Size = new System.Drawing.Size(1280, 800);
+                    Application.DoEvents();
+                    // 5 µl from column 3 of the reference vial with the needle the sampler holds
+                    All(screen).OfType<Agilent.LabDeviceToolkit.LC.Samplers.NumberComboBox>().Single(c => c.Name == "targetComboBox").SelectedIndex = 1;
+                    All(screen).OfType<NumericTextBox>().Single(c => c.Name == "columnTextBox").Text = "3";
+                    All(screen).OfType<NumericTextBox>().Single(c => c.Name == "volumeTextBox").Text = "5";
+                    All(screen).OfType<Button>().Single(b => b.Name == "mDrawButton").PerformClick();
+                    TestSetRunTests.WaitFor(() => multisampler.MeterPosition == 5, 10);
+                    // Back: the program asks the run whether it can stop, and the run is done
+                    Assert.True(All(form).OfType<UIApplication>().Single().CanStopTestRun());
+                    Assert.Equal(TESTSTATUS.Done, testSet.Tests[0].RESULTS.Last().TESTSTATUS);
+                });
+            }
+            finally
+            {
+                houdiniDriver.Connection.Disconnect();
+            }
+
+            Assert.Equal(new[] { 0, 1, 1, 0, 3 }, multisampler.NeedlePosition);
         }
 
         [Fact]
