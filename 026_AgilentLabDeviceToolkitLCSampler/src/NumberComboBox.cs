@@ -315,10 +315,6 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
 			}
 		}
 
-		/// <summary>
-		/// Transparent is not set directly. The colour is taken from the nearest ancestor whose
-		/// BackColor is not transparent. If no such ancestor exists, BackColor stays unchanged.
-		/// </summary>
 		protected override void OnSelectedIndexChanged(EventArgs e)
 		{
 			// Windows raises TextChanged with the chosen item's text before SelectedIndexChanged;
@@ -327,6 +323,10 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
 			base.OnSelectedIndexChanged(e);
 		}
 
+		/// <summary>
+		/// Transparent is not set directly. The colour is taken from the nearest ancestor whose
+		/// BackColor is not transparent. If no such ancestor exists, BackColor stays unchanged.
+		/// </summary>
 		private void SetBackColor(Control parent, Color backColor)
 		{
 			if (backColor.Equals(Color.Transparent))

@@ -251,7 +251,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to {0}: Row {1}, Column {2}, Target {3}.
+        ///   Looks up a localized string similar to Row {0}, Column {1}, Target {2}.
         /// </summary>
         internal static string LogEntryWithRowColumnTarget {
             get {
@@ -341,7 +341,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to {0}: Volume {1} {2}.
+        ///   Looks up a localized string similar to Volume {0} µL, Unit &apos;{1}&apos;, Position &apos;{2}&apos;..
         /// </summary>
         internal static string LogEntryWithVolumeAndUnit {
             get {
