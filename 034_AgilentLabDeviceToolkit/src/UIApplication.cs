@@ -595,11 +595,13 @@ namespace Agilent.LabDeviceToolkit
             }
 
             // Added hidden and shown once in place, so that the screen gets its VisibleChanged
-            // (Windows raises it on the add to the visible panel, Mono does not).
+            // (Windows raises it on the add to the visible panel, Mono does not); a screen that
+            // hid itself stays hidden.
+            bool shown = testUI.Visible;
             testUI.Visible = false;
             this.panelTestUI.Controls.Add(testUI);
             testUI.Dock = DockStyle.Fill;
-            testUI.Visible = true;
+            testUI.Visible = shown;
 
             // Style is applied only after the control is added, and only if a style was set
             // through ApplyVisualStyle.

@@ -578,37 +578,33 @@ namespace InstrDiag.Tests.Samplers
             RESULT result;
             try
             {
-                result = Run(flushDriver, SamplerTest("MultiSamplerSeatBackflush", "G7167B:DEAAC00007", folder), folder, form =>
+                // The tool starts on its own once it shows. The operator answers each of its dialogs
+                // from the first on: the pump for the flush (its purge and the backflush shortened to
+                // no time; the re-equilibration keeps its minute), OK to the rest.
+                var timer = new Timer { Interval = 100 };
+                var done = new System.Collections.Generic.HashSet<Form>();
+                timer.Tick += (s, e) =>
                 {
-                    var screen = Screen<Agilent.LabDeviceToolkit.LC.Samplers.MultiSamplerSeatBackflushUI>(form);
-                    // The operator answers each dialog of the tool on its own thread: the pump for
-                    // the flush (its purge and the backflush shortened to no time; the re-equilibration
-                    // keeps its minute), OK to the rest.
-                    using (var timer = new Timer { Interval = 100 })
+                    foreach (Form dialog in Application.OpenForms.Cast<Form>().Where(f => f.Visible && f.Modal && !f.InvokeRequired && !done.Contains(f)).ToList())
                     {
-                        var done = new System.Collections.Generic.HashSet<Form>();
-                        timer.Tick += (s, e) =>
+                        done.Add(dialog);
+                        var preparation = dialog as Agilent.LabDeviceToolkit.LC.Samplers.MultiSamplerSeatBackflushPreparation;
+                        if (preparation != null)
                         {
-                            foreach (Form dialog in Application.OpenForms.Cast<Form>().Where(f => f.Visible && f.Modal && !f.InvokeRequired && !done.Contains(f)).ToList())
-                            {
-                                done.Add(dialog);
-                                var preparation = dialog as Agilent.LabDeviceToolkit.LC.Samplers.MultiSamplerSeatBackflushPreparation;
-                                if (preparation != null)
-                                {
-                                    ComboBox pumps = All(preparation).OfType<ComboBox>().Single(c => c.Name == "pumpComboBox");
-                                    pumps.SelectedItem = pumps.Items.Cast<object>().Single(p => p.ToString().Contains("G4220A"));
-                                    foreach (var channel in preparation.PurgeChannelSelection.Channels)
-                                        channel.GetType().GetField("Time", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(channel, 0);
-                                    preparation.Settings.BackflushDurationMin = 0;
-                                }
-                                Button ok = dialog.AcceptButton as Button ?? All(dialog).OfType<Button>().First(b => b.Name == "okButton" || b.Text == "OK" || b.Text == "Ok");
-                                ok.PerformClick();
-                            }
-                        };
-                        timer.Start();
-                        Button start = All(screen).OfType<Button>().Single(b => b.Name == "startButton");
-                        TestSetRunTests.WaitFor(() => start.Enabled, 20);
-                        start.PerformClick();
+                            ComboBox pumps = All(preparation).OfType<ComboBox>().Single(c => c.Name == "pumpComboBox");
+                            pumps.SelectedItem = pumps.Items.Cast<object>().Single(p => p.ToString().Contains("G4220A"));
+                            foreach (var channel in preparation.PurgeChannelSelection.Channels)
+                                channel.GetType().GetField("Time", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(channel, 0);
+                            preparation.Settings.BackflushDurationMin = 0;
+                        }
+                        Button ok = dialog.AcceptButton as Button ?? All(dialog).OfType<Button>().First(b => b.Name == "okButton" || b.Text == "OK" || b.Text == "Ok");
+                        ok.PerformClick();
+                    }
+                };
+                using (timer)
+                    result = Run(flushDriver, SamplerTest("MultiSamplerSeatBackflush", "G7167B:DEAAC00007", folder), folder, form =>
+                    {
+                        var screen = Screen<Agilent.LabDeviceToolkit.LC.Samplers.MultiSamplerSeatBackflushUI>(form);
                         // until its last step is done (the re-equilibration pumps for its minute)
                         var steps = (Agilent.LabDeviceToolkit.LC.TaskList.TaskListProcedureSteps)typeof(Agilent.LabDeviceToolkit.LC.TaskList.TaskListUI).GetField("procedureSteps", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(screen);
                         TestSetRunTests.WaitFor(() => steps.Count == 4 && steps[3].State.ToString() == "OK", 120);
@@ -616,8 +612,7 @@ namespace InstrDiag.Tests.Samplers
                         Assert.Equal(new[] { "OK", "OK", "OK", "OK" }, Enumerable.Range(0, 4).Select(i => steps[i].State.ToString()).ToArray());
                         // the operator closes the tool: the program first asks it whether it can stop
                         Assert.True(form.Controls.OfType<UIApplication>().Single().CanStopTestRun());
-                    }
-                });
+                    }, Tuple.Create<string, Action>("MultiSamplerSeatBackflushWelcome", timer.Start));
             }
             finally
             {
