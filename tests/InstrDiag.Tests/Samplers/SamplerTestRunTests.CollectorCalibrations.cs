@@ -72,7 +72,8 @@ namespace InstrDiag.Tests.Samplers
             Assert.Equal(TESTSTATUS.Passed, result.TESTSTATUS);
             Assert.Equal(250.2, double.Parse(result.NAMEDVALUES.Single(v => v.NAME == "Arm length").NAMEDVALUE_VALUE), 3);
             Assert.Equal("HOME", collector.NeedleAt);
-            Assert.False(collector.LightOn);
+            // the light goes off as the screen is released, the command may still be on its way
+            TestSetRunTests.WaitFor(() => !collector.LightOn, 10);
         }
 
         [Fact]

@@ -601,8 +601,10 @@ namespace InstrDiag.Tests.Samplers
                         ok.PerformClick();
                     }
                 };
-                using (timer)
-                    result = Run(flushDriver, SamplerTest("MultiSamplerSeatBackflush", "G7167B:DEAAC00007", folder), folder, form =>
+                result = Run(flushDriver, SamplerTest("MultiSamplerSeatBackflush", "G7167B:DEAAC00007", folder), folder, form =>
+                {
+                    // the timer is stopped on the thread that started it (Mono keeps it running otherwise)
+                    using (timer)
                     {
                         var screen = Screen<Agilent.LabDeviceToolkit.LC.Samplers.MultiSamplerSeatBackflushUI>(form);
                         // until its last step is done (the re-equilibration pumps for its minute)
@@ -612,7 +614,8 @@ namespace InstrDiag.Tests.Samplers
                         Assert.Equal(new[] { "OK", "OK", "OK", "OK" }, Enumerable.Range(0, 4).Select(i => steps[i].State.ToString()).ToArray());
                         // the operator closes the tool: the program first asks it whether it can stop
                         Assert.True(form.Controls.OfType<UIApplication>().Single().CanStopTestRun());
-                    }, Tuple.Create<string, Action>("MultiSamplerSeatBackflushWelcome", timer.Start));
+                    }
+                }, Tuple.Create<string, Action>("MultiSamplerSeatBackflushWelcome", timer.Start));
             }
             finally
             {
