@@ -82,7 +82,7 @@ namespace LicopModuleStandIn
                     CoolerOn = Number(argument, 0, 1) == 1;
                     return "";
                 case "THRM:PWR?": return HasThermostat ? (CoolerOn ? "1" : "0") : null;
-                default: return null;
+                default: return TrayCommand(header, argument);
             }
         }
 

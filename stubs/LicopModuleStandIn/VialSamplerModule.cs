@@ -20,6 +20,7 @@ namespace LicopModuleStandIn
             Counters["NCNT"] = 24000;
             Counters["SCNT"] = 12000;
             Counters["METER"] = 800;
+            Trays = type.Contains("7157") ? "101,101" : "104,102";
         }
 
         /// <summary>The capillaries the sampler knows: name key, type (seat or loop) and text.</summary>

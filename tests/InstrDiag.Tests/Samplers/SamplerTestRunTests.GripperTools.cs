@@ -1,9 +1,11 @@
 using System;
 using System.Linq;
 using System.Windows.Forms;
+using Agilent.LabDeviceToolkit.IO;
 using Agilent.LabDeviceToolkit.LC.Samplers;
 using Agilent.LabDeviceToolkit.Windows.Forms;
 using InstrDiag.Tests.TestSet;
+using LicopModuleStandIn;
 using Xunit;
 
 namespace InstrDiag.Tests.Samplers
@@ -81,6 +83,37 @@ namespace InstrDiag.Tests.Samplers
             WaitForSampler(received => received.Contains("TRAY:HOME"));
             Assert.Equal(0, sampler.HeldVial);
             Assert.DoesNotContain(sampler.Received, c => c.StartsWith("TRAY:PICK") || c.StartsWith("TRAY:PUT"));
+        }
+
+        [Fact]
+        public void GripperVerificationOnAVialSamplerPicksAVialOfItsTraysAndPutsItBack()
+        {
+            var vialSampler = new VialSamplerModule(standIn, "G7129B", "DEAAC00009");
+            standIn.Modules.Add(vialSampler);
+            var vialDriver = new IxteVexDevDrv { Connection = new AgilentNETLICOPConnector { Address = "127.0.0.1:" + standIn.Port } };
+            Assert.True(vialDriver.Connection.Connect());
+            string folder = PlugInBuilder.NewFolder();
+            try
+            {
+                Run(vialDriver, SamplerTest("GripperVerification", vialSampler.Identifier, folder), folder, form =>
+                {
+                    var screen = Screen<GripperVerificationUI>(form);
+                    // the vials offered on the two 50-vial trays, the list within its group
+                    ComboBox vials = All(screen).OfType<ComboBox>().Single(c => c.Name == "mVialComboBox");
+                    Assert.Equal(10, vials.Items.Count);
+                    Assert.True(vials.Bottom <= vials.Parent.DisplayRectangle.Bottom);
+                    vials.SelectedIndex = 1;
+                    Press(screen, "mPickVialButton");
+                    Assert.Equal("Ready", All(screen).Single(t => t.Name == "mStatusTextBox").Text);
+                });
+                TestSetRunTests.WaitFor(() => vialSampler.Received.Contains("HOME"), 10);
+            }
+            finally
+            {
+                vialDriver.Connection.Disconnect();
+            }
+            Assert.Equal(new[] { "MOVV 10,10", "HOME" }, vialSampler.Received.Where(c => c.StartsWith("MOVV") || c == "HOME").ToArray());
+            Assert.Empty(vialSampler.EmptyPositions);
         }
 
         /// <summary>The operator keeps the stored alignment when the tool asks whether to reset it.</summary>
