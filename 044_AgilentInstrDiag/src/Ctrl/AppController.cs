@@ -230,11 +230,14 @@ namespace Agilent.InstrDiag.Ctrl
             ILabSystem before = data.GetSelectedSystem();
             ILabSystem sys = data.GetSystem(sysName);
             SystemGroupType group = data.SystemGroups.Find(sys != null ? sys.SysGroup : data.GetSelectedGroup());
+            string chosen = null;
             if (group != null)
             {
+                chosen = group.SelectedSystem;
                 group.SelectedSystem = sys != null ? sysName : null;
             }
-            if (before != data.GetSelectedSystem())
+            // The group's first system stands in for a choice removed; choosing that one is news too.
+            if (before != data.GetSelectedSystem() || (sys != null && chosen != sysName))
                 data.RaisePropertyChanged("SelectedSystem");
         }
 

@@ -205,17 +205,15 @@ namespace Agilent.InstrDiag.Data
         }
 
         /// <summary>
-        /// Removes the system and its instruments.
+        /// Removes the system and its instruments; the screens hear of it by "SystemRemoved" alone
+        /// (an instrument's removal would have the overview rebuild and select the system again).
         /// </summary>
         public void RemoveSystem(string sysName)
         {
             SystemType sys = (SystemType)GetSystem(sysName);
             if (sys != null)
             {
-                foreach (string instrName in sys.InstrumentsRef.ToArray())
-                {
-                    sys.RemoveInstr(instrName);
-                }
+                instruments.RemoveAll(instr => sys.InstrumentsRef.Contains(instr.InstrName));
                 systems.Remove(sys);
                 RaisePropertyChanged("SystemRemoved:" + sysName);
             }

@@ -181,6 +181,54 @@ namespace InstrDiag.Tests.Shell
         }
 
         [Fact]
+        public void AfterARemovalRemoveStaysOffUntilARowIsChosen()
+        {
+            string[] names = { "Row LC1", "Row LC2", "Row LC3" };
+            DaidalosMainForm form = ShellKit.Open();
+            try
+            {
+                foreach (string name in names)
+                    Assert.Equal(string.Empty, AppController.Instance.AddSystem(name, new List<string> { name + " stack" }, new List<string> { "127.0.0.1" }, new List<string> { ShellKit.AddonName }));
+                UcLaaG overview = (UcLaaG)form.CurrentScreen;
+                CustomUCTree tree = ShellKit.Field<CustomUCTree>(overview, "ctSystems");
+                var remove = ShellKit.Field<Agilent.LabDeviceToolkit.UI.LC.TippedButton>(overview, "btnRemove");
+                ShellKit.Pump(() => tree.Find("Row LC3", 0) != null);
+                tree.Find("Row LC2", 0).SelectNode();
+                remove.PerformClick();
+                Assert.Null(tree.Find("Row LC2", 0));
+                Assert.False(remove.Enabled);
+                // The first row (the one the group falls back on) is chosen.
+                tree.Nodes[0].SelectNode();
+                Assert.True(remove.Enabled);
+            }
+            finally
+            {
+                foreach (string name in names.Where(n => AppController.Instance.Data.GetSystemList().Any(s => s.SysName == n)))
+                    AppController.Instance.RemoveSystem(name);
+                ShellKit.Close(form);
+            }
+        }
+
+        [Fact]
+        public void ASystemsRowShowsItsWholeName()
+        {
+            DaidalosMainForm form = ShellKit.Open();
+            try
+            {
+                Assert.Equal(string.Empty, AppController.Instance.AddSystem("HPLC-Lab-2", new List<string> { "HPLC-Lab-2 stack" }, new List<string> { "127.0.0.1" }, new List<string> { ShellKit.AddonName }));
+                CustomUCTree tree = ShellKit.Field<CustomUCTree>(form.CurrentScreen, "ctSystems");
+                ShellKit.Pump(() => tree.Find("HPLC-Lab-2", 0) != null);
+                Label name = ShellKit.All<Label>(tree.Find("HPLC-Lab-2", 0)).Single(l => l.Text == "HPLC-Lab-2");
+                Assert.True(name.Width >= name.PreferredWidth && name.Height >= name.PreferredHeight, name.Size + " for " + name.PreferredSize);
+            }
+            finally
+            {
+                AppController.Instance.RemoveSystem("HPLC-Lab-2");
+                ShellKit.Close(form);
+            }
+        }
+
+        [Fact]
         public void DiagnosticsListsAModulesProceduresAndStartsOneOnTheExecutionScreen()
         {
             DaidalosMainForm form = ShellKit.Open();
