@@ -131,10 +131,16 @@ namespace Agilent.InstrDiag.Ctrl
             return true;
         }
 
+        /// <summary>
+        /// Removes the system, then disconnects it: while it is still listed, its status would have the
+        /// overview select it again and enable Remove for a row about to go.
+        /// </summary>
         public void RemoveSystem(string sysName)
         {
-            InstrController.Instance.DisconnectSystem(sysName, true);
+            SystemType sys = (SystemType)data.GetSystem(sysName);
             RemoveSystemWithoutDisconnect(sysName);
+            if (sys != null)
+                InstrController.Instance.DisconnectSystem(sys, true);
         }
 
         /// <summary>

@@ -166,7 +166,12 @@ namespace Agilent.InstrDiag.Ctrl
             {
                 return;
             }
-            
+            DisconnectSystem(sys, sync);
+        }
+
+        /// <summary>Disconnects the system's instruments, also of a system no longer listed.</summary>
+        internal void DisconnectSystem(SystemType sys, bool sync)
+        {
             if (sys.SysStatus != Status.Offline)
             {
                 foreach (ILabInstrument instr in sys.SysInstruments)
