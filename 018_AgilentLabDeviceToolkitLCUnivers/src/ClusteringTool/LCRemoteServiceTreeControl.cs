@@ -14,7 +14,7 @@ namespace Agilent.LabDeviceToolkit.LC.DeviceRemoteService
 	public class LCRemoteServiceTreeControl : UserControl
 	{
 		private readonly Label lblTitle = new Label { Dock = DockStyle.Top, Height = 22, Font = new Font(SystemFonts.DefaultFont, FontStyle.Bold) };
-		private readonly TreeView tree = new TreeView { Dock = DockStyle.Fill, HideSelection = false, FullRowSelect = true };
+		private readonly TreeView tree = new TreeView { Dock = DockStyle.Fill, HideSelection = false, FullRowSelect = true, DrawMode = TreeViewDrawMode.OwnerDrawText };
 		private IxteVexDevDrv mInstrument;
 		private string mSelectedUniqueIdentifier = "";
 		private Color mSelectionColor = Color.LightSteelBlue;
@@ -27,6 +27,14 @@ namespace Agilent.LabDeviceToolkit.LC.DeviceRemoteService
 				mSelectedUniqueIdentifier = (node != null && node.RemoteClientItem != null) ? node.RemoteClientItem.UniqueIdentifier : "";
 				foreach (TreeNode other in AllNodes(tree.Nodes))
 					other.BackColor = other == e.Node ? mSelectionColor : Color.Empty;
+			};
+			// a node's three lines (identifier, name, status) in the window's text colour, on its status colour unless selected
+			tree.DrawNode += (s, e) =>
+			{
+				Rectangle box = new Rectangle(e.Bounds.X, e.Bounds.Y + 1, TextRenderer.MeasureText(e.Node.Text, tree.Font).Width, e.Bounds.Height - 2);
+				using (Brush back = new SolidBrush(e.Node.BackColor.IsEmpty ? ((RemoteServiceTreeNode)e.Node).RemoteClientItem.StatusColor : e.Node.BackColor))
+					e.Graphics.FillRectangle(back, box);
+				TextRenderer.DrawText(e.Graphics, e.Node.Text, tree.Font, box, tree.ForeColor, TextFormatFlags.Left);
 			};
 			tree.NodeMouseDoubleClick += (s, e) => ConfigureCluster(e.Node as RemoteServiceTreeNode);
 			Controls.Add(tree);
@@ -91,6 +99,7 @@ namespace Agilent.LabDeviceToolkit.LC.DeviceRemoteService
 		private void RefreshTree()
 		{
 			tree.BeginUpdate();
+			tree.ItemHeight = 3 * tree.Font.Height + 8;
 			tree.Nodes.Clear();
 			RemoteServiceTreeItemList items = LCRemoteClientTreeProvider.GetRemoteServiceTree(mInstrument);
 			if (items != null)
@@ -107,7 +116,6 @@ namespace Agilent.LabDeviceToolkit.LC.DeviceRemoteService
 		private static TreeNode CreateNode(RemoteServiceTreeItem item)
 		{
 			RemoteServiceTreeNode node = new RemoteServiceTreeNode(item);
-			node.ForeColor = item.StatusColor;
 			foreach (RemoteServiceTreeItem child in item.Children)
 				node.Nodes.Add(CreateNode(child));
 			return node;

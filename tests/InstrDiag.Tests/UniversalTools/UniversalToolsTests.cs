@@ -228,6 +228,36 @@ namespace InstrDiag.Tests.UniversalTools
         }
 
         [Fact]
+        public void ClusteringToolDrawsEachNodesThreeLinesWithItsServersBelow()
+        {
+            // a column compartment the pump serves, in the stack before the program reads it
+            StandIn.Modules.Add(new ColumnCompartmentModule(StandIn, "G1316C", "DEAAD00004"));
+            Driver.Connection.Disconnect();
+            Assert.True(Driver.Connection.Connect());
+            new Agilent.LabDeviceToolkit.LC.DeviceRemoteService.LCRemoteService(Driver, Driver.Modules.Single(m => m.ModuleType == "G1316C")).SetConfiguration("PLP", PumpId);
+            var drawn = new Dictionary<string, int>();
+            List<string> servers = null;
+
+            Run(TestSetOf("UniversalTools.testset.xml", "_9", PumpId), toolScreen: "LCClusteringToolUI", whileShown: form =>
+            {
+                TreeView tree = AllControls(FindByTypeName(form, "LCClusteringToolUI")).OfType<TreeView>().Single();
+                TestSetRunTests.WaitFor(() => tree.Nodes.Count > 0, 30);
+                tree.DrawNode += (s, e) => drawn[e.Node.Text] = e.Bounds.Height - TextRenderer.MeasureText(e.Node.Text, tree.Font).Height;
+                foreach (TreeNode node in tree.Nodes.Cast<TreeNode>().SelectMany(n => n.Nodes.Cast<TreeNode>().Prepend(n)))
+                {
+                    tree.TopNode = node;
+                    tree.Refresh();
+                }
+                servers = tree.Nodes.Cast<TreeNode>().Single(n => n.Text.StartsWith("G1316C")).Nodes.Cast<TreeNode>().Select(n => n.Text.Split('\n')[0].Trim()).ToList();
+            });
+
+            // every module and the compartment's server, each in a row that holds its identifier, name and status
+            Assert.Equal(new[] { PumpId }, servers);
+            Assert.Equal(Driver.Modules.Select(m => m.ModuleUniqueIdentifier).OrderBy(id => id), drawn.Keys.Select(text => text.Split('\n')[0].Trim()).Distinct().OrderBy(id => id));
+            Assert.All(drawn, row => Assert.True(row.Value >= 0, row.Key));
+        }
+
+        [Fact]
         public void LicenceControlListsTheModulesLicencesAndFindsNoDongleWhereTheModuleRefusesTheQueries()
         {
             // firmware 7.25 asks for dongles and trials (the stand-in refuses both); the detector's 6.42 asks for none
