@@ -9,14 +9,14 @@ namespace LicopModuleStandIn
 {
     /// <summary>
     /// Peak detectors: PCCP? the detectors of the instrument ("id;id"), CCP? those configured as its
-    /// peak detectors, CCP "id;id" configures them (four at most). PDDL? "detector" gives
+    /// peak detectors, CCP "id;id" configures them (four at most, its own identifier left out). PDDL? "detector" gives
     /// "detector",delay time (ms),delay volume for a configured detector or one with a stored delay
     /// volume, else "0,0".
     /// </summary>
     public sealed partial class FractionCollectorModule
     {
-        /// <summary>The detectors configured as its peak detectors, by identifier.</summary>
-        public List<string> PeakDetectors { get; } = new List<string>();
+        /// <summary>The detectors configured as its peak detectors, by identifier (its service CCP, StandInModule.Clusters.cs).</summary>
+        public List<string> PeakDetectors { get { return ConfiguredServers("CCP"); } }
 
         private string Cluster(string header, string argument)
         {
@@ -27,7 +27,7 @@ namespace LicopModuleStandIn
                 case "CCP?": return Quote(string.Join(";", PeakDetectors));
                 case "CCP":
                     {
-                        string[] detectors = argument.Trim().Trim('"').Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries);
+                        string[] detectors = argument.Trim().Trim('"').Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries).Where(d => d != Identifier).ToArray();
                         if (detectors.Length > 4)
                             throw new ArgumentException(argument);
                         PeakDetectors.Clear();

@@ -119,7 +119,7 @@ namespace LicopModuleStandIn
                 int space = text.IndexOf(' ');
                 string header = space < 0 ? text : text.Substring(0, space);
                 string argument = space < 0 ? "" : text.Substring(space + 1).Trim();
-                string value = header.Length == 0 ? "" : Common(header, argument, followUps) ?? Execute(header, argument) ?? UnitCommand(header, argument) ?? Method(header, argument);
+                string value = header.Length == 0 ? "" : Common(header, argument, followUps) ?? Execute(header, argument) ?? UnitCommand(header, argument) ?? Method(header, argument) ?? RemoteServices(header, argument);
                 if (value == null)
                     return null;
                 answered |= value.Length > 0;

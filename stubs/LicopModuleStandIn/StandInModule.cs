@@ -182,7 +182,7 @@ namespace LicopModuleStandIn
             {
                 string value;
                 lock (Sync)
-                    value = Common(header, argument, followUps) ?? Execute(header, argument) ?? UnitCommand(header, argument) ?? Method(header, argument);
+                    value = Common(header, argument, followUps) ?? Execute(header, argument) ?? UnitCommand(header, argument) ?? Method(header, argument) ?? RemoteServices(header, argument);
                 if (value == null)
                     return "RE 0001 " + echo;
                 // A line of several commands that answer carries each one's echo itself (Commands).
@@ -407,7 +407,7 @@ namespace LicopModuleStandIn
                 else if (name == "SYS")
                     tables.Add(new KeyValuePair<string, string[]>(name, new[] { "SER " + Quote(Serial), "REV " + Quote(Firmware) }));
                 else
-                    tables.Add(new KeyValuePair<string, string[]>(name, (OdfValues(name) ?? ListValues(name) ?? new string[0]).ToArray()));
+                    tables.Add(new KeyValuePair<string, string[]>(name, (OdfValues(name) ?? ListValues(name) ?? ClusterValues(name) ?? new string[0]).ToArray()));
             }
             for (int i = 0; i < tables.Count; i++)
                 yield return (i + 1 == tables.Count ? "LIX " : "LIC ") + tables[i].Key + "\n" + string.Concat(tables[i].Value.Select(v => v + ";"));
