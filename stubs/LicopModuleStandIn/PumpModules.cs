@@ -167,7 +167,8 @@ namespace LicopModuleStandIn
                     }
                     return "";
                 case "FLOW?": return Flow.ToString("0.000", Invariant);
-                case "COMP": Composition = Number(argument.Split(',')[0], 0, 100); return "";
+                // the B share; -1 (off) is pure A, as the program's channel selection sends it
+                case "COMP": Composition = Math.Max(0, Number(argument.Split(',')[0], -1, 100)); return "";
                 case "COMP?": return Composition.ToString("0.0", Invariant);
                 case "HIPR": HighPressureLimit = Number(argument, 0, Type.Contains("4220") ? 1200 : 600); return "";
                 case "HIPR?": return HighPressureLimit.ToString("0.0", Invariant);

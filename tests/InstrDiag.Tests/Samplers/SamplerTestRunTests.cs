@@ -576,6 +576,7 @@ namespace InstrDiag.Tests.Samplers
             Assert.True(flushDriver.Connection.Connect());
             string folder = PlugInBuilder.NewFolder();
             RESULT result;
+            bool? okBeforePump = null;
             try
             {
                 // The tool starts on its own once it shows. The operator answers each of its dialogs
@@ -591,6 +592,8 @@ namespace InstrDiag.Tests.Samplers
                         var preparation = dialog as Agilent.LabDeviceToolkit.LC.Samplers.MultiSamplerSeatBackflushPreparation;
                         if (preparation != null)
                         {
+                            // two pumps (the stand-in's G1311C too): none is chosen as the dialog opens
+                            okBeforePump = ((Button)preparation.AcceptButton).Enabled;
                             ComboBox pumps = All(preparation).OfType<ComboBox>().Single(c => c.Name == "pumpComboBox");
                             pumps.SelectedItem = pumps.Items.Cast<object>().Single(p => p.ToString().Contains("G4220A"));
                             foreach (var channel in preparation.PurgeChannelSelection.Channels)
@@ -622,6 +625,8 @@ namespace InstrDiag.Tests.Samplers
                 flushDriver.Connection.Disconnect();
             }
 
+            // its Ok waits for the pump
+            Assert.False(okBeforePump);
             // the tool's steps as the program shows them: preparation, purge, backflush, return to normal operation
             Assert.Equal(4, result.TABLES[0].ROWS.Length);
             // in service mode with needle 2 out, the valve to bypass (the left needle in use: right), then out of it again
