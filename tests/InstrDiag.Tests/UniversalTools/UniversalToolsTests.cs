@@ -255,6 +255,7 @@ namespace InstrDiag.Tests.UniversalTools
             Assert.Equal(new[] { PumpId }, servers);
             Assert.Equal(Driver.Modules.Select(m => m.ModuleUniqueIdentifier).OrderBy(id => id), drawn.Keys.Select(text => text.Split('\n')[0].Trim()).Distinct().OrderBy(id => id));
             Assert.All(drawn, row => Assert.True(row.Value >= 0, row.Key));
+            Assert.All(drawn.Keys, text => Assert.NotEmpty(text.Split('\n')[1].Trim()));
         }
 
         [Fact]
