@@ -139,15 +139,23 @@ namespace InstrDiag.Tests.Shell
             DaidalosMainForm form = ShellKit.Open();
             try
             {
-                Assert.Equal(string.Empty, AppController.Instance.AddSystem("Bench LC", new List<string> { "Bench LC stack" }, new List<string> { "127.0.0.1" }, new List<string> { ShellKit.AddonName }));
+                foreach (string name in new[] { "Idle LC", "Bench LC" })
+                    Assert.Equal(string.Empty, AppController.Instance.AddSystem(name, new List<string> { name + " stack" }, new List<string> { "127.0.0.1" }, new List<string> { ShellKit.AddonName }));
                 CustomUCTree tree = ShellKit.Field<CustomUCTree>(form.CurrentScreen, "ctSystems");
                 ShellKit.Pump(() => tree.Find("Bench LC", 0) != null);
                 InstrController.Instance.ConnectSystem("Bench LC");
                 ShellKit.Pump(() => tree.Find("Bench LC", 0).Find("G1311B:DEAB000001") != null);
+                // Removed while connected, it leaves Remove off, or on for a row chosen.
+                var remove = ShellKit.Field<Agilent.LabDeviceToolkit.UI.LC.TippedButton>(form.CurrentScreen, "btnRemove");
+                tree.Find("Bench LC", 0).SelectNode();
+                remove.PerformClick();
+                ShellKit.Pump(() => true);
+                Assert.True(tree.SelectedNode != null || !remove.Enabled);
             }
             finally
             {
                 AppController.Instance.RemoveSystem("Bench LC");
+                AppController.Instance.RemoveSystem("Idle LC");
                 ShellKit.Close(form);
             }
         }
