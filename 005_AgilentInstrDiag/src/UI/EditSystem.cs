@@ -39,11 +39,13 @@ namespace Agilent.InstrDiag.UI
             int y = 76;
             foreach (ILabInstrument instrument in system.SysInstruments)
             {
-                Controls.Add(new Label { Text = instrument.InstrName + " (" + instrument.InstrType + ")", Location = new Point(12, y + 4), AutoSize = true });
+                Label label = new Label { Text = instrument.InstrName + " (" + instrument.InstrType + ")", Location = new Point(12, y + 4), Width = 182 };
+                label.Height = label.GetPreferredSize(new Size(label.Width, 0)).Height;
+                Controls.Add(label);
                 TextBox address = new TextBox { Location = new Point(200, y), Width = 150, Text = instrument.InstrAddress, Enabled = system.SysStatus >= Status.Offline };
                 addresses[instrument] = address;
                 Controls.Add(address);
-                y += 28;
+                y += Math.Max(28, label.Height + 8);
             }
             Button ok = new Button { Text = "OK", Location = new Point(194, y + 10), Name = "btnOk" };
             Button cancel = new Button { Text = "Cancel", DialogResult = DialogResult.Cancel, Location = new Point(275, y + 10) };

@@ -237,6 +237,31 @@ namespace InstrDiag.Tests.Shell
         }
 
         [Fact]
+        public void EditSystemShowsTheWholeAddressBesideALongInstrumentName()
+        {
+            DaidalosMainForm form = ShellKit.Open();
+            try
+            {
+                Assert.Equal(string.Empty, AppController.Instance.AddSystem("Quality-Control-Bench-7", new List<string> { "Quality-Control-Bench-7 stack" }, new List<string> { "127.0.0.1:50123" }, new List<string> { ShellKit.AddonName }));
+                AppController.Instance.SelectSystem("Quality-Control-Bench-7");
+                ShellKit.WithDialog<EditSystem>(() => ShellKit.Field<Button>(form.CurrentScreen, "btnEdit").PerformClick(), dialog =>
+                {
+                    Label name = ShellKit.All<Label>(dialog).Single(l => l.Text == "Quality-Control-Bench-7 stack (" + ShellKit.AddonName + ")");
+                    TextBox address = ShellKit.All<TextBox>(dialog).Single(t => t.Text == "127.0.0.1:50123");
+                    Assert.False(name.Bounds.IntersectsWith(address.Bounds), name.Bounds + " over " + address.Bounds);
+                    Assert.True(name.Height >= name.GetPreferredSize(new Size(name.Width, 0)).Height, name.Size + " for " + name.GetPreferredSize(new Size(name.Width, 0)));
+                    Assert.True(address.Right <= dialog.ClientSize.Width, address.Bounds + " in " + dialog.ClientSize);
+                    ShellKit.All<Button>(dialog).Single(b => b.Text == "Cancel").PerformClick();
+                });
+            }
+            finally
+            {
+                AppController.Instance.RemoveSystem("Quality-Control-Bench-7");
+                ShellKit.Close(form);
+            }
+        }
+
+        [Fact]
         public void DiagnosticsListsAModulesProceduresAndStartsOneOnTheExecutionScreen()
         {
             DaidalosMainForm form = ShellKit.Open();
