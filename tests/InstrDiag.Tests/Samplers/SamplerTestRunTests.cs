@@ -715,6 +715,10 @@ namespace InstrDiag.Tests.Samplers
                     All(screen).OfType<NumericTextBox>().Single(c => c.Name == "volumeTextBox").Text = "5";
                     All(screen).OfType<Button>().Single(b => b.Name == "mDrawButton").PerformClick();
                     TestSetRunTests.WaitFor(() => multisampler.MeterPosition == 5, 10);
+                    // the screen logs the draw's success (posted, then invoked on this thread); the run ends once it is
+                    // in, else the post loop would wait for ever on this thread once it has ended, and every post after it
+                    ListView log = All(All(screen).OfType<Agilent.LabDeviceToolkit.LC.Samplers.DeviceLogViewer>().Single()).OfType<ListView>().Single();
+                    TestSetRunTests.WaitFor(() => log.Items.Cast<ListViewItem>().Any(i => i.SubItems[2].Text == "Device Reply Accepted"), 10);
                     // Back: the program asks the run whether it can stop, and the run is done
                     Assert.True(All(form).OfType<UIApplication>().Single().CanStopTestRun());
                     Assert.Equal(TESTSTATUS.Done, testSet.Tests[0].RESULTS.Last().TESTSTATUS);
