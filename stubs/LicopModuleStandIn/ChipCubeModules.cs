@@ -131,6 +131,8 @@ namespace LicopModuleStandIn
         public int Runs { get; private set; }
         /// <summary>The purge flow while a purge runs, else 0.</summary>
         public double Purging { get { return DateTime.UtcNow < mPurgeEnd ? mPurgeFlow : 0; } }
+        /// <summary>The flow a purge's pressure stands for: its flow while it runs, falling off over the second after it.</summary>
+        private double Relaxing { get { return mPurgeFlow * Math.Max(0, Math.Min(1, 1 - (DateTime.UtcNow - mPurgeEnd).TotalSeconds)); } }
         private double mPurgeFlow, mPurgeMinutes;
         private DateTime mPurgeEnd;
 
@@ -139,10 +141,10 @@ namespace LicopModuleStandIn
             get { return !PumpOn ? 0 : Purging > 0 ? Purging : TestType == 1 ? Leak : Flow; }
         }
 
-        /// <summary>The pressure test holds its pressure; else the flow against the valve (open: almost none) and the column.</summary>
+        /// <summary>The pressure test holds its pressure; else the flow against the valve (open: almost none) and the column (a purge's pressure relaxes over a second, not at once).</summary>
         public double ActualPressure
         {
-            get { return !PumpOn ? 0 : TestType == 1 && Purging == 0 ? TestPressure : ActualFlow * (PressureValveOpen ? 0.004 : 0.4); }
+            get { return !PumpOn ? 0 : TestType == 1 && Purging == 0 ? TestPressure : Math.Max(ActualFlow, Relaxing) * (PressureValveOpen ? 0.004 : 0.4); }
         }
 
         protected override string Execute(string header, string argument)
