@@ -959,7 +959,10 @@ namespace Agilent.LabDeviceToolkit
                 if (!FinishTest(mActiveTest))
                 {
                     StopTestOnError(mActiveTest, false, true, true);
-                    TestUserInterface(mActiveTest);
+                    // A tool (no test) was released above with its screen: a new screen would be
+                    // bound to its result and write it again when it is released in turn.
+                    if (mActiveTest.IsTest)
+                        TestUserInterface(mActiveTest);
                     mActiveTest.TestAutomation.IsAborting = false;
                     return;
                 }
