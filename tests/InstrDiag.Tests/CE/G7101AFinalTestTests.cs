@@ -340,7 +340,9 @@ namespace InstrDiag.Tests.CE
                 Control ui = null;
                 TestSetRunTests.WaitFor(() => (ui = AllControls(form).FirstOrDefault(c => c.GetType().Name == "ElectrodeReplNeedleAlignmentUI")) != null, 30);
                 Button align = AllControls(ui).OfType<Button>().Single(b => b.Name == "btnAlignPos");
-                // The buttons wait for the operator to open the tray door.
+                // The buttons wait for the operator to open the tray door: once the step has started, they
+                // show the closed door (disabled); before, they are enabled but the step moves nothing yet.
+                TestSetRunTests.WaitFor(() => !align.Enabled, 30);
                 ce.TrayDoorOpen = true;
                 TestSetRunTests.WaitFor(() => align.Enabled, 30);
                 align.PerformClick();

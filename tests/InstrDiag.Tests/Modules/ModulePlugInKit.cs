@@ -199,9 +199,12 @@ namespace InstrDiag.Tests.Modules
             foreach (Form dialog in open.Where(f => f != main && f.Visible && f.IsHandleCreated && !answered.Contains(f)))
             {
                 answered.Add(dialog);
-                // A message box draws its text; it is kept in a field of Mono's message box form.
+                // A message box draws its text; it is kept in a field of Mono's message box form. The
+                // dialog's own thread reads its controls: a text box it lays out meanwhile fails to read.
                 object boxText = dialog.GetType().GetField("msgbox_text", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)?.GetValue(dialog);
-                string note = dialog.GetType().Name + "|" + dialog.Text + "|" + boxText + "|" + string.Join("|", AllControls(dialog).Where(c => c is Label || c is CheckBox || c is TextBox).Select(l => l.Text));
+                string note;
+                try { note = (string)dialog.Invoke(new Func<string>(() => dialog.GetType().Name + "|" + dialog.Text + "|" + boxText + "|" + string.Join("|", AllControls(dialog).Where(c => c is Label || c is CheckBox || c is TextBox).Select(l => l.Text)))); }
+                catch (InvalidOperationException) { continue; }
                 lock (Dialogs)
                     Dialogs.Add(note);
                 DialogResult answer = Answers.Where(a => note.Contains(a.Key)).Select(a => a.Value).DefaultIfEmpty(DialogResult.OK).First();
