@@ -161,6 +161,9 @@ namespace Agilent.LabDeviceToolkit.LC.ChipCube
 
             switch ((ProcedureStep)Procedure.CurrentStepIndex)
             {
+                case ProcedureStep.Info1:
+                    Procedure.PerformNextStep();
+                    break;
                 case ProcedureStep.InitializeTest:
                     if (this.InitializeTest())
                         Procedure.PerformNextStep();
@@ -301,12 +304,11 @@ namespace Agilent.LabDeviceToolkit.LC.ChipCube
                 // readings from an earlier run.
                 this.mSumOfFlowReadings = 0;
                 this.mCounterFlowReadings = 0;
-                this.Procedure.StartProcedure();
+                // The framework starts the procedure once this returns with the test still
+                // running; its first step moves on from there.
                 if (!this.CheckPrerequisites())
                     //prerequisites are not fulfilled, abort
                     TestAutomation.AbortByUser();
-                else
-                    this.Procedure.PerformNextStep();
                     
             }
         }

@@ -323,10 +323,14 @@ namespace Agilent.LabDeviceToolkit.LC.ChipCube
 
             switch (Procedure.CurrentStepIndex)
             {
-                // The prerequisite step and any index without its own case are handed straight to
+                // The prerequisites were checked when the test started, so that step moves on at
+                // once. Any index without its own case is handed straight to
                 // Procedure_Procedure_ApproveStep. That method acts on steps 2 to 5;
                 // InitializeTest moves on by itself through PerformNextStep.
                 case (int)ProcedureStep.Prerequisites://0
+                    Procedure.PerformNextStep();
+                    break;
+
                 default:
                     Procedure_Procedure_ApproveStep(false, null);
                     break;
@@ -392,18 +396,12 @@ namespace Agilent.LabDeviceToolkit.LC.ChipCube
                 SetProgress(SetProgressMode.TimeValue, 0);
                 mProgressTimer.Enabled = true;
 
-                // start the test
-                Procedure.StartProcedure();
-
-                // check all prerequisites
+                // check all prerequisites; the framework starts the procedure once this returns
+                // with the test still running, and the prerequisite step moves on from there
                 if (!CheckPrerequisites())
                 {
                     ChipCubeCommon.SetDeviceInfo(this, Strings.MessageAbortedByUser, false);
                     TestAutomation.AbortByUser();
-                }
-                else
-                {
-                    Procedure.PerformNextStep();
                 }
             }
         }//TestAutomation_Started
