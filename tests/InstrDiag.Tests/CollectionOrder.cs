@@ -26,6 +26,14 @@ namespace InstrDiag.Tests
     /// </remarks>
     public class CollectionOrder : ITestCollectionOrderer
     {
+        static System.Exception failed;
+
+        public CollectionOrder()
+        {
+            if (failed != null)
+                throw new InvalidOperationException("The WinForms post loop did not start: " + failed.GetBaseException().Message, failed);
+        }
+
         static CollectionOrder()
         {
             // Without an input method: Mono's X driver filters each event through it, which
@@ -33,11 +41,23 @@ namespace InstrDiag.Tests
             System.Environment.SetEnvironmentVariable("MONO_WINFORMS_XIM_STYLE", "disabled");
             using (var ready = new ManualResetEvent(false))
             {
+                System.Exception error = null;
                 var loop = new Thread(() =>
                 {
-                    new Control().Dispose();
-                    var posts = new PostQueue();
-                    ready.Set();
+                    PostQueue posts;
+                    // What throws here (no X display to open) must reach the run: the test host lets
+                    // this thread die, and the run waited for ready for ever.
+                    try
+                    {
+                        new Control().Dispose();
+                        posts = new PostQueue();
+                    }
+                    catch (System.Exception e)
+                    {
+                        error = e;
+                        return;
+                    }
+                    finally { ready.Set(); }
                     // Application.Run or DoEvents here would read the X connection beside the tests'
                     // own window threads: an event that a test's window waits for (ScrollWindow waits
                     // for its NoExpose) could be taken here, and that window would wait for ever.
@@ -53,6 +73,7 @@ namespace InstrDiag.Tests
                 loop.SetApartmentState(ApartmentState.STA);
                 loop.Start();
                 ready.WaitOne();
+                failed = error;
             }
         }
 
