@@ -166,6 +166,8 @@ namespace InstrDiag.Tests.Samplers
                         if (operate != null)
                         {
                             operate(form);
+                            // a tool's run is done as it starts: the stop's own end is waited for
+                            runDone = false;
                             app.StopTestRun();
                         }
                         TestSetRunTests.WaitFor(() => runDone, 120);
