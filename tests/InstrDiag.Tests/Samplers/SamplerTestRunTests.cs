@@ -68,11 +68,10 @@ namespace InstrDiag.Tests.Samplers
         {
             var done = new System.Collections.Generic.HashSet<string>();
             var unanswered = new System.Collections.Generic.Dictionary<Form, DateTime>();
+            var asked = new System.Collections.Generic.HashSet<Form>();
             var timer = new Timer { Interval = 100 };
-            timer.Tick += (s, e) =>
+            Action answer = () =>
             {
-                // Mono fires a timer on whichever thread pumps messages: the operator acts on a
-                // window from that window's own thread only.
                 // a message box with the test's settings: only the given action answers it
                 foreach (Form dialog in Application.OpenForms.OfType<UICustomMessageBox>().Where(d => d.Visible && !d.InvokeRequired).ToList())
                 {
@@ -114,7 +113,20 @@ namespace InstrDiag.Tests.Samplers
                         dialog.Close();
                 }
             };
-            timer.Start();
+            // Mono fires a timer on one thread only: the one that starts it or, if that one has no
+            // window yet, the first one that then activates a form (a step's own dialog took it, and
+            // a box on the run's thread then stayed unanswered). Run starts it once its window shows;
+            // the operator acts on a window from that window's own thread only, so it has a dialog of
+            // another thread answered there.
+            timer.Tick += (s, e) =>
+            {
+                lock (done)
+                    answer();
+                foreach (Form dialog in Application.OpenForms.Cast<Form>().Where(f => f.Visible && f.InvokeRequired).ToList())
+                    lock (asked)
+                        if (asked.Add(dialog))
+                            dialog.BeginInvoke(new Action(() => { lock (done) answer(); lock (asked) asked.Remove(dialog); }));
+            };
             return timer;
         }
 
@@ -150,13 +162,14 @@ namespace InstrDiag.Tests.Samplers
                     remove.Invoke(Application.OpenForms, new object[] { open });
                 try
                 {
-                    using (Operator(answers))
+                    using (Timer answering = Operator(answers))
                     using (var form = new Form())
                     using (var app = new UIApplication { Dock = DockStyle.Fill })
                     {
                         form.Controls.Add(app);
                         form.Show();
                         Assert.Same(form, Application.OpenForms[0]);
+                        answering.Start();
                         bool initDone = false, runDone = false;
                         app.InitDone += (s, e) => initDone = true;
                         app.TestRunDone += (s, e) => runDone = true;
