@@ -92,6 +92,7 @@ namespace Agilent.LabDeviceToolkit.Windows.Forms
             // created.
             msgBox.CheckBoxMinWidth = checkBoxMinWidth;
             msgBox.Note = note;
+            msgBox.SkipButtonVisible = showSkipButton;
 
             // A null list shows the dialog without any boxes.
             if (checkListItems != null)

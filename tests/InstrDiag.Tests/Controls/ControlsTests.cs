@@ -289,6 +289,37 @@ namespace InstrDiag.Tests.Controls
             Assert.Equal("Waste is empty", second.Text);
         }
 
+        [Theory]
+        [InlineData(true)]
+        [InlineData(false)]
+        public void UIChecklistMessageBox_ShowChecklistMessageBoxShowsSkipOnlyWhenAsked(bool showSkip)
+        {
+            var skipButtons = new List<Button>();
+            var timer = new Timer { Interval = 30 };
+            timer.Tick += (s, e) =>
+            {
+                var box = Application.OpenForms.OfType<UIChecklistMessageBox>().FirstOrDefault(f => f.Visible);
+                if (box == null)
+                    return;
+                timer.Stop();
+                skipButtons.AddRange(All<Button>(box).Where(b => b.Visible && b.Text == "Skip"));
+                if (skipButtons.Count > 0)
+                    skipButtons[0].PerformClick();
+                else
+                {
+                    All<CheckBox>(box).Single().Checked = true;
+                    box.OkButton.PerformClick();
+                }
+            };
+            timer.Start();
+
+            var result = UIChecklistMessageBox.ShowChecklistMessageBox("Flush flow sensor", "Check", 500, showSkip, new[] { "Connect the flush line" });
+            timer.Dispose();
+
+            Assert.Equal(showSkip ? 1 : 0, skipButtons.Count);
+            Assert.Equal(showSkip ? DialogResult.Ignore : DialogResult.OK, result);
+        }
+
         [Fact]
         public void UIChecklistMessageBox_ShowsNoteBoxAndOkOneBelowTheOtherInsideTheBox()
         {
