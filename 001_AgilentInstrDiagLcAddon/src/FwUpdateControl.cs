@@ -493,7 +493,7 @@ namespace Agilent.InstrDiag.LcAddon
                 else
                 {
                     //Ensure the file is opened
-                    if (null == traceFile)
+                    if (null == traceFile && null != e)
                     {
                         traceFile = FwUpdateTraceFileProvider.Instance.GetTraceFile(this.licopFirmwareUpdate.InstrumentAddress);
                         this.isTraceContainsError = false;
