@@ -85,8 +85,7 @@ namespace Agilent.InstrDiag.LcAddon.IPConfigurationApp
         internal void SetDipSetting(string dipSetting)
         {
             // Invoked when called from another thread. If the control is already disposed or has
-            // no handle, the exception is swallowed and execution falls through to the direct call
-            // below.
+            // no handle, the setting is dropped and nothing is updated.
             if( this.InvokeRequired)
             {
                 try
@@ -96,9 +95,11 @@ namespace Agilent.InstrDiag.LcAddon.IPConfigurationApp
                 }
                 catch (System.ObjectDisposedException)
                 {
+                    return;
                 }
                 catch (System.InvalidOperationException)
                 {
+                    return;
                 }
             }
             SettingsCurrent.SetDipSetting(dipSetting);
