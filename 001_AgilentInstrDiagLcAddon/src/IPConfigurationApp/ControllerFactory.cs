@@ -269,7 +269,7 @@ namespace Agilent.InstrDiag.LcAddon.IPConfigurationApp
                         // If the greeting is not there yet, waits 800 ms once and reads again. If
                         // that read is empty too, the greeting falls through to the unknown-type
                         // message.
-                        new ManualResetEvent(false).WaitOne(800);
+                        Thread.Sleep(800);
                         s = telnetClient.Receive();
                     }
                     // This greeting means LAN secure mode is on. The message explains the DIP
@@ -317,10 +317,10 @@ namespace Agilent.InstrDiag.LcAddon.IPConfigurationApp
 
         private static IxteVexDevDrv GetLCDriver(ILabInstrument instrument)
         {
-            // Any other Control type makes this cast null and throws on the next line, so the null
-            // check in GetController only covers a driver of the wrong type.
+            // Any other Control type makes this cast null and null is returned, so the null
+            // check in GetController covers it as well as a driver of the wrong type.
             var control = instrument.Control as LcController;
-            return control.InstrumentDriver as IxteVexDevDrv;
+            return control != null ? control.InstrumentDriver as IxteVexDevDrv : null;
         }
 
         /// <summary>
