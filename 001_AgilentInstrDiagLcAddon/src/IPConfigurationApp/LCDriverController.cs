@@ -159,8 +159,8 @@ namespace Agilent.InstrDiag.LcAddon.IPConfigurationApp
             errorMessage = string.Empty;
             var sb = new StringBuilder();
             var writeOK = true; 
-            // Writes IP, then SM, then GW, and stops at the first rejection. Only that one value
-            // is restored from backupDetails; values accepted earlier keep their new settings.
+            // Writes IP, then SM, then GW, and stops at the first rejection. That value and the
+            // values accepted before it are restored from backupDetails.
             var reply = LCDriver.Send( ActiveModule, "LAN:IP " + QuoteValue(newDetails.IP));
             if( ! reply.IsAcceptedCommand)
             {
@@ -184,11 +184,16 @@ namespace Agilent.InstrDiag.LcAddon.IPConfigurationApp
                     writeOK = false;
                     sb.AppendLine(string.Format(IPConfigStrings.FWDidNotAcceptConfigChangeForX, IPConfigStrings.ModuleSM, newDetails.SM));
                     var reply1 = LCDriver.Send( ActiveModule, "LAN:SM " + QuoteValue(backupDetails.SM));
+                    var replyIP = LCDriver.Send( ActiveModule, "LAN:IP " + QuoteValue(backupDetails.IP));
+                    if (!replyIP.IsAcceptedCommand)
+                    {
+                        sb.AppendLine(string.Format(IPConfigStrings.RestoringXFailed, IPConfigStrings.ModuleIP, backupDetails.IP));
+                    }
                     if (!reply1.IsAcceptedCommand)
                     {
                         sb.AppendLine(string.Format(IPConfigStrings.RestoringXFailed, IPConfigStrings.ModuleSM, backupDetails.SM));
                     }
-                    else
+                    else if (replyIP.IsAcceptedCommand)
                     {
                         sb.AppendLine("\r\n" + IPConfigStrings.RestoreOriginalNetworkSettingsSuccess);
                     }
@@ -201,11 +206,21 @@ namespace Agilent.InstrDiag.LcAddon.IPConfigurationApp
                         writeOK = false;
                         sb.AppendLine(string.Format(IPConfigStrings.FWDidNotAcceptConfigChangeForX, IPConfigStrings.ModuleGW, newDetails.GW));
                         var reply1 = LCDriver.Send( ActiveModule, "LAN:GW " + QuoteValue(backupDetails.GW));
+                        var replySM = LCDriver.Send( ActiveModule, "LAN:SM " + QuoteValue(backupDetails.SM));
+                        var replyIP = LCDriver.Send( ActiveModule, "LAN:IP " + QuoteValue(backupDetails.IP));
+                        if (!replySM.IsAcceptedCommand)
+                        {
+                            sb.AppendLine(string.Format(IPConfigStrings.RestoringXFailed, IPConfigStrings.ModuleSM, backupDetails.SM));
+                        }
+                        if (!replyIP.IsAcceptedCommand)
+                        {
+                            sb.AppendLine(string.Format(IPConfigStrings.RestoringXFailed, IPConfigStrings.ModuleIP, backupDetails.IP));
+                        }
                         if (!reply1.IsAcceptedCommand)
                         {
                             sb.AppendLine(string.Format(IPConfigStrings.RestoringXFailed, IPConfigStrings.ModuleGW, backupDetails.GW));
                         }
-                        else
+                        else if (replySM.IsAcceptedCommand && replyIP.IsAcceptedCommand)
                         {
                             sb.AppendLine("\r\n" + IPConfigStrings.RestoreOriginalNetworkSettingsSuccess);
                         }
