@@ -172,10 +172,10 @@ namespace Agilent.InstrDiag.LcAddon
                             }
 
                             double correctedCounterValue = Convert.ToDouble(counterData[3], CultureInfo.InvariantCulture);
-                            // The value is parsed with the current culture, but the limit on the
-                            // line above uses the invariant culture. For example, with scaling
+                            // The value is parsed with the invariant culture, like the limit on
+                            // the line above. For example, with scaling
                             // 1/1000 a raw 5000 gives 5.
-                            double counterScaledValue = Convert.ToDouble(counterData[2]) * cnt.ScalingNumerator / cnt.ScalingDenominator;
+                            double counterScaledValue = Convert.ToDouble(counterData[2], CultureInfo.InvariantCulture) * cnt.ScalingNumerator / cnt.ScalingDenominator;
                             // The limit is rounded to two decimals after scaling, for example
                             // 123456 * 1/1000 gives 123.46.
                             double counterLimitValue = Math.Round(correctedCounterValue * cnt.ScalingNumerator / cnt.ScalingDenominator, 2);
