@@ -45,6 +45,16 @@ namespace Agilent.InstrDiag.LcAddon.LcScreens.EMF
 
             Bitmap src = value as Bitmap;
 
+            // Indexed formats need the bitmap's palette in the WPF image.
+            BitmapPalette palette = null;
+            if ((src.PixelFormat & PixelFormat.Indexed) != 0)
+            {
+                var colors = new List<System.Windows.Media.Color>();
+                foreach (var c in src.Palette.Entries)
+                    colors.Add(System.Windows.Media.Color.FromArgb(c.A, c.R, c.G, c.B));
+                palette = new BitmapPalette(colors);
+            }
+
             // Locks in the bitmap's own format, so the raw layout matches the translated WPF
             // format and no conversion happens.
             var bitmapData = src.LockBits(
@@ -52,24 +62,29 @@ namespace Agilent.InstrDiag.LcAddon.LcScreens.EMF
                 ImageLockMode.ReadOnly,
                 src.PixelFormat);
 
-            // The buffer size is stride times height. For example, a 32x32 image at 32 bits per
-            // pixel has a stride of 128, giving 4096 bytes. The DPI is fixed at 96.
-            var bitmapSource = BitmapSource.Create(
-                src.Width,
-                src.Height,
-                96,
-                96,
-                PixelFormatTranslator[src.PixelFormat],
-                null,
-                bitmapData.Scan0,
-                bitmapData.Stride * bitmapData.Height,
-                bitmapData.Stride);
+            try
+            {
+                // The buffer size is stride times height. For example, a 32x32 image at 32 bits per
+                // pixel has a stride of 128, giving 4096 bytes. The DPI is fixed at 96.
+                var bitmapSource = BitmapSource.Create(
+                    src.Width,
+                    src.Height,
+                    96,
+                    96,
+                    PixelFormatTranslator[src.PixelFormat],
+                    palette,
+                    bitmapData.Scan0,
+                    bitmapData.Stride * bitmapData.Height,
+                    bitmapData.Stride);
 
-            // Unlock only after Create has copied the data, because Scan0 is valid only while the
-            // bits are locked.
-            src.UnlockBits(bitmapData);
-
-            return bitmapSource;
+                return bitmapSource;
+            }
+            finally
+            {
+                // Unlock only after Create has copied the data, because Scan0 is valid only while the
+                // bits are locked.
+                src.UnlockBits(bitmapData);
+            }
         }
 
         public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
