@@ -147,14 +147,16 @@ namespace Agilent.InstrDiag
                                e.Bounds.Location.Y);
                 }
                 else
-                    e.Graphics.DrawString(item.ToString(), cmbTests.Font,
-                                new System.Drawing.SolidBrush(cmbTests.ForeColor),
+                    using (System.Drawing.SolidBrush textBrush = new System.Drawing.SolidBrush(cmbTests.ForeColor))
+                        e.Graphics.DrawString(item.ToString(), cmbTests.Font,
+                                textBrush,
                                 e.Bounds.Location.X + 16,
                                 e.Bounds.Location.Y);
             }
             else
-                e.Graphics.DrawString(item.ToString(), cmbTests.Font,
-                               new System.Drawing.SolidBrush(cmbTests.ForeColor),
+                using (System.Drawing.SolidBrush textBrush = new System.Drawing.SolidBrush(cmbTests.ForeColor))
+                    e.Graphics.DrawString(item.ToString(), cmbTests.Font,
+                               textBrush,
                                e.Bounds.Location.X + 16,
                                e.Bounds.Location.Y);
 
