@@ -105,7 +105,7 @@ namespace Exec {
         IntPtr ExceptionPointer = Marshal.GetExceptionPointers();
         // The status is ignored and any failure, including a missing Clrdump.dll, is swallowed so
         // that crash handling goes on to the message and the report.
-        int status = CreateDump(processID, filename, (int)MINIDUMP_TYPE.MiniDumpNormal, Thread.CurrentThread.ManagedThreadId, ExceptionPointer);
+        int status = CreateDump(processID, filename, (int)MINIDUMP_TYPE.MiniDumpNormal, (int)GetCurrentThreadId(), ExceptionPointer);
       } catch(System.Exception)
       {
       }
@@ -113,6 +113,9 @@ namespace Exec {
 
     [DllImport("Clrdump.dll", EntryPoint = "CreateDump", CharSet = CharSet.Unicode, SetLastError = true)]
     static extern int CreateDump(int processId, string fileName, int dumpType, int excThreadId, IntPtr extPtrs);
+
+    [DllImport("kernel32.dll")]
+    private static extern uint GetCurrentThreadId();
 
     [FlagsAttribute]
     public enum MINIDUMP_TYPE
