@@ -150,6 +150,7 @@ namespace Agilent.InstrDiag.NetServices
         {
             FileStream fileStream = null;
             Stream responseStream = null;
+            HttpWebResponse webResponse = null;
 
             try
             {
@@ -236,7 +237,10 @@ namespace Agilent.InstrDiag.NetServices
 
                 // begin downloading
                 if (DownloadProgress != null)
-                    DownloadProgress(this, DownloadPhase.INITIALIZING, 0, 0);
+                {
+                    try { DownloadProgress(this, DownloadPhase.INITIALIZING, 0, 0); }
+                    catch (Exception) { } // ignore exceptions from the user code
+                }
 
                 DownloadRequest = HttpWebRequest.Create(DownloadURL) as HttpWebRequest;
 
@@ -245,13 +249,18 @@ namespace Agilent.InstrDiag.NetServices
                 if (cachedSize != 0)
                     DownloadRequest.AddRange((int)cachedSize);
 
-                var webResponse = DownloadRequest.GetResponse() as HttpWebResponse;
+                webResponse = DownloadRequest.GetResponse() as HttpWebResponse;
 
                 var totalSize = long.MaxValue;
-                if (cachedSize != 0)
+                if (cachedSize != 0 && webResponse.StatusCode == HttpStatusCode.PartialContent && webResponse.Headers[HttpResponseHeader.ContentRange] != null)
                     totalSize = long.Parse(webResponse.Headers[HttpResponseHeader.ContentRange].Split(new char[] { '/' })[1]);
                 else
+                {
+                    // the server sends the full content, so start the cached file over
+                    fileStream.SetLength(0);
+                    fileStream.Seek(0, SeekOrigin.Begin);
                     totalSize = webResponse.ContentLength;
+                }
 
                 responseStream = webResponse.GetResponseStream();
 
@@ -334,6 +343,9 @@ namespace Agilent.InstrDiag.NetServices
                     fileStream.Close();
                     fileStream.Dispose();
                 }
+
+                if (webResponse != null)
+                    webResponse.Close();
             }
         }
 
@@ -383,24 +395,34 @@ namespace Agilent.InstrDiag.NetServices
                 var sigBytes = downloader.DownloadData(signaturePublicPath);
                 var signedHash = Encoding.UTF8.GetString(sigBytes);
 
-                var sha256 = SHA256.Create();
-
                 byte[] hash;
+                using (var sha256 = SHA256.Create())
                 using (FileStream fs = File.OpenRead(CacheFilePath))
                 {
                     hash = sha256.ComputeHash(fs);
                 }
                     
                 var rsaAlg = new RSACryptoServiceProvider();
-                rsaAlg.FromXmlString(NetServices.Properties.Resources.RSAPublicSigKey);
-                CryptoConfig.MapNameToOID("SHA256");
+                try
+                {
+                    rsaAlg.FromXmlString(NetServices.Properties.Resources.RSAPublicSigKey);
+                    CryptoConfig.MapNameToOID("SHA256");
 
-                if (rsaAlg.VerifyData(hash, CryptoConfig.MapNameToOID("SHA256"), sigBytes.ToArray()))
-                    return SignatureCheckResult.OK;
-                else
-                    return SignatureCheckResult.WRONG;
+                    if (rsaAlg.VerifyData(hash, CryptoConfig.MapNameToOID("SHA256"), sigBytes.ToArray()))
+                        return SignatureCheckResult.OK;
+                    else
+                        return SignatureCheckResult.WRONG;
+                }
+                finally
+                {
+                    rsaAlg.Clear();
+                }
             }
             catch (Exception) { return SignatureCheckResult.EXCEPTION; }
+            finally
+            {
+                downloader.Dispose();
+            }
         }
     }
 }
