@@ -75,11 +75,17 @@ namespace Agilent.InstrDiag.NetServices
                     //Construct the WebClient to upload to the server
                     WebClient httpClient = new WebClient();
                     // This replaces the process-wide validation callback, so it affects every
-                    // HTTPS request in the AppDomain, not just this upload. A certificate is
+                    // HTTPS request in the AppDomain, not just this upload. Requests to other hosts
+                    // get the default validation result. For the upload host a certificate is
                     // accepted only when its hash string matches the stored resource exactly, with
                     // a case-sensitive comparison.
                     ServicePointManager.ServerCertificateValidationCallback = (obj, X509certificate, chain, errors) =>
                      {
+                          HttpWebRequest request = obj as HttpWebRequest;
+                          if (request != null && !String.Equals(request.RequestUri.Host, new Uri(REMOTE_SERVER_UPLOAD_URL).Host, StringComparison.OrdinalIgnoreCase))
+                          {
+                               return errors == SslPolicyErrors.None;
+                          }
                           string hash = X509certificate.GetCertHashString();
                           if( hash == Agilent.InstrDiag.NetServices.Properties.Resources.ValidHermesServerCertHash)
                           {
@@ -110,6 +116,8 @@ namespace Agilent.InstrDiag.NetServices
                     break;
             }
 
+            try
+            {
             //Write magic value for uploads
             outputStream.Write(new byte[] { 0x13, 0x37, 0xa4, 0x17, 0xe3, 0x78 }, 0, 6);
 
@@ -218,6 +226,12 @@ namespace Agilent.InstrDiag.NetServices
             for (int i = 0; i < encrypted_Key.Length; i++)
             {
                 encrypted_Key[i] = 0;
+            }
+            }
+            catch
+            {
+                outputStream.Close();
+                throw;
             }
         }
 

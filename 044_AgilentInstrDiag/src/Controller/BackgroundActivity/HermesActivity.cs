@@ -164,6 +164,11 @@ namespace Agilent.InstrDiag.Controller.BackgroundActivity
                 // we need to track that we communicate with the correct LabAdvisor web servers
                 ServicePointManager.ServerCertificateValidationCallback = (obj, X509certificate, chain, errors) =>
                 {
+                    // requests to other hosts get the default validation result
+                    HttpWebRequest request = obj as HttpWebRequest;
+                    if (request != null && !String.Equals(request.RequestUri.Host, new Uri(RULESET_URL).Host, StringComparison.OrdinalIgnoreCase))
+                        return errors == System.Net.Security.SslPolicyErrors.None;
+
                     // here we compare only the thumbprint
                     var certHash = X509certificate.GetCertHashString();
                     var expectedCertHash = Agilent.InstrDiag.Properties.Resources.ValidHermesServerCertHash;
