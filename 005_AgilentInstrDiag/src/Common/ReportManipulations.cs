@@ -122,7 +122,7 @@ namespace Agilent.InstrDiag.Common
                     return reportXml;
                 }
 
-                reportItems = body.AppendChild(body.OwnerDocument.CreateElement(null, "ReportItems", "http://schemas.microsoft.com/sqlserver/reporting/2005/01/reportdefinition"));
+                reportItems = body.AppendChild(body.OwnerDocument.CreateElement(null, "ReportItems", body.NamespaceURI));
             }
 
             // The new element's number is one more than the subreports already present. With 2
@@ -200,7 +200,7 @@ namespace Agilent.InstrDiag.Common
             {
                 XmlNode subreportParamsNode = subreportNode.SelectSingleNode("./nm:Parameters", manager);
                 if (subreportParamsNode == null)
-                    subreportParamsNode = subreportNode.AppendChild(subreportNode.OwnerDocument.CreateElement(null, "Parameters", "http://schemas.microsoft.com/sqlserver/reporting/2005/01/reportdefinition"));
+                    subreportParamsNode = subreportNode.AppendChild(subreportNode.OwnerDocument.CreateElement(null, "Parameters", subreportNode.NamespaceURI));
 
                 List<LabReportParameter> providerParams = includedReport.ReportProvider.ReportParameters;
                 if (providerParams == null)
@@ -263,7 +263,7 @@ namespace Agilent.InstrDiag.Common
                     // repeats the same Name.
                     foreach (string value in parameter.Values)
                     {
-                        XmlNode subreportParamNode = subreportParamsNode.AppendChild(subreportParamsNode.OwnerDocument.CreateElement(null, "Parameter", "http://schemas.microsoft.com/sqlserver/reporting/2005/01/reportdefinition"));
+                        XmlNode subreportParamNode = subreportParamsNode.AppendChild(subreportParamsNode.OwnerDocument.CreateElement(null, "Parameter", subreportParamsNode.NamespaceURI));
                         subreportParamNode.Attributes.Append(subreportParamNode.OwnerDocument.CreateAttribute("Name"));
                         subreportParamNode.Attributes["Name"].Value = reportParameterNode.Attributes["Name"].Value;
                         // Escaping keeps characters such as < and & in a value from breaking the
