@@ -89,7 +89,8 @@ namespace Agilent.InstrDiag.Reporting
 
                 // The file name may take 248 characters minus the directory length, for example
                 // 237 after an 11-character directory.
-                return directory + RemoveInvalidFileNameCharsAndLimitLength(name + "-" + dateString + extension, 248 - (directory ?? string.Empty).Length);
+                int maxNameLength = Math.Max(0, 248 - (directory ?? string.Empty).Length - (extension ?? string.Empty).Length);
+                return directory + RemoveInvalidFileNameCharsAndLimitLength(name + "-" + dateString, maxNameLength) + RemoveInvalidFileNameCharsAndLimitLength(extension, (extension ?? string.Empty).Length);
             }
         }
 
