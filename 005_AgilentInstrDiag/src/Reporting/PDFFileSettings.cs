@@ -53,6 +53,7 @@ namespace Agilent.InstrDiag.Reporting
         /// </summary>
         public PDFFileSettings(IUserSettings userSettings)
         {
+            this.userSettings = userSettings;
             userSettingsName = string.Empty;
             Initialize();
         }
@@ -62,6 +63,7 @@ namespace Agilent.InstrDiag.Reporting
         /// </summary>
         public PDFFileSettings(IUserSettings userSettings, string userSettingsName)
         {
+            this.userSettings = userSettings;
             this.userSettingsName = userSettingsName;
             Initialize();
         }
@@ -117,6 +119,8 @@ namespace Agilent.InstrDiag.Reporting
                 setFixedFolderButton.Enabled = enabled;
                 CheckFixedPdfFolderPath();
             };
+            fixedFolderTextBox.Enabled = fixedFolderRadioButton.Checked;
+            setFixedFolderButton.Enabled = fixedFolderRadioButton.Checked;
 
             // The browser starts at the current fixed folder only if that folder still exists.
             // Otherwise SelectedPath is left unset.
@@ -390,17 +394,23 @@ namespace Agilent.InstrDiag.Reporting
 
                     // Invalid characters or an overlong path throw here, and the outer catch shows
                     // the exception message beside the option.
-                    string testPdfFileName = string.Format("{0}\\{1}", tempFolder, fixedFileNameTextBox.Text);
-                    using (StreamWriter writer = File.CreateText(testPdfFileName))
-                    {
-                    }
-                    // A failed cleanup does not make the name invalid.
                     try
                     {
-                        Directory.Delete(tempFolder, true);
+                        string testPdfFileName = string.Format("{0}\\{1}", tempFolder, fixedFileNameTextBox.Text);
+                        using (StreamWriter writer = File.CreateText(testPdfFileName))
+                        {
+                        }
                     }
-                    catch (Exception)
+                    finally
                     {
+                        // A failed cleanup does not make the name invalid.
+                        try
+                        {
+                            Directory.Delete(tempFolder, true);
+                        }
+                        catch (Exception)
+                        {
+                        }
                     }
                 }
                 catch (Exception exce)
