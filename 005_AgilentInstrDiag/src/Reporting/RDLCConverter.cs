@@ -39,10 +39,17 @@ namespace Agilent.InstrDiag.Reporting
             try
             {
                 // Always using the latest version if exists
-                reportingCommonAssembly = Assembly.Load(reportingCommonAssemblyFullNameVS2012);
+                try
+                {
+                    reportingCommonAssembly = Assembly.Load(reportingCommonAssemblyFullNameVS2012);
+                }
+                catch (Exception)
+                {
+                    reportingCommonAssembly = null;
+                }
                 if (reportingCommonAssembly == null)
                 {
-                    Assembly.Load(reportingCommonAssemblyFullNameRDL2008);
+                    reportingCommonAssembly = Assembly.Load(reportingCommonAssemblyFullNameRDL2008);
                 }
             }
             catch (Exception)
@@ -243,6 +250,7 @@ namespace Agilent.InstrDiag.Reporting
                 case "Microsoft.ReportViewer.Common, Version=9.0.0.0, Culture=neutral, PublicKeyToken=89845dcd8080cc91":// VS2008
                     return RDLVersion.RDL2005;
                 case "Microsoft.ReportViewer.Common, Version=10.0.0.0, Culture=neutral, PublicKeyToken=89845dcd8080cc91":// VS2010
+                case reportingCommonAssemblyFullNameRDL2008:
                     return RDLVersion.RDL2008;
                 case "Microsoft.ReportViewer.Common, Version=11.0.0.0, Culture=neutral, PublicKeyToken=89845dcd8080cc91":// VS2012
                     return RDLVersion.RDL2010;
