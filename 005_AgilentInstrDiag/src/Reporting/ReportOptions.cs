@@ -15,6 +15,7 @@ namespace Agilent.InstrDiag.Reporting
   {
     private LdtVisualStyle visualStyle;
     private IUserSettings userSettings;
+    private bool isReadingSettings;
 
     private GroupBox groupBox1;
     private CheckBox checkBoxSectionResults;
@@ -119,7 +120,15 @@ namespace Agilent.InstrDiag.Reporting
 
         // as we replace the user settings object do not forget to refesh all
         // property settings.
-        ReadPropertySettings();
+        isReadingSettings = true;
+        try
+        {
+          ReadPropertySettings();
+        }
+        finally
+        {
+          isReadingSettings = false;
+        }
       }
     }
 
@@ -264,7 +273,7 @@ namespace Agilent.InstrDiag.Reporting
     {
       // Other property notifications from the groups are ignored, so only a selection change
       // rewrites the settings.
-      if(e.PropertyName.Equals("State"))
+      if(e.PropertyName.Equals("State") && !isReadingSettings)
       {
         // this method is called when the user changes any of the report settings. We read the
         // activate controls and store the result into the user settings.
