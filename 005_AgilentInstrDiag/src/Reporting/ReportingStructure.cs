@@ -333,16 +333,16 @@ namespace Agilent.InstrDiag.Reporting
                 }
 
                 // For this library's TestSuite object the first source result decides the status.
-                // The code assumes that result exists, and _ldtTest must be set.
+                // A missing or empty result array counts as NotSet, and _ldtTest must be set.
                 if (LIBNAME.Equals("AgLMDLCInstrumentConfig.dll") && OBJECTNAME.Equals("TestSuite"))
                 {
-                    return this._ldtTest.RESULTS[0].TESTSTATUS;
+                    return (this._ldtTest.RESULTS != null && this._ldtTest.RESULTS.Length > 0 && this._ldtTest.RESULTS[0] != null) ? this._ldtTest.RESULTS[0].TESTSTATUS : TESTSTATUS.NotSet;
                 }
 
                 TESTSTATUS result = TESTSTATUS.NotSet;
 
                 // In all other cases the last source result decides. A missing, empty or
-                // null-ended result array counts as NOTRUN.
+                // null-ended result array counts as NotSet.
                 if (this._ldtTest.RESULTS != null && this._ldtTest.RESULTS.Length > 0 &&
                     this._ldtTest.RESULTS[this._ldtTest.RESULTS.Length-1] != null)
                 {

@@ -34,5 +34,25 @@ namespace InstrDiag.Tests.Core
                 }
             });
         }
+
+        [Fact]
+        public void AnInstrumentConfigurationSuiteThatHasNotRunPrintsLikeAnyTestThatHasNotRun()
+        {
+            Func<LIB, string> printedStatus = lib =>
+            {
+                var testSet = new TESTSET { Items = new object[] { new TEST { NAME = "Instrument configuration", LIB = lib, RESULTS = new RESULT[0] } } };
+                using (var viewer = new LrsReportViewer { ResultId = -1, TestId = -1, TestSet = testSet })
+                {
+                    object report = ShellKit.Field<object>(viewer, "reportDataProvider");
+                    var parameters = (ReportParameter[])report.GetType().GetProperty("ReportParameters").GetValue(report);
+                    return parameters.Single(p => p.Name == "TestOverallStatus").Values[0];
+                }
+            };
+            UIThread.Run(() =>
+            {
+                Assert.Equal(printedStatus(new LIB { LIBNAME = "Procedures.dll", OBJECTNAME = "LeakTest" }),
+                    printedStatus(new LIB { LIBNAME = "AgLMDLCInstrumentConfig.dll", OBJECTNAME = "TestSuite" }));
+            });
+        }
     }
 }
