@@ -180,9 +180,9 @@ namespace Agilent.InstrDiag.Reporting
             // The result is cached in COMPLETELIMIT, which is overwritten on every call. Reading
             // Completelimit or CompletelimitWithoutUnit therefore changes the stored field.
             COMPLETELIMIT = LowerlimitWithoutUnit;
-            // Only Range limits show both bounds. Value and Relative limits print just the lower
+            // Only Range and Relative limits show both bounds. Value limits print just the lower
             // bound, for example "3.5" for a single value of 3.5.
-            if (LIMITTYPE == LimitType.Range)
+            if (LIMITTYPE == LimitType.Range || LIMITTYPE == LimitType.Relative)
             {
                 COMPLETELIMIT = COMPLETELIMIT + " ... " + UpperlimitWithoutUnit;
             }
@@ -216,8 +216,8 @@ namespace Agilent.InstrDiag.Reporting
         {
 
             LIMITID = src.ID;
-            // A relative limit is stored as a resolved pair of bounds. Because its type is
-            // Relative rather than Range, GetCompleteLimit shows only the lower bound.
+            // A relative limit is stored as a resolved pair of bounds. GetCompleteLimit shows
+            // both bounds, as it does for a Range.
             LIMITTYPE = LimitType.Relative;
 
             // Any other range type leaves the bounds at the constructor defaults of -∞ and +∞, or

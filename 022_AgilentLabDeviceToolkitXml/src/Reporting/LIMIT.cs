@@ -157,10 +157,10 @@ namespace Agilent.LabDeviceToolkit.Xml.Reporting
         /// </summary>
         public string GetCompleteLimit(bool appendUnit)
         {
-            // The completed text is also stored in COMPLETELIMIT. Only Range limits show both
-            // ends, as "lower ... upper". Value and Relative limits print only the lower bound.
+            // The completed text is also stored in COMPLETELIMIT. Range and Relative limits show
+            // both ends, as "lower ... upper". Value limits print only the lower bound.
             this.COMPLETELIMIT = this.LowerlimitWithoutUnit;
-            if (this.LIMITTYPE == LimitType.Range)
+            if (this.LIMITTYPE == LimitType.Range || this.LIMITTYPE == LimitType.Relative)
             {
                 this.COMPLETELIMIT += " ... " + this.UpperlimitWithoutUnit;
             }

@@ -1,6 +1,8 @@
 using System;
+using System.Data;
 using System.Globalization;
 using System.Linq;
+using System.Reflection;
 using Agilent.InstrDiag.Reporting;
 using Agilent.LabDeviceToolkit.Xml;
 using InstrDiag.Tests.Shell;
@@ -52,6 +54,34 @@ namespace InstrDiag.Tests.Core
             {
                 Assert.Equal(printedStatus(new LIB { LIBNAME = "Procedures.dll", OBJECTNAME = "LeakTest" }),
                     printedStatus(new LIB { LIBNAME = "AgLMDLCInstrumentConfig.dll", OBJECTNAME = "TestSuite" }));
+            });
+        }
+
+        [Fact]
+        public void APrintedRelativeLimitShowsBothItsBounds()
+        {
+            var testSet = new TESTSET
+            {
+                Items = new object[] { new TEST { NAME = "Leak test",
+                    LIMITS = new LIMITS { LIMITRELATIVE = new[] { new LIMITRELATIVE { ID = "rate", NAME = "Leak rate", LIMITBASE = 10, LIMITRANGETYPE = LIMITRANGETYPE.RELATIVE, LIMITRANGEVALUE = 5 } } },
+                    RESULTS = new[] { new RESULT { TESTSTATUS = TESTSTATUS.Passed } } } }
+            };
+            UIThread.Run(() =>
+            {
+                using (var viewer = new LrsReportViewer { ResultId = 0, TestId = -1, TestSet = testSet })
+                {
+                    // as the report asks for its results and then its limits sub-report
+                    object report = ShellKit.Field<object>(viewer, "reportDataProvider");
+                    SubreportProcessingEventArgs limits = null;
+                    foreach (var sub in new[] { Tuple.Create("ReportResults", "TestIDResult"), Tuple.Create("ReportLimits", "TestIDLimit") })
+                    {
+                        limits = (SubreportProcessingEventArgs)Activator.CreateInstance(typeof(SubreportProcessingEventArgs), BindingFlags.Instance | BindingFlags.NonPublic, null,
+                            new object[] { sub.Item1, new[] { new ReportParameter(sub.Item2, "0") } }, null);
+                        report.GetType().GetMethod("LocalReport_SubreportProcessing").Invoke(report, new object[] { viewer, limits });
+                    }
+                    DataTable table = (DataTable)limits.DataSources.Single().Value;
+                    Assert.Equal(9.5.ToString(CultureInfo.CurrentCulture) + " ... " + 10.5.ToString(CultureInfo.CurrentCulture), table.Rows.Cast<DataRow>().Single()["Value"]);
+                }
             });
         }
     }
