@@ -247,9 +247,9 @@ namespace Agilent.InstrDiag.Reporting
                }
                else
                {
-                  // Any resource that is not a string is cast to byte[] and decoded as ASCII.
-                  // Other types throw InvalidCastException, and non-ASCII bytes become '?'.
-                  strRDLCReport = System.Text.Encoding.ASCII.GetString((byte[])content);
+                  // Any resource that is not a string is cast to byte[] and decoded as UTF-8,
+                  // or by its byte order mark if present. Other types throw InvalidCastException.
+                  strRDLCReport = new StreamReader(new MemoryStream((byte[])content), System.Text.Encoding.UTF8, true).ReadToEnd();
                }
             }
             else

@@ -255,11 +255,12 @@ namespace Agilent.LabDeviceToolkit.Xml.Reporting
 			}
 			string resource;
 			// Looked up with the invariant culture, so templates are never taken from satellite
-			// resources. The object must be a byte array, or the cast throws.
+			// resources. The object must be a byte array, or the cast throws. It is decoded as
+			// UTF-8, or by its byte order mark if present.
 			object resourceObj = resourceManager.GetObject(reportResourceName, CultureInfo.InvariantCulture);
 			if (resourceObj != null)
 			{
-				resource = System.Text.Encoding.ASCII.GetString((byte[])resourceObj);
+				resource = new StreamReader(new MemoryStream((byte[])resourceObj), System.Text.Encoding.UTF8, true).ReadToEnd();
 			}
 			else
 			{
