@@ -45,6 +45,7 @@ namespace Agilent.InstrDiag.UI
             else
             {
                 string ex = String.Empty;
+                bool written = false;
                 foreach (ILabInstrument instr in this.selectedSystem.SysInstruments)
                 {
                     foreach (ILabDevice dev in instr.InstrDevList)
@@ -52,13 +53,18 @@ namespace Agilent.InstrDiag.UI
                         string model = DeviceHelper.GetDevId(dev.Type, dev.Serial);
                         // Devices are matched by their displayed id. If several devices share an
                         // id, each of them is written and only the last result is kept.
-                        if (model == this.cbDevices.Text)
+                        if (model == this.cbDevices.Text && instr.Control is ILogProvider)
                         {
-                            ex = logProvider.WriteMaintenanceLog(dev.Type, dev.Serial, tbLogText.Text);
+                            ex = (instr.Control as ILogProvider).WriteMaintenanceLog(dev.Type, dev.Serial, tbLogText.Text);
+                            written = true;
                         }
                     }
                 }
-                if (String.IsNullOrEmpty(ex))
+                if (!written)
+                {
+                    this.errProvider.SetError(this.cbDevices, Properties.Resources.ErrAddLogModules);
+                }
+                else if (String.IsNullOrEmpty(ex))
                 {
                     DialogResult = DialogResult.OK;
                     this.Close();
@@ -147,17 +153,22 @@ namespace Agilent.InstrDiag.UI
                     lblCharsLeft.Visible = true;
                     lblCharsLeft.Text = String.Format(Properties.Resources.CharsLeft, charsLeft);
 
-                    // Each assignment to Text raises this handler again, so the trimming here runs
-                    // inside those nested calls as well.
+                    // The trimmed text is assigned to Text once; that assignment raises this
+                    // handler again, which then finds the text within the limit.
+                    String trimmed = this.tbLogText.Text;
                     while (charsLeft < 0)
                     {
-                        tbLogText.Text = tbLogText.Text.Substring(0, tbLogText.Text.Length - 1);
-                        // Puts the caret back at the end after each trim.
-                        tbLogText.Select(tbLogText.Text.Length, 0);
-                        strDevice = System.Text.Encoding.UTF8.GetString(System.Text.Encoding.Default.GetBytes(this.tbLogText.Text));
+                        trimmed = trimmed.Substring(0, trimmed.Length - 1);
+                        strDevice = System.Text.Encoding.UTF8.GetString(System.Text.Encoding.Default.GetBytes(trimmed));
                         strSize = System.Text.Encoding.UTF8.GetByteCount(strDevice);
                         charsLeft = logProvider.MaximumLogSize-strSize;
                         lblCharsLeft.Text = String.Format(Properties.Resources.CharsLeft, charsLeft);
+                    }
+                    if (trimmed.Length != tbLogText.Text.Length)
+                    {
+                        tbLogText.Text = trimmed;
+                        // Puts the caret back at the end after the trim.
+                        tbLogText.Select(tbLogText.Text.Length, 0);
                     }
                 }
 
@@ -167,12 +178,12 @@ namespace Agilent.InstrDiag.UI
                     lblCharsLeft.Visible = true;
                     lblCharsLeft.Text = String.Format(Properties.Resources.CharsLeft, charsLeft);
 
-                    // Only one character is removed here. Setting Text raises this handler again,
-                    // which keeps trimming: a limit of 5 with 7 characters gives -2, and two
-                    // nested calls bring the text down to 5.
+                    // The text is cut to the limit at once: a limit of 5 with 7 characters gives
+                    // -2, and the text is brought down to 5. Setting Text raises this handler again,
+                    // which then finds the text within the limit.
                     if (charsLeft < 0)
                     {
-                        tbLogText.Text = tbLogText.Text.Substring(0, tbLogText.Text.Length - 1);
+                        tbLogText.Text = tbLogText.Text.Substring(0, logProvider.MaximumLogLength);
                         tbLogText.Select(tbLogText.Text.Length, 0);
                     }
                 }

@@ -120,6 +120,23 @@ namespace InstrDiag.Tests.LcAddon
         }
 
         [Fact]
+        public void AnEntryForATypedNameOfNoModuleIsNotTakenAsWritten()
+        {
+            AddConnectedLcSystem();
+            ILabSystem system = AppController.Instance.Data.GetSystemList().Single(s => s.SysName == LogSystem);
+            using (AddLog box = new AddLog(system))
+            {
+                box.Show();
+                ShellKit.Field<ComboBox>(box, "cbDevices").Text = "G1311C:DEAAB00009";
+                ShellKit.Field<TextBox>(box, "tbLogText").Text = "Seals replaced";
+                ShellKit.Field<Button>(box, "btnOK").PerformClick();
+                Assert.NotEqual(DialogResult.OK, box.DialogResult);
+            }
+
+            Assert.All(system.SysInstruments.Single().InstrDevList, d => Assert.DoesNotContain(d.Results, r => r.Title == "Seals replaced"));
+        }
+
+        [Fact]
         public void ARunsResultIsKeptInItsModulesFileAndThereAfterARestart()
         {
             InstrumentType instrument = AddConnectedLcSystem();
