@@ -31,7 +31,7 @@ namespace Agilent.InstrDiag.UI
             addItem.NameChanged += new System.EventHandler(addItem_NameChanged);
             instrumentView.Controls.Add(addItem);
             // The form grows by the row's height plus the panel's vertical margin. When a row is
-            // removed, only the row height is subtracted.
+            // removed, the same amount is subtracted.
             Height += addItem.Height + instrumentView.Margin.Vertical;
             // Remove is enabled only while more than one row exists, so the system always keeps at
             // least one instrument.
@@ -89,20 +89,19 @@ namespace Agilent.InstrDiag.UI
                 numInstruments++;
             }
 
-            if (numInstruments > 1)
-            {
-                Controller.StatsController.Instance.IncrementCounter("MultiInstrumentSystemAdded");
-            }
-            else
-            {
-                Controller.StatsController.Instance.IncrementCounter("SingleInstrumentSystemAdded");
-            }
-
             // An empty result means the system was added. Any other text is shown as the error on
             // the system name.
             string testResult = AppController.Instance.AddSystem(tbName.Text, instrNames, sysAddresses, sysTypes);
             if (string.IsNullOrEmpty(testResult))
             {
+                if (numInstruments > 1)
+                {
+                    Controller.StatsController.Instance.IncrementCounter("MultiInstrumentSystemAdded");
+                }
+                else
+                {
+                    Controller.StatsController.Instance.IncrementCounter("SingleInstrumentSystemAdded");
+                }
                 Close();
             }
             else
@@ -123,7 +122,7 @@ namespace Agilent.InstrDiag.UI
 
         private void addItem_Remove(object sender, EventArgs e)
         {
-            Height -= (sender as UserControl).Height;
+            Height -= (sender as UserControl).Height + instrumentView.Margin.Vertical;
             (sender as InstrumentProperties).Remove -= addItem_Remove;
             instrumentView.Controls.Remove(sender as UserControl);
             foreach (UserControl item in instrumentView.Controls)
