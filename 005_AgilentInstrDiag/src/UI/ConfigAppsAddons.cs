@@ -69,8 +69,9 @@ namespace Agilent.InstrDiag.UI
 
 			protected override void OnPaint( PaintEventArgs e )
 			{
-				// The brush is created on every paint and never disposed.
-				e.Graphics.FillRectangle( new SolidBrush( Color.FromArgb( 50, 0, 0, 0 ) ), ClientRectangle );
+				// The brush is created on every paint and disposed after use.
+				using ( var brush = new SolidBrush( Color.FromArgb( 50, 0, 0, 0 ) ) )
+					e.Graphics.FillRectangle( brush, ClientRectangle );
 			}
 		}
 
@@ -282,6 +283,7 @@ namespace Agilent.InstrDiag.UI
 		private PackageItem selectedPackage = null;
 		private SeeThroughPanel grayLoadingBG;
 		private LoadingIcon loadingIcon;
+		private Font boldFont = null;
 		UpdateController.UpdateDownloadContext dlContext = null;
 
 		public ConfigAppsAddons(DaidalosMainForm app, UcConfig configControl)
@@ -428,14 +430,21 @@ namespace Agilent.InstrDiag.UI
 				row.DefaultCellStyle = new DataGridViewCellStyle();
 				row.DefaultCellStyle.ForeColor = item.ForeColor;
 				if ( item.IsBold )
-					row.DefaultCellStyle.Font = new Font( SystemFonts.DefaultFont, FontStyle.Bold );
+				{
+					if ( this.boldFont == null )
+					{
+						this.boldFont = new Font( SystemFonts.DefaultFont, FontStyle.Bold );
+						this.toBeDisposed.Add( this.boldFont );
+					}
+					row.DefaultCellStyle.Font = this.boldFont;
+				}
 
 				this.packageList.Rows.Add( row );
 			}
-            // The guard does not bound currentRow by Rows.Count, so when the list shrinks (e.g.
-            // after a package is removed) and the old row index no longer exists, indexing
-            // Rows[currentRow] throws; it also runs updateButtons, which reads selectedPackage.
-            if (packageList.Rows.Count >= (currentRow - 1))
+            // The guard bounds currentRow by Rows.Count, so when the list shrinks (e.g.
+            // after a package is removed) and the old row index no longer exists, no row is
+            // restored; it also runs updateButtons, which reads selectedPackage.
+            if (currentRow < packageList.Rows.Count)
             {
                 // Restoring the previous row triggers selection handling and keeps the detail box
                 // and buttons on the same position after a rebuild.
@@ -508,6 +517,8 @@ namespace Agilent.InstrDiag.UI
 		{
 			this.Controls.Remove(this.grayLoadingBG);
 			this.Controls.Remove(this.loadingIcon);
+			if (this.grayLoadingBG != null)
+				this.grayLoadingBG.Dispose();
 			this.grayLoadingBG = null;
 			if (this.loadingIcon != null)
 				this.loadingIcon.Dispose();
