@@ -31,6 +31,7 @@ namespace Agilent.InstrDiag.UI
         private FolderBrowserDialogEx folderBrowserDialog;
         private ExportTraceController controller;
         private bool isExportResultFilesDefault;
+        private List<Action> systemSpecificHandlerRemovals = new List<Action>();
         #region LogFileLabelClass
         private class MyFileDialogCustomPlace : FileDialogCustomPlace
         {
@@ -55,6 +56,7 @@ namespace Agilent.InstrDiag.UI
             public FileListViewItem(string filePath) : base(filePath, 0)
             {
                 FilePath = filePath;
+                Name = filePath;
             }
         }
 
@@ -74,6 +76,7 @@ namespace Agilent.InstrDiag.UI
             public DirectoryListViewItem(string path) : base(System.IO.Path.Combine(path, "*.*"), 1)
             {
                 Path = path;
+                Name = path;
                 Files = new List<string>();
                 ErrorMessage = string.Empty;
                 if (System.IO.Directory.Exists(path))
@@ -201,6 +204,12 @@ namespace Agilent.InstrDiag.UI
                     hourglass.Active = false;
                     hourglassPanel.Visible = false;
                     hourglassPanel.Dock = DockStyle.None;
+                    Control dummyPanel = hourglassPanel.Parent;
+                    if (dummyPanel != null && dummyPanel != generalPanel)
+                    {
+                        hourglassPanel.Parent = generalPanel;
+                        dummyPanel.Dispose();
+                    }
                     tabControl.Visible = true;
                 }
             }
@@ -330,6 +339,14 @@ namespace Agilent.InstrDiag.UI
             {
                 Configuration.IsExportResultFiles = exportResultFilesCheckBox.Checked;
             });
+            labAdvisorLogCheckBox.CheckedChanged += new EventHandler((object o, EventArgs a) =>
+            {
+                Configuration.IsExportLabAdvisorLogsAndDumps = labAdvisorLogCheckBox.Checked;
+            });
+            licopTraceCheckBox.CheckedChanged += new EventHandler((object o, EventArgs a) =>
+            {
+                Configuration.IsExportLicopTrace = licopTraceCheckBox.Checked;
+            });
             otherFilesCheckBox.CheckedChanged += new EventHandler((object o, EventArgs a) =>
                 {
                     SetTabPageVisbility(otherFilesTabPage, otherFilesCheckBox.Checked);
@@ -419,6 +436,7 @@ namespace Agilent.InstrDiag.UI
                         }
                         UpdateTabPages();
                     }
+                    dlg.Dispose();
                 });
             fileNameTextBox.TextChanged += new EventHandler((object o, EventArgs a) =>
                 {
@@ -565,6 +583,8 @@ namespace Agilent.InstrDiag.UI
             {
                 tabControl.Controls.Remove(tab);
             }
+            foreach (var removeHandlers in systemSpecificHandlerRemovals) removeHandlers();
+            systemSpecificHandlerRemovals.Clear();
             systemSpecificTabs.Clear();
             this.specificConfigPanel.Controls.Clear();
             this.specificConfigPanel.Height = 0;
@@ -601,6 +621,8 @@ namespace Agilent.InstrDiag.UI
             WizardTabPage tabPage = null;
             // The instrument name prefix is used only when the system has two or more instruments.
             string instrumentNameString = instrumentCount < 2 ? string.Empty : string.Format("Instrument \"{0}\": ", instrumentName);
+            EventHandler isReadyChangedHandler = null;
+            EventHandler isActiveChangedHandler;
             CheckBox checkBox = new CheckBox() { AutoSize = true };
             if (control != null)
             {
@@ -618,7 +640,7 @@ namespace Agilent.InstrDiag.UI
                 control.Dock = DockStyle.Fill;
                 this.tabControl.Controls.Add(tabPage);
                 SetTabPageVisbility(tabPage, configuration.IsActive);
-                configuration.IsReadyChanged +=
+                isReadyChangedHandler =
                     new EventHandler((object sender, EventArgs e) =>
                     {
                         tabPage.IsReady = configuration.IsReady || !configuration.IsActive;
@@ -626,7 +648,7 @@ namespace Agilent.InstrDiag.UI
                         // changes.
                         this.NextButtonEnabled = tabPage.IsReady;
                     });
-                configuration.IsActiveChanged +=
+                isActiveChangedHandler =
                     new EventHandler((object sender, EventArgs e) =>
                     {
                         tabPage.IsReady = configuration.IsReady || !configuration.IsActive;
@@ -642,7 +664,7 @@ namespace Agilent.InstrDiag.UI
             }
             else
             {
-                configuration.IsActiveChanged +=
+                isActiveChangedHandler =
                     new EventHandler((object sender, EventArgs e) =>
                     {
                         if (configuration.ParentConfiguration != null)
@@ -652,6 +674,13 @@ namespace Agilent.InstrDiag.UI
                         checkBox.Checked = configuration.IsActive;
                     });
             }
+            configuration.IsActiveChanged += isActiveChangedHandler;
+            if (isReadyChangedHandler != null) configuration.IsReadyChanged += isReadyChangedHandler;
+            systemSpecificHandlerRemovals.Add(() =>
+            {
+                configuration.IsActiveChanged -= isActiveChangedHandler;
+                if (isReadyChangedHandler != null) configuration.IsReadyChanged -= isReadyChangedHandler;
+            });
             // Required and recommended configurations are switched on before the checkbox state is
             // read from them.
             if (configuration.Importance == TraceFileImportance.Mandatory || configuration.Importance == TraceFileImportance.Recommended)

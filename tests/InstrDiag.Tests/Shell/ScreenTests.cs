@@ -588,6 +588,29 @@ namespace InstrDiag.Tests.Shell
         }
 
         [Fact]
+        public void ExportTraceTakesTheLogAndTraceFilesOnlyAsTheirBoxesAreTicked()
+        {
+            DaidalosMainForm form = ShellKit.Open();
+            try
+            {
+                AddConnectedSystem("Trace LC");
+                ConfigExportTraceDialog dialog = form.ShowExportTrace();
+                ExportTraceConfiguration configuration = dialog.Control.Configuration;
+                foreach (bool ticked in new[] { true, false })
+                {
+                    ShellKit.Field<CheckBox>(dialog.Control, "labAdvisorLogCheckBox").Checked = ticked;
+                    ShellKit.Field<CheckBox>(dialog.Control, "licopTraceCheckBox").Checked = ticked;
+                    Assert.Equal(ticked, configuration.IsExportLabAdvisorLogsAndDumps);
+                    Assert.Equal(ticked, configuration.IsExportLicopTrace);
+                }
+            }
+            finally
+            {
+                ShellKit.Close(form);
+            }
+        }
+
+        [Fact]
         public void ExportTraceWritesTheZipWithTheSystemReportAndSystemInformation()
         {
             DaidalosMainForm form = ShellKit.Open();
