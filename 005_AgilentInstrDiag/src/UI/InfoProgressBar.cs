@@ -60,20 +60,20 @@ namespace Agilent.InstrDiag.UI
                 else
                 {
                     // Plain fill used where visual styles are unavailable.
-                    graphics.FillRectangle(new System.Drawing.SolidBrush(System.Drawing.Color.LightBlue), rectangle2);
+                    using (System.Drawing.SolidBrush brush = new System.Drawing.SolidBrush(System.Drawing.Color.LightBlue))
+                    {
+                        graphics.FillRectangle(brush, rectangle2);
+                    }
                 }
             }
 
             // Percentage shows the raw Value, so it reads as a percent only when Maximum is 100.
             string drawText = (DisplayStyle == ProgressBarDisplayText.Percentage) ? Value.ToString() + '%' : CustomText;
-            using (System.Drawing.Font font = new System.Drawing.Font(System.Drawing.FontFamily.GenericSerif, 10.0f, System.Drawing.FontStyle.Regular))
-            {
-                // Text is centred using the size measured with this font, though it is drawn with
-                // the system default font.
-                SizeF len = graphics.MeasureString(drawText, font);
-                Point location = new System.Drawing.Point(Convert.ToInt32(((Width / 2) - len.Width / 2)), Convert.ToInt32((Height / 2) - (len.Height / 2)));
-                graphics.DrawString(drawText, System.Drawing.SystemFonts.DefaultFont, System.Drawing.Brushes.Black, location);
-            }
+            // Text is centred using the size measured with the system default font, which is
+            // also the font it is drawn with.
+            SizeF len = graphics.MeasureString(drawText, System.Drawing.SystemFonts.DefaultFont);
+            Point location = new System.Drawing.Point(Convert.ToInt32(((Width / 2) - len.Width / 2)), Convert.ToInt32((Height / 2) - (len.Height / 2)));
+            graphics.DrawString(drawText, System.Drawing.SystemFonts.DefaultFont, System.Drawing.Brushes.Black, location);
         }
     }
 }
