@@ -42,6 +42,10 @@ namespace Agilent.InstrDiag.UI
                     break;
                 }
             }
+            if (obj2 == null)
+            {
+                return;
+            }
             object obj4 = base.Items[0];
             object obj5 = null;
             base.Items[0] = obj2;
@@ -81,7 +85,14 @@ namespace Agilent.InstrDiag.UI
                 font = new Font(e.Font, FontStyle.Italic);
             }
             e.DrawBackground();
-            e.Graphics.DrawString(s, font, new SolidBrush(e.ForeColor), e.Bounds, StringFormat.GenericDefault);
+            using (SolidBrush brush = new SolidBrush(e.ForeColor))
+            {
+                e.Graphics.DrawString(s, font, brush, e.Bounds, StringFormat.GenericDefault);
+            }
+            if (font != e.Font)
+            {
+                font.Dispose();
+            }
             e.DrawFocusRectangle();
         }
         protected override void Dispose(bool disposing)
