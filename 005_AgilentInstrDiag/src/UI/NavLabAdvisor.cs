@@ -12,6 +12,7 @@ namespace Agilent.InstrDiag.UI
 
         public NavLabAdvisor()
         {
+            InitializeComponent();
             this.lblHeadline.LblText = Strings.navHeadlineLabAdvisor;
             
             // The last constructor argument counts 1 to 5 in full-list order, whatever position
