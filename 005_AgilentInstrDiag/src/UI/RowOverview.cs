@@ -26,8 +26,11 @@ namespace Agilent.InstrDiag.UI
             InitializeComponent();
             // Row height is 16 px at 96 DPI, scaled to the screen; at 144 DPI it becomes 24 px.
             // OnResize relies on this value.
-            dgvOptions.RowTemplate.Height = (int)Math.Round(16 * CreateGraphics().DpiY / 96);
-            dgvStat.RowTemplate.Height = (int)Math.Round(16 * CreateGraphics().DpiY / 96);
+            using (Graphics g = CreateGraphics())
+            {
+                dgvOptions.RowTemplate.Height = (int)Math.Round(16 * g.DpiY / 96);
+                dgvStat.RowTemplate.Height = (int)Math.Round(16 * g.DpiY / 96);
+            }
             if (Globals.ReviewMode) { panel3.Visible = false; }
         }
 
