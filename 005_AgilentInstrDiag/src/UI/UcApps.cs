@@ -47,8 +47,8 @@ namespace Agilent.InstrDiag.UI
 
 		
         /// <summary>
-        /// Only ChangeType.AppData rebuilds the list; panels are added to lvLanding without
-        /// clearing it first, so each AppData update adds another full set.
+        /// Only ChangeType.AppData rebuilds the list; the panels already in lvLanding are
+        /// disposed before the new set is added.
         /// </summary>
         public override void UpdateScreen(ChangeType type)
         {
@@ -95,7 +95,7 @@ namespace Agilent.InstrDiag.UI
                         if (allowed)
                         {
                             // do not show any app dependent on adddOn instrument if we do not have the addons installed
-                            if (!app.CheckPrerequisites(LabAddons.InstrumentAddons)) continue;
+                            if (!app.CheckPrerequisites(LabAddons.InstrumentAddons)) { (app as UserControl).Dispose(); continue; }
                             // At Basic level, Complete apps are listed only when they want to show
                             // a buy hint.
                             if (AppSet.Settings.ProductLevel == ProductLevel.Basic && app.ValidForLevel == ProductLevel.Complete && !app.ShowBuyHint) continue;
@@ -139,6 +139,10 @@ namespace Agilent.InstrDiag.UI
                     if (p1.AppPrio > p2.AppPrio) return -1;
                     return String.CompareOrdinal(p2.AppName, p1.AppName);
                 });
+                while (lvLanding.Controls.Count > 0)
+                {
+                    lvLanding.Controls[0].Dispose();
+                }
                 foreach (AppPanel p in appPanels)
                 {
                     lvLanding.Controls.Add(p);
@@ -470,6 +474,7 @@ namespace Agilent.InstrDiag.UI
                     AppPanel p = c as AppPanel;
                     if (p.AppType == type)
                     {
+                        ShowLanding();
                         p.PerformClick();
                     }
                 }
