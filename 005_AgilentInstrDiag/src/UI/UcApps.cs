@@ -398,7 +398,14 @@ namespace Agilent.InstrDiag.UI
                 }
             }
             Headline = Strings.navApps;
+            Control[] shownApps = new Control[pCalcDisplay.Controls.Count];
+            pCalcDisplay.Controls.CopyTo(shownApps, 0);
             pCalcDisplay.Controls.Clear();
+            foreach (Control shown in shownApps)
+            {
+                try { shown.Dispose(); }
+                catch { }
+            }
             lblLicense.Visible = false;
             btnBack.Visible = false;
             pCalcDisplay.Visible = false;

@@ -69,7 +69,10 @@ namespace Agilent.InstrDiag.UI
 							{
 								// make sure all prerequisites are given
 								if ( app.CheckPrerequisites(LabAddons.InstrumentAddons) == false )
+								{
+									(app as UserControl).Dispose();
 									continue;
+								}
 
 								// check for basic license display
 								if ( AppSet.Settings.ProductLevel == ProductLevel.BasicEdition )
@@ -193,7 +196,7 @@ namespace Agilent.InstrDiag.UI
 				MessageBox.Show(String.Format(System.Globalization.CultureInfo.CurrentUICulture, Resources.Strings.UcCalculatorUnkownErrorOccuredInApp, ex.Message), Resources.Strings.UcCalculatorAppError, MessageBoxButtons.OK);
 				// Back resets the screen state, even if the control was partly added before the
 				// failure.
-				btnBack.PerformClick();
+				Back_Click(btnBack, EventArgs.Empty);
 				FileLogger.Write(LogCategory.UI, LogLevel.Error, "UI", "Failed to start app", ex);
 			}
 			// This also runs after a failed start. It throws if sender is not an AppPanel, because
@@ -225,7 +228,14 @@ namespace Agilent.InstrDiag.UI
 			}
 
 			Headline = Resources.Strings.navApps;
+			Control[] shownApps = new Control[pCalcDisplay.Controls.Count];
+			pCalcDisplay.Controls.CopyTo(shownApps, 0);
 			pCalcDisplay.Controls.Clear();
+			foreach (Control shown in shownApps)
+			{
+				try { shown.Dispose(); }
+				catch {}
+			}
 			lblLicense.Visible = false;
 			btnBack.Visible = false;
 			pCalcDisplay.Visible = false;
