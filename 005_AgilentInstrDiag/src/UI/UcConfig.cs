@@ -126,10 +126,13 @@ namespace Agilent.InstrDiag.UI
         private List<IDisposable> toBeDisposed = new List<IDisposable>();
         protected override void Dispose(bool disposing)
         {
-            // Cached pages are disposed on every call, including when disposing is false.
-            foreach (IDisposable disposable in toBeDisposed)
+            // Cached pages are disposed only when disposing is true.
+            if (disposing)
             {
-                disposable.Dispose();
+                foreach (IDisposable disposable in toBeDisposed)
+                {
+                    disposable.Dispose();
+                }
             }
             if (disposing && (components != null))
             {
@@ -152,7 +155,12 @@ namespace Agilent.InstrDiag.UI
         /// </summary>
         private void showSubScreen(string name, bool updateSelection = false)
         {
+            Control previousPage = this.panelConfig.Controls.Count > 0 ? this.panelConfig.Controls[0] : null;
             this.panelConfig.Controls.Clear();
+            if (previousPage != null && !toBeDisposed.Contains(previousPage))
+            {
+                previousPage.Dispose();
+            }
             this.btnRemoveHW.Visible = false;
             this.btnRemoveHW.Enabled = true;
             // Each case appends its page title to this prefix. DataSharing and GlobalSettings
