@@ -106,19 +106,23 @@ namespace Agilent.InstrDiag.UI
 
         // The tree is rebuilt and the system node added before FilterProcedures runs, so the
         // procedure list matches the new tree.
+        this.ctSystems.SelectionChanged -= new EventHandler(this.DeviceTree_SelectionChanged);
         this.ctSystems.SelectionChanged += new EventHandler(this.DeviceTree_SelectionChanged);
         foreach (CustomUCTreeNode node in this.ctSystems.Nodes)
           node.Dispose();
         this.ctSystems.Clear();
         this.AddSystemNode(selectedSystem);
+        dgvPlugins.SelectionChanged -= PluginGrid_SelectionChanged;
         dgvPlugins.SelectionChanged += PluginGrid_SelectionChanged;
         FilterProcedures();
 
         // Disable Start button for a short time to give UCO a chance to finish any asynch work
         btnStart.Enabled = false;
         // Start stays disabled until the first tick, 500 ms later; RunButtonTimer_Tick then
-        // enables it once and stops the timer.
-        runButtonTimer = new Timer();
+        // enables it once, unless the selected procedure is grayed out, and stops the timer.
+        if (runButtonTimer != null)
+          runButtonTimer.Dispose();
+        runButtonTimer = new Timer(this.components);
         runButtonTimer.Interval = 500;
         runButtonTimer.Tick += RunButtonTimer_Tick;
         runButtonTimer.Start();
@@ -585,7 +589,7 @@ namespace Agilent.InstrDiag.UI
       // but before the UCO command manager has finished running its queue, which would allow the user to run a diagnostic
       // before the UCO was ready for it.  This effectively means the user will see a short delay
       // before they can click Run.
-      btnStart.Enabled = true;
+      btnStart.Enabled = dgvPlugins.SelectedRows.Count == 0 || dgvPlugins.SelectedRows[0].DefaultCellStyle.ForeColor != SystemColors.GrayText;
       // One-shot: the handler is detached and the timer is stopped after the first tick.
       runButtonTimer.Tick -= RunButtonTimer_Tick;
       runButtonTimer.Stop();
