@@ -40,6 +40,7 @@ namespace Agilent.InstrDiag.UI
         /// seen before a different one would be added again.
         /// </summary>
         private string mLastLrsWritten = null;              // Path of last Lrs written
+        private readonly HashSet<object> mCountedTests = new HashSet<object>(); // Tests already counted in this run
 
         // Tests and diagnostics associates
         private ILabSystem system = null;                   // Calling system
@@ -191,6 +192,7 @@ namespace Agilent.InstrDiag.UI
             // ---------------------------------------------------------------------------------------------------
             // Controller part - Create the LDT Controller, Subscribe to LDT Events and start the LDT testrun
             // ---------------------------------------------------------------------------------------------------
+            mCountedTests.Clear();
             ldtExecCtrl = new LDT2Controller();
             // Subscribed before StartTestrun so events raised while the run starts are not missed.
             // Dispose, Back and Rerun each remove all four.
@@ -486,11 +488,11 @@ namespace Agilent.InstrDiag.UI
             // Write stats
             try
             {
-                // This block runs on every LRSWritten event, outside the per-path check above.
-                // Only each test's first result status is counted.
+                // This block runs on every LRSWritten event, outside the per-path check above, but
+                // each test is counted once per run, by its first result status.
                 foreach (var test in ldtExecCtrl.Testset.Tests)
                 {
-                    if (test.RESULTS != null && test.RESULTS.Length > 0)
+                    if (test.RESULTS != null && test.RESULTS.Length > 0 && mCountedTests.Add(test))
                     {
                         string status_as_key = test.RESULTS[0].TESTSTATUS.ToString();
                         // Example key: "TestCompleted." + plugin id + "." + status, with a second
