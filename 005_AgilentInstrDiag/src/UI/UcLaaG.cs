@@ -189,9 +189,12 @@ namespace Agilent.InstrDiag.UI
 				cbFastConnectType.Items.Clear();
 				foreach (IAddonInstrument addon in LabAddons.InstrumentAddons)
 				{
-					cbFastConnectType.Items.Add(addon.AddonName);
+					if ((addon.Features & AddonFeatures.FastConnect) == AddonFeatures.FastConnect)
+						cbFastConnectType.Items.Add(addon.AddonName);
 				}
 	
+				if (cbFastConnectType.Items.Count > 0)
+					cbFastConnectType.SelectedIndex = 0;
 				cbFastConnectType.Visible = ( cbFastConnectType.Items.Count > 1 );
 			}
 		}
@@ -609,12 +612,15 @@ namespace Agilent.InstrDiag.UI
 						SelectSystemNode();
 					}
 				}
+				ctrlEditSystem.Dispose();
 			}
 			else
 			{
 				mHelpContent = HelpContent.EditSystem;
-				EditSystem ctrlEditSystem = new EditSystem(systemToEdit, tcGroups.TabIDs);
-				ctrlEditSystem.ShowDialog(this);
+				using (EditSystem ctrlEditSystem = new EditSystem(systemToEdit, tcGroups.TabIDs))
+				{
+					ctrlEditSystem.ShowDialog(this);
+				}
 			}
 			mHelpContent = HelpContent.Default;
 		}
@@ -832,12 +838,14 @@ namespace Agilent.InstrDiag.UI
 						SelectSystemNode();
 					}
 				}				
+				addReviewSys.Dispose();
 			}
 			else
 			{
 				mHelpContent = HelpContent.AddSystem;	
 				AddSystem addSys = new AddSystem(tcGroups.SelectedTabID);
 				addSys.ShowDialog(this);
+				addSys.Dispose();
 				
 			}
 			mHelpContent = HelpContent.Default;
