@@ -51,7 +51,7 @@ namespace Agilent.InstrDiag.UI
             panelFilter.ChangedState += new System.EventHandler(FilterPanel_ChangedState);
 
             // get saved visual state of time filter
-            lbTime.SelectedItem = AppSet.Settings.GetCurrentContact().FilterLogTime;
+            lbTime.SelectedItem = (DateFilter)AppSet.Settings.GetCurrentContact().FilterLogTime;
 
             // hooks
             lbSource.SelectedIndexChanged += new System.EventHandler(FilterSource_Changed);
@@ -73,12 +73,15 @@ namespace Agilent.InstrDiag.UI
             // create a temporary directory for exporting results
             tempDirectory = System.IO.Path.Combine(System.IO.Path.Combine(AppSet.Settings.RootPath, "ImportTemp"), "Data");
 
-            this.cbDevClass.ItemHeight = (int)Math.Round(12f * CreateGraphics().DpiY / 96);
-            this.cbSystemGroup.ItemHeight = (int)Math.Round(12f * CreateGraphics().DpiY / 96);
-            this.lbInstr.ItemHeight = (int)Math.Round(13f * CreateGraphics().DpiY / 96);
-            this.lbDev.ItemHeight = (int)Math.Round(13f * CreateGraphics().DpiY / 96);
-            this.lbSource.ItemHeight = (int)Math.Round(13f * CreateGraphics().DpiY / 96);
-            this.lbTime.ItemHeight = (int)Math.Round(13f * CreateGraphics().DpiY / 96);
+            using (Graphics dpiGraphics = CreateGraphics())
+            {
+                this.cbDevClass.ItemHeight = (int)Math.Round(12f * dpiGraphics.DpiY / 96);
+                this.cbSystemGroup.ItemHeight = (int)Math.Round(12f * dpiGraphics.DpiY / 96);
+                this.lbInstr.ItemHeight = (int)Math.Round(13f * dpiGraphics.DpiY / 96);
+                this.lbDev.ItemHeight = (int)Math.Round(13f * dpiGraphics.DpiY / 96);
+                this.lbSource.ItemHeight = (int)Math.Round(13f * dpiGraphics.DpiY / 96);
+                this.lbTime.ItemHeight = (int)Math.Round(13f * dpiGraphics.DpiY / 96);
+            }
         }
 
         public override void Initialize(DaidalosMainForm App)
@@ -104,6 +107,7 @@ namespace Agilent.InstrDiag.UI
                     this.cbSystemGroup.SelectedItem = sys.SysGroup;
                 }
 
+                cbSystemGroup.SelectedIndexChanged -= FilterSystemGroup_Changed;
                 cbSystemGroup.SelectedIndexChanged += new System.EventHandler(FilterSystemGroup_Changed);
 
                 if (Globals.ShowSysGroups && this.cbSystemGroup.Items.Count > 1)
@@ -501,18 +505,28 @@ namespace Agilent.InstrDiag.UI
 
                 string text = (string)cb.Items[n];
 
-                StringFormat stringformat = new StringFormat();
-                stringformat.Alignment = StringAlignment.Near;
+                using (StringFormat stringformat = new StringFormat())
+                {
+                    stringformat.Alignment = StringAlignment.Near;
 
-                if ((e.State & DrawItemState.Focus) != 0 || (e.State & DrawItemState.Selected) != 0)
-                {
-                    e.Graphics.FillRectangle(new SolidBrush(VisualStyle.Navigation.ColSelection), rect);
-                    e.Graphics.DrawString(text, font, new SolidBrush(VisualStyle.Navigation.ColSelectionText), rect, stringformat);
-                }
-                else
-                {
-	                e.Graphics.FillRectangle(new SolidBrush(System.Drawing.Color.White), rect);
-	                e.Graphics.DrawString(text, font, new SolidBrush(System.Drawing.Color.Black), rect, stringformat);
+                    if ((e.State & DrawItemState.Focus) != 0 || (e.State & DrawItemState.Selected) != 0)
+                    {
+                        using (SolidBrush backBrush = new SolidBrush(VisualStyle.Navigation.ColSelection))
+                        using (SolidBrush textBrush = new SolidBrush(VisualStyle.Navigation.ColSelectionText))
+                        {
+                            e.Graphics.FillRectangle(backBrush, rect);
+                            e.Graphics.DrawString(text, font, textBrush, rect, stringformat);
+                        }
+                    }
+                    else
+                    {
+                        using (SolidBrush backBrush = new SolidBrush(System.Drawing.Color.White))
+                        using (SolidBrush textBrush = new SolidBrush(System.Drawing.Color.Black))
+                        {
+                            e.Graphics.FillRectangle(backBrush, rect);
+                            e.Graphics.DrawString(text, font, textBrush, rect, stringformat);
+                        }
+                    }
                 }
             }
         }
