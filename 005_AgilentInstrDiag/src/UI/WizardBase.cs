@@ -263,7 +263,7 @@ namespace Agilent.InstrDiag.UI
 
         protected bool PreviousTabPageButtonClicked()
         {
-            if (GetVisibleTabPages().Count == 0 || index == 0)
+            if (GetVisibleTabPages().Count == 0 || index <= 0)
             {
                 return false;
             }
@@ -339,14 +339,14 @@ namespace Agilent.InstrDiag.UI
             // previousButton
             // 
             resources.ApplyResources(this.previousButton, "previousButton");
-            this.previousButton.DialogResult = System.Windows.Forms.DialogResult.Cancel;
+            this.previousButton.DialogResult = System.Windows.Forms.DialogResult.None;
             this.previousButton.Name = "previousButton";
             this.previousButton.UseVisualStyleBackColor = true;
             // 
             // nextButton
             // 
             resources.ApplyResources(this.nextButton, "nextButton");
-            this.nextButton.DialogResult = System.Windows.Forms.DialogResult.Cancel;
+            this.nextButton.DialogResult = System.Windows.Forms.DialogResult.None;
             this.nextButton.Name = "nextButton";
             this.nextButton.UseVisualStyleBackColor = true;
             // 
