@@ -307,7 +307,13 @@ namespace Agilent.InstrDiag.UIControls
         /// <returns>sestting value</returns>
         private T GetUserSetting<T>(string name, T defaultValue)
         {
-            return UserSettings.GetUserSharedInstance(null).Get<T>("DidYouKnow." + name, defaultValue);
+            if (UserSettings.GetUserSharedInstance(null).CanWrite)
+            {
+                return UserSettings.GetUserSharedInstance(null).Get<T>("DidYouKnow." + name, defaultValue);
+            }
+
+            // A value stored while the shared store was writable stays the default.
+            return UserSettings.GetUserInstance(null).Get<T>("DidYouKnow." + name, UserSettings.GetUserSharedInstance(null).Get<T>("DidYouKnow." + name, defaultValue));
         }
 
         /// <summary>
@@ -364,17 +370,18 @@ namespace Agilent.InstrDiag.UIControls
                 }
             }
 
-            // Created once and reused for every showing. As a child of the owner it moves with it,
-            // and the copied Anchor lets it follow resizing.
+            // Created once and reused for every showing, and fitted to the current owner each time.
+            // As a child of the owner it moves with it, and the copied Anchor lets it follow resizing.
             if (this.backgroundPictureBox == null)
             {
                 this.backgroundPictureBox = new PictureBox();
                 this.backgroundPictureBox.SizeMode = PictureBoxSizeMode.StretchImage;
-                this.backgroundPictureBox.Parent = this.ownerControl;
-                this.backgroundPictureBox.Location = new Point(0, 0);
-                this.backgroundPictureBox.Size = this.ownerControl.Size;
-                this.backgroundPictureBox.Anchor = this.ownerControl.Anchor;
             }
+
+            this.backgroundPictureBox.Parent = this.ownerControl;
+            this.backgroundPictureBox.Location = new Point(0, 0);
+            this.backgroundPictureBox.Size = this.ownerControl.Size;
+            this.backgroundPictureBox.Anchor = this.ownerControl.Anchor;
 
             this.backgroundPictureBox.Image = bitmap;
             this.backgroundPictureBox.Visible = true;
