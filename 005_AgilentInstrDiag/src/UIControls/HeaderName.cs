@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
@@ -19,6 +20,7 @@ namespace Agilent.InstrDiag.UIControls
 		private Label lblName;
 		private PictureBox pbType;
 		private IContainer components = null;
+		private readonly List<ILabInstrument> boundInstrs = new List<ILabInstrument>();
 
 		#endregion
 
@@ -58,6 +60,7 @@ namespace Agilent.InstrDiag.UIControls
 					foreach (ILabInstrument instr in (this.dataSource as ILabSystem).SysInstruments)
 					{
 						instr.PropertyChanged += this.Instr_PropertyChanged;
+						this.boundInstrs.Add(instr);
 					}
 				}
 				else if (this.dataSource is ILabInstrument)
@@ -128,7 +131,7 @@ namespace Agilent.InstrDiag.UIControls
 		#region Protected Methods
 		/// <summary>
 		/// Must undo exactly what the DataSource setter subscribes. Instruments are taken from the
-		/// current SysInstruments list.
+		/// list recorded when they were subscribed.
 		/// </summary>
 		private void UnbindPropertyChanged()
 		{
@@ -142,10 +145,11 @@ namespace Agilent.InstrDiag.UIControls
 
 				if (this.dataSource is ILabSystem)
 				{
-					foreach (ILabInstrument instr in (this.dataSource as ILabSystem).SysInstruments)
+					foreach (ILabInstrument instr in this.boundInstrs)
 					{
 						instr.PropertyChanged -= this.Instr_PropertyChanged;
 					}
+					this.boundInstrs.Clear();
 				}
 			}
 		}
