@@ -51,10 +51,10 @@ namespace Agilent.LabDeviceToolkit.Windows.Forms
 
 	        protected override void OnPaintBackground(PaintEventArgs e)
 	        {
-		        // The brush spans only the clip rectangle, so a partial repaint stretches the
-		        // whole gradient over the dirty strip. A zero-width or zero-height clip makes the
+		        // The brush spans the whole client area, so a partial repaint fills the dirty strip
+		        // with its own part of the gradient. A panel of zero width or height would make the
 		        // LinearGradientBrush constructor throw.
-		        using (Brush brush = new LinearGradientBrush(e.ClipRectangle, mColLeft, mColRight, mMode))
+		        using (Brush brush = new LinearGradientBrush(this.ClientRectangle, mColLeft, mColRight, mMode))
 		        {
 		            e.Graphics.FillRectangle(brush, e.ClipRectangle);
 		        }

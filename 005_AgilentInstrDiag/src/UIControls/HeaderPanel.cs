@@ -77,14 +77,14 @@ namespace Agilent.InstrDiag.UIControls
 
 		protected override void OnPaintBackground(PaintEventArgs e)
 		{
-			// Both halves are computed from the clip rectangle. The upper half is the truncated
-			// half height: a 29 pixel clip gives 14.
-			RectangleF rectf = new RectangleF(e.ClipRectangle.Location, new Size(e.ClipRectangle.Width, (int)Math.Truncate((decimal)e.ClipRectangle.Height / 2.0m)));
+			// Both halves are computed from the client rectangle. The upper half is the truncated
+			// half height: a 29 pixel control gives 14.
+			RectangleF rectf = new RectangleF(this.ClientRectangle.Location, new Size(this.ClientRectangle.Width, (int)Math.Truncate((decimal)this.ClientRectangle.Height / 2.0m)));
 
 			// The lower part starts one row above the upper half's bottom and is one row taller,
 			// so the fills overlap with no gap. For height 29: upper rows 0 to 13, lower from 13
 			// with height 16. The upper half is drawn last and covers the shared row.
-			RectangleF rectfUnderLabels = new RectangleF(rectf.X, rectf.Y + (rectf.Height - 1), rectf.Width, e.ClipRectangle.Height - rectf.Height + 1);
+			RectangleF rectfUnderLabels = new RectangleF(rectf.X, rectf.Y + (rectf.Height - 1), rectf.Width, this.ClientRectangle.Height - rectf.Height + 1);
 			using (Brush brush = new LinearGradientBrush(rectfUnderLabels, this.gradientCenterEndColor, this.gradientEndColor, this.gradientMode))
 				//Draw the gradient to the defined rectangle
 				e.Graphics.FillRectangle(brush, rectfUnderLabels);
