@@ -37,8 +37,11 @@ namespace Agilent.InstrDiag.UIControls
 		public LcModule()
 		{
 			// 239 x 80 at 96 DPI, rounded to the screen DPI: at 120 DPI this gives 299 x 100.
-			Width = (int)Math.Round((double)(239 * CreateGraphics().DpiX) / 96);
-			Height = (int)Math.Round((double)(80 * CreateGraphics().DpiY) / 96);
+			using (Graphics graphics = CreateGraphics())
+			{
+				Width = (int)Math.Round((double)(239 * graphics.DpiX) / 96);
+				Height = (int)Math.Round((double)(80 * graphics.DpiY) / 96);
+			}
 			// OnPaint draws everything itself, including the background; double buffering avoids
 			// flicker and ResizeRedraw repaints the whole tile on resize.
 			SetStyle(ControlStyles.UserPaint
@@ -48,6 +51,8 @@ namespace Agilent.InstrDiag.UIControls
 				| ControlStyles.OptimizedDoubleBuffer, true);
 			modImageBox.Height = Height;
 			infoSectionBox.Height = Height;
+			modImageBox.Width = scaleToDPI(100);
+			infoSectionBox.Location = new Point(scaleToDPI(100), 0);
 		}
 
 		#region Public Properties
@@ -67,6 +72,10 @@ namespace Agilent.InstrDiag.UIControls
 				}
 				else
 				{
+					if (this.dataSource != null)
+					{
+						this.dataSource.PropertyChanged -= this.dataSource_PropertyChanged;
+					}
 					this.dataSource = null;
 				}
 			}
@@ -146,6 +155,12 @@ namespace Agilent.InstrDiag.UIControls
 				this.dataSource.PropertyChanged -= this.dataSource_PropertyChanged;
 			}
 
+			if (disposing)
+			{
+				fatFont.Dispose();
+				smallFont.Dispose();
+			}
+
 			base.Dispose(disposing);
 		}
 
@@ -160,7 +175,10 @@ namespace Agilent.InstrDiag.UIControls
 			// Picture scale is 0.45 in small view and 0.75 in full view, times the DPI factor: a
 			// 200 pixel wide image at 96 DPI in small view is drawn 90 wide.
 			double scale = (smallView) ? 0.45 : 0.75;
-			scale *= CreateGraphics().DpiX / 96;
+			using (Graphics graphics = CreateGraphics())
+			{
+				scale *= graphics.DpiX / 96;
+			}
 
 			var devImage = dataSource.DeviceImage;
 			int width = (int)((double)devImage.Width * scale);
@@ -213,6 +231,8 @@ namespace Agilent.InstrDiag.UIControls
 
 			regions = graphics.MeasureCharacterRanges(text, font, rect, format);
 			rect = regions[0].GetBounds(graphics);
+			regions[0].Dispose();
+			format.Dispose();
 
 			return (int)(rect.Right + 1.0f);
 		}
@@ -220,7 +240,10 @@ namespace Agilent.InstrDiag.UIControls
 		private int scaleToDPI(double value)
 		{
 			// Truncates, unlike the rounding in the constructor.
-			return (int)((value * CreateGraphics().DpiX) / 96);
+			using (Graphics graphics = CreateGraphics())
+			{
+				return (int)((value * graphics.DpiX) / 96);
+			}
 		}
 
 		protected override void OnPaint(PaintEventArgs e)
@@ -229,7 +252,10 @@ namespace Agilent.InstrDiag.UIControls
 			Graphics g = e.Graphics;
 			g.SmoothingMode = SmoothingMode.HighQuality;
 			// The whole clip area is filled here because the control paints its own background.
-			g.FillRectangle(new SolidBrush(BackColor), e.ClipRectangle);
+			using (SolidBrush backBrush = new SolidBrush(BackColor))
+			{
+				g.FillRectangle(backBrush, e.ClipRectangle);
+			}
 
 			// Recomputed on each paint because the width and the column start can change after
 			// SmallView is set.
@@ -276,12 +302,13 @@ namespace Agilent.InstrDiag.UIControls
 
 			if (smallView)
 			{
-				Pen linePen = new Pen(new SolidBrush(BorderColor));
+				Pen linePen = new Pen(BorderColor);
 				// Width - 1 and Height - 1 keep the right and bottom edges inside the control.
 				Rectangle recBorder = new Rectangle(0, 0, Width - 1, Height - 1);
 				g.DrawRectangle(linePen, recBorder);
 				// Divider between the picture column and the text column.
-				g.DrawLine(linePen, infoSectionBox.Location, new Point(infoSectionBox.Location.X + 1, Height));
+				g.DrawLine(linePen, infoSectionBox.Location, new Point(infoSectionBox.Location.X, Height));
+				linePen.Dispose();
 			}
 		}
 	}
