@@ -79,26 +79,28 @@ namespace Agilent.InstrDiag.UIControls
 			{
 				this.smallView = value;
 
+				Graphics dpiGraphics = this.CreateGraphics();
 				if (this.smallView)
 				{
 					// At 96 DPI the text panel ends at x 241 in both views: 58 + 183 in small
 					// view, 102 + 139 in full view.
-					this.Height = (int)Math.Round((double)(50 * this.CreateGraphics().DpiY) / 96);
-					this.pbModule.Width = (int)Math.Round((double)(56 * this.CreateGraphics().DpiX) / 96);
-					this.panel1.Location = new Point((int)Math.Round((double)(58 * this.CreateGraphics().DpiX) / 96), 1);
-					this.panel1.Width = (int)Math.Round((double)(183 * this.CreateGraphics().DpiX) / 96);
+					this.Height = (int)Math.Round((double)(50 * dpiGraphics.DpiY) / 96);
+					this.pbModule.Width = (int)Math.Round((double)(56 * dpiGraphics.DpiX) / 96);
+					this.panel1.Location = new Point((int)Math.Round((double)(58 * dpiGraphics.DpiX) / 96), 1);
+					this.panel1.Width = (int)Math.Round((double)(183 * dpiGraphics.DpiX) / 96);
 					this.lblFWV.Visible = false;
 					this.label2.Visible = false;
 				}
 				else
 				{
-					this.Height = (int)Math.Round((double)(80 * this.CreateGraphics().DpiY) / 96);
-					this.pbModule.Width = (int)Math.Round((double)(100 * this.CreateGraphics().DpiX) / 96);
-					this.panel1.Location = new Point((int)Math.Round((double)(102 * this.CreateGraphics().DpiX) / 96), 1);
-					this.panel1.Width = (int)Math.Round((double)(139 * this.CreateGraphics().DpiX) / 96);
+					this.Height = (int)Math.Round((double)(80 * dpiGraphics.DpiY) / 96);
+					this.pbModule.Width = (int)Math.Round((double)(100 * dpiGraphics.DpiX) / 96);
+					this.panel1.Location = new Point((int)Math.Round((double)(102 * dpiGraphics.DpiX) / 96), 1);
+					this.panel1.Width = (int)Math.Round((double)(139 * dpiGraphics.DpiX) / 96);
 					this.lblFWV.Visible = true;
 					this.label2.Visible = true;
 				}
+				dpiGraphics.Dispose();
 
 				// Picture column matches the control height for either view.
 				this.pbModule.Height = this.Height;
@@ -127,7 +129,8 @@ namespace Agilent.InstrDiag.UIControls
 			// 58, drawn only in small view.
 			if (this.smallView)
 			{
-				Pen linePen = new Pen(new SolidBrush(this.BorderColor));
+				SolidBrush lineBrush = new SolidBrush(this.BorderColor);
+				Pen linePen = new Pen(lineBrush);
 				e.Graphics.DrawLine(linePen, new Point(0, 0), new Point(this.Width, 0));
 				e.Graphics.DrawLine(linePen, new Point(0, this.Height - 1), new Point(this.Width, this.Height - 1));
 				e.Graphics.DrawLine(linePen, new Point(0, 0), new Point(0, this.Height));
@@ -136,6 +139,8 @@ namespace Agilent.InstrDiag.UIControls
 					e.Graphics.DrawLine(linePen, new Point((int)Math.Round(e.Graphics.DpiX / 96 * 57), 0), new Point((int)Math.Round(e.Graphics.DpiX / 96 * 57), this.Height));
 				else
 					e.Graphics.DrawLine(linePen, new Point((int)Math.Round(e.Graphics.DpiX / 96 * 101), 0), new Point((int)Math.Round(e.Graphics.DpiX / 96 * 101), this.Height));
+				linePen.Dispose();
+				lineBrush.Dispose();
 
 			}
 		}
@@ -274,7 +279,8 @@ namespace Agilent.InstrDiag.UIControls
 			// Same scale as the drawn tile: 0.45 in small view, 0.75 in full view, times the DPI
 			// factor. A 200 pixel wide image at 120 DPI in full view becomes 187 wide.
 			double scale = (smallView) ? 0.45 : 0.75;
-			scale *= CreateGraphics().DpiX/96;
+			using (Graphics dpiGraphics = CreateGraphics())
+				scale *= dpiGraphics.DpiX/96;
 			Image curImg = dataSource.DeviceImage;
 			int width = (int)((double)curImg.Width * scale);
 			int height = (int)((double)curImg.Height * scale);
@@ -295,7 +301,10 @@ namespace Agilent.InstrDiag.UIControls
 
 				graphics.DrawImage(curImg, new Rectangle(0, 0, width, height));
 			}
+			Image oldImage = this.pbModule.Image;
 			this.pbModule.Image = retBitMap;
+			if (oldImage != null)
+				oldImage.Dispose();
 		}
 
 		private void Type_TextChanged(object sender, EventArgs e)
