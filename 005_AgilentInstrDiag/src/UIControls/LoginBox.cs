@@ -159,7 +159,7 @@ namespace Agilent.InstrDiag.UIControls
                     });
                     // The overlay passed to the constructor is closed here. With the parameterless
                     // constructor there is none.
-                    OverlayWindow.ForceClose();
+                    OverlayWindow?.ForceClose();
                 }
                 else
                 {
