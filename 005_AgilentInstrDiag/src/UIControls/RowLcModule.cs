@@ -18,7 +18,10 @@ namespace Agilent.InstrDiag.UIControls
             InitializeComponent();
             // Horizontal DPI is read once, at construction. OnLayout scales its section widths
             // from a 96 DPI baseline with it.
-            dpiX = CreateGraphics().DpiX;
+            using (Graphics graphics = CreateGraphics())
+            {
+                dpiX = graphics.DpiX;
+            }
         }
 
         /// <summary>
