@@ -162,7 +162,7 @@ namespace Agilent.InstrDiag.UIControls
 
                     if (autoEllipsis)
                     {
-                        text = AbbreviateIfRequired(labelText);
+                        text = AbbreviateIfRequired(labelText ?? string.Empty);
                     }
                     else
                     {
@@ -244,10 +244,10 @@ namespace Agilent.InstrDiag.UIControls
 
             if (text.Length > 2 && proposedSize.Width < width)
             {
-                // At least three characters are gone before the first measurement, because the
-                // loop removes one more before measuring. Example: "Temperature" is first tried as
-                // "Temperat...".
-                string shorterText = text.Remove(text.Length - 2);
+                // Two characters are gone before the first measurement, because the loop removes
+                // one more before measuring. Example: "Temperature" is first tried as
+                // "Temperatu...".
+                string shorterText = text.Remove(text.Length - 1);
 
                 while (proposedSize.Width < width)
                 {
