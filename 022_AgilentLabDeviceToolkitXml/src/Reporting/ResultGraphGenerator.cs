@@ -344,7 +344,7 @@ namespace Agilent.LabDeviceToolkit.Xml
                 }
                 else
                 {
-                    if (xmin != double.NaN && xmax != double.NaN)
+                    if (xmin <= xmax)
                         newGraph.SetXScaleRange(Math.Min(pane.XAxis.Scale.Min, xmin), Math.Max(pane.XAxis.Scale.Max, xmax));
                 }
             }
@@ -360,7 +360,7 @@ namespace Agilent.LabDeviceToolkit.Xml
                 }
                 else
                 {
-                    if ((xmin != double.NaN) && (xmax != double.NaN))
+                    if (xmin <= xmax)
                         newGraph.SetXScaleRange(Math.Min(pane.XAxis.Scale.Min, xmin), Math.Max(pane.XAxis.Scale.Max, xmax));
                 }
             }

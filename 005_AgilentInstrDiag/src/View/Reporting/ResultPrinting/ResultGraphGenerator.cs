@@ -365,7 +365,7 @@ namespace Agilent.InstrDiag.View.Reporting.ResultPrinting
                     newGraph.SetXScaleRange(collection.X_AXISLENGTH.AXISMIN, collection.X_AXISLENGTH.AXISMAX);
                 else
                 {
-                    if ((xmin != double.NaN) && (xmax != double.NaN))
+                    if (xmin <= xmax)
                         newGraph.SetXScaleRange(System.Math.Min(pane.XAxis.Scale.Min, xmin),
                                                 System.Math.Max(pane.XAxis.Scale.Max, xmax));
                 }
@@ -379,7 +379,7 @@ namespace Agilent.InstrDiag.View.Reporting.ResultPrinting
                     newGraph.SetXScaleRange(signal.X_AXISLENGTH.AXISMIN, signal.X_AXISLENGTH.AXISMAX);
                 else
                 {
-                    if ((xmin != double.NaN) && (xmax != double.NaN))
+                    if (xmin <= xmax)
                         newGraph.SetXScaleRange(System.Math.Min(pane.XAxis.Scale.Min, xmin),
                                                 System.Math.Max(pane.XAxis.Scale.Max, xmax));
                 }
