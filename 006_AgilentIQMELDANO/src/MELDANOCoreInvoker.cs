@@ -411,8 +411,8 @@ namespace Agilent.IQ.MELDANO
 
                         // This maps file progress onto a 20-point span above the current offset.
                         // For example, 30 of 120 files gives 30*20/120 = 5. A totalCount of 0
-                        // throws DivideByZeroException.
-                        result = (result * 20) / totalCount;
+                        // gives 0.
+                        result = totalCount != 0 ? (result * 20) / totalCount : 0;
                         if (this.reEntrantFlag)
                         {
                             // On a repeated pass, the file count is shown in the message but the
