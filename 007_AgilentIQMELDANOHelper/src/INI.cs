@@ -47,7 +47,7 @@ namespace Agilent.IQ.MELDANOHelper
             // the origin.
             try
             {
-                // The builder holds 512 characters, but only 128 are offered to the API below, so
+                // The builder holds 512 characters, and all of them are offered to the API below, so
                 // longer values come back cut short.
                 StringBuilder temp = new StringBuilder(512);
 
@@ -55,7 +55,7 @@ namespace Agilent.IQ.MELDANOHelper
                 // empty string, and callers compare against that text. The return count is
                 // ignored.
                 GetPrivateProfileString(sectionName, name, "NotInstalled",
-                                            temp, 128u, iniFilePath);
+                                            temp, 512u, iniFilePath);
 
                 return temp.ToString();
             }

@@ -48,6 +48,15 @@ namespace InstrDiag.Tests.Qualification
         }
 
         [Fact]
+        public void ALongIniValueIsReadWhole()
+        {
+            string reference = "..\\IQProducts\\Demo\\" + new string('r', 150) + ".xml";
+            string ini = Write("long.ini", "[Product]\r\nReferenceFile=" + reference + "\r\n");
+
+            Assert.Equal(reference, INI.ReadINISection("Product", "ReferenceFile", ini));
+        }
+
+        [Fact]
         public void GacPathOfACachedAssemblyOnly()
         {
             string inGac;
