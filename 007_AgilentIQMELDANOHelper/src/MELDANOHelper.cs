@@ -39,12 +39,14 @@ namespace Agilent.IQ.MELDANOHelper
             string fileName = string.Empty;
             filePathInGac = string.Empty;
             System.IO.FileStream fs = null;
+            bool isCopy = false;
 
             try
             {
                 // The copy is placed beside the calling assembly under the source's file name, so
                 // a source already in that folder is the same path as the copy.
                 fileName = Path.Combine(Path.GetDirectoryName(Assembly.GetCallingAssembly().Location), Path.GetFileName(sSrcFilePath));
+                isCopy = !string.Equals(Path.GetFullPath(sSrcFilePath), Path.GetFullPath(fileName), StringComparison.OrdinalIgnoreCase);
 
                 // save the path for clean up, however we need to save a copy so that
                 // so that we can remove the file after we are done
@@ -58,7 +60,7 @@ namespace Agilent.IQ.MELDANOHelper
                 fp.Assert();
 
                 // if a previous copy existed, delete it
-                if (File.Exists(fileName))
+                if (isCopy && File.Exists(fileName))
                 {
                     // A read-only leftover would make the delete throw, so the flag is cleared
                     // first.
@@ -66,10 +68,13 @@ namespace Agilent.IQ.MELDANOHelper
                     File.Delete(fileName);
                 }
 
-                File.Copy(sSrcFilePath, fileName, true);
-                // The copy inherits the source's attributes. Clearing read-only lets the finally
-                // block delete it.
-                new System.IO.FileInfo(fileName).IsReadOnly = false;
+                if (isCopy)
+                {
+                    File.Copy(sSrcFilePath, fileName, true);
+                    // The copy inherits the source's attributes. Clearing read-only lets the finally
+                    // block delete it.
+                    new System.IO.FileInfo(fileName).IsReadOnly = false;
+                }
 
                 // read the file and load the assembly
                 fs = new FileStream(sSrcFilePath, FileMode.Open, FileAccess.Read);
@@ -123,7 +128,7 @@ namespace Agilent.IQ.MELDANOHelper
                 // split it, hopefully this is never unsupported
                 string[] slashSplit = filePathInGac.Split("\\/".ToCharArray());
                 // construct the new path
-                filePathInGac = string.Join("\\", slashSplit, slashSplit.Length - 4, slashSplit.Length - 4);
+                filePathInGac = string.Join("\\", slashSplit, slashSplit.Length - 4, 4);
 
 
                 return true;
@@ -138,7 +143,10 @@ namespace Agilent.IQ.MELDANOHelper
             finally
             {
                 // delete the file that was copied
-                File.Delete(fileName);
+                if (isCopy)
+                {
+                    File.Delete(fileName);
+                }
 
                 // The stream is closed after the delete, which is fine because the stream is on
                 // the source, not on the copy.
@@ -246,11 +254,12 @@ namespace Agilent.IQ.MELDANOHelper
         [SuppressMessage("Microsoft.Design", "CA1031:DoNotCatchGeneralExceptionTypes")]
         public static string CalculateFileChecksum(string filePath)
         {
+            System.IO.FileStream fs = null;
             try
             {
                 Trace.WriteLine("In GetFileChecksum() File Path: \t" + filePath);
                 //Create a filestream to open the file
-                System.IO.FileStream fs = new System.IO.FileStream(filePath, System.IO.FileMode.Open, System.IO.FileAccess.Read);
+                fs = new System.IO.FileStream(filePath, System.IO.FileMode.Open, System.IO.FileAccess.Read);
 
                 // An empty file leaves the value at 0, which formats as "0".
                 uint CRC = 0;
@@ -291,6 +300,10 @@ namespace Agilent.IQ.MELDANOHelper
             catch (Exception e)
             {
                 Trace.WriteLine("Error in GetFileChecksum(): " + e.Message);
+                if (fs != null)
+                {
+                    fs.Close();
+                }
                 return string.Empty;
             }
 

@@ -70,6 +70,24 @@ namespace InstrDiag.Tests.Qualification
         }
 
         [Fact]
+        public void ASourceBesideTheCallerIsKept()
+        {
+            // The copy would go beside the calling assembly under the source's name: the source itself.
+            string source = Path.Combine(Path.GetDirectoryName(GetType().Assembly.Location), "IqBeside-" + Guid.NewGuid().ToString("N") + ".dll");
+            File.WriteAllText(source, "text");
+            try
+            {
+                string inGac;
+                Assert.False(MELDANOHelper.GetAssemblyPathInGAC(source, out inGac));
+                Assert.True(File.Exists(source));
+            }
+            finally
+            {
+                File.Delete(source);
+            }
+        }
+
+        [Fact]
         public void RegisterableWhenTheTypeLibraryBesideHasACoClass()
         {
             Assert.False(MELDANOHelper.IsRegisterableFile(Write("readme.txt", "text")));
