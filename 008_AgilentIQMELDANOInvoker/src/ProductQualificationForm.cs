@@ -358,6 +358,7 @@ namespace Agilent.IQ.MELDANOInvoker
                     controlList.Add(flowLayoutPanel1.Controls[j]);
                 }
 
+                Control replacedPanel = flowLayoutPanel1.Controls[indexOfControl];
                 for (int j = flowLayoutPanel1.Controls.Count - 1;
                     j >= indexOfControl;
                         j--)
@@ -368,6 +369,16 @@ namespace Agilent.IQ.MELDANOInvoker
                 foreach (Control control in controlList)
                 {
                     flowLayoutPanel1.Controls.Add(control);
+                }
+                // The replaced row may still be raising the event that led here, so it is
+                // released once that event has returned.
+                if (this.IsHandleCreated)
+                {
+                    this.BeginInvoke(new MethodInvoker(replacedPanel.Dispose));
+                }
+                else
+                {
+                    replacedPanel.Dispose();
                 }
 
             }
