@@ -34,6 +34,7 @@ namespace Agilent.IQ.MELDANOInvoker
             if (product != null)
             {
                 InitializeComponent();
+                this.Disposed += delegate { toolTip.Dispose(); };
                 toolTip.SetToolTip(imgReports,
                     Properties.Resources.ReportFolder);
                 this.product = product;
@@ -131,7 +132,21 @@ namespace Agilent.IQ.MELDANOInvoker
                 // just before closing, so the report is started before Close.
                 if (startOnThread)
                 {
-                    ThreadStart threadStart = new ThreadStart(this.Open);
+                    ThreadStart threadStart = delegate
+                    {
+                        try
+                        {
+                            this.Open();
+                        }
+                        catch (System.ComponentModel.Win32Exception ex)
+                        {
+                            MessageBox.Show(
+                                ex.Message,
+                                Properties.Resources.MELDANO,
+                                MessageBoxButtons.OK,
+                                MessageBoxIcon.Hand);
+                        }
+                    };
                     Thread openReportThread = new Thread(threadStart);
                     openReportThread.Start();
                 }
