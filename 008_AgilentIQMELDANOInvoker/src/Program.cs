@@ -69,7 +69,7 @@ namespace Agilent.IQ.MELDANOInvoker
                     bool isSilentMode = false;
                     bool isQuestionableTests = false;
                     int argIndex = 0;
-                    Regex regArg = new Regex("(-p:)|(-ok)|(-qt)", RegexOptions.Compiled);
+                    Regex regArg = new Regex("(-p:)|(-ok)|(-qt)", RegexOptions.Compiled | RegexOptions.IgnoreCase);
                     StringBuilder selectedProductName = new StringBuilder();
 
                     for (argIndex = 0; argIndex < args.Length; argIndex++)
