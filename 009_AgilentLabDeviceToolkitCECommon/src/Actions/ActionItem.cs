@@ -482,8 +482,11 @@ namespace Agilent.LabDeviceToolkit.CE.Common.Actions
                     System.Threading.Thread.CurrentThread.CurrentCulture, ref readyState);
                 duration = System.DateTime.Now - startTime;
 
-                // Progress here uses the same time-proportional formula as WaitForEvents.
-                m_CurrentProgressRatio = savedProgress + timeoutPercent * (float)(duration.TotalMilliseconds / timeout.TotalMilliseconds);
+                // Progress here uses the same time-proportional formula as WaitForEvents. A zero
+                // timeout counts as fully elapsed.
+                m_CurrentProgressRatio = savedProgress + (timeout.TotalMilliseconds > 0
+                    ? timeoutPercent * (float)(duration.TotalMilliseconds / timeout.TotalMilliseconds)
+                    : timeoutPercent);
                 if (IsProcessing())
                 {
                     if (string.IsNullOrEmpty(progressMessage))
@@ -560,8 +563,9 @@ namespace Agilent.LabDeviceToolkit.CE.Common.Actions
                 }
                 duration = System.DateTime.Now - startTime;
 
-                m_CurrentProgressRatio = savedProgress + timeoutPercent * 
-                    (float)(duration.TotalMilliseconds / timeout.TotalMilliseconds);
+                m_CurrentProgressRatio = savedProgress + (timeout.TotalMilliseconds > 0
+                    ? timeoutPercent * (float)(duration.TotalMilliseconds / timeout.TotalMilliseconds)
+                    : timeoutPercent);
                 if (IsProcessing())
                 {
                     if (string.IsNullOrEmpty(progressMessage))
@@ -574,10 +578,9 @@ namespace Agilent.LabDeviceToolkit.CE.Common.Actions
                     }
                 }
             }
-            // Polling continues while all of the requested flags are still set. Once any one of
-            // them clears the loop ends, yet the method returns true only when every one of them
-            // has cleared.
-            while (IsProcessing() && (notReadyFlagsToVanish == (iStatus & notReadyFlagsToVanish)) 
+            // Polling continues while any of the requested flags is still set. The method returns
+            // true only when every one of them has cleared.
+            while (IsProcessing() && (0 != (iStatus & notReadyFlagsToVanish)) 
                 && duration < timeout);
 
 
