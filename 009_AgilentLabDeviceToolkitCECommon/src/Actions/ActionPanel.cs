@@ -291,6 +291,8 @@ namespace Agilent.LabDeviceToolkit.CE.Common.Actions
                 // Reset to Closed before the lookup, so an instrument that is not yet initialized,
                 // or a failed lookup, leaves the default state.
                 m_TrayDoorState = TrayDoorState.Closed;
+                btnDoorOpenClose.Text = Resources.Action_DoorOpen;
+                m_ToolTip.SetToolTip(btnDoorOpenClose, Resources.Action_DoorOpen_Desc);
                 if (null != m_Instrument &&
                     m_Instrument.IsInitialized() &&
                     null != m_Instrument.CEModule &&
