@@ -416,9 +416,12 @@ namespace Agilent.LabDeviceToolkit.CE.Common.Actions
 				{
 					this.ReportProgress( String.Format( Resources.Alignment_Positioning,
 						VialAction.LifterNameUp( m_Lifter ) ), 99 );
+					m_CurrentProgressRatio = m_CurrentProgress;
 					this.SendCommandCE( String.Format( "VIALHANDLER:LOADVIAL {0}, {1}, {2}", (int)this.m_Lifter,
 						Alignment.GetLowerAlignmentPosition( this.m_Lifter, this.m_ShortElectrode ),
 						this.m_VialPosition ) );
+					this.WaitForEvent( 15091, Alignment.TimeOutVialHandlerReady, 1.0f,
+						String.Format( Resources.Alignment_Positioning, VialAction.LifterNameUp( m_Lifter ) ) );
 				}
 
 				ReportCompletion( String.Format( Resources.Alignment_Positioned, VialAction.LifterNameUp( m_Lifter ) ) );
