@@ -105,7 +105,7 @@ namespace Agilent.LabDeviceToolkit.CE.Common.Actions
                 // Parameters are sent in the fixed order voltage, current, power, time, inlet
                 // vial, outlet vial; the vial numbers are the ones read back from the lifters in
                 // IsReadyToRun, not the values set earlier.
-                SendCommandCE( string.Format("COSY:ISEQ {0},\"COND:ELECTRICITY {1},{2},{3},{4},{5},{6}\"", CosyListId, m_Voltage, m_Current, m_Power, m_TimeSeconds,  m_InletVial, m_OutletVial));
+                SendCommandCE( string.Format(System.Globalization.CultureInfo.InvariantCulture, "COSY:ISEQ {0},\"COND:ELECTRICITY {1},{2},{3},{4},{5},{6}\"", CosyListId, m_Voltage, m_Current, m_Power, m_TimeSeconds,  m_InletVial, m_OutletVial));
                 SendCommandCE( string.Format("COSY:ISEQ {0}, ENGY 0", CosyListId));
                 SendCommandCE( string.Format("COSY:STRT {0}", CosyListId));
 

@@ -338,6 +338,40 @@ namespace InstrDiag.Tests.Modules
             Assert.True(OperatorDialogs.Count == 0, string.Join(" / ", Dialogs));
         }
 
+        [Fact]
+        public void HighVoltageOfAFractionalVoltageIsAppliedAsChosenOnASystemWithDecimalCommas()
+        {
+            ce.Lifters[1] = 1;
+            ce.Tray[1] = 2;
+            ce.Lifters[2] = 2;
+            ce.Tray[2] = 3;
+            string voltage = null;
+            Run(TestSetOf("CECommon.testset.xml", "_CEControlScreen", CEId), toolScreen: "IRPSystemUI", whileShown: form =>
+            {
+                Control ui = FindByTypeName(form, "IRPSystemUI");
+                TabPage core = AllControls(ui).OfType<TabPage>().First(t => t.Name == "tabPage_CoreSystem");
+                ((TabControl)core.Parent).SelectedTab = core;
+                Control hv = AllControls(ui).First(c => c.Name == "m_HighVoltageControl");
+                Func<string, NumericUpDown> box = name => AllControls(hv).OfType<NumericUpDown>().First(n => n.Name == name);
+                box("numVoltage").Value = 8.5m;
+                box("numCurrent").Value = 25;
+                box("numTime").Value = 2;
+                // The action runs in the culture of the window thread when Apply is clicked.
+                System.Globalization.CultureInfo culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+                System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+                try { Click(hv, "btnApply"); }
+                finally { System.Threading.Thread.CurrentThread.CurrentCulture = culture; }
+                // 8.5 kV drives 21.25 uA through the capillary (400 MOhm), within the 25 uA limit.
+                Label voltageLabel = AllControls(hv).OfType<Label>().First(l => l.Name == "label_Voltage_Value");
+                TestSetRunTests.WaitFor(() => voltageLabel.Text.StartsWith("8"), 30);
+                voltage = voltageLabel.Text;
+                TestSetRunTests.WaitFor(() => AllControls(hv).OfType<Button>().First(b => b.Name == "btnApply").Enabled, 30);
+            });
+
+            Assert.Matches("^8[.,]5 ", voltage);
+            Assert.InRange(ce.HighVoltageSeconds, 1.5, 3);
+        }
+
         /// <summary>Waits on the dialog answering thread, which must not pump messages.</summary>
         private static void Until(Func<bool> condition, int seconds)
         {
