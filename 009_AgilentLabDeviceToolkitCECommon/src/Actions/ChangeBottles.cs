@@ -110,9 +110,8 @@ namespace Agilent.LabDeviceToolkit.CE.Common.Actions
                     RestorePressureControl();
 
                     DateTime start = DateTime.Now;
-                    // The rebuild wait uses TimeOutVacuumReleased, while the failure message
-                    // reports TimeOutPressureReturned. Both are shown to the user.
-                    WaitForEvent(15020, TimeOutVacuumReleased,
+                    // The rebuild wait and the failure message both use TimeOutPressureReturned.
+                    WaitForEvent(15020, TimeOutPressureReturned,
                         31f, Resources.Message_RebuildingPressure);
                     TimeSpan duration = DateTime.Now - start;
 
