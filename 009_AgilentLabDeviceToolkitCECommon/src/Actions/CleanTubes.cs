@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using Agilent.LabDeviceToolkit.CE.Common.Instrument;
 using System.Windows.Forms;
 using Agilent.LabDeviceToolkit.Windows.Forms;
@@ -72,7 +73,7 @@ namespace Agilent.LabDeviceToolkit.CE.Common.Actions
                     // unparsable reply falls back to 180 seconds.
                     string replReplyMessage = SendCommandWithReplyParamCE(string.Format("ACT:REPLREMAININGTIME?"), 0);
                     float remainingTime = 0.0f;
-                    if (!float.TryParse(replReplyMessage, out remainingTime))
+                    if (!float.TryParse(replReplyMessage, NumberStyles.Float, CultureInfo.InvariantCulture, out remainingTime))
                     {
                         remainingTime = 180.0f;
                     }
@@ -126,9 +127,15 @@ namespace Agilent.LabDeviceToolkit.CE.Common.Actions
             {
                 ReportError(ex);
                 // The list is also removed after an exception; if these commands throw here, the
-                // vial is not released.
-                SendCommandCE(string.Format("COSY:STOP {0}", CleanTubes.CosyListId));
-                SendCommandCE(string.Format("COSY:DEL {0}", CleanTubes.CosyListId));
+                // vial is still released.
+                try
+                {
+                    SendCommandCE(string.Format("COSY:STOP {0}", CleanTubes.CosyListId));
+                    SendCommandCE(string.Format("COSY:DEL {0}", CleanTubes.CosyListId));
+                }
+                catch (Exception)
+                {
+                }
 
                 CleanUpAndReleaseVial(VialState.Replenish, ex.Message);
             }
