@@ -56,7 +56,18 @@ namespace Agilent.LabDeviceToolkit.CE.Common.Actions
 			// Only the runtime handler is detached here; the vial validation handler stays
 			// attached to the dialog.
 			dlg.RequestRunTime -= new Agilent.LabDeviceToolkit.CE.Common.Dialogs.SelectFlushVial.CalculateTotalRuntimeInSeconds( CalculateRuntimeSeconds );
-			return dlg.DialogResult;
+			DialogResult result = dlg.DialogResult;
+			// The dialog was shown on the window thread, so it is disposed there once it has closed;
+			// a dialog whose window is already gone (or was never shown) is disposed here.
+			try
+			{
+				dlg.BeginInvoke( new MethodInvoker( dlg.Dispose ) );
+			}
+			catch( InvalidOperationException )
+			{
+				dlg.Dispose();
+			}
+			return result;
 		}
 
 		//evaluates whether the target vial is ok for substitution (not in use )
