@@ -174,7 +174,7 @@ namespace Agilent.LabDeviceToolkit.CE.Common
                 // write fails, the catch below drops the entry silently.
                 if (!EventLog.SourceExists(EventLogSource)) EventLog.CreateEventSource(EventLogSource, EventLogCategory);
                 // Increment the counter
-                EventIdCounter++;
+                EventIdCounter = (EventIdCounter + 1) % 65536;
                 // Log message to application event log
                 EventLog.WriteEntry(EventLogSource, message, EventLogEntryType.Error, EventIdCounter);
             }
@@ -198,7 +198,7 @@ namespace Agilent.LabDeviceToolkit.CE.Common
                 {
                     if (!EventLog.SourceExists(EventLogSource)) EventLog.CreateEventSource(EventLogSource, EventLogCategory);
                     // Increment the counter
-                    EventIdCounter++;
+                    EventIdCounter = (EventIdCounter + 1) % 65536;
                     // Log message to application event log
                     EventLog.WriteEntry(EventLogSource, message, EventLogEntryType.Information, EventIdCounter);
                 }
