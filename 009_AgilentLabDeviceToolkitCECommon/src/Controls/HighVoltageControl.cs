@@ -189,12 +189,13 @@ namespace Agilent.LabDeviceToolkit.CE.Common.Controls
                 numUpDown.Text = numUpDown.Value.ToString();
             }
 
-            // Re-enables Apply only when every input has text; this does not check whether a run
-            // is in progress, so the state set by processing_ActionRunning can be overwritten.
+            // Re-enables Apply only when every input has text and no run is in progress, so the
+            // state set by processing_ActionRunning is kept during a run.
             if (!string.IsNullOrEmpty(numTime.Text)
                  && !string.IsNullOrEmpty(numCurrent.Text)
                  && !string.IsNullOrEmpty(numPower.Text)
-                 && !string.IsNullOrEmpty(numVoltage.Text))
+                 && !string.IsNullOrEmpty(numVoltage.Text)
+                 && null == m_Processing)
             {
                 this.btnApply.Enabled = true;
             }
@@ -216,7 +217,8 @@ namespace Agilent.LabDeviceToolkit.CE.Common.Controls
                 if (!string.IsNullOrEmpty(numTime.Text)
                     && !string.IsNullOrEmpty(numCurrent.Text)
                     && !string.IsNullOrEmpty(numPower.Text)
-                    && !string.IsNullOrEmpty(numVoltage.Text))
+                    && !string.IsNullOrEmpty(numVoltage.Text)
+                    && null == m_Processing)
                 {
                     this.btnApply.Enabled = true;
                 }
@@ -256,6 +258,12 @@ namespace Agilent.LabDeviceToolkit.CE.Common.Controls
         /// <param name="disposing">true if managed resources should be disposed; otherwise, false.</param>
         protected override void Dispose(bool disposing)
         {
+            if (disposing)
+            {
+                m_TimerValidation.Stop();
+                m_TimerValidation.Dispose();
+                m_ToolTip.Dispose();
+            }
             if (disposing && (components != null))
             {
                 components.Dispose();
