@@ -220,6 +220,11 @@ namespace Agilent.LabDeviceToolkit.CE.Common.Controls
     #region protected override Dispose
     protected override void Dispose(bool disposing)
     {
+      if (disposing)
+      {
+        Instrument = null;
+        m_TimerCheckVialState.Dispose();
+      }
       if (disposing && (components != null))
       {
         components.Dispose();
@@ -335,6 +340,8 @@ namespace Agilent.LabDeviceToolkit.CE.Common.Controls
             strFmtvial);
         }
 
+        strFmtvial.Dispose();
+
         // Draw the inner circle of the tray
         e.Graphics.FillEllipse(Brushes.DarkGray,
           ptCentertrayCarussel.X - inSideRadius,
@@ -344,7 +351,9 @@ namespace Agilent.LabDeviceToolkit.CE.Common.Controls
 
         // Vial labels scale with the ring, but the lifter text is kept at least 8.5 points so it
         // stays readable on small panels.
-        fontVial = new Font(FontFamily.GenericSansSerif, Math.Max(8.5f, fontVial.Size));
+        Font fontRing = fontVial;
+        fontVial = new Font(FontFamily.GenericSansSerif, Math.Max(8.5f, fontRing.Size));
+        fontRing.Dispose();
 
         // Lifters in the corners
 
@@ -384,6 +393,7 @@ namespace Agilent.LabDeviceToolkit.CE.Common.Controls
           ptCentertrayCarussel.Y + outerRadius - Math.Max(vialDiameter, szReplenish.Height),
           vialDiameter,
           m_BrushReplenish);
+        fontVial.Dispose();
 
       }
       catch (Exception exc)
