@@ -38,6 +38,7 @@ namespace Agilent.LabDeviceToolkit.CE.Common.Dialogs
         private Timer m_Timer = new Timer();
 
         private ActionProcessing m_Processing = null;
+        private bool m_ActionFailed = false;
 
         private TrayDoorState m_AlignmentOperationMode = TrayDoorState.Closed;
         private TrayDoorState m_ActualTrayDoorState = TrayDoorState.Closed;
@@ -349,6 +350,7 @@ namespace Agilent.LabDeviceToolkit.CE.Common.Dialogs
         /// </summary>
         private void RequestValidation(object sender)
         {
+            m_Timer.Stop();
             m_Timer.Start();
             m_ErrorIndicator.SetError(numVial, string.Empty);
             m_ToolTipErrors.RemoveAll();
@@ -385,6 +387,7 @@ namespace Agilent.LabDeviceToolkit.CE.Common.Dialogs
         private void RunInBackground(IAction action)
         {
             EnableActions(false);
+            m_ActionFailed = false;
             m_Processing = new ActionProcessing();
             m_Processing.ActionRunning += new OnActionRunning(processing_ActionRunning);
             m_Processing.ProgressEvent += new ReportProgressEventHandler(processing_ProgressEvent);
@@ -407,6 +410,7 @@ namespace Agilent.LabDeviceToolkit.CE.Common.Dialogs
             // the other controls back on when the run ends.
             if (info.State == ActionState.Error)
             {
+                m_ActionFailed = true;
                 this.btnPrepare.Enabled = false;
                 this.btnCheck.Enabled = false;
             }
@@ -425,6 +429,13 @@ namespace Agilent.LabDeviceToolkit.CE.Common.Dialogs
             if (!running)
             {
                 EnableActions(true);
+                rdbLifter_CheckedChanged(this, EventArgs.Empty);
+                numVial_ValueChanged(this, EventArgs.Empty);
+                if (m_ActionFailed)
+                {
+                    this.btnPrepare.Enabled = false;
+                    this.btnCheck.Enabled = false;
+                }
 
                 m_Processing.ActionRunning -= new OnActionRunning(processing_ActionRunning);
                 m_Processing.ProgressEvent -= new ReportProgressEventHandler(processing_ProgressEvent);
@@ -480,6 +491,11 @@ namespace Agilent.LabDeviceToolkit.CE.Common.Dialogs
 
         private void OnInstrumentProtocolEvent(object sender, ComponentDataEventArgs e)
         {
+            if (this.InvokeRequired)
+            {
+                this.BeginInvoke(new EventHandler<ComponentDataEventArgs>(OnInstrumentProtocolEvent), new object[] { sender, e });
+                return;
+            }
             // On connection loss the dialog closes with Cancel, so the caller does not read the
             // result as a normal OK.
             if (InstrumentInfo.IsConnectionLost(e))
@@ -608,6 +624,10 @@ namespace Agilent.LabDeviceToolkit.CE.Common.Dialogs
             // unhooked here or a pending tick could reach a disposed form.
             m_Timer.Stop();
             m_Timer.Tick -= new EventHandler(m_Timer_Tick);
+            if (disposing)
+            {
+                Instrument = null;
+            }
             base.Dispose(disposing);
         }
 
