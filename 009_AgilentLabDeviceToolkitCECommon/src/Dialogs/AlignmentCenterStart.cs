@@ -97,6 +97,8 @@ namespace Agilent.LabDeviceToolkit.CE.Common.Dialogs {
         rdbClosed.Checked = false;
       }
 
+      UpdateStatus();
+
       SetColors();
     }
 
@@ -259,6 +261,9 @@ namespace Agilent.LabDeviceToolkit.CE.Common.Dialogs {
     protected override void Dispose(bool disposing) {
       if (disposing && (components != null)) {
         components.Dispose();
+      }
+      if (disposing && null != m_Instrument && null != m_Instrument.Instrument) {
+        m_Instrument.Instrument.OnEvent -= OnInstrumentEvent;
       }
       base.Dispose(disposing);
     }
