@@ -571,7 +571,7 @@ namespace Agilent.LabDeviceToolkit.CE.Common.Dialogs
                     result = MoveLifter.IsApplicableLifterHeight((double)numPositionVial.Value, out error);
                     break;
                 default:
-                    result = m_Instrument.IsReadyToRunVial((int)numPositionVial.Value, out error);
+                    result = (null != m_Instrument) && m_Instrument.IsReadyToRunVial((int)numPositionVial.Value, out error);
                     break;
             }
 
@@ -596,6 +596,13 @@ namespace Agilent.LabDeviceToolkit.CE.Common.Dialogs
             if (disposing && (components != null))
             {
                 components.Dispose();
+            }
+
+            if (disposing)
+            {
+                m_Timer.Dispose();
+                m_TimerValidation.Dispose();
+                m_ToolTip.Dispose();
             }
 
             try
