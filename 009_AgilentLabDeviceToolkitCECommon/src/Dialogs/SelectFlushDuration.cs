@@ -102,6 +102,7 @@ namespace Agilent.LabDeviceToolkit.CE.Common.Dialogs
         /// </summary>
         private void RequestValidation(object sender)
         {
+            m_Timer.Stop();
             m_Timer.Start();
             btnOK.Enabled = false;
         }
@@ -116,7 +117,7 @@ namespace Agilent.LabDeviceToolkit.CE.Common.Dialogs
         #endregion
 
         /// <summary>
-        /// The timer is not in the components container, so it is stopped and unhooked here
+        /// The timer is not in the components container, so it is stopped, unhooked and disposed here
         /// separately.
         /// </summary>
         protected override void Dispose(bool disposing)
@@ -128,6 +129,10 @@ namespace Agilent.LabDeviceToolkit.CE.Common.Dialogs
 
             m_Timer.Stop();
             m_Timer.Tick -= new EventHandler(m_Timer_Tick);
+            if (disposing)
+            {
+                m_Timer.Dispose();
+            }
             base.Dispose(disposing);
         }
     }
