@@ -258,6 +258,11 @@ namespace Agilent.LabDeviceToolkit.CE.Common.Dialogs
             // Detaching the handler stops a pending tick from touching controls after the form is
             // disposed.
             m_Timer.Tick -= new EventHandler(m_Timer_Tick);
+            if (disposing)
+            {
+                m_ToolTip.Dispose();
+                m_Timer.Dispose();
+            }
             base.Dispose(disposing);
         }
 
