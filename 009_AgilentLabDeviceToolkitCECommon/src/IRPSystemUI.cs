@@ -1818,6 +1818,11 @@ namespace Agilent.LabDeviceToolkit.CE.Common
         /// </summary>
         private void DisplayLampState()
         {
+            if (this.InvokeRequired)
+            {
+                this.Invoke(new MethodInvoker(DisplayLampState));
+                return;
+            }
 
             switch (m_LampState)
             {
