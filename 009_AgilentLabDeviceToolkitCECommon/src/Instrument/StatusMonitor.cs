@@ -38,8 +38,7 @@ namespace Agilent.LabDeviceToolkit.CE.Common.Instrument
                     m_Instrument.OccupiedStateChanged -= OnOccupiedStateChanged;
                     m_Instrument.OnEvent -= OnInstrumentEvent;
                 }
-                // Null is accepted, but the timer tick then reads OccupiedState from a null
-                // reference.
+                // Null is accepted; the timer tick then skips reading OccupiedState.
                 m_Instrument = value;
                 if (null != m_Instrument)
                 {
@@ -66,7 +65,15 @@ namespace Agilent.LabDeviceToolkit.CE.Common.Instrument
         public bool AllowReleaseInstrument
         {
             get { return m_AllowReleaseInstrument; }
-            set { m_AllowReleaseInstrument = value; }
+            set
+            {
+                m_AllowReleaseInstrument = value;
+                if (OccupyState.OccupiedByThis == m_OccupiedStateDisplayed)
+                {
+                    m_OccupiedStateDisplayed = OccupyState.Free;
+                    OnOccupiedStateChanged(this, OccupyState.OccupiedByThis, false);
+                }
+            }
         }
         #endregion
 
@@ -198,7 +205,8 @@ namespace Agilent.LabDeviceToolkit.CE.Common.Instrument
         void m_Timer_Tick(object sender, System.EventArgs e)
         {
             // The setOccupy argument is not used by the handler, so false here has no effect.
-            OnOccupiedStateChanged(this, m_Instrument.OccupiedState, false);
+            if (null != m_Instrument)
+                OnOccupiedStateChanged(this, m_Instrument.OccupiedState, false);
         }
 
         /// <summary>
