@@ -604,6 +604,11 @@ namespace Agilent.LabDeviceToolkit.CE.Common
 
         private void Instrument_OnProtocolEvent(object sender, Agilent.LabDeviceToolkit.IO.ComponentDataEventArgs e)
         {
+            if (this.InvokeRequired)
+            {
+                this.Invoke(new EventHandler<ComponentDataEventArgs>(Instrument_OnProtocolEvent), sender, e);
+                return;
+            }
             bool oldState = m_ConnectionLost;
             // Controls are re-enabled or disabled only when the connection state actually changes.
             // This avoids re-running OnAction_Running for every protocol event.

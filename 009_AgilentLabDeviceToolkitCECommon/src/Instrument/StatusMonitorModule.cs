@@ -123,8 +123,9 @@ namespace Agilent.LabDeviceToolkit.CE.Common.Instrument
                         string instrumentState = string.Empty;
                         LC1100Module module = m_ModuleToMonitor;
                         LC1100ModuleState moduleState = m_Instrument.Instrument.DeviceDriver.GetModuleState(module, System.Threading.Thread.CurrentThread.CurrentCulture, ref instrumentState);
-                        // The blink timer is switched only on state changes: entering Resident
-                        // starts it at 200 ms, leaving Resident stops it.
+                        // The blink timer is switched on state changes: entering Resident
+                        // starts it at 200 ms, leaving Resident stops it. The Resident case below
+                        // starts it again after a connection loss has stopped it.
                         if (moduleState != m_InstrumentState)
                         {
                             if (LC1100ModuleState.Resident == moduleState)
@@ -170,6 +171,7 @@ namespace Agilent.LabDeviceToolkit.CE.Common.Instrument
                             case LC1100ModuleState.Resident:
                                 {
                                     lblReadyState.Text = Resources.ModuleState_Resident;
+                                    m_TimerInstrumentStatus.Start();
                                     m_BlinkColor1 = Color.Red;
                                     m_BlinkColor2 = tableLayoutPanelMain.BackColor;
                                     // Blinking alternates between these two colours; the first is
@@ -242,6 +244,11 @@ namespace Agilent.LabDeviceToolkit.CE.Common.Instrument
             // We don't know when the connection is lost so needs to check
             // whether the communicaiton is recovered or not all the time.
             // Unlike other event, pozitive and negative feedback by turns.
+            if (this.InvokeRequired)
+            {
+                Invoke(new MethodInvoker(delegate { OnInstrumentProtocolEvent(sender, e); }));
+                return;
+            }
             bool lastConnectionLost = m_ConnectionLost;
             // Only transitions are acted on, since the event reports the connection state
             // repeatedly in both directions.
