@@ -121,10 +121,10 @@ namespace Agilent.LabDeviceToolkit.CE.Common
                     return Color.FromArgb(191, 64, 0);
                 case 13:
                     return Color.FromArgb(0, 191, 64);
-                // Case 14 returns the same blue as case 1 and the default, so these signals are
-                // not told apart by colour.
+                // Case 14 returns a colour distinct from case 1 and the default, so these signals
+                // are told apart by colour.
                 case 14:
-                    return Color.FromArgb(0, 0, 255);
+                    return Color.DarkOrange;
                 case 15:
                     return Color.FromArgb(64, 128, 255);
                 case 0:

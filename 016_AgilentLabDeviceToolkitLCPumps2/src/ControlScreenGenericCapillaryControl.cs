@@ -213,7 +213,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2
                 case 11: return System.Drawing.Color.FromArgb(0xbf, 0x40, 0x0);
                 case 12: return System.Drawing.Color.FromArgb(0x0, 0x0, 0x80);
                 case 13: return System.Drawing.Color.FromArgb(0x0, 0xbf, 0x40);
-                case 14: return System.Drawing.Color.FromArgb(0x0, 0x0, 0xff);
+                case 14: return System.Drawing.Color.FromArgb(0xff, 0x8c, 0x0);
                 case 15: return System.Drawing.Color.FromArgb(0x40, 0x80, 0xff);
                 case 0: return System.Drawing.Color.FromArgb(0x40, 0x80, 0x80);
                 default: return System.Drawing.Color.FromArgb(0x0, 0x0, 0xff);
