@@ -150,10 +150,10 @@ namespace Agilent.LabDeviceToolkit.LC.ChipCube
                 // The value must be positive. For zero or a negative value, Log10 gives -Infinity
                 // or NaN and the computed maximum is not usable.
                 double log = Math.Log10(value);
-                double shift = Math.Truncate(log);
-                // Abs makes values below 1 divide by a power above 1. For 0.037: log about -1.43,
-                // shift -1, f 10, so the maximum becomes 10, not 0.04.
-                double f = Math.Pow(10, Math.Abs(shift));
+                double shift = Math.Floor(log);
+                // Values below 1 divide by a power below 1. For 0.037: log about -1.43,
+                // shift -2, f 0.01, so the maximum becomes 0.04.
+                double f = Math.Pow(10, shift);
                 // Rounds up to a multiple of the leading power of ten. For 347: log 2.54, shift 2,
                 // f 100, ceiling(3.47) = 4, so the maximum is 400.
                 double newMax = Math.Ceiling(value / f) * f;
@@ -268,7 +268,9 @@ namespace Agilent.LabDeviceToolkit.LC.ChipCube
             infoBox.SelectionLength = 0;
             infoBox.SelectionStart = infoBox.Text.Length;
 
-            return box.ShowDialog();
+            DialogResult result = box.ShowDialog();
+            box.Dispose();
+            return result;
         }
         #endregion
 
