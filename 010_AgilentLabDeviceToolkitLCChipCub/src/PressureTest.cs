@@ -98,6 +98,8 @@ namespace Agilent.LabDeviceToolkit.LC.ChipCube
 
         private bool bMoniCUstarted = false;
 
+        private readonly object mProgressLock = new object();
+
         #endregion
 
         public PressureTest()
@@ -300,10 +302,12 @@ namespace Agilent.LabDeviceToolkit.LC.ChipCube
 
                 this.mProgressTimer.Enabled = true;
 
-                // The flow sums are cleared at every start so that a rerun does not carry over the
+                // The flow and pressure sums are cleared at every start so that a rerun does not carry over the
                 // readings from an earlier run.
                 this.mSumOfFlowReadings = 0;
                 this.mCounterFlowReadings = 0;
+                this.mSumOfPressureReadings = 0;
+                this.mNumOfPressureReadings = 1;
                 // The framework starts the procedure once this returns with the test still
                 // running; its first step moves on from there.
                 if (!this.CheckPrerequisites())
@@ -898,11 +902,11 @@ namespace Agilent.LabDeviceToolkit.LC.ChipCube
                 return false;
             }
 
-            // If preparation fails, the test is aborted but execution carries on through the rest
-            // of this method.
+            // If preparation fails, the test is aborted and this method stops.
             if (!this.PrepareSystemPressureTest())
             {
                 TestAutomation.Abort();
+                return false;
             }
 
             // Disconnecting nano pump before doing the test ensures that the Actual Values go back to zero
@@ -1079,56 +1083,62 @@ namespace Agilent.LabDeviceToolkit.LC.ChipCube
         private void mProgressTimer_Elapsed(object sender, System.Timers.ElapsedEventArgs e)
         {
         /// Update progress timer
-            this.SetProgress(SetProgressMode.TimeValue, this.mnProgressCurrentTime + 1);
+            lock (this.mProgressLock)
+            {
+                this.SetProgress(SetProgressMode.TimeValue, this.mnProgressCurrentTime + 1);
+            }
         }
 
         private void SetProgress(SetProgressMode Mode, int nValue)
         {
-            int nCalcualedTime = 0;
-
-            if (Mode == SetProgressMode.StepDefinition)
+            lock (this.mProgressLock)
             {
-                this.mnProgressCurrentStep = nValue;
+                int nCalcualedTime = 0;
 
-                // Any step outside 1–5, such as Done, shows the full time.
-                nCalcualedTime = this.mnProgressApproxMaxTime;
+                if (Mode == SetProgressMode.StepDefinition)
+                {
+                    this.mnProgressCurrentStep = nValue;
+
+                    // Any step outside 1–5, such as Done, shows the full time.
+                    nCalcualedTime = this.mnProgressApproxMaxTime;
+                    switch (this.mnProgressCurrentStep)
+                    {
+                        case 1:
+                            nCalcualedTime = 0;
+                            break;
+                        case 2:
+                            // These start values in seconds are the progress estimates for each step.
+                            // For example, FlushSystem (step 4) starts at 300 of 780.
+                            nCalcualedTime = 60;
+                            break;
+                        case 3:
+                            nCalcualedTime = 180;
+                            break;
+                        case 4:
+                            nCalcualedTime = 300;
+                            break;
+                        case 5:
+                            nCalcualedTime = 480;
+                            break;
+                    }
+                }
+                else
+                {
+                    nCalcualedTime = nValue;
+                }
+
                 switch (this.mnProgressCurrentStep)
                 {
-                    case 1:
-                        nCalcualedTime = 0;
-                        break;
-                    case 2:
-                        // These start values in seconds are the progress estimates for each step.
-                        // For example, FlushSystem (step 4) starts at 300 of 780.
-                        nCalcualedTime = 60;
-                        break;
-                    case 3:
-                        nCalcualedTime = 180;
-                        break;
-                    case 4:
-                        nCalcualedTime = 300;
-                        break;
-                    case 5:
-                        nCalcualedTime = 480;
+                    // While the Info1 step is shown, progress stays at zero even when the timer ticks.
+                    case 0:
+                        nCalcualedTime = 0; 
                         break;
                 }
-            }
-            else
-            {
-                nCalcualedTime = nValue;
-            }
 
-            switch (this.mnProgressCurrentStep)
-            {
-                // While the Info1 step is shown, progress stays at zero even when the timer ticks.
-                case 0:
-                    nCalcualedTime = 0; 
-                    break;
+                this.mnProgressCurrentTime = nCalcualedTime;
+
+                this.TestResult.SET_PROGRESS(this.mnProgressCurrentTime, this.mnProgressApproxMaxTime,0);
             }
-
-            this.mnProgressCurrentTime = nCalcualedTime;
-
-            this.TestResult.SET_PROGRESS(this.mnProgressCurrentTime, this.mnProgressApproxMaxTime,0);
 
         }
 
@@ -1163,7 +1173,7 @@ namespace Agilent.LabDeviceToolkit.LC.ChipCube
                             // This assigns rather than adds, so the first reading after flushing
                             // starts seeds the sum. Because the count starts at 1, the mean later
                             // comes out as the sum divided by the count of readings.
-                            this.mSumOfPressureReadings = Convert.ToDouble(actPres);
+                            this.mSumOfPressureReadings = Convert.ToDouble(actPres, CultureInfo.InvariantCulture);
                         }
                         catch (Exception ex)
                         {
@@ -1229,7 +1239,7 @@ namespace Agilent.LabDeviceToolkit.LC.ChipCube
                     string actPres = reply.ToString().Substring(41, 4);
                     try
                     {
-                        mSumOfPressureReadings += Convert.ToDouble(actPres);
+                        mSumOfPressureReadings += Convert.ToDouble(actPres, CultureInfo.InvariantCulture);
 
                     }
                     catch (Exception ex)
@@ -1272,7 +1282,7 @@ namespace Agilent.LabDeviceToolkit.LC.ChipCube
                 {
                     try
                     {
-                        mSumOfFlowReadings += Convert.ToDouble(actFlow);
+                        mSumOfFlowReadings += Convert.ToDouble(actFlow, CultureInfo.InvariantCulture);
                         mCounterFlowReadings++;
                     }
                     catch (Exception ex)
