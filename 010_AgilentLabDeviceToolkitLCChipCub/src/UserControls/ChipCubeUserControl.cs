@@ -118,6 +118,8 @@ namespace Agilent.LabDeviceToolkit.LC.ChipCube.UserControls
                 mChipCube.OnStateChange -= new EventHandler<ChipCubeStateEventArgs>(mChipCube_OnStateChange);
             }
 
+            ChipCubeDevice oldChipCube = mChipCube;
+
             if (null != value)
             {
                 // With makeClone the control keeps its own copy, and Dispose later disposes only
@@ -135,6 +137,11 @@ namespace Agilent.LabDeviceToolkit.LC.ChipCube.UserControls
             else
             {
                 mChipCube = null;
+            }
+
+            if (null != oldChipCube && !ReferenceEquals(oldChipCube, mChipCube))
+            {
+                oldChipCube.Dispose();
             }
 
             // Handlers are attached only after the field holds its final value, so a null value
