@@ -213,7 +213,12 @@ namespace Agilent.LabDeviceToolkit.LC.ChipCube
 
                 case ProcedureStep.FlushColumnFlowPath:
                     result = ChipCubeCommon.ShowCheckListBox(this, "Flush flow sensor", true);
-                    if (result != DialogResult.Ignore)
+                    if (result == DialogResult.Cancel)
+                    {
+                        ChipCubeCommon.SetDeviceInfo(this, Strings.MessageAbortedByUser, false);
+                        this.TestAutomation.AbortByUser();
+                    }
+                    else if (result != DialogResult.Ignore)
                     {
                         if (this.FlushColumnFlowPath(UserInput))
                         {
@@ -231,7 +236,12 @@ namespace Agilent.LabDeviceToolkit.LC.ChipCube
 
                 case ProcedureStep.FlushSystem:
                     result = ChipCubeCommon.ShowCheckListBox(this, "Flush system", true);
-                    if (result != DialogResult.Ignore)
+                    if (result == DialogResult.Cancel)
+                    {
+                        ChipCubeCommon.SetDeviceInfo(this, Strings.MessageAbortedByUser, false);
+                        this.TestAutomation.AbortByUser();
+                    }
+                    else if (result != DialogResult.Ignore)
                     {
                         if (this.FlushSystem(UserInput))
                         {

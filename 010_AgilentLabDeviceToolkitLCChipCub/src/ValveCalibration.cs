@@ -91,6 +91,7 @@ namespace Agilent.LabDeviceToolkit.LC.ChipCube
         private System.Timers.Timer mProgressTimer;
         private int mnProgressCurrentTime; // sec
         private int mnProgressCurrentStep; // index of current step, -1 just initialized
+        private readonly object mProgressLock = new object();
 
         /// <summary>
         /// Initializes a new instance of the <see cref="ValveCalibration"/> class.
@@ -763,7 +764,10 @@ namespace Agilent.LabDeviceToolkit.LC.ChipCube
                 // Waits up to 300 s for event 111 after starting sequence 42.
                 Reply = Instrument.SendAndWaitForEvent(mPumpModule, "STRS 42", 300000, false, "111");
 
-                IsTimeoutOccured(Reply);
+                if (IsTimeoutOccured(Reply))
+                {
+                    return false;
+                }
 
                 if (Reply.Type != LCReplyData.ReplyType.ReplyAccepted)
                 {
@@ -834,7 +838,10 @@ namespace Agilent.LabDeviceToolkit.LC.ChipCube
             {
                 Reply = Instrument.SendAndWaitForEvent(this.mPumpModule, cstrStartPumpCommand, 100000, false, "2104");
 
-                IsTimeoutOccured(Reply);
+                if (IsTimeoutOccured(Reply))
+                {
+                    return false;
+                }
 
                 if (Reply.Type != LCReplyData.ReplyType.ReplyAccepted)
                 {
@@ -930,7 +937,10 @@ namespace Agilent.LabDeviceToolkit.LC.ChipCube
             {
                 Reply = Instrument.SendAndWaitForEvent(this.mPumpModule, cstrStartPumpCommand, 100000, false, "2104");
 
-                IsTimeoutOccured(Reply);
+                if (IsTimeoutOccured(Reply))
+                {
+                    return false;
+                }
 
                 if (Reply.Type != LCReplyData.ReplyType.ReplyAccepted)
                 {
@@ -946,7 +956,7 @@ namespace Agilent.LabDeviceToolkit.LC.ChipCube
                 Reply = Instrument.SendCommand(ModuleUnderTest, "VOP 1");
 
             Reply = Instrument.SendCommand(mPumpModule, cstrSetNormalMode);
-            Reply = Instrument.SendCommand(mPumpModule, cstrSetFlowRate + fprime.ToString());
+            Reply = Instrument.SendCommand(mPumpModule, cstrSetFlowRate + fprime.ToString(CultureInfo.InvariantCulture));
 
             // wait maxium 10sec for ready STM stand-still, to get flow sensor right at start
             DoWait(1);
@@ -980,7 +990,10 @@ namespace Agilent.LabDeviceToolkit.LC.ChipCube
 
                 Reply = Instrument.SendAndWaitForEvent(mPumpModule, "STRS 7", 300000, false, "111");
 
-                IsTimeoutOccured(Reply);
+                if (IsTimeoutOccured(Reply))
+                {
+                    return false;
+                }
 
                 if (Reply.Type != LCReplyData.ReplyType.ReplyAccepted)
                 {
@@ -1026,7 +1039,10 @@ namespace Agilent.LabDeviceToolkit.LC.ChipCube
             {
                 Reply = Instrument.SendAndWaitForEvent(this.mPumpModule, cstrStartPumpCommand, 100000, false, "2104");
 
-                IsTimeoutOccured(Reply);
+                if (IsTimeoutOccured(Reply))
+                {
+                    return false;
+                }
 
                 if (Reply.Type != LCReplyData.ReplyType.ReplyAccepted)
                 {
@@ -1103,7 +1119,10 @@ namespace Agilent.LabDeviceToolkit.LC.ChipCube
                     // Each gets up to 650 s, which also sets the x axis length of the calibration
                     // plots.
                     Reply = Instrument.SendAndWaitForEvent(ModuleUnderTest, strStartCalibCommand, 650000, false, "5418");
-                    IsTimeoutOccured(Reply);
+                    if (IsTimeoutOccured(Reply))
+                    {
+                        return false;
+                    }
                     if (Reply.Type != LCReplyData.ReplyType.ReplyAccepted)
                     {
                         return false;
@@ -1112,7 +1131,10 @@ namespace Agilent.LabDeviceToolkit.LC.ChipCube
                 else
                 {
                     Reply = Instrument.SendAndWaitForEvent(ModuleUnderTest, strStartCalibCommand, 650000, false, "5411");
-                    IsTimeoutOccured(Reply);
+                    if (IsTimeoutOccured(Reply))
+                    {
+                        return false;
+                    }
                     if (Reply.Type != LCReplyData.ReplyType.ReplyAccepted)
                     {
                         return false;
@@ -1321,6 +1343,11 @@ namespace Agilent.LabDeviceToolkit.LC.ChipCube
                     {// perform next step
                         Procedure.PerformNextStep();
                     }
+                    else if (DialogResult.Cancel == Result)
+                    {
+                        ChipCubeCommon.SetDeviceInfo(this, Strings.MessageAbortedByUser, false);
+                        TestAutomation.AbortByUser();
+                    }
                     else if (FlushColumnFlowPath())
                     {
                         mFlowSensor = null;
@@ -1338,6 +1365,11 @@ namespace Agilent.LabDeviceToolkit.LC.ChipCube
                     if (DialogResult.Ignore == Result)
                     {// perform next step
                         Procedure.PerformNextStep();
+                    }
+                    else if (DialogResult.Cancel == Result)
+                    {
+                        ChipCubeCommon.SetDeviceInfo(this, Strings.MessageAbortedByUser, false);
+                        TestAutomation.AbortByUser();
                     }
                     else if (FlushSystem(UserInput))
                     {
@@ -1413,8 +1445,8 @@ namespace Agilent.LabDeviceToolkit.LC.ChipCube
         public bool IsTimeoutOccured(LCReplyData Reply)
         {
             // A timeout is taken to be an Ok reply with no extra device data, meaning the awaited
-            // event never came. Most callers ignore the return value and then test Reply.Type,
-            // which is still Ok in that case, so they go on after the abort has been requested.
+            // event never came. Reply.Type is still Ok in that case, so callers stop on the return
+            // value rather than on Reply.Type.
             if (Reply.AdditionalLabDeviceData == null && Reply.Type == LCReplyData.ReplyType.ReplyAccepted)
             {
                 DialogResult UserAnswer = ShowMessageBox(
@@ -1489,9 +1521,13 @@ namespace Agilent.LabDeviceToolkit.LC.ChipCube
         /// <param name="e">The <see cref="System.Timers.ElapsedEventArgs"/> instance containing the event data.</param>
         void mProgressTimer_Elapsed(object sender, System.Timers.ElapsedEventArgs e)
         {
-            // Runs on a thread-pool thread every second, so mnProgressCurrentTime is read and
-            // written here alongside calls from the UI thread.
-            SetProgress(SetProgressMode.TimeValue, mnProgressCurrentTime + 1);
+            // Runs on a thread-pool thread every second. The lock keeps the read of
+            // mnProgressCurrentTime and its write in SetProgress from interleaving with a step
+            // change.
+            lock (mProgressLock)
+            {
+                SetProgress(SetProgressMode.TimeValue, mnProgressCurrentTime + 1);
+            }
         }
 
         /// <summary>
@@ -1501,51 +1537,54 @@ namespace Agilent.LabDeviceToolkit.LC.ChipCube
         /// <param name="nValue">The n value.</param>
         private void SetProgress(SetProgressMode Mode, int nValue) // if SetProgressMode.TimeValue, nValue = seconds
         {
-            int nSetTime = 0;
-            if (Mode == SetProgressMode.StepDefinition)
+            lock (mProgressLock)
             {
-                mnProgressCurrentStep = nValue;
-                // Any step not listed below, including Done, jumps to the full approximate time.
-                // The listed values are the elapsed seconds at which each step starts, within the
-                // 1080 s or 960 s total.
-                nSetTime = mnProgressApproxMaxTime;
+                int nSetTime = 0;
+                if (Mode == SetProgressMode.StepDefinition)
+                {
+                    mnProgressCurrentStep = nValue;
+                    // Any step not listed below, including Done, jumps to the full approximate time.
+                    // The listed values are the elapsed seconds at which each step starts, within the
+                    // 1080 s or 960 s total.
+                    nSetTime = mnProgressApproxMaxTime;
+                    switch (mnProgressCurrentStep)
+                    {
+                        case (int)ProcedureStep.InitializeTest:
+                            nSetTime = 0;
+                            break;
+                        case (int)ProcedureStep.FlushNanoPump:
+                            nSetTime = 60;
+                            break;
+                        case (int)ProcedureStep.FlushColumnFlowPath:
+                            nSetTime = 180;
+                            break;
+                        case (int)ProcedureStep.FlushSystem:
+                            nSetTime = 300;
+                            break;
+                        case (int)ProcedureStep.CalibrationSequence:
+                            nSetTime = 480;
+                            break;
+                        // Last Step always set to mnProgressApproxMaxTime
+                    }
+                }
+                else
+                {
+                    nSetTime = nValue;
+                }
+
+                // While still on the prerequisites step, progress is held at zero even as timer ticks
+                // arrive.
                 switch (mnProgressCurrentStep)
                 {
-                    case (int)ProcedureStep.InitializeTest:
+                    case (int)ProcedureStep.Prerequisites:
                         nSetTime = 0;
                         break;
-                    case (int)ProcedureStep.FlushNanoPump:
-                        nSetTime = 60;
-                        break;
-                    case (int)ProcedureStep.FlushColumnFlowPath:
-                        nSetTime = 180;
-                        break;
-                    case (int)ProcedureStep.FlushSystem:
-                        nSetTime = 300;
-                        break;
-                    case (int)ProcedureStep.CalibrationSequence:
-                        nSetTime = 480;
-                        break;
-                    // Last Step always set to mnProgressApproxMaxTime
                 }
-            }
-            else
-            {
-                nSetTime = nValue;
-            }
 
-            // While still on the prerequisites step, progress is held at zero even as timer ticks
-            // arrive.
-            switch (mnProgressCurrentStep)
-            {
-                case (int)ProcedureStep.Prerequisites:
-                    nSetTime = 0;
-                    break;
+                mnProgressCurrentTime = nSetTime;
+
+                TestResult.SET_PROGRESS(mnProgressCurrentTime, mnProgressApproxMaxTime, 0);    // total time for this function call
             }
-
-            mnProgressCurrentTime = nSetTime;
-
-            TestResult.SET_PROGRESS(mnProgressCurrentTime, mnProgressApproxMaxTime, 0);    // total time for this function call
 
         }
     }
