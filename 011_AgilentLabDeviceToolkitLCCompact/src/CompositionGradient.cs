@@ -221,6 +221,8 @@ namespace Agilent.LabDeviceToolkit.LC.CompactLC
                 return;
 
             double[] values = EvaluateStepInternal(percent, leadTime, evalTime);
+            if (mEvalState == EvalState.EVAL_ERROR_TIMEOUT)
+                return;
             double minVal = Analysis.Math.MinArray(values) * 1e3;
             double maxVal = Analysis.Math.MaxArray(values) * 1e3;
             double mean = Analysis.Math.Mean(values) * 1e3;
@@ -258,8 +260,8 @@ namespace Agilent.LabDeviceToolkit.LC.CompactLC
                 mEvalState = EvalState.EVAL_ERROR_TIMEOUT;
             }
 
-            // An empty array is returned on timeout; Mean and the other statistics then run on no
-            // values.
+            // An empty array is returned on timeout; callers check for the timeout state before
+            // computing any statistics from it.
             if (mEvalData.Count < mNumEvalPoints)
                 return new double[0];
             else
@@ -291,8 +293,8 @@ namespace Agilent.LabDeviceToolkit.LC.CompactLC
                         // stop eval
                         if (mEvalData.Count >= mNumEvalPoints)
                         {
-                            mEvalLock.Set();
                             mEvalState = EvalState.EVAL_OFF;
+                            mEvalLock.Set();
                         }
                     }
 
@@ -322,15 +324,20 @@ namespace Agilent.LabDeviceToolkit.LC.CompactLC
         }
 
         /// <summary>
-        /// Restores every module even when the test was aborted or timed out.
+        /// Restores every module even when the test was aborted or timed out. A start that found
+        /// no detector set up nothing, so there is nothing to restore.
         /// </summary>
         private void TestAutomation_Finished(object sender, TestFinishEventArgs e)
         {
+            if (mDetector == null)
+                return;
+
             mSmplState.SendRestoreInstructions();
             mColCompState.SendRestoreInstructions();
             mPumpState.SendRestoreInstructions();
             mDetectorState.SendRestoreInstructions();
             
+            Instrument.CloseChannel(mDetector, "RDSIGMON");
             if (mDebugPump)
                 Instrument.CloseChannel(mPump, "RDSIGMON");
 

@@ -145,6 +145,23 @@ namespace InstrDiag.Tests.Modules
         }
 
         [Fact]
+        public void CompositionGradientWithoutADetectorAbortsAndFinishesWithoutAnError()
+        {
+            StandIn.Modules.Remove(detector);
+            // The shipped procedure, from a file the test names.
+            var resources = new System.Resources.ResourceManager("Agilent.LabDeviceToolkit.LC.CompactLC.Resources", System.Reflection.Assembly.LoadFrom(Path.Combine(Bin, "Agilent.LabDeviceToolkit.LC.CompactLC.dll")));
+            string file = Path.Combine(InstrDiag.Tests.TestSet.PlugInBuilder.NewFolder(), "CompositionGradient.xml");
+            File.WriteAllText(file, resources.GetString("CompositionGradient"));
+            TESTSET testSet = TestSetOf("CompactLC.testset.xml", "_CompactLCCompositionGradient", PumpId);
+            testSet.Tests[0].TEST_SPECIFIC.GENERAL.ENHANCED_PROCEDURE[0].Items[0] = file;
+
+            RESULT result = Run(testSet, 40);
+
+            Assert.NotEqual(TESTSTATUS.Passed, result.TESTSTATUS);
+            Assert.False(Dialogs.Any(d => d.StartsWith("Log|")), string.Join(" / ", Dialogs));
+        }
+
+        [Fact]
         public void HeaterCalibrationHeatsToBothPointsAndSendsTheMeasuredTemperaturesForBothSides()
         {
             Inputs["at the lower calibration point"] = "40.4";
