@@ -18,7 +18,7 @@ namespace Agilent.LabDeviceToolkit.LC.CompactLC.Degasser
                 double value;
                 // Parsing uses the invariant culture, so a comma decimal separator is rejected and
                 // ends the test as FAIL.
-                if (double.TryParse(content.Value, NumberStyles.Number, CultureInfo.InvariantCulture, out value))
+                if (double.TryParse(content.Value, NumberStyles.Number & ~NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out value))
                 {
                     // The entered value is scaled by 100 before sending, so an entry of 1.25 goes
                     // out as "DGAS:SETUP 125, 100,100".

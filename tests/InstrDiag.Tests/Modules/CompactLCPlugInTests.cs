@@ -71,6 +71,17 @@ namespace InstrDiag.Tests.Modules
             Assert.Equal(TESTSTATUS.Failed, result.TESTSTATUS);
             Assert.Equal(new[] { 100, 100, 100 }, pump.DegasserSetup);
         }
+
+        [Fact]
+        public void DegasserCalibrationRefusesAValueWithADecimalCommaAndLeavesThePumpAsItWas()
+        {
+            Inputs["UIMessageDialog"] = "1,25";
+
+            RESULT result = Run(TestSetOf("CompactLC.testset.xml", "_CompactLCDegasserCalibration", PumpId));
+
+            Assert.Equal(TESTSTATUS.Failed, result.TESTSTATUS);
+            Assert.Equal(new[] { 100, 100, 100 }, pump.DegasserSetup);
+        }
     
         [Fact]
         public void HeaterFunctionTestMeasuresTheHeatingRateOfBothSidesFromTheSignalMonitor()
