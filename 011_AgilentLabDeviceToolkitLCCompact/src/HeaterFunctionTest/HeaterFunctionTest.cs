@@ -45,7 +45,10 @@ namespace Agilent.LabDeviceToolkit.LC.CompactLC.HeaterFunctionTest
         private void TestAutomation_Started(object sender, TestStartEventArgs e)
         {
             mTestData = new HeaterFunctionTestData(PluginData); 
-            mWaitEvent = new ManualResetEvent(false);
+            if (mWaitEvent == null)
+                mWaitEvent = new ManualResetEvent(false);
+            else
+                mWaitEvent.Reset();
             mWaitState = WaitStates.NotInitialized;
             mRestoreTherm = new RestoreModule(this, this.ModuleUnderTest, mRestoreInstructions);
             this.Instrument.OpenChannel(this.ModuleUnderTest, "MO");
