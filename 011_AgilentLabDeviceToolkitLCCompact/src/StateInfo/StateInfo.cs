@@ -129,7 +129,8 @@ namespace Agilent.LabDeviceToolkit.LC.CompactLC.StateInfo
             // 4281. In every other case the pressure and piston signals are taken from the monitor
             // actuals in StateInfo_OnActual.
             Reply = Instrument.SendCommand(mPump, "AOCP?");
-            if (Convert.ToUInt32(Reply.Reply) != 0 || !(ModuleUnderTest.ModuleType.Contains("4280") || ModuleUnderTest.ModuleType.Contains("4281")))
+            uint AocpValue;
+            if (!Reply.IsAcceptedCommand || !UInt32.TryParse(Reply.Reply, NumberStyles.Integer, CultureInfo.InvariantCulture, out AocpValue) || AocpValue != 0 || !(ModuleUnderTest.ModuleType.Contains("4280") || ModuleUnderTest.ModuleType.Contains("4281")))
             {
                 mTestData.ResultValues.RawDataAllowed.IsValid = false;
                 mUseRawData = false;
