@@ -39,10 +39,6 @@ namespace Agilent.LabDeviceToolkit.LC.CompactLC
             dataResultValue.TestXmlItem.NAMEDVALUE_VALUE_LOCALIZED = valueLocalized;
             dataResultValue.TestXmlItem.COMPLETETOSHOW = true;
             dataResultValue.TestXmlItem.SHOWTOUSER = ShownToUserIfAppropriate(dataResultValue);
-            if (dataResultValue.TestXmlItem.SHOWTOUSER)
-            {
-                dataResultValue.TestXmlItem.Show();
-            }
         }
 
         /// <summary>
@@ -80,7 +76,7 @@ namespace Agilent.LabDeviceToolkit.LC.CompactLC
             double returnValue;
             try
             {
-                returnValue = Convert.ToDouble(lcNumberString,CultureInfo.InvariantCulture);
+                returnValue = Convert.ToDouble(lcNumberString == null ? null : lcNumberString.Replace(',', '.'), CultureInfo.InvariantCulture);
             }
             catch
             {
