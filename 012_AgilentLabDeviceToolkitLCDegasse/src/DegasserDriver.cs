@@ -94,6 +94,10 @@ namespace Agilent.LabDeviceToolkit.LC.Degassers
                 {
                     mConnected = true;
                 }
+                else
+                {
+                    mConnector.Disconnect();
+                }
             }
             return mConnected;
         }
@@ -117,6 +121,7 @@ namespace Agilent.LabDeviceToolkit.LC.Degassers
         public void StartMonitor(MonitorData data)
         {
             // None starts no timer, and StopMonitor relies on this to know whether mTimer exists.
+            StopMonitor();
             mMonitorData = data;
             if (mMonitorData != MonitorData.None)
             {
