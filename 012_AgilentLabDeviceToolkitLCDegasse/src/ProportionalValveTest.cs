@@ -28,6 +28,7 @@ namespace Agilent.LabDeviceToolkit.LC.Degassers
         private Int32 mClosedValveTimeout;
         private Int32 mMonitorCount;
         private Int32 mTimerCount;
+        private Int32 mActivePhase = -1;
 
         private enum ProcedureStep
         {
@@ -197,8 +198,11 @@ namespace Agilent.LabDeviceToolkit.LC.Degassers
         {
             TestResult.SET_PROGRESS(1, 1, 0);
 
-            mDriver.SetPumpVoltage(0);
-            mDriver.Disconnect();
+            if (mDriver != null)
+            {
+                mDriver.SetPumpVoltage(0);
+                mDriver.Disconnect();
+            }
             mTimer.Dispose();
         }
 
@@ -248,6 +252,7 @@ namespace Agilent.LabDeviceToolkit.LC.Degassers
                     // Starting at 760 Torr means the first real sample below that becomes the
                     // running minimum.
                     mPressure = 760;
+                    mActivePhase = (Int32)ProcedureStep.TestOpenValve;
                     mDriver.StartMonitor(DegasserDriver.MonitorData.Pressure);
 
                     mTimerCount = 0;
@@ -283,6 +288,7 @@ namespace Agilent.LabDeviceToolkit.LC.Degassers
 
                     mMonitorCount = 0;
                     mPressure = 760;
+                    mActivePhase = (Int32)ProcedureStep.TestClosedValve;
                     mDriver.StartMonitor(DegasserDriver.MonitorData.Pressure);
                     
                     mTimerCount = 0;
@@ -332,6 +338,7 @@ namespace Agilent.LabDeviceToolkit.LC.Degassers
         {
             // Samples are taken only during the two timed phases, index 2 and index 4, so both
             // traces land on the same plot in sequence.
+            Int32 step = Procedure.CurrentStepIndex;
             if (Procedure.CurrentStepIndex == 2 /*TestOpenValve*/ || Procedure.CurrentStepIndex == 4 /*TestClosedValve*/)
             {
                 mPressureSignal.AddDataPointY(e.Pressure);
@@ -347,7 +354,8 @@ namespace Agilent.LabDeviceToolkit.LC.Degassers
                     mMonitorCount++;
                     if (mMonitorCount == 10)
                     {
-                        Procedure.PerformNextStep();
+                        if (Interlocked.CompareExchange(ref mActivePhase, -1, step) == step)
+                            Procedure.PerformNextStep();
                     }
                 }
             }
@@ -372,7 +380,8 @@ namespace Agilent.LabDeviceToolkit.LC.Degassers
                     TestResult.SET_PROGRESS(mTimerCount, mOpenValveTimeout + mClosedValveTimeout, 0);
                     if (mTimerCount >= mOpenValveTimeout)
                     {
-                        Procedure.PerformNextStep();
+                        if (Interlocked.CompareExchange(ref mActivePhase, -1, (Int32)ProcedureStep.TestOpenValve) == (Int32)ProcedureStep.TestOpenValve)
+                            Procedure.PerformNextStep();
                     }
                     break;
 
@@ -380,7 +389,8 @@ namespace Agilent.LabDeviceToolkit.LC.Degassers
                     TestResult.SET_PROGRESS(mOpenValveTimeout + mTimerCount, mOpenValveTimeout + mClosedValveTimeout, 0);
                     if (mTimerCount >= mClosedValveTimeout)
                     {
-                        Procedure.PerformNextStep();
+                        if (Interlocked.CompareExchange(ref mActivePhase, -1, (Int32)ProcedureStep.TestClosedValve) == (Int32)ProcedureStep.TestClosedValve)
+                            Procedure.PerformNextStep();
                     }
                     break;
             }
