@@ -201,8 +201,11 @@ namespace Agilent.LabDeviceToolkit.LC.Degassers
         {
             TestResult.SET_PROGRESS(1, 1, 0);
 
-            mDriver.SetPumpVoltage(0);
-            mDriver.Disconnect();
+            if (mDriver != null)
+            {
+                mDriver.SetPumpVoltage(0);
+                mDriver.Disconnect();
+            }
             mTimer.Dispose();
         }
 
@@ -332,7 +335,7 @@ namespace Agilent.LabDeviceToolkit.LC.Degassers
             TestResult.SET_PROGRESS(mTimerCount, mTimeout, 0);
             // With the 60 s default, the step ends on the 60th tick unless the monitor has already
             // ended it.
-            if (mTimerCount >= mTimeout)
+            if (mTimerCount >= mTimeout && Procedure.CurrentStepIndex == 2 /*RunPump*/)
             {
                 Procedure.PerformNextStep();
             }
