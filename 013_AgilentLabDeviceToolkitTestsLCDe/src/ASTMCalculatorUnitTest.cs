@@ -92,6 +92,8 @@ namespace Agilent.LabDeviceToolkit.Tests.LC.Detector
 
             ASTMCalculator mTestDriftNoise = mASTMEvaluationList[0];
             mTestDriftNoise.InitRun();
+            mTestDriftNoise.NewNoiseCalculation -= new ASTMCalculator.NewNoiseCalculationEventHandler(NoiseValueAReceived);
+            mTestDriftNoise.NewDriftCalculation -= new ASTMCalculator.NewDriftCalculationEventHandler(DriftValueAReceived);
             mTestDriftNoise.NewNoiseCalculation += new ASTMCalculator.NewNoiseCalculationEventHandler(NoiseValueAReceived);
             mTestDriftNoise.NewDriftCalculation += new ASTMCalculator.NewDriftCalculationEventHandler(DriftValueAReceived);
 
@@ -112,6 +114,8 @@ namespace Agilent.LabDeviceToolkit.Tests.LC.Detector
             mTestDriftNoise.TimeInterval = 0.027;
             mTestDriftNoise.NoiseDataWindowSize = 15;
             mTestDriftNoise.DriftDataWindowSize = 15;
+            mTestDriftNoise.NewNoiseCalculation -= new ASTMCalculator.NewNoiseCalculationEventHandler(NoiseValueBReceived);
+            mTestDriftNoise.NewDriftCalculation -= new ASTMCalculator.NewDriftCalculationEventHandler(DriftValueBReceived);
             mTestDriftNoise.NewNoiseCalculation += new ASTMCalculator.NewNoiseCalculationEventHandler(NoiseValueBReceived);
             mTestDriftNoise.NewDriftCalculation += new ASTMCalculator.NewDriftCalculationEventHandler(DriftValueBReceived);
 
