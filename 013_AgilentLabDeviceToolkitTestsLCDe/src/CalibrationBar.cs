@@ -51,6 +51,10 @@ namespace Agilent.LabDeviceToolkit.Tests.LC.Detector
                 if (x > Width - 2) x = Width - 2;
                 g.FillRectangle(cursorBrush, new RectangleF(x, 0, 2, Height));
             }
+            cursorBrush.Dispose();
+            redBrush.Dispose();
+            yellowBrush.Dispose();
+            greenBrush.Dispose();
         }
     }
 }
