@@ -1678,7 +1678,7 @@ namespace Agilent.LabDeviceToolkit.Tests.LC.Detector
 		public void DoWaitUntilAbortingFinished()
 		{
 			// The string is parsed as whole seconds by the overload below.
-			this.DoWaitUntilAbortingFinished("60000");
+			this.DoWaitUntilAbortingFinished("60");
 		}
 		#endregion Other
 		#endregion procedures
