@@ -63,28 +63,39 @@ namespace Agilent.LabDeviceToolkit.Tests.LC.Detector.ICSCustomControls
             // Runs off the UI thread, because the wait below can take about 20 seconds.
             Task.Run(() =>
             {
-                RaiseCommandSent(_detector.SendCommand("ACQM 0,0,0"));
-
-                //Wait up to 20 seconds for the detector to idle out
-                LCEventData lc = null;
-                int count = 20;
-                // Sleeps before the first check, so it always waits at least one second. It stops
-                // after 20 passes or when the state is missing or no longer 6654.
-                do
+                try
                 {
-                    System.Threading.Thread.Sleep(TimeSpan.FromSeconds(1.0));
-                    lc = _detector.LookupStateMachine("FLDMultiWavelength");
-                    count--;
-                } while (count > 0 && lc != null && lc.CodeNumber == 6654);
+                    RaiseCommandSent(_detector.SendCommand("ACQM 0,0,0"));
 
-                // Sent even if the 20 passes ran out without leaving state 6654.
-                RaiseCommandSent(_detector.SendCommand("ASSY"));
-                // Marshalled back to the UI thread to touch the button and show the popup.
-                DoInvokeMethod(new MethodInvoker(() =>
+                    //Wait up to 20 seconds for the detector to idle out
+                    LCEventData lc = null;
+                    int count = 20;
+                    // Sleeps before the first check, so it always waits at least one second. It stops
+                    // after 20 passes or when the state is missing or no longer 6654.
+                    do
+                    {
+                        System.Threading.Thread.Sleep(TimeSpan.FromSeconds(1.0));
+                        lc = _detector.LookupStateMachine("FLDMultiWavelength");
+                        count--;
+                    } while (count > 0 && lc != null && lc.CodeNumber == 6654);
+
+                    // Sent even if the 20 passes ran out without leaving state 6654.
+                    RaiseCommandSent(_detector.SendCommand("ASSY"));
+                    // Marshalled back to the UI thread to touch the button and show the popup.
+                    DoInvokeMethod(new MethodInvoker(() =>
+                    {
+                        btnResetGrating.Enabled = true;
+                        ShowPopup(Strings.FLDGratingResetDone, MessageBoxButtons.OK);
+                    }));
+                }
+                catch (Exception ex)
                 {
-                    btnResetGrating.Enabled = true;
-                    ShowPopup(Strings.FLDGratingResetDone, MessageBoxButtons.OK);
-                }));
+                    DoInvokeMethod(new MethodInvoker(() =>
+                    {
+                        btnResetGrating.Enabled = true;
+                        ShowPopup(ex.Message, MessageBoxButtons.OK);
+                    }));
+                }
             });
         }
 
