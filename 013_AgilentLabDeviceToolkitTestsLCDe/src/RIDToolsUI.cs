@@ -301,9 +301,10 @@ namespace Agilent.LabDeviceToolkit.Tests.LC.Detector
 
         private void GetPumpStatus()
         {
-            // m_activePump is not reset here, so a pump found by an earlier call counts toward the
+            // m_activePump is reset here, so only pumps found by this call count toward the
             // too-many-pumps check.
             m_currentStatus = RIDToolsStatus.NoPumpAvailable;
+            m_activePump = null;
 
             foreach ( LC1100Module module in Instrument.Modules )
             {
@@ -513,7 +514,7 @@ namespace Agilent.LabDeviceToolkit.Tests.LC.Detector
             }
            
             //set flow value to pump
-            string commandSetFlow = "FLOW " + flow.ToString();
+            string commandSetFlow = "FLOW " + flow.ToString(System.Globalization.CultureInfo.InvariantCulture);
             
             //for detectors with attached low flow pump cool down pump we must use the µL unit
             //Mainly each interference from outside must be minimized,
@@ -524,7 +525,7 @@ namespace Agilent.LabDeviceToolkit.Tests.LC.Detector
                 // e.g. 0.7 becomes 700. CheckFlowValue below then compares against this scaled
                 // value, not the displayed one.
                 flow = flow * 1000.0;
-                commandSetFlow = "FLOW " + flow.ToString();
+                commandSetFlow = "FLOW " + flow.ToString(System.Globalization.CultureInfo.InvariantCulture);
             }
 
             //stores the modified pump settings so that it can be restored when purge has finished
@@ -703,6 +704,7 @@ namespace Agilent.LabDeviceToolkit.Tests.LC.Detector
             EnablePurgeValueControls();
             timerPumpInitTimeout.Enabled = false;
             m_initTimeoutCounter = PUMP_INIT_TIMEOUT;
+            m_pendingPumpOnEvent = 0;
 
             //restore recycle state
             if(m_DoRecycleValveRestore > 0)
@@ -840,6 +842,7 @@ namespace Agilent.LabDeviceToolkit.Tests.LC.Detector
                 //error event
                 Test.AddLogLine(e.ToString(), LOG_CATEGORY.LogError);
                 m_activeError = e;
+                m_currentStatus = RIDToolsStatus.ErrorOccured;
                 UpdateUI();
             }
             else
@@ -968,9 +971,10 @@ namespace Agilent.LabDeviceToolkit.Tests.LC.Detector
 
 		private void timerPurgeProgress_Tick(object sender, EventArgs e)
 		{
-			// Increments once per tick with no check against Maximum; the purge-off event or
+			// Increments once per tick up to Maximum; the purge-off event or
 			// EndPurge stops the timer and sets the value back to 0.
-			++m_prgbPurgeProgress.Value;
+			if (m_prgbPurgeProgress.Value < m_prgbPurgeProgress.Maximum)
+				++m_prgbPurgeProgress.Value;
         }
 
         private void timerPumpInitTimeout_Tick(object sender, EventArgs e)
