@@ -112,6 +112,9 @@ namespace Agilent.LabDeviceToolkit.Tests.LC.Detector
         mASTMEvaluation = new ASTMCalculator();
       }
       mASTMEvaluation.InitRun();
+      mRamanSignal.Clear();
+      mDarkSignal.Clear();
+      mStraySignal.Clear();
       // Window sizes and interval come from test values as text; a non-numeric value throws here
       // before handlers are attached.
       mASTMEvaluation.DriftDataWindowSize = Convert.ToInt32(mPluginData.TestValues.ASTMDriftWindowSize.TestXmlItem.VALUEVAL);
