@@ -154,8 +154,8 @@ namespace Agilent.LabDeviceToolkit.Tests.LC.Detector.Solaris
                     // example, 20 minutes at start plus 90 seconds of waiting gives 21.5 minutes.
                     TimeSpan lampOnTimeAtTestStart = lampOnTimeAtStart + (DateTime.UtcNow - waitStart);
                     PluginData.ResultValues["HgXeLampOnTime"].Value = lampOnTimeAtTestStart.TotalMinutes;
-                    // The delay takes no cancellation token, so an abort does not break this wait.
-                    await Task.Delay(1000);
+                    // The delay takes the cancellation token, so an abort breaks this wait.
+                    await Task.Delay(1000, CancellationToken);
                 } while (lampOnTimeAtStart + (DateTime.UtcNow - waitStart) < minOnTime);
 
                 TestResult.SET_COMMENT = "";
