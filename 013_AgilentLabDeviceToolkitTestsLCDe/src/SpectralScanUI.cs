@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing;
 using System.Data;
+using System.Globalization;
 using System.Linq;
 using System.Windows.Forms;
 using Agilent.LabDeviceToolkit.Data;
@@ -761,6 +762,7 @@ namespace Agilent.LabDeviceToolkit.Tests.LC.Detector
                     }
                     // The export list is rebuilt from the same samples here, so the plot and the
                     // exported file always share one wavelength grid.
+                    mExportData.Clear();
                     UpdateData();
                 }
 
@@ -1473,11 +1475,11 @@ namespace Agilent.LabDeviceToolkit.Tests.LC.Detector
             }
 
             /// <summary>
-            /// "F" formats with the current culture's default decimals and separator, so a comma
-            /// decimal separator would clash with the comma column separator.
+            /// "F" formats with the invariant culture's default decimals and separator, so the
+            /// decimal point never clashes with the comma column separator.
             /// </summary>
-            public string WL { get { return mdWL.ToString("F"); } }
-            public string Value { get { return mdValue.ToString("F3"); } }
+            public string WL { get { return mdWL.ToString("F", CultureInfo.InvariantCulture); } }
+            public string Value { get { return mdValue.ToString("F3", CultureInfo.InvariantCulture); } }
         }
 
         /// <summary>

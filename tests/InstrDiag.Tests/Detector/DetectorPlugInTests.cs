@@ -253,6 +253,28 @@ namespace InstrDiag.Tests.Detector
         }
 
         [Fact]
+        public void SpectralScanExportsOnlyTheLastScanWhenTheDetectorRanAScanOfItsOwn()
+        {
+            int exported = 0;
+            Run("_SpectralScan", dad, form =>
+            {
+                Control ui = AllControls(form).First(c => c.GetType().Name == "SpectralScanUIG1315A");
+                System.Collections.IList export = Field<System.Collections.IList>(ui, "mExportData");
+                Click(ui, "btnLamp_Click");
+                TestSetRunTests.WaitFor(() => dad.LampOn, 10);
+                Click(ui, "btnScan_Click");
+                TestSetRunTests.WaitFor(() => export.Count == 381, 30);
+                // A scan over 200..300 nm that the screen did not start.
+                Send(dad, "WLRG 200,300,2");
+                Send(dad, "SCAN");
+                TestSetRunTests.WaitFor(() => export.Count != 381, 30);
+                exported = export.Count;
+            }, "SpectralScanUIG1315A");
+
+            Assert.Equal(51, exported);
+        }
+
+        [Fact]
         public void SpectralScanOpensTheVariableWavelengthScreenOnItsRange()
         {
             decimal to = 0;
