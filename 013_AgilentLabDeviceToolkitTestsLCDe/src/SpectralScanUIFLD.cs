@@ -434,8 +434,8 @@ namespace Agilent.LabDeviceToolkit.Tests.LC.Detector
 					Invoke(new Action(() =>
 					{
 						progressBar.Visible = false;
-						// InvalidOperationException only returns the screen to idle, without a
-						// message. Any other exception is shown to the user.
+						// Every failure returns the screen to idle. InvalidOperationException
+						// shows no message; any other exception is shown to the user.
 						if (ex is InvalidOperationException)
 						{
 							scanActive = false;
@@ -443,6 +443,7 @@ namespace Agilent.LabDeviceToolkit.Tests.LC.Detector
 						else
 						{
 							MessageBox.Show("Failed to start scan: " + ex);
+							scanActive = false;
 						}
 					}));
 				} catch (Exception)
