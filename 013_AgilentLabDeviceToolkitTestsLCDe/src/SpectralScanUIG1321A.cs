@@ -161,7 +161,7 @@ namespace Agilent.LabDeviceToolkit.Tests.LC.Detector
           {
             // ACQM changes only the first parameter. Parameters 1 to 3 are written back as read,
             // which is why the query must come first.
-            SendCommand("ACQM " + ((int)value).ToString() + "," + reply.GetDoubleParam(1) + "," + reply.GetDoubleParam(2) + "," + reply.GetDoubleParam(3));
+            SendCommand("ACQM " + ((int)value).ToString() + "," + reply.GetDoubleParam(1).ToString(CultureInfo.InvariantCulture) + "," + reply.GetDoubleParam(2).ToString(CultureInfo.InvariantCulture) + "," + reply.GetDoubleParam(3).ToString(CultureInfo.InvariantCulture));
           }
         }
         else if (Regex.IsMatch(ModuleUnderTest.ModuleType, "1321C"))
@@ -173,7 +173,7 @@ namespace Agilent.LabDeviceToolkit.Tests.LC.Detector
             LCReplyData reply = SendCommand("ACQM?");
             if (reply != null && reply.IsAcceptedCommand)
             {
-              SendCommand("ACQM " + ((int)value).ToString() + "," + reply.GetDoubleParam(1) + "," + reply.GetDoubleParam(2) + "," + reply.GetDoubleParam(3));
+              SendCommand("ACQM " + ((int)value).ToString() + "," + reply.GetDoubleParam(1).ToString(CultureInfo.InvariantCulture) + "," + reply.GetDoubleParam(2).ToString(CultureInfo.InvariantCulture) + "," + reply.GetDoubleParam(3).ToString(CultureInfo.InvariantCulture));
             }
           }
         }
