@@ -87,7 +87,7 @@ namespace Agilent.LabDeviceToolkit.LC.FlexCube.TestDefs
         void TestAutomation_Finished(object sender, TestFinishEventArgs e)
         {
             //close Valve
-            Instrument.CloseChannel(ModuleUnderTest, "MO");
+            Instrument.CloseChannel(mFlexCube, "MO");
 
             //Flex back to requirements
             mRestoreTherm.SendRestoreInstructions();
@@ -215,9 +215,9 @@ namespace Agilent.LabDeviceToolkit.LC.FlexCube.TestDefs
             {
                 // if thermostat is already ON, continue the test (no need to use the SendAndWaitForEvent command).
                 LCReplyData response = Instrument.SendCommand(ModuleUnderTest, "ACT:THRM?");
-                // A reply below 1.0 means the thermostat is off; the reply is parsed with the
-                // invariant culture.
-                if (Convert.ToDouble(response.Reply, CultureInfo.InvariantCulture) < 1.0)
+                // No accepted reply, or a reply below 1.0, means the thermostat is off; the reply
+                // is parsed with the invariant culture.
+                if (!response.IsAcceptedCommand || Convert.ToDouble(response.Reply, CultureInfo.InvariantCulture) < 1.0)
                 {
                     // switch the 100Ampere power switch to ON
                     Instrument.SendAndWaitForEvent(ModuleUnderTest, "THRM 1", 30000, true, "2800");
@@ -233,7 +233,7 @@ namespace Agilent.LabDeviceToolkit.LC.FlexCube.TestDefs
                 // Equal bounds keep the dialog open; the comparison is on the raw text, so "5" and
                 // "5.0" count as different.
                 e.Cancel = inputBox.TextBoxes[0].Text == inputBox.TextBoxes[1].Text;
-                if (!e.Cancel)
+                if (e.Cancel)
                 {
                     return;
                 }

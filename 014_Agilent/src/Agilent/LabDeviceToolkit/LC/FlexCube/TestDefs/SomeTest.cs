@@ -290,9 +290,9 @@ namespace Agilent.LabDeviceToolkit.LC.FlexCube.TestDefs
             if (LC1100ReadySTM.Ready == cmStates.ReadySTM)
             {
                 LCReplyData reply = this.Instrument.SendCommand(this.ModuleUnderTest, "ACT:THRM?");
-                // A reply below 1.0 is read as heater off; the reply must parse in the invariant
-                // culture or this throws.
-                if (Convert.ToDouble(reply.Reply, CultureInfo.InvariantCulture) < 1.0 ) 
+                // No accepted reply, or a reply below 1.0, is read as heater off; the reply is
+                // parsed in the invariant culture.
+                if (!reply.IsAcceptedCommand || Convert.ToDouble(reply.Reply, CultureInfo.InvariantCulture) < 1.0 ) 
                 {
                     // Waits up to 30 seconds for event 2800 after switching the thermostat on.
                     this.Instrument.SendAndWaitForEvent(this.ModuleUnderTest, 
