@@ -127,8 +127,8 @@ namespace Agilent.LabDeviceToolkit.LC.FlexCube.TestDefs
             this.TestAutomation.Started += new EventHandler<TestStartEventArgs>(TestAutomation_Started);
             this.TestAutomation.Finished += new EventHandler<TestFinishEventArgs>(TestAutomation_Finished);
 
-            // Pressure actuals start updating the pressure result as soon as the test object
-            // exists, before the test has started.
+            // Pressure actuals update the pressure result once the Started handler has created
+            // the test data; earlier ones are ignored.
             base.OnActual += new EventHandler<ComponentDataEventArgs>(HeaterCalibration_OnActual);
         }
 
@@ -149,6 +149,8 @@ namespace Agilent.LabDeviceToolkit.LC.FlexCube.TestDefs
         {
             // Get the FlexCube Specific Data
             mTestData = new SomeTestData(this.PluginData);
+            if (null != mWaitEvent)
+                mWaitEvent.Close();
             mWaitEvent = new ManualResetEvent(false);
             mWaitState = WaitStates.NotInitialized;
 
@@ -236,7 +238,7 @@ namespace Agilent.LabDeviceToolkit.LC.FlexCube.TestDefs
 
             // Actuals from other modules on the same instrument are ignored; the cast yields null
             // for other data types, which would throw here.
-            if (this.ModuleUnderTest.ModuleUniqueIdentifier == actuals.ModuleUniqueIdentifier)
+            if (null != mTestData && this.ModuleUnderTest.ModuleUniqueIdentifier == actuals.ModuleUniqueIdentifier)
             {
                 double pressureValue = 0.0;
                 pressureValue = actuals.GetActualDoubleParam("ACT:PRES?", 0); 
@@ -341,9 +343,9 @@ namespace Agilent.LabDeviceToolkit.LC.FlexCube.TestDefs
             UICustomInputBox senderForm = sender as UICustomInputBox;
             if (null != senderForm && DialogResult.OK == senderForm.DialogResult)
             {
-                // Identical texts are rejected first; after that the first value must not exceed
+                // Equal values are rejected first; after that the first value must not exceed
                 // the second.
-                e.Cancel = senderForm.TextBoxes[0].Text == senderForm.TextBoxes[1].Text;
+                e.Cancel = senderForm.TextBoxes[0].Value.ToDouble() == senderForm.TextBoxes[1].Value.ToDouble();
                 if (!e.Cancel)
                     e.Cancel = senderForm.TextBoxes[0].Value.ToDouble() > senderForm.TextBoxes[1].Value.ToDouble();
             }
