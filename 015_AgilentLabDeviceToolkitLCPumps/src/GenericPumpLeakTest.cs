@@ -733,6 +733,8 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps
 			// A new PressureCheck is created for each phase, and its measurement time is set for
 			// that phase. Phase 1 uses "MeasurementTime", and phases 2 and 3 use
 			// "MeasurementTime2".
+			if (null != _PressureCheck)
+				_PressureCheck.Dispose();
 			_PressureCheck = new PressureCheck(this, mPump, mLeakTestParameters);
 
 			if (1 == mPressureCheckPhase)
@@ -810,7 +812,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps
 				PluginData.ResultValues[val.DefId].TestXmlItem.SET_ISVALID = false;
 			}
 			// If we have a passed result smaller than 0.1 µl set string
-			else if (reply.GetDoubleParam(0) < 0.1)
+			else if (val.Value < 0.1)
 			{
 				PluginData.ResultValues[val.DefId].TestXmlItem.SET_VALUE = Strings.ResultLeakMinimum;
 			}
