@@ -880,7 +880,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps
 
             for (int i = 0; i < mAIVLeakRates.Count; i++)
             {
-                if (mAIVLeakRates[i] <= mLeakLimit.LIMITVAL )
+                if ((mAIVLeakRates[i] / 1000.0) <= mLeakLimit.LIMITVAL )
                 {
                     EPTrace.Info("AIV LeakRate in Range with: " + mAIVLeakRates[i].ToString());
                     wasAivInRange = true;
@@ -889,7 +889,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps
 
             for (int i = 0; i < mOBVLeakRates.Count; i++)
             {
-                if (mOBVLeakRates[i] <= mLeakLimit.LIMITVAL)
+                if ((mOBVLeakRates[i] / 1000.0) <= mLeakLimit.LIMITVAL)
                 {
                     EPTrace.Info("OBV LeakRate in Range with: " + mOBVLeakRates[i].ToString());
                     wasObvInRange = true;

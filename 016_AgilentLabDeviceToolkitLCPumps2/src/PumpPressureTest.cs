@@ -1049,7 +1049,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2
 
             for (int i = 0; i < mAIVLeakRates.Count; i++)
             {
-                if (mAIVLeakRates[i] <= mLeakLimit.LIMITVAL)
+                if ((mAIVLeakRates[i] / 1000) <= mLeakLimit.LIMITVAL)
                 {
                     EPTrace.Info("AIV LeakRate in Range with: " + mAIVLeakRates[i].ToString());
                     AIVInRange = true;
@@ -1057,7 +1057,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2
             }
             for (int i = 0; i < mOBVLeakRates.Count; i++)
             {
-                if (mOBVLeakRates[i] <= mLeakLimit.LIMITVAL)
+                if ((mOBVLeakRates[i] / 1000) <= mLeakLimit.LIMITVAL)
                 {
                     EPTrace.Info("OBV LeakRate in Range with: " + mOBVLeakRates[i].ToString());
                     OBVInRange = true;
