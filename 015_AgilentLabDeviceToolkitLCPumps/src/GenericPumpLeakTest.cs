@@ -273,7 +273,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps
 			mPump = ModuleUnderTest as LC1100Module;
 			// Aborts before any parameter check or pump command if the firmware does not match the
 			// patterns.
-			bool fwCheckOk = FirmwareCheck(mPump, "131[01][ABC]", "131[01][BC]", @"[A-Z].((0[6-9])|([1-9][0-9])).((06)|(10)|([3-9][3-9])|([4-9][0-9]))");
+			bool fwCheckOk = FirmwareCheck(mPump, "131[01][ABC]", "131[01][BC]", @"[A-Z].((06.((3[3-9])|([4-9][0-9])))|(((0[7-9])|([1-9][0-9])).[0-9][0-9]))");
 			if (!fwCheckOk)
 			{
 				ShowMessageBox(string.Format(Strings.DialogErrorPromptFirmwareVersion, "A.06.33"), UIMessageDialog.Icons.NoticeIcon, UIMessageDialog.Buttons.Ok);

@@ -68,6 +68,8 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps
 		{
 			// The trigger is recreated on every start so a Set left over from an earlier run
 			// cannot release a new wait early.
+			if (mWaitFlowAcquisitionEndTrigger != null)
+				mWaitFlowAcquisitionEndTrigger.Close();
 			mWaitFlowAcquisitionEndTrigger = new ManualResetEvent(false);
 			mWaitFlowAcquisitionEndTrigger.Reset();
 
@@ -135,7 +137,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps
 			}
 
 			//'A.06.33' or higher
-			if (!FirmwareCheck(mPump, "G131[01][ABC]|G5611", "G131[01][BC]|G5611", @"[A-Z].((0[6-9])|([1-9][0-9])).((06)|(11)|([3-9][3-9])|([4-9][0-9]))"))
+			if (!FirmwareCheck(mPump, "G131[01][ABC]|G5611", "G131[01][BC]|G5611", @"[A-Z].((06.((3[3-9])|([4-9][0-9])))|(((0[7-9])|([1-9][0-9])).[0-9][0-9]))"))
 				ErrorAction(this, TESTSTATUS.AbortedbySystem, string.Format(Strings.DialogErrorPromptFirmwareVersion, "A.06.33"));
 
 			mSampler = CheckSampler(this, TestXML.TEST_SPECIFIC.GENERAL.SUPPORTED_MODULES);
