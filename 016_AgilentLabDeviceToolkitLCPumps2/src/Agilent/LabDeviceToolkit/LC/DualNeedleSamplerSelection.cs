@@ -34,8 +34,8 @@ namespace Agilent.LabDeviceToolkit.LC
 
         private void cbModule_SelectedIndexChanged(object sender, EventArgs e)
         {
-            // Index 0 always hides the needle choice, whether or not it holds the ignore item.
-            if (cbModule.SelectedIndex == 0)
+            // Index 0 hides the needle choice when it holds the ignore item.
+            if (hasIgnoreSamplerItem && cbModule.SelectedIndex == 0)
             {
                 label2.Visible = false;
                 cbNeedle.Visible = false;
