@@ -1,5 +1,6 @@
 using System;
 using System.Globalization;
+using System.Text;
 
 namespace Agilent.LabDeviceToolkit.LC
 {
@@ -84,9 +85,41 @@ namespace Agilent.LabDeviceToolkit.LC
                                 Diameter,
                                 Length,
                                 Volume,
-                                PossibleFunction,
-                                TypeFromOdf,
-                                UserString);
+                                EscapeJson(PossibleFunction),
+                                EscapeJson(TypeFromOdf),
+                                EscapeJson(UserString));
+        }
+
+        private static string EscapeJson(string value)
+        {
+            if (string.IsNullOrEmpty(value))
+            {
+                return value;
+            }
+
+            var sb = new StringBuilder(value.Length);
+            foreach (var c in value)
+            {
+                switch (c)
+                {
+                    case '"': sb.Append("\\\""); break;
+                    case '\\': sb.Append("\\\\"); break;
+                    case '\n': sb.Append("\\n"); break;
+                    case '\r': sb.Append("\\r"); break;
+                    case '\t': sb.Append("\\t"); break;
+                    default:
+                        if (c < ' ')
+                        {
+                            sb.Append("\\u").Append(((int)c).ToString("x4", CultureInfo.InvariantCulture));
+                        }
+                        else
+                        {
+                            sb.Append(c);
+                        }
+                        break;
+                }
+            }
+            return sb.ToString();
         }
 
         public override void Reset()
