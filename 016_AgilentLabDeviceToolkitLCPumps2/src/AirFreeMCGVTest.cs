@@ -18,8 +18,8 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2
         /// <summary>
         /// Sequence 9: a block repeated twice that opens each valve for 15 seconds in turn. The
         /// next valve opens one second before the previous one closes, so there is always an open
-        /// path. Afterwards every valve is closed, and the sequence raises event 1111, which the
-        /// callers check to confirm completion.
+        /// path. Afterwards every valve is closed, and the sequence raises event 1111, which
+        /// OpenValvesToFillInLiquid checks to confirm completion.
         /// </summary>
         private List<string> OpenValvesToFillInCosy = new List<string>
         {
@@ -321,9 +321,9 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2
         }
 
         /// <summary>
-        /// Starts the same sequence number 9 as OpenValvesToFillInLiquid and applies the same
-        /// completion check. The only difference is the 300 s timeout (300000 ms) and the operator
-        /// prompt.
+        /// Starts sequence number 7 and applies the same completion check as
+        /// OpenValvesToFillInLiquid, expecting the end event 7009 of that sequence. It uses a
+        /// 300 s timeout (300000 ms) and its own operator prompt.
         /// </summary>
         public void SuckOutAir()
         {
@@ -332,7 +332,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2
             //Execute COSY
             int timeout = 300;
             EventContainer recorder = mICLPump.RecordEvents();
-            ICL_Reply reply = mICLPump.SendAndWaitForEvent("STRS 9", true, new string[] { "110", "111" }, timeout * 1000);
+            ICL_Reply reply = mICLPump.SendAndWaitForEvent("STRS 7", true, new string[] { "110", "111" }, timeout * 1000);
             if (!reply.Succeeded)
             {
                 TestResult.SET_COMMENT = string.Format("Error while executing analysis: \r\n{0}", reply.Result);
@@ -347,7 +347,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2
                 // TestAutomation was aborted
                 return;
             }
-            if (lastEvent == null || lastEvent.ParamNumber != 1111)
+            if (lastEvent == null || lastEvent.ParamNumber != 7009)
             {
                 TestResult.SET_COMMENT = string.Format("Analysis did not finish successfull", Array.Empty<object>());
                 TestAutomation.Abort();
