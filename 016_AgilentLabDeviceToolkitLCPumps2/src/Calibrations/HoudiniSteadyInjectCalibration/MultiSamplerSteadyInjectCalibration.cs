@@ -347,7 +347,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2.Calibrations.HoudiniSteadyInjectCal
             // of the maximum (e.g. 1040 of 1300 bar), the prediction is also within the limit, and
             // the operator does not accept at level 40 or above. Otherwise the firmware is
             // written.
-            if (LastPressure.Value <= (MaximumPressure.ValueInt * 0.8) && Measurements.GetNextEstimatedPressure() <= MaximumPressureLimitValue && !(CurrentProductLevel >= 40 && DialogResult.Yes == MessageBox.Show(ask)))
+            if (LastPressure.Value <= (MaximumPressure.ValueInt * 0.8) && Measurements.GetNextEstimatedPressure() <= MaximumPressureLimitValue && !(CurrentProductLevel >= 40 && DialogResult.Yes == MessageBox.Show(ask, "", MessageBoxButtons.YesNo)))
             {
                 PumpTests.ErrorAction(this, TESTSTATUS.Done, string.Format(Strings.MultiSamplerSteadyInject_LastMeasurementFailed, LastPressure.Value));
                 return;
