@@ -153,6 +153,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2.Calibrations.LevelSensing
 		{
 			var lc = result.Cell;
 			ActivateSignal(result);
+			if (!IsTestAutomationRunning(false)) return false;
 
 			// Show initial calibration value
 			result.Results.OldCalibration.Value = LsModule.SendCommand<double>($"LC:CALIB? {(int)lc}");
