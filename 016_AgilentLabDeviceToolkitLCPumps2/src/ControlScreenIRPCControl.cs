@@ -146,9 +146,10 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2
                 codes.AddRange(_UpdateEventCodes.Split(new char[] { ',' }));
                 if (codes.Contains(((LCEventData)e.Data).Code))
                 {
-                    // This calls the base query, not this class's override, so _modified is kept
-                    // and CheckDeviceState is not re-run here.
+                    // This calls the base query, not this class's override, so _modified is kept;
+                    // CheckDeviceState is then re-run here.
                     base.PerformQuerySetpoint();
+                    CheckDeviceState();
                 }
             }
         }
