@@ -30,8 +30,10 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2
     /// </summary>
     public static DialogResult ShowDialog()
     {
-      DamperDlg dlgYesNo = new DamperDlg();
-      return ShowDlgModal(dlgYesNo);
+      using (DamperDlg dlgYesNo = new DamperDlg())
+      {
+        return ShowDlgModal(dlgYesNo);
+      }
     }
     /// <summary>
     /// Delegate for cross-threading calls.
@@ -48,7 +50,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2
       {
         // The first open form is taken as the owner. When it belongs to another thread, this
         // method re-enters itself on that thread through Invoke.
-        if (System.Windows.Forms.Application.OpenForms[0].InvokeRequired)
+        if (System.Windows.Forms.Application.OpenForms.Count > 0 && System.Windows.Forms.Application.OpenForms[0].InvokeRequired)
         {
           return (DialogResult)System.Windows.Forms.Application.OpenForms[0].Invoke(new ShowDlgInvoker(ShowDlgModal), new object[] { f });
         }
@@ -59,6 +61,10 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2
         return DialogResult.Cancel;
       }
 
+      if (System.Windows.Forms.Application.OpenForms.Count == 0)
+      {
+        return f.ShowDialog();
+      }
       return f.ShowDialog(System.Windows.Forms.Application.OpenForms[0]);     // This is necessary for TopMost being true to work
     }
 
