@@ -115,7 +115,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2
             TestResult.SET_COMMENT = string.Format("Waiting until pressure is stable below {0}mbar", maxEvacuationPressure);
             while (!this.Data.ResultValues.AveragePressure.IsValid || !this.Data.ResultValues.EvacuationEvalSlope.IsValid)
             {
-                if (DateTime.Now.Subtract(startTime).Minutes > this.Data.Limits.EvacuationEvalTimeout.XmlItemAsValue.LIMITVAL)
+                if (DateTime.Now.Subtract(startTime).TotalMinutes > this.Data.Limits.EvacuationEvalTimeout.XmlItemAsValue.LIMITVAL)
                 {
                     PumpTests.ErrorAction(this, TESTSTATUS.AbortedbySystem, string.Format("Degasser pressure did stabilize below required start pressure of {0}mbar within {1}min", 
                         maxEvacuationPressure, this.Data.Limits.EvacuationEvalTimeout.XmlItemAsValue.LIMITVAL));
@@ -158,7 +158,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2
             }
 
             this.Data.ResultValues.AveragePressure.Value = this.Data.Signals.Pressure.YValues
-                                                                        .Skip(startEval + 1)
+                                                                        .Skip(startEval)
                                                                         .Take(this.Data.TestValues.EvacuationEvalWindow.ValueInt).Average();
         }
 
