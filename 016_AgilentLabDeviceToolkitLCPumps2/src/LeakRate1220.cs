@@ -173,8 +173,11 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2
                 }
                 catch (Exception ex)
                 {
-                    // A failure here is only traced and does not abort the test.
+                    // A failure here is traced and ends the test, unless the reply check has ended
+                    // it already.
                     EPTrace.Info("Configure: " + ex.Message);
+                    if (TestAutomation.IsRunning)
+                        PumpTests.ErrorAction(this, TESTSTATUS.AbortedbySystem, ex.Message);
 
                 }
             }
@@ -206,7 +209,8 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2
         public void AcquireFlowData(string phase)
         {
             PressureCheck flow = new PressureCheck(this, mICLPump.LcModule, mLeakTestParameters);
-
+            try
+            {
             switch (phase)
             {
                 case "1":
@@ -228,8 +232,11 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2
                     PluginData.ResultValues["LeakValueIntakePhaseSecond"].Value = Math.Mean(_FlowValuesIntakeSecond);
                     break;
             }
-
+            }
+            finally
+            {
             flow.Dispose();
+            }
         }
 
         /// <summary>
