@@ -199,15 +199,15 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2
             if (!reply.IsAcceptedCommand) PumpTests.ErrorAction(this, TESTSTATUS.AbortedbySystem, "");
 
             // The reading is divided by 1000, e.g. 2500 gives 2.5. A second parameter of 0 marks
-            // the maximum as reached and the result as invalid. The minimum test uses the raw
-            // reading, before the division.
+            // the maximum as reached and the result as invalid. The minimum test uses the scaled
+            // reading, after the division.
             val.Value = reply.GetDoubleParam(0) / 1000;
             if (reply.GetDoubleParam(1) == 0)
             {
                 PluginData.ResultValues[val.DefId].TestXmlItem.SET_VALUE = Strings.ResultLeakMaximumReached;
                 PluginData.ResultValues[val.DefId].TestXmlItem.SET_ISVALID = false;
             }
-            else if (reply.GetDoubleParam(0) < 0.1)
+            else if (val.Value < 0.1)
                 PluginData.ResultValues[val.DefId].TestXmlItem.SET_VALUE = Strings.ResultLeakMinimum;
 
             // Phase "1" plots the delivery arrays and phase "2" the intake arrays. They are null

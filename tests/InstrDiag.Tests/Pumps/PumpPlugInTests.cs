@@ -269,6 +269,18 @@ namespace InstrDiag.Tests.Pumps
         }
 
         [Fact]
+        public void LeakRateTestShowsALeakBelowATenthAsTheMinimum()
+        {
+            isoPump.Blocked = true;
+            isoPump.LeakFlow = 0.00005;
+
+            RESULT result = Run(PumpProcedureTests.PumpTest("_LeakRateTest", IsoPumpId), 180);
+
+            Assert.Equal("< 0.1", Value(result, "Leak rate delivery phase"));
+            Assert.Equal("< 0.1", Value(result, "Leak rate intake phase"));
+        }
+
+        [Fact]
         public void PrepareDialogOffersThePumpsChannelsAndItsPressureRange()
         {
             ICL_Pump pump = new ICL_Instrument(Driver).GetModule<ICL_BaseDevice>(BinaryPumpId) as ICL_Pump;
