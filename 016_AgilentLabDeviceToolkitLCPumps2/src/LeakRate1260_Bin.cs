@@ -337,7 +337,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2
             {
                 damperInstalled = true;
             }
-            else if(_FinalTestRun)
+            else if(mUnattendedFlag && _FinalTestRun)
             {
                 damperInstalled = true;
             }
