@@ -703,6 +703,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2
             signalPressure.TestXmlItem.AddSignalMarkerX(label, x, color, visibilityLevel);
             signalFlow.TestXmlItem.AddSignalMarkerX(label, x, color, visibilityLevel);
             signalAl.TestXmlItem.AddSignalMarkerX(label, x, color, visibilityLevel);
+            signalBr.TestXmlItem.AddSignalMarkerX(label, x, color, visibilityLevel);
          }
       }
    }
