@@ -95,7 +95,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2
 
         /// <summary>
         /// Shows f modally, owned by the first open form. Off that form's thread it re-invokes
-        /// itself there. A NullReferenceException in that check yields Cancel.
+        /// itself there. A NullReferenceException or ArgumentOutOfRangeException in that check yields Cancel.
         /// </summary>
         private static DialogResult ShowDlgModal(Form f)
         {
@@ -107,6 +107,10 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2
                 }
             }
             catch (NullReferenceException)
+            {
+                return DialogResult.Cancel;
+            }
+            catch (ArgumentOutOfRangeException)
             {
                 return DialogResult.Cancel;
             }
