@@ -118,6 +118,11 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2
                 // Handled as if the user pressed Cancel.
                 return DialogResult.Cancel;
             }
+            catch (ArgumentOutOfRangeException)
+            {
+                // No open form: handled as if the user pressed Cancel.
+                return DialogResult.Cancel;
+            }
 
             return f.ShowDialog(Application.OpenForms[0]);
         }

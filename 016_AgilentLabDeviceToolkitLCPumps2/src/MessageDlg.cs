@@ -68,10 +68,20 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2
          catch (NullReferenceException)
          {
             // Returns Cancel if reaching the first open form throws NullReferenceException.
+            f.Dispose();
+            return DialogResult.Cancel;
+         }
+         catch (ArgumentOutOfRangeException)
+         {
+            // Returns Cancel if there is no open form.
+            f.Dispose();
             return DialogResult.Cancel;
          }
          // This runs on the owner's thread, either directly or after the Invoke re-entry.
-         return f.ShowDialog(Application.OpenForms[0]);
+         using (f)
+         {
+            return f.ShowDialog(Application.OpenForms[0]);
+         }
       }
 
       protected override void Dispose(bool disposing)

@@ -740,7 +740,8 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2.Tools
 
         /// <summary>
         /// Shows the dialog on the thread that owns the first open form, with that form as owner. A
-        /// NullReferenceException yields Cancel, which the caller treats as nothing selected.
+        /// NullReferenceException, or no open form, yields Cancel, which the caller treats as nothing
+        /// selected.
         /// </summary>
         protected DialogResult ShowDlgModal(Form f)
         {
@@ -750,6 +751,10 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2.Tools
                     return (DialogResult)Application.OpenForms[0].Invoke(new ShowDlgInvoker(ShowDlgModal), new[] { f });
             }
             catch (NullReferenceException)
+            {
+                return DialogResult.Cancel;
+            }
+            catch (ArgumentOutOfRangeException)
             {
                 return DialogResult.Cancel;
             }
