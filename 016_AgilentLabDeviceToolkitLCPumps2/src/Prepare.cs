@@ -124,6 +124,11 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2
             int startx = 8;
             int starty = 6;
 
+            foreach (Control old in this.panelChannels.Controls.Cast<Control>().ToList())
+            {
+                old.DataBindings.Clear();
+                old.Dispose();
+            }
             this.panelChannels.Controls.Clear();
             this._ChannelBoxes.Clear();
             this._CompressBoxes.Clear();
@@ -253,8 +258,9 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2
                         }
                         cb4.SelectedIndexChanged += this.cbCompress_Selection;
                         _CompressBoxes.Add(cb4);
+                        return cb4;
                     }
-                    return cb4;
+                    cb4.Dispose();
                 }
                 catch (Exception)
                 {
