@@ -38,7 +38,9 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2
         public void Init()
         {
 
+            var oldControls = this.panelChannels.Controls.Cast<Control>().ToList();
             this.panelChannels.Controls.Clear();
+            oldControls.ForEach(c => c.Dispose());
             this.SelectedSolventSettings.Clear();
 
             TableLayoutPanel table = new TableLayoutPanel();
