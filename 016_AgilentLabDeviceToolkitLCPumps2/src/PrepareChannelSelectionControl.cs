@@ -118,6 +118,15 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2
         /// </summary>
         public void Init()
         {
+            foreach (Control oldControl in panelChannels.Controls.Cast<Control>().ToList())
+            {
+                // The flow and time boxes in the old table are bound to this control.
+                foreach (Control child in oldControl.Controls)
+                {
+                    child.DataBindings.Clear();
+                }
+                oldControl.Dispose();
+            }
             panelChannels.Controls.Clear();
             TableLayoutPanel table = new TableLayoutPanel();
             table.Dock = DockStyle.Fill;
