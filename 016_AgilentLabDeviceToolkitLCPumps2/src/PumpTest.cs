@@ -66,14 +66,12 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2
 				bool result = true;
 				if (_RegexModType[i].IsMatch(module.ModuleType)) // ignore type here, consider only original type
 					result &= true;
-				if (_RegexModOType[i].IsMatch(module.ModuleTypeOriginal)) // ignore type here, consider only original type
-					result &= true;
+				result &= _RegexModOType[i].IsMatch(module.ModuleTypeOriginal); // ignore type here, consider only original type
 
 				// The module's revision string is wrapped so it can be compared against the stored
 				// bounds. Both bounds are inclusive.
 				ICL_FWRevision CurFW = new ICL_FWRevision(module.ModuleFWRevision);
-				if ((_MinFW[i] <= CurFW) && (_MaxFW[i] >= CurFW)) 
-					result &= true;
+				result &= (_MinFW[i] <= CurFW) && (_MaxFW[i] >= CurFW);
 
 				if (result) return true;
 			}
@@ -426,6 +424,11 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2
 
 			}
 			catch (NullReferenceException e)
+			{
+				EPTrace.Info("Show dialog error - " + e.Message);
+				return DialogResult.Cancel;
+			}
+			catch (ArgumentOutOfRangeException e)
 			{
 				EPTrace.Info("Show dialog error - " + e.Message);
 				return DialogResult.Cancel;
