@@ -137,6 +137,10 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2
         public void CheckChannels(ChannelStruct[] channels)
         {
             if (channels == null || channels.Length == 0) return;
+            this.cbChannel1.CheckedChanged -= new EventHandler(this.Channel_CheckedChanged);
+            this.cbChannel2.CheckedChanged -= new EventHandler(this.Channel_CheckedChanged);
+            this.cbChannel3.CheckedChanged -= new EventHandler(this.Channel_CheckedChanged);
+            this.cbChannel4.CheckedChanged -= new EventHandler(this.Channel_CheckedChanged);
             this.cbChannel1.Checked = false;
             this.cbChannel1.Enabled = false;
             this.cbFlow1.Enabled = false;
@@ -153,6 +157,10 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2
             this.cbChannel4.Enabled = false;
             this.cbFlow4.Enabled = false;
             this.cbTime4.Enabled = false;
+            this.cbChannel1.CheckedChanged += new EventHandler(this.Channel_CheckedChanged);
+            this.cbChannel2.CheckedChanged += new EventHandler(this.Channel_CheckedChanged);
+            this.cbChannel3.CheckedChanged += new EventHandler(this.Channel_CheckedChanged);
+            this.cbChannel4.CheckedChanged += new EventHandler(this.Channel_CheckedChanged);
             foreach (ChannelStruct channel in channels)
             {
                 // Entries not selected are skipped, so their slot keeps the disabled, unchecked
