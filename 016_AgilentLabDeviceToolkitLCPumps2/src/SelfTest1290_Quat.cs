@@ -185,7 +185,8 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2
 				}
                 else
                 {
-                    if (mICLSampler != null && mICLSampler.LcModule.ModuleFamily == "1260")
+                    var chosenSampler = _InitDlg.SamplerID != string.Empty ? mICLInstr.GetModule<ICL_Sampler>(_InitDlg.SamplerID) : null;
+                    if (chosenSampler != null && chosenSampler.LcModule.ModuleFamily == "1260")
                         _MaxPressure = 600;
                 }
                 if (!ConfigurePumpTest(false))
@@ -545,7 +546,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2
             catch (Exception ex)
             {
                 EPTrace.Info("Filter Rest: " + ex.Message);
-                PluginData.ResultValues["SelfTest_FilterRestriction"].Value = double.NaN;
+                PluginData.ResultValues["FilterRestriction"].Value = double.NaN;
             }
         }
 
