@@ -434,9 +434,11 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2
                   break;
                }
 
-               // File is written before the pump values; a file error aborts the test but
-               // SetCalibrationValues still runs afterwards.
+               // File is written before the pump values; a file error aborts the test and
+               // SetCalibrationValues is then skipped.
                GenerateCalibrationFile(mSolventName, mComment, compressTable, thermalExpansion);
+               if (!TestAutomation.IsRunning)
+                  break;
                SetCalibrationValues(mSolventName, mChannel, compressTable, thermalExpansion);
 
                TestResult.SET_COMMENT = Strings.CalibrationDone;
@@ -897,6 +899,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2
          }
          catch (Exception)
          {
+            file.Close();
             TestResult.SET_COMMENT = Strings.ErrorSerialization;
             TestAutomation.Abort(TESTSTATUS.AbortedbyUser);
             return;

@@ -220,6 +220,32 @@ namespace InstrDiag.Tests.Pumps
             Assert.Contains("new bottle", File.ReadAllText(file));
         }
 
+        [Fact]
+        public void SolventCalibrationWhoseFileCannotBeWrittenLeavesThePumpsChannelAsItWas()
+        {
+            binaryPump.CommandListSecond = TimeSpan.FromMilliseconds(10);
+            binaryPump.Compressibility[0] = 100;
+            binaryPump.ThermalExpansion[0] = 0.25;
+            Inputs["Enter the name of the solvent."] = "Acetonitrile";
+            Inputs["Enter a comment."] = "new bottle";
+            string before = Environment.GetEnvironmentVariable("XDG_DESKTOP_DIR");
+            // A desktop folder that does not exist: the calibration file cannot be created.
+            Environment.SetEnvironmentVariable("XDG_DESKTOP_DIR", Path.Combine(PlugInBuilder.NewFolder(), "Desktop"));
+            RESULT result;
+            try
+            {
+                result = Run(PumpTest("_SolventCalibration", "G1312B:DEAAF00005"), 120, whileShown: TimedStepsShortened(7));
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("XDG_DESKTOP_DIR", before);
+            }
+
+            Assert.True(result.TESTSTATUS == TESTSTATUS.AbortedbyUser, result.TESTSTATUS + " " + result.COMMENT + " " + string.Join(" / ", Dialogs));
+            Assert.Equal(Text("Agilent.LabDeviceToolkit.LC.Pumps2.Strings", "ErrorOutputFile"), result.COMMENT);
+            Assert.NotEqual("Acetonitrile", binaryPump.Table('A').Name);
+        }
+
         [Theory]
         [InlineData("_ElasticityCalibration", TESTSTATUS.AbortedbySystem, new[] { 5, 6, 8, 9 })]
         [InlineData("_SolventCalibration", TESTSTATUS.AbortedbyUser, new[] { 7 })]
