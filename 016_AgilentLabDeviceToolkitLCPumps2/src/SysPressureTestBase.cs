@@ -501,9 +501,9 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2
 				ICL_Houdini houdini = Sampler as ICL_Houdini;
 				NeedlePosition oldActiveNeedle = houdini.Needles.ActiveNeedle;
 			    // The active needle is switched only for the seat move and then set back; position
-			    // name "Left Needle" is compared with a space here.
+			    // name "LeftNeedle" is compared as in the result mapping.
 			    houdini.Needles.ActiveNeedle =
-			        SamplerFlowPath.ValvePosition.Name == "Left Needle"
+			        SamplerFlowPath.ValvePosition.Name == "LeftNeedle"
 			            ? NeedlePosition.Left
 			            : NeedlePosition.Right;
 				ICL_Reply reply = houdini.SwitchMainpassNeedleInSeat();
@@ -525,7 +525,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2
 				ICL_Houdini houdini = Sampler as ICL_Houdini;
                 NeedlePosition oldActiveNeedle = houdini.Needles.ActiveNeedle;
                 houdini.Needles.ActiveNeedle =
-                    SamplerFlowPath.ValvePosition.Name == "Left Needle"
+                    SamplerFlowPath.ValvePosition.Name == "LeftNeedle"
                         ? NeedlePosition.Left
                         : NeedlePosition.Right;
                 var reply = houdini.SwitchMainpassNeedleInWaste();
