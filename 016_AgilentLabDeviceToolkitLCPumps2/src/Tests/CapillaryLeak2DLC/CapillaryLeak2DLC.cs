@@ -315,8 +315,8 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2.Tests.CapillaryLeak2DLC
                     replyLeakRate = Pump2D.SystemLeak(config.TargetPressureBar);
                 }
 
-                // This is not reached when SystemLeak throws, so the event stays reset and
-                // ReleasePressure waits its full 75 s.
+                // This is not reached when SystemLeak throws; the finally block below sets the
+                // event in that case.
                 WaitForIclMeasurementPressureRelease.Set();
  
                 // A failed reading is stored as double.MaxValue, not the reply's value.
@@ -329,6 +329,10 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2.Tests.CapillaryLeak2DLC
                 // This result keeps LeakRateInMl at 0 with status FailureInMeasurement, so
                 // consumers must check the status before the rate.
                 return new LeakResult(side, position, ex.Message);
+            }
+            finally
+            {
+                WaitForIclMeasurementPressureRelease?.Set();
             }
         }
 
