@@ -286,7 +286,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2.Tests.HydraulicPathLeak
 					return cosyAborted || cosySucceeded;
 				});
 
-			if (result)
+			if (result && cosySucceeded)
 				return;
 
 			// Checked in order, so a run that started and then timed out is reported with the
@@ -334,7 +334,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2.Tests.HydraulicPathLeak
 			Position = Sampler.Signals.FirstOrDefault(s => s.Name.Contains("FlushPumpPosition"));
 			if (Position != null)
 			{
-				_signals.Add(Position, PluginData.Signals["FlushPumpPosition"].TestXmlItem);
+				_signals[Position] = PluginData.Signals["FlushPumpPosition"].TestXmlItem;
 				Position.Device.SubscribeSignal(Position, NewSignalData);
 			}
 			// Activated even when no position signal was found. In that case the key set is empty
@@ -474,7 +474,8 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2.Tests.HydraulicPathLeak
 					"COSY:RSET",
 
 					$@"COSY:NEW {listNumber}",
-					$@"COSY:CLR {listNumber},1100",
+					$@"COSY:CLR {listNumber},1101",
+					$@"COSY:CLR {listNumber},1102",
 					$@"COSY:CLR {listNumber},1110",
 					$@"COSY:CLR {listNumber},1111",
 
