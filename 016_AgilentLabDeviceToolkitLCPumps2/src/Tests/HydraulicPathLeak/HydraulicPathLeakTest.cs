@@ -580,6 +580,8 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2.Tests.HydraulicPathLeak
             var flushPumpPosition = Sampler.Signals.FirstOrDefault(s => s.Name.Contains("FlushPumpPosition"));
             EventSignal = Sampler.Signals.FirstOrDefault(s => s.Name.Contains("EventStream"));
 
+            _signals.Clear();
+
             if (Pressure != null)
             {   
                 _signals.Add(Pressure, PluginData.Signals["MeterPressure"].TestXmlItem);
