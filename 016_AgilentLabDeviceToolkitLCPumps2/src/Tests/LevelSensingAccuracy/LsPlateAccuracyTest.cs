@@ -356,9 +356,9 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2.Tests.LevelSensingAccuracy
             // In this case, the delta would be negative. To avoid stopping the test, we do not display the real value, but set the valid status to off which will cause the UI to be in warning status.
             var delta = Math.Round(initialWeight - measuredWeight, 3, MidpointRounding.AwayFromZero);
             result.Results.Change.Value = delta;
-            // A drop under 0.5 in magnitude, including a negative drop when the scale rose, is not
+            // A drop under 0.5, including any negative drop when the scale rose, is not
             // rated against limits; the delta is marked VAL_OFF with a message instead of a value.
-            if (Math.Abs(delta) < 0.5d)
+            if (delta < 0.5d)
                 {
                 result.Results.Delta.TestXmlItem.LIMITS = null;
                 result.Results.Delta.TestXmlItem.NAMEDVALUE_UNIT = string.Empty;
@@ -407,6 +407,10 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2.Tests.LevelSensingAccuracy
             catch (Exception)
             {
                 // Task got cancelled -> Do nothing
+            }
+            finally
+            {
+                tokenSource.Dispose();
             }
 
             return true;
