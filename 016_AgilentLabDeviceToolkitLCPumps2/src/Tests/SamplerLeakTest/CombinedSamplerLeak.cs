@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Drawing;
+using System.Globalization;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
@@ -107,7 +108,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2.Tests.SamplerLeakTest
                 else if (!DontCareForBlockPositionMode)
                 {
                     Random _random = new Random();
-                    int randomPump = _random.Next(1, 2);
+                    int randomPump = _random.Next(1, 3);
                     try
                     {
                         switch (randomPump)
@@ -429,10 +430,10 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2.Tests.SamplerLeakTest
             List<string> commands = new List<string>
             {
                 "COSY:NEW 42",
-                string.Format("COSY:ISEQ 42, 'FLOW {0}'", flow),
-                string.Format("COSY:WAIT 42, {0}", mICLPump.IsNucleus ? timeInMinutes * 60 : timeInMinutes),
+                string.Format(CultureInfo.InvariantCulture, "COSY:ISEQ 42, 'FLOW {0}'", flow),
+                string.Format(CultureInfo.InvariantCulture, "COSY:WAIT 42, {0}", mICLPump.IsNucleus ? timeInMinutes * 60 : timeInMinutes),
                 "COSY:ISEQ 42, 'FLOW 0'",
-                string.Format("COSY:WAIT 42, {0}", mICLPump.IsNucleus ? 5 : 0.1)
+                string.Format(CultureInfo.InvariantCulture, "COSY:WAIT 42, {0}", mICLPump.IsNucleus ? 5 : 0.1)
             };
                 
             HandleReply(mICLPump.SendCommand(commands.ToArray()));
