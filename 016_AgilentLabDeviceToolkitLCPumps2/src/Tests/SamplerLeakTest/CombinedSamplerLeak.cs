@@ -336,7 +336,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2.Tests.SamplerLeakTest
                 return;
             }
             // A single pump is used directly, and several pumps in an attended run are chosen in a
-            // dialog. Unattended runs with several pumps choose nothing here.
+            // dialog. Unattended runs with several pumps take the first here.
             if (pumps.Count == 1)
                 mICLPump = pumps[0];
             else if (!mUnattendedFlag)
@@ -354,6 +354,8 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2.Tests.SamplerLeakTest
                 }
                 mICLPump = mICLInstr.GetModule<ICL_Pump>(pumpSelection.SelectedModule);
             }
+            else
+                mICLPump = pumps[0];
 
             //Config the Purge Valve dialog messages
             if (mICLPump.LcModule.ModuleOptionsList.Contains("HFDUAL") && mChannels != null)

@@ -196,23 +196,31 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2.Tests.SamplerLeakTest
                     }
                     mICLPump = mICLInstr.GetModule<ICL_Pump>(modSelection.SelectedModule);
                 }
+                else
+                {
+                    mICLPump = listSelPumps[0];
+                }
             }
 
             mICLSampler = mICLInstr.GetModule<ICL_Sampler>(ModuleUnderTest.ModuleUniqueIdentifier);
+            AutoPrepareRun();
 
             Regex rex1260_1290 = new Regex("[GK]7167[AB]|[GK]7129[AB]");
             // The sampler family caps the test pressure at 600 bar for 1260 and at 800 bar for
             // matching 1290 types. A lower pump limit is used as is, e.g. a pump limit of 400
             // gives 400.
-            switch (mICLSampler.LcModule.ModuleFamily)
+            // A final unattended run keeps the pressure that AutoPrepareRun took from the results.
+            if (!(mUnattendedFlag && _FinalTestRun))
             {
-                case "1260": _MaxPressure = (mICLPump.HighPressureLimit >= 600) ? 600 : mICLPump.HighPressureLimit; break;
-                case "1290":
-                    if (rex1260_1290.IsMatch(mICLSampler.LcModule.ModuleType))
-                        _MaxPressure = (mICLPump.HighPressureLimit >= 800) ? 800 : mICLPump.HighPressureLimit;
-                    break;
+                switch (mICLSampler.LcModule.ModuleFamily)
+                {
+                    case "1260": _MaxPressure = (mICLPump.HighPressureLimit >= 600) ? 600 : mICLPump.HighPressureLimit; break;
+                    case "1290":
+                        if (rex1260_1290.IsMatch(mICLSampler.LcModule.ModuleType))
+                            _MaxPressure = (mICLPump.HighPressureLimit >= 800) ? 800 : mICLPump.HighPressureLimit;
+                        break;
+                }
             }
-            AutoPrepareRun();
 
             if (!ConfigurePumpTest(true))
                 return;
