@@ -660,7 +660,10 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2.Tools
                     {
                         // Dialog keys were built from head.ToString(), so parsing them back yields
                         // the same Heads values.
-                        resetEMFSuccess &= ResetEMFCounters((Heads)Enum.Parse(typeof(Heads), head.Key, true), counter, out error);
+                        string counterError;
+                        resetEMFSuccess &= ResetEMFCounters((Heads)Enum.Parse(typeof(Heads), head.Key, true), counter, out counterError);
+                        if (string.IsNullOrEmpty(error))
+                            error = counterError;
                     }
                 }
             }
