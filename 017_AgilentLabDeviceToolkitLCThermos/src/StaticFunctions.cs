@@ -26,7 +26,7 @@ namespace Agilent.LabDeviceToolkit.LC.Thermostat
         public static void SetAndShowValue(DataResultValue dataResultValue, string value, string valueLocalized) // when want to set both the regular and localized values
         {
             // set the value
-            dataResultValue.TestXmlItem.NAMEDVALUE_VALUE = valueLocalized;
+            dataResultValue.TestXmlItem.NAMEDVALUE_VALUE = value;
             dataResultValue.TestXmlItem.NAMEDVALUE_VALUE_LOCALIZED = valueLocalized;
             dataResultValue.TestXmlItem.COMPLETETOSHOW = true;
             // ShownToUserIfAppropriate may call Show() itself, so for an always-shown item Show()
