@@ -57,9 +57,8 @@ namespace Agilent.LabDeviceToolkit.LC.UniversalTools.ControlScreen
             b.Padding = new Padding(10, b.Padding.Top, 10, b.Padding.Bottom);
             AddControl(b);   
             mButtons.Add(b);
-            // The minimum height follows the layout result, and the minimum width grows by 10 past
-            // the current width on each add.
-            MinimumSize = new Size(Width + 10, CorrectButtonSizeAndPosition());
+            // The minimum height follows the layout result, and the minimum width is kept as it is.
+            MinimumSize = new Size(MinimumSize.Width, CorrectButtonSizeAndPosition());
 
             // Hooked after the first layout, so later size changes of an AutoSize button re-run
             // the layout.
