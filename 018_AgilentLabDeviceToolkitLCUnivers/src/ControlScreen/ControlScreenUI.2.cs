@@ -120,7 +120,7 @@ namespace Agilent.LabDeviceToolkit.LC.UniversalTools.ControlScreen
             // Removing a freshly created delegate works because delegates compare equal by target
             // and method.
             Test.OnEvent -= new EventHandler<ComponentDataEventArgs>(Test_OnEvent);
-            if (mSignalsObservedList.Count > 0)
+            if (mSignalsObservedList != null)
                 Test.OnSignalData -= new EventHandler<ComponentDataEventArgs>(Test_OnSignalData);
             SaveDataToResultFile();
         }
@@ -156,7 +156,8 @@ namespace Agilent.LabDeviceToolkit.LC.UniversalTools.ControlScreen
                 lock (mSignalsObservedList)
                 {
                     List<SignalParameter> act;
-                    mSignalsObservedList.TryGetValue(SignalData.ModuleUniqueIdentifier, out act);
+                    if (!mSignalsObservedList.TryGetValue(SignalData.ModuleUniqueIdentifier, out act))
+                        return;
                     foreach (SignalParameter act1 in act)
                     {
                         // A packet is matched to an observed signal by module type and by SignalID
@@ -168,8 +169,10 @@ namespace Agilent.LabDeviceToolkit.LC.UniversalTools.ControlScreen
                             // goes along with the values handed to AddSignalValues.
                             SignalData.Scale = act1.Scale;
                             act1.AddSignalValues(SignalData);
+                            var signalX = act1.SignalX.ToArray();
+                            var signalY = act1.SignalY.ToArray();
                             // show only the selected signal
-                            cBoxSelectSignal.Invoke((MethodInvoker)(() =>
+                            cBoxSelectSignal.BeginInvoke((MethodInvoker)(() =>
                             {
                                 SignalParameter sig = cBoxSelectSignal.SelectedItem as SignalParameter;
                                 // Every observed signal keeps collecting data, but only the one
@@ -179,7 +182,7 @@ namespace Agilent.LabDeviceToolkit.LC.UniversalTools.ControlScreen
                                 if (act1.Title == sig.Title &&
                                     act1.GetModuleID == sig.GetModuleID)
                                 {
-                                    xyPlot1.SetDataXY(act1.SignalX.ToArray(), act1.SignalY.ToArray());
+                                    xyPlot1.SetDataXY(signalX, signalY);
                                 }
                             }));
                         }
@@ -521,7 +524,7 @@ namespace Agilent.LabDeviceToolkit.LC.UniversalTools.ControlScreen
                 foreach (ListViewItem item in listView4.Items)
                 {
                     rowItems.Clear();
-                    rowItems.AddRange(new string[] { /*0*/item.SubItems[2].Text, /*1*/item.SubItems[1].Text, /*2*/item.SubItems[0].Text });
+                    rowItems.AddRange(new string[] { /*0*/item.SubItems[0].Text, /*1*/item.SubItems[1].Text, /*2*/item.SubItems[2].Text });
                     myResult.TABLES["Command history"].AddRow(rowItems);
                 }
             }
@@ -926,11 +929,11 @@ namespace Agilent.LabDeviceToolkit.LC.UniversalTools.ControlScreen
         /// </summary>
         private void StopMonitoring()
         {
-            // The timer is stopped and channels are closed only when at least one module was
+            // The timer is always stopped. Channels are closed only when at least one module was
             // observed.
+            mActualTimer.Stop();
             if (mActualsObservedList.Count > 0)
             {
-                mActualTimer.Stop();
                 Test.OnActual -= new EventHandler<ComponentDataEventArgs>(Test_OnActual);
 
                 foreach (LC1100Module module1 in Instrument.Modules)
@@ -980,9 +983,8 @@ namespace Agilent.LabDeviceToolkit.LC.UniversalTools.ControlScreen
                                 List<SignalParameter> usedSignals = mSignalsObservedList[ModuleUnderTest.ModuleUniqueIdentifier];
                                 foreach (SignalParameter usedSig in usedSignals)
                                 {
-                                    // Matching is by substring of the title, so an observed
-                                    // "Signal 12" also hides a configured "Signal 1".
-                                    if (usedSig.Title.Contains(sig.Title))
+                                    // Matching is by the exact title.
+                                    if (usedSig.Title == sig.Title)
                                     {
                                         bAdd = false;
                                         break;
@@ -1117,10 +1119,13 @@ namespace Agilent.LabDeviceToolkit.LC.UniversalTools.ControlScreen
             // one fails. The observed list changes only when all of them succeeded.
             if (ret)
             {
-                if (addSignals == true)
-                    mSignalsObservedList.Add(ModuleUnderTest.ModuleUniqueIdentifier, sigList);
-                else
-                    observed.Add(sig);
+                lock (mSignalsObservedList)
+                {
+                    if (addSignals == true)
+                        mSignalsObservedList.Add(ModuleUnderTest.ModuleUniqueIdentifier, sigList);
+                    else
+                        observed.Add(sig);
+                }
             }
             return ret;
         }
@@ -1252,6 +1257,11 @@ namespace Agilent.LabDeviceToolkit.LC.UniversalTools.ControlScreen
             foreach (NumEditHelper myHelper in mEditHelpers)
             {
                 myHelper.RemoveNumEditHelper();
+            }
+            mEditHelpers.Clear();
+            foreach (Control c in gp.Controls.Cast<Control>().ToList())
+            {
+                c.Dispose();
             }
             gp.Controls.Clear();
         }

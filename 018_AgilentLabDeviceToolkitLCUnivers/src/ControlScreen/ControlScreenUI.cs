@@ -220,7 +220,8 @@ namespace Agilent.LabDeviceToolkit.LC.UniversalTools.ControlScreen
                 // the list here do not overlap.
                 lock (mSignalsObservedList)
                 {
-                    mSignalsObservedList.TryGetValue(dat.ModuleUniqueIdentifier, out temList);
+                    if (!mSignalsObservedList.TryGetValue(dat.ModuleUniqueIdentifier, out temList))
+                        return;
                     foreach (SignalParameter act in temList)
                     {
                         if (act.IsValidForModule(dat.ModuleType))
