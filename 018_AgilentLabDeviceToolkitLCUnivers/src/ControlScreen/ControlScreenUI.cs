@@ -181,9 +181,13 @@ namespace Agilent.LabDeviceToolkit.LC.UniversalTools.ControlScreen
             StopMonitoring();
             Test.OnEvent -= Test_OnEvent;
 
-            if (mSignalsObservedList.Count > 0)
+            if (mSignalsObservedList != null)
             {
                 Test.OnSignalData -= Test_OnSignalData;
+                foreach (string moduleId in mSignalsObservedList.Keys)
+                {
+                    CloseSignalChannel(moduleId);
+                }
             }
             SaveDataToResultFile();
         }
@@ -234,17 +238,20 @@ namespace Agilent.LabDeviceToolkit.LC.UniversalTools.ControlScreen
                                 // AddSignalValues sees the signal's configured scale.
                                 dat.Scale = act.Scale;
                                 act.AddSignalValues(dat);
-                                // Invoke runs the plot update on the thread that owns the combo
-                                // box and waits for it, while this handler still holds the lock.
-                                cBoxSelectSignal.Invoke((MethodInvoker)delegate
+                                // The points are copied under the lock. BeginInvoke queues the plot
+                                // update on the thread that owns the combo box without waiting for it.
+                                SignalParameter plotSig = act;
+                                var sigX = act.SignalX.ToArray();
+                                var sigY = act.SignalY.ToArray();
+                                cBoxSelectSignal.BeginInvoke((MethodInvoker)delegate
                                                         {
                                                             SignalParameter selSignal = cBoxSelectSignal.SelectedItem as SignalParameter;
                                                             // Only the signal currently chosen in the Select
                                                             // signal box is redrawn. Data for the other observed
                                                             // signals is still stored for the result file.
-                                                            if (act.Title == selSignal.Title && act.GetModuleID == selSignal.GetModuleID)
+                                                            if (selSignal != null && plotSig.Title == selSignal.Title && plotSig.GetModuleID == selSignal.GetModuleID)
                                                             {
-                                                                xyPlot1.SetDataXY(act.SignalX.ToArray(), act.SignalY.ToArray());
+                                                                xyPlot1.SetDataXY(sigX, sigY);
                                                             }
                                                         }
                                     );
@@ -423,11 +430,24 @@ namespace Agilent.LabDeviceToolkit.LC.UniversalTools.ControlScreen
                         }
                         xyPlot1.ClearData();
                     }
+                    if (temList.Count == 0)
+                        CloseSignalChannel(selSignal.GetModuleID);
                 }
 
                 // Refilled so the removed signal is offered again when it belongs to the selected
                 // module.
                 FillAvailableSignalsComboBox();
+            }
+        }
+
+        private void CloseSignalChannel(string moduleId)
+        {
+            foreach (LC1100Module mod in Instrument.Modules)
+            {
+                if (mod.ModuleUniqueIdentifier == moduleId)
+                {
+                    Instrument.CloseChannel(mod, mod.HasCU("RDSIGMON") ? "RDSIGMON" : "RD");
+                }
             }
         }
 
@@ -449,7 +469,8 @@ namespace Agilent.LabDeviceToolkit.LC.UniversalTools.ControlScreen
         {
             xyPlot1.ClearData();
             SignalParameter sP = cBoxSelectSignal.SelectedItem as SignalParameter;
-            xyGraph1.YAxisCaption = sP.Title;
+            if (sP != null)
+                xyGraph1.YAxisCaption = sP.Title;
         }
 
         private void cBoxSelectSignal_MouseHover(object sender, EventArgs e)
@@ -538,7 +559,7 @@ namespace Agilent.LabDeviceToolkit.LC.UniversalTools.ControlScreen
                 {
                     // Reply | Module | Time
                     row.Clear();
-                    row.AddRange(new string[] { item.SubItems[2].Text, item.SubItems[1].Text, item.SubItems[0].Text });
+                    row.AddRange(new string[] { item.SubItems[0].Text, item.SubItems[1].Text, item.SubItems[2].Text });
                     myResult.TABLES["Command history"].AddRow(row);
                 }
             }
@@ -875,9 +896,9 @@ namespace Agilent.LabDeviceToolkit.LC.UniversalTools.ControlScreen
 
         private void StopMonitoring()
         {
+            mActualTimer.Stop();
             if (mActualsObservedList.Count > 0)
             {
-                mActualTimer.Stop();
                 Test.OnActual -= Test_OnActual;
 
                 // Close MO channel if no module is using it
@@ -995,7 +1016,7 @@ namespace Agilent.LabDeviceToolkit.LC.UniversalTools.ControlScreen
                 {
                     // The channel is opened only for the first signal of a module. Later signals
                     // reuse it and only resend the full position list.
-                    Ok = (Instrument.OpenChannel(ModuleUnderTest, "RDSIGMON"));
+                    Ok &= (Instrument.OpenChannel(ModuleUnderTest, "RDSIGMON"));
                 }
                 foreach (SignalParameter sPa in sigSelected)
                 {
@@ -1050,10 +1071,13 @@ namespace Agilent.LabDeviceToolkit.LC.UniversalTools.ControlScreen
             // module's monitored set as it was, and the caller shows a message.
             if (Ok)
             {
-                if (newSignalsList)
-                    mSignalsObservedList.Add(ModuleUnderTest.ModuleUniqueIdentifier, sigSelected);
-                else
-                    temList.Add(sig);
+                lock (mSignalsObservedList)
+                {
+                    if (newSignalsList)
+                        mSignalsObservedList.Add(ModuleUnderTest.ModuleUniqueIdentifier, sigSelected);
+                    else
+                        temList.Add(sig);
+                }
             }
             return Ok;
         }
@@ -1167,7 +1191,12 @@ namespace Agilent.LabDeviceToolkit.LC.UniversalTools.ControlScreen
             {
                 helper.RemoveNumEditHelper();
             }
+            mEditHelpers.Clear();
             // Clear all controls
+            while (gp.Controls.Count > 0)
+            {
+                gp.Controls[0].Dispose();
+            }
             gp.Controls.Clear();
         }
 
