@@ -24,7 +24,7 @@ namespace Agilent.LabDeviceToolkit.LC.UniversalTools
             this.mMin = min;
             this.mFormatStr = formatStr;
             this.Value = value;
-            mTbx.Text = value.ToString();
+            mTbx.Text = Value.ToString(mFormatStr);
             mTbx.Validating+=new System.ComponentModel.CancelEventHandler(Validating);
             // Negative padding draws the error icon over the right edge of the text box instead of
             // beside it.
@@ -50,7 +50,7 @@ namespace Agilent.LabDeviceToolkit.LC.UniversalTools
                 if (temp >= mMin && temp <= mMax)
                 {
                     Value = temp;
-                    mTbx.Text = Value.ToString();
+                    mTbx.Text = Value.ToString(mFormatStr);
                     return;
                 }
             }
@@ -533,7 +533,7 @@ namespace Agilent.LabDeviceToolkit.LC.UniversalTools
             }
             // Only the ERR buffer gets error descriptions. The second and third fields of the line
             // are passed to the error table lookup.
-            if (NameShort.Equals("ERR") && Instrument != null)
+            if (NameShort.Equals("ERR") && Instrument != null && LongSplit.Length > 2)
             {
                 String errInfo = Instrument.LookupDescriptionEnglish(IxteVexDevDrv.LookupTypes.Events, LongSplit[1], LongSplit[2]);
                 if (!String.IsNullOrEmpty(errInfo))
