@@ -145,6 +145,13 @@ namespace Agilent.LabDeviceToolkit.LC.UniversalTools
             catch (Exception ex)
             {
                 mTest.Tracer.WriteLine(TraceLevel.Error, ex.ToString());
+                if (this.InvokeRequired)
+                {
+                    this.Invoke(new MethodInvoker(() =>
+                    {
+                        txtBuffers.Text = ex.Message;
+                    }));
+                }
             }
             finally
             {
@@ -179,16 +186,19 @@ namespace Agilent.LabDeviceToolkit.LC.UniversalTools
                 if (saveFileDialog1.ShowDialog() == DialogResult.OK)
                 {
                     // Replaces an existing file of the same name.
-                    StreamWriter stream = new StreamWriter(saveFileDialog1.FileName);
-                    stream.Write(txtBuffers.Text);
-                    stream.Flush();
-                    stream.Close();
+                    using (StreamWriter stream = new StreamWriter(saveFileDialog1.FileName))
+                    {
+                        stream.Write(txtBuffers.Text);
+                        stream.Flush();
+                        stream.Close();
+                    }
                     mTest.ShowMessageBox(Strings.DiagBufferWriteSuccess + " " + saveFileDialog1.FileName, UIMessageDialog.Icons.Information, UIMessageDialog.Buttons.OK);
                 }
             }
             catch (Exception ex)
             {
                 mTest.Tracer.WriteLine(TraceLevel.Error, ex.ToString());
+                MessageBox.Show(ex.Message, mTest.Name, MessageBoxButtons.OK, MessageBoxIcon.Error);
             }
             finally
             {
