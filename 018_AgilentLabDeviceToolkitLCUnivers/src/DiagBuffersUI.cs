@@ -107,6 +107,7 @@ namespace Agilent.LabDeviceToolkit.LC.UniversalTools
                 Cursor.Current = Cursors.WaitCursor;
 
                 txtBuffers.Clear();
+                this.btnWriteToFile.Enabled = false;
 
                 progressBar1.Value = 0;
                              
@@ -179,10 +180,12 @@ namespace Agilent.LabDeviceToolkit.LC.UniversalTools
                 {
                     // Overwrites an existing file. The text saved is what is shown, so it follows
                     // the checkbox at save time.
-                    StreamWriter streamWriter = new StreamWriter(saveFileDialog.FileName);
-                    streamWriter.Write(txtBuffers.Text);
-                    streamWriter.Flush();
-                    streamWriter.Close();
+                    using (StreamWriter streamWriter = new StreamWriter(saveFileDialog.FileName))
+                    {
+                        streamWriter.Write(txtBuffers.Text);
+                        streamWriter.Flush();
+                        streamWriter.Close();
+                    }
 
                     this.mTest.ShowMessageBox(Strings.DiagBufferWriteSuccess + " " + saveFileDialog.FileName,
                                 Agilent.LabDeviceToolkit.Windows.Forms.UIMessageDialog.Icons.NoticeIcon, Agilent.LabDeviceToolkit.Windows.Forms.UIMessageDialog.Buttons.Ok); 
