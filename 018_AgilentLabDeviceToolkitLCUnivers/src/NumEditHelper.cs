@@ -38,7 +38,7 @@ namespace Agilent.LabDeviceToolkit.LC.UniversalTools
 			mFormatStr = formatStr;
 			
 			Value = value;
-			mTbx.Text = value.ToString();
+			mTbx.Text = value.ToString(mFormatStr);
 			mTbx.Validating += new System.ComponentModel.CancelEventHandler(Validating);
 			// A negative padding of one icon width draws the error icon inside the box's right
 			// edge.
@@ -74,7 +74,7 @@ namespace Agilent.LabDeviceToolkit.LC.UniversalTools
 				if (d >= mMin && d <= mMax)
 				{
 					Value = d;
-					mTbx.Text = Value.ToString();
+					mTbx.Text = Value.ToString(mFormatStr);
 					return;
 				}
 			}
