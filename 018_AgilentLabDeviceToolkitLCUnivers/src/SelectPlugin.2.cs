@@ -68,13 +68,14 @@ namespace Agilent.LabDeviceToolkit.LC.UniversalTools
 			return false;
 		}
 		/// <summary>
-		/// This returns the first entry for the module in list order, or an empty string when there
+		/// This returns the last entry for the module in list order, or an empty string when there
 		/// is none.
 		/// </summary>
 		public string GetLastResultName(string moduleID)
 		{
-			foreach (TestResult result in Results)
+			for (int i = Results.Count - 1; i >= 0; i--)
 			{
+				TestResult result = Results[i];
 				if (result.ModuleID == moduleID)
 					return result.Result;
 			}

@@ -104,6 +104,29 @@ namespace InstrDiag.Tests.UniversalTools
         }
 
         [Fact]
+        public void SelectorShowsTheLatestResultOfATestRunAgainOnTheModule()
+        {
+            TESTSET testSet = ShippedTestSet();
+            string shown = null;
+
+            Open(testSet, 2, "SelectPluginUI", (form, ui) =>
+            {
+                // module information failed on the pump earlier; the operator runs it again
+                testSet.Tests[5].RESULTS = new[] { new RESULT { TESTSTATUS = TESTSTATUS.Failed, CONFIGURATION_UNDER_TEST = PumpId } };
+                ListView tests = AllControls(ui).OfType<ListView>().Single();
+                Select(ui, PumpId);
+                tests.Items[0].Selected = true;
+                AllControls(ui).OfType<Button>().First(b => b.Text != "?").PerformClick();
+                TestSetRunTests.WaitFor(() => testSet.Tests[5].RESULTS.Length == 2 && testSet.Tests[5].RESULTS[1]?.TESTSTATUS == TESTSTATUS.Passed, 60);
+                // back on the selector, which lists the test again with its last result
+                TestSetRunTests.WaitFor(() => { Select(ui, PumpId); return tests.Items.Count == 1 && tests.Items[0].SubItems[2].Text != ""; }, 30);
+                shown = tests.Items[0].SubItems[2].Text;
+            });
+
+            Assert.Equal("Passed", shown);
+        }
+
+        [Fact]
         public void ModuleInformationReadsTheModulesRevisionAndOptions()
         {
             StandIn.Module<PumpModule>().Firmware = "A.06.50";
