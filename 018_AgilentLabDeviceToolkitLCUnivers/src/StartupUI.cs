@@ -161,9 +161,9 @@ namespace Agilent.LabDeviceToolkit.LC.UniversalTools
             }
             lblCaption.Visible = true;
             lblCaption.Text = Action.Caption;
-            // The caption label always carries the caption, whatever Action.Enabled says. Its
-            // double-click is gated only by the label's Enabled state.
-            lblCaption.Tag = Action.Caption;
+            // The caption label carries the caption only for an enabled action; otherwise an
+            // empty string, so its double-click stops at the length check in Action_Click.
+            lblCaption.Tag = Action.Enabled ? Action.Caption : "";
             pnlAction.Visible = true;
             lblText.Visible = true;
             lblText.Text = Action.Text;
