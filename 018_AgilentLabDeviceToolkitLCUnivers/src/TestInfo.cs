@@ -72,9 +72,10 @@ namespace Agilent.LabDeviceToolkit.LC.UniversalTools
         public string GetLastResultName(string moduleID)
         {
             // return the result of the test if it exists.
-            foreach (TestResult result in Results)
+            for (int i = Results.Count - 1; i >= 0; i--)
             {
-                // Scans from the start of the list, so the first entry recorded for the module is
+                TestResult result = Results[i];
+                // Scans from the end of the list, so the latest entry recorded for the module is
                 // returned. An empty string is returned when none match.
                 if (result.ModuleID == moduleID)
                 {
