@@ -140,6 +140,10 @@ namespace Agilent.LabDeviceToolkit.IO
                             // playback thread never divides by zero.
                             this.mnPlaybackSpeed = Math.Max(1,Math.Min(this.mnPlaybackSpeed, 10000));
                         }
+                        else
+                        {
+                            this.mnPlaybackSpeed = 100;
+                        }
                     }
                     else if (pair.StartsWith("NoSync"))
                     {
@@ -244,7 +248,10 @@ namespace Agilent.LabDeviceToolkit.IO
                 InternSetState(ConnectionState.DisconnectPending);
                 // Resetting drops the item list and creates new sync events, so any replay thread
                 // still blocked on the old event stays blocked.
-                ResetPlayer();
+                lock (mPlayback)
+                {
+                    ResetPlayer();
+                }
                 InternSetState(ConnectionState.Disconnected);
             }
             catch (Exception e)
@@ -362,9 +369,9 @@ namespace Agilent.LabDeviceToolkit.IO
 
                                 if (IsSlave)
                                 {
-                                    // The substring starts four characters later than the other
-                                    // channels of the same line.
-                                    OpenChannelIntern(item.PayloadASCII.Substring(8 + 4, 17), "CS_IO");
+                                    // The substring is the same as for the other channels of the
+                                    // same line.
+                                    OpenChannelIntern(item.PayloadASCII.Substring(8, 17), "CS_IO");
                                 }
                                 else
                                 {
@@ -433,7 +440,16 @@ namespace Agilent.LabDeviceToolkit.IO
             mPlaybackIdx = mnConnectedIdx; // contains information about connection-event
             for (; mPlaybackIdx < mPlayback.Count; mPlaybackIdx++)
             {
-                LicopPlaybackItem item = mPlayback[mPlaybackIdx];
+                LicopPlaybackItem item;
+                lock (mPlayback)
+                {
+                    // A disconnect or a newer connect ends this replay thread.
+                    if ((mPlaybackDataThread != Thread.CurrentThread) || (mPlaybackIdx >= mPlayback.Count))
+                    {
+                        return;
+                    }
+                    item = mPlayback[mPlaybackIdx];
+                }
                 // An item waiting for a trigger blocks until a matching read arrives; the time
                 // shift is then re-anchored so later items are timed from that moment.
                 if (mbSynchronize && item.WaitForTrigger && !item.TriggerReceived)
@@ -480,7 +496,14 @@ namespace Agilent.LabDeviceToolkit.IO
                         Thread.Sleep(Wait);
                     }
 
-                    PostData(item.ModuleID + ":" + item.ChannelID, item.PayloadBytes);
+                    lock (mPlayback)
+                    {
+                        if (mPlaybackDataThread != Thread.CurrentThread)
+                        {
+                            return;
+                        }
+                        PostData(item.ModuleID + ":" + item.ChannelID, item.PayloadBytes);
+                    }
                 }
 
             }
@@ -500,19 +523,22 @@ namespace Agilent.LabDeviceToolkit.IO
             TraceData("HandleReadSync searching for READ '" + data + "' in >" + mPlayback.Count + "< PlayBackItems");
 
             // search for item that is waiting for access trigger
-            foreach (LicopPlaybackItem item in mPlayback)
+            lock (mPlayback)
             {
-                // Only the first pending trigger item for this channel is released, whatever the
-                // written data.
-                if (item.WaitForTrigger && !item.TriggerReceived && (item.IsMatch(channel)))
+                foreach (LicopPlaybackItem item in mPlayback)
                 {
+                    // Only the first pending trigger item for this channel is released, whatever the
+                    // written data.
+                    if (item.WaitForTrigger && !item.TriggerReceived && (item.IsMatch(channel)))
+                    {
 
-                    // this is the item that waits for the access trigger
-                    TraceData("HandleReadSync-SetEvent @ " + item.ModuleID + "|'" + data + "' " + item.Data);
-                    item.TriggerReceived = true;
-                    mWaitPlaybackSync.Set();
+                        // this is the item that waits for the access trigger
+                        TraceData("HandleReadSync-SetEvent @ " + item.ModuleID + "|'" + data + "' " + item.Data);
+                        item.TriggerReceived = true;
+                        mWaitPlaybackSync.Set();
 
-                    return item;
+                        return item;
+                    }
                 }
             }
 
@@ -525,7 +551,11 @@ namespace Agilent.LabDeviceToolkit.IO
             TraceData("HandleWrite searching for SENT '" + data + "' in >" + mPlayback.Count + "< PlayBackItems");
 
             // Recorded send items are consumed in file order; each one matches only once.
-            LicopPlaybackItem result = mPlayback.Find(item => item.Send && item.IsMatch(channel) && item.Data.Contains(data) && !item.TriggerReceived);
+            LicopPlaybackItem result;
+            lock (mPlayback)
+            {
+                result = mPlayback.Find(item => item.Send && item.IsMatch(channel) && item.Data.Contains(data) && !item.TriggerReceived);
+            }
 
             if (result != null)
             {
