@@ -47,6 +47,10 @@ namespace Agilent.LabDeviceToolkit.IO
         /// </summary>
         void IDisposable.Dispose()
         {
+            lock (mQueryNewEventsThreadStopLock)
+            {
+                mQueryNewEventsThreadStop = true;
+            }
             if (mConnector != null)
             {
                 mConnector.Disconnect();
@@ -102,11 +106,14 @@ namespace Agilent.LabDeviceToolkit.IO
             if (mConnector != null)
             {
                 //Start a thread to query new events
+                bool bStartThread;
                 lock (mQueryNewEventsThreadStopLock)
                 {
                     mQueryNewEventsThreadStop = false;
+                    bStartThread = (mQueryNewEventsThread == null) || (mQueryNewEventsThreadIsAlive == false);
+                    mQueryNewEventsThreadIsAlive = true;
                 }
-                if ((mQueryNewEventsThread == null) || (mQueryNewEventsThreadIsAlive == false))
+                if (bStartThread)
                 {
                     mQueryNewEventsThread = new Thread(new ParameterizedThreadStart(this.QueryNewEventsThread));
                     mQueryNewEventsThread.CurrentUICulture = Thread.CurrentThread.CurrentUICulture;
@@ -365,9 +372,18 @@ namespace Agilent.LabDeviceToolkit.IO
 
                 Thread.Sleep(200);
 
-                if (mConnector != null)
+                IConnectLICOPRemote connector = mConnector;
+                if (connector != null)
                 {
-                    List<RemoteEventArgs> qEvents = mConnector.QueryNewEvents();
+                    List<RemoteEventArgs> qEvents;
+                    try
+                    {
+                        qEvents = connector.QueryNewEvents();
+                    }
+                    catch (Exception)
+                    {
+                        continue;
+                    }
                     if (qEvents.Count > 0)
                     {
                         WaitLatencyTime();  //simulate communication latency
@@ -425,6 +441,10 @@ namespace Agilent.LabDeviceToolkit.IO
             if (!bIsChannelRegistered)
             {
                 ChannelServices.RegisterChannel(httpCh, false);
+            }
+            else
+            {
+                httpCh.StopListening(null);
             }
 
             string strUrl = "http://" + strRemotehost + ":65101/" + "theRemoteLICOPHostEndPoint";
