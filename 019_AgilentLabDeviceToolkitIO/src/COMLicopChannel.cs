@@ -50,6 +50,11 @@ namespace Agilent.LabDeviceToolkit.IO
 
 				// Simply forward to LICOP channel instance
 				mChannel = licopModule.FindChannel(strChannelName);
+
+				if (mChannel != null && mbUseEvents)
+				{
+					mChannel.OnData += mChannel_OnData;
+				}
 			}
 		}
 
