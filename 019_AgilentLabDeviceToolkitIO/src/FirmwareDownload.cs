@@ -44,9 +44,9 @@ namespace Agilent.LabDeviceToolkit.IO
 
       public void Dispose()
       {
-         // AbortDownload calls FirmwareDownloadTaskRemove, which changes this dictionary during
-         // enumeration.
-         foreach (FirmwareDownloadTask firmwareDownloadTask in mFirmwareDownloadTasks.Values) { firmwareDownloadTask.AbortDownload(); }
+         // AbortDownload calls FirmwareDownloadTaskRemove, which changes this dictionary, so a
+         // copy of the tasks is enumerated.
+         foreach (FirmwareDownloadTask firmwareDownloadTask in new List<FirmwareDownloadTask>(mFirmwareDownloadTasks.Values)) { firmwareDownloadTask.AbortDownload(); }
          mFirmwareDownloadTasks.Clear();
       }
 

@@ -241,7 +241,7 @@ namespace Agilent.Licop.FWUpdate
         /// </summary>
         public void Dispose()
         {
-            foreach (var obj in firmwareDownloadTasks.Values)
+            foreach (var obj in new List<FirmwareDownloadTask>(firmwareDownloadTasks.Values))
             {
                 obj.AbortDownload();
                 // Unsubscribed so aborted tasks raise no further Progress events.
