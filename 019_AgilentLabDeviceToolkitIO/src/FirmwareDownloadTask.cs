@@ -20,6 +20,7 @@ namespace Agilent.LabDeviceToolkit.IO
         private Thread mDownloadFileThread;
         private Thread mDownloadMonitorThread;
         private bool mbAllBytesWritten;
+        private volatile bool mbWriteStopped;
         private ManualResetEvent mDownloadFileDone;
 
         public FirmwareDownloadTask(FirmwareDownload firmwareDownload, IxteVexDevDrv LCDevDrv, LC1100Module LCModule, string strFirmwareFile)
@@ -71,6 +72,7 @@ namespace Agilent.LabDeviceToolkit.IO
                     if (false == string.IsNullOrEmpty(mLDChannelID))
                     {
                         mbAllBytesWritten = false;
+                        mbWriteStopped = false;
                         mDownloadFileDone = new ManualResetEvent(false);
 
                         // The monitor starts first so state polling is already running while data
@@ -130,7 +132,7 @@ namespace Agilent.LabDeviceToolkit.IO
                         else
                         {
                             SendEvent(LCDownloadEventData.LCDownloadState.Error, Strings.SendFailed, 0);
-                            break;
+                            return;
                         }
 
                         // Progress is reported only when the whole-number percentage rises, so
@@ -152,7 +154,7 @@ namespace Agilent.LabDeviceToolkit.IO
                 catch (InstrumentInvalidException) { SendEvent(LCDownloadEventData.LCDownloadState.Error, Strings.ConnectionLost, 0); }
                 catch (Exception ev) { SendEvent(LCDownloadEventData.LCDownloadState.Error, ev.Message, 0); }
             }
-            finally { mLCDevDrv.mConnectionLICOP.CloseChannel(mLCModule.ModuleUniqueIdentifier, "LD"); }
+            finally { mbWriteStopped = true; mLCDevDrv.mConnectionLICOP.CloseChannel(mLCModule.ModuleUniqueIdentifier, "LD"); }
         }
 
         private void DownloadMonitorThread()
@@ -170,6 +172,7 @@ namespace Agilent.LabDeviceToolkit.IO
                         // Any state other than erasing, programming, verifying or done counts as
                         // failure, including Unknown and Error.
                         bFail = ((LCDownloadEventData.DownloadState != LCDownloadEventData.LCDownloadState.ErasingFlash) && (LCDownloadEventData.DownloadState != LCDownloadEventData.LCDownloadState.Programming) && (LCDownloadEventData.DownloadState != LCDownloadEventData.LCDownloadState.Verifying) && (LCDownloadEventData.DownloadState != LCDownloadEventData.LCDownloadState.Done));
+                        if ((true == mbWriteStopped) && (false == mbAllBytesWritten)) { bFail = true; }
                         // On failure the writer is aborted so it stops sending and closes the
                         // channel.
                         if (true == bFail) { if (null != mDownloadFileThread && true == mDownloadFileThread.IsAlive) { mDownloadFileThread.Abort(); } }
@@ -188,6 +191,7 @@ namespace Agilent.LabDeviceToolkit.IO
             {
                 // FinishedProcedure is always sent last, on success, failure or abort, with the
                 // file name as its message.
+                mDownloadFileDone.Set();
                 SendEvent(LCDownloadEventData.LCDownloadState.FinishedProcedure, mstrFirmwareFile, 0);
                 mFirmwareDownload.FirmwareDownloadTaskRemove(mLCModule);
             }
