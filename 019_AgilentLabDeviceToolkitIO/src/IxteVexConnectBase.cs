@@ -219,7 +219,10 @@ namespace Agilent.LabDeviceToolkit.IO
          }
          catch (Exception) { }
 
-         mReceivedDataModuleIDsNotReadyToUse.Clear();
+         lock (receivedDataCacheLock)
+         {
+            mReceivedDataModuleIDsNotReadyToUse.Clear();
+         }
 
          // Channels are only dropped from the map here. They are not closed and their handlers are
          // not detached.
@@ -1118,6 +1121,10 @@ namespace Agilent.LabDeviceToolkit.IO
                      case "UP":
                         newChannel = new LicopUPChannel(lcChannel, nCUNo);
                         break;
+                     default:
+                        IxteVexDevDrv.mTracer.WriteError("OpenChannelInternEx(): no '" + strChannelID + "' channel available at '"
+                            + mstrConnectString + "'.");
+                        return null;
                   }
 
                   TraceData("IxteVexConnectBase.mChannels.Add(" + strChannelID + ")");

@@ -117,6 +117,27 @@ namespace InstrDiag.Tests.LicopIO
         }
 
         [Fact]
+        public void AbortedWaitGivesNoEventOfAnEarlierWait()
+        {
+            Connect();
+            LC1100Module sampler = Module("G1329B");
+            Assert.NotNull(Driver.SendAndWaitForEvent(sampler, "INIT", 5000, false, "600").AdditionalLabDeviceData);
+            var wait = System.Threading.Tasks.Task.Run(() => Driver.WaitForEvent(sampler, 5000, false, "601"));
+            System.Threading.Thread.Sleep(500);
+            Driver.WaitForEventAbort();
+            Assert.Null(wait.Result);
+        }
+
+        [Fact]
+        public void UnknownChannelNameOpensNothing()
+        {
+            Connect();
+            LC1100Module pump = Module("G1311C");
+            Assert.False(Driver.OpenChannel(pump, "CM"));
+            Assert.Null(Driver.SendAndWaitForEvent(pump, "FLOW 1", 300, false, "601").AdditionalLabDeviceData);
+        }
+
+        [Fact]
         public void ChannelsOpenSeveralInstancesAndClose()
         {
             Connect();
