@@ -117,6 +117,12 @@ namespace Agilent.LabDeviceToolkit.IO
 
 				if (value != null) // Connected
 				{
+					if (mConnection != null)
+					{
+						mConnection.StateChanged -= new EventHandler<Connection.ConnectStateEventArgs>(mConnection_StateChanged);
+						mConnection.DataReceived -= new EventHandler<Connection.ConnectEventArgs>(mConnection_DataReceived);
+						mConnection.DataSent -= new EventHandler<Connection.ConnectEventArgs>(mConnection_DataSent);
+					}
 					mConnection = value;
 					mConnection.StateChanged += new EventHandler<Connection.ConnectStateEventArgs>(mConnection_StateChanged);
 					mConnection.DataReceived += new EventHandler<Connection.ConnectEventArgs>(mConnection_DataReceived);
@@ -356,8 +362,8 @@ namespace Agilent.LabDeviceToolkit.IO
 		public void WaitForEventAbort()
 		{
 			CheckStatusValid();
-			// This releases a synchronous wait early. The reply then comes back with whatever
-			// event was last stored as a match.
+			// This releases a synchronous wait early. The reply then comes back with the event
+			// matched during this wait, if any.
 			mWaitForLCEventSync.Set();
 		}
 
@@ -735,7 +741,11 @@ namespace Agilent.LabDeviceToolkit.IO
 				{
 					// Cached not-ready blocks from change events are preferred over a device
 					// query. Parse errors fall back to the query.
-					bool hasCachedState = GetCachedNotReadyState(Module, cultureInfo, out NotReadies);
+					bool hasCachedState;
+					lock (mEventList)
+					{
+						hasCachedState = GetCachedNotReadyState(Module, cultureInfo, out NotReadies);
+					}
 					if (hasCachedState)
 						return NotReadies;
 				}
@@ -1055,23 +1065,26 @@ namespace Agilent.LabDeviceToolkit.IO
 
 		public int ReceivedDataCacheRegister()
 		{
-			int userId = mNextReceivedDataToken;
-			// Registration does not take the cache lock, so registering while data arrives can
-			// race with the receive handler.
-			mPollReceivedDataCaches.Add(userId, new List<LCBaseData>());
-			// This is a provisional next token. It is the count of registered caches, which is
-			// correct only when the keys 0..n-1 have no holes. The loop below replaces it with the
-			// lowest free key if one exists.
-			mNextReceivedDataToken = mPollReceivedDataCaches.Count; //initial value only as counter may contain holes!
-			for (int i = 0; i < mPollReceivedDataCaches.Count; i++)
+			lock (mPollReceivedDataCacheLock)
 			{
-				if (!mPollReceivedDataCaches.ContainsKey(i))
+				int userId = mNextReceivedDataToken;
+				// Registration takes the cache lock, so it does not race with the receive
+				// handler.
+				mPollReceivedDataCaches.Add(userId, new List<LCBaseData>());
+				// This is a provisional next token. It is the count of registered caches, which is
+				// correct only when the keys 0..n-1 have no holes. The loop below replaces it with the
+				// lowest free key if one exists.
+				mNextReceivedDataToken = mPollReceivedDataCaches.Count; //initial value only as counter may contain holes!
+				for (int i = 0; i < mPollReceivedDataCaches.Count; i++)
 				{
-					mNextReceivedDataToken = i;
-					break;
+					if (!mPollReceivedDataCaches.ContainsKey(i))
+					{
+						mNextReceivedDataToken = i;
+						break;
+					}
 				}
+				return userId;
 			}
-			return userId;
 		}
 
 		public bool ReceivedDataCacheUnregister(int token)
@@ -1447,6 +1460,7 @@ namespace Agilent.LabDeviceToolkit.IO
 				// keeps a stale Set from an earlier wait or an abort from releasing this wait
 				// early.
 				mWaitForLCEventSync.Reset();
+				mWaitForLCEventLastEvent = null;
 				mWaitForLCEventList = new List<LCEventData>();
 
 				for (int i = 0; i < Events.Length; i++)
@@ -1504,6 +1518,8 @@ namespace Agilent.LabDeviceToolkit.IO
 		{
 			var strChannelID = mConnectionLICOP.GetSendChannelID(Module.ModuleUniqueIdentifier, "");
 			if (string.IsNullOrEmpty(strChannelID)) throw new LCModuleWaitForEventException(Strings.SendAndWaitModuleNotAvailable);
+			TaskCompletionSource<object> completionSource;
+			var registration = default(CancellationTokenRegistration);
 
 			
 			lock (mWaitForLCEventListLock)
@@ -1513,10 +1529,10 @@ namespace Agilent.LabDeviceToolkit.IO
 				// ensures that cancellation completes only this call's task, even if a later call
 				// replaces the field.
 				mTaskCompletionSource = new TaskCompletionSource<object>();
-				var completionSource = mTaskCompletionSource;
+				completionSource = mTaskCompletionSource;
 				// Cancellation faults the awaited task with a TaskCanceledException. The finally
 				// block below still clears the wait list.
-				token.Register(() => completionSource.TrySetCanceled());
+				registration = token.Register(() => completionSource.TrySetCanceled());
 				mWaitForLCEventList = new List<LCEventData>();
 
 				foreach (var @event in Events.Where(e => e.Length > 0))
@@ -1541,12 +1557,13 @@ namespace Agilent.LabDeviceToolkit.IO
 				{
 					// This has no timeout of its own. It ends only on a matching event or on
 					// cancellation through the token.
-					await mTaskCompletionSource.Task;
+					await completionSource.Task;
 					WaitForLCEventReplyData.AdditionalLabDeviceData = mWaitForLCEventLastEvent;
 				}
 			}
 			finally
 			{
+				registration.Dispose();
 				lock (mWaitForLCEventListLock)
 				{
 					mWaitForLCEventList = null;
