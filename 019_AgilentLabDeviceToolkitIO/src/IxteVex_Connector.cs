@@ -39,6 +39,7 @@ namespace Agilent.LabDeviceToolkit.IO
             int nControllerTimeout = 30;
             int nDeviceTimeout = 30;
             int nTracelevel = 3;
+            int nParsed;
 
             // Options are parsed only when the address holds at least one ';'. A plain address
             // such as "host" is used whole as the device. "Device=host;Timeout=10" gives device
@@ -54,11 +55,11 @@ namespace Agilent.LabDeviceToolkit.IO
                         auxAddresses.Add(arg.Substring(10));
                     else if (arg.StartsWith("ConnectTimeout="))
                     {
-                        if (int.TryParse(arg.Substring(15), out nConnectTimeout))
+                        if (int.TryParse(arg.Substring(15), out nParsed))
                         {
                             // Timeouts are in seconds and clamped to 3..600, so 1 becomes 3 and
                             // 1000 becomes 600.
-                            nConnectTimeout = Math.Max(3, Math.Min(nConnectTimeout, 600));
+                            nConnectTimeout = Math.Max(3, Math.Min(nParsed, 600));
                         }
                     }
                     else if (arg.StartsWith("AuxConnectTimeout="))
@@ -70,25 +71,25 @@ namespace Agilent.LabDeviceToolkit.IO
                     }
                     else if (arg.StartsWith("ControllerTimeout="))
                     {
-                        if (int.TryParse(arg.Substring(18), out nControllerTimeout))
+                        if (int.TryParse(arg.Substring(18), out nParsed))
                         {
-                            nControllerTimeout = Math.Max(3, Math.Min(nControllerTimeout, 600));
+                            nControllerTimeout = Math.Max(3, Math.Min(nParsed, 600));
                         }
                     }
                     else if (arg.StartsWith("DeviceTimeout="))
                     {
-                        if (int.TryParse(arg.Substring(14), out nDeviceTimeout))
+                        if (int.TryParse(arg.Substring(14), out nParsed))
                         {
-                            nDeviceTimeout = Math.Max(3, Math.Min(nDeviceTimeout, 600));
+                            nDeviceTimeout = Math.Max(3, Math.Min(nParsed, 600));
                         }
                     }
                     else if (arg.StartsWith("Timeout="))
                     {
                         // Timeout= and DeviceTimeout= set the same value, so whichever comes later
                         // in the string wins.
-                        if (int.TryParse(arg.Substring(8), out nDeviceTimeout))
+                        if (int.TryParse(arg.Substring(8), out nParsed))
                         {
-                            nDeviceTimeout = Math.Max(3, Math.Min(nDeviceTimeout, 600));
+                            nDeviceTimeout = Math.Max(3, Math.Min(nParsed, 600));
                         }
                     }
                     else if (arg.StartsWith("Tracelevel="))

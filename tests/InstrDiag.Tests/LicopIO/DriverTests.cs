@@ -29,6 +29,13 @@ namespace InstrDiag.Tests.LicopIO
         }
 
         [Fact]
+        public void UnreadableTimeoutsInTheAddressKeepTheDefaults()
+        {
+            Connect(new AgilentNETLICOPConnector { Address = "Device=" + Address + ";ConnectTimeout=x;Timeout=x" });
+            Assert.Equal("B.06.42", Module("G1311C").ModuleFWRevision);
+        }
+
+        [Fact]
         public void WrongAddressFailsWithConnectError()
         {
             TcpListener closed = new TcpListener(IPAddress.Loopback, 0);
