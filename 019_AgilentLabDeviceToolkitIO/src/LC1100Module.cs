@@ -790,10 +790,10 @@ namespace Agilent.LabDeviceToolkit.IO
             mstrModuleLabelNameIntegral = devDrv.LookupDescription(
                 IxteVexDevDrv.LookupTypes.ModuleLabelNames, ModuleTypeIntegral, moduleFamily);
 
-            // Options are appended every time this method runs, so calling it twice duplicates the
-            // entries.
+            // Options are rebuilt every time this method runs.
             if (ModuleOptionsContainer != null)
             {
+                ModuleOptionsContainer.Options.Clear();
                 foreach (string strOption in ModuleOptionsContainer.RawOptionsList)
                 {
                     string strOptionID = strOption.Trim();
