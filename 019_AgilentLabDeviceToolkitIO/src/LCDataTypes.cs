@@ -14,6 +14,7 @@ using System.Runtime.Serialization.Formatters.Binary;
 
 namespace Agilent.LabDeviceToolkit.IO
 {
+    [Serializable]
     public abstract class LCUploadControlData : LCLabDeviceData
     {
         /// <summary>
@@ -56,6 +57,7 @@ namespace Agilent.LabDeviceToolkit.IO
         }
     }
 
+    [Serializable]
     public class LCUploadConfigData : LCUploadControlData
     {
         public LCUploadConfigData()
@@ -63,6 +65,7 @@ namespace Agilent.LabDeviceToolkit.IO
         {
         }
     }
+    [Serializable]
     public class LCUploadEndData : LCUploadControlData
     {
         public LCUploadEndData()
@@ -71,6 +74,7 @@ namespace Agilent.LabDeviceToolkit.IO
         }
     }
 
+    [Serializable]
     public class LCUploadData : LCLabDeviceData
     {
         public byte[] ByteData { get; private set; }
@@ -128,6 +132,7 @@ namespace Agilent.LabDeviceToolkit.IO
     /// <summary>
     /// Base class for all Licop driver data structures. Used for multi-threaded tracing of driver functionality.
     /// </summary>
+    [Serializable]
     public class LCBaseData : MarshalByRefObject
     {
         System.DateTime mCreatedData;
@@ -197,8 +202,7 @@ namespace Agilent.LabDeviceToolkit.IO
             {
                 using (MemoryStream memStream = new MemoryStream())
                 {
-                    // XmlSerializer needs a public parameterless constructor, so types without one
-                    // (such as LCDownloadEventData) throw here, and so does trace level 3.
+                    // XmlSerializer needs a parameterless constructor; a private one is enough.
                     XmlSerializer serializer = new XmlSerializer(this.GetType());
                     serializer.Serialize(memStream, this);
                     memStream.Position = 0;
@@ -542,6 +546,7 @@ namespace Agilent.LabDeviceToolkit.IO
     /// <summary>
     /// Defines a LicopProtocol event and optional parameters
     /// </summary>
+    [Serializable]
     public class LCProtocolData : LCBaseData
     {
         /// <summary>
@@ -685,6 +690,7 @@ namespace Agilent.LabDeviceToolkit.IO
     /// <summary>
     /// Base class for all data structures related to the LabDevices.
     /// </summary>
+    [Serializable]
     public class LCLabDeviceData : LCBaseData, IAdditionalLabDeviceData
     {
         int mnModuleID;
@@ -834,6 +840,7 @@ namespace Agilent.LabDeviceToolkit.IO
     /// <summary>
     /// This class is a simply container for data structures that are hold some raw binary data.
     /// </summary>
+    [Serializable]
     public class LCUnparsedBinaryData : LCLabDeviceData
     {
         byte[] mabData;
@@ -898,6 +905,7 @@ namespace Agilent.LabDeviceToolkit.IO
     /// <summary>
     /// This class is a simply container for data structures that are hold some raw textual data.
     /// </summary>
+    [Serializable]
     public class LCUnparsedStringData : LCLabDeviceData
     {
         string mstrData;
@@ -995,11 +1003,16 @@ namespace Agilent.LabDeviceToolkit.IO
     /// This class is a simply container for data structures that are hold progress event
     /// information for a the download of a firmware upgrade.
     /// </summary>
+    [Serializable]
     public class LCDownloadEventData : LCLabDeviceData
     {
         int nProgressPercentValue = 0;
         LCDownloadState downloadState = LCDownloadState.Unknown;
         string strMessage = "";
+
+        private LCDownloadEventData()
+        {
+        }
 
         /// <summary>
         /// Bibop download states, representing single steps in the flash upgrade process on the module.
@@ -1143,6 +1156,7 @@ namespace Agilent.LabDeviceToolkit.IO
     /// <summary>
     /// Contains parsed version of the LicopDriver replies.
     /// </summary>
+    [Serializable]
     public class LCReplyData : LCLabDeviceData
     {
 
