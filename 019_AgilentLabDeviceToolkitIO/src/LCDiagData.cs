@@ -72,9 +72,9 @@ namespace Agilent.LabDeviceToolkit.IO
 			List<string> Items, string strHeaderInfo, long lTimeStart, long lTimeStop,
 			long lXSpace, long lXStart, long lXStartValid)
 		{
-			// Item names are collected once into a comma-joined string; the substring test also
-			// treats a name already contained in a longer one as present.
-			if (mItems.IndexOf(strItem) < 0)
+			// Item names are collected once into a comma-joined string; only a whole matching
+			// name counts as present.
+			if (Array.IndexOf(mItems.Split(new string[] { ", " }, StringSplitOptions.None), strItem) < 0)
 			{
 				if (mItems.Length > 0)
 					mItems += ", ";
