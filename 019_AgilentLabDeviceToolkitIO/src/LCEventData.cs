@@ -1,5 +1,6 @@
 using System.Text;
 using System;
+using System.Globalization;
 
 namespace Agilent.LabDeviceToolkit.IO
 {
@@ -174,15 +175,24 @@ namespace Agilent.LabDeviceToolkit.IO
 			EventType = strEventAr[0].Trim((char)',');
 			Code = strEventAr[1].Trim((char)',');
 			CodeNumber = Convert.ToInt32(Code);
-			// With three or more fields the fourth is read too, so a three-field message throws on
-			// the parameter; with two fields the time falls back to the epoch.
+			// The parameter is read only when present; with two fields the time falls back to the
+			// epoch.
 			if (strEventAr.Length > 2)
 			{
-				// The third field must be whole seconds; a fractional timestamp such as
-				// "1.6408262137152e+9" fails Int64.Parse.
-				SetTimeStamp(Int64.Parse(strEventAr[2].Trim((char)',')));		//compares to 1970 sec..
-				Param = strEventAr[3].Trim((char)',');
-				ParamNumber = Convert.ToInt32(Param);
+				// The third field holds the timestamp, or the severity with the timestamp in the
+				// fourth; fractional values such as "1.6408262137152e+9" are accepted.
+				int nTime = 2;
+				double dTime;
+				if (!Double.TryParse(strEventAr[2].Trim((char)','), NumberStyles.Float, CultureInfo.InvariantCulture, out dTime))
+					nTime = 3;
+				if (nTime == 3 && strEventAr.Length > 3)
+					dTime = Double.Parse(strEventAr[3].Trim((char)','), NumberStyles.Float, CultureInfo.InvariantCulture);
+				mTime = new DateTime(1970, 1, 1).AddSeconds(dTime);		//compares to 1970 sec..
+				if (strEventAr.Length > nTime + 1)
+				{
+					Param = strEventAr[nTime + 1].Trim((char)',');
+					ParamNumber = Convert.ToInt32(Param);
+				}
 			}
 			else
 				SetTimeStamp(0L);

@@ -88,6 +88,16 @@ namespace InstrDiag.Tests.LicopIO
         }
 
         [Fact]
+        public void EventWithSeverityAndFractionalTimeIsParsed()
+        {
+            var ev = new LCEventData();
+            typeof(LCEventData).GetMethod("CopyEventData", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                .Invoke(ev, new object[] { "ACMA 13018 WARNING 1.6408262137152e+9 12" });
+            Assert.Equal(new DateTime(2021, 12, 30), ev.Time.Date);
+            Assert.Equal(12, ev.ParamNumber);
+        }
+
+        [Fact]
         public void FirmwareIsDownloadedOverLD()
         {
             Connect();
