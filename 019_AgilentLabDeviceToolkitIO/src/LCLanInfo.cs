@@ -20,7 +20,7 @@ namespace Agilent.LabDeviceToolkit.IO
 
         public LCLanType LanType;
 
-        public string IPRaw { get { return IP.Split('\'')[0]; } }
+        public string IPRaw { get { return IP.Split('\'')[0].Trim(); } }
         public string HostName;
 
 
