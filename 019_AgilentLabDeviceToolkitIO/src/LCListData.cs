@@ -82,9 +82,9 @@ namespace Agilent.LabDeviceToolkit.IO
 
 		internal void AddListDataRecord(string strItem, string strItemDescription, int nTableNumber, List<string> Items)
 		{
-			// Items is a comma-joined list of names; the substring test also skips a name
-			// contained in one already listed, e.g. "ACT" after "ACTX".
-			if (mItems.IndexOf(strItem) < 0)
+			// Items is a comma-joined list of names; a name is added once, matched as a whole
+			// entry, so "ACT" is still added after "ACTX".
+			if ((", " + mItems + ", ").IndexOf(", " + strItem + ", ", StringComparison.Ordinal) < 0)
 			{
 				if (mItems.Length > 0) 
 					mItems += ", ";
