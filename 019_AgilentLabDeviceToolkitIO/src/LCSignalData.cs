@@ -262,7 +262,7 @@ namespace Agilent.LabDeviceToolkit.IO
 		[Obsolete("Prefer using the typed interface via ComplexNonEquidistantSignalDataPoints and VariantDataPoints")]
 		public object NonEquidistantData(int index, out double dAnalysisTime, out double dRunTime)
 		{
-			if (index >= mNonEquidistantData?.Count) throw new IndexOutOfRangeException();
+			if (index >= NonEquidistantDataCount) throw new IndexOutOfRangeException();
 			var obj = mNonEquidistantData[index];
 			var ceq = obj as LCComplexNonEquidistantSignalDataPoint;
 			if (ceq == null) throw new InvalidDataException("Internal list contained a non LCComplexNonEquidistantSignalDataPoint!");
