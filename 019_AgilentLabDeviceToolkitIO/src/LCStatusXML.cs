@@ -44,8 +44,12 @@ namespace Agilent.LabDeviceToolkit.IO
         {
             // Tokens are only collected while GenerateModuleConfigData has set the list. Otherwise
             // they are dropped.
-            if (mHWConfigTokens != null && !string.IsNullOrEmpty(token))
-                mHWConfigTokens.Add(token);
+            List<string> tokens = mHWConfigTokens;
+            if (tokens != null && !string.IsNullOrEmpty(token))
+                lock (tokens)
+                {
+                    tokens.Add(token);
+                }
         }
 
         ////////////////////////////////////////////////////////////////////////////////
@@ -371,8 +375,8 @@ namespace Agilent.LabDeviceToolkit.IO
                         }
                         catch (Exception exception)
                         {
-                            // Only the last exception is kept and it is never rethrown, so a
-                            // failing module leaves a null slot in SRModules.
+                            // Only the last exception is kept, and it is rethrown once all
+                            // modules are done.
                             reportException = exception;
                         }
                         finally
@@ -386,6 +390,10 @@ namespace Agilent.LabDeviceToolkit.IO
                 foreach (var waiter in waiters)
                 {
                     waiter.WaitOne();
+                }
+                if (reportException != null)
+                {
+                    throw reportException;
                 }
             }
 
@@ -3122,7 +3130,7 @@ namespace Agilent.LabDeviceToolkit.IO
             { // write scaling only as "multiplication factor" if there is no '/' -> e.g. Counter/100
                 // Without '/', the scaling is a factor. Example: value "3" with "0.5" gives
                 // "1.50".
-                scaling_val = Convert.ToDouble(scaling);
+                scaling_val = Convert.ToDouble(scaling, CultureInfo.InvariantCulture);
                 scaled_val = val * scaling_val;
             }
 
@@ -3180,7 +3188,7 @@ namespace Agilent.LabDeviceToolkit.IO
 
                 // Every matching element appends a new entry after the existing ones, so calling
                 // InitFilters twice keeps both sets and the later ones win in CheckFilter.
-                foreach (XmlElement filterItem in filterData)
+                foreach (XmlElement filterItem in filterData.ChildNodes.OfType<XmlElement>())
                 {
                     if (filterItem.Name.Equals(filterName))
                     {
