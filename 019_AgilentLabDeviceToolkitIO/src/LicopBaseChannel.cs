@@ -612,12 +612,12 @@ namespace Agilent.LabDeviceToolkit.IO
                                 arrnValues[Index] = GetNumberFrom2ByteStream(bytesTemp, nOffset + Index * (2 + nScanOffset));
                             }
                             break;
-                        // Uses the same signed 2-byte read as Int16, so values with the high bit
-                        // set come out negative.
+                        // Uses the same 2-byte read as Int16, masked to 16 bits so values with the
+                        // high bit set stay positive.
                         case LCSignalDataBase.DataTypes.UInt16:
                             for (int Index = 0; Index < Data.Count; Index++)
                             {
-                                arrnValues[Index] = GetNumberFrom2ByteStream(bytesTemp, nOffset + Index * (2 + nScanOffset));
+                                arrnValues[Index] = GetNumberFrom2ByteStream(bytesTemp, nOffset + Index * (2 + nScanOffset)) & 0xFFFF;
                             }
                             break;
                         case LCSignalDataBase.DataTypes.Int32:
