@@ -180,7 +180,6 @@ namespace Agilent.LabDeviceToolkit.IO
                         CopyTimeInfo(Data, 0);                        
                         break;
                     case LCSignalData.RecordTypes.AnalysisStop:
-                        mMillisecondsPerTickFraction = GetFractionFrom8ByteStream(bytesTemp, 2);
                         Data.AnalysisID = (int)GetNumberFrom4ByteStream(bytesTemp, 10);
                         Data.ExternalRunID = (int)GetNumberFrom4ByteStream(bytesTemp, 14);
                         Data.RunID = (int)GetNumberFrom4ByteStream(bytesTemp, 18);
