@@ -105,7 +105,10 @@ namespace Agilent.LabDeviceToolkit.IO
 							// reading stays inside the buffer.
 							if(lcData.Count > nAvailable)
 								lcData.Count = nAvailable;
-							AddNewDataPoints(lcData,bytesTemp,18,true);
+							// Without a stored start the data type stays Unknown and the points
+							// cannot be read, so the record comes without them.
+							if(lcData.DataType != LCSignalDataBase.DataTypes.Unknown)
+								AddNewDataPoints(lcData,bytesTemp,18,true);
 						}
 					}break;
 					case 3://StopSignal
@@ -214,11 +217,12 @@ namespace Agilent.LabDeviceToolkit.IO
 		}
 
 		/// <summary>
-		/// Unboxing a null entry throws when no start was seen for this signal, so Data records
-		/// need a prior SignalStart.
+		/// When no start was seen for this signal, the record keeps its default parameters.
 		/// </summary>
 		protected void RestoreDataStartSignalParams(LCSignalData Data)
 		{
+			if(!mAnalyseTime.ContainsKey(Data.SignalID))
+				return;
 			Data.AnalysisTime =  (long)mAnalyseTime[Data.SignalID];
 			Data.RunTime = (long)mRuntime[Data.SignalID];
 			Data.Interval =  (double)mTimeInterval[Data.SignalID];
