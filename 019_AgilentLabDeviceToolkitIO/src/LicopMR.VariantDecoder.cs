@@ -63,7 +63,7 @@ namespace Agilent.LabDeviceToolkit.IO
           sb.Append(ReadFloat(reader).ToString(CultureInfo.InvariantCulture));
           break;
         case BinTypeID.BT_STRING:
-          sb.Append("\"").Append(ReadString(reader)).Append("\"");
+          sb.Append("\"").Append(EscapeJson(ReadString(reader))).Append("\"");
           break;
         case BinTypeID.BT_VECTOR_HOMOGEN:
           sb.Append("[");
@@ -91,7 +91,7 @@ namespace Agilent.LabDeviceToolkit.IO
           {
             if (i != 0)
               sb.Append(",");
-            sb.Append("\"").Append(mChilds[i].mItemName).Append("\":");
+            sb.Append("\"").Append(EscapeJson(mChilds[i].mItemName)).Append("\":");
             sb.Append(mChilds[i].ConvertToJSON(reader));
           }
 
@@ -182,6 +182,7 @@ namespace Agilent.LabDeviceToolkit.IO
       catch (Exception ex)
       {
         string s = ex.Message;
+        throw;
       }
     }
     private byte[] RevertBytes(byte[] data)
@@ -221,6 +222,20 @@ namespace Agilent.LabDeviceToolkit.IO
     private int ReadInt32(BinaryReader reader)
     {
       return BitConverter.ToInt32(RevertBytes(reader.ReadBytes(4)), 0);
+    }
+    private static string EscapeJson(string value)
+    {
+      StringBuilder sb = new StringBuilder();
+      foreach (char c in value)
+      {
+        if (c == '"' || c == '\\')
+          sb.Append('\\').Append(c);
+        else if (c < 0x20)
+          sb.Append("\\u").Append(((int)c).ToString("x4", CultureInfo.InvariantCulture));
+        else
+          sb.Append(c);
+      }
+      return sb.ToString();
     }
     private string ReadString(BinaryReader reader)
     {
