@@ -84,7 +84,7 @@ namespace Agilent.LabDeviceToolkit.IO
                signalData.RecordType = LCSignalDataBase.RecordTypes.RunStart;
                // Characters 8 to 17 hold the start time offset and characters 20 to 25 the
                // interval in tenths of a millisecond; for example "000123" gives 12.3 ms.
-               mRunStartTimeOffset = Convert.ToInt32(strRecord.Substring(8, 10));
+               mRunStartTimeOffset = Convert.ToInt64(strRecord.Substring(8, 10));
                mInterval = Convert.ToDouble(strRecord.Substring(20, 6)) / 10.0; // unit is [ms]
                signalData.RunTimeHighRes = mRunStartTimeOffset;  // HR fix センサ生成時刻補正機能対応
                signalData.Interval = mInterval; // HR fix センサ生成時刻補正機能対応
@@ -105,7 +105,7 @@ namespace Agilent.LabDeviceToolkit.IO
 
             case "MON":
                signalData.RecordType = LCSignalDataBase.RecordTypes.LEOMonitor;
-               mRunStartTimeOffset = Convert.ToInt32(strRecord.Substring(8, 10));
+               mRunStartTimeOffset = Convert.ToInt64(strRecord.Substring(8, 10));
                mInterval = Convert.ToDouble(strRecord.Substring(20, 6)) / 10.0; // unit is [ms]
                signalData.RunTimeHighRes = mRunStartTimeOffset;  // HR fix センサ生成時刻補正機能対応
                signalData.Interval = mInterval; // HR fix センサ生成時刻補正機能対応
@@ -113,7 +113,7 @@ namespace Agilent.LabDeviceToolkit.IO
 
             case "SIM":
                signalData.RecordType = LCSignalDataBase.RecordTypes.LEOSimulation;
-               mRunStartTimeOffset = Convert.ToInt32(strRecord.Substring(8, 10));
+               mRunStartTimeOffset = Convert.ToInt64(strRecord.Substring(8, 10));
                mInterval = Convert.ToDouble(strRecord.Substring(20, 6)) / 10.0; // unit is [ms]
                signalData.RunTimeHighRes = mRunStartTimeOffset;  // HR fix センサ生成時刻補正機能対応
                signalData.Interval = mInterval; // HR fix センサ生成時刻補正機能対応
