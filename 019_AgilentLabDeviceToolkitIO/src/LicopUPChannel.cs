@@ -71,10 +71,10 @@ namespace Agilent.LabDeviceToolkit.IO
          var byteData = (byte[])oData;
          TransferMode mode = TransferMode.Unknown;
 
-         // Shorter than the signature means it cannot be classified, so Unknown is returned and
-         // never Data.
+         // Shorter than the signature means it cannot carry the signature, so it is treated as
+         // payload Data.
          if (byteData.Length < _signatureHeader.Length)
-            return mode;
+            return TransferMode.Data;
 
          if (byteData.Take(_signatureHeader.Length).SequenceEqual(_signatureHeader))
          {
