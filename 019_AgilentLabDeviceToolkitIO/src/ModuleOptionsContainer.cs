@@ -24,12 +24,15 @@ namespace Agilent.LabDeviceToolkit.IO
             set
             {
                 mRawOptions = value;
-                // A null or empty value keeps the previous RawOptionsList, so an earlier list is
-                // not cleared.
+                // A null or empty value clears RawOptionsList.
                 if (!string.IsNullOrEmpty(value))
                 {
                     // Entries are not trimmed, so "A, B" yields " B".
                     RawOptionsList = new List<string>(value.Split(','));
+                }
+                else
+                {
+                    RawOptionsList = new List<string>();
                 }
             }
         }
@@ -87,9 +90,8 @@ namespace Agilent.LabDeviceToolkit.IO
 
         public bool Contains(string option)
         {
-            // A substring test on the raw string, so "SW" matches "SWPT"; a null RawOptions
-            // throws.
-            return RawOptions.Contains(option);
+            // Compares whole entries of the raw string, ignoring surrounding spaces.
+            return RawOptionsList.Any(o => o.Trim() == option);
         }
 
         public ModuleOption GetOption(string ID)
