@@ -95,14 +95,13 @@ namespace Agilent.LabDeviceToolkit.LC
 
         public IEnumerator<CosyList> GetEnumerator()
         {
-            // Returns null when no XML lists were given; a foreach over this class then throws,
-            // while Count is 0.
-            return mCosyLists?.GetEnumerator();
+            // Yields nothing when no XML lists were given, matching a Count of 0.
+            return (mCosyLists ?? Enumerable.Empty<CosyList>()).GetEnumerator();
         }
 
         IEnumerator IEnumerable.GetEnumerator()
         {
-            return mCosyLists?.GetEnumerator();
+            return (mCosyLists ?? Enumerable.Empty<CosyList>()).GetEnumerator();
         }
 
         #endregion
