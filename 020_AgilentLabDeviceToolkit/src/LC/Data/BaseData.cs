@@ -481,13 +481,13 @@ namespace Agilent.LabDeviceToolkit.LC.Data {
                     if (instanceMethod == null) {
                         foreach (string assemblyName in this.EpcResources.Assemblies) {
                             Assembly assembly = Array.Find(AppDomain.CurrentDomain.GetAssemblies(), temp => temp.FullName.Equals(assemblyName, StringComparison.OrdinalIgnoreCase));
-                            if (assembly != null) {
+                            if (assembly != null && instanceMethod == null) {
                                 foreach (Type type in assembly.GetTypes()) {
                                     if (type.IsClass) {
                                         var method = type.GetMethod(methodName, types);
                                         if (method != null) {
                                             instanceMethod = method;
-                                            instance = Activator.CreateInstance(type);
+                                            instance = method.IsStatic ? null : Activator.CreateInstance(type);
                                             break;
                                         }
                                     }
@@ -503,7 +503,7 @@ namespace Agilent.LabDeviceToolkit.LC.Data {
                     if (this.Parameter != null && this.Parameter.Output != null) {  //Handle Output parameters
                         foreach (ParameterOutput output in this.Parameter.Output) {
                             if (output.ID != null) {    //Only ResultValues are handled here.
-                                if (this.EpcResources.EpcTest.PluginData.ResultValues.ContainsKey(output.ID)) {
+                                if (result != null && this.EpcResources.EpcTest.PluginData.ResultValues.ContainsKey(output.ID)) {
                                     if (result.GetType() == typeof(string))
                                         this.EpcResources.EpcTest.PluginData.ResultValues[output.ID].ValueStr = (string)result;
                                     else if (result.GetType() == typeof(double))
