@@ -613,22 +613,22 @@ namespace Agilent.LabDeviceToolkit.LC.Data
             entries = this.GetModules( DataAcquisitionEntry.DataAcquistionType.MonitorValue );
             entries.AddRange(this.GetModules(DataAcquisitionEntry.DataAcquistionType.MonitorSignal));
 
-            List<LC1100Module> mods = new List<LC1100Module>();
+            List<DataAcquisitionEntry> mods = new List<DataAcquisitionEntry>();
             foreach (DataAcquisitionEntry entry in entries)
             {
-                if (!mods.Contains(entry.Module))
-                    mods.Add( entry.Module);
+                if (!mods.Exists((m) => m.Module == entry.Module && m.CuName == entry.CuName))
+                    mods.Add( entry);
             }
-            //stop monitor channel (only once per module)
-            foreach (LC1100Module module in mods)
+            //stop monitor channel (only once per module and CU name)
+            foreach (DataAcquisitionEntry entry in mods)
             {
-                if (!this.EpcResources.EpcTest.Instrument.CloseChannel(module, "MO"))
+                if (!this.EpcResources.EpcTest.Instrument.CloseChannel(entry.Module, entry.CuName))
                 {
-                    this.EpcResources.EpcTest.EPTrace.ScriptItemDetails("Could not close Channel \"MO\".");
+                    this.EpcResources.EpcTest.EPTrace.ScriptItemDetails("Could not close Channel \"" + entry.CuName + "\".");
                 }
                 else
                 {
-                    this.EpcResources.EpcTest.EPTrace.ScriptItemDetails("Closed Channel \"MO\".");
+                    this.EpcResources.EpcTest.EPTrace.ScriptItemDetails("Closed Channel \"" + entry.CuName + "\".");
                 }
             }
         }
@@ -696,7 +696,7 @@ namespace Agilent.LabDeviceToolkit.LC.Data
 
                 foreach (int id in sigIDs)
                 {
-                    i += 1 << id;
+                    i |= 1 << id;
                 }
 
                 i |= actSigsToInt; //add values to already active rawd signals
