@@ -190,6 +190,7 @@ namespace Agilent.LabDeviceToolkit.LC.Data
         protected bool AreEqual(object[] items)
         {
             string s = null;
+            bool first = true;
             foreach (var o in items)
             {
                 string value = null;
@@ -211,14 +212,15 @@ namespace Agilent.LabDeviceToolkit.LC.Data
                 }
                 else Common.Assert.ShouldNeverGetHere("Unknown item class in ConditionSet.");
 
-                if (s == null)
+                if (first)
                 {
                     s = value;
+                    first = false;
                 }
                 else
                 {
                     // compare
-                    if (s.CompareTo(value) != 0)
+                    if (string.Compare(s, value) != 0)
                         return false;
                 }
             }
