@@ -284,6 +284,63 @@ namespace EpcSample
             });
         }
 
+        [Fact]
+        public void ASignalWithStoredXAndYDataKeepsItsPoints()
+        {
+            const string procedures = @"
+using Agilent.LabDeviceToolkit.LC;
+using Agilent.LabDeviceToolkit.LC.Data;
+namespace EpcSample
+{
+    public class PumpProcedure : LCEnhancedTestProcedure
+    {
+        public void ReadPreset(DataSignal signal) { double[] y = signal.YValues; }
+    }
+}";
+            RESULT result = RunEpc(procedures, @"<?xml version=""1.0"" encoding=""utf-8""?>
+<LC_EnhancedProcedure>
+  <Data>
+    <Signals>
+      <Signal ID=""Preset"" Name=""Preset""><SignalData_X>" + Serialized(1, 2, 3) + "</SignalData_X><SignalData_Y>" + Serialized(10, 20, 30) + @"</SignalData_Y></Signal>
+    </Signals>
+  </Data>
+  <Steps>
+    <Step ID=""Read"">
+      <Script>
+        <MethodCall Name=""ReadPreset""><Parameter><Input SignalID=""Preset"" /></Parameter></MethodCall>
+      </Script>
+    </Step>
+  </Steps>
+</LC_EnhancedProcedure>", "Read");
+
+            SIGNAL preset = result.SIGNALS.Single(s => s.NAME == "Preset");
+            Assert.Equal(new[] { 1.0, 2.0, 3.0 }, preset.GetSignalDataX());
+            Assert.Equal(new[] { 10.0, 20.0, 30.0 }, preset.GetSignalDataY());
+        }
+
+        private static string Serialized(params double[] values)
+        {
+            using (var stream = new MemoryStream())
+            {
+                new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter().Serialize(stream, values);
+                return Convert.ToBase64String(stream.ToArray());
+            }
+        }
+
+        private RESULT RunEpc(string procedures, string epc, string step)
+        {
+            string folder = PlugInBuilder.NewFolder();
+            string lib = PlugInBuilder.Build(folder, "EpcSample.dll", procedures);
+            string epcFile = Path.Combine(folder, "PumpProcedure.xml");
+            File.WriteAllText(epcFile, epc);
+            string xml = LCTestRunTests.TestSetXml(lib, "PumpProcedure", folder,
+                "<MODULE_UID>" + Pump + "</MODULE_UID><SUPPORTED_MODULES>G1311</SUPPORTED_MODULES><ENHANCED_PROCEDURE><EPC_RESOURCE>" + epcFile + "</EPC_RESOURCE></ENHANCED_PROCEDURE>")
+                .Replace("</TEST_SPECIFIC>", "</TEST_SPECIFIC><PROCEDURE><STEP><STEPNAME>" + step + "</STEPNAME><STEPINTERACTION>NoInteraction</STEPINTERACTION></STEP></PROCEDURE>");
+            string xmlFile = Path.Combine(folder, "Epc.xml");
+            File.WriteAllText(xmlFile, xml);
+            return LCTestRunTests.Run(TESTSET.DeSerializeTestsetXML(xmlFile), driver, folder);
+        }
+
         private static IEnumerable<ToolStripMenuItem> MenuItems(ToolStripItemCollection items)
         {
             foreach (ToolStripMenuItem item in items.OfType<ToolStripMenuItem>())

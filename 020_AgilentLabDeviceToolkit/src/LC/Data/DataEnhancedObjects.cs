@@ -136,10 +136,15 @@ namespace Agilent.LabDeviceToolkit.LC.Data
                                         double[] xSignal = new double[ItemDef.SignalData_X.Length];
                                         xSignal = DeserializeSignalData(ItemDef.SignalData_X);
 
-                                        // The matrix is sized from the two lengths and left all
-                                        // zero; the deserialized x and y values are not copied
-                                        // into it.
-                                        double[,] xySignal = new double[xSignal.Length, ySignal.Length];
+                                        // Row 0 of the matrix holds the x values, row 1 the
+                                        // matching y values.
+                                        int pointCount = System.Math.Min(xSignal.Length, ySignal.Length);
+                                        double[,] xySignal = new double[2, pointCount];
+                                        for (int point = 0; point < pointCount; point++)
+                                        {
+                                            xySignal[0, point] = xSignal[point];
+                                            xySignal[1, point] = ySignal[point];
+                                        }
                                         theItem.AddDataPointsXY(xySignal);
                                     }
                                 }
@@ -403,10 +408,9 @@ namespace Agilent.LabDeviceToolkit.LC.Data
                             {
                                 string dbFormat = list[index];
                                 double dbValue = 0.0;
-                                // Parsing uses the current culture, but output uses the invariant
-                                // culture, so a value written with a decimal comma may not parse
-                                // and then stays unformatted.
-                                if (double.TryParse(dbFormat, out dbValue))
+                                // Parsing uses the invariant culture like the output, so a
+                                // decimal point is read as such under any culture.
+                                if (double.TryParse(dbFormat, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out dbValue))
                                 {
                                     list[index] = string.Format(CultureInfo.InvariantCulture, "{0:" + column.Value.Format + "}", dbValue);
                                 }
