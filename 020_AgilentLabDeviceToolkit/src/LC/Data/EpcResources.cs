@@ -164,9 +164,15 @@ namespace Agilent.LabDeviceToolkit.LC.Data
 			this.sendAndWait = new SendAndWait();
 			this.sendAndWait.Init(this, this.currentScript);
 			this.waiting = true;
-			SendAndWaitParameter retSendAndWait = this.sendAndWait.Run(cmds, onError, waitFor, parameters, module);
-			this.waiting = false;
-			return retSendAndWait;
+			try
+			{
+				SendAndWaitParameter retSendAndWait = this.sendAndWait.Run(cmds, onError, waitFor, parameters, module);
+				return retSendAndWait;
+			}
+			finally
+			{
+				this.waiting = false;
+			}
 		}
 
 		internal void CheckForTimeoutAndMethodCall(SendAndWaitParameter sendAndWaitParam, Script script, EpcResources epcRes, Events events)
