@@ -134,30 +134,41 @@ namespace Agilent.LabDeviceToolkit.LC.Data
             epcResources.CurrentScript = this;
 
             aborted = false;
-            if (Items != null)
+            try
             {
-                foreach (ScriptStepItemBase t in Items)
+                if (Items != null)
                 {
-                    currentScriptStepItem = t;
-                    epcResources.EpcTest.EPTrace.ScriptItem(currentIndex, Items.Length, EPCallState.Enter, t.GetType());
-
-                    if (epcResources.EpcTest.TestAutomation.IsRunning && !Aborted)
+                    foreach (ScriptStepItemBase t in Items)
                     {
-                        if (BeforeScriptItemRun != null)
-                            BeforeScriptItemRun(this, new EventArgs());
+                        currentScriptStepItem = t;
+                        epcResources.EpcTest.EPTrace.ScriptItem(currentIndex, Items.Length, EPCallState.Enter, t.GetType());
 
-                        t.Run();
-                    }
-                    else
-                    {
-                        epcResources.EpcTest.EPTrace.Warning("##### Script aborted at " + currentScriptStepItem.ToString() + " #####");
-                    }
+                        try
+                        {
+                            if (epcResources.EpcTest.TestAutomation.IsRunning && !Aborted)
+                            {
+                                if (BeforeScriptItemRun != null)
+                                    BeforeScriptItemRun(this, new EventArgs());
 
-                    epcResources.EpcTest.EPTrace.ScriptItem(currentIndex, Items.Length, EPCallState.Leave);
-                    currentIndex++;
+                                t.Run();
+                            }
+                            else
+                            {
+                                epcResources.EpcTest.EPTrace.Warning("##### Script aborted at " + currentScriptStepItem.ToString() + " #####");
+                            }
+                        }
+                        finally
+                        {
+                            epcResources.EpcTest.EPTrace.ScriptItem(currentIndex, Items.Length, EPCallState.Leave);
+                        }
+                        currentIndex++;
+                    }
                 }
             }
-            currentScriptStepItem = null;
+            finally
+            {
+                currentScriptStepItem = null;
+            }
             return true;
         }
 
