@@ -268,6 +268,9 @@ namespace Agilent.LabDeviceToolkit.LC.Data
                 // position of data in diag data record
                 int position = p.PositionSpecified == true ? p.Position : 0;
 
+                if (p.Output == null)
+                    continue;
+
                 foreach (ParameterOutput o in p.Output)
                 {
                     this.EpcResources.EpcTest.EPTrace.ScriptItemParameters(o);
