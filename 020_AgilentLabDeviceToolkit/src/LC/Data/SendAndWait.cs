@@ -50,6 +50,7 @@ namespace Agilent.LabDeviceToolkit.LC.Data
             if (timer != null)
             {
                 timer.Enabled = false;
+                timer.Dispose();
                 timer = null;
             }
 
@@ -167,9 +168,9 @@ namespace Agilent.LabDeviceToolkit.LC.Data
                 else if (waitFor.Item is States)
                 {
                     EpcResources.EpcTest.EPTrace.ScriptItemDetails("Wait for states (timeout after " + timeout.ToString(CultureInfo.InvariantCulture) + " seconds).");
-                    // StartTimer creates the handle, and setting it right away makes the wait for
+                    // The handle is created here, and setting it right away makes the wait for
                     // states return immediately.
-                    StartTimer(timeout);
+                    ewh = new EventWaitHandle(false, EventResetMode.ManualReset);
                     EpcResources.EpcTest.EPTrace.Warning("Wait for states currently not supported. Will continue without waiting for state changes.");
                     if (ewh != null)
                     {
@@ -213,16 +214,23 @@ namespace Agilent.LabDeviceToolkit.LC.Data
             }
 
             // Left null when there is no waitFor, so in that case the step does not block at all.
+            EventWaitHandle waitHandle = null;
             if (ewh != null)
             {
                 // Block script execution until finish event is received ( or exception occurr... )
                 ewh.WaitOne();
+                waitHandle = ewh;
                 ewh = null;
 
                 EpcResources.EpcTest.EPTrace.ScriptItemDetails("Wait for end condition reached" + (Aborted ? " (aborted)" : "") + ".");
             }
 
             Cleanup();
+
+            if (waitHandle != null)
+            {
+                waitHandle.Close();
+            }
 
             // A timeout is reported only when the EPC timeout is enabled.
             this.sendAndWaitParam.TimeoutOccured = timeoutReached && EpcResources.UseEpcTimeOut;
@@ -458,7 +466,7 @@ namespace Agilent.LabDeviceToolkit.LC.Data
 
                 foreach (KeyValuePair<string, string> paramKey in exchangeVals)
                 {
-                    if (cmd[cmdCnt].Contains(paramKey.Key))
+                    if (paramKey.Key.Length > 0 && cmd[cmdCnt].Contains(paramKey.Key))
                     {
                         exchangeCommand[cmdCnt] = exchangeCommand[cmdCnt].Replace(paramKey.Key, paramKey.Value);
                     }
