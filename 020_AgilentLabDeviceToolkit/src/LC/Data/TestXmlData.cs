@@ -85,7 +85,7 @@ namespace Agilent.LabDeviceToolkit.LC.Data
             bool conversionError = false;
 
             // A null test or null PluginData returns false, even though nothing was copied.
-            if ((test != null) && (test.PluginData != null))
+            if ((test != null) && (test.PluginData != null) && (epc.Data != null))
             {
                 // Copy Actual Data to the EPC ResultValues
                 if ((epc.Data.ResultValues != null) && (test.PluginData.ResultValues != null))
@@ -136,6 +136,9 @@ namespace Agilent.LabDeviceToolkit.LC.Data
         /// <param name="epc"></param>
         public static void CopyEPCDataToActData(LCEnhanced test, LC_EnhancedProcedure epc)
         {
+            if (epc.Data == null)
+                return;
+
             // Copy Actual Data to the EPC ResultValues
             if (epc.Data.ResultValues != null)
                 foreach (ResultValue d in epc.Data.ResultValues)
