@@ -304,6 +304,25 @@ namespace EpcSample
         }
 
         [Fact]
+        public void AnEmptyGroupIsPassedOver()
+        {
+            RESULT result = RunEpc(Procedures, @"<?xml version=""1.0"" encoding=""utf-8""?>
+<LC_EnhancedProcedure>
+  <Steps>
+    <Step ID=""Flow"">
+      <Script>
+        <Group />
+        <Command><CommandString>FLOW 1.2</CommandString></Command>
+      </Script>
+    </Step>
+  </Steps>
+</LC_EnhancedProcedure>", "Flow");
+
+            Assert.Equal(TESTSTATUS.Passed, result.TESTSTATUS);
+            Assert.Equal(1.2, StandIn.Module<PumpModule>().Flow);
+        }
+
+        [Fact]
         public void ASignalWithStoredXAndYDataKeepsItsPoints()
         {
             const string procedures = @"

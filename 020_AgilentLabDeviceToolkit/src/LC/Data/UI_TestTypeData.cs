@@ -389,6 +389,7 @@ namespace Agilent.LabDeviceToolkit.LC.Data {
         }
 
         public override void Abort() {
+            this._Aborted = true;
             base.Abort();
         }
 
@@ -398,7 +399,7 @@ namespace Agilent.LabDeviceToolkit.LC.Data {
             base.Run();
 
             if (this.IsConditionMet()) {
-                foreach (ScriptStepItemBase item in this.Items) {
+                foreach (ScriptStepItemBase item in this.Items ?? new object[0]) {
                     if (this.EpcResources.EpcTest.TestAutomation.IsRunning && this._Aborted == false) {
                         item.Init(this.EpcResources, this.Script);
                         item.Run();
@@ -415,7 +416,7 @@ namespace Agilent.LabDeviceToolkit.LC.Data {
 
         public override double GetCalculatedApproxTime() {
             this.ApproxTime = 0;
-            foreach (ScriptStepItemBase item in this.Items) {
+            foreach (ScriptStepItemBase item in this.Items ?? new object[0]) {
                 this.ApproxTime += item.GetCalculatedApproxTime();
             }
             return this.ApproxTime;
