@@ -100,7 +100,8 @@ namespace Agilent.LabDeviceToolkit.LC.DataConfig
             }
             catch
             {
-                // ignore any errors
+                // any error means the module is not valid
+                retVal = false;
             }
 
             return retVal;
