@@ -80,7 +80,7 @@ namespace Agilent.LabDeviceToolkit.LC.DeviceRemoteService
                     ColorMatrix matrix = new ColorMatrix();
                     // Matrix33 multiplies alpha; 0.5 draws the picture at half opacity.
                     matrix.Matrix33 = opacity;
-                    ImageAttributes attributes = new ImageAttributes();
+                    using (ImageAttributes attributes = new ImageAttributes()) {
                     attributes.SetColorMatrix(matrix, ColorMatrixFlag.Default, ColorAdjustType.Bitmap);
 
                     // Centred using integer halves, so odd differences shift the picture one pixel
@@ -90,6 +90,7 @@ namespace Agilent.LabDeviceToolkit.LC.DeviceRemoteService
                                                           newImage.Width, newImage.Height),
                                     0, 0, newImage.Width, newImage.Height,
                                     GraphicsUnit.Pixel, attributes);
+                    }
                     gfx.Save();
 
                     return map;
