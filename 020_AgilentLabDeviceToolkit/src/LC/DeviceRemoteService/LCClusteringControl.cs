@@ -62,7 +62,7 @@ namespace Agilent.LabDeviceToolkit.LC.DeviceRemoteService
          public int ImageIndex
          {
             get { return _imageIndex; }
-            set { _imageIndex = value; }
+            set { _imageIndex = value; RaisePropertyChanged("ImageIndex"); }
          }
 
          internal long Order
@@ -139,6 +139,12 @@ namespace Agilent.LabDeviceToolkit.LC.DeviceRemoteService
             }
          }
 
+         internal void Detach()
+         {
+            if (_clusterItem != null)
+               _clusterItem.PropertyChanged -= new PropertyChangedEventHandler(_clusterItem_PropertyChanged);
+         }
+
 
 
       }
@@ -175,6 +181,12 @@ namespace Agilent.LabDeviceToolkit.LC.DeviceRemoteService
             {
                ImageIndex = _clusterItem.ImageIndex;
             }
+         }
+
+         internal void Detach()
+         {
+            if (_clusterItem != null)
+               _clusterItem.PropertyChanged -= new PropertyChangedEventHandler(_clusterItem_PropertyChanged);
          }
       }
 
@@ -526,6 +538,7 @@ namespace Agilent.LabDeviceToolkit.LC.DeviceRemoteService
 
             // The events are raised only after both views are updated, so handlers see the new
             // state.
+            item.Detach();
             listView1.Items.Remove(item);
 
             if (DeviceAddedToCluster != null)
@@ -575,6 +588,7 @@ namespace Agilent.LabDeviceToolkit.LC.DeviceRemoteService
 
             // Removing through the root collection still detaches the child, because
             // TreeNodeCollection.Remove removes the node from its parent.
+            clusterNode.Detach();
             treeView1.Nodes.Remove(clusterNode);
 
             if (DeviceRemovedFromCluster != null)
@@ -706,6 +720,7 @@ namespace Agilent.LabDeviceToolkit.LC.DeviceRemoteService
          {
             images.Images.Add(ScaleImageForTreeView(image));
             node.ImageIndex = images.Images.Count - 1;
+            node.ClusterItem.ImageIndex = node.ImageIndex;
          }
 
          treeView1.Nodes.Clear();
@@ -758,6 +773,8 @@ namespace Agilent.LabDeviceToolkit.LC.DeviceRemoteService
 
       public ClusterItem AddDevice(string moduleUniqueIdentifier, Image image)
       {
+         if (image == null)
+            return AddDevice(moduleUniqueIdentifier, 0);
          images.Images.Add(ScaleImageForTreeView(image));
          return AddDevice(moduleUniqueIdentifier, images.Images.Count - 1);
       }
@@ -781,6 +798,7 @@ namespace Agilent.LabDeviceToolkit.LC.DeviceRemoteService
          ClearCluster();
          treeView1.Nodes.Clear();
          listView1.Items.Clear();
+         _hiddenClusterItems.Clear();
       }
 
       /// <summary>
@@ -795,6 +813,7 @@ namespace Agilent.LabDeviceToolkit.LC.DeviceRemoteService
             if (item.ClusterItem.ModuleUniqueIdentifier.Equals(moduleUniqueIdentifier))
             {
                _hiddenClusterItems.Add(item.ClusterItem);
+               item.Detach();
                listView1.Items.Remove(item);
                return;
             }
@@ -877,7 +896,7 @@ namespace Agilent.LabDeviceToolkit.LC.DeviceRemoteService
       /// </summary>
       protected Image ScaleImageForTreeView(Image image)
       {
-         // A null image gives null, which images.Images.Add then receives.
+         // A null image gives null.
          if (image == null) return null;
 
          double scale;
@@ -897,6 +916,7 @@ namespace Agilent.LabDeviceToolkit.LC.DeviceRemoteService
          int y = (int)((resultImage.Height - height) * 0.5);
 
          graphics.DrawImage(image, new Rectangle(x, y, width, height));
+         graphics.Dispose();
 
          return resultImage;
       }
