@@ -155,17 +155,21 @@ namespace Agilent.LabDeviceToolkit.LC.DeviceRemoteService
                 }
                 else if (!String.IsNullOrEmpty(_activePartnersCommands))
                 {
-                    List<string> activeServers;
+                    List<string> activeServers = new List<string>();
                     String[] commands = _activePartnersCommands.Split(';');
                     foreach (String command in commands)
                     {
-                        activeServers = QueryDevice(command);
-                        // Each command's active list is subtracted from the whole configured set
-                        // on its own, and the results are appended, so a server can appear once
-                        // per command. With configured {A,B}, replies {A} then {A,B} give {B},
-                        // while replies {} then {A} give {A,B,B}. This reads ConfiguredServers, so
-                        // the configured list must be refreshed before this runs.
-                        _notReadyRemoteServices.AddRange(DetermineMissingValues(SummarizeDictionaryValues(ConfiguredServers), activeServers));
+                        activeServers.AddRange(QueryDevice(command));
+                    }
+                    // The active lists of all commands are combined, and each configured server
+                    // missing from them is listed once. This reads ConfiguredServers, so the
+                    // configured list must be refreshed before this runs.
+                    foreach (String server in SummarizeDictionaryValues(ConfiguredServers))
+                    {
+                        if (!activeServers.Contains(server) && !_notReadyRemoteServices.Contains(server))
+                        {
+                            _notReadyRemoteServices.Add(server);
+                        }
                     }
                 }
                 else
