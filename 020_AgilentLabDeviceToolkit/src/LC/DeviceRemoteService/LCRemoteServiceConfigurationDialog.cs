@@ -145,6 +145,7 @@ namespace Agilent.LabDeviceToolkit.LC.DeviceRemoteService
                 {
                     foreach (string storedUniqueID in _dataSource.ConfiguredServers[item.ServiceName])
                     {
+                        image = null;
                         // Only identifiers containing ':' get a picture lookup. AddDevice(id, 0)
                         // is used when no image has been found.
                         if (storedUniqueID.Contains(':'))
@@ -176,6 +177,7 @@ namespace Agilent.LabDeviceToolkit.LC.DeviceRemoteService
                 {
                     foreach (string possibleUniqueID in _dataSource.PossibleServers[item.ServiceName])
                     {
+                        image = null;
                         // Skip candidates already shown as configured, so no device is added
                         // twice.
                         if (clusteringControl1.FindClusterItem(possibleUniqueID) == null)
@@ -286,6 +288,10 @@ namespace Agilent.LabDeviceToolkit.LC.DeviceRemoteService
                         break;
                     case DialogResult.Yes:
                         SaveClusterConfiguration();
+                        if (this.clusteringControl1.Modified && ReplyLabel.ForeColor == System.Drawing.Color.Red)
+                        {
+                            e.Cancel = true;
+                        }
                         break;
                     case DialogResult.No:
                     default:
