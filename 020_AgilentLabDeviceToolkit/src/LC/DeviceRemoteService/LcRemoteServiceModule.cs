@@ -121,6 +121,13 @@ namespace Agilent.LabDeviceToolkit.LC.DeviceRemoteService
             if (disposing && (components != null)) {
                 components.Dispose();
             }
+            if (disposing && (this.Tag is Brush[])) {
+                foreach (Brush brush in (Brush[])this.Tag) {
+                    if (brush != null) {
+                        brush.Dispose();
+                    }
+                }
+            }
             base.Dispose(disposing);
         }
         protected override void OnLoad(EventArgs e) {
@@ -232,7 +239,11 @@ namespace Agilent.LabDeviceToolkit.LC.DeviceRemoteService
             g.InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.HighQualityBicubic;
             g.DrawImage(modImg, 0, 0, nWidth, nheight);
             g.Dispose();
+            Image oldImage = this.pbModule.Image;
             this.pbModule.Image = scaled;
+            if (oldImage != null) {
+                oldImage.Dispose();
+            }
         }
 
         /// <summary>
