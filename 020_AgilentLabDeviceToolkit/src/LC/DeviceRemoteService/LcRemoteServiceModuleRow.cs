@@ -135,6 +135,7 @@ namespace Agilent.LabDeviceToolkit.LC.DeviceRemoteService
             LCRemoteServiceConfigurationDialog dlg = new LCRemoteServiceConfigurationDialog();
             dlg.DataSource = this.LCRemoteService;
             dlg.ShowDialog(this);
+            dlg.Dispose();
             if (RemoteServiceConfigurationChanged != null) {
                 RemoteServiceConfigurationChanged(this, new EventArgs());
             }
