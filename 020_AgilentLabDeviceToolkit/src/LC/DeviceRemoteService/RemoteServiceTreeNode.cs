@@ -76,8 +76,9 @@ namespace Agilent.LabDeviceToolkit.LC.DeviceRemoteService
             if (e.PropertyName.Equals("MissingServers") || e.PropertyName.Equals("StatusText") || e.PropertyName.Equals("StatusColor"))
             {
                 // TreeView is null until the node has been added to a tree, so a matching change
-                // raised before then throws here.
-                TreeView.Refresh();
+                // raised before then is ignored.
+                if (TreeView != null)
+                    TreeView.Refresh();
             }
         }
 
