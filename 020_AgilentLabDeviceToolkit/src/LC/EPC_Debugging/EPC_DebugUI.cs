@@ -100,6 +100,9 @@ namespace Agilent.LabDeviceToolkit.LC.EPC_Debugging
                 components.Dispose();
             }
 
+            if (disposing && _RunNextScriptItem != null)
+                _RunNextScriptItem.Close();
+
             base.Dispose(disposing);
         }
 
@@ -152,6 +155,7 @@ namespace Agilent.LabDeviceToolkit.LC.EPC_Debugging
                 {
                     bool needToBreak = false;
 
+                    lock (_BreakPoints)
                     foreach (BreakPointInfo breakPointInfo in _BreakPoints)
                     {
                         // A breakpoint matches on the pair of step index and zero-based script
@@ -243,7 +247,8 @@ namespace Agilent.LabDeviceToolkit.LC.EPC_Debugging
                     {
                         e.StepIndex = stepIndex;
                         e.ScriptItemIndex = scriptItemIndex;
-                        _BreakPoints.Add(new BreakPointInfo(stepIndex, scriptItemIndex));
+                        lock (_BreakPoints)
+                            _BreakPoints.Add(new BreakPointInfo(stepIndex, scriptItemIndex));
                     }
                     else
                     {
@@ -261,7 +266,10 @@ namespace Agilent.LabDeviceToolkit.LC.EPC_Debugging
                         }
 
                         if (breakPointToRemove != null)
-                            _BreakPoints.Remove(breakPointToRemove);
+                        {
+                            lock (_BreakPoints)
+                                _BreakPoints.Remove(breakPointToRemove);
+                        }
                     }
                 }
             }
@@ -281,7 +289,8 @@ namespace Agilent.LabDeviceToolkit.LC.EPC_Debugging
         {
             // Created here because btnNextStep_Click and BeforeScriptItemRun both use it. Starts
             // unsignalled, so the first pause really waits.
-            _RunNextScriptItem = new System.Threading.AutoResetEvent(false);
+            if (_RunNextScriptItem == null)
+                _RunNextScriptItem = new System.Threading.AutoResetEvent(false);
 
             if (this._EPC is LCEnhancedTestProcedure)
             {
@@ -709,12 +718,19 @@ namespace Agilent.LabDeviceToolkit.LC.EPC_Debugging
         }
 
         #region BreakPoint
+        delegate bool FindMarkedNodesCall(StepScript sender);
+
         /// <summary>
         /// Takes a snapshot of the running-marker entries before the cursor moves, so
         /// SetCurrentScriptItemCursor knows which indicators to clear.
         /// </summary>
         private bool FindMarkedNodes(StepScript sender )
         {
+            if (this.InvokeRequired)
+            {
+                return (bool)this.Invoke(new FindMarkedNodesCall(this.FindMarkedNodes), new object[] { sender });
+            }
+
             _TreeNodesToRemove.Clear();
             bool found = false;
             _TreeNodesToRemove = xmlGridView1.CheckedNodes.FindAll(delegate(CheckedNodeEntry temp)
@@ -727,7 +743,7 @@ namespace Agilent.LabDeviceToolkit.LC.EPC_Debugging
 
         /// <summary>
         /// Step positions count only children named "Step". The item index restarts for each step
-        /// and counts every child of its Script nodes. Both stay -1 and the result is false when
+        /// and counts only element children of its Script nodes. Both stay -1 and the result is false when
         /// the node is not found.
         /// </summary>
         private bool SearchBreakPointNode(TreeGridNode stepsNode, TreeGridNode searchedNode, out int stepIndex, out int scriptItemIndex)
@@ -747,6 +763,8 @@ namespace Agilent.LabDeviceToolkit.LC.EPC_Debugging
                         {
                             foreach (TreeGridNode scriptItem in node.Nodes)
                             {
+                                if (!(xmlGridView1.GetXmlNode(scriptItem) is XmlElement))
+                                    continue;
                                 scriptItemIndex++;
                                 if (searchedNode.Equals(scriptItem))
                                 {
