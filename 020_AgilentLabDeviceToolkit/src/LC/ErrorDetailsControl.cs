@@ -165,8 +165,9 @@ namespace Agilent.LabDeviceToolkit.LC
                 // Items are copied into the existing list rather than keeping value. A null value
                 // makes AddRange throw after the list is cleared. The icon shows only when at
                 // least one item remains.
+                IEnumerable<ErrorDetails.HelpItem> items = ReferenceEquals(value, possibleCauseHelpItems) ? possibleCauseHelpItems.ToArray() : value;
                 possibleCauseHelpItems.Clear();
-                possibleCauseHelpItems.AddRange(value);
+                possibleCauseHelpItems.AddRange(items);
                 ShowPossibleCauseHelpIcon = possibleCauseHelpItems.Count > 0;
             }
         }
@@ -176,8 +177,9 @@ namespace Agilent.LabDeviceToolkit.LC
             get => suggestedActionHelpItems;
             set
             {
+                IEnumerable<ErrorDetails.HelpItem> items = ReferenceEquals(value, suggestedActionHelpItems) ? suggestedActionHelpItems.ToArray() : value;
                 suggestedActionHelpItems.Clear();
-                suggestedActionHelpItems.AddRange(value);
+                suggestedActionHelpItems.AddRange(items);
                 ShowSuggestedActionHelpIcon = suggestedActionHelpItems.Count > 0;
             }
         }
