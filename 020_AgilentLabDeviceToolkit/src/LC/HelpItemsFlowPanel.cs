@@ -19,6 +19,8 @@ namespace Agilent.LabDeviceToolkit.LC
 
         private bool autoVerticalCenter;
 
+        private List<PictureBoxWithHeader> placeholders = new List<PictureBoxWithHeader>();
+
         public int PictureBoxWidth { get; set; } = 400;
 
         /// <summary>
@@ -125,17 +127,17 @@ namespace Agilent.LabDeviceToolkit.LC
                     if (PictureBoxWidth < 0)
                     {
                         height = PictureBoxHeight;
-                        // Multiplies by long side over short side, a ratio of at least 1,
+                        // Multiplies by image width over image height,
                         // truncated to int. For example, an 800x400 image with height 200 gives
                         // width 400.
-                        width = (int)(PictureBoxHeight * (image.Height > image.Width ? (decimal)image.Height / (decimal)image.Width : (decimal)image.Width / (decimal)image.Height));
+                        width = (int)(PictureBoxHeight * ((decimal)image.Width / (decimal)image.Height));
                     }
                     else
                     {
                         width = PictureBoxWidth;
-                        // Short side over long side, a ratio of at most 1. For example, an 800x400
+                        // Image height over image width. For example, an 800x400
                         // image with width 400 gives height 200.
-                        decimal whRatio = image.Width > image.Height ? (decimal)image.Height / (decimal)image.Width : (decimal)image.Width / (decimal)image.Height;
+                        decimal whRatio = (decimal)image.Height / (decimal)image.Width;
                         height = (int)(PictureBoxWidth * whRatio);
                     }
                 }
@@ -189,6 +191,10 @@ namespace Agilent.LabDeviceToolkit.LC
             // FlowLayoutPanel lays out in Controls order, so everything is re-added in position
             // order.
             Controls.Clear();
+
+            foreach (PictureBoxWithHeader placeholder in placeholders)
+                placeholder.Dispose();
+            placeholders.Clear();
 
             // Maxima start at 1 to match the 1-pixel height given to empty captions. The size
             // starts from the panel margin plus 2 pixels when the panel has a border.
@@ -250,7 +256,9 @@ namespace Agilent.LabDeviceToolkit.LC
                 }
                 else if (!IsMissingPositionAllowed)
                 {
-                    Controls.Add(CreatePictureBox(PictureBoxWidth, PictureBoxHeight, string.Empty, null, string.Empty));
+                    PictureBoxWithHeader placeholder = CreatePictureBox(PictureBoxWidth, PictureBoxHeight, string.Empty, null, string.Empty);
+                    placeholders.Add(placeholder);
+                    Controls.Add(placeholder);
                 }
             }
 

@@ -415,5 +415,17 @@ namespace InstrDiag.Tests.Controls
                 Assert.True(view.DisplayRectangle.Bottom >= grids[1].Bottom, view.DisplayRectangle + " " + grids[1].Bounds);
             }
         }
+
+        [Fact]
+        public void HelpItemsFlowPanel_GivesAPortraitPictureTheHeightOfItsAspectRatio()
+        {
+            using (var panel = new Agilent.LabDeviceToolkit.LC.HelpItemsFlowPanel { PictureBoxBorderStyle = BorderStyle.None })
+            using (var image = new Bitmap(300, 600))
+            {
+                // the default width of 400 and a height from the image: 300x600 gives 400x800
+                var item = panel.AddItem(1, string.Empty, image, string.Empty);
+                Assert.Equal(800, item.Picture.Height);
+            }
+        }
     }
 }
