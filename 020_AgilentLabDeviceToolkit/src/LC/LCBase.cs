@@ -507,9 +507,8 @@ namespace Agilent.LabDeviceToolkit.LC
                 if (myTest.Active || myTest.IsActivating)
                 {
                     bRes = myInstrument.OpenChannelEx(lcModule, channel);
-                    // What is recorded is the driver's returned string, not the channel argument.
-                    // CloseChannel removes by channel name, so the two entries may differ.
-                    if (!string.IsNullOrEmpty(bRes)) this.openChannels.Add(bRes);
+                    // The channel argument is recorded, so CloseChannel can remove it by name.
+                    if (!string.IsNullOrEmpty(bRes)) this.openChannels.Add(channel);
                 }
                 return bRes;
             }
