@@ -25,6 +25,7 @@ namespace Agilent.LabDeviceToolkit.LC
         protected NotifyingList<LdtUIAction> mActionItems = null;
         private System.Windows.Forms.MenuStrip mMenuForUIApplication = null;
         protected WaitBox mWaitBox = null;
+        private bool mUIReleasingDone = false;
 
         private System.ComponentModel.IContainer components = null;
 
@@ -215,6 +216,7 @@ namespace Agilent.LabDeviceToolkit.LC
                     SetPropertyValue(mTest, "IsTest", mUsedAsTestOrCalibration);
                 }
 
+                mTest.Automation.Releasing += new EventHandler(OnUIReleasing);
                 mTest.Automation.Released += new EventHandler(OnUIReleased);
 
                 if (mTest.TestXML != null && mTest.TestXML.TEST_SPECIFIC != null && mTest.TestXML.TEST_SPECIFIC.GENERAL != null)
@@ -297,7 +299,7 @@ namespace Agilent.LabDeviceToolkit.LC
                 // serial 123 gives "X:123". If DeviceEventModuleUnderTest has no subscribers,
                 // every event goes to DeviceEventModuleOther, including events from the module
                 // under test.
-                if (DeviceEventModuleUnderTest != null && mTest != null && mTest.ModuleUnderTest.ModuleUniqueIdentifier == evntData.ModuleType + ":" + evntData.ModuleSerial)
+                if (DeviceEventModuleUnderTest != null && mTest != null && mTest.ModuleUnderTest != null && mTest.ModuleUnderTest.ModuleUniqueIdentifier == evntData.ModuleType + ":" + evntData.ModuleSerial)
                 {
                     this.BeginInvoke(DeviceEventModuleUnderTest, new object[] { sender, evntData });
                 }
@@ -344,6 +346,10 @@ namespace Agilent.LabDeviceToolkit.LC
         protected virtual void OnUIReleasing(object sender, EventArgs e)
 		{
             if (mTest != null) mTest.Automation.Releasing -= OnUIReleasing;
+            // A tool calls this itself within the same Releasing event, so only the first call
+            // runs.
+            if (mUIReleasingDone) return;
+            mUIReleasingDone = true;
 
 			if (UIReleasing != null)
 			{
@@ -498,7 +504,7 @@ namespace Agilent.LabDeviceToolkit.LC
             {
                 if (mTest.TestResult.NAMEDVALUES == null)
                 {
-                    SetPropertyValue(mTest.TestXML, "NAMEDVALUES", new Xml.NAMEDVALUES(mTest.TestXML.RESULTS[0]));
+                    SetPropertyValue(mTest.TestResult, "NAMEDVALUES", new Xml.NAMEDVALUES(newRESULT));
                 }
             }
 
@@ -785,6 +791,7 @@ namespace Agilent.LabDeviceToolkit.LC
             IAsyncResult asyncResult = this.BeginInvoke(new System.Windows.Forms.MethodInvoker(() =>
             {
                 dlgRes = mWaitBox.ShowDialog(System.Windows.Forms.Application.OpenForms[0]);
+                mWaitBox.Dispose();
             }));
 
             this.EndInvoke(asyncResult);
@@ -823,6 +830,7 @@ namespace Agilent.LabDeviceToolkit.LC
             {
                 mWaitBox.Hide();
                 mWaitBox.Visible = false;
+                mWaitBox.Dispose();
                 // The next ShowWaitBox builds a new box.
                 mWaitBox = null;
             }
@@ -868,6 +876,7 @@ namespace Agilent.LabDeviceToolkit.LC
             this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 13F);
             this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
             this.Name = "LCCustomUIBase";
+            this.ControlAdded += new System.Windows.Forms.ControlEventHandler(this.LCCustomUIBase_ControlAdded);
             this.Size = new System.Drawing.Size(295, 203);
             this.ResumeLayout(false);
         }
