@@ -129,7 +129,7 @@ namespace Agilent.LabDeviceToolkit.LC
             get
             {
                 LCReplyData reply = SendCommandSynchronously("MOMO?");
-                if (!reply.IsAcceptedCommand)
+                if ((reply == null) || !reply.IsAcceptedCommand)
                 {
                     throw new InstrumentInvalidException();
                 }
@@ -637,19 +637,25 @@ namespace Agilent.LabDeviceToolkit.LC
         #region "wait for events handling"
         private void AddEventToWaitFor(int eventCode, AutoResetEvent autoResetEvent)
         {
-            if (!deviceEventsToWaitFor.ContainsKey(eventCode))
+            lock (deviceEventsToWaitFor)
             {
-                deviceEventsToWaitFor.Add(eventCode, new List<AutoResetEvent>());
+                if (!deviceEventsToWaitFor.ContainsKey(eventCode))
+                {
+                    deviceEventsToWaitFor.Add(eventCode, new List<AutoResetEvent>());
+                }
+                deviceEventsToWaitFor[eventCode].Add(autoResetEvent);
             }
-            deviceEventsToWaitFor[eventCode].Add(autoResetEvent);
         }
 
         private void RemoveEventToWaitFor(int eventCode)
         {
-            if (deviceEventsToWaitFor.ContainsKey(eventCode))
+            lock (deviceEventsToWaitFor)
             {
-                deviceEventsToWaitFor[eventCode].Clear();
-                deviceEventsToWaitFor.Remove(eventCode);
+                if (deviceEventsToWaitFor.ContainsKey(eventCode))
+                {
+                    deviceEventsToWaitFor[eventCode].Clear();
+                    deviceEventsToWaitFor.Remove(eventCode);
+                }
             }
         }
 
@@ -657,14 +663,17 @@ namespace Agilent.LabDeviceToolkit.LC
         {
             // Keys are copied because removing entries while enumerating Keys throws
             // InvalidOperationException.
-            foreach (int eventCode in new List<int>(deviceEventsToWaitFor.Keys))
+            lock (deviceEventsToWaitFor)
             {
-                if (deviceEventsToWaitFor[eventCode].Contains(autoResetEvent))
+                foreach (int eventCode in new List<int>(deviceEventsToWaitFor.Keys))
                 {
-                    deviceEventsToWaitFor[eventCode].Remove(autoResetEvent);
-                    if (deviceEventsToWaitFor[eventCode].Count == 0)
+                    if (deviceEventsToWaitFor[eventCode].Contains(autoResetEvent))
                     {
-                        deviceEventsToWaitFor.Remove(eventCode);
+                        deviceEventsToWaitFor[eventCode].Remove(autoResetEvent);
+                        if (deviceEventsToWaitFor[eventCode].Count == 0)
+                        {
+                            deviceEventsToWaitFor.Remove(eventCode);
+                        }
                     }
                 }
             }
@@ -682,15 +691,18 @@ namespace Agilent.LabDeviceToolkit.LC
                 if (eventData != null)
                 {
                     // Waiters are signalled and unregistered before the OnEvent handlers run.
-                    if (deviceEventsToWaitFor.ContainsKey(eventData.CodeNumber))
+                    lock (deviceEventsToWaitFor)
                     {
-                        foreach (AutoResetEvent autoResetEvent in deviceEventsToWaitFor[eventData.CodeNumber])
+                        if (deviceEventsToWaitFor.ContainsKey(eventData.CodeNumber))
                         {
-                            try
-                            { autoResetEvent.Set(); }
-                            catch { }
+                            foreach (AutoResetEvent autoResetEvent in deviceEventsToWaitFor[eventData.CodeNumber])
+                            {
+                                try
+                                { autoResetEvent.Set(); }
+                                catch { }
+                            }
+                            RemoveEventToWaitFor(eventData.CodeNumber);
                         }
-                        RemoveEventToWaitFor(eventData.CodeNumber);
                     }
 
                     // firein the OnEvent in every case
@@ -808,7 +820,19 @@ namespace Agilent.LabDeviceToolkit.LC
                 RaiseCommandExecutionStarted();
             }
 
+            // A call made from a UI handler during DoEvents waits for the pending command and
+            // keeps its reply for the outer call.
+            bool nestedCall = mAsyncCallPending;
+            while (nestedCall && (mSendCommandThread.State == System.Threading.ThreadState.Running))
+            {
+                System.Windows.Forms.Application.DoEvents();
+                System.Threading.Thread.Sleep(100);
+            }
+            LCReplyData pendingReply = mSendCommandArgs.ReplyData;
+            mAsyncCallPending = true;
+
             // initialize send command parameter
+            mSendCommandArgs.ReplyData = null;
             mSendCommandArgs.Module = module;
             mSendCommandArgs.Command = command;
             mSendCommandArgs.Timeout = timeout;
@@ -840,13 +864,20 @@ namespace Agilent.LabDeviceToolkit.LC
                 // so we never get in a situation where we might deadlock ...
             }
 
+            LCReplyData replyData = mSendCommandArgs.ReplyData;
+            if (nestedCall)
+            {
+                mSendCommandArgs.ReplyData = pendingReply;
+            }
+            mAsyncCallPending = nestedCall;
+
             if (!suppressStartedAndFinishedEvents)
             {
-                RaiseCommandExecutionFinished(mSendCommandArgs.ReplyData);
+                RaiseCommandExecutionFinished(replyData);
             }
 
             // Null when the driver or module is missing.
-            return mSendCommandArgs.ReplyData;
+            return replyData;
         }
 
         #endregion
@@ -863,7 +894,7 @@ namespace Agilent.LabDeviceToolkit.LC
 
             // One handle is registered under every code, so whichever code arrives first releases
             // the wait.
-            AutoResetEvent autoResetEvent = new AutoResetEvent(true);
+            AutoResetEvent autoResetEvent = new AutoResetEvent(false);
 
             foreach (int evt in eventCodes)
             {
@@ -874,7 +905,6 @@ namespace Agilent.LabDeviceToolkit.LC
 
             Thread t = new Thread(new ThreadStart(delegate()
              {
-                 autoResetEvent.Reset();
                  // Holds WaitOne's result: true when one of the codes arrived in time, false after
                  // timeout ms.
                  timeoutOccured = autoResetEvent.WaitOne(timeout);
@@ -883,7 +913,12 @@ namespace Agilent.LabDeviceToolkit.LC
             t.Start();
 
             // waiting for thread to, but with timeout
-            t.Join(timeout + 100);
+            bool finished = t.Join(timeout + 100);
+            RemoveEventToWaitFor(autoResetEvent);
+            if (finished)
+            {
+                autoResetEvent.Close();
+            }
             return timeoutOccured;
         }
 
