@@ -53,12 +53,18 @@ namespace Agilent.LabDeviceToolkit.LC
 
         public void AddLCDevice(LCDeviceBase lcDevice)
         {
-            mLCDevices.Add(lcDevice);
+            lock (mLCDevices)
+            {
+                mLCDevices.Add(lcDevice);
+            }
         }
 
         public void RemoveLCDevice(LCDeviceBase lcDevice)
         {
-            mLCDevices.Remove(lcDevice);
+            lock (mLCDevices)
+            {
+                mLCDevices.Remove(lcDevice);
+            }
         }
 
         public static LCDeviceBaseObserver Instance
