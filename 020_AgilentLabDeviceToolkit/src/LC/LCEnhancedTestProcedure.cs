@@ -230,7 +230,8 @@ namespace Agilent.LabDeviceToolkit.LC
 			#region update interaction result value in PluginData.ResultValues
 			// The answer is stored only when the step names a result value: AllowSkip records 1.0
 			// for approved (skip records 0.0), UserInput stores the parsed text.
-			if (!string.IsNullOrEmpty(PluginDef.Steps[CurrentProcStepIndex].Interaction.ResultValueID))
+			if (   (PluginDef.Steps[CurrentProcStepIndex].Interaction != null)
+				&& !string.IsNullOrEmpty(PluginDef.Steps[CurrentProcStepIndex].Interaction.ResultValueID))
 			{
 				switch (PluginDef.Steps[CurrentProcStepIndex].Interaction.Value)
 				{
@@ -364,11 +365,17 @@ namespace Agilent.LabDeviceToolkit.LC
 						StepScript script = CurrentScript;
 						if (script != null) 
 						{
-							// The handler is attached only around Run; if Run throws, the removal
-							// is skipped and the handler stays on that script.
+							// The handler is attached only around Run and is removed even if Run
+							// throws.
 							script.BeforeScriptItemRun += new EventHandler<EventArgs>(CurrentScript_BeforeScriptItemRun);
-							script.Run();
-							script.BeforeScriptItemRun -= new EventHandler<EventArgs>(CurrentScript_BeforeScriptItemRun);
+							try
+							{
+								script.Run();
+							}
+							finally
+							{
+								script.BeforeScriptItemRun -= new EventHandler<EventArgs>(CurrentScript_BeforeScriptItemRun);
+							}
 						}
 					}
 			}
