@@ -32,7 +32,7 @@ namespace Agilent.LabDeviceToolkit.LC
         public bool Add(object occupier, string capModuleUniqueIdentifier)
         {
             // never allow to change the occupier of an existing instrument
-            if (ContainsValue(capModuleUniqueIdentifier))
+            if (Contains(capModuleUniqueIdentifier))
             {
                 return false;
             }
@@ -106,7 +106,7 @@ namespace Agilent.LabDeviceToolkit.LC
             List<string> keysToRemove = new List<string>();
             foreach (string key in this.Keys)
             {
-                if (key.Contains(search + "*$$$$*"))
+                if (key.StartsWith(search + "*$$$$*", StringComparison.Ordinal))
                 {
                     keysToRemove.Add(key);
                 }
