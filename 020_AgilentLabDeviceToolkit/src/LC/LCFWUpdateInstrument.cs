@@ -359,6 +359,7 @@ namespace Agilent.LabDeviceToolkit.LC
 
                 if (Connected)
                 {
+                    mIsDisconnectUnexpected = true;
                     return InstrumentConnectResult.AlreadyConnected;
                 }
 
@@ -377,6 +378,7 @@ namespace Agilent.LabDeviceToolkit.LC
                         {
                             ConnectionProgress(LCFWUpdateStep.Connecting, Strings.FWUpdateErrorConnectionFailure);
                         }
+                        mIsDisconnectUnexpected = true;
                         return InstrumentConnectResult.ErrorDuringConnect;
                     }
 
@@ -419,6 +421,7 @@ namespace Agilent.LabDeviceToolkit.LC
                                 }
 
                             }
+                            mIsDisconnectUnexpected = true;
                             return InstrumentConnectResult.LockedByAnotherController;
                         }else{
                             // The returned lock result is not checked; connecting goes on either
@@ -1796,7 +1799,7 @@ namespace Agilent.LabDeviceToolkit.LC
 
             // With timeOutSeconds of zero or less there is no deadline, and the loop runs until a
             // connection succeeds and every awaited module is seen.
-            while (!Connected)
+            while (!Connected && (0.0 >= timeOutSeconds || end > DateTime.Now))
             {
                 // Passing false skips the lock-state busy check, progress messages and module-list
                 // rebuild, because this reconnect happens in the middle of an update.
@@ -1838,9 +1841,8 @@ namespace Agilent.LabDeviceToolkit.LC
                             }
                         }
 
-                        // On timeout with modules still missing, disconnecting ends the inner loop
-                        // and makes the outer loop retry Connect, so the method keeps retrying
-                        // instead of returning while any awaited module stays absent.
+                        // On timeout with modules still missing, disconnecting ends the inner loop;
+                        // the outer loop then stops at the deadline and the method returns Timeout.
                         if (0.0 < timeOutSeconds && end <= DateTime.Now && mModulesToWaitFor.Count > 0)
                         {
                             InternalDisconnect();
