@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Text.RegularExpressions;
 
 namespace Agilent.LabDeviceToolkit.LC
 {
@@ -130,7 +131,7 @@ namespace Agilent.LabDeviceToolkit.LC
             // same identifier.
             if (testIdentifyer.IndexOf("-R", StringComparison.OrdinalIgnoreCase) >= 0)
             {
-                strCompTest = testIdentifyer.Replace("-R", "");
+                strCompTest = Regex.Replace(testIdentifyer, "-R", "", RegexOptions.IgnoreCase);
             }
             else
             {
@@ -139,7 +140,7 @@ namespace Agilent.LabDeviceToolkit.LC
             string strComp;
             if (Identifier.IndexOf("-R", StringComparison.OrdinalIgnoreCase) >= 0)
             {
-                strComp = Identifier.Replace("-R", "");
+                strComp = Regex.Replace(Identifier, "-R", "", RegexOptions.IgnoreCase);
             }
             else
             {
