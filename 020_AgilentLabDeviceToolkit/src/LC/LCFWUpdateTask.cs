@@ -190,13 +190,16 @@ namespace Agilent.LabDeviceToolkit.LC
             set
             {
                 // The handler must be detached from the old driver before the instrument is
-                // replaced. The new instrument is not attached here, so events only arrive for the
-                // instrument given to the constructor.
+                // replaced, and is then attached to the driver of the new instrument.
                 if (mInstrument != null && mInstrument.DeviceDriver != null)
                 {
                     mInstrument.DeviceDriver.DataReceived -= new EventHandler<ComponentDataEventArgs>(Instrument_DataReceived);
                 }
                 mInstrument = value;
+                if (mInstrument != null && mInstrument.DeviceDriver != null)
+                {
+                    mInstrument.DeviceDriver.DataReceived += new EventHandler<ComponentDataEventArgs>(Instrument_DataReceived);
+                }
             }
         }
         /// <summary>
@@ -590,6 +593,7 @@ namespace Agilent.LabDeviceToolkit.LC
                         UpdateResidentAndMain(true);
                         return;
                     }
+                    Succeeded(result);
                 }
                 else
                 {
@@ -661,6 +665,7 @@ namespace Agilent.LabDeviceToolkit.LC
                         UpdateResidentAndMain(false);
                         return;
                     }
+                    Succeeded(result);
                 }
                 else
                 {
