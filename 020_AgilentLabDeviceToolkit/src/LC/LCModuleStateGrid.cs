@@ -64,7 +64,7 @@ namespace Agilent.LabDeviceToolkit.LC
 		{
 			if (Instrument != null)
 			{
-				moduleGrid1.VisibleColumns[2] = true;
+				moduleGrid1.VisibleColumns[2] = mDeviceStateVisible;
 				moduleGrid1.Instrument = Instrument;
 			}
 		}
