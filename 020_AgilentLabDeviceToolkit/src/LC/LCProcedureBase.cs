@@ -171,8 +171,9 @@ namespace Agilent.LabDeviceToolkit.LC
 				else
 				{
 					// With several items, the first TEST in script order whose ID, or failing that
-					// whose NAME, equals TestXML's is used. An ID match on an earlier item wins
-					// over a NAME match on a later one only through this order.
+					// whose NAME, equals TestXML's is used. An ID match on any item wins over a
+					// NAME match on another.
+					TEST nameMatch = null;
 					for (int i = 0; i < testSet.Items.Length; i++)
 					{
 						TEST test = testSet.Items[i] as TEST;
@@ -183,11 +184,15 @@ namespace Agilent.LabDeviceToolkit.LC
 							{
 								return test; // back to TEST
 							}
-							else if (test.NAME == this.TestXML.NAME)
+							else if (nameMatch == null && test.NAME == this.TestXML.NAME)
 							{
-								return test; // back to TEST
+								nameMatch = test;
 							}
 						}
+					}
+					if (nameMatch != null)
+					{
+						return nameMatch; // back to TEST
 					}
 				}
 			}

@@ -110,5 +110,38 @@ namespace LcSample
             Assert.Equal("150.0", result.NAMEDVALUES.Single(v => v.NAME == "Pressure").NAMEDVALUE_VALUE);
             Assert.Equal(0, pump.Occupied);
         }
+
+        [Fact]
+        public void ProcedureTakesItsValuesFromTheTestOfItsIdInTheTestSetResource()
+        {
+            string folder = PlugInBuilder.NewFolder();
+            string lib = PlugInBuilder.Build(folder, "LcProcedure.dll", @"
+using Agilent.LabDeviceToolkit.LC;
+using Agilent.LabDeviceToolkit.Xml;
+namespace LcSample
+{
+    public class FlowProcedure : LCProcedureBase
+    {
+        public FlowProcedure()
+        {
+            IsTest = true;
+            TestSetResource = ""<TESTSET NAME='LC'><TEST ID='_0' NAME='LC test'><VALUES><VALUE><NAME>Flow</NAME><VALUEVAL>1.0</VALUEVAL></VALUE></VALUES></TEST>""
+                + ""<TEST ID='_1' NAME='LC test 2'><VALUES><VALUE><NAME>Flow</NAME><VALUEVAL>2.0</VALUEVAL></VALUE></VALUES></TEST></TESTSET>"";
+            TestAutomation.Started += (s, e) =>
+            {
+                TestResult.NAMEDVALUES.Add(""Flow"", TestXML.VALUES[0].VALUEVAL, """", true);
+                TestAutomation.Finish(TESTSTATUS.Passed);
+            };
+        }
+    }
+}");
+            string xmlFile = Path.Combine(folder, "Lc.xml");
+            File.WriteAllText(xmlFile, TestSetXml(lib, "FlowProcedure", folder, "<MODULE_UID>" + Pump + "</MODULE_UID><SUPPORTED_MODULES>G1311</SUPPORTED_MODULES>"));
+
+            // The test "_1" takes the values of "_1", not those of the earlier test of its name.
+            RESULT result = Run(TESTSET.DeSerializeTestsetXML(xmlFile), driver, folder);
+
+            Assert.Equal("2.0", result.NAMEDVALUES.Single(v => v.NAME == "Flow").NAMEDVALUE_VALUE);
+        }
     }
 }
