@@ -434,6 +434,11 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
         /// </summary>
         protected override void Dispose(bool disposing)
         {
+            if (disposing && (_devDrv != null))
+            {
+                _devDrv.DataReceived -= _devDrv_DataReceived;
+                _devDrv.StateChanged -= _devDrv_StateChanged;
+            }
             if (disposing && (components != null))
             {
                 components.Dispose();

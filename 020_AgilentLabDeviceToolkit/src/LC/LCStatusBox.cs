@@ -583,6 +583,11 @@ namespace Agilent.LabDeviceToolkit.LC
 
         protected override void Dispose(bool disposing)
         {
+            if (disposing && _devDrv != null)
+            {
+                _devDrv.DataReceived -= _devDrv_DataReceived;
+                _devDrv.StateChanged -= _devDrv_StateChanged;
+            }
             if (disposing && components != null)
             {
                 components.Dispose();
