@@ -1528,16 +1528,15 @@ namespace Agilent.LabDeviceToolkit.LC
                                 bitMask |= moduleLock.BITMASK;
                                 break;
                             case ModuleLockClass.MODULE_UNDER_TEST:
-                                // The MODULE_UNDER_TEST and OTHER_MODULES cases read
-                                // ModuleUnderTest, so a lock list that uses them needs a module
-                                // under test to be set.
-                                if (module.ModuleUniqueIdentifier == ModuleUnderTest.ModuleUniqueIdentifier)
+                                // With no module under test set, no module is current and every
+                                // module is other.
+                                if (ModuleUnderTest != null && module.ModuleUniqueIdentifier == ModuleUnderTest.ModuleUniqueIdentifier)
                                 {
                                     bitMask |= moduleLock.BITMASK;
                                 }
                                 break;
                             case ModuleLockClass.OTHER_MODULES:
-                                if (module.ModuleUniqueIdentifier != ModuleUnderTest.ModuleUniqueIdentifier)
+                                if (ModuleUnderTest == null || module.ModuleUniqueIdentifier != ModuleUnderTest.ModuleUniqueIdentifier)
                                 {
                                     bitMask |= moduleLock.BITMASK;
                                 }

@@ -108,6 +108,7 @@ namespace Agilent.LabDeviceToolkit.LC
 			{
 				mUI.Initialize(this);
 			}
+			OnActivating(sender, e);
 		}
 
 		protected virtual void OnActivating(object sender, EventArgs e)
@@ -144,6 +145,7 @@ namespace Agilent.LabDeviceToolkit.LC
 		{
 			// When InstrumentLocked is true, the locks are deliberately left in place on close.
 			// Only an unflagged UI has its module locks released here.
+			OnReleasing(sender, e);
 			if (mUI != null)
 			{
 				if (!mUI.InstrumentLocked)
@@ -318,9 +320,9 @@ namespace Agilent.LabDeviceToolkit.LC
 					return true;
 
 				case ModuleLockClass.MODULE_UNDER_TEST:
-					// CURRENT_MODULE and OTHER_MODULES read ModuleUnderTest, so these cases need
-					// it to be non-null.
-					if (module.ModuleUniqueIdentifier == ModuleUnderTest.ModuleUniqueIdentifier)
+					// CURRENT_MODULE and OTHER_MODULES compare against ModuleUnderTest; with none
+					// set, no module is current and every module is other.
+					if (ModuleUnderTest != null && module.ModuleUniqueIdentifier == ModuleUnderTest.ModuleUniqueIdentifier)
 					{
 						return true;
 					}
@@ -328,7 +330,7 @@ namespace Agilent.LabDeviceToolkit.LC
 
 				case ModuleLockClass.OTHER_MODULES:
 					// using 'not equals' to ensure that other modules get deactivated
-					if (module.ModuleUniqueIdentifier != ModuleUnderTest.ModuleUniqueIdentifier)
+					if (ModuleUnderTest == null || module.ModuleUniqueIdentifier != ModuleUnderTest.ModuleUniqueIdentifier)
 					{
 						return true;
 					}

@@ -53,6 +53,18 @@ namespace TaskSample
             base.InitializeProcedureSteps();
         }
     }
+
+    public class AllModulesTool : LCToolBase
+    {
+        public AllModulesTool()
+        {
+            MapModuleTypeNamesToUserControl("""", typeof(AllModulesUI));
+        }
+    }
+
+    public class AllModulesUI : LCCustomUIBase
+    {
+    }
 }";
 
         private readonly IxteVexDevDrv driver;
@@ -102,6 +114,42 @@ namespace TaskSample
                     var steps = (TaskListProcedureSteps)typeof(TaskListUI).GetField("procedureSteps", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(screen);
                     TestSetRunTests.WaitFor(() => steps[0].State == ProcedureView.ViewState.OK || steps[0].State == ProcedureView.ViewState.Error, 30);
                     Assert.Equal(ProcedureView.ViewState.OK, steps[0].State);
+                    app.ExitApplication();
+                }
+            });
+        }
+
+        [Fact]
+        public void ToolWithoutModuleUnderTestOpensAndLocksTheOtherModules()
+        {
+            string folder = PlugInBuilder.NewFolder();
+            string lib = PlugInBuilder.Build(folder, "TaskSample.dll", Tools);
+            string xmlFile = Path.Combine(folder, "Tools.xml");
+            File.WriteAllText(xmlFile, LCTestRunTests.TestSetXml(lib, "AllModulesTool", folder, @"<REQUIRED_LOCKS><MODULE_LOCK MODULE_MASK=""OTHER_MODULES"" BITMASK=""1"" /></REQUIRED_LOCKS>")
+                .Replace("</LIB>", "</LIB><AUTOMATION><UI_TO_USE>CustomUI</UI_TO_USE></AUTOMATION>"));
+
+            Globals.gAppConf = new AppConfiguration();
+            INSTRUMENT lc = new INSTRUMENT { INSTRUMENT_NAME = "LC", INSTRUMENT_TYPE = "IxteVex", INSTRUMENT_PROTOCOL = "NETLICOP", CONNECTION_STRING = driver.Connection.Address };
+            LabDeviceMgr devices = new LabDeviceMgr(folder);
+            devices.AddLabDevice(driver, new[] { lc });
+            UIThread.Run(() =>
+            {
+                using (var form = new Form())
+                using (var app = new UIApplication { Dock = DockStyle.Fill })
+                {
+                    form.Controls.Add(app);
+                    form.Show();
+                    bool initDone = false;
+                    app.InitDone += (s, e) => initDone = true;
+                    app.InitApplication(TESTSET.DeSerializeTestsetXML(xmlFile), new[] { lc }, new object[] { devices });
+                    TestSetRunTests.WaitFor(() => initDone, 30);
+
+                    // A tool for the whole instrument has no module under test: every module is
+                    // another module and gets the lock.
+                    TreeView tree = ControlScreenTests.Find<TreeView>(app).First();
+                    tree.SelectedNode = Nodes(tree.Nodes).First(n => n.Tag is int && (int)n.Tag == 1);
+                    TestSetRunTests.WaitFor(() => ControlScreenTests.Find<LCCustomUIBase>(app).Any(c => c.GetType().Name == "AllModulesUI"), 30);
+                    Assert.Equal(1, StandIn.Module<PumpModule>().Occupied);
                     app.ExitApplication();
                 }
             });
