@@ -80,11 +80,10 @@ namespace Agilent.LabDeviceToolkit.LC
 
 		public string GetIdent(int threadId)
 		{
-			if (!mIdents.ContainsKey(threadId))
-				mIdents.Add(threadId, "");
-
 			lock (mIdentLock)
 			{
+				if (!mIdents.ContainsKey(threadId))
+					mIdents.Add(threadId, "");
 				return mIdents[threadId];
 			}
 		}
@@ -95,17 +94,14 @@ namespace Agilent.LabDeviceToolkit.LC
 		/// </summary>
 		public string IncreaseIdent(int threadId)
 		{
-			if (!mIdents.ContainsKey(threadId))
+			lock (mIdentLock)
 			{
-				lock (mIdentLock)
+				if (!mIdents.ContainsKey(threadId))
 				{
 					mIdents.Add(threadId, "");
 					return mIdents[threadId];
 				}
-			}
 
-			lock (mIdentLock)
-			{
                 mIdents[threadId] += "    ";
 				return mIdents[threadId];
 			}
@@ -117,18 +113,18 @@ namespace Agilent.LabDeviceToolkit.LC
 		/// </summary>
 		public string DecreaseIdent(int threadId)
 		{
-			if (mIdents.ContainsKey(threadId))
+			lock (mIdentLock)
 			{
-				if (mIdents[threadId].Length > 3)
+				if (mIdents.ContainsKey(threadId))
 				{
-					lock (mIdentLock)
+					if (mIdents[threadId].Length > 3)
 					{
 						mIdents[threadId] = mIdents[threadId].Substring(4);
 						return mIdents[threadId];
 					}
-				}
 
-				mIdents.Remove(threadId);
+					mIdents.Remove(threadId);
+				}
 			}
 
 		    return "";
