@@ -186,8 +186,8 @@ namespace Agilent.LabDeviceToolkit.LC{
 
       columns = new List<ModuleLabelColumn>();
       columns.Add( new ModuleLabelColumn( Column1, this, 0 ) );
-      columns.Add( new ModuleLabelColumn( Column2, this, 0 ) );
-      columns.Add( new ModuleLabelColumn( Column3, this, 0 ) );
+      columns.Add( new ModuleLabelColumn( Column2, this, 1 ) );
+      columns.Add( new ModuleLabelColumn( Column3, this, 2 ) );
 
       mNoSelectionBackColor = BackColor;
       mNoSelectionForeColor = Color.FromKnownColor( KnownColor.ControlText );
@@ -215,6 +215,14 @@ namespace Agilent.LabDeviceToolkit.LC{
       }
       // The timer is stopped before the sponsors go, so no tick can use a released driver.
       UpdateModuleStateTimer.Enabled = false;
+      if( null != mInstrument ){
+        mInstrument.OnProtocolEvent -= OnProtocolEvent;
+        mInstrument.OnEvent -= new EventHandler<ComponentDataEventArgs>(OnDeviceEvent);
+      }
+      if( ( null != mDeviceDriver ) && ( -1 != mReceiveEventDataToken ) ){
+        mDeviceDriver.ReceivedDataCacheUnregister( mReceiveEventDataToken );
+        mReceiveEventDataToken = -1;
+      }
       if( null != mModuleItemSponsor ){
         mModuleItemSponsor.Dispose();
         mModuleItemSponsor = null;
@@ -685,9 +693,8 @@ namespace Agilent.LabDeviceToolkit.LC{
           }
         }
         if( autoColWidth ){
-          // The automatic width is always written to the grid's first column, whatever column the
-          // cell belongs to.
-          DataGridViewColumn col = cellToDrawTo.DataGridView.Columns[0];
+          // The automatic width is written to the column the cell belongs to.
+          DataGridViewColumn col = cellToDrawTo.OwningColumn;
           col.Width = Width;
         }
       }
@@ -804,6 +811,9 @@ namespace Agilent.LabDeviceToolkit.LC{
       mModule = value;
       if( null != mModule ){
         // The sponsor keeps the module's lease alive while this control holds it.
+        if( null != mModuleItemSponsor ){
+          mModuleItemSponsor.Dispose();
+        }
         mModuleItemSponsor = new ItemSponsor( mModule );
         ShowCurrentDeviceState();
       } else {
@@ -1119,7 +1129,7 @@ namespace Agilent.LabDeviceToolkit.LC{
               case LC1100RunSTM.Unknown:
                 if( LC1100ReadySTM.Ready == mInstrument.DeviceDriver.GetCommonStateMachines( module ).ReadySTM ){
                   color = Color.Lime;
-                  mModuleLabelDeviceState = ModuleLabelDeviceState.Run;
+                  mModuleLabelDeviceState = ModuleLabelDeviceState.Ready;
                 } else {
                   color = Color.Gray;
                   mModuleLabelDeviceState = ModuleLabelDeviceState.Unknown;
@@ -1837,7 +1847,7 @@ namespace Agilent.LabDeviceToolkit.LC{
     /// <summary>
     /// Before italics are applied, the normal font is kept in the label's Tag so it can be
     /// restored. Tag must not be used for anything else on these labels. Applying offline twice
-    /// stores the italic font, so the normal font is lost.
+    /// stores the italic font, so SetOfflineMode( bool ) applies it only once.
     /// </summary>
     public void SetOfflineMode( Control parentControl, bool offline ) {
       if( null == parentControl ) return; // don't throw the exception, recursion
@@ -1881,6 +1891,7 @@ namespace Agilent.LabDeviceToolkit.LC{
     }
 
     public void SetOfflineMode( bool offline ) {
+      if( offline && mOfflineMode ) return;
       // Only the value labels are styled, so the headers keep their normal font offline.
       SetOfflineMode( StatusLabel, offline );
       SetOfflineMode( EMFLabel, offline );
