@@ -90,9 +90,9 @@ namespace Agilent.LabDeviceToolkit.LC
         public int MultiLineMaxLength { get; set; }
 
         /// <summary>
-        /// Returns a length that ends just after the last closed quote pair when the window leaves
+        /// Returns a length that ends just before the unclosed quote when the window leaves
         /// a quote open. Example: window "ab"c with max 3 has one open quote at the end, so the
-        /// length becomes 0 if no pair closed before it. That zero throws, because the next loop
+        /// length becomes 0 because no text precedes that quote. That zero throws, because the next loop
         /// pass could not advance.
         /// </summary>
         private static int CheckDoubleQuoteParanthesis(string data, int startIdx, int dataLength)
@@ -108,6 +108,7 @@ namespace Agilent.LabDeviceToolkit.LC
                     if (!open)
                     {
                         open = true;
+                        endIndex = i;
                     }
                     else
                     {
