@@ -166,13 +166,12 @@ namespace Agilent.LabDeviceToolkit.LC
                     if ((arr != null) && (arr.Length > 0))
                     {
                         // Arrays of several elements get keys formed as key plus index, e.g.
-                        // "steps0" and "steps1". These children are built without volumeName, so
-                        // they and their descendants report an empty VolumeName.
+                        // "steps0" and "steps1". These children carry the parent's volumeName.
                         if (arr.Length > 1)
                         {
                             for (int i = 0; i < arr.Length; i++)
                             {
-                                result.Add(string.Format("{0}{1}", key, i), new OdfItem(key, arr[i]));
+                                result.Add(string.Format("{0}{1}", key, i), new OdfItem(volumeName, key, arr[i]));
                             }
                         }
                         else
@@ -215,8 +214,8 @@ namespace Agilent.LabDeviceToolkit.LC
         {
             if (isLeaf)
             {
-                // Throws on a leaf whose value is null, e.g. a JSON null.
-                return String.Format("{0}={1}", key, value.ToString());
+                // A leaf whose value is null, e.g. a JSON null, prints an empty value.
+                return String.Format("{0}={1}", key, value);
             }
             else
             {
