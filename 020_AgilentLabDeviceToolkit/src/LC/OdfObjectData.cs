@@ -95,11 +95,15 @@ namespace Agilent.LabDeviceToolkit.LC
         /// <returns>JSON encoded for ODF commands</returns>
         public virtual string ToOdfJson()
         {
-            // Doubled braces are literal braces. ObjectID is written unquoted, as a JSON number as
-            // in the class example. The other keys are quoted strings. Only the .KEYS section is
-            // produced.
-            string keySection = string.Format(System.Globalization.CultureInfo.InvariantCulture, "{{\".KEYS\":{{\"NAMEKEY\":\"{0}\",\"TYPENAME\":\"{1}\",\"dbvolume\":\"{2}\",\"objectid\":{3},\"usercookie\":\"{4}\"}}}}",
-                NameKey, TypeName, DBVolume, ObjectID, UserCookie);
+            // Doubled braces are literal braces. A numeric ObjectID is written unquoted, as a JSON
+            // number as in the class example, an empty one as 0, otherwise as a quoted string. The
+            // other keys are quoted, escaped strings. Only the .KEYS section is produced.
+            long objectIdNumber;
+            string objectIdJson = string.IsNullOrEmpty(ObjectID) ? "0" : long.TryParse(ObjectID, System.Globalization.NumberStyles.AllowLeadingSign, System.Globalization.CultureInfo.InvariantCulture, out objectIdNumber)
+                ? objectIdNumber.ToString(System.Globalization.CultureInfo.InvariantCulture)
+                : JsonConvert.ToString(ObjectID);
+            string keySection = string.Format(System.Globalization.CultureInfo.InvariantCulture, "{{\".KEYS\":{{\"NAMEKEY\":{0},\"TYPENAME\":{1},\"dbvolume\":{2},\"objectid\":{3},\"usercookie\":{4}}}}}",
+                JsonConvert.ToString(NameKey), JsonConvert.ToString(TypeName), JsonConvert.ToString(DBVolume), objectIdJson, JsonConvert.ToString(UserCookie));
             return keySection;
         }
 
