@@ -178,7 +178,7 @@ namespace Agilent.LabDeviceToolkit.LC
 
             // The refresh while this flag is set shows Unknown. The flag is cleared by a message
             // queued behind pending UI work, so later refreshes show real states. Without a handle
-            // the flag stays set.
+            // the flag is cleared at once.
             this.instrumentIsInvalid = true;
             this.ShowCurrentDeviceState();
 
@@ -186,6 +186,10 @@ namespace Agilent.LabDeviceToolkit.LC
             if (this.IsHandleCreated)
             {
                 this.BeginInvoke(new MethodInvoker(SetInstrumentValid));
+            }
+            else
+            {
+                this.SetInstrumentValid();
             }
         }
 
