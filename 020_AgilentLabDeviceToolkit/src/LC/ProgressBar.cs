@@ -19,6 +19,7 @@ namespace Agilent.LabDeviceToolkit.LC
         private double m_autoIncrementMax;
         private Timer m_timer;
         private bool m_initialized;
+        private readonly object m_autoIncrementLock = new object();
 
         public enum AutoIncrementType
         {
@@ -187,6 +188,8 @@ namespace Agilent.LabDeviceToolkit.LC
         {
             // Also runs after the Elapsed state. The value is set to the target, which can raise
             // it or lower it (41 back to 40).
+            lock (m_autoIncrementLock)
+            {
             if (m_autoIncrement != AutoIncrementType.Disabled)
             {
                 if (m_timer != null)
@@ -196,6 +199,7 @@ namespace Agilent.LabDeviceToolkit.LC
                 m_autoIncrement = AutoIncrementType.Disabled;
                 this.Value = m_autoIncrementMax;
             }
+            }
         } // FinishAutoIncrement
 
         /// <summary>
@@ -203,11 +207,14 @@ namespace Agilent.LabDeviceToolkit.LC
         /// </summary>
         public void AbortAutoIncrement()
         {
+            lock (m_autoIncrementLock)
+            {
             if (m_timer != null)
             {
                 m_timer.Stop();
             }
             m_autoIncrement = AutoIncrementType.Disabled;
+            }
         } // AbortAutoIncrement
 
         /// <summary>
@@ -237,6 +244,12 @@ namespace Agilent.LabDeviceToolkit.LC
 
         private void ElapsedEventHandler(object sender, ElapsedEventArgs e)
         {
+            lock (m_autoIncrementLock)
+            {
+            if (this.m_autoIncrement != AutoIncrementType.Running)
+            {
+                return;
+            }
             if (this.m_value > this.m_autoIncrementMax)
             {
                 m_timer.Stop();
@@ -245,6 +258,7 @@ namespace Agilent.LabDeviceToolkit.LC
             else
             {
                 this.Value++;
+            }
             }
         } // ElapsedEventHandler
     }
