@@ -104,8 +104,11 @@ public partial class SolventCompressibility {
             using (System.IO.StreamReader reader = new System.IO.StreamReader(fileName))
                 return (SolventCompressibility)s.Deserialize(reader);
         }
-        catch
-        { return null; }
+        catch (Exception ex)
+        {
+            System.Diagnostics.Trace.TraceError("Failed to read solvent file '{0}': {1}", fileName, ex);
+            return null;
+        }
     }
 }
 
