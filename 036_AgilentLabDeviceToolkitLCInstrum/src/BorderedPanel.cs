@@ -55,6 +55,7 @@ namespace Agilent.LabDeviceToolkit.LC.InstrumentControlScreen
             InitializeComponent();
             borderStyle = Border3DStyle.Adjust;
             borderPosition = BorderPositionType.All;
+            ResizeRedraw = true;
         }
 
         // Overridden the Control.OnPaint method to draw the custom border

@@ -62,6 +62,7 @@ namespace Agilent.LabDeviceToolkit.LC.TaskList
             this.Text = string.Empty; // even if user tries to set text property to non-empty string, none will be shown on panel
             this.borderStyle = Border3DStyle.Adjust;
             this.borderPosition = BorderPositionType.All;
+            this.ResizeRedraw = true;
         }
 
         /// <summary>
