@@ -44,7 +44,7 @@ namespace Agilent.LabDeviceToolkit.LC.TaskList
                 {
                     // Removes whatever was shown before, such as a help panel or the "no help"
                     // label.
-                    this.Controls.Clear();
+                    this.ClearAndDisposeControls(null);
                     pictureBox = new PictureBox();
                     ((System.ComponentModel.ISupportInitialize)(pictureBox)).BeginInit();
                     this.SuspendLayout();
@@ -77,6 +77,7 @@ namespace Agilent.LabDeviceToolkit.LC.TaskList
                 if (doResize && content != null)
                     this.ClientSize = content.Size;
                 pictureBox.Image = content;
+                pictureBox.PerformLayout();
             }
         }
 
@@ -89,7 +90,7 @@ namespace Agilent.LabDeviceToolkit.LC.TaskList
                 ShowNoHelpAvailable();
             else
             {
-                this.Controls.Clear();
+                this.ClearAndDisposeControls(content);
                 this.SuspendLayout();
                 this.Controls.Add(content);
                 content.Dock = DockStyle.Fill;
@@ -106,7 +107,7 @@ namespace Agilent.LabDeviceToolkit.LC.TaskList
 
         public void ShowNoHelpAvailable()
         {
-            this.Controls.Clear();
+            this.ClearAndDisposeControls(null);
             this.SuspendLayout();
 
             var label = new Label();
@@ -117,6 +118,18 @@ namespace Agilent.LabDeviceToolkit.LC.TaskList
             this.Controls.Add(label);
 
             this.ResumeLayout();
+        }
+
+        private void ClearAndDisposeControls(Control keep)
+        {
+            Control[] old = new Control[this.Controls.Count];
+            this.Controls.CopyTo(old, 0);
+            this.Controls.Clear();
+            foreach (Control c in old)
+            {
+                if (c != keep)
+                    c.Dispose();
+            }
         }
     }
 }
