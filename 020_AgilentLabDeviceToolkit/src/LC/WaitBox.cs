@@ -137,7 +137,11 @@ namespace Agilent.LabDeviceToolkit.LC
             {
                 int lengthInCharacters;
                 int linesFilled;
-                SizeF fittedSize = Graphics.FromHwnd(textBox1.Handle).MeasureString(Text, textBox1.Font, new Size(textBox1.Width, 200), StringFormat.GenericDefault, out lengthInCharacters, out linesFilled);
+                SizeF fittedSize;
+                using (Graphics graphics = Graphics.FromHwnd(textBox1.Handle))
+                {
+                    fittedSize = graphics.MeasureString(Text, textBox1.Font, new Size(textBox1.Width, 200), StringFormat.GenericDefault, out lengthInCharacters, out linesFilled);
+                }
                 // Text is measured at the box width with at most 200 px height. For example, a
                 // measured 31.2 px with a vertical margin of 6 gives 32 + 6 + 6 = 44 px. With a 23
                 // px button the form is then 23 + 6 + 44 = 73 px high.
