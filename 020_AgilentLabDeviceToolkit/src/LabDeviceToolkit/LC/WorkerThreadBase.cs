@@ -217,14 +217,17 @@ namespace LabDeviceToolkit.LC
             return Wait(-1);
         }
         /// <summary>
-        /// Returns once the worker is no longer Running. It pumps the message loop while polling so
+        /// Returns once the worker is no longer Running or the timeout elapses (a negative timeout
+        /// waits without limit). It pumps the message loop while polling so
         /// a UI-thread caller keeps handling events.
         /// </summary>
         public System.Threading.ThreadState Wait(int milliseconds)
         {
             System.Windows.Forms.Application.DoEvents();
+            DateTime endTime = DateTime.Now.AddMilliseconds(milliseconds);
 
-            while (mThread != null && mThreadState == System.Threading.ThreadState.Running)
+            while (mThread != null && mThreadState == System.Threading.ThreadState.Running
+                && (milliseconds < 0 || DateTime.Now < endTime))
             {
                 System.Windows.Forms.Application.DoEvents();
                 System.Threading.Thread.Sleep(1);
