@@ -633,9 +633,9 @@ namespace Agilent.LabDeviceToolkit.UI.LC
                 {//resident mode, means button is always visible.
                     this.ResidentMode = xmlItem.ResidentMode;
                 }
-				// AddParam appends, and mParams is not cleared here, so assigning XmlItem again
-				// adds the new parameters after the old ones. With no Parameters, ParamList stays
-				// null unless something was added earlier.
+				// mParams is reset here before AddParam appends, so assigning XmlItem again
+				// replaces the old parameters. With no Parameters, ParamList is null.
+				mParams = null;
 				if (xmlItem.Parameters != null)
 				{
 					foreach (CommandComplexParameter param in xmlItem.Parameters)
