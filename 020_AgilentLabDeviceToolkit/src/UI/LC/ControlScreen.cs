@@ -94,12 +94,14 @@ namespace Agilent.LabDeviceToolkit.UI.LC
             if (!this.mXmlParser.ReadXMLCommandSet(commandSetStream, schemaStream,false))
             {
                 if (File.Exists("ControlScreenConfig.xml")) { 
-                    Stream commandFileStream = new FileStream("ControlScreenConfig.xml",FileMode.Open,FileAccess.Read);
+                    using (Stream commandFileStream = new FileStream("ControlScreenConfig.xml",FileMode.Open,FileAccess.Read))
+                    {
                     if (!this.mXmlParser.ReadXMLCommandSet(commandFileStream, schemaStream,true))
                     {
                         Stream myStream = myAssembly.GetManifestResourceStream("Agilent.LabDeviceToolkit.LC.ControlScreen.ControlScreenConfig.xml");
                         // If the last source also fails, no panel is filled.
                         if (!this.mXmlParser.ReadXMLCommandSet(myStream, schemaStream,false)) return;
+                    }
                     }
                 }
                 else
