@@ -849,15 +849,16 @@ namespace Agilent.LabDeviceToolkit.LC.InstrumentControlScreen
             result.SIGNALS[fullName].Y_LABEL = plot.Title;
             List<double> raw, calc;
             plot.Signal.GetRaw(out raw, out calc);
+            int rawCount = raw.Count;
             int removedPointsCount = 0;
             if (xStart > 0 && this.mTrimPoints)
             {
                 // Index of the first x past the cut. FindIndex gives -1 when no point lies past
                 // it, and then removedPointsCount becomes Count + 1.
                 int index = raw.FindIndex(retVal => retVal > xStart);
-                // This counts the points after the cut, not the points before it, and that number
-                // is what is passed to TrimTo below.
-                removedPointsCount = raw.Count - index;
+                // This counts the points after the cut, not the points before it; points added
+                // since the read are kept as well by TrimTo below.
+                removedPointsCount = rawCount - index;
                 // The save is cut down to the points before xStart only when the cut falls
                 // strictly inside the list; otherwise every point is saved.
                 if (index > 0 && index < raw.Count)
@@ -885,7 +886,7 @@ namespace Agilent.LabDeviceToolkit.LC.InstrumentControlScreen
                 {
                     if (removedPointsCount > 0)
                     {
-                        plot.Signal.TrimTo(removedPointsCount);
+                        plot.Signal.TrimTo(removedPointsCount + plot.Signal.NumRawPoints - rawCount);
                     }
                 }
             }
@@ -1154,7 +1155,10 @@ namespace Agilent.LabDeviceToolkit.LC.InstrumentControlScreen
                 CSSignal sig = this.cBoxAvailableSignals.SelectedItem as CSSignal;
                 if (sig.IsDataFromActual)
                 {
-                    this.AddCSSignal(sig);
+                    if (!this.AddCSSignal(sig))
+                    {
+                        return;
+                    }
                 }
                 else
                 {
@@ -1162,8 +1166,7 @@ namespace Agilent.LabDeviceToolkit.LC.InstrumentControlScreen
                 }
             }
 
-            // The combo boxes are moved even when adding failed, so a failed signal can appear as
-            // selected without a curve.
+            // The combo boxes are moved only when adding did not fail.
             this.cBoxSelectSignal.Items.Add(this.cBoxAvailableSignals.SelectedItem);
             this.cBoxAvailableSignals.Items.Remove(this.cBoxAvailableSignals.SelectedItem);
 

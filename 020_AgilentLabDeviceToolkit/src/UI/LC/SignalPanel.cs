@@ -619,6 +619,7 @@ namespace Agilent.LabDeviceToolkit.UI.LC
 
             List<double> xVals,yVals;
             plot.Signal.GetRaw(out xVals, out yVals);
+            int rawCount = xVals.Count;
             
             int shrink = 0;
             //Only if xStart is greater than zero and only when we need to "Trim" yet - don't do this anymore after the first save.
@@ -628,9 +629,9 @@ namespace Agilent.LabDeviceToolkit.UI.LC
                 // FindIndex returns -1, so shrink becomes Count+1 and the saved lists are not cut.
                 int idx = xVals.FindIndex(retVal => retVal > xStart);
 
-                // shrink is how many trailing points stay in the live list. It is computed even
-                // when idx is 0 or -1, and is later passed unchanged to TrimTo.
-                shrink = xVals.Count - idx; //  NumRawPoints - idx;
+                // shrink is how many trailing points of the rawCount read stay in the live list.
+                // It is computed even when idx is 0 or -1; points added since are kept as well.
+                shrink = rawCount - idx; //  NumRawPoints - idx;
                 if (idx > 0 && idx < xVals.Count)
                 {
                     xVals = xVals.GetRange(0, idx);
@@ -658,7 +659,7 @@ namespace Agilent.LabDeviceToolkit.UI.LC
                 {
                     if (shrink > 0)
                     {
-                        plot.Signal.TrimTo(shrink);
+                        plot.Signal.TrimTo(shrink + plot.Signal.NumRawPoints - rawCount);
                     }
                 }
             }
@@ -940,7 +941,8 @@ namespace Agilent.LabDeviceToolkit.UI.LC
                 CSSignal sig = cBoxAvailableSignals.SelectedItem as CSSignal;
                 if (sig.IsSignal)
                 {
-                    AddCSSignal(sig);
+                    if (!AddCSSignal(sig))
+                        return;
                 }
                 else
                 {
