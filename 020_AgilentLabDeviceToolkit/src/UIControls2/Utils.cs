@@ -55,9 +55,16 @@ namespace Agilent.LabDeviceToolkit.UIControls2
 
                     mpump.DeviceDriver = devDrv;
                     mpump.Modules = modules;
-                    if (System.Windows.Forms.DialogResult.OK == mpump.ShowDialog())
+                    try
                     {
-                        return mpump.SelectedModule;
+                        if (System.Windows.Forms.DialogResult.OK == mpump.ShowDialog())
+                        {
+                            return mpump.SelectedModule;
+                        }
+                    }
+                    finally
+                    {
+                        mpump.Dispose();
                     }
                 }
             }

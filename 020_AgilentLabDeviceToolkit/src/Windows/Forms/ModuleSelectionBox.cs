@@ -224,7 +224,20 @@ namespace Agilent.LabDeviceToolkit.Windows.Forms
                 _selectedModule = _modules[_moduleComboBox.SelectedIndex];
             }
 
+            // The form goes; the combo box and button stay for the next call until Dispose.
+            pnl.Controls.Clear();
+            f.Dispose();
             return result;
+        }
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing)
+            {
+                _moduleComboBox.Dispose();
+                _identifyButton.Dispose();
+            }
+            base.Dispose(disposing);
         }
     }
 }
