@@ -113,6 +113,10 @@ namespace Agilent.LabDeviceToolkit.Windows.Forms
                 mDevice.PropertyChanged -= new PropertyChangedEventHandler(mDevice_PropertyChanged);
                 mDevice.CommandExecutionFinished -= new EventHandler<LabDeviceToolkit.LC.LCDeviceBase.CommandReplyEventArgs>(mDevice_CommandExecutionFinished);
                 mDevice.CommandExecutionStarted -= new EventHandler(mDevice_CommandExecutionStarted);
+                if (!Object.ReferenceEquals(mDevice, value))
+                {
+                    mDevice.Dispose();
+                }
             }
 
             // Make current device instance our or null
