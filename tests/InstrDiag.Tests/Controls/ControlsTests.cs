@@ -6,6 +6,7 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using System.Windows.Forms;
 using AdvancedDataGridView;
+using Agilent.LabDeviceToolkit.IO;
 using Agilent.LabDeviceToolkit.Windows.Forms;
 using Xunit;
 
@@ -379,6 +380,30 @@ namespace InstrDiag.Tests.Controls
 
             Assert.Equal(DialogResult.Ignore, result);
             Assert.Same(box, info.FindForm());
+        }
+
+        [Fact]
+        public void ModuleSelectionBox_ReusedWithANewListTakesTheModuleChosenInIt()
+        {
+            var second = new List<LC1100Module> { new LC1100Module("G1311C", "DEAAB00002"), new LC1100Module("G1312B", "DEAAB00003") };
+            using (var box = new ModuleSelectionBox { Modules = new List<LC1100Module> { new LC1100Module("G1315D", "DEAAB00001") } })
+            using (var timer = new Timer { Interval = 30 })
+            {
+                box.Modules = second;
+                timer.Tick += (s, e) =>
+                {
+                    Form dialog = Application.OpenForms.OfType<UICustomMessageBox>().FirstOrDefault(f => f.Visible);
+                    if (dialog == null)
+                        return;
+                    timer.Stop();
+                    All<ComboBox>(dialog).Single().SelectedItem = second[1].ModuleUniqueIdentifier;
+                    All<Button>(dialog).Single(b => b.Name == "OkButton").PerformClick();
+                };
+                timer.Start();
+
+                Assert.Equal(DialogResult.OK, box.ShowDialog());
+                Assert.Same(second[1], box.SelectedModule);
+            }
         }
 
         [Fact]

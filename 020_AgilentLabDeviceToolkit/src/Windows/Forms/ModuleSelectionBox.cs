@@ -52,11 +52,11 @@ namespace Agilent.LabDeviceToolkit.Windows.Forms
             set
             {
                 _modules = value;
+                _moduleComboBox.Items.Clear();
                 if (_modules != null)
                 {
-                    // Items are appended and never cleared, so combo index i matches _modules[i]
-                    // only after the first assignment. A second assignment adds its entries after
-                    // the existing ones.
+                    // Items are cleared and refilled in list order, so combo index i matches
+                    // _modules[i] after every assignment.
                     foreach (LC1100Module module in _modules)
                     {
                         _moduleComboBox.Items.Add(module.ModuleUniqueIdentifier);
@@ -210,7 +210,7 @@ namespace Agilent.LabDeviceToolkit.Windows.Forms
 
             // The first entry is preselected so that OK always yields a module. A selection set
             // beforehand is kept.
-            if (_selectedModule == null && _moduleComboBox.Items.Count > 0)
+            if (_moduleComboBox.SelectedIndex < 0 && _moduleComboBox.Items.Count > 0)
             {
                 _moduleComboBox.SelectedIndex = 0;
             }
