@@ -62,6 +62,7 @@ namespace Agilent.LabDeviceToolkit.Windows.Forms {
             ApplyVisualStyle(LdtClassicVisualStyleFactory.Create());
 
             DoubleBuffered = true;
+            PaddingChanged += LdtTestHeader_PaddingChanged;
         }
 
         /// <summary>
@@ -261,10 +262,10 @@ namespace Agilent.LabDeviceToolkit.Windows.Forms {
             get {
                 return _itemDefaultHeight;
             }
-            // The check tests the stored value, not the incoming value. This height is only read
+            // The check tests the incoming value. This height is only read
             // when items are built, so it does not resize items that already exist.
             set {
-                if(_itemDefaultHeight < 1)
+                if(value < 1)
                     throw new ArgumentOutOfRangeException("value");
                 _itemDefaultHeight = value;
             }
@@ -505,6 +506,9 @@ namespace Agilent.LabDeviceToolkit.Windows.Forms {
         }
 
         private void InitializeSystemItems(FlowLayoutPanel columnPanel, LdtTestHeaderItemType[] columnItems) {
+            foreach(Control oldControl in columnPanel.Controls.Cast<Control>().ToArray()) {
+                oldControl.Dispose();
+            }
             columnPanel.Controls.Clear();
             // This subscribes again on every layout change. Repeated subscriptions make the resize
             // handler run once per subscription.
