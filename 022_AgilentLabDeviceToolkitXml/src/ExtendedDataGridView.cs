@@ -119,14 +119,15 @@ namespace Agilent.LabDeviceToolkit.Xml
                     Brush brush = new SolidBrush(Color.FromArgb(73, 82, 104));
 
                     e.Graphics.FillRectangle(brush, e.CellBounds); // OpenLab style
+                    brush.Dispose();
                 }
                 else // gradient style
                 {
                     Color selectedBrush1, selectedBrush2, selectedBrush3, selectedBrush4; // for named clarity
 
-                    // This is an exact comparison, so any extra state flag alongside Selected
-                    // falls through to the other branches.
-                    if (e.State == DataGridViewElementStates.Selected)
+                    // This tests the Selected flag, so other state flags alongside it do not
+                    // matter.
+                    if ((e.State & DataGridViewElementStates.Selected) == DataGridViewElementStates.Selected)
                     {
                         // Selected colors
                         selectedBrush1 = Color.FromArgb(144, 210, 255); // light blue
@@ -167,6 +168,7 @@ namespace Agilent.LabDeviceToolkit.Xml
                     gradientBrush.InterpolationColors = blend;
 
                     e.Graphics.FillRectangle(gradientBrush, e.CellBounds);
+                    gradientBrush.Dispose();
                 }
 
                 // Draw text on cells
