@@ -313,12 +313,17 @@ namespace Agilent.LabDeviceToolkit.Xml {
                     double uselessDouble;
                     if (!double.TryParse(cell.Value as string, NumberStyles.Float, CultureInfo.CurrentCulture, out uselessDouble)) {
                         // Leaving the tab stays blocked while any edited scale cell is not a
-                        // number. The flag follows the most recent edit only.
+                        // number. The flag is recomputed from the error text of all scale cells.
                         _AllowTabChange = false;
                         cell.ErrorText = Strings.DataGridViewErrorTextNumber;
                     } else {
-                        _AllowTabChange = true;
                         cell.ErrorText = string.Empty;
+                        _AllowTabChange = true;
+                        foreach (DataGridViewRow row in dataGridView1.Rows) {
+                            if (!string.IsNullOrEmpty(row.Cells[e.ColumnIndex].ErrorText)) {
+                                _AllowTabChange = false;
+                            }
+                        }
                     }
                 }
             }
@@ -331,12 +336,14 @@ namespace Agilent.LabDeviceToolkit.Xml {
                 e.Cancel = true;
                 return;
             }
-            // The graph is rebuilt from scratch from the checked rows. Curves, Y axes and the X
-            // maximum are cleared first, so signals that were unchecked disappear and each stays
-            // drawn only once.
+            // The graph is rebuilt from scratch from the checked rows. Curves, Y axes, marker
+            // lines and the X range are cleared first, so signals that were unchecked disappear
+            // and each stays drawn only once.
             if (tabControl1.SelectedTab == TabPageSignalView) {
                 ReviewGraph.GraphPane.CurveList.Clear();
                 ReviewGraph.GraphPane.YAxisList.Clear();
+                ReviewGraph.GraphPane.GraphObjList.RemoveAll(o => o is LineObj);
+                ReviewGraph.GraphPane.XAxis.Scale.Min = double.MaxValue;
                 // Max is reset to 0 so that the Math.Max in AddSignalToGraph starts again from the
                 // newly checked signals instead of keeping the widest range of earlier views.
                 ReviewGraph.GraphPane.XAxis.Scale.Max = 0.0; // DG25507 Issue 2: Y axis did not clear out properly.
