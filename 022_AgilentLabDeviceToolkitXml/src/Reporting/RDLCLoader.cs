@@ -426,7 +426,7 @@ namespace Agilent.LabDeviceToolkit.Xml.Reporting
 			XmlElement legend = reportDoc.DocumentElement.SelectSingleNode(@"//nm:List[@Name=""legend""]", nsmgr) as XmlElement;
 			if (legend != null)
 			{
-				XmlElement visibility = legend.SelectSingleNode(@"//nm:Visibility/nm:Hidden", nsmgr) as XmlElement;
+				XmlElement visibility = legend.SelectSingleNode(@"nm:Visibility/nm:Hidden", nsmgr) as XmlElement;
 				if (visibility == null)
 				{
 					// Creates Visibility/Hidden when the legend has none, so the text below always
@@ -449,7 +449,7 @@ namespace Agilent.LabDeviceToolkit.Xml.Reporting
 				{
 					visibility.InnerText = "=False";
 					// adopt chart width definition
-					XmlElement left = legend.SelectSingleNode(@"//nm:Left", nsmgr) as XmlElement;
+					XmlElement left = legend.SelectSingleNode(@"nm:Left", nsmgr) as XmlElement;
 					if (left != null)
 					{
 						XmlElement width = reportDoc.DocumentElement.SelectSingleNode(@"//nm:Chart[@Name=""chart1""]/nm:Width", nsmgr) as XmlElement;
