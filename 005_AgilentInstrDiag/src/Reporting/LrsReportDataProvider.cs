@@ -418,7 +418,7 @@ namespace Agilent.InstrDiag.Reporting
                     // A new 1200 x 400 PNG at 72 dpi is rendered on every read of ImageData.
                     Bitmap bmp = agc.MasterPane.GetImage(1200, 400, 72);
                     bmp.Save(ms, System.Drawing.Imaging.ImageFormat.Png);
-                    return ms.GetBuffer();
+                    return ms.ToArray();
                 }
             }
         }

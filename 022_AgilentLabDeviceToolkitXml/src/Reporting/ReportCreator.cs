@@ -35,6 +35,7 @@ namespace Agilent.LabDeviceToolkit.Xml.Reporting
         private int _testIDLimits;
         private int _externalTestID;
         private int _resultID;
+        private int _filterResultID;
         private int _signalID;
         private int _tableID;
         private int _numberOfTests;
@@ -204,6 +205,8 @@ namespace Agilent.LabDeviceToolkit.Xml.Reporting
                     settings.ResultID = -1;
                 }
             }
+            _resultID = settings.ResultID;
+            _filterResultID = settings.ResultID;
 
             // This first copy honours the Values and Steps sections. Refreshes triggered by option
             // changes pass false for both.
@@ -257,6 +260,7 @@ namespace Agilent.LabDeviceToolkit.Xml.Reporting
                         _resultReportView.SubreportProcessing -= new Microsoft.Reporting.WinForms.SubreportProcessingEventHandler(this.LocalReport_SubreportProcessing);
                         _resultReportView.Dispose();
                     }
+                    tempForm.Dispose();
                 }
                 else
                 {
@@ -462,7 +466,7 @@ namespace Agilent.LabDeviceToolkit.Xml.Reporting
             {
                 SetReportParameters();
                 // Only "PrintingSections.All" resets _resultID to -2 or -1. Other section changes
-                // keep the value the subreport handler last left in it.
+                // keep the current run filter.
                 if (e.PropertyName.Equals("PrintingSections.All"))
                 {
                     if (Properties.Settings.Default.ReportingPrintLatestRunsOnly)
@@ -473,10 +477,11 @@ namespace Agilent.LabDeviceToolkit.Xml.Reporting
                     {
                         _resultID = -1;
                     }
+                    _filterResultID = _resultID;
                 }
                 _results = CopyResultsetData(_testSet,
                 _externalTestID,
-                _resultID,
+                _filterResultID,
                 ReportOptions.IsReportSectionActive(ReportSection.ResultComment),
                 ReportOptions.IsReportSectionActive(ReportSection.NamedValues),
                 ReportOptions.IsReportSectionActive(ReportSection.Limits),
@@ -499,6 +504,7 @@ namespace Agilent.LabDeviceToolkit.Xml.Reporting
                 {
                     _resultID = -1;
                 }
+                _filterResultID = _resultID;
                 _results = CopyResultsetData(_testSet,
                 _externalTestID,
                 _resultID,
@@ -734,11 +740,12 @@ namespace Agilent.LabDeviceToolkit.Xml.Reporting
         /// </summary>
         private RESULTSET CopyResultsetData(TESTSET testset, int testID, int resultID, bool printComment, bool printNamedValues, bool printLimits, bool printValues, bool printSteps, bool printSignals, bool printLogLines, bool printTables)
         {
-            // This builds a new result set each time. The test counter is reset here, but
-            // _overallTestStatus carries over from the previous copy.
+            // This builds a new result set each time. The test counter and the overall status
+            // are reset here.
             RESULTSET results = new RESULTSET();
             results.CopyData(testset);
             _numberOfTests = 0;
+            _overallTestStatus = default(TESTSTATUS);
             if (testset.Items != null)
             {
                 //Set the basic times
@@ -1086,21 +1093,20 @@ namespace Agilent.LabDeviceToolkit.Xml.Reporting
                         }
                     }
                 }
-                // This check sits inside the signals block, so tables are copied only when signals
-                // are printed as well.
-                if (printTables && srcResult.TABLES != null)
+            }
+            // Tables are copied independently of the signals section.
+            if (printTables && srcResult.TABLES != null)
+            {
+                foreach (Agilent.LabDeviceToolkit.Xml.TABLE srcTable in srcResult.TABLES)
                 {
-                    foreach (Agilent.LabDeviceToolkit.Xml.TABLE srcTable in srcResult.TABLES)
+                    if (srcTable.MIN_VISIBILITY_LEVEL <= _VisibilityLevel)
                     {
-                        if (srcTable.MIN_VISIBILITY_LEVEL <= _VisibilityLevel)
-                        {
-                            TABLE destTable = new TABLE();
-                            destResult.Tables.Add(destTable);
-                            destTable.CopyData(srcTable);
-                            // The IID is assigned after CopyData, so whatever CopyData sets for it
-                            // is replaced by the list position.
-                            destTable.IID = destResult.Tables.Count - 1;
-                        }
+                        TABLE destTable = new TABLE();
+                        destResult.Tables.Add(destTable);
+                        destTable.CopyData(srcTable);
+                        // The IID is assigned after CopyData, so whatever CopyData sets for it
+                        // is replaced by the list position.
+                        destTable.IID = destResult.Tables.Count - 1;
                     }
                 }
             }
@@ -1151,7 +1157,7 @@ namespace Agilent.LabDeviceToolkit.Xml.Reporting
                         {
                             // PNG is used because the image column holds encoded image bytes.
                             bitmap.Save(ms, System.Drawing.Imaging.ImageFormat.Png);
-                            return ms.GetBuffer();
+                            return ms.ToArray();
                         }
                     }
                 }

@@ -58,6 +58,20 @@ namespace InstrDiag.Tests.Core
         }
 
         [Fact]
+        public void AResultPrintedWithTablesButWithoutSignalsKeepsItsTables()
+        {
+            var testSet = new TESTSET { Items = new object[] { new TEST { NAME = "Leak test",
+                RESULTS = new[] { new RESULT { TESTSTATUS = TESTSTATUS.Passed, TABLES = new[] { new TABLE { TABLETITLE = "Pressures", COLUMNHEADERS = new[] { "Time" } } } } } } } };
+            // as the test set's own report copies all runs with the tables section on and the signals section off
+            Type creator = typeof(TESTSET).Assembly.GetType("Agilent.LabDeviceToolkit.Xml.Reporting.ReportCreator");
+            object copy = creator.GetMethod("CopyResultsetData", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(Activator.CreateInstance(creator, true),
+                new object[] { testSet, -1, -1, false, false, false, false, false, false, false, true });
+            Func<object, string, object> get = (o, name) => o.GetType().GetProperty(name).GetValue(o);
+            object result = ((System.Collections.IList)get(((System.Collections.IList)get(copy, "Tests"))[0], "Results"))[0];
+            Assert.True((bool)get(result, "HasTables"));
+        }
+
+        [Fact]
         public void APrintedRelativeLimitShowsBothItsBounds()
         {
             var testSet = new TESTSET
