@@ -179,8 +179,10 @@ namespace Agilent.LabDeviceToolkit.Xml.Reporting
         /// </summary>
         private void PrintPage(object sender, PrintPageEventArgs ev)
         {
-            Metafile pageImage = new Metafile(_pages[_currentPageIndex]);
-            ev.Graphics.DrawImage(pageImage, ev.PageBounds);
+            using (Metafile pageImage = new Metafile(_pages[_currentPageIndex]))
+            {
+                ev.Graphics.DrawImage(pageImage, ev.PageBounds);
+            }
 
             _currentPageIndex++;
             ev.HasMorePages = (_currentPageIndex < _pages.Count);
@@ -238,7 +240,7 @@ namespace Agilent.LabDeviceToolkit.Xml.Reporting
 
             // This keeps only the pages chosen in the dialog. For example, from 2 to 3 of 5 pages
             // keeps indices 1 and 2. PrintPage then prints the whole of the shortened list.
-            if (_fromPage != 1 || _toPage != _pages.Count)
+            if (_fromPage > 0 && _toPage > 0 && (_fromPage != 1 || _toPage != _pages.Count))
             {
                 // now if it is set to allow some pages do the page selection
                 int fromPage = _fromPage - 1;
@@ -250,6 +252,7 @@ namespace Agilent.LabDeviceToolkit.Xml.Reporting
                 for (int page = 0; page < streamPages.GetLength(0); page++)
                 {
                     if (page >= fromPage && page <= toPage) _pages.Add(streamPages[page]);
+                    else if (streamPages[page] != null) streamPages[page].Close();
                 }
             }
 
