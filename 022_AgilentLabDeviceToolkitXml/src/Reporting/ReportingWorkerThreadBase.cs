@@ -174,9 +174,10 @@ namespace Agilent.LabDeviceToolkit.Xml.Reporting
 		public ThreadState Wait(int milliseconds)
 		{
 			// Pumps UI messages while polling so a caller on the UI thread keeps repainting.
-			// Returns the state the work ended in.
+			// Returns the state the work is in when the wait ends. A negative timeout waits with no limit.
+			DateTime deadline = DateTime.Now.AddMilliseconds(milliseconds);
 			System.Windows.Forms.Application.DoEvents();
-			while ((mThread != null) && (mThreadState == ThreadState.Running))
+			while ((mThread != null) && (mThreadState == ThreadState.Running) && (milliseconds < 0 || DateTime.Now < deadline))
 			{
 				System.Windows.Forms.Application.DoEvents();
 				Thread.Sleep(1);
@@ -264,6 +265,16 @@ namespace Agilent.LabDeviceToolkit.Xml.Reporting
 			catch (ThreadAbortException)
 			{
 				threadAbortInException = true;
+			}
+			catch (Exception)
+			{
+				lock (mThreadLock)
+				{
+					mThread = null;
+					mThreadState = ThreadState.Stopped;
+				}
+				if (WorkExceptionThrown != null)
+					WorkExceptionThrown(this);
 			}
 			if (threadAbortInException)
 				Abort();

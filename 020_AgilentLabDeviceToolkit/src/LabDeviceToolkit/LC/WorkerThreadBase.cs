@@ -330,6 +330,18 @@ namespace LabDeviceToolkit.LC
             {
                 abort = true;
             }
+            catch (Exception )
+            {
+                lock (mThreadLock)
+                {
+                    mThread = null;
+                    mThreadState = System.Threading.ThreadState.Stopped;
+                }
+                if (WorkExceptionThrown != null)
+                {
+                    WorkExceptionThrown(this);
+                }
+            }
             if (abort)
             {
                 Abort();
