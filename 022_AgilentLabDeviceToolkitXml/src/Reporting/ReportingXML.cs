@@ -78,8 +78,9 @@ namespace Agilent.LabDeviceToolkit.Xml.Reporting
         }
         public long Signalcolor
         {
-            // Reads the colour stored under key 0, as an ARGB integer.
-            get { return this.SIGNALCOLORS[0].ToArgb(); }
+            // Reads the colour stored under key 1, the column that also sets NAME, or else under
+            // key 0, as an ARGB integer.
+            get { return this.SIGNALCOLORS.ContainsKey(1) ? this.SIGNALCOLORS[1].ToArgb() : this.SIGNALCOLORS[0].ToArgb(); }
         }
 
         /// <summary>
