@@ -321,9 +321,9 @@ namespace Agilent.LabDeviceToolkit.Xml {
             }
             else if (yData != null)
             {
-                int i = (int)((x - this.X_START)/this.X_STEP);
-                if(yData.Length > i)
-                    return yData[i];
+                double pos = (x - this.X_START)/this.X_STEP;
+                if(pos >= 0 && yData.Length > pos)
+                    return yData[(int)pos];
             }
 
             return Double.NaN;
@@ -700,11 +700,16 @@ namespace Agilent.LabDeviceToolkit.Xml {
             {
                 foreach (SIGNALCOLLECTION sigColl in this.SIGNALCOLLECTION)
                 {
+                    SIGNALCOLLECTION coll = sigColl;
+                    sigColl.SignalAdded += new SIGNALCOLLECTION.SignalAddedEventHandler(OnSignalAdded);
+                    sigColl.SignalChanged += new SIGNALCOLLECTION.SignalChangedEventHandler(OnSignalDataChanged);
+                    sigColl.GraphScaleChanged += new SIGNALCOLLECTION.GraphScaleChangedEventHandler(OnGraphChanged);
                     if (sigColl.SIGNALS != null)
                     {
                         foreach (SIGNAL sig in sigColl.SIGNALS)
                         {
                             sig.DeserializeSignalData();
+                            sig.SignalDataChanged += delegate(SIGNAL s) { OnSignalDataChanged(coll, s); };
                         }
                     }
                 }
@@ -906,6 +911,8 @@ namespace Agilent.LabDeviceToolkit.Xml {
                 foreach (SIGNAL sig in this.SIGNAL)
                 {
                     sig.DeserializeSignalData();
+                    sig.GraphScaleChanged += new SIGNAL.GraphScaleChangedEventHandler(OnGraphChanged);
+                    sig.SignalDataChanged += new SIGNAL.SignalDataChangedEventHandler(OnSignalDataChanged);
                 }
 
             }
