@@ -258,11 +258,13 @@ namespace Agilent.LabDeviceToolkit.Xml {
         throw new Exception();
 
       Double FirstX = X_Last;
+      Double Step = (this._LdtSignal.X_STARTSpecified && this._LdtSignal.X_STEPSpecified) ? this.X_Step : 1.0;
 
       foreach (Double yVal in yValues) {
-        // Each appended point sits one X_Step past the previous one. With a last X of 10, a step
+        // Each appended point sits one step past the previous one (X_Step, or 1 when X_START or
+        // X_STEP is unspecified). With a last X of 10, a step
         // of 0.5 and three values, the new X values are 10.5, 11 and 11.5.
-        FirstX = FirstX + this.X_Step;
+        FirstX = FirstX + Step;
         newPoints.Add(new PointPair(FirstX, yVal));
       }
 
