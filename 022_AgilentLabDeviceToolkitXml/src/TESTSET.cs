@@ -123,7 +123,7 @@ namespace Agilent.LabDeviceToolkit.Xml {
                 if (_tests == null)
                 {
                     _tests = new List<TEST>();
-                    for (int i = 0; i < this.Items.Length; i++)
+                    for (int i = 0; this.Items != null && i < this.Items.Length; i++)
                     {
                         if (Items[i] is TEST)
                             _tests.Add(Items[i] as TEST);
@@ -172,7 +172,7 @@ namespace Agilent.LabDeviceToolkit.Xml {
             DateTime start = DateTime.Now;
 
             // serialize signals
-            foreach (object item in Items)
+            foreach (object item in Items ?? new object[0])
             {
                 if (item is TEST)
                     SerializeSignalsOfTest(item as TEST);
@@ -229,18 +229,24 @@ namespace Agilent.LabDeviceToolkit.Xml {
 
             stream = new FileStream(dirInfo.FullName + "\\" + fileName, FileMode.Create, FileAccess.Write, FileShare.ReadWrite);
 
-            serializer = CreateSerializer();
-
-            if (zipIt)
+            try
             {
-                zipStream = new GZipStream(stream, CompressionMode.Compress);
-                serializer.Serialize(zipStream, this);
-                zipStream.Close();
-            }
-            else
-                serializer.Serialize(stream, this);
+                serializer = CreateSerializer();
 
-            stream.Close();
+                if (zipIt)
+                {
+                    zipStream = new GZipStream(stream, CompressionMode.Compress);
+                    serializer.Serialize(zipStream, this);
+                }
+                else
+                    serializer.Serialize(stream, this);
+            }
+            finally
+            {
+                if (zipStream != null)
+                    zipStream.Close();
+                stream.Close();
+            }
         }
 
         public MemoryStream SerializeTestsetToStream()
@@ -416,11 +422,29 @@ namespace Agilent.LabDeviceToolkit.Xml {
                             {
                                 return null;
                             }
+                            catch (IOException)
+                            {
+                                return null;
+                            }
                             xmlReader.XmlResolver = null;
 
                             serializer = new XmlSerializer(typeof(TESTSET));
 
-                            if (serializer.CanDeserialize(xmlReader))
+                            bool canDeserialize = false;
+                            try
+                            {
+                                canDeserialize = serializer.CanDeserialize(xmlReader);
+                            }
+                            catch (InvalidDataException)
+                            {
+                                return null;
+                            }
+                            catch (IOException)
+                            {
+                                return null;
+                            }
+
+                            if (canDeserialize)
                             {
                                 try
                                 {

@@ -34,6 +34,14 @@ namespace InstrDiag.Tests.TestSet
             }
         }
 
+        [Fact]
+        public void AResultFileThatIsNeitherXmlNorCompressedLoadsAsNoTestSet()
+        {
+            string file = Path.Combine(PlugInBuilder.NewFolder(), "notes.lrs");
+            File.WriteAllText(file, "Leak test passed on Monday.");
+            Assert.Null(Agilent.LabDeviceToolkit.Xml.TESTSET.DeSerializeTestsetXML(file));
+        }
+
         private class Capture : TraceListener
         {
             public readonly System.Collections.Generic.List<string> Lines = new System.Collections.Generic.List<string>();
