@@ -78,7 +78,7 @@ namespace Agilent.LabDeviceToolkit.Xml {
                 mFrameworkTrace = new StringBuilder();
                 mFrameworkWriter = new StringWriter(mFrameworkTrace);
 
-                XmlWriterTraceListener tracer = new XmlWriterTraceListener(mFrameworkWriter, "LabDeviceToolkit_CommunicationTraceListener");
+                XmlWriterTraceListener tracer = new XmlWriterTraceListener(mFrameworkWriter, "LabDeviceToolkit_FrameworkTraceListener");
                 tracer.Filter = new FrameworkTracerFilter((TraceLevel)(int)this.FRAMEWORK_TRACE.TRACELEVEL);
                 tracer.TraceOutputOptions = TraceOptions.DateTime;
 
@@ -89,7 +89,7 @@ namespace Agilent.LabDeviceToolkit.Xml {
                 mPluginsTrace = new StringBuilder();
                 mPluginsWriter = new StringWriter(mPluginsTrace);
 
-                XmlWriterTraceListener tracer = new XmlWriterTraceListener(mPluginsWriter, "LabDeviceToolkit_CommunicationTraceListener");
+                XmlWriterTraceListener tracer = new XmlWriterTraceListener(mPluginsWriter, "LabDeviceToolkit_PluginsTraceListener");
                 tracer.Filter = new PluginsTracerFilter((TraceLevel)(int)this.PLUGINS_TRACE.TRACELEVEL);
                 tracer.TraceOutputOptions = TraceOptions.DateTime;
 

@@ -100,8 +100,9 @@ namespace Procedures
             base.Dispose();
             // The test set's in-memory trace listeners (TRACING.InitializeTracing) stay registered
             // after the run; they are taken out so that later tests see the process's own.
-            while (System.Diagnostics.Trace.Listeners["LabDeviceToolkit_CommunicationTraceListener"] != null)
-                System.Diagnostics.Trace.Listeners.Remove("LabDeviceToolkit_CommunicationTraceListener");
+            foreach (string name in new[] { "LabDeviceToolkit_CommunicationTraceListener", "LabDeviceToolkit_FrameworkTraceListener", "LabDeviceToolkit_PluginsTraceListener" })
+                while (System.Diagnostics.Trace.Listeners[name] != null)
+                    System.Diagnostics.Trace.Listeners.Remove(name);
         }
 
         private static LDTPrintDetails PrintDetails()

@@ -55,8 +55,9 @@ namespace InstrDiag.Tests.LcAddon
             ShellKit.Plugins().Plugins.Remove(plugin);
             standIn.Dispose();
             // The run's in-memory trace listeners (TRACING.InitializeTracing) stay registered.
-            while (System.Diagnostics.Trace.Listeners["LabDeviceToolkit_CommunicationTraceListener"] != null)
-                System.Diagnostics.Trace.Listeners.Remove("LabDeviceToolkit_CommunicationTraceListener");
+            foreach (string name in new[] { "LabDeviceToolkit_CommunicationTraceListener", "LabDeviceToolkit_FrameworkTraceListener", "LabDeviceToolkit_PluginsTraceListener" })
+                while (System.Diagnostics.Trace.Listeners[name] != null)
+                    System.Diagnostics.Trace.Listeners.Remove(name);
         }
 
         [Fact]
