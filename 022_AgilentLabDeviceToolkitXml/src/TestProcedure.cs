@@ -134,7 +134,7 @@ namespace Agilent.LabDeviceToolkit.Xml
             }
             catch (Exception) //Exceptions cannot be shown when they occur in this thread
             {
-                if (mXMLTestProcedure != null && mXMLTestProcedure.STEP.Length > 0 && CurrentStep != null && CurrentStep.STEPSTATUS == STEPSTATUS.Running)
+                if (mXMLTestProcedure != null && mXMLTestProcedure.STEP?.Length > 0 && CurrentStep != null && CurrentStep.STEPSTATUS == STEPSTATUS.Running)
                 {
                     AbortProcedureByError();
                 }
@@ -150,7 +150,7 @@ namespace Agilent.LabDeviceToolkit.Xml
 
             // With a null or empty step array no event is raised, and CurrentStepIndex stays 0
             // even though no step exists.
-            if (mXMLTestProcedure != null && mXMLTestProcedure.STEP.Length > 0)
+            if (mXMLTestProcedure != null && mXMLTestProcedure.STEP?.Length > 0)
             {
                 for (int i = 0; i < mXMLTestProcedure.STEP.Length; i++)
                 {
