@@ -58,6 +58,11 @@ namespace Agilent.LabDeviceToolkit.Xml
             {
                 components.Dispose();
             }
+            if (disposing && mCurrentTestResults != null)
+            {
+                mCurrentTestResults.UnregisterResultObserver(this);
+                mCurrentTestResults = null;
+            }
             base.Dispose(disposing);
         }
 
@@ -315,6 +320,12 @@ namespace Agilent.LabDeviceToolkit.Xml
             uiNamedValueView.Height = 0;
             panelResult.Visible = false;
             panelResultComment.Visible = false;
+            if (mErrorProvider != null)
+            {
+                mErrorProvider.Clear();
+            }
+            panelResultComment.Width = 132;
+            labelResultComment.Visible = true;
 
             mCurrentTestXML = null;
 
