@@ -130,9 +130,8 @@ namespace Agilent.LabDeviceToolkit.Xml
 				if (value != mHasDataToShow)
 				{
 					mHasDataToShow = value;
-					// Listeners get null event args and cannot tell which property changed;
-					// HasDataToShow is the only raiser.
-					PropertyChanged?.Invoke(this, null);
+					// Listeners get the name of the changed property; HasDataToShow is the only raiser.
+					PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(HasDataToShow)));
 				}
 			}
 		}
@@ -172,9 +171,9 @@ namespace Agilent.LabDeviceToolkit.Xml
 		/// </summary>
 		public void Reset()
 		{
-			// The field is set directly, so no PropertyChanged is raised when data disappears on
+			// The flag is set through the property, so PropertyChanged is raised when data disappears on
 			// reset.
-			mHasDataToShow = false;
+			HasDataToShow = false;
 
 			// Clear mLimitValueTable content...
 			mLimitValueTable.Clear();
@@ -184,6 +183,8 @@ namespace Agilent.LabDeviceToolkit.Xml
 
 			if (mCurrentTestResults != null)
 				mCurrentTestResults.UnregisterResultObserver(this);
+
+			UIXMLLimitView_Resize(null, null);
 		}
 
 
