@@ -333,9 +333,9 @@ namespace Agilent.LabDeviceToolkit.Xml
                                 continue;
                             // Tags are compared by reference (object ==), so a limit row matches
                             // only when the very same NAMEDVALUE instance comes back. All limits
-                            // of one value carry the same tag, so on update each limit in turn
-                            // rewrites the first row with that tag.
-                            if (r[2] == tag)
+                            // of one value carry the same tag, so the limit name text is compared
+                            // as well to find the row of each limit.
+                            if (r[2] == tag && (r[0] as CellData).Data.Equals(cellDataName.Data))
                             {
                                 r[1] = cellDataValue;
                                 return true;

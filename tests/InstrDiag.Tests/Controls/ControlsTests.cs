@@ -423,6 +423,29 @@ namespace InstrDiag.Tests.Controls
         }
 
         [Fact]
+        public void UIXMLNamedValueView_AChangedValueKeepsEachOfItsLimitsOnItsOwnRow()
+        {
+            var view = new Agilent.LabDeviceToolkit.Xml.UIXMLNamedValueView { Dock = DockStyle.Fill };
+            using (Host(view))
+            {
+                var flow = new Agilent.LabDeviceToolkit.Xml.NAMEDVALUE { NAME = "Flow", NAMEDVALUE_VALUE = "1.0", NAMEDVALUE_UNIT = "mL/min",
+                    LIMITS = new Agilent.LabDeviceToolkit.Xml.LIMITS { LIMITVALUE = new[] {
+                        new Agilent.LabDeviceToolkit.Xml.LIMITVALUE { NAME = "Min", LIMITVAL = 0.5 }, new Agilent.LabDeviceToolkit.Xml.LIMITVALUE { NAME = "Max", LIMITVAL = 1.5 } } } };
+                view.NamedValueAdded(flow);
+                var grid = All<DataGridView>(view).Single();
+                Func<string[]> shown = () => grid.Rows.Cast<DataGridViewRow>().Select(r => r.Cells[1].Value.ToString()).ToArray();
+                string[] before = shown();
+                flow.NAMEDVALUE_VALUE = "1.2";
+                view.NamedValueChanged(flow);
+                Application.DoEvents();
+                string[] after = shown();
+                Assert.Equal(3, after.Length);
+                Assert.NotEqual(before[0], after[0]);
+                Assert.Equal(before.Skip(1), after.Skip(1));
+            }
+        }
+
+        [Fact]
         public void UIXMLLimitView_StacksItsGridsAndScrollsToTheLastLimit()
         {
             var view = new Agilent.LabDeviceToolkit.Xml.UIXMLLimitView { Dock = DockStyle.Fill };
