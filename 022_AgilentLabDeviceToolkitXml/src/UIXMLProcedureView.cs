@@ -226,7 +226,9 @@ namespace Agilent.LabDeviceToolkit.Xml
                 messageBox.ShowDialog(this.FindForm());
                 this.currentVisibleDialog = null;
 
-                return messageBox.DialogResult;
+                DialogResult shownResult = messageBox.DialogResult;
+                messageBox.Dispose();
+                return shownResult;
             }
             // This is reached only when the cross-thread call fails because the control is
             // disposed or has no handle; Ignore then means callers see a skip-like result.
@@ -270,9 +272,12 @@ namespace Agilent.LabDeviceToolkit.Xml
                 this.currentVisibleDialog = messageBox;
                 DialogResult dialogResult = messageBox.ShowDialog(this.FindForm());
                 this.currentVisibleDialog = null;
+                InputValueDescription inputValue = null;
                 if (dialogResult == DialogResult.OK) {
-                    return messageBox.GetInputValue();
+                    inputValue = messageBox.GetInputValue();
                 }
+                messageBox.Dispose();
+                return inputValue;
             }
             // Null is returned both for a non-OK answer and for a failed cross-thread call, so
             // callers cannot tell the two apart.
@@ -362,6 +367,7 @@ namespace Agilent.LabDeviceToolkit.Xml
         /// </summary>
         /// <param name="runMode">Indicates the mode, whether for viewing a test result from an earlier test run or for re-running a test.</param>
         private void InitStepGrid(bool runMode) {
+            Invalidate();
         }
 
         /// <summary>
@@ -436,9 +442,7 @@ namespace Agilent.LabDeviceToolkit.Xml
             }
 
             switch (currentStepInteraction) {
-                // The dialog shows Abort, Retry and Ignore buttons, so only Ignore (skip) is acted
-                // on here; OK and Cancel are handled in case the dialog returns them, and Abort or
-                // Retry leave the step unanswered.
+                // The dialog shows OK, Cancel and Skip buttons; Skip returns Ignore.
                 case STEPINTERACTION.AllowSkip:
                     dialogResult = ShowMessageBoxIcon(currentTestXML.NameForLocalizedUI, desc, UIMessageDialog.Icons.NoticeIcon, UIMessageDialog.Buttons.OkCancelSkip);
                     // When the procedure aborts the step while the dialog is open, it also closes
