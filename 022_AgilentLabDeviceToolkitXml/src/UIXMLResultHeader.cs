@@ -424,6 +424,21 @@ namespace Agilent.LabDeviceToolkit.Xml
         /// </summary>
         public void TestConfigurationChanged(string confDescription)
         {
+            // Since this method can get called from the status thread it is marshalled to the UI thread with Invoke
+            if (this.InvokeRequired)
+            {
+                try
+                {
+                    this.Invoke(new Action<string>(TestConfigurationChanged), new object[] { confDescription });
+                }
+                catch (System.ObjectDisposedException)
+                {
+                }
+                catch (System.InvalidOperationException)
+                {
+                }
+                return;
+            }
             if (mTestSpecificationTable != null)
             {
                 RESULT result = null;
@@ -798,7 +813,7 @@ namespace Agilent.LabDeviceToolkit.Xml
                 SetProgressVisibleState(true);
                 progressTest.Minimum = Convert.ToInt32(result.PROGRESS.PROGRESS_MIN, CultureInfo.InvariantCulture);
                 progressTest.Maximum = Convert.ToInt32(result.PROGRESS.PROGRESS_MAX, CultureInfo.InvariantCulture);
-                progressTest.Value = Convert.ToInt32(result.PROGRESS.PROGRESS_VALUE, CultureInfo.InvariantCulture);
+                progressTest.Value = Math.Max(progressTest.Minimum, Math.Min(progressTest.Maximum, Convert.ToInt32(result.PROGRESS.PROGRESS_VALUE, CultureInfo.InvariantCulture)));
             }
         }
         #endregion
@@ -820,6 +835,7 @@ namespace Agilent.LabDeviceToolkit.Xml
                 if (mVisualStyle.TestResult.BackColor != Color.Transparent)
                 {
                     panelFill.BackColor = mVisualStyle.TestResult.BackColor;
+                    GroupBox1.Paint -= GroupBox1_Paint;
                     GroupBox1.Paint += GroupBox1_Paint;
                     GroupBox1.BackColor = mVisualStyle.TestResult.BackColor;
                 }
@@ -913,6 +929,11 @@ namespace Agilent.LabDeviceToolkit.Xml
         [DebuggerNonUserCode()]
         protected override void Dispose(bool disposing)
         {
+            if (disposing && mCurrentTestResults != null)
+            {
+                mCurrentTestResults.UnregisterResultObserver(this);
+                mCurrentTestResults = null;
+            }
             if (disposing && components != null)
             {
                 components.Dispose();
