@@ -205,7 +205,7 @@ namespace Agilent.LabDeviceToolkit.Xml
             // Clear signal panel
             if (mCurrentSignalPanel != null)
             {
-                foreach (Control control in mCurrentSignalPanel.Controls)
+                foreach (Control control in new ArrayList(mCurrentSignalPanel.Controls))
                 {
                     control.Dispose();
                 }
@@ -629,10 +629,19 @@ namespace Agilent.LabDeviceToolkit.Xml
             {
                 if (sigColl.DISPLAYLEVEL == DISPLAYLEVEL.Standard || mDisplayMode == DISPLAYLEVEL.Advanced)
                 {
-                    // This requires that SignalCollectionAdded was already called for this
-                    // collection. The display-level condition matches the one in
-                    // AddSignalCollectionToUI, so a visible collection always has a handler here.
-                    GraphPlotCollectionHandler plotCollHandler = (GraphPlotCollectionHandler)mSignalCollectionGraphColl[sigColl];
+                    // A visible collection without a handler yet, for example one without data at
+                    // Initialize, is registered here first. The display-level condition matches the
+                    // one in AddSignalCollectionToUI, so a handler exists afterwards.
+                    GraphPlotCollectionHandler plotCollHandler = null;
+                    if (mSignalCollectionGraphColl != null)
+                    {
+                        plotCollHandler = (GraphPlotCollectionHandler)mSignalCollectionGraphColl[sigColl];
+                    }
+                    if (plotCollHandler == null)
+                    {
+                        AddSignalCollectionToUI(sigColl);
+                        plotCollHandler = (GraphPlotCollectionHandler)mSignalCollectionGraphColl[sigColl];
+                    }
                     plotCollHandler.AddPlot(signal);
                 }
             }
@@ -833,13 +842,12 @@ namespace Agilent.LabDeviceToolkit.Xml
             /// <summary>
             /// Creates a new graph for signal collection. Collection has no signals yet, graph has no plots.
             /// </summary>
-            private void CreateGraph()
+            /// <param name="xyGraph">true for an XY graph, false for a simple graph</param>
+            private void CreateGraph(bool xyGraph)
             {
-                // The first signal of the collection decides the graph type for the whole
-                // collection. This relies on SIGNALS having at least one element. Every later
-                // signal is routed to a plot by its own data kind, and only the graph of the
-                // matching kind exists.
-                if (this.mSignalCollection.SIGNALS[0].GetSignalDataXY() == null)
+                // Each kind of signal data (XY or Y only) gets its own graph, created for the
+                // first signal of that kind that has data.
+                if (!xyGraph)
                 {
                     // pass collection to parent class to create graph
                     this.mSimpleCollectionGraph = mParentView.AddSimpleGraphToUI(this.mSignalCollection.NAME, this.mSignalCollection.X_LABEL, this.mSignalCollection.Y_LABEL);
@@ -861,12 +869,12 @@ namespace Agilent.LabDeviceToolkit.Xml
             /// <param name="signal">new signal</param>
             internal void OnSignalDataChanged(SIGNAL signal)
             {
-                // The flag is set before CreateGraph, so each handler creates its graph only once.
-                // The flag stays true from then on.
-                if (!this.AnyPlotVisible)      // if no plot is available, create graph
+                // A graph is created the first time a signal of its kind of data (XY or Y only)
+                // has data. The flag stays true from then on.
+                if (signal.GetSignalDataXY() != null ? this.mXYCollectionGraph == null : this.mSimpleCollectionGraph == null)      // if no graph for this data is available, create graph
                 {
                     this.AnyPlotVisible = true;
-                    CreateGraph();
+                    CreateGraph(signal.GetSignalDataXY() != null);
                 }
 
                 // The constructor sets this table to null, so it is created here on the first data
@@ -898,7 +906,7 @@ namespace Agilent.LabDeviceToolkit.Xml
                 {
                     mParentView.SetGraphProperties(this.mXYCollectionGraph, this.mSignalCollection);
                 }
-                else if (mSimpleCollectionGraph != null)
+                if (mSimpleCollectionGraph != null)
                 {
                     mParentView.SetGraphProperties(this.mSimpleCollectionGraph, this.mSignalCollection);
                 }
