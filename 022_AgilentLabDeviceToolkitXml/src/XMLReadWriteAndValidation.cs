@@ -99,6 +99,7 @@ namespace Agilent.LabDeviceToolkit.Xml
             }
             catch 
             {
+                if (generateException) throw;
 
             }
             return output;
@@ -125,11 +126,12 @@ namespace Agilent.LabDeviceToolkit.Xml
             try
             {
                 XmlSerializer mySerializer = new XmlSerializer(ClassType);
-                // The writer is only closed on success. If Serialize throws, the file handle stays
-                // open until it is finalized.
-                StreamWriter myWriter = new StreamWriter(fileName);
-                mySerializer.Serialize(myWriter, saveContent);
-                myWriter.Close();
+                // The writer is closed even if Serialize throws.
+                using (StreamWriter myWriter = new StreamWriter(fileName))
+                {
+                    mySerializer.Serialize(myWriter, saveContent);
+                    myWriter.Close();
+                }
             }
             catch (Exception ex)
             {
@@ -161,10 +163,9 @@ namespace Agilent.LabDeviceToolkit.Xml
                 }
                 catch (Exception ex)
                 {
-                    // The title and text arguments are in the opposite order to the other message
-                    // boxes, so the file name appears as the message and the error appears as the
-                    // caption.
-                    MessageBox.Show("Error saving \"" + fileName + "\"", ex.InnerException != null ? ex.InnerException.Message : ex.Message);
+                    // As in the other message boxes, the error appears as the message and the file
+                    // name appears as the caption.
+                    MessageBox.Show(ex.InnerException != null ? ex.InnerException.Message : ex.Message, "Error saving \"" + fileName + "\"");
                 
                 }
             }
@@ -198,11 +199,12 @@ namespace Agilent.LabDeviceToolkit.Xml
         /// </summary>
         private bool ValidateXMLInternal(System.Xml.XmlReader xmlReader, System.Xml.XmlReader xmlReaderSchema, bool generateException)
         {
-            // The flag is static, so it is shared by every instance and every thread. It is reset
-            // here, so the result only reflects this call if no other validation runs at the same
-            // time.
+            // The static flag is shared by every instance and every thread, so the result of this
+            // call is tracked in a local flag.
             mIsConfigFileValid = true;
+            bool isValid = true;
             XmlReaderSettings validateSettings = new XmlReaderSettings();
+            validateSettings.ValidationEventHandler += (s, a) => isValid = false;
             
             validateSettings.ValidationType = ValidationType.Schema;
             validateSettings.Schemas.Add(null, xmlReaderSchema);
@@ -241,7 +243,7 @@ namespace Agilent.LabDeviceToolkit.Xml
                 validateSettings.ValidationEventHandler -= ValidationCallBackNoException;
             }
 
-            return mIsConfigFileValid;
+            return isValid;
 
         }
 
