@@ -26,7 +26,7 @@ namespace Agilent.LabDeviceToolkit.LC.InstrumentControl.Detector.Data
         }
 
         /// <summary>
-        /// Example: expected 100 and measured 101 gives a Deviation of -1.
+        /// Example: expected 100 and measured 101 gives a Deviation of 1.
         /// </summary>
         public static Peak PeakByMeasurement(double expected, double measured)
         {
@@ -34,7 +34,7 @@ namespace Agilent.LabDeviceToolkit.LC.InstrumentControl.Detector.Data
             {
                 PositionExpected = expected,
                 PositionMeasured = measured,
-                Deviation = expected - measured
+                Deviation = measured - expected
             };
         }
 
