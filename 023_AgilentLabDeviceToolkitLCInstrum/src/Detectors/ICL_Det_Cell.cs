@@ -218,10 +218,10 @@ namespace Agilent.LabDeviceToolkit.LC.InstrumentControl.Detectors
             try
             {
                 string[] fields = content.Split(new char[] {','});
-                // With fewer than two fields this returns false without touching Available, so an
-                // earlier true value stays in place.
+                // With fewer than two fields the cell is marked unavailable and false is returned.
                 if (fields.Length < 2)
                 {
+                    Available = false;
                     return false;
                 }
 
