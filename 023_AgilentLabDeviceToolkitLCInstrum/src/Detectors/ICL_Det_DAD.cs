@@ -39,14 +39,14 @@ namespace Agilent.LabDeviceToolkit.LC.InstrumentControl.Detectors
             }
             else
             {
-                // Example: 411 entries give a spectrum from 190 to 601 nm, one entry per nm.
+                // Example: 411 entries give a spectrum from 190 to 600 nm, one entry per nm.
                 SpectrumData resData = new SpectrumData
                 {
                     Data = data,
 
                     /* According to DAD manual 'INT' data starts at 190.0, increments 1nm per diag list entry*/
                     Start = 190,
-                    Stop = 190 + data.Length,
+                    Stop = 190 + data.Length - 1,
                     Step = 1,
                     Type = SpectrumData.SpectrumType.Intensity,
                 };
