@@ -332,6 +332,8 @@ namespace Agilent.LabDeviceToolkit.LC.InstrumentControl.Detectors
 					}
 				}
 				scanHandle = new ScanHandle(this);  //assign a new handle with an initial state to the shandle
+				try
+				{
 
 				//calculate the total number of points to be scanned
 				ScanParameters2D scanParams2D;
@@ -577,6 +579,14 @@ namespace Agilent.LabDeviceToolkit.LC.InstrumentControl.Detectors
 						throw new Exception("Can´t start scan: " + repData.Code + " (" + repData.CodeDescriptionLocalized + ")");
 					}
 				}
+				}
+				catch (Exception ex)
+				{
+					scanHandle.State = ScanState.FAILED;
+					scanHandle.Exception = ex;
+					ScanFinished();
+					throw;
+				}
 			}
 
 			return scanHandle;
@@ -810,8 +820,16 @@ namespace Agilent.LabDeviceToolkit.LC.InstrumentControl.Detectors
 										// Fixed 15 second pause before polling readiness, then the
 										// state is checked again because an abort may have
 										// happened during the wait.
-										System.Threading.Thread.Sleep(TimeSpan.FromSeconds(15));
-										WaitForReady();
+										Monitor.Exit(scanHandleLock);
+										try
+										{
+											System.Threading.Thread.Sleep(TimeSpan.FromSeconds(15));
+											WaitForReady();
+										}
+										finally
+										{
+											Monitor.Enter(scanHandleLock);
+										}
 
 										if (scanHandle.State != ScanState.IN_PROGRESS)
 										{

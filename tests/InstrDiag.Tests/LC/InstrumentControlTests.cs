@@ -110,6 +110,42 @@ namespace InstrDiag.Tests.LC
         }
 
         [Fact]
+        public void FluorescenceDetectorScanThatTheDetectorRejectsEndsFailedAndTheNextScanStarts()
+        {
+            var fldModule = new FluorescenceDetectorModule(StandIn, "G1321B", "DEAAF00006");
+            StandIn.Modules.Add(fldModule);
+            var fldDriver = new IxteVexDevDrv { Connection = new AgilentNETLICOPConnector { Address = Address } };
+            Assert.True(fldDriver.Connection.Connect());
+            try
+            {
+                ICL_Det_Highlight fld = new ICL_Instrument(fldDriver).GetModules<ICL_Det_Highlight>().Single();
+                Assert.True(fld.SendCommand("AT:EX1 1.50,1,300").IsAcceptedCommand);
+                ICL_Det_FLD.ScanState? ended = null;
+                fld.ScanFailed += (sender, state, ex) => ended = state;
+
+                // The stand-in knows no 3D scan (STRS -20) and rejects its start with an error reply.
+                Assert.ThrowsAny<Exception>(() => fld.StartScanAsync(new ICL_Det_FLD.ScanParameters3D
+                {
+                    ExcitationStartWavelengthNm = 220, ExcitationStopWavelengthNm = 300,
+                    EmissionStartWavelengthNm = 300, EmissionStopWavelengthNm = 400, PhotomultiplierGain = 12,
+                }));
+                Assert.Equal(ICL_Det_FLD.ScanState.FAILED, ended);
+                Assert.Equal(new[] { "AT:EX1 1.50,1,300" }, fldModule.TimeTable);
+
+                var emission = new ICL_Det_FLD.ScanParameters2D
+                {
+                    ScanType = ICL_Det_FLD.ScanType.EMISSION, StartWavelengthNm = 300, StopWavelengthNm = 400, StepSizeNm = 2,
+                    ComplementaryStaticWavelengthNm = 280, PhotomultiplierGain = 12,
+                };
+                Assert.IsType<ICL_Det_FLD.ScanResult2D>(fld.PerformScan(emission));
+            }
+            finally
+            {
+                fldDriver.Connection.Disconnect();
+            }
+        }
+
+        [Fact]
         public void FirmwareRevisionsCompareByMajorMinorAndBuild()
         {
             Assert.True(new ICL_FWRevision("B.07.28 [0004]") < new ICL_FWRevision(7, 37, null, 4));
