@@ -181,7 +181,8 @@ namespace Agilent.LabDeviceToolkit.LC.InstrumentControl.Detectors
                 PartNumber = null;
                 Serial = null;
                 // The counters are reset to 0 here, not to their int.MinValue starting values.
-                // ManufacturingDate is not reset and keeps any earlier value.
+                // ManufacturingDate is reset to DateTime.MinValue.
+                ManufacturingDate = DateTime.MinValue;
                 MinimumLifetimeInHours = 0;
                 NumberOfIgnitions = 0;
                 LastPassedLampTest = DateTime.MinValue;
