@@ -1249,7 +1249,14 @@ namespace Agilent.LabDeviceToolkit.LC.InstrumentControl.Detectors
                 {
                     // Restore the previous grating position and master mode
                     await Grating_SetPositionStepsAsync(grating, gratingPositionBefore);
-                    await SetMasterModeAsync(mode, cancellationToken);
+                    if (mode == MasterMode.Eval)
+                    {
+                        await SendCommandAsync($"ACQM:EVAL 1", cancellationToken);
+                    }
+                    else
+                    {
+                        await SetMasterModeAsync(mode, cancellationToken);
+                    }
                 }
                 catch (Exception) { /*Whatever, as long as we tried it's ok */ }
             }
