@@ -279,10 +279,15 @@ namespace Agilent.LabDeviceToolkit.LC.InstrumentControl.Detectors
             })).ToList();
 
             // Wait for recording / averaging
-            await Task.Delay(analysisTime, token);
-
-            // Stop recording
-            signalSubscriptions.ForEach(ss => ss.Dispose());
+            try
+            {
+                await Task.Delay(analysisTime, token);
+            }
+            finally
+            {
+                // Stop recording
+                signalSubscriptions.ForEach(ss => ss.Dispose());
+            }
 
             // Phases keep only the time span all four signals cover. The start is the latest first
             // tick and the end is the earliest last tick. If any buffer received no data, First()
