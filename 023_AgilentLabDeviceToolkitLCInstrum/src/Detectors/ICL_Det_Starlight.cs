@@ -82,14 +82,14 @@ namespace Agilent.LabDeviceToolkit.LC.InstrumentControl.Detectors
 			}
 
             // The spectrum is assumed to start at 190 nm with 1 nm steps, so Stop is derived from
-            // its length: for example, 611 points give a Stop of 801.
+            // its length: for example, 611 points give a Stop of 800.
             var data = new HolmiumOxideData {
                 Spectrum = new SpectrumData
                 {
                     Data = spectrum,
                     Start = 190,
                     Step = 1,
-                    Stop = 190+spectrum.Length,
+                    Stop = 190+spectrum.Length-1,
                     Type = SpectrumData.SpectrumType.Intensity
                 }
             };
