@@ -40,8 +40,8 @@ namespace Agilent.LabDeviceToolkit.LC.InstrumentControl.Detectors
 		}
 
         /// <summary>
-        /// The numeric values are sent in SCAN:TAKE and form the SPE buffer name; Holmium and every
-        /// later value produce absorbance spectra.
+        /// The numeric values are sent in SCAN:TAKE and form the SPE buffer name; only Holmium
+        /// produces absorbance spectra.
         /// </summary>
         public enum ScanType
         {
@@ -112,9 +112,8 @@ namespace Agilent.LabDeviceToolkit.LC.InstrumentControl.Detectors
 							break;
 
 						default:
-                            // This message formats retval, not result, so it does not carry the
-                            // firmware reply text.
-                            retval.AddError("Holmium Filter test start failed: " + retval.ToString(), true);
+                            // This message formats result, so it carries the firmware reply text.
+                            retval.AddError("Holmium Filter test start failed: " + result.ErrorMessage, true);
 							break;
 					}
 
@@ -198,7 +197,7 @@ namespace Agilent.LabDeviceToolkit.LC.InstrumentControl.Detectors
                 // Start, stop and step are read back from the device rather than taken from the
                 // command, because the short command form uses the device defaults.
                 var spectrumData = GetSpectrumData(data, SendCommand("SCAN:TAKE?"));
-                spectrumData.Type = scan >= ScanType.Holmium
+                spectrumData.Type = scan == ScanType.Holmium
                     ? SpectrumData.SpectrumType.Absorbance
                     : SpectrumData.SpectrumType.Intensity;
                 retval.SetReturnValue(spectrumData);
