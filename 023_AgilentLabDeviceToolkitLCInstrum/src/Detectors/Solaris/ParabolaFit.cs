@@ -151,6 +151,12 @@ internal static class ParabolaFit
             }
         }
 
+        // Check the last pivot, which the elimination loop does not reach
+        if (System.Math.Abs(matrix[2, 2]) < 1e-10)
+        {
+            throw new InvalidOperationException("Matrix is singular or nearly singular.");
+        }
+
         // Back substitution
         double[] x = new double[3];
 
