@@ -90,7 +90,7 @@ public record ScanParameters(
     /// Gets a value indicating whether the scan is a 3D scan.
     /// </summary>
     [Newtonsoft.Json.JsonIgnore()]
-    public bool IsRectangular3DScan => (this.FromEm != this.ToEm) && (this.FromExShort != this.ToExShort) && (this.FromExLong != this.ToExLong);
+    public bool IsRectangular3DScan => ((this.ToEm - this.FromEm) >= this.IncrementEm) && ((this.ToExShort - this.FromExShort) >= this.IncrementEx) && ((this.ToExLong - this.FromExLong) >= this.IncrementEx);
 
     /// <summary>
     /// Validates the scan parameters to make sure that they are within acceptable ranges.
