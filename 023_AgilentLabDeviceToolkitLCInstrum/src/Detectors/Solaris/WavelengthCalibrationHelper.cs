@@ -372,7 +372,7 @@ namespace Agilent.LabDeviceToolkit.LC.InstrumentControl.Detectors.Solaris
         {
             if (corr == null)
             {
-                corr = new double[] { 0, 1, 0 };
+                corr = new double[] { 0, 0, 0 };
             }
 
             var diffOrder = DiffOrderEx;
@@ -394,7 +394,7 @@ namespace Agilent.LabDeviceToolkit.LC.InstrumentControl.Detectors.Solaris
         {
             if (corr == null)
             {
-                corr = new double[] { 0, 1, 0 };
+                corr = new double[] { 0, 0, 0 };
             }
 
             var diffOrder = DiffOrderEm;
