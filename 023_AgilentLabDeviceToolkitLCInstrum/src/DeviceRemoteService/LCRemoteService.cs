@@ -195,13 +195,14 @@ namespace Agilent.LabDeviceToolkit.LC.InstrumentControl.DeviceRemoteService
                     //if the jet stream is not the configured heater, then it will ALWAYS be missing if we
                     //simply throw it in the kitchen sink.
 
+                    int serviceIndex = 0;
                     foreach (string command in _activePartnersCommands.Split(_activePartnersCommands.Contains(";") ? ';' : ','))
                     {
                         List<string> moduleList = QueryDevice(command);
-                        // Each command's reply is compared against all configured servers and the
-                        // results are appended. A configured server absent from several replies is
-                        // therefore listed once per command.
-                        _notReadyRemoteServices.AddRange(DetermineMissingValues(SummarizeDictionaryValues(ConfiguredServers), moduleList));
+                        // Each command's reply is compared against the configured servers of the
+                        // service registered at the same position, and the results are appended.
+                        string service = _remoteServiceCommands.Keys.ElementAt(serviceIndex++);
+                        _notReadyRemoteServices.AddRange(DetermineMissingValues(ConfiguredServers[service], moduleList));
                     }
                 }
                 else

@@ -62,5 +62,15 @@ namespace InstrDiag.Tests.LC
                 Assert.Equal(Pump, ControlScreenTests.Find<LCClusteringControl>(dialog).Single().ClusteredItems.Single().ModuleUniqueIdentifier);
             }
         }
+
+        [Fact]
+        public void InstrumentControlServiceListsNoPartnerAsNotReadyThatIsActiveInItsOwnService()
+        {
+            // The pump is the compartment's pressure-limit partner, the sampler its valve partner; both are there.
+            LC1100Module module = driver.Modules.Single(m => m.ModuleUniqueIdentifier == Compartment);
+            Assert.True(driver.Send(module, "DPLP \"" + Pump + "\"").IsAcceptedCommand);
+            Assert.True(driver.Send(module, "DVPM \"G1329B:DEAAC00002\"").IsAcceptedCommand);
+            Assert.Empty(new Agilent.LabDeviceToolkit.LC.InstrumentControl.DeviceRemoteService.LCRemoteService(driver, module).NotReadyRemoteServices);
+        }
     }
 }
