@@ -31,7 +31,8 @@ namespace Agilent.LabDeviceToolkit.LC.InstrumentControl.DeviceRemoteService
         }
         public virtual bool IsAvailable(string serviceName)
         {
-            return _missingServers.ContainsKey(serviceName);
+            List<string> missing;
+            return _missingServers.TryGetValue(serviceName, out missing) && missing.Count == 0;
         }
 
         public virtual void Refresh()

@@ -222,7 +222,8 @@ namespace Agilent.LabDeviceToolkit.LC.DeviceRemoteService
 		/// <returns></returns>
 		public virtual bool IsAvailable(string serviceName)
 		{
-			return _missingServers.ContainsKey(serviceName);
+			List<String> missing;
+			return _missingServers.TryGetValue(serviceName, out missing) && missing.Count == 0;
 		}
 
 		/// <summary>
