@@ -17,7 +17,7 @@ namespace Agilent.LabDeviceToolkit.LC.InstrumentControl.Exceptions
         )
         {
             return "Module is not ready due to the following not ready states: "
-                + String.Join(", ", intolerableNotReadyStates);
+                + String.Join(", ", intolerableNotReadyStates ?? Array.Empty<(Int32 code, String description)>());
         }
 
         /// <summary>
