@@ -36,9 +36,11 @@ namespace Agilent.LabDeviceToolkit.LC.InstrumentControl.Export
                 }
                 if (child.Children.Count > 0)
                 {
-                    // A child with an empty name but children of its own leaves
-                    // newChildNodeElement null here, which throws.
-                    XmlNode childChildNode = newChildNodeElement.AppendChild(doc.CreateElement("Children"));
+                    // A child with an empty name but children of its own has no element,
+                    // so its children are placed under the current element instead.
+                    XmlNode childChildNode = newChildNodeElement != null
+                        ? newChildNodeElement.AppendChild(doc.CreateElement("Children"))
+                        : nodeElement;
                     XmlRekursiveExport(doc, childChildNode, child);
                 }
             }
