@@ -164,9 +164,13 @@ namespace Agilent.LabDeviceToolkit.LC.InstrumentControl.Helper
             }
 
             ManualResetEvent manualResetEventtWaitForAllDone = new ManualResetEvent(false);
+            // The waiting caller and every queued item each hold one count; the last to finish
+            // releases the wait handle.
+            int pendingUsers = 1;
             bool finished = true;
             foreach (WorkItem workItem in workItems)
             {
+                Interlocked.Increment(ref pendingUsers);
                 if (!ThreadPool.QueueUserWorkItem((object a) =>
                 {
                     workItem.Work(iclCancellationToken, workItem.Arguments);
@@ -182,16 +186,28 @@ namespace Agilent.LabDeviceToolkit.LC.InstrumentControl.Helper
                     {
                         manualResetEventtWaitForAllDone.Set();
                     }
+                    if (Interlocked.Decrement(ref pendingUsers) == 0)
+                    {
+                        manualResetEventtWaitForAllDone.Dispose();
+                    }
                 }))
                 {
                     // If queueing fails, the call returns without resetting IsRunning, and items
                     // already queued keep running.
+                    if (Interlocked.Add(ref pendingUsers, -2) == 0)
+                    {
+                        manualResetEventtWaitForAllDone.Dispose();
+                    }
                     return false;
                 }
 
 
             }
             manualResetEventtWaitForAllDone.WaitOne();
+            if (Interlocked.Decrement(ref pendingUsers) == 0)
+            {
+                manualResetEventtWaitForAllDone.Dispose();
+            }
             IsRunning = false;
             return finished;
         }
