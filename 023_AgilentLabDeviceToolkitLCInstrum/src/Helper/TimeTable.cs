@@ -25,10 +25,10 @@ namespace Agilent.LabDeviceToolkit.LC.InstrumentControl.Helper
         }
         ICL_BaseDevice device = null;
         /// <summary>
-        /// The time must contain a decimal point, e.g. "AT:FLOW 1.50,0.5" yields command FLOW, time
-        /// 1.50 and parameter 0.5.
+        /// E.g. "AT:FLOW 1.50,0.5" yields command FLOW, time 1.50 and parameter 0.5. The decimal
+        /// part of the time and the parameters may be missing, as in "AT:STOP 5".
         /// </summary>
-        private Regex TTLineParser = new Regex("AT:(?<command>[A-Za-z0-9_-]+) (?<time>[0-9]+\\.[0-9]+),(?<parameter>.*)", RegexOptions.IgnoreCase);
+        private Regex TTLineParser = new Regex("AT:(?<command>[A-Za-z0-9_-]+) (?<time>[0-9]+(\\.[0-9]+)?)(,(?<parameter>.*))?", RegexOptions.IgnoreCase);
 
         public TimeTable(ICL_BaseDevice device)
         {
@@ -64,11 +64,13 @@ namespace Agilent.LabDeviceToolkit.LC.InstrumentControl.Helper
                         foreach (string lineAsObject in listData.Data[0].Values)
                         {
                             Match match = TTLineParser.Match(lineAsObject);
+                            if (!match.Success)
+                                continue;
                             retVal.Add(new TimeTableEntry()
                             {
                                 MinutesSinceRunStart = double.Parse(match.Groups["time"].Value, System.Globalization.CultureInfo.InvariantCulture),
                                 Command = match.Groups["command"].Value,
-                                CommandParameters = match.Groups["parameter"].Value
+                                CommandParameters = match.Groups["parameter"].Success ? match.Groups["parameter"].Value : null
                             });
                         }
                     }
@@ -84,7 +86,7 @@ namespace Agilent.LabDeviceToolkit.LC.InstrumentControl.Helper
                     Clear();
                     foreach (TimeTableEntry entry in value)
                     {
-                        device.SendCommand("AT:" + entry.Command + " " + entry.MinutesSinceRunStart.ToString("0.00", System.Globalization.CultureInfo.InvariantCulture) + "," + entry.CommandParameters);
+                        device.SendCommand("AT:" + entry.Command + " " + entry.MinutesSinceRunStart.ToString("0.00", System.Globalization.CultureInfo.InvariantCulture) + (entry.CommandParameters != null ? "," + entry.CommandParameters : ""));
                     }
                 }
             }

@@ -146,6 +146,28 @@ namespace InstrDiag.Tests.LC
         }
 
         [Fact]
+        public void TimeTableEntriesWithoutDecimalsOrParametersAreReadAndWrittenBack()
+        {
+            var fldModule = new FluorescenceDetectorModule(StandIn, "G1321B", "DEAAF00006");
+            StandIn.Modules.Add(fldModule);
+            var fldDriver = new IxteVexDevDrv { Connection = new AgilentNETLICOPConnector { Address = Address } };
+            Assert.True(fldDriver.Connection.Connect());
+            try
+            {
+                ICL_Det_Highlight fld = new ICL_Instrument(fldDriver).GetModules<ICL_Det_Highlight>().Single();
+                Assert.True(fld.SendCommand("AT:EX1 2,1,300").IsAcceptedCommand);
+                Assert.True(fld.SendCommand("AT:STOP 5.00").IsAcceptedCommand);
+                var timeTable = new Agilent.LabDeviceToolkit.LC.InstrumentControl.Helper.TimeTable(fld);
+                timeTable.Entries = timeTable.Entries;
+                Assert.Equal(new[] { "AT:EX1 2.00,1,300", "AT:STOP 5.00" }, fldModule.TimeTable);
+            }
+            finally
+            {
+                fldDriver.Connection.Disconnect();
+            }
+        }
+
+        [Fact]
         public void FirmwareRevisionsCompareByMajorMinorAndBuild()
         {
             Assert.True(new ICL_FWRevision("B.07.28 [0004]") < new ICL_FWRevision(7, 37, null, 4));
