@@ -16,6 +16,7 @@ namespace Agilent.LabDeviceToolkit.LC.InstrumentControl
         /// Created lazily on the first read of Instance and then kept for the life of the process.
         /// </summary>
         private static ICL_History _Instance = null;
+        private static readonly object _InstanceLock = new object();
         /// <summary>
         /// Keyed by ModuleID. A module only gets entries after CreateDeviceHistory has added its
         /// key.
@@ -34,11 +35,14 @@ namespace Agilent.LabDeviceToolkit.LC.InstrumentControl
         {
             get
             {
-                if (_Instance == null)
+                lock (_InstanceLock)
                 {
-                    _Instance = new ICL_History();
+                    if (_Instance == null)
+                    {
+                        _Instance = new ICL_History();
+                    }
+                    return _Instance;
                 }
-                return _Instance;
             }
         }
 
@@ -97,7 +101,7 @@ namespace Agilent.LabDeviceToolkit.LC.InstrumentControl
             lock (_HistoryList)
             {
                 if (_HistoryList.ContainsKey(dev.ModuleID))
-                    return _HistoryList[dev.ModuleID];
+                    return new List<HistoryStruct>(_HistoryList[dev.ModuleID]);
             }
             return new List<HistoryStruct>();
         }
