@@ -148,6 +148,10 @@ namespace Agilent.LabDeviceToolkit.LC.InstrumentControl
                     // tag is restarted.
                     List<EEPROM_Details> writtenDetails = Read(eepromName);
                     List<EEPROM_Details> reReadDetails = new List<EEPROM_Details>();
+                    if (writtenDetails == null)
+                    {
+                        return false;
+                    }
 
                     // Reset EEProm to flush written fields to memory and re-read.
                     if (!Reset(eepromName))
@@ -155,6 +159,10 @@ namespace Agilent.LabDeviceToolkit.LC.InstrumentControl
                         return false;
                     }
                     reReadDetails = Read(eepromName);
+                    if (reReadDetails == null)
+                    {
+                        return false;
+                    }
 
                     foreach (EEPROM_Details fieldDetails in writtenDetails)
                     {
