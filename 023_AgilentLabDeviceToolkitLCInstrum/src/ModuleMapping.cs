@@ -199,8 +199,8 @@ namespace Agilent.LabDeviceToolkit.LC.InstrumentControl
     {
       foreach (ICL_ClassInfo classInfo in classList)
       {
-        // Matches against the whole formatted signature, not just the method name.
-        if (classInfo.Call.Equals(compareString, StringComparison.OrdinalIgnoreCase))
+        // Matches the method name as it appears in the formatted signature.
+        if (classInfo.Call.IndexOf(" " + compareString + "(", StringComparison.OrdinalIgnoreCase) >= 0)
           return true;
       }
       return false;
@@ -220,7 +220,7 @@ namespace Agilent.LabDeviceToolkit.LC.InstrumentControl
           // Formats generic List`1 property types as "List<Inner>" instead of the reflection name.
           if (typeName.Contains("List`1"))
           {
-            string fullName = property.PropertyType.FullName.Replace(property.PropertyType.Assembly.FullName, "").Replace(",", "");
+            string fullName = property.PropertyType.FullName.Replace(property.PropertyType.GetGenericArguments()[0].Assembly.FullName, "").Replace(",", "");
             int length = fullName.IndexOf("[[");
             // Takes everything from the "[[" onward and drops the last three characters, which are
             // expected to be the closing brackets after the commas are removed.
