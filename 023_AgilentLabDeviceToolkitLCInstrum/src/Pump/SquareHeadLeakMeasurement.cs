@@ -173,7 +173,7 @@ namespace Agilent.LabDeviceToolkit.LC.InstrumentControl.Pump
             {
                 cosyCommands.Add("COSY:WAIT 42,1");
                 cosyCommands.Add("COSY:EVNT 42,1000");
-                cosyCommands.Add(string.Format("COSY:ISEQ 42,'LKM:STRT {0},{1}'",
+                cosyCommands.Add(string.Format(System.Globalization.CultureInfo.InvariantCulture, "COSY:ISEQ 42,'LKM:STRT {0},{1}'",
                     channelNumber, maxPressure));
                 cosyCommands.Add("COSY:WAIT 42,1");
             }
@@ -199,7 +199,7 @@ namespace Agilent.LabDeviceToolkit.LC.InstrumentControl.Pump
             // Waits up to one hour for the end triggers.
             var sendEventWL = this.Pump.SendAndWaitForEvent("STRS 42", true, new string[] { trigger300_110, trigger300_111 }, 3600000);
 
-            new System.Threading.AutoResetEvent(false).WaitOne(500); // wait for all events
+            using (var waitHandle = new System.Threading.AutoResetEvent(false)) { waitHandle.WaitOne(500); } // wait for all events
             events.Recording = false;
 
             if (sendEventWL)
