@@ -20,7 +20,7 @@ namespace Agilent.LabDeviceToolkit.LC.InstrumentControl.Pump.characterisitics
             get
             {
                 // Any non-zero reply counts as activated.
-                return Device.SendCommand<int>("ACT:DGAS") != 0;
+                return Device.SendCommand<int>("ACT:DGAS?") != 0;
             }
         }
 
