@@ -104,10 +104,10 @@ namespace Agilent.LabDeviceToolkit.LC.InstrumentControl.Pumps
 				for (int t = 0; t < purgeTime.TotalSeconds; t++)
 				{
 					System.Threading.Thread.Sleep(1000);
-					// On cancellation the flow set above is left running, because the FLOW 0 below
-					// is skipped.
+					// On cancellation the loop ends early and the FLOW 0 below still stops the
+					// flow.
 					if (token.IsCancellationRequested)
-						return result;
+						break;
 				}
 
 				result.AddReply(SendCommand("FLOW 0"));
