@@ -703,7 +703,10 @@ namespace Agilent.LabDeviceToolkit.LC.InstrumentControl.Pumps
                     }
                 }
             }
-            catch { }
+            catch (Exception e)
+            {
+                ICL_History.Instance.AddMessage(this.ModuleID, "Exception while getting 2DLC valve configuration: " + e.ToString());
+            }
 
             return result;
         }
@@ -778,7 +781,10 @@ namespace Agilent.LabDeviceToolkit.LC.InstrumentControl.Pumps
                     }
                 }
             }
-            catch { }
+            catch (Exception e)
+            {
+                ICL_History.Instance.AddMessage(this.ModuleID, "Exception while getting 2DLC server index: " + e.ToString());
+            }
 
             return KnownRemoteClientServerIndex.Empty;
         }
