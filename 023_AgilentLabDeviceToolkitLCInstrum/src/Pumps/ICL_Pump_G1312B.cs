@@ -80,7 +80,7 @@ namespace Agilent.LabDeviceToolkit.LC.InstrumentControl.Pumps
           var doCancel = token.IsCancellationRequested; // pump can't cancel while sleeping!
           if (doCancel)
           {
-            return reply;
+            break;
           }
         }
         reply.AddReply(this.SendCommand("FLOW 0"));

@@ -79,10 +79,10 @@ namespace Agilent.LabDeviceToolkit.LC.InstrumentControl.Pumps
         Thread.Sleep(1000);
         if (token.IsCancellationRequested)
         {
-          return reply;
+          break;
         }
       }
-      // FLOW 0 precedes closing the valve; a cancelled purge skips both.
+      // FLOW 0 precedes closing the valve; a purge cancelled while flowing still sends both.
       reply.AddReply(this.SendCommand("FLOW 0"));
       reply.AddReply(this.SendCommand("PVLV 0"));
       return reply;

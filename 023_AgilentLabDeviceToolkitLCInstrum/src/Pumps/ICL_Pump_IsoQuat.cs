@@ -100,8 +100,8 @@ namespace Agilent.LabDeviceToolkit.LC.InstrumentControl.Pumps
           Thread.Sleep(1000);
           if (token.IsCancellationRequested)
           {
-            // Returning on cancel skips FLOW 0, so the purge flow keeps running.
-            return reply;
+            // On cancel the loop ends early and FLOW 0 below still stops the flow.
+            break;
           }
         }
         reply.AddReply(this.SendCommand("FLOW 0"));

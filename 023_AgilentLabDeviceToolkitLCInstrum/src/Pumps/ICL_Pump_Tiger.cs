@@ -306,7 +306,7 @@ namespace Agilent.LabDeviceToolkit.LC.InstrumentControl.Pumps
                     System.Threading.Thread.Sleep(1000);
                     if (token.IsCancellationRequested)
                     {
-                        return reply;
+                        break;
                     }
                 }
                 reply.AddReply(SendCommand("MFLO 0"));
@@ -801,7 +801,7 @@ namespace Agilent.LabDeviceToolkit.LC.InstrumentControl.Pumps
                     System.Threading.Thread.Sleep(1000);
                     if (token.IsCancellationRequested)
                     {
-                        return reply;
+                        break;
                     }
                 }
 

@@ -168,6 +168,25 @@ namespace InstrDiag.Tests.LC
         }
 
         [Fact]
+        public void CancelledPurgeStopsTheFlow()
+        {
+            var pumpModule = new BinaryPumpModule(StandIn, "G1312B", "DEAAF00005");
+            StandIn.Modules.Add(pumpModule);
+            var pumpDriver = new IxteVexDevDrv { Connection = new AgilentNETLICOPConnector { Address = Address } };
+            Assert.True(pumpDriver.Connection.Connect());
+            try
+            {
+                ICL_Pump_G1312B pump = new ICL_Instrument(pumpDriver).GetModules<ICL_Pump_G1312B>().Single();
+                Assert.True(pump.PurgePump(PumpChannel.A, 2, TimeSpan.FromMinutes(1), new System.Threading.CancellationToken(true)));
+                Assert.Equal(0, pumpModule.Flow);
+            }
+            finally
+            {
+                pumpDriver.Connection.Disconnect();
+            }
+        }
+
+        [Fact]
         public void FirmwareRevisionsCompareByMajorMinorAndBuild()
         {
             Assert.True(new ICL_FWRevision("B.07.28 [0004]") < new ICL_FWRevision(7, 37, null, 4));
