@@ -91,8 +91,8 @@ namespace Agilent.LabDeviceToolkit.LC.InstrumentControl.Pumps
                     Thread.Sleep(1000); // 1000ms per time interval
                     if (token.IsCancellationRequested)
                     {
-                        // On cancellation this returns without sending FLOW 0, so the pump keeps
-                        // running at purge flow.
+                        // On cancellation the flow is set to 0 before returning.
+                        reply.AddReply(SendCommand("FLOW 0"));
                         return reply;
                     }
                 }
@@ -180,6 +180,8 @@ namespace Agilent.LabDeviceToolkit.LC.InstrumentControl.Pumps
             if (!data.IsAcceptedCommand)
             {
                 reply.AddError(data.CodeDescriptionLocalized);
+                signalContainer.Recording = false;
+                SendCommand("COSY:DEL 7");
                 return reply;
             }
 
@@ -191,6 +193,9 @@ namespace Agilent.LabDeviceToolkit.LC.InstrumentControl.Pumps
             if (WaitForEvent(false, new string[] { "300,5001" }, 300000) == null)
             {
                 reply.AddError(Strings.ErrPrimLeakTimeout);
+                signalContainer.Recording = false;
+                events.Recording = false;
+                SendCommand("COSY:DEL 7");
                 return reply;
             }
 
@@ -247,8 +252,7 @@ namespace Agilent.LabDeviceToolkit.LC.InstrumentControl.Pumps
                 reply.SetReturnValue(leak);
             }
 
-            // The script is only deleted on this path; the early returns above leave script 7 on
-            // the instrument.
+            // The script is deleted here and on the early returns above.
             SendCommand("COSY:DEL 7");
 
             return reply;
