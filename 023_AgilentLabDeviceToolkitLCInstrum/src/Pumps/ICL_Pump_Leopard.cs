@@ -170,7 +170,7 @@ namespace Agilent.LabDeviceToolkit.LC.InstrumentControl.Pumps
                 "COSY:ISEQ 7,'FLOW 0.001'",
                 "COSY:FI 7",
                 "COSY:WAIT 7,2",
-                string.Format("COSY:ISEQ 7,'LKM:STRT {0},{1}'", activeChannel, maxPressure),
+                string.Format("COSY:ISEQ 7,'LKM:STRT {0},{1}'", activeChannel, SendCommandPrepare(maxPressure)),
                 "COSY:WAIT 7,1"
             };
 

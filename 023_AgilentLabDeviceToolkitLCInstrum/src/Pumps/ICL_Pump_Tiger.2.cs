@@ -91,7 +91,7 @@ namespace Agilent.LabDeviceToolkit.LC.InstrumentControl.Pumps
                     "COSY:WAIT 7,1",
 
                     "COSY:ISEQ 7,'FLOW 0'",
-                    string.Format("COSY:ISEQ 7,'LKM:STRT 0,{0}'", maxPressure),
+                    string.Format("COSY:ISEQ 7,'LKM:STRT 0,{0}'", SendCommandPrepare(maxPressure)),
                     "COSY:WAIT 7,1"
             };
 
@@ -182,7 +182,7 @@ namespace Agilent.LabDeviceToolkit.LC.InstrumentControl.Pumps
 
                     "COSY:ISEQ 7,'FLOW 0'",
                     "COSY:EVNT 7, 5090",
-                    string.Format("COSY:ISEQ 7,'LKM:STRT 0,{0}'", maxPressure),
+                    string.Format("COSY:ISEQ 7,'LKM:STRT 0,{0}'", SendCommandPrepare(maxPressure)),
                     "COSY:EVNT 7, 5091",
                     "COSY:EVNT 7, 5002",
                     "COSY:WAIT 7,1"
