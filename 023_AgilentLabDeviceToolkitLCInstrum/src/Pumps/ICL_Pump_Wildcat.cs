@@ -467,6 +467,7 @@ namespace Agilent.LabDeviceToolkit.LC.InstrumentControl.Pumps
             // A fail event seen right after the start ends the test without waiting up to 180 s.
             if (events.FindLastEvent(failEvent) != null)
             {
+                events.Recording = false;
                 result.AddError(Strings.ErrMeasureLeakFailed);
                 return result;
             }
@@ -537,6 +538,7 @@ namespace Agilent.LabDeviceToolkit.LC.InstrumentControl.Pumps
 
             if (events.FindLastEvent(failEvent) != null)
             {
+                events.Recording = false;
                 result.AddError(Strings.ErrMeasureLeakFailed);
                 return result;
             }
