@@ -231,7 +231,7 @@ namespace Agilent.LabDeviceToolkit.LC.InstrumentControl.Sampler.HathiSampler
                 {
                     reply.AddError("Only one pump allowed that is a/p!", true);
                 }
-                else if (numBoth == 1 && pumps.Count > 1)
+                else if (numBoth == 1 && pumps.Values.Any(i => i == PumpLinkState.Analytical || i == PumpLinkState.Preparative))
                 {
                     reply.AddError("While one pump is spcified as a/p there can't be a second analytical or prep pump!", true);
                 }
