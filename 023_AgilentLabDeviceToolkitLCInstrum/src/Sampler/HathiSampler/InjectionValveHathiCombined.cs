@@ -168,9 +168,9 @@ namespace Agilent.LabDeviceToolkit.LC.InstrumentControl.Sampler.HathiSampler
         public ICL_Reply SwitchToPosition(IInjectionValvePosition position)
         {
             var reply = new ICL_Reply();
-            // Contains compares with the default equality, and every access to the static
-            // positions creates a new instance.
-            if (!ValveAvailablePositions.Contains(position))
+            // Every access to the static positions creates a new instance, so positions are
+            // matched by their valve value rather than by reference.
+            if (!ValveAvailablePositions.Any(p => (p as ValvePosition)?.Position == (position as ValvePosition)?.Position))
             {
                 reply.AddError(string.Format(Strings.InjValve_CannotSwitchToPositionNotSupportedForThisOption, position), true);
                 return reply;
