@@ -15,8 +15,8 @@ namespace Agilent.LabDeviceToolkit.LC.InstrumentControl.Sampler.Houdini
         ICL_Houdini Sampler { get; set; }
 
         /// <summary>
-        /// Each getter returns a new object. Matching in SwitchToPosition is by reference, so only
-        /// instances from GetAvailablePositions are accepted.
+        /// Each getter returns a new object. Matching in SwitchToPosition is by valve position, so
+        /// any instance with an available position is accepted.
         /// </summary>
         public static IInjectionValvePosition Mainpass => new ValvePosition { Name = "Mainpass", NameLocalized = Strings.InjValve_Mainpass, Visibility = Visibility.Lite, Position = ValvePosition.Valve.Mainpass };
         public static IInjectionValvePosition Bypass => new ValvePosition { Name = "Bypass", NameLocalized = Strings.InjValve_Bypass, Visibility = Visibility.Lite, Position = ValvePosition.Valve.Bypass };
@@ -60,8 +60,8 @@ namespace Agilent.LabDeviceToolkit.LC.InstrumentControl.Sampler.Houdini
         public ICL_Reply SwitchToPosition(IInjectionValvePosition position)
         {
             ICL_Reply reply = new ICL_Reply();
-            // Contains compares by reference, because ValvePosition does not override Equals.
-            if (!ValveAvailablePositions.Contains(position))
+            // Positions are matched by their Valve value, not by reference.
+            if (!(position is ValvePosition requested && ValveAvailablePositions.Exists(a => a is ValvePosition available && available.Position == requested.Position)))
                 reply.AddError(string.Format(Strings.InjValve_CannotSwitchToPositionNotSupportedForThisOption, position), true);
             else if (position is ValvePosition vp)
             {
