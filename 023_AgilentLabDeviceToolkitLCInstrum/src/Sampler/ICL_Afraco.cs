@@ -519,8 +519,8 @@ namespace Agilent.LabDeviceToolkit.LC.InstrumentControl.Sampler
         {
             // example format: TRAY:CORR?<SP><tray position#>,<plate#>,<row>,<col>
             LCReplyData reply = SendCommand(string.Format(CultureInfo.InvariantCulture, "TRAY:CORR? {0},{1},{2},{3}", GetWellplateTrayNumber(plate), plate, row, col));
-            // No null check on the reply here, unlike the other queries.
-            if (reply.IsAcceptedCommand)
+            // A missing reply is treated like a rejected one, as in the other queries.
+            if (reply != null && reply.IsAcceptedCommand)
             {
                 string[] replyStr = reply.Reply.Split(new char[] { ',' });
                 // Corrections are read from fields 5, 6 and 7, so at least eight comma-separated
@@ -559,7 +559,7 @@ namespace Agilent.LabDeviceToolkit.LC.InstrumentControl.Sampler
             }
 
             LCReplyData reply = SetPositionCorrectionValue(corrValue.Plate, corrValue.Row, corrValue.Column, corrValue.X, corrValue.Y, corrValue.Z);
-            if (reply.IsAcceptedCommand)
+            if (reply != null && reply.IsAcceptedCommand)
             {
                 // Saved mirrors the device's acceptance. Modified is left untouched.
                 corrValue.Saved = true;
@@ -817,7 +817,7 @@ namespace Agilent.LabDeviceToolkit.LC.InstrumentControl.Sampler
         {
             errorMessage = "";
             List<string> configuredDetectors = GetConfiguredPeakDetectors();
-            if (configuredDetectors != null || configuredDetectors.Contains(moduleUniqueIdentifier))
+            if (configuredDetectors != null && configuredDetectors.Contains(moduleUniqueIdentifier))
             {
                 configuredDetectors.Remove(moduleUniqueIdentifier);
                 string newList = "";
@@ -830,7 +830,7 @@ namespace Agilent.LabDeviceToolkit.LC.InstrumentControl.Sampler
                     }
                 }
                 LCReplyData reply = SendCommand(string.Format("CCP \"{0}\"", newList));
-                errorMessage = reply.CodeDescriptionLocalized;
+                errorMessage = reply != null ? reply.CodeDescriptionLocalized : "";
                 if (reply != null && reply.IsAcceptedCommand)
                 {
                     return true;
