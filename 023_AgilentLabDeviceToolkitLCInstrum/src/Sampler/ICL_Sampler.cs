@@ -262,7 +262,7 @@ namespace Agilent.LabDeviceToolkit.LC.InstrumentControl.Sampler
             }
 
             LCReplyData reply = this.SendCommand("TRAY:TYPE?");
-            if (reply.IsAcceptedCommand)
+            if (reply != null && reply.IsAcceptedCommand)
             {
                 try
                 {
@@ -356,7 +356,7 @@ namespace Agilent.LabDeviceToolkit.LC.InstrumentControl.Sampler
             if (LcModule != null)
             {
                 LCReplyData reply = this.SendCommand("ACT:APOS?");
-                if (reply.IsAcceptedCommand)
+                if (reply != null && reply.IsAcceptedCommand)
                     return new SamplerArmPosition(reply.Reply);
             }
             return new SamplerArmPosition("");
