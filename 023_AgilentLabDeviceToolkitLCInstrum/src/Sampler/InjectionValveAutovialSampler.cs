@@ -14,15 +14,15 @@ namespace Agilent.LabDeviceToolkit.LC.InstrumentControl.Sampler
         ICL_AutoVialSampler Sampler { get; set; }
 
         /// <summary>
-        /// Each read builds a new object. ValvePosition does not override Equals, so these never
-        /// match entries of ValveAvailablePositions by reference.
+        /// Each read builds a new object. Matching in SwitchToPosition is by valve position, so
+        /// any instance with an available position is accepted.
         /// </summary>
         public static IInjectionValvePosition Mainpass => new ValvePosition { Name = "Mainpass", NameLocalized = Strings.InjValve_Mainpass, Visibility = Visibility.Lite, Position = ValvePosition.Valve.Mainpass };
         public static IInjectionValvePosition Bypass => new ValvePosition { Name = "Bypass", NameLocalized = Strings.InjValve_Bypass, Visibility = Visibility.Lite, Position = ValvePosition.Valve.Bypass };
 
         /// <summary>
-        /// Built once per instance. SwitchToPosition accepts only these exact objects, so callers
-        /// must pass instances taken from GetAvailablePositions.
+        /// Built once per instance. SwitchToPosition accepts any position whose valve value is
+        /// one of these.
         /// </summary>
         private List<IInjectionValvePosition> ValveAvailablePositions { get; set; } = new List<IInjectionValvePosition>(new [] { Mainpass, Bypass });
         private static IInjectionValvePosition Unknown => new ValvePosition { Name = "Unknown", NameLocalized = Strings.Unknown, Visibility = Visibility.Lite, Position = ValvePosition.Valve.Unknown };
@@ -60,9 +60,8 @@ namespace Agilent.LabDeviceToolkit.LC.InstrumentControl.Sampler
         public ICL_Reply SwitchToPosition(IInjectionValvePosition position)
         {
             ICL_Reply reply = new ICL_Reply();
-            // The check uses reference equality. A position built by the static getters is
-            // rejected here even if its Name matches.
-            if(!ValveAvailablePositions.Contains(position))
+            // Positions are matched by their Valve value, not by reference.
+            if(!(position is ValvePosition requested && ValveAvailablePositions.Exists(a => a is ValvePosition available && available.Position == requested.Position)))
                 reply.AddError(string.Format(Strings.InjValve_CannotSwitchToPositionNotSupportedForThisOption, position), true);
             else if(position is ValvePosition vp)
             {
