@@ -19,6 +19,7 @@ namespace Agilent.LabDeviceToolkit.LC.InstrumentControl.Sampler
         public SamplerArmPosition(string aposCommandReturnValue)
         {
             _aposCommandReturnValue = aposCommandReturnValue;
+            SplitAPOSCommandReturnValue(aposCommandReturnValue, out _tray, out _unit, out _row, out _column);
         }
 
         /// <summary>
@@ -61,9 +62,8 @@ namespace Agilent.LabDeviceToolkit.LC.InstrumentControl.Sampler
         {
             get
             {
-                // A vial number only exists when all four parts are known. This is also the state
-                // right after construction, because nothing here fills the fields from the stored
-                // reply.
+                // A vial number only exists when all four parts are known. A reply that is empty
+                // or lacks fields leaves some parts at -1.
                 if (_tray < 0 || _unit < 0 || _row < 0 || _column < 0)
                 {
                     return -1;
