@@ -87,7 +87,7 @@ namespace Agilent.LabDeviceToolkit.LC.InstrumentControl.Threading
                     }
                     Thread.Sleep(100);
                 }
-                signale.PointsY.Count();
+                signale.PointsY?.Count();
                 rsl.AddError(Strings.ErrTimeoutWaitingSignalCharacteristic);
             }
             catch (Exception ex)
