@@ -49,6 +49,15 @@ namespace Agilent.LabDeviceToolkit.LC.InstrumentControl.UI
             }
         }
 
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing && device != null)
+            {
+                device.PropertyChanged -= device_PropertyChanged;
+            }
+            base.Dispose(disposing);
+        }
+
         protected override void OnPaint(AgilPaintEventArgs e)
         {
             ControlPaint.DrawBorder(e.Graphics, this.ClientRectangle, Color.Gray, ButtonBorderStyle.Solid);
