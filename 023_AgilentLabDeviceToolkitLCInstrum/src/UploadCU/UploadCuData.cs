@@ -68,7 +68,7 @@ namespace Agilent.LabDeviceToolkit.LC.InstrumentControl.UploadCU
             this.Data.AddRange(data);
 
             // Integer division truncates. For example, 512 of 2048 bytes gives 25.
-            this.Progress = (int)(100 * this.Data.Count / (Int64)this.FileSize);
+            this.Progress = (int)(100L * this.Data.Count / (Int64)this.FileSize);
             var elapsedTime = DateTime.UtcNow.Subtract(this.TransferStart);
 
             // Estimates only while the transfer is partly received. It extrapolates linearly: 1000
