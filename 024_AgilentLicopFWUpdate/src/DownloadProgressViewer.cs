@@ -46,8 +46,10 @@ namespace Agilent.Licop.FWUpdate
       // Invoke. Errors during shutdown are swallowed, such as the handle being destroyed between
       // the check and the Invoke. Only entries whose subject matches the main task's serial
       // refresh the tooltip.
-      FirmwareUpdateLog.Instance.LogItemAdded += (object sender, FirmwareUpdateLog.LogItemEventArgs e) =>
-      {
+      FirmwareUpdateLog.Instance.LogItemAdded += FirmwareUpdateLog_LogItemAdded;
+    }
+    private void FirmwareUpdateLog_LogItemAdded(object sender, FirmwareUpdateLog.LogItemEventArgs e)
+    {
         try
         {
           if (this.IsHandleCreated && !this.IsDisposed)
@@ -62,16 +64,17 @@ namespace Agilent.Licop.FWUpdate
               });
         }
         catch { }
-      };
     }
     /// <summary>
     /// Setting each task to null removes this control's handlers from the task objects. Without
     /// that, the tasks would keep the disposed control alive and call into it. The LogItemAdded
-    /// handler is not removed here.
+    /// handler is removed here as well.
     /// </summary>
     protected override void Dispose(bool disposing)
     {
       // remove event handlers
+      try { FirmwareUpdateLog.Instance.LogItemAdded -= FirmwareUpdateLog_LogItemAdded; }
+      catch { }
       try { TaskDataBootMain = null; }
       catch { }
       try { TaskDataMain = null; }
