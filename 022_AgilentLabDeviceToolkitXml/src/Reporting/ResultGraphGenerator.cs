@@ -45,6 +45,7 @@ namespace Agilent.LabDeviceToolkit.Xml
         {
             List<AgilentGraphControl> controls = new List<AgilentGraphControl>();
             AgilentGraphControl newControl;
+            sigToCollectionMapper.Clear();
             if (testResult.SIGNALS != null)
             {
                 foreach (SIGNAL signal in testResult.SIGNALS)
@@ -65,20 +66,21 @@ namespace Agilent.LabDeviceToolkit.Xml
                 {
                     if (sigCol.SIGNALS != null)
                     {
+                        int signalsWithData = 0;
                         foreach (SIGNAL signal in sigCol.SIGNALS)
                         {
                             signal.DeserializeSignalData();
                             if (signal.GetSignalDataY() != null)
                             {
                                 // Must be filled before GetGraphFromSignalCollection runs so the
-                                // axis setup finds the collection. Dictionary.Add throws if the
-                                // same signal object is already present, for example when it
-                                // appears in two collections.
-                                sigToCollectionMapper.Add(signal, sigCol);
+                                // axis setup finds the collection. A signal that appears in two
+                                // collections is mapped to the one being built.
+                                sigToCollectionMapper[signal] = sigCol;
+                                signalsWithData++;
                             }
                         }
-                        // The count covers every collection processed so far, not just this one.
-                        if (sigToCollectionMapper.Count > 0)
+                        // The count covers only this collection.
+                        if (signalsWithData > 0)
                         {
                             newControl = GetGraphFromSignalCollection(sigCol);
                             if (newControl != null)
@@ -122,9 +124,10 @@ namespace Agilent.LabDeviceToolkit.Xml
 
 
             pane.Chart.Fill.Type = ZedGraph.FillType.Solid;
-            // MaxValue as a starting point lets the first Math.Min in SetSignalAxisData take the
-            // signal's own xmin.
+            // MaxValue and MinValue as starting points let the first Math.Min and Math.Max in
+            // SetSignalAxisData take the signal's own xmin and xmax.
             pane.XAxis.Scale.Min = double.MaxValue;
+            pane.XAxis.Scale.Max = double.MinValue;
             pane.YAxisList.Clear();
             return newGraph;
         }

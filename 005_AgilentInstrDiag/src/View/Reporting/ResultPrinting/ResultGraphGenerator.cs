@@ -16,8 +16,8 @@ namespace Agilent.InstrDiag.View.Reporting.ResultPrinting
         /// <summary>
         /// Links each signal in a collection to its collection, so the axis labels and ranges come
         /// from the collection and not the signal. Single signals are never added here. The entries
-        /// are filled in GetControls before the collection graphs are built. Dictionary.Add throws
-        /// if the same signal is added twice.
+        /// are filled in GetControls before the collection graphs are built. A signal in two
+        /// collections is mapped to the one being built.
         /// </summary>
         private Dictionary<XSignal, SIGNALCOLLECTION> sigToCollectionMapper = new Dictionary<XSignal, SIGNALCOLLECTION>();
 
@@ -83,7 +83,7 @@ namespace Agilent.InstrDiag.View.Reporting.ResultPrinting
                             // This mapping has to exist before GetGraphFromSignalCollection runs,
                             // because SetSignalAxisData looks the signal up while each curve is
                             // added.
-                            sigToCollectionMapper.Add(signal2, sigCol);
+                            sigToCollectionMapper[signal2] = sigCol;
                         }
                         JALTERIX.GUI.ZedGraphWrapper.AgilentGraphControl newGraph = GetGraphFromSignalCollection(sigCol);
                         if (newGraph != null)
@@ -129,9 +129,10 @@ namespace Agilent.InstrDiag.View.Reporting.ResultPrinting
             pane.X2Axis.Title.FontSpec = fontSpecNormal;
             pane.Chart.Fill.Type = FillType.Solid;
 
-            // Starting at double.MaxValue makes the Math.Min in SetSignalAxisData take the first
-            // curve's xmin as the new minimum.
+            // Starting at double.MaxValue and double.MinValue makes the Math.Min and Math.Max in
+            // SetSignalAxisData take the first curve's xmin and xmax as the new range.
             pane.XAxis.Scale.Min = double.MaxValue;
+            pane.XAxis.Scale.Max = double.MinValue;
 
             // Remove the Y1 axis: we add new Y axes to pane.YAxisList when we add curves belonging to
             // different Y axes.
