@@ -21,6 +21,7 @@ namespace Agilent.Licop.FWUpdate
         private int pulseSpeed;
         private int pulseStep;
         private bool pulsing;
+        private int pulseGeneration;
         private bool greyScale;
 
         private Image image;
@@ -110,7 +111,8 @@ namespace Agilent.Licop.FWUpdate
                 if (pulsing)
                 {
                     // this is the only way to make the asynchronous pulsing happen effectively
-                            Task.Run(() => DoPulse());
+                    int generation = ++pulseGeneration;
+                            Task.Run(() => DoPulse(generation));
                 }
                 else
                     SetImageOpacity(opacity);
@@ -235,7 +237,11 @@ namespace Agilent.Licop.FWUpdate
 
                     // 3. perform grayscale function
                     if (greyScale)
-                        bitmap = MakeGrayscale(bitmap);
+                    {
+                        Bitmap plain = bitmap;
+                        bitmap = MakeGrayscale(plain);
+                        plain.Dispose();
+                    }
 
                     // 2. perform opacity operation pixel by pixel
                     for (int x = 0; x < bitmap.Width; ++x)
@@ -250,7 +256,10 @@ namespace Agilent.Licop.FWUpdate
                     }
 
                     // 4. actually change the displayed image
+                    Image previous = base.Image;
                     base.Image = bitmap;
+                    if (previous != null)
+                        previous.Dispose();
                 }
                 catch { }
             }
@@ -296,7 +305,7 @@ namespace Agilent.Licop.FWUpdate
         /// This method runs on a separate thread and is used to change the opacity of the source bitmap when 
         /// an opacity pulse effect is being applied to the image.
         /// </summary>
-        private void DoPulse()
+        private void DoPulse(int generation)
         {
             // The strip may not exist yet if pulsing was switched on before the control had a size
             // or image.
@@ -305,8 +314,9 @@ namespace Agilent.Licop.FWUpdate
 
             currentSection = 0;
             sectionOffset = -1;
+            isRepaintPending = false;
 
-            while (pulsing)
+            while (pulsing && generation == pulseGeneration)
             {
                 // The handle check stops Invoke from running before the window exists or after
                 // disposal. If the image is null the loop just sleeps and keeps polling.
@@ -326,8 +336,11 @@ namespace Agilent.Licop.FWUpdate
                         // falls. At the top section the offset turns to -1; stepping below 0
                         // resets to section 0 and turns the offset to +1. The first pass starts at
                         // 0 with offset -1, so it lands on -1 and is reset to 0 at once.
-                        if (currentSection == numberOfSections - 1)
+                        if (currentSection >= numberOfSections - 1)
+                        {
+                            currentSection = numberOfSections - 1;
                             sectionOffset = -1;
+                        }
                         else if (currentSection == -1)
                         {
                             sectionOffset = 1;
@@ -364,10 +377,12 @@ namespace Agilent.Licop.FWUpdate
                     // Pulsing frames are drawn here instead of by the base class. The background
                     // is painted first so that partly transparent pixels from the previous frame
                     // don't build up.
-                    SolidBrush bkgBrush = new SolidBrush(this.BackColor);
-                    Pen bkgPen = new Pen(bkgBrush);
-                    pe.Graphics.DrawRectangle(bkgPen, this.ClientRectangle);
-                    pe.Graphics.FillRectangle(bkgBrush, this.ClientRectangle);
+                    using (SolidBrush bkgBrush = new SolidBrush(this.BackColor))
+                    using (Pen bkgPen = new Pen(bkgBrush))
+                    {
+                        pe.Graphics.DrawRectangle(bkgPen, this.ClientRectangle);
+                        pe.Graphics.FillRectangle(bkgBrush, this.ClientRectangle);
+                    }
 
                     // if picturebox's size mode is set to center, then the single section displayed has to be centered as well
                     switch (SizeMode)
@@ -375,15 +390,17 @@ namespace Agilent.Licop.FWUpdate
                         case PictureBoxSizeMode.Normal:
                         case PictureBoxSizeMode.StretchImage:
                         case PictureBoxSizeMode.AutoSize:
-                            pe.Graphics.DrawImageUnscaled(GetNextSection(),
+                            using (Bitmap section = GetNextSection())
+                                pe.Graphics.DrawImageUnscaled(section,
                                     new Point(0, 0));
                             break;
                         case PictureBoxSizeMode.CenterImage:
                         case PictureBoxSizeMode.Zoom:
                             // draw the image, centered in the picture box
-                            pe.Graphics.DrawImageUnscaled(GetNextSection(),
-                                new Point((int)(0.5f * (Width - sectionWidth)),
-                                    (int)(0.5f * (Height - bitmap.Height))));
+                            using (Bitmap section = GetNextSection())
+                                pe.Graphics.DrawImageUnscaled(section,
+                                    new Point((int)(0.5f * (Width - sectionWidth)),
+                                        (int)(0.5f * (Height - bitmap.Height))));
                             break;
                     }
                 }
@@ -511,10 +528,18 @@ namespace Agilent.Licop.FWUpdate
                 // Greyscale is applied to the whole strip after stitching. The matrix copies alpha
                 // across, so each section keeps its own opacity.
                 if (greyScale)
-                    fullBitmap = MakeGrayscale(fullBitmap);
+                {
+                    Bitmap plain = fullBitmap;
+                    fullBitmap = MakeGrayscale(plain);
+                    plain.Dispose();
+                }
+                image.Dispose();
 
                 currentSection = 0;
+                Bitmap previous = bitmap;
                 bitmap = fullBitmap;
+                if (previous != null)
+                    previous.Dispose();
                 sectionWidth = width;
                 numberOfSections = sections;
             }
