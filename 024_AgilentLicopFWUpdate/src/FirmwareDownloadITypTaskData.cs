@@ -49,8 +49,8 @@ namespace Agilent.Licop.FWUpdate
             // other kinds target the module after switching to main mode.
             if ((downloadKind == FirmwareDownloadKind.CAPMain) || (downloadKind == FirmwareDownloadKind.RegularMain))
             {
-                // The DownloadTarget setter only stores into a field; the getter computes its
-                // value afresh and does not read that field.
+                // The DownloadTarget setter stores into a field; the getter returns that field
+                // when it has been set.
                 this.DownloadTarget = this.bootResidentCommand.ModuleUniqueIdentifierAfterBoot;
             }
             else
@@ -116,6 +116,10 @@ namespace Agilent.Licop.FWUpdate
         {
             get
             {
+                if (!string.IsNullOrEmpty(firmwareDownloadTarget))
+                {
+                    return firmwareDownloadTarget;
+                }
                 // Without module information there is no target, so an empty string is returned.
                 if (moduleInformation == null)
                 {
