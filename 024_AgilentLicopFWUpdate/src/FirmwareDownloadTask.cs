@@ -748,8 +748,9 @@ namespace Agilent.Licop.FWUpdate
 				        SendTraceMessage(this,
 					        $"Received error, aborted download, module \"{taskData.DownloadTarget}\", file \"{currentFilesForTrace}\", state \"{progressEventArgs.DownloadState.ToString()}\", progress {currentProgress}%, message: \"{progressEventArgs.Message}\"",
 					        TraceEventType.Error, TraceLevel.Error, string.Empty);
-				        // If the download thread is still running, abort it.
-				        if ((downloadFileThread != null) && (downloadFileThread.IsAlive == true))
+				        // If the download thread is still running and the error is not suppressed, abort it.
+				        if ((downloadFileThread != null) && (downloadFileThread.IsAlive == true) &&
+				            !(currentFile != null && FirmwareFilesProvider.IsSuppressError(currentFile.FileName, progressEventArgs.DownloadState)))
 				        {
 					        downloadFileThread.Abort();
 				        }
@@ -766,6 +767,7 @@ namespace Agilent.Licop.FWUpdate
 						if (currentFile != null && FirmwareFilesProvider.IsSuppressError(currentFile.FileName, progressEventArgs.DownloadState))
 				        {
 					        currentFile.IsLogFinishedSent = true;
+					        currentFile.IsSkipped = true;
 					        string errorMessage = string.Format(Strings.FWUpdateLogFileDownloadSkippedAfterError, currentFile.FileName, progressEventArgs.Message);
 					        string moduleIdent = FirmwareDownloadUtilities.GetUniqueIdentifierMainMode(taskData.ModuleUniqueIdentifier);
 					        FirmwareUpdateLog.Instance.Add(TraceLevel.Warning, taskData.Serial, errorMessage);
