@@ -23,6 +23,7 @@ namespace Agilent.Licop.FWUpdate
         private static bool mbWaitForAllLCEvents = true;
         private static AutoResetEvent mWaitForLCEventSync = new AutoResetEvent(false);
         private static LCEventData mWaitForLCEventLastEvent = null;
+        private static readonly object mWaitForLCEventLock = new object();
 
         internal static FirmwareFilesProvider FirmwareFilesProvider { get { return firmwareFilesProvider; } }
 
@@ -1758,9 +1759,8 @@ namespace Agilent.Licop.FWUpdate
         }
 
         /// <summary>
-        /// Every module is tried even after a failure. Each failure releases the flags on every
-        /// module the instrument lists, so earlier successes are undone, but later modules may
-        /// still be occupied.
+        /// The loop stops at the first failure, which releases the flags on every module the
+        /// instrument lists, so earlier successes are undone.
         /// </summary>
         public static bool SetOccupyFlag(AgilentNETLICOPConnector licopConnector, List<string> moduleUniqueIdentifiers)
         {
@@ -1776,6 +1776,7 @@ namespace Agilent.Licop.FWUpdate
                 {
                     bOccupied = false;
                     FirmwareDownloadUtilities.RemoveOccupyFlag(licopConnector);
+                    break;
                 }
             }
 
@@ -2076,7 +2077,7 @@ namespace Agilent.Licop.FWUpdate
         /// using LOAD:BBID?. The reply has three comma-separated fields: TYPE=, REV= and SER=. The
         /// part of the type before the first '-' is kept, and a leading letter of the revision is
         /// appended. For example TYPE="G1234A-X",REV="C.05.20",SER="DE1" gives "G1234AC:DE1". A
-        /// reply with fewer than three fields makes the indexing throw.
+        /// reply with fewer than three fields gives an empty result.
         /// </summary>
         public static string FindResidentSlaveModuleIdentifier(AgilentNETLICOPConnector licopConnector, string capModuleUniqueIdentifier)
         {
@@ -2094,7 +2095,7 @@ namespace Agilent.Licop.FWUpdate
             if (replyCanSlave.IsAcceptedCommand)
             {
                 string[] CanSlave = replyCanSlave.Reply.Trim(new char[] { '\'' }).Split(new char[] { ',' });
-                if ((null != CanSlave) && 0 < CanSlave.Length)
+                if ((null != CanSlave) && 2 < CanSlave.Length)
                 {
                     string moduleType = CanSlave[0].Replace("TYPE=", "").Replace("\"", "").Split(new char[] { '-' })[0];
                     string version = CanSlave[1].Replace("REV=", "").Replace("\"", "");
@@ -2240,6 +2241,7 @@ namespace Agilent.Licop.FWUpdate
             string moduleSerial;
             List<string> leonardoModuleUniqueIdentifiers = new List<string>();
             string firstUniqueIdentifier = string.Empty;
+            string requestedUniqueIdentifier = moduleUniqueIdentifier;
             FirmwareDownloadUtilities.SplitUniqueIdentifier(moduleUniqueIdentifier.ToUpper().Replace("-R", string.Empty), out moduleType, out moduleSerial);
 
             // Catch Leonardo vs. non-Leonardo
@@ -2264,9 +2266,8 @@ namespace Agilent.Licop.FWUpdate
                         return (bool)ModuleInfos["CANSlave" + i.ToString()];
                     }
 
-                    // The parameter is overwritten here, so the final resident-slave comparison
-                    // uses the last same-type module seen in the loop, not the identifier passed
-                    // in. With no same-type entry, the caller's value is kept.
+                    // The parameter is reused here for each same-type module. The final
+                    // resident-slave comparison uses the identifier passed in, kept before the loop.
                     moduleUniqueIdentifier = FirmwareDownloadUtilities.CreateUniqueIdentifier(testModuleType, testModuleSerial);
                     if (string.IsNullOrEmpty(FirmwareDownloadUtilities.GetModuleTarget(licopConnector, moduleUniqueIdentifier, false)))
                     {
@@ -2279,7 +2280,7 @@ namespace Agilent.Licop.FWUpdate
                 }
             }
 
-            return FirmwareDownloadUtilities.IsResidentCANSlave(licopConnector, moduleUniqueIdentifier, 0 < leonardoModuleUniqueIdentifiers.Count ? leonardoModuleUniqueIdentifiers[0] : firstUniqueIdentifier);
+            return FirmwareDownloadUtilities.IsResidentCANSlave(licopConnector, requestedUniqueIdentifier, 0 < leonardoModuleUniqueIdentifiers.Count ? leonardoModuleUniqueIdentifiers[0] : firstUniqueIdentifier);
         }
 
         public static bool IsDoSearchForResidentCanSlaves(int numberOfLeonardoModules)
@@ -2666,7 +2667,7 @@ namespace Agilent.Licop.FWUpdate
             // Clear any signal left over from a previous wait, so an old Set cannot end this wait
             // early.
             mWaitForLCEventSync.Reset();
-            mWaitForLCEventList = new List<LCEventData>();
+            List<LCEventData> waitForLCEventList = new List<LCEventData>();
             for (int i = 0; i < Events.Length; i++)
             {
                 if (Events[i].Length > 0)
@@ -2688,14 +2689,18 @@ namespace Agilent.Licop.FWUpdate
                     LCEvent.ParamNumber = -1;
                     if (events.Length > 1)
                         LCEvent.ParamNumber = System.Convert.ToInt32(events[1]);
-                    mWaitForLCEventList.Add(LCEvent);
+                    waitForLCEventList.Add(LCEvent);
                 }
             }
             // Empty strings in Events are skipped above, so all-empty input ends up here and
             // throws rather than waiting for nothing.
-            if (mWaitForLCEventList.Count == 0)
+            if (waitForLCEventList.Count == 0)
             {
                 throw new LCModuleWaitForEventException(Strings.SendAndWaitEventsNotSpecified);
+            }
+            lock (mWaitForLCEventLock)
+            {
+                mWaitForLCEventList = waitForLCEventList;
             }
 
             LCReplyData replyData;
@@ -2726,7 +2731,10 @@ namespace Agilent.Licop.FWUpdate
             // handler added above.
             licopConnector.DataReceived -= new EventHandler<ConnectEventArgs>(LicopConnector_DataReceived);
             // Setting the list to null makes any late event ignored by CheckWaitForEventList.
-            mWaitForLCEventList = null;
+            lock (mWaitForLCEventLock)
+            {
+                mWaitForLCEventList = null;
+            }
 
             return replyData;
         }
@@ -2738,6 +2746,7 @@ namespace Agilent.Licop.FWUpdate
         /// </summary>
         private static void CheckWaitForEventList(LCEventData Data)
         {
+            lock (mWaitForLCEventLock)
             if (mWaitForLCEventList != null)
             {
                 foreach (LCEventData entry in mWaitForLCEventList)
