@@ -29,6 +29,9 @@ namespace Agilent.Licop.FWUpdate
         private Dictionary<string, FirmwareDownloadTask> firmwareDownloadTasks;
         private ManualResetEvent waitIfTooMuchActiveTasks;
         private int numberOfActiveDownloadTask;
+        private readonly object counterLock = new object();
+        private readonly object gateLock = new object();
+        private readonly HashSet<string> releasedDownloadTargets = new HashSet<string>();
 
         /// <summary>
         /// Event occurs when the firmware download progresses
@@ -76,16 +79,19 @@ namespace Agilent.Licop.FWUpdate
                 !firmwareDownloadTasks.ContainsKey(taskData.DownloadTarget))
             {
                 //if there are already too many active tasks, wait until this parameter falls below the limit
-                if (!waitIfTooMuchActiveTasks.WaitOne(1 * 60 * 60 * 1000))  //one hour
+                lock (gateLock)
                 {
-                    SendTraceMessage(traceSource, string.Format("Could not create a new download task within 1 hour. Number of currently active tasks: {0}", numberOfActiveDownloadTask),
-                                     TraceEventType.Error, TraceLevel.Error, string.Empty);
-                    return false;
-                }
+                    if (!waitIfTooMuchActiveTasks.WaitOne(1 * 60 * 60 * 1000))  //one hour
+                    {
+                        SendTraceMessage(traceSource, string.Format("Could not create a new download task within 1 hour. Number of currently active tasks: {0}", numberOfActiveDownloadTask),
+                                         TraceEventType.Error, TraceLevel.Error, string.Empty);
+                        return false;
+                    }
 
-                // The slot is taken before the task exists, so a failed start has to give it back
-                // further down.
-                IncreaseNumberOfDownloadTasks(traceSource);
+                    // The slot is taken before the task exists, so a failed start has to give it back
+                    // further down.
+                    IncreaseNumberOfDownloadTasks(traceSource);
+                }
 
                 FirmwareDownloadTask downloadTask = new FirmwareDownloadTask(this, licopConnector, taskData);
                 downloadTask.DownloadDelayMS = initialDownloadDelayMS;
@@ -104,7 +110,7 @@ namespace Agilent.Licop.FWUpdate
                 {
                     // Registered only after a successful start, so a failed start leaves the
                     // target free for a retry.
-                    firmwareDownloadTasks.Add(taskData.DownloadTarget, downloadTask);   //gets access to dictionary
+                    lock (firmwareDownloadTasks) firmwareDownloadTasks.Add(taskData.DownloadTarget, downloadTask);   //gets access to dictionary
                     SendTraceMessage(traceSource, "Started new download task", TraceEventType.Information, TraceLevel.Info, string.Empty);
                 }
                 else
@@ -122,37 +128,43 @@ namespace Agilent.Licop.FWUpdate
 
         private int IncreaseNumberOfDownloadTasks(string traceSource)
         {
-            numberOfActiveDownloadTask++;
-            SendTraceMessage(traceSource, string.Format("Increased number of currently active tasks: {0}", numberOfActiveDownloadTask),
-                            TraceEventType.Information, TraceLevel.Info, string.Empty);
-         
-            // The gate closes only when the count equals the limit exactly. Blocked callers then
-            // wait until a decrease reopens it.
-            if (numberOfActiveDownloadTask == NUMBER_OF_DOWNLOADTASKS_MAX)
+            lock (counterLock)
             {
-                SendTraceMessage(traceSource, string.Format("Number of active download tasks has reached the limit: {0} of {1}", numberOfActiveDownloadTask, NUMBER_OF_DOWNLOADTASKS_MAX),
-                                 TraceEventType.Information, TraceLevel.Info, string.Empty);
-                waitIfTooMuchActiveTasks.Reset();
-            }
+                numberOfActiveDownloadTask++;
+                SendTraceMessage(traceSource, string.Format("Increased number of currently active tasks: {0}", numberOfActiveDownloadTask),
+                                TraceEventType.Information, TraceLevel.Info, string.Empty);
+             
+                // The gate closes only when the count equals the limit exactly. Blocked callers then
+                // wait until a decrease reopens it.
+                if (numberOfActiveDownloadTask == NUMBER_OF_DOWNLOADTASKS_MAX)
+                {
+                    SendTraceMessage(traceSource, string.Format("Number of active download tasks has reached the limit: {0} of {1}", numberOfActiveDownloadTask, NUMBER_OF_DOWNLOADTASKS_MAX),
+                                     TraceEventType.Information, TraceLevel.Info, string.Empty);
+                    waitIfTooMuchActiveTasks.Reset();
+                }
 
-            return numberOfActiveDownloadTask;
+                return numberOfActiveDownloadTask;
+            }
         } // Function
 
         private int DecreaseNumberOfDownloadTasks(string traceSource)
         {
-            numberOfActiveDownloadTask--;
-            SendTraceMessage(traceSource, string.Format("Decreased number of currently active tasks: {0}", numberOfActiveDownloadTask),
-                             TraceEventType.Information, TraceLevel.Info, string.Empty);
-            
-            // WaitOne(0) checks the gate without blocking. Set is called only while the gate is
-            // closed, so the "fallen below" trace appears once per reopening.
-            if (numberOfActiveDownloadTask < NUMBER_OF_DOWNLOADTASKS_MAX && !(waitIfTooMuchActiveTasks.WaitOne(0)))
+            lock (counterLock)
             {
-                SendTraceMessage(traceSource, string.Format("Number of active download tasks has fallen below the limit: {0} of {1}", numberOfActiveDownloadTask, NUMBER_OF_DOWNLOADTASKS_MAX),
+                numberOfActiveDownloadTask--;
+                SendTraceMessage(traceSource, string.Format("Decreased number of currently active tasks: {0}", numberOfActiveDownloadTask),
                                  TraceEventType.Information, TraceLevel.Info, string.Empty);
-                waitIfTooMuchActiveTasks.Set();
+                
+                // WaitOne(0) checks the gate without blocking. Set is called only while the gate is
+                // closed, so the "fallen below" trace appears once per reopening.
+                if (numberOfActiveDownloadTask < NUMBER_OF_DOWNLOADTASKS_MAX && !(waitIfTooMuchActiveTasks.WaitOne(0)))
+                {
+                    SendTraceMessage(traceSource, string.Format("Number of active download tasks has fallen below the limit: {0} of {1}", numberOfActiveDownloadTask, NUMBER_OF_DOWNLOADTASKS_MAX),
+                                     TraceEventType.Information, TraceLevel.Info, string.Empty);
+                    waitIfTooMuchActiveTasks.Set();
+                }
+                return numberOfActiveDownloadTask;
             }
-            return numberOfActiveDownloadTask;
         }
 
         void downloadTask_TraceMessage(object sender, FirmwareDownloadTraceEventArgs e)
@@ -170,6 +182,7 @@ namespace Agilent.Licop.FWUpdate
         private void SetDownloadDelay(int delayMS)
         {
             SendTraceMessage(this, string.Format("Updating download delay, new delay={0} ms", delayMS), TraceEventType.Information, TraceLevel.Info, string.Empty);
+            lock (firmwareDownloadTasks)
             foreach (var value in firmwareDownloadTasks.Values)
             {
                 try
@@ -229,7 +242,9 @@ namespace Agilent.Licop.FWUpdate
             {
                 // Frees the slot before aborting. The entry stays in the dictionary, so the target
                 // stays blocked for new downloads until FirmwareDownloadTaskRemove clears it.
-                DecreaseNumberOfDownloadTasks( GetTraceSource(firmwareDownloadTasks[moduleUniqueIdentifier]));
+                lock (firmwareDownloadTasks)
+                if (firmwareDownloadTasks.ContainsKey(moduleUniqueIdentifier) && releasedDownloadTargets.Add(moduleUniqueIdentifier))
+                    DecreaseNumberOfDownloadTasks( GetTraceSource(firmwareDownloadTasks[moduleUniqueIdentifier]));
                 firmwareDownloadTasks[moduleUniqueIdentifier].AbortDownload();
             }
             // Returns true for unknown or null identifiers as well.
@@ -257,11 +272,15 @@ namespace Agilent.Licop.FWUpdate
         /// <param name="moduleUniqueIdentifier"></param>
         public bool FirmwareDownloadTaskRemove(string moduleUniqueIdentifier)
         {
+            // An abort removes the task on its own thread while the aborted monitor thread removes
+            // it too, so the check and the removal are done under one lock.
+            lock (firmwareDownloadTasks)
             if (!string.IsNullOrEmpty(moduleUniqueIdentifier) && firmwareDownloadTasks.ContainsKey(moduleUniqueIdentifier))
             {
-                // Frees the slot and unsubscribes before the entry is removed. After that,
+                // Frees the slot unless an abort already freed it, and unsubscribes before the entry is removed. After that,
                 // FirmwareFileDownload accepts the same key again.
-                DecreaseNumberOfDownloadTasks(GetTraceSource(firmwareDownloadTasks[moduleUniqueIdentifier]));
+                if (!releasedDownloadTargets.Remove(moduleUniqueIdentifier))
+                    DecreaseNumberOfDownloadTasks(GetTraceSource(firmwareDownloadTasks[moduleUniqueIdentifier]));
                 firmwareDownloadTasks[moduleUniqueIdentifier].DownloadEvent -= downloadTask_DownloadEvent;
                 firmwareDownloadTasks.Remove(moduleUniqueIdentifier);
             }
