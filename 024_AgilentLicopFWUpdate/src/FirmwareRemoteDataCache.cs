@@ -68,7 +68,9 @@ namespace Agilent.Licop.FWUpdate {
         public void Reset() {
             // Default location and folder settings survive a reset.
             isInitialized = false;
-            cachedRemoteData.Clear();
+            lock (cachedRemoteData) {
+                cachedRemoteData.Clear();
+            }
         }
     }
 }
