@@ -103,7 +103,8 @@ namespace Agilent.Licop.FWUpdate
 		}
 
 		public void Clear() {
-			items.Clear();
+			lock (items)
+				items.Clear();
 		}
 
 		public void Clear(string subject) {
@@ -146,7 +147,8 @@ namespace Agilent.Licop.FWUpdate
 		/// Returns a copy, so callers can iterate or change it while other threads add to the log.
 		/// </summary>
 		public List<FirmwareUpdateLogItem> GetAllItems() {
-			return new List<FirmwareUpdateLogItem> (items);
+			lock (items)
+				return new List<FirmwareUpdateLogItem> (items);
 		}
 
 		public List<FirmwareUpdateLogItem> FindItems (string subject)
