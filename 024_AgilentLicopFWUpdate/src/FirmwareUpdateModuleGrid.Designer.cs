@@ -382,6 +382,9 @@ namespace Agilent.Licop.FWUpdate {
 
 			for (int i = moduleViewers.Count - 1; i > -1; i--) {
 				moduleViewer = moduleViewers[i];
+				if (moduleViewer.ModuleInformation == null) {
+					continue;
+				}
 
 				if (this.LicopConnector != null && FirmwareDownloadUtilities.IsResidentCANSlave(
 					this.LicopConnector,
@@ -536,8 +539,8 @@ namespace Agilent.Licop.FWUpdate {
 				foreach (FirmwareUpdateModuleViewer moduleViewer in moduleViewers) {
 					var moduleInformation = moduleViewer.ModuleInformation;
 
-					if (moduleInformation != null && !moduleInformation.IsNotUpdateable && !moduleInformation.IsUpdateNotAllowed && hasMainFiles && moduleInformation.FirmwareFilesMain.Count == 0 ||
-						hasResidentFiles && moduleInformation.FirmwareFilesResident.Count == 0) {
+					if (moduleInformation != null && !moduleInformation.IsNotUpdateable && !moduleInformation.IsUpdateNotAllowed && (hasMainFiles && moduleInformation.FirmwareFilesMain.Count == 0 ||
+						hasResidentFiles && moduleInformation.FirmwareFilesResident.Count == 0)) {
 						isIncomplete = true;
 						break;
 					}
@@ -715,6 +718,8 @@ namespace Agilent.Licop.FWUpdate {
 							moduleViewers[i].PropertyChanged -= FirmwareUpdateModuleViewer_PropertyChanged;
 							if (!moduleInformations.Contains(moduleViewers[i].ModuleInformation)) {
 								this.Controls.Remove(moduleViewers[i]);
+								try { moduleViewers[i].Dispose(); }
+								catch { }
 								updated = true;
 							}
 						}
