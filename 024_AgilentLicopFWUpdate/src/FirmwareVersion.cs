@@ -300,6 +300,12 @@ namespace Agilent.Licop.FWUpdate
                 // 25 show as "6.25.1".
                 return string.Format("{0}.{1}.1", this.versionNumber, this.subversionNumber);
             }
+            // When a build is present, a revision that did not parse into two numbers is shown in
+            // the pre-Sonoma layout instead of "-2147483648".
+            if (this.versionNumber == int.MinValue || this.subversionNumber == int.MinValue)
+            {
+                return this.ToString();
+            }
             // When a build is present, the stored numeric build is used, which is already 1 if the
             // text was not numeric. For example, "LC.6.25" with build "1507100" gives
             // "6.25.1507100".
