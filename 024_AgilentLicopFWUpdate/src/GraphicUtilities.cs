@@ -43,6 +43,7 @@ namespace Agilent.Licop.FWUpdate
             }
 
             graph.DrawImage(image, new Rectangle(0, 0, newWidth, newHeight));
+            graph.Dispose();
             return newImage;
 
         }
@@ -62,7 +63,7 @@ namespace Agilent.Licop.FWUpdate
             var newHeight = (int)(image.Height * ratio);
 
             var newImage = new Bitmap(newWidth, newHeight);
-            Graphics.FromImage(newImage).DrawImage(image, 0, 0, newWidth, newHeight);
+            using (Graphics graphics = Graphics.FromImage(newImage)) graphics.DrawImage(image, 0, 0, newWidth, newHeight);
             return newImage;
         }
         /// <summary>
@@ -126,13 +127,13 @@ namespace Agilent.Licop.FWUpdate
 
             if (image.Width > maxSize.Width)
             {
-                Size newImageSize = new Size(maxSize.Width * (Math.Min(image.Width, image.Height) / Math.Max(image.Width, image.Height)), image.Height);
+                Size newImageSize = new Size((int)(maxSize.Width * ((double)Math.Min(image.Width, image.Height) / Math.Max(image.Width, image.Height))), image.Height);
                 image = GraphicUtilities.ResizeImage(image, newImageSize);
             }
             // This check sees the image as resized by the width step above, not the original.
             if (image.Height > maxSize.Height)
             {
-                Size newImageSize = new Size(image.Width, maxSize.Height * (Math.Min(image.Width, image.Height) / Math.Max(image.Width, image.Height)));
+                Size newImageSize = new Size(image.Width, (int)(maxSize.Height * ((double)Math.Min(image.Width, image.Height) / Math.Max(image.Width, image.Height))));
                 return GraphicUtilities.ResizeImage(image, newImageSize);
             }
             return image;

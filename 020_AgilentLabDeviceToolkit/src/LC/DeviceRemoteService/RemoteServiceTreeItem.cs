@@ -290,6 +290,7 @@ namespace Agilent.LabDeviceToolkit.LC.DeviceRemoteService
             }
 
             gr.DrawImage(image, new Rectangle(0, 0, width, height));
+            gr.Dispose();
             // A new bitmap is returned, separate from the source image.
             return output;
         }
