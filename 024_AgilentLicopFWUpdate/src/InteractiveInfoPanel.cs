@@ -264,7 +264,7 @@ namespace Agilent.Licop.FWUpdate
 
         AutoResetEvent modalAutoReset;
         /// <summary>
-        /// Blocks the calling thread until a click handler sets modalAutoReset.
+        /// Waits, handling the window messages meanwhile, until a click handler sets modalAutoReset.
         /// </summary>
         public void ShowModal(Control controlToBlock)
         {
@@ -273,7 +273,12 @@ namespace Agilent.Licop.FWUpdate
             overlayBox.HostedControl = this;
             overlayBox.HostedControl = this;
             modalAutoReset = new AutoResetEvent(false);
-            modalAutoReset.WaitOne();
+            while (!modalAutoReset.WaitOne(10))
+            {
+                Application.DoEvents();
+            }
+            modalAutoReset.Close();
+            modalAutoReset = null;
         }
 
         private void WaitForButtonClickHandler()
