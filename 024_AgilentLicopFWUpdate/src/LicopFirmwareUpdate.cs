@@ -29,6 +29,8 @@ namespace Agilent.Licop.FWUpdate
         private LicopFirmwareUpdateState state;
         private Color backColor;
         private Dictionary<string, NotificationMessageEventArgs> notificationMessages;
+        private EventHandler<NotificationMessageEventArgs> showNotificationMessageHandler;
+        private EventHandler<NotificationMessageEventArgs> removeNotificationMessageHandler;
         private FirmwareUpdateModuleGrid firmwareUpdateModuleGrid;
         private Panel topPanel;
         private TableLayoutPanel tableLayoutPanel1;
@@ -134,7 +136,7 @@ namespace Agilent.Licop.FWUpdate
                 else
                 {
                     firmwareUpdateModuleGrid.FirmwareSetIdentifier = value;
-                    RaisePropertyChanged("FirmwarePath");
+                    RaisePropertyChanged("FirmwareSetIdentifier");
                 }
             }
         }
@@ -1304,7 +1306,7 @@ namespace Agilent.Licop.FWUpdate
             // NotificationMessages is a shared instance. Only messages whose sender is this
             // control's connector are forwarded. The handler is copied first, so an unsubscribe
             // between the null check and the call cannot leave it null.
-            NotificationMessages.Instance.ShowNotificationMessage += (sender, e) =>
+            showNotificationMessageHandler = (sender, e) =>
             {
                 if (sender != this.licopConnector) return;
                 EventHandler<NotificationMessageEventArgs> handler = ShowNotificationMessage;
@@ -1313,7 +1315,8 @@ namespace Agilent.Licop.FWUpdate
                     RaiseEvent(() => { handler(this, e); });
                 }
             };
-            NotificationMessages.Instance.RemoveNotificationMessage += (sender, e) =>
+            NotificationMessages.Instance.ShowNotificationMessage += showNotificationMessageHandler;
+            removeNotificationMessageHandler = (sender, e) =>
             {
                 if (sender != this.licopConnector) return;
                 EventHandler<NotificationMessageEventArgs> handler = RemoveNotificationMessage;
@@ -1322,6 +1325,7 @@ namespace Agilent.Licop.FWUpdate
                     RaiseEvent(() => { handler(this, e); });
                 }
             };
+            NotificationMessages.Instance.RemoveNotificationMessage += removeNotificationMessageHandler;
             notificationMessages = new Dictionary<string, NotificationMessageEventArgs>();
             proposedSize = this.CalculateProposedSize();
             connectionState = LicopFirmwareUpdateConnectionState.Disconnected;
@@ -1355,6 +1359,16 @@ namespace Agilent.Licop.FWUpdate
             if (disposing && components != null)
             {
                 components.Dispose();
+            }
+            if (disposing)
+            {
+                NotificationMessages.Instance.ShowNotificationMessage -= showNotificationMessageHandler;
+                NotificationMessages.Instance.RemoveNotificationMessage -= removeNotificationMessageHandler;
+                if (licopConnector != null && licopConnector.Connected)
+                {
+                    FirmwareDownloadUtilities.RemoveOccupyFlag(licopConnector);
+                    licopConnector.Disconnect();
+                }
             }
             base.Dispose(disposing);
         }

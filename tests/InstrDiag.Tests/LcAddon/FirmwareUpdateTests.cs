@@ -115,6 +115,28 @@ namespace InstrDiag.Tests.LcAddon
         }
 
         [Fact]
+        public void ClosingTheUpdateWhileConnectedGivesTheInstrumentFree()
+        {
+            Ui.Run(() =>
+            {
+                using (Form form = new Form())
+                {
+                    FwUpdateControl control = new FwUpdateControl();
+                    form.Controls.Add(control);
+                    form.Show();
+                    control.InstrumentAddress = "127.0.0.1:" + standIn.Port;
+                    control.Connect();
+                    Ui.WaitFor(() => control.ConnectionState == InstrumentConnectionState.Connected, 60);
+                    Assert.All(standIn.Modules, m => Assert.NotEqual(0, m.Occupied));
+
+                    control.Dispose();
+                    Assert.All(standIn.Modules, m => Assert.Equal(0, m.Occupied));
+                    Ui.WaitFor(() => standIn.SessionCount == 0, 10);
+                }
+            });
+        }
+
+        [Fact]
         public void AModuleThatMayNotBeUpdatedOffersNoFirmware()
         {
             MakeFirmwareFile("clinical.dlb", "K1311C", "Main", "B.06.50", "0050", 100);
