@@ -88,7 +88,11 @@ namespace Agilent.Licop.FWUpdate
                 {
                     eventArgs = notificationMessages[key];
 
-                    this.RaiseEvent(() => { this.RemoveNotificationMessage.Invoke(sender, notificationMessages[key]); });
+                    EventHandler<NotificationMessageEventArgs> removeHandler = this.RemoveNotificationMessage;
+                    if (removeHandler != null)
+                    {
+                        this.RaiseEvent(() => { removeHandler.Invoke(sender, notificationMessages[key]); });
+                    }
                 }
                 else
                 {
@@ -140,10 +144,15 @@ namespace Agilent.Licop.FWUpdate
         {
             // The keys are copied first because RaiseRemoveNotificationEvent removes entries from
             // the dictionary during the loop.
+            if (sender == null) return;
+            string prefix = sender.GetHashCode().ToString();
             System.Collections.Generic.List<string> keys = new System.Collections.Generic.List<string>(notificationMessages.Keys);
             foreach (string key in keys)
             {
-                this.RaiseRemoveNotificationEvent(sender, key);
+                if (key.StartsWith(prefix, StringComparison.Ordinal))
+                {
+                    this.RaiseRemoveNotificationEvent(sender, key.Substring(prefix.Length));
+                }
             }
         }
 
@@ -240,7 +249,14 @@ namespace Agilent.Licop.FWUpdate
             {
                 if (action != null)
                 {
-                    action.Invoke();
+                    try
+                    {
+                        action.Invoke();
+                    }
+                    catch (Exception ex)
+                    {
+                        FirmwareDownloadUtilities.TraceDispatcher.SendTraceMessage(this.Name, ex.ToString(), TraceEventType.Error, TraceLevel.Error);
+                    }
                 }
 
                 if (callback != null)
@@ -248,10 +264,11 @@ namespace Agilent.Licop.FWUpdate
                     try
                     {
                         // A handle is forced so that Invoke has a window to marshal to. A failure
-                        // here is ignored, and the check below decides.
-                        if (!this.IsHandleCreated && !this.IsDisposed)
+                        // here is ignored, and the check below decides. The handle is created on
+                        // the thread of the captured context.
+                        if (!this.IsHandleCreated && !this.IsDisposed && this.synchronizationContext != null)
                         {
-                            this.CreateHandle();
+                            this.synchronizationContext.Send((a) => { if (!this.IsHandleCreated && !this.IsDisposed) this.CreateHandle(); }, null);
                         }
                     }
                     catch { }
