@@ -256,7 +256,10 @@ namespace Agilent.Licop.FWUpdate
 							}
 						}
 
-						return ComparisonResult.Different;
+						if ( result != ComparisonResult.IdenticalContentDifferentOrder )
+						{
+							return ComparisonResult.Different;
+						}
 					}
 				}
 				else
@@ -267,7 +270,7 @@ namespace Agilent.Licop.FWUpdate
 					if ( !this[ i ].Equals( otherList[ i ] ) )
 					{
 						// The loop stops at the first position whose item appears elsewhere in the
-						// other list. Later positions are not checked after that.
+						// other list. The item counts of both lists are then compared below.
 						if ( otherList.Contains( this[ i ] ) )
 						{
 							result = ComparisonResult.IdenticalContentDifferentOrder;
@@ -281,7 +284,31 @@ namespace Agilent.Licop.FWUpdate
 				}
 			}
 
+			if ( result == ComparisonResult.IdenticalContentDifferentOrder )
+			{
+				foreach ( T item in this )
+				{
+					if ( CountOf( this, item ) != CountOf( otherList, item ) )
+					{
+						return ComparisonResult.Different;
+					}
+				}
+			}
+
 			return result;
+		}
+
+		private static int CountOf( List<T> list, T item )
+		{
+			int n = 0;
+			foreach ( T element in list )
+			{
+				if ( item == null ? element == null : item.Equals( element ) )
+				{
+					n++;
+				}
+			}
+			return n;
 		}
 
 		/// <summary>
