@@ -51,8 +51,11 @@ namespace Agilent.Licop.FWUpdate
             }
             Bitmap bitmap = new Bitmap(_width, _height);
             // The snapshot is taken before this control is added, so the overlay does not appear
-            // in its own background.
-            _toBeOverlayed.DrawToBitmap(bitmap, new Rectangle(0, 0, _toBeOverlayed.Width, _toBeOverlayed.Height));
+            // in its own background. A zero-sized target has nothing to draw and leaves it blank.
+            if (_toBeOverlayed.Width > 0 && _toBeOverlayed.Height > 0)
+            {
+                _toBeOverlayed.DrawToBitmap(bitmap, new Rectangle(0, 0, _width, _height));
+            }
             // Black at alpha 128 darkens the snapshot by about half.
             AddGrey(bitmap);
             this.Location = new System.Drawing.Point(0, 0);
@@ -94,9 +97,11 @@ namespace Agilent.Licop.FWUpdate
         }
         private static void AddGrey(Bitmap image)
         {
-            Graphics gr = Graphics.FromImage(image);
-            Brush brush = new SolidBrush(Color.FromArgb(128, 0, 0, 0));
-            gr.FillRectangle(brush, 0, 0, image.Width, image.Height);
+            using (Graphics gr = Graphics.FromImage(image))
+            using (Brush brush = new SolidBrush(Color.FromArgb(128, 0, 0, 0)))
+            {
+                gr.FillRectangle(brush, 0, 0, image.Width, image.Height);
+            }
         }
         public Control ToBeOverlayed
         {
