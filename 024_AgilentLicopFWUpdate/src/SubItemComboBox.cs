@@ -91,8 +91,10 @@ namespace Agilent.Licop.FWUpdate
         {
             // An unbounded size with SingleLine measures the full width without wrapping.
             Size size = new Size(int.MaxValue, int.MaxValue);
-            Font font = new Font(this.Font, FontStyle.Regular);
-            return TextRenderer.MeasureText(text, font, size, TextFormatFlags.SingleLine).Width;
+            using (Font font = new Font(this.Font, FontStyle.Regular))
+            {
+                return TextRenderer.MeasureText(text, font, size, TextFormatFlags.SingleLine).Width;
+            }
         }
 
         private bool GetItemTexts(int index, out string text, out string subText)
@@ -124,7 +126,10 @@ namespace Agilent.Licop.FWUpdate
             e.DrawFocusRectangle();
             if ((e.State & DrawItemState.ComboBoxEdit) == DrawItemState.ComboBoxEdit)
             {
-                e.Graphics.DrawString(this.Text, e.Font, new SolidBrush(e.ForeColor), e.Bounds);
+                using (SolidBrush editBrush = new SolidBrush(e.ForeColor))
+                {
+                    e.Graphics.DrawString(this.Text, e.Font, editBrush, e.Bounds);
+                }
             }
             string text;
             string subText;
@@ -145,7 +150,10 @@ namespace Agilent.Licop.FWUpdate
                 {
                     textColor = this.ForeColor;
                 }
-                e.Graphics.DrawString(text, this.Font, new SolidBrush(textColor), e.Bounds);
+                using (SolidBrush textBrush = new SolidBrush(textColor))
+                {
+                    e.Graphics.DrawString(text, this.Font, textBrush, e.Bounds);
+                }
                 if (DroppedDown)
                 {
                     // The subtext is drawn only in the rows of the open list, never in the edit
@@ -158,7 +166,10 @@ namespace Agilent.Licop.FWUpdate
                         {
                             // The subtext's x position is the row width minus the subtext's
                             // measured width, which right-aligns it.
-                            e.Graphics.DrawString(subText, this.Font, new SolidBrush(fadedColor), e.Bounds.Width - GetTextWidth(subText), e.Bounds.Y);
+                            using (SolidBrush fadedBrush = new SolidBrush(fadedColor))
+                            {
+                                e.Graphics.DrawString(subText, this.Font, fadedBrush, e.Bounds.Width - GetTextWidth(subText), e.Bounds.Y);
+                            }
                         }
                     }
                 }
@@ -167,7 +178,7 @@ namespace Agilent.Licop.FWUpdate
 
         protected override void OnPaint(PaintEventArgs pe)
         {
-            using (Graphics g = pe.Graphics)
+            Graphics g = pe.Graphics;
             {
                 if (this.DropDownStyle != ComboBoxStyle.DropDownList)
                 {
@@ -175,7 +186,10 @@ namespace Agilent.Licop.FWUpdate
                 }
                 else
                 {
-                    g.FillRectangle(new SolidBrush(BackColor), ClientRectangle);
+                    using (SolidBrush backBrush = new SolidBrush(BackColor))
+                    {
+                        g.FillRectangle(backBrush, ClientRectangle);
+                    }
 
                     //1.Rectangle for Drop-down Arrow 
                     Rectangle buttonRectangle = new Rectangle(ClientRectangle.Right - 18, ClientRectangle.Top + 1, 18, ClientRectangle.Height - 2);
@@ -237,12 +251,15 @@ namespace Agilent.Licop.FWUpdate
 
                 // NoWrap with Character trimming keeps the text on one line, cut at a rectangle
                 // that leaves 18 px for the arrow.
-                StringFormat sf = new StringFormat(StringFormatFlags.NoWrap);
-                sf.Alignment = StringAlignment.Near;
-                sf.Trimming = StringTrimming.Character;
-                sf.LineAlignment = StringAlignment.Center;
+                using (StringFormat sf = new StringFormat(StringFormatFlags.NoWrap))
+                using (SolidBrush textBrush = new SolidBrush(Enabled ? ForeColor : Color.FromKnownColor(KnownColor.GrayText)))
+                {
+                    sf.Alignment = StringAlignment.Near;
+                    sf.Trimming = StringTrimming.Character;
+                    sf.LineAlignment = StringAlignment.Center;
 
-                g.DrawString(Text, Font, new SolidBrush(Enabled ? ForeColor : Color.FromKnownColor(KnownColor.GrayText)), rec, sf);
+                    g.DrawString(Text, Font, textBrush, rec, sf);
+                }
             }
         }
 
