@@ -75,7 +75,11 @@ namespace Agilent.Licop.FWUpdate
 		/// </summary>
 		protected void RaisePropertyChanged()
 		{
-			RaisePropertyChanged( true );
+			String callingClassName;
+			String callingMethodName;
+
+			this.GetCallingClassAndMethodName( 2, out callingClassName, out callingMethodName );
+			this.RaisePropertyChanged( callingMethodName.Replace( "set_", String.Empty ), true );
 		}
 
 		/// <summary>
@@ -104,7 +108,11 @@ namespace Agilent.Licop.FWUpdate
 
 		private void RaisePropertyChangedThread( object propertyNameObj )
 		{
-			this.PropertyChanged( this, new PropertyChangedEventArgs( propertyNameObj as string ) );
+			PropertyChangedEventHandler handler = this.PropertyChanged;
+			if ( handler != null )
+			{
+				handler( this, new PropertyChangedEventArgs( propertyNameObj as string ) );
+			}
 		}
 
 		/// <summary>
