@@ -66,14 +66,15 @@ namespace Agilent.LabDeviceToolkit.Common.Repo
         public IEnumerable<ITestInfo> Tests
         {
             // An iterator: nothing here runs until enumeration starts. The resolve handler is
-            // removed only after the last DLL is processed, so stopping enumeration early leaves
-            // it attached.
+            // removed when enumeration completes, is stopped early or ends with an exception.
             get
             {
                 //A reflection-only assembly can only be loaded, when its dependency are resolvable.
                 //Since there is no native function (like with Assembly.LoadFile in non-reflection-only mode)
                 //to resolve dependencies, we have to do it manually on an earlier point of time...
                 AppDomain.CurrentDomain.ReflectionOnlyAssemblyResolve += CurrentDomain_ReflectionOnlyAssemblyResolve;
+                try
+                {
 
                 //We have to enable assembly resolving while in reflection-only mode
                 //https://msdn.microsoft.com/de-de/library/system.reflection.assembly.reflectiononlyload(v=vs.110).aspx
@@ -142,7 +143,11 @@ namespace Agilent.LabDeviceToolkit.Common.Repo
                     }
                 }
 
-                AppDomain.CurrentDomain.ReflectionOnlyAssemblyResolve -= CurrentDomain_ReflectionOnlyAssemblyResolve;
+                }
+                finally
+                {
+                    AppDomain.CurrentDomain.ReflectionOnlyAssemblyResolve -= CurrentDomain_ReflectionOnlyAssemblyResolve;
+                }
             }
         }
 
