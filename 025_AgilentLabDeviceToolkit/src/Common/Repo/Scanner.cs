@@ -43,6 +43,9 @@ namespace Agilent.LabDeviceToolkit.Common.Repo
 
             var ldtInfos = new List<ITestInfo>();
 
+            try
+            {
+
             foreach (var folder in folders)
             {
                 foreach (var dllPath in Directory.GetFiles(folder, "*.dll"))
@@ -96,7 +99,11 @@ namespace Agilent.LabDeviceToolkit.Common.Repo
                 }
             }
 
-            AppDomain.CurrentDomain.AssemblyResolve -= CurrentDomain_AssemblyResolve;
+            }
+            finally
+            {
+                AppDomain.CurrentDomain.AssemblyResolve -= CurrentDomain_AssemblyResolve;
+            }
 
             return ldtInfos;
         }
@@ -123,7 +130,7 @@ namespace Agilent.LabDeviceToolkit.Common.Repo
                 return Assembly.LoadFrom(Path.Combine(searchPath, dllFileName));
             }
 
-            return Assembly.Load(args.Name);
+            return null;
         }
     }
 }
