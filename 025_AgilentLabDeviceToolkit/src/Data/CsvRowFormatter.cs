@@ -97,15 +97,17 @@ namespace Agilent.LabDeviceToolkit.Data
             }
 
             StringBuilder rowBuilder = new StringBuilder();
+            bool isFirst = true;
 
             foreach(string column in columnData)
             {
-                // A separator is written only after the first field, which also means an empty
-                // first field gets no leading comma. A null element throws NullReferenceException.
-                if(rowBuilder.Length > 0)
+                // A separator is written before every field but the first, so an empty first
+                // field still keeps its column. A null element throws NullReferenceException.
+                if(!isFirst)
                 {
                     rowBuilder.Append(',');
                 }
+                isFirst = false;
 
                 // A field is quoted only if it holds a quote or a comma, and quotes inside it are
                 // doubled. For example, say "hi" becomes "say ""hi""".

@@ -35,6 +35,25 @@ namespace InstrDiag.Tests.TestSet
         }
 
         [Fact]
+        public void CsvHandlerKeepsAnEmptyFirstColumnInItsPlace()
+        {
+            string file = Path.Combine(PlugInBuilder.NewFolder(), "data.csv");
+            using (var csv = new CsvDataHandler())
+            {
+                csv.Open(file, false);
+                csv.Header = "Time,Text";
+                csv.ForceColumnMatching = true;
+                csv.WriteAsColumns("", "no time");
+            }
+
+            using (var csv = new CsvDataHandler())
+            {
+                csv.Open(file);
+                Assert.Equal(new[] { "", "no time" }, csv.ReadAsColumns(1));
+            }
+        }
+
+        [Fact]
         public void AResultFileThatIsNeitherXmlNorCompressedLoadsAsNoTestSet()
         {
             string file = Path.Combine(PlugInBuilder.NewFolder(), "notes.lrs");
