@@ -80,9 +80,16 @@ namespace Agilent.LabDeviceToolkit.Diagnostics
 			try
 			{
 				// id carries the TraceLevel number that TracerFilter.ShouldTrace reads. message is
-				// treated as a format string with source as {0}; unbalanced braces throw, the
-				// empty catch drops the error, and nothing is written.
-				mTraceSource.TraceEvent(eventType, (int)level, message, source);
+				// treated as a format string with source as {0}; if its braces do not form a valid
+				// format, it is written again with every brace taken literally.
+				try
+				{
+					mTraceSource.TraceEvent(eventType, (int)level, message, source);
+				}
+				catch (System.FormatException)
+				{
+					mTraceSource.TraceEvent(eventType, (int)level, message.Replace("{", "{{").Replace("}", "}}"), source);
+				}
 				mTraceSource.Flush();
 			}
 			catch

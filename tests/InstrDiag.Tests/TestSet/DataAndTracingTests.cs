@@ -96,6 +96,23 @@ namespace InstrDiag.Tests.TestSet
         }
 
         [Fact]
+        public void TracerWritesAMessageWithAnUnmatchedBrace()
+        {
+            var capture = new Capture { Name = "LabDeviceToolkit_TestCapture", Filter = new FrameworkTracerFilter(TraceLevel.Warning) };
+            Trace.Listeners.Add(capture);
+            try
+            {
+                new Tracer().WriteLine(TracerMessageSource.Framework, TraceLevel.Warning, "reply {A1");
+                Assert.Contains("reply {A1", string.Join("|", capture.Lines));
+            }
+            finally
+            {
+                Trace.Listeners.Remove(capture);
+                new Tracer();
+            }
+        }
+
+        [Fact]
         public void UserSettingsAreSavedAndLoadedAgain()
         {
             string context = "Test" + Guid.NewGuid().ToString("N");
