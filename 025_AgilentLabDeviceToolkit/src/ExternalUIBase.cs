@@ -211,8 +211,8 @@ namespace Agilent.LabDeviceToolkit
         {
             if (mPasswordProtection)
             {
-                // The dialog is not disposed after ShowDialog.
-                PasswordDialog pd = new PasswordDialog(); // Password needed to display or hide the form
+                // The dialog is disposed after ShowDialog.
+                using (PasswordDialog pd = new PasswordDialog()) // Password needed to display or hide the form
                 if (pd.ShowDialog() == DialogResult.OK && ValidatePassword(pd.Password))
                 {
                     mActive = true;
