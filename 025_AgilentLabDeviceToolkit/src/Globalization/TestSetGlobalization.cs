@@ -284,7 +284,16 @@ namespace Agilent.LabDeviceToolkit.Globalization
 
 			// Escapes are converted before formatting, so a resource text like "a\nb" gets a real
 			// line break.
-			String format = ConvertLiteralEscapeCharacters(resourceManager.GetString(formatResourceId, culture));
+			String format;
+			try
+			{
+				format = ConvertLiteralEscapeCharacters(resourceManager.GetString(formatResourceId, culture));
+			}
+			catch (MissingManifestResourceException exc)
+			{
+				Debug.WriteLine(exc.Message);
+				return null;
+			}
 
 			if (format != null)
 			{
@@ -301,7 +310,7 @@ namespace Agilent.LabDeviceToolkit.Globalization
 			char[] data = text.ToCharArray();
 			for (int i = 0; i < data.Length; i++)
 			{
-				if (data[i] > 255)
+				if (data[i] > 127)
 					return true;
 			}
 			return false;

@@ -4,6 +4,7 @@ using System.IO;
 using Agilent.LabDeviceToolkit;
 using Agilent.LabDeviceToolkit.Data;
 using Agilent.LabDeviceToolkit.Diagnostics;
+using Agilent.LabDeviceToolkit.Globalization;
 using Xunit;
 
 namespace InstrDiag.Tests.TestSet
@@ -110,6 +111,13 @@ namespace InstrDiag.Tests.TestSet
                 Trace.Listeners.Remove(capture);
                 new Tracer();
             }
+        }
+
+        [Fact]
+        public void AFormattedTextFromMissingResourcesIsNull()
+        {
+            var resources = new System.Resources.ResourceManager(TestSetGlobalization.ResourceBaseNameDefault, typeof(DataAndTracingTests).Assembly);
+            Assert.Null(TestSetGlobalization.LoadAndFormatString("PumpOn", resources, System.Globalization.CultureInfo.InvariantCulture, 1));
         }
 
         [Fact]
