@@ -39,6 +39,18 @@ namespace Agilent.LabDeviceToolkit.IO
 			InvalidComponents = invalidComponents;
 		}
 
+		protected InstrumentIncompleteException(SerializationInfo info, StreamingContext context)
+			: base(info, context)
+		{
+			InvalidComponents = (string[])info.GetValue("InvalidComponents", typeof(string[]));
+		}
+
+		public override void GetObjectData(SerializationInfo info, StreamingContext context)
+		{
+			base.GetObjectData(info, context);
+			info.AddValue("InvalidComponents", InvalidComponents == null ? null : new List<string>(InvalidComponents).ToArray(), typeof(string[]));
+		}
+
 		/// <summary>
 		/// Identifier comes before message, and any trailing strings become InvalidComponents.
 		/// </summary>
