@@ -164,8 +164,8 @@ namespace Agilent.LabDeviceToolkit
 		public PlugInInfo Clone()
 		{
 			PlugInInfo result = new PlugInInfo();
-			// This throws if Name was never set, because _name is dereferenced here.
-			result._name = _name.Clone() as string;
+			// Strings are immutable, so the name is shared as is, including when it is null.
+			result._name = _name;
 			result._isAmbiguous = _isAmbiguous;
 
 			foreach (PlugInVersionInfo info in _versions)
