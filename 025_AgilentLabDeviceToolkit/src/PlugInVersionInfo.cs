@@ -165,9 +165,8 @@ namespace Agilent.LabDeviceToolkit
 		/// <returns>A hash code for the object.</returns>
 		public override int GetHashCode()
 		{
-			// The base hash is reference-based, while Equals compares versions, so equal instances
-			// can still hash differently.
-			return base.GetHashCode();
+			// The hash is taken from the version, matching what Equals compares.
+			return this.Version == null ? 0 : this.Version.GetHashCode();
 		}
 
 		/// <summary>
@@ -193,7 +192,7 @@ namespace Agilent.LabDeviceToolkit
 			// plug-in ends up last.
 			if (this.Version == null)
 			{
-				return 1;
+				return inputObj.Version == null ? 0 : 1;
 			}
 
 			if (inputObj.Version == null)
