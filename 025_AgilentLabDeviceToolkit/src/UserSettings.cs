@@ -210,6 +210,7 @@ namespace Agilent.LabDeviceToolkit
                     }
                     catch
                     {
+                        throw;
                     }
                 }
                 else
