@@ -44,6 +44,12 @@ namespace Agilent.LabDeviceToolkit
             // File name is the executing assembly's file name plus a suffix, e.g. "Foo.dll" gives
             // "Foo.dll.usersettings".
             userSettings = new UserSettings(Path.GetFileName(Assembly.GetExecutingAssembly().Location) + ".usersettings", true);
+            AppDomain.CurrentDomain.ProcessExit += OnProcessExit;
+        }
+
+        private void OnProcessExit(object sender, EventArgs e)
+        {
+            this.Dispose();
         }
 
         ~UserSettingsManager()
@@ -59,6 +65,8 @@ namespace Agilent.LabDeviceToolkit
 
                 Save();
             }
+            AppDomain.CurrentDomain.ProcessExit -= OnProcessExit;
+            GC.SuppressFinalize(this);
         }
 
         public void Set(string context, string name, object value)
