@@ -46,6 +46,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             // Detach the base device-event handler, because the AFC handler forwards every event
             // to it. With both attached, each event would be handled twice.
             DeviceEventModuleUnderTest -= new DeviceEventHandler(this.MaintenancePositionsUI_DeviceEventModuleUnderTest);
+            DeviceEventModuleUnderTest -= new DeviceEventHandler(this.AFCMaintenancePositionsUI_DeviceEventModuleUnderTest);
             DeviceEventModuleUnderTest += new DeviceEventHandler(this.AFCMaintenancePositionsUI_DeviceEventModuleUnderTest);
         }
 
@@ -310,7 +311,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                 LCEventData lastError = GetLastError();
                 if (lastError != null)
                 {
-                    SetStatus(replyData.CodeDescriptionLocalized, Strings.StatusErrorWithMessage, CommandStatus.Error);
+                    SetStatus("EE" + lastError.CodeNumber, Strings.StatusErrorWithMessage, CommandStatus.Error);
                 }
                 else
                 {
@@ -379,7 +380,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                 LCEventData lastError = GetLastError();
                 if (lastError != null)
                 {
-                    SetStatus(replyData.CodeDescriptionLocalized, Strings.StatusErrorWithMessage, CommandStatus.Error);
+                    SetStatus("EE" + lastError.CodeNumber, Strings.StatusErrorWithMessage, CommandStatus.Error);
                 }
                 else
                 {
@@ -586,7 +587,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                 LCEventData lastError = GetLastError();
                 if (lastError != null)
                 {
-                    SetStatus(replyData.CodeDescriptionLocalized, Strings.StatusErrorWithMessage, CommandStatus.Error);
+                    SetStatus("EE" + lastError.CodeNumber, Strings.StatusErrorWithMessage, CommandStatus.Error);
                 }
                 else
                 {
