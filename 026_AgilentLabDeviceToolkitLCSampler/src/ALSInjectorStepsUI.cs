@@ -254,7 +254,8 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
 					case SyringeCommandFunction.ServicePosition:
 					default:
 						r = new LCReplyData();
-						r.CodeDescription = Strings.StatusInvalidLocation;
+						r.Type = LCReplyData.ReplyType.ReplyError;
+						r.CodeDescription = Strings.StatusInternalError;
 						r.CodeDescriptionLocalized = Strings.StatusInternalError;
 						return r;
 				}
@@ -528,6 +529,8 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
 				trayInformation.MakeMosquitoVialPositionString(Convert.ToInt32(mCurrentVialPos), false, out mosqitoPos);
 				trayInformation.APosToMosquitoVialPositionString(apos, out mosqitoPos);
 				reply = this.SendCommand(string.Format(CultureInfo.InvariantCulture, "VIAL:FETCH {0}", mosqitoPos), 30000, new[] { "34215", "34216", "34217" });
+				if (reply == null)
+					return new LCReplyData();
 				if (reply.IsAcceptedCommand && reply.AdditionalLabDeviceData != null)
 				{
 					reply = this.SendCommand("TOI", 30000, new[] { "34215", "34216", "34217" });
@@ -687,6 +690,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
 							}
 							return isValid;
 						}
+						return isValid;
 					}
 					catch
 					{

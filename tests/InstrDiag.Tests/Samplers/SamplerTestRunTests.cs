@@ -674,6 +674,22 @@ namespace InstrDiag.Tests.Samplers
         }
 
         [Fact]
+        public void InjectorStepsToolRefusesAVialBeyondTheSamplersTray()
+        {
+            string folder = PlugInBuilder.NewFolder();
+            bool moveEnabled = true;
+            Run(driver, SamplerTest("InjectorSteps", Sampler, folder), folder, form =>
+            {
+                var screen = Screen<Agilent.LabDeviceToolkit.LC.Samplers.ALSInjectorStepsUI>(form);
+                // the sampler holds one tray of 100 vials on its left
+                All(screen).OfType<TextBox>().Single(t => t.Name == "mLocationTextBox").Text = "150";
+                moveEnabled = All(screen).OfType<Button>().Single(b => b.Name == "mMoveButton").Enabled;
+            });
+
+            Assert.False(moveEnabled);
+        }
+
+        [Fact]
         public void InjectorStepsToolShowsTheOpenBedSamplersScreenAndCarriesOutItsSteps()
         {
             var hathi = new HathiSamplerModule(standIn, "G7169A", "DEAAC00009") { ArmPosition = "2,1" };
