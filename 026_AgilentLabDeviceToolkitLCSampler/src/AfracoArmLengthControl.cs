@@ -82,6 +82,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                     _afracoDevice.CommandExecutionFinished -= _afracoDevice_CommandExecutionFinished;
                     _afracoDevice.OnResetFinished -= _afracoDevice_OnResetFinished;
                     _afracoDevice.OnResetFailed -= _afracoDevice_OnResetFailed;
+                    _afracoDevice.OnResetStarted -= _afracoDevice_OnResetStarted;
                     lcStatusBox1.PropertyChanged -= lcStatusBox1_PropertyChanged;
                     lcStatusBox1.Module = null;
                     lcStatusBox1.DeviceDriver = null;
@@ -118,6 +119,9 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                     // until initialization finishes.
                     _disabledCount = 0;
                     SetEnabledState(false, true);
+                    // Subscribed only here. The handler removes itself and the reset-failed
+                    // handler on its first call.
+                    _afracoDevice.OnResetFinished += _afracoDevice_OnResetFinished;
                     lcStatusBox1.BackColor = lcStatusBox1.Yellow;
                     lcStatusBox1.Text = Strings.AfracoResetRequired;
                     // An aborted test keeps its aborted status rather than being turned into a
@@ -130,9 +134,6 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                 }
                 else
                 {
-                    // Subscribed only here. The handler removes itself and the reset-failed
-                    // handler on its first call.
-                    _afracoDevice.OnResetFinished += _afracoDevice_OnResetFinished;
                     _afracoDevice.IndoorLight.TurnOn();
                     _trayUnitDefinitions = _afracoDevice.GetTrayUnitDefinitions(); // We need this when calculating some configuration specific correction values.
 
