@@ -282,7 +282,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             // DelayTimeTextBox
             // 
             this.DelayTimeTextBox.BackColor = System.Drawing.SystemColors.Window;
-            this.DelayTimeTextBox.Culture = new System.Globalization.CultureInfo("de-DE");
+            this.DelayTimeTextBox.Culture = new System.Globalization.CultureInfo("");
             this.DelayTimeTextBox.ErrorCaptureFocus = false;
             this.DelayTimeTextBox.ErrorColor = System.Drawing.Color.Transparent;
             this.DelayTimeTextBox.ErrorHint = null;
