@@ -1877,7 +1877,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                 errorMessage = lcRemoteService.SetConfiguration("CanSlaveValve", selectionValveUniqueIdentifier);
                 errorMessage += " " + lcRemoteService.SetConfiguration("ValvePath_FCCluster", selectionValveUniqueIdentifier);
 
-                return string.IsNullOrEmpty(errorMessage);
+                return string.IsNullOrWhiteSpace(errorMessage);
             }
             catch
             {
@@ -2143,7 +2143,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                             {
                             }
 
-                            if (unit == "ul")
+                            if (string.Equals(unit, "ul", StringComparison.OrdinalIgnoreCase))
                             {
                                 information.DelayVolume.Unit = LocalizedStrings.Units.Microliter;
                             }
@@ -2223,7 +2223,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
         /// <returns></returns>
         private bool GetRemoteClientPossibleServers(string serviceName, out List<string> remoteClients, out string errorMessage)
         {
-            return QueryDevice(serviceName, false, out remoteClients, out errorMessage);
+            return GetRemoteClientPossibleServers(serviceName, false, out remoteClients, out errorMessage);
         }
 
         /// <summary>
