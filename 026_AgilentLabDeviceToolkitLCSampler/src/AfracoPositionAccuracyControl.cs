@@ -1271,12 +1271,9 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                         {
                             if (correctionValue.Modified == true)
                             {
-                                // The recorded offsets are dropped before the upload, so a later
-                                // RestoreCorrectionValues never writes the old offsets over this
+                                // The recorded offsets are dropped once the upload is accepted, so a
+                                // later RestoreCorrectionValues never writes the old offsets over this
                                 // value.
-                                if (_oldCorrectionValues.ContainsKey(correctionValue))
-                                    _oldCorrectionValues.Remove(correctionValue);
-
                                 replyData = _afracoDevice.SetPositionCorrectionValue(correctionValue, 2, false);
 
                                 if ((replyData == null) || !replyData.IsAcceptedCommand)
@@ -1285,6 +1282,9 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                                 }
                                 else
                                 {
+                                    if (_oldCorrectionValues.ContainsKey(correctionValue))
+                                        _oldCorrectionValues.Remove(correctionValue);
+
                                     correctionValue.Z = 0;
 
                                     if (plates.Contains(correctionValue.Plate) == false)
@@ -1518,17 +1518,11 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                         // Check if plate is accassible for position
                         if (!positionItem.CorrectionValues.ContainsKey(_currentPlate))
                         {
-                            // Values filled in here get Z = 0 but no recorded offsets and no zero
-                            // upload. RestoreCorrectionValues leaves them alone, and
+                            // Values filled in here get their offsets recorded and zeroed on the
+                            // device, so RestoreCorrectionValues can revert them, and
                             // MoveNeedleToCurrentPosition does not create them again because the
                             // key now exists.
-                            AfracoPositionCorrectionValue cv = _afracoDevice.GetPositionCorrectionValue(item.Plate,
-                                                                                                        positionItem.DefaultRow,
-                                                                                                        positionItem.DefaultColumn);
-
-                            cv.Z = 0;
-
-                            positionItem.CorrectionValues.Add(_currentPlate, cv);
+                            AddPositionCorrectionValue(_currentPlate, positionItem);
                         }
 
                         if (positionItem.CorrectionValues[_currentPlate].Handled)
