@@ -18,8 +18,7 @@ namespace Agilent.LabDeviceToolkit.Tests.LC.Samplers {
     public ChillerVibrationTestSignals Signals;
 
     /// <summary>
-    /// Unlike the other data classes, this constructor does not call CheckGeneratedDataClass
-    /// itself.
+    /// This constructor calls CheckGeneratedDataClass once all sub-objects are built.
     /// </summary>
     internal ChillerVibrationTestData(TestXmlData data) {
       this.data = data;
@@ -28,6 +27,7 @@ namespace Agilent.LabDeviceToolkit.Tests.LC.Samplers {
       SignalCollections = new ChillerVibrationTestSignalCollections(this.data);
       Tables = new ChillerVibrationTestTables(this.data);
       Signals = new ChillerVibrationTestSignals(this.data);
+      LC_EnhancedProcedure.CheckGeneratedDataClass(this);
     }
 
     /// <summary>
