@@ -60,6 +60,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
         {
             // Clearing here keeps values from an earlier run out of the result table.
             mTorqueList.Clear();
+            isAlreadyResetted = false;
 
             string validModuleTypes1 = @"[GK]1313A|[GK]1329[AB]|[GK]1389A|[GK]2260A|[GK]4303A|[GK]5629A|[GK]4282[AB]";
             string validModuleTypes2 = @"[GK]4282[AB]|7129|7157";
