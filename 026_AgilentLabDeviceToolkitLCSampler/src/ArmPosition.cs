@@ -91,9 +91,9 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
         {
             get
             {
-                // If the product of the four values is negative, -1 is returned. With all four
-                // present and positive the product is positive, so the position is computed.
-                if (_tray * _unit * _row * _column < 0)
+                // If any of the four values is negative, -1 is returned. With all four
+                // present and positive, the position is computed.
+                if (_tray < 0 || _unit < 0 || _row < 0 || _column < 0)
                     return -1;
 
                 // Example: tray 2, column 4, row 3 gives 100*1 + 10*3 + 3 = 133. The unit value
