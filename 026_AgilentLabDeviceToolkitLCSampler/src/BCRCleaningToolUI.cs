@@ -103,7 +103,9 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             dialog.Text = Strings.BCRCleaningStepCleaning;
             // The cancel button is hidden, so any result other than OK, such as closing the
             // dialog, counts as a user abort.
-            if (dialog.ShowDialog(this) != DialogResult.OK)
+            DialogResult dialogResult = dialog.ShowDialog(this);
+            dialog.Dispose();
+            if (dialogResult != DialogResult.OK)
             {
                 this.HandleAbortedByUser(true, e.StepData, ViewState.AbortedByUser, Strings.HathiReWetAbortedByUserMessage);
                 return;
