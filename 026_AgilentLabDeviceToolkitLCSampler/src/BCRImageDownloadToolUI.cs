@@ -400,25 +400,31 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
               .Select(i => i.BCRItem.FilePath)
               .ToList();
 
-            // If reading the upload data throws, the list stays empty and the error is swallowed.
+            // If reading the upload data throws, the list stays empty and the error is logged.
             locationsListView.Items.Clear();
+            locationsListView.BeginUpdate();
             try
             {
                 BCRUploadData data = imageDownloader.GetUploadData();
                 if (data.IsValid)
                 {
-                    locationsListView.BeginUpdate();
                     foreach (BCRUploadItem i in data.Items)
                     {
                         // Setting Checked after Add raises ItemChecked, which updates the start
                         // button.
                         locationsListView.Items.Add(new BCRListViewItem(i)).Checked = !selectedFiles.Contains(i.FilePath);
                     }
-                    locationsListView.EndUpdate();
                     ArrangeLocationListViewItems();
                 }
             }
-            catch { }
+            catch (Exception ex)
+            {
+                Test.AddLogLine(ex.Message, LOG_CATEGORY.LogError);
+            }
+            finally
+            {
+                locationsListView.EndUpdate();
+            }
         }
 
         private void ArrangeLocationListViewItems()
@@ -529,7 +535,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             currentTimeLabel.Text = Strings.BCRImageDownloadProgressIdle;
             string targetFolder = Path.Combine(
                 targetFolderTextBox.Text,
-                DateTime.Now.ToString("yyyy-dd-M-HH-mm-ss"));
+                DateTime.Now.ToString("yyyy-MM-dd-HH-mm-ss"));
 
             ClearLog();
 
@@ -732,9 +738,16 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             }
             imageSelectionHeader = imageSelectionHeader.TrimEnd();
 
-            File.WriteAllText(
-                Path.Combine(directory, fileName), 
-                imageSelectionHeader.TrimEnd());
+            try
+            {
+                File.WriteAllText(
+                    Path.Combine(directory, fileName), 
+                    imageSelectionHeader.TrimEnd());
+            }
+            catch (Exception ex)
+            {
+                Test.AddLogLine(ex.Message, LOG_CATEGORY.LogError);
+            }
 
             table.ROWS = rows.ToArray();
             table.COMPLETETOSHOW = true;
