@@ -751,8 +751,8 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
         return name;
 
       CustomContainerData containerData = FindContainerDataByNameKey(trayNameKey);
-      // If nothing is found under the key, containerData is null and this line throws.
-      if(containerData.HasAfracoTrayData)
+      // If nothing is found under the key, containerData is null and the key is returned.
+      if(containerData != null && containerData.HasAfracoTrayData)
       {
         return containerData.AfracoTray.Description;
       }
@@ -766,15 +766,18 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
     /// </summary>
     public BedConfiguration GetBedConfiguration(bool refreshCache)
     {
-      if (refreshCache == false && this.bedConfiguration != null)
-        return this.bedConfiguration;
+      BedConfiguration cachedConfiguration = this.bedConfiguration;
+      if (refreshCache == false && cachedConfiguration != null)
+        return cachedConfiguration;
 
-      // GetBedConfiguration2 returns the existing cache when there is one. So with refreshCache
-      // true and a cache present, no device query is made; the cache only becomes empty after a
-      // bed-change event.
-      this.bedConfiguration = GetBedConfiguration2();
-      if (this.bedConfiguration != null)
-        return this.bedConfiguration;
+      // GetBedConfiguration2 returns the existing cache when there is one, so the cache is
+      // dropped first when a refresh is asked for.
+      if (refreshCache)
+        this.bedConfiguration = null;
+      BedConfiguration configuration = GetBedConfiguration2();
+      this.bedConfiguration = configuration;
+      if (configuration != null)
+        return configuration;
 
       // The fallback parse fills a new object that is already assigned to the field. A reader that
       // does not take the lock may see it partly built.
@@ -895,11 +898,11 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                         {
                           bedLocation.PlateRotation = BedLocation.PlateRotationType.Unknown;
                         }
-                        bedLocation.PlateNameKeyShadowCopy = valueList[(int)BedLocation.BedLocationIndex.NameKeyPlateActual];
-                        bedLocation.IsPlateNameMismatch = valueList[(int)BedLocation.BedLocationIndex.IsWellplateMismatch] == "1";
+                        bedLocation.PlateNameKeyShadowCopy = valueList.Length > (int)BedLocation.BedLocationIndex.NameKeyPlateActual ? valueList[(int)BedLocation.BedLocationIndex.NameKeyPlateActual] : null;
+                        bedLocation.IsPlateNameMismatch = valueList.Length > (int)BedLocation.BedLocationIndex.IsWellplateMismatch && valueList[(int)BedLocation.BedLocationIndex.IsWellplateMismatch] == "1";
                         // TryParse writes 0 to locationIndex when it fails, and that overwrites
                         // the running count.
-                        if (int.TryParse(valueList[(int)BedLocation.BedLocationIndex.LocationIndexBackRefToPayLoad], out locationIndex))
+                        if (valueList.Length > (int)BedLocation.BedLocationIndex.LocationIndexBackRefToPayLoad && int.TryParse(valueList[(int)BedLocation.BedLocationIndex.LocationIndexBackRefToPayLoad], out locationIndex))
                         {
                           // Secure valid values. Otherwise locationIndex is the last known index
                           bedLocation.OdfLocationIndex = locationIndex;
@@ -1216,7 +1219,10 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
     {
       DataRow[] rows = QueryBedConfiguration(tray, rack, true);
       if (rows == null || rows.Length == 0)
-        return string.Empty;
+      {
+        BedLocation location = GetBedLocationData(tray, rack, false);
+        return (location.IsAssociated && location.NameKey != null) ? location.NameKey : string.Empty;
+      }
 
       return Convert.ToString(rows[0]["NameKey"]);
     }
@@ -1251,6 +1257,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             (int.TryParse(replyData.Reply, out positionNumber) == false))
         {
             // Firmware failsafe to retrieve from state machine container
+            positionNumber = -1;
             LCEventData eventData = base.DeviceDriver.LookupStateMachine(base.Module, new int[] { 37700, 37701 });
             if (eventData != null)
             {
@@ -1687,6 +1694,11 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
       }
 
       LCReplyData replyData = EnterServiceMode(true);
+      if (replyData == null)
+      {
+        errorMessage = Strings.ErrorTimeout;
+        return false;
+      }
 
       LCEventData eventData = replyData.AdditionalLabDeviceData as LCEventData;
       // A warning reply is accepted but treated as a timeout, so the message becomes ErrorTimeout
@@ -1735,7 +1747,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
       if (DeviceDriver != null || Module != null)
       {
         LCReplyData replyData = base.SendCommandSynchronously("ACT:AFC:PUSHER?");
-        if (replyData.IsAcceptedCommand)
+        if (replyData != null && replyData.IsAcceptedCommand)
         {
           int type;
           if (int.TryParse(replyData.Reply, out type))
@@ -2133,7 +2145,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
         {
           this.synchronizationContext.Post(delegate(object a)
           {
-            DeviceError(this, new DeviceEventEventArgs(eventData));
+            DeviceError?.Invoke(this, new DeviceEventEventArgs(eventData));
           }, null);
         }
       }
@@ -2150,7 +2162,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
         {
           this.synchronizationContext.Post(delegate(object a)
           {
-            DeviceError(this, new DeviceEventEventArgs(replyData));
+            DeviceError?.Invoke(this, new DeviceEventEventArgs(replyData));
           }, null);
         }
       }
@@ -2164,7 +2176,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
         {
           this.synchronizationContext.Post(delegate(object a)
           {
-            DeviceCommandSucceeded(this, new DeviceEventEventArgs(eventData));
+            DeviceCommandSucceeded?.Invoke(this, new DeviceEventEventArgs(eventData));
           }, null);
         }
       }
@@ -2178,7 +2190,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
         {
           this.synchronizationContext.Post(delegate(object a)
           {
-            DeviceCommandSucceeded(this, new DeviceEventEventArgs(replyData));
+            DeviceCommandSucceeded?.Invoke(this, new DeviceEventEventArgs(replyData));
           }, null);
         }
       }

@@ -1028,12 +1028,13 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
 
         public string GetContainerNameKey(int tray, int rack)
         {
-            // This reads the local DataTable, which this class creates but never fills, so the
-            // result depends on rows added elsewhere.
+            // The local DataTable is never filled, so the bed configuration gives the name key
+            // when it has no row.
             DataRow[] rows = this.QueryBedConfiguration(tray, rack, true);
             if ((rows == null) || (rows.Length == 0))
             {
-                return string.Empty;
+                BedLocation location = this.GetBedLocationData(tray, rack);
+                return (location.IsAssociated && (location.NameKey != null)) ? location.NameKey : string.Empty;
             }
             return Convert.ToString(rows[0]["NameKey"]);
         }
