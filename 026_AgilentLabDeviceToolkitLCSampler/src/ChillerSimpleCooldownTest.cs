@@ -953,7 +953,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             if(this.isFirstTemperatureCheckpointPassed && this.IsTemperatureInTargetWindow())
             {
                 this.SetTestResult(SamplerEnhancedProcedureBase.InternalTestResult.Success);
-                var waitTest = new AutoResetEvent(true);
+                var waitTest = new AutoResetEvent(false);
                 // This blocks the signal-data handler for 20 s before releasing
                 // DoWaitForEndOfDataAcquisition, so data keeps being recorded past the success
                 // point.
@@ -966,7 +966,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             var pt1000Graph = new double[2, dataValues.Length];
 
             var movingAverageRange = 10;
-            var movingAverages = pt1000Data;
+            var movingAverages = this.GetMovingAverages(pt1000Data, movingAverageRange);
 
             // The loop starts at the equilibration sample count and counts within the data that
             // follows measurementStartIndex.
