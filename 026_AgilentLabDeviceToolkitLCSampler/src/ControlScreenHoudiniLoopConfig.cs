@@ -224,6 +224,8 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
         LCReplyData data = this.houdiniDevice.SendCommandSynchronously(command);
         if (data == null)
         {
+          seatComboBox.SelectedIndexChanged += capillaryComboBox_SelectedIndexChanged;
+          loopComboBox.SelectedIndexChanged += capillaryComboBox_SelectedIndexChanged;
           return;
         }
 
@@ -469,7 +471,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
       LCReplyData data = this.houdiniDevice.SendCommandSynchronously(command);
       this.RaiseCommandSent(data);
 
-      return data.IsAcceptedCommand;
+      return data != null && data.IsAcceptedCommand;
     }
 
     protected override void Dispose(bool disposing)
