@@ -50,8 +50,8 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                     {
                         if (this.hathiDevice != null)
                         {
+                            this.hathiDevice.DeviceDriver.DataReceived -= this.deviceDriver_DataReceived;
                             this.hathiDevice.Dispose();
-                            this._deviceDriver.DataReceived -= this.deviceDriver_DataReceived;
                         }
 
                         this.hathiDevice = new HathiDevice(this._deviceDriver, this._module);

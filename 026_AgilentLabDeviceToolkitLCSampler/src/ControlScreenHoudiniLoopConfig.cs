@@ -59,8 +59,8 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
           {
             if (this.houdiniDevice != null)
             {
+              this.houdiniDevice.DeviceDriver.DataReceived -= deviceDriver_DataReceived;
               this.houdiniDevice.Dispose();
-              this._deviceDriver.DataReceived -= deviceDriver_DataReceived;
             }
             this.houdiniDevice = new HoudiniDevice(this._deviceDriver, this._module);
             this.houdiniDevice.SynchronizationContext = SynchronizationContext.Current;

@@ -84,8 +84,8 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                         // handler attached twice.
                         if (houdiniDevice != null)
                         {
+                            houdiniDevice.DeviceDriver.DataReceived -= deviceDriver_DataReceived;
                             houdiniDevice.Dispose();
-                            _deviceDriver.DataReceived -= deviceDriver_DataReceived;
                         }
 
                         houdiniDevice = new HoudiniDevice(_deviceDriver, _module);

@@ -209,8 +209,8 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                         // would leave two subscriptions on the driver.
                         if (this.houdiniDevice != null)
                         {
+                            this.houdiniDevice.DeviceDriver.DataReceived -= new EventHandler<ComponentDataEventArgs>(this.deviceDriver_DataReceived);
                             this.houdiniDevice.Dispose();
-                            this._deviceDriver.DataReceived -= new EventHandler<ComponentDataEventArgs>(this.deviceDriver_DataReceived);
                         }
 
                         this.houdiniDevice = new HoudiniDevice(this._deviceDriver, this._module);

@@ -71,8 +71,8 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                         // so the handler is not added twice to the same driver.
                         if (houdiniDevice != null)
                         {
+                            houdiniDevice.DeviceDriver.DataReceived -= deviceDriver_DataReceived;
                             houdiniDevice.Dispose();
-                            _deviceDriver.DataReceived -= deviceDriver_DataReceived;
                         }
                         houdiniDevice = new HoudiniDevice(_deviceDriver, _module);
                         houdiniDevice.DeviceError += this.lcDevice_DeviceError;
