@@ -167,13 +167,15 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                     e.DrawBackground();
                     e.DrawFocusRectangle();
 
-                    Brush textBrush = new SolidBrush(e.ForeColor);
+                    using (Brush textBrush = new SolidBrush(e.ForeColor))
+                    {
                     SizeF sizeF = e.Graphics.MeasureString(currentItem.ToString(), e.Font);
 
                     // The text is centred in the item bounds. For example, bounds 100 wide and
                     // text 40 wide start the text at Left + 30.
                     e.Graphics.DrawString(currentItem.ToString(), e.Font, textBrush, e.Bounds.Left + (e.Bounds.Width / 2 - sizeF.Width / 2), e.Bounds.Top + (e.Bounds.Height / 2 - sizeF.Height / 2)
                         );
+                    }
                 }
             }
                 ;
@@ -453,10 +455,12 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                 return;
             }
 
-            // Setting Checked on the On button unchecks the Off button in the same panel, because
-            // they are radio buttons.
+            // Both the On and the Off button are set, because unchecking a radio button does not
+            // check the other one in the same panel.
             this.needle1OnButton.Checked = this.houdiniDevice.NeedlesInformation.Needle1Exists;
+            this.needle1OffButton.Checked = !this.houdiniDevice.NeedlesInformation.Needle1Exists;
             this.needle2OnButton.Checked = this.houdiniDevice.NeedlesInformation.Needle2Exists;
+            this.needle2OffButton.Checked = !this.houdiniDevice.NeedlesInformation.Needle2Exists;
         }
 
         /// <summary>
@@ -473,13 +477,13 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                 return;
             }
 
-            // With at most one metering needle entry the selection is not read, and needle 2 is
+            // With no metering needle entry the selection is not read, and needle 2 is
             // assumed.
             int needle = 2;
 
-            // With several entries a selection is required, because its tag (1 or 2) chooses the
+            // With any entries a selection is required, because its tag (1 or 2) chooses the
             // left or right query below.
-            if (this.meteringNeedleComboBox.Items.Count > 1)
+            if (this.meteringNeedleComboBox.Items.Count > 0)
             {
                 if (this.meteringNeedleComboBox.SelectedIndex < 0)
                 {
