@@ -122,7 +122,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             {
                 var reply = houdiniDevice.SendCommandSynchronously("PRIME:SOLV?");
 
-                string[] replies = reply.Reply.Split(',');
+                string[] replies = reply.IsAcceptedCommand ? reply.Reply.Split(',') : null;
                 if (replies != null)
                 {
                     AssignPrimeSettings(replies);
@@ -275,13 +275,13 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
 
             base.Dispose(disposing);
 
-            // The wrapper and the driver subscription are released after base disposal, whether or
-            // not disposing is true.
-            if (houdiniDevice != null)
+            // The wrapper and the driver subscription are released after base disposal, only when
+            // disposing is true.
+            if (disposing && houdiniDevice != null)
             {
                 houdiniDevice.Dispose();
             }
-            if (_deviceDriver != null)
+            if (disposing && _deviceDriver != null)
             {
                 _deviceDriver.DataReceived -= deviceDriver_DataReceived;
             }
