@@ -39,11 +39,12 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers.CustomControls
             {
                 case "Instrument":
                 case "Item":
-                    // The DataReceived handler is added on every Instrument or Item change, while
-                    // Dispose removes only one instance.
+                    // The DataReceived handler is removed before it is added, so at most one
+                    // instance stays subscribed for Dispose to remove.
                     if (_deviceDriver != null && _module != null)
                     {
                         this.ReadInstrumentSetpoints();
+                        _deviceDriver.DataReceived -= new EventHandler<ComponentDataEventArgs>(_deviceDriver_DataReceived);
                         _deviceDriver.DataReceived += new EventHandler<ComponentDataEventArgs>(_deviceDriver_DataReceived);
                     }
                     break;
@@ -182,9 +183,8 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers.CustomControls
                 replyData = this._deviceDriver.SendAndWaitForEvent(this._module, "MOVE 4", 15000, true, "4260");
             }
 
-            // A null reply takes the else branch, so it clears the status text rather than showing
-            // an error.
-            if ((replyData != null) && !(replyData.IsAcceptedCommand))
+            // A null reply is treated as a failure and shows an error.
+            if ((replyData == null) || !(replyData.IsAcceptedCommand))
             {
                 DoInvokeMethod(() =>
                 {
@@ -193,7 +193,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers.CustomControls
                     if (fdsAdapterHasBeenChanged)
                         ChangeNeedleIfPrepSystem(Strings.DVTRemoveFDSAdapter, false, out var _);                    
                     statusLabel.ForeColor = Color.Red;
-                    statusLabel.Text = replyData.CodeDescriptionLocalized;
+                    statusLabel.Text = replyData != null ? replyData.CodeDescriptionLocalized : Strings.ErrorTimeout;
                     sendButton.Enabled = cycleCountTextBox.IsValidNumber;
                     cycleCountTextBox.Enabled = true;
                 });
