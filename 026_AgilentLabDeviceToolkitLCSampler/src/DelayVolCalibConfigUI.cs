@@ -768,6 +768,8 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                                            uiForm.okButton.Left -= 2;
                                            uiForm.SetContent(samplerModeControl);
                                            uiForm.ShowDialog(this);
+                                           samplerModeControl.Parent = null;
+                                           uiForm.Dispose();
                                            // The user may have changed the sampler mode, so the
                                            // pump is reselected from it; that queries the device
                                            // under a wait cursor.
@@ -1976,7 +1978,9 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
         {
             if (injector != null)
             {
-                var trayInfo = (new SamplerDevice(Instrument.DeviceDriver, mInjector.Module).TrayInformation);
+                TrayInformation trayInfo;
+                using (var sampler = new SamplerDevice(Instrument.DeviceDriver, mInjector.Module))
+                    trayInfo = sampler.TrayInformation;
 
                 string unitLeft;
                 var maxVolLeft = TrayInformation.GetMaximumVolume(trayInfo.LeftTray, out unitLeft);
