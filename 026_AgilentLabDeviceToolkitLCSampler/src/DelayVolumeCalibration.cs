@@ -389,34 +389,34 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             int steps = 4;
             int waitCount = steps;
             for (int n = 0; n < steps; n++) { results.Add(InternalTestResult.Error); }
+            waitOne.Reset();
 
             Thread thread = new Thread(() => { 
                 results[0] = SetInstrumentParamsPump(mPump);
-                // waitCount is decremented from four threads without Interlocked, so the ordering
-                // of the last decrement is not guaranteed.
-                waitCount--; if (waitCount < 1) { waitOne.Set(); }
+                // waitCount is decremented atomically from four threads; the thread that brings it
+                // to zero signals waitOne.
+                if (Interlocked.Decrement(ref waitCount) < 1) { waitOne.Set(); }
             });
             thread.Start();
 
             thread = new Thread(() => {
                 results[1] = SetInstrumentParamsDetector(mDetector);
-                waitCount--; if (waitCount < 1) { waitOne.Set(); }
+                if (Interlocked.Decrement(ref waitCount) < 1) { waitOne.Set(); }
             });
             thread.Start();
 
             thread = new Thread(() => {
                 results[2] = SetInstrumentParamsAfraco(ModuleUnderTest);
-                waitCount--; if (waitCount < 1) { waitOne.Set(); }
+                if (Interlocked.Decrement(ref waitCount) < 1) { waitOne.Set(); }
             });
             thread.Start();
 
             thread = new Thread(() => {
                 results[3] = SetInstrumentParamsInjector();
-                waitCount--; if (waitCount < 1) { waitOne.Set(); }
+                if (Interlocked.Decrement(ref waitCount) < 1) { waitOne.Set(); }
             });
             thread.Start();
 
-            waitOne.Reset();
             // Ten minutes (600000 ms) covers the slowest setup command; on timeout the result is
             // Error even if some threads later succeed.
             if (!waitOne.WaitOne(60000 * 10)) // 10 min timeout
@@ -828,12 +828,12 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             {
                 try
                 {
-                    // The task is not awaited, so an error inside Lamp_SwitchOnAsync never reaches
-                    // this catch, and the success trace is written before the lamp is on.
+                    // The task is waited for, so an error inside Lamp_SwitchOnAsync reaches this
+                    // catch, and the success trace is written after the lamp is on.
                     Task.Run(async () =>
                     {
                         await detector.Lamp_SwitchOnAsync(CancellationToken.None);
-                    });
+                    }).GetAwaiter().GetResult();
 
                     EPTrace.TraceLine("Turned on the Hg-Xe lamp.", EPTraceLevels.Info);
                 }
@@ -1564,12 +1564,11 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                     }
                     else
                     {
-                        // The fallback searches by the UIB signal name for FLD rather than by the
-                        // FLD name.
+                        // The fallback searches by the FLD signal name.
                         if (mTestData != null && mTestData.Signals != null && mTestData.Signals.Detector_EM_Signal != null)
                             currentDetectorSignal = this.mTestData.Signals.Detector_EM_Signal.TestXmlItem;
                         else
-                            currentDetectorSignal = FindSignal(TestXML, Strings.SignalName_DetectorSignalUIB, false);
+                            currentDetectorSignal = FindSignal(TestXML, Strings.SignalName_DetectorSignalFLD, false);
                     }
 
                     break;
@@ -2480,7 +2479,6 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             EPTrace.TraceLine("Got error state machine. No error.", EPTraceLevels.Info);
 
             this.mICLInstrument = new ICL_Instrument(this.Instrument.DeviceDriver);
-            this.mICLPump = this.mICLInstrument.GetModule<ICL_Pump>(ModuleUnderTest.ModuleUniqueIdentifier);
 
             mAfraco = new AfracoDevice(Instrument.DeviceDriver, ModuleUnderTest);
             this.mClusterState = mAfraco.ClusterState;
@@ -2541,6 +2539,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             {
                 return result;
             }
+            this.mICLPump = mPump != null ? this.mICLInstrument.GetModule<ICL_Pump>(mPump.ModuleUniqueIdentifier) : null;
 
             // The original peak detector list is saved before it is changed, so the finish handler
             // can restore it.
@@ -4896,7 +4895,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                         break;
                     case "Sampler":
                         {
-                        	if(!(module.Equals(mInjector)))
+                        	if(!(module.Equals(mInjector.Module)))
                         	{
                         		modulesToBeIgnored.Add(module.ModuleUniqueIdentifier);
                         	}
@@ -4907,7 +4906,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                         	if(!(module.Equals(mDetector)))
                         	{
                         		// NEW V1.2D.015 Removed restriction to 'VWD', 'MWD' and 'DAD' controlled closed loop lamp and heater settings ...
-                                if (IsModuleReady(mDetector, 100))
+                                if (IsModuleReady(module, 100))
                                 {
                                     modulesToBeIgnored.Add(module.ModuleUniqueIdentifier);
                                 }
@@ -5036,6 +5035,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             {
                 AutoResetEvent waitOne = new AutoResetEvent(false);
                 bool succeeded = true;
+                waitOne.Reset();
                 foreach (LC1100Module lcModule in needsManualPreparation)
                 {
                     Agilent.LabDeviceToolkit.LC.InstrumentControl.Pumps.ICL_Pump pump = this.mICLInstrument.GetModule<ICL_Pump>(lcModule.ModuleUniqueIdentifier);
@@ -5056,12 +5056,12 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                             }
                          }
                          catch { succeeded = false; }
-                         // waitCount and succeeded are shared by the threads without locking.
-                         waitCount--; if (waitCount < 1) { waitOne.Set(); }
+                         // succeeded is shared by the threads without locking; waitCount is
+                         // decremented atomically.
+                         if (Interlocked.Decrement(ref waitCount) < 1) { waitOne.Set(); }
                      });
                     thread.Start();
                 }
-                waitOne.Reset();
                 if (!waitOne.WaitOne(80 * 1000) || !succeeded) // NEW V2.3.002 
                 {
                     return InternalTestResult.Error;
