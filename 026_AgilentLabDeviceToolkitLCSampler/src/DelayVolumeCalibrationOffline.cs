@@ -208,7 +208,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                         }
 
                         // Calculate the new delay volume
-                        if( mDetector != null ){
+                        if( mDetector != null && resultXml != null && resultXml.NAMEDVALUES != null ){
                             string comment;
                             string detectorPeakTime;
                             string delaySensorPeakTime;
@@ -224,9 +224,9 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                             //Add namedvalues to results
                             int originalCount = resultXml.NAMEDVALUES.Length; 
                             // Seven slots are filled below. Slot 3 stays blank when neither
-                            // internal volume string is set, and slot 7 is always blank. They
-                            // remain default NAMEDVALUE objects in the result.
-                            int namedValuesToAdd = 8;
+                            // internal volume string is set. It remains a default NAMEDVALUE
+                            // object in the result.
+                            int namedValuesToAdd = 7;
                             NAMEDVALUE[] allNamedValues = (NAMEDVALUE[])Array.CreateInstance(typeof(NAMEDVALUE), originalCount + namedValuesToAdd);
                             Array.Copy(resultXml.NAMEDVALUES, allNamedValues, originalCount);
                             for (int i = originalCount; i < originalCount + namedValuesToAdd; i++ )
