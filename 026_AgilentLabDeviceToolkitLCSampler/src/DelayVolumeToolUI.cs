@@ -134,11 +134,22 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                     // Invoke needs a created handle and fails on a disposed control. This check
                     // skips the restore if the UI was closed in the meantime.
                     if (this.IsHandleCreated && !this.IsDisposed)
-                        this.Invoke((MethodInvoker)(() =>
+                    {
+                        try
                         {
-                            afracoDelayVolumeControl.Visible = true;
-                            this.Cursor = Cursors.Default;
-                        }));
+                            this.Invoke((MethodInvoker)(() =>
+                            {
+                                afracoDelayVolumeControl.Visible = true;
+                                this.Cursor = Cursors.Default;
+                            }));
+                        }
+                        catch (ObjectDisposedException)
+                        {
+                        }
+                        catch (InvalidOperationException)
+                        {
+                        }
+                    }
                 });
                 thread.Start();
             }
