@@ -179,8 +179,8 @@ namespace FinalTestFunctions
                         }
                     }
                 }
-                if (Detector != null) Detector = Auto_sampler;
-                if (Pump != null) Pump = Pump_Detector;
+                Detector = Auto_sampler;
+                Pump = Pump_Detector;
 
                 // Duplicates are checked first, so they take priority over a missing module.
                 if (moreThanOne) testConfigStatus = ConfigResults.MoreThanOneModuleOfAKindFound;
