@@ -20,6 +20,11 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
 		private System.ComponentModel.IContainer components = null;
 
 		/// <summary>
+		/// The handler subscribed to the shared settings.
+		/// </summary>
+		private PropertyChangedEventHandler settingsChangedHandler;
+
+		/// <summary>
 		/// Initializes a new instance of the <see cref="GraphicsSettingsProvider"/> class.
 		/// </summary>
 		public GraphicsSettingsProvider()
@@ -158,10 +163,11 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
 			// Each settings notice is forwarded under the same name with this provider as sender.
 			// This includes names such as Dpi and DimensionsUnit, which this class has no property
 			// for.
-			GraphicsSettings.Instance.PropertyChanged += new PropertyChangedEventHandler((sender, e) =>
+			settingsChangedHandler = new PropertyChangedEventHandler((sender, e) =>
 			{
 				RaisePropertyChanged(e.PropertyName);
 			});
+			GraphicsSettings.Instance.PropertyChanged += settingsChangedHandler;
 		}
 
 		/// <summary>
@@ -182,6 +188,11 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
 		{
 			// Only managed resources are released, and only when called with disposing set to
 			// true.
+			if (disposing && (settingsChangedHandler != null))
+			{
+				GraphicsSettings.Instance.PropertyChanged -= settingsChangedHandler;
+				settingsChangedHandler = null;
+			}
 			if (disposing && (components != null))
 			{
 				components.Dispose();
