@@ -344,7 +344,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                 ModuleUnderTest, String.Format(CultureInfo.InvariantCulture,
                 "TRAY:ALIG {0},{1}", xOffset, thetaOffset));
 
-            reply.AdditionalLabDeviceData = new LCLabDeviceData();
+            if (reply != null) reply.AdditionalLabDeviceData = new LCLabDeviceData();
 
             SetStatus(reply, false);
 
@@ -481,10 +481,10 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
 			// Home sequence: open to 1500, home the tray, then close to -10. Each step waits for
 			// the events and runs only after the one before was accepted.
 			LCReplyData reply = InstrumentSendWithTrace(ModuleUnderTest, "TRAY:MOVG 1500", 15000, true, defaultEventsToWaitFor);
-			if (reply.IsAcceptedCommand)
+			if (Succeeded(reply))
 			{
 				reply = InstrumentSendWithTrace(ModuleUnderTest, "TRAY:HOME", 15000, true, defaultEventsToWaitFor);
-				if (reply.IsAcceptedCommand)
+				if (Succeeded(reply))
 				{
 					reply = InstrumentSendWithTrace(ModuleUnderTest, "TRAY:MOVG -10", 15000, true, defaultEventsToWaitFor);
 				}
@@ -571,7 +571,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             if (double.IsNaN(mXCurrentPos))
             {
                 reply = ReadXAxisEncoderCount(ref curEnc, ref actPos);
-                if (reply.IsAcceptedCommand)
+                if (Succeeded(reply))
                 {
                     mXCurrentPos = actPos;
                 }
@@ -587,7 +587,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                 // The target is always recomputed from the cached base. With base 5000 and offset
                 // 0.3 it is 5000 + 51.2, sent as 5051.
                 reply = GripperArmMoveX((mXCurrentPos + (mXOffset * X_MULTIPLY)));
-                if (!reply.IsAcceptedCommand)
+                if (!Succeeded(reply))
                 {
                     // Undo the step when the move is refused, so mXOffset always matches the last
                     // accepted target. If the encoder read fails, the offset is left alone and the
@@ -612,7 +612,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             if (double.IsNaN(mXCurrentPos))
             {
                 reply = ReadXAxisEncoderCount(ref curEnc, ref actPos);
-                if (reply.IsAcceptedCommand)
+                if (Succeeded(reply))
                 {
                     mXCurrentPos = actPos;
                 }
@@ -626,7 +626,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             {
                 mXOffset -= MOVE_GROW;
                 reply = GripperArmMoveX((mXCurrentPos + (mXOffset * X_MULTIPLY)));
-                if (!reply.IsAcceptedCommand)
+                if (!Succeeded(reply))
                 {
                     mXOffset += MOVE_GROW;
                 }
@@ -656,7 +656,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             if (double.IsNaN(mThetaCurrentPos))
             {
                 reply = ReadThetaEncoderCount(ref curEnc, ref actPos);
-                if (reply.IsAcceptedCommand)
+                if (Succeeded(reply))
                 {
                     mThetaCurrentPos = actPos;
                 }
@@ -670,7 +670,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             {
                 mThetaOffset += MOVE_GROW;
                 reply = GripperArmMoveTheta((mThetaCurrentPos + (mThetaOffset * THETA_MULTIPLY)));
-                if (!reply.IsAcceptedCommand)
+                if (!Succeeded(reply))
                 {
                     // Same rollback as for X: mThetaOffset must match the last accepted theta
                     // target.
@@ -694,7 +694,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             if (double.IsNaN(mThetaCurrentPos))
             {
                 reply = ReadThetaEncoderCount(ref curEnc, ref actPos);
-                if (reply.IsAcceptedCommand)
+                if (Succeeded(reply))
                 {
                     mThetaCurrentPos = actPos;
                 }
@@ -708,7 +708,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             {
                 mThetaOffset -= MOVE_GROW;
                 reply = GripperArmMoveTheta((mThetaCurrentPos + (mThetaOffset * THETA_MULTIPLY)));
-                if (!reply.IsAcceptedCommand)
+                if (!Succeeded(reply))
                 {
                     mThetaOffset += MOVE_GROW;
                 }
@@ -737,7 +737,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             // Up and down read Z fresh each time and do not use a cached base. Each step is 300
             // counts, and smaller means up.
             LCReplyData reply = ReadZAxisEncoderCount(ref curEnc, ref actPos);
-            if (reply.IsAcceptedCommand)
+            if (Succeeded(reply))
             {
                 reply = GripperArmMoveZ(actPos - 300);
             }
@@ -753,7 +753,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             int curEnc = -1;
             int actPos = -1;
             LCReplyData reply = ReadZAxisEncoderCount(ref curEnc, ref actPos);
-            if (reply.IsAcceptedCommand)
+            if (Succeeded(reply))
             {
                 reply = GripperArmMoveZ(actPos + 300);
             }
