@@ -420,9 +420,10 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                             // radians. For example, a value "NomToRobot(Phi=1.5, Off_y=3.2)"
                             // splits on the comma into "NomToRobot(Phi=1.5" and " Off_y=3.2)", so
                             // only the Off_y part needs its closing parenthesis trimmed.
-                            if(double.TryParse(d[index1][index2].Replace("NomToRobot(Phi=", string.Empty), NumberStyles.Float, CultureInfo.InvariantCulture, out phiRadian))
+                            double phiDegree;
+                            if(double.TryParse(d[index1][index2].Replace("NomToRobot(Phi=", string.Empty), NumberStyles.Float, CultureInfo.InvariantCulture, out phiDegree))
                             {
-                                phiRadian = ConvertDegreeToRadian(phiRadian);
+                                phiRadian = ConvertDegreeToRadian(phiDegree);
                             }
                             continue;
                         }
