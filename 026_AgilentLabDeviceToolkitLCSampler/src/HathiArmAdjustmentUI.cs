@@ -330,12 +330,19 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             set
             {
                 originalImage = value;
+                Image previousImage = image;
                 // Cropping comes before the greyscale step, so the colour matrix only processes
                 // the pixels that are kept.
                 image = CreateCroppedImage();
                 if (IsImageGreyscale)
                 {
+                    Image croppedImage = image;
                     image = MakeGrayscale(image as Bitmap);
+                    croppedImage.Dispose();
+                }
+                if (previousImage != null)
+                {
+                    previousImage.Dispose();
                 }
                 // With no picture, the previous image location is kept and no repaint is
                 // requested.
@@ -621,15 +628,17 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                     new float[]{   0,    0,    0, 1, 0},
                     new float[]{   0,    0,    0, 0, 1},
                 });
-                System.Drawing.Imaging.ImageAttributes attributes = new System.Drawing.Imaging.ImageAttributes();
-                attributes.SetColorMatrix(colorMatrix);
+                using (System.Drawing.Imaging.ImageAttributes attributes = new System.Drawing.Imaging.ImageAttributes())
+                {
+                    attributes.SetColorMatrix(colorMatrix);
 
-                graphics.DrawImage(
-                    bitmap,
-                    new Rectangle(0, 0, bitmap.Width, bitmap.Height),
-                    0, 0, bitmap.Width, bitmap.Height,
-                    GraphicsUnit.Pixel,
-                    attributes);
+                    graphics.DrawImage(
+                        bitmap,
+                        new Rectangle(0, 0, bitmap.Width, bitmap.Height),
+                        0, 0, bitmap.Width, bitmap.Height,
+                        GraphicsUnit.Pixel,
+                        attributes);
+                }
 
                 return newBitmap;
             }
