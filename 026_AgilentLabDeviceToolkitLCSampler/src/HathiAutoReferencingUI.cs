@@ -273,7 +273,9 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             // description.
             configUIForm.Text = Test.TestXML == null ? Application.ProductName : Test.TestXML.NameForLocalizedUI;
             configUIForm.ShowDialog(this);
-            return configUi.CalibrationKind;
+            HathiAutoReferencingConfigUI.CalibrationKindType selectedKind = configUi.CalibrationKind;
+            configUIForm.Dispose();
+            return selectedKind;
         }
 
         /// <summary>
@@ -317,6 +319,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                 HathiArmAdjustmentPreparationForm hathiArmAdjustmentPreparationForm =
                     new HathiArmAdjustmentPreparationForm();
                 dialogResult = hathiArmAdjustmentPreparationForm.ShowDialog(this);
+                hathiArmAdjustmentPreparationForm.Dispose();
             }
 
             // After an OK in the first box, the preparation form's answer decides the step. Yes
@@ -405,7 +408,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             helpContent = null;
             e.StepData.State = ViewState.Processing;
 
-            if (this.IsArmAdjustmentMode)
+            if (!this.IsArmAdjustmentMode)
             {
                 // add state and calibvalues to result file
                 this.StoreCalibrationValuesInTestResult(Strings.HathiAutoRefResValCalibStateNeedleBefore, Strings.HathiAutoRefResValCalibValStatNeedleBefore, Strings.HathiAutoRefResValCalibValPosNeedleBefore);
@@ -897,6 +900,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                 }
 
                 var dialogResult = hathiArmAdjustmentForm.ShowDialog(this);
+                hathiArmAdjustmentForm.Dispose();
 
                 procedureState = dialogResult == DialogResult.OK ? ViewState.OK : ViewState.AbortedByUser;
             }
@@ -1569,7 +1573,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             LCReplyData result = this.AfracoSendCommand("BED:PLATE:ACT? 2,2", 0, null);
             // Parameter 2 of an accepted reply holds the plate type. A rejected reply yields an
             // empty string.
-            plateType = result.IsAcceptedCommand ? result.GetStringParam(2) : string.Empty;
+            plateType = result != null && result.IsAcceptedCommand ? result.GetStringParam(2) : string.Empty;
             return result;
         }
 
