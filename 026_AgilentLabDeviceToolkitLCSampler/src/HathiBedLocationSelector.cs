@@ -112,6 +112,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                 }
                 else
                 {
+                    this.unitComboBox.Enabled = this.unitComboBox.Items.Count > 0;
                     this.referenceVialPanel.Visible = false;
                     this.bedLocationPanel.Visible = true;
                     this.bedLocationPanel.Dock = global::System.Windows.Forms.DockStyle.Right;
@@ -643,6 +644,11 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                 return;
             }
 
+            if (this.hathiDevice != null)
+            {
+                this.hathiDevice.OnEvent -= new EventHandler<ComponentDataEventArgs>(this.hathiDevice_OnEvent);
+            }
+
             this.hathiDevice = value;
             if (this.hathiDevice != null)
             {
@@ -737,6 +743,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                 this.unitLocation = unitLocation;
                 if (this.unitComboBox.Items.Count > 0)
                 {
+                    this.unitComboBox.Enabled = true;
                     this.unitComboBox.SelectedIndex = 0;
                 }
                 else
@@ -1075,10 +1082,10 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                         {
                             foreach (int key2 in selection.ConfigurationData[key1].Keys)
                             {
-                                unitLocation = selection.ConfigurationData[key1][key2];
+                                HathiDevice.UnitLocation location = selection.ConfigurationData[key1][key2];
                                 if (selection != null)
                                 {
-                                    configData += unitLocation.RecordData + Environment.NewLine;
+                                    configData += location.RecordData + Environment.NewLine;
                                 }
                             }
                         }
@@ -1136,6 +1143,11 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
 
         protected override void Dispose(bool disposing)
         {
+            if (disposing && this.hathiDevice != null)
+            {
+                this.hathiDevice.OnEvent -= new EventHandler<ComponentDataEventArgs>(this.hathiDevice_OnEvent);
+            }
+
             if (disposing && this.components != null)
             {
                 this.components.Dispose();

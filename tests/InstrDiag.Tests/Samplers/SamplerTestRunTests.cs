@@ -724,6 +724,44 @@ namespace InstrDiag.Tests.Samplers
         }
 
         [Fact]
+        public void OpenBedSamplersBedLocationKeepsTheChosenRackWhenTheBedIsReadAgain()
+        {
+            // drawer 1 holds vials in rack 1 and a well plate in rack 2, each rack one unit
+            var hathi = new HathiSamplerModule(standIn, "G7169A", "DEAAC00009");
+            hathi.BedUnits.Clear();
+            hathi.BedUnits.Add("1,1,1,1,1,1,6,9,2000,Vial");
+            hathi.BedUnits.Add("1,2,1,1,1,1,8,12,500,Well");
+            standIn.Modules.Add(hathi);
+            var bedDriver = new IxteVexDevDrv { Connection = new AgilentNETLICOPConnector { Address = "127.0.0.1:" + standIn.Port } };
+            Assert.True(bedDriver.Connection.Connect());
+            int shown = 0, kept = 0;
+            try
+            {
+                UIThread.Run(() =>
+                {
+                    using (var form = new Form())
+                    using (var selector = new Agilent.LabDeviceToolkit.LC.Samplers.HathiBedLocationSelector())
+                    {
+                        form.Controls.Add(selector);
+                        form.Show();
+                        // the first rack is chosen, then the bed is read again (as the injector steps screen does)
+                        selector.Device = new Agilent.LabDeviceToolkit.LC.Samplers.HathiDevice(bedDriver, bedDriver.Modules.Single(m => m.ModuleType == hathi.Type));
+                        shown = selector.SelectedUnit.Rack;
+                        selector.UpdateUnitConfiguration();
+                        kept = selector.SelectedUnit.Rack;
+                    }
+                });
+            }
+            finally
+            {
+                bedDriver.Connection.Disconnect();
+            }
+
+            Assert.Equal(1, shown);
+            Assert.Equal(1, kept);
+        }
+
+        [Fact]
         public void InjectorStepsToolOfAMultisamplerDrawsFromTheReferenceVialAndEndsDone()
         {
             var multisampler = new MultisamplerModule(standIn, "G7167B", "DEAAC00007");
