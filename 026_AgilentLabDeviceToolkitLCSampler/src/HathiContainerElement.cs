@@ -425,24 +425,24 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
 		public bool IsInCircle(float radius, float mouseX, float mouseY)
         {
 			// X is converted and tested first, so a miss on X returns before Y is converted. Each
-			// axis must lie between location and location plus radius before the distance test
-			// runs.
+			// axis must lie between location and location plus twice the radius before the
+			// distance test runs.
 			mouseX = GraphicsSettings.Instance.DotsToDimensionUnit(mouseX);
-			if (mouseX < this.location.X || mouseX > this.location.X + radius)
+			if (mouseX < this.location.X || mouseX > this.location.X + 2 * radius)
 			{
 				return false;
 			}
 			mouseY = GraphicsSettings.Instance.DotsToDimensionUnit(mouseY);
-			if (mouseY < this.location.Y || mouseY > this.location.Y + radius)
+			if (mouseY < this.location.Y || mouseY > this.location.Y + 2 * radius)
 			{
                 return false;
 			}
 
-			// The squared distance from location is compared with the squared radius, so no square
-			// root is needed. For example, offsets 3 and 4 give 25, which is inside for a radius
-			// of 5.
-			float hPoints = this.location.X - mouseX;
-			float kPoints = this.location.Y - mouseY;
+			// The squared distance from the centre (location plus radius) is compared with the
+			// squared radius, so no square root is needed. For example, offsets 3 and 4 give 25,
+			// which is inside for a radius of 5.
+			float hPoints = this.location.X + radius - mouseX;
+			float kPoints = this.location.Y + radius - mouseY;
 
 			hPoints *= hPoints;
 			kPoints *= kPoints;
