@@ -174,6 +174,8 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
 
         private IContainer components = null;
 
+        private PropertyChangedEventHandler settingsChangedHandler;
+
         public HathiContainerPanel()
         {
             this.InitializeComponent();
@@ -191,7 +193,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             //create a bitmap representing the pixels under the mouse
             int clickMapSize = Math.Max(Width, Height);
             // Placeholder sized from the initial control size. OnPaint replaces it on every paint
-            // with a bitmap sized from the clip rectangle.
+            // with a bitmap sized from the control size.
             this.clickMap = new Bitmap(clickMapSize, clickMapSize);
             this.clickMapColor = Color.Black;
             this.clickMapColorR = 0;
@@ -219,7 +221,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
 
             // Everything drawn here reads GraphicsSettings.Instance. A change to scale, unit,
             // resolution or orientation therefore recomputes the centring offsets and repaints.
-            GraphicsSettings.Instance.PropertyChanged += (object sender, PropertyChangedEventArgs e) =>
+            settingsChangedHandler = (object sender, PropertyChangedEventArgs e) =>
             {
                 switch (e.PropertyName)
                 {
@@ -244,6 +246,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                 }
                 Invalidate();
             };
+            GraphicsSettings.Instance.PropertyChanged += settingsChangedHandler;
         }
 
         public void AddElement(HathiContainerElement element)
@@ -286,11 +289,14 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
         public HathiContainerElement FindElementAt(Point mouseLocation)
         {
             // Null means the point is outside the map or no element owns that pixel colour.
-            if (clickMap == null || mouseLocation.X > clickMap.Width || mouseLocation.Y > clickMap.Height) { return null; }
+            if (clickMap == null) { return null; }
 
             // Mouse coordinates are shifted by the bitmap's drawing offset. For a 300x500 control
             // bitmapX is -100, so a click at x 10 reads bitmap column 110.
-            Color mapColor = clickMap.GetPixel(mouseLocation.X - bitmapX, mouseLocation.Y - bitmapY);
+            int pixelX = mouseLocation.X - bitmapX;
+            int pixelY = mouseLocation.Y - bitmapY;
+            if (pixelX < 0 || pixelY < 0 || pixelX >= clickMap.Width || pixelY >= clickMap.Height) { return null; }
+            Color mapColor = clickMap.GetPixel(pixelX, pixelY);
 
             foreach (int key in elements.Keys)
             {
@@ -387,7 +393,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                 case GraphicsUnit.Display:
                     return GraphicsSettings.Instance.DpiX;
                 case GraphicsUnit.Document:
-                    return 1 / 300.0f;
+                    return 300.0f;
                 case GraphicsUnit.Inch:
                     return 1;
                 case GraphicsUnit.Millimeter:
@@ -395,7 +401,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                 case GraphicsUnit.Pixel:
                     return GraphicsSettings.Instance.DpiX;
                 case GraphicsUnit.Point:
-                    return 1 / 72.0f;
+                    return 72.0f;
                 case GraphicsUnit.World:
                     return 1; //Equals to inch
                 default:
@@ -410,7 +416,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                 case GraphicsUnit.Display:
                     return GraphicsSettings.Instance.DpiY;
                 case GraphicsUnit.Document:
-                    return 1 / 300.0f;
+                    return 300.0f;
                 case GraphicsUnit.Inch:
                     return 1;
                 case GraphicsUnit.Millimeter:
@@ -418,7 +424,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                 case GraphicsUnit.Pixel:
                     return GraphicsSettings.Instance.DpiY;
                 case GraphicsUnit.Point:
-                    return 1 / 72.0f;
+                    return 72.0f;
                 case GraphicsUnit.World:
                     return 1; //Equals to inch
                 default:
@@ -482,7 +488,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             path.AddArc(x, y, radius * 2, radius * 2, 180, 90);
             path.CloseFigure();
 
-            if (fillBrush != null) { graphics.FillRegion(fillBrush, new Region(path)); }
+            if (fillBrush != null) { using (Region fillRegion = new Region(path)) { graphics.FillRegion(fillBrush, fillRegion); } }
             graphics.DrawPath(pen, path);
 
             path.Dispose();
@@ -536,10 +542,12 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             // unchanged and the click map may be partly drawn.
             try
             {
-                // The square's side comes from the clip rectangle, not the client size.
-                int clickMapSize = Math.Max(pe.ClipRectangle.Width, pe.ClipRectangle.Height);
+                // The square's side comes from the client size, not the clip rectangle.
+                int clickMapSize = Math.Max(Width, Height);
 
+                Bitmap previousClickMap = clickMap;
                 clickMap = new Bitmap(clickMapSize, clickMapSize, pe.Graphics);
+                if (previousClickMap != null) { previousClickMap.Dispose(); }
 
                 using (Graphics clickMapGraphics = CreateGraphics(clickMap))
                 {
@@ -551,7 +559,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                     int bitmapWidth = clickMapSize;
                     int bitmapHeight = clickMapSize;
 
-                    Bitmap mainBitmap = new Bitmap(clickMapSize, clickMapSize, pe.Graphics);
+                    using (Bitmap mainBitmap = new Bitmap(clickMapSize, clickMapSize, pe.Graphics))
                     using (Graphics mainGraphics = CreateGraphics(mainBitmap))
                     {
                         mainGraphics.CompositingMode = CompositingMode.SourceOver;
@@ -626,6 +634,10 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             if (disposing && components != null)
             {
                 components.Dispose();
+            }
+            if (disposing && settingsChangedHandler != null)
+            {
+                GraphicsSettings.Instance.PropertyChanged -= settingsChangedHandler;
             }
             base.Dispose(disposing);
         }
