@@ -356,7 +356,10 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                     using (Brush newTextBrush = new SolidBrush(textColor))
                     {
                         font = GetAdjustedFont(graphics, text, font, (int)dimensions.Width, true);
-                        graphics.DrawString(text, font, newTextBrush, dimensions, text_style);
+                        using (font)
+                        {
+                            graphics.DrawString(text, font, newTextBrush, dimensions, text_style);
+                        }
                     }
                 }
             }
@@ -378,6 +381,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                 {
                     return testFont;
                 }
+                testFont.Dispose();
             }
 
             if (smallestOnFail)
@@ -414,7 +418,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             graphics.FillEllipse(cylinder.Brush, ellipse);
 
             // Selected cylinders are outlined in SelectedColor at the same width.
-            using (Pen pen = cylinder.Selected ? new Pen(new SolidBrush(SelectedColor), GraphicsSettings.Instance.DimensionUnitToDots(cylinder.PenWidth)) : new Pen(cylinder.Pen.Brush, GraphicsSettings.Instance.DimensionUnitToDots(cylinder.PenWidth)))
+            using (Pen pen = cylinder.Selected ? new Pen(SelectedColor, GraphicsSettings.Instance.DimensionUnitToDots(cylinder.PenWidth)) : new Pen(cylinder.Pen.Brush, GraphicsSettings.Instance.DimensionUnitToDots(cylinder.PenWidth)))
             {
                 graphics.DrawEllipse(pen, ellipse);
             }
