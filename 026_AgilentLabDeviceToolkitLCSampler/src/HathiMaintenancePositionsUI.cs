@@ -771,6 +771,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
         dialog.ShowDialog( this );
         SetHintBoxProperties( string.Empty, MessageBoxIcon.Information, null );
         dialog.AutoCleanControl.HathiDevice = null;
+        dialog.Dispose();
       } ) );
 
       FinalizeProcedureStep( e.StepData, true, true );
@@ -1158,6 +1159,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
         stepEditor.Caption = Strings.MaintenancePositionsProcedureStepsCaption;
         stepEditor.Hint = Strings.MaintenancePositionsProcedureStepsHint;
         stepEditor.ShowDialog( this );
+        stepEditor.Dispose();
         return false;
       }
       return base.CanClose();
