@@ -103,6 +103,8 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
 			{
 				base.FinalizeProcedureStep(e.StepData, true, true);
 			}
+
+			rewetStartDialog.Dispose();
 		}
 
 		private void PerformStepExecuteReWetProcedure(object sender, TaskListProcedureStepData.ProcedureEventArgs e)
@@ -267,6 +269,8 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
 				// Cancelling cleanup marks the step Error but still clicks start.
 				this.FinalizeProcedureStep(e.StepData, ViewState.Error, false, true, this.errorMessage);
 			}
+
+			ejectStartDialog.Dispose();
 
 			// Move valve to Park Position
 			base.SendCommand("SERVICE:SV:PUTONE:PATH 0");
@@ -433,7 +437,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
 			this.hiddenResultValues.Clear();
 			this.emfCountersForReset.Clear();
 
-			this.procedureSteps.AddStep(Strings.HathiAutoRefStepPreparation, string.Empty, this.PerformStepPreparation);
+			this.procedureSteps.AddStep(Strings.HathiReWetPreparationStep, string.Empty, this.PerformStepPreparation);
 			this.procedureSteps.AddStep(Strings.HathiReWetExecuteProcedureStep, string.Empty, this.PerformStepExecuteReWetProcedure);
 			this.procedureSteps.AddStep(Strings.HathiReWetEjectStep, string.Empty, this.PerformStepEjectToWaste);
 
