@@ -100,30 +100,27 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
 		/// The mode is read off the UI thread. Undefined clears both buttons, and the group box is
 		/// enabled after any read.
 		/// </summary>
-		private void InitializeRadioButtons()
+		private async void InitializeRadioButtons()
 		{
-			Task.Run(() =>
+			HathiDevice.SamplerMode samplerMode = await Task.Run(() => this.hathiDevice.GetSamplerMode());
+
+			switch (samplerMode)
 			{
-				HathiDevice.SamplerMode samplerMode = this.hathiDevice.GetSamplerMode();
+				case HathiDevice.SamplerMode.Analytical:
+					this.analyticalRadioButton.Checked = true;
+					break;
 
-				switch (samplerMode)
-				{
-					case HathiDevice.SamplerMode.Analytical:
-						this.analyticalRadioButton.Checked = true;
-						break;
+				case HathiDevice.SamplerMode.Preparative:
+					this.preparativeRadioButton.Checked = true;
+					break;
 
-					case HathiDevice.SamplerMode.Preparative:
-						this.preparativeRadioButton.Checked = true;
-						break;
+				case HathiDevice.SamplerMode.Undefined:
+					this.analyticalRadioButton.Checked = false;
+					this.preparativeRadioButton.Checked = false;
+					break;
+			}
 
-					case HathiDevice.SamplerMode.Undefined:
-						this.analyticalRadioButton.Checked = false;
-						this.preparativeRadioButton.Checked = false;
-						break;
-				}
-
-				this.operationModeGroupBox.Enabled = true;
-			});
+			this.operationModeGroupBox.Enabled = true;
 		}
 
 		/// <summary>
