@@ -75,9 +75,13 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             SelectedIndexChanged -= HathiSolventSelectionValveControl_SelectedIndexChanged;
             // Solvent value 2 selects the second item. A value with no item clears the selection.
             // The null reply marks the event as not user-initiated.
-            try { SelectedIndex = (int)solvent - 1; RaiseChangeSolventEvent((int)solvent, null); }
-            catch { SelectedIndex = -1; }
-            SelectedIndexChanged += HathiSolventSelectionValveControl_SelectedIndexChanged;
+            try
+            {
+                try { SelectedIndex = (int)solvent - 1; }
+                catch { SelectedIndex = -1; return; }
+                RaiseChangeSolventEvent((int)solvent, null);
+            }
+            finally { SelectedIndexChanged += HathiSolventSelectionValveControl_SelectedIndexChanged; }
         }
 
         public LCReplyData SendCommand()
