@@ -91,6 +91,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             this.Resize += (sender, e) =>
             {
                 this.controlGrid.Size = this.ClientSize;
+                this.columnLabelWidth = this.ClientSize.Width - 2;
                 // In the designer the height is changed and restored so the grid runs its
                 // size-change handling again.
                 if (this.DesignMode)
@@ -102,10 +103,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             };
             this.controlGrid.Paint += (sender, e) =>
             {
-                Task.Run(() =>
-                {
-                    this.DrawBackground();
-                });
+                this.DrawBackground();
             };
         }
 
@@ -348,9 +346,9 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             get
             {
                 var labels = new List<Label>();
-                // Grid column 0 holds the row labels when they are shown, so column labels start
-                // at column 1.
-                var startRowIndex = this.showRowLabels ? 1 : 0;
+                // Column labels are placed in grid row 0 starting at column 0, since no row labels
+                // are created there.
+                var startRowIndex = 0;
                 for (var i = startRowIndex; i < this.controlGrid.ColumnCount; ++i)
                 {
                     var label = this.controlGrid.GetControl(i, 0) as Label;
@@ -718,7 +716,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                         {
                             button.Enabled = (location.Units.Count > 0) ||  isRacksWithoutUnitsEnabled;
                         }
-                        button.Enabled = location.IsAssociated || isRacksWithoutUnitsEnabled;
+                        button.Enabled = button.Enabled && (location.IsAssociated || isRacksWithoutUnitsEnabled);
                         button.FlatStyle = this.flatStyle;
                         ApplyFlatButtonAppearance(button.FlatAppearance, this.flatButtonAppearance);
                         button.LocationData = location;
@@ -942,12 +940,16 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                     Rectangle rect = this.controlGrid.ClientRectangle;
                     graphics.DrawRectangle(pen, rect);
                     graphics.FillRectangle(brush, rect);
+                    pen.Dispose();
+                    brush.Dispose();
 
                     brush = new SolidBrush(this.labelBackColor);
                     pen = new Pen(brush);
                     rect = new Rectangle(this.controlGrid.Padding.Left, this.controlGrid.Padding.Top, this.columnLabelWidth - this.controlGrid.HorizontalScroll.Value, this.columnLabelHeight - this.controlGrid.VerticalScroll.Value);
                     graphics.DrawRectangle(pen, rect);
                     graphics.FillRectangle(brush, rect);
+                    pen.Dispose();
+                    brush.Dispose();
 
                     foreach (var control in this.controlGrid.GetControlsByRow(0).ToArray())
                     {
@@ -969,9 +971,11 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                 else
                 {
                     System.Drawing.Brush brush = new SolidBrush(this.controlGrid.BackColor);
-                    Pen pen = new Pen(new SolidBrush(this.controlGrid.BackColor));
+                    Pen pen = new Pen(brush);
                     graphics.DrawRectangle(pen, this.controlGrid.ClientRectangle);
                     graphics.FillRectangle(brush, this.controlGrid.ClientRectangle);
+                    pen.Dispose();
+                    brush.Dispose();
                 }
             }
             
