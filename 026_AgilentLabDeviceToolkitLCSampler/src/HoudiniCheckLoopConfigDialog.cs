@@ -47,7 +47,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             // Reads from the control, not the field, so this is null before the first show unless
             // it was set through this property.
             get { return houdiniLoopConfig.Instrument as IxteVexDevDrv; }
-            set { houdiniLoopConfig.Instrument = value; }
+            set { this.instrument = null; houdiniLoopConfig.Instrument = value; }
         }
 
         public LC1100Module Module
@@ -75,7 +75,8 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             houdiniLoopConfig.CommandSent += new EventHandler<SetpointEventArgs>(houdiniLoopConfig_CommandSent);
 
             // The instrument passed to the constructor reaches the loop control only when the
-            // dialog first becomes visible. The field is then cleared, so later hide and show
+            // dialog first becomes visible, unless the Instrument property was set before then.
+            // The field is then cleared, so later hide and show
             // cycles never assign it again.
             this.VisibleChanged += delegate
             {
