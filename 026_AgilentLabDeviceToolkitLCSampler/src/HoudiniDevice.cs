@@ -36,6 +36,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
         private Task keepBCRPowerOnTask = null;
         private bool keepBCRPowerOn = false;
         private TimeSpan keepBCRPowerOnRunTime = TimeSpan.Zero;
+        private volatile int keepBCRPowerOnGeneration = 0;
 
         protected SynchronizationContext synchronizationContext;
 
@@ -297,6 +298,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                     {
                         keepBCRPowerOn = true;
                         keepBCRPowerOnRunTime = TimeSpan.Zero;
+                        int generation = ++keepBCRPowerOnGeneration;
                         // The loop restarts the barcode-reader power timer every minute until the
                         // flag is cleared or the accumulated run time reaches
                         // KeepBCRPowerOnTimeout. The default timeout is MaxValue, so without a
@@ -305,12 +307,17 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                         // await. It cannot be awaited for the end of the loop.
                         keepBCRPowerOnTask = new Task(async () =>
                         {
-                            while (keepBCRPowerOn)
+                            while (keepBCRPowerOn && generation == keepBCRPowerOnGeneration)
                             {
                                 this.DoResetBCRPowerModeTimer();
                                 if (keepBCRPowerOn)
                                 {
                                     await Task.Delay(TimeSpan.FromMinutes(1));
+                                    if (generation != keepBCRPowerOnGeneration)
+                                    {
+                                        break;
+                                    }
+
                                     keepBCRPowerOnRunTime += TimeSpan.FromMinutes(1);
                                     // Turning the flag off here also means a later set to true
                                     // starts a new task. With a timeout of 3 minutes, the loop
@@ -516,7 +523,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
 
         public void DoServiceModeOn(int needle)
         {
-            // The flag is set before sending, so a failed request still leaves it true.
+            // The flag is set before sending and cleared again when the request fails.
             // IsInServiceMode ignores this field, but SetNeedleLocation checks it.
             isInServiceMode = true;
 
@@ -529,6 +536,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             }
             else
             {
+                isInServiceMode = false;
                 RaiseDeviceError(replyData);
             }
         }
@@ -766,8 +774,8 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
         public LCReplyData DoDetermineNeedleHeightValues(int needle, int tray, int rack, int unit, int row, int column, out decimal cadZValue, out decimal touchZValue)
         {
             // The current VMODE is saved and restored afterwards, because the measurement changes
-            // it. When the query fails, the saved value may still not be Unknown (see GetVMode),
-            // so a wrong mode can be restored.
+            // it. When the query fails, the saved value stays Unknown (see GetVMode), so nothing
+            // is restored.
             DeviceBoolean previousVMode;
             LCReplyData replyData = GetVMode(false, out previousVMode);
 
@@ -890,11 +898,15 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             vOffsetValue = double.NaN;
 
             LCReplyData replyData = this.SendCommandSynchronously("NEEDLE:VOFFSET?");
-            // When doRaiseError is false, a null reply is dereferenced below. An unparsable reply
-            // is replaced by a synthetic 502 "Invalid Number" reply.
-            if (doRaiseError && ((replyData == null) || (!replyData.IsAcceptedCommand)))
+            // A missing reply, or a refused one when errors are raised, is returned as is. An
+            // unparsable reply is replaced by a synthetic 502 "Invalid Number" reply.
+            if ((replyData == null) || (doRaiseError && !replyData.IsAcceptedCommand))
             {
-                RaiseDeviceError(replyData);
+                if (doRaiseError)
+                {
+                    RaiseDeviceError(replyData);
+                }
+
                 return replyData;
             }
 
@@ -932,9 +944,13 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                 RaiseDeviceError(replyData);
             }
 
-            // Reply "1" maps to False and anything else to True, including an error reply.
+            // Reply "1" maps to False and any other accepted reply to True; a failed query stays Unknown.
             // SetVMode writes 2 for True and 1 for False, which matches this mapping.
-            isVModeOn = replyData.Reply == "1" ? DeviceBoolean.False : DeviceBoolean.True;
+            if ((replyData != null) && replyData.IsAcceptedCommand)
+            {
+                isVModeOn = replyData.Reply == "1" ? DeviceBoolean.False : DeviceBoolean.True;
+            }
+
             return replyData;
         }
 
@@ -1144,9 +1160,8 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                 case 25250:
                 case 25251:
                 case 25252:
-                    // The name raised here, "DrawerSlideStateType", differs from the property name
-                    // DrawerSlideState. Bindings to the property may not refresh from this event.
-                    RaisePropertyChangedEvent("DrawerSlideStateType");
+                    // The name raised here matches the property DrawerSlideState, so bindings refresh.
+                    RaisePropertyChangedEvent("DrawerSlideState");
                     break;
             }
 
@@ -1775,11 +1790,14 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
         {
             Dictionary<string, Dictionary<string, string>> capillaries = new Dictionary<string, Dictionary<string, string>>();
 
-            // This wait and the Reset that follows it are two separate steps, not one atomic
-            // operation. Two callers can both pass WaitOne before either of them calls Reset.
-            queryPossibleCapillariesLock.WaitOne();
-            // allow only one query at a time
-            queryPossibleCapillariesLock.Reset();
+            // This wait and the Reset that follows it run under a lock, so only one caller can
+            // pass WaitOne before the gate is reset.
+            lock (queryPossibleCapillariesLock)
+            {
+                queryPossibleCapillariesLock.WaitOne();
+                // allow only one query at a time
+                queryPossibleCapillariesLock.Reset();
+            }
 
             try
             {
@@ -1882,12 +1900,15 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                     {
                         if (!string.IsNullOrEmpty(nameKey) && !string.IsNullOrEmpty(type))
                         {
-                            // Unlike the capillary query, this one does not check for a duplicate
-                            // nameKey. Dictionary.Add throws on a repeated key, and there is no
-                            // catch in this method, so the exception reaches the caller.
+                            // Like the capillary query, a repeated nameKey is skipped, because
+                            // Dictionary.Add throws on a repeated key.
                             if (!heads.ContainsKey(type))
                             {
                                 heads.Add(type, new Dictionary<string, string>());
+                            }
+                            else if (heads[type].ContainsKey(nameKey))
+                            {
+                                continue;
                             }
 
                             string descriptionLocalized = DeviceDriver.LookupDescriptionLocalized(IxteVexDevDrv.LookupTypes.ODFOBJECT, nameKey, string.Empty);
@@ -1957,8 +1978,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
 
         /// <summary>
         /// Plate types are read once and then kept for the lifetime of this instance. An empty list
-        /// is also kept when the query fails, because the field is set to a new list before the
-        /// query runs.
+        /// is not kept, so a failed query is repeated on the next call.
         /// </summary>
         private List<string> ReadListOfPlateTypes()
         {
@@ -1999,7 +2019,13 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             {
             }
 
-            return plateTypes;
+            List<string> result = plateTypes;
+            if (result.Count == 0)
+            {
+                plateTypes = null;
+            }
+
+            return result;
         }
 
         private void SetPaletteDescription(int floor, int room, string description)
@@ -2480,7 +2506,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
         {
             string command = "~RDY?";
             LCReplyData replyData = this.SendCommandSynchronously(command);
-            return replyData.Reply.Contains("BCRCleaning");
+            return (replyData != null) && replyData.IsAcceptedCommand && (replyData.Reply != null) && replyData.Reply.Contains("BCRCleaning");
         }
 
         private bool GetIsBCRScanActive()
@@ -2534,7 +2560,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                 // Current is null, raises no events until the property is set.
                 if (synchronizationContext != null)
                 {
-                    this.synchronizationContext.Post((a) => { DeviceError.Invoke(this, new DeviceEventEventArgs(eventData)); }, null);
+                    this.synchronizationContext.Post((a) => { DeviceError?.Invoke(this, new DeviceEventEventArgs(eventData)); }, null);
                 }
             }
         }
@@ -2545,7 +2571,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             {
                 if (synchronizationContext != null)
                 {
-                    synchronizationContext.Post((a) => { DeviceError.Invoke(this, new DeviceEventEventArgs(replyData)); }, null);
+                    synchronizationContext.Post((a) => { DeviceError?.Invoke(this, new DeviceEventEventArgs(replyData)); }, null);
                 }
             }
         }
@@ -2556,7 +2582,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             {
                 if (synchronizationContext != null)
                 {
-                    synchronizationContext.Post((a) => { DeviceCommandSucceeded.Invoke(this, new DeviceEventEventArgs(eventData)); }, null);
+                    synchronizationContext.Post((a) => { DeviceCommandSucceeded?.Invoke(this, new DeviceEventEventArgs(eventData)); }, null);
                 }
             }
         }
@@ -2567,13 +2593,15 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             {
                 if (synchronizationContext != null)
                 {
-                    synchronizationContext.Post((a) => { DeviceCommandSucceeded.Invoke(this, new DeviceEventEventArgs(replyData)); }, null);
+                    synchronizationContext.Post((a) => { DeviceCommandSucceeded?.Invoke(this, new DeviceEventEventArgs(replyData)); }, null);
                 }
             }
         }
 
         protected override void Dispose(bool disposing)
         {
+            keepBCRPowerOn = false;
+
             if (this.DeviceDriver != null)
             {
                 // Only the driver subscription is removed here. Handlers on the models and the

@@ -802,6 +802,31 @@ namespace InstrDiag.Tests.Samplers
         }
 
         [Fact]
+        public void NeedleHeightMeasurementOfAMultisamplerThatCannotTellItsVerticalModeRestoresNone()
+        {
+            // the stand-in's multisampler refuses NEEDLE:VMODE?, so the mode saved before a
+            // measurement is unknown and none is written back after it
+            var multisampler = new MultisamplerModule(standIn, "G7167B", "DEAAC00007");
+            standIn.Modules.Add(multisampler);
+            var houdiniDriver = new IxteVexDevDrv { Connection = new AgilentNETLICOPConnector { Address = "127.0.0.1:" + standIn.Port } };
+            Assert.True(houdiniDriver.Connection.Connect());
+            try
+            {
+                using (var device = new Agilent.LabDeviceToolkit.LC.Samplers.HoudiniDevice(houdiniDriver, houdiniDriver.Modules.Single(m => m.ModuleType == multisampler.Type)))
+                {
+                    Agilent.LabDeviceToolkit.LC.LCDeviceBase.DeviceBoolean previousVMode;
+                    LCReplyData reply = device.GetVMode(false, out previousVMode);
+                    Assert.False(reply.IsAcceptedCommand);
+                    Assert.Equal(Agilent.LabDeviceToolkit.LC.LCDeviceBase.DeviceBoolean.Undefined, previousVMode);
+                }
+            }
+            finally
+            {
+                houdiniDriver.Connection.Disconnect();
+            }
+        }
+
+        [Fact]
         public void MaintenancePositionsToolChangesTheNeedleOfAnOpenBedSampler()
         {
             var hathi = new HathiSamplerModule(standIn, "G7169A", "DEAAC00009");
