@@ -933,6 +933,10 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
 
 		protected override void Dispose(bool disposing)
 		{
+			if (disposing && Instrument != null)
+			{
+				Instrument.OnActual -= Instrument_OnActual;
+			}
 			if (disposing && (components != null))
 			{
 				components.Dispose();
