@@ -31,10 +31,10 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
 
             LCReplyData reply = ICLSampler.SendCommand("ACT:AXIS?");
             // The reply is read as comma-separated axis values, with X at index 0 and Y at index
-            // 1. Parsing uses the installed UI culture, not invariant culture.
+            // 1. Parsing uses invariant culture.
             PluginData.ResultValues["Y_HomePos"].Value = double.Parse(
                 reply.Reply.Split(',')[1],
-                CultureInfo.InstalledUICulture);
+                CultureInfo.InvariantCulture);
 
 
             if(!SendAndWaitForEventAndCheckErrorEvents("TRANS:~MOVE:ABS -2,-2,0,0", false, succEvents, 10000))
@@ -46,7 +46,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             reply = ICLSampler.SendCommand("ACT:AXIS?");
             PluginData.ResultValues["X_HomePos"].Value = double.Parse(
                 reply.Reply.Split(',')[0],
-                CultureInfo.InstalledUICulture);
+                CultureInfo.InvariantCulture);
 
             SendAndWaitForEventAndCheckErrorEvents("TRANS:~MOVE:ABS -2,-2,0,0", false, succEvents, 10000);
         }
@@ -352,11 +352,14 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                                                                     : HoudiniDevice.AutoReferencingKind.CompleteWithoutWashport;
 
             dialogResult = DialogResult.None;
+            AutoReferencingExecutionState dialogState = AutoReferencingExecutionState.NotStarted;
             // The dialog must be shown on the UI thread of the first open form. EndInvoke blocks
             // this worker thread until ShowDialog returns.
             IAsyncResult FormInvokeResult = Application.OpenForms[0].BeginInvoke((MethodInvoker)(() =>
             {
                 dialogResult = dialog.ShowDialog(Application.OpenForms[0]);
+                dialogState = dialog.State;
+                dialog.Dispose();
             }));
             Application.OpenForms[0].EndInvoke(FormInvokeResult); // wait for invoked dialog to be finished
 
@@ -375,7 +378,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                 {
                     // NotStarted, Executing and Error all count as failure. Only the remaining
                     // states let the evaluation continue.
-                    switch (dialog.State) {
+                    switch (dialogState) {
                             case AutoReferencingExecutionState.NotStarted:
                             case AutoReferencingExecutionState.Executing:
                             case AutoReferencingExecutionState.Error: {
@@ -586,6 +589,12 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                 // are not recorded in that case.
                 if (!CSVHandling.ExportValuesToCSVLines(tempFile, header.Split(','), logLinesForCsv, true, Encoding.Default, out message))
                 {
+                    try
+                    {
+                        System.IO.File.Delete(tempFile);
+                    }
+                    catch
+                    { }
                     return;
                 }
 
