@@ -108,7 +108,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             // its Values follow, one per line.
             LCDiagData diagDetails = reply.AdditionalLabDeviceData as LCDiagData;
 
-            if (diagDetails.Data.Count < 1)
+            if (diagDetails == null || diagDetails.Data.Count < 1)
             {
                 // no buffer, no measurement
                 return false;
