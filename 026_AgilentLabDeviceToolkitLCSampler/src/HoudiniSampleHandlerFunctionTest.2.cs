@@ -45,6 +45,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             // The hint is written even when the operator dismisses the dialog, so the result
             // record always carries the header and the well-known text.
             string wellKnownErrorHint = $"{dialog.WellKnownErrorsHeader}{Environment.NewLine}{dialog.WellKnownText}";
+            Application.OpenForms[0].Invoke(new MethodInvoker(dialog.Dispose));
             base.PluginData.ResultValues["WellKnownErrorHint"].ValueStr = wellKnownErrorHint;
             base.PluginData.ResultValues["WellKnownErrorHint"].ValueStrLocalized = wellKnownErrorHint;
 

@@ -424,6 +424,8 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
 
 
             var resultHint = string.Format("{0}{1}{2}", dialog.WellKnownErrorsHeader, Environment.NewLine, dialog.WellKnownText);
+            var instrumentError = dialog.InstrumentError;
+            Application.OpenForms[0].Invoke(new MethodInvoker(dialog.Dispose));
             // The hint is written regardless of the dialog result. This throws if
             // "WellKnownErrorHint" is missing from the result values.
             base.PluginData.ResultValues["WellKnownErrorHint"].ValueStr = resultHint;
@@ -434,7 +436,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             if (result == DialogResult.OK)
             {
                 // Trimming leading newlines avoids a blank first line when the comment was empty.
-                this.TestResult.SET_COMMENT = (this.TestResult.COMMENT + Environment.NewLine + dialog.InstrumentError).TrimStart(Environment.NewLine.ToCharArray());
+                this.TestResult.SET_COMMENT = (this.TestResult.COMMENT + Environment.NewLine + instrumentError).TrimStart(Environment.NewLine.ToCharArray());
                 if (knownErrors[0].TestStatus != default(TESTSTATUS))
                 {
                     var testStatus = knownErrors[0].TestStatus;
@@ -495,6 +497,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             }));
             Application.OpenForms[0].EndInvoke(invokeResult);
             var resultHint = string.Format("{0}{1}{2}", dialog.WellKnownErrorsHeader, Environment.NewLine, dialog.WellKnownText);
+            Application.OpenForms[0].Invoke(new MethodInvoker(dialog.Dispose));
             base.PluginData.ResultValues["WellKnownErrorHint"].ValueStr = resultHint;
             base.PluginData.ResultValues["WellKnownErrorHint"].ValueStrLocalized = resultHint;
 
