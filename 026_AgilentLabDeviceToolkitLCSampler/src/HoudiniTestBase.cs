@@ -57,9 +57,8 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
 
         private void TestAutomation_Finished(object sender, TestFinishEventArgs e)
         {
-            // This line runs before the null check on ICLSampler, so a non-empty SendOnFinishing
-            // with no loaded module raises an exception here.
-            if (!string.IsNullOrEmpty(SendOnFinishing))
+            // The finishing command is only sent when a module has been loaded.
+            if (!string.IsNullOrEmpty(SendOnFinishing) && ICLSampler != null)
             {
                 ICLSampler.SendCommand(SendOnFinishing);
             }
@@ -267,11 +266,6 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                         notReadyReason.AppendLine("ValveTag und Analytical Head Tag werden nicht gesehen -> Hydraulik Box richtig eingesteckt?");
                     }
                     else if (freeFormatReply.ToUpper().Contains("VALVETAGINVALID"))
-                    {
-                        notReadyReason.AppendLine("ValveTagInvalid = Tag vom VENTIL nicht richtig oder falsch beschrieben. SW Eng. informieren.");
-                    }
-
-                    if (freeFormatReply.ToUpper().Contains("VALVETAGINVALID"))
                     {
                         notReadyReason.AppendLine("ValveTagInvalid = Tag vom VENTIL nicht richtig oder falsch beschrieben. SW Eng. informieren.");
                     }
