@@ -77,7 +77,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers.Houdini_GALS.BCR.BCRImageDownload
         public bool GotListing(string listName, ICL_BaseDevice device, out LCReplyData reply)
         {
             // The reply is handed back even on failure, so callers can log it.
-            reply = device.SendCommand("LIST \" " + listName + "\"");
+            reply = device.SendCommand("LIST \"" + listName + "\"");
             if (string.IsNullOrWhiteSpace(reply.Reply) || !reply.IsAcceptedCommand)
             {
                 AddLogLine("Error (" + (reply.Reply) + ") getting listing " + listName + " from device " + device.ModuleID + "!", LOG_CATEGORY.LogWarning);
