@@ -183,9 +183,10 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
 
             // Create a graphics object from the current control handle.
             using (Graphics graphics = Graphics.FromHwnd(this.Handle))
+            using (Bitmap nextSection = this.GetNextPictureSection())
             {
                 // Using the graphics object draw an image to the control
-                graphics.DrawImage(this.GetNextPictureSection(), 0, 0, this.Width, this.Height);
+                graphics.DrawImage(nextSection, 0, 0, this.Width, this.Height);
             }
         }
 
@@ -234,6 +235,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                         gx.DrawImage(bp, new Rectangle(0, 0, this.Width, this.Height),
                             new Rectangle(this.Location, this.Size),
                             GraphicsUnit.Pixel);
+                        bp.Dispose();
                     }
                 }
                 
@@ -271,6 +273,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                     // Draw the image section onto the bitmap.
                     Point to = new Point((int)p, (int)q);
                     gx.DrawImage(image, new Rectangle(to.X, to.Y, sectionWidth, imgHeight), section, GraphicsUnit.Pixel);
+                    image.Dispose();
                 }
             }
 
