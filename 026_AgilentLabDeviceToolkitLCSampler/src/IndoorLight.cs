@@ -124,10 +124,10 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                     // A null or rejected reply maps to Unknown rather than throwing.
                     if (reply1 != null && reply1.IsAcceptedCommand)
                     {
-                        // The numeric reply is cast straight onto the enum, so 0 gives Off and 1
-                        // gives On; a non-numeric reply throws a FormatException from
-                        // Convert.ToInt32.
-                        return (LightOnOffState)Convert.ToInt32(reply1.Reply, CultureInfo.InvariantCulture);
+                        // The numeric reply is mapped onto the enum, so 0 gives Off, 1 gives On,
+                        // 9 gives Unknown and -1 gives DeviceHasNoLight; a non-numeric reply throws
+                        // a FormatException from Convert.ToInt32.
+                        return ToLightOnOffState(Convert.ToInt32(reply1.Reply, CultureInfo.InvariantCulture));
                     }
                     return LightOnOffState.Unknown;
                 }
@@ -137,11 +137,24 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                 LCReplyData reply = mLCDevice.SendCommandSynchronously("LGHT?");
                 if (reply != null && reply.IsAcceptedCommand)
                 {
-                    return (LightOnOffState)Convert.ToInt32(reply.Reply, CultureInfo.InvariantCulture);
+                    return ToLightOnOffState(Convert.ToInt32(reply.Reply, CultureInfo.InvariantCulture));
                 }
 
                 return LightOnOffState.Unknown;
             }
+        }
+
+        private static LightOnOffState ToLightOnOffState(int raw)
+        {
+            if (raw == 9)
+            {
+                return LightOnOffState.Unknown;
+            }
+            if (raw == -1)
+            {
+                return LightOnOffState.DeviceHasNoLight;
+            }
+            return (LightOnOffState)raw;
         }
     }
 }
