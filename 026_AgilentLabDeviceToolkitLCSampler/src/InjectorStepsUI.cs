@@ -325,13 +325,13 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             bmp.MakeTransparent( transparentColor );
 
             // small pictures are not enlarged
-            if( bmp.Width < samplerPicture.ClientRectangle.Width || bmp.Height < samplerPicture.ClientRectangle.Height )
+            if( bmp.Width < samplerPicture.ClientRectangle.Width && bmp.Height < samplerPicture.ClientRectangle.Height )
                 samplerPicture.SizeMode = PictureBoxSizeMode.CenterImage;
             else
                 samplerPicture.SizeMode = PictureBoxSizeMode.Zoom;
 
-            // If either side is smaller than the box, the image is centred unscaled. For example,
-            // a 100x300 image in a 200x200 box is centred and clipped rather than zoomed.
+            // Only if both sides are smaller than the box is the image centred unscaled. For
+            // example, a 100x300 image in a 200x200 box is zoomed to fit.
             samplerPicture.Image = bmp;
 
             if( !samplerPicture.Visible )
@@ -1586,11 +1586,10 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
 		}
 
 		void ILdtVisualStyleSupport.ApplyVisualStyle(LdtVisualStyle visualStyle) {
-			// The red banner colours are set only on the direct path, not when the style arrives
-			// from another thread.
+			// The red banner colours are set on the UI thread, after the base style.
 			if( InvokeRequired && IsHandleCreated && !IsDisposed ) {
 				Invoke( new MethodInvoker( () => {
-					base.ApplyVisualStyle( visualStyle );
+					((ILdtVisualStyleSupport)this).ApplyVisualStyle( visualStyle );
 				} ) );
 			}
 			else {
@@ -1606,6 +1605,9 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
         protected override void Dispose( bool disposing ) {
             if( disposing && components != null ) {
                 components.Dispose();
+            }
+            if( disposing && mTimer != null ) {
+                mTimer.Dispose();
             }
             base.Dispose( disposing );
         }
