@@ -34,7 +34,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
         public LCStatusBox()
         {
             InitializeComponent();
-            _toolTip = new ToolTip();
+            _toolTip = new ToolTip(components);
             Text = Strings.StatusReady;
 
             this.AutoSize = false;

@@ -499,7 +499,7 @@ namespace Agilent.LabDeviceToolkit.LC
         {
             InitializeComponent();
 
-            _toolTip = new ToolTip();
+            _toolTip = new ToolTip(components);
             _modules = new List<LC1100Module>();
             // Shown until the first refresh, together with the grey background set below.
             Text = Strings.StatusReady;   
