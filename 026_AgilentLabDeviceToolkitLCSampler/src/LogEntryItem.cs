@@ -164,7 +164,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
 					Text      = Strings.LogEntryDeviceError;
 					break;
 				case CategoryType.DeviceReplyImpossible:
-					BackColor = Color.PaleGreen;
+					BackColor = Color.OrangeRed;
 					Text      = Strings.LogEntryDeviceReplyImpossible;
 					break;
 				case CategoryType.DeviceReplyTimeout:
