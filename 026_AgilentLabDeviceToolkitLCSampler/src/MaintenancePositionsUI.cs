@@ -349,7 +349,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             LCReplyData reply = Instrument.SendCommand(ModuleUnderTest, "RSET");
 
             // A rejected command and a pending module error both show as an error.
-            if (!reply.IsAcceptedCommand || CheckError(false))
+            if (reply == null || !reply.IsAcceptedCommand || CheckError(false))
             {
                 SetStatus(Strings.StatusError, CommandStatus.Error);
             }
