@@ -154,7 +154,20 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
         private int _TextWidth = 0;
         private int _TextHeight = 0;
         private float _StartX = 10F;
+        private int _WaitTicks = 0;
         private ContextMenuStrip _ContextMenu = new ContextMenuStrip();
+
+        /// <summary>   Releases the resources used by the control.   </summary>
+        ///
+        /// <param name="disposing">    true to release managed resources. </param>
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing)
+            {
+                _Timer.Dispose();
+            }
+            base.Dispose(disposing);
+        }
 
         /// <summary>   Default constructor.    </summary>
         public MarqueeBox()
@@ -216,14 +229,17 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
 
         private void DoWait(int waitTime)
         {
-            // The tick handler is detached for the pause and reattached afterwards.
-            _Timer.Tick -= _Timer_Tick;
-            Thread.Sleep(waitTime);
-            _Timer.Tick += _Timer_Tick;
+            // The pause is counted in timer ticks so the UI thread keeps running.
+            _WaitTicks = waitTime / _Timer.Interval;
         }
 
         private void _Timer_Tick(object sender, System.EventArgs e)
         {
+            if (_WaitTicks > 0)
+            {
+                _WaitTicks--;
+                return;
+            }
             if (!string.IsNullOrEmpty(_CurrentText))
             {
                 SetStyle(ControlStyles.UserPaint, true);
@@ -278,7 +294,10 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             // Protect against invalid X coordinate.
             float paintStartX = System.Math.Max(0F, ((ClientSize.Width - _TextWidth - 20F) / 2F));
 
-            e.Graphics.DrawString(_CurrentText, Font, new SolidBrush(ForeColor), new PointF(_StartX + paintStartX, (ClientSize.Height - _TextHeight) / 2F - 1F));
+            using (SolidBrush textBrush = new SolidBrush(ForeColor))
+            {
+                e.Graphics.DrawString(_CurrentText, Font, textBrush, new PointF(_StartX + paintStartX, (ClientSize.Height - _TextHeight) / 2F - 1F));
+            }
             if (_BorderColor != Color.Transparent)
             {
                 // Border covers the top and right edges. Transparent means no border.
@@ -287,7 +306,10 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                     new Point(ClientRectangle.X - 1 + ClientRectangle.Width, ClientRectangle.Y),
                     new Point(ClientRectangle.X - 1 + ClientRectangle.Width, ClientRectangle.Y - 1 + ClientRectangle.Height) };
 
-                e.Graphics.DrawLines(new Pen(new SolidBrush(_BorderColor)), sharpEdge);
+                using (Pen borderPen = new Pen(_BorderColor))
+                {
+                    e.Graphics.DrawLines(borderPen, sharpEdge);
+                }
             }
             if (_BorderShadeColor != Color.Transparent)
             {
@@ -297,7 +319,10 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                     new Point(ClientRectangle.X + 1, ClientRectangle.Y - 1 + ClientRectangle.Height),
                     new Point(ClientRectangle.X - 2 + ClientRectangle.Width, ClientRectangle.Y - 1 + ClientRectangle.Height) };
 
-                e.Graphics.DrawLines(new Pen(new SolidBrush(_BorderShadeColor)), sharpEdge);
+                using (Pen shadePen = new Pen(_BorderShadeColor))
+                {
+                    e.Graphics.DrawLines(shadePen, sharpEdge);
+                }
             }
         }
     }
