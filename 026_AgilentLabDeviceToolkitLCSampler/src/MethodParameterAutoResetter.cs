@@ -38,9 +38,20 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             this.module = module;
             this.resetCommand = resetCommand;
 
-            // The set command goes out only after the fields are stored. A failed set is
-            // swallowed, so the object is still built and Dispose still sends the reset.
-            PerformCommand(setCommand);
+            // The set command goes out only after the fields are stored. A failed set sends
+            // the reset and rethrows, since Dispose is not reached when construction fails.
+            if (deviceDriver != null && module != null && !string.IsNullOrEmpty(setCommand))
+            {
+                try
+                {
+                    deviceDriver.Send(module, setCommand);
+                }
+                catch
+                {
+                    PerformCommand(resetCommand);
+                    throw;
+                }
+            }
         }
 
         /// <summary>
