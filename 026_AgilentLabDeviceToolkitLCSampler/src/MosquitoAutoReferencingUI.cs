@@ -348,12 +348,19 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
 			e.StepData.State = ViewState.Processing;
 
 			// SendHome blocks until the first reply, so the confirmation dialog opens only after
-			// the robot has answered. Passing false leaves finalizing to this method.
-			this.SendHome(e, false);
+			// the robot has answered. Passing false leaves finalizing to this method, unless HOME
+			// is rejected or times out.
+			bool isStepFinalized = this.SendHome(e, false);
 
 			MosquitoAutoReferencingConfirmFixtureForm confirmForm = new MosquitoAutoReferencingConfirmFixtureForm();
 
 			DialogResult dialogResult = confirmForm.ShowDialog(this);
+			if (isStepFinalized)
+			{
+				// The HOME callback has already ended this step as failed.
+				return;
+			}
+
 			if (dialogResult == DialogResult.Cancel)
 			{
 				base.FinalizeProcedureStep(e.StepData, false, false);
@@ -501,8 +508,17 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
 					}
 				});
 			}
-			catch
+			catch (Exception ex)
 			{
+				this.FinalizeProcedureStep(e.StepData, false, false);
+
+				this.DoInvokeMethod(() =>
+				{
+					// Show the error text to the user.
+					this.startButton.Enabled = true;
+					this.HandleError(e.StepData, string.Format(Strings.StatusErrorWithMessage, ex.Message));
+				});
+
 				this.canClose = true;
 			}
 		}
@@ -644,8 +660,15 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
 					this.canClose = true;
 				}
 			}
-			catch
+			catch (Exception ex)
 			{
+				this.DoInvokeMethod(() =>
+				{
+					// Show the error text to the user.
+					this.startButton.Enabled = true;
+					this.HandleError(e.StepData, string.Format(Strings.StatusErrorWithMessage, ex.Message));
+				});
+
 				this.canClose = true;
 			}
 		}
@@ -654,20 +677,24 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
 		/// Sends HOME and handles its reply in a callback. With doWaitForNextButtonPressed false,
 		/// the step is not finalized here; the caller finalizes it after its own confirmation
 		/// dialog. With true, the step is finalized only when Next is pressed after event 34215.
-		/// Event 34217 reports the error and leaves the step unfinalized.
+		/// Event 34217 reports the error and leaves the step unfinalized. A rejected reply or a
+		/// timeout finalizes the step as failed here; true is then returned.
 		/// </summary>
-		private void SendHome(TaskListProcedureStepData.ProcedureEventArgs e, bool doWaitForNextButtonPressed)
+		private bool SendHome(TaskListProcedureStepData.ProcedureEventArgs e, bool doWaitForNextButtonPressed)
 		{
 			ManualResetEvent manualResetEvent = new ManualResetEvent(false);
+			bool isStepFinalized = false;
 
 			this.SendCommandAsynchronous("HOME", 40000, new[] { "34215", "34217" }, e2 =>
 			{
-				// Accelerate the next procedure step.
-				manualResetEvent.Set();
-
 				LCReplyData reply = e2.ReplyData;
 
 				LCEventData potentialEvent = reply.AdditionalLabDeviceData as LCEventData;
+
+				isStepFinalized = !reply.IsAcceptedCommand || potentialEvent == null;
+
+				// Accelerate the next procedure step.
+				manualResetEvent.Set();
 
 				if (!reply.IsAcceptedCommand)
 				{
@@ -711,13 +738,18 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
 				else if (potentialEvent.CodeNumber == 34217)
 				{
 					// COLLIDE.
-					this.HandleError(e.StepData, string.Format(Strings.StatusErrorWithMessageAndErrorCode, reply.CodeDescriptionLocalized, reply.Code));
+					this.DoInvokeMethod(() =>
+					{
+						this.HandleError(e.StepData, string.Format(Strings.StatusErrorWithMessageAndErrorCode, potentialEvent.CodeDescriptionLocalized, potentialEvent.Code));
+					});
 
 					this.canClose = true;
 				}
 			});
 
 			manualResetEvent.WaitOne();  // Wait until the first callback was done thus the next procedure step can be executed.
+
+			return isStepFinalized;
 		}
 
 		/// <summary>
@@ -778,7 +810,10 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
 				else if (potentialEvent.CodeNumber == 34217)
 				{
 					// COLLIDE.
-					this.HandleError(e.StepData, string.Format(Strings.StatusErrorWithMessageAndErrorCode, reply.CodeDescriptionLocalized, reply.Code));
+					this.DoInvokeMethod(() =>
+					{
+						this.HandleError(e.StepData, string.Format(Strings.StatusErrorWithMessageAndErrorCode, potentialEvent.CodeDescriptionLocalized, potentialEvent.Code));
+					});
 
 					this.canClose = true;
 				}
