@@ -48,6 +48,11 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
         {
             // The started and finished notifications bracket the reset so listeners can track a
             // command in progress.
+            if (this.iclMosquito == null)
+            {
+                return;
+            }
+
             this.RaiseCommandExecutionStarted();
 
             ICL_Reply iclReply = this.iclMosquito.DoReset();
@@ -222,6 +227,9 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                                     result[type].Add(name, string.Format("{0} ({1})", localizedName, name));
                                 }
                             }
+
+                            name = string.Empty;
+                            type = string.Empty;
                         }
                     }
                 }
