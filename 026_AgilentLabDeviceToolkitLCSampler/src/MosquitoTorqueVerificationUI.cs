@@ -178,7 +178,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
 				return;
 			}
 
-			startButton.Enabled = false;
+			startButton.Enabled = true;
 			startButton.Click -= abortButton_Click;
 
 			// The table must be refreshed before EvaluateData, which colours the grid rows bound

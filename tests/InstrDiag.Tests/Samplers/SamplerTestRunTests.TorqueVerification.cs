@@ -90,6 +90,16 @@ namespace InstrDiag.Tests.Samplers
         }
 
         [Fact]
+        public void TorqueVerificationCanBeStartedAgainOnceAMeasurementHasEnded()
+        {
+            var vialSampler = new VialSamplerModule(standIn, "G7129B", "DEAAC00009");
+            bool startEnabled = false;
+            RunTorqueVerification(vialSampler, screen => startEnabled = All(screen).OfType<Button>().Single(b => b.Name == "startButton").Enabled);
+
+            Assert.True(startEnabled);
+        }
+
+        [Fact]
         public void TorqueVerificationOfASamplerWithAnInternalErrorMovesNoDrive()
         {
             var vialSampler = new VialSamplerModule(standIn, "G7129B", "DEAAC00009") { InternalError = true };
