@@ -419,7 +419,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             break;
           }
           LCEventData eventData = reply.AdditionalLabDeviceData as LCEventData;
-          // Event 34216 marks the reply as an exception. The loop still goes on, and the torque
+          // Event 34216 marks the reply as an exception and ends both loops, and the torque
           // query below is skipped because the reply is no longer accepted.
           if ((eventData != null) && (eventData.Code == "34216"))
           {
@@ -428,13 +428,15 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             reply.CodeNumber = eventData.CodeNumber;
             reply.CodeDescription = eventData.CodeDescription;
             reply.CodeDescriptionLocalized = eventData.CodeDescriptionLocalized;
+            errorOccured = true;
+            break;
           }
         }
       }
 
       // A null reply here means the loops sent nothing, for example when aborted before the first
       // command. It is turned into UserCancel below.
-      if (reply == null || reply.IsAcceptedCommand)
+      if (reply != null && reply.IsAcceptedCommand)
       {
         reply = SendCommand(string.Format("mona:trq? {0}", param));
       }

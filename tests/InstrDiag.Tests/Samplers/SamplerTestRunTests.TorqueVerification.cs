@@ -80,11 +80,11 @@ namespace InstrDiag.Tests.Samplers
             string status = null;
             RESULT result = RunTorqueVerification(vialSampler, screen => status = All(screen).Single(c => c.Name == "statusLabel").Text);
 
-            // the gripper's move ends with the drive's exception event: no value is shown and the transport is not homed
+            // the home before the first reading ends with the drive's exception event: the run stops there,
+            // no drive is moved, no torque is read and no value is shown
             Assert.Equal("Error: Transport movement exception (34216)", status);
             Assert.Empty(result.TABLES.Single(t => t.TABLETITLE == "Torque values").ROWS);
-            Assert.Equal(50000, vialSampler.DrivePosition(0));
-            Assert.DoesNotContain(vialSampler.Received, c => c.StartsWith("MONA:TRQ? 3"));
+            Assert.DoesNotContain(vialSampler.Received, c => c.StartsWith("~ALS") || c.StartsWith("MONA:TRQ?"));
             // without a cooler only the board temperature is read
             Assert.Equal("25.00", result.NAMEDVALUES.Single(v => v.NAME == "Autosampler temperature before measurement [°C]").NAMEDVALUE_VALUE);
         }
