@@ -150,7 +150,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                 // applied.
                 if (this.Visible && !isFullyInitialized)
                 {
-                    FillPumpBox(settings.Pump);
+                    isFullyInitialized = FillPumpBox(settings.Pump);
                 }
             });
 
@@ -283,6 +283,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
         private void SetPump(ICL_Pump pump)
         {
             tabControl.SelectedTab = compositionTabPage;
+            ICL_Pump previousPump = iclPump;
             iclPump = pump;
 
             // Channel Control
@@ -292,7 +293,6 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             solventComposition.Enabled = true;
             solventComposition.SetPump(iclPump);
             solventComposition.Enabled = (iclPump != null);
-            okButton.Enabled = (pump != null && solventComposition.IsValid);
 
             if (settings != null)
             {
@@ -313,9 +313,10 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                 flowComboBox.SelectedIndex = flowComboBox.FindString(settings.ReequilibrationFlowMLperMin.ToString());
                 compressibilityButton.Visible = false;
             }
+            okButton.Enabled = GetIsValid();
 
             // Initialize Purge channels
-            purgeStepCheckBox.Checked = (iclPump == null && pump != null) ||
+            purgeStepCheckBox.Checked = (previousPump == null && pump != null) ||
                 ((pump != null) && (purgeStepCheckBox.Checked));
             purgeStepCheckBox.Enabled = (iclPump != null);
             purgeChannelSelection.Enabled = (iclPump != null);

@@ -592,11 +592,12 @@ namespace InstrDiag.Tests.Samplers
             string folder = PlugInBuilder.NewFolder();
             RESULT result;
             bool? okBeforePump = null;
+            bool? reequilibrationPurge = null;
             try
             {
                 // The tool starts on its own once it shows. The operator answers each of its dialogs
                 // from the first on: the pump for the flush (its purge and the backflush shortened to
-                // no time; the re-equilibration keeps its minute), OK to the rest.
+                // no time; the re-equilibration keeps its minute, its purge shortened too), OK to the rest.
                 var timer = new Timer { Interval = 100 };
                 var done = new System.Collections.Generic.HashSet<Form>();
                 timer.Tick += (s, e) =>
@@ -614,6 +615,13 @@ namespace InstrDiag.Tests.Samplers
                             foreach (var channel in preparation.PurgeChannelSelection.Channels)
                                 channel.GetType().GetField("Time", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(channel, 0);
                             preparation.Settings.BackflushDurationMin = 0;
+                        }
+                        var reequilibration = dialog as Agilent.LabDeviceToolkit.LC.Samplers.MultiSamplerSeatBackflushReequililibration;
+                        if (reequilibration != null)
+                        {
+                            reequilibrationPurge = All(reequilibration).OfType<CheckBox>().Single(c => c.Name == "purgeStepCheckBox").Checked;
+                            foreach (var channel in All(reequilibration).OfType<Agilent.LabDeviceToolkit.LC.Samplers.Pump.PrepareChannelSelectionControl>().Single().Channels)
+                                channel.GetType().GetField("Time", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(channel, 0);
                         }
                         Button ok = dialog.AcceptButton as Button ?? All(dialog).OfType<Button>().First(b => b.Name == "okButton" || b.Text == "OK" || b.Text == "Ok");
                         ok.PerformClick();
@@ -642,6 +650,8 @@ namespace InstrDiag.Tests.Samplers
 
             // its Ok waits for the pump
             Assert.False(okBeforePump);
+            // the pump taken over for the re-equilibration, the first one it gets, ticks its purge
+            Assert.True(reequilibrationPurge);
             // the tool's steps as the program shows them: preparation, purge, backflush, return to normal operation
             Assert.Equal(4, result.TABLES[0].ROWS.Length);
             // in service mode with needle 2 out, the valve to bypass (the left needle in use: right), then out of it again
