@@ -164,8 +164,8 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
 			get { return value.ToDouble(); }
 			set
 			{
-				// The setter checks the stored value rather than the incoming number.
-				if (!this.value.Equals(double.NaN))
+				// The setter checks the incoming number and does not write NaN as text.
+				if (!double.IsNaN(value))
 				{
 					this.value.Text = value.ToString(CultureInfo.CurrentCulture);
 				}
