@@ -324,9 +324,9 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                 else if (info.PropertyType == typeof(RackProperty<string>))
                 {
                     RackProperty<string> rackProperty = (RackProperty<string>)info.GetValue(target);
-                    // The text is wrapped in quotes without escaping, so quotes or backslashes
-                    // inside the value end up in the JSON as they are.
-                    value = string.Format("\"{0}\"", rackProperty.Value);
+                    // Backslashes and quotes inside the value are escaped before the text is
+                    // wrapped in quotes.
+                    value = string.Format("\"{0}\"", (rackProperty.Value ?? string.Empty).Replace("\\", "\\\\").Replace("\"", "\\\""));
                 }
                 else
                 {
@@ -376,9 +376,11 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                         }
                         else
                         {
-                            // The first entry always goes to index 0, whatever its Position, so a
-                            // first entry at position 2 ends up as [v] and not [0,0,v].
-                            snipsel.Add(simpleValueAttribute.JsonName, new int[] { Convert.ToInt32(value) });
+                            // The first entry is placed at its Position, so a first entry at
+                            // position 2 ends up as [0,0,v].
+                            int[] intArray = new int[simpleValueAttribute.Position + 1];
+                            intArray[simpleValueAttribute.Position] = Convert.ToInt32(value);
+                            snipsel.Add(simpleValueAttribute.JsonName, intArray);
                         }
                     }
                     continue;
@@ -403,9 +405,11 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                         }
                         else
                         {
-                            // Same rule as the int arrays: the first entry is placed at index 0
-                            // whatever its Position.
-                            snipsel.Add(simpleValueAttribute.JsonName, new double[] { Convert.ToDouble(value) });
+                            // Same rule as the int arrays: the first entry is placed at its
+                            // Position.
+                            double[] doubleArray = new double[simpleValueAttribute.Position + 1];
+                            doubleArray[simpleValueAttribute.Position] = Convert.ToDouble(value);
+                            snipsel.Add(simpleValueAttribute.JsonName, doubleArray);
                         }
                     }
                     continue;
