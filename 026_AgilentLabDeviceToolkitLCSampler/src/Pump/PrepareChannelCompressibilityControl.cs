@@ -37,7 +37,10 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers.Pump
         /// </summary>
         public void Init()
         {
+            var oldControls = panelChannels.Controls.Cast<Control>().ToArray();
             panelChannels.Controls.Clear();
+            foreach (var oldControl in oldControls)
+                oldControl.Dispose();
             // Any previous choice is discarded here. Init rebuilds the selection from scratch
             // using the current lists.
             this.SelectedSolventSettings.Clear();
