@@ -124,6 +124,12 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers.Pump
         /// </summary>
         public void Init()
         {
+            foreach (var oldTbl in panelChannels.Controls.OfType<TableLayoutPanel>().ToList())
+            {
+                foreach (Control child in oldTbl.Controls)
+                    child.DataBindings.Clear();
+                oldTbl.Dispose();
+            }
             panelChannels.Controls.Clear();
 
             var tbl = new TableLayoutPanel
@@ -198,9 +204,10 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers.Pump
 
             panelChannels.Controls.Add(tbl);
 
-            // With no channels there is nothing to pretick, and ValidState is left unchanged.
+            // With no channels there is nothing to pretick, and ValidState becomes false.
             if (_ChannelBoxes.Count == 0)
             {
+                SetValidState();
                 return;
             }
 
