@@ -339,7 +339,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                     }
                     else if (this.channelData.ContainsKey(PumpChannel.A2) || this.channelData.ContainsKey(PumpChannel.A3))
                     {
-                        channelBLabel.Text = PumpChannel.B1.ToString();
+                        channelALabel.Text = PumpChannel.A1.ToString();
                         A1A2Panel.Visible = true;
                         A1RadioButton.Enabled = this.channelData.ContainsKey(PumpChannel.A2);
                         A2RadioButton.Enabled = this.channelData.ContainsKey(PumpChannel.A3);
