@@ -237,7 +237,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                         // Only vial samplers are asked about an external tray, and only a reply of
                         // exactly "1" selects MosquitoExternalTray.
                         answer = SendCommandSynchronously("EXTTRAY?");
-                        if (answer.IsAcceptedCommand && answer.Reply == "1")
+                        if (answer != null && answer.IsAcceptedCommand && answer.Reply == "1")
                         {
                             eXtTray = TrayType.MosquitoExternalTray;
                         }
@@ -309,9 +309,9 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             foreach (String definitionItemSring in dictionaryRecord.Values)
             {
                 TrayUnitDefinition definitionItem = new TrayUnitDefinition(definitionItemSring);
-                // Dictionary.Add throws on a duplicate key. Items that failed to parse all share
-                // the empty Id, so two of them in one list throw an ArgumentException.
-                trayUnitDefinitions.Add(definitionItem.Id, definitionItem);
+                // A later item with the same Id replaces the earlier one. Items that failed to
+                // parse all share the empty Id.
+                trayUnitDefinitions[definitionItem.Id] = definitionItem;
             }
 
             return trayUnitDefinitions;
