@@ -290,7 +290,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                 return true;
 
             // now find the crossover from one side to the other
-            for (int i = 0; i < Math.Min(mainPeak.StopIndex, dataValues.Length); i++)
+            for (int i = startElement; i < Math.Min(mainPeak.StopIndex, dataValues.Length); i++)
             {
                 if (halfOfMaximumValue == dataValues[i])
                 {
