@@ -339,7 +339,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                     break;
                 case TrayType.TUB214_12:
                     {
-                        if ((vialNumber >= 1) && (vialNumber <= 215))
+                        if ((vialNumber >= 1) && (vialNumber <= 214))
                         {
                             okLeft = true;
                         }
@@ -1658,7 +1658,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                 }
 
                 // Calculate the column and row
-                CalculateColumnAndRow(IsColumnAndRowInversed(actualTray, unit), vialNumber, numberOfColumns, numberOfRows, out col, out row);
+                CalculateColumnAndRow(IsColumnAndRowInversed(IsLeonardo, actualTray, unit), vialNumber, numberOfColumns, numberOfRows, out col, out row);
 
                 col = col - columnOffset;
             }
