@@ -165,9 +165,14 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                     "*1536AnchorChipM*",
                     "*384BrukerPACM*" });
 
-                // List<string>.Contains compares with ordinal string equality, not pattern
-                // matching.
-                return maldiWellplateTypes.Contains(Id);
+                // Each pattern matches when the Id contains its text without the surrounding
+                // '*' characters.
+                foreach (String pattern in maldiWellplateTypes)
+                {
+                    if (Id.Contains(pattern.Trim('*')))
+                        return true;
+                }
+                return false;
             }
         }
     }
