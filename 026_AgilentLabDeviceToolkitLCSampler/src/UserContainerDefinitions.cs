@@ -91,9 +91,9 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             if( !string.IsNullOrEmpty(containerDefinition) && containerDefinition.Contains(startToken))
             {
                 int start = containerDefinition.IndexOf(startToken, 0) + startToken.Length;
-                // Searching from start + 1 means a closing quote right after the start token is
-                // skipped, so an empty value reads through to the next quote instead.
-                int end = containerDefinition.IndexOf(endToken, start + 1);
+                // Searching from start means a closing quote right after the start token is
+                // found, so an empty value gives end equal to start and returns false.
+                int end = containerDefinition.IndexOf(endToken, start);
                 if( end > start)
                 {
                     substring = containerDefinition.Substring(start, end - start);
