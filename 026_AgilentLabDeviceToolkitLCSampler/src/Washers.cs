@@ -165,7 +165,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                 // Thinner washers are capped so they never stack to the next thicker one. For
                 // example, 0.2 then 0.1 gives 0.2/0.1 − 1 = 1. The first washer keeps
                 // int.MaxValue.
-                base[i].MaxCount = Math.Max(1, (int)(base[i - 1].Thickness / base[i].Thickness) - 1);
+                base[i].MaxCount = Math.Max(1, (int)(Convert.ToDecimal(base[i - 1].Thickness) / Convert.ToDecimal(base[i].Thickness)) - 1);
                 i++;
             }
         }
@@ -189,7 +189,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                     remainer = tempremainer;
                 }
             }
-            washers.Remainer = Convert.ToDouble(tempremainer);
+            washers.Remainer = Convert.ToDouble(remainer);
             double total = 0.0;
             foreach (Washer washer in washers)
             {
