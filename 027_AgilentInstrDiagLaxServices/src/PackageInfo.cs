@@ -1131,6 +1131,9 @@ namespace  Agilent.InstrDiag.Lax.Services
                                 }
                                 node = node.NextSibling;
                             }
+                            else {
+                                node = _node;
+                            }
                         }
                     }
                     else {
@@ -1205,7 +1208,7 @@ namespace  Agilent.InstrDiag.Lax.Services
 
                 if (attribute == null) {
                     XPathNavigator nav = node.CreateNavigator();
-                    nav.CreateAttribute(prefix, key, nameSpaceManager.DefaultNamespace, attributes[key]);
+                    nav.CreateAttribute(string.Empty, key, nameSpaceManager.DefaultNamespace, attributes[key]);
                 }
                 else {
                     attribute.Value = attributes[key];
