@@ -282,6 +282,7 @@ namespace Agilent.InstrDiag.Lax.Services
                             else
                             {
                                 info.PackageInvalidReason = String.Format(Strings.ErrorPackageRequiredFileMissing, "Install.xml");
+                                return info;
                             }
                         }
                     }
@@ -333,7 +334,10 @@ namespace Agilent.InstrDiag.Lax.Services
                         input.Read(buffer, 0, (int)input.Length);
                         ms.Write(buffer, 0, (int)input.Length);
                     }
-                    fromFile = Image.FromStream(ms);
+                    using (Image streamImage = Image.FromStream(ms))
+                    {
+                        fromFile = new Bitmap(streamImage);
+                    }
                 }
                 return fromFile;
             }
@@ -367,7 +371,10 @@ namespace Agilent.InstrDiag.Lax.Services
                         input.Read(buffer, 0, (int)input.Length);
                         ms.Write(buffer, 0, (int)input.Length);
                     }
-                    fromFile = Image.FromStream(ms);
+                    using (Image streamImage = Image.FromStream(ms))
+                    {
+                        fromFile = new Bitmap(streamImage);
+                    }
                 }
                 return fromFile;
             }
@@ -546,7 +553,7 @@ namespace Agilent.InstrDiag.Lax.Services
                 RaiseProgressEvent(0, ProgressArgs.StateType.Failed);
                 throw new Exception(Strings.ErrorInvalidPackage);
             }
-            installationLog = new PackageInfo.InstallationLogType(Path.Combine(installationBasePath, Path.GetDirectoryName(packageInfo.ExtensionTarget)), dataFolder);
+            installationLog = new PackageInfo.InstallationLogType(Path.Combine(installationBasePath, Path.GetDirectoryName(packageInfo.ExtensionTarget)), packageInfo.Type != PackageInfo.ExtensionType.App && !String.IsNullOrEmpty(packageInfo.ExtensionDataFolder) ? Path.Combine(dataBasePath, packageInfo.ExtensionDataFolder) : String.Empty);
             imageFile = packageInfo.ImageFile;
             specialFolders = packageInfo.SpecialFolders;
             if (!String.IsNullOrEmpty(packageInfo.ImageFile))
@@ -751,12 +758,6 @@ namespace Agilent.InstrDiag.Lax.Services
                 }
             }
 
-            if (!string.IsNullOrEmpty(tempDir))
-            {
-                Directory.Delete(tempDir, true);
-                tempDir = string.Empty;
-            }
-
             if (ZipFile.IsZipFile(laxFileName))
             {
                 using (ZipFile zip = ZipFile.Read(laxFileName))
@@ -780,6 +781,12 @@ namespace Agilent.InstrDiag.Lax.Services
                     }
                     catch (Exception ex)
                     {
+                        if (!String.IsNullOrEmpty(tempDir))
+                        {
+                            Directory.Delete(installationFolder, true);
+                            Directory.Move(tempDir, installationFolder);
+                            File.SetAttributes(installationFolder, File.GetAttributes(installationFolder) ^ FileAttributes.Hidden);
+                        }
                         installationFolder = String.Empty;
                         RaiseProgressEvent(0, ProgressArgs.StateType.Failed);
                         throw ex;
@@ -787,6 +794,12 @@ namespace Agilent.InstrDiag.Lax.Services
                 }
 
                 DoMoveSpecialFolderFiles(overwriteInstallation);
+            }
+
+            if (!string.IsNullOrEmpty(tempDir))
+            {
+                Directory.Delete(tempDir, true);
+                tempDir = string.Empty;
             }
 
             List<PackageInfo.ProcessStartInfoEnvelope> processStartInfoEnvelopes = packageInfo.PostInstallationCommands;
@@ -845,7 +858,7 @@ namespace Agilent.InstrDiag.Lax.Services
                     {
                         File.SetAttributes(fileName, FileAttributes.Normal);
 
-                        string fileNameTarget = PathCombineWithOverlap(targetDirectory, fileName.Replace(installationFolder, string.Empty).Replace(specialFolderName, string.Empty).Trim('\\'));
+                        string fileNameTarget = PathCombineWithOverlap(targetDirectory, fileName.Substring(sourceDirectory.Length).Trim('\\'));
                         string dirNameTarget = Path.GetDirectoryName(fileNameTarget);
 
                         Directory.CreateDirectory(dirNameTarget);
@@ -866,7 +879,10 @@ namespace Agilent.InstrDiag.Lax.Services
                             RemoveLog(fileName);
                         }
 
-                        AddLog(fileNameTarget);
+                        if (!File.Exists(fileName))
+                        {
+                            AddLog(fileNameTarget);
+                        }
                     }
 
                     // MOVE DIRECTORIES TOO
@@ -874,7 +890,7 @@ namespace Agilent.InstrDiag.Lax.Services
                     foreach (string directoryName in directoriesToBeMoved)
                     {
 
-                        string directoryNameTarget = PathCombineWithOverlap(targetDirectory, directoryName.Replace(installationFolder, string.Empty).Replace(specialFolderName, string.Empty).Trim('\\'));
+                        string directoryNameTarget = PathCombineWithOverlap(targetDirectory, directoryName.Substring(sourceDirectory.Length).Trim('\\'));
 
                         if (Directory.Exists(directoryNameTarget))
                         {
@@ -1103,7 +1119,11 @@ namespace Agilent.InstrDiag.Lax.Services
 
             // run pre deinstallation commands
             string errorMessage;
-            RunCommands(packageInfo.PreDeinstallationCommands, out errorMessage);
+            if (!RunCommands(packageInfo.PreDeinstallationCommands, out errorMessage))
+            {
+                RaiseProgressEvent(0, ProgressArgs.StateType.Failed);
+                throw new Exception(errorMessage);
+            }
 
             if (packageInfo.Type == PackageInfo.ExtensionType.App)
             {
@@ -1189,7 +1209,7 @@ namespace Agilent.InstrDiag.Lax.Services
                     }
                 }
 
-                installationLog.LogEntries.Add($@"Starting {executableName} ...");
+                installationLog?.LogEntries.Add($@"Starting {executableName} ...");
                 Process process;
                 try
                 {
@@ -1197,7 +1217,7 @@ namespace Agilent.InstrDiag.Lax.Services
                 }
                 catch (Exception ex)
                 {
-                    installationLog.LogEntries.Add(String.Format("Exception:{0}{1}", Environment.NewLine, ex.ToString()));
+                    installationLog?.LogEntries.Add(String.Format("Exception:{0}{1}", Environment.NewLine, ex.ToString()));
                     throw ex;
                 }
 
@@ -1206,7 +1226,7 @@ namespace Agilent.InstrDiag.Lax.Services
                 if (process.HasExited)
                 {
                     string message = String.Format(@"{0} has exited with code {1}.", processStartInfo.FileName, process.ExitCode);
-                    installationLog.LogEntries.Add(message);
+                    installationLog?.LogEntries.Add(message);
                     if (processStartInfoEnvelope.ExitCodes.Count > 0)
                     {
                         foreach (PackageInfo.ProcessExitCode exitCode in processStartInfoEnvelope.ExitCodes)
@@ -1229,7 +1249,7 @@ namespace Agilent.InstrDiag.Lax.Services
                 else
                 {
                     string message = String.Format(@"Stopped waiting for {0} without exit.", processStartInfo.FileName);
-                    installationLog.LogEntries.Add(message);
+                    installationLog?.LogEntries.Add(message);
                 }
             }
             return true;
@@ -1256,7 +1276,7 @@ namespace Agilent.InstrDiag.Lax.Services
         {
             string folderName = Path.GetDirectoryName(logFileName);
             bool doCorrectFileLocations = false;
-            if (!packageInfo.ExtensionTarget.Equals(Path.GetFileName(folderName)))
+            if (packageInfo.IsInstalled && !String.Equals(packageInfo.InstallationLog.InstallationDirectory.TrimEnd('\\'), folderName.TrimEnd('\\'), StringComparison.OrdinalIgnoreCase))
             {
                 // if the target folder has been renamed, the instllation log has not been updated
                 // in this case the packageInfo does not know the updated folder name

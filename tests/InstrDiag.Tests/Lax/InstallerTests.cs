@@ -287,5 +287,59 @@ namespace InstrDiag.Tests.Lax
             Assert.ThrowsAny<Exception>(() => installer.DoInstall(Package("demo.lax", "1.0.0.0", "9.99.999", "readme.txt"), false, false));
             Assert.False(File.Exists(Path.Combine(target, "readme.txt")));
         }
+
+        /// <summary>The package with these lines added to its manifest.</summary>
+        private static string WithManifestLines(string package, string lines)
+        {
+            using (ZipArchive zip = ZipFile.Open(package, ZipArchiveMode.Update))
+            {
+                ZipArchiveEntry entry = zip.GetEntry("Install.xml");
+                string manifest;
+                using (StreamReader r = new StreamReader(entry.Open()))
+                    manifest = r.ReadToEnd();
+                entry.Delete();
+                using (StreamWriter w = new StreamWriter(zip.CreateEntry("Install.xml").Open(), Encoding.UTF8))
+                    w.Write(manifest.Replace("</LabAdvisorExtension>", lines + "\n</LabAdvisorExtension>"));
+            }
+            return package;
+        }
+
+        [Fact]
+        public void DoDeinstall_RunsThePreDeinstallationCommandsInAnInstallerOfItsOwn()
+        {
+            string installed = Path.Combine(root, "ext", "Demo");
+            new PackageInstaller(Path.Combine(root, "ext"), Path.Combine(root, "data")).DoInstall(WithManifestLines(
+                Package("demo.lax", "1.0.0.0", "9.99.999", "readme.txt"), "  <PreDeinstallationCommand FileName=\"true\" UseShellExecute=\"false\" />"), false, false);
+            Assert.True(File.Exists(Path.Combine(installed, "readme.txt")));
+
+            // the removal, as the installer program does it, by an installer that did not install the package
+            new PackageInstaller(Path.Combine(root, "ext"), Path.Combine(root, "data")).DoDeinstall(installed, string.Empty, false, false);
+            Assert.False(Directory.Exists(installed));
+        }
+
+        [Fact]
+        public void DoDeinstall_StopsWhenAPreDeinstallationCommandEndsWithAnError()
+        {
+            string installed = Path.Combine(root, "ext", "Demo");
+            PackageInstaller installer = new PackageInstaller(Path.Combine(root, "ext"), Path.Combine(root, "data"));
+            installer.DoInstall(WithManifestLines(Package("demo.lax", "1.0.0.0", "9.99.999", "readme.txt"),
+                "  <PreDeinstallationCommand FileName=\"false\" UseShellExecute=\"false\">\n    <ExitCode Code=\"1\" Result=\"Error\" />\n  </PreDeinstallationCommand>"), false, false);
+
+            Assert.ThrowsAny<Exception>(() => installer.DoDeinstall(installed, string.Empty, false, false));
+            Assert.True(File.Exists(Path.Combine(installed, "readme.txt")));
+        }
+
+        [Fact]
+        public void DoInstall_KeepsTheInstalledVersionWhenTheUpdateCannotBeExtracted()
+        {
+            string installed = Path.Combine(root, "ext", "Demo");
+            PackageInstaller installer = new PackageInstaller(Path.Combine(root, "ext"), Path.Combine(root, "data"));
+            installer.DoInstall(Package("demo.lax", "1.0.0.0", "9.99.999", "readme.txt"), false, false);
+
+            // the update holds a file "docs" and a file inside a folder "docs": its extraction fails
+            Assert.ThrowsAny<Exception>(() => installer.DoInstall(Package("demo11.lax", "1.1.0.0", "9.99.999", "docs", "docs/readme.txt"), true, false));
+            Assert.True(File.Exists(Path.Combine(installed, "readme.txt")));
+            Assert.Equal(new Version(1, 0, 0, 0), PackageInstaller.GetPackageInfo(installed).ExtensionVersion);
+        }
     }
 }
