@@ -145,7 +145,8 @@ namespace Agilent.LabDeviceToolkit.UI.LC
 				gp.CloseFigure();
 
 				//填充圆角矩形
-				g.FillPath(new SolidBrush(Color.WhiteSmoke), gp);
+				using (SolidBrush fillBrush = new SolidBrush(Color.WhiteSmoke))
+					g.FillPath(fillBrush, gp);
 				//绘制圆角矩形框
 				g.DrawPath(p , gp); 
 				// The path is disposed only after both the fill and the outline have used it.
@@ -162,14 +163,16 @@ namespace Agilent.LabDeviceToolkit.UI.LC
 				if (mEnabled) 
 				{
 					//缺省为``激活状态''
-					g.DrawString(this.Text, this.Font, new SolidBrush(this.ForeColor), 
-						         (float)centerWidth, (float)centerHigh);
+					using (SolidBrush textBrush = new SolidBrush(this.ForeColor))
+						g.DrawString(this.Text, this.Font, textBrush, 
+							         (float)centerWidth, (float)centerHigh);
 				} 
 				else 
 				{
 					//可用状态为``冻结状态''
-					g.DrawString(this.Text, this.Font, new SolidBrush(SystemColors.ButtonShadow), 
-						         (float)centerWidth, (float)centerHigh);
+					using (SolidBrush textBrush = new SolidBrush(SystemColors.ButtonShadow))
+						g.DrawString(this.Text, this.Font, textBrush, 
+							         (float)centerWidth, (float)centerHigh);
 				}
 			}
 		}//end of DrawRoundRect
@@ -211,8 +214,10 @@ namespace Agilent.LabDeviceToolkit.UI.LC
 			base.OnPaint(pevent);
 
 			//画按钮的圆角形边框
-			DrawRoundRect(pevent.Graphics, new Pen(new SolidBrush(Color.Gray)),
-				0, 0, this.Width - 1, this.Height - 1, 5);
+			using (SolidBrush frameBrush = new SolidBrush(Color.Gray))
+			using (Pen framePen = new Pen(frameBrush))
+				DrawRoundRect(pevent.Graphics, framePen,
+					0, 0, this.Width - 1, this.Height - 1, 5);
 		}//end of OnPaint
 
 		/// <summary>
