@@ -102,6 +102,7 @@ namespace Agilent.LabDeviceToolkit.Windows.Forms
 						break;
 				}
 				mDirection = value;
+				setContentPanelSize();
 				this.autoHidePanel1.SizeChanged += new EventHandler(mHidePanel_SizeChanged);
 			}
 		}
