@@ -337,8 +337,11 @@ namespace Agilent.LabDeviceToolkit.Windows.Forms
 			sFormat.Trimming = StringTrimming.EllipsisCharacter;
 
             // A 1 by 1 bitmap gives only a Graphics object for measuring the text.
-            Graphics g = Graphics.FromImage(new Bitmap(1,1));
+            Bitmap measureBmp = new Bitmap(1,1);
+            Graphics g = Graphics.FromImage(measureBmp);
             SizeF size = g.MeasureString(mDockText,this.Font);
+            g.Dispose();
+            measureBmp.Dispose();
 
             int left = 3;
             int textLeft = left;
@@ -379,8 +382,11 @@ namespace Agilent.LabDeviceToolkit.Windows.Forms
             gp.AddArc(left, top, r*2, r*2, 180, 90); //Corner
             gp.CloseFigure();
 
-            back.FillPath(new SolidBrush(Color.WhiteSmoke), gp );
-            back.DrawPath(new Pen(new SolidBrush(Color.Gray)), gp );
+            using ( SolidBrush fillBrush = new SolidBrush(Color.WhiteSmoke) )
+                back.FillPath(fillBrush, gp );
+            using ( SolidBrush penBrush = new SolidBrush(Color.Gray) )
+            using ( Pen pen = new Pen(penBrush) )
+                back.DrawPath(pen, gp );
 
             gp.Dispose();
 
@@ -395,6 +401,8 @@ namespace Agilent.LabDeviceToolkit.Windows.Forms
             // sideways.
             back.DrawString(mDockText, this.Font,br, new Rectangle(textLeft, top, widthTemp, height), sFormat);
             br.Dispose();
+            back.Dispose();
+            sFormat.Dispose();
  
             if (  mOrientation == Orientation.Vertical )
             {
