@@ -37,8 +37,8 @@ namespace Agilent.LabDeviceToolkit.Windows.Forms
         }
 
         /// <summary>
-        /// The checkbox created in the constructor keeps the old text, so a new value only counts
-        /// for the next ClearPanel; the handler matches the master box by this text.
+        /// A new value also renames the master checkbox; the handler matches the master box by
+        /// this text.
         /// </summary>
         public string LocalizedGroupText
         {
@@ -49,6 +49,7 @@ namespace Agilent.LabDeviceToolkit.Windows.Forms
             set
             {
                 mLocalizedGroupText = value;
+                mCatChecks[0].Text = value;
             }
         }
 
@@ -113,7 +114,7 @@ namespace Agilent.LabDeviceToolkit.Windows.Forms
 
             // The category box takes the same child index as its group, so both panels show the
             // same order.
-            AddCategoryBtn(group.Title, new Bitmap(0, 0), panelBtn.Controls.GetChildIndex(group));
+            AddCategoryBtn(group.Title, null, panelBtn.Controls.GetChildIndex(group));
         }
 
         public void ClearPanel()
@@ -121,6 +122,8 @@ namespace Agilent.LabDeviceToolkit.Windows.Forms
             mGroups = new List<GroupControls>();
             panelBtn.Controls.Clear();
             panelCat.Controls.Clear();
+            foreach (CheckBox b in mCatChecks)
+                b.Dispose();
             mCatChecks.Clear();
             // Rebuilds the master box so index 0 stays the "All Categories" entry after clearing.
             AddCategoryBtn(mLocalizedGroupText, null, 0);

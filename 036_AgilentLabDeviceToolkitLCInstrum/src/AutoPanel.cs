@@ -36,13 +36,13 @@ namespace Agilent.LabDeviceToolkit.LC.InstrumentControlScreen
         }
 
         /// <summary>
-        /// The existing all-categories box keeps its text until the next ClearPanel, and the
-        /// handler finds it by text, so set this before adding groups.
+        /// A new value also renames the existing all-categories box; the handler finds it by
+        /// text.
         /// </summary>
         public string LocalizedGroupText
         {
             get { return mLocalizedGroupText; }
-            set { mLocalizedGroupText = value; }
+            set { mLocalizedGroupText = value; mCatChecks[0].Text = value; }
         }
 
         private void AddCategoryBtn(String Title, Image icon, Int32 index)
@@ -102,7 +102,7 @@ namespace Agilent.LabDeviceToolkit.LC.InstrumentControlScreen
                 }
             }
 
-            AddCategoryBtn(group.Title, new System.Drawing.Bitmap(0, 0), panelBtn.Controls.GetChildIndex(group));
+            AddCategoryBtn(group.Title, null, panelBtn.Controls.GetChildIndex(group));
         }
 
         public void ClearPanel()
@@ -110,6 +110,8 @@ namespace Agilent.LabDeviceToolkit.LC.InstrumentControlScreen
             mGroups = new List<ControlGroup>();
             panelBtn.Controls.Clear();
             panelCat.Controls.Clear();
+            foreach (CheckBox b in mCatChecks)
+                b.Dispose();
             mCatChecks.Clear();
             // Re-added so mCatChecks[0] is again the all-categories box.
             AddCategoryBtn(mLocalizedGroupText, null, 0); 
