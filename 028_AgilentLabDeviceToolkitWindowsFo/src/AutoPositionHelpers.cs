@@ -18,7 +18,7 @@ namespace Agilent.LabDeviceToolkit.Windows.Forms
             // text is cut until its width plus "..." is below 80.
             if (controlSize.Width < textSize.Width + 20)
             {
-                while (controlSize.Width < textSize.Width + 20)
+                while (control1.Text.Length > 0 && controlSize.Width < textSize.Width + 20)
                 {
                     control1.Text = control1.Text.Remove(control1.Text.Length - 1);
                     textSize = TextRenderer.MeasureText(control1.Text + "...", control1.Font);
