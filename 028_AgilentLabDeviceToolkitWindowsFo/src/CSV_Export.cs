@@ -555,7 +555,7 @@ namespace Agilent.LabDeviceToolkit.Windows.Forms {
                     return temp.Name == searchName ? true : false; }
                 );
                 if (h == null)
-                    return;
+                    continue;
                 if (n.NameValueLDT != null) {
                     int p = mHeaderLine.IndexOf(searchName);
                     if (p != -1) {
