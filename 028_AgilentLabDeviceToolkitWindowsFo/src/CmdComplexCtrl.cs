@@ -66,7 +66,7 @@ namespace Agilent.LabDeviceToolkit.Windows.Forms
         {
             get
             {
-                return toolTip1.ToolTipTitle;
+                return toolTip1.GetToolTip(groupBox1);
             }
             set
             {
@@ -203,6 +203,14 @@ namespace Agilent.LabDeviceToolkit.Windows.Forms
         public string SetParams(ComplexParam[] paramList)
         {
             mParamBox.Clear();
+            for (int i = flowLabels.Controls.Count - 1; i >= 0; i--)
+            {
+                flowLabels.Controls[i].Dispose();
+            }
+            for (int i = flowButtons.Controls.Count - 1; i >= 0; i--)
+            {
+                flowButtons.Controls[i].Dispose();
+            }
             flowLabels.Controls.Clear();
             flowButtons.Controls.Clear();
             foreach (ComplexParam numBox in paramList)

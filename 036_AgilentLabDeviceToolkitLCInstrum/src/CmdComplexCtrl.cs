@@ -82,11 +82,10 @@ namespace Agilent.LabDeviceToolkit.LC.InstrumentControlScreen
 
         public string ToolTip
         {
-            get => toolTip1.ToolTipTitle;
+            get => toolTip1.GetToolTip(groupBox1);
             set
             {
-                // There is only one tooltip, on the group box. The getter returns ToolTipTitle,
-                // not the text set here.
+                // There is only one tooltip, on the group box; the getter reads it back.
                 this.toolTip1.RemoveAll();
                 this.toolTip1.SetToolTip(this.groupBox1, value);
             }
@@ -202,6 +201,14 @@ namespace Agilent.LabDeviceToolkit.LC.InstrumentControlScreen
         public string SetParams(ComplexParam[] paramList)
         {
             mParamBox.Clear();
+            for (int i = flowLabels.Controls.Count - 1; i >= 0; i--)
+            {
+                flowLabels.Controls[i].Dispose();
+            }
+            for (int i = flowNumberBoxes.Controls.Count - 1; i >= 0; i--)
+            {
+                flowNumberBoxes.Controls[i].Dispose();
+            }
             this.flowLabels.Controls.Clear();
             this.flowNumberBoxes.Controls.Clear();
             foreach (ComplexParam param in paramList)
