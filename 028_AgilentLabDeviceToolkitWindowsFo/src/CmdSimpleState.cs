@@ -98,7 +98,7 @@ namespace Agilent.LabDeviceToolkit.Windows.Forms
         {
             get
             {
-                return toolTip1.ToolTipTitle;
+                return toolTip1.GetToolTip(label1);
             }
             set
             {
@@ -357,9 +357,10 @@ namespace Agilent.LabDeviceToolkit.Windows.Forms
                                     if (!String.IsNullOrEmpty(e.Reply))
                                     {
                                         string[] arrData = e.Reply.Split(',');
-                                        if (arrData.Length > p.Position)
+                                        int pos = p.Position > -1 ? p.Position : this.Position;
+                                        if (arrData.Length > pos)
                                         {
-                                            string str = arrData[p.Position];
+                                            string str = arrData[pos];
                                             double d;
                                             if (!String.IsNullOrEmpty(str) && double.TryParse(str, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out d))
                                             {
