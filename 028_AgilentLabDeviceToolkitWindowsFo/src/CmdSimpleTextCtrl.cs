@@ -59,7 +59,7 @@ namespace Agilent.LabDeviceToolkit.Windows.Forms
         {
             get
             {
-                return toolTip1.ToolTipTitle;
+                return toolTip1.GetToolTip(label1);
             }
             set
             {
