@@ -33,10 +33,12 @@ namespace Agilent.LabDeviceToolkit.Windows.Forms
             set
             {
                 base.BackgroundImage = value;
-                // Dereferences value, so assigning a null image throws instead of clearing the
-                // button.
-                this.Height = value.Height;
-                this.Width = value.Width;
+                // Sizes the button to the image; a null image only clears it.
+                if (value != null)
+                {
+                    this.Height = value.Height;
+                    this.Width = value.Width;
+                }
             }
         }
 
