@@ -225,7 +225,7 @@ namespace Agilent.LabDeviceToolkit.Windows.Forms
                         XmlNode first = xd.DocumentElement;
                         // A non-empty test name restricts the search to the first test with that
                         // exact name.
-                        String testName = mTestSetSearchConfig.SearchParameters.ResultSearchParameter.TestName;
+                        String testName = mTestSetSearchConfig.SearchParameters.ResultSearchParameter == null ? null : mTestSetSearchConfig.SearchParameters.ResultSearchParameter.TestName;
 
                         bool found = false;
                         if (!String.IsNullOrEmpty(testName))
@@ -282,10 +282,14 @@ namespace Agilent.LabDeviceToolkit.Windows.Forms
         {
             // First, handle the case where an exception was thrown.
             string message = string.Empty;
-            // After an exception no Finished event is raised. Busy is still cleared.
+            // After an exception the Finished event carries the error message. Busy is still cleared.
             if (e.Error != null)
             {
                 message = e.Error.Message;
+                if (DataEngineFinished != null)
+                {
+                    DataEngineFinished(this, new DataEngineFinishedEventArgs(DateTime.Now.Subtract(mStartSearchTime), mResultFiles.Count, message, mTestsetFoundTests, e.Cancelled));
+                }
             }
             else
             {
