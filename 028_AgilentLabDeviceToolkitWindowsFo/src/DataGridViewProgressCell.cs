@@ -231,13 +231,15 @@ namespace Agilent.LabDeviceToolkit.Windows.Forms
 					int sepcnt = sepw > 0 ? valw/sepw : 0;
 					for( int i=1;i<=sepcnt;i++ )
 					{
-						g.DrawLine( new Pen(fillBorderColor, 1.0f), pinX+sepw*i, piny, pinX+sepw*i, piny+pinheight );
+						using( Pen sepPen = new Pen(fillBorderColor, 1.0f) )
+							g.DrawLine( sepPen, pinX+sepw*i, piny, pinX+sepw*i, piny+pinheight );
 					}
 				}
 			}
 			
 			if( mColorBorder != Color.Transparent ) 
-				g.DrawRectangle( new Pen(new SolidBrush(mColorBorder)), pinX, piny, pinWidth, pinheight );
+				using( Pen borderPen = new Pen(mColorBorder) )
+					g.DrawRectangle( borderPen, pinX, piny, pinWidth, pinheight );
 			
 			if( mLayout != DataGridViewProgressCellLayout.NoText )
 			{
@@ -257,6 +259,8 @@ namespace Agilent.LabDeviceToolkit.Windows.Forms
 					cellForeground,
 					x1, y1);
 			}
+			cellBackground.Dispose();
+			cellForeground.Dispose();
 		}	
 		/// <summary>
 		/// base.Clone produces the new cell but not these fields. Copy them so cells created from
