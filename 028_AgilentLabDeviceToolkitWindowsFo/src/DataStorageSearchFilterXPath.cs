@@ -233,7 +233,15 @@ namespace Agilent.LabDeviceToolkit.Windows.Forms
         /// <returns></returns>
         private string GetNameXPathExpression()
         {
-            return string.Format(CultureInfo.InvariantCulture, XPathExpressions.StringXPathMask, "NAME", Name.Length, Name);
+            return GetStringXPathExpression("NAME", Name);
+        }
+
+        private static string GetStringXPathExpression(string element, string value)
+        {
+            if (value.IndexOf('\'') < 0)
+                return string.Format(CultureInfo.InvariantCulture, XPathExpressions.StringXPathMask, element, value.Length, value);
+            string literal = "concat('" + value.Replace("'", "', \"'\", '") + "')";
+            return string.Format(CultureInfo.InvariantCulture, "[{0}[substring(.,1,{1})={2}]]", element, value.Length, literal);
         }
     }
 
@@ -312,7 +320,15 @@ namespace Agilent.LabDeviceToolkit.Windows.Forms
         /// <returns></returns>
         private string GetNameXPathExpression()
         {
-            return string.Format(CultureInfo.InvariantCulture, XPathExpressions.StringXPathMask, "NAME", Name.Length, Name);
+            return GetStringXPathExpression("NAME", Name);
+        }
+
+        private static string GetStringXPathExpression(string element, string value)
+        {
+            if (value.IndexOf('\'') < 0)
+                return string.Format(CultureInfo.InvariantCulture, XPathExpressions.StringXPathMask, element, value.Length, value);
+            string literal = "concat('" + value.Replace("'", "', \"'\", '") + "')";
+            return string.Format(CultureInfo.InvariantCulture, "[{0}[substring(.,1,{1})={2}]]", element, value.Length, literal);
         }
 
         private string GetValueXPathExpression()
@@ -335,7 +351,7 @@ namespace Agilent.LabDeviceToolkit.Windows.Forms
                 else
                 {
                     string s = (string)this.Value.Item;
-                    sTmp = string.Format(CultureInfo.InvariantCulture, XPathExpressions.StringXPathMask, "NAMEDVALUE_VALUE", s.Length, s);
+                    sTmp = GetStringXPathExpression("NAMEDVALUE_VALUE", s);
                 }
                 return sTmp;
             }
