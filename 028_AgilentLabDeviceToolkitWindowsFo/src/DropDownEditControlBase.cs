@@ -115,15 +115,19 @@ namespace Agilent.LabDeviceToolkit.Windows.Forms
                 {
                     //Milliseconds to wait before the drop down area is removed
                     int millisecondsBeforeRemove = 400;
-                    // Removal is delayed 400 ms on a separate thread, so the click that closed the
-                    // list is still treated as inside the popup.
-                    System.Threading.Thread thread = new System.Threading.Thread(() =>
+                    // Removal is delayed 400 ms on a UI timer, so the click that closed the list is
+                    // still treated as inside the popup, unless the list has dropped again.
+                    System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer();
+                    timer.Interval = millisecondsBeforeRemove;
+                    timer.Tick += (s, args) =>
                     {
-                        System.Threading.Thread.Sleep(millisecondsBeforeRemove);
-                        globalMouseEvents.ExtraScreenAreas.Remove(ownedRectangle);
-                    });
+                        timer.Stop();
+                        timer.Dispose();
+                        if (!comboBox.DroppedDown)
+                            globalMouseEvents.ExtraScreenAreas.Remove(ownedRectangle);
+                    };
 
-                    thread.Start();                    
+                    timer.Start();                    
                 }
             }
         }
@@ -226,6 +230,10 @@ namespace Agilent.LabDeviceToolkit.Windows.Forms
         /// </summary>
         protected override void Dispose(bool disposing)
         {
+            if (disposing && globalMouseEvents != null)
+            {
+                globalMouseEvents.Stop();
+            }
             if (disposing && (components != null))
             {
                 components.Dispose();
