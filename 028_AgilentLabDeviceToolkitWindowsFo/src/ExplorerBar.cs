@@ -100,10 +100,14 @@ namespace Agilent.LabDeviceToolkit.Windows.Forms
 			get{return mCollapsed;}
 			set
 			{
-				mCollapsed = value;
 				// Before load only the flag is stored. OnLoad applies it.
 				if(!DesignMode && mControlLoaded)
-					mCollapseButton_Click(this, new System.EventArgs());
+				{
+					if(mCollapsed != value)
+						mCollapseButton_Click(this, new System.EventArgs());
+				}
+				else
+					mCollapsed = value;
 			}
 		}
 		[Category("Appearance"),

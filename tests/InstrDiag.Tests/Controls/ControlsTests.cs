@@ -123,6 +123,22 @@ namespace InstrDiag.Tests.Controls
         }
 
         [Fact]
+        public void ExplorerBar_CollapsesAndExpandsAsRequestedAfterLoad()
+        {
+            var bar = new ExplorerBar();
+            using (Host(bar))
+            {
+                bar.ExpBar_Collapsed = true;
+                Assert.True(bar.ExpBar_Collapsed);
+                Assert.Equal(bar.ExpBar_HeadHeight, bar.Height);
+
+                bar.ExpBar_Collapsed = false;
+                Assert.False(bar.ExpBar_Collapsed);
+                Assert.Equal(bar.ExpBar_ExpandedHeight, bar.Height);
+            }
+        }
+
+        [Fact]
         public void TreeGridView_ShowsTheRowsOfExpandedNodesOnly()
         {
             var grid = new TreeGridView { Dock = DockStyle.Fill };
