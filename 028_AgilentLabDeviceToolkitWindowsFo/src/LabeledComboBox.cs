@@ -33,10 +33,22 @@ namespace Agilent.LabDeviceToolkit.Windows.Forms
             CalculateWidthAndHeight();
         }
 
+        private bool _inLabelResize;
+
         void _label_Resize(object sender, EventArgs e)
         {
-            RearrangeControls();
-            CalculateWidthAndHeight();
+            if (_inLabelResize)
+                return;
+            _inLabelResize = true;
+            try
+            {
+                RearrangeControls();
+                CalculateWidthAndHeight();
+            }
+            finally
+            {
+                _inLabelResize = false;
+            }
         }
 
         public void RearrangeControls()
