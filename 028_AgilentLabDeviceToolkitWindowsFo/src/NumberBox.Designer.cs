@@ -10,6 +10,10 @@ namespace Agilent.LabDeviceToolkit.Windows.Forms
             {
                 components.Dispose();
             }
+            if (disposing && (_toolTip != null))
+            {
+                _toolTip.Dispose();
+            }
             base.Dispose(disposing);
         }
 

@@ -50,11 +50,14 @@ namespace Agilent.LabDeviceToolkit.Windows.Forms
             // Starts as a text box. The replacement list decides later whether a combo box is
             // needed.
             CreateInputControl(typeof(NumericTextBox));
+            _inputControl.TextChanged -= new EventHandler(_inputControl_TextChanged);
             _inputControl.TextChanged += new EventHandler(_inputControl_TextChanged);
+            _inputControl.KeyUp -= new KeyEventHandler(_inputControl_KeyUp);
             _inputControl.KeyUp += new KeyEventHandler(_inputControl_KeyUp);
             this.BackColorChanged +=new EventHandler(NumberBox_BackColorChanged);
             // Adding the first replacement swaps in a NumericComboBox, and removing the last swaps
             // back. CreateInputControl moves this subscription to each new control's list.
+            TextOrNumberReplacements.ContentChanged -= new EventHandler(TextOrNumberReplacements_ContentChanged);
             TextOrNumberReplacements.ContentChanged += new EventHandler(TextOrNumberReplacements_ContentChanged);
 
             _readOnlyColor = System.Drawing.Color.FromKnownColor(System.Drawing.KnownColor.Control);
@@ -662,8 +665,9 @@ namespace Agilent.LabDeviceToolkit.Windows.Forms
         /// </summary>
         private void CreateInputControl(Type type)
         {
-            if (_inputControl == null || _inputControl.GetType() != type)
+            if (_inputControl == null || _inputControl.GetType() != (type == typeof(NumericComboBox) ? typeof(NumericComboBox) : typeof(NumericTextBox)))
             {
+                bool readOnly = this.ReadOnly;
                 if (type == typeof(NumericComboBox))
                 {
                     NumericComboBox inputCtrl = new NumericComboBox();
@@ -699,9 +703,12 @@ namespace Agilent.LabDeviceToolkit.Windows.Forms
                         inputCtrl.DropDown += new EventHandler(_inputControl_DropDown);
                     }
 
-                    // _validColor restarts from the new control's default valid colour.
-                    _validColor = inputCtrl.ValidColor;
+                    // _validColor starts from the first control's default valid colour only.
+                    if (_inputControl == null)
+                        _validColor = inputCtrl.ValidColor;
                     this.Controls.Remove(_inputControl);
+                    if (_inputControl != null)
+                        _inputControl.Dispose();
                     _inputControl = inputCtrl;
                     this.Controls.Add(_inputControl);
                     _inputControl.Dock = DockStyle.Fill;
@@ -739,8 +746,11 @@ namespace Agilent.LabDeviceToolkit.Windows.Forms
                         inputCtrl.ValidateOnTextChange = (_inputControl as NumericComboBox).ValidateOnTextChange;
                     }
 
-                    _validColor = inputCtrl.ValidColor;
+                    if (_inputControl == null)
+                        _validColor = inputCtrl.ValidColor;
                     this.Controls.Remove(_inputControl);
+                    if (_inputControl != null)
+                        _inputControl.Dispose();
                     _inputControl = inputCtrl;
                     this.Controls.Add(_inputControl);
                     _inputControl.Dock = DockStyle.Fill;
@@ -752,6 +762,9 @@ namespace Agilent.LabDeviceToolkit.Windows.Forms
                     // Attached after the swap so it follows the new text box's list.
                     TextOrNumberReplacements.ContentChanged += new EventHandler(TextOrNumberReplacements_ContentChanged);
                 }
+                // Only a read-only state needs carrying over; an editable control keeps its colours.
+                if (readOnly)
+                    this.ReadOnly = readOnly;
             }
         }
 

@@ -123,6 +123,19 @@ namespace InstrDiag.Tests.Controls
         }
 
         [Fact]
+        public void NumberBox_RaisesTextChangedOnceForEachEdit()
+        {
+            var numberBox = new NumberBox();
+            using (Host(numberBox))
+            {
+                int raised = 0;
+                numberBox.TextChanged += (s, e) => raised++;
+                numberBox.Text = "3";
+                Assert.Equal(1, raised);
+            }
+        }
+
+        [Fact]
         public void ExplorerBar_CollapsesAndExpandsAsRequestedAfterLoad()
         {
             var bar = new ExplorerBar();
