@@ -79,7 +79,7 @@ namespace Agilent.LabDeviceToolkit.Windows.Forms
             _isValid = true;
             _allowEmptyText = true;
             _validateOnTextChange = true;
-            _errorProvider = new ErrorProvider();
+            _errorProvider = new ErrorProvider(components);
             _errorIconPosition = ErrorIconPositionEnum.OutsideRight;
 
             this.TextChanged += new System.EventHandler(NumberRangeTextBox_TextChanged);
@@ -585,9 +585,9 @@ namespace Agilent.LabDeviceToolkit.Windows.Forms
                         throw new RangeException(String.Format(Strings.RangeExceptionInvalidNumbersInRange, from, to));
                     ranges.Add(new Range(from, to));
                     // Each range expands to every value it covers, e.g. "3-9" adds seven values.
-                    for (int value = from; value <= to; value++)
+                    for (long value = from; value <= to; value++)
                     {
-                        values.Add(value);
+                        values.Add((int)value);
                     }
                 }
                 else
