@@ -381,9 +381,9 @@ namespace Agilent.LabDeviceToolkit.Windows.Forms
 
                     ranges.Add(new Range(minimum, maximum));
                     // Every number of the range is listed, so "0-100000" adds 100001 entries.
-                    for (int j = minimum; j <= maximum; j++)
+                    for (long j = minimum; j <= maximum; j++)
                     {
-                        values.Add(j);
+                        values.Add((int)j);
                     }
                 }
                 else
@@ -426,6 +426,10 @@ namespace Agilent.LabDeviceToolkit.Windows.Forms
             if (disposing && (components != null))
             {
                 components.Dispose();
+            }
+            if (disposing && (_errorProvider != null))
+            {
+                _errorProvider.Dispose();
             }
             base.Dispose(disposing);
         }
