@@ -87,7 +87,7 @@ namespace Agilent.LabDeviceToolkit.Windows.Forms
                 // Forward rotation gives a positive delta and raises the number. One notch with 3
                 // lines gives 120 * 3 / 120 = 3. Text that does not parse as a double is left
                 // unchanged.
-                if (0 < e.Delta * SystemInformation.MouseWheelScrollLines / 120)
+                if (0 < e.Delta * SystemInformation.MouseWheelScrollLines / 120.0)
                 {
                     if (double.TryParse(this.Text, out inc))
                     {
@@ -449,7 +449,7 @@ namespace Agilent.LabDeviceToolkit.Windows.Forms
             }
             set
             {
-                if (!mNumericValue.Equals(Double.NaN))
+                if (!Double.IsNaN(value))
                 {
                     mNumericValue.Text = value.ToString(mNumericValue.Culture);
                 }
@@ -546,6 +546,10 @@ namespace Agilent.LabDeviceToolkit.Windows.Forms
 
         protected override void Dispose(bool disposing)
         {
+            if (disposing && mErrProv != null)
+            {
+                mErrProv.Dispose();
+            }
             DisposeEventHandler();
             if (disposing && (components != null))
             {
