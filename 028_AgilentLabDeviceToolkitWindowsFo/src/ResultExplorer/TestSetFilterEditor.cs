@@ -180,6 +180,7 @@ namespace Agilent.LabDeviceToolkit.Windows.Forms.ResultExplorer
             }
             else
             {
+                this.dtPickerTestStarted.MaxDate = this.dtPickerTestStopped.MaxDate;
                 #region set start (without time)
                 // Positive means MinDate is later than start. Start is clamped into the picker's
                 // current range, because setting Value outside MinDate..MaxDate throws.
