@@ -103,6 +103,7 @@ namespace Agilent.LabDeviceToolkit.Windows.Forms
             {
                 g.FillRectangle(brush, x, y, width, height);
             }
+            brush.Dispose();
 
         }
     }
