@@ -103,7 +103,9 @@ namespace Agilent.LabDeviceToolkit.Windows.Forms
                 }
             }
 
-            return msgBox.ShowDialog();
+            DialogResult result = msgBox.ShowDialog();
+            msgBox.Dispose();
+            return result;
         }
 
         /// <summary>
