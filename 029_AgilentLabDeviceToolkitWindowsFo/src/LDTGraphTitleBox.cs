@@ -15,6 +15,7 @@ namespace Agilent.LabDeviceToolkit.Windows.Forms
         private Label mLabel;
         private Color mCaptionBackColor = SystemColors.ActiveCaption;
         private Color mCaptionForeColor = SystemColors.ActiveCaptionText;
+        private Control mParentControl;
 
         #endregion
 
@@ -53,9 +54,14 @@ namespace Agilent.LabDeviceToolkit.Windows.Forms
 
         private void LDTGraphTitleBox_ParentChanged(object sender, EventArgs e)
         {
+            if (mParentControl != null)
+            {
+                mParentControl.ControlAdded -= new ControlEventHandler(Parent_ControlAdded);
+            }
+            mParentControl = this.Parent;
             if (this.Parent != null)
             {
-                // A handler is added on every reparent and is never removed from the old parent.
+                // The handler is moved from the old parent to the new one on every reparent.
                 this.Parent.ControlAdded += new ControlEventHandler(Parent_ControlAdded);
                 // Sending to back makes this box dock first, so it stays topmost among Top-docked
                 // siblings.
