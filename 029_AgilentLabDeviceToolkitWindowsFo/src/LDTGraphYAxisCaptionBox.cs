@@ -13,6 +13,7 @@ namespace Agilent.LabDeviceToolkit.Windows.Forms
         #region Private Variables
 
         private Label mLabel;
+        private Control mParent;
 
         #endregion
 
@@ -49,6 +50,11 @@ namespace Agilent.LabDeviceToolkit.Windows.Forms
 
         void LDTGraphYAxisCaptionBox_ParentChanged(object sender, EventArgs e)
         {
+            if (this.mParent != null)
+            {
+                this.mParent.ControlAdded -= new ControlEventHandler(Parent_ControlAdded);
+            }
+            this.mParent = this.Parent;
             if (this.Parent != null)
             {
                 this.Parent.ControlAdded += new ControlEventHandler(Parent_ControlAdded);
