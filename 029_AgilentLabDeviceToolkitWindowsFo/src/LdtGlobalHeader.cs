@@ -32,11 +32,11 @@ namespace Agilent.LabDeviceToolkit.Windows.Forms
 
     public LdtGlobalHeader()
     {
+      _headerEnabled = true;
       ApplyVisualStyle(LdtClassicVisualStyleFactory.Create());
       DoubleBuffered = true;
       _tintEndColor = Color.Transparent;
       _tintBeginColor = Color.Transparent;
-      _headerEnabled = true;
     }
 
     public bool TintEnabled
@@ -336,9 +336,9 @@ namespace Agilent.LabDeviceToolkit.Windows.Forms
     {
       if (e.StyleComponent is HeaderStyle && e.PropertyNames.Contains("Height"))
       {
-        // Only the header height is applied here, not the transition height the other size
-        // calculations add.
-        Height = _visualStyle.Header.Height;
+        // Same size calculation as the other setters: header height plus transition height.
+        Height = (_headerEnabled ? _visualStyle.Header.Height : 0) +
+                 (TransitionEnabled ? GetTransitionStyle().Height : 0);
       }
 
       Visible = _visualStyle.Header.Visible;
