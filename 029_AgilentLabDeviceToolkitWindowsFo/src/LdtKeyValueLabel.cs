@@ -147,8 +147,8 @@ namespace Agilent.LabDeviceToolkit.Windows.Forms
                 // An unchanged value skips the repaint.
                 if (_fontScaleFactor == value) { return; }
 
-                // The check applies to the current factor, not the incoming value.
-                if (_fontScaleFactor <= 0.0f) { throw new ArgumentOutOfRangeException("value"); }
+                // The check applies to the incoming value.
+                if (value <= 0.0f) { throw new ArgumentOutOfRangeException("value"); }
 
                 _fontScaleFactor = value;
                 Invalidate();
@@ -335,6 +335,7 @@ namespace Agilent.LabDeviceToolkit.Windows.Forms
         /// <param name="e">A PaintEventArgs that contains the event data.</param>
         protected override void OnPaint(PaintEventArgs e)
         {
+            base.OnPaint(e);
             // Calculate destination rectangles
             Rectangle keyRectangle = new Rectangle(Padding.Left, Padding.Top, _keyWidth, Height - Padding.Top - Padding.Bottom);
             // The value column takes the width left after the key column, the spacer and the right
@@ -359,18 +360,26 @@ namespace Agilent.LabDeviceToolkit.Windows.Forms
             Rectangle valueDestRectangle = Rectangle.Intersect(valueRectangle, e.ClipRectangle);
 
             // Draw
-            if (!IsRectangleEmpty(keyDestRectangle))
+            if (_keyVisible && !IsRectangleEmpty(keyDestRectangle))
             {
                 // The full rectangle is passed rather than the clipped one, so alignment does not
                 // shift during partial repaints. The font is rebuilt on each paint with its size
                 // times the scale factor.
-                _textRenderer.Render(keyRectangle, _keyText, new Font(_keyFont.FontFamily, _keyFont.Size * _fontScaleFactor, _keyFont.Style), _keyForeColor, _keyTextAlignment, e.Graphics);
+                Font keyBaseFont = _keyFont ?? SystemFonts.DefaultFont;
+                using (Font keyFont = new Font(keyBaseFont.FontFamily, keyBaseFont.Size * _fontScaleFactor, keyBaseFont.Style))
+                {
+                    _textRenderer.Render(keyRectangle, _keyText, keyFont, _keyForeColor, _keyTextAlignment, e.Graphics);
+                }
             }
 
             if (!IsRectangleEmpty(valueDestRectangle))
             {
                 // For example, a 10 point font with factor 1.2 is drawn at 12 points.
-                _textRenderer.Render(valueRectangle, _valueText, new Font(_valueFont.FontFamily, _valueFont.Size * _fontScaleFactor, _valueFont.Style), _valueForeColor, _valueTextAlignment, e.Graphics);
+                Font valueBaseFont = _valueFont ?? SystemFonts.DefaultFont;
+                using (Font valueFont = new Font(valueBaseFont.FontFamily, valueBaseFont.Size * _fontScaleFactor, valueBaseFont.Style))
+                {
+                    _textRenderer.Render(valueRectangle, _valueText, valueFont, _valueForeColor, _valueTextAlignment, e.Graphics);
+                }
             }
         }
 
