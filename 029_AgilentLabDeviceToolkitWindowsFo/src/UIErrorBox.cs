@@ -114,6 +114,10 @@ namespace Agilent.LabDeviceToolkit.Windows.Forms
         Controls.Remove(mExcepPanel);
         // Clearing removes the grid so the next expansion adds one fresh grid instead of stacking
         // them.
+        while (mExcepPanel.Controls.Count > 0)
+        {
+          mExcepPanel.Controls[0].Dispose();
+        }
         mExcepPanel.Controls.Clear();
 				panelMessage.Dock = DockStyle.Fill;
 				this.Height = 197;
