@@ -96,6 +96,9 @@ namespace Agilent.LabDeviceToolkit.Windows.Forms
    RectangleF relativePosition = new RectangleF(0, Convert.ToSingle(this.Height/2-this.Font.Height/2), this.Width, this.Height);
    // Text is always left-aligned and ignores TextAlign.
    e.Graphics.DrawString(this.Text, this.Font, sb, relativePosition, format);
+   brush.Dispose();
+   sb.Dispose();
+   format.Dispose();
   }
 
   /// <summary>
