@@ -130,12 +130,14 @@ namespace Agilent.LabDeviceToolkit.Windows.Forms.VisualStyles {
             // The text is centred vertically and then raised 2 pixels, matching the 2 pixels left
             // free below the bottom band.
             float y = e.Bounds.Location.Y + (e.Bounds.Height / 2) - (textSize.Height / 2) - 2;
-            if (e.Header.TextAlign == HorizontalAlignment.Center)
-                e.Graphics.DrawString(e.Header.Text, _headerFont, new SolidBrush(_headerForeColor), e.Bounds.Location.X + e.Bounds.Width / 2 - textSize.Width / 2, y);
-            else if (e.Header.TextAlign == HorizontalAlignment.Left)
-                e.Graphics.DrawString(e.Header.Text, _headerFont, new SolidBrush(_headerForeColor), e.Bounds.Location.X, y);
-            else if (e.Header.TextAlign == HorizontalAlignment.Right)
-                e.Graphics.DrawString(e.Header.Text, _headerFont, new SolidBrush(_headerForeColor), e.Bounds.Location.X + e.Bounds.Width - textSize.Width, y);
+            using (Brush textBrush = new SolidBrush(_headerForeColor)) {
+                if (e.Header.TextAlign == HorizontalAlignment.Center)
+                    e.Graphics.DrawString(e.Header.Text, _headerFont, textBrush, e.Bounds.Location.X + e.Bounds.Width / 2 - textSize.Width / 2, y);
+                else if (e.Header.TextAlign == HorizontalAlignment.Left)
+                    e.Graphics.DrawString(e.Header.Text, _headerFont, textBrush, e.Bounds.Location.X, y);
+                else if (e.Header.TextAlign == HorizontalAlignment.Right)
+                    e.Graphics.DrawString(e.Header.Text, _headerFont, textBrush, e.Bounds.Location.X + e.Bounds.Width - textSize.Width, y);
+            }
         }
 
         /// <summary>
