@@ -69,8 +69,8 @@ namespace Agilent.LabDeviceToolkit.Windows.Forms.VisualStyles
         {
             _updateEventEnabled = true;
 
-            // The collected names are cleared only when the event is raised. After Resume(true),
-            // or with no subscribers, they stay and are prepended to the next report.
+            // The collected names are cleared in every case, so none carry over into the
+            // next report.
             if (_updateMade && !ignorePendingChanges && this.StyleChanged != null)
             {
                 lock (_updateMadeList)
@@ -78,6 +78,11 @@ namespace Agilent.LabDeviceToolkit.Windows.Forms.VisualStyles
                     this.StyleChanged(this, new StyleChangedEventArgs(_updateMadeList.ToString()));
                     _updateMadeList.Remove(0, _updateMadeList.Length);
                 }
+            }
+
+            lock (_updateMadeList)
+            {
+                _updateMadeList.Remove(0, _updateMadeList.Length);
             }
 
             // Cleared in every case, so a later Resume with nothing changed raises no event.
