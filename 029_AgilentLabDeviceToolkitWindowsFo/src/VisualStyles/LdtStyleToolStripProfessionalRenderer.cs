@@ -51,7 +51,7 @@ namespace Agilent.LabDeviceToolkit.Windows.Forms.VisualStyles {
         protected override void OnRenderToolStripBackground(ToolStripRenderEventArgs e) {
             // The orange and yellow colours are placeholders. InterpolationColors below replaces
             // them.
-            LinearGradientBrush gb = new LinearGradientBrush(e.Graphics.ClipBounds, Color.Orange, Color.Yellow, LinearGradientMode.Vertical);
+            LinearGradientBrush gb = new LinearGradientBrush(e.AffectedBounds, Color.Orange, Color.Yellow, LinearGradientMode.Vertical);
             var colors = new Color[] {
                                 _toolStripStyle.ToolStripGradientBegin,
                                 _toolStripStyle.ToolStripGradientMiddle,
@@ -68,9 +68,10 @@ namespace Agilent.LabDeviceToolkit.Windows.Forms.VisualStyles {
 
             gb.InterpolationColors = cb;
 
-            // Fills the whole clip area, so the gradient spans the region being repainted rather
-            // than the strip bounds.
+            // Fills the whole clip area, while the gradient spans the strip bounds rather than
+            // the region being repainted.
             e.Graphics.FillRectangle(gb, e.Graphics.ClipBounds);
+            gb.Dispose();
         }
 
         public void Dispose() {
