@@ -27,8 +27,9 @@ namespace Agilent.LabDeviceToolkit.Windows.Forms.VisualStyles
             // creation.
             if (groupBox.IsHandleCreated)
             {
-                Graphics g = Graphics.FromHwnd(groupBox.Handle);
-                g.FillRectangle(new SolidBrush(fillColor), GetFillRectangle(groupBox));
+                using (Graphics g = Graphics.FromHwnd(groupBox.Handle))
+                using (SolidBrush brush = new SolidBrush(fillColor))
+                    g.FillRectangle(brush, GetFillRectangle(groupBox));
             }
         }
     }
