@@ -495,17 +495,25 @@ namespace Agilent.LabDeviceToolkit.Windows.Forms.VisualStyles
         /// <param name="parentControl">The parent control.</param>
         public void ApplyVisualStyle(Control parentControl)
         {
+            ApplyVisualStyle(parentControl, null);
+        }
+
+        /// <summary>
+        /// As above, but when addedControl is given only that child of parentControl is styled.
+        /// </summary>
+        private void ApplyVisualStyle(Control parentControl, Control addedControl)
+        {
             if (parentControl != null)
             {
                 // Marshals to the control's UI thread and restarts there, because the property
                 // writes below must run on that thread.
                 if (parentControl.InvokeRequired)
                 {
-                    parentControl.Invoke(new ApplyVisualStyleDelegate(this.ApplyVisualStyle), parentControl);
+                    parentControl.Invoke(new Action<Control, Control>(this.ApplyVisualStyle), parentControl, addedControl);
                     return;
                 }
 
-                foreach (Control child in parentControl.Controls)
+                foreach (Control child in addedControl != null ? new Control[] { addedControl } : (System.Collections.IEnumerable)parentControl.Controls)
                 {
                     ILdtVisualStyleSupport styleControl = child as ILdtVisualStyleSupport;
                     if (styleControl == null)
@@ -527,8 +535,8 @@ namespace Agilent.LabDeviceToolkit.Windows.Forms.VisualStyles
                             {
                                 ApplyVisualStyle(dataGridView);
                                 // Each continue skips the recursive call at the end, so children
-                                // of these controls get no styling here. For example, controls
-                                // inside a GroupBox get no styling and no ControlAdded hook.
+                                // of these controls get no styling here. A GroupBox recurses into
+                                // its children itself before its continue.
                                 continue;
                             }
 
@@ -550,6 +558,7 @@ namespace Agilent.LabDeviceToolkit.Windows.Forms.VisualStyles
                             if (groupBox != null)
                             {
                                 ApplyVisualStyle(groupBox);
+                                this.ApplyVisualStyle(child);
                                 continue;
                             }
 
@@ -628,9 +637,11 @@ namespace Agilent.LabDeviceToolkit.Windows.Forms.VisualStyles
                 }
 
                 // Register for dispose of control or parent control to prevent event handling memory leaks
+                parentControl.Disposed -= new EventHandler(control_Disposed);
                 parentControl.Disposed += new EventHandler(control_Disposed);
 
                 // Register child control added to control to style the child control dynamically
+                parentControl.ControlAdded -= new ControlEventHandler(control_ControlAdded);
                 parentControl.ControlAdded += new ControlEventHandler(control_ControlAdded);
             }
         }
@@ -720,9 +731,9 @@ namespace Agilent.LabDeviceToolkit.Windows.Forms.VisualStyles
                     {
                         e.Control.BeginInvoke((MethodInvoker)delegate()
                         {
-                            // This is the descending overload, so the new control's own children
-                            // and later additions are covered too.
-                            ApplyVisualStyle(e.Control);
+                            // Styled as a child of its parent, so the new control itself, its own
+                            // children and later additions are covered, and its siblings are left.
+                            ApplyVisualStyle(sender as Control, e.Control);
                         });
                     }
                 }
