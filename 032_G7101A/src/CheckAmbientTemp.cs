@@ -147,47 +147,66 @@ namespace G7101A
                 return -1.0;
             }
 
-            NetworkStream networkStream = client.GetStream();
-            StreamReader r = new StreamReader(networkStream);
-            StreamWriter w = new StreamWriter(networkStream);
-            w.AutoFlush = true;
-            char[] response = new char[100];
-
-            // "c" is sent first and its two-character reply is read and discarded before the data
-            // request.
-            w.Write("c");
-            r.Read(response, 0, 2);
-
-            w.WriteLine("getData -s=1");
-            r.Read(response, 0, 1); //Skip LF
-            // Only the first 35 characters of the reply are read into the 100-char buffer; the
-            // rest of the buffer stays '\0'.
-            r.Read(response, 0, 35); //Read response
-
-            // The date and time are cut from fixed positions 0-9 and 11-15.
-            string dateStr = new string(response).Substring(0, 10);
-            string timeStr = new string(response).Substring(11, 5);
-
-            //Remove special chars
-            for (int i = 0; i < response.Length; i++)
+            try
             {
-                // Characters above 255 become spaces so they cannot end up in the text that is
-                // split and parsed.
-                if (response[i] > 255)
-                    response[i] = ' ';
+                NetworkStream networkStream = client.GetStream();
+                StreamReader r = new StreamReader(networkStream);
+                StreamWriter w = new StreamWriter(networkStream);
+                w.AutoFlush = true;
+                char[] response = new char[100];
+
+                // "c" is sent first and its two-character reply is read and discarded before the data
+                // request.
+                w.Write("c");
+                ReadFully(r, response, 2);
+
+                w.WriteLine("getData -s=1");
+                ReadFully(r, response, 1); //Skip LF
+                // Only the first 35 characters of the reply are read into the 100-char buffer; the
+                // rest of the buffer stays '\0'.
+                ReadFully(r, response, 35); //Read response
+
+                // The date and time are cut from fixed positions 0-9 and 11-15.
+                string dateStr = new string(response).Substring(0, 10);
+                string timeStr = new string(response).Substring(11, 5);
+
+                //Remove special chars
+                for (int i = 0; i < response.Length; i++)
+                {
+                    // Characters above 255 become spaces so they cannot end up in the text that is
+                    // split and parsed.
+                    if (response[i] > 255)
+                        response[i] = ' ';
+                }
+
+                // The text is split on "\tS1:" and "C"; element 1 is taken as the sensor 1 reading.
+                string tempAmbientStr = new string(response).Split(new string[] { "\tS1:", "C" }, StringSplitOptions.RemoveEmptyEntries)[1];
+
+                double tempAmbient = ConvertStringToDouble(tempAmbientStr);
+
+                r.Close();
+                w.Close();
+                networkStream.Close();
+                client.Close();
+
+                return tempAmbient;
             }
+            finally
+            {
+                client.Close();
+            }
+        }
 
-            // The text is split on "\tS1:" and "C"; element 1 is taken as the sensor 1 reading.
-            string tempAmbientStr = new string(response).Split(new string[] { "\tS1:", "C" }, StringSplitOptions.RemoveEmptyEntries)[1];
-
-            double tempAmbient = ConvertStringToDouble(tempAmbientStr);
-
-            r.Close();
-            w.Close();
-            networkStream.Close();
-            client.Close();
-
-            return tempAmbient;
+        private static void ReadFully(StreamReader reader, char[] buffer, int count)
+        {
+            int total = 0;
+            while (total < count)
+            {
+                int n = reader.Read(buffer, total, count - total);
+                if (n == 0)
+                    throw new IOException("Connection closed before the reply was complete.");
+                total += n;
+            }
         }
     }
 }
