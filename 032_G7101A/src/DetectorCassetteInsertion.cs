@@ -331,10 +331,15 @@ namespace G7101A
                         }
 
                         //evaluate baseline deflection
-                        double max = System.Math.Abs(Agilent.LabDeviceToolkit.Analysis.Math.MaxArray(_SigColDetectorSigCasIns.SIGNALS[0].GetSignalDataY()));
-                        // The larger of |max| and |min| is kept, so a dip of -0.3 and a peak of
-                        // 0.2 give a deflection of 0.3.
-                        double min = System.Math.Abs(Agilent.LabDeviceToolkit.Analysis.Math.MinArray(_SigColDetectorSigCasIns.SIGNALS[0].GetSignalDataY()));
+                        double max;
+                        double min;
+                        lock (_LockFinishTest)
+                        {
+                            max = System.Math.Abs(Agilent.LabDeviceToolkit.Analysis.Math.MaxArray(_SigColDetectorSigCasIns.SIGNALS[0].GetSignalDataY()));
+                            // The larger of |max| and |min| is kept, so a dip of -0.3 and a peak of
+                            // 0.2 give a deflection of 0.3.
+                            min = System.Math.Abs(Agilent.LabDeviceToolkit.Analysis.Math.MinArray(_SigColDetectorSigCasIns.SIGNALS[0].GetSignalDataY()));
+                        }
 
                         double maxdev = Agilent.LabDeviceToolkit.Analysis.Math.MaxArray(new double[] { max, min });
 
