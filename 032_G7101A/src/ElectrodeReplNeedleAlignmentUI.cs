@@ -180,7 +180,7 @@ namespace G7101A
                         _currentDoorState = (TrayDoorState)doorState;
                         lblFrontCover.Visible = false;
                         btnAlignPos.Enabled = true;
-                        btnCheck.Enabled = true;
+                        btnCheck.Enabled = !alignmentChecker.IsBusy;
                         break;
                 }
             }
@@ -213,12 +213,16 @@ namespace G7101A
         private void btnCheck_Click(object sender, EventArgs e)
         {
             // Check if the door is open, open it in override mode, so the vial handler can check or go to the alignment position
-            if (CheckIfToOverrideDoor())
+            if (!alignmentChecker.IsBusy && CheckIfToOverrideDoor())
+            {
+                rdbLifterInlet.Enabled = rdbLifterOutlet.Enabled = rdbLifterReplenish.Enabled = false;
                 alignmentChecker.RunWorkerAsync();
+            }
         }
 
         private void _alignmentChecker_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
+            rdbLifterInlet.Enabled = rdbLifterOutlet.Enabled = rdbLifterReplenish.Enabled = true;
             btnCheck.Enabled = true;
         }
 
