@@ -932,11 +932,11 @@ namespace G7101A
 
                 // The first token after the marker is parsed as the encoder position, the second
                 // as the flag. A token that is not an integer aborts the test and throws.
-                string[] subVal = trace.Split(new string[]{ "EndOfMove Enc:", ", Flags: ", "\n"},
+                string[] subVal = trace.Split(new string[]{ "EndOfMove Enc:", ", Flags: ", " Flags:", "\n"},
                     StringSplitOptions.RemoveEmptyEntries);
 
-                traceReply.EndOfMoveEncoderPosition = ConvertStringToInteger(subVal[0]);
-                traceReply.EndOfMoveFlag = ConvertStringToInteger(subVal[1]);
+                traceReply.EndOfMoveEncoderPosition = ConvertStringToInteger(subVal[0].Trim().Split(' ')[0]);
+                traceReply.EndOfMoveFlag = ConvertStringToInteger(subVal[1].Trim().Split(' ')[0]);
                 traceReply.IsEndOfMoveReply = true;
                 #endregion
             }
