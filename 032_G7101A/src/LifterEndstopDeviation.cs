@@ -329,6 +329,7 @@ namespace G7101A
 					_SigColOutletLifterEncoderPos = null;
 					_SigColReplenishLifterEncoderPos = null;
 					_SigColCurrentStep = null;
+					_EndStopEncoderPos.Clear();
 					// Evaluation stays off until the monitor and trace stream are configured, so
 					// early data is ignored.
 					_LifterMoveFinished = false;
