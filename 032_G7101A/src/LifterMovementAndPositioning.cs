@@ -552,21 +552,21 @@ namespace G7101A
 
                     // Evaluate current maximum deviation from mean value               
                     double maxDevFromMeanUpMove, maxDevFromMeanDownMove;
-                    // Picks the deviation with the larger signed value. Example: mean 0.50, min
-                    // 0.42, max 0.55 gives -0.08 versus 0.05, so 0.05 is kept. The limit is
-                    // checked against this signed number, not its magnitude.
-                    if (Agilent.LabDeviceToolkit.Analysis.Math.MinArray(lifterCurrentUpList.ToArray()) - lifterCurrentMeanUpMove > Agilent.LabDeviceToolkit.Analysis.Math.MaxArray(lifterCurrentUpList.ToArray()) - lifterCurrentMeanUpMove)
+                    // Picks the deviation with the larger magnitude. Example: mean 0.50, min
+                    // 0.42, max 0.55 gives 0.08 versus 0.05, so 0.08 is kept. The limit is
+                    // checked against this magnitude.
+                    if (lifterCurrentMeanUpMove - Agilent.LabDeviceToolkit.Analysis.Math.MinArray(lifterCurrentUpList.ToArray()) > Agilent.LabDeviceToolkit.Analysis.Math.MaxArray(lifterCurrentUpList.ToArray()) - lifterCurrentMeanUpMove)
                     {
-                        maxDevFromMeanUpMove = Agilent.LabDeviceToolkit.Analysis.Math.MinArray(lifterCurrentUpList.ToArray()) - lifterCurrentMeanUpMove;
+                        maxDevFromMeanUpMove = lifterCurrentMeanUpMove - Agilent.LabDeviceToolkit.Analysis.Math.MinArray(lifterCurrentUpList.ToArray());
                     }
                     else
                     {
                         maxDevFromMeanUpMove = Agilent.LabDeviceToolkit.Analysis.Math.MaxArray(lifterCurrentUpList.ToArray()) - lifterCurrentMeanUpMove;
                     }
 
-                    if (Agilent.LabDeviceToolkit.Analysis.Math.MinArray(lifterCurrentDownList.ToArray()) - lifterCurrentMeanDownMove > Agilent.LabDeviceToolkit.Analysis.Math.MaxArray(lifterCurrentDownList.ToArray()) - lifterCurrentMeanDownMove)
+                    if (lifterCurrentMeanDownMove - Agilent.LabDeviceToolkit.Analysis.Math.MinArray(lifterCurrentDownList.ToArray()) > Agilent.LabDeviceToolkit.Analysis.Math.MaxArray(lifterCurrentDownList.ToArray()) - lifterCurrentMeanDownMove)
                     {
-                        maxDevFromMeanDownMove = Agilent.LabDeviceToolkit.Analysis.Math.MinArray(lifterCurrentDownList.ToArray()) - lifterCurrentMeanDownMove;
+                        maxDevFromMeanDownMove = lifterCurrentMeanDownMove - Agilent.LabDeviceToolkit.Analysis.Math.MinArray(lifterCurrentDownList.ToArray());
                     }
                     else
                     {
