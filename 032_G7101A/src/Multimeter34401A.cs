@@ -21,19 +21,23 @@ namespace G7101A
 
 		protected override void _RaiseEventTimer_Elapsed(object sender, System.Timers.ElapsedEventArgs e)
 		{
-			Double[] DataPointRange = _DataPoints.ToArray();
+			Double[] DataPointRange;
+			lock (this)
+			{
+				DataPointRange = _DataPoints.ToArray();
+				_DataPoints.Clear();
+			}
 			// The interval is the average over the whole run: total elapsed timer time divided by
 			// the total sample count.
 			_NoOfValues = _NoOfValues + DataPointRange.GetLength(0);
 
 			_TimeCounter = _TimeCounter + _RaiseEventTimer.Interval;
-			lock (this)
+			// Nothing is delivered until a value has arrived, since the interval is undefined before then.
+			if (_NoOfValues > 0)
 			{
-				_DataPoints.Clear();
+				double Interval = _TimeCounter / _NoOfValues;
+				DataReceived(DataPointRange, Interval * _IntervalCorrectionFactor, _IDString);
 			}
-			// If no value has arrived yet, _NoOfValues is 0 and the interval is infinite or NaN.
-			double Interval = _TimeCounter / _NoOfValues;
-			DataReceived(DataPointRange, Interval * _IntervalCorrectionFactor, _IDString);
 
 			if (_MeasureInProgress == false)
 			{
@@ -61,6 +65,7 @@ namespace G7101A
 				catch (Exception ex)
 				{
 					this.LogError(ex.ToString());
+					InputString = "";
 				}
 
 				// Issues a new READ? when a reply completes, or after 10 empty polls as a retry.
@@ -84,7 +89,11 @@ namespace G7101A
 							WriteError = true;
 							WriteCntr++;
 							if (WriteCntr >= 5)
-								throw new Exception("Tried to send the 'READ?' command to the instrument 5 times without success", ex);
+							{
+								this.LogError(new Exception("Tried to send the 'READ?' command to the instrument 5 times without success", ex).ToString());
+								_MeasureInProgress = false;
+								break;
+							}
 						}
 					}
 					while (WriteError == true);
@@ -175,6 +184,7 @@ namespace G7101A
 				if (cntr > 3)
 				{
 					this.LogError("Failed to get Device ID or instrument has wrong ID");
+					_ComPort.Close();
 					return false;
 				}
 			}
@@ -260,6 +270,8 @@ namespace G7101A
 			_ComPort.DiscardInBuffer();
 
 			_DataPoints.Clear();
+			_TimeCounter = 0;
+			_NoOfValues = 0;
 			_MeasureInProgress = true;
 			_ComPort.WriteLine("READ?");
 
