@@ -26,7 +26,12 @@ namespace G7101A
 
         protected override void _RaiseEventTimer_Elapsed(object sender, System.Timers.ElapsedEventArgs e)
         {
-            double[] DataPoints = this._DataPoints.ToArray();
+            double[] DataPoints;
+            lock (this)
+            {
+                DataPoints = this._DataPoints.ToArray();
+                _DataPoints.Clear();
+            }
             // Counts and time accumulate over the whole measurement, so the interval is an
             // average. For example, 2000 ms over 40 values gives 50 ms.
             _NoOfValues += DataPoints.Length;
@@ -37,12 +42,7 @@ namespace G7101A
 
 
 
-            // Holds the same lock as the reader thread. Points added between ToArray and Clear are
-            // lost.
-            lock (this)
-            {
-                _DataPoints.Clear();
-            }
+            // The copy and the clear above hold the same lock as the reader thread.
 
 
             double interval = _TimeCounter / _NoOfValues;
@@ -97,9 +97,9 @@ namespace G7101A
                             failedCommandCount++;
                             if (failedCommandCount>=5)
                             {
-                                // After 5 failed writes the exception escapes the thread procedure
-                                // and ends the process.
-                                throw new Exception("Tried to send the 'READ?' command to the instrument 5 times without success",ex);
+                                // After 5 failed writes the error is logged and the reader thread ends.
+                                LogError("Tried to send the 'READ?' command to the instrument 5 times without success: " + ex.ToString());
+                                return;
                             }
                         }
                     }
@@ -157,7 +157,8 @@ namespace G7101A
                             failedReadCommandCount++;
                             if (failedReadCommandCount >= 5)
                             {
-                                throw new Exception("Tried to send the 'READ?' command to the instrument 5 times without success", ex);
+                                LogError("Tried to send the 'READ?' command to the instrument 5 times without success: " + ex.ToString());
+                                return;
                             }
                         }
                     }
@@ -227,6 +228,8 @@ namespace G7101A
                     if (errCounter > 3)
                     {
                         LogError("Failed to get Device ID or instrument has wrong ID");
+                        _MultiMeter.Dispose();
+                        _MultiMeter = null;
                         return false;
                     }
                 }
@@ -300,6 +303,8 @@ namespace G7101A
             System.Threading.Thread.Sleep(2000);
 
             _DataPoints.Clear();
+            _TimeCounter = 0;
+            _NoOfValues = 0;
             _MeasureInProgress = true;
 
             // The first query is sent here; GetData only sends a new one after a reply or after 10
