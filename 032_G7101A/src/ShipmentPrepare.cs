@@ -111,11 +111,13 @@ namespace G7101A
           _NoOfProgressEV = 0;
           _TestResultString = "";
 
-          // Placeholders are replaced in the stored list, so a second run finds none and the total
-          // becomes 0.
+          // Placeholders are replaced in the stored list for the download and put back afterwards,
+          // so every run finds them again.
           var noLines = Instrument.CosyLists[4201].Lines.GetLength(0);
+          var originalLines = new Dictionary<int, string>();
           for (int i = 0; i < noLines; i++)
           {
+            originalLines[i] = Instrument.CosyLists[4201].Lines[i];
             if (Instrument.CosyLists[4201].Lines[i].Contains("$ProgressEV"))
             {
               Instrument.CosyLists[4201].Lines[i] = Instrument.CosyLists[4201].Lines[i].Replace("$ProgressEV", _CMDFinishEV);
@@ -151,6 +153,10 @@ namespace G7101A
           TestResult.SET_PROGRESS(0, _NoOfProgressEV);
 
           Instrument.CosyLists[4201].Download(CEModule);
+          foreach (var originalLine in originalLines)
+          {
+            Instrument.CosyLists[4201].Lines[originalLine.Key] = originalLine.Value;
+          }
 
           // Initialize moves straight on to PrepareShipment without operator input.
           Procedure.PerformNextStep();
