@@ -80,7 +80,7 @@ namespace Agilent.InstrDiag.UIShared
       // okButton
       // 
       resources.ApplyResources(this.okButton, "okButton");
-      this.okButton.DialogResult = System.Windows.Forms.DialogResult.Cancel;
+      this.okButton.DialogResult = System.Windows.Forms.DialogResult.OK;
       this.okButton.Name = "okButton";
       this.okButton.UseVisualStyleBackColor = true;
       // 
