@@ -118,15 +118,14 @@ namespace Agilent.InstrDiag.UIShared
     {
       try
       {
-        // Blocks the UI thread until the started process exits. Process.Start can return null when
-        // no new process is started; -255 then marks that there is no exit code, as it does on
-        // failure.
+        // Does not wait for the started process to exit, so the UI stays responsive. Process.Start
+        // can return null when no new process is started; -255 then marks that no process was
+        // started, as it does on failure.
         using (var process = Process.Start(command, arguments))
         {
           if (process != null)
           {
-            process.WaitForExit();
-            return process.ExitCode;
+            return 0;
           }
 
           return -255;
@@ -171,10 +170,10 @@ namespace Agilent.InstrDiag.UIShared
       try
       {
         // An invalid pattern throws here and is reported in the message box below. Matching is
-        // unanchored, so "ab" also matches "cab", and the select-all and blanks entries are tested
-        // like any value.
+        // unanchored, so "ab" also matches "cab". The select-all entry at index 0 is skipped, and
+        // the blanks entry is tested like any value.
         var regex = new Regex(this.filterTextBox.Text);
-        for (var index = 0; index < this.filterListBox.Items.Count; index++)
+        for (var index = 1; index < this.filterListBox.Items.Count; index++)
         {
           if (regex.IsMatch(Convert.ToString(this.filterListBox.Items[index])))
           {
@@ -338,7 +337,7 @@ namespace Agilent.InstrDiag.UIShared
       }
 
       // Detached so setting select-all does not cascade to the other entries; the OK button state
-      // is not updated here.
+      // is updated after the loop.
       this.filterListBox.ItemCheck -= this.HandleItemCheckChanged;
 
       for (var index = 0; index < this.filterListBox.Items.Count; index++)
@@ -354,6 +353,7 @@ namespace Agilent.InstrDiag.UIShared
         }
       }
 
+      this.okButton.Enabled = this.filterListBox.CheckedItems.Count > 0;
       this.filterListBox.ItemCheck += this.HandleItemCheckChanged;
     }
 
@@ -543,9 +543,9 @@ namespace Agilent.InstrDiag.UIShared
 
       set
       {
-        // Width is kept; the client height is the list height plus the button panel, e.g. 200 + 30
-        // = 230.
-        this.ClientSize = new System.Drawing.Size(this.Width, value + this.panel1.Height);
+        // Width is kept; the client height is the list height plus the top and button panels, e.g.
+        // 200 + 30 + 30 = 260.
+        this.ClientSize = new System.Drawing.Size(this.ClientSize.Width, value + this.topPanel.Height + this.panel1.Height);
       }
     }
 
