@@ -249,9 +249,9 @@ namespace Agilent.InstrDiag.UIShared
       if (this.AutoGenerateColumns)
       {
         var dataView = bindingSource.List as DataView;
-        // A DataView is copied with ToTable only to read its columns; the grid still binds to the
-        // BindingSource through DataPropertyName.
-        var table = (dataView == null) ? bindingSource.List as DataTable : dataView.ToTable();
+        // A DataView's underlying table is read only for its columns and key; the grid still binds
+        // to the BindingSource through DataPropertyName.
+        var table = (dataView == null) ? bindingSource.List as DataTable : dataView.Table;
         if (table == null)
         {
           // A list that is neither a DataView nor a DataTable gets no columns, and base generation
