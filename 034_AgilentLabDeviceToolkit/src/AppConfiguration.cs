@@ -538,8 +538,8 @@ filename		Open the given file in the log viewer
 
             TESTSET testset = null;
 
-            // The extension is compared in lower case to pick the direction. Name.Replace is
-            // case-sensitive and replaces every occurrence of the extension text in the name.
+            // The extension is compared in lower case to pick the direction. Only the final
+            // extension of the name is replaced, whatever its case.
             string fileName = file.Name.ToLowerInvariant();
 
             // Plain XML is written out as .lrs. Both .lts and .lrs are written out as .xml in the
@@ -547,21 +547,21 @@ filename		Open the given file in the log viewer
             if (fileName.EndsWith(".xml")){
                 testset = TESTSET.DeSerializeTestsetXML(file.FullName);
                 if (testset != null){
-                    testset.SerializeToFile(file.DirectoryName, file.Name.Replace(".xml", ".lrs"));
+                    testset.SerializeToFile(file.DirectoryName, Path.ChangeExtension(file.Name, ".lrs"));
                     return true;
                 }
             }else{
                 if (fileName.EndsWith(".lts")){
                     testset = TESTSET.DeSerializeTestsetXML(file.FullName);
                     if (testset != null){
-                        testset.SerializeToXMLFile(file.DirectoryName, file.Name.Replace(".lts", ".xml"));
+                        testset.SerializeToXMLFile(file.DirectoryName, Path.ChangeExtension(file.Name, ".xml"));
                         return true;
                     }
                 }else{
                     if (fileName.EndsWith(".lrs")){
                         testset = TESTSET.DeSerializeTestsetXML(file.FullName);
                         if (testset != null){
-                            testset.SerializeToXMLFile(file.DirectoryName, file.Name.Replace(".lrs", ".xml"));
+                            testset.SerializeToXMLFile(file.DirectoryName, Path.ChangeExtension(file.Name, ".xml"));
                             return true;
                         }
                     }

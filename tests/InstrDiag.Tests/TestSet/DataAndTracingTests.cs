@@ -62,6 +62,20 @@ namespace InstrDiag.Tests.TestSet
             Assert.Null(Agilent.LabDeviceToolkit.Xml.TESTSET.DeSerializeTestsetXML(file));
         }
 
+        [Fact]
+        public void ConvertingAResultFileWithAnUpperCaseExtensionWritesItsXmlBesideItAndKeepsIt()
+        {
+            string folder = PlugInBuilder.NewFolder();
+            string file = Path.Combine(folder, "RUN.LRS");
+            new Agilent.LabDeviceToolkit.Xml.TESTSET { NAME = "Sample" }.SerializeToFile(folder, "RUN.LRS");
+            byte[] stored = File.ReadAllBytes(file);
+
+            UIThread.Run(() => new AppConfiguration().ParseCommandLineArgs(new System.Collections.ObjectModel.ReadOnlyCollection<string>(new[] { "/xcode", file })));
+
+            Assert.Equal(stored, File.ReadAllBytes(file));
+            Assert.Equal("Sample", Agilent.LabDeviceToolkit.Xml.TESTSET.DeSerializeTestsetXML(Path.Combine(folder, "RUN.xml")).NAME);
+        }
+
         private class Capture : TraceListener
         {
             public readonly System.Collections.Generic.List<string> Lines = new System.Collections.Generic.List<string>();
