@@ -248,8 +248,9 @@ namespace Agilent.LabDeviceToolkit
                     {
                         // Append with shared read and write lets several failures add to one file
                         // while it is open elsewhere. Write errors are ignored.
-                        FileStream fileStream = new FileStream(Globals.gLogDirectory.FullName + "\\UnhandledExceptionLog.log", FileMode.Append, FileAccess.Write, FileShare.ReadWrite);
-                        StreamWriter strmWriter = new StreamWriter(fileStream);
+                        using (FileStream fileStream = new FileStream(Globals.gLogDirectory.FullName + "\\UnhandledExceptionLog.log", FileMode.Append, FileAccess.Write, FileShare.ReadWrite))
+                        using (StreamWriter strmWriter = new StreamWriter(fileStream))
+                        {
                         strmWriter.WriteLine();
                         strmWriter.WriteLine(System.DateTime.Now.ToShortDateString() + " " + System.DateTime.Now.ToLongTimeString());
                         strmWriter.Write(ex.ToString());
@@ -258,6 +259,7 @@ namespace Agilent.LabDeviceToolkit
                         strmWriter.Flush();
                         strmWriter.Close();
                         fileStream.Close();
+                        }
                     }
                     catch (Exception) { }
                 }
@@ -586,8 +588,16 @@ namespace Agilent.LabDeviceToolkit
                 OnLogOccured("UserInterface()", ex);
                 SetTestErrorDescription(test, "UserInterface()", ex);
                 // After an error the UI is shown again for the test, which is now marked invalid,
-                // so an invalid test's UI is shown. If that call throws too, this recurses again.
-                TestUserInterface(test);
+                // so an invalid test's UI is shown. If that call throws too, the error is only logged.
+                try
+                {
+                    if (mMethodInvoker != null)
+                        mMethodInvoker.TestUserInterface(test);
+                }
+                catch (Exception retryEx)
+                {
+                    OnLogOccured("UserInterface()", retryEx);
+                }
                 return false;
             }
         }
@@ -897,6 +907,10 @@ namespace Agilent.LabDeviceToolkit
             if (mActiveTest != null && mActiveTest.InternalCallerID > -1 && mMethodInvoker != null)
                 mMethodInvoker.SetAutomaticRunUIButtonCaption(mActiveTest, LdtBase.AutomationControl.AutomationControlButtons.Abort, true);
 
+            // The index is set before the start. TryToStartNextTest relies on it being 0 for the
+            // first test.
+            mRunningTestIndex = 0;
+
             // If the first test fails to start, a nested run (one with a caller) returns to its
             // caller UI; otherwise the test's own error policy decides what happens next.
             if (!StartTest(mActiveTest))
@@ -909,9 +923,6 @@ namespace Agilent.LabDeviceToolkit
                 TestUserInterface(mActiveTest);
                 return;
             }
-            // The index is set only after a successful start. TryToStartNextTest relies on it
-            // being 0 for the first test.
-            mRunningTestIndex = 0;
         }
 
         /// <summary>
@@ -1109,7 +1120,7 @@ namespace Agilent.LabDeviceToolkit
                 AppDomain.CurrentDomain.UnhandledException -= CurrentDomain_UnhandledException;
                 Application.ThreadException -= Application_ThreadException;
 
-                ts.TraceMethodCall(mActiveTest);
+                ts.TraceMethodEnd(mActiveTest);
             }
         }
 
@@ -1402,9 +1413,9 @@ namespace Agilent.LabDeviceToolkit
 
         private string GetLogFileExt(RESULT_LOG_CONFIGURATION resultLogConfig, string defaultFileExt)
         {
-            // RESULT_LOG_EXTENSION is read without a null check; a null extension throws here. A
+            // A null or empty RESULT_LOG_EXTENSION keeps the default extension. A
             // missing dot is added, so "log" becomes ".log".
-            if (resultLogConfig != null && resultLogConfig.RESULT_LOG_EXTENSION.Length > 0)
+            if (resultLogConfig != null && !string.IsNullOrEmpty(resultLogConfig.RESULT_LOG_EXTENSION))
             {
                 StringBuilder lrsFileExt = new StringBuilder(mUsedTestSet.RESULT_LOG_CONFIGURATION.RESULT_LOG_EXTENSION);
                 if (lrsFileExt.Length > 0)
@@ -1435,15 +1446,15 @@ namespace Agilent.LabDeviceToolkit
             {
                 iterator = nav.Select(expr);
                 // A query matching several nodes cannot pick a unique name part, so it yields an
-                // empty part. A query matching no nodes leaves Current at the root after MoveNext
-                // returns false.
+                // empty part. A query matching no nodes yields an empty part as well.
                 if (iterator.Count > 1)
                 {
                     mMethodInvoker.ShowMessageBoxIcon("Error creating log file name", "An XPath query defined as TESTSETXML_QUERY delivered an ambiguous result and can't be used as part of the log filename!",
                         UIMessageDialog.Icons.ErrorIcon, UIMessageDialog.Buttons.Ok, -1, -1);
                     return "";
                 }
-                iterator.MoveNext();
+                if (!iterator.MoveNext())
+                    return "";
                 evalResult = iterator.Current.Value;
             }
 
@@ -1855,6 +1866,7 @@ namespace Agilent.LabDeviceToolkit
             if (string.IsNullOrEmpty(assemblyName))
                 return null;
 
+            string libName = assemblyName;
             try
             {
                 if (!string.IsNullOrEmpty(Globals.gAppConf.TestsDirectory))
@@ -1868,10 +1880,10 @@ namespace Agilent.LabDeviceToolkit
                         Globals.gApplicationPath, assemblyName);
                 }
 
-                // If the built path doesn't exist, the application path is prefixed once more as a
-                // fallback. Only the last loaded resource assembly is cached.
+                // If the built path doesn't exist, the library is looked up directly in the
+                // application directory as a fallback. Only the last loaded resource assembly is cached.
                 if (!File.Exists(assemblyName))
-                    assemblyName = Globals.gApplicationPath + "\\" + assemblyName;
+                    assemblyName = Globals.gApplicationPath + "\\" + libName;
 
                 //reuse the last loaded resource assembly
                 if (mTestsetResourceAssembly != null && assemblyName.Equals(mTestsetResourceAssemblyName))

@@ -142,6 +142,16 @@ namespace SampleTests
             }));
         }
 
+        [Fact]
+        public void ALogNameQueryThatMatchesNoNodeAddsNothingToTheResultFileName()
+        {
+            UIThread.Run(() => RunSampleTestSet((lib, folder) => TestSetXml(lib, folder).Replace("<FIXEDSTRING>SampleRun</FIXEDSTRING>",
+                "<FIXEDSTRING>SampleRun</FIXEDSTRING><TESTSETXML_QUERY>/TESTSET/TEST[@ID='_9']/@NAME</TESTSETXML_QUERY>"), (testSet, folder, lrsFile) =>
+            {
+                Assert.Equal(Path.Combine(folder, "SampleRun.lrs"), lrsFile);
+            }));
+        }
+
         internal static string ToolsTestSetXml(string libName, string logFolder, bool pressureTestIsTool)
         {
             return @"<?xml version=""1.0"" encoding=""utf-8""?>
