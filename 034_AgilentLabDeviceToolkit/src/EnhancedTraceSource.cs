@@ -136,7 +136,7 @@ namespace Agilent.LabDeviceToolkit
 																							  TraceMethodEnd(itemID, itemLogicalName); }
 		public	void	TraceMethodEnd(LdtBase			item, object			 obj)		{ int itemID = item != null ?	item.GetHashCode(): -1; 
 																							  string itemLogicalName = item != null ? item.Name: "(no_name)";
-																							  TraceMethodEnd(itemID, "for " + itemLogicalName, obj); }
+																							  TraceMethodEnd(itemID, "for " + itemLogicalName + " returns \"{0}\".", obj); }
 		public	void	TraceMethodEnd(LdtBase			item, string format, params object[] args)	{ int itemID = item != null ?	item.GetHashCode(): -1; TraceMethodEnd(itemID, format, args); }
 		public	void	TraceMethodEnd(int id, string	itemLogicalName)					{ TraceEvent (TraceEventType.Stop, id, MethodNameOfTraceCaller + " for " + itemLogicalName);}
 		/// <summary>
