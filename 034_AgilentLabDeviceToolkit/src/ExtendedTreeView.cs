@@ -84,9 +84,9 @@ namespace Agilent.LabDeviceToolkit
                     checkBoxUnchecked = (Image)Resources.checkboxUnchecked.Clone();
                     checkBoxTri = (Image)Resources.checkboxTri.Clone();
 
-                    ControlPaint.DrawImageDisabled(Graphics.FromImage(checkBoxChecked), checkBoxChecked, 0, 0, Color.Transparent);
-                    ControlPaint.DrawImageDisabled(Graphics.FromImage(checkBoxUnchecked), checkBoxUnchecked, 0, 0, Color.Transparent);
-                    ControlPaint.DrawImageDisabled(Graphics.FromImage(checkBoxTri), checkBoxTri, 0, 0, Color.Transparent);
+                    using (Graphics g = Graphics.FromImage(checkBoxChecked)) ControlPaint.DrawImageDisabled(g, checkBoxChecked, 0, 0, Color.Transparent);
+                    using (Graphics g = Graphics.FromImage(checkBoxUnchecked)) ControlPaint.DrawImageDisabled(g, checkBoxUnchecked, 0, 0, Color.Transparent);
+                    using (Graphics g = Graphics.FromImage(checkBoxTri)) ControlPaint.DrawImageDisabled(g, checkBoxTri, 0, 0, Color.Transparent);
                 }
 
             }
@@ -120,7 +120,7 @@ namespace Agilent.LabDeviceToolkit
             // throws here.
             ExtendedTreeNode node = (ExtendedTreeNode)e.Node;
 
-            e.Graphics.FillRectangle(new SolidBrush(this.BackColor), e.Bounds);
+            using (SolidBrush backBrush = new SolidBrush(this.BackColor)) e.Graphics.FillRectangle(backBrush, e.Bounds);
             if (e.Node.IsVisible)
             {
                 if (e.Node.Nodes.Count > 0)
@@ -177,7 +177,7 @@ namespace Agilent.LabDeviceToolkit
                 }
                 else
                 {
-                    e.Graphics.DrawString(e.Node.Text, nodeFont, new SolidBrush(nForeColor), textRectangle.X, textRectangle.Y);
+                    using (SolidBrush textBrush = new SolidBrush(nForeColor)) e.Graphics.DrawString(e.Node.Text, nodeFont, textBrush, textRectangle.X, textRectangle.Y);
                 }
 
                 if ((e.State & TreeNodeStates.Focused) != 0)
