@@ -80,6 +80,7 @@ namespace Agilent.LabDeviceToolkit
                 if (pageToRemove != null)
                 {
                     (_DockContainer as TabControl).TabPages.Remove(pageToRemove);
+                    pageToRemove.Dispose();
                 }
             }
         }
