@@ -125,6 +125,11 @@ namespace Agilent.LabDeviceToolkit
                     }
                 }
 
+                if (acm.EmbeddedControl.Active)
+                {
+                    acm.EmbeddedControl.Release();
+                }
+
                 // remove from the external UI window
                 if (window != null) // see if window is already opened
                 {
@@ -216,6 +221,11 @@ namespace Agilent.LabDeviceToolkit
             foreach(ActionControl actionControl in _ActionControlList)
             {
                 actionControl.Action.Checked = false;
+                ToolStripMenuItem item = _ParentMenuItem.DropDownItems[actionControl.Action.ID] as ToolStripMenuItem;
+                if (item != null)
+                {
+                    item.Checked = false;
+                }
                 actionControl.EmbeddedControl.Release();
             }
         }
