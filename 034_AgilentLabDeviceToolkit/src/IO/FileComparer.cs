@@ -58,13 +58,16 @@ namespace Agilent.LabDeviceToolkit.IO
         /// <returns></returns>
         public int Compare(FileInfo x, FileInfo y)
         {
-            // Two null files count as equal. When only one is null, the result is -1 whichever
-            // side it is on, so the order is not symmetric.
+            // Two null files count as equal. A null file sorts before any
+            // non-null file.
             if (x == null && y == null)
                 return 0;
 
-            if (x == null || y == null)
+            if (x == null)
                 return -1;
+
+            if (y == null)
+                return 1;
 
             switch (_compareByOption)
             {
