@@ -68,7 +68,10 @@ namespace Agilent.LabDeviceToolkit
             // The base result is returned unchanged after the event, so callers still learn
             // whether a match was found.
             bool removed = base.Remove(item);
-            RaiseItemRemovedEvent(item);
+            if (removed)
+            {
+                RaiseItemRemovedEvent(item);
+            }
             return removed;
         }
 
