@@ -244,7 +244,7 @@ namespace Agilent.LabDeviceToolkit.Xml
 			else
 			{
                 RESULT resultToInitialize = null;
-				if (testXML != null && testXML.RESULTS != null &&  resultIndex < testXML.RESULTS.Length)
+				if (testXML != null && testXML.RESULTS != null &&  resultIndex >= 0 && resultIndex < testXML.RESULTS.Length)
 				{
                     resultToInitialize = testXML.RESULTS[resultIndex];
 				}

@@ -97,9 +97,9 @@ namespace Agilent.LabDeviceToolkit
 				// Maximum is set before Value so the new value is in range. With 3 results the
 				// range is 1..3, the value is 3, the label reads "of 3" and the view opens index
 				// 2, the latest run.
-				upDownNumberOfResults.Maximum = actualResultCount;
+				upDownNumberOfResults.Maximum = Math.Max(actualResultCount, 1);
 				upDownNumberOfResults.Minimum = 1;
-				upDownNumberOfResults.Value = actualResultCount;
+				upDownNumberOfResults.Value = Math.Max(actualResultCount, 1);
 				// Reattached only after Value is set, so filling the control neither reloads the
 				// view nor raises ResultIndexChanged.
 				upDownNumberOfResults.ValueChanged += 
@@ -267,7 +267,8 @@ namespace Agilent.LabDeviceToolkit
 					PrintValues = true,
 					PrintSteps = true,
 					PrintSignals = true,
-					ParentPanel = null
+					ParentPanel = null,
+					VisibilityLevel = Globals.gAppConf.VisibilityLevel
 				}
 			);
 		}		

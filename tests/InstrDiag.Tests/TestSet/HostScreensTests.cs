@@ -137,5 +137,31 @@ namespace InstrDiag.Tests.TestSet
                 }
             });
         }
+
+        [Fact]
+        public void LogViewerShowsAResultFileWhoseTestHasAnEmptyResultList()
+        {
+            UIThread.Run(() =>
+            {
+                string folder = PlugInBuilder.NewFolder();
+                string xmlFile = Path.Combine(folder, "Sample.xml");
+                File.WriteAllText(xmlFile, TestSetRunTests.TestSetXml(Path.Combine(folder, "SampleTests.dll"), folder));
+                TESTSET testSet = TESTSET.DeSerializeTestsetXML(xmlFile);
+                testSet.Tests[0].RESULTS = new RESULT[0];
+                testSet.SerializeToFile(folder, "Sample.lrs");
+                Globals.gAppConf = new AppConfiguration();
+
+                using (var form = new Form { Width = 900, Height = 700 })
+                using (var viewer = new UILogViewer { Dock = DockStyle.Fill })
+                {
+                    form.Controls.Add(viewer);
+                    form.Show();
+                    viewer.Initialize(Path.Combine(folder, "Sample.lrs"));
+                    Application.DoEvents();
+
+                    Assert.Equal("of 0", ShellKit.All<Label>(viewer).Single(l => l.Name == "labelNumberOfResults").Text);
+                }
+            });
+        }
     }
 }
