@@ -969,7 +969,12 @@ namespace Agilent.LabDeviceToolkit
         {
             foreach (string s in mRegisteredTraceListeners)
             {
+                System.Diagnostics.TraceListener listener = System.Diagnostics.Trace.Listeners[s];
                 System.Diagnostics.Trace.Listeners.Remove(s);
+                if (listener != null)
+                {
+                    listener.Close();
+                }
             }
             mRegisteredTraceListeners.Clear();
         }
@@ -1079,7 +1084,7 @@ namespace Agilent.LabDeviceToolkit
                             // no old trace file left that could be deleted
                             break;
                         }
-                        traceCategories = Globals.gLogDirectory.GetFiles(traceCategoryToCheck + "*");
+                        traceCategories = Globals.gLogDirectory.GetFiles(traceCategoryToCheck + "_*");
                         if (traceCategories.Length == 0)
                         {
                             break;
@@ -1178,6 +1183,9 @@ namespace Agilent.LabDeviceToolkit
         {
             mAutomation = new Automation();
             mAutomation.CurrentUserRealName = mCurrentUserRealName;
+            mAutomation.CurrentUserPhoneNumber = mCurrentUserPhoneNumber;
+            mAutomation.CurrentUserEMail = mCurrentUserEMail;
+            mAutomation.CurrentSoftwareRevision = mCurrentSoftwareRevision;
             mAutomation.InitDone += automation_InitDone;
             mAutomation.InitFailed += automation_InitFailed;
             mAutomation.InitState += automation_InitState;
@@ -1349,6 +1357,7 @@ namespace Agilent.LabDeviceToolkit
                 mAutomation.InitState -= automation_InitState;
                 mAutomation.TestRunDone -= automation_TestRunDone;
                 mAutomation.ReceivedDataFromTest -= automation_ReceivedDataFromTest;
+                mAutomation.TestStatusChanged -= automation_TestStatusChanged;
                 mAutomation.LdtUIActionAdded -= automation_LdtUIActionAdded;
                 mAutomation.LdtUIActionRemoved -= automation_LdtUIActionRemoved;
                 mAutomation.RequestTestsetReload -= automation_RequestTestsetReload;
