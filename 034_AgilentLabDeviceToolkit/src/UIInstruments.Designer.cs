@@ -119,7 +119,7 @@ namespace Agilent.LabDeviceToolkit
                                     {
                                         if (filter.INSTRUMENT_TYPEFILTER != null)
                                         {
-                                            if (Convert.ToString(row.Cells["INSTRUMENT_TYPE"].Value, System.Globalization.CultureInfo.InvariantCulture) != filter.INSTRUMENT_TYPEFILTER)
+                                            if (!filters.INSTRUMENTFILTER.Any(f => f.INSTRUMENT_TYPEFILTER == Convert.ToString(row.Cells["INSTRUMENT_TYPE"].Value, System.Globalization.CultureInfo.InvariantCulture)))
                                             {
                                                 row.Visible = false;
                                                 if (row.Index < ldtConf.INSTRUMENTS.Length)
@@ -143,6 +143,7 @@ namespace Agilent.LabDeviceToolkit
                                                 }
 
                                                 instrType = true;
+                                                break;
                                             }
                                         }
                                     }
@@ -252,7 +253,7 @@ namespace Agilent.LabDeviceToolkit
                 return instrumentSelect;
             }
 
-            if (viewInstruments.SelectedRows.Count > 0)
+            if (viewInstruments.SelectedRows.Count > 0 && viewInstruments.SelectedRows[0].Index < ldtConf.INSTRUMENTS.Length)
             {
                 selectedIndex = viewInstruments.SelectedRows[0].Index;
                 instrumentSelect[0] = ldtConf.INSTRUMENTS[selectedIndex];
@@ -459,7 +460,7 @@ namespace Agilent.LabDeviceToolkit
                 }
                 else
                 {
-                    cell.Value = Strings.EmptyString;
+                    cell.ErrorText = Strings.EmptyString;
                 }
             }
 
@@ -563,7 +564,10 @@ namespace Agilent.LabDeviceToolkit
         {
             foreach (DataGridViewRow row in viewInstruments.Rows)
             {
-                ldtConf.INSTRUMENTS[row.Index].SELECTED = row.Selected;
+                if (row.Index < ldtConf.INSTRUMENTS.Length)
+                {
+                    ldtConf.INSTRUMENTS[row.Index].SELECTED = row.Selected;
+                }
             }
         }
 
