@@ -87,7 +87,8 @@ namespace Agilent.LabDeviceToolkit
 				if (this.Visible)
 				{
 					// Lines are only replayed while visible. Otherwise the Load handler replays
-					// them. Replayed lines are added after any rows already in the table.
+					// them. Rows already in the table are removed before the replay.
+					ClearLog();
 					foreach(LOG_ENTRY loggedLine in this.logHistory.LOG_ENTRY)
 					{
 						ViewLogline(loggedLine.LOG_MESSAGE, loggedLine.LOG_SOURCE, loggedLine.LOG_CATEGORY, loggedLine.LOG_TIMESTAMP);
@@ -172,11 +173,21 @@ namespace Agilent.LabDeviceToolkit
 			}
 			
 			//style the grid appropriately
-			gridLog.Rows[gridLog.Rows.Count-1].Cells[0].Style.BackColor = color;
-			gridLog.AutoResizeRow(gridLog.Rows.Count-1,DataGridViewAutoSizeRowMode.AllCells);
+			int rowIndex = gridLog.Rows.Count-1;
+			for(int i=0; i<gridLog.Rows.Count; i++)
+			{
+				DataRowView rowView = gridLog.Rows[i].DataBoundItem as DataRowView;
+				if(rowView != null && rowView.Row == dataRow)
+				{
+					rowIndex = i;
+					break;
+				}
+			}
+			gridLog.Rows[rowIndex].Cells[0].Style.BackColor = color;
+			gridLog.AutoResizeRow(rowIndex,DataGridViewAutoSizeRowMode.AllCells);
 			// Mono sizes a row to its text's height alone but draws a cell's text only where its
 			// lines fit in the cell less 4 px, so the visual style's font left the cells empty.
-			gridLog.Rows[gridLog.Rows.Count-1].Height += 4;
+			gridLog.Rows[rowIndex].Height += 4;
 			gridLog.ClearSelection();
 
 			//scroll the grid to the last row
