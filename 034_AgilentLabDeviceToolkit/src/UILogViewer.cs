@@ -77,7 +77,7 @@ namespace Agilent.LabDeviceToolkit
 		/// <param name="fullFilePath">Full path of the log file that is used to populate the GUI</param>
 		public void Initialize(String fullFilePath)
 		{
-			// Only the file overloads set the path. The stream overloads leave it as it was, and
+			// Only the file overloads set the path. The stream overloads clear it, and
 			// the SHIFT+CTRL raw view reads whatever path is set.
 			this.mFullFilePath = fullFilePath;
 			this.currentTestSet = TESTSET.DeSerializeTestsetXML(fullFilePath);
@@ -102,6 +102,7 @@ namespace Agilent.LabDeviceToolkit
 		/// <param name="stream">MemoryStream from which to retrieve the agt obtained from the hardware. The agt is displayed in the GUI.</param>		
 		public void Initialize(MemoryStream stream)
 		{			
+			this.mFullFilePath = "";
 			this.currentTestSet = TESTSET.DeSerializeTestsetXML(stream);
 			InitializeInternal(this.currentTestSet, false);
 		}
@@ -113,6 +114,7 @@ namespace Agilent.LabDeviceToolkit
 		/// <param name="bEnableLogLines"></param>
 		public void Initialize(MemoryStream stream, bool bEnableLogLines)
 		{			
+			this.mFullFilePath = "";
 			this.currentTestSet = TESTSET.DeSerializeTestsetXML(stream);
 			InitializeInternal(this.currentTestSet, bEnableLogLines);
 		}
@@ -131,11 +133,15 @@ namespace Agilent.LabDeviceToolkit
 			int		first = -1;
 			
 			//Display the navigator
-			currentTestSet.SHOWRESULTNAVIGATOR = true;
+			if (currentTestSet != null)
+			{
+				currentTestSet.SHOWRESULTNAVIGATOR = true;
+			}
 
 			// Maps each numeric test ID to its TEST and is rebuilt on every initialize. The tree
 			// selection handler looks tests up here.
 			tests = new Hashtable();
+			this.uiLogLines.LogHistory = null;
 
 			if (currentTestSet != null)
 			{
