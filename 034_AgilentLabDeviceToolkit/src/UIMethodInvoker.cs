@@ -135,8 +135,7 @@ namespace Agilent.LabDeviceToolkit
         public void Initialize(UIApplication appUI, UIRunControl runControl, UILog logControl)
         {
             // No tree control is passed here, so every Tree_ method becomes a no-op.
-            // Tree_IsTestChecked and Tree_SetCheckedStateTestNode are the exception: they call the
-            // tree without a check.
+            // Tree_IsTestChecked then returns false.
             Initialize(appUI, runControl, null, logControl);
         }
 
@@ -263,7 +262,9 @@ namespace Agilent.LabDeviceToolkit
             m_currentVisibleDialog = messageDialog;
             ShowDialog(messageDialog);
             m_currentVisibleDialog = null;
-            return messageDialog.DialogResult;
+            DialogResult dialogResult = messageDialog.DialogResult;
+            messageDialog.Dispose();
+            return dialogResult;
         }
 
         public DialogResult ShowMessageBoxImage(string title, string prompt, Image iconToDisplay, UIMessageDialog.Buttons buttonsToShow, int dialogWidth, int dialogHeight)
@@ -309,7 +310,9 @@ namespace Agilent.LabDeviceToolkit
             m_currentVisibleDialog = messageDialog;
             ShowDialog(messageDialog);
             m_currentVisibleDialog = null;
-            return messageDialog.DialogResult;
+            DialogResult dialogResult = messageDialog.DialogResult;
+            messageDialog.Dispose();
+            return dialogResult;
         }
 
         public string ShowMessageBoxComboInput(string title, string prompt, UIMessageDialog.Icons icontodisplay, UIMessageDialog.Buttons buttonsToShow, List<string> comboListItems, int dialogWidth, int dialogHeight)
@@ -366,12 +369,14 @@ namespace Agilent.LabDeviceToolkit
 
             // Any other result, including None after a system close, gives an empty string. The
             // Invoke failure path above returns null instead.
+            string selectedItem = "";
             if (result == DialogResult.OK || result == DialogResult.Yes)
             {
-                return messageDialog.GetSelectedBoxItem();
+                selectedItem = messageDialog.GetSelectedBoxItem();
             }
 
-            return "";
+            messageDialog.Dispose();
+            return selectedItem;
         }
 
         public List<InputValueDescription> ShowMessageBoxValueInput(string title, string prompt, UIMessageDialog.Icons icontodisplay, UIMessageDialog.Buttons buttonsToShow, List<InputValueDescription> valueInputs, int dialogWidth, int dialogHeight)
@@ -427,12 +432,14 @@ namespace Agilent.LabDeviceToolkit
 
             // Values are returned only on OK or Yes. Cancel, None and a failed Invoke all give
             // null.
+            List<InputValueDescription> inputValues = null;
             if (result == DialogResult.OK || result == DialogResult.Yes)
             {
-                return messageDialog.GetInputValues();
+                inputValues = messageDialog.GetInputValues();
             }
 
-            return null;
+            messageDialog.Dispose();
+            return inputValues;
         }
 
         public InputValueDescription ShowMessageBoxSingleValueInput(string title, string prompt, UIMessageDialog.Icons icontodisplay, UIMessageDialog.Buttons buttonsToShow, InputValueDescription valueInput, int dialogWidth, int dialogHeight)
@@ -486,12 +493,14 @@ namespace Agilent.LabDeviceToolkit
             m_currentVisibleDialog = null;
 
             // Values are returned only on OK or Yes. Any other result gives null.
+            InputValueDescription inputValue = null;
             if (result == DialogResult.OK || result == DialogResult.Yes)
             {
-                return messageDialog.GetInputValue();
+                inputValue = messageDialog.GetInputValue();
             }
 
-            return null;
+            messageDialog.Dispose();
+            return inputValue;
         }
 
         public object ShowUnhandledExceptionBox(string prompt, Exception ex, int dialogWidth, int dialogHeight)
@@ -539,7 +548,9 @@ namespace Agilent.LabDeviceToolkit
             m_currentVisibleDialog = messageDialog;
             ShowDialog(messageDialog);
             m_currentVisibleDialog = null;
-            return messageDialog.DialogResult;
+            DialogResult dialogResult = messageDialog.DialogResult;
+            messageDialog.Dispose();
+            return dialogResult;
 
         }
 
@@ -1464,7 +1475,7 @@ namespace Agilent.LabDeviceToolkit
                 return false;
             }
 
-            return treeControl.IsTestNodeChecked(testID);
+            return treeControl != null && treeControl.IsTestNodeChecked(testID);
         }
         internal void Tree_SetCheckedStateTestNode(int testID, CheckState state)
         {
@@ -1486,7 +1497,10 @@ namespace Agilent.LabDeviceToolkit
                 return;
             }
 
-            treeControl.SetCheckStateTestNode(testID, state);
+            if (treeControl != null)
+            {
+                treeControl.SetCheckStateTestNode(testID, state);
+            }
         }
 
 
