@@ -94,7 +94,7 @@ namespace Agilent.LabDeviceToolkit
 		internal void ConfigureForRunning(bool showProgress, int progMin)
 		{
 			// The default range 0..1 gives a bar that only shows start and end.
-			this.ConfigureForRunning(showProgress, progMin, 1);
+			this.ConfigureForRunning(showProgress, progMin, Math.Max(progMin, 1));
 		}
 
 		internal void ConfigureForRunning(bool showProgress)
