@@ -219,7 +219,9 @@ namespace Agilent.LabDeviceToolkit
 
         private void InitializeTree()
         {
-            // The group lookup, the required-by map and the failure map are not cleared here.
+            _groupNodeLookup.Clear();
+            _testRequiredBy.Clear();
+            _testRequiredByFailedTest.Clear();
             _nodeLookup.Clear();
             _defaultNodes.Clear();
             _testRequires.Clear();
@@ -345,17 +347,18 @@ namespace Agilent.LabDeviceToolkit
 
         public void SelectTestNode(int testId)
         {
-            // The flag is set before the null check, so an unknown id leaves it set. The next user
-            // selection then raises no ActivationChanged event.
-            _nodeSelectionBySystem = true;
+            // The flag is set only while the selection is applied, so the next user selection
+            // still raises the ActivationChanged event.
             ExtendedTreeNode node = GetTreeNodeByTestId(testId);
             if (node == null) { return; }
+            _nodeSelectionBySystem = true;
 
             // Selection is applied with the control enabled for the moment and then set back to
             // its previous state.
             bool prevValue = Enabled;
             Enabled = true;
             controlTree.SelectedNode = node;
+            _nodeSelectionBySystem = false;
             node.EnsureVisible();
             Enabled = prevValue;
         }
@@ -409,10 +412,9 @@ namespace Agilent.LabDeviceToolkit
                 else
                 {
                     // tree is a single level tree
-                    if (rootNode.Checked)
+                    if (rootNode.Checked && rootNode.Tag != null)
                     {
-                        // Casts the Tag to int, so every leaf at this level must carry a test id.
-                        // A group with no tests, whose Tag is null, would throw here.
+                        // Casts the Tag to int; a group with no tests, whose Tag is null, is skipped.
                         selectedTests.Add((int)rootNode.Tag);
                     }
                 }
@@ -581,10 +583,13 @@ namespace Agilent.LabDeviceToolkit
             if (IsRootVisible() && !treeContainsRootNode)
             {
                 // Add nodes from tree control to the root node collection
-                foreach (ExtendedTreeNode node in controlTree.Nodes)
+                TreeNode[] treeNodes = new TreeNode[controlTree.Nodes.Count];
+                controlTree.Nodes.CopyTo(treeNodes, 0);
+                foreach (ExtendedTreeNode node in treeNodes)
                 {
                     if (!_rootNode.Nodes.Contains(node))
                     {
+                        node.Remove();
                         _rootNode.Nodes.Add(node);
                     }
                 }
@@ -596,10 +601,13 @@ namespace Agilent.LabDeviceToolkit
             else if (!IsRootVisible() && treeContainsRootNode)
             {
                 // Add nodes from the root node collecton to the tree control
-                foreach (ExtendedTreeNode node in _rootNode.Nodes)
+                TreeNode[] rootNodes = new TreeNode[_rootNode.Nodes.Count];
+                _rootNode.Nodes.CopyTo(rootNodes, 0);
+                foreach (ExtendedTreeNode node in rootNodes)
                 {
                     if (!controlTree.Nodes.Contains(node))
                     {
+                        node.Remove();
                         controlTree.Nodes.Add(node);
                     }
                 }
