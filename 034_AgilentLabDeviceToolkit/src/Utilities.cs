@@ -192,7 +192,7 @@ namespace Agilent.LabDeviceToolkit
                 }
             }
 
-            return false;
+            return null;
         }
     }
 }

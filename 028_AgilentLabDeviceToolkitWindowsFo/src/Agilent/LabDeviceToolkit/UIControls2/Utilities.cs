@@ -154,7 +154,7 @@ namespace Agilent.LabDeviceToolkit.UIControls2
         }
 
         /// <summary>
-        /// A null target yields null, while a missing or throwing property yields a boxed false.
+        /// A null target, a missing property or a throwing getter yields null.
         /// </summary>
         public static object GetPropertyValue(object target, string propertyName)
         {
@@ -174,7 +174,7 @@ namespace Agilent.LabDeviceToolkit.UIControls2
                 {
                 }
             }
-            return false;
+            return null;
         }
 
         /// <summary>
