@@ -47,6 +47,20 @@ namespace InstrDiag.Tests.Analysis
         }
 
         [Fact]
+        public void Gaussian2DFit_RefusesAWindowOfFivePointsForItsSixParameters()
+        {
+            // One excitation row and five emission columns fall within 12 nm of the centroid (350, 450).
+            var ex = new[] { 300.0, 350.0, 400.0 };
+            var em = new[] { 440.0, 445.0, 450.0, 455.0, 460.0 };
+            var data = new double[ex.Length, em.Length];
+            for (int i = 0; i < ex.Length; i++)
+                for (int j = 0; j < em.Length; j++)
+                    data[i, j] = 2.0 + 100.0 * Math.Exp(-Math.Pow(ex[i] - 350.0, 2) / (2 * 20.0 * 20.0) - Math.Pow(em[j] - 450.0, 2) / (2 * 5.0 * 5.0));
+
+            Assert.Throws<Exception>(() => Gaussian2DFit.FitPeakGaussian2DEx(data, ex, em, 12.0));
+        }
+
+        [Fact]
         public void LevenbergMarquardt_FitsAnExponentialDecay()
         {
             var x = Enumerable.Range(0, 40).Select(i => i * 0.25).ToArray();

@@ -122,9 +122,9 @@ namespace Agilent.SharedTestAlgorithms.Detector.FLDWavelengthCalibration
             double[] subLambdaEm = subEmList.ToArray();
             double[] subIntensities = subIntList.ToArray();
 
-            // Six parameters are fitted, yet five points pass this check. With five points the fit
-            // has more unknowns than data.
-            if (subIntensities.Length < 5)
+            // Six parameters are fitted, so at least six points are needed. With fewer points the
+            // fit has more unknowns than data.
+            if (subIntensities.Length < 6)
             {
                 // Not enough points to fit
                 throw new Exception("Insufficient data points in the fitting window. Converged = false") ;
