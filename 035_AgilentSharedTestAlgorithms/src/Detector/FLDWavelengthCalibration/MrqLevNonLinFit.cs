@@ -105,8 +105,8 @@ namespace Agilent.SharedTestAlgorithms.Detector.FLDWavelengthCalibration
             StopConv_Mask = 0xFF,
             ChiSq_Delta_Eps = 0x1,
             Chi_Thresh = 0x2,
-            ChiSq_Zero = 0xE,
-            UserDef = 0xF,
+            ChiSq_Zero = 0x4,
+            UserDef = 0x8,
 
             StopIterCnt_Mask = 0x3F00,
 
@@ -441,10 +441,12 @@ namespace Agilent.SharedTestAlgorithms.Detector.FLDWavelengthCalibration
 
         public void FitRestart(double[] A_Init)
         {
-            // Reset clears stop flags, counters and lambda. Constructor error bits are cleared
-            // too, so a restart on an object whose constructor failed runs with the fallback
-            // arrays.
+            // Reset clears stop flags, counters and lambda. Constructor error bits and the
+            // all-fixed flag are kept, so a restart on an object whose constructor failed does
+            // not iterate.
+            int keepCond = mStopCond & ((int)StopConds.Err_Mask | (int)StopConds.Params_Fixed);
             Reset();
+            mStopCond |= keepCond;
 
             // initial parameters: mandatory
             if (A_Init.GetLength(0) != mParamLength)
@@ -453,9 +455,9 @@ namespace Agilent.SharedTestAlgorithms.Detector.FLDWavelengthCalibration
             }
             else
             {
-                // The new start values go into mA_Init only. FitPrepare begins from mA, which
-                // still holds the current parameters.
+                // The new start values go into mA_Init and mA. FitPrepare begins from mA.
                 A_Init.CopyTo(mA_Init, 0);
+                A_Init.CopyTo(mA, 0);
             }
 
 
@@ -977,8 +979,7 @@ namespace Agilent.SharedTestAlgorithms.Detector.FLDWavelengthCalibration
 
             int     t_ = 0x1;
             // Each of the low 30 bits is isolated and matched against single-bit enum values.
-            // Multi-bit values such as ChiSq_Zero (0xE) and UserDef (0xF) never equal an isolated
-            // bit, so those flags show up only through their component bits' messages, if any.
+            // Every stop condition is a single bit, so each set flag yields its own message.
             for (int i = 0; i < 30; i++)
             {
                 // always initialise t first
