@@ -144,9 +144,8 @@ namespace Agilent.SharedTestAlgorithms.Detector.FLDWavelengthCalibration
                 if (weights.Length != n)
                     throw new ArgumentException("weights array must have the same length as stepsData and lambdaData");
 
-                // The values are passed to the solver as measurement errors, but the RSS below
-                // multiplies by them as weights. A weight therefore has opposite effects in the
-                // fit and in the reported RSS.
+                // The values are passed to the solver as measurement errors, and the RSS below
+                // divides by their squares in the same way.
                 Array.Copy(weights, yerr, n);
             }
 
@@ -225,7 +224,7 @@ namespace Agilent.SharedTestAlgorithms.Detector.FLDWavelengthCalibration
 
                 double diff = lam_i - horizBeamLambda;
                 double w = yerr[i];
-                rssVal += w * diff * diff;
+                rssVal += diff * diff / (w * w);
             }
 
             double[] paramErrors = new double[1];
