@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 
 namespace Agilent.SharedTestAlgorithms.PeakDetection
 {
@@ -32,23 +33,21 @@ namespace Agilent.SharedTestAlgorithms.PeakDetection
             var smoothed = new List<double>();
 
             // Samples near the ends sum only the in-range part of the window, so the edge values
-            // are scaled down by the full windowSize.
+            // are scaled down by the full coefficient sum.
             for (int i = 0; i < data.Count; i++)
             {
                 // Perform averaging or weighted average based on window
                 double sum = 0;
-                for (int j = 0; j < windowSize; j++)
+                for (int j = 0; j < coefficients.Length; j++)
                 {
-                    // The window is centred on i; with windowSize 5 it covers i-2 to i+2. The
-                    // fixed five-entry coefficient table means a windowSize above 5 indexes past
-                    // it.
-                    int index = i - windowSize / 2 + j;
+                    // The window is the five-entry coefficient table centred on i, covering
+                    // i-2 to i+2.
+                    int index = i - coefficients.Length / 2 + j;
                     if (index >= 0 && index < data.Count)
                         sum += coefficients[j] * data[index];
                 }
-                // Dividing by windowSize instead of the coefficient sum (35) scales the output;
-                // with windowSize 5, a flat input of 1 gives 35/5 = 7.
-                smoothed.Add(sum / windowSize);
+                // Dividing by the coefficient sum (35) keeps a flat input of 1 at 1.
+                smoothed.Add(sum / coefficients.Sum());
             }
 
             return smoothed;
