@@ -135,7 +135,7 @@ namespace Agilent.LabDeviceToolkit.LC.InstrumentControlScreen
                     format = ((ComplexParam)item.Parameters).Format;
                 }
                 temp = item.Value.ToDouble();
-                if (temp != double.NaN)
+                if (!double.IsNaN(temp))
                 {
                     if (!item.Value.IsCurrentlyReplaced)
                     {
