@@ -98,7 +98,7 @@ namespace Agilent.LabDeviceToolkit.LC.InstrumentControlScreen
         }
         public string ToolTip
         {
-            get { return toolTip1.ToolTipTitle; }
+            get { return toolTip1.GetToolTip(label1); }
             set
             {
                 // Only label1 carries the tip.
