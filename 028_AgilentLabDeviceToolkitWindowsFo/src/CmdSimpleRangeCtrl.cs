@@ -16,6 +16,7 @@ namespace Agilent.LabDeviceToolkit.Windows.Forms
         {
             InitializeComponent();
             numberBox.PropertyChanged += new PropertyChangedEventHandler(numberBox_PropertyChanged);
+            numberBox.KeyUp += new KeyEventHandler(numericTextBox1_KeyUp);
         }
 
         /// <summary>

@@ -16,6 +16,7 @@ namespace Agilent.LabDeviceToolkit.LC.InstrumentControlScreen
             InitializeComponent();
             // Subscribed after InitializeComponent, as numberBox is created there.
             numberBox.PropertyChanged += numberBox_PropertyChanged;
+            numberBox.KeyUp += numericTextBox1_KeyUp;
         }
 
         private void numberBox_PropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
@@ -100,7 +101,7 @@ namespace Agilent.LabDeviceToolkit.LC.InstrumentControlScreen
         }
         public string ToolTip
         {
-            get { return toolTip1.ToolTipTitle; }
+            get { return toolTip1.GetToolTip(label1); }
             set
             {
                 toolTip1.RemoveAll();
