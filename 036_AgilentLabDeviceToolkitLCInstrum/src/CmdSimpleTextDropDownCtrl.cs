@@ -248,7 +248,7 @@ namespace Agilent.LabDeviceToolkit.LC.InstrumentControlScreen
         {
             get
             {
-                return this.toolTip1.ToolTipTitle;
+                return this.toolTip1.GetToolTip(this.numberBox);
             }
             set
             {
