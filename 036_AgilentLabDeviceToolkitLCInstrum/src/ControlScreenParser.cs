@@ -356,8 +356,8 @@ namespace Agilent.LabDeviceToolkit.LC.InstrumentControlScreen
                 return false;
             }
 
-            // `doc.Load` has already consumed `xmlStream` before this branch passes the same
-            // stream on.
+            // `doc.Load` has already consumed `xmlStream`; ReadAndValidateXML rewinds it before
+            // reading.
             if (doc.DocumentElement.Name == "ControlScreenConfigs")
             {
                 try
@@ -500,7 +500,6 @@ namespace Agilent.LabDeviceToolkit.LC.InstrumentControlScreen
                         double initVal = 0.0;
                         double maxVal = 0.0;
                         double minVal = 0.0;
-                        double format = 0.0;
                         // Any failed numeric parse below, including one inside
                         // `NumberToBeReplaced`, drops the whole command instead of keeping it with
                         // default values.
@@ -548,7 +547,6 @@ namespace Agilent.LabDeviceToolkit.LC.InstrumentControlScreen
                         bOk &= this.GetAttributeDoubleParam(item.Attributes["InitVal"], out initVal);
                         bOk &= this.GetAttributeDoubleParam(item.Attributes["MinVal"], out minVal);
                         bOk &= this.GetAttributeDoubleParam(item.Attributes["MaxVal"], out maxVal);
-                        bOk &= this.GetAttributeDoubleParam(item.Attributes["Format"], out format);
 
                         TextReplacementList numberReplacements = new TextReplacementList();
                         Double doubleValue;
@@ -678,7 +676,7 @@ namespace Agilent.LabDeviceToolkit.LC.InstrumentControlScreen
                                 {
                                     checkReply = new CheckReply();
                                     checkReply.Item = checkReplyTag.FirstChild;
-                                    if (this.GetAttributeIntParam(actualTag.Attributes["Position"], out Position))
+                                    if (this.GetAttributeIntParam(checkReplyTag.Attributes["Position"], out Position))
                                     {
                                         checkReply.Position = Position;
                                     }
