@@ -84,6 +84,7 @@ namespace Agilent.LabDeviceToolkit.LC.InstrumentControlScreen
             InstructionPopup popup = new InstructionPopup(msg);
             popup.Buttons = buttons;
             DialogResult res = popup.ShowDialog(this);
+            popup.Dispose();
             return res;
         }
 

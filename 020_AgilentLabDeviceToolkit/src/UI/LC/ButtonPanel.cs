@@ -1041,7 +1041,9 @@ namespace Agilent.LabDeviceToolkit.UI.LC
       {
          InstructionPopup popup = new InstructionPopup(msg);
          popup.Buttons = buttons;
-         return popup.ShowDialog(this);
+         DialogResult res = popup.ShowDialog(this);
+         popup.Dispose();
+         return res;
       }
 
       private void addCmd_CommandSent(object sender, SetpointEventArgs e)
