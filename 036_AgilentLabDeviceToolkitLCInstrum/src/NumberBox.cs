@@ -206,7 +206,7 @@ namespace Agilent.LabDeviceToolkit.LC.InstrumentControlScreen {
         {
             // Rebuilds only when there is no inner control yet or its type differs, so repeated
             // calls with the same type keep the existing control and its state.
-            if (this._inputControl == null || _inputControl.GetType() != type)
+            if (this._inputControl == null || _inputControl.GetType() != (type == typeof(NumericComboBox) ? typeof(NumericComboBox) : typeof(NumericTextBox)))
             {
                 bool localReadOnly = ReadOnly;
                 // Any type other than NumericComboBox produces a NumericTextBox.
@@ -246,10 +246,17 @@ namespace Agilent.LabDeviceToolkit.LC.InstrumentControlScreen {
                         temp.DropDown += this._inputControl_DropDown;
                         temp.SelectedIndexChanged += this._inputControl_SelectedIndexChanged;
                     }
-                    _validColor = temp.ValidColor;
+                    if (this._inputControl == null)
+                    {
+                        _validColor = temp.ValidColor;
+                    }
                     // The old control is taken off the host before the new one is added and docked
                     // to fill it.
                     this.Controls.Remove(this._inputControl);
+                    if (this._inputControl != null)
+                    {
+                        this._inputControl.Dispose();
+                    }
                     this._inputControl = temp;
                     this.Controls.Add(this._inputControl);
                     this._inputControl.Dock = DockStyle.Fill;
@@ -283,8 +290,15 @@ namespace Agilent.LabDeviceToolkit.LC.InstrumentControlScreen {
                         temp.TextReplacementKeptWhileFocused = (_inputControl as NumericComboBox).TextReplacementKeptWhileFocused;
                         temp.ValidateOnTextChange = (_inputControl as NumericComboBox).ValidateOnTextChange;
                     }
-                    _validColor = temp.ValidColor;
+                    if (this._inputControl == null)
+                    {
+                        _validColor = temp.ValidColor;
+                    }
                     this.Controls.Remove(this._inputControl);
+                    if (this._inputControl != null)
+                    {
+                        this._inputControl.Dispose();
+                    }
                     this._inputControl = temp;
                     this.Controls.Add(this._inputControl);
                     this._inputControl.Dock = DockStyle.Fill;
@@ -928,6 +942,10 @@ namespace Agilent.LabDeviceToolkit.LC.InstrumentControlScreen {
             if (disposing && (components != null))
             {
                 components.Dispose();
+            }
+            if (disposing && (_toolTip != null))
+            {
+                _toolTip.Dispose();
             }
             base.Dispose(disposing);
         }
