@@ -111,7 +111,9 @@ namespace Agilent.LabDeviceToolkit.LC.InstrumentControlScreen
 							listTypes.Add(typeof(System.Nullable));
 						}
 					}
-					methodInfo = (type.GetMethod(methodName, BindingFlags.Static | BindingFlags.Public | BindingFlags.FlattenHierarchy, null, listTypes.ToArray(), null));
+					methodInfo = listTypes.Contains(typeof(System.Nullable))
+						? (MethodInfo)SelectByArgs(type.GetMethods(BindingFlags.Static | BindingFlags.Public | BindingFlags.FlattenHierarchy), methodName, args)
+						: (type.GetMethod(methodName, BindingFlags.Static | BindingFlags.Public | BindingFlags.FlattenHierarchy, null, listTypes.ToArray(), null));
 				}
 				if (methodInfo != null)
 				{
@@ -160,7 +162,9 @@ namespace Agilent.LabDeviceToolkit.LC.InstrumentControlScreen
 						}
 					}
 				}
-				ConstructorInfo constructorInfo = type.GetConstructor(listTypesForConstructor.ToArray());
+				ConstructorInfo constructorInfo = listTypesForConstructor.Contains(typeof(System.Nullable))
+					? (ConstructorInfo)SelectByArgs(type.GetConstructors(), ConstructorInfo.ConstructorName, argsForConstructor)
+					: type.GetConstructor(listTypesForConstructor.ToArray());
 				if (constructorInfo != null)
 				{
 					object instance = constructorInfo.Invoke(argsForConstructor);
@@ -242,7 +246,9 @@ namespace Agilent.LabDeviceToolkit.LC.InstrumentControlScreen
 							listTypes.Add(typeof(System.Nullable));
 						}
 					}
-					methodInfo = (type.GetMethod(methodName, listTypes.ToArray()));
+					methodInfo = listTypes.Contains(typeof(System.Nullable))
+						? (MethodInfo)SelectByArgs(type.GetMethods(), methodName, args)
+						: (type.GetMethod(methodName, listTypes.ToArray()));
 				}
 				if (methodInfo != null)
 				{
@@ -285,6 +291,30 @@ namespace Agilent.LabDeviceToolkit.LC.InstrumentControlScreen
 				}
 			}
 			return false;
+		}
+
+		/// <summary>
+		/// Return the first candidate with the given name whose parameters accept the arguments;
+		/// a null argument matches any reference or nullable parameter.
+		/// </summary>
+		private static MethodBase SelectByArgs(MethodBase[] candidates, string name, object[] args)
+		{
+			foreach (MethodBase candidate in candidates)
+			{
+				if (candidate.Name != name) continue;
+				ParameterInfo[] parameters = candidate.GetParameters();
+				if (parameters.Length != args.Length) continue;
+				bool match = true;
+				for (int i = 0; i < args.Length && match; i++)
+				{
+					Type p = parameters[i].ParameterType;
+					match = args[i] == null
+						? (!p.IsValueType || Nullable.GetUnderlyingType(p) != null)
+						: p.IsInstanceOfType(args[i]);
+				}
+				if (match) return candidate;
+			}
+			return null;
 		}
 	}
 }
