@@ -62,11 +62,11 @@ namespace Agilent.LabDeviceToolkit.LC.InstrumentControlScreen
         {
             content = group;
             Size = GetPreferredSize(Size);
+            titleLabel.Text = group.Title;
             SetGroupBorderStyle(group.SubGroupBorderStyle);
             content.Dock = DockStyle.Fill;
             content.Resize += ctrl_Resize;
             contentPanel.Controls.Add(content);
-            titleLabel.Text = content.Title;
 
             // Recomputes the size now that the title text is set; sender is this container, so the
             // handler acts.
