@@ -14,6 +14,7 @@ namespace Agilent.LabDeviceToolkit.LC.InstrumentControlScreen
 
 		// get the class instance ..
 		static TraceDispatcher instance;
+		static readonly object instanceLock = new object();
 
 		/// <summary>
 		/// Return the singleton instance of this object
@@ -24,8 +25,10 @@ namespace Agilent.LabDeviceToolkit.LC.InstrumentControlScreen
 			{
 				// The first access creates the instance, so the synchronization context it
 				// captures belongs to the thread making that access.
-				if (instance == null) {
-					instance = new TraceDispatcher();
+				lock (instanceLock) {
+					if (instance == null) {
+						instance = new TraceDispatcher();
+					}
 				}
 
 				return instance;
