@@ -368,13 +368,13 @@ namespace Agilent.LabDeviceToolkit.Analysis
 				aSTMCalculator.AnalysisDataWindow = DriftDataWindowSize * AnalysisDataWindow;
 				aSTMCalculator.InitRun();
 				aSTMCalculator.AddAllData(mNoiseWindow.ToArray());
-				mWanderWindow.Add(aSTMCalculator.CurrentNoise);
-				// A List grows its Capacity once Count goes past it, so this check does not trim
-				// the window the way the other windows are trimmed.
-				if (mWanderWindow.Count > mWanderWindow.Capacity)
+				// The oldest value is dropped before adding once the window is full, the same way
+				// the other windows are trimmed.
+				if (mWanderWindow.Count == mWanderWindow.Capacity)
 				{
 					mWanderWindow.RemoveAt(0);
 				}
+				mWanderWindow.Add(aSTMCalculator.CurrentNoise);
 			}
 		}
 
@@ -412,9 +412,8 @@ namespace Agilent.LabDeviceToolkit.Analysis
 					// A log is only written when the signal name is "254nm".
 					if (mSignalName == "254nm")
 					{
-						// OpenWrite does not truncate the file, so a shorter log leaves the tail
-						// of the earlier content behind.
-						fileStream = mNoiseLogFile.OpenWrite();
+						// The file is truncated on open, so no content of an earlier log remains.
+						fileStream = mNoiseLogFile.Open(FileMode.Create, FileAccess.Write, FileShare.None);
 						streamWriter = new StreamWriter(fileStream, Encoding.ASCII);
 						streamWriter.WriteLine(string.Format(CultureInfo.CurrentUICulture, TestSetGlobalization.ConvertLiteralEscapeCharacters(Strings.CalculatedNoise), result));
 						streamWriter.WriteLine("");
@@ -426,7 +425,7 @@ namespace Agilent.LabDeviceToolkit.Analysis
 						streamWriter.WriteLine(Strings.DatapointsRegressionlineDeviationToRegression);
 						for (int j = 0; j < xVals.Length; j++)
 						{
-							streamWriter.WriteLine(Convert.ToString(mMinuteDataWindow[j], CultureInfo.CurrentUICulture) + "," + yHat[j].ToString(CultureInfo.CurrentUICulture) + "," + array[j].ToString(CultureInfo.CurrentUICulture));
+							streamWriter.WriteLine(Convert.ToString(mMinuteDataWindow[j], CultureInfo.InvariantCulture) + "," + yHat[j].ToString(CultureInfo.InvariantCulture) + "," + array[j].ToString(CultureInfo.InvariantCulture));
 						}
 					}
 				}
@@ -547,13 +546,13 @@ namespace Agilent.LabDeviceToolkit.Analysis
 			{
 				StreamWriter streamWriter = null;
 				FileStream fileStream = null;
-				fileStream = mDriftLogFile.OpenWrite();
+				fileStream = mDriftLogFile.Open(FileMode.Create, FileAccess.Write, FileShare.None);
 				streamWriter = new StreamWriter(fileStream);
 				streamWriter.WriteLine(string.Format(CultureInfo.CurrentUICulture, TestSetGlobalization.ConvertLiteralEscapeCharacters(Strings.SlopeMSE), slope, mse));
 				streamWriter.WriteLine(Strings.Values);
 				for (int j = 0; j < mReducedDriftValues.Count; j++)
 				{
-					streamWriter.Write(mReducedDriftValues[j].ToString() + ",");
+					streamWriter.Write(mReducedDriftValues[j].ToString(CultureInfo.InvariantCulture) + ",");
 				}
 				streamWriter.WriteLine("");
 				num++;
