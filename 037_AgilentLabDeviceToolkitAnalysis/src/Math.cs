@@ -282,9 +282,9 @@ namespace Agilent.LabDeviceToolkit.Analysis {
                 for (int i = smoothingFactor; i < array.Length - smoothingFactor; i++) {
                     double sum = 0.0;
                     for (int j = 0; j < smoothingFactor * 2 + 1; j++) {
-                        // array is updated in place, so the window's left half already holds
-                        // smoothed values.
-                        sum += array[i - smoothingFactor + j];
+                        // The window reads the original input, so values already smoothed in
+                        // array do not feed back.
+                        sum += signalData[i - smoothingFactor + j];
                     }
                     array[i] = sum / (double)(smoothingFactor * 2 + 1);
                 }
