@@ -260,8 +260,8 @@ namespace Agilent.LabDeviceToolkit.Analysis
                     xMean += mDataSpline.TimeArray[i];
                     yMean += mDataSpline.DataArray[i];
                 }
-                xMean /= StopIndex - StartIndex;
-                yMean /= StopIndex - StartIndex;
+                xMean /= StopIndex - StartIndex + 1;
+                yMean /= StopIndex - StartIndex + 1;
                 for (i = StartIndex; i <= StopIndex; i++)
                 {
                     xyCon += (mDataSpline.TimeArray[i] - xMean) * (mDataSpline.DataArray[i] - yMean);
@@ -340,8 +340,8 @@ namespace Agilent.LabDeviceToolkit.Analysis
 
         /// <summary>
         /// Walks left from the flank while the spline keeps strictly falling. The first sample that
-        /// is not lower marks the valley, and i+1 is the local minimum. Reaching IndexOfLastPeak
-        /// returns 0.
+        /// is not lower marks the valley, and i+1 is the local minimum. Running past
+        /// IndexOfLastPeak returns IndexOfLastPeak.
         /// </summary>
         private int CalculateStartPointOfPeak(int FlankIndex, int IndexOfLastPeak)
         {
@@ -354,15 +354,15 @@ namespace Agilent.LabDeviceToolkit.Analysis
                 CurrentValue = mDataSpline.DataArray[i];
             }
 
-            if (i == IndexOfLastPeak)
-                return 0;
+            if (i < IndexOfLastPeak)
+                return IndexOfLastPeak;
             else
                 return i + 1;
         }
 
         /// <summary>
         /// This mirrors the start search to the right. i-1 is the last sample of the falling run.
-        /// Reaching IndexOfNextPeak returns 0.
+        /// Running past IndexOfNextPeak returns IndexOfNextPeak.
         /// </summary>
         private int CalculateEndPointOfPeak(int FlankIndex, int IndexOfNextPeak)
         {
@@ -375,28 +375,28 @@ namespace Agilent.LabDeviceToolkit.Analysis
                 CurrentValue = mDataSpline.DataArray[i];
             }
 
-            if (i == IndexOfNextPeak)
-                return 0;
+            if (i > IndexOfNextPeak)
+                return IndexOfNextPeak;
             else
                 return i - 1;
         }
 
         /// <summary>
         /// Fits a clamped cubic spline with zero slope at both ends to the raw samples from
-        /// StartPoint up to, but excluding, StopPoint. It resamples on an even grid. Example:
-        /// StartPoint 0, StopPoint 4 and Accuracy 10 fit 4 samples and yield 40 points spaced
+        /// StartPoint up to and including StopPoint. It resamples on an even grid. Example:
+        /// StartPoint 0, StopPoint 4 and Accuracy 10 fit 5 samples and yield 40 points spaced
         /// (t4-t0)/40.
         /// </summary>
         private SplineData CalculateSpline(int StartPoint, int StopPoint, int Accuracy)
         {
             int LengthOfArray = StopPoint - StartPoint;
-            var TempDataArray = new double[LengthOfArray];
-            var TempTimeArray = new double[LengthOfArray];
+            var TempDataArray = new double[LengthOfArray + 1];
+            var TempTimeArray = new double[LengthOfArray + 1];
             var FinalDataArray = new double[LengthOfArray * Accuracy];
             var FinalTimeArray = new double[LengthOfArray * Accuracy];
             double DeltaTime = (mTimeArray[StopPoint] - mTimeArray[StartPoint]) / (LengthOfArray * Accuracy);
-            Array.Copy(mDataArray, StartPoint, TempDataArray, 0, LengthOfArray);
-            Array.Copy(mTimeArray, StartPoint, TempTimeArray, 0, LengthOfArray);
+            Array.Copy(mDataArray, StartPoint, TempDataArray, 0, LengthOfArray + 1);
+            Array.Copy(mTimeArray, StartPoint, TempTimeArray, 0, LengthOfArray + 1);
             var SplineFunction = CubicSpline.InterpolateBoundaries(TempTimeArray, TempDataArray, SplineBoundaryCondition.FirstDerivative, 0, SplineBoundaryCondition.FirstDerivative, 0);
             for (int i = 0, loopTo = FinalDataArray.Length - 1; i <= loopTo; i++)
             {
@@ -424,8 +424,9 @@ namespace Agilent.LabDeviceToolkit.Analysis
                 mVal = Math.MaxArray(dData);
             else
                 mVal = Math.MinArray(dData);
-            Inflection[0] = mDataSpline.TimeArray[FindPosition(dData, mVal, PointToGet.BestFit) + StartTimePos];
-            Inflection[1] = mDataSpline.DataArray[FindPosition(dData, mVal, PointToGet.BestFit) + StartTimePos];
+            int Pos = RisingFlank ? FindPosition(dData, mVal, PointToGet.BestFit) : Array.IndexOf(dData, mVal);
+            Inflection[0] = mDataSpline.TimeArray[Pos + StartTimePos];
+            Inflection[1] = mDataSpline.DataArray[Pos + StartTimePos];
 
             return Inflection;
         }
@@ -503,14 +504,14 @@ namespace Agilent.LabDeviceToolkit.Analysis
 
                 case IntegrationTypes.Trapez:
                 {
-                    for (i = iHalfIntStaArr; i <= iHalfIntStoArr; i++)
+                    for (i = iHalfIntStaArr + 1; i < iHalfIntStoArr; i++)
                         TempValue[0] += DataToIntegrate.DataArray[i];
                     result = deltatime / 2d * (DataToIntegrate.DataArray[iHalfIntStaArr] + 2 * TempValue[0] + DataToIntegrate.DataArray[iHalfIntStoArr]);
                     break;
                 }
             }
             if (IntegrateHolePeak)
-                return result - (Offset + System.Math.Abs(DataToIntegrate.DataArray[iHalfIntStoArr] - DataToIntegrate.DataArray[iHalfIntStaArr]) / 2d) * (DataToIntegrate.TimeArray[iHalfIntStoArr] - DataToIntegrate.TimeArray[iHalfIntStoArr]);
+                return result - (Offset + System.Math.Abs(DataToIntegrate.DataArray[iHalfIntStoArr] - DataToIntegrate.DataArray[iHalfIntStaArr]) / 2d) * (DataToIntegrate.TimeArray[iHalfIntStoArr] - DataToIntegrate.TimeArray[iHalfIntStaArr]);
             else
                 return result;
         }
@@ -550,7 +551,7 @@ namespace Agilent.LabDeviceToolkit.Analysis
                 return -1;
             if (Data[0] >= Value)
                 return 0;
-            for (int i = 0, loopTo = Data.Length - 3; i <= loopTo; i++)
+            for (int i = 0, loopTo = Data.Length - 2; i <= loopTo; i++)
             {
                 if (Data[i] >= Value && Data[i + 1] < Value || Data[i] <= Value && Data[i + 1] > Value)
                 {
@@ -826,8 +827,9 @@ namespace Agilent.LabDeviceToolkit.Analysis
                 int StartIndex = FindPosition(SucArray, mValue, PointToGet.BestFit) + mStartTimePositionOfPeaks[Peak];
                 SucArray = new double[mStopTimePositionOfPeaks[Peak] - mMaximaPositionOfPeak[Peak]];
                 Array.Copy(mDataSpline.DataArray, mMaximaPositionOfPeak[Peak], SucArray, 0, mStopTimePositionOfPeaks[Peak] - mMaximaPositionOfPeak[Peak]);
-                // The crossing on the falling side is searched from the maximum to the end.
-                int EndIndex = FindPosition(SucArray, mValue, PointToGet.BestFit) + mMaximaPositionOfPeak[Peak];
+                // The crossing on the falling side is searched from the end back to the maximum.
+                Array.Reverse(SucArray);
+                int EndIndex = mStopTimePositionOfPeaks[Peak] - 1 - FindPosition(SucArray, mValue, PointToGet.BestFit);
                 retValue = mDataSpline.TimeArray[EndIndex] - mDataSpline.TimeArray[StartIndex];
             }
             catch (Exception ex)
@@ -864,7 +866,7 @@ namespace Agilent.LabDeviceToolkit.Analysis
         {
         }
 
-        public InvalidArrayDimensionException(string Message, Exception Inner) : base(Message)
+        public InvalidArrayDimensionException(string Message, Exception Inner) : base(Message, Inner)
         {
         }
 
@@ -880,7 +882,7 @@ namespace Agilent.LabDeviceToolkit.Analysis
         {
         }
 
-        public InvalidArrayLengthException(string Message, Exception Inner) : base(Message)
+        public InvalidArrayLengthException(string Message, Exception Inner) : base(Message, Inner)
         {
         }
 

@@ -63,6 +63,17 @@ namespace InstrDiag.Tests.Analysis
         }
 
         [Fact]
+        public void PeakAnalyzer_MeasuresTheFullWidthAtHalfMaximum()
+        {
+            var data = GaussianPeakOnBaseline(300, 150, 8, 5.0, 0.0);
+            var analyzer = new PeakAnalyzer(data, 1.0);
+
+            Assert.Equal(1, analyzer.NumberOfPeaks);
+            // full width at half maximum of a Gaussian: 2 sqrt(2 ln 2) sigma, about 18.8 samples
+            Assert.InRange(analyzer.PeakWidth(0, 50), 18.0, 19.5);
+        }
+
+        [Fact]
         public void Statistics_GiveMeanSpreadAndIntegrals()
         {
             var values = new double[] { 2, 4, 4, 4, 5, 5, 7, 9 };
