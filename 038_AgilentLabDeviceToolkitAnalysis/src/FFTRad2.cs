@@ -20,11 +20,11 @@ namespace Agilent.LabDeviceToolkit.Analysis
       {
          // Example: requiredLength 1000 gives 10 (1024); requiredLength 1 or less gives 0.
          int nPowOf2 = 0;
-         int actLength = 1;
+         long actLength = 1;
          while (requiredLength > actLength)
          {
             ++nPowOf2;
-            actLength = 1 << nPowOf2;
+            actLength = 1L << nPowOf2;
          }
          return nPowOf2;
       }
