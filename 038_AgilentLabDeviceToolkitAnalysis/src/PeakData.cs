@@ -239,13 +239,13 @@ namespace Agilent.LabDeviceToolkit.Analysis
 
       private int GetInflection(int StartIndex, int StopIndex)
       {
-         // Three-point moving average, which shortens the range by three.
+         // Three-point moving average, which shortens the range by two.
          int SmoothingPoints = 3;
 
          // smoothed data
          List<double> SmoothedData = new List<double>();
-         // Example: StartIndex 0 and StopIndex 10 give 8 smoothed points and 7 differences.
-         for (int i = StartIndex; i <= StopIndex - SmoothingPoints; i++)
+         // Example: StartIndex 0 and StopIndex 10 give 9 smoothed points and 8 differences.
+         for (int i = StartIndex; i <= StopIndex - SmoothingPoints + 1; i++)
          {
             SmoothedData.Add(Statistics.Average(this._DataArray.GetRange(i, SmoothingPoints).ToArray()));
          }
