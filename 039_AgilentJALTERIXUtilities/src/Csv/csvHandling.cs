@@ -495,7 +495,7 @@ namespace Agilent.JALTERIX.Utilities.Csv
 
                     // Existing rows longer than data are padded with one ',' per field of data[0],
                     // keeping the same number of columns; data[0] must exist when rows remain.
-                    while (!string.IsNullOrEmpty(line))
+                    while (line != null)
                     {
                         string addValue = string.Empty;
                         string[] values = data[0].Split(',');
@@ -514,6 +514,19 @@ namespace Agilent.JALTERIX.Utilities.Csv
             {
                 // When the write fails the backup is kept and the target may be left partly
                 // written.
+                if (fileStreamRead != null)
+                    fileStreamRead.Close();
+                if (fileStreamWrite != null)
+                {
+                    // Closing flushes again and can fail the same way; the failure is already reported.
+                    try
+                    {
+                        fileStreamWrite.Close();
+                    }
+                    catch (IOException)
+                    {
+                    }
+                }
                 errorMessage = ex.ToString();
                 return false;
             }
