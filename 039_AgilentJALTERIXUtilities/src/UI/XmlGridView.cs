@@ -439,7 +439,7 @@ namespace Agilent.JALTERIX.Utilities.UI
 
 				DateTime tmpValue;
 
-				if (_xsdManager.IsDateTimeNode(_currentXmlNode, out tmpValue))
+				if (_xsdManager != null && _xsdManager.IsDateTimeNode(_currentXmlNode, out tmpValue))
 				{
 					// Cleared while the picker is loaded with the node's current value, so the
 					// ValueChanged this raises does not write the value back into the XML. It is
@@ -456,7 +456,7 @@ namespace Agilent.JALTERIX.Utilities.UI
 					_dateTimePicker.BringToFront();
 					_dateTimePickerActive = true;
 				}
-				else if (_xsdManager.IsDateNode(_currentXmlNode, out tmpValue))
+				else if (_xsdManager != null && _xsdManager.IsDateNode(_currentXmlNode, out tmpValue))
 				{
 					_dateTimePickerActive = false;
 					_dateTimePicker.Value = tmpValue;
@@ -559,11 +559,11 @@ namespace Agilent.JALTERIX.Utilities.UI
 						bool bAttributeOnly = true;
 						_currentXmlNode = treeGridView1.Rows[e.RowIndex].Cells[_indexXmlRef].Value as XmlNode;
 
-						// The root row holds the XmlDocument. The menus then work on its last
-						// child, and nothing can be inserted next to the root as a sibling.
+						// The root row holds the XmlDocument. The menus then work on its document
+						// element, and nothing can be inserted next to the root as a sibling.
 						if (_currentXmlNode is XmlDocument)
 						{
-							_currentXmlNode = _currentXmlNode.LastChild;
+							_currentXmlNode = ((XmlDocument)_currentXmlNode).DocumentElement;
 							bAttributeOnly = false;
 						}
 
@@ -779,7 +779,7 @@ namespace Agilent.JALTERIX.Utilities.UI
 		/// <summary>
 		/// _lastRightClickedTreeNode is moved to the parent first because the row is removed from
 		/// the parent's collection at the end. An attribute is removed by name from the parent
-		/// element; the root row maps to the document's last child.
+		/// element; the root row maps to the document element.
 		/// </summary>
 		private void deleteToolStripMenuItem_Click(object sender, EventArgs e)
 		{
@@ -793,7 +793,7 @@ namespace Agilent.JALTERIX.Utilities.UI
 				if (pn != null)
 				{
 					if (pn is XmlDocument)
-						pn = pn.LastChild;
+						pn = ((XmlDocument)pn).DocumentElement;
 					pn.Attributes.RemoveNamedItem(nodeForDeletion.Name);
 				}
 			}
@@ -1077,7 +1077,7 @@ namespace Agilent.JALTERIX.Utilities.UI
 							if (string.IsNullOrEmpty(Path.GetDirectoryName(_xsdFilename)))
 							{
 								// if specified prepend the xsd filepath
-								_xsdFilename = Path.GetDirectoryName(_xmlFilename) + "\\" + _xsdFilename;
+								_xsdFilename = Path.Combine(Path.GetDirectoryName(_xmlFilename), _xsdFilename);
 							}
 
 							_xsdDocument.RemoveAll();
@@ -1103,6 +1103,11 @@ namespace Agilent.JALTERIX.Utilities.UI
 					if (!string.IsNullOrEmpty(_xsdFilename))
 					{
 						_xsdManager = new XsdManager(_xmlDocument, _xsdDocument);
+					}
+					else
+					{
+						_xsdManager = null;
+						_xsdDocument.RemoveAll();
 					}
 				}
 				else
@@ -1297,6 +1302,7 @@ namespace Agilent.JALTERIX.Utilities.UI
 			// "a\\b".
 			return (text.Replace(@"\", @"\\").
 				Replace("[", @"\[").
+				Replace("{", @"\{").
 				Replace("^", @"\^").
 				Replace("$", @"\$").
 				Replace(".", @"\.").
@@ -1523,7 +1529,14 @@ namespace Agilent.JALTERIX.Utilities.UI
 					FilterModeType mode = _filterMode;
 					if (_filterMode == FilterModeType.RegexIgnoreCase)
 					{
-						rx = new Regex(_filter, RegexOptions.IgnoreCase);
+						try
+						{
+							rx = new Regex(_filter, RegexOptions.IgnoreCase);
+						}
+						catch
+						{
+							rx = new Regex("");
+						}
 						// From here on a case-insensitive regex is handled like Regex.
 						mode = FilterModeType.Regex;
 					}
@@ -1982,7 +1995,9 @@ namespace Agilent.JALTERIX.Utilities.UI
 				{
 					if (prependXmlFilePath && !string.IsNullOrEmpty(xmlDocument.BaseURI) && string.IsNullOrEmpty(Path.GetDirectoryName(_xsdFilename)))
 					{
-						_xsdFilename = Path.GetDirectoryName(xmlDocument.BaseURI) + "\\" + _xsdFilename;
+						Uri baseUri;
+						string basePath = Uri.TryCreate(xmlDocument.BaseURI, UriKind.Absolute, out baseUri) && baseUri.IsFile ? baseUri.LocalPath : xmlDocument.BaseURI;
+						_xsdFilename = Path.GetDirectoryName(basePath) + "\\" + _xsdFilename;
 					}
 
 					return _xsdFilename;
@@ -2300,7 +2315,7 @@ namespace Agilent.JALTERIX.Utilities.UI
 
 		/// <summary>
 		/// Rebuilds the whole grid from _xmlDocument. The root row holds the XmlDocument itself in
-		/// the XmlRef column, so code that needs an element from that cell maps it to LastChild. An
+		/// the XmlRef column, so code that needs an element from that cell maps it to DocumentElement. An
 		/// active filter is not reapplied.
 		/// </summary>
 		private void PopulateTreeGrid()
@@ -2419,7 +2434,7 @@ namespace Agilent.JALTERIX.Utilities.UI
                         if (!string.IsNullOrEmpty(defaultValue))
                         {
                             node.InnerText = defaultValue;
-                            node.InnerXml = defaultValue;
+                            node.InnerXml = System.Security.SecurityElement.Escape(defaultValue);
                         }
                     }
 
@@ -2963,12 +2978,12 @@ namespace Agilent.JALTERIX.Utilities.UI
 		}
 
 		/// <summary>
-		/// Read-only mode refuses every insertion. The document node maps to its last child.
+		/// Read-only mode refuses every insertion. The document node maps to its document element.
 		/// </summary>
 		private Boolean IsAllowedToBeAppended(XmlNode xmlParentNode, XmlNode xsdChildNode)
 		{
 			if (xmlParentNode is XmlDocument)
-				xmlParentNode = xmlParentNode.LastChild;
+				xmlParentNode = ((XmlDocument)xmlParentNode).DocumentElement;
 				
 			if (_readOnly)
 			{

@@ -84,5 +84,46 @@ namespace InstrDiag.Tests.Controls
                 Directory.Delete(dir, true);
             }
         }
+
+        [Fact]
+        public void EditsAValue_InADocumentWithoutSchema()
+        {
+            var dir = Path.Combine(Path.GetTempPath(), "xmlgrid-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            try
+            {
+                File.WriteAllText(Path.Combine(dir, "plain.xml"), @"<?xml version=""1.0"" encoding=""utf-8""?>
+<Method Name=""Check"">
+  <Temperature>40</Temperature>
+</Method>");
+                using (var form = new Form())
+                {
+                    var view = new XmlGridView { Dock = DockStyle.Fill };
+                    form.Controls.Add(view);
+                    form.Show();
+                    view.XmlFilename = Path.Combine(dir, "plain.xml");
+                    Application.DoEvents();
+
+                    // without a schema the value cell is still edited as plain text
+                    var temperature = view.GetNamedNode("Temperature", view.GetRootNode());
+                    view.ExpandNode(temperature, false);
+                    var grid = view.GridView;
+                    grid.CurrentCell = temperature.Cells[XmlGridView.IndexValueCell];
+                    grid.BeginEdit(true);
+                    Assert.NotNull(grid.EditingControl);
+                    grid.EditingControl.Text = "45.5";
+                    Assert.True(grid.EndEdit());
+
+                    view.SaveXml(Path.Combine(dir, "saved.xml"));
+                }
+                var saved = new XmlDocument();
+                saved.Load(Path.Combine(dir, "saved.xml"));
+                Assert.Equal("45.5", saved.SelectSingleNode("/Method/Temperature").InnerText);
+            }
+            finally
+            {
+                Directory.Delete(dir, true);
+            }
+        }
     }
 }
