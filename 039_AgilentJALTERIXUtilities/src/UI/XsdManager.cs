@@ -37,6 +37,11 @@ namespace Agilent.JALTERIX.Utilities.UI
                 _xmlSchemaNamespaceManager = new XmlNamespaceManager(xmlDocument.NameTable);
                 _xmlSchemaNamespaceManager.AddNamespace("xs", "http://www.w3.org/2001/XMLSchema");
             }
+            else
+            {
+                _xmlSchemaNamespaceManager = new XmlNamespaceManager(new NameTable());
+                _xmlSchemaNamespaceManager.AddNamespace("xs", "http://www.w3.org/2001/XMLSchema");
+            }
             _xsdDocument = xsdDocument;
             if (_xsdDocument == null)
             {
@@ -62,6 +67,11 @@ namespace Agilent.JALTERIX.Utilities.UI
             if (xmlDocument != null)
             {
                 _xmlSchemaNamespaceManager = new XmlNamespaceManager(xmlDocument.NameTable);
+                _xmlSchemaNamespaceManager.AddNamespace("xs", "http://www.w3.org/2001/XMLSchema");
+            }
+            else
+            {
+                _xmlSchemaNamespaceManager = new XmlNamespaceManager(new NameTable());
                 _xmlSchemaNamespaceManager.AddNamespace("xs", "http://www.w3.org/2001/XMLSchema");
             }
             _xsdDocument = xsdDocument;
@@ -138,10 +148,6 @@ namespace Agilent.JALTERIX.Utilities.UI
                 XmlNode fromType = this.DereferenceIfRequired(child);
                 if (fromType != null)
                 {
-                    // This appends fromType to the node being iterated. AppendChild moves a node
-                    // that already sits in a tree, so this changes the source schema while the
-                    // walk is running.
-                    parentNode.AppendChild(fromType);
                     XmlNode newTypeNode = this.FindXsdTypeNodeForXsdNode(fromType);
                     // look for the complex type definition and put it in the document
                     if (newTypeNode != null)
@@ -159,8 +165,8 @@ namespace Agilent.JALTERIX.Utilities.UI
 
         /// <summary>
         /// Inlines every xs:include, so all later XPath lookups see one merged schema. The xs
-        /// prefix resolves only through _xmlSchemaNamespaceManager, which exists only when the
-        /// constructor got a non-null xmlDocument.
+        /// prefix resolves through _xmlSchemaNamespaceManager, which the constructors always
+        /// create.
         /// </summary>
         private void ReplaceIncludeTags()
         {
@@ -871,6 +877,10 @@ namespace Agilent.JALTERIX.Utilities.UI
                     }
                     else if (xsdNode.Attributes.GetNamedItem("type") != null)
                     {
+                        if (xsdNode.Attributes.GetNamedItem("default") != null)
+                        {
+                            defaultValue = xsdNode.Attributes.GetNamedItem("default").Value;
+                        }
                         xsdNode = this.FindXsdTypeNode(xsdNode.Attributes["type"].Value);
                         if (xsdNode == null)
                         {
