@@ -248,13 +248,13 @@ namespace Agilent.Licop {
         }
         
         /// <summary>
-        /// Returns true only for 1 to 23 inclusive. For example, 23 (CMD_OPENSOCKETS_EX) passes,
-        /// while 24 and 25 (the _EX descriptor commands) and 0 return false. Values 20 to 22 pass
+        /// Returns true only for 1 to 25 inclusive. For example, 23 (CMD_OPENSOCKETS_EX) and
+        /// 24 and 25 (the _EX descriptor commands) pass, while 0 returns false. Values 20 to 22 pass
         /// even though no constant is declared for them.
         /// </summary>
         public static bool IsCommand(byte value) {
             if ((value > 0) 
-                        && (value <= 23)) {
+                        && (value <= 25)) {
                 return true;
             }
             else {
