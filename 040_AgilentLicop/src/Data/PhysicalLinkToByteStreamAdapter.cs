@@ -42,7 +42,7 @@ namespace Agilent.Licop.Data
 		/// <summary>
 		/// Returns true when the stream supports seeking.
 		/// </summary>
-		public override bool CanSeek { get { throw new NotSupportedException(); } }
+		public override bool CanSeek { get { return false; } }
 
 		/// <summary>
 		/// Returns true when the stream is capable of Writing
@@ -57,9 +57,7 @@ namespace Agilent.Licop.Data
 		/// </summary>
 		public override void Flush()
 		{
-			// Flush always throws, so wrapping this stream in a writer that flushes fails on the
-			// first flush.
-			throw new NotSupportedException();
+			// Writes go straight to the link without buffering, so there is nothing to flush.
 		}
 
 		/// <summary>
