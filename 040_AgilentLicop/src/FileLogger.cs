@@ -46,6 +46,7 @@ namespace Agilent.Licop.Legacy {
             if (IsActive(category, level)) {
                 // The header line goes first, then the dump lines, each indented by a tab.
                 Write(category, level, message);
+                if (mStream == null) { return; }
                 try {
                     String[] log = GetBinaryDump(buffer, length);
                     foreach (String line in log) { mStream.WriteLine("\t" + line); }
