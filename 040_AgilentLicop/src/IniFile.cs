@@ -20,7 +20,8 @@ namespace Agilent.Licop {
         }
 
         public Boolean WriteValue(String section, String key, String value) {
-            return ((WritePrivateProfileString(section, key, value, mPath) == 0) ? false : true);
+            // The native BOOL is 32 bits wide; only the low half of the result is defined.
+            return (((WritePrivateProfileString(section, key, value, mPath) & 0xFFFFFFFF) == 0) ? false : true);
         }
 
         public String ReadValue(String section, String key, String defaultValue) {
