@@ -184,9 +184,8 @@ namespace Agilent.Licop
             if (IsConnected)
                 Disconnect();
 
-            // No module list is read and no events are attached, so this instance raises no
-            // ErrorOccurred or ConfigurationChanged for the new link, and module queries work on a
-            // null list.
+            // No events are attached, so this instance raises no ErrorOccurred or
+            // ConfigurationChanged for the new link.
             mProtocolHandler = new ProtocolHandler(mDeviceTimeout, mControllerTimeout);
             try
             {
@@ -197,6 +196,8 @@ namespace Agilent.Licop
                 mProtocolHandler = null;
                 throw;
             }
+
+            mModules = mProtocolHandler.GetModules();
 
             return new PhysicalLinkToByteStreamAdapter(mProtocolHandler.Link);
         }
@@ -602,9 +603,9 @@ namespace Agilent.Licop
         IModule[] IInstrument.CreateModules(Regex type) => CreateModules(type);
 
         /// <summary>
-        /// Read without mLock, so it can race with a concurrent disconnect.
+        /// Read under mLock, so a concurrent disconnect cannot clear the handler mid-read.
         /// </summary>
-        public bool IsSecure { get { return mProtocolHandler != null && mProtocolHandler.Link != null && mProtocolHandler.Link.IsSecure; } }
+        public bool IsSecure { get { lock (mLock) { return mProtocolHandler != null && mProtocolHandler.Link != null && mProtocolHandler.Link.IsSecure; } } }
 
         public bool IsConnected
         {
