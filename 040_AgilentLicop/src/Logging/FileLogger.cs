@@ -83,6 +83,8 @@ namespace Agilent.Licop.Logging
 				// The header line is written first, then each dump row follows on its own line,
 				// indented with a tab.
 				Write(category, level, message);
+				if (mStream == null)
+					return;
 
 				try
 				{
