@@ -112,8 +112,9 @@ namespace Agilent.Licop {
         /// <param name="desc2">Second descriptor.</param>
         /// <returns>True, if both objects are equal.</returns>
         public static bool operator ==(ModuleDescriptor desc1, ModuleDescriptor desc2) {
-            // A null left operand throws NullReferenceException. To test for null, cast to object
-            // first.
+            // A null left operand is equal only to another null operand.
+            if((object)desc1 == null)
+                return (object)desc2 == null;
             return desc1.Equals(desc2);
         }
 
@@ -124,7 +125,7 @@ namespace Agilent.Licop {
         /// <param name="desc2">Second descriptor.</param>
         /// <returns>True, if this objects are not equal.</returns>
         public static bool operator !=(ModuleDescriptor desc1, ModuleDescriptor desc2) {
-            return !desc1.Equals(desc2);
+            return !(desc1 == desc2);
         }
 
         /// <summary>
