@@ -226,7 +226,7 @@ namespace Agilent.Licop
                 if (doInitCommunication)
                 {
                     // 3) Initialize communication.
-                    InitializeCommunication(address, timeout, mLinkInfo);
+                    InitializeCommunication(address, timeout, new Dictionary<string, string>(mLinkInfo));
                 }
             }
         }
@@ -666,20 +666,23 @@ namespace Agilent.Licop
 
         /// <summary>
         /// A trigger is sent to pseudo-socket 0xFFFF as 2-byte target socket plus 1-byte code. This
-        /// path does not take mConnectionLock.
+        /// path takes mConnectionLock, like SendMessage.
         /// </summary>
         public Boolean SendTrigger(UInt16 socket, Byte triggers)
         {
-            if (mSockets.ContainsKey(socket) == true)
+            lock (mConnectionLock)
             {
-                byte[] buffer = new byte[3];
-                int index = 0;
-                NetworkWriter.WriteToBuffer(buffer, ref index, socket);
-                NetworkWriter.WriteToBuffer(buffer, ref index, triggers);
-                mWriteQueue.AddItem(new WriteRequest(0xFFFF, buffer, buffer.Length));
-                return true;
+                if (mSockets.ContainsKey(socket) == true)
+                {
+                    byte[] buffer = new byte[3];
+                    int index = 0;
+                    NetworkWriter.WriteToBuffer(buffer, ref index, socket);
+                    NetworkWriter.WriteToBuffer(buffer, ref index, triggers);
+                    mWriteQueue.AddItem(new WriteRequest(0xFFFF, buffer, buffer.Length));
+                    return true;
+                }
+                return false;
             }
-            return false;
         }
 
         /// <summary>
@@ -1339,6 +1342,15 @@ namespace Agilent.Licop
             Logbook.Write(LogCategory.Protocol, LogLevel.Information, mNeutralResourceSet.GetString("ConnectTryTlsFailed"));
 
             this.Disconnect();
+            // Disconnect leaves the link open while connecting, so the old link is closed here.
+            try
+            {
+                mLink.Disconnect();
+            }
+            catch (Exception e)
+            {
+                Logbook.Write(LogCategory.Protocol, LogLevel.Error, e.ToString());
+            }
             this.Connect(address, timeout, false);
         }
 
