@@ -69,10 +69,12 @@ namespace Agilent.Licop
 		public WaitResult WaitForItem(out T item, TimeSpan timeout)
 		{
 			item = default(T);
+			TimeSpan infinite = TimeSpan.FromMilliseconds(-1);
+			DateTime deadline = DateTime.UtcNow + timeout;
 
 			// The wait runs outside the lock so producers can enqueue while a consumer blocks. A
 			// timeout of -1 ms waits indefinitely.
-			if (mEvent.WaitOne(timeout, false))
+			while (mEvent.WaitOne(timeout, false))
 			{
 				lock (mLock)
 				{
@@ -85,10 +87,20 @@ namespace Agilent.Licop
 						mAborted = false;
 						result = WaitResult.Abort;
 					}
-					else
+					else if (mQueue.Count > 0)
 					{
 						item = mQueue.Dequeue();
 						result = WaitResult.Success;
+					}
+					else
+					{
+						if (timeout != infinite)
+						{
+							timeout = deadline - DateTime.UtcNow;
+							if (timeout < TimeSpan.Zero)
+								timeout = TimeSpan.Zero;
+						}
+						continue;
 					}
 
 					// Items added between waits may have shared one signal. Without re-signalling,
