@@ -117,10 +117,11 @@ namespace Agilent.JALTERIX.GUI.ZedGraphWrapper
                 float tempY = yAxis.Scale.Transform(pt.Y + minDistY / 2);
 
                 // Create a brush using the pseudocolour
-                SolidBrush myBrush = new SolidBrush(PseudoColor(pt.Z));
-
-                // Fill a rectangle with the brush
-                g.FillRectangle(myBrush, tempX, tempY, dx, dy);
+                using (SolidBrush myBrush = new SolidBrush(PseudoColor(pt.Z)))
+                {
+                    // Fill a rectangle with the brush
+                    g.FillRectangle(myBrush, tempX, tempY, dx, dy);
+                }
 
             }
         }
