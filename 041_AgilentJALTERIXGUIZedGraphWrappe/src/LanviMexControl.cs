@@ -438,7 +438,7 @@ namespace Agilent.JALTERIX.GUI.ZedGraphWrapper
             if (SingleYAxisMode)
             {
                 // In single-axis mode a new axis stays hidden unless its curve is the focused one.
-                if (thePane.CurveList.Count > _selectedAxis && !((LineItem)thePane.CurveList[_selectedAxis]).Equals(line))
+                if (_selectedAxis >= 0 && thePane.CurveList.Count > _selectedAxis && !((LineItem)thePane.CurveList[_selectedAxis]).Equals(line))
                     yAxis.IsVisible = false;
                 else
                 {
@@ -469,7 +469,7 @@ namespace Agilent.JALTERIX.GUI.ZedGraphWrapper
                 var thePane = GraphPane;
                 var scaleMax = Double.MinValue;
                 var scaleMin = Double.MaxValue;
-                var numberOfCurves = thePane.CurveList.Count;
+                var numberOfCurves = thePane.CurveList.Where(curve => curve.Points.Count > 0).Count();
                 var numberScaleToUse = 0;
                 var tempActiveCurveList = new List<CurveItem>();
                 if (_mouseClickMarkSelectedPoint)
@@ -590,6 +590,7 @@ namespace Agilent.JALTERIX.GUI.ZedGraphWrapper
                 // The x-axis is only re-picked here. Its Min and Max come from SetXScaleRange or
                 // from zooming.
                 thePane.XAxis.Scale.PickScale(thePane, graphics, thePane.CalcScaleFactor());
+                graphics.Dispose();
                 Invalidate();
             }
         }
@@ -909,16 +910,18 @@ namespace Agilent.JALTERIX.GUI.ZedGraphWrapper
                         else
                             fileName = saveFileDialog.FileName;
 
-                        var streamWriter = new StreamWriter(new FileStream(fileName ?? "C:\\temp\\csv.csv", FileMode.Create));
-                        // The header row is the x-axis title followed by the curve label.
-                        streamWriter.WriteLine("{0},{1}", GraphPane.XAxis.Title.Text, curveItem.Label.Text);
-                        foreach (var point in curvePoints)
+                        using (var streamWriter = new StreamWriter(new FileStream(fileName ?? "C:\\temp\\csv.csv", FileMode.Create)))
                         {
-                            // InvariantCulture keeps '.' as the decimal separator, so the comma
-                            // stays the column delimiter.
-                            streamWriter.WriteLine(string.Format(CultureInfo.InvariantCulture, "{0},{1}", point.X, point.Y));
+                            // The header row is the x-axis title followed by the curve label.
+                            streamWriter.WriteLine("{0},{1}", GraphPane.XAxis.Title.Text, curveItem.Label.Text);
+                            foreach (var point in curvePoints)
+                            {
+                                // InvariantCulture keeps '.' as the decimal separator, so the comma
+                                // stays the column delimiter.
+                                streamWriter.WriteLine(string.Format(CultureInfo.InvariantCulture, "{0},{1}", point.X, point.Y));
+                            }
+                            streamWriter.Close();
                         }
-                        streamWriter.Close();
                     }
                 }
             }
@@ -970,8 +973,10 @@ namespace Agilent.JALTERIX.GUI.ZedGraphWrapper
 
         private void MenuItem_About_Click(object sender, EventArgs e)
         {
-            var aboutBox = new AboutBox();
-            aboutBox.ShowDialog(this);
+            using (var aboutBox = new AboutBox())
+            {
+                aboutBox.ShowDialog(this);
+            }
         }
 
 
@@ -1005,7 +1010,8 @@ namespace Agilent.JALTERIX.GUI.ZedGraphWrapper
             int index;
             try
             {
-                pane.FindNearestObject(mousePt, CreateGraphics(), out nearestObject, out index);
+                using (var g = CreateGraphics())
+                    pane.FindNearestObject(mousePt, g, out nearestObject, out index);
             }
             catch (Exception)
             {
@@ -1276,7 +1282,8 @@ namespace Agilent.JALTERIX.GUI.ZedGraphWrapper
 
                 // find out what was clicked on
                 // make sure, that pane is master, otherwise chart values are not absolute to mouse position.
-                GraphPane.FindNearestObject(new PointF(e.X, e.Y), CreateGraphics(), out var nearestObject, out _);
+                using var graphics = CreateGraphics();
+                GraphPane.FindNearestObject(new PointF(e.X, e.Y), graphics, out var nearestObject, out _);
 
                 // check if clicked on curve
                 if (!(nearestObject is LineItem lineItem)) return true;
@@ -1341,7 +1348,8 @@ namespace Agilent.JALTERIX.GUI.ZedGraphWrapper
                 return true;
 
             // Find the selected point
-            if (!GraphPane.FindNearestObject(new PointF(e.X, e.Y), CreateGraphics(), out var nearestObject, out var index))
+            using var graphics = CreateGraphics();
+            if (!GraphPane.FindNearestObject(new PointF(e.X, e.Y), graphics, out var nearestObject, out var index))
             {
                 return true;
             }
@@ -1473,7 +1481,8 @@ namespace Agilent.JALTERIX.GUI.ZedGraphWrapper
                 return;
 
             // find out what was clicked on
-            GraphPane.FindNearestObject(new PointF(e.X, e.Y), CreateGraphics(), out var nearestObject, out _);
+            using var graphics = CreateGraphics();
+            GraphPane.FindNearestObject(new PointF(e.X, e.Y), graphics, out var nearestObject, out _);
             _ = nearestObject as LineItem; // true for curves, false for axes and graph area
         }
 
@@ -1484,7 +1493,8 @@ namespace Agilent.JALTERIX.GUI.ZedGraphWrapper
         private bool DoubleClickEventAgilent(ZedGraphControl sender, MouseEventArgs e)
         {
             // find out what was clicked on
-            GraphPane.FindNearestObject(new PointF(e.X, e.Y), CreateGraphics(), out var nearestObject, out _);
+            using var graphics = CreateGraphics();
+            GraphPane.FindNearestObject(new PointF(e.X, e.Y), graphics, out var nearestObject, out _);
             if (nearestObject is YAxis axis) // check if clicked on axis
             {
                 foreach (var curveItem in GraphPane.CurveList)

@@ -82,5 +82,39 @@ namespace InstrDiag.Tests.Controls
                 Assert.Equal(AgilentGraphControl.YAxisScaleMode.AutoScaleOff, graph.YAutoScaleMode);
             }
         }
+
+        [Fact]
+        public void AddsACurve_AfterTheActiveLegendEntryIsClickedAgain()
+        {
+            using (var form = new Form { ClientSize = new Size(800, 500) })
+            {
+                var graph = new AgilentGraphControl { Dock = DockStyle.Fill, SingleYAxisMode = true };
+                form.Controls.Add(graph);
+                form.Show();
+                var points = new PointPairList();
+                for (int i = 0; i < 100; i++)
+                {
+                    points.Add(i, i);
+                }
+                graph.AddCurve(points, "Pressure");
+                graph.AxisChange();
+                graph.Refresh();
+                Application.DoEvents();
+
+                // a click on the legend entry of the active curve clears the selection
+                var legend = graph.GraphPane.Legend.Rect;
+                int x = (int)legend.Left, y = (int)(legend.Top + legend.Height / 2), index = -1;
+                while (x < legend.Right && index != 0)
+                    graph.GraphPane.Legend.FindPoint(new PointF(++x, y), graph.GraphPane, 1, out index);
+                Assert.Equal(0, index);
+                typeof(LanviMexControl).GetMethod("SwitchSingleAxis_MouseDownEvent", BindingFlags.NonPublic | BindingFlags.Instance)
+                    .Invoke(graph, new object[] { graph, new MouseEventArgs(MouseButtons.Left, 1, x, y, 0) });
+
+                // a curve added then still gets its own axis
+                var flow = graph.AddCurve(new PointPairList { { 0, 1 }, { 1, 2 } }, "Flow");
+                Assert.Equal(2, graph.GraphPane.CurveList.Count);
+                Assert.Equal("Flow", graph.GraphPane.YAxisList[flow.YAxisIndex].Title.Text);
+            }
+        }
     }
 }
