@@ -68,6 +68,9 @@ namespace Agilent.JALTERIX.GUI.ZedGraphWrapper
             mNumViewPts = src.mNumViewPts;
             mViewFirstIdx = src.mViewFirstIdx;
             mViewLastIdx = src.mViewLastIdx;
+            mMinX = src.mMinX;
+            mMaxX = src.mMaxX;
+            IsEquidistantData = src.IsEquidistantData;
         }
 
         #endregion
