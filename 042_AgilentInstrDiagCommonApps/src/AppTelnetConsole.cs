@@ -28,6 +28,7 @@ namespace Agilent.InstrDiag.CommonApps
         private System.Windows.Forms.RichTextBox Console;
         private TelnetClient Telnet;
         private Action<string> OnInputAction { get; set; }
+        private System.Threading.Tasks.Task mInputTask = System.Threading.Tasks.Task.FromResult(0);
 
         private string ConnectionID { get; set; }
         #region IAppScreen
@@ -180,7 +181,7 @@ namespace Agilent.InstrDiag.CommonApps
                             // The input handler runs on the thread pool so that connects and
                             // receives (5 s timeouts) do not freeze the UI. For the same reason,
                             // Print, PrintLine and Abort marshal back with Invoke.
-                            System.Threading.Tasks.Task.Run(() => OnInputAction(input));
+                            mInputTask = mInputTask.ContinueWith(t => OnInputAction(input), System.Threading.Tasks.TaskScheduler.Default);
                         }
                     }
                     else
@@ -389,15 +390,22 @@ namespace Agilent.InstrDiag.CommonApps
             {
                 try
                 {
-                    // Telnet is reset to null only when both Send and Disconnect succeed.
+                    // Telnet is reset to null after Send and Disconnect have been tried.
                     Telnet.Send("exit");
-                    Telnet.Disconnect();
-                    Telnet = null;
                 }
                 catch (Exception)
                 {
 
                 }
+                try
+                {
+                    Telnet.Disconnect();
+                }
+                catch (Exception)
+                {
+
+                }
+                Telnet = null;
             }
 
         }
