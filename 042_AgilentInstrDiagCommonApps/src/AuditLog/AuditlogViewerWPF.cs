@@ -271,7 +271,7 @@ namespace Agilent.InstrDiag.CommonApps.AuditLog
         public BitmapSource Convert(Bitmap bitmap)
         {
             var data = bitmap.LockBits(new System.Drawing.Rectangle(0, 0, bitmap.Width, bitmap.Height),
-        System.Drawing.Imaging.ImageLockMode.ReadOnly, bitmap.PixelFormat);
+        System.Drawing.Imaging.ImageLockMode.ReadOnly, System.Drawing.Imaging.PixelFormat.Format24bppRgb);
             var bitmapSource = BitmapSource.Create(
                 data.Width, data.Height, bitmap.HorizontalResolution, bitmap.VerticalResolution,
                 System.Windows.Media.PixelFormats.Bgr24, null,
