@@ -59,8 +59,15 @@ namespace Agilent.InstrDiag.CommonApps
             }
             else
             {
-                relaxRules.LoadLevels(resourceStream);
-                relaxRules.LoadLevel(level);
+                try
+                {
+                    relaxRules.LoadLevels(resourceStream);
+                    relaxRules.LoadLevel(level);
+                }
+                finally
+                {
+                    resourceStream.Dispose();
+                }
             }
 
             Image boxImage = Helper.LoadIconFromResource("Agilent.InstrDiag.CommonApps.Resources.IxteVex.png");
