@@ -38,6 +38,16 @@ namespace Agilent.InstrDiag.CommonApps
             this.Paint += new PaintEventHandler(Board_Paint);
         }
 
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing)
+            {
+                this.blinkTimer.Stop();
+                this.blinkTimer.Dispose();
+            }
+            base.Dispose(disposing);
+        }
+
         public void Repaint()
         {
             // Forces the player visible right after a move, whatever the blink phase.
@@ -137,7 +147,9 @@ namespace Agilent.InstrDiag.CommonApps
                 path.AddLine(ex2, ey2, ex3, ey3);
                 path.AddLine(ex3, ey3, ex1, ey1);
                 g.FillPath(Brushes.Red, path);
+                path.Dispose();
             }
+            redPen.Dispose();
         }
     }
 }
