@@ -193,9 +193,15 @@ namespace Agilent.InstrDiag.CommonApps
                     mSims.Add(Sim);
                     Sim.Start();
                     // This blocks the UI thread until the simulator's message loop is idle. A
-                    // simulator without a message loop makes this throw, and the error box then
-                    // appears even though the process is running.
-                    Sim.WaitForInputIdle();
+                    // simulator without a message loop makes this throw; that error is ignored
+                    // because the process is running.
+                    try
+                    {
+                        Sim.WaitForInputIdle();
+                    }
+                    catch (InvalidOperationException)
+                    {
+                    }
                 }
                 catch (Exception ex)
                 {
@@ -216,13 +222,13 @@ namespace Agilent.InstrDiag.CommonApps
                 {
                     try
                     {
-                        // Only processes that are still running are killed and closed. An error on
-                        // one process is swallowed so the others are still stopped.
+                        // Processes that are still running are killed, and each one is closed. An
+                        // error on one process is swallowed so the others are still stopped.
                         if (!sim.HasExited)
                         {
                             sim.Kill();
-                            sim.Close();
                         }
+                        sim.Close();
                     }
                     catch (Exception)
                     {
