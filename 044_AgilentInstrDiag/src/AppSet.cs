@@ -52,7 +52,10 @@ namespace Agilent.InstrDiag {
 		static extern bool ProcessIdToSessionId(uint dwProcessId, out uint pSessionId);
 
 		[DllImport("Wtsapi32.dll")]
-		static extern bool WTSQuerySessionInformation(IntPtr hServer, uint sessionId, WTS_INFO_CLASS wtsInfoClass, out StringBuilder ppBuffer, out uint pBytesReturned);
+		static extern bool WTSQuerySessionInformation(IntPtr hServer, uint sessionId, WTS_INFO_CLASS wtsInfoClass, out IntPtr ppBuffer, out uint pBytesReturned);
+
+		[DllImport("Wtsapi32.dll")]
+		static extern void WTSFreeMemory(IntPtr pMemory);
 		#endregion [Windows Terminal API]
 
 		private static readonly object _lock = new object();
@@ -275,14 +278,17 @@ namespace Agilent.InstrDiag {
 			bool isOK = ProcessIdToSessionId(sessionId, out id);
 			StringBuilder clientName = new StringBuilder();
 			UInt32 bytesReturned;
-			isOK = WTSQuerySessionInformation(IntPtr.Zero, id, WTS_INFO_CLASS.WTSInitialProgram, out clientName, out bytesReturned);
+			IntPtr buffer;
+			isOK = WTSQuerySessionInformation(IntPtr.Zero, id, WTS_INFO_CLASS.WTSInitialProgram, out buffer, out bytesReturned);
+			clientName = TakeWtsString(buffer);
 
 			if (clientName != null) {
 				string test = clientName.ToString();
 
 				if (!string.IsNullOrEmpty(test)) {
 					clientName = new StringBuilder();
-					isOK = WTSQuerySessionInformation(IntPtr.Zero, id, WTS_INFO_CLASS.WTSClientName, out clientName, out bytesReturned);
+					isOK = WTSQuerySessionInformation(IntPtr.Zero, id, WTS_INFO_CLASS.WTSClientName, out buffer, out bytesReturned);
+					clientName = TakeWtsString(buffer);
 
 					if (clientName != null) {
 						FileLogger.Write(LogCategory.Monitoring, LogLevel.Verbose, Definitions.TRACE_NAME, "Return function GetTerminalClientName() with '" + clientName.ToString() + "'");
@@ -293,5 +299,18 @@ namespace Agilent.InstrDiag {
 
 			return string.Empty;
 		} // GetTerminalClientName
+
+		private static StringBuilder TakeWtsString(IntPtr buffer) {
+			if (buffer == IntPtr.Zero) {
+				return null;
+			}
+
+			try {
+				return new StringBuilder(Marshal.PtrToStringAnsi(buffer));
+			}
+			finally {
+				WTSFreeMemory(buffer);
+			}
+		}
 	}
 }
