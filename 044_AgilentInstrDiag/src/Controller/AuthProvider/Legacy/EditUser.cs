@@ -84,6 +84,8 @@ namespace Agilent.InstrDiag.Controller.AuthProvider.Legacy
                 user.DisplayName = userInfoToCheckForChanges.DisplayName;
                 user.EMail = userInfoToCheckForChanges.EMail;
                 user.Phone = userInfoToCheckForChanges.Phone;
+                user.AllowToSetPassword = userInfoToCheckForChanges.AllowToSetPassword;
+                user.Active = userInfoToCheckForChanges.Active;
             }    
             olw.Close();
         }
