@@ -5,6 +5,7 @@ using System.Windows.Forms;
 using Agilent.InstrDiag.Common;
 using Agilent.InstrDiag.Controller;
 using Agilent.InstrDiag.Controller.AuditLog;
+using Agilent.InstrDiag.Controller.AuthProvider.Legacy;
 using Agilent.InstrDiag.Ctrl;
 using Xunit;
 
@@ -67,6 +68,33 @@ namespace InstrDiag.Tests.Core
 
             AuthController.Instance.SetCurrentUserAndProvider(null, null);
             AuthController.Instance.Enabled = false;
+        }
+
+        [Fact]
+        public void ADeactivatedUserIsRefusedWhenSettingANewPassword()
+        {
+            // full traceability: the administrator let the user set a new password, then deactivated the account
+            UserSettings.GetSharedInstance("authentication.legacy").Set("full_traceability", true);
+            var provider = Provider("legacyAuth");
+            var leaver = new User { UserUniqueIdentifier = "leaver", DisplayName = "Leaver", Active = false, AllowToSetPassword = true };
+            provider.GetType().GetMethod("AddReplaceUser").Invoke(provider, new object[] { leaver, false });
+            try
+            {
+                using (var answerer = new MessageBoxAnswerer())
+                using (var form = new Form())
+                using (var control = provider.GetLoginControl(new LoginBox()))
+                {
+                    form.Controls.Add(control);
+                    form.Show();
+                    Assert.Null(Login(control, "leaver", "n3w", answerer)); // asks to repeat the new password
+                    control.Controls.Find("passwordConfirm", true).Single().Text = "n3w";
+                    Assert.Null(Login(control, "leaver", "n3w", answerer));
+                }
+            }
+            finally
+            {
+                provider.GetType().GetMethod("RemoveUser").Invoke(provider, new object[] { leaver });
+            }
         }
 
         [Fact]

@@ -122,6 +122,18 @@ namespace Agilent.InstrDiag.Controller.AuthProvider.Legacy
                         }
                         else
                         {
+                            if (!user.Active)
+                            {
+                                AuditLogController.Log(new LogData()
+                                {
+                                    Severity = Severity.WARNING,
+                                    Facility = "auth",
+                                    Id = "failedLogin",
+                                    MessageLocalized = string.Format(Properties.Resources.AuditLogUserNotActive, user.ToString())
+                                });
+                                MessageBox.Show(Strings.legacyAuthUserNotActive, Strings.Error, MessageBoxButtons.OK, MessageBoxIcon.Error);
+                                return null;
+                            }
                             user.SetPassword(password.Text);
                             user.AllowToSetPassword = false;
                             provider.AddReplaceUser(user);
