@@ -135,13 +135,15 @@ namespace Agilent.InstrDiag.Controller.AuthProvider.NT
                             using (var pc = new PrincipalContext(ContextType.Domain))
                             {
                                 
-                                GroupPrincipal gp = new GroupPrincipal(pc);
+                                using (GroupPrincipal gp = new GroupPrincipal(pc))
+                                {
                                 // Exact name match, with no wildcard, unlike the auto-complete
                                 // search.
                                 gp.Name = txt.Text;
 
-                                var searcher = new PrincipalSearcher(gp);
-                                var result = searcher.FindAll();
+                                using (var searcher = new PrincipalSearcher(gp))
+                                using (var result = searcher.FindAll())
+                                {
 
                                 if(result.Count() > 0)
                                 {
@@ -160,6 +162,8 @@ namespace Agilent.InstrDiag.Controller.AuthProvider.NT
                                 {
                                     ctrl2.BackColor = Color.Red;
                                     hasErrors = true;
+                                }
+                                }
                                 }
                             }
                         }
