@@ -73,10 +73,10 @@ namespace Agilent.InstrDiag.Controller.AuthProvider.NT
 
         public Control GetConfigurationUI(IConfigurationEditorBox box)
         {
-            // An account name containing the machine name, such as "LAB01\admin" on machine LAB01,
+            // An account name whose domain part is the machine name, such as "LAB01\admin" on machine LAB01,
             // is taken as a local account. Such users get NotInDomainMessage instead of the
             // mapping editor.
-            if(WindowsIdentity.GetCurrent().Name.ToUpper().Contains(Environment.MachineName.ToUpper()))
+            if(WindowsIdentity.GetCurrent().Name.Split('\\')[0].Equals(Environment.MachineName, StringComparison.OrdinalIgnoreCase))
             {
                 return new NotInDomainMessage();
             }
