@@ -266,10 +266,12 @@ namespace Agilent.InstrDiag.Controller.BackgroundActivity
 
                 try
                 {
-                    var client = new HermesClient();
-                    client.AppId = HERMES_APPID_STATSEVENTS;
-                    client.TransferMode = UploadTransferMode.EntireFilePerRequest;
-                    client.Upload(s);
+                    using (var client = new HermesClient())
+                    {
+                        client.AppId = HERMES_APPID_STATSEVENTS;
+                        client.TransferMode = UploadTransferMode.EntireFilePerRequest;
+                        client.Upload(s);
+                    }
                     StatsController.Instance.BunchRemoveEvents(eventsToSend);
                 }catch(Exception exp)
                 {
@@ -743,12 +745,12 @@ namespace Agilent.InstrDiag.Controller.BackgroundActivity
                     }
 
                     // Files uploaded before the ruleset's LRSFileReuploadUploadedBefore date are
-                    // reconsidered. The condition below is true when Status is null, Uploaded or
-                    // BadRequest, and those rows go back to New.
+                    // reconsidered. The condition below is true when Status is null or Uploaded,
+                    // and those rows go back to New.
                     if (row["UploadDate"] == null || ((DateTime)row["UploadDate"]) < rules.LRSFileReuploadUploadedBefore)
                     {
                         // Only do this if no bad request was hit...
-                        if (!(row["Status"] != null && (string)row["Status"] != "Uploaded") || (string)row["Status"] == "BadRequest")
+                        if (!(row["Status"] != null && (string)row["Status"] != "Uploaded"))
                         {
                             row["Status"] = "New";
                         }
@@ -926,22 +928,23 @@ namespace Agilent.InstrDiag.Controller.BackgroundActivity
                             dataInMemory.Seek(0, SeekOrigin.Begin);
 
                             FileLogger.Write(LogCategory.Application, LogLevel.Information, "Hermes activity: Uploading LRS file " + filepath + " a:" + shouldAnonymize.ToString());
-                            var client = new HermesClient
+                            using (var client = new HermesClient
                             {
                                 AppId = (uint)(shouldAnonymize ? HERMES_APPID_ANON_LRSFILE : HERMES_APPID_LRSFILE),
                                 TransferMode = UploadTransferMode.EntireFilePerRequest
-                            };
-
-                            if (shouldAnonymize)
+                            })
                             {
-                                using (var anonymousStream = HermesAnonymizer.AnonymizeLRS(dataInMemory))
+                                if (shouldAnonymize)
                                 {
-                                    client.Upload(anonymousStream);
+                                    using (var anonymousStream = HermesAnonymizer.AnonymizeLRS(dataInMemory))
+                                    {
+                                        client.Upload(anonymousStream);
+                                    }
                                 }
-                            }
-                            else
-                            {
-                                client.Upload(dataInMemory);
+                                else
+                                {
+                                    client.Upload(dataInMemory);
+                                }
                             }
 
                             row["Status"] = "Uploaded";
@@ -1063,12 +1066,14 @@ namespace Agilent.InstrDiag.Controller.BackgroundActivity
                     Packages = dataTable.Where(p => !string.IsNullOrWhiteSpace(p.DisplayName)).Where(p => filterRegex.IsMatch(p.DisplayName)).ToArray()
                 };
                 string upload = JsonConvert.SerializeObject(report);
-                var client = new HermesClient
+                using (var client = new HermesClient
                 {
                     AppId = HERMES_APPID_LA_INSTALLED_SOFTWARE_REPORT,
                     TransferMode = UploadTransferMode.EntireFilePerRequest
-                };
-                client.Upload(upload);
+                })
+                {
+                    client.Upload(upload);
+                }
             }
             catch(Exception exp)
             {
@@ -1348,27 +1353,29 @@ namespace Agilent.InstrDiag.Controller.BackgroundActivity
                 return;
             }
 
-            var client = new HermesClient
+            using (var client = new HermesClient
             {
                 AppId = appid,
                 TransferMode = UploadTransferMode.EntireFilePerRequest
-            };
-            if (shouldAnonymize)
+            })
             {
-                // Anonymization works on the text of the whole file, which is read as a string and
-                // re-encoded as UTF-8 for the upload.
-                string jsonFile = File.ReadAllText(filePath);
-                jsonFile = HermesAnonymizer.AnonymizeOutboxFile(jsonFile, fileType);
-                using (MemoryStream stream = new MemoryStream(Encoding.UTF8.GetBytes(jsonFile)))
+                if (shouldAnonymize)
                 {
-                    client.Upload(stream);
+                    // Anonymization works on the text of the whole file, which is read as a string and
+                    // re-encoded as UTF-8 for the upload.
+                    string jsonFile = File.ReadAllText(filePath);
+                    jsonFile = HermesAnonymizer.AnonymizeOutboxFile(jsonFile, fileType);
+                    using (MemoryStream stream = new MemoryStream(Encoding.UTF8.GetBytes(jsonFile)))
+                    {
+                        client.Upload(stream);
+                    }
                 }
-            }
-            else
-            {
-                using (FileStream stream = File.Open(filePath, System.IO.FileMode.Open, System.IO.FileAccess.Read, System.IO.FileShare.ReadWrite))
+                else
                 {
-                    client.Upload(stream);
+                    using (FileStream stream = File.Open(filePath, System.IO.FileMode.Open, System.IO.FileAccess.Read, System.IO.FileShare.ReadWrite))
+                    {
+                        client.Upload(stream);
+                    }
                 }
             }
 
