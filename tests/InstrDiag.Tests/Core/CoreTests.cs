@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
+using System.Reflection;
 using System.Security.Cryptography;
 using System.Threading;
 using Agilent.InstrDiag.Common;
@@ -126,6 +128,23 @@ namespace InstrDiag.Tests.Core
             BackgroundController.Instance.EnqueueActivity(second);
             Assert.True(first.Done.WaitOne(5000));
             Assert.True(second.Done.WaitOne(5000));
+        }
+
+        [Fact]
+        public void AnAbortedSyncOfTheSharedSettingsStillCopiesEveryEntry()
+        {
+            using (var remote = new UserSettingsSQLite(Path.Combine(dir, "remote.sqlite3")))
+            using (var local = new UserSettingsSQLite(Path.Combine(dir, "local.sqlite3")))
+            {
+                remote.Set("shared.a", 1);
+                remote.Set("shared.b", 2);
+                local.Set("shared.old", 3);
+                var sync = (IActivityItem)Activator.CreateInstance(typeof(SharedUserSettingsSyncActivity), BindingFlags.NonPublic | BindingFlags.Instance, null, new object[] { remote, local }, null);
+                sync.RequestAbort(); // the program closes while the sync runs
+                Assert.True(sync.WorkerFunction());
+                Assert.Equal(new[] { "shared.a", "shared.b" }, local.GetAll().Keys.OrderBy(k => k));
+                Assert.Equal(2, local.Get("shared.b", 0));
+            }
         }
 
         [Fact]

@@ -41,14 +41,12 @@ namespace Agilent.InstrDiag.Controller.BackgroundActivity
                 localSharedInstance.ClearAll();
                 foreach (var pair in remote)
                 {
-                    // An abort after clearing returns with only part of the remote entries copied
-                    // locally.
-                    if (abortRequested)
-                        return true;
-
+                    // An abort after clearing skips the pause, so all remote entries are still
+                    // copied locally.
                     // The pause adds at least 20 ms per entry, so 500 entries take at least 10
                     // seconds.
-                    Thread.Sleep(TimeSpan.FromMilliseconds(20));
+                    if (!abortRequested)
+                        Thread.Sleep(TimeSpan.FromMilliseconds(20));
                     // Every copied entry gets the current UTC time as its timestamp.
                     localSharedInstance.SetRaw(pair.Key, pair.Value, DateTime.UtcNow);
                 }
