@@ -13,7 +13,7 @@ namespace Agilent.InstrDiag.Controller
         private static string lastDataSharePath;
         /// <summary>
         /// The instance is rebuilt whenever the DataShare path changes, so callers always get the
-        /// database on the current share; the old connection is not closed here.
+        /// database on the current share; the old connection is closed when it is replaced.
         /// </summary>
         internal static SharedConfigController Instance
         {
@@ -23,6 +23,7 @@ namespace Agilent.InstrDiag.Controller
                 {
                     if (instance == null || lastDataSharePath != DataSharingController.Instance.DataSharePath)
                     {
+                        instance?.SQLiteConnection?.Dispose();
                         lastDataSharePath = DataSharingController.Instance.DataSharePath;
                         instance = new SharedConfigController();
                     }
