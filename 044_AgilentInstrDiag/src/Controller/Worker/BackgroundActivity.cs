@@ -8,7 +8,7 @@ namespace Agilent.InstrDiag.Controller.Worker
         public delegate void BackgroundActivityStart();
         public void testc(BackgroundActivityStart bla)
         {
-            testc(() => { });
+            BackgroundActivityStart start = () => { };
         }
     }
 }
