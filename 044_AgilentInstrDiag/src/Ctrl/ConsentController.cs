@@ -97,7 +97,12 @@ namespace Agilent.InstrDiag.Ctrl
                 if (!existingWaiter)
                 {
                     if (AskUserConsent == null)
+                    {
+                        lock (consentWaiters)
+                            consentWaiters.Remove(info.UniqueKey);
+                        waiter.Set();
                         throw new InvalidOperationException("Ask user consent before an Handler was registered for AskUserConsent");
+                    }
                     FileLogger.Write(LogCategory.Management, LogLevel.Information,
                         "Triggering event to ask user for consent for " + info.UniqueKey);
                     AskUserConsent?.Invoke(this, new AskUserConsentEventArgs()
@@ -180,15 +185,15 @@ namespace Agilent.InstrDiag.Ctrl
                 Answer = answer
             });
             ManualResetEvent waiter;
-            if (consentWaiters.TryGetValue(cai.UniqueKey, out waiter))
+            // remove the waiter
+            lock (consentWaiters)
+            {
+                if (consentWaiters.TryGetValue(cai.UniqueKey, out waiter))
+                    consentWaiters.Remove(cai.UniqueKey);
+            }
+            if (waiter != null)
             {
                 waiter.Set();
-                // remove the waiter
-                lock (consentWaiters)
-                {
-                    if (consentWaiters.ContainsKey(cai.UniqueKey))
-                        consentWaiters.Remove(cai.UniqueKey);
-                }
             }
             StatsController.Instance.TrackEvent("core.consent.answered", new
             {
