@@ -37,6 +37,7 @@ namespace Agilent.InstrDiag.Ctrl
             adminContact.Password = "Admin";
             adminContact.Active = true;
             adminContact.Admin = true;
+            adminContact.LastUpdate = DateTime.MinValue;
 
             mContacts.Add(adminContact);
         }

@@ -102,6 +102,19 @@ namespace InstrDiag.Tests.Core
         }
 
         [Fact]
+        public void MergingAMissingContactFileKeepsTheAdminPassword()
+        {
+            string file = Path.Combine(data.Folder, "contacts-admin.xml");
+            ContactStore store = new ContactStore(file);
+            Contact admin = store.GetContact("Admin");
+            admin.Password = "secret";
+            admin.LastUpdate = new DateTime(2020, 1, 1);
+
+            Assert.False(store.Merge(Path.Combine(data.Folder, "contacts-missing.xml")));
+            Assert.Equal("secret", ContactStore.Deserialize(file, false).GetContact("Admin").Password);
+        }
+
+        [Fact]
         public void SystemsWithTheirInstrumentsAndGroupsAreSavedAndImported()
         {
             AppController app = AppController.Instance;
