@@ -372,10 +372,9 @@ namespace Agilent.InstrDiag.Ctrl
             {
                 try
                 {
-                    // Every type assignable to T is instantiated, including T itself when it is
-                    // concrete. An abstract type or interface throws here and ends up in the
-                    // general catch, which marks the whole plugin as failed.
-                    if (typeof(T).IsAssignableFrom(type) || typeof(T) == type)
+                    // Every concrete type assignable to T is instantiated, including T itself when
+                    // it is concrete. Abstract types and interfaces are skipped.
+                    if ((typeof(T).IsAssignableFrom(type) || typeof(T) == type) && !type.IsAbstract && !type.IsInterface)
                     {
                         object instance = assmb.CreateInstance(type.FullName);
                         lst.Add((T)instance);
@@ -467,13 +466,24 @@ namespace Agilent.InstrDiag.Ctrl
 
                 if (lcce != null)
                 {
-                    // The comparer moves the LC-CE folder to the front. It is not a consistent
-                    // ordering for the other folders, so their relative order after the sort is
-                    // not guaranteed.
+                    // The comparer moves the LC-CE folder to the front. The other folders keep
+                    // an alphabetical order.
                     addonDirs.Sort(delegate
                     (string left, string right)
                     {
-                        return lcce.Folder.Equals(left) ? -1 : 1;
+                        if (string.Equals(left, right))
+                        {
+                            return 0;
+                        }
+                        if (lcce.Folder.Equals(left))
+                        {
+                            return -1;
+                        }
+                        if (lcce.Folder.Equals(right))
+                        {
+                            return 1;
+                        }
+                        return string.Compare(left, right, StringComparison.OrdinalIgnoreCase);
                     });
                 }
 
@@ -725,7 +735,7 @@ namespace Agilent.InstrDiag.Ctrl
                 {
                     // Sibling files whose names contain this file's name (the ".1", ".2" temp
                     // copies from TempFileName) are loaded recursively and folded into one device.
-                    // They are only deleted later, after the merged result has been saved.
+                    // They are deleted only when an add-on owns the file, so the merged result is saved.
                     if (fi.Name != dfi.Name && fi.Name.Contains(dfi.Name))
                     {
                         ILabDevice addon = LoadDevice(fi.FullName);
@@ -799,7 +809,7 @@ namespace Agilent.InstrDiag.Ctrl
                 loadedDev.MergeWith(mergedDev);
             }
             // do we need to save changes to disk?
-            if (itemsToRemove.Count > 0)
+            if (itemsToRemove.Count > 0 && LabAddons.GetAddonByFullPath(dfi.FullName) != null)
             {
                 while (itemsToRemove.Count > 0)
                 {
