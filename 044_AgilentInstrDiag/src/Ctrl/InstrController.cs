@@ -209,7 +209,7 @@ namespace Agilent.InstrDiag.Ctrl
         public void ConnectInstrument(ILabInstrument instrument)
         {
             FileLogger.Write(LogCategory.Data, LogLevel.Information, Definitions.TRACE_NAME, "Connect Instrument: " + instrument.InstrName + " (Type: " + instrument.InstrType + " / Address: " + instrument.InstrAddress + ")");
-            if ((instrument.Control != null) || (instrument.InstrStatus != Status.Connecting))
+            if ((instrument.Control != null) && (instrument.InstrStatus != Status.Connecting))
             {
                 try
                 {
