@@ -670,7 +670,8 @@ namespace Agilent.InstrDiag.Ctrl {
                 try
                 {
                     DirectoryInfo fi = new DirectoryInfo(filePath);
-                    FileStream fs = new FileStream(fi.FullName, FileMode.Create, FileAccess.Write, FileShare.ReadWrite);
+                    using (FileStream fs = new FileStream(fi.FullName, FileMode.Create, FileAccess.Write, FileShare.ReadWrite))
+                    {
 
                     System.Xml.Serialization.XmlSerializer settingsSerializer =
                        new System.Xml.Serialization.XmlSerializer(typeof(Settings));
@@ -678,6 +679,7 @@ namespace Agilent.InstrDiag.Ctrl {
                     settingsSerializer.Serialize(fs, this);
 
                     fs.Close();
+                    }
                 }
                 catch (Exception ex)
                 {
