@@ -293,6 +293,7 @@ namespace Agilent.InstrDiag.Ctrl
     private string resultPath;
     private SynchronizationMode synchronizationMode;
     private string progressMessage = string.Empty;
+    private readonly object progressLock = new object();
     /// <summary>
     /// True by default, so LRS copy failures are only written to the file log unless a caller turns
     /// this off.
@@ -642,7 +643,7 @@ namespace Agilent.InstrDiag.Ctrl
         // as logItems and the tracking database, is reached from several threads at once.
         Parallel.ForEach(files, file =>
          {
-             progress++;
+             int fileProgress = System.Threading.Interlocked.Increment(ref progress);
 
              string sourceFileName = this.localPath.FullName + dataSubfolder + Path.DirectorySeparatorChar + file.Name;
              string targetFileName = this.sharePath.FullName + dataSubfolder + Path.DirectorySeparatorChar + file.Name;
@@ -686,7 +687,7 @@ namespace Agilent.InstrDiag.Ctrl
                    this.logItems.Add(
                      new SyncLogItem(
                        SyncLogItem.SyncLogItemKind.Error,
-                       string.Format(Strings.SyncFolderUploadError, "EvlaLin.Data." + upnPart + ".xml"),
+                       string.Format(Strings.SyncFolderUploadError, Path.GetFileName(userFileName)),
                        ex.Message,
                        Strings.SyncFolderHintSeeSubitemsForDetails,
                        hint));
@@ -701,7 +702,7 @@ namespace Agilent.InstrDiag.Ctrl
              }
              else if (this.IsCopyRequired(sourceFileName, targetFileName, localFileNameList, shareFileNameList))
              {
-               this.OnDataProgress(this, (int)(progressFactor * progress), string.Format(Strings.SyncFolderUploadProgress, file.Name));
+               this.OnDataProgress(this, (int)(progressFactor * fileProgress), string.Format(Strings.SyncFolderUploadProgress, file.Name));
                try
                {
                  string targetPath = this.sharePath.FullName + dataSubfolder;
@@ -785,7 +786,7 @@ namespace Agilent.InstrDiag.Ctrl
                  this.logItems.Add(
                    new SyncLogItem(
                      SyncLogItem.SyncLogItemKind.Error,
-                     string.Format(Strings.SyncFolderDownloadError, file.Name),
+                     string.Format(Strings.SyncFolderUploadError, file.Name),
                      ex.Message,
                      Strings.SyncFolderHintSeeSubitemsForDetails,
                      Strings.SyncFolderHintCouldNotCopyTryAgainLater));
@@ -799,7 +800,7 @@ namespace Agilent.InstrDiag.Ctrl
              }
              else
              {
-               this.OnDataProgress(this, (int)(progressFactor * progress), string.Empty);
+               this.OnDataProgress(this, (int)(progressFactor * fileProgress), string.Empty);
              }
          });
       }
@@ -959,7 +960,7 @@ namespace Agilent.InstrDiag.Ctrl
         {
           string sourceFileName = this.localPath.FullName + dataSubfolder + Path.DirectorySeparatorChar + file.Name;
           string targetFileName = this.sharePath.FullName + dataSubfolder + Path.DirectorySeparatorChar + file.Name;
-          currentProgress += progressFactor;
+          AddProgress(ref currentProgress, progressFactor);
           // Contact files on the share are never downloaded. The pattern matches anywhere in the
           // name, and its dots match any character.
           if (this.contactFilePattern.IsMatch(file.Name))
@@ -1177,7 +1178,7 @@ namespace Agilent.InstrDiag.Ctrl
         {
           string sourceFileName = this.localPath.FullName + dataSubfolder + Path.DirectorySeparatorChar + file.Name;
           string targetFileName = this.sharePath.FullName + dataSubfolder + Path.DirectorySeparatorChar + file.Name;
-          currentProgress += progressFactor;
+          AddProgress(ref currentProgress, progressFactor);
           // As in the merge download, only files that already exist locally are replaced. New
           // share devices are not added.
           if (!localFileNameList.Contains(sourceFileName))
@@ -1303,6 +1304,8 @@ namespace Agilent.InstrDiag.Ctrl
 
     private void OnDataProgress(object sender, int progress, string message)
     {
+      lock (this.progressLock)
+      {
       if (!string.IsNullOrEmpty(message))
       {
         if (!string.IsNullOrEmpty(this.progressMessage))
@@ -1324,6 +1327,7 @@ namespace Agilent.InstrDiag.Ctrl
           this.SyncContext.Send(this.DispatchProgressEvent, new object[] { sender, progress, this.progressMessage });
         }
         this.progressMessage = string.Empty;
+      }
       }
     }
 
@@ -1659,6 +1663,18 @@ namespace Agilent.InstrDiag.Ctrl
       }
 
       return false;
+    }
+
+    private static double AddProgress(ref double target, double value)
+    {
+      double initial, computed;
+      do
+      {
+        initial = target;
+        computed = initial + value;
+      }
+      while (System.Threading.Interlocked.CompareExchange(ref target, computed, initial) != initial);
+      return computed;
     }
 
     private static bool IsInsideFolder(string folder, string path)
