@@ -13,6 +13,7 @@ namespace Agilent.InstrDiag.Ctrl
         {
             this.primaryInstance = primaryInstance ?? throw new ArgumentNullException(nameof(primaryInstance));
             this.failoverInstance = failoverInstance ?? throw new ArgumentNullException(nameof(failoverInstance));
+            this.primaryInstance.UserSettingChanged += (sender, e) => UserSettingChanged?.Invoke(this, e);
         }
 
         public bool CanWrite => primaryInstance.CanWrite;
