@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Data;
 using System.IO;
 using Microsoft.Win32;
+using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 using Newtonsoft.Json;
 
@@ -23,6 +24,21 @@ namespace Agilent.InstrDiag.Ctrl
         public bool AutoSave { get; set; } = true;
         Type[] nonBinaryTypes = new Type[] { typeof(int), typeof(bool) };
         UserSettingsStorageFormat storageFormat = UserSettingsStorageFormat.BINARY;
+
+        private sealed class DataSetOnlyBinder : SerializationBinder
+        {
+            static readonly Type[] allowedTypes = { typeof(DataSet), typeof(Version), typeof(SerializationFormat), typeof(SchemaSerializationMode) };
+
+            public override Type BindToType(string assemblyName, string typeName)
+            {
+                foreach (Type t in allowedTypes)
+                {
+                    if (t.FullName == typeName)
+                        return t;
+                }
+                throw new SerializationException("Unexpected type in user settings: " + typeName);
+            }
+        }
 
         public bool HasChanges
         {
@@ -210,7 +226,7 @@ namespace Agilent.InstrDiag.Ctrl
                         // Read in the file as a binary serialized store of a dataset.  Preserves numeric/boolean type naming.
                         using (FileStream fileStream = File.Open(location, FileMode.Open))
                         {
-                            dataSet = new BinaryFormatter().Deserialize(fileStream) as DataSet;
+                            dataSet = new BinaryFormatter { Binder = new DataSetOnlyBinder() }.Deserialize(fileStream) as DataSet;
                         }
                     }
                     else
@@ -227,7 +243,7 @@ namespace Agilent.InstrDiag.Ctrl
                         {
                             memoryStream.Write(rawdata, 0, rawdata.Length);
                             memoryStream.Position = 0;
-                            dataSet = new BinaryFormatter().Deserialize(memoryStream) as DataSet;
+                            dataSet = new BinaryFormatter { Binder = new DataSetOnlyBinder() }.Deserialize(memoryStream) as DataSet;
                         }
                     }
                     else
