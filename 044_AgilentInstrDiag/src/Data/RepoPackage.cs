@@ -63,7 +63,7 @@ namespace Agilent.InstrDiag.Data
         /// Throws if the Version attribute is missing or not parseable by System.Version.
         /// </summary>
         public Version Version { get { return PackageInfo.NormalizeVersion(new Version(this.XmlPackage.Attributes["Version"].InnerText)); } }
-        public string NiceVersion { get { return RepoHelpers.VersionToNiceString(this.Version, this.XmlPackage.Attributes["VersionFormat"].InnerText); } }
+        public string NiceVersion { get { return RepoHelpers.VersionToNiceString(this.Version, this.XmlPackage.Attributes["VersionFormat"] != null ? this.XmlPackage.Attributes["VersionFormat"].InnerText : string.Empty); } }
         public PackageType Type
         {
             get
