@@ -128,7 +128,7 @@ namespace Agilent.InstrDiag.Data
 			{
 				InstrumentType retInstr =
 					instruments.Find(delegate(InstrumentType instr) { return instr.InstrName == selectedInstrStrField; });
-				if (retInstr == null)
+				if (retInstr == null && instruments.Count > 0)
 				{
 					retInstr = instruments[0];
 					selectedInstrStrField = retInstr.InstrName;
@@ -348,6 +348,7 @@ namespace Agilent.InstrDiag.Data
 					break;
 
 				case "InstrType":
+				case "InstrAddress":
 				case "InstrSerial":
 					RaisePropertyChanged("SysInfo");
 					break;
