@@ -848,7 +848,12 @@ namespace Agilent.LabDeviceToolkit.LC.InstrumentControlScreen
             result.SIGNALS[fullName].X_LABEL = Strings.AxisLabel_Time_min;
             result.SIGNALS[fullName].Y_LABEL = plot.Title;
             List<double> raw, calc;
-            plot.Signal.GetRaw(out raw, out calc);
+            lock (this.mPointListLock)
+            {
+                plot.Signal.GetRaw(out raw, out calc);
+                raw = new List<double>(raw);
+                calc = new List<double>(calc);
+            }
             int rawCount = raw.Count;
             int removedPointsCount = 0;
             if (xStart > 0 && this.mTrimPoints)
@@ -1089,6 +1094,7 @@ namespace Agilent.LabDeviceToolkit.LC.InstrumentControlScreen
         public void SaveOldDataToResult(TESTRESULT result)
         {
             double xStart = 0;
+            bool xStartSet = false;
             double xEnd = 0;
             IEnumerable<CSSignal> signalsCopy;
             lock (this.signalsLock)
@@ -1100,11 +1106,11 @@ namespace Agilent.LabDeviceToolkit.LC.InstrumentControlScreen
                 if (plot.IsSelected)
                 {
                     double tempX = plot.Signal.GetRawMinX();
-                    // A start of zero is treated as "not set yet", so a signal whose first x is 0
-                    // never holds the start at 0 once a later signal has a larger minimum.
-                    if (xStart == 0 || xStart > tempX)
+                    // The first selected signal sets the start; later ones only lower it.
+                    if (!xStartSet || xStart > tempX)
                     {
                         xStart = tempX;
+                        xStartSet = true;
                     }
                     double tempX2 = plot.Signal.GetRawMaxX();
                     if (xEnd < tempX2)

@@ -618,7 +618,12 @@ namespace Agilent.LabDeviceToolkit.UI.LC
             result.SIGNALS[plotID].Y_LABEL = plot.Title;
 
             List<double> xVals,yVals;
-            plot.Signal.GetRaw(out xVals, out yVals);
+            lock (mPointListLock)
+            {
+                plot.Signal.GetRaw(out xVals, out yVals);
+                xVals = new List<double>(xVals);
+                yVals = new List<double>(yVals);
+            }
             int rawCount = xVals.Count;
             
             int shrink = 0;
@@ -886,17 +891,18 @@ namespace Agilent.LabDeviceToolkit.UI.LC
         public void SaveOldDataToResult(TESTRESULT result)
         {
             double minX = 0;
+            bool minXSet = false;
             double maxX = 0;
             foreach (CSSignal sig in signals)
             {
                 if (sig.IsSelected)
                 {
                     double sigMinX = sig.Signal.GetRawMinX();
-                    // A minX of 0 is treated as "not yet set". If a signal really starts at x=0
-                    // and a later one starts higher, the later start replaces it.
-                    if (minX == 0 || minX > sigMinX)
+                    // The first selected signal sets minX; later ones only lower it.
+                    if (!minXSet || minX > sigMinX)
                     {
                         minX = sigMinX;
+                        minXSet = true;
                     }
 
                     double sigMaxX = sig.Signal.GetRawMaxX();
