@@ -211,14 +211,15 @@ namespace Agilent.LabDeviceToolkit.Windows.Forms
         }
 
         /// <summary>
-        /// Only the event handlers are detached. The label stays in Controls, so it still shows
-        /// after its Header is removed.
+        /// The event handlers are detached and the label is taken out of Controls, so it no longer
+        /// shows after its Header is removed.
         /// </summary>
         void _headers_ItemRemoved(object sender, NotifyingListEventArgs e)
         {
             CustomUcTransparentLabel label = ((Header)e.Item).Label;
             label.SizeChanged -= label_SizeChanged;
             label.LocationChanged -= label_LocationChanged;
+            this.Controls.Remove(label);
         }
 
         /// <summary>
@@ -299,6 +300,8 @@ namespace Agilent.LabDeviceToolkit.Windows.Forms
             this.panelHeadTop.GradCol2 = visualStyle.Global.TreeHeaderPanel.ToolStripGradientMiddle;
             this.panelHeadBottom.GradCol1 = visualStyle.Global.TreeHeaderPanel.ToolStripGradientMiddleEnd;
             this.panelHeadBottom.GradCol2 = visualStyle.Global.TreeHeaderPanel.ToolStripGradientEnd;
+            this.panelHeadTop.Invalidate();
+            this.panelHeadBottom.Invalidate();
             // Hard cast: it only works while NotifyingList<Header> derives from List<Header>;
             // otherwise it throws InvalidCastException. Headers added later are not restyled until
             // this runs again.
