@@ -18,6 +18,17 @@ namespace Agilent.LabDeviceToolkit.Windows.Forms
 
         public const string ComplexTypeXPathMask = "{0}/{1}{2}";
         public const string SimplexTypeXPathMask = "{0}/{1}={2}";
+
+        /// <summary>
+        /// StringXPathMask for a value; a value with an apostrophe is written as a concat() literal.
+        /// </summary>
+        internal static string StringXPath(string element, string value)
+        {
+            if (value.IndexOf('\'') < 0)
+                return string.Format(CultureInfo.InvariantCulture, StringXPathMask, element, value.Length, value);
+            string literal = "concat('" + value.Replace("'", "', \"'\", '") + "')";
+            return string.Format(CultureInfo.InvariantCulture, "[{0}[substring(.,1,{1})={2}]]", element, value.Length, literal);
+        }
     }
 
 
@@ -233,15 +244,7 @@ namespace Agilent.LabDeviceToolkit.Windows.Forms
         /// <returns></returns>
         private string GetNameXPathExpression()
         {
-            return GetStringXPathExpression("NAME", Name);
-        }
-
-        private static string GetStringXPathExpression(string element, string value)
-        {
-            if (value.IndexOf('\'') < 0)
-                return string.Format(CultureInfo.InvariantCulture, XPathExpressions.StringXPathMask, element, value.Length, value);
-            string literal = "concat('" + value.Replace("'", "', \"'\", '") + "')";
-            return string.Format(CultureInfo.InvariantCulture, "[{0}[substring(.,1,{1})={2}]]", element, value.Length, literal);
+            return XPathExpressions.StringXPath("NAME", Name);
         }
     }
 
@@ -320,15 +323,7 @@ namespace Agilent.LabDeviceToolkit.Windows.Forms
         /// <returns></returns>
         private string GetNameXPathExpression()
         {
-            return GetStringXPathExpression("NAME", Name);
-        }
-
-        private static string GetStringXPathExpression(string element, string value)
-        {
-            if (value.IndexOf('\'') < 0)
-                return string.Format(CultureInfo.InvariantCulture, XPathExpressions.StringXPathMask, element, value.Length, value);
-            string literal = "concat('" + value.Replace("'", "', \"'\", '") + "')";
-            return string.Format(CultureInfo.InvariantCulture, "[{0}[substring(.,1,{1})={2}]]", element, value.Length, literal);
+            return XPathExpressions.StringXPath("NAME", Name);
         }
 
         private string GetValueXPathExpression()
@@ -351,7 +346,7 @@ namespace Agilent.LabDeviceToolkit.Windows.Forms
                 else
                 {
                     string s = (string)this.Value.Item;
-                    sTmp = GetStringXPathExpression("NAMEDVALUE_VALUE", s);
+                    sTmp = XPathExpressions.StringXPath("NAMEDVALUE_VALUE", s);
                 }
                 return sTmp;
             }
