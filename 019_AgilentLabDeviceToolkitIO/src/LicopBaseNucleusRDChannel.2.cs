@@ -1,3 +1,0 @@
-namespace Agilent.LabDeviceToolkit.IO
-{
-}
