@@ -177,7 +177,7 @@ def main():
                 old = resources.get(path, (name, []))[1]
                 resources[path] = (name, old + form_entries(src))
         for f in files:
-            # the other parts of a partial resource class (Strings.2.Designer.cs ...) hold more keys
+            # the other parts of a partial resource class (Strings.BcrToError.Designer.cs ...) hold more keys
             src = open(f, encoding='utf-8-sig', errors='replace').read()
             m = re.search(r'partial\s+class\s+(\w+)', src)
             path = m and os.path.join(os.path.dirname(f), m.group(1) + '.resx')
