@@ -407,7 +407,7 @@ namespace Agilent.Licop
                 int index = 0;
                 byte[] buffer = new byte[57];
 
-                NetworkWriter.WriteToBuffer(buffer, ref index, (byte)9);
+                NetworkWriter.WriteToBuffer(buffer, ref index, Protocol.CMD_OPEN);
                 NetworkWriter.WriteToBuffer(buffer, ref index, module.Type);
                 NetworkWriter.WriteToBuffer(buffer, ref index, module.Serial);
                 NetworkWriter.WriteToBuffer(buffer, ref index, channel.Name);
@@ -451,7 +451,7 @@ namespace Agilent.Licop
 
                 switch (messageID)
                 {
-                    case 9:
+                    case Protocol.CMD_OPEN:
                         {
                             String modType = NetworkReader.ReadStringFromBuffer(reply, ref index);
                             String serNo = NetworkReader.ReadStringFromBuffer(reply, ref index);
@@ -484,7 +484,7 @@ namespace Agilent.Licop
                                           module.Identifier, channel.Name, socket);
                             break;
                         }
-                    case 14:
+                    case Protocol.CMD_ERROR:
                         {
                             ushort errCode = NetworkReader.ReadUInt16FromBuffer(reply, ref index);
                             byte reqID = NetworkReader.ReadByteFromBuffer(reply, ref index);
@@ -492,7 +492,7 @@ namespace Agilent.Licop
                             String serNo = NetworkReader.ReadStringFromBuffer(reply, ref index);
                             String chlName = NetworkReader.ReadStringFromBuffer(reply, ref index);
 
-                            if ((reqID != 9) || (modType != module.Type) || (serNo != module.Serial) || (chlName != channel.Name))
+                            if ((reqID != Protocol.CMD_OPEN) || (modType != module.Type) || (serNo != module.Serial) || (chlName != channel.Name))
                             {
                                 Logbook.WriteBinary(LogCategory.Protocol, LogLevel.Error, reply, reply.Length,
                                                     mNeutralResourceSet.GetString("ChannelOpenFailed"),
@@ -553,7 +553,7 @@ namespace Agilent.Licop
                     // Three bytes: message ID 10 followed by the 16-bit socket.
                     byte[] buffer = new byte[3];
 
-                    NetworkWriter.WriteToBuffer(buffer, ref index, (byte)10);
+                    NetworkWriter.WriteToBuffer(buffer, ref index, Protocol.CMD_CLOSE);
                     NetworkWriter.WriteToBuffer(buffer, ref index, unit.Socket);
 
                     byte[] reply = null;
@@ -587,7 +587,7 @@ namespace Agilent.Licop
 
                     switch (messageID)
                     {
-                        case 10:
+                        case Protocol.CMD_CLOSE:
                             {
                                 ushort socket = NetworkReader.ReadUInt16FromBuffer(reply, ref index);
 
@@ -606,13 +606,13 @@ namespace Agilent.Licop
                                               unit.Module.Identifier, unit.Channel.Name, unit.Socket);
                                 break;
                             }
-                        case 14:
+                        case Protocol.CMD_ERROR:
                             {
                                 ushort errCode = NetworkReader.ReadUInt16FromBuffer(reply, ref index);
                                 byte reqID = NetworkReader.ReadByteFromBuffer(reply, ref index);
                                 ushort socket = NetworkReader.ReadUInt16FromBuffer(reply, ref index);
 
-                                if ((reqID != 10) || (socket != unit.Socket))
+                                if ((reqID != Protocol.CMD_CLOSE) || (socket != unit.Socket))
                                 {
                                     Logbook.WriteBinary(LogCategory.Protocol, LogLevel.Error, reply, reply.Length,
                                                         mNeutralResourceSet.GetString("ChannelCloseFailed"),
@@ -1092,7 +1092,7 @@ namespace Agilent.Licop
                     // Event 5 means the configuration changed. It is re-read, and the event is
                     // raised only if modules were added or removed. A timeout or disposal during
                     // the re-read ends the thread without raising an error.
-                    if (eventId == 5)
+                    if (eventId == Protocol.EVT_CONFIGCHANGE)
                     {
                         Logbook.Write(LogCategory.Protocol, LogLevel.Information, mNeutralResourceSet.GetString("EventConfigChange"));
 
@@ -1432,7 +1432,7 @@ namespace Agilent.Licop
 
                     NetworkWriter.WriteToBuffer(redByte, ref redIndex, (ushort)redLength);
                     NetworkWriter.WriteToBuffer(redByte, ref redIndex, mOpenUnit.Socket);
-                    NetworkWriter.WriteToBuffer(redByte, ref redIndex, (byte)7);
+                    NetworkWriter.WriteToBuffer(redByte, ref redIndex, Protocol.CMD_DISCONNECT);
 
                     try
                     {
@@ -1473,7 +1473,7 @@ namespace Agilent.Licop
             byte[] buffer = new byte[3];
 
             int index = 0;
-            NetworkWriter.WriteToBuffer(buffer, ref index, (byte)16);
+            NetworkWriter.WriteToBuffer(buffer, ref index, Protocol.CMD_HEARTBEAT);
             // Whole seconds as 16 bits; fractions are truncated. For example, 90.9 s is sent as
             // 90. The reply is read only to consume it.
             NetworkWriter.WriteToBuffer(buffer, ref index, (ushort)timeout.TotalSeconds);
@@ -1584,7 +1584,7 @@ namespace Agilent.Licop
             byte[] buffer = new byte[1];
 
             int index = 0;
-            NetworkWriter.WriteToBuffer(buffer, ref index, (byte)8);
+            NetworkWriter.WriteToBuffer(buffer, ref index, Protocol.CMD_CONTROLLER);
 
             mConfigUnit.Write(buffer);
             buffer = null;
@@ -1593,7 +1593,7 @@ namespace Agilent.Licop
             index = 0;
             byte messageID = NetworkReader.ReadByteFromBuffer(buffer, ref index);
 
-            if (messageID != 14)
+            if (messageID != Protocol.CMD_ERROR)
             {
                 byte numControllers = NetworkReader.ReadByteFromBuffer(buffer, ref index);
                 byte connectedControllers = NetworkReader.ReadByteFromBuffer(buffer, ref index);
@@ -1615,7 +1615,7 @@ namespace Agilent.Licop
             byte[] buffer = new byte[1];
 
             int index = 0;
-            NetworkWriter.WriteToBuffer(buffer, ref index, (byte)17);
+            NetworkWriter.WriteToBuffer(buffer, ref index, Protocol.CMD_VERSION);
 
             mConfigUnit.Write(buffer);
             buffer = null;
@@ -1624,7 +1624,7 @@ namespace Agilent.Licop
             index = 0;
             byte messageID = NetworkReader.ReadByteFromBuffer(buffer, ref index);
 
-            if (messageID == 17)
+            if (messageID == Protocol.CMD_VERSION)
             {
                 String version = NetworkReader.ReadStringFromBuffer(buffer, ref index);
 
@@ -1647,7 +1647,7 @@ namespace Agilent.Licop
             int index = 0;
             // 33 bytes: ID, type, serial, and room for the strings' encoding.
             byte[] buffer = new byte[1 + 8 + 8 + 2 + 14];
-            byte messageID = ((modType == ModuleType.Master) ? ((mVersion >= new ProtocolVersion("B", 3, 0)) ? (byte)24 : (byte)1) : (byte)18);
+            byte messageID = ((modType == ModuleType.Master) ? ((mVersion >= new ProtocolVersion("B", 3, 0)) ? Protocol.CMD_FIRSTMODULEDESC_EX : Protocol.CMD_FIRSTMODULEDESC) : Protocol.CMD_FIRSTSLAVEDESC);
 
             NetworkWriter.WriteToBuffer(buffer, ref index, messageID);
 
@@ -1664,17 +1664,17 @@ namespace Agilent.Licop
 
                 switch (messageID)
                 {
-                    case 1:
-                    case 2:
-                    case 18:
-                    case 19:
-                    case 24:
-                    case 25:
+                    case Protocol.CMD_FIRSTMODULEDESC:
+                    case Protocol.CMD_NEXTMODULEDESC:
+                    case Protocol.CMD_FIRSTSLAVEDESC:
+                    case Protocol.CMD_NEXTSLAVEDESC:
+                    case Protocol.CMD_FIRSTMODULEDESC_EX:
+                    case Protocol.CMD_NEXTMODULEDESC_EX:
                         {
                             String type = NetworkReader.ReadStringFromBuffer(reply, ref index);
                             String serial = NetworkReader.ReadStringFromBuffer(reply, ref index);
                             bool masterAddr = false;
-                            if (messageID == 24 || messageID == 25)
+                            if (messageID == Protocol.CMD_FIRSTMODULEDESC_EX || messageID == Protocol.CMD_NEXTMODULEDESC_EX)
                             {
                                 // Only replies 24 and 25 carry the master-address flag byte. A
                                 // value of 1 means true.
@@ -1692,21 +1692,21 @@ namespace Agilent.Licop
                             Logbook.Write(LogCategory.Protocol, LogLevel.Verbose, "Module: {0}.", module.ToString());
                             break;
                         }
-                    case 14:
+                    case Protocol.CMD_ERROR:
                         {
                             int errCode = NetworkReader.ReadUInt16FromBuffer(reply, ref index);
 
                             switch (errCode)
                             {
-                                case 8:
+                                case Protocol.ERR_LASTMODULE:
                                     {
                                         return modules;
                                     }
-                                case 2:
+                                case Protocol.ERR_UNKNOWNCOMMAND:
                                     {
                                         return modules;
                                     }
-                                case 9:
+                                case Protocol.ERR_UNKNOWNMODULE:
                                     {
                                         // Some aberration like a pre-existing not-yet-discovered expansion node:
                                         // Read Type, Serial, then retry.
@@ -1718,7 +1718,7 @@ namespace Agilent.Licop
                                                             "Unknown Module: {0}:{1}.", type, serial);
 
                                         index = 0;
-                                        messageID = ((modType == ModuleType.Master) ? ((mVersion >= new ProtocolVersion("B", 3, 0)) ? (byte)24 : (byte)1) : (byte)18);
+                                        messageID = ((modType == ModuleType.Master) ? ((mVersion >= new ProtocolVersion("B", 3, 0)) ? Protocol.CMD_FIRSTMODULEDESC_EX : Protocol.CMD_FIRSTMODULEDESC) : Protocol.CMD_FIRSTSLAVEDESC);
 
                                         NetworkWriter.WriteToBuffer(buffer, ref index, messageID);
 
@@ -1749,7 +1749,7 @@ namespace Agilent.Licop
 
                 // Reaching here means a module was just read, so module is set.
                 index = 0;
-                messageID = ((modType == ModuleType.Master) ? ((mVersion >= new ProtocolVersion("B", 3, 0)) ? (byte)25 : (byte)2) : (byte)19);
+                messageID = ((modType == ModuleType.Master) ? ((mVersion >= new ProtocolVersion("B", 3, 0)) ? Protocol.CMD_NEXTMODULEDESC_EX : Protocol.CMD_NEXTMODULEDESC) : Protocol.CMD_NEXTSLAVEDESC);
 
                 NetworkWriter.WriteToBuffer(buffer, ref index, messageID);
                 NetworkWriter.WriteToBuffer(buffer, ref index, module.Type);
@@ -1771,7 +1771,7 @@ namespace Agilent.Licop
 
             int index = 0;
             byte[] buffer = new byte[57];
-            byte messageID = 4;
+            byte messageID = Protocol.CMD_FIRSTCUDESC;
 
             NetworkWriter.WriteToBuffer(buffer, ref index, messageID);
             NetworkWriter.WriteToBuffer(buffer, ref index, module.Type);
@@ -1790,8 +1790,8 @@ namespace Agilent.Licop
 
                 switch (messageID)
                 {
-                    case 4:
-                    case 5:
+                    case Protocol.CMD_FIRSTCUDESC:
+                    case Protocol.CMD_NEXTCUDESC:
                         {
                             String type = NetworkReader.ReadStringFromBuffer(reply, ref index);
                             String serial = NetworkReader.ReadStringFromBuffer(reply, ref index);
@@ -1809,16 +1809,16 @@ namespace Agilent.Licop
                                            name, numOutBuffers, outBufferSize, numInBuffers, inBufferSize);
                             break;
                         }
-                    case 14:
+                    case Protocol.CMD_ERROR:
                         {
                             int errCode = NetworkReader.ReadUInt16FromBuffer(reply, ref index);
 
                             switch (errCode)
                             {
-                                case 6:
+                                case Protocol.ERR_LASTCU:
                                     return channels;
 
-                                case 9:
+                                case Protocol.ERR_UNKNOWNMODULE:
                                     {
                                         // Some aberration like a pre-existing not-yet-discovered expansion node:
                                         // Read Type, Serial.
@@ -1851,7 +1851,7 @@ namespace Agilent.Licop
                 }
 
                 index = 0;
-                NetworkWriter.WriteToBuffer(buffer, ref index, (byte)5);
+                NetworkWriter.WriteToBuffer(buffer, ref index, Protocol.CMD_NEXTCUDESC);
                 NetworkWriter.WriteToBuffer(buffer, ref index, module.Type);
                 NetworkWriter.WriteToBuffer(buffer, ref index, module.Serial);
                 NetworkWriter.WriteToBuffer(buffer, ref index, channel.Name);
@@ -1872,12 +1872,12 @@ namespace Agilent.Licop
 
             if (mVersion >= new ProtocolVersion("B", 1, 0))
             {
-                cmd = 23;
+                cmd = Protocol.CMD_OPENSOCKETS_EX;
             }
             else
             {
                 // Older controller versions only support the older request.
-                cmd = 11;
+                cmd = Protocol.CMD_OPENSOCKETS;
             }
 
             int index = 0;
@@ -1892,8 +1892,8 @@ namespace Agilent.Licop
 
             switch (messageID)
             {
-                case 11:
-                case 23:
+                case Protocol.CMD_OPENSOCKETS:
+                case Protocol.CMD_OPENSOCKETS_EX:
                     {
                         while (index < cbuffer.Length)
                         {
