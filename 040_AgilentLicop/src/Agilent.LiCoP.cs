@@ -174,29 +174,29 @@ namespace Agilent.Licop {
                 useCulture = System.Globalization.CultureInfo.CurrentUICulture;
             }
             switch (errorCode) {
-                case 2:
+                case ERR_UNKNOWNCOMMAND:
                     return Messages.ResourceManager.GetString("ErrorUnknownCommand", useCulture);
-                case 3:
+                case ERR_WRONGFORMAT:
                     return Messages.ResourceManager.GetString("ErrorWrongFormat", useCulture);
-                case 4:
+                case ERR_BUFFERTOOSHORT:
                     return Messages.ResourceManager.GetString("ErrorBufferTooShort", useCulture);
-                case 5:
+                case ERR_UNKNOWNCU:
                     return Messages.ResourceManager.GetString("ErrorUnknownCu", useCulture);
-                case 6:
+                case ERR_LASTCU:
                     return Messages.ResourceManager.GetString("ErrorLastCu", useCulture);
-                case 7:
+                case ERR_NOCUREGISTERED:
                     return Messages.ResourceManager.GetString("ErrorNoCuRegistered", useCulture);
-                case 8:
+                case ERR_LASTMODULE:
                     return Messages.ResourceManager.GetString("ErrorLastModule", useCulture);
-                case 9:
+                case ERR_UNKNOWNMODULE:
                     return Messages.ResourceManager.GetString("ErrorUnknownModule", useCulture);
-                case 10:
+                case ERR_NONEWSOCKET:
                     return Messages.ResourceManager.GetString("ErrorNoNewSocket", useCulture);
-                case 11:
+                case ERR_COULDNOTCONNECTCU:
                     return Messages.ResourceManager.GetString("ErrorCouldNotConnectCu", useCulture);
-                case 12:
+                case ERR_WRONGSOCKET:
                     return Messages.ResourceManager.GetString("ErrorWrongSocket", useCulture);
-                case 13:
+                case ERR_SOCKETFAILED:
                     return Messages.ResourceManager.GetString("ErrorSocketFailed", useCulture);
                 default:
                     // The fallback resource is used for every unlisted code, including values that
@@ -225,15 +225,15 @@ namespace Agilent.Licop {
                 useCulture = System.Globalization.CultureInfo.CurrentUICulture;
             }
             switch (eventCode) {
-                case 2:
+                case EVT_OVERFLOW:
                     return Messages.ResourceManager.GetString("EventOverflow", useCulture);
-                case 3:
+                case EVT_WRONGSOCKET:
                     return Messages.ResourceManager.GetString("EventWrongSocket", useCulture);
-                case 4:
+                case EVT_NOBUFFERS:
                     return Messages.ResourceManager.GetString("EventNoBuffers", useCulture);
-                case 5:
+                case EVT_CONFIGCHANGE:
                     return Messages.ResourceManager.GetString("EventConfigChange", useCulture);
-                case 6:
+                case EVT_SOCKETFAILED:
                     return Messages.ResourceManager.GetString("EventSocketFailed", useCulture);
                 default:
                     return Messages.ResourceManager.GetString("Event", useCulture);
