@@ -678,7 +678,7 @@ namespace Agilent.Licop
                     int index = 0;
                     NetworkWriter.WriteToBuffer(buffer, ref index, socket);
                     NetworkWriter.WriteToBuffer(buffer, ref index, triggers);
-                    mWriteQueue.AddItem(new WriteRequest(0xFFFF, buffer, buffer.Length));
+                    mWriteQueue.AddItem(new WriteRequest(Protocol.FLOW_SOCKET, buffer, buffer.Length));
                     return true;
                 }
                 return false;
@@ -762,12 +762,12 @@ namespace Agilent.Licop
         /// </summary>
         private void ReadThreadFunction()
         {
-            int bufferSize = 4500;
+            int bufferSize = Protocol.MAX_MESSAGELENGTH;
             int byteReceived = 0;
             int bytesRead = 0;
             int msgLength = 0;
             int lastLength = 0;
-            UInt16 msgSocket = 0xFFFE;
+            UInt16 msgSocket = Protocol.INVALID_SOCKET;
             byte[] buffer = new byte[bufferSize];
             byte[] lastBuffer = new byte[32];
             int lastSent = Environment.TickCount;
@@ -843,9 +843,9 @@ namespace Agilent.Licop
 
                     // Four bytes are needed for a header. Several complete frames from one receive
                     // are handled in this loop.
-                    while (byteReceived >= 4)
+                    while (byteReceived >= Protocol.LEN_HEADER)
                     {
-                        if ((msgLength == 0) && (msgSocket == 0xFFFE))
+                        if ((msgLength == 0) && (msgSocket == Protocol.INVALID_SOCKET))
                         {
                             int index = 0;
                             msgLength = NetworkReader.ReadUInt16FromBuffer(buffer, ref index);
@@ -872,17 +872,17 @@ namespace Agilent.Licop
                             break;
 
                         // Empty trigger messages are only logged verbosely.
-                        if ((msgLength == 7) && (msgSocket == 0xFFFF) && (buffer[6] == 0))
+                        if ((msgLength == 7) && (msgSocket == Protocol.FLOW_SOCKET) && (buffer[6] == 0))
                             Logbook.WriteBinary(LogCategory.Capture, LogLevel.Verbose, buffer, msgLength,
                                                 mNeutralResourceSet.GetString("MessageReceived"), msgLength);
                         else
                             Logbook.WriteBinary(LogCategory.Capture, LogLevel.Information, buffer, msgLength,
                                                 mNeutralResourceSet.GetString("MessageReceived"), msgLength);
 
-                        int readSize = msgLength - 4;
+                        int readSize = msgLength - Protocol.LEN_HEADER;
                         byte[] readBuffer = new byte[readSize];
 
-                        Array.Copy(buffer, 4, readBuffer, 0, readSize);
+                        Array.Copy(buffer, Protocol.LEN_HEADER, readBuffer, 0, readSize);
 
                         // Keeps up to the first 32 bytes of the last good frame, to log beside a
                         // later bad header.
@@ -896,7 +896,7 @@ namespace Agilent.Licop
                         Dispatch(msgSocket, readBuffer);
 
                         msgLength = 0;
-                        msgSocket = 0xFFFE;
+                        msgSocket = Protocol.INVALID_SOCKET;
                     }
                 }
             }
@@ -914,7 +914,7 @@ namespace Agilent.Licop
         /// </summary>
         private void Dispatch(UInt16 socket, Byte[] buffer)
         {
-            if (socket == 0xFFFF)
+            if (socket == Protocol.FLOW_SOCKET)
             {
                 int pos = 0;
 
@@ -981,7 +981,7 @@ namespace Agilent.Licop
         /// </summary>
         private void WriteThreadFunction()
         {
-            byte[] buffer = new byte[4500];
+            byte[] buffer = new byte[Protocol.MAX_MESSAGELENGTH];
 
             try
             {
@@ -993,12 +993,12 @@ namespace Agilent.Licop
                     {
                         case WaitResult.Success:
                             {
-                                int length = 4 + item.Length;
+                                int length = Protocol.LEN_HEADER + item.Length;
                                 // 0xFFFE is the "no socket" marker and must never be sent. For
                                 // example, a 100-byte payload gives a 104-byte frame. A payload
                                 // above 4496 bytes is rejected.
-                                if ((item.Socket == 0xFFFE) || (item.Buffer == null) || (item.Length == 0) ||
-                                    (item.Length > item.Buffer.Length) || (length > 4500))
+                                if ((item.Socket == Protocol.INVALID_SOCKET) || (item.Buffer == null) || (item.Length == 0) ||
+                                    (item.Length > item.Buffer.Length) || (length > Protocol.MAX_MESSAGELENGTH))
                                 {
                                     Logbook.Write(LogCategory.Protocol, LogLevel.Error,
                                                   mNeutralResourceSet.GetString("MessageInvalidSend") +
@@ -1035,7 +1035,7 @@ namespace Agilent.Licop
                                 int index = 0;
                                 int length = 7;
                                 NetworkWriter.WriteToBuffer(buffer, ref index, (ushort)length);
-                                NetworkWriter.WriteToBuffer(buffer, ref index, (ushort)0xFFFF);
+                                NetworkWriter.WriteToBuffer(buffer, ref index, Protocol.FLOW_SOCKET);
                                 NetworkWriter.WriteToBuffer(buffer, ref index, mConfigUnit.Socket);
                                 NetworkWriter.WriteToBuffer(buffer, ref index, (byte)0);
 
@@ -1241,9 +1241,9 @@ namespace Agilent.Licop
                                 mNeutralResourceSet.GetString("MessageReceived"), responseLength);
 
             // Initialize local variables.
-            UInt16 configSocket = 0xFFFE;
-            UInt16 eventSocket = 0xFFFE;
-            UInt16 openSocket = 0xFFFE;
+            UInt16 configSocket = Protocol.INVALID_SOCKET;
+            UInt16 eventSocket = Protocol.INVALID_SOCKET;
+            UInt16 openSocket = Protocol.INVALID_SOCKET;
 
             // Response is the red card followed by [CC] [EE] [OO],
             // with CC/EE/OO being config, event and open socket numbers.
@@ -1274,7 +1274,7 @@ namespace Agilent.Licop
 
             mLink.ReceiveTimeout = (int)mDeviceTimeout.TotalMilliseconds;
             // Sends get a fixed 30000 ms limit, independent of the device timeout.
-            mLink.SendTimeout = 30000;
+            mLink.SendTimeout = Protocol.WRITE_TIMEOUT;
 
             Logbook.Write(LogCategory.Protocol, LogLevel.Information, "Device timeout: {0} ms.", mDeviceTimeout.TotalMilliseconds);
 
