@@ -200,7 +200,7 @@ namespace Agilent.Licop {
         /// <exception cref="System.TimeoutException">Timeout waiting for data to arrive.</exception>
         public virtual void Read(out byte[] buffer) {
             // The default timeout is 30000 ms, which is 30 seconds.
-            Read(out buffer, 30000);
+            Read(out buffer, Protocol.READ_TIMEOUT);
         }
         #endregion
 
@@ -312,7 +312,7 @@ namespace Agilent.Licop {
         /// <exception cref="ArgumentNullException">The buffer is a null reference (Nothing in Visual Basic).</exception>
         /// <exception cref="ArgumentOutOfRangeException">The parameter <i>length</i> specified a value that is larger than the size of <i>buffer</i> or that is zero (0).</exception>
         public virtual void Write(byte[] buffer, int length) {
-            Write(buffer, length, 30000);
+            Write(buffer, length, Protocol.WRITE_TIMEOUT);
         }
 
         /// <summary>
@@ -328,7 +328,7 @@ namespace Agilent.Licop {
             if(buffer == null)
                 throw new ArgumentNullException("buffer");
             // An empty array reaches the length check and fails with ArgumentOutOfRangeException.
-            Write(buffer, buffer.Length, 30000);
+            Write(buffer, buffer.Length, Protocol.WRITE_TIMEOUT);
         }
         #endregion
 
