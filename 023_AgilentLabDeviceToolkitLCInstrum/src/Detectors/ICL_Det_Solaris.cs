@@ -991,8 +991,8 @@ namespace Agilent.LabDeviceToolkit.LC.InstrumentControl.Detectors
 
             await SetMasterModeAsync(MasterMode.SingleWavelength);
 
-            await SendCommandAsync($"RAWD:SCANSTOR:SET {5},{6}", cancellationToken);
-            await SendCommandAsync($"RESULT:SCAN:SET {5},{6}", cancellationToken);
+            await SendCommandAsync($"RAWD:SCANSTOR:SET {ScanSignalId_3DSample},{ScanSignalId_3DReference}", cancellationToken);
+            await SendCommandAsync($"RESULT:SCAN:SET {ScanSignalId_3DSample},{ScanSignalId_3DReference}", cancellationToken);
             await SendCommandAsync($"STPT {1440}", cancellationToken);
 
             var tcs = new TaskCompletionSource<ScanResult>();
@@ -1445,8 +1445,8 @@ namespace Agilent.LabDeviceToolkit.LC.InstrumentControl.Detectors
 
             // Points A and B use the calibration scan parameters named Raman1 and Raman4. First
             // throws if either name is absent.
-            var pointAScanParameters = WavelengthCalibrationHelper.WLCalibrationScanParameters.First(sp => sp.Name == "Raman1");
-            var pointBScanParameters = WavelengthCalibrationHelper.WLCalibrationScanParameters.First(sp => sp.Name == "Raman4");
+            var pointAScanParameters = WavelengthCalibrationHelper.WLCalibrationScanParameters.First(sp => sp.Name == WavelengthCalibrationHelper.SCAN_NAME_RAMAN1);
+            var pointBScanParameters = WavelengthCalibrationHelper.WLCalibrationScanParameters.First(sp => sp.Name == WavelengthCalibrationHelper.SCAN_NAME_RAMAN4);
 
             await EnsureLampOn();
             await SetPhotomultiplierGainAsync(PmtGain.Medium);
