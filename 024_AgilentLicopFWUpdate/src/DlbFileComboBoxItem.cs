@@ -88,7 +88,7 @@ namespace Agilent.Licop.FWUpdate
 			// the marker.
 			if (this.IsSpecificOnly)
 			{
-				result.Add(">>UPDATE_SPECIFIC_ONLY<<");
+				result.Add(FirmwareDownloader.UPDATE_SPECIFIC_ONLY_FILENAME);
 				return result;
 			}
 			foreach (DlbFileInformation item in this.fileInformations)
@@ -99,7 +99,7 @@ namespace Agilent.Licop.FWUpdate
 			// The removal marker always comes after the package file names.
 			if (this.IsRemoveDLD)
 			{
-				result.Add(">>UNLOAD_7108A<<");
+				result.Add(FirmwareDownloader.REMOVEDLD_FILENAME);
 			}
 
 			return result;
@@ -110,7 +110,7 @@ namespace Agilent.Licop.FWUpdate
 			NotifyingList<string> result = new NotifyingList<string>();
 			if (this.IsSpecificOnly)
 			{
-				result.Add(">>UPDATE_SPECIFIC_ONLY<<");
+				result.Add(FirmwareDownloader.UPDATE_SPECIFIC_ONLY_FILENAME);
 				return result;
 			}
 			foreach (DlbFileInformation item in this.fileInformations)
@@ -119,7 +119,7 @@ namespace Agilent.Licop.FWUpdate
 			}
 			if (this.IsRemoveDLD)
 			{
-				result.Add(">>UNLOAD_7108A<<");
+				result.Add(FirmwareDownloader.REMOVEDLD_FILENAME);
 			}
 			return result;
 		}
