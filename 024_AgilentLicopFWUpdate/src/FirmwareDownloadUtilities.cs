@@ -2205,7 +2205,7 @@ namespace Agilent.Licop.FWUpdate
             return Regex.IsMatch(moduleType, "^(G6170[A-Z]|G6160[A-Z])$");
         }
 
-        public static bool IsSpecificOnlyPlaceholderFileName(string fileName) => fileName == ">>UPDATE_SPECIFIC_ONLY<<";
+        public static bool IsSpecificOnlyPlaceholderFileName(string fileName) => fileName == FirmwareDownloader.UPDATE_SPECIFIC_ONLY_FILENAME;
 
         /// <summary>
         /// True when the first file name is the placeholder that requests a specific-only update.
