@@ -332,7 +332,7 @@ namespace Agilent.Licop.FWUpdate
                     // instead of a file on disk.
                     switch (firmwareFile.ToUpper())
                     {
-                        case ">>UNLOAD_7108A<<":
+                        case FirmwareDownloader.REMOVEDLD_FILENAME:
                             {
                                 fileListForLogging += "_RemoveDLD";
 
