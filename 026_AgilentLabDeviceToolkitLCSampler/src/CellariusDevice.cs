@@ -269,7 +269,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
       {
         // Classic numbering counts positions row by row with three racks per tray. For example
         // tray 2, rack 3 gives (2-1)*3+3 = 6, so "P6".
-        int position = (Tray - 1) * 3 + Rack;
+        int position = (Tray - 1) * BedNumberOfRacks + Rack;
         if (useClassicStyle)
           return string.Format(CultureInfo.InvariantCulture, "P{0}", position);
 
