@@ -3364,7 +3364,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             {
                 // Pumps with ICL support wait for state 2104 through the ICL object instead of the
                 // ready event.
-                return iclPump.WaitForDefinedState(2104, 1) ? InternalTestResult.Success : InternalTestResult.Error;
+                return iclPump.WaitForDefinedState(ICL_Pump.STATE_PUMP_ON, 1) ? InternalTestResult.Success : InternalTestResult.Error;
             }
             else
             {
