@@ -11,10 +11,6 @@ namespace Agilent.LabDeviceToolkit.Windows.Forms.VisualStyles
     /// </summary>
     public static class LdtAgilentVisualStyleFactory
     {
-        /// <summary>
-        /// Must match the literal assigned to ldtStyle.Name in Create, because Name returns this
-        /// constant rather than the created style's name.
-        /// </summary>
         private const string _name = "Agilent Style";
         public static LdtVisualStyle Create()
         {
@@ -128,9 +124,7 @@ namespace Agilent.LabDeviceToolkit.Windows.Forms.VisualStyles
             ldtStyle.Global.Button.FlatStyle = System.Windows.Forms.FlatStyle.Popup;
             ldtStyle.Global.Button.UseSystemVisualStyleBackColor = false;
 
-            // Same text as _name; changing one without the other makes Name and the style's Name
-            // disagree.
-            ldtStyle.Name = "Agilent Style";
+            ldtStyle.Name = _name;
 
             return ldtStyle;
         }
