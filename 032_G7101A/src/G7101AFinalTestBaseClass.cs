@@ -99,8 +99,8 @@ namespace G7101A
             {
                 // Sends the code that equals _AbortTestEV to both modules, so any WaitEvent or
                 // SendWaitEvent still pending ends at test finish.
-                Instrument.SendCommand(this.CEModule, "~ev \"V\",99999,42");
-                Instrument.SendCommand(DetectorModule, "~ev \"V\",99999,42");
+                Instrument.SendCommand(this.CEModule, "~ev \"V\"," + _AbortTestEV + ",42");
+                Instrument.SendCommand(DetectorModule, "~ev \"V\"," + _AbortTestEV + ",42");
 
                 // Leaves the cassette temperature control on at 20 after every test, the same
                 // setting TestAutomation_Started applies.
