@@ -272,7 +272,7 @@ namespace Agilent.LabDeviceToolkit.Analysis
 
 		private int mDriftCheckDelayTime = 35;
 
-		private int mAnalysisDataWindow = 60;
+		private int mAnalysisDataWindow = cDefaultAnalysisDataWindowInSeconds;
 
 		private bool mRegressionNoiseCalculation = true;
 
@@ -282,10 +282,10 @@ namespace Agilent.LabDeviceToolkit.Analysis
 			// A negative interval marks the calculator as not configured, so CheckCalcNeeds throws
 			// until TimeInterval is set to a positive value.
 			mTimeInterval = -1.0;
-			mDriftWindow = new List<double>(20);
-			mReducedDriftValues = new List<double>(20);
-			mNoiseWindow = new List<double>(20);
-			mWanderWindow = new List<double>(20);
+			mDriftWindow = new List<double>(cDefaultDataWindowSize);
+			mReducedDriftValues = new List<double>(cDefaultDataWindowSize);
+			mNoiseWindow = new List<double>(cDefaultDataWindowSize);
+			mWanderWindow = new List<double>(cDefaultDataWindowSize);
 		}
 
 		public ASTMCalculator(int dataWindowSize, double timeInterval)
@@ -642,7 +642,7 @@ namespace Agilent.LabDeviceToolkit.Analysis
 					double num = Math.Mean(array);
 					// A new noise value above 4× the mean of the stored values is rejected. It is
 					// not stored, and only NoiseValueBad is raised.
-					if (NoiseValue > num * 4.0)
+					if (NoiseValue > num * cNoiseExceptionLevel)
 					{
 						flag = true;
 					}
