@@ -50,9 +50,9 @@ namespace Agilent.LabDeviceToolkit.LC.InstrumentControl.Detectors.Solaris
         {
             double deva = 0.20071286397934787;
 
-            // 1.8432e6 equals Fullstep, and deva here is half of Deva. The shift is about
+            // deva here is half of Deva. The shift is about
             // 0.2007·1843200/(4π) ≈ 29,440 steps, truncated toward zero.
-            return (int)((exZeroOrderSteps) - (deva * 1.8432e6 / (4 * NetMath.PI)));
+            return (int)((exZeroOrderSteps) - (deva * Fullstep / (4 * NetMath.PI)));
         }
 
         //在测试过程，Raman Scan的数据噪比较大，导致波长校正过于集中，降低模型适应能力，尤其是高值处扰动较大
