@@ -351,15 +351,15 @@ namespace Agilent.LabDeviceToolkit.CE.Common.Actions
                     // entirely.
                     if (eventData.EventType == "ES")        // error state, state
                     {
-                        if (eventData.CodeNumber == 15110)
+                        if (eventData.CodeNumber == (int)TrayDoorState.Open)
                         {
                             m_TrayDoorState = TrayDoorState.Open;
                         }
-                        else if (eventData.CodeNumber == 15112)
+                        else if (eventData.CodeNumber == (int)TrayDoorState.OpenOverride)
                         {
                             m_TrayDoorState = TrayDoorState.OpenOverride;
                         }
-                        else if (eventData.CodeNumber == 15111)
+                        else if (eventData.CodeNumber == (int)TrayDoorState.Closed)
                         {
                             m_TrayDoorState = TrayDoorState.Closed;
                         }
