@@ -149,11 +149,11 @@ namespace Agilent.LabDeviceToolkit.CE.Common.Dialogs {
             // Only "ES" events with these three codes change the door state. Any other non-null
             // event keeps the last state but still refreshes the display.
             if (eventData.EventType == "ES") {
-              if (eventData.CodeNumber == 15110) {
+              if (eventData.CodeNumber == (int)TrayDoorState.Open) {
                 m_ActualTrayDoorState = TrayDoorState.Open;
-              } else if (eventData.CodeNumber == 15112) {
+              } else if (eventData.CodeNumber == (int)TrayDoorState.OpenOverride) {
                 m_ActualTrayDoorState = TrayDoorState.OpenOverride;
-              } else if (eventData.CodeNumber == 15111) {
+              } else if (eventData.CodeNumber == (int)TrayDoorState.Closed) {
                 m_ActualTrayDoorState = TrayDoorState.Closed;
               }
             }
