@@ -1634,15 +1634,15 @@ namespace Agilent.LabDeviceToolkit.CE.Common
                     // 15020 Inactive. Any other code or event type keeps the previous state.
                     if (eventData.EventType == "ES")
                     {
-                        if (eventData.CodeNumber == 15021)
+                        if (eventData.CodeNumber == (int)PumpState.Active)
                         {
                             m_PumpState = PumpState.Active;
                         }
-                        else if (eventData.CodeNumber == 15022)
+                        else if (eventData.CodeNumber == (int)PumpState.Error)
                         {
                             m_PumpState = PumpState.Error;
                         }
-                        else if (eventData.CodeNumber == 15020)
+                        else if (eventData.CodeNumber == (int)PumpState.Inactive)
                         {
                             m_PumpState = PumpState.Inactive;
                         }
