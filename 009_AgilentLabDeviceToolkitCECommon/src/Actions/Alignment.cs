@@ -139,7 +139,7 @@ namespace Agilent.LabDeviceToolkit.CE.Common.Actions
 				// any other door state is left alone.
 				if( null != vialHandlerEvent
 					 && "ES" == vialHandlerEvent.EventType
-					 && 15110 == vialHandlerEvent.CodeNumber )
+					 && (int)TrayDoorState.Open == vialHandlerEvent.CodeNumber )
 				{
 
 					this.SendCommandCE( "VIALHANDLER:OVERRIDEDOOR" );
@@ -241,19 +241,19 @@ namespace Agilent.LabDeviceToolkit.CE.Common.Actions
 			switch( lifter )
 			{
 				default:
-					return 2;
+					return (int)LifterPositionIndex.Loaded;
 				case VialState.Inlet:
 				case VialState.Outlet:
 					if( shortElectrode )
 					{
-						return 9;
+						return (int)LifterPositionIndex.LowerAlignmentShort;
 					}
 					else
 					{
-						return 7;
+						return (int)LifterPositionIndex.LowerAlignmentLong;
 					}
 				case VialState.Replenish:
-					return 11;
+					return (int)LifterPositionIndex.LowerAlignmentReplenish;
 			}
 		}
 
@@ -268,19 +268,19 @@ namespace Agilent.LabDeviceToolkit.CE.Common.Actions
 			switch( lifter )
 			{
 				default:
-					return 2;
+					return (int)LifterPositionIndex.Loaded;
 				case VialState.Inlet:
 				case VialState.Outlet:
 					if( shortElectrode )
 					{
-						return 10;
+						return (int)LifterPositionIndex.UpperAlignmentShort;
 					}
 					else
 					{
-						return 8;
+						return (int)LifterPositionIndex.UpperAlignmentLong;
 					}
 				case VialState.Replenish:
-					return 12;
+					return (int)LifterPositionIndex.UpperAlignmentReplenish;
 			}
 		}
 	}
@@ -335,7 +335,7 @@ namespace Agilent.LabDeviceToolkit.CE.Common.Actions
 					Alignment.m_LastLifter = this.m_Lifter;
 					Alignment.m_LastVial = this.m_VialPosition;
 
-					this.WaitForEvent( 15091, Alignment.TimeOutVialHandlerReady, 50.0f,
+					this.WaitForEvent( (int)VialHandlerState.Ready, Alignment.TimeOutVialHandlerReady, 50.0f,
 						String.Format( Resources.Alignment_Positioning, VialAction.LifterNameUp( m_Lifter ) ) );
 				}
 
@@ -400,7 +400,7 @@ namespace Agilent.LabDeviceToolkit.CE.Common.Actions
 						this.m_VialPosition ) );
 					Alignment.m_LastLifter = this.m_Lifter;     // if there is an exit during this loading, we need to unload the vial that is loaded
 					Alignment.m_LastVial = this.m_VialPosition; // that is being tested.
-					this.WaitForEvent( 15091, Alignment.TimeOutVialHandlerReady, timeFraction, message );
+					this.WaitForEvent( (int)VialHandlerState.Ready, Alignment.TimeOutVialHandlerReady, timeFraction, message );
 					//Go up!
 					if( this.IsProcessing() )
 					{
@@ -409,7 +409,7 @@ namespace Agilent.LabDeviceToolkit.CE.Common.Actions
 						this.SendCommandCE( String.Format( "VIALHANDLER:LOADVIAL {0}, {1}, {2}", (int)this.m_Lifter,
 							Alignment.GetUpperAlignmentPosition( this.m_Lifter, this.m_ShortElectrode ),
 							this.m_VialPosition ) );
-						this.WaitForEvent( 15091, Alignment.TimeOutVialHandlerReady, timeFraction, message );
+						this.WaitForEvent( (int)VialHandlerState.Ready, Alignment.TimeOutVialHandlerReady, timeFraction, message );
 					}
 				}
 				if( this.IsProcessing() )
@@ -420,7 +420,7 @@ namespace Agilent.LabDeviceToolkit.CE.Common.Actions
 					this.SendCommandCE( String.Format( "VIALHANDLER:LOADVIAL {0}, {1}, {2}", (int)this.m_Lifter,
 						Alignment.GetLowerAlignmentPosition( this.m_Lifter, this.m_ShortElectrode ),
 						this.m_VialPosition ) );
-					this.WaitForEvent( 15091, Alignment.TimeOutVialHandlerReady, 1.0f,
+					this.WaitForEvent( (int)VialHandlerState.Ready, Alignment.TimeOutVialHandlerReady, 1.0f,
 						String.Format( Resources.Alignment_Positioning, VialAction.LifterNameUp( m_Lifter ) ) );
 				}
 
