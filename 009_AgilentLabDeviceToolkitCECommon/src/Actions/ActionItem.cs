@@ -214,7 +214,7 @@ namespace Agilent.LabDeviceToolkit.CE.Common.Actions
             m_CurrentProgressRatio = m_CurrentProgress;
             // The result is only returned. Pressure control is switched back on and 100 percent is
             // reported even if the reset event never arrived within the timeout.
-            bool result = WaitForEvent(15091,
+            bool result = WaitForEvent((int)VialHandlerState.Ready,
                 timeoutForReset, 80,
                 string.Format(Resources.Reset_Initializing, Resources.Module_CE));
             ReportProgress(Resources.Reset_Pressure, 95);
