@@ -52,7 +52,7 @@ namespace Agilent.LabDeviceToolkit.CE.Common.Actions
                             // more.
                             m_CurrentProgressRatio = 20.0f;
                             m_CurrentProgress = (int)m_CurrentProgressRatio;
-                            succeeded = WaitForEvent(15091, TimeoutForReset, 80.0f, string.Format(Resources.Reset_Initializing, Resources.Module_CE));
+                            succeeded = WaitForEvent((int)VialHandlerState.Ready, TimeoutForReset, 80.0f, string.Format(Resources.Reset_Initializing, Resources.Module_CE));
                         }
                     }
 
