@@ -71,7 +71,7 @@ namespace Agilent.LabDeviceToolkit.CE.Common.Actions
                         }
                         // 15091 is the event waited for after the lifter move, with a one-minute
                         // timeout.
-                        WaitForEvent(15091, TimeOutVialHandlerReady, 100f, string.Empty);
+                        WaitForEvent((int)VialHandlerState.Ready, TimeOutVialHandlerReady, 100f, string.Empty);
                         break;
                     case LifterPositionIndex.Custom:
                         // The lifter enum value is sent as the lifter index; height is converted
@@ -81,7 +81,7 @@ namespace Agilent.LabDeviceToolkit.CE.Common.Actions
                     default:
                         // Vial Handler Functionality  
                         SendCommandCE(string.Format("VIALHANDLER:LOADVIAL {0}, {1}, {2}", (int)m_Lifter, (int)m_Position, m_VialPosition));
-                        WaitForEvent(15091, TimeOutVialHandlerReady, 100f, string.Empty);
+                        WaitForEvent((int)VialHandlerState.Ready, TimeOutVialHandlerReady, 100f, string.Empty);
                         break;
                 }
 
@@ -138,14 +138,14 @@ namespace Agilent.LabDeviceToolkit.CE.Common.Actions
         {
             // Allowed height is 0 to 77.6 mm inclusive; the float literal is widened to double, so
             // the limit is not exactly 77.6.
-            bool ret = 0f <= height && height <= 77.6f;
+            bool ret = Controls.LifterPosition.MinimumHeight <= height && height <= Controls.LifterPosition.MaximumHeightSave;
             if (ret)
             {
                 localizedMessage = string.Empty;
             }
             else
             {
-                localizedMessage = string.Format(Resources.LifterHeight_OutOfRange, height, 0f, 77.6f);
+                localizedMessage = string.Format(Resources.LifterHeight_OutOfRange, height, Controls.LifterPosition.MinimumHeight, Controls.LifterPosition.MaximumHeightSave);
             }
 
             return ret;
