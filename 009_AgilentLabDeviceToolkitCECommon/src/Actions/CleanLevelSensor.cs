@@ -99,7 +99,7 @@ namespace Agilent.LabDeviceToolkit.CE.Common.Actions
 
                     SendCommandCE("VALVE:SWITCH 4,1");		// close rinsing pump vent for clogging removal
                     SendCommandCE(string.Format("VIALHANDLER:LOADVIAL {0}, {1}, {2}",
-                                  3, 6, m_VialPosition));
+                                  (int)VialState.Replenish, (int)LifterPositionIndex.Capillary15mmAboveBottomOfVial, m_VialPosition));
                     // Two seconds' worth of progress are counted at once before the overfill wait
                     // starts.
                     m_CurrentProgressRatio = 2 * progressRatio;
@@ -117,8 +117,8 @@ namespace Agilent.LabDeviceToolkit.CE.Common.Actions
                         actionMessage = string.Format(numberFormatInfo, modeProgress, (cycle + 1), m_FlushCycles);
 
                         SendCommandCE(string.Format("VIALHANDLER:LOADVIAL {0}, {1}, {2}",
-                                      3, 5, m_VialPosition));
-                        WaitForEvent(15091, new TimeSpan(0, 0, 30), 1 * progressRatio, actionMessage);
+                                      (int)VialState.Replenish, (int)LifterPositionIndex.CapillaryAtBottomOfVial, m_VialPosition));
+                        WaitForEvent((int)VialHandlerState.Ready, new TimeSpan(0, 0, 30), 1 * progressRatio, actionMessage);
                         m_CurrentProgressRatio += (1 * progressRatio);
                         m_CurrentProgress = (int)m_CurrentProgressRatio;
                         SendCommandCE("VALVE:SWITCH 5,1");     // switch Level Sensor from ERROR state to OK state (needs 2 sec) 
@@ -126,13 +126,13 @@ namespace Agilent.LabDeviceToolkit.CE.Common.Actions
                         SendCommandCE("VALVE:SWITCH 5,0");     // switch Level Sensor from ERROR state back to OK state
 
                         SendCommandCE(string.Format("VIALHANDLER:LOADVIAL {0}, {1}, {2}",
-                                      3, 6, m_VialPosition));
+                                      (int)VialState.Replenish, (int)LifterPositionIndex.Capillary15mmAboveBottomOfVial, m_VialPosition));
                         // Drops the fractional progress so the following event wait, which adds
                         // 0.0, starts from a whole percent.
                         m_CurrentProgressRatio = m_CurrentProgress;
                         // The zero weight keeps this event wait from moving the progress bar; the
                         // timed waits below carry the progress.
-                        WaitForEvent(15091, new TimeSpan(0, 0, 30), 0.0f, actionMessage);
+                        WaitForEvent((int)VialHandlerState.Ready, new TimeSpan(0, 0, 30), 0.0f, actionMessage);
 
                         SendCommandCE("VALVE:SWITCH 5,1");		              // main drinking phase
                         Wait(DrinkingMainTimeInMilliSeconds, progressRatio, actionMessage);
@@ -147,7 +147,7 @@ namespace Agilent.LabDeviceToolkit.CE.Common.Actions
                     if (IsProcessing())
                     {
                         SendCommandCE(string.Format("VIALHANDLER:LOADVIAL {0}, {1}, {2}",
-                                      3, 11, m_VialPosition));
+                                      (int)VialState.Replenish, (int)LifterPositionIndex.LowerAlignmentReplenish, m_VialPosition));
                         SendCommandCE("VALVE:SWITCH 4,1");	        // close rinsing pump vent
                         Wait(FinalLiquidRemovalTimeInMilliSeconds, progressRatio, Resources.CleanLevelSensor_RemoveRemainder);
                         SendCommandCE("VALVE:SWITCH 4,0");	        // open rinsing pump vent
