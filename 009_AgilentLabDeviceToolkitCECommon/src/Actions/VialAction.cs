@@ -122,7 +122,7 @@ namespace Agilent.LabDeviceToolkit.CE.Common.Actions
 				if( Int32.TryParse( retval, out iVial ) )
 				{
 					//50 == SpecialHardware:ReservedVial
-					if( 1 <= iVial && iVial <= 50 )
+					if( MinimumVial <= iVial && iVial <= MaximumVial )
 					{
 						// The heading is added only once, ahead of the first logged vial.
 						if( String.IsNullOrEmpty( m_UnloadedVials ) )
