@@ -156,7 +156,7 @@ namespace Agilent.LabDeviceToolkit.CE.Common.Actions
                 localizedMessage = Resources.Voltage_CannotBeApplied;           // default error message if the system is NG.
 
                 // Check if inlet vial is the range
-                string inletVial = SendCommandWithReplyParamCE( string.Format( "LIFTER:OCCUPIED? {0}", 1 ), 1 );
+                string inletVial = SendCommandWithReplyParamCE( string.Format( "LIFTER:OCCUPIED? {0}", (int)VialState.Inlet ), 1 );
                 // TryParse writes straight into m_InletVial, so the stored inlet vial is replaced
                 // by the lifter's reply, or set to 0 when the reply is not a number.
                 if (! Int32.TryParse( inletVial, out m_InletVial ))
@@ -175,7 +175,7 @@ namespace Agilent.LabDeviceToolkit.CE.Common.Actions
                 }
 
                 // Check if outlet vial is in the range
-                string outletVial = SendCommandWithReplyParamCE( string.Format( "LIFTER:OCCUPIED? {0}", 2 ), 1 );
+                string outletVial = SendCommandWithReplyParamCE( string.Format( "LIFTER:OCCUPIED? {0}", (int)VialState.Outlet ), 1 );
                 // Same as the inlet: m_OutletVial is overwritten by the lifter's reply, or 0 when
                 // unparsable.
                 if (!Int32.TryParse(outletVial, out m_OutletVial))
