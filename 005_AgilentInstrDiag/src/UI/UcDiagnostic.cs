@@ -157,7 +157,7 @@ namespace Agilent.InstrDiag.UI
 
       // Build a flag set from the check boxes. With Tools and Tests checked it is Tool | Test.
       // With none checked it is zero.
-      ProcedureTypes types = (ProcedureTypes)0;
+      ProcedureTypes types = ProcedureTypes.None;
       if (cbTools.Checked) types |= ProcedureTypes.Tool;
       if (cbTests.Checked) types |= ProcedureTypes.Test;
       if (cbCalibs.Checked) types |= ProcedureTypes.Calibration;
