@@ -295,7 +295,7 @@ namespace Agilent.LabDeviceToolkit.LC.Degassers
                     InitializeGraph(mTemperatureGraph, Strings.NameTemperature, axisCaption, 0, mTemperatureScale);
                     mTemperaturePlot = mTemperatureGraph.AddPlot(Color.Blue, "");
 
-                    mPlotComboBox.SelectedIndex = 0;
+                    mPlotComboBox.SelectedIndex = (int)DegasserData.Pressure;
                     mPressureGraph.Visible = true;
 
                     // These items are boxed ints; SetVoltageButtonClick unboxes SelectedItem back
@@ -510,11 +510,11 @@ namespace Agilent.LabDeviceToolkit.LC.Degassers
         private void PlotComboBoxSelectedIndexChanged(object sender, EventArgs e)
         {
             int index = mPlotComboBox.SelectedIndex;
-            mPressureGraph.Visible = index == 0;
-            mPumpVoltageGraph.Visible = index == 1;
-            mPumpCurrentGraph.Visible = index == 2;
-            mValveCurrentGraph.Visible = index == 3;
-            mTemperatureGraph.Visible = index == 4;
+            mPressureGraph.Visible = index == (int)DegasserData.Pressure;
+            mPumpVoltageGraph.Visible = index == (int)DegasserData.PumpVoltage;
+            mPumpCurrentGraph.Visible = index == (int)DegasserData.PumpCurrent;
+            mValveCurrentGraph.Visible = index == (int)DegasserData.ValveCurrent;
+            mTemperatureGraph.Visible = index == (int)DegasserData.Temperature;
         }
 
         private void AutomaticRadioButtonCheckedChanged(object sender, EventArgs e)
