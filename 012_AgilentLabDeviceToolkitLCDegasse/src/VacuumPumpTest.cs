@@ -300,7 +300,7 @@ namespace Agilent.LabDeviceToolkit.LC.Degassers
         {
             // Samples are plotted and evaluated only while the pump is running, which is step
             // index 2.
-            if (Procedure.CurrentStepIndex == 2 /*RunPump*/)
+            if (Procedure.CurrentStepIndex == (int)ProcedureStep.RunPump)
             {
                 mPressureSignal.AddDataPointY(e.Pressure);
                 // A new minimum resets the stall count. After 10 consecutive samples without a
@@ -335,7 +335,7 @@ namespace Agilent.LabDeviceToolkit.LC.Degassers
             TestResult.SET_PROGRESS(mTimerCount, mTimeout, 0);
             // With the 60 s default, the step ends on the 60th tick unless the monitor has already
             // ended it.
-            if (mTimerCount >= mTimeout && Procedure.CurrentStepIndex == 2 /*RunPump*/)
+            if (mTimerCount >= mTimeout && Procedure.CurrentStepIndex == (int)ProcedureStep.RunPump)
             {
                 Procedure.PerformNextStep();
             }
