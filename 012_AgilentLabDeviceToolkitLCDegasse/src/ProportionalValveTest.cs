@@ -339,7 +339,7 @@ namespace Agilent.LabDeviceToolkit.LC.Degassers
             // Samples are taken only during the two timed phases, index 2 and index 4, so both
             // traces land on the same plot in sequence.
             Int32 step = Procedure.CurrentStepIndex;
-            if (Procedure.CurrentStepIndex == 2 /*TestOpenValve*/ || Procedure.CurrentStepIndex == 4 /*TestClosedValve*/)
+            if (Procedure.CurrentStepIndex == (int)ProcedureStep.TestOpenValve || Procedure.CurrentStepIndex == (int)ProcedureStep.TestClosedValve)
             {
                 mPressureSignal.AddDataPointY(e.Pressure);
                 // A new minimum resets the stall count. After 10 consecutive samples without a
