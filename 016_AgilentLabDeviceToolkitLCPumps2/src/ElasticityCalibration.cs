@@ -193,8 +193,8 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2
             }
             else
             {
-                mCalibrationSignalA.SET_XSTEP(0, 5.0 / 60);  // 5 seconds
-                mCalibrationSignalB.SET_XSTEP(0, 5.0 / 60);  // 5 seconds
+                mCalibrationSignalA.SET_XSTEP(0, ACTUAL_INTERVAL_CALIB / 60.0);  // 5 seconds
+                mCalibrationSignalB.SET_XSTEP(0, ACTUAL_INTERVAL_CALIB / 60.0);  // 5 seconds
             }
 
             collection = TestResult.SIGNALCOLLECTIONS.Add(
@@ -205,8 +205,8 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2
             mPumpSignalA = collection.AddSignal(Strings.MessageChannelA, Color.Blue);
             mPumpSignalB = collection.AddSignal(Strings.MessageChannelB, Color.Red);
             // Spacing matches ACTUAL_INTERVAL_COND, the polling interval used while conditioning.
-            mPumpSignalA.SET_XSTEP(0, 2.0 / 60);  // 2 seconds
-            mPumpSignalB.SET_XSTEP(0, 2.0 / 60);  // 2 seconds
+            mPumpSignalA.SET_XSTEP(0, ACTUAL_INTERVAL_COND / 60.0);  // 2 seconds
+            mPumpSignalB.SET_XSTEP(0, ACTUAL_INTERVAL_COND / 60.0);  // 2 seconds
 
             CalibrationStepValue = TestResult.NAMEDVALUES.Add();
             CalibrationStepValue.SET_NAME = Strings.CurrentCalibrationStep_ResultValueName;
