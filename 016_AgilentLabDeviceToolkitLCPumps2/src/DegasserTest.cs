@@ -135,7 +135,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2
                 this.Data.ResultValues.AveragePressure.Value = this.Data.Signals.Pressure.YValues[count];
                 // The slope needs more than 6 samples. Example: a fall from 30 to 27 over 6
                 // samples is -0.5 per sample, stored as 30 per minute at one sample per second.
-                if (count > 6)
+                if (count > STEADY_SLOPE_WINDOW_SIZE_IN_SECONDS)
                 {
                     evacuationSlope = (this.Data.Signals.Pressure.YValues.ElementAt(count) - this.Data.Signals.Pressure.YValues.ElementAt(count - STEADY_SLOPE_WINDOW_SIZE_IN_SECONDS)) / STEADY_SLOPE_WINDOW_SIZE_IN_SECONDS;
                     this.Data.ResultValues.EvacuationEvalSlope.Value = System.Math.Abs(evacuationSlope) * 60;
