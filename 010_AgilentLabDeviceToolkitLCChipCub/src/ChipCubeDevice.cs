@@ -344,7 +344,7 @@ namespace Agilent.LabDeviceToolkit.LC.ChipCube
 
                 // An error event captured during the load overrides the reply. Code 0 and
                 // undefined codes are ignored, and the position becomes Unknown.
-                if (0 != (int)mLastErrorEvent &&
+                if (ChipCubeErrorEvent.Unknown != mLastErrorEvent &&
                     Enum.IsDefined(typeof(ChipCubeErrorEvent),
                                 mLastErrorEvent))
                 {
