@@ -147,7 +147,7 @@ namespace Agilent.LabDeviceToolkit.Tests.LC.Detector
     protected override void SwitchMultiWLMode(MultiWavelengthMode value) {
       // Only mode values up to 2 are sent to the instrument. Afterwards the local mode is set to
       // Switching, and the wavelength-mode events set the final value.
-      if ((int)value <= 2)
+      if (value <= MultiWavelengthMode.Emission)
       {
         if (Regex.IsMatch(ModuleUnderTest.ModuleType, "1321A"))
         {
