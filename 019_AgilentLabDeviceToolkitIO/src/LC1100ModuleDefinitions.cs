@@ -1075,7 +1075,7 @@ namespace Agilent.LabDeviceToolkit.IO
             // Lookup compares enum names for the values 1 through 205 only, and the comparison is
             // case-sensitive. A ModuleTypes member whose value falls outside that range, or a
             // lowercase name such as "g1311b", is never found.
-            for (int i = 1; i < 206; i++) 
+            for (int i = (int)ModuleTypes.LowerBoundForAutomaticEnumeration; i < (int)ModuleTypes.UpperBoundForAutomaticEnumeration; i++) 
             {
                 // Enum.ToString returns the member name for a defined value. If a value in the
                 // range is not defined, it returns the number as text, which can never equal a
@@ -1089,7 +1089,7 @@ namespace Agilent.LabDeviceToolkit.IO
          
             // A value of 0 means no name matched, because myModuleType was initialised to Unknown,
             // whose value is 0.
-            if ((int)myModuleType != 0)
+            if (myModuleType != ModuleTypes.Unknown)
             {
                 GetLC1100ModuleDefinitions(myModuleType, ref lcAttributes, ref lcEMFCounters, ref lcDetails, ref deviceSeries);
             }
@@ -1402,7 +1402,7 @@ namespace Agilent.LabDeviceToolkit.IO
 
             // The loop starts at 2, so enum values 0 and 1 are never listed. Types above 205 are
             // never listed either.
-            for (int i = 2; i < 206; i++)
+            for (int i = 2; i < (int)ModuleTypes.UpperBoundForAutomaticEnumeration; i++)
             {
                 LCAttributes lcAttributes = 0;
                 LCEMFCounters lcEMFCounters = 0;
