@@ -1555,7 +1555,7 @@ namespace Agilent.LabDeviceToolkit.LC{
           } else if( color == Color.Yellow ){
             InstStatPicture.Image = StateImages.Images["Yellow"];
             // Yellow shows for Always and WarningOrError, the values below 2 in the enum order.
-            StatusPanel.Visible = ( 2 > (int)mModuleLabelStatusVisibility );
+            StatusPanel.Visible = ( ModuleLabelStatusVisibility.ErrorOnly > mModuleLabelStatusVisibility );
           } else if( color == Color.Lime ){
             InstStatPicture.Image = StateImages.Images["Lime"];
             StatusPanel.Visible = ( ModuleLabelStatusVisibility.Always == mModuleLabelStatusVisibility );
