@@ -179,7 +179,7 @@ namespace Agilent.LabDeviceToolkit.LC
         {
             // Searches from index 2, skipping the "@" and at least one character. When no quote is
             // found, -1 + 1 returns the whole header.
-            int firstDelimiter = headerItem.IndexOf('\'', 2);
+            int firstDelimiter = headerItem.IndexOf(FW_DELIMITER, 2);
             return headerItem.Substring(firstDelimiter + 1);
         }
     }
