@@ -781,7 +781,7 @@ namespace Agilent.InstrDiag.LcAddon.DiagInfoApp
 		{
 			try
 			{
-				string path = Path.Combine(mDataPath, "DiagInfoData.txt");
+				string path = Path.Combine(mDataPath, mStorageFileName);
 				if (File.Exists(path))
 				{
 					string[] array = File.ReadAllLines(path);
@@ -805,7 +805,7 @@ namespace Agilent.InstrDiag.LcAddon.DiagInfoApp
 		{
 			try
 			{
-				string path = Path.Combine(mDataPath, "DiagInfoData.txt");
+				string path = Path.Combine(mDataPath, mStorageFileName);
 				File.WriteAllLines(path, new string[4]
 				{
 					cmbInstrType.Text,
