@@ -323,18 +323,18 @@ namespace Agilent.LabDeviceToolkit.Analysis
 		{
 			// The window holds AnalysisDataWindow / TimeInterval samples, truncated. For example,
 			// 60 / 0.5 = 120 samples. The x values are sample times starting at 0.
-			int num = (int)((double)mAnalysisDataWindow / mTimeInterval);
-			double[] array = new double[num];
-			double[] array2 = new double[num];
-			for (int i = 0; i < array.Length; i++)
+			int sampleCount = (int)((double)mAnalysisDataWindow / mTimeInterval);
+			double[] times = new double[sampleCount];
+			double[] samples = new double[sampleCount];
+			for (int i = 0; i < times.Length; i++)
 			{
-				array[i] = (double)i * mTimeInterval;
-				array2[i] = mMinuteDataWindow[i];
+				times[i] = (double)i * mTimeInterval;
+				samples[i] = mMinuteDataWindow[i];
 			}
 			double noise = double.NaN;
-			noise = (mRegressionNoiseCalculation ? CalcNoiseRegressionBased(array, array2) : CalcNoiseEnvelopeBased(array, array2));
+			noise = (mRegressionNoiseCalculation ? CalcNoiseRegressionBased(times, samples) : CalcNoiseEnvelopeBased(times, samples));
 			// Drift is tracked from the mean of each window, not from the raw samples.
-			SmartDriftMonitor(Math.Mean(array2));
+			SmartDriftMonitor(Math.Mean(samples));
 			mRuntime++;
 			// The noise calculation reads mMinuteDataWindow directly, so these samples may only be
 			// removed after that calculation has run.
@@ -363,18 +363,18 @@ namespace Agilent.LabDeviceToolkit.Analysis
 				// Each stored noise value becomes one sample, spaced AnalysisDataWindow seconds
 				// apart. The nested window spans DriftDataWindowSize of those intervals, so wander
 				// is the noise of the noise values.
-				ASTMCalculator aSTMCalculator = new ASTMCalculator(1, 1, AnalysisDataWindow);
-				aSTMCalculator.IsWanderingCalculator = true;
-				aSTMCalculator.AnalysisDataWindow = DriftDataWindowSize * AnalysisDataWindow;
-				aSTMCalculator.InitRun();
-				aSTMCalculator.AddAllData(mNoiseWindow.ToArray());
+				ASTMCalculator wanderCalculator = new ASTMCalculator(1, 1, AnalysisDataWindow);
+				wanderCalculator.IsWanderingCalculator = true;
+				wanderCalculator.AnalysisDataWindow = DriftDataWindowSize * AnalysisDataWindow;
+				wanderCalculator.InitRun();
+				wanderCalculator.AddAllData(mNoiseWindow.ToArray());
 				// The oldest value is dropped before adding once the window is full, the same way
 				// the other windows are trimmed.
 				if (mWanderWindow.Count == mWanderWindow.Capacity)
 				{
 					mWanderWindow.RemoveAt(0);
 				}
-				mWanderWindow.Add(aSTMCalculator.CurrentNoise);
+				mWanderWindow.Add(wanderCalculator.CurrentNoise);
 			}
 		}
 
@@ -388,20 +388,20 @@ namespace Agilent.LabDeviceToolkit.Analysis
 			double intercept = 0.0;
 			double mse = 0.0;
 			double[] yHat = Math.LinFit(xVals, yVals, out slope, out intercept, out mse);
-			double[] array = new double[xVals.Length];
-			for (int i = 0; i < array.Length; i++)
+			double[] residuals = new double[xVals.Length];
+			for (int i = 0; i < residuals.Length; i++)
 			{
-				array[i] = mMinuteDataWindow[i] - yHat[i];
+				residuals[i] = mMinuteDataWindow[i] - yHat[i];
 			}
-			double num = Math.MaxArray(array);
-			double num2 = Math.MinArray(array);
-			int num3 = Array.IndexOf(array, num);
-			int num4 = Array.IndexOf(array, num2);
+			double maxResidual = Math.MaxArray(residuals);
+			double minResidual = Math.MinArray(residuals);
+			int maxIndex = Array.IndexOf(residuals, maxResidual);
+			int minIndex = Array.IndexOf(residuals, minResidual);
 			// Removing the slope term gives the y-intercept of the line through that point. For
 			// example, with y = 5, index 4, slope 0.5 and interval 1, the intercept is 5 − 2 = 3.
-			double num5 = mMinuteDataWindow[num3] - slope * (double)num3 * mTimeInterval;
-			double num6 = mMinuteDataWindow[num4] - slope * (double)num4 * mTimeInterval;
-			double result = System.Math.Abs(num5 - num6);
+			double maxIntercept = mMinuteDataWindow[maxIndex] - slope * (double)maxIndex * mTimeInterval;
+			double minIntercept = mMinuteDataWindow[minIndex] - slope * (double)minIndex * mTimeInterval;
+			double result = System.Math.Abs(maxIntercept - minIntercept);
 			int num7 = 0;
 			if (mNoiseLogFile != null)
 			{
@@ -418,14 +418,14 @@ namespace Agilent.LabDeviceToolkit.Analysis
 						streamWriter.WriteLine(string.Format(CultureInfo.CurrentUICulture, TestSetGlobalization.ConvertLiteralEscapeCharacters(Strings.CalculatedNoise), result));
 						streamWriter.WriteLine("");
 						streamWriter.WriteLine(string.Format(CultureInfo.CurrentUICulture, TestSetGlobalization.ConvertLiteralEscapeCharacters(Strings.LinFitValues), slope, intercept, mse));
-						streamWriter.WriteLine(string.Format(CultureInfo.CurrentUICulture, TestSetGlobalization.ConvertLiteralEscapeCharacters(Strings.yInterceptMax), num5));
-						streamWriter.WriteLine(string.Format(CultureInfo.CurrentUICulture, TestSetGlobalization.ConvertLiteralEscapeCharacters(Strings.yInterceptMin), num6));
-						streamWriter.WriteLine(string.Format(CultureInfo.CurrentUICulture, TestSetGlobalization.ConvertLiteralEscapeCharacters(Strings.maxDeviation), num));
-						streamWriter.WriteLine(string.Format(CultureInfo.CurrentUICulture, TestSetGlobalization.ConvertLiteralEscapeCharacters(Strings.minDeviation), num2));
+						streamWriter.WriteLine(string.Format(CultureInfo.CurrentUICulture, TestSetGlobalization.ConvertLiteralEscapeCharacters(Strings.yInterceptMax), maxIntercept));
+						streamWriter.WriteLine(string.Format(CultureInfo.CurrentUICulture, TestSetGlobalization.ConvertLiteralEscapeCharacters(Strings.yInterceptMin), minIntercept));
+						streamWriter.WriteLine(string.Format(CultureInfo.CurrentUICulture, TestSetGlobalization.ConvertLiteralEscapeCharacters(Strings.maxDeviation), maxResidual));
+						streamWriter.WriteLine(string.Format(CultureInfo.CurrentUICulture, TestSetGlobalization.ConvertLiteralEscapeCharacters(Strings.minDeviation), minResidual));
 						streamWriter.WriteLine(Strings.DatapointsRegressionlineDeviationToRegression);
 						for (int j = 0; j < xVals.Length; j++)
 						{
-							streamWriter.WriteLine(Convert.ToString(mMinuteDataWindow[j], CultureInfo.InvariantCulture) + "," + yHat[j].ToString(CultureInfo.InvariantCulture) + "," + array[j].ToString(CultureInfo.InvariantCulture));
+							streamWriter.WriteLine(Convert.ToString(mMinuteDataWindow[j], CultureInfo.InvariantCulture) + "," + yHat[j].ToString(CultureInfo.InvariantCulture) + "," + residuals[j].ToString(CultureInfo.InvariantCulture));
 						}
 					}
 				}
@@ -455,53 +455,53 @@ namespace Agilent.LabDeviceToolkit.Analysis
 		/// </summary>
 		private static double CalcNoiseEnvelopeBased(double[] xVals, double[] yVals)
 		{
-			double num = double.MaxValue;
+			double minDistance = double.MaxValue;
 			int i = 0;
 			while (i < yVals.Length - 1)
 			{
-				double num2 = double.MaxValue;
-				int num3 = yVals.Length - 1;
-				for (int num4 = yVals.Length - 1; num4 > i; num4--)
+				double lowerSlope = double.MaxValue;
+				int nextIndex = yVals.Length - 1;
+				for (int j = yVals.Length - 1; j > i; j--)
 				{
-					// num2 starts at MaxValue, so the first candidate always falls below the line.
+					// lowerSlope starts at MaxValue, so the first candidate always falls below the line.
 					// After that, the lowest slope reached so far wins.
-					double num5 = yVals[i] + (xVals[num4] - xVals[i]) * num2;
-					if (yVals[num4] < num5)
+					double lineValue = yVals[i] + (xVals[j] - xVals[i]) * lowerSlope;
+					if (yVals[j] < lineValue)
 					{
-						num2 = (yVals[num4] - yVals[i]) / (xVals[num4] - xVals[i]);
-						num3 = num4;
+						lowerSlope = (yVals[j] - yVals[i]) / (xVals[j] - xVals[i]);
+						nextIndex = j;
 					}
 				}
 				// This jumps to the chosen hull point. The inner loop runs only for indices above
 				// i, so every jump moves forward and the loop ends.
-				i = num3;
-				double distance = GetDistance(xVals, yVals, num2);
-				if (distance < num)
+				i = nextIndex;
+				double distance = GetDistance(xVals, yVals, lowerSlope);
+				if (distance < minDistance)
 				{
-					num = distance;
+					minDistance = distance;
 				}
 			}
 			i = 0;
 			while (i < yVals.Length - 1)
 			{
-				double num6 = double.MinValue;
-				int num3 = yVals.Length - 1;
-				for (int num4 = yVals.Length - 1; num4 > i; num4--)
+				double upperSlope = double.MinValue;
+				int nextIndex = yVals.Length - 1;
+				for (int j = yVals.Length - 1; j > i; j--)
 				{
-					if (yVals[num4] > yVals[i] + (xVals[num4] - xVals[i]) * num6)
+					if (yVals[j] > yVals[i] + (xVals[j] - xVals[i]) * upperSlope)
 					{
-						num6 = (yVals[num4] - yVals[i]) / (xVals[num4] - xVals[i]);
-						num3 = num4;
+						upperSlope = (yVals[j] - yVals[i]) / (xVals[j] - xVals[i]);
+						nextIndex = j;
 					}
 				}
-				i = num3;
-				double distance = GetDistance(xVals, yVals, num6);
-				if (distance < num)
+				i = nextIndex;
+				double distance = GetDistance(xVals, yVals, upperSlope);
+				if (distance < minDistance)
 				{
-					num = distance;
+					minDistance = distance;
 				}
 			}
-			return num;
+			return minDistance;
 		}
 
 		/// <summary>
@@ -509,15 +509,15 @@ namespace Agilent.LabDeviceToolkit.Analysis
 		/// </summary>
 		private static double GetDistance(double[] xVals, double[] yVals, double slope)
 		{
-			double num = double.MinValue;
-			double num2 = double.MaxValue;
+			double maxValue = double.MinValue;
+			double minValue = double.MaxValue;
 			for (int i = 0; i < xVals.Length; i++)
 			{
-				double num3 = yVals[i] - (xVals[i] - xVals[0]) * slope;
-				num = System.Math.Max(num, num3);
-				num2 = System.Math.Min(num2, num3);
+				double value = yVals[i] - (xVals[i] - xVals[0]) * slope;
+				maxValue = System.Math.Max(maxValue, value);
+				minValue = System.Math.Min(minValue, value);
 			}
-			return num - num2;
+			return maxValue - minValue;
 		}
 
 		private void CalcDriftValue()
@@ -528,16 +528,16 @@ namespace Agilent.LabDeviceToolkit.Analysis
 			{
 				return;
 			}
-			double[] array = new double[mReducedDriftValues.Count];
-			double[] array2 = new double[mReducedDriftValues.Count];
-			for (int i = 0; i < array.Length; i++)
+			double[] windowIndices = new double[mReducedDriftValues.Count];
+			double[] driftValues = new double[mReducedDriftValues.Count];
+			for (int i = 0; i < windowIndices.Length; i++)
 			{
 				// x is the window index, so the slope is per window. Multiplying by
 				// AnalysisDataWindow scales it by the window length in seconds.
-				array[i] = i;
-				array2[i] = mReducedDriftValues[i];
+				windowIndices[i] = i;
+				driftValues[i] = mReducedDriftValues[i];
 			}
-			Math.LinFit(array, array2, out var slope, out var _, out var mse);
+			Math.LinFit(windowIndices, driftValues, out var slope, out var _, out var mse);
 			slope *= (double)mAnalysisDataWindow;
 			int num = 0;
 			// num is always 0 at this point, so the drift log is written only when mRuntime equals
@@ -568,16 +568,16 @@ namespace Agilent.LabDeviceToolkit.Analysis
 
 		private double CalcNoiseAverage()
 		{
-			double num = 0.0;
+			double sum = 0.0;
 			for (int i = 0; i < mNoiseWindow.Count; i++)
 			{
 				// Each value is narrowed to float before it is added, so the average carries only
 				// float precision.
-				num += System.Math.Abs(Convert.ToSingle(mNoiseWindow[i], CultureInfo.InvariantCulture));
+				sum += System.Math.Abs(Convert.ToSingle(mNoiseWindow[i], CultureInfo.InvariantCulture));
 			}
 			if (mNoiseWindow.Count != 0)
 			{
-				return num / (double)mNoiseWindow.Count;
+				return sum / (double)mNoiseWindow.Count;
 			}
 			return 0.0;
 		}
@@ -631,23 +631,23 @@ namespace Agilent.LabDeviceToolkit.Analysis
 		{
 			if (mEnableSmartNoiseBadValueSearch)
 			{
-				bool flag = false;
+				bool isBadValue = false;
 				if (mNoiseWindow.Count >= 2)
 				{
-					double[] array = new double[mNoiseWindow.Count];
+					double[] noiseValues = new double[mNoiseWindow.Count];
 					for (int i = 0; i < mNoiseWindow.Count; i++)
 					{
-						array[i] = mNoiseWindow[i];
+						noiseValues[i] = mNoiseWindow[i];
 					}
-					double num = Math.Mean(array);
+					double mean = Math.Mean(noiseValues);
 					// A new noise value above 4× the mean of the stored values is rejected. It is
 					// not stored, and only NoiseValueBad is raised.
-					if (NoiseValue > num * cNoiseExceptionLevel)
+					if (NoiseValue > mean * cNoiseExceptionLevel)
 					{
-						flag = true;
+						isBadValue = true;
 					}
 				}
-				if (flag)
+				if (isBadValue)
 				{
 					OnNoiseValueBad();
 					return;
