@@ -347,9 +347,9 @@ namespace Agilent.LabDeviceToolkit.LC.InstrumentControl.Helper
                 sb.Append(buffer.ToString());
             }
 
-            string result2 = sb.ToString();
+            string buffersText = sb.ToString();
             RaiseProgressEvent(progressMax, progressMax, ProgressEventArgs.StateType.Finished, string.Empty);
-            return result2;
+            return buffersText;
         }
 
         public Dictionary<string, string> GetPanicHistoryFromModules()
@@ -622,15 +622,15 @@ namespace Agilent.LabDeviceToolkit.LC.InstrumentControl.Helper
                     string[] strArray = message.Split(new char[]{'\n'}, StringSplitOptions.RemoveEmptyEntries);
                     if (strArray != null)
                     {
-                        int num2 = 0;
+                        int lineNumber = 0;
                         foreach (string splitString in strArray)
                         {
-                            num2++;
+                            lineNumber++;
                             if (!splitString.ToUpper().StartsWith("COMMAND"))
                             {
                                 // The success text is replaced only on the last line. An earlier
                                 // matching line is kept, with the replacement applied.
-                                if ((num2 == strArray.Length) && splitString.ToLower().StartsWith("successfully executed '"))
+                                if ((lineNumber == strArray.Length) && splitString.ToLower().StartsWith("successfully executed '"))
                                 {
                                     result = result + "Successfully executed trace command";
                                 }
