@@ -92,13 +92,13 @@ namespace Agilent.LabDeviceToolkit.LC.InstrumentControl.GenericAssemblies
 
         public bool TryGetLong(string key, out long val, int offset = -1)
         {
-            if (TryGetString(key, out string val2, offset))
+            if (TryGetString(key, out string stringValue, offset))
             {
                 // Parsing here uses the current culture, unlike the invariant parse in
                 // TryGetIntArray.
-                if (long.TryParse(val2, out long val3))
+                if (long.TryParse(stringValue, out long parsedValue))
                 {
-                    val = val3;
+                    val = parsedValue;
                     return true;
                 }
                 else
@@ -116,11 +116,11 @@ namespace Agilent.LabDeviceToolkit.LC.InstrumentControl.GenericAssemblies
 
         public bool TryGetULong(string key, out ulong val, int offset = -1)
         {
-            if (TryGetString(key, out string val2, offset))
+            if (TryGetString(key, out string stringValue, offset))
             {
-                if (ulong.TryParse(val2, out ulong val3))
+                if (ulong.TryParse(stringValue, out ulong parsedValue))
                 {
-                    val = val3;
+                    val = parsedValue;
                     return true;
                 }
                 else
@@ -138,13 +138,13 @@ namespace Agilent.LabDeviceToolkit.LC.InstrumentControl.GenericAssemblies
 
         public bool TryGetDouble(string key, out double val, int offset = -1)
         {
-            if (TryGetString(key, out string val2, offset))
+            if (TryGetString(key, out string stringValue, offset))
             {
                 // Parsing here uses the current culture, so a decimal separator in the value may
                 // parse differently on other locales.
-                if (double.TryParse(val2, out double val3))
+                if (double.TryParse(stringValue, out double parsedValue))
                 {
-                    val = val3;
+                    val = parsedValue;
                     return true;
                 }
                 else
@@ -162,11 +162,11 @@ namespace Agilent.LabDeviceToolkit.LC.InstrumentControl.GenericAssemblies
 
         public bool TryGetInt(string key, out int val, int offset = -1)
         {
-            if (TryGetString(key, out string val2, offset))
+            if (TryGetString(key, out string stringValue, offset))
             {
-                if (int.TryParse(val2, out int val3))
+                if (int.TryParse(stringValue, out int parsedValue))
                 {
-                    val = val3;
+                    val = parsedValue;
                     return true;
                 }
                 else
@@ -197,17 +197,17 @@ namespace Agilent.LabDeviceToolkit.LC.InstrumentControl.GenericAssemblies
             if (reply.IsAcceptedCommand)
             {
                 // The value is taken from the fourth reply parameter.
-                string val3 = reply.GetStringParam(3);
+                string replyValue = reply.GetStringParam(3);
                 // An offset of -1 returns the raw value; any other offset selects one trimmed
                 // comma-separated element, e.g. offset 1 of "3, 7" gives "7".
                 if (offset == -1)
                 {
-                    val = val3;
+                    val = replyValue;
                     return true;
                 }
                 else
                 {
-                    var splitted = val3.Split(',');
+                    var splitted = replyValue.Split(',');
                     // An out-of-range offset returns false rather than throwing.
                     if (splitted.Length > offset)
                     {
