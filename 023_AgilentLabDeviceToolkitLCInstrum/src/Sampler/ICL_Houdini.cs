@@ -393,9 +393,9 @@ namespace Agilent.LabDeviceToolkit.LC.InstrumentControl.Sampler
                     int i = 0;
                     foreach (LCListDataRecord item in listData.Data)
                     {
-                        foreach (string item2 in item.Values)
+                        foreach (string replyValue in item.Values)
                         {
-                            var driverInfo = new DrawerInfo(item2, i);
+                            var driverInfo = new DrawerInfo(replyValue, i);
                             info.Add(driverInfo);
                             if (driverInfo.IsDummy)
                             {
