@@ -176,8 +176,8 @@ namespace Agilent.Licop.FWUpdate {
                     fileMapping.Add(modulePattern, localMapping);
                     XmlNodeList additionalFiles = item.SelectNodes("./AdditionalFileMain");
                     if (additionalFiles != null && additionalFiles.Count > 0) {
-                        foreach (XmlNode item1 in additionalFiles) {
-                            attrNode = item1.Attributes.GetNamedItem("FileName");
+                        foreach (XmlNode additionalFile in additionalFiles) {
+                            attrNode = additionalFile.Attributes.GetNamedItem("FileName");
                             // A missing FileName adds an empty entry, so the list length equals
                             // the element count.
                             localMapping.AdditionalFiles.Add((attrNode != null) ? attrNode.InnerText : string.Empty);
