@@ -148,12 +148,12 @@ namespace Agilent.InstrDiag.Controller.AuthProvider.NT
                                 if(result.Count() > 0)
                                 {
                                     // When several groups match, the first one is taken.
-                                    var result2 = result.First();                                    
+                                    var foundGroup = result.First();                                    
                                     
                                     mappings.Add(new GroupMapping
                                     {
-                                        NTGroupSID = result2.Sid.Value,
-                                        NTGroupName = result2.Name,
+                                        NTGroupSID = foundGroup.Sid.Value,
+                                        NTGroupName = foundGroup.Name,
                                         LAGroupIdentifier = group.Identifier
                                     });
                                     ctrl2.BackColor = Color.Green;
