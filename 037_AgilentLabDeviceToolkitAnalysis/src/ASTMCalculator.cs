@@ -130,9 +130,9 @@ namespace Agilent.LabDeviceToolkit.Analysis
 		{
 			get
 			{
-				if ((double)mTimeInterval != 0.0)
+				if (mTimeInterval != 0.0)
 				{
-					return (long)((double)mCountSignals / ((double)mTimeInterval / 10000.0));
+					return (long)(mCountSignals / (mTimeInterval / 10000.0));
 				}
 				return 0L;
 			}
@@ -152,7 +152,7 @@ namespace Agilent.LabDeviceToolkit.Analysis
 			{
 				// With a 60 s window: drift / 60 * (60 / 60 * 60) = drift; with a 30 s window:
 				// drift / 30 * 120 = drift * 4.
-				return CurrentDrift / (double)mAnalysisDataWindow * ((double)60 / (double)mAnalysisDataWindow * (double)60);
+				return CurrentDrift / mAnalysisDataWindow * ((double)60 / mAnalysisDataWindow * 60);
 			}
 		}
 
@@ -323,12 +323,12 @@ namespace Agilent.LabDeviceToolkit.Analysis
 		{
 			// The window holds AnalysisDataWindow / TimeInterval samples, truncated. For example,
 			// 60 / 0.5 = 120 samples. The x values are sample times starting at 0.
-			int sampleCount = (int)((double)mAnalysisDataWindow / mTimeInterval);
+			int sampleCount = (int)(mAnalysisDataWindow / mTimeInterval);
 			double[] times = new double[sampleCount];
 			double[] samples = new double[sampleCount];
 			for (int i = 0; i < times.Length; i++)
 			{
-				times[i] = (double)i * mTimeInterval;
+				times[i] = i * mTimeInterval;
 				samples[i] = mMinuteDataWindow[i];
 			}
 			double noise = double.NaN;
@@ -338,7 +338,7 @@ namespace Agilent.LabDeviceToolkit.Analysis
 			mRuntime++;
 			// The noise calculation reads mMinuteDataWindow directly, so these samples may only be
 			// removed after that calculation has run.
-			mMinuteDataWindow.RemoveRange(0, (int)((double)mAnalysisDataWindow / mTimeInterval));
+			mMinuteDataWindow.RemoveRange(0, (int)(mAnalysisDataWindow / mTimeInterval));
 			SmartNoiseMonitor(noise);
 			// The nested calculator is flagged so that it never computes wander of its own.
 			// Without the flag, each calculator would create another one.
@@ -399,8 +399,8 @@ namespace Agilent.LabDeviceToolkit.Analysis
 			int minIndex = Array.IndexOf(residuals, minResidual);
 			// Removing the slope term gives the y-intercept of the line through that point. For
 			// example, with y = 5, index 4, slope 0.5 and interval 1, the intercept is 5 − 2 = 3.
-			double maxIntercept = mMinuteDataWindow[maxIndex] - slope * (double)maxIndex * mTimeInterval;
-			double minIntercept = mMinuteDataWindow[minIndex] - slope * (double)minIndex * mTimeInterval;
+			double maxIntercept = mMinuteDataWindow[maxIndex] - slope * maxIndex * mTimeInterval;
+			double minIntercept = mMinuteDataWindow[minIndex] - slope * minIndex * mTimeInterval;
 			double result = System.Math.Abs(maxIntercept - minIntercept);
 			int num7 = 0;
 			if (mNoiseLogFile != null)
@@ -538,7 +538,7 @@ namespace Agilent.LabDeviceToolkit.Analysis
 				driftValues[i] = mReducedDriftValues[i];
 			}
 			Math.LinFit(windowIndices, driftValues, out var slope, out var _, out var mse);
-			slope *= (double)mAnalysisDataWindow;
+			slope *= mAnalysisDataWindow;
 			int num = 0;
 			// num is always 0 at this point, so the drift log is written only when mRuntime equals
 			// 2.
@@ -577,7 +577,7 @@ namespace Agilent.LabDeviceToolkit.Analysis
 			}
 			if (mNoiseWindow.Count != 0)
 			{
-				return sum / (double)mNoiseWindow.Count;
+				return sum / mNoiseWindow.Count;
 			}
 			return 0.0;
 		}
@@ -696,7 +696,7 @@ namespace Agilent.LabDeviceToolkit.Analysis
 			}
 			if (this.NewDriftCalculationPerHour != null)
 			{
-				this.NewDriftCalculationPerHour(driftValue / (double)mAnalysisDataWindow * ((double)60 / (double)mAnalysisDataWindow * (double)60));
+				this.NewDriftCalculationPerHour(driftValue / mAnalysisDataWindow * ((double)60 / mAnalysisDataWindow * 60));
 			}
 		}
 
@@ -744,7 +744,7 @@ namespace Agilent.LabDeviceToolkit.Analysis
 			mMinuteDataWindow.AddRange(data);
 			// At most one window is processed per call, so leftover samples wait for the next
 			// call.
-			if (mMinuteDataWindow.Count >= (int)((double)mAnalysisDataWindow / mTimeInterval))
+			if (mMinuteDataWindow.Count >= (int)(mAnalysisDataWindow / mTimeInterval))
 			{
 				CalcDriftNoise();
 			}
@@ -756,7 +756,7 @@ namespace Agilent.LabDeviceToolkit.Analysis
 			mMinuteDataWindow.AddRange(data);
 			// Processes every complete window. Samples left over after the last full window stay
 			// buffered.
-			while (mMinuteDataWindow.Count >= (int)((double)mAnalysisDataWindow / mTimeInterval))
+			while (mMinuteDataWindow.Count >= (int)(mAnalysisDataWindow / mTimeInterval))
 			{
 				CalcDriftNoise();
 			}
