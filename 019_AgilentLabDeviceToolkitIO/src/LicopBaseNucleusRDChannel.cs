@@ -170,44 +170,44 @@ namespace Agilent.LabDeviceToolkit.IO
                         double denominator = GetNumberFrom4ByteStream(bytesTemp, 14);
                         mdMillisecPerTick = CalculateFraction(numerator, denominator, 1000, 12.5); // Scaling is 10m
                         mMillisecondsPerTickFraction = GetFractionFrom8ByteStream(bytesTemp, 10);
-                        Data.BatchID = (int)GetNumberFrom4ByteStream(bytesTemp, 18);
-                        Data.ExternalAnalysisID = (int)GetNumberFrom4ByteStream(bytesTemp, 22);
-                        Data.AnalysisID = (int)GetNumberFrom4ByteStream(bytesTemp, 26);
+                        Data.BatchID = GetNumberFrom4ByteStream(bytesTemp, 18);
+                        Data.ExternalAnalysisID = GetNumberFrom4ByteStream(bytesTemp, 22);
+                        Data.AnalysisID = GetNumberFrom4ByteStream(bytesTemp, 26);
                         mAnalysisStart = new DateTime(1970, 1, 1).AddSeconds((double)GetNumberFrom4ByteStream(bytesTemp, 30));
                         mAnalysisStart = mAnalysisStart.AddMilliseconds((double)GetNumberFrom2ByteStream(bytesTemp, 34));
-                        mAnalysisStartTicksSinceModuleStartup = (long)GetNumberFrom8ByteStream(bytesTemp, 36);
-                        Data.TicksRaw = (long)GetNumberFrom8ByteStream(bytesTemp, 36);
+                        mAnalysisStartTicksSinceModuleStartup = GetNumberFrom8ByteStream(bytesTemp, 36);
+                        Data.TicksRaw = GetNumberFrom8ByteStream(bytesTemp, 36);
                         CopyTimeInfo(Data, 0);                        
                         break;
                     case LCSignalData.RecordTypes.AnalysisStop:
-                        Data.AnalysisID = (int)GetNumberFrom4ByteStream(bytesTemp, 10);
-                        Data.ExternalRunID = (int)GetNumberFrom4ByteStream(bytesTemp, 14);
-                        Data.RunID = (int)GetNumberFrom4ByteStream(bytesTemp, 18);
-                        Data.TicksRaw = (long)GetNumberFrom8ByteStream(bytesTemp, 22);
+                        Data.AnalysisID = GetNumberFrom4ByteStream(bytesTemp, 10);
+                        Data.ExternalRunID = GetNumberFrom4ByteStream(bytesTemp, 14);
+                        Data.RunID = GetNumberFrom4ByteStream(bytesTemp, 18);
+                        Data.TicksRaw = GetNumberFrom8ByteStream(bytesTemp, 22);
                         CopyTimeInfo(Data, 0);
                         mAnalysisStart = new DateTime(0);
                         break;
                     case LCSignalData.RecordTypes.RunStart:
-                        Data.AnalysisID = (int)GetNumberFrom4ByteStream(bytesTemp, 10);
-                        Data.ExternalRunID = (int)GetNumberFrom4ByteStream(bytesTemp, 14);
-                        Data.RunID = (int)GetNumberFrom4ByteStream(bytesTemp, 18);
-                        mRunOffsetTicks = (long)GetNumberFrom8ByteStream(bytesTemp, 22) - mAnalysisStartTicksSinceModuleStartup;
-                        Data.TicksRaw = (long)GetNumberFrom8ByteStream(bytesTemp, 22);
+                        Data.AnalysisID = GetNumberFrom4ByteStream(bytesTemp, 10);
+                        Data.ExternalRunID = GetNumberFrom4ByteStream(bytesTemp, 14);
+                        Data.RunID = GetNumberFrom4ByteStream(bytesTemp, 18);
+                        mRunOffsetTicks = GetNumberFrom8ByteStream(bytesTemp, 22) - mAnalysisStartTicksSinceModuleStartup;
+                        Data.TicksRaw = GetNumberFrom8ByteStream(bytesTemp, 22);
                         mRunStart = mAnalysisStart.AddMilliseconds((double)mRunOffsetTicks * mdMillisecPerTick);
                         CopyTimeInfo(Data, 0);
                         break;
                     case LCSignalData.RecordTypes.RunStop:
-                        Data.AnalysisID = (int)GetNumberFrom4ByteStream(bytesTemp, 10);
-                        Data.ExternalRunID = (int)GetNumberFrom4ByteStream(bytesTemp, 14);
-                        Data.RunID = (int)GetNumberFrom4ByteStream(bytesTemp, 18);
-                        long runTicks = (long)GetNumberFrom8ByteStream(bytesTemp, 22) - (mAnalysisStartTicksSinceModuleStartup + mRunOffsetTicks);
-                        Data.TicksRaw = (long)GetNumberFrom8ByteStream(bytesTemp, 22);
+                        Data.AnalysisID = GetNumberFrom4ByteStream(bytesTemp, 10);
+                        Data.ExternalRunID = GetNumberFrom4ByteStream(bytesTemp, 14);
+                        Data.RunID = GetNumberFrom4ByteStream(bytesTemp, 18);
+                        long runTicks = GetNumberFrom8ByteStream(bytesTemp, 22) - (mAnalysisStartTicksSinceModuleStartup + mRunOffsetTicks);
+                        Data.TicksRaw = GetNumberFrom8ByteStream(bytesTemp, 22);
                         CopyTimeInfo(Data, runTicks);
                         mRunStart = new DateTime(0);
                         mRunOffsetTicks = 0;
                         break;
                     case LCSignalData.RecordTypes.SignalStart:
-                        Data.RunID = (int)GetNumberFrom4ByteStream(bytesTemp, 10);
+                        Data.RunID = GetNumberFrom4ByteStream(bytesTemp, 10);
                         Data.SignalID = (int)GetNumberFrom2ByteStream(bytesTemp, 14);
                         Data.SignalInfoType = (int)GetNumberFrom2ByteStream(bytesTemp, 18);
                         Data.IsEquidistant = (bytesTemp[20] != 0) ? true : false;
@@ -221,13 +221,13 @@ namespace Agilent.LabDeviceToolkit.IO
                         CopyTimeInfo(Data, 0);
                         break;
                     case LCSignalData.RecordTypes.SignalStop:
-                        Data.RunID = (int)GetNumberFrom4ByteStream(bytesTemp, 10);
+                        Data.RunID = GetNumberFrom4ByteStream(bytesTemp, 10);
                         Data.SignalID = (int)GetNumberFrom2ByteStream(bytesTemp, 14);
                         SetStopStatus(Data, GetNumberFrom2ByteStream(bytesTemp, 16));
                         CopyTimeInfo(Data, 0);
                         break;
                     case LCSignalData.RecordTypes.ScanStart:
-                        Data.RunID = (int)GetNumberFrom4ByteStream(bytesTemp, 10);
+                        Data.RunID = GetNumberFrom4ByteStream(bytesTemp, 10);
                         Data.SignalID = (int)GetNumberFrom2ByteStream(bytesTemp, 14);
                         Data.SignalInfoType = (int)GetNumberFrom2ByteStream(bytesTemp, 18);
                         Data.IsEquidistant = (bytesTemp[20] != 0) ? true : false;
@@ -241,36 +241,36 @@ namespace Agilent.LabDeviceToolkit.IO
                         Data.IsScanRelatedRecord = true; 
                         break;
                     case LCSignalData.RecordTypes.ScanStop:
-                        Data.RunID = (int)GetNumberFrom4ByteStream(bytesTemp, 10);
+                        Data.RunID = GetNumberFrom4ByteStream(bytesTemp, 10);
                         Data.SignalID = (int)GetNumberFrom2ByteStream(bytesTemp, 14);
                         SetStopStatus(Data, GetNumberFrom2ByteStream(bytesTemp, 16));
                         CopyTimeInfo(Data, 0);
                         Data.IsScanRelatedRecord = true; 
                         break;
                     case LCSignalData.RecordTypes.MonitorStart:
-                        Data.ExternalRunID = (int)GetNumberFrom4ByteStream(bytesTemp, 10);
-                        Data.RunID = (int)GetNumberFrom4ByteStream(bytesTemp, 14);
+                        Data.ExternalRunID = GetNumberFrom4ByteStream(bytesTemp, 10);
+                        Data.RunID = GetNumberFrom4ByteStream(bytesTemp, 14);
                         Data.MonitorTime = (long)((double)GetNumberFrom8ByteStream(bytesTemp, 24) * mdMillisecPerTick);
                         Data.MonitorTimeHighRes = (double)GetNumberFrom8ByteStream(bytesTemp, 24) * mdMillisecPerTick;
                         Data.TickTime = mdMillisecPerTick;
                         Data.MillisecondsPerTickFraction = mMillisecondsPerTickFraction;
-                        Data.TicksRaw = (long)GetNumberFrom8ByteStream(bytesTemp, 24);
+                        Data.TicksRaw = GetNumberFrom8ByteStream(bytesTemp, 24);
                         break;
                     case LCSignalData.RecordTypes.MonitorStop:
-                        Data.ExternalRunID = (int)GetNumberFrom4ByteStream(bytesTemp, 10);
-                        Data.RunID = (int)GetNumberFrom4ByteStream(bytesTemp, 14);
+                        Data.ExternalRunID = GetNumberFrom4ByteStream(bytesTemp, 10);
+                        Data.RunID = GetNumberFrom4ByteStream(bytesTemp, 14);
                         Data.MonitorTime = (long)((double)GetNumberFrom8ByteStream(bytesTemp, 24) * mdMillisecPerTick);
                         Data.MonitorTimeHighRes = (double)GetNumberFrom8ByteStream(bytesTemp, 24) * mdMillisecPerTick;
                         Data.TickTime = mdMillisecPerTick;
                         Data.MillisecondsPerTickFraction = mMillisecondsPerTickFraction;
-                        Data.TicksRaw = (long)GetNumberFrom8ByteStream(bytesTemp, 24);
+                        Data.TicksRaw = GetNumberFrom8ByteStream(bytesTemp, 24);
                         break;
                     case LCSignalData.RecordTypes.CompleteMonitorInfo:
                         double numerator2 = GetNumberFrom4ByteStream(bytesTemp, 10);
                         double denominator2 = GetNumberFrom4ByteStream(bytesTemp, 14);
                         mdMillisecPerTick = CalculateFraction(numerator2, denominator2, 1000, 12.5); // Scaling is 10m
                         mMillisecondsPerTickFraction = GetFractionFrom8ByteStream(bytesTemp, 10);
-                        Data.TicksRaw = (long)GetNumberFrom8ByteStream(bytesTemp, 24);
+                        Data.TicksRaw = GetNumberFrom8ByteStream(bytesTemp, 24);
                         Data.TickTime = mdMillisecPerTick;
                         Data.MillisecondsPerTickFraction = mMillisecondsPerTickFraction;
 
@@ -299,11 +299,11 @@ namespace Agilent.LabDeviceToolkit.IO
                     case LCSignalData.RecordTypes.SampleMonitorData:
                     case LCSignalData.RecordTypes.Data:
                         Data.SignalID = (int)GetNumberFrom2ByteStream(bytesTemp, 10);
-                        Data.RunID = (int)GetNumberFrom4ByteStream(bytesTemp, 12);
-                        Data.DataRecordNumber = (int)GetNumberFrom4ByteStream(bytesTemp, 16);
+                        Data.RunID = GetNumberFrom4ByteStream(bytesTemp, 12);
+                        Data.DataRecordNumber = GetNumberFrom4ByteStream(bytesTemp, 16);
                         Data.Count = (int)GetNumberFrom2ByteStream(bytesTemp, 20);
-                        CopyTimeInfo(Data, (long)GetNumberFrom8ByteStream(bytesTemp, 22));
-                        Data.TicksRaw = (long)GetNumberFrom8ByteStream(bytesTemp, 22);
+                        CopyTimeInfo(Data, GetNumberFrom8ByteStream(bytesTemp, 22));
+                        Data.TicksRaw = GetNumberFrom8ByteStream(bytesTemp, 22);
                         if (Data.ChannelName == "RDSIGMON")
                         {
                             Data.MonitorTime = (long)((double)GetNumberFrom8ByteStream(bytesTemp, 22) * mdMillisecPerTick);
@@ -313,18 +313,18 @@ namespace Agilent.LabDeviceToolkit.IO
                         break;
                     case LCSignalData.RecordTypes.NonEquidistantData:
                         Data.SignalID = (int)GetNumberFrom2ByteStream(bytesTemp, 10);
-                        Data.RunID = (int)GetNumberFrom4ByteStream(bytesTemp, 12);
-                        Data.DataRecordNumber = (int)GetNumberFrom4ByteStream(bytesTemp, 16);
+                        Data.RunID = GetNumberFrom4ByteStream(bytesTemp, 12);
+                        Data.DataRecordNumber = GetNumberFrom4ByteStream(bytesTemp, 16);
                         Data.Count = (int)GetNumberFrom2ByteStream(bytesTemp, 20);
-                        CopyTimeInfo(Data, (long)GetNumberFrom8ByteStream(bytesTemp, 22));
+                        CopyTimeInfo(Data, GetNumberFrom8ByteStream(bytesTemp, 22));
                         AddNewDataPointsNonEquidistant(Data, bytesTemp, 22);
                         break;
                     case LCSignalData.RecordTypes.ScanData:
                         Data.SignalID = (int)GetNumberFrom2ByteStream(bytesTemp, 10);
-                        Data.RunID = (int)GetNumberFrom4ByteStream(bytesTemp, 12);
-                        Data.DataRecordNumber = (int)GetNumberFrom4ByteStream(bytesTemp, 16);
-                        CopyTimeInfo(Data, (long)GetNumberFrom8ByteStream(bytesTemp, 20));
-                        Data.TicksRaw = (long)GetNumberFrom8ByteStream(bytesTemp, 20);
+                        Data.RunID = GetNumberFrom4ByteStream(bytesTemp, 12);
+                        Data.DataRecordNumber = GetNumberFrom4ByteStream(bytesTemp, 16);
+                        CopyTimeInfo(Data, GetNumberFrom8ByteStream(bytesTemp, 20));
+                        Data.TicksRaw = GetNumberFrom8ByteStream(bytesTemp, 20);
                         CopyScanData(Data, bytesTemp, 28);
                         Data.IsScanRelatedRecord = true;
                         break;
@@ -418,11 +418,11 @@ namespace Agilent.LabDeviceToolkit.IO
                         case 2: Data.ScanType = LCSignalData.ScanTypes.Intensity; break;
                         default: Data.ScanType = LCSignalData.ScanTypes.Unknown; break;
                     }
-                    Double dScale = (Int32)GetNumberFrom4ByteStream(bytesTemp, nOffset + 4);
+                    Double dScale = GetNumberFrom4ByteStream(bytesTemp, nOffset + 4);
                     Data.Scale = CalculateFraction(1,dScale,  1,0.00000047683715820313);
                     Data.ScaleFraction = new LicopDataTypes.Fraction(1,(dScale==0) ? 2097152 : (int)dScale);
                     Data.AddNewDataScanDataInfo();
-                    Data.ScanDataInfo.SetCommonParam((Int32)GetNumberFrom4ByteStream(bytesTemp, nOffset + 8), (Int32)GetNumberFrom4ByteStream(bytesTemp, nOffset + 12), (Int32)GetNumberFrom4ByteStream(bytesTemp, nOffset + 16));
+                    Data.ScanDataInfo.SetCommonParam(GetNumberFrom4ByteStream(bytesTemp, nOffset + 8), GetNumberFrom4ByteStream(bytesTemp, nOffset + 12), GetNumberFrom4ByteStream(bytesTemp, nOffset + 16));
                     Data.ScanDataInfo.SetDADParam((Int32)bytesTemp[nOffset + 23], (Int32)bytesTemp[nOffset + 25], (Int32)bytesTemp[nOffset + 22]);
                     Data.Count = (Int32)GetNumberFrom2ByteStream(bytesTemp, nOffset + 20);
                     SetPeakDetectorStatus(Data, bytesTemp[nOffset + 24]);
@@ -433,8 +433,8 @@ namespace Agilent.LabDeviceToolkit.IO
                 case LCSignalData.ScanParamTypes.GenericJSON:
                     Data.DataType = GetSignalDataType(GetNumberFrom2ByteStream(bytesTemp, nOffset + 2));
                     Data.Count = (Int32)GetNumberFrom2ByteStream(bytesTemp, nOffset + 4);
-                    aMultiplier = (Int32)GetNumberFrom4ByteStream(bytesTemp, nOffset + 26);
-                    aDivider = (Int32)GetNumberFrom4ByteStream(bytesTemp, nOffset + 22);
+                    aMultiplier = GetNumberFrom4ByteStream(bytesTemp, nOffset + 26);
+                    aDivider = GetNumberFrom4ByteStream(bytesTemp, nOffset + 22);
                     Data.Scale = CalculateFraction(aMultiplier, aDivider, 1, 1);
                     Data.ScaleFraction = new LicopDataTypes.Fraction(aMultiplier, (aDivider == 0) ? 1 : aDivider);
                     Data.AddNewDataScanDataInfo();
@@ -444,7 +444,7 @@ namespace Agilent.LabDeviceToolkit.IO
                     Data.ScanDataInfo.SetCommonParam(minLambda, maxLambda, lambdaStep);
                     if (Data.ScanParamType == LCSignalData.ScanParamTypes.VWD)
                     {
-                        Data.ScanDataInfo.SetVWDParam((Int32)GetNumberFrom4ByteStream(bytesTemp, nOffset + (nSize - 4)));
+                        Data.ScanDataInfo.SetVWDParam(GetNumberFrom4ByteStream(bytesTemp, nOffset + (nSize - 4)));
                     }
                     if( Data.ScanParamType == LCSignalData.ScanParamTypes.GenericJSON )
                     {
@@ -536,7 +536,7 @@ namespace Agilent.LabDeviceToolkit.IO
                 for (int i = 0; i < Data.Count; i++)
                 {
                     int currentoffset = nOffset + (i * (8 + nPacketSize));
-                    long ticks = (long)GetNumberFrom8ByteStream(bytesTemp, currentoffset);
+                    long ticks = GetNumberFrom8ByteStream(bytesTemp, currentoffset);
                     double milliseconds = ((double)mRunOffsetTicks + ticks) * mdMillisecPerTick;
                     double dSingleRunMilliseconds = (double)ticks * mdMillisecPerTick;
                     object Value = null;
@@ -620,14 +620,14 @@ namespace Agilent.LabDeviceToolkit.IO
         {
             if (Data.SignalInfoType == 1)
             {
-                int nScale = (Int32)GetNumberFrom4ByteStream(bytesTemp, nOffset + 2);
+                int nScale = GetNumberFrom4ByteStream(bytesTemp, nOffset + 2);
                 Data.Scale = CalculateFraction(1, nScale, 1, 0.00000047683715820313);
                 Data.ScaleFraction = new LicopDataTypes.Fraction(1, (nScale == 0) ? 2097152 : nScale);
             }
             else if ((Data.SignalInfoType == 3) || (Data.SignalInfoType >= 30000))
             {
-                int aMultiplier = (Int32)GetNumberFrom4ByteStream(bytesTemp, nOffset + 4);
-                int aDivider = (Int32)GetNumberFrom4ByteStream(bytesTemp, nOffset + 0);
+                int aMultiplier = GetNumberFrom4ByteStream(bytesTemp, nOffset + 4);
+                int aDivider = GetNumberFrom4ByteStream(bytesTemp, nOffset + 0);
                 Data.Scale = CalculateFraction(aMultiplier, aDivider, 1, 1);
                 Data.ScaleFraction = new LicopDataTypes.Fraction(aMultiplier, (aDivider == 0) ? 1 : aDivider);
 
