@@ -172,8 +172,8 @@ namespace Agilent.LabDeviceToolkit.IO
 			// Fields are split on single spaces only, then trailing or leading commas are trimmed
 			// from each; the format needs at least two fields or indexing throws.
 			string[] strEventAr = strEvent.Split(' ');
-			EventType = strEventAr[0].Trim((char)',');
-			Code = strEventAr[1].Trim((char)',');
+			EventType = strEventAr[0].Trim(',');
+			Code = strEventAr[1].Trim(',');
 			CodeNumber = Convert.ToInt32(Code);
 			// The parameter is read only when present; with two fields the time falls back to the
 			// epoch.
@@ -183,14 +183,14 @@ namespace Agilent.LabDeviceToolkit.IO
 				// fourth; fractional values such as "1.6408262137152e+9" are accepted.
 				int nTime = 2;
 				double dTime;
-				if (!Double.TryParse(strEventAr[2].Trim((char)','), NumberStyles.Float, CultureInfo.InvariantCulture, out dTime))
+				if (!Double.TryParse(strEventAr[2].Trim(','), NumberStyles.Float, CultureInfo.InvariantCulture, out dTime))
 					nTime = 3;
 				if (nTime == 3 && strEventAr.Length > 3)
-					dTime = Double.Parse(strEventAr[3].Trim((char)','), NumberStyles.Float, CultureInfo.InvariantCulture);
+					dTime = Double.Parse(strEventAr[3].Trim(','), NumberStyles.Float, CultureInfo.InvariantCulture);
 				mTime = new DateTime(1970, 1, 1).AddSeconds(dTime);		//compares to 1970 sec..
 				if (strEventAr.Length > nTime + 1)
 				{
-					Param = strEventAr[nTime + 1].Trim((char)',');
+					Param = strEventAr[nTime + 1].Trim(',');
 					ParamNumber = Convert.ToInt32(Param);
 				}
 			}

@@ -17,7 +17,7 @@ namespace Agilent.LabDeviceToolkit.IO
             mRecordType = RecordTypes.Unknown;
             mPacketFormatType = PacketFormatTypes.Unknown;
             mDataType = DataTypes.Unknown;
-            mnDataTypeID = (Int32)0;
+            mnDataTypeID = 0;
             mScanParamType = ScanParamTypes.Unknown;
             // -1 marks no record number yet, and the summary then leaves it out.
             mnRecordNumber = -1;

@@ -135,7 +135,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             this.limitTemperatureInTargetWindowJitterMax = 0.5;
             // This is the lead time in seconds before the 60 s stability window can count.
             this.limitMeasureWhileStabilizedStart = 30;
-            this.limitMeasureWhileStabilizedDuration = (int)60;
+            this.limitMeasureWhileStabilizedDuration = 60;
             this.limitStabilizedTemperatureMin = -2.0;
             this.limitStabilizedTemperatureMax = 5.0;
 
@@ -816,7 +816,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
         {
             // This uses a 10 s window with 0.5 °C jitter. On success the window mean becomes the
             // start temperature used for the target difference and the first checkpoint.
-            if(this.IsEquilibrated(this.equilibrationValues.ToArray(), this.testData.Signals.PT1000Temp.TestXmlItem.X_STEP, (int)10, 0.5, out double meanvalue))
+            if(this.IsEquilibrated(this.equilibrationValues.ToArray(), this.testData.Signals.PT1000Temp.TestXmlItem.X_STEP, 10, 0.5, out double meanvalue))
             {
                 this.pt1000TemperatureAtStart = meanvalue;
                 this.testData.ResultValues.PT1000Temperature.Value = meanvalue;

@@ -195,15 +195,15 @@ namespace Agilent.LabDeviceToolkit.LC.InstrumentControl.Pumps
                 var eventBoardInfo = LookupStateMachine("PumpMode");
                 if (eventBoardInfo != null)
                 {
-                    if (eventBoardInfo.CodeNumber == (int)2116)// PMC.VALVE_MODE_NORMAL
+                    if (eventBoardInfo.CodeNumber == 2116)// PMC.VALVE_MODE_NORMAL
                     {
                         ret = CapNanoMode.Normal;
                     }
-                    else if (eventBoardInfo.CodeNumber == (int)2117)// PMC.VALVE_MODE_MICRO
+                    else if (eventBoardInfo.CodeNumber == 2117)// PMC.VALVE_MODE_MICRO
                     {
                         ret = CapNanoMode.Micro;
                     }
-                    else if (eventBoardInfo.CodeNumber == (int)2118)// PMC.VALVE_MODE_TEST
+                    else if (eventBoardInfo.CodeNumber == 2118)// PMC.VALVE_MODE_TEST
                     {
                         ret = CapNanoMode.Test;
                     }
