@@ -471,7 +471,7 @@ namespace Agilent.LabDeviceToolkit.IO
 
                         if (reply != null && reply.IsAcceptedCommand)
                         {
-                            if (reply.AdditionalLabDeviceData != null && ((IAdditionalLabDeviceData)reply.AdditionalLabDeviceData) is LCListData)
+                            if (reply.AdditionalLabDeviceData != null && reply.AdditionalLabDeviceData is LCListData)
                             {
                                 return GetMethodItems(module, reply);
                             }
@@ -654,7 +654,7 @@ namespace Agilent.LabDeviceToolkit.IO
             LCReplyData reply = mIxteVexDevDrv.Send(activeModule, "diag:list \"ERR\"");
             if (reply != null && reply.IsAcceptedCommand)
             {
-                if (reply.AdditionalLabDeviceData != null && ((IAdditionalLabDeviceData)reply.AdditionalLabDeviceData) is LCDiagData)
+                if (reply.AdditionalLabDeviceData != null && reply.AdditionalLabDeviceData is LCDiagData)
                 {
                     List<SRModuleError> srModuleErrorList = new List<SRModuleError>();
                     LCDiagData diagData = (LCDiagData)(reply.AdditionalLabDeviceData);
@@ -726,7 +726,7 @@ namespace Agilent.LabDeviceToolkit.IO
             LCReplyData reply = mIxteVexDevDrv.Send(activeModule, "diag:list \"CNT\"");
             if (reply != null && reply.IsAcceptedCommand)
             {
-                if (reply.AdditionalLabDeviceData != null && ((IAdditionalLabDeviceData)reply.AdditionalLabDeviceData) is LCDiagData)
+                if (reply.AdditionalLabDeviceData != null && reply.AdditionalLabDeviceData is LCDiagData)
                 {
                     List<SRModuleCounter> srModuleCounterList = new List<SRModuleCounter>();
                     LCDiagData diagData = (LCDiagData)(reply.AdditionalLabDeviceData);
@@ -810,7 +810,7 @@ namespace Agilent.LabDeviceToolkit.IO
 
             if (reply != null && reply.IsAcceptedCommand)
             {
-                if (reply.AdditionalLabDeviceData != null && ((IAdditionalLabDeviceData)reply.AdditionalLabDeviceData) is LCDiagData)
+                if (reply.AdditionalLabDeviceData != null && reply.AdditionalLabDeviceData is LCDiagData)
                 {
                     LCDiagData diagData = (LCDiagData)(reply.AdditionalLabDeviceData);
 
@@ -853,7 +853,7 @@ namespace Agilent.LabDeviceToolkit.IO
             LCReplyData reply = mIxteVexDevDrv.Send(activeModule, "list \"HOME\"");
             if (reply != null && reply.IsAcceptedCommand)
             {
-                if (reply.AdditionalLabDeviceData != null && ((IAdditionalLabDeviceData)reply.AdditionalLabDeviceData) is LCListData)
+                if (reply.AdditionalLabDeviceData != null && reply.AdditionalLabDeviceData is LCListData)
                 {
                     List<SRModuleSetPoint> srModuleSetPointList = new List<SRModuleSetPoint>();
                     LCListData listData = (LCListData)(reply.AdditionalLabDeviceData);
@@ -903,7 +903,7 @@ namespace Agilent.LabDeviceToolkit.IO
             LCReplyData reply = mIxteVexDevDrv.Send(activeModule, "list \"TT\"");
             if (reply != null && reply.IsAcceptedCommand)
             {
-                if (reply.AdditionalLabDeviceData != null && ((IAdditionalLabDeviceData)reply.AdditionalLabDeviceData) is LCListData)
+                if (reply.AdditionalLabDeviceData != null && reply.AdditionalLabDeviceData is LCListData)
                 {
                     SRModuleTimeTable srModuleTT = new SRModuleTimeTable();
 
@@ -1064,7 +1064,7 @@ namespace Agilent.LabDeviceToolkit.IO
             LCReplyData reply = mIxteVexDevDrv.Send(activeModule, "list \"SYS\"");
             if (reply != null && reply.IsAcceptedCommand)
             {
-                if (reply.AdditionalLabDeviceData != null && ((IAdditionalLabDeviceData)reply.AdditionalLabDeviceData) is LCListData)
+                if (reply.AdditionalLabDeviceData != null && reply.AdditionalLabDeviceData is LCListData)
                 {
                     List<SRModuleSysVar> srModuleSysVarList = new List<SRModuleSysVar>();
                     LCListData listData = (LCListData)(reply.AdditionalLabDeviceData);
