@@ -32,10 +32,10 @@ namespace Agilent.LabDeviceToolkit.LC.InstrumentControl.UI
     public static readonly Color SoftGreen = Color.FromArgb(194, 219, 115);
     public static readonly Color LightGreen = Color.FromArgb(179, 187, 0);
     public static readonly Color BrightGreen = Color.FromArgb(216, 224, 34);
-    public static readonly Color PaleYellow = Color.FromArgb((int) byte.MaxValue, 253, 228);
+    public static readonly Color PaleYellow = Color.FromArgb(byte.MaxValue, 253, 228);
     public static readonly Color SoftYellow = Color.FromArgb(243, 240, 152);
-    public static readonly Color Yellow = Color.FromArgb((int) byte.MaxValue, 215, 0);
-    public static readonly Color VibrantOrange = Color.FromArgb((int) byte.MaxValue, 186, 0);
+    public static readonly Color Yellow = Color.FromArgb(byte.MaxValue, 215, 0);
+    public static readonly Color VibrantOrange = Color.FromArgb(byte.MaxValue, 186, 0);
     public static readonly Color Orange = Color.FromArgb(249, 108, 37);
     public static readonly Color Peach = Color.FromArgb(242, 148, 107);
     public static readonly Color Mustard = Color.FromArgb(219, 142, 30);
