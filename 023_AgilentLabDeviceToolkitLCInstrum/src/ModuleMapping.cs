@@ -61,7 +61,7 @@ namespace Agilent.LabDeviceToolkit.LC.InstrumentControl
           return mostSpecificClassRecursive != null ? mostSpecificClassRecursive : node;
         }
       }
-      return (SimpleTreeNode<ICL_Class2ModuleMapping>) null;
+      return null;
     }
 
     public static SimpleTreeNode<ICL_Class2ModuleMapping> PopulateICL_ClassesInTree() => ModuleMapping.PopulateICL_ClassesInTree(false);
@@ -83,8 +83,8 @@ namespace Agilent.LabDeviceToolkit.LC.InstrumentControl
       {
         Value = new ICL_Class2ModuleMapping(typeof (ICL_BaseDevice), getExtendedInfo)
       };
-      ModuleMapping.SortClassNodesRecursive((SimpleTreeNode<ICL_Class2ModuleMapping>) tree, list, getExtendedInfo);
-      return (SimpleTreeNode<ICL_Class2ModuleMapping>) tree;
+      ModuleMapping.SortClassNodesRecursive(tree, list, getExtendedInfo);
+      return tree;
     }
 
     internal static void SortClassNodesRecursive(
@@ -163,7 +163,7 @@ namespace Agilent.LabDeviceToolkit.LC.InstrumentControl
     /// </summary>
     private string GetValidForAttr(Type type)
     {
-      foreach (Attribute customAttribute in Attribute.GetCustomAttributes((MemberInfo) type))
+      foreach (Attribute customAttribute in Attribute.GetCustomAttributes(type))
       {
         if (customAttribute is ReflectionModule2ClassMapping)
           return ((ReflectionModule2ClassMapping) (object) customAttribute).ValidFor();
@@ -189,7 +189,7 @@ namespace Agilent.LabDeviceToolkit.LC.InstrumentControl
             parameterList = parameterList + parameter.ParameterType.Name + " " + parameter.Name + ",";
           if (parameterList.EndsWith(","))
             parameterList = parameterList.Remove(parameterList.Length - 1);
-          methods.Add(new ICL_ClassInfo(string.Format("{0} {1}({2})", (object) method.ReturnType.Name, (object) method.Name, (object) parameterList)));
+          methods.Add(new ICL_ClassInfo(string.Format("{0} {1}({2})", method.ReturnType.Name, method.Name, parameterList)));
         }
       }
       return methods;
@@ -229,7 +229,7 @@ namespace Agilent.LabDeviceToolkit.LC.InstrumentControl
             string listName = "List<" + innerName + ">";
             typeName = listName.Replace("[[", "");
           }
-          properties.Add(new ICL_ClassInfo(string.Format("{0} {1} ({2})", (object) typeName, (object) property.Name, property.CanWrite ? (object) "get; set;" : (object) "get;")));
+          properties.Add(new ICL_ClassInfo(string.Format("{0} {1} ({2})", typeName, property.Name, property.CanWrite ? "get; set;" : "get;")));
         }
       }
       return properties;

@@ -104,7 +104,7 @@ namespace Agilent.LabDeviceToolkit.LC.InstrumentControl
       stopwatch.Start();
       bool result = this.WaitForConstantPressure(this._MaxPressure, maxPresSpike, maxPresDeviation, checkTime, timeoutInSec);
       stopwatch.Stop();
-      Console.WriteLine(string.Format("WaitForConstantPressure: Eval Time: {0}s ended after {1}s with result {2}", (object) checkTime, (object) ((double) stopwatch.ElapsedMilliseconds / 1000.0), (object) result));
+      Console.WriteLine(string.Format("WaitForConstantPressure: Eval Time: {0}s ended after {1}s with result {2}", checkTime, stopwatch.ElapsedMilliseconds / 1000.0, result));
       return result;
     }
 
@@ -128,7 +128,7 @@ namespace Agilent.LabDeviceToolkit.LC.InstrumentControl
       {
         // Converts the check time in seconds to a sample count, assuming Interval is in
         // milliseconds. For checkTime 5 and Interval 500, this gives 5*(1000/500) = 10 samples.
-        int slotLength = (int) ((double) checkTime * (1000.0 / this._PressureSignal.Interval));
+        int slotLength = (int) (checkTime * (1000.0 / this._PressureSignal.Interval));
         bool constantPressure = this.CheckPressure(this._PressureSignal.PointsY, slotLength, this._MaxPressure, this._MaxPresDeviation);
         int newPointCount = this._PressureSignal.PointsY.Length - length;
         double[] lastPoints = this._PressureSignal.GetLastPoints(newPointCount);

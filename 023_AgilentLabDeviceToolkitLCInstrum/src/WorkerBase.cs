@@ -79,7 +79,7 @@ namespace Agilent.LabDeviceToolkit.LC.InstrumentControl
       try
       {
         // Send blocks the worker until the handlers finish on the captured context.
-        this.mSyncContext.Send(new SendOrPostCallback(this.WorkingDone), (object) null);
+        this.mSyncContext.Send(new SendOrPostCallback(this.WorkingDone), null);
       }
       catch (InvalidAsynchronousStateException)
       {
@@ -96,7 +96,7 @@ namespace Agilent.LabDeviceToolkit.LC.InstrumentControl
       {
         if (this.WorkDoneReal == null)
           return;
-        this.WorkDoneReal((object) this, new EventArgs());
+        this.WorkDoneReal(this, new EventArgs());
       }
       catch (Exception)
       {
