@@ -562,7 +562,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
 
             // Only errors from this module are handled. Errors from other modules just refresh the
             // buttons. Event data takes precedence over reply data.
-            if (e.EventData != null && ((LCLabDeviceData)e.EventData).ModuleUniqueIdentifier == this.cellariusDevice.Module.ModuleUniqueIdentifier)
+            if (e.EventData != null && e.EventData.ModuleUniqueIdentifier == this.cellariusDevice.Module.ModuleUniqueIdentifier)
             {
                 if (abortCodes.Contains(e.EventData.CodeNumber))
                 {
@@ -576,7 +576,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
 
                 this.AddLog(DeviceLogEntry.CategoryType.DeviceError, $"{e.EventData.CodeDescriptionLocalized} (EE {e.EventData.CodeNumber},{e.EventData.Param})");
             }
-            else if (e.ReplyData != null && ((LCLabDeviceData)e.ReplyData).ModuleUniqueIdentifier == this.cellariusDevice.Module.ModuleUniqueIdentifier)
+            else if (e.ReplyData != null && e.ReplyData.ModuleUniqueIdentifier == this.cellariusDevice.Module.ModuleUniqueIdentifier)
             {
                 if (abortCodes.Contains(e.ReplyData.CodeNumber))
                 {

@@ -2839,7 +2839,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                         if (response != null && response.IsAcceptedCommand)
                         {
                             int pos = 1;
-                            SamplerDevice mSamplerDevice = new SamplerDevice(((LCBase)this).Instrument.DeviceDriver, injector);
+                            SamplerDevice mSamplerDevice = new SamplerDevice(this.Instrument.DeviceDriver, injector);
                             if(mSamplerDevice.IsVialSampler)
                             {
                                 TrayInformation trayInfo = mSamplerDevice.TrayInformation;

@@ -83,7 +83,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
         private SamplerProcedureView.ViewState SetAlignmentToFactoryDefault()
         {
             // ask the customer how to proceed 
-            if (DialogResult.No == ((Agilent.LabDeviceToolkit.LdtBase)(this.Test)).ShowMessageBox(Strings.GAMessageShallTheAlignmentSettingBeReset, Agilent.LabDeviceToolkit.Windows.Forms.UIMessageDialog.Icons.WarningIcon, Agilent.LabDeviceToolkit.Windows.Forms.UIMessageDialog.Buttons.YesNo))
+            if (DialogResult.No == this.Test.ShowMessageBox(Strings.GAMessageShallTheAlignmentSettingBeReset, Agilent.LabDeviceToolkit.Windows.Forms.UIMessageDialog.Icons.WarningIcon, Agilent.LabDeviceToolkit.Windows.Forms.UIMessageDialog.Buttons.YesNo))
             {
                 // Choosing No keeps the stored offsets and still counts the step as OK.
                 this.Refresh();
@@ -248,15 +248,15 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                 switch (requiredTrayType)
                 {
                     case Samplers.TrayType.V100:
-                        ((Agilent.LabDeviceToolkit.LdtBase)(this.Test)).ShowMessageBox(Strings.MessageWrongTrayForGripperVerification, Agilent.LabDeviceToolkit.Windows.Forms.UIMessageDialog.Icons.WarningIcon, Agilent.LabDeviceToolkit.Windows.Forms.UIMessageDialog.Buttons.Ok);
+                        this.Test.ShowMessageBox(Strings.MessageWrongTrayForGripperVerification, Agilent.LabDeviceToolkit.Windows.Forms.UIMessageDialog.Icons.WarningIcon, Agilent.LabDeviceToolkit.Windows.Forms.UIMessageDialog.Buttons.Ok);
                         break;
                     case Samplers.TrayType.V66:
-                        ((Agilent.LabDeviceToolkit.LdtBase)(this.Test)).ShowMessageBox(Strings.MessageWrongTrayForGripperVerification66VialsTray, Agilent.LabDeviceToolkit.Windows.Forms.UIMessageDialog.Icons.WarningIcon, Agilent.LabDeviceToolkit.Windows.Forms.UIMessageDialog.Buttons.Ok);
+                        this.Test.ShowMessageBox(Strings.MessageWrongTrayForGripperVerification66VialsTray, Agilent.LabDeviceToolkit.Windows.Forms.UIMessageDialog.Icons.WarningIcon, Agilent.LabDeviceToolkit.Windows.Forms.UIMessageDialog.Buttons.Ok);
                         break;
                     // The 54 and 16 vial trays, like any other type, get the general wrong-tray
                     // message.
                     default:
-                        ((Agilent.LabDeviceToolkit.LdtBase)(this.Test)).ShowMessageBox(Strings.MessageWrongTray, Agilent.LabDeviceToolkit.Windows.Forms.UIMessageDialog.Icons.WarningIcon, Agilent.LabDeviceToolkit.Windows.Forms.UIMessageDialog.Buttons.Ok);
+                        this.Test.ShowMessageBox(Strings.MessageWrongTray, Agilent.LabDeviceToolkit.Windows.Forms.UIMessageDialog.Icons.WarningIcon, Agilent.LabDeviceToolkit.Windows.Forms.UIMessageDialog.Buttons.Ok);
                         break;
                 }
                 mVerifyMsgBoxOpened = false;

@@ -102,7 +102,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
         {
             ClearElements();
 
-            ((List<HathiContainerCylinder>)Reflectors).Clear();
+            Reflectors.Clear();
 
             float reflectorDiameter = 10;
 
@@ -217,7 +217,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
         /// </summary>
         public void CreateDefaultReflectors()
         {
-            ((List<HathiContainerCylinder>)reflectors).Clear();
+            reflectors.Clear();
 
             float cylinderDiameter = 10;
 

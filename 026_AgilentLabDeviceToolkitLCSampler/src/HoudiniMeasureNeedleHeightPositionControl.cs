@@ -506,7 +506,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                 // the X axis.
                 timePos =
                     Agilent.LabDeviceToolkit.LC.Data.Convert.NewEquidistantDoubleArray(lastPosition,
-                      ((LCSignalDataBase)signal).Interval * 0.001, signal.ScaledDataPoints.Length);
+                      signal.Interval * 0.001, signal.ScaledDataPoints.Length);
                 double[] zPos = signal.ScaledDataPoints;
 
                 for (int i = 0; i < timePos.Length; i++)

@@ -119,7 +119,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
 
         protected void CreateTestResultValues(TESTSTATUS testStatus)
         {
-            if (Test == null || ((LCBase)Test).TestResult == null)
+            if (Test == null || Test.TestResult == null)
                 return;
 
             string logMessagesAsOneString = string.Empty;
@@ -135,10 +135,10 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                 AddOrSetResultValue(Strings.TestResultLogsTableName, logMessagesAsOneString);
             }
 
-            ((LCBase)Test).TestResult.SET_TESTSTATUS = testStatus;
+            Test.TestResult.SET_TESTSTATUS = testStatus;
 
             // set end time of test
-            ((LCBase)Test).TestResult.SET_STOPTIME = DateTime.Now;
+            Test.TestResult.SET_STOPTIME = DateTime.Now;
         }
 
         /// <summary>
@@ -336,7 +336,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
 
                 if (!samplerUtilities.IsAnyTrayInstalled())
                 {
-                    ((LCBase)Test).ShowMessageBox(Strings.MessageNoTray,
+                    Test.ShowMessageBox(Strings.MessageNoTray,
                             UIMessageDialog.Icons.NoticeIcon, UIMessageDialog.Buttons.Ok);
 
                     return;
@@ -589,12 +589,12 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             if (resetRequired)
             {
                 // Both branches return true only when the user confirms with OK.
-                return (DialogResult.OK == ((LCBase)Test).ShowMessageBox(Strings.MaintenancePositionsResetRequiredToReturnToNormalOperation,
+                return (DialogResult.OK == Test.ShowMessageBox(Strings.MaintenancePositionsResetRequiredToReturnToNormalOperation,
                                             UIMessageDialog.Icons.NoticeIcon, UIMessageDialog.Buttons.Ok));
             }
             else
             {
-                return (DialogResult.OK == ((LCBase)Test).ShowMessageBox(Strings.MaintenancePositionsServiceModeStillActive,
+                return (DialogResult.OK == Test.ShowMessageBox(Strings.MaintenancePositionsServiceModeStillActive,
                                             UIMessageDialog.Icons.NoticeIcon, UIMessageDialog.Buttons.Ok));
             }
         }

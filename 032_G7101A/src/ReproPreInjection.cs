@@ -165,7 +165,7 @@ namespace G7101A
                 // Only an end-of-run status from the CE module during an analysis step advances
                 // the procedure; during Initialize (index 0) the preparation code advances the
                 // procedure itself.
-                if (((LCLabDeviceData)evData).ModuleType != CEModule.ModuleType || Procedure.CurrentStepIndex < 1)
+                if (evData.ModuleType != CEModule.ModuleType || Procedure.CurrentStepIndex < 1)
                     return;
 
                 // The timeout timer is stopped before moving on, so a run that finished in time
@@ -204,7 +204,7 @@ namespace G7101A
                         // (seven records) are skipped after the sampling-list record.
                         if (_RecordCounter++ > 5)                //dismiss the first 7 data records
                         {
-                            if (sigData.SignalID == 0 && ((LCLabDeviceData)sigData).ModuleType == DetectorModule.ModuleType)
+                            if (sigData.SignalID == 0 && sigData.ModuleType == DetectorModule.ModuleType)
                             {
                                 // The scale is forced to a fixed factor, so every record in the
                                 // trace uses the same units whatever scale the detector reports.

@@ -163,7 +163,7 @@ namespace G7101A
             // The ES 00111 status from the CE module marks the end of a run: the timeout timer
             // stops, the signal of the current step is evaluated, and the next injection is
             // started. Step 0 is the preparation step and is excluded.
-            if (Procedure.CurrentStepIndex >= 1 && Data.EventType.ToUpper() == "ES" && Data.Code == "00111" && ((LCLabDeviceData)Data).ModuleType == CEModule.ModuleType)
+            if (Procedure.CurrentStepIndex >= 1 && Data.EventType.ToUpper() == "ES" && Data.Code == "00111" && Data.ModuleType == CEModule.ModuleType)
             {
                 _TimeOutTimer.Stop();
                 CalculateAndStorePeakData(_SigColReproTest.SIGNALS[Procedure.CurrentStepIndex - 1]);
@@ -197,7 +197,7 @@ namespace G7101A
                     // first one stored.
                     if (_RecordCounter++ > 5)
                     {
-                        if (Data.SignalID == 0 && ((LCLabDeviceData)Data).ModuleType == DetectorModule.ModuleType)
+                        if (Data.SignalID == 0 && Data.ModuleType == DetectorModule.ModuleType)
                         {
                             // The scale is forced to one fixed value, so every record is converted
                             // to the Y axis units with the same factor no matter what the record

@@ -49,8 +49,8 @@ namespace Agilent.JALTERIX.GUI.ZedGraphWrapper
             {
                 // Outside raw context the index addresses the thinned list the curve shows, so the
                 // same index can refer to a different raw sample after a rescale.
-                PointX = ((PointPairBase)Curve.Points[Index]).X;
-                PointY = ((PointPairBase)Curve.Points[Index]).Y;
+                PointX = Curve.Points[Index].X;
+                PointY = Curve.Points[Index].Y;
             }
         }
 

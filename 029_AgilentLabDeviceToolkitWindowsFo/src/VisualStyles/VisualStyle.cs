@@ -367,7 +367,7 @@ namespace Agilent.LabDeviceToolkit.Windows.Forms.VisualStyles
             if (toolStrip != null)
             {
                 toolStrip.RenderMode = _globalStyle.ToolStrip.RenderMode;
-                toolStrip.Renderer = (ToolStripRenderer)_globalStyle.ToolStrip.Renderer;
+                toolStrip.Renderer = _globalStyle.ToolStrip.Renderer;
                 toolStrip.GripStyle = _globalStyle.ToolStrip.GripStyle;
             }
         }

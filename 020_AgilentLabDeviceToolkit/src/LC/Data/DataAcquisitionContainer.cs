@@ -74,7 +74,7 @@ namespace Agilent.LabDeviceToolkit.LC.Data
             {
                 foreach (DataAcquisitionEntry entry in AcquisitionEntries)
                 {
-                    if (((Agilent.LabDeviceToolkit.IO.LCLabDeviceData)sigData).ModuleUniqueIdentifier == entry.Module.ModuleUniqueIdentifier)
+                    if (sigData.ModuleUniqueIdentifier == entry.Module.ModuleUniqueIdentifier)
                     {
                         if (entry.DataAcquisitionActiveType == DataAcquisitionEntry.DataAcquistionType.RawDataSignal)
                         {
@@ -85,7 +85,7 @@ namespace Agilent.LabDeviceToolkit.LC.Data
                                     // The interval is set again on every packet, so the most
                                     // recent packet decides it. For example, an interval of 500
                                     // becomes 0.5 s.
-                                    sig.SetDataInterval(((LCSignalDataBase)sigData).Interval * 0.001); //(0,001)ms -> s
+                                    sig.SetDataInterval(sigData.Interval * 0.001); //(0,001)ms -> s
                                     // A failing append is only traced, so one bad packet does not
                                     // stop the other matching signals from receiving data.
                                     try
@@ -116,7 +116,7 @@ namespace Agilent.LabDeviceToolkit.LC.Data
             {
                 foreach (DataAcquisitionEntry entry in AcquisitionEntries)
                 {
-                    if (((Agilent.LabDeviceToolkit.IO.LCLabDeviceData)sigScan).ModuleUniqueIdentifier == entry.Module.ModuleUniqueIdentifier)
+                    if (sigScan.ModuleUniqueIdentifier == entry.Module.ModuleUniqueIdentifier)
                     {
                         if (entry.DataAcquisitionActiveType == DataAcquisitionEntry.DataAcquistionType.RawDataSpectrum)
                         {
@@ -167,7 +167,7 @@ namespace Agilent.LabDeviceToolkit.LC.Data
             {
                 foreach (DataAcquisitionEntry entry in AcquisitionEntries)
                 {
-                    if (((Agilent.LabDeviceToolkit.IO.LCLabDeviceData)actData).ModuleUniqueIdentifier == entry.Module.ModuleUniqueIdentifier)
+                    if (actData.ModuleUniqueIdentifier == entry.Module.ModuleUniqueIdentifier)
                     {
                         if (entry.DataAcquisitionActiveType == DataAcquisitionEntry.DataAcquistionType.MonitorSignal)
                         {

@@ -36,7 +36,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers.Houdini_GALS.BCR.BCRImageDownload
             HoudiniHasIseeU = device.HasBarCodeReader;
             // The instrument is taken from the device's InstrumentControl, so that object must be
             // an ICL_BaseDevice, or the cast throws.
-            ICLInstrument = ((ICL_BaseDevice)device.InstrumentControl).Instrument;
+            ICLInstrument = device.InstrumentControl.Instrument;
             base.ModuleUnderTest = device.Module;
 
             // Wiring comes before SetIsRunning so TestAutomation already points at this test when
