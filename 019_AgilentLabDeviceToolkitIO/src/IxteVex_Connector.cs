@@ -516,7 +516,7 @@ namespace Agilent.LabDeviceToolkit.IO
                             licopModule = auxinstr.CreateModule(strModuleID);
                             if (licopModule != null)
                             {
-                                return (ILicopChannel)new NETLicopChannel(licopModule, strChannelName, bUseEvents, moduleAuxID * 100);
+                                return new NETLicopChannel(licopModule, strChannelName, bUseEvents, moduleAuxID * 100);
                             }
                             else
                             {
@@ -543,7 +543,7 @@ namespace Agilent.LabDeviceToolkit.IO
                         }
                         modCount++;
                     }
-                    return (ILicopChannel)new NETLicopChannel(licopModule, strChannelName, bUseEvents, moduleID);
+                    return new NETLicopChannel(licopModule, strChannelName, bUseEvents, moduleID);
                 }
             }
 

@@ -71,7 +71,7 @@ namespace Agilent.Licop.FWUpdate
         {
             // Traces go under the connector address, or under the class name when there is no
             // connector.
-            string traceSource = (licopConnector == null) ? ("FirmwareDownloader") : ((IxteVexConnectBase)licopConnector).Address;
+            string traceSource = (licopConnector == null) ? ("FirmwareDownloader") : licopConnector.Address;
             // A task starts only with task data, a non-empty module identifier, at least one file,
             // and no task already registered for the target. Anything else is traced and returns
             // false.
@@ -215,7 +215,7 @@ namespace Agilent.Licop.FWUpdate
         private string GetTraceSource(FirmwareDownloadTask task)
         {
             if (task != null && task.LicopConnection != null)
-                return ((IxteVexConnectBase)task.LicopConnection).Address;
+                return task.LicopConnection.Address;
             else
                 return "FirmwareDownloader";
         } // Function

@@ -201,7 +201,7 @@ namespace Agilent.LabDeviceToolkit
             PlugInInfo[] clone = new PlugInInfo[this._plugIns.Count];
             for (int i = 0; i < this._plugIns.Count; i++)
             {
-                clone[i] = (PlugInInfo)this._plugIns[i].Clone();
+                clone[i] = this._plugIns[i].Clone();
             }
             return clone;
         }

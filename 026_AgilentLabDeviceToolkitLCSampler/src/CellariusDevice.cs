@@ -447,7 +447,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
       pusherState = GetCurrentPusherType();
       expectedPusherState = PusherType.Undefined;
 
-      var icl = new InstrumentControl.ICL_Instrument((IIxteVexDevDrv)deviceDriver);
+      var icl = new InstrumentControl.ICL_Instrument(deviceDriver);
       // Register events
       base.DeviceDriver.DataReceived += new EventHandler<ComponentDataEventArgs>(DeviceDriver_DataReceived);
     }
@@ -1585,7 +1585,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
       else
       {
         // CreateReplyData makes a reply of type Response, which takes the success branch below.
-        replyData = CreateReplyData(LCReplyData.ReplyType.ReplyAccepted) as LCReplyData;
+        replyData = CreateReplyData(LCReplyData.ReplyType.ReplyAccepted);
       }
 
       if (replyData != null && replyData.IsAcceptedCommand && replyData.CodeNumber != 37602)
@@ -1615,7 +1615,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
       }
       else
       {
-        replyData = CreateReplyData(LCReplyData.ReplyType.ReplyAccepted) as LCReplyData;
+        replyData = CreateReplyData(LCReplyData.ReplyType.ReplyAccepted);
       }
 
       if (replyData != null && replyData.IsAcceptedCommand)

@@ -1557,7 +1557,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
 
             // Must exist before FillModuleLists, which asks it for the ICL pump of the first pump
             // found.
-            mICLInstrument = new ICL_Instrument((IIxteVexDevDrv)Instrument.DeviceDriver);
+            mICLInstrument = new ICL_Instrument(Instrument.DeviceDriver);
 
             // fill diameter combobox
             mDiameters = new List<double>();

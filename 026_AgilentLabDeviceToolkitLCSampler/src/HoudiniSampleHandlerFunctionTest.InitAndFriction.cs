@@ -332,7 +332,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             // run remain in it.
             this.Instrument.DeviceDriver.GetErrorEventList(this.ModuleUnderTest).Clear();
 
-            ICL_Instrument icli = new ICL_Instrument(Instrument.DeviceDriver as IIxteVexDevDrv);
+            ICL_Instrument icli = new ICL_Instrument(Instrument.DeviceDriver);
             List<ICL_BaseDevice> bases = icli.BaseModules;
             // All pumps of the instrument are switched off before the sampler is moved.
             foreach (ICL_BaseDevice bd in bases) {

@@ -162,7 +162,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                 OffsetPosition.CreateOffsetPosition(this.PluginData,
                     PositionNames.REF_PIN, 0, "Ref_pin_{0}"));
 
-            ICL_Houdini houdiniSampler = this.ICLSampler as ICL_Houdini;
+            ICL_Houdini houdiniSampler = this.ICLSampler;
             // Left needle parking exists only on an ICL_Houdini with the dual needle option; any other
             // sampler object leaves NEEDLE_1 out.
             if (houdiniSampler != null &&
@@ -261,7 +261,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                 OffsetPosition.CreateOffsetPosition(this, this.PluginData, string.Empty, suffix,
                     PositionNames.REF_PIN, 0, "Ref_pin_{0}"));
 
-            ICL_Houdini houdiniSampler = this.ICLSampler as ICL_Houdini;
+            ICL_Houdini houdiniSampler = this.ICLSampler;
             if (houdiniSampler != null &&
                 houdiniSampler.OptionType == HoudiniOption.DualNeedle)
             {

@@ -427,7 +427,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                     AddLogLine("No HALLANALOG diag data available", LOG_CATEGORY.LogError);
                     return false;
                 }
-                string[] lineVals = (diagData.Data[0].Values[0] as string).Split(new char[] { ',' });
+                string[] lineVals = diagData.Data[0].Values[0].Split(new char[] { ',' });
                 if (lineVals.Length != 17)
                 {
                     AddLogLine("HALLANALOG diag data does not have 16 columns", LOG_CATEGORY.LogError);
@@ -456,7 +456,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             // The module is resolved once and cached; later calls reuse the same sampler even if
             // ModuleUnderTest changes.
             if (ICLSampler != null) return;
-            ICLInstrument = new ICL_Instrument((IIxteVexDevDrv)Instrument.DeviceDriver);
+            ICLInstrument = new ICL_Instrument(Instrument.DeviceDriver);
             List<ICL_Houdini> samplers;
             // This is a regular-expression-style filter on model numbers passed to GetModules.
             string sampmodules = "[GK]7167|5668|4767|G7137|3167";

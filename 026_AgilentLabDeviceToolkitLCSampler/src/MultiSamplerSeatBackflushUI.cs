@@ -1285,7 +1285,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                 // step order.
                 for (int i = 0; i < procedureSteps.Count; i++)
                 {
-                    TaskListProcedureStepData step = procedureSteps[i] as TaskListProcedureStepData;
+                    TaskListProcedureStepData step = procedureSteps[i];
                     if (step.State == ViewState.Error && !String.IsNullOrEmpty(step.ErrorMessage))
                     {
                         message += step.ErrorMessage + Environment.NewLine;

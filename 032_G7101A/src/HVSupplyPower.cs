@@ -246,7 +246,7 @@ namespace G7101A
 
 
                     //Check if analysis is already started (could happand because of multiple HV tests
-                    LCEventData AnalysisState = (Instrument.LookupStateMachine(CEModule, "Ready") as LCEventData);
+                    LCEventData AnalysisState = Instrument.LookupStateMachine(CEModule, "Ready");
 
                     // If the state machine is already in this state, for example after an earlier
                     // HV test, the wait is skipped.

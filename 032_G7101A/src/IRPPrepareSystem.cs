@@ -118,35 +118,35 @@ namespace G7101A
                         // an Interval of 10 gives 0.01 seconds per point, with time starting at 0.
                         if (!_SigColIRPPrepareSystem.SIGNALS[0].X_STEPSpecified)
                         {
-                            _SigColIRPPrepareSystem.SIGNALS[0].SET_XSTEP(0.0, (lcSignalData as LCSignalDataBase).Interval / 1000.0);
+                            _SigColIRPPrepareSystem.SIGNALS[0].SET_XSTEP(0.0, lcSignalData.Interval / 1000.0);
                         }
                         _SigColIRPPrepareSystem.SIGNALS[0].AddDataPointsY(lcSignalData.ScaledDataPoints);
                         break;
                     case (int)MonitorChannels.InternalVacuum:
                         if (!_SigColIRPPrepareSystem.SIGNALS[1].X_STEPSpecified)
                         {
-                            _SigColIRPPrepareSystem.SIGNALS[1].SET_XSTEP(0.0, (lcSignalData as LCSignalDataBase).Interval / 1000.0);
+                            _SigColIRPPrepareSystem.SIGNALS[1].SET_XSTEP(0.0, lcSignalData.Interval / 1000.0);
                         }
                         _SigColIRPPrepareSystem.SIGNALS[1].AddDataPointsY(lcSignalData.ScaledDataPoints);
                         break;
                     case (int)MonitorChannels.ReplenishLevel:
                         if (!_SigColIRPPrepareSystem.SIGNALS[2].X_STEPSpecified)
                         {
-                            _SigColIRPPrepareSystem.SIGNALS[2].SET_XSTEP(0.0, (lcSignalData as LCSignalDataBase).Interval / 1000.0);
+                            _SigColIRPPrepareSystem.SIGNALS[2].SET_XSTEP(0.0, lcSignalData.Interval / 1000.0);
                         }
                         _SigColIRPPrepareSystem.SIGNALS[2].AddDataPointsY(lcSignalData.ScaledDataPoints);
                         break;
                     case (int)MonitorChannels.InjectionPressure:
                         if (!_SigColIRPPrepareSystem.SIGNALS[3].X_STEPSpecified)
                         {
-                            _SigColIRPPrepareSystem.SIGNALS[3].SET_XSTEP(0.0, (lcSignalData as LCSignalDataBase).Interval / 1000.0);
+                            _SigColIRPPrepareSystem.SIGNALS[3].SET_XSTEP(0.0, lcSignalData.Interval / 1000.0);
                         }
                         _SigColIRPPrepareSystem.SIGNALS[3].AddDataPointsY(lcSignalData.ScaledDataPoints);
                         break;
                     case (int)MonitorChannels.ExternalPressure:
                         if (!_SigColIRPPrepareSystem.SIGNALS[4].X_STEPSpecified)
                         {
-                            _SigColIRPPrepareSystem.SIGNALS[4].SET_XSTEP(0.0, (lcSignalData as LCSignalDataBase).Interval / 1000.0);
+                            _SigColIRPPrepareSystem.SIGNALS[4].SET_XSTEP(0.0, lcSignalData.Interval / 1000.0);
                         }
                         _SigColIRPPrepareSystem.SIGNALS[4].AddDataPointsY(lcSignalData.ScaledDataPoints);
                         break;

@@ -234,7 +234,7 @@ namespace Agilent.InstrDiag.UIShared
         this.Columns.Clear();
       }
 
-      var bindingSource = this.DataSource as BindingSource;
+      var bindingSource = this.DataSource;
       if (bindingSource == null)
       {
         // Without a BindingSource the base grid generates columns itself when this property asks

@@ -44,7 +44,7 @@ namespace Agilent.LabDeviceToolkit
         {
             if (_DockContainer is TabControl)
             {
-                Control control = (Control)c;
+                Control control = c;
                 TabPage newTabPage = new TabPage(c.Title);
                 newTabPage.Controls.Add(control);
                 // RemoveControlFromTabControl matches on this Tag, so the panel's ID must already

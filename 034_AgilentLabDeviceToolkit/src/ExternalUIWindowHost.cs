@@ -74,7 +74,7 @@ namespace Agilent.LabDeviceToolkit
                     // Insert the dockable UI element into the window menu
                     LdtUIAction action = new LdtUIAction(_ParentMenuItem.Name, externalUI.Title, externalUI.ToolTipText,
                         true, externalUI.UIImage, PerformActionHandler);
-                    (externalUI as Control).Text = externalUI.ToolTipText;
+                    externalUI.Text = externalUI.ToolTipText;
 
 
                     // Create a new menu item

@@ -66,7 +66,7 @@ namespace Agilent.LabDeviceToolkit.Analysis {
                 if (matrixA.GetUpperBound(1) == matrixB.GetUpperBound(0)) {
                     MathNet.Numerics.LinearAlgebra.Double.DenseMatrix matA = new MathNet.Numerics.LinearAlgebra.Double.DenseMatrix(MathNet.Numerics.LinearAlgebra.Storage.DenseColumnMajorMatrixStorage<double>.OfArray(matrixA));
                     MathNet.Numerics.LinearAlgebra.Double.DenseMatrix matB = new MathNet.Numerics.LinearAlgebra.Double.DenseMatrix(MathNet.Numerics.LinearAlgebra.Storage.DenseColumnMajorMatrixStorage<double>.OfArray(matrixB));
-                    return ((MathNet.Numerics.LinearAlgebra.Matrix<double>)(matA * matB)).ToArray();
+                    return (matA * matB).ToArray();
                 }
                 else
                     throw new InvalidOperationException("matrixB has incorrect size for Matrix multiplication with matrixA. Matrix multiplication failed");
@@ -77,7 +77,7 @@ namespace Agilent.LabDeviceToolkit.Analysis {
         public static double[,] LinearAlgebraInverse(double[,] matrixA) {
             if (matrixA != null) {
                 MathNet.Numerics.LinearAlgebra.Double.DenseMatrix mat = new MathNet.Numerics.LinearAlgebra.Double.DenseMatrix(MathNet.Numerics.LinearAlgebra.Storage.DenseColumnMajorMatrixStorage<double>.OfArray(matrixA));
-                return ((MathNet.Numerics.LinearAlgebra.Matrix<double>)mat.Inverse()).ToArray();
+                return mat.Inverse().ToArray();
             }
             else throw new ArgumentNullException("matrixA can not be null");
         }

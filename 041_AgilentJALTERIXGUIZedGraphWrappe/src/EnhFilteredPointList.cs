@@ -99,7 +99,7 @@ namespace Agilent.JALTERIX.GUI.ZedGraphWrapper
 
         public new object Clone()
         {
-            return (object)new EnhFilteredPointList(this);
+            return new EnhFilteredPointList(this);
         }
 
         #endregion

@@ -215,7 +215,7 @@ namespace Agilent.JALTERIX.GUI.ZedGraphWrapper
 
         public object Clone()
         {
-            return (object)new PointListFilter(this);
+            return new PointListFilter(this);
         }
         #endregion
 

@@ -734,7 +734,7 @@ namespace Agilent.JALTERIX.Utilities.UI
                 {
                     if (childNode is XmlElement)
                     {
-                        firstGoodNode = childNode as XmlNode;
+                        firstGoodNode = childNode;
                         break;
                     }
                 }

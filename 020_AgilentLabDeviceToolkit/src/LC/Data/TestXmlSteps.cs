@@ -23,7 +23,7 @@ namespace Agilent.LabDeviceToolkit.LC.Data
 
             this.test = test;
             this.enhancedProc = test.PluginDef;
-            this.testResult = (test as LdtBase).TestResult;
+            this.testResult = test.TestResult;
 
             if (enhancedProc.Steps != null)
                 foreach (Step s in enhancedProc.Steps)

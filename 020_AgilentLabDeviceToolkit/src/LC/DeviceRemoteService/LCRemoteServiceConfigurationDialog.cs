@@ -218,7 +218,7 @@ namespace Agilent.LabDeviceToolkit.LC.DeviceRemoteService
         {
             // A data source without IRemoteServiceSetConfiguration makes saving a no-op, including
             // the save chosen on close.
-            IRemoteServiceSetConfiguration service = _dataSource as IRemoteServiceSetConfiguration;
+            IRemoteServiceSetConfiguration service = _dataSource;
             if (service == null)
             {
                 return;
