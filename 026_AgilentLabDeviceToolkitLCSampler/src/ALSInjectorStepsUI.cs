@@ -63,10 +63,10 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
 			if (this.Instrument != null)
 			{
 				this.Instrument.OnEvent += (sender, e) => {
-                    LCEventData lCEventData = e.Data as LCEventData;
-                    if (lCEventData == null)
+                    LCEventData eventData = e.Data as LCEventData;
+                    if (eventData == null)
                         return;
-					deviceEvents.Insert(0, lCEventData);				
+					deviceEvents.Insert(0, eventData);				
 				};
 			}
 

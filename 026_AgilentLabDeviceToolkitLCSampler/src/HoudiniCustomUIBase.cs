@@ -37,8 +37,8 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
     {
         void HoudiniToolBase_UIInitialized(object sender, EventArgs e)
         {
-            var iCL_Instrument = new ICL_Instrument(this.Instrument.DeviceDriver);
-            this.houdini = iCL_Instrument.GetModule<ICL_Houdini>(this.ModuleUnderTest.ModuleUniqueIdentifier);
+            var iclInstrument = new ICL_Instrument(this.Instrument.DeviceDriver);
+            this.houdini = iclInstrument.GetModule<ICL_Houdini>(this.ModuleUnderTest.ModuleUniqueIdentifier);
             this.Instrument.DeviceDriver.DataReceived += new EventHandler<ComponentDataEventArgs>(DeviceDriver_DataReceived);
         }
 

@@ -17,7 +17,7 @@ namespace Agilent.LabDeviceToolkit.Windows.Forms
         /// </summary>
         public static bool LoadCSVConfiguration(string filename, ref CSV_Export exportConfig)
         {
-            XMLReadWriteAndValidation xMLReadWriteAndValidation = new XMLReadWriteAndValidation();
+            XMLReadWriteAndValidation validator = new XMLReadWriteAndValidation();
 
             // The schema text goes through an XmlDocument into a MemoryStream because the
             // validator takes the schema as a stream.
@@ -33,7 +33,7 @@ namespace Agilent.LabDeviceToolkit.Windows.Forms
 
             // The stream is passed at the position Save left it. Any rewinding is up to
             // ReadAndValidateXML.
-            exportConfig = (CSV_Export)xMLReadWriteAndValidation.ReadAndValidateXML(filename, memStream, typeof(CSV_Export), true);
+            exportConfig = (CSV_Export)validator.ReadAndValidateXML(filename, memStream, typeof(CSV_Export), true);
             if (exportConfig == null)
             {
                 return false;
