@@ -394,7 +394,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                 return false;
             }
             FieldInfo fi = target.GetType().GetField(fieldName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-            if ((FieldInfo)null != fi)
+            if (null != fi)
             {
                 try
                 {

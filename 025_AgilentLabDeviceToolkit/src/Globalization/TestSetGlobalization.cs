@@ -195,7 +195,7 @@ namespace Agilent.LabDeviceToolkit.Globalization
 			{
 				return null;
 			}
-			if (assembly == (Assembly)null)
+			if (assembly == null)
 			{
 				return resourceId;
 			}
@@ -250,7 +250,7 @@ namespace Agilent.LabDeviceToolkit.Globalization
 
 		public static string LoadAndFormatString(string formatResourceId, Assembly assembly, string resourceBaseName, CultureInfo culture, params Object[] args)
 		{
-			if (assembly == (Assembly)null)
+			if (assembly == null)
 			{
 				return null;
 			}
