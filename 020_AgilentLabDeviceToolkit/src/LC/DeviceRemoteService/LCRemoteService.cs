@@ -418,8 +418,8 @@ namespace Agilent.LabDeviceToolkit.LC.DeviceRemoteService
             }
             else
             {
-                string[] array = uniqueIdentifier.Split(':');
-                LC1100Module retVal = new LC1100Module(array[0], array[1]);
+                string[] parts = uniqueIdentifier.Split(':');
+                LC1100Module retVal = new LC1100Module(parts[0], parts[1]);
                 // Lookup descriptions are loaded only when a driver exists.
                 if (_devDrv != null) { retVal.QueryLookupDescriptions(_devDrv); }
                 return retVal;
