@@ -275,21 +275,21 @@ namespace Agilent.LabDeviceToolkit.Analysis {
         /// itself is never modified.
         /// </summary>
         public static double[] SmoothSignal(double[] signalData, int smoothingFactor) {
-            double[] array = new double[signalData.Length];
-            Array.Copy(signalData, array, signalData.Length);
+            double[] smoothed = new double[signalData.Length];
+            Array.Copy(signalData, smoothed, signalData.Length);
 
             if (smoothingFactor != 0) {
-                for (int i = smoothingFactor; i < array.Length - smoothingFactor; i++) {
+                for (int i = smoothingFactor; i < smoothed.Length - smoothingFactor; i++) {
                     double sum = 0.0;
                     for (int j = 0; j < smoothingFactor * 2 + 1; j++) {
                         // The window reads the original input, so values already smoothed in
-                        // array do not feed back.
+                        // the copy do not feed back.
                         sum += signalData[i - smoothingFactor + j];
                     }
-                    array[i] = sum / (double)(smoothingFactor * 2 + 1);
+                    smoothed[i] = sum / (double)(smoothingFactor * 2 + 1);
                 }
             }
-            return array;
+            return smoothed;
         }
 
         [Obsolete("USE MATHNET.NUMERICS !!! Behaviour different from original NationalInstruments implementation, DO NOT USE")]
