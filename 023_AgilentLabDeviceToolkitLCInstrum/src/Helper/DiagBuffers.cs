@@ -615,7 +615,7 @@ namespace Agilent.LabDeviceToolkit.LC.InstrumentControl.Helper
             try
             {
                 string message = CallTraceFunction(module, timeout, function);
-                string func2 = function.Replace("call ", string.Empty);
+                string functionWithoutCall = function.Replace("call ", string.Empty);
 
                 if (!string.IsNullOrEmpty(message))
                 {
@@ -636,7 +636,7 @@ namespace Agilent.LabDeviceToolkit.LC.InstrumentControl.Helper
                                 }
                                 else
                                 {
-                                    result = result + splitString.Replace(function, "trace command").Replace(func2, "trace command") + Environment.NewLine;
+                                    result = result + splitString.Replace(function, "trace command").Replace(functionWithoutCall, "trace command") + Environment.NewLine;
                                 }
                             }
                         }
