@@ -212,11 +212,11 @@ namespace Agilent.InstrDiag.LcAddon.DiagInfoApp
 			// the device combo as its width changes.
 			cmbDeviceType.Resize += delegate
 			{
-				int num = cmbDeviceType.Right + 6;
-				label4.Left = num;
-				cmbProductLevel.Left = num;
+				int left = cmbDeviceType.Right + 6;
+				label4.Left = left;
+				cmbProductLevel.Left = left;
 				btnPrint.Left = cmbProductLevel.Right + 6;
-				chkOverview.Left = num;
+				chkOverview.Left = left;
 			};
 		}
 
