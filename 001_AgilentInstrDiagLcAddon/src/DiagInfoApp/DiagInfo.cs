@@ -583,53 +583,53 @@ namespace Agilent.InstrDiag.LcAddon.DiagInfoApp
 			// Non-overview layout uses three parallel columns: procedures; commands and buttons;
 			// other items. Each list stores indices into result. Item types outside these are not
 			// shown.
-			List<int> list = new List<int>();
-			List<int> list2 = new List<int>();
-			List<int> list3 = new List<int>();
-			int num = 0;
+			List<int> procedureIndices = new List<int>();
+			List<int> commandIndices = new List<int>();
+			List<int> otherIndices = new List<int>();
+			int index = 0;
 			foreach (ModuleListItem item in result)
 			{
 				switch (item.ItemType)
 				{
 				case ModuleListItem.ItemTypes.Command:
 				case ModuleListItem.ItemTypes.Button:
-					list2.Add(num);
+					commandIndices.Add(index);
 					break;
 				case ModuleListItem.ItemTypes.Procedure:
-					list.Add(num);
+					procedureIndices.Add(index);
 					break;
 				case ModuleListItem.ItemTypes.Other:
-					list3.Add(num);
+					otherIndices.Add(index);
 					break;
 				}
-				num++;
+				index++;
 			}
 			// The row count is the longest column, and shorter columns are padded with null cells.
 			// For example, 5 procedures, 2 commands and 0 others give 5 rows.
-			int num2 = Math.Max(list.Count, Math.Max(list2.Count, list3.Count));
-			bool flag = false;
-			for (int i = 0; i < num2; i++)
+			int rowCount = Math.Max(procedureIndices.Count, Math.Max(commandIndices.Count, otherIndices.Count));
+			bool firstSelected = false;
+			for (int i = 0; i < rowCount; i++)
 			{
-				ModuleListItem moduleListItem = ((i < list.Count && list[i] >= 0) ? result[list[i]] : null);
-				ModuleListItem moduleListItem2 = ((i < list2.Count && list2[i] >= 0) ? result[list2[i]] : null);
-				ModuleListItem moduleListItem3 = ((i < list3.Count && list3[i] >= 0) ? result[list3[i]] : null);
-				dgvResults.Rows.Add(moduleListItem, moduleListItem2, moduleListItem3);
+				ModuleListItem procedureItem = ((i < procedureIndices.Count && procedureIndices[i] >= 0) ? result[procedureIndices[i]] : null);
+				ModuleListItem commandItem = ((i < commandIndices.Count && commandIndices[i] >= 0) ? result[commandIndices[i]] : null);
+				ModuleListItem otherItem = ((i < otherIndices.Count && otherIndices[i] >= 0) ? result[otherIndices[i]] : null);
+				dgvResults.Rows.Add(procedureItem, commandItem, otherItem);
 				// Only the first non-header procedure is preselected, so the details panel shows
 				// an item right away.
-				if (moduleListItem != null && !moduleListItem.IsHeader && !flag)
+				if (procedureItem != null && !procedureItem.IsHeader && !firstSelected)
 				{
 					dgvResults.Rows[dgvResults.RowCount - 1].Cells[0].Selected = true;
-					flag = true;
+					firstSelected = true;
 				}
-				if (moduleListItem != null && moduleListItem.IsHeader)
+				if (procedureItem != null && procedureItem.IsHeader)
 				{
 					dgvResults.Rows[dgvResults.RowCount - 1].Cells[0].Style.BackColor = Color.LightGray;
 				}
-				if (moduleListItem2 != null && moduleListItem2.IsHeader)
+				if (commandItem != null && commandItem.IsHeader)
 				{
 					dgvResults.Rows[dgvResults.RowCount - 1].Cells[1].Style.BackColor = Color.LightGray;
 				}
-				if (moduleListItem3 != null && moduleListItem3.IsHeader)
+				if (otherItem != null && otherItem.IsHeader)
 				{
 					dgvResults.Rows[dgvResults.RowCount - 1].Cells[2].Style.BackColor = Color.LightGray;
 				}
