@@ -1091,57 +1091,57 @@ namespace Agilent.InstrDiag.LcAddon.DiagInfoApp
 			// overview mode. For example, a 22 px grid row prints at 24 px, since (int)24.2 = 24.
 			// This reads Rows[0], so it relies on the grid holding at least one row; a no-result
 			// query still adds one.
-			int num = (chkOverview.Checked ? dgvResults.Rows[0].Height : ((int)((double)dgvResults.Rows[0].Height * 1.1)));
+			int rowHeight = (chkOverview.Checked ? dgvResults.Rows[0].Height : ((int)((double)dgvResults.Rows[0].Height * 1.1)));
 			// Each printed column is a third of the margin width. Overview mode prints two columns
 			// of 1.5 thirds each, so both modes fill the full width. For example, a 650 px margin
 			// gives three 216 px columns or two 324 px columns.
-			int num2 = e.MarginBounds.Width / 3;
+			int columnWidth = e.MarginBounds.Width / 3;
 			int x = e.MarginBounds.X;
-			int num3 = e.MarginBounds.Y;
-			int num4 = e.MarginBounds.Y + e.MarginBounds.Height;
+			int y = e.MarginBounds.Y;
+			int bottom = e.MarginBounds.Y + e.MarginBounds.Height;
 			// The first page gets a header block three rows tall. The left two thirds are gray
 			// with title, device and level/date lines, and the right third holds the module image.
 			// The row cursor then moves four rows, leaving one blank row.
 			if (mPrintPageNo == 1)
 			{
-				int num5 = 3;
-				string text = AppSet.Settings.AppNameShort + " " + AppSet.Settings.AppVersion + " " + AppName;
+				int headerRows = 3;
+				string title = AppSet.Settings.AppNameShort + " " + AppSet.Settings.AppVersion + " " + AppName;
 				if (EnabledHistoricalData || EnabledDesktopData)
 				{
-					text = text + " (" + Strings.DiagInfoPrintDesktopXML + ")";
+					title = title + " (" + Strings.DiagInfoPrintDesktopXML + ")";
 				}
-				Rectangle rect = new Rectangle(x, num3, num2 * 2, num * num5);
+				Rectangle rect = new Rectangle(x, y, columnWidth * 2, rowHeight * headerRows);
 				e.Graphics.FillRectangle(Brushes.LightGray, rect);
 				e.Graphics.DrawRectangle(Pens.Black, rect);
-				rect = new Rectangle(x + num2 * 2, num3, num2, num * num5);
+				rect = new Rectangle(x + columnWidth * 2, y, columnWidth, rowHeight * headerRows);
 				e.Graphics.DrawRectangle(Pens.Black, rect);
 				if (pictureBox1.Image != null)
 				{
 					e.Graphics.DrawImage(pictureBox1.Image, GetImageRect(rect, pictureBox1.Image.Size));
 				}
-				rect = new Rectangle(x, num3, num2 * 2, num);
-				e.Graphics.DrawString(text, dgvResults.Font, Brushes.Black, rect, stringFormat);
-				rect = new Rectangle(x, num3 + num, num2 * 2, num);
+				rect = new Rectangle(x, y, columnWidth * 2, rowHeight);
+				e.Graphics.DrawString(title, dgvResults.Font, Brushes.Black, rect, stringFormat);
+				rect = new Rectangle(x, y + rowHeight, columnWidth * 2, rowHeight);
 				e.Graphics.DrawString(label3.Text + ": " + cmbDeviceType.Text, dgvResults.Font, Brushes.Black, rect, stringFormat);
-				rect = new Rectangle(x, num3 + num * 2, num2, num);
+				rect = new Rectangle(x, y + rowHeight * 2, columnWidth, rowHeight);
 				e.Graphics.DrawString(label4.Text + ": " + cmbProductLevel.Text, dgvResults.Font, Brushes.Black, rect, stringFormat);
-				rect = new Rectangle(x + num2, num3 + num * 2, num2, num);
+				rect = new Rectangle(x + columnWidth, y + rowHeight * 2, columnWidth, rowHeight);
 				stringFormat.Alignment = StringAlignment.Far;
 				// The date uses the current culture's long date format.
 				e.Graphics.DrawString(DateTime.Now.ToString("D", CultureInfo.CurrentCulture), dgvResults.Font, Brushes.Black, rect, stringFormat);
 				stringFormat.Alignment = StringAlignment.Near;
-				num3 += num * (num5 + 1);
+				y += rowHeight * (headerRows + 1);
 			}
 			else
 			{
 				// Later pages get a single-row banner across all three thirds, followed by a
 				// one-row gap.
-				string text2 = AppName + ", " + label3.Text + ": " + cmbDeviceType.Text + ", " + label4.Text + ": " + cmbProductLevel.Text + ", " + Strings.DiagInfoPrintPage + mPrintPageNo;
-				Rectangle rect = new Rectangle(x, num3, num2 * 3, num);
+				string banner = AppName + ", " + label3.Text + ": " + cmbDeviceType.Text + ", " + label4.Text + ": " + cmbProductLevel.Text + ", " + Strings.DiagInfoPrintPage + mPrintPageNo;
+				Rectangle rect = new Rectangle(x, y, columnWidth * 3, rowHeight);
 				e.Graphics.FillRectangle(Brushes.LightGray, rect);
 				e.Graphics.DrawRectangle(Pens.Black, rect);
-				e.Graphics.DrawString(text2, dgvResults.Font, Brushes.Black, rect, stringFormat);
-				num3 += num * 2;
+				e.Graphics.DrawString(banner, dgvResults.Font, Brushes.Black, rect, stringFormat);
+				y += rowHeight * 2;
 			}
 			// mPrintLineNo and mPrintPageNo survive between PrintPage calls, so the next page
 			// resumes at the first row that did not fit.
@@ -1149,23 +1149,23 @@ namespace Agilent.InstrDiag.LcAddon.DiagInfoApp
 			{
 				// The break is checked before a row is drawn. A row whose top is still within the
 				// bottom margin is drawn in full.
-				if (num3 > num4)
+				if (y > bottom)
 				{
 					mPrintPageNo++;
 					e.HasMorePages = true;
 					return;
 				}
-				int num6 = (chkOverview.Checked ? (num2 * 3 / 2) : num2);
-				Rectangle rectCell = new Rectangle(x, num3, num6, num);
+				int cellWidth = (chkOverview.Checked ? (columnWidth * 3 / 2) : columnWidth);
+				Rectangle rectCell = new Rectangle(x, y, cellWidth, rowHeight);
 				PrintCell(e, stringFormat, rectCell, 0);
-				rectCell.X += num6;
+				rectCell.X += cellWidth;
 				PrintCell(e, stringFormat, rectCell, 1);
 				if (!chkOverview.Checked)
 				{
-					rectCell.X += num6;
+					rectCell.X += cellWidth;
 					PrintCell(e, stringFormat, rectCell, 2);
 				}
-				num3 += num;
+				y += rowHeight;
 				mPrintLineNo++;
 			}
 		}
