@@ -991,17 +991,17 @@ namespace Agilent.InstrDiag.LcAddon.DiagInfoApp
 					{
 						foreach (string item in deviceGroup)
 						{
-							List<ModuleListItem> list = mDataHandling.CalculateResult(item, cmbProductLevel.SelectedIndex, getLAVersionFromDropdown());
-							string text = string.Empty;
-							foreach (ModuleListItem item2 in list)
+							List<ModuleListItem> moduleItems = mDataHandling.CalculateResult(item, cmbProductLevel.SelectedIndex, getLAVersionFromDropdown());
+							string group = string.Empty;
+							foreach (ModuleListItem moduleItem in moduleItems)
 							{
-								if (!item2.IsHeader)
+								if (!moduleItem.IsHeader)
 								{
-									streamWriter.WriteLine(item + ", " + text + ", " + item2.Name);
+									streamWriter.WriteLine(item + ", " + group + ", " + moduleItem.Name);
 								}
 								else
 								{
-									text = item2.Name;
+									group = moduleItem.Name;
 								}
 							}
 						}
