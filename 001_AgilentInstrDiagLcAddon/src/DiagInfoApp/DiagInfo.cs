@@ -952,16 +952,16 @@ namespace Agilent.InstrDiag.LcAddon.DiagInfoApp
 		{
 			// With nothing selected, the first entry is used. LAVersion entries yield their
 			// numeric form, and any other entry yields its text.
-			object obj = cmbLARevision.SelectedItem;
-			if (obj == null && cmbLARevision.Items.Count > 0)
+			object revision = cmbLARevision.SelectedItem;
+			if (revision == null && cmbLARevision.Items.Count > 0)
 			{
-				obj = cmbLARevision.Items[0];
+				revision = cmbLARevision.Items[0];
 			}
-			if (obj is LAVersion)
+			if (revision is LAVersion)
 			{
-				return (obj as LAVersion).NumericVersion;
+				return (revision as LAVersion).NumericVersion;
 			}
-			return obj.ToString();
+			return revision.ToString();
 		}
 
 		private void btnExport_Click(object sender, EventArgs e)
