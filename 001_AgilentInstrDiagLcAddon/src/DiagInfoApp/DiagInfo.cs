@@ -747,10 +747,10 @@ namespace Agilent.InstrDiag.LcAddon.DiagInfoApp
 			{
 				// Device entries read as an id followed by a quoted label, so the first
 				// space-separated token is the id. For example, X1 "Label" gives X1.
-				string[] array = cmbDeviceType.Text.Split(' ');
-				if (array.Length > 1)
+				string[] tokens = cmbDeviceType.Text.Split(' ');
+				if (tokens.Length > 1)
 				{
-					return array[0];
+					return tokens[0];
 				}
 				return cmbDeviceType.Text;
 			}
@@ -784,14 +784,14 @@ namespace Agilent.InstrDiag.LcAddon.DiagInfoApp
 				string path = Path.Combine(mDataPath, mStorageFileName);
 				if (File.Exists(path))
 				{
-					string[] array = File.ReadAllLines(path);
+					string[] lines = File.ReadAllLines(path);
 					// Only a file of exactly four lines, as WriteData writes, is accepted. Only
 					// the first three lines are restored.
-					if (array.Length == 4)
+					if (lines.Length == 4)
 					{
-						cmbInstrType.Text = array[0];
-						cmbDeviceType.Text = array[1];
-						cmbProductLevel.Text = array[2];
+						cmbInstrType.Text = lines[0];
+						cmbDeviceType.Text = lines[1];
+						cmbProductLevel.Text = lines[2];
 					}
 				}
 			}
