@@ -30,32 +30,32 @@ namespace Agilent.InstrDiag.UI
         protected override void Sort()
         {
             base.Sort();
-            object obj2 = null;
-            int num = 0;
+            object allEntry = null;
+            int allIndex = 0;
             for (int i = 0; i < base.Items.Count; i++)
             {
-                object obj3 = base.Items[i];
-                if (obj3.ToString().Equals(Resources.DateFilter_All))
+                object entry = base.Items[i];
+                if (entry.ToString().Equals(Resources.DateFilter_All))
                 {
-                    num = i;
-                    obj2 = obj3;
+                    allIndex = i;
+                    allEntry = entry;
                     break;
                 }
             }
-            if (obj2 == null)
+            if (allEntry == null)
             {
                 return;
             }
-            object obj4 = base.Items[0];
-            object obj5 = null;
-            base.Items[0] = obj2;
-            // Rotates items 1..num so that each one takes its predecessor's old value. The loop
+            object carried = base.Items[0];
+            object next = null;
+            base.Items[0] = allEntry;
+            // Rotates items 1..allIndex so that each one takes its predecessor's old value. The loop
             // ends at the slot the "all" entry vacated.
-            for (int j = 1; j <= num; j++)
+            for (int j = 1; j <= allIndex; j++)
             {
-                obj5 = base.Items[j];
-                base.Items[j] = obj4;
-                obj4 = obj5;
+                next = base.Items[j];
+                base.Items[j] = carried;
+                carried = next;
             }
         }
 
