@@ -154,17 +154,17 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2
 
         private void SetOkState()
         {
-            bool flag = false;
+            bool anyChecked = false;
             for (int index = 0; index < _ChannelBoxes.Count; index++)
             {
                 CheckBox tmp = _ChannelBoxes[index];
                 ChannelStruct channel = tmp.Tag as ChannelStruct;
                 channel.Selected = tmp.Checked;
-                flag |= tmp.Checked;
+                anyChecked |= tmp.Checked;
             }
             // The pressure only gates OK when SetPressureRange has made the box visible, so a
             // dialog without a pressure range needs only one checked channel.
-            btnOk.Enabled = flag && (!ntbPressure.Visible || ntbPressure.IsValidNumber);
+            btnOk.Enabled = anyChecked && (!ntbPressure.Visible || ntbPressure.IsValidNumber);
         }
 
         public void SetChannels(string[] channels,string moduleType)
