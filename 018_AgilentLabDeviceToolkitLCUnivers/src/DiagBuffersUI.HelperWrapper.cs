@@ -67,14 +67,14 @@ namespace Agilent.LabDeviceToolkit.LC.UniversalTools
 
                 mDiagBufferInfos = diagBufferInfos;
                 int maximum = 0;
-                string text = string.Empty;
+                string bufferList = string.Empty;
                 foreach (DiagBufferInfo diagBuffer in mDiagBufferInfos)
                 {
                     // Optional lists are shown only while the box is checked, which is the
                     // default.
                     if (!diagBuffer.IsOptionalList || chkListMethod.Checked)
                     {
-                        text = text + diagBuffer.ToString();
+                        bufferList = bufferList + diagBuffer.ToString();
                         maximum += 1;
                     }
                 }
@@ -86,24 +86,24 @@ namespace Agilent.LabDeviceToolkit.LC.UniversalTools
                 {
                     txtBuffers.CreateControl();
                 }
-                txtBuffers.Text = text;
+                txtBuffers.Text = bufferList;
             }
         }
 
         private List<DiagBufferInfo> mDiagBufferInfos;
         private void chkListMethod_CheckedChanged(object sender, EventArgs e)
         {
-            string text = "";
+            string bufferList = "";
             // Rebuilds from the list last given to UpdateUI with the same filter, replacing
             // whatever text is shown.
             foreach (DiagBufferInfo info in mDiagBufferInfos)
             {
                 if (!info.IsOptionalList || chkListMethod.Checked)
                 {
-                    text = text + info.ToString();
+                    bufferList = bufferList + info.ToString();
                 }
             }
-            txtBuffers.Text = text;
+            txtBuffers.Text = bufferList;
         }
 
         private void button_Click(object sender, EventArgs e)
@@ -125,7 +125,7 @@ namespace Agilent.LabDeviceToolkit.LC.UniversalTools
             try
             {
                 // Runs on a thread-pool thread, so no control is touched until the Invoke below.
-                string text = mTest.GetBuffersFromModule(mDiagBufferInfos);
+                string bufferContents = mTest.GetBuffersFromModule(mDiagBufferInfos);
 
                 // The control may have been closed during the long read; Invoke on a disposed
                 // control throws.
@@ -138,7 +138,7 @@ namespace Agilent.LabDeviceToolkit.LC.UniversalTools
 
                 this.Invoke(new MethodInvoker(() =>
                 {
-                    txtBuffers.Text = text;
+                    txtBuffers.Text = bufferContents;
                     btnWriteToFile.Enabled = true;
                 }));
             }
