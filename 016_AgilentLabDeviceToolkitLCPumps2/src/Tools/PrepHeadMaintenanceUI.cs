@@ -374,10 +374,10 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2.Tools
                             if (!pumpHeadData[i].DoWrite(Pump, true))
                             {
                                 SetHintBoxProperties(string.Empty, MessageBoxIcon.Information, helpContent);
-                                string text = string.Format(Strings.ErrPumpHeadTagWriteFailed, pumpHeadData[i].ToString());
+                                string message = string.Format(Strings.ErrPumpHeadTagWriteFailed, pumpHeadData[i].ToString());
 
-                                MessageBox.Show(this, text, Test.TestXML.NameForLocalizedUI, MessageBoxButtons.OK, MessageBoxIcon.Error);
-                                HandleError(e.StepData, text);
+                                MessageBox.Show(this, message, Test.TestXML.NameForLocalizedUI, MessageBoxButtons.OK, MessageBoxIcon.Error);
+                                HandleError(e.StepData, message);
                                 return;
                             }
                         }
