@@ -328,18 +328,18 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps
             }
             if (mUseCombo2)
             {
-                ComboBox comboLine1 = new ComboBox();
-                comboLine1.Items.AddRange(combo2Items);
-                if (comboLine1.Items.Count > CheckBox2Index)
-                    comboLine1.SelectedIndex = CheckBox2Index;
+                ComboBox comboLine2 = new ComboBox();
+                comboLine2.Items.AddRange(combo2Items);
+                if (comboLine2.Items.Count > CheckBox2Index)
+                    comboLine2.SelectedIndex = CheckBox2Index;
                 else
-                    comboLine1.SelectedIndex = 0;
-                comboLine1.Size = new System.Drawing.Size(80, controlDistance);
-                comboLine1.Visible = false;
-                comboLine1.Enabled = false;
-                comboLine1.DropDownStyle = ComboBoxStyle.DropDownList;
-                comboLine1.Location = new System.Drawing.Point(xItemStart, mActLines * controlDistance);
-                mComboArray2.Add(comboLine1);
+                    comboLine2.SelectedIndex = 0;
+                comboLine2.Size = new System.Drawing.Size(80, controlDistance);
+                comboLine2.Visible = false;
+                comboLine2.Enabled = false;
+                comboLine2.DropDownStyle = ComboBoxStyle.DropDownList;
+                comboLine2.Location = new System.Drawing.Point(xItemStart, mActLines * controlDistance);
+                mComboArray2.Add(comboLine2);
             }
         }
         /// <summary>
@@ -397,28 +397,28 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps
             }
             if (mUseCombo2)
             {
-                ComboBox comboLine1 = new ComboBox();
-                comboLine1.Items.AddRange(combo2Items);
-                if (comboLine1.Items.Count > CheckBox2Index)
-                    comboLine1.SelectedIndex = CheckBox2Index;
+                ComboBox comboLine2 = new ComboBox();
+                comboLine2.Items.AddRange(combo2Items);
+                if (comboLine2.Items.Count > CheckBox2Index)
+                    comboLine2.SelectedIndex = CheckBox2Index;
                 else
-                    comboLine1.SelectedIndex = 0;
-                comboLine1.Size = new System.Drawing.Size(80, controlDistance);
-                comboLine1.Visible = true;
+                    comboLine2.SelectedIndex = 0;
+                comboLine2.Size = new System.Drawing.Size(80, controlDistance);
+                comboLine2.Visible = true;
                 // Combo box 2 stays usable on an auto-checked line even when Enabled is false,
                 // unlike combo box 1, which follows Enabled alone.
                 if (AutoCheck == true)
-                    comboLine1.Enabled = true;
+                    comboLine2.Enabled = true;
                 else
                     {
                         if(Enabled == true)
-                            comboLine1.Enabled = true;
+                            comboLine2.Enabled = true;
                         else
-                            comboLine1.Enabled = false;
+                            comboLine2.Enabled = false;
                     }
-                comboLine1.DropDownStyle = ComboBoxStyle.DropDownList;
-                comboLine1.Location = new System.Drawing.Point(xItemStart, mActLines * controlDistance);
-                mComboArray2.Add(comboLine1);
+                comboLine2.DropDownStyle = ComboBoxStyle.DropDownList;
+                comboLine2.Location = new System.Drawing.Point(xItemStart, mActLines * controlDistance);
+                mComboArray2.Add(comboLine2);
             }
             //increment line pointer
             mActLines++;
