@@ -425,8 +425,7 @@ namespace Agilent.LabDeviceToolkit.LC.UniversalTools.ControlScreen
             if (cBoxSelectSignal.SelectedItem != null)
             {
                 SignalParameter sig = cBoxSelectSignal.SelectedItem as SignalParameter;
-                string text = sig.ToString();
-                SelectedSignalToolTip.Show(text, cBoxSelectSignal);
+                SelectedSignalToolTip.Show(sig.ToString(), cBoxSelectSignal);
             }
         }
 
@@ -438,8 +437,7 @@ namespace Agilent.LabDeviceToolkit.LC.UniversalTools.ControlScreen
             if (cBoxAvailableSignals.SelectedItem != null)
             {
                 SignalParameter sig = cBoxAvailableSignals.SelectedItem as SignalParameter;
-                string text = sig.ToString();
-                AvailableSignalsToolTip.Show(text, cBoxAvailableSignals);
+                AvailableSignalsToolTip.Show(sig.ToString(), cBoxAvailableSignals);
             }
         }
         #endregion
