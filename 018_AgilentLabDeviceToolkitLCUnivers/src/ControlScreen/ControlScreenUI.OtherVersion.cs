@@ -1798,7 +1798,7 @@ namespace Agilent.LabDeviceToolkit.LC.UniversalTools.ControlScreen
                         {
                             string title, instruction, format;
                             string query = "";
-                            double init = 0.0, min = 0.0, max = 0.0, num = 0.0;
+                            double init = 0.0, min = 0.0, max = 0.0, formatValue = 0.0;
                             bool bValidAttribute = true;
                             // Title, Instruction, Format, InitVal, MinVal and MaxVal are required.
                             // A missing one throws, and the catch at the end then stops reading
@@ -1835,7 +1835,7 @@ namespace Agilent.LabDeviceToolkit.LC.UniversalTools.ControlScreen
                             bValidAttribute &= GetAttributeDoubleParam(cmd.Attributes["MinVal"], System.Globalization.CultureInfo.InvariantCulture, out min);
                             bValidAttribute &= GetAttributeDoubleParam(cmd.Attributes["MaxVal"], System.Globalization.CultureInfo.InvariantCulture, out max);
                             // Format must also parse as a number, or the command is dropped.
-                            bValidAttribute &= GetAttributeDoubleParam(cmd.Attributes["Format"], System.Globalization.CultureInfo.InvariantCulture, out num);
+                            bValidAttribute &= GetAttributeDoubleParam(cmd.Attributes["Format"], System.Globalization.CultureInfo.InvariantCulture, out formatValue);
                             
                             // A command with an unparsable number is skipped after its message,
                             // and reading continues with the next one.
