@@ -601,14 +601,14 @@ namespace Agilent.InstrDiag.Reporting
                     // ignored and the module UID is kept.
                     if (result.CONFIGURATION_UNDER_TEST is string)
                     {
-                        this.CONFIGURATION_UNDER_TEST = (string)result.CONFIGURATION_UNDER_TEST;
+                        this.CONFIGURATION_UNDER_TEST = result.CONFIGURATION_UNDER_TEST;
                     }
                 }
                 if (result.CONFIGURATION_UNDER_TEST_USERFRIENDLY != null)
                 {
                     if (result.CONFIGURATION_UNDER_TEST_USERFRIENDLY is string)
                     {
-                        this.CONFIGURATION_UNDER_TEST_USERFRIENDLY = (string)result.CONFIGURATION_UNDER_TEST_USERFRIENDLY;
+                        this.CONFIGURATION_UNDER_TEST_USERFRIENDLY = result.CONFIGURATION_UNDER_TEST_USERFRIENDLY;
                     }
                 }
 

@@ -986,7 +986,7 @@ namespace Agilent.InstrDiag.Reporting
             // CONFIGURATION_UNDER_TEST unchanged.
             if (result.CONFIGURATION_UNDER_TEST != null && (result.CONFIGURATION_UNDER_TEST is string))
             {
-                this.CONFIGURATION_UNDER_TEST = (string)(object)result.CONFIGURATION_UNDER_TEST;
+                this.CONFIGURATION_UNDER_TEST = result.CONFIGURATION_UNDER_TEST;
             }
         }
         #endregion
