@@ -397,8 +397,7 @@ namespace Agilent.LabDeviceToolkit.LC.UniversalTools.ModuleInfo
 				if (ModuleUnderTest.IsFWRevisionAtLeast(6, 60) && ModuleUnderTest.HasCU("DI"))
 				{
 					LCReplyData reply = Instrument.SendCommand(ModuleUnderTest, "DIAG:LIST \"" + bufferID + "\"");
-					// The object cast makes the null check a plain reference comparison.
-					if (reply.IsAcceptedCommand && (object)reply.AdditionalLabDeviceData != null && reply.AdditionalLabDeviceData is Agilent.LabDeviceToolkit.IO.LCDiagData)
+					if (reply.IsAcceptedCommand && reply.AdditionalLabDeviceData != null && reply.AdditionalLabDeviceData is Agilent.LabDeviceToolkit.IO.LCDiagData)
 					{
 						Agilent.LabDeviceToolkit.IO.LCDiagData diagData = (Agilent.LabDeviceToolkit.IO.LCDiagData)reply.AdditionalLabDeviceData;
 						if (diagData.Data != null)
