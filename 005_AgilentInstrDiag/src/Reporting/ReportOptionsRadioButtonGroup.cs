@@ -318,32 +318,32 @@ public class ReportOptionsRadioButtonGroup : UserControl, INotifyPropertyChanged
         add
         {
             PropertyChangedEventHandler handler = this._eventHandler;
-            PropertyChangedEventHandler handler2;
+            PropertyChangedEventHandler expected;
 
             // Lock-free subscribe: the combined delegate is published only if _eventHandler is
             // still the one read; otherwise the loop retries with the newer value.
             do
             {
-                handler2 = handler;
-                PropertyChangedEventHandler handler3 = (PropertyChangedEventHandler)System.Delegate.Combine(handler2, value);
-                handler = System.Threading.Interlocked.CompareExchange<PropertyChangedEventHandler>(ref this._eventHandler, handler3, handler2);
+                expected = handler;
+                PropertyChangedEventHandler updated = (PropertyChangedEventHandler)System.Delegate.Combine(expected, value);
+                handler = System.Threading.Interlocked.CompareExchange<PropertyChangedEventHandler>(ref this._eventHandler, updated, expected);
             }
-            while (handler != handler2);
+            while (handler != expected);
         }
 
         remove
         {
             PropertyChangedEventHandler handler = this._eventHandler;
-            PropertyChangedEventHandler handler2;
+            PropertyChangedEventHandler expected;
             // Same retry loop as add; removing a handler that was never added leaves the list
             // unchanged.
             do
             {
-                handler2 = handler;
-                PropertyChangedEventHandler handler3 = (PropertyChangedEventHandler)System.Delegate.Remove(handler2, value);
-                handler = System.Threading.Interlocked.CompareExchange<PropertyChangedEventHandler>(ref this._eventHandler, handler3, handler2);
+                expected = handler;
+                PropertyChangedEventHandler updated = (PropertyChangedEventHandler)System.Delegate.Remove(expected, value);
+                handler = System.Threading.Interlocked.CompareExchange<PropertyChangedEventHandler>(ref this._eventHandler, updated, expected);
             }
-            while (handler != handler2);
+            while (handler != expected);
         }
     }
 
