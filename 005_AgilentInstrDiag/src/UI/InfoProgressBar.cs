@@ -52,17 +52,17 @@ namespace Agilent.InstrDiag.UI
             {
                 // Fill width scales with Value over Maximum, e.g. Value 30, Maximum 60, width 200
                 // gives 100 pixels.
-                Rectangle rectangle2 = new Rectangle(rectangle.X, rectangle.Y, (int)Math.Round((float)((float)Value / (float)Maximum) * rectangle.Width), rectangle.Height);
+                Rectangle fillRectangle = new Rectangle(rectangle.X, rectangle.Y, (int)Math.Round((float)((float)Value / (float)Maximum) * rectangle.Width), rectangle.Height);
                 if (System.Windows.Forms.ProgressBarRenderer.IsSupported)
                 {
-                    System.Windows.Forms.ProgressBarRenderer.DrawHorizontalChunks(graphics, rectangle2);
+                    System.Windows.Forms.ProgressBarRenderer.DrawHorizontalChunks(graphics, fillRectangle);
                 }
                 else
                 {
                     // Plain fill used where visual styles are unavailable.
                     using (System.Drawing.SolidBrush brush = new System.Drawing.SolidBrush(System.Drawing.Color.LightBlue))
                     {
-                        graphics.FillRectangle(brush, rectangle2);
+                        graphics.FillRectangle(brush, fillRectangle);
                     }
                 }
             }
