@@ -52,15 +52,14 @@ namespace Agilent.InstrDiag.View.Reporting.ResultPrinting
             {
                 foreach (XSignal signal in testResult.SIGNALS)
                 {
-                    XSignal signal2 = signal;
                     // replicates LDTEvent5Handler behaviors
-                    signal2.DeserializeSignalData();
+                    signal.DeserializeSignalData();
 
                     // Only Y data is required here. X data can be missing, and then X values are
                     // made from the start and step.
-                    if (signal2.GetSignalDataY() != null) // only generate when there is available signal data, not guaranteeing to have XY data
+                    if (signal.GetSignalDataY() != null) // only generate when there is available signal data, not guaranteeing to have XY data
                     {
-                        JALTERIX.GUI.ZedGraphWrapper.AgilentGraphControl newGraph = GetGraphFromSignal(signal2);
+                        JALTERIX.GUI.ZedGraphWrapper.AgilentGraphControl newGraph = GetGraphFromSignal(signal);
                         if (newGraph != null)
                         {
                             controls.Add(newGraph);
@@ -77,13 +76,12 @@ namespace Agilent.InstrDiag.View.Reporting.ResultPrinting
                     {
                         foreach (XSignal signal in sigCol.SIGNALS)
                         {
-                            XSignal signal2 = signal;
                             // replicates LDTEvent5Handler behaviors
-                            signal2.DeserializeSignalData();
+                            signal.DeserializeSignalData();
                             // This mapping has to exist before GetGraphFromSignalCollection runs,
                             // because SetSignalAxisData looks the signal up while each curve is
                             // added.
-                            sigToCollectionMapper[signal2] = sigCol;
+                            sigToCollectionMapper[signal] = sigCol;
                         }
                         JALTERIX.GUI.ZedGraphWrapper.AgilentGraphControl newGraph = GetGraphFromSignalCollection(sigCol);
                         if (newGraph != null)
