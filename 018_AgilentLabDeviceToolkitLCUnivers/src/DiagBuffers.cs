@@ -273,7 +273,7 @@ namespace Agilent.LabDeviceToolkit.LC.UniversalTools
                 // Lines with less than 10 entries might have been read over a GPIB bus.
                 // These lines might be wrong!
                 // chekcing the first 3 entries should be enough
-                String[] Line = (BufferInfo.DiagData.Values[NrLine] as String).Split(new char[] { ',' });
+                String[] Line = BufferInfo.DiagData.Values[NrLine].Split(new char[] { ',' });
                 for (int Col = 1; Col <= Line.Length; Col++)
                 {
                     int value = 0;

@@ -349,7 +349,7 @@ namespace Agilent.LabDeviceToolkit.LC.UniversalTools
 									// Results whose configuration is not a non-empty string are
 									// dropped, because a result cannot be shown without a module
 									// ID.
-									string moduleID = result.CONFIGURATION_UNDER_TEST as string;
+									string moduleID = result.CONFIGURATION_UNDER_TEST;
 									if (moduleID != null && moduleID.Length > 0)
 									{
 										testInfo.Results.Add(new TestResult(moduleID, strResult));
