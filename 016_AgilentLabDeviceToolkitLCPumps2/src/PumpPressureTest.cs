@@ -621,21 +621,21 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2
         {
             if (Values != null)
             {
-                mDefinedPressure = (VALUE)Values["PressureLimit"];
+                mDefinedPressure = Values["PressureLimit"];
                 if (mDefinedPressure == null)
                 {
                     TestResult.SET_COMMENT = Strings.TestConfigurationInvalid;
                     TestAutomation.Abort(TESTSTATUS.Failed);
                     return false;
                 }
-                mDefinedMaxFlow = (VALUE)Values["MaxFlow"];
+                mDefinedMaxFlow = Values["MaxFlow"];
                 if (mDefinedMaxFlow == null)
                 {
                     TestResult.SET_COMMENT = Strings.TestConfigurationInvalid;
                     TestAutomation.Abort(TESTSTATUS.Failed);
                     return false;
                 }
-                mDefinedHiPressure = (VALUE)Values["HiPressureLimit"];
+                mDefinedHiPressure = Values["HiPressureLimit"];
                 if (mDefinedHiPressure == null)
                 {
                     TestResult.SET_COMMENT = Strings.TestConfigurationInvalid;
@@ -1088,7 +1088,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2
             {                
                 // When "IgnoreFlowAdjust" is true the flow is not adjusted, and the 20 bar check
                 // after 20 s is skipped too.
-                if (Convert.ToBoolean((Values["IgnoreFlowAdjust"] as VALUE).VALUEVAL)) return;
+                if (Convert.ToBoolean(Values["IgnoreFlowAdjust"].VALUEVAL)) return;
             }
 
             Int32 evaluationWindowSize = (int)(mFlowDataWindow / (mPumpRawDataTimeSlices * mPumpRawDataFactor));
