@@ -63,7 +63,7 @@ namespace Agilent.LabDeviceToolkit.LC.CompactLC
         /// </summary>
         private double GetTestValAsDouble(string name)
         {
-            string strVal = (PluginData.TestValues[name].ItemDef as NamedStringType).Value.Val;
+            string strVal = PluginData.TestValues[name].ItemDef.Value.Val;
             if (strVal != null)
                 return Convert.ToDouble(strVal, System.Globalization.CultureInfo.InvariantCulture);
             else
@@ -131,10 +131,10 @@ namespace Agilent.LabDeviceToolkit.LC.CompactLC
         public void StartupTest()
         {
             // initialize modules with instrument settings
-            Instrument.SendManagedCommand(mPump, (mData.TestValues.PumpInstr.ItemDef as NamedStringType).Value.Val);
-            Instrument.SendManagedCommand(mSmpl, (mData.TestValues.SmplInstr.ItemDef as NamedStringType).Value.Val);
-            Instrument.SendManagedCommand(mColComp, (mData.TestValues.ColCompInstr.ItemDef as NamedStringType).Value.Val);
-            Instrument.SendManagedCommand(mDetector, (mData.TestValues.DetInstr.ItemDef as NamedStringType).Value.Val);
+            Instrument.SendManagedCommand(mPump, mData.TestValues.PumpInstr.ItemDef.Value.Val);
+            Instrument.SendManagedCommand(mSmpl, mData.TestValues.SmplInstr.ItemDef.Value.Val);
+            Instrument.SendManagedCommand(mColComp, mData.TestValues.ColCompInstr.ItemDef.Value.Val);
+            Instrument.SendManagedCommand(mDetector, mData.TestValues.DetInstr.ItemDef.Value.Val);
 
             // Skipping the wait when the module already reports Ready avoids a needless wait of up
             // to 300 s.
@@ -160,7 +160,7 @@ namespace Agilent.LabDeviceToolkit.LC.CompactLC
                     new string[] { "02104" });
 
                 // wait some time.
-                Thread.Sleep((int)(Convert.ToDouble((mData.TestValues.PumpOnLeadTime.ItemDef as NamedStringType).Value.Val, System.Globalization.CultureInfo.InvariantCulture) * 60000));
+                Thread.Sleep((int)(Convert.ToDouble(mData.TestValues.PumpOnLeadTime.ItemDef.Value.Val, System.Globalization.CultureInfo.InvariantCulture) * 60000));
             }
         }
 

@@ -179,7 +179,7 @@ namespace Agilent.LabDeviceToolkit.LC.CompactLC.ALSWrongPressureCheck
 
       mPumpState = PumpState.PumpNotSet;
       // operating pressure for ALS wrong pressure check
-      mOperatingPressure = Convert.ToDouble(((NamedStringType)PluginData.TestValues ["TestValOperatingPressure"].ItemDef).Value.Val,
+      mOperatingPressure = Convert.ToDouble(PluginData.TestValues ["TestValOperatingPressure"].ItemDef.Value.Val,
                                             System.Globalization.CultureInfo.InvariantCulture);
 
       // contains all pressure sliced added in UI

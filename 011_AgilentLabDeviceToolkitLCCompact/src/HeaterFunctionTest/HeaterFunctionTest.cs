@@ -194,7 +194,7 @@ namespace Agilent.LabDeviceToolkit.LC.CompactLC.HeaterFunctionTest
             LCReplyData replyData = Instrument.SendCommand(this.ModuleUnderTest, "ACT:TEMP?");
             double actualTemp = Convert.ToDouble(replyData.Reply, System.Globalization.CultureInfo.InvariantCulture);
             mStartTemp = Convert.ToDouble(
-                (mTestData.TestValues.StartTemperature.ItemDef as NamedStringType).Value.Val, System.Globalization.CultureInfo.InvariantCulture);
+                mTestData.TestValues.StartTemperature.ItemDef.Value.Val, System.Globalization.CultureInfo.InvariantCulture);
 
             // The start temperature must be at least 0.3 above the current one so the heaters
             // still rise: actual 35.26 gives 35.56, rounded to 35.6.
