@@ -1151,7 +1151,7 @@ namespace Agilent.LabDeviceToolkit.Tests.LC.Detector
 
 				// X_START is truncated to an integer before it is used as the wavelength offset.
 				int X_START = (int)data.Signals.FilterTestSpectrum.TestXmlItem.X_START;
-				double X_STEP = (double)data.Signals.FilterTestSpectrum.TestXmlItem.X_STEP;
+				double X_STEP = data.Signals.FilterTestSpectrum.TestXmlItem.X_STEP;
 				// The spline is built on point indices 0..n-1. CalculatePeakValue converts
 				// wavelengths into these indices.
 				double[] xData = Agilent.LabDeviceToolkit.LC.Data.Convert.NewEquidistantDoubleArray(0.0, 1.0, testSpectrum.Length);
@@ -1485,7 +1485,7 @@ namespace Agilent.LabDeviceToolkit.Tests.LC.Detector
 				// peak value #1
 				double[] exitationSpectrum = data.Signals.EX_Spectrum.YValues;
 				int X_START = (int)data.Signals.EX_Spectrum.TestXmlItem.X_START;
-				double X_STEP = (double)data.Signals.EX_Spectrum.TestXmlItem.X_STEP;
+				double X_STEP = data.Signals.EX_Spectrum.TestXmlItem.X_STEP;
 				double[] exitationData = Agilent.LabDeviceToolkit.LC.Data.Convert.NewEquidistantDoubleArray(0.0, 1.0, exitationSpectrum.Length);
 				// Both spectra use the same scheme: a spline over point indices, then a peak
 				// search ±5 around the target wavelength.
@@ -1496,7 +1496,7 @@ namespace Agilent.LabDeviceToolkit.Tests.LC.Detector
 				// peak value #2
 				double[] emissionSpectrum = data.Signals.EM_Spectrum.YValues;
 				int emissionX_START = (int)data.Signals.EM_Spectrum.TestXmlItem.X_START;
-				double emissionX_STEP = (double)data.Signals.EM_Spectrum.TestXmlItem.X_STEP;
+				double emissionX_STEP = data.Signals.EM_Spectrum.TestXmlItem.X_STEP;
 				double[] emissionData = Agilent.LabDeviceToolkit.LC.Data.Convert.NewEquidistantDoubleArray(0.0, 1.0, emissionSpectrum.Length);
 				double[] emissionSpline = Math.Spline(emissionData, emissionSpectrum, 0, 0);
 				data.ResultValues.WCALEm.Value = CalculatePeakValue(

@@ -515,7 +515,7 @@ namespace Agilent.LabDeviceToolkit.Tests.LC.Detector
 						{
 							// Point i lies at start + i·step: start 200 and step 5 give 200, 205,
 							// 210 and so on.
-							xaxis[i] = (double) (i * result2d.ScanParameters.StepSizeNm + result2d.ScanParameters.StartWavelengthNm);
+							xaxis[i] = i * result2d.ScanParameters.StepSizeNm + result2d.ScanParameters.StartWavelengthNm;
 						}
 
 						scanGraph.ShowExportCSVMenuItem = true;
