@@ -611,7 +611,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2
                 return;
             double[] pressures = new double[data.DataPoints.Count];
             for (int i = 0; i < data.DataPoints.Count; i++)
-                pressures[i] = (double)(data.DataPoints[i] / 100.0);
+                pressures[i] = data.DataPoints[i] / 100.0;
             switch ((ProcedureStep)Procedure.CurrentStepIndex)
             {
                 case ProcedureStep.CalibrateChannelA:

@@ -307,7 +307,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2.Tests.SamplerLeakTest
                     ShowDialogBlanknutConditionalCall(Strings.LeakTestALSConnectFlowPathDesc);
                 }
 
-                PluginData.ResultValues["RVPumpLeak"].Value = (double)mPumpLeak;
+                PluginData.ResultValues["RVPumpLeak"].Value = mPumpLeak;
                 AddXMarker(Strings.Marker_EndPumpCheck, System.Drawing.Color.Red);
             }
             catch(Exception ex)
