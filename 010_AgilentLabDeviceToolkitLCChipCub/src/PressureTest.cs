@@ -159,7 +159,7 @@ namespace Agilent.LabDeviceToolkit.LC.ChipCube
         private void Procedure_Procedure_NextStep()
         {
             // The progress position is updated on every step change before that step is handled.
-            this.SetProgress(SetProgressMode.StepDefinition, (int)Procedure.CurrentStepIndex);
+            this.SetProgress(SetProgressMode.StepDefinition, Procedure.CurrentStepIndex);
 
             switch ((ProcedureStep)Procedure.CurrentStepIndex)
             {
