@@ -596,8 +596,7 @@ public class SignalMonitor : UserControl
       {
         foreach (Signals.Container pressureSignal in m_IRPSignals.Values)
         {
-          Signals.Container signal = (Signals.Container)pressureSignal;
-          EnhFilteredPointList curve = signal.Points;
+          EnhFilteredPointList curve = pressureSignal.Points;
           // At the first tick after a reset (mXVal went from -1 to 0) every curve is cut down to
           // one point, so a reset drops old history from all signals, plotted or not, rather than
           // only from the visible ones.
@@ -606,8 +605,7 @@ public class SignalMonitor : UserControl
 
         foreach (Signals.Container detectorSignal in m_DetectorSignals.Values)
         {
-          Signals.Container signal = (Signals.Container)detectorSignal;
-          EnhFilteredPointList curve = signal.Points;
+          EnhFilteredPointList curve = detectorSignal.Points;
           curve.TrimTo(1);
         }
 
@@ -752,7 +750,7 @@ public class SignalMonitor : UserControl
         InstrumentModule.DAD, 
         channel, 
         TreeNodeName_DetectorChannel[channel],
-        m_DetectorSignals[(int)channel]);
+        m_DetectorSignals[channel]);
     }
 
 
