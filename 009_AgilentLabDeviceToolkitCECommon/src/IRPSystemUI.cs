@@ -291,7 +291,7 @@ namespace Agilent.LabDeviceToolkit.CE.Common
             // After the clean-up action completes, each lifter's Instrument is set to null.
             // InitializeCoreSystemTab only initializes a lifter whose Instrument is null, so this
             // forces all three to be set up again with the reset flag cleared.
-            if (info.Action.Equals(Resources.Action_CleanUp) && ((ActionState)info.State).Equals(ActionState.Completed))
+            if (info.Action.Equals(Resources.Action_CleanUp) && info.State.Equals(ActionState.Completed))
             {
                 lifterMoveInlet.IsResetRequired = false;
                 lifterMoveInlet.Instrument = null;

@@ -47,7 +47,7 @@ namespace Agilent.LabDeviceToolkit.CE.Common.Actions
                 {
                     // The dialog may end processing; in that case the last error is shown, and the
                     // result is replaced by that box's result.
-                    result = ((LdtBase)m_Test).ShowMessageBox(Message(m_LastErrorMessage), UIMessageDialog.Icons.NoticeIcon, UIMessageDialog.Buttons.Ok);
+                    result = m_Test.ShowMessageBox(Message(m_LastErrorMessage), UIMessageDialog.Icons.NoticeIcon, UIMessageDialog.Buttons.Ok);
                 }
                 if (this.IsProcessing() && (DialogResult.OK == result))
                 {
