@@ -164,7 +164,7 @@ namespace Agilent.LabDeviceToolkit.Tests.LC.Detector
 			} catch (Exception)
 			{}
 
-			iclInstrument = new ICL_Instrument((IO.IIxteVexDevDrv)Instrument.DeviceDriver);
+			iclInstrument = new ICL_Instrument(Instrument.DeviceDriver);
 			iclDetector = iclInstrument.GetModule<ICL_Det_Highlight>(ModuleUnderTest.ModuleUniqueIdentifier);
 			iclDetector.PropertyChanged += iclDetector_PropertyChanged;
 			deviceStatus.Device = iclDetector;

@@ -82,7 +82,7 @@ namespace Agilent.LabDeviceToolkit.Tests.LC.Detector
         public override void Initialize(LCBase test)
         {
             base.Initialize(test);
-            iclInstrument = new ICL_Instrument((Agilent.LabDeviceToolkit.IO.IIxteVexDevDrv)Instrument.DeviceDriver);
+            iclInstrument = new ICL_Instrument(Instrument.DeviceDriver);
             sol = iclInstrument.GetModule<ICL_Det_Solaris>(ModuleUnderTest.ModuleUniqueIdentifier);
 
             // The third mode uses a fixed range, so it has no counter wavelength label and no

@@ -204,7 +204,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2
             EPTrace.Info("StartTest(): start");
             
             initVariables();
-            mInstr = new ICL_Instrument((IIxteVexDevDrv)Instrument.DeviceDriver);
+            mInstr = new ICL_Instrument(Instrument.DeviceDriver);
             // The original settings are read before anything is changed, because
             // TestAutomation_Finished writes these exact replies back.
             mOriginalHighPressure = Instrument.SendCommand(ModuleUnderTest, "HIPR?").Reply;

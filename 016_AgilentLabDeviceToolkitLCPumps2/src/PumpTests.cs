@@ -73,7 +73,7 @@ namespace Agilent.LabDeviceToolkit.LC
             mICLPump = null;
             if (Instrument != null && Instrument.DeviceDriver != null)
             {
-                mICLInstr = new ICL_Instrument((IIxteVexDevDrv)Instrument.DeviceDriver);
+                mICLInstr = new ICL_Instrument(Instrument.DeviceDriver);
                 if (ModuleUnderTest != null)
                     mICLPump = mICLInstr.GetModule<ICL_BaseDevice>(ModuleUnderTest.ModuleUniqueIdentifier) as ICL_Pump;
                 if (mICLPump != null)

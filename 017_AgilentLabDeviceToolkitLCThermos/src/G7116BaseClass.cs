@@ -22,7 +22,7 @@ namespace Agilent.LabDeviceToolkit.LC.Thermostat
                 // instance for ModuleUID.
                 if (iclDeviceInstance == null)
                 {
-                    ICL_Instrument iclInstrument = new ICL_Instrument((IIxteVexDevDrv)Instrument.DeviceDriver);
+                    ICL_Instrument iclInstrument = new ICL_Instrument(Instrument.DeviceDriver);
                     iclDeviceInstance = iclInstrument.GetModule<ICL_Thermostat_Grisu>(ModuleUID);
                 }
                 return iclDeviceInstance;

@@ -46,7 +46,7 @@ namespace LCControls
             base.Initialize(test);
             if (Instrument == null || ModuleUnderTest == null)
                 return;
-            mFlexCube = new ICL_Instrument((IIxteVexDevDrv)Instrument.DeviceDriver).GetModule<ICL_Flexcube>(ModuleUnderTest.ModuleUniqueIdentifier);
+            mFlexCube = new ICL_Instrument(Instrument.DeviceDriver).GetModule<ICL_Flexcube>(ModuleUnderTest.ModuleUniqueIdentifier);
             mValve1.Minimum = mValve2.Minimum = mFlexCube.Valve1.PositionMin;
             mValve1.Maximum = mValve2.Maximum = mFlexCube.Valve1.PositionMax;
             mPurgeFlow.Minimum = (decimal)mFlexCube.PurgePump.FlowMin;

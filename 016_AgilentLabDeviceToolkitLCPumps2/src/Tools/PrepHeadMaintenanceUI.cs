@@ -523,7 +523,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2.Tools
         {
             if (Pump == null)
             {
-                ICL_Instrument temp = new ICL_Instrument((IIxteVexDevDrv)Instrument.DeviceDriver, true);
+                ICL_Instrument temp = new ICL_Instrument(Instrument.DeviceDriver, true);
                 Pump = temp.GetModule<ICL_Pump_Cetus>(ModuleUnderTest.ModuleUniqueIdentifier);
                 Pump.SendCommand("CLER");
             }
