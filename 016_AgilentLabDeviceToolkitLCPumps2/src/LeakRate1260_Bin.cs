@@ -371,7 +371,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2
                 HandleEvent(mICLPump.WaitForEvent(true, new string[] { "0111", "300,4998" }, 300000), Strings.ErrCosyWDEL);
 
                 PluginData.ResultValues["LeakValueDeliveryPhase"].Value = MeasureLeak();
-                ((ICL_BaseDevice) mICLPump).WaitForDefinedState(111, 15000);
+                mICLPump.WaitForDefinedState(111, 15000);
             }
             else
             {
@@ -396,7 +396,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2
                 HandleReply(mICLPump.SendCommand(measureComp));
 
                 PluginData.ResultValues["LeakValueDeliveryPhase"].Value = MeasureLeak();
-                ((ICL_BaseDevice) mICLPump).WaitForDefinedState(111, 15000);
+                mICLPump.WaitForDefinedState(111, 15000);
 
                 OpenPurgeValve();
             }
@@ -443,7 +443,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2
                 HandleReply(mICLPump.SendCommand(measureComp));
 
                 PluginData.ResultValues["LeakValueIntakePhase"].Value = MeasureLeak();
-                ((ICL_BaseDevice) mICLPump).WaitForDefinedState(111, 15000);
+                mICLPump.WaitForDefinedState(111, 15000);
             }
             }
             catch (Exception ex)

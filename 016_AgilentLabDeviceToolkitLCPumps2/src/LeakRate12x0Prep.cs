@@ -209,7 +209,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2
       {
          // The pump counts as having independent channels when its module options contain
          // "HFDUAL".
-         IsIndyPump = ( (ICL_BaseDevice)mICLPump ).LcModule.ModuleOptionsList.Contains( "HFDUAL" );
+         IsIndyPump = mICLPump.LcModule.ModuleOptionsList.Contains( "HFDUAL" );
          PluginData.ResultValues["IsIndyPump"].ValueStr = IsIndyPump.ToString().ToLower();
          var headinfo = ( mICLPump as ICL_Pump_Cetus ).InstalledHeadInfo;
          // Head details are only stored when a head type is reported. Otherwise the existing

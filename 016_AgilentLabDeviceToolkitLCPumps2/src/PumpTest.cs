@@ -183,7 +183,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2
 					// Unknown module types leave the valve where it is.
 					AutoUnblockSystem();
 					ICL_BaseDevice systemModule = mICLInstr.GetModule<ICL_BaseDevice>("G4227A:LP00000006");
-					switch (((ICL_BaseDevice)this.mICLPump).LcModule.ModuleType)
+					switch (this.mICLPump.LcModule.ModuleType)
 					{
 						case "G1312A":
 							// goto AUX
@@ -542,7 +542,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2
 				f.Message = message;
 				
 				// avoid mess due fixed pump number  of LP00000001 despite there are serval G1312B with G1312 plugin
-        f.SetChannels(channels.ToArray(), ((ICL_BaseDevice)mICLPump).LcModule.ModuleType);
+        f.SetChannels(channels.ToArray(), mICLPump.LcModule.ModuleType);
 				f.SetSelectionRule(_ChannelConfig);
 
 				if (letUserDefineWorkingPressure)
@@ -603,7 +603,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2
 
 			// The pressure limit is sent last, after channel selection, so it applies to the
 			// configured run.
-			LCReplyData reply = ((ICL_BaseDevice)mICLPump).SendCommand("HIPR " + _MaxPressure);
+			LCReplyData reply = mICLPump.SendCommand("HIPR " + _MaxPressure);
 			if (!reply.IsAcceptedCommand)
 			{
 				PumpTests.ErrorAction(this, TESTSTATUS.AbortedbySystem, reply.CodeDescriptionLocalized);
@@ -734,7 +734,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2
 				}
 			}
 
-			LCReplyData reply = ((ICL_BaseDevice)mICLPump).SendCommand("HIPR " + _MaxPressure.ToString(System.Globalization.CultureInfo.InvariantCulture));
+			LCReplyData reply = mICLPump.SendCommand("HIPR " + _MaxPressure.ToString(System.Globalization.CultureInfo.InvariantCulture));
 			if (!reply.IsAcceptedCommand)
 			{
 				PumpTests.ErrorAction(this, TESTSTATUS.AbortedbySystem, reply.CodeDescriptionLocalized);
