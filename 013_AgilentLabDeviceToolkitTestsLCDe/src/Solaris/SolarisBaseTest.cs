@@ -34,7 +34,7 @@ namespace Agilent.LabDeviceToolkit.Tests.LC.Detector.Solaris
         protected ICL_Det_Solaris Sol
             => ICLInstrument.BaseModules
             .OfType<ICL_Det_Solaris>().FirstOrDefault(
-                mod => ((ICL_BaseDevice)mod).ModuleID == ModuleUnderTest?.ModuleUniqueIdentifier)
+                mod => mod.ModuleID == ModuleUnderTest?.ModuleUniqueIdentifier)
             ?? throw new Exception($"{ModuleUnderTest?.ModuleUniqueIdentifier ?? ModuleUID} not found in connected Instrument");
 
         /// <summary>
@@ -53,9 +53,9 @@ namespace Agilent.LabDeviceToolkit.Tests.LC.Detector.Solaris
 
         protected async Task EnsureReadyAsync(CancellationToken cancellationToken)
         {
-            await ((ICL_BaseDevice)Sol).WaitForDefinedStateAsync(109, TimeSpan.FromSeconds(30), cancellationToken);
+            await Sol.WaitForDefinedStateAsync(109, TimeSpan.FromSeconds(30), cancellationToken);
 
-            var activeNotReadies = Instrument.DeviceDriver.GetModuleNotReadyList(((ICL_BaseDevice)Sol).LcModule, CULTURE.CurrentUICulture).Values.ToArray();
+            var activeNotReadies = Instrument.DeviceDriver.GetModuleNotReadyList(Sol.LcModule, CULTURE.CurrentUICulture).Values.ToArray();
             // An empty not-ready list means the module is ready and the status is left unchanged.
             if (activeNotReadies.Length < 1) return;
 
@@ -69,7 +69,7 @@ namespace Agilent.LabDeviceToolkit.Tests.LC.Detector.Solaris
 		protected TimeSpan GetCurrentLampOnTime()
         {
             // Uses the erasable LAMP_ON counter, read as seconds.
-            var r = ((ICL_BaseDevice)Sol).GetDiagCounter("LAMP_ON");
+            var r = Sol.GetDiagCounter("LAMP_ON");
             return TimeSpan.FromSeconds(r.Erasible);
         }
 
@@ -92,7 +92,7 @@ namespace Agilent.LabDeviceToolkit.Tests.LC.Detector.Solaris
 
         protected void EnsureNoPermanentNotReadies()
         {
-            ((ICL_BaseDevice)Sol).EnsureReady(10, 11, 18, 20, 22, 21);
+            Sol.EnsureReady(10, 11, 18, 20, 22, 21);
         }
 
         /// <summary>

@@ -38,7 +38,7 @@ namespace Agilent.LabDeviceToolkit.Tests.LC.Detector.Solaris
 
             // Waits up to 30 seconds for state 111, sending ABRT only if the module is not already
             // in Analysis.
-            await ((ICL_BaseDevice)Sol).SendCommandIfNotInStateAndThenWaitForState(
+            await Sol.SendCommandIfNotInStateAndThenWaitForState(
                 nameof(SolarisPumpState.Analysis),
                 111,
                 "ABRT",
