@@ -182,8 +182,7 @@ namespace Agilent.InstrDiag.UI
           foreach (var instr in selectedSystem.SysInstruments)
           {
 
-            var instrument = instr as ILabInstrument;
-            var instrPlugins = instrument.Control.GetLDTPlugins(selectedSystem, null, null, types);
+            var instrPlugins = instr.Control.GetLDTPlugins(selectedSystem, null, null, types);
             if (instrPlugins != null)
               plugins.AddRange(instrPlugins);           // then add the plugins for the instrument
           }
@@ -194,8 +193,7 @@ namespace Agilent.InstrDiag.UI
           foreach (var instr in selectedSystem.SysInstruments)
           {
 
-            var instrument = instr as ILabInstrument;
-            var instrPlugins = instrument.Control.GetLDTPlugins(selectedSystem, selectedInstrument, null, types);
+            var instrPlugins = instr.Control.GetLDTPlugins(selectedSystem, selectedInstrument, null, types);
             if (instrPlugins != null)
               plugins.AddRange(instrPlugins);           // then add the plugins for the instrument
           }
@@ -265,12 +263,12 @@ namespace Agilent.InstrDiag.UI
       }
       else
       {
-        dataBinder.AddBinding(this.System_PropertyChanged, sys as INotifyPropertyChanged);
+        dataBinder.AddBinding(this.System_PropertyChanged, sys);
       }
       CustomUCTreeNode parentNode = null;
       var header = new HeaderName();
       header.BackColor = D.COLOR_SYSTEM_BACKGROUND;
-      header.DataSource = sys as INotifyPropertyChanged;
+      header.DataSource = sys;
       parentNode = new CustomUCTreeNode();
       parentNode.Name = sys.SysName;
       parentNode.Tag = sys;
@@ -286,7 +284,7 @@ namespace Agilent.InstrDiag.UI
         {
           var instrHeader = new HeaderName();
           instrHeader.BackColor = D.COLOR_INSTRUMENT_BACKGROUND;
-          instrHeader.DataSource = instr as INotifyPropertyChanged;
+          instrHeader.DataSource = instr;
           CustomUCTreeNode InstrParentNode = new CustomUCTreeNode();
           InstrParentNode.Name = instr.InstrName;
           InstrParentNode.FullRowSelect = false;
@@ -312,7 +310,7 @@ namespace Agilent.InstrDiag.UI
           // A single LaaG instrument disables the whole system node and gets no module nodes.
           parentNode.Enabled = false;
         }
-        dataBinder.AddBinding(this.Instr_PropertyChanged, instr as INotifyPropertyChanged);
+        dataBinder.AddBinding(this.Instr_PropertyChanged, instr);
       }
     }
 
