@@ -374,7 +374,7 @@ namespace Agilent.InstrDiag.Reporting
       // A null style is accepted: it is stored, but nothing is applied.
       if (this.visualStyle != null)
       {
-        this.visualStyle.ApplyVisualStyle(this as Control);
+        this.visualStyle.ApplyVisualStyle(this);
       }
     }
 

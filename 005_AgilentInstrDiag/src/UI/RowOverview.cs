@@ -50,7 +50,7 @@ namespace Agilent.InstrDiag.UI
                 SetEMF(mDataSource.EmfWarnings);
                 // The binding is added after the first fill. The device must implement
                 // INotifyPropertyChanged, or the cast throws.
-                mDataBinder.AddBinding(Device_PropertyChanged, (INotifyPropertyChanged)mDataSource);
+                mDataBinder.AddBinding(Device_PropertyChanged, mDataSource);
             }
         }
 

@@ -576,7 +576,7 @@ namespace Agilent.InstrDiag.UI
         {
             FileLogger.Write(LogCategory.UserAction, LogLevel.Verbose, "UI", "LDT Execution / More Help");
             // Uses the base-class help fields set in InitializeLDTExecution.
-            OnlineHelp.ShowHelp((Control)this, mHelpName, mHelpID);
+            OnlineHelp.ShowHelp(this, mHelpName, mHelpID);
         }
 
         /// <summary>

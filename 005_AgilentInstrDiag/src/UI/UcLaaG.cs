@@ -406,10 +406,10 @@ namespace Agilent.InstrDiag.UI
 					AddDeviceNodes(instr, sysNode);
 				}
 
-				mDataBinder.AddBinding(new PropertyChangedEventHandler(Instr_PropertyChanged), (INotifyPropertyChanged)instr);
+				mDataBinder.AddBinding(new PropertyChangedEventHandler(Instr_PropertyChanged), instr);
 			}
 
-			mDataBinder.AddBinding(new PropertyChangedEventHandler(Sys_PropertyChanged), (INotifyPropertyChanged)sys);
+			mDataBinder.AddBinding(new PropertyChangedEventHandler(Sys_PropertyChanged), sys);
 
 			sysNode.CheckedChanged += new EventHandler(Node_CheckedChanged);
 			// If we need to expand the system (and it is not already expanded), then we do it here
