@@ -124,7 +124,7 @@ namespace Agilent.InstrDiag.LcAddon
                 FirmwareDownloadUtilities.TraceDispatcher.TraceMessage -= new EventHandler<FirmwareDownloadTraceEventArgs>(licopFirmwareUpdate_TraceMessage);
                 try
                 {
-                    (licopFirmwareUpdate as Component).Dispose();
+                    licopFirmwareUpdate.Dispose();
                 }
                 catch (Exception)
                 { }  // Just catch anything that could happen during disposal of the firmware update control.

@@ -167,7 +167,7 @@ namespace Agilent.InstrDiag.LcAddon
                         module.IsCap = lcModule.IsClusterAccessPoint;
                         module.Status = EnumConverter.ConvertLc1100Status(devDrv.GetModuleState(lcModule));
 
-                        deviceList.Add((ILabDevice)module);
+                        deviceList.Add(module);
                     }
                 }
             }
