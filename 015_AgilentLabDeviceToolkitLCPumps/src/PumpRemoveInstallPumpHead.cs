@@ -95,7 +95,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps
             //Tiemout waiting for an event
             if (returnValue == WaitHandle.WaitTimeout)
             {
-                PumpTests.ErrorAction((LCBase)this, TESTSTATUS.Failed, Strings.ErrInitPumpTimeout);
+                PumpTests.ErrorAction(this, TESTSTATUS.Failed, Strings.ErrInitPumpTimeout);
             }
             //We caught Pumps Error - Lost communication with it
             else if (returnValue == (int)EventStates.PumpHeadParkError)
@@ -117,7 +117,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps
             ShowMessageBox(Strings.PumpHeadInstallDialogPrompt, UIMessageDialog.Icons.WarningIcon, UIMessageDialog.Buttons.Ok);
             // Sent only after the user confirms the head is back in, which starts
             // re-initialization; either ready code ends the wait.
-            PumpTests.InstrumentCommand((LCBase)this, ModuleUnderTest, "PUMP 1");
+            PumpTests.InstrumentCommand(this, ModuleUnderTest, "PUMP 1");
             
             //Initializing the pump
             int returnValue = WaitHandle.WaitAny(mTrigger, 60000, false);
@@ -125,7 +125,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps
             //Tiemout waiting for an event
             if (returnValue == WaitHandle.WaitTimeout)
             {
-                PumpTests.ErrorAction((LCBase)this, TESTSTATUS.Failed, Strings.ErrInitPumpTimeout);
+                PumpTests.ErrorAction(this, TESTSTATUS.Failed, Strings.ErrInitPumpTimeout);
             }
             //We caught Pumps Error - Lost communication with it
             else if (returnValue == (int)EventStates.PumpHeadParkError)
