@@ -659,9 +659,9 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2
         /// </summary>
         private void SelectChannel()
         {
-            if (((Control)base.MethodInvoker).InvokeRequired)
+            if (base.MethodInvoker.InvokeRequired)
             {
-                ((Control)base.MethodInvoker).Invoke(new PurgeInvoker(SelectChannel));
+                base.MethodInvoker.Invoke(new PurgeInvoker(SelectChannel));
                 return;
             }
             //Determine Channel under test and notify user
