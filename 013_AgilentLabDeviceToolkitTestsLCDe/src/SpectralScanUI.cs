@@ -771,7 +771,7 @@ namespace Agilent.LabDeviceToolkit.Tests.LC.Detector
                 // scans do not stack extra curves on the pane.
                 if (mPlot1 == null)
                 {
-                    mPlot1 = simpleGraph1.AddCurve(data as IPointList, "SpectralScan", Color.Red);
+                    mPlot1 = simpleGraph1.AddCurve(data, "SpectralScan", Color.Red);
                 }
                 else
                 {

@@ -205,7 +205,7 @@ namespace Agilent.LabDeviceToolkit.Tests.LC.Detector
             {
                 try
                 {
-                    Invoke((Delegate)action);
+                    Invoke(action);
                 }
                 catch (ObjectDisposedException)
                 {
