@@ -276,7 +276,7 @@ namespace Agilent.InstrDiag.UIControls
 				// as the left-aligned type.
 				int width = MeasureDisplayStringWidth(g, dataSource.Name, fatFont);
 				g.DrawString(dataSource.Name, fatFont, Brushes.Black, new Point(
-				(int)(infoSectionBox.Right - width - scaleToDPI(5)), curLocation.Y));
+				infoSectionBox.Right - width - scaleToDPI(5), curLocation.Y));
 			}
 			curLocation.Offset(scaleToDPI(3), 0);
 
@@ -287,7 +287,7 @@ namespace Agilent.InstrDiag.UIControls
 			g.DrawString(Resources.RowModuleSerialNumber, smallFont, Brushes.Black, curLocation);
 			int sWidth = MeasureDisplayStringWidth(g, deviceSerialText, smallFont);
 			g.DrawString(deviceSerialText, smallFont, Brushes.Black, new Point(
-				(int)(infoSectionBox.Right - sWidth - scaleToDPI(5)), curLocation.Y));
+				infoSectionBox.Right - sWidth - scaleToDPI(5), curLocation.Y));
 
 			// Firmware is not cached like type and serial, so it is drawn only while a source is
 			// set.
@@ -297,7 +297,7 @@ namespace Agilent.InstrDiag.UIControls
 				g.DrawString(Resources.RowModuleFirmware, smallFont, Brushes.Black, curLocation);
 				int fWidth = MeasureDisplayStringWidth(g, dataSource.FwRevision, smallFont);
 				g.DrawString(dataSource.FwRevision, smallFont, Brushes.Black, new Point(
-				(int)(infoSectionBox.Right - fWidth - scaleToDPI(5)), curLocation.Y));
+				infoSectionBox.Right - fWidth - scaleToDPI(5), curLocation.Y));
 			}
 
 			if (smallView)
