@@ -538,16 +538,14 @@ namespace Agilent.InstrDiag.Reporting
         {
             get
             {
-                bool h = (SIGNALS != null && SIGNALS.Count > 0);
-                return h;
+                return (SIGNALS != null && SIGNALS.Count > 0);
             }
         }
         public bool HasSignalCollections
         {
             get
             {
-                bool it = (SIGNALCOLLECTIONS != null && SIGNALCOLLECTIONS.Count > 0);
-                return it;
+                return (SIGNALCOLLECTIONS != null && SIGNALCOLLECTIONS.Count > 0);
             }
         }
         public bool HasTables
