@@ -80,29 +80,29 @@ namespace Agilent.InstrDiag.Ctrl
             // not lost.
             add
             {
-                EventHandler e;
-                EventHandler event2 = this.LDTStartHandler;
+                EventHandler expected;
+                EventHandler handler = this.LDTStartHandler;
                 do
                 {
-                    e = event2;
-                    EventHandler value2 = (EventHandler)Delegate.Combine(e, value);
-                    event2 = Interlocked.CompareExchange<EventHandler>(ref this.LDTStartHandler, value2, e);
+                    expected = handler;
+                    EventHandler updated = (EventHandler)Delegate.Combine(expected, value);
+                    handler = Interlocked.CompareExchange<EventHandler>(ref this.LDTStartHandler, updated, expected);
                 }
-                while ((event2 != e));
+                while ((handler != expected));
             }
             // Lock-free unsubscribe, with the same compare-and-retry loop as add. Removing a
             // handler that was never added leaves the list unchanged.
             remove
             {
-                EventHandler e;
-                EventHandler event2 = this.LDTStartHandler;
+                EventHandler expected;
+                EventHandler handler = this.LDTStartHandler;
                 do
                 {
-                    e = event2;
-                    EventHandler value2 = (EventHandler)Delegate.Remove(e, value);
-                    event2 = Interlocked.CompareExchange<EventHandler>(ref this.LDTStartHandler, value2, e);
+                    expected = handler;
+                    EventHandler updated = (EventHandler)Delegate.Remove(expected, value);
+                    handler = Interlocked.CompareExchange<EventHandler>(ref this.LDTStartHandler, updated, expected);
                 }
-                while ((event2 != e));
+                while ((handler != expected));
             }
         }
         /// <summary>
@@ -113,29 +113,29 @@ namespace Agilent.InstrDiag.Ctrl
             // Same compare-exchange retry pattern as LDTStart, applied to LDTDoneHandler.
             add
             {
-                EventHandler e;
-                EventHandler event2 = this.LDTDoneHandler;
+                EventHandler expected;
+                EventHandler handler = this.LDTDoneHandler;
                 do
                 {
-                    e = event2;
-                    EventHandler value2 = (EventHandler)Delegate.Combine(e, value);
-                    event2 = Interlocked.CompareExchange<EventHandler>(ref this.LDTDoneHandler, value2, e);
+                    expected = handler;
+                    EventHandler updated = (EventHandler)Delegate.Combine(expected, value);
+                    handler = Interlocked.CompareExchange<EventHandler>(ref this.LDTDoneHandler, updated, expected);
                 }
-                while ((event2 != e));
+                while ((handler != expected));
             }
             // Retries until no other thread has changed LDTDoneHandler between the read and the
             // swap.
             remove
             {
-                EventHandler e;
-                EventHandler event2 = this.LDTDoneHandler;
+                EventHandler expected;
+                EventHandler handler = this.LDTDoneHandler;
                 do
                 {
-                    e = event2;
-                    EventHandler value2 = (EventHandler)Delegate.Remove(e, value);
-                    event2 = Interlocked.CompareExchange<EventHandler>(ref this.LDTDoneHandler, value2, e);
+                    expected = handler;
+                    EventHandler updated = (EventHandler)Delegate.Remove(expected, value);
+                    handler = Interlocked.CompareExchange<EventHandler>(ref this.LDTDoneHandler, updated, expected);
                 }
-                while ((event2 != e));
+                while ((handler != expected));
             }
         }
         /// <summary>
@@ -146,27 +146,27 @@ namespace Agilent.InstrDiag.Ctrl
             // Same compare-exchange retry pattern, applied to LDTInitializedHandler.
             add
             {
-                EventHandler e;
-                EventHandler event2 = this.LDTInitializedHandler;
+                EventHandler expected;
+                EventHandler handler = this.LDTInitializedHandler;
                 do
                 {
-                    e = event2;
-                    EventHandler value2 = (EventHandler)Delegate.Combine(e, value);
-                    event2 = Interlocked.CompareExchange<EventHandler>(ref this.LDTInitializedHandler, value2, e);
+                    expected = handler;
+                    EventHandler updated = (EventHandler)Delegate.Combine(expected, value);
+                    handler = Interlocked.CompareExchange<EventHandler>(ref this.LDTInitializedHandler, updated, expected);
                 }
-                while ((event2 != e));
+                while ((handler != expected));
             }
             remove
             {
-                EventHandler e;
-                EventHandler event2 = this.LDTInitializedHandler;
+                EventHandler expected;
+                EventHandler handler = this.LDTInitializedHandler;
                 do
                 {
-                    e = event2;
-                    EventHandler value2 = (EventHandler)Delegate.Remove(e, value);
-                    event2 = Interlocked.CompareExchange<EventHandler>(ref this.LDTInitializedHandler, value2, e);
+                    expected = handler;
+                    EventHandler updated = (EventHandler)Delegate.Remove(expected, value);
+                    handler = Interlocked.CompareExchange<EventHandler>(ref this.LDTInitializedHandler, updated, expected);
                 }
-                while ((event2 != e));
+                while ((handler != expected));
             }
         }
         /// <summary>
@@ -177,27 +177,27 @@ namespace Agilent.InstrDiag.Ctrl
             // Same compare-exchange retry pattern, applied to the typed LRS-written delegate.
             add
             {
-                LRSWrittenHandler e;
-                LRSWrittenHandler event2 = this.lrsWrittenHandler;
+                LRSWrittenHandler expected;
+                LRSWrittenHandler handler = this.lrsWrittenHandler;
                 do
                 {
-                    e = event2;
-                    LRSWrittenHandler value2 = (LRSWrittenHandler)Delegate.Combine(e, value);
-                    event2 = Interlocked.CompareExchange<LRSWrittenHandler>(ref this.lrsWrittenHandler, value2, e);
+                    expected = handler;
+                    LRSWrittenHandler updated = (LRSWrittenHandler)Delegate.Combine(expected, value);
+                    handler = Interlocked.CompareExchange<LRSWrittenHandler>(ref this.lrsWrittenHandler, updated, expected);
                 }
-                while ((event2 != e));
+                while ((handler != expected));
             }
             remove
             {
-                LRSWrittenHandler e;
-                LRSWrittenHandler event2 = this.lrsWrittenHandler;
+                LRSWrittenHandler expected;
+                LRSWrittenHandler handler = this.lrsWrittenHandler;
                 do
                 {
-                    e = event2;
-                    LRSWrittenHandler value2 = (LRSWrittenHandler)Delegate.Remove(e, value);
-                    event2 = Interlocked.CompareExchange<LRSWrittenHandler>(ref this.lrsWrittenHandler, value2, e);
+                    expected = handler;
+                    LRSWrittenHandler updated = (LRSWrittenHandler)Delegate.Remove(expected, value);
+                    handler = Interlocked.CompareExchange<LRSWrittenHandler>(ref this.lrsWrittenHandler, updated, expected);
                 }
-                while ((event2 != e));
+                while ((handler != expected));
             }
         }
 
@@ -209,27 +209,27 @@ namespace Agilent.InstrDiag.Ctrl
             // Same compare-exchange retry pattern, applied to the error delegate.
             add
             {
-                ErrorHandler e;
-                ErrorHandler event2 = this.errorHandler;
+                ErrorHandler expected;
+                ErrorHandler handler = this.errorHandler;
                 do
                 {
-                    e = event2;
-                    ErrorHandler value2 = (ErrorHandler)Delegate.Combine(e, value);
-                    event2 = Interlocked.CompareExchange<ErrorHandler>(ref this.errorHandler, value2, e);
+                    expected = handler;
+                    ErrorHandler updated = (ErrorHandler)Delegate.Combine(expected, value);
+                    handler = Interlocked.CompareExchange<ErrorHandler>(ref this.errorHandler, updated, expected);
                 }
-                while ((event2 != e));
+                while ((handler != expected));
             }
             remove
             {
-                ErrorHandler e;
-                ErrorHandler event2 = this.errorHandler;
+                ErrorHandler expected;
+                ErrorHandler handler = this.errorHandler;
                 do
                 {
-                    e = event2;
-                    ErrorHandler value2 = (ErrorHandler)Delegate.Remove(e, value);
-                    event2 = Interlocked.CompareExchange<ErrorHandler>(ref this.errorHandler, value2, e);
+                    expected = handler;
+                    ErrorHandler updated = (ErrorHandler)Delegate.Remove(expected, value);
+                    handler = Interlocked.CompareExchange<ErrorHandler>(ref this.errorHandler, updated, expected);
                 }
-                while ((event2 != e));
+                while ((handler != expected));
             }
         }
 
