@@ -60,9 +60,9 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             // Unknown is returned instead of an instrument reply.
             if (((SamplerDevice)mLCDevice).IsManualInjector)
             {
-                LCReplyData ret1 = new LCReplyData();
-                ret1.Type = LCReplyData.ReplyType.ReplyError;
-                return ret1;
+                LCReplyData errorReply = new LCReplyData();
+                errorReply.Type = LCReplyData.ReplyType.ReplyError;
+                return errorReply;
             }
 
             // Modules whose type contains "1364D" take the FSV command rather than LGHT, with the
@@ -87,9 +87,9 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             // Unknown is returned.
             if (((SamplerDevice)mLCDevice).IsManualInjector)
             {
-                LCReplyData ret1 = new LCReplyData();
-                ret1.Type = LCReplyData.ReplyType.ReplyError;
-                return ret1;
+                LCReplyData errorReply = new LCReplyData();
+                errorReply.Type = LCReplyData.ReplyType.ReplyError;
+                return errorReply;
             }
 
             // Modules whose type contains "1364D" are switched with FSV; all others with LGHT.
