@@ -18,20 +18,28 @@ import xml.etree.ElementTree as ET
 from xml.sax.saxutils import quoteattr
 
 ROOT = os.path.dirname(os.path.dirname(os.path.abspath(__file__)))
-CATALOG = os.path.join(ROOT, '001_AgilentInstrDiagLcAddon/src/DiagInfoApp/Resources/ProcedureCatalog.xml')
+CATALOG = os.path.join(ROOT, 'projects/Agilent.InstrDiag.LcAddon/DiagInfoApp/Resources/ProcedureCatalog.xml')
 
 # The group a test set's module types go to, and the types of other families it names.
 SET_GROUP = {'CECommon': 'Other modules', 'ChipCube': 'Other modules', 'CompactLC': 'Pumps',
              'Degassers': 'Pumps', 'DetectorTests': 'Detectors', 'FlexCube': 'Other modules',
              'G7101A': 'Other modules', 'Pumps': 'Pumps', 'Samplers': 'Samplers'}
+# The test sets in the order of the parts that bring them (009 ... 032); the catalog lists their procedures so.
+SET_ORDER = ['CECommon.testset.xml', 'ChipCube.testset.xml', 'CompactLC.testset.xml', 'Degassers.testset.xml', 'DetectorTests.testset.xml', 'FlexCube.testset.xml', 'Pumps.testset.xml', 'UniversalTools.testset.xml', 'Samplers.testset.xml', 'G7101A.testset.xml']
 TYPE_GROUP = [(r'^G(1364|5664|9352|7166|7159|1234)', 'Fraction collectors'),
               (r'^G(1390|7170|7175)', 'Other modules'), (r'^G(7167|5668|7137)', 'Samplers'),
               (r'^G4282', 'Samplers'), (r'^G4283', 'Column compartments'), (r'^G2226', 'Pumps')]
 
 
+def sources(pattern):
+    """The projects' files of a pattern, not their build output."""
+    return [p for p in glob.glob(os.path.join(ROOT, 'projects', '*', '**', pattern), recursive=True)
+            if os.path.relpath(p, ROOT).split(os.sep)[2] not in ('bin', 'obj')]
+
+
 def class_kind(name):
     """Tool or Test by the plug-in's code."""
-    for path in glob.glob(os.path.join(ROOT, '0*/src/**/*.cs'), recursive=True):
+    for path in sources('*.cs'):
         with open(path, encoding='utf-8-sig', errors='replace') as f:
             text = f.read()
         match = re.search(r'class\s+' + name + r'\s*:\s*([\w.]+)', text)
@@ -88,7 +96,8 @@ def main():
     others = [i for i in root.findall('Item') if i.get('Kind') not in ('Test', 'Calibration', 'Tool')]
     kinds, items, named = {}, [], set()
 
-    for path in sorted(glob.glob(os.path.join(ROOT, '0*/src/**/*.testset.xml'), recursive=True)):
+    for path in sorted(sources('*.testset.xml'), key=lambda p: (
+            SET_ORDER.index(os.path.basename(p)) if os.path.basename(p) in SET_ORDER else len(SET_ORDER), p)):
         testset = os.path.basename(path)
         base = testset[:-len('.testset.xml')]
         for test in ET.parse(path).getroot().iter('TEST'):

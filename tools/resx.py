@@ -11,7 +11,7 @@ An existing .resx only gains the keys it lacks (hand-written entries stay); the 
 <ItemGroup Label="Resources"> is written anew from the files that compile.
 Run from the checkout's top folder: python3 tools/resx.py
 """
-import base64, glob, html, os, re, struct, sys, zlib
+import base64, fnmatch, glob, html, os, re, struct, sys, zlib
 
 ROOT = os.path.dirname(os.path.dirname(os.path.abspath(__file__)))
 BS = chr(92)
@@ -147,13 +147,20 @@ def namespace_of(text, cls):
     return best
 
 
+def project_of(path):
+    """The folder of the project that a file under projects/ belongs to."""
+    return os.path.join(ROOT, 'projects', os.path.relpath(path, os.path.join(ROOT, 'projects')).split(os.sep)[0])
+
+
 def compiled_files(proj):
     text = open(proj, encoding='utf-8').read()
     pd = os.path.dirname(proj)
     files = set()
-    for inc in re.findall(r'<Compile Include="([^"]+)"', text):
+    for inc, exc in re.findall(r'<Compile Include="([^"]+)"(?:\s+Exclude="([^"]*)")?', text):
         pattern = os.path.normpath(os.path.join(pd, inc.replace(BS, '/')))
-        files.update(os.path.normpath(f) for f in glob.glob(pattern, recursive=True))
+        skip = [os.path.normpath(os.path.join(pd, e.replace(BS, '/'))) for e in exc.split(';') if e]
+        files.update(f for f in map(os.path.normpath, glob.glob(pattern, recursive=True))
+                     if not any(fnmatch.fnmatch(f, s) for s in skip))
     for rem in re.findall(r'<Compile Remove="([^"]+)"', text):
         files.discard(os.path.normpath(os.path.join(pd, rem.replace(BS, '/'))))
     return text, pd, sorted(files)
@@ -484,7 +491,7 @@ class Layout:
             return docks
 
         def text_of(c):  # the longest text the code gives it from a resource, else its name made readable
-            given = [STRINGS.get((path.split(os.sep + 'src' + os.sep)[0], k), '') for k in re.findall(
+            given = [STRINGS.get((project_of(path), k), '') for k in re.findall(
                 member(c) + r'\.Text\s*=\s*(?:[\w\.]+\.)?(?:Strings|Resources)\.(\w+)\s*;', code)]
             return max(given, key=len) if any(given) else readable(keys.get(c, c))
 
@@ -778,9 +785,9 @@ def layout():
             path = os.path.join(os.path.dirname(f), cls + '.resx')
             if os.path.exists(path):
                 found.append((cls, path, src))
-    for r in sorted(glob.glob(os.path.join(ROOT, '[0-9]*', 'src', '**', '*.resx'), recursive=True)):
-        if re.match(r'(Strings|Resources)\b', os.path.basename(r)):  # the texts a part's code gives its controls
-            part = r.split(os.sep + 'src' + os.sep)[0]
+    for r in sorted(glob.glob(os.path.join(ROOT, 'projects', '*', '**', '*.resx'), recursive=True)):
+        if re.match(r'(Strings|Resources)\b', os.path.basename(r)):  # the texts a project's code gives its controls
+            part = project_of(r)
             for k, v in re.findall(r'<data name="([^"]+)" xml:space="preserve">\s*<value>([^<]*)</value>', open(r, encoding='utf-8').read()):
                 STRINGS.setdefault((part, k), html.unescape(v).split('\n')[0])
     FORMS.update(cls for cls, _, _ in found)
