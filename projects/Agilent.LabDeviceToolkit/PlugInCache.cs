@@ -282,8 +282,8 @@ namespace Agilent.LabDeviceToolkit
 
         #region Static Methods
         /// <summary>
-        /// Reads a cache written by Store. Returns null if the file holds an object of another
-        /// type, since the cast uses "as". Format errors become PlugInCacheBadFormatException,
+        /// Reads a cache written by Store. A file that names any type other than those of the
+        /// cache is refused as a format error. Format errors become PlugInCacheBadFormatException,
         /// which carries the directory of the file rather than the file path.
         /// </summary>
         public static PlugInCache Load(string cacheFilePath)
@@ -302,6 +302,7 @@ namespace Agilent.LabDeviceToolkit
             // FileShare.None, so loading fails while another process has the cache file open.
             FileStream stream = finfo.Open(FileMode.Open, FileAccess.Read, FileShare.None);
             BinaryFormatter bf = new BinaryFormatter();
+            bf.Binder = new CacheTypesBinder();
             PlugInCache cache = null;
             try
             {
@@ -319,5 +320,26 @@ namespace Agilent.LabDeviceToolkit
             return cache;
         }
         #endregion
+
+        /// <summary>
+        /// Binds only the types that Store writes; any other type throws SerializationException.
+        /// </summary>
+        private sealed class CacheTypesBinder : SerializationBinder
+        {
+            private static readonly Type[] cacheTypes = {
+                typeof(PlugInCache), typeof(Dictionary<string, PlugInCacheScanItem>),
+                typeof(KeyValuePair<string, PlugInCacheScanItem>), typeof(PlugInCacheScanItem),
+                typeof(List<PlugInInfo>), typeof(PlugInInfo), typeof(List<PlugInVersionInfo>),
+                typeof(PlugInVersionInfo), typeof(PlugInVersionAttribute),
+                EqualityComparer<string>.Default.GetType() };
+
+            public override Type BindToType(string assemblyName, string typeName)
+            {
+                Type type = Type.GetType(typeName + ", " + assemblyName);
+                if (Array.IndexOf(cacheTypes, type) < 0)
+                    throw new SerializationException(typeName);
+                return type;
+            }
+        }
     }
 }

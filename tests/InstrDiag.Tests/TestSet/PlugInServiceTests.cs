@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Runtime.Serialization.Formatters.Binary;
 using Agilent.LabDeviceToolkit;
 using Agilent.LabDeviceToolkit.Data;
 using Xunit;
@@ -33,6 +35,24 @@ namespace Plugins
             Assert.True(File.Exists(service.CacheFilePath));
 
             // a second service reads the cache written by the first
+            Assert.Equal("2.0", new PlugInService(new DirectoryInfo(folder), typeof(IDataHandler)).CreateInstance("Echo").ToString());
+        }
+
+        [Fact]
+        public void ACacheFileHoldingAnotherTypeIsTossedAndRebuilt()
+        {
+            string folder = PlugInBuilder.NewFolder();
+            PlugInBuilder.Build(folder, "Handlers.dll", Handlers);
+            var service = new PlugInService(new DirectoryInfo(folder), typeof(IDataHandler));
+            Assert.Equal("2.0", service.CreateInstance("Echo").ToString());
+            // a cache read as written is not stored again
+            File.SetLastWriteTimeUtc(service.CacheFilePath, new DateTime(2020, 1, 1));
+            Assert.Equal("2.0", new PlugInService(new DirectoryInfo(folder), typeof(IDataHandler)).CreateInstance("Echo").ToString());
+            Assert.Equal(new DateTime(2020, 1, 1), File.GetLastWriteTimeUtc(service.CacheFilePath));
+
+            using (FileStream stream = File.Create(service.CacheFilePath))
+                new BinaryFormatter().Serialize(stream, new List<string> { "Echo" });
+
             Assert.Equal("2.0", new PlugInService(new DirectoryInfo(folder), typeof(IDataHandler)).CreateInstance("Echo").ToString());
         }
 
