@@ -91,12 +91,16 @@ namespace Agilent.InstrDiag.LcAddon
         /// </summary>
         protected override void ThreadConnect()
         {
-            // The driver is required: a null driver throws here and is only logged, leaving
-            // ConnectSucceeded false.
+            // Without a driver a new one is made here; DeviceDriver then gives it to the caller.
             IIxteVexDevDrv devDrv = deviceDriver;
 
             try
             {
+                if (devDrv == null)
+                {
+                    devDrv = deviceDriver = new IxteVexDevDrv(CultureInfo.CurrentUICulture);
+                }
+
                 // An existing connection is reused as is, including its address; a new one takes
                 // the instrument's address.
                 if (devDrv.Connection == null)

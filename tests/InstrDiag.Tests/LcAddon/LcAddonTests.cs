@@ -240,6 +240,17 @@ namespace InstrDiag.Tests.LcAddon
         }
 
         [Fact]
+        public void AConnectWorkerWithoutADriverConnectsThroughANewOne()
+        {
+            LcConnectWorker worker = new LcConnectWorker(new InstrumentType("LC") { InstrAddress = "127.0.0.1:" + standIn.Port }, null);
+            worker.StartSync();
+
+            Assert.True(worker.ConnectSucceeded);
+            Assert.Contains(worker.DeviceList, d => d.Type == "G1311C");
+            worker.DeviceDriver.Connection.Disconnect();
+        }
+
+        [Fact]
         public void AModulesProceduresAreThoseItsPlugInsTestSetsHoldForItsType()
         {
             InstrumentType instrument = AddLcInstrument(new LcInstrumentAddon(), standIn.Port);
