@@ -190,9 +190,6 @@ namespace Agilent.LabDeviceToolkit.LC.CompactLC.ALSWrongPressureCheck
       if (FindALS () == false) return;
       if (FindPump () == false) return;
 
-      //create new restore module for the pump to store actual flow
-      mRestoreModule = new RestoreModule(this, mPump);
-
       // make also trace stream for the piston position of the pump as a debug support
       Instrument.SendCommand(mPump, "HIPR 300");
 

@@ -210,6 +210,21 @@ namespace InstrDiag.Tests.Modules
         }
 
         [Fact]
+        public void ALSWrongPressureCheckGivesThePumpBackTheFlowRampAndCompositionItHadBefore()
+        {
+            StandIn.Modules.Add(new AutosamplerModule(StandIn, "G4282B", "DEAAL00015") { CommandListSecond = System.TimeSpan.FromSeconds(0.1) });
+            Driver.Send(Driver.Modules.Single(m => m.ModuleUniqueIdentifier == PumpId), "FRMP 50");
+            Driver.Send(Driver.Modules.Single(m => m.ModuleUniqueIdentifier == PumpId), "COMP 30,0,0");
+
+            RESULT result = Run(TestSetOf("CompactLC.testset.xml", "_CompactLCALSWrongPressureCheck", "G4282B:DEAAL00015"), 60);
+
+            // The check runs with a flow ramp of 100 and all of channel A, then restores what the pump had.
+            Assert.True(result.TESTSTATUS == TESTSTATUS.Passed, result.TESTSTATUS + " " + result.COMMENT + " " + string.Join(" / ", Dialogs));
+            Assert.Equal(50, pump.FlowRamp);
+            Assert.Equal(30, pump.CompositionB);
+        }
+
+        [Fact]
         public void ALSWrongPressureCheckFailsAndNamesTheNeedleWhenBypassTakesMoreThanTheLimitOffThePressure()
         {
             // A blocked needle: the sampler's path adds 20 bar per ml/min in mainpass.
