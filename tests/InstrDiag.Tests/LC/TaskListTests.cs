@@ -54,6 +54,30 @@ namespace TaskSample
         }
     }
 
+    public class WaitTool : LCToolBase
+    {
+        public WaitTool()
+        {
+            MapModuleTypeNamesToUserControl(""1311"", typeof(WaitToolUI));
+        }
+    }
+
+    public class WaitToolUI : TaskListUI
+    {
+        public WaitToolUI()
+        {
+            UIInitialized += (s, e) => InitializeProcedureSteps();
+        }
+
+        protected override void InitializeProcedureSteps()
+        {
+            procedureSteps.Clear();
+            procedureSteps.AddStep(""Wait for the pump"", ""The pump never sends the event."", (s, e) =>
+                WaitForDeviceEvent(9999, null, 500, (o, a) => FinalizeProcedureStep(e.StepData, true), (o, a) => FinalizeProcedureStep(e.StepData, false)));
+            base.InitializeProcedureSteps();
+        }
+    }
+
     public class AllModulesTool : LCToolBase
     {
         public AllModulesTool()
@@ -114,6 +138,46 @@ namespace TaskSample
                     var steps = (TaskListProcedureSteps)typeof(TaskListUI).GetField("procedureSteps", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(screen);
                     TestSetRunTests.WaitFor(() => steps[0].State == ProcedureView.ViewState.OK || steps[0].State == ProcedureView.ViewState.Error, 30);
                     Assert.Equal(ProcedureView.ViewState.OK, steps[0].State);
+                    app.ExitApplication();
+                }
+            });
+        }
+
+        [Fact]
+        public void AStepWaitingForAnEventThatNeverComesEndsInErrorAtItsTimeout()
+        {
+            string folder = PlugInBuilder.NewFolder();
+            string lib = PlugInBuilder.Build(folder, "TaskSample.dll", Tools);
+            string xmlFile = Path.Combine(folder, "Tools.xml");
+            File.WriteAllText(xmlFile, LCTestRunTests.TestSetXml(lib, "WaitTool", folder, "<MODULE_UID>" + Pump + "</MODULE_UID><SUPPORTED_MODULES>G1311</SUPPORTED_MODULES>")
+                .Replace("</LIB>", "</LIB><AUTOMATION><UI_TO_USE>CustomUI</UI_TO_USE></AUTOMATION>"));
+
+            Globals.gAppConf = new AppConfiguration();
+            INSTRUMENT lc = new INSTRUMENT { INSTRUMENT_NAME = "LC", INSTRUMENT_TYPE = "IxteVex", INSTRUMENT_PROTOCOL = "NETLICOP", CONNECTION_STRING = driver.Connection.Address };
+            LabDeviceMgr devices = new LabDeviceMgr(folder);
+            devices.AddLabDevice(driver, new[] { lc });
+            UIThread.Run(() =>
+            {
+                using (var form = new Form())
+                using (var app = new UIApplication { Dock = DockStyle.Fill })
+                {
+                    form.Controls.Add(app);
+                    form.Show();
+                    bool initDone = false;
+                    app.InitDone += (s, e) => initDone = true;
+                    app.InitApplication(TESTSET.DeSerializeTestsetXML(xmlFile), new[] { lc }, new object[] { devices });
+                    TestSetRunTests.WaitFor(() => initDone, 30);
+
+                    TreeView tree = ControlScreenTests.Find<TreeView>(app).First();
+                    tree.SelectedNode = Nodes(tree.Nodes).First(n => n.Tag is int && (int)n.Tag == 1);
+                    TestSetRunTests.WaitFor(() => ControlScreenTests.Find<TaskListUI>(app).Any(), 30);
+                    TaskListUI screen = ControlScreenTests.Find<TaskListUI>(app).Single();
+                    TestSetRunTests.WaitFor(() => ControlScreenTests.Find<LCStatusBox>(screen).Single().Module != null, 30);
+
+                    // The step waits 0.5 s for an event the pump never sends; its timeout ends it.
+                    ControlScreenTests.Find<Button>(screen).Single(b => b.Name == "startButton").PerformClick();
+                    var steps = (TaskListProcedureSteps)typeof(TaskListUI).GetField("procedureSteps", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(screen);
+                    TestSetRunTests.WaitFor(() => steps[0].State == ProcedureView.ViewState.Error, 10);
                     app.ExitApplication();
                 }
             });

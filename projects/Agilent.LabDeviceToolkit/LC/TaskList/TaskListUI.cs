@@ -132,6 +132,7 @@ namespace Agilent.LabDeviceToolkit.LC.TaskList
                     timeoutTimer = new System.Windows.Forms.Timer();
                     timeoutTimer.Interval = timeout;
                     timeoutTimer.Tick += new EventHandler(timeoutTimer_Tick);
+                    timeoutTimer.Start();
                 }
                 else
                 {
@@ -222,7 +223,7 @@ namespace Agilent.LabDeviceToolkit.LC.TaskList
             #endregion
 
             #region methods
-            private void StopTimer()
+            public void StopTimer()
             {
                 if (this.timeoutTimer == null)
                 {
@@ -821,7 +822,8 @@ namespace Agilent.LabDeviceToolkit.LC.TaskList
                 {
                     // All pending mappings are dropped on the first match, so handlers registered
                     // together (for example by the array overload) are alternatives and only one
-                    // of them fires.
+                    // of them fires; their timeouts are stopped with them.
+                    pendingDeviceEventHandlers.ForEach(mapping => mapping.StopTimer());
                     pendingDeviceEventHandlers.Clear();
                     matchingMapping.RaiseEvent(eventData);
                 }
