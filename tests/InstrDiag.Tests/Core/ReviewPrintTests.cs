@@ -72,6 +72,23 @@ namespace InstrDiag.Tests.Core
         }
 
         [Fact]
+        public void ApplyInTheReportOptionsTellsTheReportAndThenDisables()
+        {
+            UIThread.Run(() =>
+            {
+                using (var dialog = new Agilent.LabDeviceToolkit.Xml.Reporting.ReportOptionsDialog())
+                {
+                    bool applied = false;
+                    dialog.ApplyButtonPressed += (s, e) => e.Handled = applied = true;
+                    var apply = ShellKit.Field<System.Windows.Forms.Button>(dialog, "buttonApply");
+                    ShellKit.Click(apply);
+                    Assert.True(applied);
+                    Assert.False(apply.Enabled);
+                }
+            });
+        }
+
+        [Fact]
         public void APrintedRelativeLimitShowsBothItsBounds()
         {
             var testSet = new TESTSET

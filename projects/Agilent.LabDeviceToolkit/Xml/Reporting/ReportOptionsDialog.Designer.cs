@@ -60,6 +60,7 @@ namespace Agilent.LabDeviceToolkit.Xml.Reporting
             resources.ApplyResources(this.buttonApply, "buttonApply");
             this.buttonApply.Name = "buttonApply";
             this.buttonApply.UseVisualStyleBackColor = true;
+            this.buttonApply.Click += new System.EventHandler(this.button3_Click);
             // 
             // buttonCancel
             // 
