@@ -187,6 +187,15 @@ namespace InstrDiag.Tests.LC
         }
 
         [Fact]
+        public void AStringQueryTheModuleRejectsGivesNoValue()
+        {
+            ICL_BaseDevice pump = new ICL_Instrument(driver).GetModule<ICL_BaseDevice>("G1311C:DEAAB00001");
+
+            Assert.Equal("DEAAB00001", pump.SendCommand<string>("SER?"));
+            Assert.Null(pump.SendCommand<string>("NOSUCH?"));
+        }
+
+        [Fact]
         public void FirmwareRevisionsCompareByMajorMinorAndBuild()
         {
             Assert.True(new ICL_FWRevision("B.07.28 [0004]") < new ICL_FWRevision(7, 37, null, 4));

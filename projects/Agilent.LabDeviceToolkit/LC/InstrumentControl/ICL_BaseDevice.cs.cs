@@ -492,10 +492,10 @@ namespace Agilent.LabDeviceToolkit.LC.InstrumentControl
         /// <returns>The first parameter of the replied command</returns>
         public T SendCommand<T>(string command, int paramIdx = 0)
         {
-            // A failed or rejected command leaves NaN. For int, converting NaN throws, which
-            // yields Int32.MaxValue. Other doubles are rounded to the nearest int, with halves
-            // going to the even one, so 2.5 becomes 2.
-            object result = Double.NaN;
+            // A failed or rejected command leaves NaN (null for string). For int, converting NaN
+            // throws, which yields Int32.MaxValue. Other doubles are rounded to the nearest int,
+            // with halves going to the even one, so 2.5 becomes 2.
+            object result = typeof(T) == typeof(string) ? null : (object)Double.NaN;
             try
             {
                 LCReplyData lc = this.SendCommand(command);
