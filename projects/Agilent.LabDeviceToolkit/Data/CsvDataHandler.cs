@@ -34,19 +34,23 @@ namespace Agilent.LabDeviceToolkit.Data
                     throw new ArgumentNullException("value");
                 }
 
-                // Setting the header to the text it already holds is allowed; only a different
-                // value is rejected.
+                // Setting the header to the text it already holds is allowed and changes nothing;
+                // only a different value is rejected.
                 if(_header != null && _header != value)
                 {
                     throw new CsvHeaderAlreadySetException();
+                }
+
+                if(_header == value)
+                {
+                    return;
                 }
 
                 _header = value;
                 // The header's column count is stored here and becomes the width that Write checks
                 // against when ForceColumnMatching is on.
                 _headerColumnCount = CsvRowFormatter.Parse(_header).Length;
-                // The header is written as the first line of a file that has just been created;
-                // setting the same text again writes it once more.
+                // The header is written as the first line of a file that has just been created.
                 Write(_header);
             }
         }

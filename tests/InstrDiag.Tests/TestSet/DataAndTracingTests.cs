@@ -55,6 +55,25 @@ namespace InstrDiag.Tests.TestSet
         }
 
         [Fact]
+        public void CsvHandlerOpenedToAppendTakesItsOwnHeaderAgainWithoutWritingIt()
+        {
+            string file = Path.Combine(PlugInBuilder.NewFolder(), "data.csv");
+            using (var csv = new CsvDataHandler())
+            {
+                csv.Open(file, false);
+                csv.Header = "Time,Text";
+                csv.WriteAsColumns("1", "a");
+            }
+
+            using (var csv = new CsvDataHandler())
+            {
+                csv.Open(file, true);
+                csv.Header = "Time,Text";
+                Assert.Equal("1,a", csv.Read());
+            }
+        }
+
+        [Fact]
         public void AResultFileThatIsNeitherXmlNorCompressedLoadsAsNoTestSet()
         {
             string file = Path.Combine(PlugInBuilder.NewFolder(), "notes.lrs");
