@@ -1,8 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Runtime.Serialization.Formatters.Binary;
 using Agilent.LabDeviceToolkit;
+using Agilent.LabDeviceToolkit.Common.Repo;
 using Agilent.LabDeviceToolkit.Data;
 using Xunit;
 
@@ -54,6 +56,24 @@ namespace Plugins
                 new BinaryFormatter().Serialize(stream, new List<string> { "Echo" });
 
             Assert.Equal("2.0", new PlugInService(new DirectoryInfo(folder), typeof(IDataHandler)).CreateInstance("Echo").ToString());
+        }
+
+        [Fact]
+        public void AReflectionOnlyScanReadsDescriptionParametersAndChangelogOfATest()
+        {
+            string folder = PlugInBuilder.NewFolder();
+            PlugInBuilder.Build(folder, "Tests.dll", @"
+using Agilent.LabDeviceToolkit.Common.Repo.Attributes;
+[Test(UUID = ""6f1c2a8e-3b9d-4c1e-9a57-0d2f4e6b8c10"", Name = ""Leak"")] [Description(""Finds leaks"")]
+[Parameter(""Flow"", ""ml/min"", typeof(double), 1.5, Required = true)] [Change(2, ""Faster"")]
+public class LeakTest { }");
+            var scanner = new ReflectionOnlyScanner();
+            scanner.AddDirectory(folder);
+            var test = (AttributedTestInfo)scanner.Tests.Single();
+
+            Assert.Equal("Finds leaks", test.Description);
+            Assert.Equal(new object[] { "Flow", 1.5, true }, test.Parameters.SelectMany(p => new[] { p.Name, p.DefaultValue, p.Required }));
+            Assert.Equal("2 Faster", string.Join(";", test.Changelog.Select(c => c.Version + " " + c.Message)));
         }
 
         [Fact]

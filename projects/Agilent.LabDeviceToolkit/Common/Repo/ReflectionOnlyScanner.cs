@@ -107,10 +107,14 @@ namespace Agilent.LabDeviceToolkit.Common.Repo
                         {
                             if (exportedType.GetCustomAttributesData().Any(cad => cad.AttributeType == reflectedTestAttribute))
                             {
+                                var parameters = new List<Parameter>();
+                                var changelog = new List<Change>();
                                 var testInfo = new AttributedTestInfo
                                 {
                                     DllPath = dllPath,
-                                    ClassName = exportedType.Name
+                                    ClassName = exportedType.Name,
+                                    Parameters = parameters,
+                                    Changelog = changelog
                                 };
 
                                 //Get the "right" attributes ... only the common attributes with runtime specifics...
@@ -132,6 +136,27 @@ namespace Agilent.LabDeviceToolkit.Common.Repo
                                         {
                                             testInfo.TestAttribute.GetType().GetProperty(namedArg.MemberName).SetValue(testInfo.TestAttribute, namedArg.TypedValue.Value);
                                         }
+                                    }
+                                    else if (attr.AttributeType.FullName == typeof(Description).FullName)
+                                    {
+                                        testInfo.TestDescriptionAttribute = new Description((string)attr.ConstructorArguments[0].Value);
+                                    }
+                                    else if (attr.AttributeType.FullName == typeof(Parameter).FullName)
+                                    {
+                                        var parameter = (Parameter)Activator.CreateInstance(typeof(Parameter), attr.ConstructorArguments.Select(ca => ca.Value).ToArray());
+                                        // DefaultValue is a field; the other named values are properties.
+                                        foreach (var namedArg in attr.NamedArguments)
+                                        {
+                                            if (namedArg.IsField)
+                                                parameter.DefaultValue = namedArg.TypedValue.Value;
+                                            else
+                                                typeof(Parameter).GetProperty(namedArg.MemberName).SetValue(parameter, namedArg.TypedValue.Value);
+                                        }
+                                        parameters.Add(parameter);
+                                    }
+                                    else if (attr.AttributeType.FullName == typeof(Change).FullName)
+                                    {
+                                        changelog.Add(new Change((int)attr.ConstructorArguments[0].Value, (string)attr.ConstructorArguments[1].Value));
                                     }
                                 }
 
