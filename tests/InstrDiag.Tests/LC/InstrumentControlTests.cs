@@ -6,6 +6,7 @@ using Agilent.LabDeviceToolkit.LC.InstrumentControl;
 using Agilent.LabDeviceToolkit.LC.InstrumentControl.Detectors;
 using Agilent.LabDeviceToolkit.LC.InstrumentControl.Pumps;
 using Agilent.LabDeviceToolkit.LC.InstrumentControl.Sampler;
+using Agilent.LabDeviceToolkit.LC.InstrumentControl.Thermostat;
 using InstrDiag.Tests.LicopIO;
 using LicopModuleStandIn;
 using Xunit;
@@ -193,6 +194,25 @@ namespace InstrDiag.Tests.LC
 
             Assert.Equal("DEAAB00001", pump.SendCommand<string>("SER?"));
             Assert.Null(pump.SendCommand<string>("NOSUCH?"));
+        }
+
+        [Fact]
+        public void ThermostatsGiveTheirTemperatureLimitsAsThermostats()
+        {
+            StandIn.Modules.Add(new ColumnCompartmentModule(StandIn, "G7116B", "DEAAD00007"));
+            StandIn.Modules.Add(new ColumnCompartmentModule(StandIn, "K1316C", "DEAAD00008"));
+            var tccDriver = new IxteVexDevDrv { Connection = new AgilentNETLICOPConnector { Address = Address } };
+            Assert.True(tccDriver.Connection.Connect());
+            try
+            {
+                var limits = new ICL_Instrument(tccDriver).GetModules<ICL_Thermostat>().OrderBy(t => t.LcModule.ModuleType)
+                    .SelectMany(t => new object[] { t.MinTemperature, t.MaxTemperature, t.HasSecondSide });
+                Assert.Equal(new object[] { 0d, 110d, true, -5d, 100d, true }, limits);
+            }
+            finally
+            {
+                tccDriver.Connection.Disconnect();
+            }
         }
 
         [Fact]

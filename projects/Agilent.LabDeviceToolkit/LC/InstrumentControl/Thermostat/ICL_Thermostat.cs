@@ -196,18 +196,23 @@ namespace Agilent.LabDeviceToolkit.LC.InstrumentControl.Thermostat
         /// <summary>
         /// Maximum Temperature that the thermostat can reach
         /// </summary>
-        public double MaxTemperature
+        public virtual double MaxTemperature
         {
             get
             {
                 switch (LcModule.ModuleType)
                 {
                     case "G1316A":
+                    case "K1316A":
                     case "G7130A":
+                    case "K7130A":
                         return 80;
                     case "G1316B":
+                    case "K1316B":
                     case "G1316C":
+                    case "K1316C":
                     case "G4283A":
+                    case "K4283A":
                         return 100;
                     // Unlisted module types throw here instead of returning a default limit.
                     default: throw new InvalidOperationException("Unknown module " + LcModule.ModuleType);
@@ -218,18 +223,23 @@ namespace Agilent.LabDeviceToolkit.LC.InstrumentControl.Thermostat
         /// <summary>
         /// Minimum Temperature the HX can reach
         /// </summary>
-        public double MinTemperature
+        public virtual double MinTemperature
         {
             get
             {
                 switch (LcModule.ModuleType)
                 {
                     case "G1316A":
+                    case "K1316A":
                     case "G1316B":
+                    case "K1316B":
                     case "G1316C":
+                    case "K1316C":
                     case "G4283A":
+                    case "K4283A":
                         return -5;
                     case "G7130A":
+                    case "K7130A":
                         return 10;
                     default: throw new InvalidOperationException("Unknown module " + LcModule.ModuleType);
                 }
@@ -243,11 +253,16 @@ namespace Agilent.LabDeviceToolkit.LC.InstrumentControl.Thermostat
                 switch (LcModule.ModuleType)
                 {
                     case "G1316A":
+                    case "K1316A":
                     case "G1316B":
+                    case "K1316B":
                     case "G1316C":
+                    case "K1316C":
                         return true;
                     case "G4283A":
+                    case "K4283A":
                     case "G7130A":
+                    case "K7130A":
                         return false;
                     default: throw new InvalidOperationException("Unknown module " + LcModule.ModuleType);
                 }

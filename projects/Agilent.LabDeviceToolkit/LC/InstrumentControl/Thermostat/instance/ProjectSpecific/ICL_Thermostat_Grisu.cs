@@ -148,7 +148,7 @@ namespace Agilent.LabDeviceToolkit.LC.InstrumentControl.Thermostat.instance.Proj
         /// <summary>
         /// Minimum Temperature the HX can reach
         /// </summary>
-        public new double MinTemperature
+        public override double MinTemperature
         {
             get
             {
@@ -169,7 +169,7 @@ namespace Agilent.LabDeviceToolkit.LC.InstrumentControl.Thermostat.instance.Proj
         /// <summary>
         /// Maximum Temperature that the thermostat can reach
         /// </summary>
-        public new double MaxTemperature
+        public override double MaxTemperature
         {
             get
             {
