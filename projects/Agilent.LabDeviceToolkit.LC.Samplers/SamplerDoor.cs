@@ -56,7 +56,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
         /// The state is read from the driver's cached state machines rather than by sending a
         /// command, so it is only as current as the last event the driver received.
         /// </summary>
-        private DoorState GetState()
+        protected virtual DoorState GetState()
         {
             // With no device there is nothing to look up, so the state is Unknown.
             if (mLCDevice == null)

@@ -21,7 +21,7 @@ namespace Agilent.LabDeviceToolkit.LC
         #endregion
 
         #region Function override Section 
-        private SamplerDoor.DoorState GetState()
+        protected override SamplerDoor.DoorState GetState()
         {
             // Only an AfracoDevice carries an initialization state; any other device falls back to
             // the base State.
@@ -34,8 +34,8 @@ namespace Agilent.LabDeviceToolkit.LC
                 return DoorState.Open;
             }
             else
-                return State;
-            return State;
+                return base.GetState();
+            return base.GetState();
         }
         #endregion
     }
