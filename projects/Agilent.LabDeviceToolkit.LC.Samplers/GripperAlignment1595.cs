@@ -164,10 +164,11 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
         private void UnlockUI()
         {
             // The lock flag is cleared before EnableUI runs, because EnableUI re-enables buttons
-            // only while mUILocked is false.
+            // only while mUILocked is false. Raising the count first leaves mDisableCount
+            // unchanged once EnableUI has lowered it.
             mUILocked = false;
-            EnableUI();
             mDisableCount++;
+            EnableUI();
         }
 
         internal void DisableUI()

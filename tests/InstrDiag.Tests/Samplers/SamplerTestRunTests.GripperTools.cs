@@ -163,6 +163,22 @@ namespace InstrDiag.Tests.Samplers
         }
 
         [Fact]
+        public void GripperAlignmentGoesOnAfterTheSamplerReportsAValidTray()
+        {
+            string folder = PlugInBuilder.NewFolder();
+            Run(driver, SamplerTest("GripperAlignment", Sampler, folder), folder, form =>
+            {
+                var screen = Screen<GripperAlignment1595>(form);
+                // the sampler tells that the tray it holds is a valid one (event 4021)
+                typeof(GripperAlignment1595).GetMethod("GripperAlignment1595_DeviceEventModuleUnderTest", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                    .Invoke(screen, new object[] { screen, new LCEventData { EventType = "ES", CodeNumber = 4021 } });
+                Press(screen, "ContinueButton");
+                Assert.True(Enabled(screen, "ContinueButton"));
+                Assert.True(Enabled(screen, "ArmMoveRightButton"));
+            }, KeepTheAlignment());
+        }
+
+        [Fact]
         public void GripperAlignmentStopsWhenTheSamplerRefusesToMoveToTheVial()
         {
             sampler.Refused.Add("TRAY:MOVE");
