@@ -170,7 +170,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             }
         }
 
-        public SolventType SelectedPumpNeedlePath
+        public PumpNeedlePathType SelectedPumpNeedlePath
         {
             get
             {
@@ -178,7 +178,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                 {
                     this.selectedPumpNeedlePath = this.GetSelectedPumpNeedlePath();
                 }
-                return this.selectedSolvent;
+                return this.selectedPumpNeedlePath;
             }
         }
 
