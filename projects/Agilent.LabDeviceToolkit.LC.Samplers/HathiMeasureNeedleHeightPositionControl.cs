@@ -500,7 +500,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             {
                 return;
             }
-            hathiDevice.SendCommandToAfracoSynchronously("RDSIGMON"); //End data transfer from remote applications.
+            hathiDevice.SendCommandToAfracoSynchronously("RAWD:SIGMON 0"); //Disable signal monitoring
             hathiDevice.DeviceDriver.CloseChannel(hathiDevice.AfracoModule, "RDSIGMON");
         }
 

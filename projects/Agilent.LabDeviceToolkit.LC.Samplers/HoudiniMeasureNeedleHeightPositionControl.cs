@@ -432,7 +432,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                 return;
             }
 
-            houdiniDevice.SendCommandSynchronously("RDSIGMON");
+            houdiniDevice.SendCommandSynchronously("RAWD:SIGMON 0");
             houdiniDevice.DeviceDriver.CloseChannel(houdiniDevice.Module, "RDSIGMON");
         }
 

@@ -837,6 +837,36 @@ namespace InstrDiag.Tests.Samplers
         }
 
         [Fact]
+        public void NeedleHeightControlSwitchesTheSignalMonitorOffWhenItsDeviceGoes()
+        {
+            var multisampler = new MultisamplerModule(standIn, "G7167B", "DEAAC00007");
+            standIn.Modules.Add(multisampler);
+            var houdiniDriver = new IxteVexDevDrv { Connection = new AgilentNETLICOPConnector { Address = "127.0.0.1:" + standIn.Port } };
+            Assert.True(houdiniDriver.Connection.Connect());
+            try
+            {
+                UIThread.Run(() =>
+                {
+                    using (var control = new Agilent.LabDeviceToolkit.LC.Samplers.HoudiniMeasureNeedleHeightPositionControl())
+                    using (var device = new Agilent.LabDeviceToolkit.LC.Samplers.HoudiniDevice(houdiniDriver, houdiniDriver.Modules.Single(m => m.ModuleType == multisampler.Type)))
+                    {
+                        // the z-axis signal streams, as during a measurement with the signal shown
+                        Assert.True(houdiniDriver.OpenChannel(device.Module, "RDSIGMON"));
+                        Assert.True(device.SendCommandSynchronously("RAWD:SIGMON 1").IsAcceptedCommand);
+                        control.Device = device;
+                        control.Device = null;
+                    }
+                });
+            }
+            finally
+            {
+                houdiniDriver.Connection.Disconnect();
+            }
+
+            Assert.False(multisampler.SignalMonitorOn);
+        }
+
+        [Fact]
         public void MaintenancePositionsToolChangesTheNeedleOfAnOpenBedSampler()
         {
             var hathi = new HathiSamplerModule(standIn, "G7169A", "DEAAC00009");
