@@ -496,7 +496,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
         /// </summary>
         void DoStopSignal()
         {
-            if (hathiDevice == null)
+            if (hathiDevice == null || hathiDevice.AfracoModule == null)
             {
                 return;
             }
@@ -512,7 +512,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
         /// </returns>
         bool DoStartSignal()
         {
-            if (this.hathiDevice == null || !this.ShowSignal)
+            if (this.hathiDevice == null || this.hathiDevice.AfracoModule == null || !this.ShowSignal)
             {
                 return false;
             }

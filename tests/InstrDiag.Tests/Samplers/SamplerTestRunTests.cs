@@ -867,6 +867,30 @@ namespace InstrDiag.Tests.Samplers
         }
 
         [Fact]
+        public void OpenBedSamplersNeedleHeightControlLetsGoOfASamplerWithoutAFractionCollector()
+        {
+            var hathi = new HathiSamplerModule(standIn, "G7169A", "DEAAC00009");
+            standIn.Modules.Add(hathi);
+            var hathiDriver = new IxteVexDevDrv { Connection = new AgilentNETLICOPConnector { Address = "127.0.0.1:" + standIn.Port } };
+            Assert.True(hathiDriver.Connection.Connect());
+            try
+            {
+                UIThread.Run(() =>
+                {
+                    using (var control = new Agilent.LabDeviceToolkit.LC.Samplers.HathiMeasureNeedleHeightPositionControl())
+                    {
+                        control.Device = new Agilent.LabDeviceToolkit.LC.Samplers.HathiDevice(hathiDriver, hathiDriver.Modules.Single(m => m.ModuleType == hathi.Type));
+                        control.Device = null;
+                    }
+                });
+            }
+            finally
+            {
+                hathiDriver.Connection.Disconnect();
+            }
+        }
+
+        [Fact]
         public void MaintenancePositionsToolChangesTheNeedleOfAnOpenBedSampler()
         {
             var hathi = new HathiSamplerModule(standIn, "G7169A", "DEAAC00009");
