@@ -707,9 +707,9 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
         /// <returns></returns>
         public bool CanClose()
         {
-            // Closing is refused while a device command is running. Otherwise the saved offset and
-            // mode settings are restored and the needle is sent home.
-            if (this.isCommandRunning)
+            // Closing is refused while a device command or a button's measure or move is running.
+            // Otherwise the saved offset and mode settings are restored and the needle is sent home.
+            if (this.isCommandRunning || this.isButtonCommandRunning)
             {
                 return false;
             }

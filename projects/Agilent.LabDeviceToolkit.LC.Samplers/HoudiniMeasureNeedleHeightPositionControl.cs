@@ -596,10 +596,10 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
         /// </returns>
         public bool CanClose()
         {
-            // Refuses to close only while a device command runs. Every call that passes this check
-            // writes the initial offset and V mode back and homes the needle, and it returns true
-            // whatever those commands reply.
-            if (isCommandRunning)
+            // Refuses to close while a device command or a button's measure or move runs. Every call
+            // that passes this check writes the initial offset and V mode back and homes the needle,
+            // and it returns true whatever those commands reply.
+            if (isCommandRunning || isButtonCommandRunning)
             {
                 return false;
             }
