@@ -4,6 +4,8 @@ namespace Agilent.LabDeviceToolkit.LC.InstrumentControl.Sampler
     {
         public ICL_AfracoDoor(ICL_Afraco afracoDevice) : base(afracoDevice) { }
 
+        public override DoorState State => GetState();
+
         /// <summary>
         /// An open door during boot is reported as Open regardless of the base door state.
         /// </summary>
@@ -16,7 +18,7 @@ namespace Agilent.LabDeviceToolkit.LC.InstrumentControl.Sampler
             }
             else
             {
-                return State;
+                return base.State;
             }
         }
     }

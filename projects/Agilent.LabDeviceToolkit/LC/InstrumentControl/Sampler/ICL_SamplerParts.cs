@@ -26,7 +26,7 @@ namespace Agilent.LabDeviceToolkit.LC.InstrumentControl.Sampler
             _Sampler = sampler;
         }
 
-        public DoorState State
+        public virtual DoorState State
         {
             get
             {
