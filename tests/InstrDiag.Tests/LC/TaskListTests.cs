@@ -101,55 +101,43 @@ namespace TaskSample
         [Fact]
         public void ToolScreenShowsTheModuleAndRunsItsStepAgainstTheModule()
         {
-            string folder = PlugInBuilder.NewFolder();
-            string lib = PlugInBuilder.Build(folder, "TaskSample.dll", Tools);
-            string xmlFile = Path.Combine(folder, "Tools.xml");
-            File.WriteAllText(xmlFile, LCTestRunTests.TestSetXml(lib, "InitTool", folder, "<MODULE_UID>" + Pump + "</MODULE_UID><SUPPORTED_MODULES>G1311</SUPPORTED_MODULES>")
-                .Replace("</LIB>", "</LIB><AUTOMATION><UI_TO_USE>CustomUI</UI_TO_USE></AUTOMATION>"));
-
-            Globals.gAppConf = new AppConfiguration();
-            INSTRUMENT lc = new INSTRUMENT { INSTRUMENT_NAME = "LC", INSTRUMENT_TYPE = "IxteVex", INSTRUMENT_PROTOCOL = "NETLICOP", CONNECTION_STRING = driver.Connection.Address };
-            LabDeviceMgr devices = new LabDeviceMgr(folder);
-            devices.AddLabDevice(driver, new[] { lc });
-            UIThread.Run(() =>
+            RunToolScreen("InitTool", screen =>
             {
-                using (var form = new Form())
-                using (var app = new UIApplication { Dock = DockStyle.Fill })
-                {
-                    form.Controls.Add(app);
-                    form.Show();
-                    bool initDone = false;
-                    app.InitDone += (s, e) => initDone = true;
-                    app.InitApplication(TESTSET.DeSerializeTestsetXML(xmlFile), new[] { lc }, new object[] { devices });
-                    TestSetRunTests.WaitFor(() => initDone, 30);
+                Assert.Equal(Pump, ControlScreenTests.Find<LCStatusBox>(screen).Single().Module.ModuleUniqueIdentifier);
 
-                    // Selecting the tool, as the operator does, shows its screen for the pump.
-                    TreeView tree = ControlScreenTests.Find<TreeView>(app).First();
-                    tree.SelectedNode = Nodes(tree.Nodes).First(n => n.Tag is int && (int)n.Tag == 1);
-                    TestSetRunTests.WaitFor(() => ControlScreenTests.Find<TaskListUI>(app).Any(), 30);
-                    TaskListUI screen = ControlScreenTests.Find<TaskListUI>(app).Single();
-                    TestSetRunTests.WaitFor(() => ControlScreenTests.Find<LCStatusBox>(screen).Single().Module != null, 30);
-                    Assert.Equal(Pump, ControlScreenTests.Find<LCStatusBox>(screen).Single().Module.ModuleUniqueIdentifier);
-
-                    // Start runs the step: INIT, then the module's event 600 marks it done.
-                    Button start = ControlScreenTests.Find<Button>(screen).Single(b => b.Name == "startButton");
-                    Assert.True(start.Enabled);
-                    start.PerformClick();
-                    var steps = (TaskListProcedureSteps)typeof(TaskListUI).GetField("procedureSteps", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(screen);
-                    TestSetRunTests.WaitFor(() => steps[0].State == ProcedureView.ViewState.OK || steps[0].State == ProcedureView.ViewState.Error, 30);
-                    Assert.Equal(ProcedureView.ViewState.OK, steps[0].State);
-                    app.ExitApplication();
-                }
+                // Start runs the step: INIT, then the module's event 600 marks it done.
+                Button start = ControlScreenTests.Find<Button>(screen).Single(b => b.Name == "startButton");
+                Assert.True(start.Enabled);
+                start.PerformClick();
+                var steps = Steps(screen);
+                TestSetRunTests.WaitFor(() => steps[0].State == ProcedureView.ViewState.OK || steps[0].State == ProcedureView.ViewState.Error, 30);
+                Assert.Equal(ProcedureView.ViewState.OK, steps[0].State);
             });
         }
 
         [Fact]
         public void AStepWaitingForAnEventThatNeverComesEndsInErrorAtItsTimeout()
         {
+            RunToolScreen("WaitTool", screen =>
+            {
+                // The step waits 0.5 s for an event the pump never sends; its timeout ends it.
+                ControlScreenTests.Find<Button>(screen).Single(b => b.Name == "startButton").PerformClick();
+                var steps = Steps(screen);
+                TestSetRunTests.WaitFor(() => steps[0].State == ProcedureView.ViewState.Error, 10);
+            });
+        }
+
+        static TaskListProcedureSteps Steps(TaskListUI screen) =>
+            (TaskListProcedureSteps)typeof(TaskListUI).GetField("procedureSteps", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(screen);
+
+        // Opens the tool of the sample plug-in for the pump, selects it as the operator does and
+        // hands its screen over once the screen shows the module.
+        void RunToolScreen(string toolClass, Action<TaskListUI> act)
+        {
             string folder = PlugInBuilder.NewFolder();
             string lib = PlugInBuilder.Build(folder, "TaskSample.dll", Tools);
             string xmlFile = Path.Combine(folder, "Tools.xml");
-            File.WriteAllText(xmlFile, LCTestRunTests.TestSetXml(lib, "WaitTool", folder, "<MODULE_UID>" + Pump + "</MODULE_UID><SUPPORTED_MODULES>G1311</SUPPORTED_MODULES>")
+            File.WriteAllText(xmlFile, LCTestRunTests.TestSetXml(lib, toolClass, folder, "<MODULE_UID>" + Pump + "</MODULE_UID><SUPPORTED_MODULES>G1311</SUPPORTED_MODULES>")
                 .Replace("</LIB>", "</LIB><AUTOMATION><UI_TO_USE>CustomUI</UI_TO_USE></AUTOMATION>"));
 
             Globals.gAppConf = new AppConfiguration();
@@ -173,11 +161,7 @@ namespace TaskSample
                     TestSetRunTests.WaitFor(() => ControlScreenTests.Find<TaskListUI>(app).Any(), 30);
                     TaskListUI screen = ControlScreenTests.Find<TaskListUI>(app).Single();
                     TestSetRunTests.WaitFor(() => ControlScreenTests.Find<LCStatusBox>(screen).Single().Module != null, 30);
-
-                    // The step waits 0.5 s for an event the pump never sends; its timeout ends it.
-                    ControlScreenTests.Find<Button>(screen).Single(b => b.Name == "startButton").PerformClick();
-                    var steps = (TaskListProcedureSteps)typeof(TaskListUI).GetField("procedureSteps", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(screen);
-                    TestSetRunTests.WaitFor(() => steps[0].State == ProcedureView.ViewState.Error, 10);
+                    act(screen);
                     app.ExitApplication();
                 }
             });
