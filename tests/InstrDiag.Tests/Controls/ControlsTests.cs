@@ -397,6 +397,15 @@ namespace InstrDiag.Tests.Controls
         }
 
         [Fact]
+        public void GlobalMouseEvents_WatchesAnAreaAwayFromTheCursor()
+        {
+            var type = typeof(DropDownEditControlBase).Assembly.GetType("Agilent.LabDeviceToolkit.Windows.Forms.GlobalMouseEvents");
+            var p = Cursor.Position;
+            var events = Activator.CreateInstance(type, new Rectangle(p.X + 10, p.Y + 10, 50, 50));
+            Assert.False((bool)type.GetProperty("IsInScreenArea").GetValue(events));
+        }
+
+        [Fact]
         public void UICustomMessageBox_HoldsCallerControlsAndSkips()
         {
             var box = new UICustomMessageBox { Text = "Module", Note = "Select the module", SkipButtonVisible = true };

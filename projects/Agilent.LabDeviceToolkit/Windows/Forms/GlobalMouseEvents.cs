@@ -54,10 +54,10 @@ namespace Agilent.LabDeviceToolkit.Windows.Forms
         public GlobalMouseEvents(System.Drawing.Rectangle screenArea)
         {
             this.screenArea = screenArea;
+            this.Initialize();
             // Seeds the previous state from the cursor, so no enter or leave event fires for the
             // state the monitor starts in.
             this.previousIsInScreenArea = this.IsInScreenArea;
-            this.Initialize();
         }
 
         /// <summary>
