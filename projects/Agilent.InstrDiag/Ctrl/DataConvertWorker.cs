@@ -563,8 +563,11 @@ namespace Agilent.InstrDiag.Ctrl
             try
             {
                 // The temp folder is removed whether or not the merge worked; a failure here is
-                // only logged.
-                Directory.Delete(tempDir, true);
+                // only logged. Without a ZIP, tempDir is the application data folder, which stays.
+                if (tempDir != AppSet.Settings.AppDataPath)
+                {
+                    Directory.Delete(tempDir, true);
+                }
             }
             catch (Exception exc)
             {

@@ -115,6 +115,26 @@ namespace InstrDiag.Tests.Core
         }
 
         [Fact]
+        public void AnImportOfAFileThatIsNoZipKeepsTheDataFolder()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "instrdiag-review-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            File.WriteAllText(Path.Combine(folder, "kept.txt"), "results");
+            AppSet.Settings.ReviewPath = folder;
+            AppSet.Settings.ReviewMode = true;
+            try
+            {
+                new DataImportWorker(Path.Combine(data.Folder, "export.xml"), null).StartSync();
+                Assert.True(File.Exists(Path.Combine(folder, "kept.txt")));
+            }
+            finally
+            {
+                AppSet.Settings.ReviewMode = false;
+                if (Directory.Exists(folder)) Directory.Delete(folder, true);
+            }
+        }
+
+        [Fact]
         public void SystemsWithTheirInstrumentsAndGroupsAreSavedAndImported()
         {
             AppController app = AppController.Instance;
