@@ -582,16 +582,16 @@ namespace Agilent.InstrDiag.Reporting
 
             #region Overall results
             // Status precedence: the first test sets the status, and OVERLOAD replaces any status
-            // and then sticks. Otherwise a test with WARNING or FAILED replaces the current
-            // status, and other statuses leave it alone. For example, PASSED, FAILED, PASSED gives
-            // FAILED.
+            // and then sticks. Otherwise a test with FAILED, or with WARNING while the status is
+            // not FAILED, replaces the current status, and other statuses leave it alone. For
+            // example, PASSED, FAILED, WARNING gives FAILED.
             if (_overallTestStatus == TESTSTATUS.NotSet)
                 _overallTestStatus = destTest.TestOverallStatus;
             else if (destTest.TestOverallStatus == TESTSTATUS.Overload)
                 _overallTestStatus = destTest.TestOverallStatus;
             else if (_overallTestStatus != TESTSTATUS.Overload)
             {
-                if (destTest.TestOverallStatus == TESTSTATUS.Warning || destTest.TestOverallStatus == TESTSTATUS.Failed)
+                if ((destTest.TestOverallStatus == TESTSTATUS.Warning && _overallTestStatus != TESTSTATUS.Failed) || destTest.TestOverallStatus == TESTSTATUS.Failed)
                     _overallTestStatus = destTest.TestOverallStatus;
             }
             #endregion

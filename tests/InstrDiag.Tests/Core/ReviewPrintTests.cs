@@ -58,6 +58,22 @@ namespace InstrDiag.Tests.Core
         }
 
         [Fact]
+        public void AReportWhoseFailedTestIsFollowedByAWarningStillPrintsFailed()
+        {
+            Func<TESTSTATUS, TEST> test = status => new TEST { NAME = "Leak test", RESULTS = new[] { new RESULT { TESTSTATUS = status } } };
+            var testSet = new TESTSET { Items = new object[] { test(TESTSTATUS.Passed), test(TESTSTATUS.Failed), test(TESTSTATUS.Warning) } };
+            UIThread.Run(() =>
+            {
+                using (var viewer = new LrsReportViewer { ResultId = -1, TestId = -1, TestSet = testSet })
+                {
+                    object report = ShellKit.Field<object>(viewer, "reportDataProvider");
+                    var parameters = (ReportParameter[])report.GetType().GetProperty("ReportParameters").GetValue(report);
+                    Assert.Equal("Failed", parameters.Single(p => p.Name == "TestOverallStatus").Values[0]);
+                }
+            });
+        }
+
+        [Fact]
         public void AResultPrintedWithTablesButWithoutSignalsKeepsItsTables()
         {
             var testSet = new TESTSET { Items = new object[] { new TEST { NAME = "Leak test",
