@@ -131,6 +131,7 @@ namespace Agilent.InstrDiag.Controller
                 catch (Exception ex)
                 {
                     FileLogger.Write(LogCategory.StateLog, LogLevel.Warning, "Can´t initialize Statscontroller", ex);
+                    data = null; // the next call tries again
                     return false;
                 }
             }

@@ -44,5 +44,28 @@ namespace InstrDiag.Tests.Core
             }
             Assert.Equal(installation, stats.IUID);
         }
+
+        [Fact]
+        public void StatisticsStartOnceTheDatabaseCanBeOpenedAfterAFailedFirstTry()
+        {
+            string root = AppSet.Settings.RootPath;
+            string folder = Path.Combine(Path.GetTempPath(), "stats-" + Guid.NewGuid().ToString("N"));
+            string db = Path.Combine(folder, "Internal", "EvlaLin.Statistics.bin");
+            Directory.CreateDirectory(db); // a folder in its place: the database cannot be opened
+            var stats = (StatsController)Activator.CreateInstance(typeof(StatsController), true);
+            try
+            {
+                AppSet.Settings.RootPath = folder;
+                Assert.Equal(Guid.Empty, stats.IUID);
+                Directory.Delete(db);
+                stats.IncrementCounter("FastConnect");
+                Assert.NotEqual(Guid.Empty, stats.IUID);
+            }
+            finally
+            {
+                AppSet.Settings.RootPath = root;
+                stats.Dispose();
+            }
+        }
     }
 }
