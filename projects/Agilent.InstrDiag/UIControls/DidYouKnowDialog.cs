@@ -189,11 +189,11 @@ namespace Agilent.InstrDiag.UIControls
         /// </summary>
         public int Threshold
         {
-            // Must be non-zero before a second call is checked. IsApplicableToShow takes Count
-            // modulo this value, and 0 throws DivideByZeroException once Count is above 0.
+            // Defaults to 1, so every call shows. IsApplicableToShow takes Count modulo this
+            // value, and 0 throws DivideByZeroException once Count is above 0.
             get;
             set;
-        }
+        } = 1;
 
         /// <summary>
         /// Get Set when store value of wheather user don't want to see the dialog more.

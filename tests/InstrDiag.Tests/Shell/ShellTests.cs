@@ -138,6 +138,16 @@ namespace InstrDiag.Tests.Shell
         }
 
         [Fact]
+        public void ADidYouKnowDialogWithItsDefaultsShowsAgainOnItsSecondCall()
+        {
+            using (var dialog = new DidYouKnowDialog())
+            {
+                for (int call = 0; call < 2; call++)
+                    ShellKit.WithDialog<DidYouKnowDialog>(() => Assert.Equal(DialogResult.Cancel, dialog.ShowDialog()), d => d.Close());
+            }
+        }
+
+        [Fact]
         public void FirstStartAsksForConsentToTheDataCollectionAndKeepsTheAnswer()
         {
             DaidalosMainForm form = ShellKit.Open(askConsent: true);
