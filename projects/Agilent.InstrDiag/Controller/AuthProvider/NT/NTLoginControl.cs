@@ -59,10 +59,11 @@ namespace Agilent.InstrDiag.Controller.AuthProvider.NT
                 catch(Exception ex)
                 {
                     Common.FileLogger.Write(LogCategory.Controller, LogLevel.Error, "Failed to get current Windows Identity", ex);
-                    this.Invoke(new Action(() =>
-                    {
-                        System.Windows.Forms.MessageBox.Show("Failed to fetch windows identity: " + ex.ToString());
-                    }));
+                    if (!this.IsDisposed)
+                        this.Invoke(new Action(() =>
+                        {
+                            System.Windows.Forms.MessageBox.Show("Failed to fetch windows identity: " + ex.ToString());
+                        }));
                 }
             }
             ));
