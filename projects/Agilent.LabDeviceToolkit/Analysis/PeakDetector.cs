@@ -237,7 +237,7 @@ namespace Agilent.LabDeviceToolkit.Analysis {
                         // It is recomputed for every j.
                         if (sigIn[j] - normalisationShift > valueThresholdReached + Math.Mean(sigIn) * 0.1 || sigIn[j] - normalisationShift < valueThresholdReached - Math.Mean(sigIn) * 0.1) {
                             /// Line breaks at end of peak, to make room for other peaks
-                            if (j >= (SigUsed.Length -2)) {
+                            if (j >= (sigIn.Length -2)) {
                                 break;
                             }
                             xEnd = j + 1;

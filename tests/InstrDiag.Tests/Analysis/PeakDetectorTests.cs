@@ -26,5 +26,17 @@ namespace InstrDiag.Tests.Analysis
 
             Assert.Equal(new[] { 50.0, 140.0 }, detector.Peaks.Select(p => System.Math.Round(p.X)).OrderBy(x => x).ToArray());
         }
+
+        [Fact]
+        public void Detect_WithInterpolationKeepsThePeakEndInsideTheSignal()
+        {
+            double[] signal = TwoPeaks();
+            signal[signal.Length - 2] = 8.0;
+
+            var detector = new PeakDetector(signal, 2, Agilent.LabDeviceToolkit.Analysis.Math.PeakPolarity.Peaks);
+            detector.Detect(0.2, false);
+
+            Assert.Contains(detector.Peaks, p => System.Math.Round(p.X) == 50.0);
+        }
     }
 }
