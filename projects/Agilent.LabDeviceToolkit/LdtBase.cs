@@ -2479,11 +2479,11 @@ namespace Agilent.LabDeviceToolkit
 
                 this.StepFinished?.Invoke(this, new EventArgs());
 
-                // The target must lie below the last index. A target equal to the last index, or
-                // beyond it, raises Finished instead of running a step. With 5 steps and current
-                // step 0, a target of 3 marks steps 1 and 2 Skipped and runs step 3, while a
-                // target of 4 finishes the procedure.
-                if (nextStepIndex < this.xmlTestProcedure.STEP.Length - 1)
+                // The target must be a step of the procedure. A target beyond the last index
+                // raises Finished instead of running a step. With 5 steps and current step 0, a
+                // target of 3 marks steps 1 and 2 Skipped and runs step 3, while a target of 5
+                // finishes the procedure.
+                if (nextStepIndex < this.xmlTestProcedure.STEP.Length)
                 {
                     // A target at or before the current step leaves the loop empty. Nothing is
                     // marked Skipped, and the target step runs again with status Processing.

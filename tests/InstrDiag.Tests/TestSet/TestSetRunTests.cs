@@ -193,6 +193,26 @@ namespace SampleTests
             }));
         }
 
+        [Fact]
+        public void AJumpToTheLastStepRunsThatStep()
+        {
+            var procedure = new LdtBase.TestProcedureEngine(new[] { new STEP(), new STEP(), new STEP() });
+            var started = new List<int>();
+            var finished = new System.Threading.ManualResetEvent(false);
+            procedure.StepStarted += (s, e) =>
+            {
+                started.Add(procedure.CurrentStepIndex);
+                if (procedure.CurrentStepIndex == 0) procedure.PerformNextStep(2); else procedure.PerformNextStep();
+            };
+            procedure.Finished += (s, e) => finished.Set();
+
+            procedure.StartProcedure();
+
+            Assert.True(finished.WaitOne(10000));
+            Assert.Equal(new[] { 0, 2 }, started);
+            Assert.Equal(new[] { STEPSTATUS.Done, STEPSTATUS.Skipped, STEPSTATUS.Done }, procedure.Steps.Select(st => st.STEPSTATUS).ToArray());
+        }
+
         private static void RunSampleTestSet(string pressureTestOnError, Action<TESTSET, string, string> check)
         {
             RunSampleTestSet((lib, folder) => TestSetXml(lib, folder, pressureTestOnError), check);
