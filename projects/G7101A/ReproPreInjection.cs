@@ -79,6 +79,7 @@ namespace G7101A
         {
             // On finish the CE run and both preparation lists are stopped and detector monitoring
             // is closed, whether the test passed or was aborted.
+            _TimeOutTimer.Stop();
             Instrument.SendCommand(CEModule, "ABRT");
             Instrument.SendCommand(CEModule, "COSY:STOP " + _PrepCEStartedEVParam);
             Instrument.SendCommand(DetectorModule, "Cosy:stop " + _PrepDADStartedEVParam);

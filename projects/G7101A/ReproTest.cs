@@ -95,6 +95,7 @@ namespace G7101A
             CreateTableAndWriteEntries();
 
             Debug.WriteLine("TestAutomation_Finished started");
+            _TimeOutTimer.Stop();
             Instrument.SendCommand(CEModule, "ABRT");
 
             Instrument.SendCommand(CEModule, "COSY:STOP 3201");

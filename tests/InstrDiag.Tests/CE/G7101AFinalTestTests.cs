@@ -53,6 +53,41 @@ namespace InstrDiag.Tests.CE
             return new System.Resources.ResourceManager("G7101A.Resources.Strings", typeof(G7101A.InitializeTestset).Assembly).GetString(key);
         }
 
+        /// <summary>Runs the test set, then (after between) its last test once more in the same program, as the operator's next start; that run's result.</summary>
+        private RESULT RunAgain(TESTSET testSet, Action between)
+        {
+            return Run(testSet, 90, whileShown: form =>
+            {
+                UIApplication app = form.Controls.OfType<UIApplication>().Single();
+                bool done = false;
+                app.TestRunDone += (s, e) => done = true;
+                TestSetRunTests.WaitFor(() => done, 60);
+                // The run's end is done with after its event; the next start comes a second later.
+                DateTime next = DateTime.Now.AddSeconds(1);
+                TestSetRunTests.WaitFor(() => DateTime.Now > next, 5);
+                done = false;
+                between();
+                app.StartTestRun(new List<int> { testSet.Tests.Length });
+                TestSetRunTests.WaitFor(() => done, 60);
+            });
+        }
+
+        private static void VialsABCE()
+        {
+            foreach (var vial in new[] { "A", "B", "C", "E" })
+                G7101A.G7101AFinalTestBaseClass.UsedVialsList.getInstance()["Vial" + vial] = new G7101A.G7101AFinalTestBaseClass.Vial("Vial" + vial, 40 + vial[0] - 'A', "inlet");
+        }
+
+        [Fact]
+        public void PreInjectionTimedOutLeavesNoTimeoutRunningIntoItsNextRun()
+        {
+            VialsABCE();
+            // The first run's analysis outlasts the 3 s timeout; the next one's preparation (two 2.5 s vial loads) takes longer than that, its analyses less.
+            RESULT next = RunAgain(TestSetOf("_ReproPreInjection", "TestTimeOut", "0.05"), () => { ce.AnalysisTime = 0.5; ce.LifterMoveTime = 2500; });
+
+            Assert.True(next.TESTSTATUS == TESTSTATUS.Done, next.TESTSTATUS + ": " + next.COMMENT);
+        }
+
         [Fact]
         public void FirstTestFailsWhenTheDetectorIsNotFound()
         {
