@@ -344,6 +344,7 @@ namespace G7101A
             Instrument.CloseChannel(CEModule, "RDSIGMON");
 
             _EvaluateVoltageSignal = false;
+            _TimeOutTimer.Stop();
             Instrument.SendCommand(CEModule, "ABRT");
             Instrument.SendCommand(CEModule, "COSY:STOP 3001");
             CalculateAndSetTestProgress(true);
@@ -468,7 +469,8 @@ namespace G7101A
                     break;
 
                 case ProcedureSteps.ReplenishmentPrec:
-                    // The timeout covers the whole run from here until EvaluateResults stops it.
+                    // The timeout covers the whole run from here until EvaluateResults or the
+                    // test's finish stops it.
                     _TimeOutTimer.Start();
 
                     Instrument.SendCommand(CEModule, "CassetteTemperatureEnableAnalysis 1");

@@ -89,6 +89,24 @@ namespace InstrDiag.Tests.CE
         }
 
         [Fact]
+        public void ReplenishAndVoltageTimedOutLeavesNoTimeoutRunningIntoItsNextRun()
+        {
+            foreach (var vial in "ABCDFGHIJ")
+                G7101A.G7101AFinalTestBaseClass.UsedVialsList.getInstance()["Vial" + vial] = new G7101A.G7101AFinalTestBaseClass.Vial("Vial" + vial, 40 + vial - 'A', "inlet");
+            Answers["electrolyte bottle currently filled"] = DialogResult.Yes;
+            TESTSET testSet = TestSetOf("_ReproReplenishAndVoltage", "TimeOutTime", "0.05");
+
+            // The first run times out (3 s) in its 12 s of voltage; the next run has a minute, and the operator takes 4 s to answer its first question.
+            RESULT next = RunAgain(testSet, () =>
+            {
+                testSet.Tests.Last().VALUES.Single(v => v.NAME == "TimeOutTime").VALUEVAL = "1";
+                OperatorAction = text => System.Threading.Thread.Sleep(4000);
+            });
+
+            Assert.True(next.TESTSTATUS == TESTSTATUS.Passed, next.TESTSTATUS + ": " + next.COMMENT);
+        }
+
+        [Fact]
         public void FirstTestFailsWhenTheDetectorIsNotFound()
         {
             RESULT missing = Run(TestSetOf("_None", "RequiredDetectorModule", "G7117A"));
