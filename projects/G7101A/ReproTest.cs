@@ -400,7 +400,8 @@ namespace G7101A
                 NewDataYCopy[i] = NewDataYCopy[i] - Minimum;
             }
 
-            var Integral = Math.Integrate(NewDataYCopy, TimeStepInMin, 0, NewDataYCopy.Length);
+            // Integrate takes the values beside the window, not indices: the shifted baseline, 0.
+            var Integral = Math.Integrate(NewDataYCopy, TimeStepInMin, 0, 0);
             // The last element of the cumulative integral is the total area of the window.
             var CorrectedPeakArea = Integral[Integral.Length - 1];
             NewRow.Add(CorrectedPeakArea.ToString("F2"));

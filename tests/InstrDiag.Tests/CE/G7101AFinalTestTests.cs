@@ -107,6 +107,22 @@ namespace InstrDiag.Tests.CE
         }
 
         [Fact]
+        public void ReproducibilityTestPeakAreaIsTheAreaUnderThePeak()
+        {
+            VialsABCE();
+            ce.Samples[44] = true;
+            ce.AnalysisTime = 7.5;
+            detector.BaselineNoise = 0.01;
+            detector.PeakHeight = 3;
+
+            // The second injection is without sample, which ends the test after the first one's peak.
+            RESULT result = Run(TestSetOf("_ReproTest"), whileShown: form => { TestSetRunTests.WaitFor(() => ce.FlushedSeconds >= 3, 30); ce.Samples[44] = false; });
+
+            // 3 mAU * 0.1 s * sqrt(2 pi) = 0.75 mAU s.
+            Assert.InRange(double.Parse(Value(result, Text("PeakArea") + " 1"), System.Globalization.CultureInfo.InvariantCulture), 0.7, 0.8);
+        }
+
+        [Fact]
         public void FirstTestFailsWhenTheDetectorIsNotFound()
         {
             RESULT missing = Run(TestSetOf("_None", "RequiredDetectorModule", "G7117A"));
