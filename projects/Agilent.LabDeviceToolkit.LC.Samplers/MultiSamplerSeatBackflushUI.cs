@@ -484,6 +484,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             {
                 SetHintBoxProperties(String.Empty, MessageBoxIcon.None);
 
+                bool cancelled = false;
                 DoInvokeMethod(() =>
                 {
                     MultiSamplerSeatBackflushReequililibration reequilibration = new MultiSamplerSeatBackflushReequililibration();
@@ -499,6 +500,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
 
                         // Create test results here, since result screen is cancellable, i.e. not called.
                         CreateTestResultValues(true);
+                        cancelled = true;
                         return;
                     }
 
@@ -507,6 +509,12 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
 
                     CreateTestResultValues(true);
                 });
+
+                // The return above only leaves the delegate: the cancelled step ends here.
+                if (cancelled)
+                {
+                    return;
+                }
 
                 bool skip = false;
                 // Run re-equilibration

@@ -662,6 +662,61 @@ namespace InstrDiag.Tests.Samplers
         }
 
         [Fact]
+        public void SeatBackflushCancelledAtTheReequilibrationQuestionEndsThereAborted()
+        {
+            standIn.Modules.Add(new MultisamplerModule(standIn, "G7167B", "DEAAC00007"));
+            standIn.Modules.Add(new BinaryPumpModule(standIn, "G4220A", "DEAAB00004"));
+            var flushDriver = new IxteVexDevDrv { Connection = new AgilentNETLICOPConnector { Address = "127.0.0.1:" + standIn.Port } };
+            Assert.True(flushDriver.Connection.Connect());
+            string folder = PlugInBuilder.NewFolder();
+            var shown = new System.Collections.Generic.List<Form>();
+            string lastState = null;
+            try
+            {
+                // the operator takes the pump without a purge or backflush time, and cancels the re-equilibration question
+                var timer = new Timer { Interval = 100 };
+                timer.Tick += (s, e) =>
+                {
+                    foreach (Form dialog in Application.OpenForms.Cast<Form>().Where(f => f.Visible && f.Modal && !f.InvokeRequired && !shown.Contains(f)).ToList())
+                    {
+                        shown.Add(dialog);
+                        var preparation = dialog as Agilent.LabDeviceToolkit.LC.Samplers.MultiSamplerSeatBackflushPreparation;
+                        if (preparation != null)
+                        {
+                            ComboBox pumps = All(preparation).OfType<ComboBox>().Single(c => c.Name == "pumpComboBox");
+                            pumps.SelectedItem = pumps.Items.Cast<object>().Single(p => p.ToString().Contains("G4220A"));
+                            All(preparation).OfType<CheckBox>().Single(c => c.Name == "purgeStepCheckBox").Checked = false;
+                            preparation.Settings.BackflushDurationMin = 0;
+                        }
+                        string answer = dialog is Agilent.LabDeviceToolkit.LC.Samplers.MultiSamplerSeatBackflushReequililibration ? "cancelButton" : "okButton";
+                        (All(dialog).OfType<Button>().FirstOrDefault(b => b.Name == answer) ?? (Button)dialog.AcceptButton).PerformClick();
+                    }
+                };
+                Run(flushDriver, SamplerTest("MultiSamplerSeatBackflush", "G7167B:DEAAC00007", folder), folder, form =>
+                {
+                    using (timer)
+                    {
+                        var screen = Screen<Agilent.LabDeviceToolkit.LC.Samplers.MultiSamplerSeatBackflushUI>(form);
+                        var steps = (Agilent.LabDeviceToolkit.LC.TaskList.TaskListProcedureSteps)typeof(Agilent.LabDeviceToolkit.LC.TaskList.TaskListUI).GetField("procedureSteps", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(screen);
+                        TestSetRunTests.WaitFor(() => steps.Count == 4 && steps[3].State.ToString() == "AbortedByUser", 60);
+                        // two seconds more for anything the step would still do
+                        DateTime until = DateTime.Now.AddSeconds(2);
+                        TestSetRunTests.WaitFor(() => DateTime.Now > until, 5);
+                        lastState = steps[3].State.ToString();
+                    }
+                }, Tuple.Create<string, Action>("MultiSamplerSeatBackflushWelcome", timer.Start));
+            }
+            finally
+            {
+                flushDriver.Connection.Disconnect();
+            }
+
+            // the step stays aborted, and no instructions for the return follow the cancelled question
+            Assert.Equal("AbortedByUser", lastState);
+            Assert.IsType<Agilent.LabDeviceToolkit.LC.Samplers.MultiSamplerSeatBackflushReequililibration>(shown.Last());
+        }
+
+        [Fact]
         public void InjectorStepsToolShowsTheSamplerScreenAndCarriesOutItsSteps()
         {
             string folder = PlugInBuilder.NewFolder();
