@@ -209,6 +209,10 @@ namespace Agilent.LabDeviceToolkit.LC.CompactLC.ALSWrongPressureCheck
       // values no longer advance the observation stages.
       AbortRippleObservation();
 
+      // Without the pump (searched after the sampler) the test aborted at start: nothing was set up.
+      if (mPump == null)
+        return;
+
       // RSET followed by NEW leaves lists 7 and 8 empty, so no sequence can be started again after
       // the test.
       Instrument.SendCommand(mALS, "COSY:RSET; COSY:NEW 7");

@@ -225,6 +225,18 @@ namespace InstrDiag.Tests.Modules
         }
 
         [Fact]
+        public void ALSWrongPressureCheckWithoutAPumpFailsAndFinishesWithoutAnError()
+        {
+            StandIn.Modules.Remove(pump);
+            StandIn.Modules.Add(new AutosamplerModule(StandIn, "G4282B", "DEAAL00015"));
+
+            RESULT result = Run(TestSetOf("CompactLC.testset.xml", "_CompactLCALSWrongPressureCheck", "G4282B:DEAAL00015"), 40);
+
+            Assert.NotEqual(TESTSTATUS.Passed, result.TESTSTATUS);
+            Assert.False(Dialogs.Any(d => d.StartsWith("Log|")), string.Join(" / ", Dialogs));
+        }
+
+        [Fact]
         public void ALSWrongPressureCheckFailsAndNamesTheNeedleWhenBypassTakesMoreThanTheLimitOffThePressure()
         {
             // A blocked needle: the sampler's path adds 20 bar per ml/min in mainpass.
