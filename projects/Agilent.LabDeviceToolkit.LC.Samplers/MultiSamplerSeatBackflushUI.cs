@@ -570,9 +570,14 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                                         HandleError(true, e.StepData, result.Message);
                                         Test.TestResult.SET_TESTSTATUS = TESTSTATUS.Failed;
                                         canClose = true;
+                                        cancelled = true;
                                         return;
                                     }
                                 });
+                                if (cancelled)
+                                {
+                                    return;
+                                }
                             }
                             break;
                     }
@@ -656,9 +661,14 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                                     HandleError(true, e.StepData, result.Message);
                                     Test.TestResult.SET_TESTSTATUS = TESTSTATUS.Failed;
                                     canClose = true;
+                                    cancelled = true;
                                     return;
                                 }
                             });
+                            if (cancelled)
+                            {
+                                return;
+                            }
                         }
                     }
                 }
