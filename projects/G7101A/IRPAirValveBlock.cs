@@ -68,10 +68,10 @@ namespace G7101A
                 // Interval is divided by 1000 for seconds per point, e.g. an Interval of 100 gives
                 // an X step of 0.1.
                 _SigPressure.SET_XSTEP(0, (double)lcd.Interval / 1000);
-                if (lcd.Scale > 1)
-                {
-                    lcd.Scale = 1 / lcd.Scale; //This value is not correct, it is not the step between points but the actual magnitude of the values
-                }
+            }
+            if (lcd.Scale > 1)
+            {
+                lcd.Scale = 1 / lcd.Scale; //This value is not correct, it is not the step between points but the actual magnitude of the values
             }
 
             _SigPressure.AddDataPointsY(lcd.ScaledDataPoints);

@@ -31,6 +31,8 @@ namespace LicopModuleStandIn
         public double SamplePace { get; set; } = 1;
         public int[] MonitoredSignals { get; private set; } = new int[0];
         public bool SignalMonitorOn { get; private set; }
+        /// <summary>True if the monitor info gives a signal's scale inverted (its counts a unit over one, as the CE modules' firmware does) instead of one over its counts.</summary>
+        public bool InvertedScale { get; set; }
 
         /// <summary>The time of the sample the monitor takes (SignalValue may tell the value of that moment).</summary>
         protected DateTime SampleTime { get { return mNextSample; } }
@@ -150,8 +152,8 @@ namespace LicopModuleStandIn
             Put(record, 43, 1000, 4);
             Put(record, 51, 1, 4);       // no delay (0 / 1)
             Put(record, 55, Int32Data, 2);
-            Put(record, 57, counts, 4);  // divider and multiplier: one count
-            Put(record, 61, 1, 4);
+            Put(record, 57, InvertedScale ? 1 : counts, 4);  // divider and multiplier: one count
+            Put(record, 61, InvertedScale ? counts : 1, 4);
             Encoding.ASCII.GetBytes(unit).CopyTo(record, 65);
             return record;
         }

@@ -349,6 +349,18 @@ namespace InstrDiag.Tests.CE
         }
 
         [Fact]
+        public void AirValveBlockRescalesEveryPacketOfAPressureSignalWhoseScaleTheModuleGivesInverted()
+        {
+            ce.InvertedScale = true;
+
+            RESULT result = Run(TestSetOf("_IRPAirValveBlock", "TimeForStablePressure", "1", "TimeForTightnessTest", "1", "TimeForPressureRamp", "1"));
+
+            // The block is pressurized and its leak measured (the ramps, too short here, are not judged by this test).
+            Assert.InRange(double.Parse(Value(result, "Block tightness leak rate"), System.Globalization.CultureInfo.InvariantCulture), 0, 0.5);
+            Assert.InRange(result.SIGNALS.Single().GetSignalDataY().Max(), 900, 1000);
+        }
+
+        [Fact]
         public void SensorCalibrationZeroesThePressureSensorsWithTheBottlesOpen()
         {
             RESULT result = Run(TestSetOf("_IRPSensorCalibration"));
