@@ -101,6 +101,12 @@ namespace G7101A
 				// later step.
 				if (base.Procedure.CurrentStepIndex == 0)
 				{
+					// Samples that come before the buffer is made, while the lifters are emptied,
+					// are dropped.
+					if (_initPressureCheck == null)
+					{
+						return;
+					}
 					_initPressureCheck.AddRange(s.ScaledDataPoints);
 					// After just over 100 samples, the latest value decides the check. Below 1000
 					// mbar the operator is asked to confirm the supply. Monitoring is paused while
@@ -474,6 +480,7 @@ namespace G7101A
 				lock (_LockFinishTest)
 				{
 					_SigColIRPHighPressure = null;
+					_initPressureCheck = null;
 					_LowerBoundIndex = 0;
 					_StableSystem = false;
 					_EvaluateSignal = false;

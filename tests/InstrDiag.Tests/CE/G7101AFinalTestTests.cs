@@ -361,6 +361,19 @@ namespace InstrDiag.Tests.CE
         }
 
         [Fact]
+        public void HighPressureChecksTheSupplyWithoutAnErrorFromSamplesThatComeWhileTheLiftersAreEmptied()
+        {
+            G7101A.G7101AFinalTestBaseClass.UsedVialsList vials = G7101A.G7101AFinalTestBaseClass.UsedVialsList.getInstance();
+            vials["VialN"] = new G7101A.G7101AFinalTestBaseClass.Vial("VialN", 47, "inlet");
+            vials["VialO"] = new G7101A.G7101AFinalTestBaseClass.Vial("VialO", 48, "outlet");
+
+            RESULT result = Run(TestSetOf("_IRPHighPressure", "TimeForTightnessTest", "1"));
+
+            Assert.True(result.TESTSTATUS == TESTSTATUS.Passed, result.TESTSTATUS + ": " + result.COMMENT);
+            Assert.DoesNotContain(Dialogs, d => d.Contains("IRPHighPressure_OnSignalData"));
+        }
+
+        [Fact]
         public void SensorCalibrationZeroesThePressureSensorsWithTheBottlesOpen()
         {
             RESULT result = Run(TestSetOf("_IRPSensorCalibration"));
