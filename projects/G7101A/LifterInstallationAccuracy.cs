@@ -145,7 +145,7 @@ namespace G7101A
             else
             {
                 AddNamedValue(Strings.LiftFingerDeviation, ConvertDoubleToString(dev), Strings.EncoderSteps, false, Names, Limits.GetLimitRange("LiftFingerCenterDeviation"));
-                AbortTest(Strings.LiftFingerDeviationOutOfLimit, TESTSTATUS.AbortedbySystem);
+                AbortTest(Strings.LiftFingerDeviationOutOfLimit, TESTSTATUS.Failed);
             }
         }
   }

@@ -569,7 +569,7 @@ namespace InstrDiag.Tests.CE
             // The procedure's end finishes the test.
             Assert.True(passed.TESTSTATUS == TESTSTATUS.Done, passed.TESTSTATUS + ": " + passed.COMMENT);
             Assert.Equal(new[] { "12.00", "20.00", "8.00" }, passed.NAMEDVALUES.Where(v => v.NAME == Text("LiftFingerDeviation")).Select(v => v.NAMEDVALUE_VALUE));
-            Assert.True(outlet.TESTSTATUS == TESTSTATUS.AbortedbySystem, outlet.TESTSTATUS + ": " + outlet.COMMENT);
+            Assert.True(outlet.TESTSTATUS == TESTSTATUS.Failed, outlet.TESTSTATUS + ": " + outlet.COMMENT);
             Assert.Equal(new[] { "12.00", "140.00" }, outlet.NAMEDVALUES.Where(v => v.NAME == Text("LiftFingerDeviation")).Select(v => v.NAMEDVALUE_VALUE));
         }
    
