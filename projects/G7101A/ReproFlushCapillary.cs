@@ -67,11 +67,12 @@ namespace G7101A
       switch (Procedure.CurrentStepIndex)
       {
         case (int)ProcedureSteps.FlushSystem:
-          // On failure the test is aborted but execution still falls through to the dialog below.
+          // On failure the test is aborted and the dialog below is not shown.
           if (!ReadXMLValues())
           {
             AddLogLine("XML values misconfigured", Agilent.LabDeviceToolkit.Xml.LOG_CATEGORY.LogError);
             TestAutomation.Abort(Agilent.LabDeviceToolkit.Xml.TESTSTATUS.AbortedbySystem);
+            break;
           }
 
           // The regex accepts only positive whole numbers, leading zeros allowed: "0030" is fine,

@@ -374,6 +374,20 @@ namespace InstrDiag.Tests.CE
         }
 
         [Fact]
+        public void FlushCapillaryWithAVialValueThatIsNoNumberAbortsWithoutOfferingTheFlush()
+        {
+            // The window stays a while after the abort, as the program's does.
+            RESULT result = Run(TestSetOf("_ReproFlushCapillary", "InletVial", "A", "FlushTime", "1"), whileShown: form =>
+            {
+                try { TestSetRunTests.WaitFor(() => ce.FlushedSeconds > 0, 3); } catch (TimeoutException) { }
+            });
+
+            Assert.True(result.TESTSTATUS == TESTSTATUS.AbortedbySystem, result.TESTSTATUS + ": " + result.COMMENT);
+            Assert.DoesNotContain(Dialogs, d => d.Contains("flush time"));
+            Assert.Equal(0, ce.FlushedSeconds);
+        }
+
+        [Fact]
         public void SensorCalibrationZeroesThePressureSensorsWithTheBottlesOpen()
         {
             RESULT result = Run(TestSetOf("_IRPSensorCalibration"));
