@@ -34,8 +34,8 @@ namespace G7101A
         private bool _CassetteTempReachedAmbient;
 
         /// <summary>
-        /// Set by the event handler when code 00129 arrives, or by the signal handler on timeout,
-        /// to release the wait in Procedure_NextStep.
+        /// Set by the event handler when code 00129 arrives, or by the signal handler on timeout or
+        /// pass, to release the wait in Procedure_NextStep.
         /// </summary>
         AutoResetEvent _WaitForTemperature;
         DateTime _StartedAtTimeStamp;
@@ -158,6 +158,7 @@ namespace G7101A
                             // This can happen on the same sample as a timeout abort.
                             if (Limits.GetLimitRange("PeltHotColdDev").CompareTo(PeltierHotColdDev) == 0)
                             {
+                                _WaitForTemperature.Set();
                                 SetTestInformation(G7101A.Resources.Strings.StartConditionCoolingTestReached);
                                 TestAutomation.Finish(TESTSTATUS.Passed);
                             }

@@ -850,5 +850,40 @@ namespace InstrDiag.Tests.CE
             Assert.Equal("0.20", Value(result, Text("MeasuredMaximumLeakCurrent")));
             Assert.False(ce.HighVoltageEnabled);
         }
+
+        /// <summary>The set's first test, the ambient temperature check (24 °C) and these tests, the cassette still warm (27 °C).</summary>
+        private TESTSET CoolingAfter(params string[] tests)
+        {
+            AmbientSensor sensor = new AmbientSensor(24);
+            equipment.Add(sensor);
+            ce.Ambient = 24;
+            ce.CassetteTemperature = 27;
+            return TestSetOf("G7101A.testset.xml", CEId, new[] { "_InitializeTestset", "_CheckAmbientTemp" }.Concat(tests).ToArray(), "ExtTempSensorPort", sensor.Port.ToString());
+        }
+
+        /// <summary>Run, the window going on for 4 s after the last test has ended, as the program's does: what the test still does then shows.</summary>
+        private RESULT RunOnAfterTheEnd(TESTSET testSet)
+        {
+            return Run(testSet, whileShown: form =>
+            {
+                TestSetRunTests.WaitFor(() => testSet.Tests.Last().RESULTS?.LastOrDefault()?.TESTSTATUS > TESTSTATUS.Running, 60);
+                DateTime end = DateTime.Now.AddSeconds(4);
+                TestSetRunTests.WaitFor(() => DateTime.Now > end, 5);
+            });
+        }
+
+        [Fact]
+        public void CoolingBringToAmbientPassedOnThePeltierDeviationLeavesTheCassetteControlOnAsEveryTestDoes()
+        {
+            TESTSET testSet = CoolingAfter("_CoolingBringToAmbientLabAdvisor");
+            // The step waits at most 3 s (instead of 20 min) for its start condition; a step still waiting then
+            // switches the control off.
+            testSet.Tests[2].LIMITS.LIMITRANGE.Single(l => l.NAME == "MaxTimeReachStartCond").UPPERLIMIT = 3;
+
+            RESULT result = RunOnAfterTheEnd(testSet);
+
+            Assert.True(result.TESTSTATUS == TESTSTATUS.Passed, result.TESTSTATUS + ": " + result.COMMENT);
+            Assert.True(ce.CassetteControl);
+        }
     }
 }
