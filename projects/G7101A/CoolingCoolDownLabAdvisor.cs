@@ -134,9 +134,10 @@ namespace G7101A
                                     ConvertDoubleToString(_StartTemperature - _SigColCoolDown.SIGNALS[0].GetSignalDataY()[numMeas]),
                                     Strings.DegreeCelsius, false, "CoolingCoolDownTemp", Limits.GetLimitRange("CoolDownDeltaTemp"));
 
-                                // A timeout aborts here, but the delta check below is still run on
-                                // the same packet.
+                                // A timeout aborts here; the delta check below is not run on the
+                                // same packet.
                                 AbortTest(Strings.TimeoutCoolingDownCassette, TESTSTATUS.Failed);
+                                return;
                             }
 
                             // Drop = start temperature minus the latest cassette temperature; for

@@ -885,5 +885,20 @@ namespace InstrDiag.Tests.CE
             Assert.True(result.TESTSTATUS == TESTSTATUS.Passed, result.TESTSTATUS + ": " + result.COMMENT);
             Assert.True(ce.CassetteControl);
         }
+
+        [Fact]
+        public void CoolDownOverItsTimeFailsWithoutAPassOnTheSamePacket()
+        {
+            TESTSET testSet = CoolingAfter("_CoolingBringToAmbientLabAdvisor", "_CoolingCoolDownLabAdvisor");
+            // The first packet judged is over the time, and its drop within range.
+            testSet.Tests[3].LIMITS.LIMITRANGE.Single(l => l.NAME == "MaxCoolDownTime").UPPERLIMIT = 0;
+            testSet.Tests[3].LIMITS.LIMITRANGE.Single(l => l.NAME == "CoolDownDeltaTemp").LOWERLIMIT = -100;
+
+            RESULT result = RunOnAfterTheEnd(testSet);
+
+            Assert.True(result.TESTSTATUS == TESTSTATUS.Failed, result.TESTSTATUS + ": " + result.COMMENT);
+            Assert.Equal(Text("TimeoutCoolingDownCassette"), result.COMMENT);
+            Assert.False(Assert.Single(result.NAMEDVALUES, v => v.NAME == Text("CassetteTemperatureDrop")).ISVALID);
+        }
     }
 }
