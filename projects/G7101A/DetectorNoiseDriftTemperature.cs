@@ -349,6 +349,7 @@ namespace G7101A
                     if (!Instrument.OpenChannel(DetectorModule, "RDSIGMON"))
                     {
                         AbortTest(G7101A.Resources.Strings.UnableOpenRawDataChannel, TESTSTATUS.AbortedbySystem);
+                        break;
                     }
                     else
                     {

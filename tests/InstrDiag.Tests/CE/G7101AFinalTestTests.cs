@@ -900,5 +900,19 @@ namespace InstrDiag.Tests.CE
             Assert.Equal(Text("TimeoutCoolingDownCassette"), result.COMMENT);
             Assert.False(Assert.Single(result.NAMEDVALUES, v => v.NAME == Text("CassetteTemperatureDrop")).ISVALID);
         }
+
+        [Fact]
+        public void NoiseAndDriftStartsNoDetectorSequenceWhenTheRawDataChannelDoesNotOpen()
+        {
+            // The detector offers no raw data channel.
+            var channels = (System.Collections.IList)typeof(StandInModule).GetProperty("Channels", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(detector);
+            channels.Remove(channels.Cast<object>().Single(c => (string)c.GetType().GetField("Name").GetValue(c) == "RDSIGMON"));
+
+            RESULT result = RunOnAfterTheEnd(TestSetOf("_DetectorNoiseDriftTemperature"));
+
+            Assert.True(result.TESTSTATUS == TESTSTATUS.AbortedbySystem, result.TESTSTATUS + ": " + result.COMMENT);
+            Assert.Equal(Text("UnableOpenRawDataChannel"), result.COMMENT);
+            Assert.DoesNotContain(2801, detector.CommandLists.Keys);
+        }
     }
 }
