@@ -91,9 +91,9 @@ namespace G7101A
                                 if (DialogResult.Cancel == ShowMessageBox(Strings.PleaseCloseTopCover, UIMessageDialog.Icons.WarningIcon, UIMessageDialog.Buttons.YesNoAbrt))
                                 {
                                     AbortTest(Strings.AbortedByUserWhileDoorSensorTest, TESTSTATUS.AbortedbyUser);
-                                    // Only leaves the loop; PerformNextStep below still runs after
-                                    // the abort.
-                                    break;
+                                    // Leaves the step; neither the tray check nor PerformNextStep
+                                    // below runs after the abort.
+                                    return;
                                 }
 
                                 reply = Instrument.SendCommand(CEModule, "act:nrdy?");
@@ -102,8 +102,8 @@ namespace G7101A
                             } while ((state & (int)Math.Pow(2, 20)) > 0);
                         }
 
-                        // State is read again because the cover loop may have ended on Cancel or
-                        // on a stale value.
+                        // State is read again because the cover loop may have ended on a stale
+                        // value.
                         reply = Instrument.SendCommand(CEModule, "act:nrdy?");
                         state = Int32.Parse(reply.Reply);
                         //Bit 9 is tray
@@ -114,7 +114,7 @@ namespace G7101A
                                 if (DialogResult.Cancel == ShowMessageBox(Strings.PleaseCloseTrayDoor, UIMessageDialog.Icons.WarningIcon, UIMessageDialog.Buttons.YesNoAbrt))
                                 {
                                     AbortTest(Strings.AbortedByUserWhileDoorSensorTest, TESTSTATUS.AbortedbyUser);
-                                    break;
+                                    return;
                                 }
 
                                 reply = Instrument.SendCommand(CEModule, "act:nrdy?");

@@ -914,5 +914,21 @@ namespace InstrDiag.Tests.CE
             Assert.Equal(Text("UnableOpenRawDataChannel"), result.COMMENT);
             Assert.DoesNotContain(2801, detector.CommandLists.Keys);
         }
+
+        [Fact]
+        public void DoorSensorsAsAModuleTestCancelledWhileAskingToCloseTheTopCoverAsksNothingMore()
+        {
+            ce.TopCoverOpen = true;
+            ce.TrayDoorOpen = true;
+            Answers[Text("PleaseCloseTopCover")] = DialogResult.Cancel;
+            TESTSET testSet = TestSetOf("_DoorSensors");
+            // As a module test, without the final tests' preparation (which asks for closed covers).
+            testSet.Tests[1].VALUES = new[] { new Agilent.LabDeviceToolkit.Xml.VALUE { NAME = "IsModuleTest", VALUEVAL = "YES" } };
+
+            RESULT result = RunOnAfterTheEnd(testSet);
+
+            Assert.True(result.TESTSTATUS == TESTSTATUS.AbortedbyUser, result.TESTSTATUS + ": " + result.COMMENT);
+            Assert.DoesNotContain(Dialogs, d => d.Contains(Text("PleaseCloseTrayDoor")));
+        }
     }
 }
