@@ -598,11 +598,11 @@ namespace G7101A
                 return false;
             }
 
-            // Aborts without returning, so the SubArray calls below still run with start not
-            // before stop.
+            // Start not before stop aborts, so the SubArray calls below get no inverted range.
             if (StartIndexHigh >= StopIndexHigh)
             {
                 AbortTest(Strings.LimitStartGreaterStopIndex, TESTSTATUS.Failed);
+                return false;
             }
 
             

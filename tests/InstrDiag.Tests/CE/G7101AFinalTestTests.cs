@@ -930,5 +930,27 @@ namespace InstrDiag.Tests.CE
             Assert.True(result.TESTSTATUS == TESTSTATUS.AbortedbyUser, result.TESTSTATUS + ": " + result.COMMENT);
             Assert.DoesNotContain(Dialogs, d => d.Contains(Text("PleaseCloseTrayDoor")));
         }
+
+        [Fact]
+        public void HighVoltageSupplyPowerFailsWithoutAnErrorWhenTheModulesOwnPowerReadingIsTooShortForTheLeakCurrent()
+        {
+            Multimeter meter = HighVoltageProbe();
+            int readings = 0;
+            // The capillary breaks a fifth of a second after the voltage is on: the module's power reading drops
+            // to 0, while the multimeter goes on reading the 6 W (23.36 kV) of the run.
+            meter.Input = n =>
+            {
+                if (ce.HighVoltageEnabled && ++readings == 10)
+                    ce.CapillaryResistance = double.PositiveInfinity;
+                return ce.HighVoltageEnabled ? 23.356 * 1e3 * 1e6 / 1.001e9 : 0;
+            };
+
+            RESULT result = RunOnAfterTheEnd(TestSetOf("_HVSupplyPower", "MultimeterPort", "127.0.0.1:" + meter.Port, "TimeToTest", "8"));
+
+            Assert.True(result.TESTSTATUS == TESTSTATUS.Failed, result.TESTSTATUS + ": " + result.COMMENT);
+            Assert.Equal(Text("LimitStartGreaterStopIndex"), result.COMMENT);
+            Assert.DoesNotContain(Dialogs, d => d.StartsWith("UIErrorBox"));
+            Assert.DoesNotContain(result.NAMEDVALUES, v => v.NAME == Text("MeasuredMaximumLeakCurrent"));
+        }
     }
 }
