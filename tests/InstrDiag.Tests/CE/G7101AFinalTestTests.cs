@@ -876,11 +876,20 @@ namespace InstrDiag.Tests.CE
         public void CoolingBringToAmbientPassedOnThePeltierDeviationLeavesTheCassetteControlOnAsEveryTestDoes()
         {
             TESTSET testSet = CoolingAfter("_CoolingBringToAmbientLabAdvisor");
-            // The step waits at most 3 s (instead of 20 min) for its start condition; a step still waiting then
-            // switches the control off.
-            testSet.Tests[2].LIMITS.LIMITRANGE.Single(l => l.NAME == "MaxTimeReachStartCond").UPPERLIMIT = 3;
+            // The cassette held at 20 over an ambient of 17: the start temperature is 18.5 and the Peltier
+            // deviation 1.5, inside its range however long the steps before took.
+            ce.Ambient = 17;
+            ce.CassetteTemperature = 20;
+            // The step waits at most 10 s (instead of 20 min) for its start condition; a step still waiting then
+            // switches the control off, so the run goes on that long after the end.
+            testSet.Tests[2].LIMITS.LIMITRANGE.Single(l => l.NAME == "MaxTimeReachStartCond").UPPERLIMIT = 10;
 
-            RESULT result = RunOnAfterTheEnd(testSet);
+            RESULT result = Run(testSet, whileShown: form =>
+            {
+                TestSetRunTests.WaitFor(() => testSet.Tests.Last().RESULTS?.LastOrDefault()?.TESTSTATUS > TESTSTATUS.Running, 60);
+                DateTime end = DateTime.Now.AddSeconds(11);
+                TestSetRunTests.WaitFor(() => DateTime.Now > end, 15);
+            });
 
             Assert.True(result.TESTSTATUS == TESTSTATUS.Passed, result.TESTSTATUS + ": " + result.COMMENT);
             Assert.True(ce.CassetteControl);
