@@ -175,10 +175,9 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2
 				// A null mode (no driver or module) or an empty one (command rejected) counts as
 				// not micro mode.
 				bool microMode = GetDeviceMode() == "1";
-				// The box ends up enabled exactly when the mode is 1; readiness only selects the
-				// tooltip. Ready with mode 0 shows "not in micro mode" and disables. Not ready
-				// with mode 1 enables.
-				bool deviceReady = IsDeviceReady() ? true : microMode;
+				// The box ends up enabled only when the device is ready and the mode is 1. Ready
+				// with mode 0 shows "not in micro mode" and disables.
+				bool deviceReady = IsDeviceReady();
 
                 if (!deviceReady)
                 {

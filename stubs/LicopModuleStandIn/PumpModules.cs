@@ -43,6 +43,13 @@ namespace LicopModuleStandIn
 
         public bool PumpOn { get; private set; }
 
+        /// <summary>Whether the pump is initialized; else it is not ready (bit 1), as right after it is switched on.</summary>
+        public bool Initialized
+        {
+            get { return (NotReadyBits & NotInitialized) == 0; }
+            set { lock (Sync) SetNotReady(NotInitialized, !value); }
+        }
+
         /// <summary>The leak sensor is wet (Leak): the pump is in error, which CLER cannot clear.</summary>
         public bool Leaking { get; private set; }
 

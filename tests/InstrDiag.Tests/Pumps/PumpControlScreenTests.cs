@@ -114,6 +114,20 @@ namespace InstrDiag.Tests.Pumps
         }
 
         [Fact]
+        public void ConstantPressureControlOfAPumpInMicroModeThatIsNotReadyTakesNoPressure()
+        {
+            LC1100Module module = Module("G1376A");
+            Driver.Send(module, "MODE 1");
+            capillaryPump.Initialized = false;
+            TestSetRunTests.WaitFor(() => Driver.LookupStateMachine(module, "Ready").CodeNumber == 108, 10);
+            Host(new ControlScreenIRPCControl(), module, (box, send) =>
+            {
+                // the pump takes no setpoint before it is ready: the box is disabled
+                Assert.False(box.Enabled);
+            });
+        }
+
+        [Fact]
         public void GenericCapillaryControlShowsTheModulesCapillariesAndWritesThemBack()
         {
             binaryPump.AddOdfObject("user", "{\".KEYS\":{\"NAMEKEY\":\"Generic Sample Loop\",\"TYPENAME\":\"topo_capillary\",\"dbvolume\":\"user\",\"objectid\":3,\"usercookie\":\"\"},"
