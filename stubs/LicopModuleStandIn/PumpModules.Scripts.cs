@@ -129,10 +129,13 @@ namespace LicopModuleStandIn
         /// <summary>The flow the pump delivers: while its pressure control holds the closed outlet, the leak.</summary>
         private double DeliveredFlow { get { return !PumpOn ? 0 : Holding ? Math.Min(Flow, LeakFlow) : Flow; } }
 
+        /// <summary>What the signal monitor's pressure reads above the pressure (the sensor's zero error), in bar.</summary>
+        public double PressureZeroError { get; set; }
+
         protected override double? SignalValue(int signal)
         {
             if (signal == PressureSignal)
-                return Pressure;
+                return Pressure + PressureZeroError;
             if (Type.Contains("4220") && (signal == 40 || signal == 41))
                 return Health(signal == 40 ? 100 - Composition : Composition);
             return signal == FlowSignal ? DeliveredFlow : (double?)null;

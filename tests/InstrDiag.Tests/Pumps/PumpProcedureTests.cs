@@ -324,6 +324,18 @@ namespace InstrDiag.Tests.Pumps
         }
 
         [Fact]
+        public void SteadyInjectCalibrationTakesThePressureThePumpReadsAtRestOffItsStallPressures()
+        {
+            highPressurePump.PressureZeroError = 5;
+            var multisampler = new MultisamplerModule(StandIn, "G7167B", "DEAAC00007") { Options = "MULTI_WASH" };
+
+            RESULT result = Run(SteadyInjectCalibration(multisampler), 120);
+
+            Assert.True(result.TESTSTATUS == TESTSTATUS.Passed, result.TESTSTATUS + " " + result.COMMENT + " " + string.Join(" / ", Dialogs));
+            Assert.Equal(new[] { 200000, -200000 }, multisampler.SteadyInjectCalibration);
+        }
+
+        [Fact]
         public void SteadyInjectCalibrationWithAQuaternaryPumpClosesItsPathToTheMeterThroughThePumpsValveAndOpensItAgain()
         {
             StandIn.Modules.Remove(highPressurePump);

@@ -451,8 +451,8 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2.Calibrations.HoudiniSteadyInjectCal
             PluginData.ResultValues["RVMeteringType"].ValueStr = Sampler.SendCommand("METER:HEAD:RIGHT?").Reply;
             PluginData.ResultValues["RVLoopType"].ValueStr = Sampler.SendCommand<string>("METER:CAP:RIGHT?", 1);
             MaximumPressure.ValueInt = Math.Min(Sampler.MaxPressure, mICLPump.HighPressureLimit);
-            // The resting reading becomes the offset that GetMeasurementValues adds to each raw
-            // pressure.
+            // The resting reading becomes the offset that GetMeasurementValues subtracts from each
+            // raw pressure.
             PumpPressureOffset.Value = pressureSignalData.Last();
         }
 
@@ -595,7 +595,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2.Calibrations.HoudiniSteadyInjectCal
             {
                 MeterCurrent = meterCurrent,
                 MeterPosition = GetMeterPosition(),
-                Pressure = pressure + PumpPressureOffset.Value,
+                Pressure = pressure - PumpPressureOffset.Value,
                 PressureRaw = pressure,
                 EstimatedPressure = estimatedPressure
             };
