@@ -1260,6 +1260,8 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2.Calibrations.BinPump1260ElasticityC
                 FRO = STTNData.RampVolume
             };
             GenerateCalibrationFile(PluginData.ResultValues["SolventName"].ValueStr, PluginData.ResultValues["Comment"].ValueStr, compressTable, thermalExp);
+            if (!TestAutomation.IsRunning)
+                return false;
             SetSolventCalibrationValues(PluginData.ResultValues["SolventName"].ValueStr, ChannelA, compressTable, thermalExp);
 
             TestResult.SET_COMMENT = Strings.CalibrationDone;
