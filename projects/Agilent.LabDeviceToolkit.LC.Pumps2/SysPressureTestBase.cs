@@ -399,8 +399,8 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2
 			{
 				// Move needle into waste and purge
 				MoveHoudiniNeedleInWaste();
-				// The TimeSpan is 10000 ticks, that is 1 ms.
-				Sampler.SendAndWaitForEvent("SERVICE:PERIVALVE:PURGE", "25485", new TimeSpan(10000));
+				// Waits up to 10000 ms for the end of the purge.
+				Sampler.SendAndWaitForEvent("SERVICE:PERIVALVE:PURGE", "25485", TimeSpan.FromMilliseconds(10000));
 			}
 			else
 			{
