@@ -72,5 +72,21 @@ namespace InstrDiag.Tests.LC
             Assert.True(driver.Send(module, "DVPM \"G1329B:DEAAC00002\"").IsAcceptedCommand);
             Assert.Empty(new Agilent.LabDeviceToolkit.LC.InstrumentControl.DeviceRemoteService.LCRemoteService(driver, module).NotReadyRemoteServices);
         }
+
+        [Fact]
+        public void RootThatIsAnotherClustersChildStaysSoAfterTheClusterRootsAreRead()
+        {
+            // The compartment's cluster holds the pump; the pump's own cluster holds the sampler.
+            var compartmentRoot = new RemoteServiceTreeItem(null, new LCRemoteService(driver, Compartment));
+            new RemoteServiceTreeItem(compartmentRoot, new LCRemoteService(driver, Pump));
+            var pumpRoot = new RemoteServiceTreeItem(null, new LCRemoteService(driver, Pump));
+            new RemoteServiceTreeItem(pumpRoot, new LCRemoteService(driver, "G1329B:DEAAC00002"));
+            var roots = new RemoteServiceTreeItemList();
+            roots.Add(compartmentRoot);
+            roots.Add(pumpRoot);
+
+            Assert.Same(compartmentRoot, roots.ClusterRootNodes.Single());
+            Assert.True(pumpRoot.IsChildNodeOfAnotherCluster);
+        }
     }
 }

@@ -355,15 +355,14 @@ namespace Agilent.LabDeviceToolkit.LC.DeviceRemoteService
 
         public RemoteServiceTreeItemList GetClusterRootNodes(bool includeUnclusteredModules)
         {
-            // Each Add here restamps the item's ContainingList to this new list, and each Add to
-            // duplicateElements below does the same, so after this call those items report against
-            // the returned list rather than their original one.
+            // The adds here and to duplicateElements below go through the base Add, so the items
+            // keep the ContainingList of the list they belong to.
             RemoteServiceTreeItemList clusterRootNodes = new RemoteServiceTreeItemList();
             foreach (RemoteServiceTreeItem item in this)
             {
                 // Clusters: Anything with more than 0 children OR anything explicitly requested
                 if (includeUnclusteredModules || item.Children.Count > 0)
-                    clusterRootNodes.Add(item);
+                    ((NotifyingList<RemoteServiceTreeItem>)clusterRootNodes).Add(item);
             }
 
             // Now we want to filter out/remove anything that exists in our root node hierarchy
@@ -374,7 +373,7 @@ namespace Agilent.LabDeviceToolkit.LC.DeviceRemoteService
                 // Each item that is itself a child of another cluster gets removed from the cluster root node list
                 if (IsChildNodeOfAnotherCluster(item))
                 {
-                    duplicateElements.Add(item);
+                    ((NotifyingList<RemoteServiceTreeItem>)duplicateElements).Add(item);
                 }
             }
 
