@@ -78,6 +78,30 @@ namespace TaskSample
         }
     }
 
+    public class ResetTool : LCToolBase
+    {
+        public ResetTool()
+        {
+            MapModuleTypeNamesToUserControl(""1311"", typeof(ResetToolUI));
+        }
+    }
+
+    public class ResetToolUI : TaskListUI
+    {
+        public ResetToolUI()
+        {
+            UIInitialized += (s, e) => InitializeProcedureSteps();
+        }
+
+        protected override void InitializeProcedureSteps()
+        {
+            procedureSteps.Clear();
+            AddEmfCounterForReset(ModuleUnderTest, ""LITR"");
+            procedureSteps.AddStep(""Reset the counters"", ""The pump's counters are reset."", PerformResetEMFCounters);
+            base.InitializeProcedureSteps();
+        }
+    }
+
     public class AllModulesTool : LCToolBase
     {
         public AllModulesTool()
@@ -124,6 +148,18 @@ namespace TaskSample
                 ControlScreenTests.Find<Button>(screen).Single(b => b.Name == "startButton").PerformClick();
                 var steps = Steps(screen);
                 TestSetRunTests.WaitFor(() => steps[0].State == ProcedureView.ViewState.Error, 10);
+            });
+        }
+
+        [Fact]
+        public void ScreenCanCloseAgainAfterAnEarlyMaintenanceResetThatTheLostConnectionBroke()
+        {
+            RunToolScreen("ResetTool", screen =>
+            {
+                // The connection is gone when the reset reads the counters; the reset throws.
+                driver.Connection.Disconnect();
+                Assert.IsType<InstrumentInvalidException>(Record.Exception(() => ControlScreenTests.Find<Button>(screen).Single(b => b.Name == "startButton").PerformClick()));
+                Assert.True((bool)typeof(TaskListUI).GetField("canClose", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(screen));
             });
         }
 

@@ -918,125 +918,129 @@ namespace Agilent.LabDeviceToolkit.LC.TaskList
             returnState = ProcedureView.ViewState.OK;
             Dictionary<LC1100Module, Dictionary<string,string>> oldCounterValues = new Dictionary<LC1100Module,Dictionary<string,string>>();
             // canClose stays false while commands and the dialog are in progress so the screen
-            // cannot be closed halfway through a reset. An exception here leaves it false.
+            // cannot be closed halfway through a reset; it is restored however the reset ends.
             canClose = false;
-
-            foreach (LC1100Module module in modulesCopy)
+            try
             {
-                Dictionary<string, string> oldValues;
+                foreach (LC1100Module module in modulesCopy)
+                {
+                    Dictionary<string, string> oldValues;
 
-                if (oldCounterValues.ContainsKey(module))
-                {
-                    oldValues = oldCounterValues[module];
-                }
-                else
-                {
-                    oldValues = new Dictionary<string, string>();
-                    oldCounterValues.Add(module, oldValues);
-                }
-
-                LCReplyData reply = Instrument.DeviceDriver.Send(module, command);
-                if (reply != null && reply.IsAcceptedCommand && reply.AdditionalLabDeviceData != null)
-                {
-                    LCDiagData diagData = reply.AdditionalLabDeviceData as LCDiagData;
-                    if (diagData != null)
+                    if (oldCounterValues.ContainsKey(module))
                     {
-                        foreach (string entryResult in diagData.Data[0].Values)
-                        {
-                            // Each entry is split on commas: field 0 is the counter ID and field 2
-                            // is the raw value.
-                            string[] tmpSplittedData = entryResult.Split(',');
-                            string key = tmpSplittedData[0].Trim();
-
-                            string oldValue;
-                            if (moduleCounters[module].ContainsKey(key))
-                            {
-                                LC1100Counter counter = moduleCounters[module][key];
-                                // A known counter is scaled as raw * numerator / denominator and
-                                // the localized unit is appended; for example, raw 2500 with
-                                // scaling 1/1000 gives 2.5 followed by the unit.
-                                oldValue = string.Format("{0} {1}",
-                                    Convert.ToDouble(tmpSplittedData[2]) * counter.ScalingNumerator / counter.ScalingDenominator,
-                                    counter.ScaledUnitLocalized);
-                            }
-                            else
-                            {
-                                oldValue = tmpSplittedData[2].Trim();
-                            }
-
-                            if (oldValues.ContainsKey(key))
-                            {
-                                oldValues[key] = oldValue;
-                            }
-                            else
-                            {
-                                oldValues.Add(key, oldValue);
-                            }
-                        }
-                    }
-                }
-            }
-
-            //---------------------------------------------------------------------------
-            // Show dialog with available counters
-            //---------------------------------------------------------------------------
-            EMFCounterDialog emfCounterDialog = new EMFCounterDialog(Instrument.DeviceDriver, emfCountersForReset);
-            emfCounterDialog.Text = Strings.MaintenanceResetEMFCounters;
-
-            if (emfCounterDialog.ShowDialog(this) == DialogResult.OK)
-            {
-                //---------------------------------------------------------------------------
-                // Clear selected EMF counters
-                //---------------------------------------------------------------------------
-                foreach (EMFCounterDialog.SelectedEmfCounterItem item in emfCounterDialog.SelectedEmfCounters)
-                {
-                    command = string.Format("DIAG:CRST \"{0}\", 0", item.Name);
-
-                    LCReplyData reply = Instrument.DeviceDriver.Send(item.Module, command);
-                    // One failed reset marks the whole step as Error, but the remaining selected
-                    // counters are still reset.
-                    if (reply == null || !reply.IsAcceptedCommand)
-                    {
-                        returnState = ProcedureView.ViewState.Error;
+                        oldValues = oldCounterValues[module];
                     }
                     else
                     {
-                        string resultKey = string.Format(Strings.MaintenanceEmfValueResetTitle, item.Title);
-                        // Only the first reset of a counter title per run is recorded;
-                        // resultValues is cleared in InitializeProcedureSteps.
-                        if (!resultValues.ContainsKey(resultKey))
+                        oldValues = new Dictionary<string, string>();
+                        oldCounterValues.Add(module, oldValues);
+                    }
+
+                    LCReplyData reply = Instrument.DeviceDriver.Send(module, command);
+                    if (reply != null && reply.IsAcceptedCommand && reply.AdditionalLabDeviceData != null)
+                    {
+                        LCDiagData diagData = reply.AdditionalLabDeviceData as LCDiagData;
+                        if (diagData != null)
                         {
-                            if (oldCounterValues.ContainsKey(item.Module) && oldCounterValues[item.Module].ContainsKey(item.Name))
+                            foreach (string entryResult in diagData.Data[0].Values)
                             {
-                                if (moduleCounters.ContainsKey(item.Module) && moduleCounters[item.Module].ContainsKey(item.Name))
+                                // Each entry is split on commas: field 0 is the counter ID and field 2
+                                // is the raw value.
+                                string[] tmpSplittedData = entryResult.Split(',');
+                                string key = tmpSplittedData[0].Trim();
+
+                                string oldValue;
+                                if (moduleCounters[module].ContainsKey(key))
                                 {
-                                    LC1100Counter counter = moduleCounters[item.Module][item.Name];
-                                    resultValues.Add(resultKey, string.Format(Strings.MaintenanceEmfValueResetOldValueWithUnit, oldCounterValues[item.Module][item.Name],
-                                        counter.ScaledUnitLocalized));
+                                    LC1100Counter counter = moduleCounters[module][key];
+                                    // A known counter is scaled as raw * numerator / denominator and
+                                    // the localized unit is appended; for example, raw 2500 with
+                                    // scaling 1/1000 gives 2.5 followed by the unit.
+                                    oldValue = string.Format("{0} {1}",
+                                        Convert.ToDouble(tmpSplittedData[2]) * counter.ScalingNumerator / counter.ScalingDenominator,
+                                        counter.ScaledUnitLocalized);
                                 }
                                 else
                                 {
-                                    resultValues.Add(resultKey, string.Format(Strings.MaintenanceEmfValueResetOldValue, oldCounterValues[item.Module][item.Name]));
+                                    oldValue = tmpSplittedData[2].Trim();
                                 }
-                            }
-                            else
-                            {
-                                resultValues.Add(resultKey, Strings.MaintenanceEmfValueReset);
+
+                                if (oldValues.ContainsKey(key))
+                                {
+                                    oldValues[key] = oldValue;
+                                }
+                                else
+                                {
+                                    oldValues.Add(key, oldValue);
+                                }
                             }
                         }
                     }
                 }
-            }
-            else
-            {
-                // Cancelling the dialog skips the step without resetting anything.
-                returnState = ProcedureView.ViewState.Skipped;
-            }
-            // The selection is cleared whatever the outcome, so every step must register its
-            // counters again.
-            emfCountersForReset.Clear();
 
-            canClose = true;
+                //---------------------------------------------------------------------------
+                // Show dialog with available counters
+                //---------------------------------------------------------------------------
+                EMFCounterDialog emfCounterDialog = new EMFCounterDialog(Instrument.DeviceDriver, emfCountersForReset);
+                emfCounterDialog.Text = Strings.MaintenanceResetEMFCounters;
+
+                if (emfCounterDialog.ShowDialog(this) == DialogResult.OK)
+                {
+                    //---------------------------------------------------------------------------
+                    // Clear selected EMF counters
+                    //---------------------------------------------------------------------------
+                    foreach (EMFCounterDialog.SelectedEmfCounterItem item in emfCounterDialog.SelectedEmfCounters)
+                    {
+                        command = string.Format("DIAG:CRST \"{0}\", 0", item.Name);
+
+                        LCReplyData reply = Instrument.DeviceDriver.Send(item.Module, command);
+                        // One failed reset marks the whole step as Error, but the remaining selected
+                        // counters are still reset.
+                        if (reply == null || !reply.IsAcceptedCommand)
+                        {
+                            returnState = ProcedureView.ViewState.Error;
+                        }
+                        else
+                        {
+                            string resultKey = string.Format(Strings.MaintenanceEmfValueResetTitle, item.Title);
+                            // Only the first reset of a counter title per run is recorded;
+                            // resultValues is cleared in InitializeProcedureSteps.
+                            if (!resultValues.ContainsKey(resultKey))
+                            {
+                                if (oldCounterValues.ContainsKey(item.Module) && oldCounterValues[item.Module].ContainsKey(item.Name))
+                                {
+                                    if (moduleCounters.ContainsKey(item.Module) && moduleCounters[item.Module].ContainsKey(item.Name))
+                                    {
+                                        LC1100Counter counter = moduleCounters[item.Module][item.Name];
+                                        resultValues.Add(resultKey, string.Format(Strings.MaintenanceEmfValueResetOldValueWithUnit, oldCounterValues[item.Module][item.Name],
+                                            counter.ScaledUnitLocalized));
+                                    }
+                                    else
+                                    {
+                                        resultValues.Add(resultKey, string.Format(Strings.MaintenanceEmfValueResetOldValue, oldCounterValues[item.Module][item.Name]));
+                                    }
+                                }
+                                else
+                                {
+                                    resultValues.Add(resultKey, Strings.MaintenanceEmfValueReset);
+                                }
+                            }
+                        }
+                    }
+                }
+                else
+                {
+                    // Cancelling the dialog skips the step without resetting anything.
+                    returnState = ProcedureView.ViewState.Skipped;
+                }
+                // The selection is cleared whatever the outcome, so every step must register its
+                // counters again.
+                emfCountersForReset.Clear();
+            }
+            finally
+            {
+                canClose = true;
+            }
 
             return returnState;
         }
