@@ -1007,6 +1007,7 @@ namespace Agilent.LabDeviceToolkit.UI.LC
          // Codes are split on ',' with no trimming, so " 12" and "12" are registered as different
          // keys. A control listed twice under one code is queried twice per event.
          string[] updateCodes = control.UpdateEventCodes.Split(',');
+         lock (mUpdateEvents)
          foreach (string updateCode in updateCodes)
          {
             if (mUpdateEvents.ContainsKey(updateCode))
@@ -1028,6 +1029,7 @@ namespace Agilent.LabDeviceToolkit.UI.LC
             return;
          }
          string[] updateCodes = control.UpdateEventCodes.Split(',');
+         lock (mUpdateEvents)
          foreach (string updateCode in updateCodes)
          {
             if (mUpdateEvents.ContainsKey(updateCode) && mUpdateEvents[updateCode].Contains(control))
@@ -1145,6 +1147,7 @@ namespace Agilent.LabDeviceToolkit.UI.LC
 
          // Only LCEventData whose code was registered through AddUpdateEventCodes triggers a
          // refresh; while setpoint queries are suppressed, device events are ignored entirely.
+         lock (mUpdateEvents)
          if (!mSuppressSetpointQueries && e.Data != null && e.Data is LCEventData && mUpdateEvents.ContainsKey(((LCEventData)e.Data).Code))
          {
             //This event handler is called by the LC driver. However, the LC driver could be running in a separate thread from the
