@@ -997,7 +997,7 @@ namespace Agilent.LabDeviceToolkit.LC.InstrumentControl
                 };
 
                 this.SignalSubscriber.Add(subscription);
-                return CallBackDisposable.Create(() => this.SignalSubscriber.Remove(subscription));
+                return CallBackDisposable.Create(() => { lock (this.SignalSubcriberLock) this.SignalSubscriber.Remove(subscription); });
             }                       
         }
 
