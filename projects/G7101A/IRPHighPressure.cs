@@ -110,7 +110,7 @@ namespace G7101A
 					_initPressureCheck.AddRange(s.ScaledDataPoints);
 					// After just over 100 samples, the latest value decides the check. Below 1000
 					// mbar the operator is asked to confirm the supply. Monitoring is paused while
-					// the dialog is shown and resumed afterwards.
+					// the dialog is shown and resumed afterwards, unless the operator cancels.
 					if (_initPressureCheck.Count > 100)
 					{
 						base.Instrument.SendCommand(CEModule, "RAWD:SIGMON 0");
@@ -123,11 +123,10 @@ namespace G7101A
 							else
 							{
 								AbortTest(Strings.UserCanceledRequestForExternalPressure, TESTSTATUS.AbortedbyUser);
+								return;
 							}
 						}
 						base.Instrument.SendCommand(CEModule, "RAWD:SIGMON 1");
-						// The step advances even after AbortTest is called, so the abort path
-						// still passes through PerformNextStep.
 						base.Procedure.PerformNextStep();
 					}
 				}

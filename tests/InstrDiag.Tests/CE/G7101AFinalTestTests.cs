@@ -374,6 +374,20 @@ namespace InstrDiag.Tests.CE
         }
 
         [Fact]
+        public void HighPressureCancelledAtTheExternalPressureQuestionLeavesTheSignalMonitorOff()
+        {
+            G7101A.G7101AFinalTestBaseClass.UsedVialsList vials = G7101A.G7101AFinalTestBaseClass.UsedVialsList.getInstance();
+            vials["VialN"] = new G7101A.G7101AFinalTestBaseClass.Vial("VialN", 47, "inlet");
+            vials["VialO"] = new G7101A.G7101AFinalTestBaseClass.Vial("VialO", 48, "outlet");
+            Answers[Text("PleaseMakeSureExternalPressure")] = DialogResult.Cancel;
+
+            RESULT result = RunOnAfterTheEnd(TestSetOf("_IRPHighPressure", "TimeForTightnessTest", "1"));
+
+            Assert.True(result.TESTSTATUS == TESTSTATUS.AbortedbyUser, result.TESTSTATUS + ": " + result.COMMENT);
+            Assert.False(ce.SignalMonitorOn);
+        }
+
+        [Fact]
         public void FlushCapillaryWithAVialValueThatIsNoNumberAbortsWithoutOfferingTheFlush()
         {
             // The window stays a while after the abort, as the program's does.
