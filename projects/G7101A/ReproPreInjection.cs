@@ -311,6 +311,7 @@ namespace G7101A
                         if (Instrument.OpenChannel(DetectorModule, "RDSIGMON") == false)
                         {
                             AbortTest(Resources.Strings.UnableOpenRawDataChannel, TESTSTATUS.AbortedbySystem);
+                            break;
                         }
                         else
                         {

@@ -89,6 +89,21 @@ namespace InstrDiag.Tests.CE
         }
 
         [Fact]
+        public void PreInjectionStartsNoPreparationWhenTheRawDataChannelDoesNotOpen()
+        {
+            VialsABCE();
+            // The detector offers no raw data channel.
+            var channels = (System.Collections.IList)typeof(StandInModule).GetProperty("Channels", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(detector);
+            channels.Remove(channels.Cast<object>().Single(c => (string)c.GetType().GetField("Name").GetValue(c) == "RDSIGMON"));
+
+            RESULT result = RunOnAfterTheEnd(TestSetOf("_ReproPreInjection"));
+
+            Assert.True(result.TESTSTATUS == TESTSTATUS.AbortedbySystem, result.TESTSTATUS + ": " + result.COMMENT);
+            Assert.Equal(Text("UnableOpenRawDataChannel"), result.COMMENT);
+            Assert.DoesNotContain(3101, ce.CommandLists.Keys);
+        }
+
+        [Fact]
         public void ReplenishAndVoltageTimedOutLeavesNoTimeoutRunningIntoItsNextRun()
         {
             foreach (var vial in "ABCDFGHIJ")
