@@ -78,8 +78,10 @@ namespace G7101A
 
         protected override void Start()
         {
-            // Clearing the table reference makes each start create a fresh peak table.
+            // Clearing the table reference and its rows makes each start create a fresh peak
+            // table with only this run's peaks.
             _peakTable = null;
+            _TableRows = null;
             StartTestProgressTimer();
 
             Instrument.SendCommand(CEModule, "CassetteTemperatureControl 1");

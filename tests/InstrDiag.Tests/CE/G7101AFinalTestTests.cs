@@ -138,6 +138,22 @@ namespace InstrDiag.Tests.CE
         }
 
         [Fact]
+        public void ReproducibilityTestRunAgainWritesOnlyItsOwnPeaksToItsTable()
+        {
+            VialsABCE();
+            ce.Samples[44] = true;
+            ce.AnalysisTime = 7.5;
+            detector.BaselineNoise = 0.01;
+            detector.PeakHeight = 3;
+            // The first run's second injection is without sample, which ends it after one peak; the next run finds none.
+            System.Threading.Tasks.Task.Run(() => { System.Threading.SpinWait.SpinUntil(() => ce.FlushedSeconds >= 3, 60000); ce.Samples[44] = false; });
+
+            RESULT next = RunAgain(TestSetOf("_ReproTest"), () => { });
+
+            Assert.Empty(next.TABLES.Single().ROWS ?? new ROW[0]);
+        }
+
+        [Fact]
         public void FirstTestFailsWhenTheDetectorIsNotFound()
         {
             RESULT missing = Run(TestSetOf("_None", "RequiredDetectorModule", "G7117A"));
