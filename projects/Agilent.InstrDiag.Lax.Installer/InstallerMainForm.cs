@@ -237,6 +237,7 @@ namespace Agilent.InstrDiag.Lax.Installer
                 {
                     this.SetError(Strings.ErrorLabAdvisorVersionNotDefinedCorrectly);
                     this.SetExitCode(ExitCodes.InstallationFailed);
+                    return;
                 }
             }
 

@@ -165,6 +165,13 @@ namespace InstrDiag.Tests.Lax
         }
 
         [Fact]
+        public void InstallerWindow_RefusesAProgramVersionThatIsNoVersion()
+        {
+            Assert.Equal((int)ExitCodes.InstallationFailed, RunInstaller(Package("demo.lax", "1.0.0.0", "9.99.999"), "3", clickInstall: true));
+            Assert.False(Directory.Exists(Path.Combine(root, "ext", "Demo")));
+        }
+
+        [Fact]
         public void GetPackageInfo_RejectsPackagesWithoutManifestWithABadOneOrWithReservedFiles()
         {
             string noManifest = Path.Combine(root, "bare.lax");
