@@ -400,7 +400,14 @@ namespace Agilent.InstrDiag.Controller
                 lock (dataLock) // make sure that the data always looks consistent to all other threads. 
                 {
                     DataTable dtStatic = data.Tables["StaticInfo"];
-
+                    // Without a legacy XML file there is no such table yet, so it is made here.
+                    if (dtStatic == null)
+                    {
+                        dtStatic = data.Tables.Add("StaticInfo");
+                        dtStatic.Columns.Add("Name");
+                        dtStatic.Columns.Add("Value");
+                        dtStatic.Columns.Add("LastUpdate", typeof(DateTime));
+                    }
 
                     // Single quotes are doubled for the DataTable filter syntax. For example,
                     // O'Neil becomes 'O''Neil'.

@@ -46,6 +46,15 @@ namespace InstrDiag.Tests.Core
         }
 
         [Fact]
+        public void StaticInfoIsSavedWithoutALegacyStatisticsFile()
+        {
+            StatsController stats = StatsController.Instance;
+            stats.SaveStaticInfo("Lab", "Lab 7");
+            var data = (System.Data.DataSet)typeof(StatsController).GetField("data", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(stats);
+            Assert.Equal("Lab 7", data.Tables["StaticInfo"].Select("Name = 'Lab'").Single()["Value"]);
+        }
+
+        [Fact]
         public void StatisticsStartOnceTheDatabaseCanBeOpenedAfterAFailedFirstTry()
         {
             string root = AppSet.Settings.RootPath;
