@@ -75,8 +75,8 @@ namespace Agilent.InstrDiag.Ctrl
                 }
                 else
                 {
-                    // Errors in the filtered export are logged and not rethrown, so ThreadDone
-                    // still runs.
+                    // Errors in the filtered export are logged and shown to the user, not
+                    // rethrown, so ThreadDone still runs.
                     try
                     {
                         ExportLogList(zip);
@@ -84,6 +84,12 @@ namespace Agilent.InstrDiag.Ctrl
                     catch (Exception err)
                     {
                         FileLogger.Write(LogCategory.Error, LogLevel.Information, Definitions.TRACE_NAME, "Error exporting filtered Results", err);
+                        System.Windows.Forms.MessageBox.Show(
+                            System.Windows.Forms.Application.OpenForms.Count == 0 ? null : System.Windows.Forms.Application.OpenForms[0],
+                            Strings.ErrorSaveFile,
+                            System.Windows.Forms.Application.ProductName,
+                            System.Windows.Forms.MessageBoxButtons.OK,
+                            System.Windows.Forms.MessageBoxIcon.Hand);
                     }
                 }
             }

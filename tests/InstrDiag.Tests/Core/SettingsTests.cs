@@ -135,6 +135,18 @@ namespace InstrDiag.Tests.Core
         }
 
         [Fact]
+        public void AnExportOfResultsThatCannotBeSavedTellsTheUser()
+        {
+            using (var boxes = new MessageBoxAnswerer())
+            {
+                string zip = Path.Combine(data.Folder, "no-such-folder-" + Guid.NewGuid().ToString("N"), "results.zip");
+                new DataExportWorker(zip, new List<ILogResult>(), null).StartSync();
+                Assert.False(File.Exists(zip));
+                Assert.Contains(boxes.Texts, t => t.Contains("The file could not be saved."));
+            }
+        }
+
+        [Fact]
         public void SystemsWithTheirInstrumentsAndGroupsAreSavedAndImported()
         {
             AppController app = AppController.Instance;
