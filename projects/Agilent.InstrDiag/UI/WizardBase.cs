@@ -211,12 +211,14 @@ namespace Agilent.InstrDiag.UI
                 // the last TabPage shown was further in the index).
                 if (tabControl.SelectedTab != null)
                 {
-                    // Keeps the one-shown-page rule. Only the shown page changes; index and button
-                    // states are left as they are.
+                    // Keeps the one-shown-page rule.
                     tabControl.TabPages.Remove(tabControl.SelectedTab);
                 }
 
                 tabControl.TabPages.Add(visibleTabPages[0]);
+                previousIndex = index;
+                index = 0;
+                SetButtonStates();
             }
         }
 

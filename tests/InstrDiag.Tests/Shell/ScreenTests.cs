@@ -588,6 +588,26 @@ namespace InstrDiag.Tests.Shell
         }
 
         [Fact]
+        public void ExportTraceBackOnItsFirstPageIsAtItsFirstStep()
+        {
+            DaidalosMainForm form = ShellKit.Open();
+            try
+            {
+                AddConnectedSystem("Trace LC");
+                ConfigExportTrace wizard = form.ShowExportTrace().Control;
+                ShellKit.Find<Button>(wizard, "nextButton").PerformClick();
+                Assert.Equal(1, wizard.Index);
+                typeof(WizardBase).GetMethod("SelectFirstPage", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(wizard, null);
+                Assert.Equal(0, wizard.Index);
+                Assert.False(ShellKit.Find<Button>(wizard, "previousButton").Enabled);
+            }
+            finally
+            {
+                ShellKit.Close(form);
+            }
+        }
+
+        [Fact]
         public void ExportTraceTakesTheLogAndTraceFilesOnlyAsTheirBoxesAreTicked()
         {
             DaidalosMainForm form = ShellKit.Open();
