@@ -621,7 +621,7 @@ namespace Agilent.InstrDiag.UI
             List<ILabSystem> systemsToMove = new List<ILabSystem>();
             if (systemsThatNeedToBeReconnected.ContainsKey(fwUpdateControl))
             {
-                foreach (IFwUpdateControl otherFwUpdateControl in systemsThatNeedToBeReconnected.Keys)
+                foreach (object otherFwUpdateControl in systemsThatNeedToBeReconnected.Keys)
                 {
                     // Moves are collected first and applied after the scan, so the lists are never
                     // changed while they are being enumerated.

@@ -479,6 +479,31 @@ namespace InstrDiag.Tests.Shell
         }
 
         [Fact]
+        public void FirmwareScreenReturnsTheSystemsOfAnAddOnsOwnUpdatePanelBesideAnOlderKindOfPanel()
+        {
+            DaidalosMainForm form = ShellKit.Open();
+            try
+            {
+                AddConnectedSystem("Firmware LC");
+                ShellKit.Navigate(form, typeof(UcFWUpdate));
+                FWUHeader header = ShellKit.All<FWUHeader>(form.CurrentScreen).Single(h => h.HeaderName == "Firmware LC stack");
+                ShellKit.Find<Button>(header, "btnConnect").PerformClick();
+
+                // An add-on's own panel that freed a system too goes back offline: its systems are returned.
+                var systems = ShellKit.Field<Dictionary<object, List<ILabSystem>>>(form.CurrentScreen, "systemsThatNeedToBeReconnected");
+                var panel = new Agilent.InstrDiag.LcAddon.FwUpdateControl();
+                systems.Add(panel, new List<ILabSystem>());
+                typeof(UcFWUpdate).GetMethod("ReconnectSystems", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(form.CurrentScreen, new object[] { panel });
+                Assert.False(systems.ContainsKey(panel));
+                Assert.Single(systems);
+            }
+            finally
+            {
+                ShellKit.Close(form);
+            }
+        }
+
+        [Fact]
         public void ConfigurationShowsItsPagesAndRefusesAKeyThatIsNotValid()
         {
             // The workgroup settings and data sharing pages are listed when the settings ask for them.
