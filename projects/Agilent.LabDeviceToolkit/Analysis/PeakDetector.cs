@@ -252,11 +252,10 @@ namespace Agilent.LabDeviceToolkit.Analysis {
                     /// Find inflection point
                     bool inflecPointRightBoolean = false;
                     while (cSpline.Differentiate((double)xEndInterpolation/(double) interpolScale) < 0.0) {
-                        // The right inflection test evaluates the second derivative at xStart, not
-                        // at xEndInterpolation, so the result depends only on the left start
-                        // point.
-                        if (!inflecPointRightBoolean && cSpline.Differentiate2((double) xStart/(double) interpolScale) > 0.0) {
-                                xInflecPointRight = xStart;
+                        // The right inflection point is the first step rightward on the falling
+                        // flank where the second derivative is positive.
+                        if (!inflecPointRightBoolean && cSpline.Differentiate2((double) xEndInterpolation/(double) interpolScale) > 0.0) {
+                                xInflecPointRight = xEndInterpolation;
                                 inflecPointRightBoolean = true;
                         }
                         // The walk stops at the last index of SigUsed so the later

@@ -38,5 +38,16 @@ namespace InstrDiag.Tests.Analysis
 
             Assert.Contains(detector.Peaks, p => System.Math.Round(p.X) == 50.0);
         }
+
+        [Fact]
+        public void Detect_PutsTheRightInflectionPointOnTheFallingFlank()
+        {
+            var detector = new PeakDetector(TwoPeaks(), 1, Agilent.LabDeviceToolkit.Analysis.Math.PeakPolarity.Peaks);
+
+            detector.Detect(0.2, false);
+
+            Peak peak = detector.Peaks.Single(p => System.Math.Round(p.X) == 50.0);
+            Assert.True(peak.XInflectionPointRight > peak.X, "right inflection at " + peak.XInflectionPointRight);
+        }
     }
 }
