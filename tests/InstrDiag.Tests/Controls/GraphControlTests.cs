@@ -116,5 +116,30 @@ namespace InstrDiag.Tests.Controls
                 Assert.Equal("Flow", graph.GraphPane.YAxisList[flow.YAxisIndex].Title.Text);
             }
         }
+
+        [Fact]
+        public void ColoursA3DPlotWhoseIntensitiesStartAtZero_OnAScaleFromLowToHigh()
+        {
+            using (var form = new Form { ClientSize = new Size(400, 300) })
+            {
+                var graph = new AgilentGraphControl { Dock = DockStyle.Fill };
+                form.Controls.Add(graph);
+                form.Show();
+                var curve = new D3DataItem("3D", 0.001);
+                curve.Add3DPoint(0, 0, 0.0);
+                curve.Add3DPoint(1, 0, 10.0);
+                graph.GraphPane.CurveList.Add(curve);
+                curve.SetRangeZ();
+                curve.ScaleAxes(graph);
+
+                using (var image = graph.GraphPane.GetImage())
+                {
+                    Func<double, Color> at = x => image.GetPixel((int)graph.GraphPane.XAxis.Scale.Transform(x), (int)graph.GraphPane.YAxis.Scale.Transform(0.25));
+                    // the lowest intensity is blue and the highest red
+                    Assert.True(at(0).B > 150 && at(0).R < 100, "lowest " + at(0));
+                    Assert.True(at(1).R > 150 && at(1).B < 100, "highest " + at(1));
+                }
+            }
+        }
     }
 }

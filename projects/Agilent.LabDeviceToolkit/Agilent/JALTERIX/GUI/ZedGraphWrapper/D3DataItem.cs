@@ -228,11 +228,11 @@ namespace Agilent.JALTERIX.GUI.ZedGraphWrapper
             double ph;
             byte r, g, b;
 
-            if (useLogColorScale)
+            // A z-range reaching zero or below has no log scale, so it is coloured linearly.
+            if (useLogColorScale && grayMin > 0.0)
             {
-                // Log scale needs grayMin and grayMax both above zero and unequal; gray<=0 yields
-                // NaN or -Infinity, and NaN fails both range checks below and falls through to the
-                // sine colour.
+                // Log scale needs grayMax above grayMin; gray<=0 yields NaN or -Infinity, and NaN
+                // fails both range checks below and falls through to the sine colour.
                 q = Math.Log(gray / grayMin) / Math.Log(grayMax / grayMin);
             }
             else
