@@ -77,6 +77,20 @@ public class LeakTest { }");
         }
 
         [Fact]
+        public void AScanWithTestsWithoutAttributeListsOnlyTheTestClasses()
+        {
+            string folder = PlugInBuilder.NewFolder();
+            PlugInBuilder.Build(folder, "Tests.dll", @"
+public class LeakTest : Agilent.LabDeviceToolkit.LdtBase { }
+public class LeakLimits { }
+public enum LeakUnit { Bar }");
+            var scanner = new Scanner { IncludeNoneAttributedTests = true };
+            scanner.AddDirectory(folder);
+
+            Assert.Equal(new[] { "LeakTest" }, scanner.GetTests().Select(t => ((TestInfoBase)t).ClassName).ToArray());
+        }
+
+        [Fact]
         public void ErrorPathsThrowThePlugInExceptions()
         {
             string folder = PlugInBuilder.NewFolder();

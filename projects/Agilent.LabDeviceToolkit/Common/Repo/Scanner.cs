@@ -81,7 +81,7 @@ namespace Agilent.LabDeviceToolkit.Common.Repo
 
                             ldtInfos.Add(testInfo);
                         }
-                        else if (IncludeNoneAttributedTests)
+                        else if (IncludeNoneAttributedTests && typeof(LdtBase).IsAssignableFrom(exportedType))
                         {
                             // UUID, Version and Parameters keep their default values.
                             var staticInfo = new StaticTestInfo

@@ -5,7 +5,7 @@ using Agilent.LabDeviceToolkit.Common.Repo.Attributes;
 namespace Agilent.LabDeviceToolkit.Common.Repo
 {
     /// <summary>
-    /// Use causes a compiler warning, yet Scanner still creates it for types without a Test
+    /// Use causes a compiler warning, yet Scanner still creates it for test classes without a Test
     /// attribute when IncludeNoneAttributedTests is set.
     /// </summary>
     [Obsolete("Dont use it!")]
