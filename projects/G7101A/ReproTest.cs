@@ -511,6 +511,7 @@ namespace G7101A
                     if (!Instrument.OpenChannel(DetectorModule, "RDSIGMON"))
                     {
                         AbortTest(Resources.Strings.UnableOpenRawDataChannel, TESTSTATUS.AbortedbySystem);
+                        break;
                     }
                     else
                     {

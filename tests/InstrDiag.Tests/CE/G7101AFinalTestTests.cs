@@ -88,19 +88,21 @@ namespace InstrDiag.Tests.CE
             Assert.True(next.TESTSTATUS == TESTSTATUS.Done, next.TESTSTATUS + ": " + next.COMMENT);
         }
 
-        [Fact]
-        public void PreInjectionStartsNoPreparationWhenTheRawDataChannelDoesNotOpen()
+        [Theory]
+        [InlineData("_ReproPreInjection", 3101)]
+        [InlineData("_ReproTest", 3201)]
+        public void PreInjectionAndReproducibilityStartNoPreparationWhenTheRawDataChannelDoesNotOpen(string test, int preparationList)
         {
             VialsABCE();
             // The detector offers no raw data channel.
             var channels = (System.Collections.IList)typeof(StandInModule).GetProperty("Channels", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(detector);
             channels.Remove(channels.Cast<object>().Single(c => (string)c.GetType().GetField("Name").GetValue(c) == "RDSIGMON"));
 
-            RESULT result = RunOnAfterTheEnd(TestSetOf("_ReproPreInjection"));
+            RESULT result = RunOnAfterTheEnd(TestSetOf(test));
 
             Assert.True(result.TESTSTATUS == TESTSTATUS.AbortedbySystem, result.TESTSTATUS + ": " + result.COMMENT);
             Assert.Equal(Text("UnableOpenRawDataChannel"), result.COMMENT);
-            Assert.DoesNotContain(3101, ce.CommandLists.Keys);
+            Assert.DoesNotContain(preparationList, ce.CommandLists.Keys);
         }
 
         [Fact]
