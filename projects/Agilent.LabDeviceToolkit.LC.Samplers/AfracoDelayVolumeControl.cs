@@ -363,8 +363,8 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                     {
                         // Reset, door and pump handlers are attached for any device, since a reset
                         // may be needed before the device can be used. Data, command and component
-                        // handlers are attached further down, and only once initialization has
-                        // finished.
+                        // handlers are attached further down once initialization has finished, or
+                        // by the reset-finished handler.
                         this._afracoDevice.OnResetStarted += new EventHandler(this._afracoDevice_OnResetStarted);
                         this._afracoDevice.OnResetFinished += new EventHandler(this._afracoDevice_OnResetFinished);
                         this._afracoDevice.OnResetFailed += new EventHandler(this._afracoDevice_OnResetFailed);
@@ -405,6 +405,12 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                                     this.TestComment = "";
                                     this.TestStatus = TESTSTATUS.Passed;
 
+                                    // A reset finished during DoResetIfRequired has attached them
+                                    // already; they are removed first so they are attached once.
+                                    this._afracoDevice.OnEvent -= new EventHandler<ComponentDataEventArgs>(this._afracoDevice_OnEvent);
+                                    this._afracoDevice.CommandExecutionStarted -= new EventHandler(this._afracoDevice_CommandExecutionStarted);
+                                    this._afracoDevice.CommandExecutionFinished -= new EventHandler<LCDeviceBase.CommandReplyEventArgs>(this._afracoDevice_CommandExecutionFinished);
+                                    this._afracoDevice.DeviceDriver.ComponentsChanged -= new EventHandler<ComponentStateEventArgs>(this.DeviceDriver_ComponentsChanged);
                                     this._afracoDevice.OnEvent += new EventHandler<ComponentDataEventArgs>(this._afracoDevice_OnEvent);
                                     this._afracoDevice.CommandExecutionStarted += new EventHandler(this._afracoDevice_CommandExecutionStarted);
                                     this._afracoDevice.CommandExecutionFinished += new EventHandler<LCDeviceBase.CommandReplyEventArgs>(this._afracoDevice_CommandExecutionFinished);
@@ -479,9 +485,19 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
         private void _afracoDevice_OnResetFinished(object sender, EventArgs e)
         {
             // Both reset handlers are detached after the first finished reset. Later reset results
-            // for this device are not handled until a device is assigned again.
+            // for this device are not handled until a device is assigned again. The data, command
+            // and component handlers, not attached to a device assigned before it was initialized,
+            // are attached now; removing them first keeps them from being attached twice.
             this._afracoDevice.OnResetFinished -= new EventHandler(this._afracoDevice_OnResetFinished);
             this._afracoDevice.OnResetFailed -= new EventHandler(this._afracoDevice_OnResetFailed);            
+            this._afracoDevice.OnEvent -= new EventHandler<ComponentDataEventArgs>(this._afracoDevice_OnEvent);
+            this._afracoDevice.CommandExecutionStarted -= new EventHandler(this._afracoDevice_CommandExecutionStarted);
+            this._afracoDevice.CommandExecutionFinished -= new EventHandler<LCDeviceBase.CommandReplyEventArgs>(this._afracoDevice_CommandExecutionFinished);
+            this._afracoDevice.DeviceDriver.ComponentsChanged -= new EventHandler<ComponentStateEventArgs>(this.DeviceDriver_ComponentsChanged);
+            this._afracoDevice.OnEvent += new EventHandler<ComponentDataEventArgs>(this._afracoDevice_OnEvent);
+            this._afracoDevice.CommandExecutionStarted += new EventHandler(this._afracoDevice_CommandExecutionStarted);
+            this._afracoDevice.CommandExecutionFinished += new EventHandler<LCDeviceBase.CommandReplyEventArgs>(this._afracoDevice_CommandExecutionFinished);
+            this._afracoDevice.DeviceDriver.ComponentsChanged += new EventHandler<ComponentStateEventArgs>(this.DeviceDriver_ComponentsChanged);
             this.InitializeUserInterface();
         }
 

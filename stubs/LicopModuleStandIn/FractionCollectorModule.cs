@@ -53,6 +53,8 @@ namespace LicopModuleStandIn
         public List<string> Received { get; } = new List<string>();
         /// <summary>The delay sensor fails with this error code (0: it works).</summary>
         public int SensorError { get; set; }
+        /// <summary>It is booting with its door open (not ready, bit 9) until this is cleared.</summary>
+        public bool BootingDoorOpen { set { lock (Sync) SetNotReady(0x200, value); } }
 
         /// <summary>The delay sensor now: the resting level, and a peak once the plug arrives.</summary>
         public int DelaySensorCounts

@@ -97,9 +97,10 @@ namespace InstrDiag.Tests.Samplers
         /// Runs the delay volume tool on the fraction collector, whose peak detector is the detector with
         /// 80 µl stored (the collector collecting, if so given): the operator types the given volume
         /// for the detector and applies it. Returns the result; what the screen showed first (the
-        /// detector and its volume) and whether Apply is offered after the apply.
+        /// detector and its volume) and whether Apply is offered after the apply. The given action, if
+        /// any, is what the operator does first on the tool.
         /// </summary>
-        private RESULT RunDelayVolumeTool(FractionCollectorModule collector, bool collecting, string newVolume, out string shown, out bool applyOffered, params Tuple<string, Action>[] answers)
+        private RESULT RunDelayVolumeTool(FractionCollectorModule collector, bool collecting, string newVolume, out string shown, out bool applyOffered, Action<Agilent.LabDeviceToolkit.LC.Samplers.AfracoDelayVolumeControl> first, params Tuple<string, Action>[] answers)
         {
             var collectorDriver = new IxteVexDevDrv { Connection = new AgilentNETLICOPConnector { Address = "127.0.0.1:" + standIn.Port } };
             Assert.True(collectorDriver.Connection.Connect());
@@ -113,7 +114,7 @@ namespace InstrDiag.Tests.Samplers
             }
             collector.Received.Clear();
             string folder = PlugInBuilder.NewFolder();
-            string first = null;
+            string firstShown = null;
             bool offered = false;
             try
             {
@@ -121,11 +122,12 @@ namespace InstrDiag.Tests.Samplers
                 {
                     var screen = Screen<Agilent.LabDeviceToolkit.LC.Samplers.DelayVolumeToolUI>(form);
                     var control = All(screen).OfType<Agilent.LabDeviceToolkit.LC.Samplers.AfracoDelayVolumeControl>().Single();
+                    first?.Invoke(control);
                     ListView configured = All(control).OfType<ListView>().Single(l => l.Name == "ConfiguredDevicesListView");
                     // the only configured detector is selected once the collector is read
                     TestSetRunTests.WaitFor(() => control.Visible && configured.Items.Count == 1 && configured.Items[0].Selected, 30);
                     var volume = All(control).OfType<NumericTextBox>().Single(t => t.Name == "DelayVolumeTextBox");
-                    first = configured.Items[0].SubItems[1].Text + " " + volume.Text;
+                    firstShown = configured.Items[0].SubItems[1].Text + " " + volume.Text;
                     // the operator types the new volume and applies it
                     volume.Modified = true;
                     volume.Text = newVolume;
@@ -134,7 +136,7 @@ namespace InstrDiag.Tests.Samplers
                     apply.PerformClick();
                     offered = apply.Enabled;
                 }, answers);
-                shown = first;
+                shown = firstShown;
                 applyOffered = offered;
                 return result;
             }
@@ -151,7 +153,7 @@ namespace InstrDiag.Tests.Samplers
             standIn.Modules.Add(collector);
             string shown;
             bool applyOffered;
-            RESULT result = RunDelayVolumeTool(collector, false, "118", out shown, out applyOffered);
+            RESULT result = RunDelayVolumeTool(collector, false, "118", out shown, out applyOffered, null);
 
             Assert.Equal("G1315D:DEAAD00003 80", shown);
             Assert.False(applyOffered);
@@ -169,7 +171,7 @@ namespace InstrDiag.Tests.Samplers
             standIn.Modules.Add(collector);
             string shown, message = null;
             bool applyOffered;
-            RESULT result = RunDelayVolumeTool(collector, true, "118", out shown, out applyOffered,
+            RESULT result = RunDelayVolumeTool(collector, true, "118", out shown, out applyOffered, null,
                 Tuple.Create<string, Action>("memory could not be updated", () =>
                 {
                     message = (string)Dialog().GetType().GetField("msgbox_text", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(Dialog());
@@ -182,6 +184,32 @@ namespace InstrDiag.Tests.Samplers
             Assert.True(applyOffered);
             ROW row = result.TABLES.Single(t => t.TABLETITLE == "Configured detectors").ROWS.Single();
             Assert.Equal(new[] { "", "G1315D:DEAAD00003", "118.00" }, row.CELL.Select(c => c.CELLVAL.Split(' ')[0]).ToArray());
+        }
+
+        [Fact]
+        public void DelayVolumeToolResetAfterABootWithTheDoorOpenLocksTheToolWhileTheNextResetRuns()
+        {
+            var collector = new FractionCollectorModule(standIn, "G1364C", "DEAAF00005") { BootingDoorOpen = true };
+            standIn.Modules.Add(collector);
+            string shown;
+            bool applyOffered;
+            var enabled = new System.Collections.Generic.List<bool>();
+            RunDelayVolumeTool(collector, false, "118", out shown, out applyOffered, control =>
+            {
+                // the operator, asked to close the door, cancels; then closes it and resets the collector
+                Button reset = All(control).OfType<Button>().Single(b => b.Name == "ResetButton");
+                TestSetRunTests.WaitFor(() => reset.Enabled, 30);
+                collector.BootingDoorOpen = false;
+                reset.PerformClick();
+                ListView configured = All(control).OfType<ListView>().Single(l => l.Name == "ConfiguredDevicesListView");
+                configured.EnabledChanged += (s, e) => enabled.Add(configured.Enabled);
+                reset.PerformClick();
+            },
+                Tuple.Create<string, Action>("door was detected open", () => Dialog().DialogResult = DialogResult.Cancel));
+
+            Assert.Equal("G1315D:DEAAD00003 80", shown);
+            // the next reset locks the tool until it ends (the last lock: the tool closing)
+            Assert.Equal(new[] { false, true }, enabled.Take(2).ToArray());
         }
     }
 }
