@@ -596,8 +596,9 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
 
         /// <summary>
         /// The device handlers are detached first so that no callbacks reach the screen while it
-        /// closes. Cancel keeps the screen open, Yes ends service mode, and No leaves it active. In
-        /// every case except Cancel, the light returns to its initial state.
+        /// closes. Cancel keeps the screen open with the handlers attached again, Yes ends service
+        /// mode, and No leaves it active. In every case except Cancel, the light returns to its
+        /// initial state.
         /// </summary>
         public bool CanClose()
         {
@@ -627,6 +628,11 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                         case DialogResult.No:
                             break;
                         case DialogResult.Cancel:
+                            this.cellariusDevice.CommandExecutionStarted += this.cellariusDevice_CommandExecutionStarted;
+                            this.cellariusDevice.CommandExecutionFinished += this.cellariusDevice_CommandExecutionFinished;
+                            this.cellariusDevice.OnEvent += this.cellariusDevice_OnEvent;
+                            this.cellariusDevice.DeviceError += this.hathiDevice_DeviceError;
+                            this.cellariusDevice.DeviceCommandSucceeded += this.hathiDevice_DeviceCommandSucceeded;
                             return false;
                     }
                 }
