@@ -418,11 +418,10 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                     temp.StartValueIdx = -1;
                 }
 
-                // While the next full step still lies above the lower bound, the stop is the
-                // multiple sliceNumber*sliceLength. Otherwise the slice is cut at the bound and
-                // becomes the last one. The multiples line up with the slice starts only when the
-                // first start is 0.
-                temp.StopValue = minPosErr < (valStart + sliceLength) ? sliceNumber * sliceLength : minPosErr;
+                // While the next full step still lies above the lower bound, the stop is one slice
+                // length past the start. Otherwise the slice is cut at the bound and becomes the
+                // last one.
+                temp.StopValue = minPosErr < (valStart + sliceLength) ? valStart + sliceLength : minPosErr;
 
                 try
                 {

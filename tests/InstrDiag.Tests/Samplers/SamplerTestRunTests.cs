@@ -520,7 +520,9 @@ namespace InstrDiag.Tests.Samplers
             Assert.Equal(260, number("B_RightSingle"), 1);
             Assert.Equal(-300, number("X move range"), 1);
             Assert.Equal(-90, number("Z2 move range"), 1);
-            Assert.Equal(9, result.TABLES.Single(t => t.TABLETITLE == "Z1_DownBoth").ROWS.Length);
+            // from 5 mm below its top to 5 mm above its bottom (the keep-away from the limits)
+            Assert.Equal(Enumerable.Range(0, 8).Select(i => string.Format("{0}.00 to {1}.00", -5 - 10 * i, -15 - 10 * i)).ToArray(),
+                result.TABLES.Single(t => t.TABLETITLE == "Z1_DownBoth").ROWS.Select(r => r.CELL[0].CELLVAL).ToArray());
         }
 
         [Fact]
