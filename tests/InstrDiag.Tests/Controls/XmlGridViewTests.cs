@@ -86,6 +86,26 @@ namespace InstrDiag.Tests.Controls
         }
 
         [Fact]
+        public void ShowsADocument_WhoseSchemaRootHasAnInlineType()
+        {
+            var xml = new XmlDocument();
+            xml.LoadXml(Document);
+            var xsd = new XmlDocument();
+            xsd.LoadXml(Schema);
+            using (var form = new Form())
+            {
+                var view = new XmlGridView { Dock = DockStyle.Fill };
+                form.Controls.Add(view);
+                form.Show();
+                view.SetXmlDocument(xml, xsd, "Method");
+
+                // the root has no named type to cut a sub-schema from, so the whole schema describes the nodes
+                var temperature = view.GetNamedNode("Temperature", view.GetRootNode());
+                Assert.Equal("Column temperature", view.GetDesc(temperature));
+            }
+        }
+
+        [Fact]
         public void EditsAValue_InADocumentWithoutSchema()
         {
             var dir = Path.Combine(Path.GetTempPath(), "xmlgrid-" + Guid.NewGuid().ToString("N"));

@@ -101,7 +101,8 @@ namespace Agilent.JALTERIX.Utilities.UI
         /// Builds a standalone schema holding only the given root element and the types reachable
         /// from it. Types are collected under a temporary wrapper element, and only its inner XML
         /// is kept. The result is then wrapped in a fresh xs:schema tag with a new root declaration
-        /// and parsed again.
+        /// and parsed again. A root that is missing, or has a built-in or inline type, has no named
+        /// type to cut out, so the whole schema is returned.
         /// </summary>
         private XmlDocument CreateSubSchema(string newRootNode)
         {
@@ -109,11 +110,13 @@ namespace Agilent.JALTERIX.Utilities.UI
             XmlNode newXsdSchema = newXsd.CreateElement("DummyRoot");
             newXsd.AppendChild(newXsdSchema);
 
-            // Throws when newRootNode names no top-level or nested xs:element, because the type
-            // lookup below then returns null and its name attribute is read.
             XmlNode elementNode = this.FindReferencedXsdElement(newRootNode);
 
             XmlNode newRootXsdNode = this.FindXsdTypeNodeForXsdNode(elementNode);
+            if (newRootXsdNode == null)
+            {
+                return _xsdDocument;
+            }
             // The new schema declares only the xs prefix. Type names copied from the source schema
             // are used as they stand, so prefixed names from other namespaces will not resolve
             // after the reparse.
