@@ -1686,7 +1686,11 @@ namespace Agilent.LabDeviceToolkit.LC.InstrumentControl
 
                 //Query Active Signals
                 int allPositions = this.SendCommand<int>("RAWS?", 0);
-
+                // A failed query gives Int32.MaxValue, which is no mask to change.
+                if (allPositions == Int32.MaxValue)
+                {
+                    return false;
+                }
 
                 // Positions are bit indices in the RAWS mask. Positions {0,3} add 1 and 8, so a
                 // mask of 2 becomes 11. A bit that is already set is left as is.
@@ -1779,7 +1783,11 @@ namespace Agilent.LabDeviceToolkit.LC.InstrumentControl
 
                 //Query Active Signals
                 int allPositions = this.SendCommand<int>("RAWS?", 0);
-
+                // A failed query gives Int32.MaxValue, which is no mask to change.
+                if (allPositions == Int32.MaxValue)
+                {
+                    return false;
+                }
 
                 // Clears the requested bits. Positions {0,3} turn a mask of 11 into 2. Bits that
                 // are already clear are left untouched.
