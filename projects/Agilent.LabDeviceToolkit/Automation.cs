@@ -1916,10 +1916,13 @@ namespace Agilent.LabDeviceToolkit
                     XmlDocument privateData = new XmlDocument();
                     if (externalUI.PRIVATEDATA != null && externalUI.PRIVATEDATA.Any != null)
                     {
+                        // A document holds one root, so several elements stay together under a
+                        // PRIVATEDATA root; a single element is the root itself.
+                        XmlNode parent = externalUI.PRIVATEDATA.Any.Length > 1 ? privateData.AppendChild(privateData.CreateElement("PRIVATEDATA")) : privateData;
                         foreach (XmlElement element in externalUI.PRIVATEDATA.Any)
                         {
                             XmlNode importedNode = privateData.ImportNode(element, true);
-                            privateData.AppendChild(importedNode);
+                            parent.AppendChild(importedNode);
                         }
                     }
 

@@ -152,6 +152,14 @@ namespace SampleTests
             }));
         }
 
+        [Fact]
+        public void AnExternalUIWithSeveralPrivateDataElementsLetsTheTestSetLoadAndRun()
+        {
+            UIThread.Run(() => RunSampleTestSet((lib, folder) => TestSetXml(lib, folder).Replace("<TEST ID=\"_1\"",
+                "<EXTERNAL_UI><LIB><LIBNAME>None.dll</LIBNAME><OBJECTNAME>None</OBJECTNAME></LIB><PRIVATEDATA><A /><B /></PRIVATEDATA></EXTERNAL_UI><TEST ID=\"_1\""),
+                (testSet, folder, lrsFile) => Assert.Equal(TESTSTATUS.Passed, testSet.Tests[0].RESULTS.Last().TESTSTATUS)));
+        }
+
         internal static string ToolsTestSetXml(string libName, string logFolder, bool pressureTestIsTool)
         {
             return @"<?xml version=""1.0"" encoding=""utf-8""?>
