@@ -477,15 +477,15 @@ namespace Agilent.LabDeviceToolkit
             }
 
             // testset is still null when no command-line file was used, or when it was used
-            // outside hidden-grid mode. In that case the grid row is loaded from the application
-            // path plus TestsDirectory, even though the grid itself may have been built under the
-            // root path or from an absolute TestsDirectory.
+            // outside hidden-grid mode. In that case the grid row is loaded from the folder the
+            // grid was built from: TestsDirectory under the root path, or TestsDirectory itself
+            // when it is absolute.
             if (testset == null)
             {
                 // the file either does exist or doesn't matter, we shall continue.
-                if (ValidateTestSetXML(Globals.gApplicationPath + "\\" + Globals.gAppConf.TestsDirectory + "\\" + gridConfigurations.SelectedRows[0].Cells["Testset"].Value?.ToString()))
+                if (ValidateTestSetXML(Path.Combine(_rootPath, Globals.gAppConf.TestsDirectory, gridConfigurations.SelectedRows[0].Cells["Testset"].Value?.ToString())))
                 {
-                    testset = TESTSET.DeSerializeTestsetXML(Globals.gApplicationPath + "\\" + Globals.gAppConf.TestsDirectory + "\\" + gridConfigurations.SelectedRows[0].Cells["Testset"].Value?.ToString());
+                    testset = TESTSET.DeSerializeTestsetXML(Path.Combine(_rootPath, Globals.gAppConf.TestsDirectory, gridConfigurations.SelectedRows[0].Cells["Testset"].Value?.ToString()));
                     if (testset == null)
                     {
                         // there has to be a testset at this point.

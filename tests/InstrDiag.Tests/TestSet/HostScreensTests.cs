@@ -22,13 +22,15 @@ namespace InstrDiag.Tests.TestSet
             }
         }
 
-        [Fact]
-        public void ConfigurationScreenListsTheTestSetsAndHandsOnTheChosenOneAfterSchemaValidation()
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void ConfigurationScreenListsTheTestSetsAndHandsOnTheChosenOneAfterSchemaValidation(bool absoluteTestsFolder)
         {
             UIThread.Run(() =>
             {
                 string app = PlugInBuilder.NewFolder();
-                string tests = Path.Combine(app, "tests");
+                string tests = absoluteTestsFolder ? PlugInBuilder.NewFolder() : Path.Combine(app, "tests");
                 Directory.CreateDirectory(tests);
                 string lib = PlugInBuilder.Build(tests, "SampleTests.dll", TestSetRunTests.SampleTests);
                 File.WriteAllText(Path.Combine(tests, "Sample.xml"), TestSetRunTests.TestSetXml(lib, app));
@@ -40,7 +42,7 @@ namespace InstrDiag.Tests.TestSet
 
                 var configuration = new AppConfiguration { ApplicationPath = app };
                 Globals.gApplicationPath = app;
-                configuration.TestsDirectory = "tests";
+                configuration.TestsDirectory = absoluteTestsFolder ? tests : "tests";
 
                 using (var form = new Form { Width = 1900, Height = 1000 })
                 using (var screen = new UIConfiguration { Dock = DockStyle.Fill })
