@@ -641,10 +641,17 @@ namespace Agilent.LabDeviceToolkit
                 reader.XmlResolver = null;
                 // CanDeserialize checks only whether the root element matches LDT_CONFIG; it does
                 // not prove the whole file will deserialize.
-                if (ispecz.CanDeserialize(reader))
+                try
                 {
-                    // if the file can be read, check for contents that are valid
-                    ldtConfigFile = testSetFile;
+                    if (ispecz.CanDeserialize(reader))
+                    {
+                        // if the file can be read, check for contents that are valid
+                        ldtConfigFile = testSetFile;
+                    }
+                }
+                catch (XmlException)
+                {
+                    // not well-formed before its root element: skip to next file
                 }
                 reader.Close();
                 xmlFileStream.Close();

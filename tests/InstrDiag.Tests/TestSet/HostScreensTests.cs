@@ -75,6 +75,19 @@ namespace InstrDiag.Tests.TestSet
         }
 
         [Fact]
+        public void ConfigurationIsReadBesideAMalformedXmlFile()
+        {
+            UIThread.Run(() =>
+            {
+                string folder = PlugInBuilder.NewFolder();
+                File.WriteAllText(Path.Combine(folder, "broken.xml"), "not xml");
+                File.WriteAllText(Path.Combine(folder, "LDT_Config.xml"), "<LDT_CONFIG><INSTRUMENTS /></LDT_CONFIG>");
+                using (var screen = new UIConfiguration())
+                    Assert.NotNull(screen.ReadLDTConfig(folder));
+            });
+        }
+
+        [Fact]
         public void RunnersLogShowsEachLinesSourceTimeAndMessageInTheProgramsStyle()
         {
             UIThread.Run(() =>
