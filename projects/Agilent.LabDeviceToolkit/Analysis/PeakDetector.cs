@@ -88,7 +88,7 @@ namespace Agilent.LabDeviceToolkit.Analysis {
         /// <param name="threshold">Threshold shall be between 0.0 and 1.0.</param>
         /// <param name="isThresholdAbsolute">Specifies whether threshold is absolute or relative.
         /// <para/>Note: If Threshold is relative, it refers to the maximum and minimum data in the signal, after the signal has been normalized.
-        /// <para/>If isThresholdAbsolute is true and the threshold is not smaller than the normalized signal's maximum, it is shifted by the normalisation.</param>
+        /// <para/>If isThresholdAbsolute is true, the threshold is in the signal's units and is shifted by the normalisation.</param>
         /// <param name="startAndEndOfPeakFindingOffset">Determines the ratio between peak threshold and peak boundaries/edges (start and end of peak).
         /// <para/>Shall be between 0.0 and 1.0 and defaults to 1.0, meaning the start and end are where threshold is reached.
         /// <para/>Can also be set to lower values to e.g. 0.5, meaning the start and end are located at half of the threshold.</param>
@@ -97,16 +97,7 @@ namespace Agilent.LabDeviceToolkit.Analysis {
             differenceMaximaMinima = (Math.MaxArray(SigUsed) - Math.MinArray(SigUsed));
             if (isThresholdAbsolute) {
                 /// Threshold is not normalized yet, shift it
-                if (threshold >= Math.MaxArray(SigUsed)) {
-                    // Only a threshold at or above the normalized maximum is shifted by
-                    // normalisationShift; a smaller absolute threshold is compared unshifted
-                    // against the normalized data.
-                    this.threshold = (threshold - normalisationShift);
-                }
-                /// Absolute value
-                else {
-                    this.threshold = threshold;
-                }
+                this.threshold = (threshold - normalisationShift);
             }
             else {
                 /// Scaled Percentage value

@@ -49,5 +49,17 @@ namespace InstrDiag.Tests.Analysis
             Peak peak = detector.Peaks.Single(p => System.Math.Round(p.X) == 50.0);
             Assert.True(peak.XInflectionPointRight > peak.X, "right inflection at " + peak.XInflectionPointRight);
         }
+
+        [Fact]
+        public void Detect_ComparesAnAbsoluteThresholdInTheSignalsUnits()
+        {
+            // Raised by 2, the peaks stand at 12 and 8: both are above an absolute threshold of 7.
+            double[] signal = TwoPeaks().Select(y => y + 2.0).ToArray();
+            var detector = new PeakDetector(signal, 1, Agilent.LabDeviceToolkit.Analysis.Math.PeakPolarity.Peaks);
+
+            detector.Detect(7.0, true);
+
+            Assert.Equal(new[] { 50.0, 140.0 }, detector.Peaks.Select(p => System.Math.Round(p.X)).OrderBy(x => x).ToArray());
+        }
     }
 }
