@@ -93,6 +93,45 @@ namespace InstrDiag.Tests.LC
         }
 
         [Fact]
+        public void AModuleSelectedAgainRefreshesOnUpdateEventsOnlyTheControlsNowShown()
+        {
+            LC1100Module pump = driver.Modules.Single(m => m.ModuleType == "G1311C");
+            LC1100Module detector = driver.Modules.Single(m => m.ModuleType == "G1315D");
+            var config = new XmlDocument();
+            config.LoadXml("<ControlScreenConfigs><ControlScreenConfig Title=\"Detectors\"><Groups><Group ID=\"1\" Title=\"Detector\" /></Groups>"
+                + "<Modules><Module Pattern=\"G1315D\"><CommandSimple GroupID=\"1\" Title=\"Wavelength\" Instruction=\"WAVE\" Query=\"WAVE?\" MinVal=\"190\" MaxVal=\"950\" UpdateEventCodes=\"07404\" /></Module></Modules>"
+                + "</ControlScreenConfig></ControlScreenConfigs>");
+            UIThread.Run(() =>
+            {
+                using (var form = new Form { Size = new Size(1200, 800) })
+                using (var screen = new ControlScreen { Dock = DockStyle.Fill })
+                {
+                    form.Controls.Add(screen);
+                    form.Show();
+                    screen.SetUserConfig(config);
+                    screen.SetDataSource("LC", driver);
+                    Assert.True(screen.Activate());
+                    ModuleGrid grid = Find<ModuleGrid>(screen).Single();
+                    grid.SelectedModule = detector;
+                    Application.DoEvents();
+                    CmdSimpleCtrl earlier = Find<CmdSimpleCtrl>(screen).Single();
+                    grid.SelectedModule = pump;
+                    grid.SelectedModule = detector;
+                    Application.DoEvents();
+                    CmdSimpleCtrl shown = Find<CmdSimpleCtrl>(screen).Single();
+                    string before = earlier.Setpoints;
+
+                    // The lamp turned on (event 7404) makes the shown control query the new
+                    // wavelength; the one removed by the rebuild no longer does.
+                    driver.Send(detector, "WAVE 300");
+                    driver.Send(detector, "LAMP 1");
+                    TestSetRunTests.WaitFor(() => shown.Setpoints == "300", 10);
+                    Assert.Equal(before, earlier.Setpoints);
+                }
+            });
+        }
+
+        [Fact]
         public void ScreenShowsAPlugInsCustomControlAndSendsItsSetpointsToTheModule()
         {
             // The configuration names the sampler plug-in's prime control (on 036's custom control

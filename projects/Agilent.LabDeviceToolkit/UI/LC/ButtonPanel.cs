@@ -290,10 +290,12 @@ namespace Agilent.LabDeviceToolkit.UI.LC
 
          SuspendLayout();
          buttonTip.RemoveAll();
-         // Tree nodes, tooltips and group contents are cleared before rebuilding, so calling this
-         // again does not duplicate controls.
+         // Tree nodes, tooltips, group contents and the update event codes of the removed controls
+         // are cleared before rebuilding, so calling this again does not duplicate controls.
          ctBtnGroups.Clear();
          mMisc.ClearControls();
+         lock (mUpdateEvents)
+            mUpdateEvents.Clear();
 
          mModuleFilter = module;
          try
