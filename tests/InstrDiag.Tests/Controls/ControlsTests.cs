@@ -136,6 +136,17 @@ namespace InstrDiag.Tests.Controls
         }
 
         [Fact]
+        public void NumberBox_ShowsAReplyInScientificNotationInItsFormat()
+        {
+            var numberBox = new NumberBox();
+            using (Host(numberBox))
+            {
+                numberBox.SetValue("1.5E+2", "0.0");
+                Assert.Equal(150.0.ToString("0.0"), numberBox.Text);
+            }
+        }
+
+        [Fact]
         public void ExplorerBar_CollapsesAndExpandsAsRequestedAfterLoad()
         {
             var bar = new ExplorerBar();

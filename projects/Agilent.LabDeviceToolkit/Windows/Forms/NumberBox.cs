@@ -513,13 +513,13 @@ namespace Agilent.LabDeviceToolkit.Windows.Forms
         /// <summary>
         /// Shows an instrument reply. The reply is always parsed with the invariant culture, so a
         /// dot is the decimal separator, and text that does not parse becomes NaN.
-        /// NumberStyles.Number accepts a sign, thousands separators and a decimal point but no
-        /// exponent, so "1E-3" gives NaN on the formatted path.
+        /// NumberStyles.Number with AllowExponent accepts a sign, thousands separators, a decimal
+        /// point and an exponent, so "1E-3" gives 0.001 on the formatted path.
         /// </summary>
         public void SetValue(string instrumentReplyValue, string format)
         {
             double value = 0.0;
-            if (!Double.TryParse(instrumentReplyValue, NumberStyles.Number, CultureInfo.InvariantCulture, out value))
+            if (!Double.TryParse(instrumentReplyValue, NumberStyles.Number | NumberStyles.AllowExponent, CultureInfo.InvariantCulture, out value))
             {
                 value = Double.NaN;
             }
