@@ -8,6 +8,7 @@ using System.Windows.Forms;
 using AdvancedDataGridView;
 using Agilent.LabDeviceToolkit.IO;
 using Agilent.LabDeviceToolkit.Windows.Forms;
+using Agilent.LabDeviceToolkit.Xml;
 using Xunit;
 
 namespace InstrDiag.Tests.Controls
@@ -143,6 +144,24 @@ namespace InstrDiag.Tests.Controls
             {
                 numberBox.SetValue("1.5E+2", "0.0");
                 Assert.Equal(150.0.ToString("0.0"), numberBox.Text);
+            }
+        }
+
+        [Fact]
+        public void LdtTestHeader_FollowsOnlyTheResultsItWasLastInitializedWith()
+        {
+            var header = new LdtTestHeader();
+            using (Host(header))
+            {
+                Func<TESTRESULT> results = () => new TESTRESULT(new TEST { LIB = new LIB { LIBNAME = "NoTests.dll" }, RESULTS = new RESULT[1] });
+                TESTRESULT earlier = results(), selected = results();
+                header.Initialize(null, earlier);
+                header.Initialize(null, selected);
+                selected.SET_TESTSTATUS = TESTSTATUS.Passed;
+                string[] shown = All<LdtKeyValueLabel>(header).Select(l => l.ValueText).ToArray();
+
+                earlier.SET_TESTSTATUS = TESTSTATUS.Failed;
+                Assert.Equal(shown, All<LdtKeyValueLabel>(header).Select(l => l.ValueText).ToArray());
             }
         }
 

@@ -42,6 +42,7 @@ namespace Agilent.LabDeviceToolkit.Windows.Forms {
         private Dictionary<LdtTestHeaderItemType, float> _scaleFactors;
         private Dictionary<string, LdtKeyValueLabel> _userItems;
         private TestStatusColorCollection _statusColors;
+        private TESTRESULT _testResults;
 
         /// <summary>
         /// The designer-built columns must exist before ApplyVisualStyle runs, because it clears
@@ -434,6 +435,9 @@ namespace Agilent.LabDeviceToolkit.Windows.Forms {
         /// the selected test node.
         /// </remarks>
         public void Initialize(TEST test, TESTRESULT testResults) {
+            if(_testResults != null)
+                _testResults.UnregisterResultObserver(this);
+            _testResults = testResults;
             if(testResults != null)
                 testResults.RegisterResultObserver(this);
 
