@@ -228,8 +228,8 @@ namespace Agilent.InstrDiag.Common
                         {
                             foreach (XmlNode parameterValue in parameterValues)
                             {
-                                // Collects every listed value in document order, so the subreport
-                                // receives all of them.
+                                // Collects every listed value in document order; the subreport
+                                // receives the first of them.
                                 XmlNodeList values = parameterValue.SelectNodes(".//nm:ParameterValue/nm:Value", subreportManager);
                                 foreach (XmlNode value in values)
                                 {
@@ -259,9 +259,9 @@ namespace Agilent.InstrDiag.Common
                             }
                         }
                     }
-                    // One Parameter element is written per value, so a multi-value parameter
-                    // repeats the same Name.
-                    foreach (string value in parameter.Values)
+                    // Only the first value is written: a subreport takes one Parameter element
+                    // per Name.
+                    foreach (string value in parameter.Values.Take(1))
                     {
                         XmlNode subreportParamNode = subreportParamsNode.AppendChild(subreportParamsNode.OwnerDocument.CreateElement(null, "Parameter", subreportParamsNode.NamespaceURI));
                         subreportParamNode.Attributes.Append(subreportParamNode.OwnerDocument.CreateAttribute("Name"));

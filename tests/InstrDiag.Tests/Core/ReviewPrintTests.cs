@@ -131,5 +131,33 @@ namespace InstrDiag.Tests.Core
                 }
             });
         }
+
+        private class UnitReport : Agilent.InstrDiag.Common.ILabReport
+        {
+            public string ReportName => "Units";
+            public string ReportUserName => "Units";
+            public System.Collections.Generic.List<Agilent.InstrDiag.Common.LabReportParameter> ReportParameters => null;
+            public System.Windows.Forms.Control ReportConfigurationUI => null;
+            public void OnSubreportProcessing(object sender, Agilent.InstrDiag.Common.AddonReportProcessingEventArgs e) { }
+            public System.IO.Stream GetReportDefinition(string name) => name != ReportName ? null : new System.IO.MemoryStream(System.Text.Encoding.UTF8.GetBytes("<Report xmlns='" + Rdl + "'><ReportParameters><ReportParameter Name='Unit'><ValidValues><ParameterValues>"
+                + "<ParameterValue><Value>bar</Value></ParameterValue><ParameterValue><Value>psi</Value></ParameterValue></ParameterValues></ValidValues></ReportParameter></ReportParameters><Body/></Report>"));
+        }
+
+        private const string Rdl = "http://schemas.microsoft.com/sqlserver/reporting/2005/01/reportdefinition";
+        private static string Internal(string prefix, string name) => prefix + name;
+        private static string Element(int number, string user, string name, string report) => "<Subreport Name='" + name + "'><ReportName>" + report + "</ReportName></Subreport>";
+
+        [Fact]
+        public void AMergedSubreportWhoseParameterListsTwoValuesGetsOneParameterOfThatName()
+        {
+            Type merge = typeof(LrsReportViewer).Assembly.GetType("Agilent.InstrDiag.Common.ReportManipulations");
+            var main = new System.Xml.XmlDocument();
+            main.LoadXml("<Report xmlns='" + Rdl + "'><Body><ReportItems/></Body></Report>");
+            Func<string, Type, Delegate> call = (name, type) => Delegate.CreateDelegate(type, typeof(ReviewPrintTests).GetMethod(name, BindingFlags.NonPublic | BindingFlags.Static));
+            merge.GetMethod("AddSubReportElement").Invoke(null, new object[] { new LocalReport(), main, Activator.CreateInstance(merge.GetNestedType("MergedReport"), new UnitReport()),
+                call("Internal", merge.GetNestedType("GetInternalReportNameDelegate")), call("Element", merge.GetNestedType("GetSubreportXmlDelegate")), null });
+
+            Assert.Equal(1, main.SelectNodes("//*[local-name()='Parameter'][@Name='Unit']").Count);
+        }
     }
 }
