@@ -1392,7 +1392,7 @@ namespace Agilent.LabDeviceToolkit.LC.Pumps2.Calibrations.BinPump1260ElasticityC
                 writeCompressCmd += $"CTA1 {compressTable.CompressValue[0].ToString()},{compressTable.CompressValue[1].ToString()},{compressTable.CompressValue[2].ToString()};";
                 writeCompressCmd += $"CTA2 {compressTable.CompressValue[3].ToString()},{compressTable.CompressValue[4].ToString()},{compressTable.CompressValue[5].ToString()};";
                 writeCompressCmd += $"CTA3 {compressTable.CompressValue[6].ToString()};";
-                writeCompressCmd += $"CTHA {thermalExpansion.FRO.ToString()},{thermalExpansion.FDEL.ToString()},{thermalExpansion.FDR.ToString()};";
+                writeCompressCmd += $"CTHA {thermalExpansion.FRO.ToString(CultureInfo.InvariantCulture)},{thermalExpansion.FDEL.ToString()},{thermalExpansion.FDR.ToString()};";
                 writeCompressCmd += $"CTAN \"{safeSolventName}\";";
                 // -1 is sent for the other channel's CCBL value, while the calibrated channel gets
                 // back its saved value.
