@@ -368,7 +368,9 @@ namespace G7101A
                     _ReadyToStartPostRun = false;
                     _SigColVoltAndCurrent = null;
                     _SigColInj = null;
+                    _SigColRepl = null;
                     _EvaluateVoltageSignal = false;
+                    _EvaluateInjectionPressure = false;
                     _VoltSignChangeIndex = 0;
 
                     //Open bottles for preconditioning 

@@ -124,6 +124,19 @@ namespace InstrDiag.Tests.CE
         }
 
         [Fact]
+        public void ReplenishAndVoltageRunAgainRecordsTheReplenishmentLevelInItsOwnResult()
+        {
+            foreach (var vial in "ABCDFGHIJ")
+                G7101A.G7101AFinalTestBaseClass.UsedVialsList.getInstance()["Vial" + vial] = new G7101A.G7101AFinalTestBaseClass.Vial("Vial" + vial, 40 + vial - 'A', "inlet");
+            Answers["electrolyte bottle currently filled"] = DialogResult.Yes;
+
+            RESULT next = RunAgain(TestSetOf("_ReproReplenishAndVoltage"), () => { });
+
+            Assert.True(next.TESTSTATUS == TESTSTATUS.Passed, next.TESTSTATUS + ": " + next.COMMENT);
+            Assert.NotEmpty(next.SIGNALCOLLECTIONS.Single(c => c.NAME == Text("Replenishment")).SIGNALS[0].GetSignalDataY());
+        }
+
+        [Fact]
         public void ReproducibilityTestPeakAreaIsTheAreaUnderThePeak()
         {
             VialsABCE();
