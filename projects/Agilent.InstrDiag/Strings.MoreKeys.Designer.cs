@@ -434,6 +434,12 @@ namespace Agilent.InstrDiag {
             }
         }
         
+        internal static string legacyAuthUserNotSaved {
+            get {
+                return ResourceManager.GetString("legacyAuthUserNotSaved", resourceCulture);
+            }
+        }
+        
         internal static string LegacyAuthUserRemoveAuditLog {
             get {
                 return ResourceManager.GetString("LegacyAuthUserRemoveAuditLog", resourceCulture);

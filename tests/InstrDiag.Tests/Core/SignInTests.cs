@@ -98,6 +98,33 @@ namespace InstrDiag.Tests.Core
         }
 
         [Fact]
+        public void AUserSavedWhileTheSettingsCannotBeWrittenIsRefusedAndNotAuditedAsCreated()
+        {
+            var provider = Provider("legacyAuth");
+            var settings = provider.GetType().GetProperty("Settings", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+            object before = settings.GetValue(provider);
+            int auditedBefore = AuditLogController.Instance.Entries.Count;
+            settings.SetValue(provider, new UserSettingsSQLite(System.IO.Path.GetTempFileName()) { CanWrite = false });
+            try
+            {
+                using (var answerer = new MessageBoxAnswerer())
+                using (var window = new Agilent.InstrDiag.UIShared.OverlayWindow(null))
+                {
+                    var user = new User { UserUniqueIdentifier = "newcomer", DisplayName = "Newcomer" };
+                    window.Controls.Add((Control)Activator.CreateInstance(typeof(EditUser), System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance, null, new object[] { user, null, provider, window }, null));
+                    window.Show();
+                    ((Button)window.Controls.Find("saveBtn", true).Single()).PerformClick();
+                    Assert.Single(answerer.Texts);
+                }
+            }
+            finally
+            {
+                settings.SetValue(provider, before);
+            }
+            Assert.Equal(auditedBefore, AuditLogController.Instance.Entries.Count);
+        }
+
+        [Fact]
         public void AServiceKeyIsCheckedAsALicenceKeyAndAMadeUpOneIsRefusedWithItsText()
         {
             var provider = Provider("fseAuth");

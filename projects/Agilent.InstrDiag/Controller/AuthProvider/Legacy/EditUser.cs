@@ -113,6 +113,12 @@ namespace Agilent.InstrDiag.Controller.AuthProvider.Legacy
                 }
             }
 
+            if (!provider.Settings.CanWrite)
+            {
+                MessageBox.Show(Strings.legacyAuthUserNotSaved, Strings.Error, MessageBoxButtons.OK, MessageBoxIcon.Error);
+                return;
+            }
+
             if (password.Text.Length > 0)
             {
                 user.SetPassword(password.Text);

@@ -16,6 +16,11 @@ namespace Agilent.InstrDiag.Controller.AuthProvider.Legacy
             Button save = new Button { Text = "OK", Dock = DockStyle.Bottom };
             save.Click += (s, e) =>
             {
+                if (!provider.Settings.CanWrite)
+                {
+                    MessageBox.Show(Strings.legacyAuthUserNotSaved, Strings.Error, MessageBoxButtons.OK, MessageBoxIcon.Error);
+                    return;
+                }
                 user.DisplayName = name.Text;
                 user.EMail = mail.Text;
                 user.Phone = phone.Text;
