@@ -3195,8 +3195,8 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             }
 
             /// <summary>
-            /// A row that is not a defined FrontBackType gives Undefined, Unit 0 and IsValid false.
-            /// Row is never assigned on this path, so it keeps its default.
+            /// A row that is not a defined FrontBackType gives Undefined, Unit 0, Row 0 and IsValid
+            /// false.
             /// </summary>
             public ReferenceVialPosition(int row, int column)
             {
@@ -3206,6 +3206,7 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                 {
                     this.FrontBack = (FrontBackType)row;
                     this.Unit = row;
+                    this.Row = row;
                     this.IsValid = this.FrontBack == FrontBackType.Front ? (column > 0 && column < 5) : (column > 0 && column < 6);
                 }
                 else
