@@ -860,13 +860,13 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
 
         /// <summary>
         /// Builds the same structure as GetUnitConfiguration, but from the BED_LOCATIONS2 data and
-        /// the container definitions. If GetBedConfiguration2 returns null, the first property
-        /// access throws.
+        /// the container definitions. A device that rejects BED_LOCATIONS2 gives the bed of the
+        /// BED_LOCATIONS listing, as GetBedConfiguration falls back to it.
         /// </summary>
         public UnitConfiguration GetUnitConfiguration2()
         {
             UnitConfiguration unitConfiguration = new UnitConfiguration();
-            BedConfiguration bedConfiguration = this.GetBedConfiguration2();
+            BedConfiguration bedConfiguration = this.GetBedConfiguration();
             unitConfiguration.HighestRackNumber = bedConfiguration.HighestRackNumber;
             unitConfiguration.HighestTrayNumber = bedConfiguration.HighestTrayNumber;
             foreach (int tray in bedConfiguration.ConfigurationData.Keys)

@@ -29,6 +29,9 @@ namespace LicopModuleStandIn
             { Tuple.Create(3, 3), Tuple.Create("TUBES_16MM", "R3003") },
         };
 
+        /// <summary>Whether the sampler lists "BED_LOCATIONS2"; if not, it refuses that list with code 501.</summary>
+        public bool ListsBedLocations2 { get; set; } = true;
+
         /// <summary>The arm's true tilt about its axis (degrees) and its offset across (mm), which measuring the drawers 1 and 3 finds.</summary>
         public double ArmPhi { get; set; }
         public double ArmOffsetY { get; set; }
@@ -102,6 +105,8 @@ namespace LicopModuleStandIn
                 case "ROBOTCALIB_STATE":
                     return Enumerable.Range(1, DrawersIn.Length).Select(d => string.Format(Invariant, "DRAWER{0},{1}", d, MeasuredDrawers.Contains(d) ? "MEASURED" : "NOT MEASURED"));
                 case "BED_LOCATIONS2":
+                    if (!ListsBedLocations2)
+                        throw new NotSupportedException(name);
                     return Racks.Select(r => string.Format(Invariant, "{{\"DRAWER\":{0},\"CONTAINER\":{1},\"AVAILABLE\":1,\"KEY\":\"{2}\",\"NICENAME\":\"{2}\",\"serial\":\"{3}\"}}",
                         r.Key.Item1, r.Key.Item2, r.Value.Item1, r.Value.Item2));
                 default: return null;

@@ -196,6 +196,10 @@ namespace LicopModuleStandIn
             {
                 return "RE 0003 " + echo;
             }
+            catch (NotSupportedException)
+            {
+                return "RE 0501 " + echo;
+            }
         }
 
         private string Common(string header, string argument, List<KeyValuePair<string, byte[]>> followUps)

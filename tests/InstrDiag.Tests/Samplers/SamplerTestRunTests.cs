@@ -829,6 +829,24 @@ namespace InstrDiag.Tests.Samplers
         }
 
         [Fact]
+        public void OpenBedSamplerThatRefusesTheNewerBedListingStillGivesItsUnitConfiguration()
+        {
+            var hathi = new HathiSamplerModule(standIn, "G7169A", "DEAAC00009") { ListsBedLocations2 = false };
+            standIn.Modules.Add(hathi);
+            var bedDriver = new IxteVexDevDrv { Connection = new AgilentNETLICOPConnector { Address = "127.0.0.1:" + standIn.Port } };
+            Assert.True(bedDriver.Connection.Connect());
+            try
+            {
+                using (var device = new Agilent.LabDeviceToolkit.LC.Samplers.HathiDevice(bedDriver, bedDriver.Modules.Single(m => m.ModuleType == hathi.Type)))
+                    Assert.NotNull(device.GetUnitConfiguration2().ConfigurationData);
+            }
+            finally
+            {
+                bedDriver.Connection.Disconnect();
+            }
+        }
+
+        [Fact]
         public void InjectorStepsToolOfAMultisamplerDrawsFromTheReferenceVialAndEndsDone()
         {
             var multisampler = new MultisamplerModule(standIn, "G7167B", "DEAAC00007");
