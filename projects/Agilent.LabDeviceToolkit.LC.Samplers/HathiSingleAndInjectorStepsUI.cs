@@ -1053,11 +1053,18 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             {
                 // A speed of -1 (Maximum) sends SpeedParameterMode.Draw. Any other value is sent
                 // as Percent. For example, 50 sends Percent with 50. The volume's double value is
-                // cast to int.
-                hathiDevice.DoDrawFromCurrentSamplePosition((int)volumeTextBox.Number, speedComboBox.Number == -1 ? HathiDevice.SpeedParameterMode.AsMethod : HathiDevice.SpeedParameterMode.AsProvided, (int)speedComboBox.Number);
+                // cast to int. A draw call that throws is logged as a device error.
+                try
+                {
+                    hathiDevice.DoDrawFromCurrentSamplePosition((int)volumeTextBox.Number, speedComboBox.Number == -1 ? HathiDevice.SpeedParameterMode.AsMethod : HathiDevice.SpeedParameterMode.AsProvided, (int)speedComboBox.Number);
+                }
+                catch (Exception ex)
+                {
+                    AddLog(DeviceLogEntry.CategoryType.DeviceError, ex.Message);
+                }
 
                 // The sample button is restored and the Abort button disposed on the UI thread
-                // once the draw call returns.
+                // once the draw call returns or throws.
                 DoInvokeMethod(new MethodInvoker(delegate
                 {
                     mSampleButton.Visible = true;

@@ -791,6 +791,38 @@ namespace InstrDiag.Tests.Samplers
         }
 
         [Fact]
+        public void InjectorStepsToolOfAnOpenBedSamplerShowsItsSampleButtonAgainWhenTheDrawFails()
+        {
+            // the arm over vial A1 of a rack of vials in drawer 1
+            var hathi = new HathiSamplerModule(standIn, "G7169A", "DEAAC00009") { ArmPosition = "1,1,1,1,1,1,1,0,0" };
+            hathi.BedUnits.Clear();
+            hathi.BedUnits.Add("1,1,1,1,1,1,6,9,2000,Vial");
+            standIn.Modules.Add(hathi);
+            var hathiDriver = new IxteVexDevDrv { Connection = new AgilentNETLICOPConnector { Address = "127.0.0.1:" + standIn.Port } };
+            Assert.True(hathiDriver.Connection.Connect());
+            string folder = PlugInBuilder.NewFolder();
+            try
+            {
+                Run(hathiDriver, SamplerTest("InjectorSteps", "G7169A:DEAAC00009", folder), folder, form =>
+                {
+                    var screen = Screen<Agilent.LabDeviceToolkit.LC.Samplers.HathiSingleAndInjectorStepsUI>(form);
+                    Button sample = All(screen).OfType<Button>().Single(b => b.Name == "mSampleButton");
+                    All(screen).OfType<NumericTextBox>().Single(c => c.Name == "volumeTextBox").Text = "5";
+                    TestSetRunTests.WaitFor(() => sample.Enabled, 10);
+                    // the arm's position then comes back empty, so the draw fails on reading it
+                    hathi.ArmPosition = "";
+                    sample.PerformClick();
+                    ListView log = All(All(screen).OfType<Agilent.LabDeviceToolkit.LC.Samplers.DeviceLogViewer>().Single()).OfType<ListView>().Single();
+                    TestSetRunTests.WaitFor(() => sample.Visible && log.Items.Cast<ListViewItem>().Any(i => i.SubItems[2].Text == "Device Error"), 10);
+                });
+            }
+            finally
+            {
+                hathiDriver.Connection.Disconnect();
+            }
+        }
+
+        [Fact]
         public void OpenBedSamplersBedLocationKeepsTheChosenRackWhenTheBedIsReadAgain()
         {
             // drawer 1 holds vials in rack 1 and a well plate in rack 2, each rack one unit
