@@ -584,44 +584,47 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             // RAWD:CSIGMON:SET, so the two numbers must be changed together.
             if (sd.SignalID == 4002) // Raw Z-Axis from motor position signal ! This is for Sample drive 4001!
             {
-                double tValue;
-                if (this.zAxisSignalDataPoints.Count > 0)
-                {
-                    tValue = this.zAxisSignalDataPoints[this.zAxisSignalDataPoints.Count - 1].X; //Take the last elapsed time as start point for new data arrived.
-                }
-                else
-                {
-                    tValue = 0;
-                }
-
-                // Each new batch continues from the last plotted time, so the curve is not reset
-                // to zero on every arrival. With a 100 ms interval, 0.1 s steps are added after
-                // the previous last X value.
-                double[] y1AxisXValues = Convert.NewEquidistantDoubleArray(tValue, sd.Interval * 0.001, sd.ScaledDataPoints.Length);
-                double[] y1AxisYValues = (double[])sd.ScaledDataPoints;
-                for (int i = 0; i < y1AxisXValues.Length; i++)
-                {
-                    // Both the sample interval and the scaled values are multiplied by 0.001. A
-                    // raw value of 12500 is plotted as 12.5.
-                    this.zAxisSignalDataPoints.Add(y1AxisXValues[i], y1AxisYValues[i] * 0.001);
-                }
-
-                if (this.zAxisSignalDataPoints.Count > 0)
-                {
-                    tValue = this.zAxisSignalDataPoints[this.zAxisSignalDataPoints.Count - 1].X; //Take the last elapsed time for X-Axis scale
-                }
-                else
-                {
-                    tValue = 0;
-                }
-
-                this.signalView.AddCurve(this.zAxisSignalDataPoints, "Needle z-Axis Position", Color.Blue);
-                this.signalView.SetXScaleRange(0, tValue);
-
-                // The Y auto-scale change is marshalled to the UI thread, while the curve and X
-                // range are updated on the calling thread.
+                // The points, the curve and the scales are updated on the UI thread, which also
+                // paints the graph and clears it with ClearSignals.
                 Invoke(new MethodInvoker(() =>
                 {
+                    double tValue;
+                    if (this.zAxisSignalDataPoints.Count > 0)
+                    {
+                        tValue = this.zAxisSignalDataPoints[this.zAxisSignalDataPoints.Count - 1].X; //Take the last elapsed time as start point for new data arrived.
+                    }
+                    else
+                    {
+                        tValue = 0;
+                    }
+
+                    // Each new batch continues from the last plotted time, so the curve is not reset
+                    // to zero on every arrival. With a 100 ms interval, 0.1 s steps are added after
+                    // the previous last X value.
+                    double[] y1AxisXValues = Convert.NewEquidistantDoubleArray(tValue, sd.Interval * 0.001, sd.ScaledDataPoints.Length);
+                    double[] y1AxisYValues = (double[])sd.ScaledDataPoints;
+                    for (int i = 0; i < y1AxisXValues.Length; i++)
+                    {
+                        // Both the sample interval and the scaled values are multiplied by 0.001. A
+                        // raw value of 12500 is plotted as 12.5.
+                        this.zAxisSignalDataPoints.Add(y1AxisXValues[i], y1AxisYValues[i] * 0.001);
+                    }
+
+                    if (this.zAxisSignalDataPoints.Count > 0)
+                    {
+                        tValue = this.zAxisSignalDataPoints[this.zAxisSignalDataPoints.Count - 1].X; //Take the last elapsed time for X-Axis scale
+                    }
+                    else
+                    {
+                        tValue = 0;
+                    }
+
+                    // The curve is added once per run; later batches extend its point list.
+                    if (this.signalView.GraphPane.CurveList.Count == 0)
+                    {
+                        this.signalView.AddCurve(this.zAxisSignalDataPoints, "Needle z-Axis Position", Color.Blue);
+                    }
+                    this.signalView.SetXScaleRange(0, tValue);
                     signalView.SetYAutoScaleMode(AgilentGraphControl.YAxisScaleMode.AutoScaleFull);
 
                 }));
