@@ -430,19 +430,19 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
 
                             SetHintBoxProperties(string.Empty, MessageBoxIcon.None);
 
+                            if (lastErrorEventData != null)
+                            {
+                                HandleError(true, e.StepData, lastErrorEventData);
+                                canClose = true;
+                                return;
+                            }
+
                             // The state is overwritten after finalizing, so Cancelled replaces
                             // whatever state finalizing leaves.
                             FinalizeProcedureStep(e.StepData, true, true);
                             if (skip)
                             {
                                 e.StepData.State = ViewState.AbortedByUser;
-                            }
-
-                            if (lastErrorEventData != null)
-                            {
-                                HandleError(true, e.StepData, lastErrorEventData);
-                                canClose = true;
-                                return;
                             }
                             canClose = true;
                         }

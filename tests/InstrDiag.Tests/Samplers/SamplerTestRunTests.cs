@@ -719,6 +719,77 @@ namespace InstrDiag.Tests.Samplers
         }
 
         [Fact]
+        public void SeatBackflushStopsAtADeviceErrorDuringTheFlushWithoutStartingTheNextStep()
+        {
+            // the pump leaks two seconds into a one-minute backflush
+            string[] states = RunSeatBackflush(1, null, pump =>
+            {
+                TestSetRunTests.WaitFor(() => pump.PumpOn, 60);
+                DateTime until = DateTime.Now.AddSeconds(2);
+                TestSetRunTests.WaitFor(() => DateTime.Now > until, 5);
+                pump.Leak();
+            });
+
+            Assert.Equal(new[] { "OK", "Skipped", "Error", "None" }, states);
+        }
+
+        /// <summary>
+        /// Runs the seat backflush with the G4220A pump, no purge, the given backflush minutes and
+        /// the preparation's composition commands plus the given one; OK to each dialog. The
+        /// action acts meanwhile; the steps' states are returned two seconds after the backflush ends.
+        /// </summary>
+        private string[] RunSeatBackflush(int minutes, string command, Action<BinaryPumpModule> operate)
+        {
+            standIn.Modules.Add(new MultisamplerModule(standIn, "G7167B", "DEAAC00007"));
+            var pump = new BinaryPumpModule(standIn, "G4220A", "DEAAB00004");
+            standIn.Modules.Add(pump);
+            var flushDriver = new IxteVexDevDrv { Connection = new AgilentNETLICOPConnector { Address = "127.0.0.1:" + standIn.Port } };
+            Assert.True(flushDriver.Connection.Connect());
+            string folder = PlugInBuilder.NewFolder();
+            var shown = new System.Collections.Generic.HashSet<Form>();
+            string[] states = null;
+            try
+            {
+                var timer = new Timer { Interval = 100 };
+                timer.Tick += (s, e) =>
+                {
+                    foreach (Form dialog in Application.OpenForms.Cast<Form>().Where(f => f.Visible && f.Modal && !f.InvokeRequired && shown.Add(f)).ToList())
+                    {
+                        var preparation = dialog as Agilent.LabDeviceToolkit.LC.Samplers.MultiSamplerSeatBackflushPreparation;
+                        if (preparation != null)
+                        {
+                            ComboBox pumps = All(preparation).OfType<ComboBox>().Single(c => c.Name == "pumpComboBox");
+                            pumps.SelectedItem = pumps.Items.Cast<object>().Single(p => p.ToString().Contains("G4220A"));
+                            All(preparation).OfType<CheckBox>().Single(c => c.Name == "purgeStepCheckBox").Checked = false;
+                            preparation.Settings.BackflushDurationMin = minutes;
+                        }
+                        (All(dialog).OfType<Button>().FirstOrDefault(b => b.Name == "okButton") ?? (Button)dialog.AcceptButton).PerformClick();
+                        if (preparation != null && command != null)
+                            preparation.Settings.BackflushCompositionCommands.Add(command);
+                    }
+                };
+                Run(flushDriver, SamplerTest("MultiSamplerSeatBackflush", "G7167B:DEAAC00007", folder), folder, form =>
+                {
+                    using (timer)
+                    {
+                        var screen = Screen<Agilent.LabDeviceToolkit.LC.Samplers.MultiSamplerSeatBackflushUI>(form);
+                        var steps = (Agilent.LabDeviceToolkit.LC.TaskList.TaskListProcedureSteps)typeof(Agilent.LabDeviceToolkit.LC.TaskList.TaskListUI).GetField("procedureSteps", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(screen);
+                        operate(pump);
+                        TestSetRunTests.WaitFor(() => steps.Count == 4 && steps[2].State.ToString() != "None" && steps[2].State.ToString() != "Processing", 90);
+                        DateTime until = DateTime.Now.AddSeconds(2);
+                        TestSetRunTests.WaitFor(() => DateTime.Now > until, 5);
+                        states = Enumerable.Range(0, 4).Select(i => steps[i].State.ToString()).ToArray();
+                    }
+                }, Tuple.Create<string, Action>("MultiSamplerSeatBackflushWelcome", timer.Start));
+            }
+            finally
+            {
+                flushDriver.Connection.Disconnect();
+            }
+            return states;
+        }
+
+        [Fact]
         public void InjectorStepsToolShowsTheSamplerScreenAndCarriesOutItsSteps()
         {
             string folder = PlugInBuilder.NewFolder();
