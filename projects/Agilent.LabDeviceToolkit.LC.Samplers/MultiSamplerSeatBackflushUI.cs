@@ -397,7 +397,13 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                 {
                     // Assume to use pump
                     settings.Pump.Flow = settings.BackflushFlowMLperMin;
-                    SetComposition(sender, e, settings.Pump, settings.BackflushCompositionCommands);
+                    if (!SetComposition(sender, e, settings.Pump, settings.BackflushCompositionCommands))
+                    {
+                        HandleError(true, e.StepData, e.StepData.ErrorMessage);
+                        Test.TestResult.SET_TESTSTATUS = TESTSTATUS.Failed;
+                        canClose = true;
+                        return;
+                    }
 
                     SetHintBoxProperties(string.Format(Strings.TurnOnPump, settings.Pump.ModuleID), MessageBoxIcon.Asterisk);
                     if (settings.Pump.DoMakeReady())
@@ -587,7 +593,13 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                     if (settings.ReequilibrationDurationMin > 0)
                     {
                         settings.ReequilibrationPump.Flow = settings.ReequilibrationFlowMLperMin;
-                        SetComposition(sender, e, settings.ReequilibrationPump, settings.ReequilibrationCompositionCommands);
+                        if (!SetComposition(sender, e, settings.ReequilibrationPump, settings.ReequilibrationCompositionCommands))
+                        {
+                            HandleError(true, e.StepData, e.StepData.ErrorMessage);
+                            Test.TestResult.SET_TESTSTATUS = TESTSTATUS.Failed;
+                            canClose = true;
+                            return;
+                        }
 
                         SetHintBoxProperties(string.Format(Strings.TurnOnPump, settings.ReequilibrationPump.ModuleID), MessageBoxIcon.Asterisk);
 
@@ -890,12 +902,13 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                 SetHintBoxProperties(string.Format(Strings.PumpSetSolventComposition, pump.ModuleID), MessageBoxIcon.Asterisk);
 
                 // Commands are sent in list order. The first rejection stops the sequence and
-                // leaves its localized text in the hint box.
+                // leaves its localized text in the hint box and as the step's error message.
                 foreach (String command in compositionCommands)
                 {
                     LCReplyData reply = pump.SendCommand(command);
                     if (!reply.IsAcceptedCommand)
                     {
+                        e.StepData.ErrorMessage = reply.CodeDescriptionLocalized;
                         SetHintBoxProperties(reply.CodeDescriptionLocalized, MessageBoxIcon.Exclamation);
                         return false;
                     }

@@ -733,6 +733,15 @@ namespace InstrDiag.Tests.Samplers
             Assert.Equal(new[] { "OK", "Skipped", "Error", "None" }, states);
         }
 
+        [Fact]
+        public void SeatBackflushFailsWhenThePumpRejectsItsComposition()
+        {
+            // a composition beyond 100 % B, which the pump rejects
+            string[] states = RunSeatBackflush(0, "COMP 200", pump => { });
+
+            Assert.Equal(new[] { "OK", "Skipped", "Error", "None" }, states);
+        }
+
         /// <summary>
         /// Runs the seat backflush with the G4220A pump, no purge, the given backflush minutes and
         /// the preparation's composition commands plus the given one; OK to each dialog. The
