@@ -497,30 +497,31 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
             {
                 // Signal 3 is Z position
 
-                Double[] timePos;
-                // An empty list starts the time axis at zero, which is why ClearSignals runs
-                // before each button command.
-                double lastPosition = zAxisSignalDataPoints.Count > 0 ? zAxisSignalDataPoints[zAxisSignalDataPoints.Count - 1].X : 0;
-                // Each chunk continues the time axis from the last plotted X. Interval is scaled
-                // by 0.001, so an interval of 200 gives a step of 0.2, and five points span 0.8 on
-                // the X axis.
-                timePos =
-                    Agilent.LabDeviceToolkit.LC.Data.Convert.NewEquidistantDoubleArray(lastPosition,
-                      signal.Interval * 0.001, signal.ScaledDataPoints.Length);
-                double[] zPos = signal.ScaledDataPoints;
-
-                for (int i = 0; i < timePos.Length; i++)
-                {
-                    zAxisSignalDataPoints.Add(timePos[i], zPos[i]);
-                }
-
-                double end = zAxisSignalDataPoints.Count > 0 ? zAxisSignalDataPoints[zAxisSignalDataPoints.Count - 1].X : 0.0;
-                signalView.AddCurve(zAxisSignalDataPoints, "Needle z-Axis Position", Color.Blue);
-                signalView.SetXScaleRange(0.0, end);
-                // Invoke blocks the thread that raised the signal event until the UI thread has
-                // run the delegate.
+                // The point list and the graph are shared with ClearSignals and painting, so they
+                // are changed on the UI thread. Invoke blocks the thread that raised the signal
+                // event until the UI thread has run the delegate.
                 this.Invoke(new MethodInvoker(() =>
                 {
+                    Double[] timePos;
+                    // An empty list starts the time axis at zero, which is why ClearSignals runs
+                    // before each button command.
+                    double lastPosition = zAxisSignalDataPoints.Count > 0 ? zAxisSignalDataPoints[zAxisSignalDataPoints.Count - 1].X : 0;
+                    // Each chunk continues the time axis from the last plotted X. Interval is
+                    // scaled by 0.001, so an interval of 200 gives a step of 0.2, and five points
+                    // span 0.8 on the X axis.
+                    timePos =
+                        Agilent.LabDeviceToolkit.LC.Data.Convert.NewEquidistantDoubleArray(lastPosition,
+                          signal.Interval * 0.001, signal.ScaledDataPoints.Length);
+                    double[] zPos = signal.ScaledDataPoints;
+
+                    for (int i = 0; i < timePos.Length; i++)
+                    {
+                        zAxisSignalDataPoints.Add(timePos[i], zPos[i]);
+                    }
+
+                    double end = zAxisSignalDataPoints.Count > 0 ? zAxisSignalDataPoints[zAxisSignalDataPoints.Count - 1].X : 0.0;
+                    signalView.AddCurve(zAxisSignalDataPoints, "Needle z-Axis Position", Color.Blue);
+                    signalView.SetXScaleRange(0.0, end);
                     signalView.SetYAutoScaleMode(AgilentGraphControl.YAxisScaleMode.AutoScaleFull);
                 }));
             }
