@@ -520,7 +520,11 @@ namespace Agilent.LabDeviceToolkit.LC.Samplers
                     }
 
                     double end = zAxisSignalDataPoints.Count > 0 ? zAxisSignalDataPoints[zAxisSignalDataPoints.Count - 1].X : 0.0;
-                    signalView.AddCurve(zAxisSignalDataPoints, "Needle z-Axis Position", Color.Blue);
+                    // The curve is added once per run; later chunks extend its point list.
+                    if (signalView.GraphPane.CurveList.Count == 0)
+                    {
+                        signalView.AddCurve(zAxisSignalDataPoints, "Needle z-Axis Position", Color.Blue);
+                    }
                     signalView.SetXScaleRange(0.0, end);
                     signalView.SetYAutoScaleMode(AgilentGraphControl.YAxisScaleMode.AutoScaleFull);
                 }));
