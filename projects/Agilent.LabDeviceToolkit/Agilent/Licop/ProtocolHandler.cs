@@ -666,23 +666,23 @@ namespace Agilent.Licop
 
         /// <summary>
         /// A trigger is sent to pseudo-socket 0xFFFF as 2-byte target socket plus 1-byte code. This
-        /// path takes mConnectionLock, like SendMessage.
+        /// path does not take mConnectionLock: Open reaches it under the socket map's lock, which
+        /// StopCommunication takes under mConnectionLock. The write queue is read once, as
+        /// StopCommunication drops it before it clears the sockets.
         /// </summary>
         public Boolean SendTrigger(UInt16 socket, Byte triggers)
         {
-            lock (mConnectionLock)
+            WaitQueue<WriteRequest> writeQueue = mWriteQueue;
+            if ((writeQueue != null) && (mSockets.ContainsKey(socket) == true))
             {
-                if (mSockets.ContainsKey(socket) == true)
-                {
-                    byte[] buffer = new byte[3];
-                    int index = 0;
-                    NetworkWriter.WriteToBuffer(buffer, ref index, socket);
-                    NetworkWriter.WriteToBuffer(buffer, ref index, triggers);
-                    mWriteQueue.AddItem(new WriteRequest(Protocol.FLOW_SOCKET, buffer, buffer.Length));
-                    return true;
-                }
-                return false;
+                byte[] buffer = new byte[3];
+                int index = 0;
+                NetworkWriter.WriteToBuffer(buffer, ref index, socket);
+                NetworkWriter.WriteToBuffer(buffer, ref index, triggers);
+                writeQueue.AddItem(new WriteRequest(Protocol.FLOW_SOCKET, buffer, buffer.Length));
+                return true;
             }
+            return false;
         }
 
         /// <summary>
